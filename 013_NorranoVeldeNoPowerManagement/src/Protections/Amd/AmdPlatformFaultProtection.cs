@@ -1,0 +1,26 @@
+using Norrano.VeldeNo.Common;
+using Norrano.VeldeNo.ApplicationProperties;
+using Norrano.VeldeNo.CommonEnums;
+using Norrano.VeldeNo.DependencyInjectionModule;
+using Norrano.VeldeNo.NativeFunctions;
+using Norrano.VeldeNo.PowerManagement;
+using Norrano.VeldeNo.PowerManagement.Chips;
+using Norrano.ComputerSystemHardware;
+using Norrano.Processor;
+
+namespace Norrano.VeldeNo.PowerManagement.Protections.Amd 
+{
+    /// <summary>
+    /// Holds no state and adds no behaviour; it has no base class, so no platform settings come
+    /// from it.
+    /// </summary>
+    class AmdPlatformFaultProtection
+    {
+        /// <summary>
+        /// Nothing is set up here, so creating an instance has no effect on any hardware.
+        /// </summary>
+        public AmdPlatformFaultProtection()
+        {
+        }
+    }
+}

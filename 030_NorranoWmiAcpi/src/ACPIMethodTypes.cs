@@ -1,0 +1,12 @@
+namespace Norrano.WmiAcpi
+{
+    /// <summary>
+    /// Identifies which firmware method family a panel uses.
+    /// </summary>
+    public enum ACPIMethodTypes
+    {
+        None,
+        OCPanelMethod,
+        GAS1AcpiMethod,
+    }
+}

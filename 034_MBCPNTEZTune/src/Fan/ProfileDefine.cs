@@ -1,0 +1,3 @@
+namespace MB.CPNT.EZTune.Fan
+{
+}

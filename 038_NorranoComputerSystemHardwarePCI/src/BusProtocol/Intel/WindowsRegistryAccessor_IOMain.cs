@@ -1,0 +1,8 @@
+using Microsoft.Win32;
+using Norrano.ComputerSystemHardware.PCI.ISABridge;
+using Norrano.ComputerSystemHardware.PCI.ISABridge.Intel;
+using Norrano.Utility;
+
+namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.Intel
+{
+}

@@ -1,0 +1,11 @@
+namespace Norrano.ComputerSystemHardware.PCI.ISABridge.Intel.LPCInterface.ConfigurationRegisters
+{
+    internal class IntelLPCConfigurationRegisters
+    {
+        #region constructors
+        public IntelLPCConfigurationRegisters ()
+        {
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,64 @@
+using System;
+
+namespace Norrano.ComputerSystemHardware.PCI.ISABridge.Intel.LPCInterface
+{
+    public class IntelISABridgeConfigRegisterParameterBackup
+    {
+        public IntelISABridgeConfigRegisterParameterBackup()
+        {
+            KeepFlag = false;
+            Parameter = new IntelISABridgeConfigRegisterParameter();
+        }
+
+        /// <summary>
+        /// KeepFlag
+        /// </summary>
+        public bool KeepFlag
+        {
+            get;
+            set;
+        }
+
+        /// <summary>
+        /// IntelISABridgeConfigRegisterParameter
+        /// </summary>
+        public IntelISABridgeConfigRegisterParameter Parameter
+        {
+            get;
+            set;
+        }
+
+        /// <summary>
+        /// Clone
+        /// </summary>
+        public object Clone()
+        {
+            // Parameter here is filled in on the new instance's own Parameter. BIOSDecodeEnable is
+            // assigned by reference, so the clone shares that object with the source.
+            return new IntelISABridgeConfigRegisterParameterBackup()
+                    {
+                        KeepFlag = this.KeepFlag,
+                        Parameter = 
+                        { 
+                            BIOSDecodeEnable = this.Parameter.BIOSDecodeEnable, 
+                            LPCGenericMemoryRange = this.Parameter.LPCGenericMemoryRange,
+                            BIOSControl = this.Parameter.BIOSControl
+                        },
+                    };
+        }
+
+        /// <summary>
+        /// Reset
+        /// </summary>
+        public void Reset()
+        {
+            // BIOSControl is not cleared here and keeps its previous value.
+            this.KeepFlag = false;
+            // Reset changes the existing BIOSDecodeEnable object in place, so a clone that shares
+            // it sees the reset too.
+            this.Parameter.BIOSDecodeEnable.ValueType = DecodeBitmaskValueTypes.Normal;
+            this.Parameter.BIOSDecodeEnable.Value = 0;
+            this.Parameter.LPCGenericMemoryRange = 0;
+        }
+    }
+}

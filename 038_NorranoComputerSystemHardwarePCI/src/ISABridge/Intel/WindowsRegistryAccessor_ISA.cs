@@ -1,0 +1,5 @@
+using Norrano.Diagnostic;
+
+namespace Norrano.ComputerSystemHardware.PCI.ISABridge.Intel
+{
+}

@@ -1,0 +1,13 @@
+namespace Norrano.ComputerSystemHardware.Storage
+{
+    /// <summary>
+    /// Holds no state, and its constructor does nothing.
+    /// </summary>
+    class SmartAttributeThreshold
+    {
+        public SmartAttributeThreshold()
+        {
+
+        }
+    }
+}

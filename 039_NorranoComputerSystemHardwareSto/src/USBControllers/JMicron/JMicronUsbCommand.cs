@@ -1,0 +1,314 @@
+using System;
+using System.Runtime.InteropServices;
+using Norrano.ComputerSystemHardware.Storage.Win32;
+using Norrano.ComputerSystemHardware.Storage.Win32.PCIe;
+using Norrano.ComputerSystemHardware.Storage.Win32.SATA;
+using Norrano.ComputerSystemHardware.Storage.Win32.USB;
+using Norrano.Win32.MS.IOAPISet;
+
+namespace Norrano.ComputerSystemHardware.Storage.USBControllers.JMicron
+{
+	/// <summary>
+	/// Sends the bridge's vendor pass-through commands to an NVMe drive behind a JMicron USB
+	/// bridge; each read is a handshake write followed by a read of the reply.
+	/// </summary>
+	internal static class JMicronUsbCommand
+	{
+		public static int ReadIdentifyDevice(DiskTargetSCSIAddress physicalDriveAddress, ref ADMIN_IDENTIFY_CONTROLLER pCurrentIdentifyController)
+		{
+			// 87 is returned unchanged when the path check rejects the input.
+			int result = 87;
+			string physicalDrivePath = string.Format("\\\\.\\PHYSICALDRIVE{0}", physicalDriveAddress.Index);
+			uint scsiPort = physicalDriveAddress.SCSIAddress.Port;
+			uint targetId = physicalDriveAddress.SCSIAddress.TargetId;
+
+			result = DoIdentifyDeviceNVMe(physicalDrivePath, scsiPort, targetId, ref pCurrentIdentifyController);
+			return result;
+		}
+
+		public static int ReadSmartAttribute(int physicalDriveId, ref STANDARD_SMART pCurrentSmartAttribute)
+		{
+			int result = 87;
+			string physicalDrivePath = string.Format("\\\\.\\PHYSICALDRIVE{0}", physicalDriveId);
+
+			result = ReadSmartAttributeNVMe(physicalDrivePath, ref pCurrentSmartAttribute);
+			return result;
+		}
+
+		/// <summary>
+		/// Returns 0 on success, 87 for an empty or whitespace path, otherwise the Win32 error of
+		/// the failing step. The handle and the unmanaged buffer are released on every path after
+		/// they are obtained.
+		/// </summary>
+		private static int DoIdentifyDeviceNVMe(string physicalDrivePath, uint scsiPort, uint scsiTargetId, ref ADMIN_IDENTIFY_CONTROLLER pCurrentIdentifyController)
+		{
+			int result = 87;
+
+			IntPtr zero = IntPtr.Zero;
+			SCSI_PASS_THROUGH_WITH_BUFFERS24 sCSI_PASS_THROUGH_WITH_BUFFERS = default;
+			ulong num = 0uL;
+			IntPtr zero2 = IntPtr.Zero;
+			int lpBytesReturned = 0;
+
+			if (string.IsNullOrEmpty(physicalDrivePath) || string.IsNullOrWhiteSpace(physicalDrivePath))
+			{
+				return result;
+			}
+
+			zero = USBCommandBasic.CreateHandle(physicalDrivePath);
+			if (zero == (IntPtr)(-1))
+			{
+				result = Marshal.GetLastWin32Error();
+				return result;
+			}
+
+			// One unmanaged block serves as both input and output buffer of each DeviceIoControl,
+			// so both calls share this allocation.
+			zero2 = Marshal.AllocHGlobal(Marshal.SizeOf(sCSI_PASS_THROUGH_WITH_BUFFERS));
+
+				sCSI_PASS_THROUGH_WITH_BUFFERS.SenseBuf = new byte[24];
+				sCSI_PASS_THROUGH_WITH_BUFFERS.DataBuf = new byte[4096];
+
+				//Check JMS Handshake
+				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Length = (ushort)Marshal.SizeOf(sCSI_PASS_THROUGH_WITH_BUFFERS.Spt);
+				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.PathId = 0;
+				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.TargetId = 0;
+				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Lun = 0;
+				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.SenseInfoLength = 24;
+				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.DataIn = 0;
+				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.DataTransferLength = 512;
+				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.TimeOutValue = 2;
+				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.DataBufferOffset = Marshal.OffsetOf(typeof(SCSI_PASS_THROUGH_WITH_BUFFERS24), "DataBuf");
+				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.SenseInfoOffset = (uint)(int)Marshal.OffsetOf(typeof(SCSI_PASS_THROUGH_WITH_BUFFERS24), "SenseBuf");
+				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.CdbLength = 12;
+				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb = new byte[16];
+				// Cdb[1] carries 4 in its top three bits; the second call also sets the low bits
+				// to 2, which is the only difference between the two CDBs.
+				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[0] = 161;
+				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[1] = 4 << 5;
+				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[2] = 0;
+				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[3] = 0;
+				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[4] = 2;
+				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[5] = 0;
+				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[6] = 0;
+				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[7] = 0;
+				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[8] = 0;
+				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[9] = 0;
+				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[10] = 0;
+				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[11] = 0;
+				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.DataIn = 0;
+				sCSI_PASS_THROUGH_WITH_BUFFERS.DataBuf[0] = Convert.ToByte('N');
+				sCSI_PASS_THROUGH_WITH_BUFFERS.DataBuf[1] = Convert.ToByte('V');
+				sCSI_PASS_THROUGH_WITH_BUFFERS.DataBuf[2] = Convert.ToByte('M');
+				sCSI_PASS_THROUGH_WITH_BUFFERS.DataBuf[3] = Convert.ToByte('E');
+				// Byte 8 of the header selects the NVMe opcode: 6 here for identify, 2 in the
+				// SMART path.
+				sCSI_PASS_THROUGH_WITH_BUFFERS.DataBuf[8] = 6;
+				sCSI_PASS_THROUGH_WITH_BUFFERS.DataBuf[48] = 1;
+				Marshal.StructureToPtr(sCSI_PASS_THROUGH_WITH_BUFFERS, zero2, fDeleteOld: true);
+				// The length passed covers the structure up to DataBuf plus 512 data bytes, not
+				// the full 4096-byte buffer; for example, a DataBuf offset of 80 gives 592.
+				ulong num2 = (ulong)(long)Marshal.OffsetOf(typeof(SCSI_PASS_THROUGH_WITH_BUFFERS24), "DataBuf") + sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.DataTransferLength;
+				num = num2;
+				// DataIn = 0 makes this a write to the device, so the header in DataBuf is sent
+				// and nothing is read back.
+				if (!IOAPISetWrapper.DeviceIoControl(zero, 315396u, zero2, (int)num, zero2, (int)num, out lpBytesReturned, IntPtr.Zero))
+				{
+					result = Marshal.GetLastWin32Error();
+					Marshal.FreeHGlobal(zero2);
+					USBCommandBasic.CloseHandle(zero);
+					return result;
+				}
+
+				//Start Identify
+				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Length = (ushort)Marshal.SizeOf(sCSI_PASS_THROUGH_WITH_BUFFERS.Spt);
+				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.PathId = 0;
+				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.TargetId = 0;
+				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Lun = 0;
+				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.SenseInfoLength = 24;
+				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.DataTransferLength = 512;
+				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.TimeOutValue = 2;
+				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.DataBufferOffset = Marshal.OffsetOf(typeof(SCSI_PASS_THROUGH_WITH_BUFFERS24), "DataBuf");
+				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.SenseInfoOffset = (uint)(int)Marshal.OffsetOf(typeof(SCSI_PASS_THROUGH_WITH_BUFFERS24), "SenseBuf");
+				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.CdbLength = 12;
+				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[0] = 161;
+				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[1] = 4 << 5 | 2;
+				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[2] = 0;
+				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[3] = 0;
+				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[4] = 2;
+				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[5] = 0;
+				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[6] = 0;
+				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[7] = 0;
+				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[8] = 0;
+				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[9] = 0;
+				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[10] = 0;
+				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[11] = 0;
+				// DataIn = 1 turns this call into a read; the reply overwrites DataBuf in the
+				// unmanaged block.
+				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.DataIn = 1;
+				num2 = (ulong)(long)Marshal.OffsetOf(typeof(SCSI_PASS_THROUGH_WITH_BUFFERS24), "DataBuf") + sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.DataTransferLength;
+				num = num2;
+				// The structure is marshalled again after the fields change, since the unmanaged
+				// copy still holds the handshake request.
+				Marshal.StructureToPtr(sCSI_PASS_THROUGH_WITH_BUFFERS, zero2, fDeleteOld: true);
+				if (!IOAPISetWrapper.DeviceIoControl(zero, 315396u, zero2, (int)num, zero2, (int)num, out lpBytesReturned, IntPtr.Zero))
+				{
+					result = Marshal.GetLastWin32Error();
+					Marshal.FreeHGlobal(zero2);
+					USBCommandBasic.CloseHandle(zero);
+					return result;
+				}
+
+				// The reply has to be copied back before the buffer is freed; the next line
+				// releases that memory.
+				sCSI_PASS_THROUGH_WITH_BUFFERS = (SCSI_PASS_THROUGH_WITH_BUFFERS24)Marshal.PtrToStructure(zero2, typeof(SCSI_PASS_THROUGH_WITH_BUFFERS24));
+				Marshal.FreeHGlobal(zero2);
+				USBCommandBasic.CloseHandle(zero);
+
+			// Only the first 512 bytes of DataBuf were transferred, so identify fields beyond that
+			// offset come from the zeroed remainder of the managed array.
+			pCurrentIdentifyController = CommonStructConverter.Byte_To_Struct<ADMIN_IDENTIFY_CONTROLLER>(ref sCSI_PASS_THROUGH_WITH_BUFFERS.DataBuf);
+			result = 0;
+
+			return result;
+		}
+
+		/// <summary>
+		/// Same two-step exchange as the identify path, but asks for a log page instead. Return
+		/// codes follow the same rules.
+		/// </summary>
+		private static int ReadSmartAttributeNVMe(string physicalDrivePath, ref STANDARD_SMART pCurrentSmartAttribute)
+		{
+			int result = 87;
+
+			IntPtr zero = IntPtr.Zero;
+			SCSI_PASS_THROUGH_WITH_BUFFERS24 sCSI_PASS_THROUGH_WITH_BUFFERS = default;
+			ulong num = 0uL;
+			IntPtr zero2 = IntPtr.Zero;
+			int lpBytesReturned = 0;
+
+			if (string.IsNullOrEmpty(physicalDrivePath) || string.IsNullOrWhiteSpace(physicalDrivePath))
+			{
+				return result;
+			}
+
+			zero = USBCommandBasic.CreateHandle(physicalDrivePath);
+			if (zero == (IntPtr)(-1))
+			{
+				result = Marshal.GetLastWin32Error();
+				return result;
+			}
+
+
+			zero2 = Marshal.AllocHGlobal(Marshal.SizeOf(sCSI_PASS_THROUGH_WITH_BUFFERS));
+
+			// The sense buffer here is 32 bytes, while SenseInfoLength still says 24, so the
+			// device writes no more than 24 sense bytes.
+			sCSI_PASS_THROUGH_WITH_BUFFERS.SenseBuf = new byte[32];
+			sCSI_PASS_THROUGH_WITH_BUFFERS.DataBuf = new byte[4096];
+
+			//Check JMS Handshake
+			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Length = (ushort)Marshal.SizeOf(sCSI_PASS_THROUGH_WITH_BUFFERS.Spt);
+			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.PathId = 0;
+			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.TargetId = 0;
+			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Lun = 0;
+			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.SenseInfoLength = 24;
+			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.DataIn = 0;
+			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.DataTransferLength = 512;
+			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.TimeOutValue = 2;
+			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.DataBufferOffset = Marshal.OffsetOf(typeof(SCSI_PASS_THROUGH_WITH_BUFFERS24), "DataBuf");
+			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.SenseInfoOffset = (uint)(int)Marshal.OffsetOf(typeof(SCSI_PASS_THROUGH_WITH_BUFFERS24), "SenseBuf");
+			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.CdbLength = 12;
+			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb = new byte[16];
+			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[0] = 161;
+			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[1] = 4 << 5;
+			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[2] = 0;
+			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[3] = 0;
+			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[4] = 2;
+			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[5] = 0;
+			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[6] = 0;
+			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[7] = 0;
+			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[8] = 0;
+			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[9] = 0;
+			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[10] = 0;
+			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[11] = 0;
+			sCSI_PASS_THROUGH_WITH_BUFFERS.DataBuf[0] = Convert.ToByte('N');
+			sCSI_PASS_THROUGH_WITH_BUFFERS.DataBuf[1] = Convert.ToByte('V');
+			sCSI_PASS_THROUGH_WITH_BUFFERS.DataBuf[2] = Convert.ToByte('M');
+			sCSI_PASS_THROUGH_WITH_BUFFERS.DataBuf[3] = Convert.ToByte('E');
+			// Opcode 2 with 86 in byte 10 and 127 in byte 50 forms the log-page request; bytes
+			// 12–15 set to 255 fill a 32-bit field with all ones.
+			sCSI_PASS_THROUGH_WITH_BUFFERS.DataBuf[8] = 2;
+			sCSI_PASS_THROUGH_WITH_BUFFERS.DataBuf[10] = 86;
+			sCSI_PASS_THROUGH_WITH_BUFFERS.DataBuf[12] = 255;
+			sCSI_PASS_THROUGH_WITH_BUFFERS.DataBuf[13] = 255;
+			sCSI_PASS_THROUGH_WITH_BUFFERS.DataBuf[14] = 255;
+			sCSI_PASS_THROUGH_WITH_BUFFERS.DataBuf[15] = 255;
+			sCSI_PASS_THROUGH_WITH_BUFFERS.DataBuf[33] = 64;
+			sCSI_PASS_THROUGH_WITH_BUFFERS.DataBuf[34] = 122;
+			sCSI_PASS_THROUGH_WITH_BUFFERS.DataBuf[48] = 2;
+			sCSI_PASS_THROUGH_WITH_BUFFERS.DataBuf[50] = 127;
+			Marshal.StructureToPtr(sCSI_PASS_THROUGH_WITH_BUFFERS, zero2, fDeleteOld: true);
+			// This offset comes from SCSI_PASS_THROUGH_WITH_BUFFERS, while the others come from
+			// the 24 variant; the transfer length is right only if DataBuf sits at the same offset
+			// in both.
+			ulong num2 = (ulong)(long)Marshal.OffsetOf(typeof(SCSI_PASS_THROUGH_WITH_BUFFERS), "DataBuf") + sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.DataTransferLength;
+			num = num2;
+			if (!IOAPISetWrapper.DeviceIoControl(zero, 315396u, zero2, (int)num, zero2, (int)num, out lpBytesReturned, IntPtr.Zero))
+			{
+				result = Marshal.GetLastWin32Error();
+				Marshal.FreeHGlobal(zero2);
+				USBCommandBasic.CloseHandle(zero);
+				return result;
+			}
+
+
+			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Length = (ushort)Marshal.SizeOf(sCSI_PASS_THROUGH_WITH_BUFFERS.Spt);
+			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.PathId = 0;
+			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.TargetId = 0;
+			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Lun = 0;
+			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.SenseInfoLength = 24;
+			// Unlike the identify path, DataIn is set to 1 early; the CDB is reused from the
+			// handshake, and only Cdb[1] changes.
+			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.DataIn = 1;
+			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.DataTransferLength = 512;
+			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.TimeOutValue = 2;
+			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.DataBufferOffset = Marshal.OffsetOf(typeof(SCSI_PASS_THROUGH_WITH_BUFFERS24), "DataBuf");
+			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.SenseInfoOffset = (uint)(int)Marshal.OffsetOf(typeof(SCSI_PASS_THROUGH_WITH_BUFFERS24), "SenseBuf");
+			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.CdbLength = 12;
+			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[0] = 161;
+			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[1] = 4 << 5 | 2;
+			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[2] = 0;
+			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[3] = 0;
+			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[4] = 2;
+			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[5] = 0;
+			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[6] = 0;
+			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[7] = 0;
+			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[8] = 0;
+			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[9] = 0;
+			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[10] = 0;
+			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[11] = 0;
+			num2 = (ulong)(long)Marshal.OffsetOf(typeof(SCSI_PASS_THROUGH_WITH_BUFFERS24), "DataBuf") + sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.DataTransferLength;
+			num = num2;
+			Marshal.StructureToPtr(sCSI_PASS_THROUGH_WITH_BUFFERS, zero2, fDeleteOld: true);
+			if (!IOAPISetWrapper.DeviceIoControl(zero, 315396u, zero2, (int)num, zero2, (int)num, out lpBytesReturned, IntPtr.Zero))
+			{
+				result = Marshal.GetLastWin32Error();
+				Marshal.FreeHGlobal(zero2);
+				USBCommandBasic.CloseHandle(zero);
+				return result;
+			}
+
+			sCSI_PASS_THROUGH_WITH_BUFFERS = (SCSI_PASS_THROUGH_WITH_BUFFERS24)Marshal.PtrToStructure(zero2, typeof(SCSI_PASS_THROUGH_WITH_BUFFERS24));
+			Marshal.FreeHGlobal(zero2);
+			USBCommandBasic.CloseHandle(zero);
+
+			// The 512 bytes that were read are mapped straight onto STANDARD_SMART with no further
+			// check of the contents.
+			pCurrentSmartAttribute = CommonStructConverter.Byte_To_Struct<STANDARD_SMART>(ref sCSI_PASS_THROUGH_WITH_BUFFERS.DataBuf);
+
+			result = 0;
+			return result;
+		}
+	}
+}

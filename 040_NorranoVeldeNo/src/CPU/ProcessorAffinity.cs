@@ -1,0 +1,172 @@
+using System;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Runtime.InteropServices;
+
+using Norrano.NativeAPI;
+
+
+namespace Norrano.VeldeNo.CPU
+{
+    /// <summary>
+    /// Captures the process and system affinity masks at construction so they can be restored
+    /// later, including from the finalizer.
+    /// </summary>
+    internal class ProcessorAffinity
+    {
+        private uint m_orgProcessAffinityMask = 0;
+        private uint m_orgSystemAffinityMask = 0;
+
+        public ProcessorAffinity()
+        {
+            try          
+            {
+                RetrieveProcessAffinityMask(out m_orgProcessAffinityMask, out m_orgSystemAffinityMask);
+            }
+            catch (Exception)
+            {
+                throw;
+            }
+        }
+
+        /// <summary>
+        /// The finalizer restores the mask, and an exception thrown here propagates out of the
+        /// finalizer thread.
+        /// </summary>
+        ~ProcessorAffinity()
+        {
+            RestoreProcessAffinityMask();
+        }
+
+        public void SetProcessToOneOfProcessors(int processorIndex)
+        {
+            uint processAffinityMask = 0x01; //Assign default value.
+
+            // Zero and negative indexes both select processor 0. The shift uses only the low five
+            // bits of an int, so index 31 sets the sign bit and index 32 wraps back to processor
+            // 0.
+            if (processorIndex > 0)
+            {processAffinityMask = (uint)(1 << processorIndex);}
+
+            try
+            {
+                UpdateProcessAffinityMask(processAffinityMask);
+            }
+            catch (Exception)
+            {
+                throw;
+            }
+        }
+
+        public void SetProcessAffinityMask(uint processAffinityMask)
+        {
+            try
+            {
+                UpdateProcessAffinityMask(processAffinityMask);
+            }
+            catch (Exception)
+            {
+                throw;
+            }
+        }
+
+        public void GetProcessAffinityMask(out uint pProcessAffinityMask, out uint pSystemAffinityMask)
+        {
+            pProcessAffinityMask = pSystemAffinityMask = 0;
+
+            try
+            {
+                RetrieveProcessAffinityMask(out pProcessAffinityMask, out pSystemAffinityMask);
+            }
+            catch (Exception)
+            {
+                throw;
+            }
+        }
+
+        public void RestoreProcessAffinityMask()
+        {
+            try
+            {
+                UpdateProcessAffinityMask(OriginalProcessAffinityMask);
+            }
+            catch (Exception)
+            {
+                throw;
+            }
+        }
+
+        public uint OriginalProcessAffinityMask
+        {
+            get
+            {
+                return m_orgProcessAffinityMask;
+            }
+        }
+
+        public uint OriginalSystemAffinityMask
+        {
+            get
+            {
+                return m_orgSystemAffinityMask;
+            }
+        }
+
+        private void RetrieveProcessAffinityMask(out uint pProcessAffinityMask, out uint pSystemAffinityMask)
+        {
+            pProcessAffinityMask = pSystemAffinityMask = 0;
+
+            UIntPtr pProcessAffinity = new UIntPtr(1),
+                    pSystemAffinity  = new UIntPtr(1);
+
+            IntPtr hProcess = Process.GetCurrentProcess().Handle;
+
+            try
+            {
+                // get affinity settings
+                if (NativeKernel32Api.GetProcessAffinityMask(hProcess, out pProcessAffinity, out pSystemAffinity) == false)
+                {
+                    // Console output is the only logging; the error code is read again for the
+                    // exception.
+                    int lastError = Marshal.GetLastWin32Error();
+                    System.Console.WriteLine("The last Win32 Error was: " + lastError);
+                    throw new Win32Exception(Marshal.GetLastWin32Error(), "Error");
+                }
+
+                // return values.
+                pProcessAffinityMask = pProcessAffinity.ToUInt32();
+                pSystemAffinityMask = pSystemAffinity.ToUInt32();
+            }
+            catch (Exception)
+            {
+                throw;
+            }
+        }
+
+        private void UpdateProcessAffinityMask(uint processAffinityMask)
+        {
+            // An all-zero mask is rejected before the native call.
+            if (processAffinityMask == 0)
+            {
+                throw new ArgumentException();
+            }
+
+            IntPtr hProcess = Process.GetCurrentProcess().Handle;
+            UIntPtr pAffinity = new UIntPtr(processAffinityMask);
+            
+            try
+            {
+                if (NativeKernel32Api.SetProcessAffinityMask(hProcess, pAffinity) == false)
+                {
+                    int lastError = Marshal.GetLastWin32Error();
+                    System.Console.WriteLine("The last Win32 Error was: " + lastError);
+                    throw new Win32Exception(Marshal.GetLastWin32Error(), "Error");
+                }
+            }
+            catch (Exception)
+            {
+                throw;
+            }           
+        }
+    }
+}

@@ -1,0 +1,23 @@
+using Norrano.ComputerSystemHardware.Processor;
+using Norrano.VeldeNo.EasyFunctions;
+using Norrano.VeldeNo.EasyFunctions.Model;
+using Norrano.VeldeNo.ParameterSettings.DataModel;
+using Norrano.VeldeNo.ParameterSettings.ViewModel;
+
+
+namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
+{
+    /// <summary>
+    /// Adds nothing to the HaswellE preset, so any change to that base class also changes the
+    /// BroadwellE preset.
+    /// </summary>
+    internal class QuickBoostIntelBroadwellE : QuickBoostIntelHaswellE
+    {
+        /// <summary>
+        /// Passes null for the advanced controller.
+        /// </summary>
+        public QuickBoostIntelBroadwellE() : this(null) { }
+
+        public QuickBoostIntelBroadwellE(OverclockAdvancedControl oOverclockAdvancedManager) : base(oOverclockAdvancedManager) { }
+    }
+}

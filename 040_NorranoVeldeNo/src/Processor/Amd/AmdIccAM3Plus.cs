@@ -1,0 +1,185 @@
+using System;
+using Norrano.VeldeNo.Common;
+using Norrano.VeldeNo.EasyFunctions;
+using Norrano.NativeFunctions;
+using Norrano.ComputerSystemHardware.BusProtocol;
+
+namespace Norrano.VeldeNo.Processor.Amd
+{
+    /// <summary>
+    /// Variant where only the external generator is handled. With an internal generator, both get
+    /// and set return without doing anything.
+    /// </summary>
+    class AmdIccAM3Plus : AmdIcc
+    {
+        protected uint[] RS4770_DIV = { 2, 3, 5, 9, 4, 6, 10, 18 };
+        
+        public AmdIccAM3Plus()
+            : this(null)
+        {
+
+        }
+
+        public AmdIccAM3Plus(EasySetupTable oEasySetupTableManager)
+        {
+        }
+
+        #region Override Methods
+
+        public override void GetBaseClock(out float pClockValue, out IXTELIO_ICC_BASE_CLOCK_RANGES pClockRange)
+        {
+            uint uiBaseClock = 0;
+
+            pClockValue = 0.0f;
+            pClockRange.FrequencyDefault = 0.0f;
+            pClockRange.FrequencyMax = 0.0f;
+            pClockRange.FrequencyMin = 0.0f;
+            pClockRange.Precision = 2;
+            pClockRange.StepSize = 0.0f;
+
+            if (InernalClockGen)
+            {
+                return;
+            }
+            try
+            {
+                RetrieveBaseClock4ExternalClockGen(out uiBaseClock);
+                pClockValue = uiBaseClock;
+            }
+            catch
+            {
+                throw;
+            }
+        }
+
+        public override void SetBaseClock(float clockValue, out bool bRebootSystem)
+        {
+            bRebootSystem = false;
+
+            if (InernalClockGen)
+            {
+                return;
+            }
+
+            try
+            {
+                //Update Clock Generator
+                UpdateBaseClock4ExternalClockGen(System.Convert.ToUInt32(clockValue));
+
+            }
+            catch
+            {
+                // Failures here are swallowed, and bRebootSystem stays false because this path
+                // never needs a reboot.
+                bRebootSystem = false;
+            }
+        }
+
+        public override bool IsCauseSystemInstability(float clockValue)
+        {
+            return false;
+        }
+
+        public override bool IsRequireIncreaseDdrVoltage(float clockValue)
+        {
+            return false;
+        }
+
+        #endregion
+
+        #region Implementation Methods
+
+        protected override void RetrieveBaseClock4ExternalClockGen(out uint pBclkFrequency)
+        {
+            byte bySmbAddr;
+            byte byValue;
+            byte byHigherValue;
+            byte byLowerValue;
+            Int32 iWordValue;
+            Byte byNDiv;
+            Byte byMValue;
+            UInt32 uiValue;
+            bool bSpreadSpectrum = false;
+            SMBusCommand oSMBusMgr = new SMBusCommand(SMBusIoPort);
+
+            pBclkFrequency = 0;
+            try
+            {
+
+
+                byValue = oSMBusMgr.ReadByte(0xD2, 0x8C); //11010010b
+                // When bit 7 of register 0x8C is clear, 200 is reported without reading the
+                // dividers.
+                if ((byValue & 0x80) == 0x80)
+                {
+                    bSpreadSpectrum = true;
+                }
+
+                if (bSpreadSpectrum == false)
+                {
+                    uiValue = 200;
+                }
+                else
+                {
+                    byValue = oSMBusMgr.ReadByte(0xD2, 0x94); //10010100b
+                    byValue &= 0x3F; //REF_FB_MASK
+                    bySmbAddr = System.Convert.ToByte(RS4850_DIV[byValue]);
+
+                    byHigherValue = oSMBusMgr.ReadByte(0xD2, 0x90);
+                    byLowerValue = oSMBusMgr.ReadByte(0xD2, 0x91);
+
+                    // Register 0x90 is the high byte and 0x91 is the low byte. This is the reverse
+                    // of the write, which sends the low byte to 0x90.
+                    iWordValue = (Int32)((Int32)byHigherValue << 8 | (Int32)byLowerValue);
+
+                    uiValue = System.Convert.ToUInt32(iWordValue);
+                    byNDiv = System.Convert.ToByte(byHigherValue & 0x3F);
+                    byNDiv = (Byte)(byNDiv * 100000);
+                    byMValue = System.Convert.ToByte((iWordValue & 0x3F) >> 5 | (byHigherValue & 0x80));
+                    uiValue = System.Convert.ToUInt32(byMValue * 5000000 / byNDiv / bySmbAddr);
+                }
+
+                //Update Base Clock
+                pBclkFrequency = uiValue;
+            }
+            catch
+            {
+                throw;
+            }
+        }
+
+        /// <summary>
+        /// Writing always sets bit 7 of register 0x8C first, so later reads take the computed
+        /// branch instead of the fixed 200.
+        /// </summary>
+        protected override void UpdateBaseClock4ExternalClockGen(uint nBclkFrequency)
+        {
+            byte bySmbAddr;
+            byte byValue;
+            byte byMValue;
+            Byte byNDiv;
+            UInt16 uiValue;
+            SMBusCommand oSMBusMgr = new SMBusCommand(SMBusIoPort);
+
+            byValue = oSMBusMgr.ReadByte(0xD2, 0x8C); //11010010b
+            byValue |= 0x80;
+            oSMBusMgr.WriteByte(0xD2, 0x8C, byValue);
+
+            byValue = oSMBusMgr.ReadByte(0xD2, 0x94); //10010100b
+            byValue &= 0x3F; //REF_FB_MASK
+            bySmbAddr = System.Convert.ToByte(RS4850_DIV[byValue]);
+
+            // N is fixed at 50, so only M varies with the requested frequency.
+            byNDiv = 50; //100MHz / 2MHz
+            byMValue = (byte)(nBclkFrequency * bySmbAddr * byNDiv * 100000 / 5000000);
+
+            // M goes in bits 15:5 and N in bits 4:0. N = 50 is wider than five bits and overlaps
+            // bit 5.
+            uiValue = System.Convert.ToUInt16(byMValue << 5 | byNDiv);
+
+            oSMBusMgr.WriteWord(0xD2, 0x90, uiValue);
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,460 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using Norrano.VeldeNo.Common;
+using Norrano.VeldeNo.EasyFunctions;
+using Norrano.VeldeNo.Processor.Intel.Mailbox;
+using Norrano.Win32.YCC;
+
+namespace Norrano.VeldeNo.Processor.Intel.Ratio
+{
+	internal class IntelCpuRatioSkylake : IntelCpuRatio
+	{
+		public IntelCpuRatioSkylake() : base(null)
+		{
+		}
+
+		public IntelCpuRatioSkylake(EasySetupTableManagement oEasySetupTableManager) : base(oEasySetupTableManager)
+		{
+			m_overclockingMailboxManager = new OverclockingMailbox();
+		}
+
+		public override void SetRatio(ref List<SaveTunningConfigData> pSaveTunningConfigDatas, out bool bRebootSystem)
+		{
+			bRebootSystem = false;
+			UpdateTurboRatioLimitMsr(ref pSaveTunningConfigDatas);
+		}
+
+		public override void SetRatio(uint ratioValue, int threadcount, out bool bRebootSystem)
+		{
+			bRebootSystem = false;
+			UpdateTurboRatioLimitMsr(ratioValue, threadcount);
+			// The live ratio path always reports that a reboot is needed, even though the
+			// registers are written immediately.
+			bRebootSystem = true;
+		}
+
+		public override void GetRatio(ref uint pRatioValue, ref CpuRatioRange pRatioRange)
+		{
+			List<TuningConfigData> list = null;
+			list = new List<TuningConfigData>();
+			RetrieveTurboRatioLimit(ref list);
+			RetrieveTurboRatioLimitMsr(ref pRatioValue, ref pRatioRange);
+			if (list.Count == 0)
+			{
+				return;
+			}
+			if (list[0].ValueRanges.Count == 0)
+			{
+				return;
+			}
+			// The maximum from the per-core list overrides the one worked out from the flex ratio
+			// bits, but only when that list is non-empty.
+			pRatioRange.RatioMax = list[0].ValueRanges[0].MaximumValue;
+		}
+
+		public override void GetUncoreRatio(ref List<TuningConfigData> pTunningConfigDatas)
+		{
+			RetrieveUncorRatio(ref pTunningConfigDatas);
+		}
+
+		public override void SetUncoreRatio(ref List<SaveTunningConfigData> pSaveTunningConfigDatas)
+		{
+			uint uncoreRatio = 0U;
+			bool flag = false;
+			try
+			{
+				foreach (SaveTunningConfigData saveTunningConfigData in pSaveTunningConfigDatas)
+				{
+					// If several entries match, the last one wins.
+					if (saveTunningConfigData.ApplicationId == 16384 && saveTunningConfigData.Type == TuningConfigDataType.CPU_UNCORE_RATIO)
+					{
+						flag = true;
+						uncoreRatio = saveTunningConfigData.CurrentValue;
+					}
+				}
+				if (flag)
+				{
+					UpdateUncorRatio(ref uncoreRatio);
+				}
+			}
+			catch
+			{
+				throw;
+			}
+		}
+
+		protected override void UpdateTurboRatioLimitMsr(ref List<SaveTunningConfigData> pSaveTunningConfigDatas)
+		{
+			ulong num = 0UL;
+			int index = 0;
+			ulong num2 = 0UL;
+			ulong num3 = 0UL;
+			ulong num4 = 0UL;
+			if (pSaveTunningConfigDatas.Count == 0)
+			{
+				return;
+			}
+			if (m_overclockingMailboxManager == null)
+			{
+				return;
+			}
+			try
+			{
+				if (!m_overclockingMailboxManager.Lock(false))
+				{
+					return;
+				}
+				// The last entry decides between restoring the default (below 8) and applying the
+				// first entry's ratio to the performance control register.
+				index = pSaveTunningConfigDatas.Count - 1;
+				ulong currentValue = pSaveTunningConfigDatas[index].CurrentValue;
+				num2 = pSaveTunningConfigDatas[0].CurrentValue;
+				NativeYccMethodWrapper.ReadMSR(MSR_IA32_PERF_CTL, out num);
+				// This mask clears bits 8 to 15, the ratio field of the performance control value,
+				// before a new ratio is put in.
+				num &= 18446744073709486335UL;
+				if (currentValue < 8UL)
+				{
+					// Writing 0xFF into the ratio field asks for the highest available ratio.
+					num |= 65280UL;
+				}
+				else
+				{
+					num |= num2 << 8;
+				}
+				for (int i = 0; i < this.ThreadCount; i++)
+				{
+					// The affinity is moved to each logical processor in turn so that every thread
+					// gets the write. 1 << i is a 32-bit int shift, so it only reaches the first
+					// 31 threads.
+					Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+					NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref num);
+				}
+				NativeYccMethodWrapper.ReadMSR(MSR_TURBO_RATIO_LIMIT, out num3);
+				// Only 8 byte lanes fit into the 64-bit register, so at most 8 cores are written.
+				for (int j = 0; j < this.CoreCount; j++)
+				{
+					if (j == 8)
+					{
+						break;
+					}
+					// The entries are indexed by core, so the list needs at least min(CoreCount,
+					// 8) items or the indexer throws.
+					num3 &= 18446744073709551360UL << j * 8;
+					num4 |= (ulong)(pSaveTunningConfigDatas[j].CurrentValue & 255U) << 8 * j;
+				}
+				num3 |= num4;
+				NativeYccMethodWrapper.WriteMSR(MSR_TURBO_RATIO_LIMIT, ref num3);
+				num3 = 0UL;
+				// The first mailbox command reads the current value, and its reply is then changed
+				// and written back with the second command.
+				num3 |= 9223372105574252544UL;
+				m_overclockingMailboxManager.Write(num3);
+				num3 = 0UL;
+				m_overclockingMailboxManager.Read(out num3);
+				// Only the low byte of the reply is replaced with the first entry's ratio; the
+				// upper bits from the read are kept.
+				num3 &= 18446744073709551360UL;
+				num3 |= num2;
+				num3 |= 9223372109869219840UL;
+				m_overclockingMailboxManager.Write(num3);
+			}
+			catch
+			{
+				throw;
+			}
+			finally
+			{
+				m_overclockingMailboxManager.Unlock();
+			}
+		}
+
+		protected override void RetrieveTurboRatioLimitMsr(ref uint pRatioValue, ref CpuRatioRange pRatioRange)
+		{
+			ulong num = 0UL;
+			uint num2 = 0U;
+			pRatioValue = 0U;
+			pRatioRange.RatioMax = 0U;
+			pRatioRange.RatioMin = 0U;
+			pRatioRange.Step = 0U;
+			try
+			{
+				NativeYccMethodWrapper.ReadMSR(MSR_TURBO_RATIO_LIMIT, out num);
+				num2 = (uint)(num & 255UL);
+				pRatioValue = num2;
+				pRatioRange.RatioMin = 8U;
+				pRatioRange.RatioMax = 83U;
+				pRatioRange.Step = 1U;
+				NativeYccMethodWrapper.ReadMSR(206U, out num);
+				// Bits 40 to 47 of register 206 give the minimum ratio, which replaces the 8 set
+				// above.
+				pRatioRange.RatioMin = (uint)((num & 16492674416640UL) >> 40);
+				NativeYccMethodWrapper.ReadMSR(MSR_FLEX_RATIO, out num);
+				int num3 = 0;
+				// The field is masked at bits 16 to 19 but shifted by 17, so the result is one of
+				// 0 to 7; 7 means the maximum is fixed at 83, 0 means the maximum is locked to the
+				// first-lane ratio, and any other value adds FlexRatio.
+				num3 = (int)((num & 983040UL) >> 17);
+				if (num3 == 7)
+				{
+					pRatioRange.RatioMax = 83U;
+				}
+				else if (num3 == 0)
+				{
+					pRatioRange.RatioMax = num2;
+				}
+				else
+				{
+					pRatioRange.RatioMax = num2 + this.FlexRatio;
+				}
+			}
+			catch
+			{
+				throw;
+			}
+		}
+
+		protected override void RetrieveTurboRatioLimitMsr(ref List<TuningConfigData> pTunningConfigDatas)
+		{
+			ulong num = 0UL;
+			int num2 = 0;
+			int num3 = 0;
+			try
+			{
+				NativeYccMethodWrapper.ReadMSR(MSR_TURBO_RATIO_LIMIT, out num);
+				for (int i = 0; i < this.CoreCount; i++)
+				{
+					if (i == 8)
+					{
+						break;
+					}
+					num2 = 0;
+					num3 = 0;
+					if (i > 0)
+					{
+						num3 = 8 * i;
+						num2 = (int)(num >> num3 & 255UL);
+					}
+					else
+					{
+						num2 = (int)(num & 255UL);
+					}
+					if (num2 == 0)
+					{
+						break;
+					}
+					TuningConfigData tuningConfigData = new TuningConfigData();
+					tuningConfigData.ValueRanges.Add(new TuningValueRange
+					{
+						BaseValue = 8U,
+						Increment = 1U,
+						MaximumValue = 83U,
+						Precision = 1U
+					});
+					// Entries for cores 7 and 8 are given ids 19 and 20 instead of 9 and 10, so
+					// they do not clash with ids used elsewhere.
+					if (i < 6)
+					{
+						tuningConfigData.ApplicationId = i + 3;
+					}
+					else
+					{
+						tuningConfigData.ApplicationId = i + 13;
+					}
+					tuningConfigData.Type = TuningConfigDataType.CPU_RATIO;
+					tuningConfigData.Title = string.Format("{0} Active Core", i + 1);
+					tuningConfigData.DefaultValue = Convert.ToUInt32(num2);
+					tuningConfigData.CurrentValue = Convert.ToUInt32(num2);
+					tuningConfigData.ActiveValue = Convert.ToUInt32(num2);
+					tuningConfigData.IsEditable = true;
+					pTunningConfigDatas.Add(tuningConfigData);
+				}
+			}
+			catch
+			{
+				throw;
+			}
+		}
+
+		protected override void EnableSavingMode(int iMode, int threadcount)
+		{
+			ulong num = 0UL;
+			ulong num2 = 0UL;
+			try
+			{
+				NativeYccMethodWrapper.ReadMSR(MSR_IA32_PERF_CTL, out num);
+				num &= 18446744073709486335UL;
+				if (iMode > 0)
+				{
+					// 3072 is 12 << 8, so saving mode requests ratio 12; leaving it puts back the
+					// first turbo lane's ratio.
+					num |= 3072UL;
+				}
+				else
+				{
+					NativeYccMethodWrapper.ReadMSR(MSR_TURBO_RATIO_LIMIT, out num2);
+					num2 &= 255UL;
+					num |= num2 << 8;
+				}
+				for (int i = 0; i < this.ThreadCount; i++)
+				{
+					Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+					NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref num);
+				}
+			}
+			catch
+			{
+				throw;
+			}
+		}
+
+		protected void RetrieveUncorRatio(ref List<TuningConfigData> pTunningConfigDatas)
+		{
+			ulong num = 0UL;
+			uint currentValue = 0U;
+			TuningConfigData tuningConfigData = new TuningConfigData();
+			TuningValueRange item = new TuningValueRange();
+			tuningConfigData.Type = TuningConfigDataType.CPU_UNCORE_RATIO;
+			tuningConfigData.IsUsingFormula = true;
+			tuningConfigData.IsEditable = true;
+			tuningConfigData.Unit = "";
+			NativeYccMethodWrapper.ReadMSR(MSR_RING_RATIO_LIMIT, out num);
+			// The current value comes from bits 0 to 6, while the default comes from bits 8 to 15
+			// of register 206.
+			currentValue = (uint)(num & 127UL);
+			item.BaseValue = 8U;
+			item.MaximumValue = 80U;
+			item.Precision = 1U;
+			item.Increment = 1U;
+			tuningConfigData.ValueRanges.Add(item);
+			tuningConfigData.ApplicationId = 16384;
+			tuningConfigData.Title = string.Format("Uncore", Array.Empty<object>());
+			tuningConfigData.Hint = string.Format("{0} displayed for this element in the user interface", tuningConfigData.Title);
+			tuningConfigData.IsAutoOption = false;
+			NativeYccMethodWrapper.ReadMSR(206U, out num);
+			tuningConfigData.DefaultValue = Convert.ToUInt32((num & 65280UL) >> 8);
+			tuningConfigData.CurrentValue = currentValue;
+			tuningConfigData.ActiveValue = currentValue;
+			pTunningConfigDatas.Add(tuningConfigData);
+		}
+
+		protected void UpdateUncorRatio(ref uint UncoreRatio)
+		{
+			ulong num = 0UL;
+			NativeYccMethodWrapper.ReadMSR(MSR_RING_RATIO_LIMIT, out num);
+			// This mask clears bits 0 to 6 and 8 to 14, and the same ratio is written into both
+			// fields, so the minimum and maximum ring ratio are made equal.
+			num &= 18446744073709518976UL;
+			num = (num | (ulong)UncoreRatio << 8 | (ulong)UncoreRatio);
+			NativeYccMethodWrapper.WriteMSR(MSR_RING_RATIO_LIMIT, ref num);
+		}
+
+		protected override void UpdateTurboRatioLimitMsr(uint ratioValue, int threadcount)
+		{
+			ulong num = 0UL;
+			ulong num2 = 0UL;
+			ulong num3 = 0UL;
+			ulong num4 = 0UL;
+			ulong num5 = 0UL;
+			if (m_overclockingMailboxManager == null)
+			{
+				return;
+			}
+			try
+			{
+				if (!m_overclockingMailboxManager.Lock(false))
+				{
+					return;
+				}
+				NativeYccMethodWrapper.ReadMSR(206U, out num4);
+				num3 = (num4 & 65280UL) >> 8;
+				NativeYccMethodWrapper.ReadMSR(MSR_IA32_PERF_CTL, out num5);
+				num5 &= 18446744073709486335UL;
+				// A ratio below 8 falls back to the default ratio read from bits 8 to 15 of
+				// register 206.
+				if (ratioValue < 8U)
+				{
+					ratioValue = (uint)num3;
+				}
+				// The shift is done in 32 bits before widening, so a ratioValue of 2^24 or more
+				// loses its high bits.
+				num5 |= (ulong)(ratioValue << 8);
+				for (int i = 0; i < this.ThreadCount; i++)
+				{
+					Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+					NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref num5);
+				}
+				NativeYccMethodWrapper.ReadMSR(MSR_TURBO_RATIO_LIMIT, out num);
+				for (int j = 0; j < this.CoreCount; j++)
+				{
+					if (j == 8)
+					{
+						break;
+					}
+					num &= 18446744073709551360UL << j * 8;
+					num2 |= (ulong)(ratioValue & 255U) << 8 * j;
+				}
+				num |= num2;
+				NativeYccMethodWrapper.WriteMSR(MSR_TURBO_RATIO_LIMIT, ref num);
+				num = 0UL;
+				num |= 9223372105574252544UL;
+				m_overclockingMailboxManager.Write(num);
+				num = 0UL;
+				m_overclockingMailboxManager.Read(out num);
+				num &= 18446744073709551360UL;
+				num |= ratioValue;
+				num |= 9223372109869219840UL;
+				m_overclockingMailboxManager.Write(num);
+			}
+			catch
+			{
+				throw;
+			}
+			finally
+			{
+				m_overclockingMailboxManager.Unlock();
+			}
+		}
+
+		private void RetrieveTurboRatioLimit(ref List<TuningConfigData> pTunningConfigDatas)
+		{
+			List<TuningConfigData> list = null;
+			if (pTunningConfigDatas == null)
+			{
+				return;
+			}
+			RetrieveTurboRatioLimitMsr(ref pTunningConfigDatas);
+			if (m_easySetupMgr == null)
+			{
+				// The manager is loaded lazily because the constructor that takes no arguments
+				// passes null to the base class.
+				m_easySetupMgr = EasySetupTableManagement.Instance;
+			}
+			list = new List<TuningConfigData>();
+			m_easySetupMgr.GetData(EasySetupControlTypes.BCLK_RATIO, ref list);
+			UpdateDefaultValue(ref list, ref pTunningConfigDatas);
+		}
+
+		private void SwtichEIST_Status(bool bEnable)
+		{
+			ulong num = 0UL;
+			NativeYccMethodWrapper.ReadMSR(MSR_IA32_MISC_ENABLES, out num);
+			if (bEnable)
+			{
+				// Bit 16 of the misc-enables register is set or cleared, and the same value is
+				// then written to every thread.
+				num |= 65536UL;
+			}
+			else
+			{
+				num &= 18446744073709486079UL;
+			}
+			for (int i = 0; i < this.ThreadCount; i++)
+			{
+				Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+				NativeYccMethodWrapper.WriteMSR(MSR_IA32_MISC_ENABLES, ref num);
+			}
+		}
+	}
+}

@@ -1,0 +1,9 @@
+namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel
+{
+    internal class SmartFanRegulator
+    {
+        public SmartFanRegulator()
+        {
+        }
+    }
+}

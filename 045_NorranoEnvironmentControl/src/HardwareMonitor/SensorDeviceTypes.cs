@@ -1,0 +1,29 @@
+using System;
+
+
+namespace Norrano.EnvironmentControl.HardwareMonitor
+{
+    /// <summary>
+    /// <para>Sensor Device Types.</para>
+    /// </summary>
+    [
+        Flags()
+    ]
+    internal enum SensorDeviceTypes
+    {
+        /// <summary>
+        /// Members are intended to combine as flags. Combining them relies on each member using
+        /// bits that no other member uses.
+        /// </summary>
+        None = 0,
+        Voltage = 0x00000001,
+        Frequency = 0x00000002,
+        Temperature = 0x00000004,
+        Fan = 0x00000008,
+        Control = 0x0000000A,
+        Power = 0x00000020,
+        Current = 0x00000040,
+        Flow = 0x00000080,
+        Sound = 0x00000100,
+    }
+}

@@ -1,0 +1,17 @@
+using System;
+
+namespace Norrano.EnvironmentControl.Common
+{
+    /// <summary>
+    /// Flags enum, so values can be combined. For example, Motherboard | FanHub is 0x05.
+    /// </summary>
+    [Flags]
+    public enum ProductDeviceTypes
+    {
+        None = 0x00,                // Unknown.
+        Motherboard = 0x01,     // Motherboard.
+        GraphicsCards = 0x02,       // GPU.
+        FanHub = 0x04,       // Fan hub.
+        Memory = 0x08         // Supported by certain motherboards.
+    }
+}

@@ -1,0 +1,34 @@
+namespace Norrano.EnvironmentControl.LowPinCount.ITE.Data.Fan
+{
+    /// <summary>
+    /// The numeric values follow the hardware mode bit.
+    /// </summary>
+    public enum FanControlOutputModeSelection
+    {
+        /// <summary>
+        /// On/Off Mode. (Full Speed)
+        /// </summary>
+        OnOffMode = 0,
+        SmartGuardianMode = 1
+    }
+
+    public enum FanControlPWMModeOperationSelection
+    {
+        Software = 0,
+        Automatic = 1
+    }
+
+    public enum FanExtraVectorZoneTypes
+    {
+        Unknown = 0,
+        A = 1,
+        B = 2,
+        C = 3,
+        D = 4,
+        E = 5,
+        F = 6,
+        G = 7,
+        H = 8,
+        I = 9
+    }
+}

@@ -1,0 +1,41 @@
+using Norrano.ComputerSystemHardware.PCI.ISABridge;
+
+namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.PowerManagement.MMIO
+{
+    public class ITH2RamVoltageInputMMIO : ITH2RamVoltageInput
+    {
+        public ITH2RamVoltageInputMMIO(ChipModels chip, ushort baseAddress, uint h2ramAddressBits, byte version) : base(
+            chip, baseAddress, h2ramAddressBits, version)
+        {
+        }
+
+        /// <summary>
+        /// Turns address decoding of the H2RAM window on or off through the ISA bridge. If the
+        /// bridge cannot switch it, the method returns false and ReadValue fails before mounting.
+        /// </summary>
+        protected override bool EnableShareMemory(bool bEnable, out bool pPreviousEnableStatus)
+        {
+            var result = false;
+            var targetH2RamRegister = new IT879xH2RAMBaseAddressRegisterValue(H2RAMBaseAddressSet.RegisterValue.Value);
+            var switchMgmt_H2RAM = ISABridgeSwitchManagement.CreateInstance(LPCDeviceTypes.RAMBASE_ADD_H,
+                targetH2RamRegister.BaseAddress);
+            var NewStates = DecodeAddressActionTypes.MIN;
+            var formerStates = DecodeAddressActionTypes.MIN;
+
+            pPreviousEnableStatus = false;
+
+            if (!switchMgmt_H2RAM.IsSupported)
+            {
+                return result;
+            }
+
+            switchMgmt_H2RAM.GetCurrentState(out formerStates);
+            pPreviousEnableStatus = formerStates == DecodeAddressActionTypes.Enable;
+
+            NewStates = bEnable ? DecodeAddressActionTypes.Enable : DecodeAddressActionTypes.Disable;
+            result = switchMgmt_H2RAM.Activate(NewStates);
+
+            return result;
+        }
+    }
+}

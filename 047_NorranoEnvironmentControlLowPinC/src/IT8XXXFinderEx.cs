@@ -1,0 +1,837 @@
+using System;
+using Norrano.ComputerSystemHardware.PCI;
+using Norrano.ComputerSystemHardware.PCI.ISABridge.Intel;
+using Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel;
+using Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO;
+using Norrano.EnvironmentControl.LowPinCount.ITE.IT8XXXModel;
+using Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel;
+using Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM;
+using Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Coordinate;
+using Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.MultiCurves;
+using Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.MultiCurves.MMIO;
+using Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Lighting;
+using Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.PMBus;
+using Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.PowerManagement;
+using Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.PowerManagement.MMIO;
+using Norrano.Processor;
+
+namespace Norrano.EnvironmentControl.LowPinCount.ITE
+{
+    /// <summary>
+    /// Extends the port-based finder with MMIO detection. Every override first checks whether the
+    /// main controller exposes EC hardware-monitor MMIO and otherwise defers to the base class
+    /// unchanged.
+    /// </summary>
+    public class IT8XXXFinderEx : IT8XXXFinder
+    {
+        public IT8XXXFinderEx()
+        {
+        }
+
+        public override bool Find(
+          bool bMainController,
+          out IT8XXXBase pEnvironmentController)
+        {
+            bool flag = false;
+            pEnvironmentController = null;
+            // MMIO detection is used only for the main controller, and only when the main
+            // controller reports EC hardware-monitor MMIO. A secondary request or a non-MMIO board
+            // falls back to the port-based base implementation.
+            if (bMainController && this.IsMainControllerECHWMMMIOEnable())
+            {
+                // Serialises detection so that concurrent callers do not interleave
+                // configuration-register accesses.
+                lock (this.m_findLock)
+                    flag = this.FindMainEnvironmentController(out pEnvironmentController);
+            }
+            else
+                flag = base.Find(bMainController, out pEnvironmentController);
+            return flag;
+        }
+
+        public override bool Find(out ITH2RamSmartFan pEnvironmentController)
+        {
+            bool flag = false;
+            pEnvironmentController = null;
+            // In MMIO mode the single-curve smart fan is never offered; callers get false and a
+            // null controller.
+            if (this.IsMainControllerECHWMMMIOEnable())
+                flag = false;
+            else
+                flag = base.Find(out pEnvironmentController);
+            return flag;
+        }
+
+        public override bool Find(
+          out ITH2RamSmartFanMultiCurve pEnvironmentController,
+          out int majorVersion,
+          out int minorVersion)
+        {
+            bool flag = false;
+            ITH2RamSmartFanMultiCurve environmentController1 = (ITH2RamSmartFanMultiCurve)null;
+            ITH2RamSmartFanMultiCurveV0002 environmentController2 = (ITH2RamSmartFanMultiCurveV0002)null;
+            ITH2RamSmartFanMultiCurveV0004 environmentController3 = (ITH2RamSmartFanMultiCurveV0004)null;
+            pEnvironmentController = (ITH2RamSmartFanMultiCurve)null;
+            majorVersion = 0;
+            minorVersion = 0;
+            // In MMIO mode the multi-curve object is chosen by smart fan version. Only major 0
+            // with minor 1, 3 or 4 is handled; any other pair, including 0.0 when the version read
+            // fails, returns false with both version outputs still set.
+            if (this.IsMainControllerECHWMMMIOEnable())
+            {
+                // GetSmartFanVersion takes m_findLock itself and releases it before returning. The
+                // typed Find calls below take it again, so this method must not hold the lock
+                // around them.
+                this.GetSmartFanVersion(out majorVersion, out minorVersion);
+                if (majorVersion == 0)
+                {
+                    switch (minorVersion)
+                    {
+                        case 1:
+                            flag = this.Find(out environmentController1);
+                            if (!flag)
+                                break;
+                            pEnvironmentController = (ITH2RamSmartFanMultiCurve)environmentController1;
+                            break;
+                        case 3:
+                            flag = this.Find(out environmentController2);
+                            if (!flag)
+                                break;
+                            pEnvironmentController = (ITH2RamSmartFanMultiCurve)environmentController2;
+                            break;
+                        case 4:
+                            flag = this.Find(out environmentController3);
+                            if (!flag)
+                                break;
+                            pEnvironmentController = (ITH2RamSmartFanMultiCurve)environmentController3;
+                            break;
+                    }
+                }
+            }
+            else
+                flag = base.Find(out pEnvironmentController, out majorVersion, out minorVersion);
+            return flag;
+        }
+
+        public override bool Find(out ITH2RamSmartFanMultiCurve pEnvironmentController)
+        {
+            bool flag = false;
+            SpecialAddressPort addressPort = (SpecialAddressPort)null;
+            pEnvironmentController = (ITH2RamSmartFanMultiCurve)null;
+            if (this.IsMainControllerECHWMMMIOEnable())
+            {
+                lock (this.m_findLock)
+                {
+                    // Index 1 of the special address ports is the secondary controller. If none is
+                    // registered the method returns false while still inside the lock, which is
+                    // released on return.
+                    IT8XXXFinderEx.RetrieveSpecialAddressPort(1, out addressPort);
+                    if (addressPort == null)
+                        return flag;
+                    // Any exception while building the controller is swallowed and the output
+                    // reset to null, so callers only ever see false.
+                    try
+                    {
+                        this.FindIT8790H2RAM(addressPort, out pEnvironmentController);
+                        flag = pEnvironmentController != null;
+                    }
+                    catch
+                    {
+                        pEnvironmentController = (ITH2RamSmartFanMultiCurve)null;
+                    }
+                }
+            }
+            else
+                flag = base.Find(out pEnvironmentController);
+            return flag;
+        }
+
+        public override bool Find(out ITH2RamSmartFanMultiCurveV0002 pEnvironmentController)
+        {
+            bool flag = false;
+            SpecialAddressPort addressPort = (SpecialAddressPort)null;
+            pEnvironmentController = (ITH2RamSmartFanMultiCurveV0002)null;
+            if (this.IsMainControllerECHWMMMIOEnable())
+            {
+                lock (this.m_findLock)
+                {
+                    IT8XXXFinderEx.RetrieveSpecialAddressPort(1, out addressPort);
+                    if (addressPort == null)
+                        return flag;
+                    try
+                    {
+                        this.FindIT8790H2RAM(addressPort, out pEnvironmentController);
+                        flag = pEnvironmentController != null;
+                    }
+                    catch
+                    {
+                        pEnvironmentController = (ITH2RamSmartFanMultiCurveV0002)null;
+                    }
+                }
+            }
+            else
+                flag = base.Find(out pEnvironmentController);
+            return flag;
+        }
+
+        public override bool Find(out ITH2RamSmartFanMultiCurveV0004 pEnvironmentController)
+        {
+            bool flag = false;
+            SpecialAddressPort addressPort = (SpecialAddressPort)null;
+            pEnvironmentController = (ITH2RamSmartFanMultiCurveV0004)null;
+            if (this.IsMainControllerECHWMMMIOEnable())
+            {
+                lock (this.m_findLock)
+                {
+                    IT8XXXFinderEx.RetrieveSpecialAddressPort(1, out addressPort);
+                    if (addressPort == null)
+                        return flag;
+                    try
+                    {
+                        this.FindIT8790H2RAM(addressPort, out pEnvironmentController);
+                        flag = pEnvironmentController != null;
+                    }
+                    catch
+                    {
+                        pEnvironmentController = (ITH2RamSmartFanMultiCurveV0004)null;
+                    }
+                }
+            }
+            else
+                flag = base.Find(out pEnvironmentController);
+            return flag;
+        }
+
+        public override bool Find(out ITH2RamHighAmperageFanHeader pITH2RamHighAmpFanHeaderManager)
+        {
+            bool flag = false;
+            SpecialAddressPort addressPort = (SpecialAddressPort)null;
+            pITH2RamHighAmpFanHeaderManager = (ITH2RamHighAmperageFanHeader)null;
+            if (this.IsMainControllerECHWMMMIOEnable())
+            {
+                lock (this.m_findLock)
+                {
+                    IT8XXXFinderEx.RetrieveSpecialAddressPort(1, out addressPort);
+                    if (addressPort == null)
+                        return flag;
+                    // No try/catch here, unlike the multi-curve lookups. The private
+                    // FindIT8790H2RAM already catches errors, so a failure still ends as a null
+                    // manager and false.
+                    this.FindIT8790H2RAM(addressPort, out pITH2RamHighAmpFanHeaderManager);
+                    flag = pITH2RamHighAmpFanHeaderManager != null;
+                }
+            }
+            else
+                flag = base.Find(out pITH2RamHighAmpFanHeaderManager);
+            return flag;
+        }
+
+        public override bool Find(out ITH2RamUSBDACUP pITH2RamUSBDACManager)
+        {
+            bool flag = false;
+            SpecialAddressPort addressPort = (SpecialAddressPort)null;
+            pITH2RamUSBDACManager = (ITH2RamUSBDACUP)null;
+            if (this.IsMainControllerECHWMMMIOEnable())
+            {
+                lock (this.m_findLock)
+                {
+                    IT8XXXFinderEx.RetrieveSpecialAddressPort(1, out addressPort);
+                    if (addressPort == null)
+                        return flag;
+                    this.FindIT8790H2RAM(addressPort, out pITH2RamUSBDACManager);
+                    flag = pITH2RamUSBDACManager != null;
+                }
+            }
+            else
+                flag = base.Find(out pITH2RamUSBDACManager);
+            return flag;
+        }
+
+        public override bool Find(
+          out ITH2RamSmartFanMultiCurveFanStop pITH2RamSmartFanMultiCurveFanStopManager)
+        {
+            bool flag = false;
+            SpecialAddressPort addressPort = (SpecialAddressPort)null;
+            pITH2RamSmartFanMultiCurveFanStopManager = (ITH2RamSmartFanMultiCurveFanStop)null;
+            if (this.IsMainControllerECHWMMMIOEnable())
+            {
+                lock (this.m_findLock)
+                {
+                    IT8XXXFinderEx.RetrieveSpecialAddressPort(1, out addressPort);
+                    if (addressPort == null)
+                        return flag;
+                    this.FindIT8790H2RAM(addressPort, out pITH2RamSmartFanMultiCurveFanStopManager);
+                    flag = pITH2RamSmartFanMultiCurveFanStopManager != null;
+                }
+            }
+            else
+                flag = base.Find(out pITH2RamSmartFanMultiCurveFanStopManager);
+            return flag;
+        }
+
+        public override void GetFirmwareVersion(out int majorVersion, out int minorVersion)
+        {
+            ITH2RamSmartFan environmentController1 = (ITH2RamSmartFan)null;
+            ITH2RamSmartFanMultiCurve environmentController2 = (ITH2RamSmartFanMultiCurve)null;
+            ITH2RamBinFirmwareVersionMMIO firmwareVersionMmio = (ITH2RamBinFirmwareVersionMMIO)null;
+            majorVersion = 0;
+            minorVersion = 0;
+            if (this.IsMainControllerECHWMMMIOEnable())
+            {
+                // In MMIO mode the multi-curve controller is preferred for the firmware version,
+                // read through a separate MMIO firmware-version object at its H2RAM base.
+                // Otherwise the version falls back to the single-curve controller.
+                this.Find(out environmentController2);
+                if (environmentController2 != null && environmentController2.IsSupported)
+                {
+                    firmwareVersionMmio = new ITH2RamBinFirmwareVersionMMIO(environmentController2.ChipModel, environmentController2.H2RAMBaseAddressSet.RegisterValue.Value, environmentController2.Version);
+                    majorVersion = firmwareVersionMmio.FirmwareVersion.Main;
+                    minorVersion = firmwareVersionMmio.FirmwareVersion.Sub;
+                }
+                else
+                {
+                    // In MMIO mode the single-curve Find always yields null, so this branch leaves
+                    // both versions at 0.
+                    this.Find(out environmentController1);
+                    if (environmentController1 != null && environmentController1.IsSupported)
+                    {
+                        majorVersion = (int)environmentController1.FirmwareMainVersion;
+                        minorVersion = (int)environmentController1.FirmwareSubVersion;
+                    }
+                }
+            }
+            else
+                base.GetFirmwareVersion(out majorVersion, out minorVersion);
+        }
+
+        public override void GetSmartFanVersion(out int majorVersion, out int minorVersion)
+        {
+            ITH2RamSmartFanMultiCurveBase pITH2RamSmartFanMultiCurveVersion = (ITH2RamSmartFanMultiCurveBase)null;
+            SpecialAddressPort addressPort = (SpecialAddressPort)null;
+            majorVersion = 0;
+            minorVersion = 0;
+            if (this.IsMainControllerECHWMMMIOEnable())
+            {
+                lock (this.m_findLock)
+                {
+                    IT8XXXFinderEx.RetrieveSpecialAddressPort(1, out addressPort);
+                    // A missing secondary port or a failed lookup leaves both versions at 0, which
+                    // callers treat as an unsupported version.
+                    if (addressPort == null)
+                        return;
+                    this.FindIT8790H2RAM(addressPort, out pITH2RamSmartFanMultiCurveVersion);
+                    if (pITH2RamSmartFanMultiCurveVersion == null)
+                        return;
+                    majorVersion = (int)pITH2RamSmartFanMultiCurveVersion.MainVersion;
+                    minorVersion = (int)pITH2RamSmartFanMultiCurveVersion.SubVersion;
+                }
+            }
+            else
+                base.GetSmartFanVersion(out majorVersion, out minorVersion);
+        }
+
+        public override bool Find(out ITH2RamColorControl pColorController)
+        {
+            bool flag = false;
+            pColorController = (ITH2RamColorControl)null;
+            // With fewer than two special address ports there is no secondary entry at index 1, so
+            // the lookup stops here. In MMIO mode colour control always returns false.
+            if (this.m_specialAddressPorts == null || this.m_specialAddressPorts.Count < 2)
+                return flag;
+            if (this.IsMainControllerECHWMMMIOEnable())
+                flag = false;
+            else
+                flag = base.Find(out pColorController);
+            return flag;
+        }
+
+        public override bool Find(out ITH2RamPMBus pPMBusManager)
+        {
+            bool flag = false;
+            SpecialAddressPort addressPort = (SpecialAddressPort)null;
+            pPMBusManager = (ITH2RamPMBus)null;
+            // Index 1 is read below, so at least two special address ports are needed. A null or
+            // short list returns false before the MMIO check.
+            if (this.m_specialAddressPorts == null || this.m_specialAddressPorts.Count < 2)
+                return flag;
+            if (this.IsMainControllerECHWMMMIOEnable())
+            {
+                lock (this.m_findLock)
+                {
+                    IT8XXXFinderEx.RetrieveSpecialAddressPort(1, out addressPort);
+                    if (addressPort == null)
+                        return flag;
+                    this.FindIT8790H2RAM(addressPort, out pPMBusManager);
+                    flag = pPMBusManager != null;
+                }
+            }
+            else
+                flag = base.Find(out pPMBusManager);
+            return flag;
+        }
+
+        public override bool Find(out ITH2RamVoltageInput pVoltageInputReader)
+        {
+            bool flag = false;
+            SpecialAddressPort addressPort = (SpecialAddressPort)null;
+            pVoltageInputReader = (ITH2RamVoltageInput)null;
+            // Same two-port requirement as the PMBus lookup, since the secondary port at index 1
+            // is used.
+            if (this.m_specialAddressPorts == null || this.m_specialAddressPorts.Count < 2)
+                return flag;
+            if (this.IsMainControllerECHWMMMIOEnable())
+            {
+                lock (this.m_findLock)
+                {
+                    IT8XXXFinderEx.RetrieveSpecialAddressPort(1, out addressPort);
+                    if (addressPort == null)
+                        return flag;
+                    this.FindIT8790H2RAM(addressPort, out pVoltageInputReader);
+                    flag = pVoltageInputReader != null;
+                }
+            }
+            else
+                flag = base.Find(out pVoltageInputReader);
+            return flag;
+        }
+
+        /// <summary>
+        /// Index 0 of the special address ports is the main controller. The caller already holds
+        /// m_findLock.
+        /// </summary>
+        private bool FindMainEnvironmentController(out IT8XXXBase pEnvironmentController)
+        {
+            bool environmentController = false;
+            SpecialAddressPort addressPort = (SpecialAddressPort)null;
+            pEnvironmentController = (IT8XXXBase)null;
+            IT8XXXFinderEx.RetrieveSpecialAddressPort(0, out addressPort);
+            if (addressPort == null)
+                return environmentController;
+            environmentController = this.FindMainEnvironmentController(addressPort, out pEnvironmentController);
+            return environmentController;
+        }
+
+        private bool FindMainEnvironmentController(
+          SpecialAddressPort targetAddressPort,
+          out IT8XXXBase pEnvironmentController)
+        {
+            bool environmentController1 = false;
+            ChipModels index = ChipModels.Unknown;
+            pEnvironmentController = (IT8XXXBase)null;
+            // The main controller is only looked for behind address port 46. Any other port
+            // returns false without touching the hardware.
+            if ((int)targetAddressPort.AddressPort != 46)
+                return environmentController1;
+            try
+            {
+                IT8XXXConfiguration pConfiguration;
+                environmentController1 = this.RetrieveConfigurationRegistrer4MainEnvironmentController(targetAddressPort, out pConfiguration);
+                if (!environmentController1 || pConfiguration == null)
+                    return environmentController1;
+                index = IT8XXXDecodeRange.MajorConfiguration(pConfiguration.Global.ChipNumber);
+                // A zero chip number or one of all bits set passes on even when the decode gives
+                // no model, so an absent or floating chip still reaches the switch below, where no
+                // case matches, and the method returns false. Only a nonzero, non-all-ones number
+                // that decodes to no model returns early, still carrying the true result of the
+                // configuration read.
+                if ((ushort)index == (ushort)0 && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
+                    return environmentController1;
+                switch (index)
+                {
+                    case ChipModels.IT8728F:
+                        pEnvironmentController = (IT8XXXBase)new IT8728(index, pConfiguration.EnvironmentControler.BaseAddress, pConfiguration.Global.Version);
+                        break;
+                    case ChipModels.IT8620E:
+                    case ChipModels.IT8628E:
+                        pEnvironmentController = (IT8XXXBase)new IT8620(index, pConfiguration.EnvironmentControler.BaseAddress, pConfiguration.Global.Version);
+                        break;
+                    case ChipModels.IT8686E:
+                        pEnvironmentController = (IT8XXXBase)new IT8686(index, pConfiguration.EnvironmentControler.BaseAddress, pConfiguration.Global.Version);
+                        break;
+                    case ChipModels.IT8688E:
+                        // Global version 2 of this chip goes to the IT8689 eSPI controller before
+                        // the bus type is read, so the ISA bridge is never queried for it.
+                        if (pConfiguration.Global.Version == (byte)2)
+                        {
+                            pEnvironmentController = (IT8XXXBase)new IT8689ECMMIOeSPI(index, pConfiguration.Global.Version, pConfiguration.Global.ECMMIO);
+                            break;
+                        }
+                        // The bus type only picks between the eSPI and non-eSPI MMIO controllers.
+                        // Any value other than eSPI, including None on AMD or unknown processors,
+                        // gets the non-eSPI one.
+                        BusInterfaceTypes busInterface4ISaBridgeDevice = this.RetrieveBusInterface4ISABridgeDevice();
+                        if (busInterface4ISaBridgeDevice == BusInterfaceTypes.eSPI)
+                        {
+                            pEnvironmentController = (IT8XXXBase)new IT8688ECMMIOeSPI(index, pConfiguration.Global.Version, pConfiguration.Global.ECMMIO);
+                            break;
+                        }
+                        pEnvironmentController = (IT8XXXBase)new IT8688ECMMIO(index, pConfiguration.Global.Version, pConfiguration.Global.ECMMIO);
+                        break;
+                    case ChipModels.IT8689E:
+                    case ChipModels.IT8696E:
+                    case ChipModels.IT8698E:
+                        pEnvironmentController = (IT8XXXBase)new IT8689ECMMIOeSPI(index, pConfiguration.Global.Version, pConfiguration.Global.ECMMIO);
+                        break;
+                }
+                // Models outside the switch leave the controller null, so the result is false even
+                // though the configuration read succeeded.
+                environmentController1 = pEnvironmentController != null;
+            }
+            catch (Exception)
+            {
+                environmentController1 = false;
+            }
+            return environmentController1;
+        }
+
+        /// <summary>
+        /// Each FindIT8790H2RAM overload repeats the same steps: check the ports, read the
+        /// secondary configuration, decode the chip number with the alternate table, then build the
+        /// typed MMIO object. Failures return false with a null output.
+        /// </summary>
+        private bool FindIT8790H2RAM(
+          SpecialAddressPort targetAddressPort,
+          out ITH2RamSmartFanMultiCurve pEnvironmentController)
+        {
+            bool h2ram = false;
+            ChipModels index = ChipModels.Unknown;
+            pEnvironmentController = (ITH2RamSmartFanMultiCurve)null;
+            // Secondary-controller lookups require address port 78 and data port 79. Either
+            // mismatch returns false before any configuration read.
+            if ((int)targetAddressPort.AddressPort != 78)
+                return h2ram;
+            if ((int)targetAddressPort.DataPort != 79)
+                return h2ram;
+            try
+            {
+                IT8XXXConfiguration pConfiguration;
+                h2ram = this.RetrieveConfigurationRegistrer4SecondaryEnvironmentController(targetAddressPort, out pConfiguration);
+                if (!h2ram || pConfiguration == null)
+                    return h2ram;
+                index = IT8XXXDecodeRange.AlternateConfiguration(pConfiguration.Global.ChipNumber);
+                // A zero or all-ones chip number is let through even when the decode gives no
+                // model, so an object is still built here with the unknown model and the method
+                // reports true. Only a real but unknown chip number stops it.
+                if ((ushort)index == (ushort)0 && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
+                    return h2ram;
+                // The built object is wired to both the environment-controller base and the SMFI
+                // H2RAM base taken from the same configuration read.
+                pEnvironmentController = (ITH2RamSmartFanMultiCurve)new ITH2RamSmartFanMultiCurveMMIO(index, pConfiguration.EnvironmentControler.BaseAddress, pConfiguration.SMFI.H2RamBaseAddress, pConfiguration.Global.Version);
+                h2ram = true;
+            }
+            catch
+            {
+                h2ram = false;
+            }
+            return h2ram;
+        }
+
+        private bool FindIT8790H2RAM(
+          SpecialAddressPort targetAddressPort,
+          out ITH2RamSmartFanMultiCurveV0002 pEnvironmentController)
+        {
+            bool h2ram = false;
+            ChipModels index = ChipModels.Unknown;
+            pEnvironmentController = (ITH2RamSmartFanMultiCurveV0002)null;
+            if ((int)targetAddressPort.AddressPort != 78)
+                return h2ram;
+            if ((int)targetAddressPort.DataPort != 79)
+                return h2ram;
+            try
+            {
+                IT8XXXConfiguration pConfiguration;
+                h2ram = this.RetrieveConfigurationRegistrer4SecondaryEnvironmentController(targetAddressPort, out pConfiguration);
+                if (!h2ram || pConfiguration == null)
+                    return h2ram;
+                index = IT8XXXDecodeRange.AlternateConfiguration(pConfiguration.Global.ChipNumber);
+                if ((ushort)index == (ushort)0 && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
+                    return h2ram;
+                pEnvironmentController = (ITH2RamSmartFanMultiCurveV0002)new ITH2RamSmartFanMultiCurveMMIOV0002(index, pConfiguration.EnvironmentControler.BaseAddress, pConfiguration.SMFI.H2RamBaseAddress, pConfiguration.Global.Version);
+                h2ram = true;
+            }
+            catch
+            {
+                h2ram = false;
+            }
+            return h2ram;
+        }
+
+        private bool FindIT8790H2RAM(
+          SpecialAddressPort targetAddressPort,
+          out ITH2RamSmartFanMultiCurveV0004 pEnvironmentController)
+        {
+            bool h2ram = false;
+            ChipModels index = ChipModels.Unknown;
+            pEnvironmentController = (ITH2RamSmartFanMultiCurveV0004)null;
+            if ((int)targetAddressPort.AddressPort != 78)
+                return h2ram;
+            if ((int)targetAddressPort.DataPort != 79)
+                return h2ram;
+            try
+            {
+                IT8XXXConfiguration pConfiguration;
+                h2ram = this.RetrieveConfigurationRegistrer4SecondaryEnvironmentController(targetAddressPort, out pConfiguration);
+                if (!h2ram || pConfiguration == null)
+                    return h2ram;
+                index = IT8XXXDecodeRange.AlternateConfiguration(pConfiguration.Global.ChipNumber);
+                if ((ushort)index == (ushort)0 && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
+                    return h2ram;
+                pEnvironmentController = (ITH2RamSmartFanMultiCurveV0004)new ITH2RamSmartFanMultiCurveMMIOV0004(index, pConfiguration.EnvironmentControler.BaseAddress, pConfiguration.SMFI.H2RamBaseAddress, pConfiguration.Global.Version);
+                h2ram = true;
+            }
+            catch
+            {
+                h2ram = false;
+            }
+            return h2ram;
+        }
+
+        private bool FindIT8790H2RAM(
+          SpecialAddressPort targetAddressPort,
+          out ITH2RamColorControl pColorController)
+        {
+            bool h2ram = false;
+            ChipModels index = ChipModels.Unknown;
+            pColorController = (ITH2RamColorControl)null;
+            // Unlike the fan lookups, only the address port is checked here; the data port is not
+            // compared.
+            if ((int)targetAddressPort.AddressPort != 78)
+                return h2ram;
+            try
+            {
+                IT8XXXConfiguration pConfiguration;
+                h2ram = this.RetrieveConfigurationRegistrer4SecondaryEnvironmentController(targetAddressPort, out pConfiguration);
+                if (!h2ram || pConfiguration == null)
+                    return h2ram;
+                index = IT8XXXDecodeRange.AlternateConfiguration(pConfiguration.Global.ChipNumber);
+                if ((ushort)index == (ushort)0 && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
+                    return h2ram;
+                pColorController = new ITH2RamColorControl(index, pConfiguration.SMFI.H2RamBaseAddress, pConfiguration.Global.Version);
+                h2ram = true;
+            }
+            catch
+            {
+                h2ram = false;
+            }
+            return h2ram;
+        }
+
+        private bool FindIT8790H2RAM(SpecialAddressPort targetAddressPort, out ITH2RamPMBus pPMBusManager)
+        {
+            bool h2ram = false;
+            ChipModels index = ChipModels.Unknown;
+            pPMBusManager = (ITH2RamPMBus)null;
+            if ((int)targetAddressPort.AddressPort != 78)
+                return h2ram;
+            try
+            {
+                IT8XXXConfiguration pConfiguration;
+                h2ram = this.RetrieveConfigurationRegistrer4SecondaryEnvironmentController(targetAddressPort, out pConfiguration);
+                if (!h2ram || pConfiguration == null)
+                    return h2ram;
+                index = IT8XXXDecodeRange.AlternateConfiguration(pConfiguration.Global.ChipNumber);
+                if ((ushort)index == (ushort)0 && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
+                    return h2ram;
+                // Only IT8795E gets its own PMBus class, and IT8791E and IT8790F share the MMIO
+                // one. Other models leave the manager null and return false.
+                switch (index)
+                {
+                    case ChipModels.IT8795E:
+                        pPMBusManager = (ITH2RamPMBus)new ITH2RamPMBus8795(index, pConfiguration.SMFI.H2RamBaseAddress, pConfiguration.Global.Version);
+                        break;
+                    case ChipModels.IT8791E:
+                    case ChipModels.IT8790F:
+                        pPMBusManager = (ITH2RamPMBus)new ITH2RamPMBusMMIO(index, pConfiguration.SMFI.H2RamBaseAddress, pConfiguration.Global.Version);
+                        break;
+                }
+                // Success follows whether a model matched, not the configuration read alone.
+                h2ram = pPMBusManager != null;
+            }
+            catch
+            {
+                h2ram = false;
+            }
+            return h2ram;
+        }
+
+        private bool FindIT8790H2RAM(
+          SpecialAddressPort targetAddressPort,
+          out ITH2RamHighAmperageFanHeader pITH2RamHighAmpFanHeaderManager)
+        {
+            bool h2ram = false;
+            ChipModels index = ChipModels.Unknown;
+            pITH2RamHighAmpFanHeaderManager = (ITH2RamHighAmperageFanHeader)null;
+            if ((int)targetAddressPort.AddressPort != 78)
+                return h2ram;
+            if ((int)targetAddressPort.DataPort != 79)
+                return h2ram;
+            try
+            {
+                IT8XXXConfiguration pConfiguration;
+                h2ram = this.RetrieveConfigurationRegistrer4SecondaryEnvironmentController(targetAddressPort, out pConfiguration);
+                if (!h2ram || pConfiguration == null)
+                    return h2ram;
+                index = IT8XXXDecodeRange.AlternateConfiguration(pConfiguration.Global.ChipNumber);
+                if ((ushort)index == (ushort)0 && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
+                    return h2ram;
+                pITH2RamHighAmpFanHeaderManager = (ITH2RamHighAmperageFanHeader)new ITH2RamHighAmperageFanHeaderMMIO(index, pConfiguration.EnvironmentControler.BaseAddress, pConfiguration.SMFI.H2RamBaseAddress, pConfiguration.Global.Version);
+                h2ram = true;
+            }
+            catch
+            {
+                h2ram = false;
+            }
+            return h2ram;
+        }
+
+        private bool FindIT8790H2RAM(
+          SpecialAddressPort targetAddressPort,
+          out ITH2RamUSBDACUP pITH2RamUSBDACManager)
+        {
+            bool h2ram = false;
+            ChipModels index = ChipModels.Unknown;
+            pITH2RamUSBDACManager = (ITH2RamUSBDACUP)null;
+            if ((int)targetAddressPort.AddressPort != 78)
+                return h2ram;
+            if ((int)targetAddressPort.DataPort != 79)
+                return h2ram;
+            try
+            {
+                IT8XXXConfiguration pConfiguration;
+                h2ram = this.RetrieveConfigurationRegistrer4SecondaryEnvironmentController(targetAddressPort, out pConfiguration);
+                if (!h2ram || pConfiguration == null)
+                    return h2ram;
+                index = IT8XXXDecodeRange.AlternateConfiguration(pConfiguration.Global.ChipNumber);
+                if ((ushort)index == (ushort)0 && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
+                    return h2ram;
+                pITH2RamUSBDACManager = (ITH2RamUSBDACUP)new ITH2RamUSBDACUPMMIO(index, pConfiguration.EnvironmentControler.BaseAddress, pConfiguration.SMFI.H2RamBaseAddress, pConfiguration.Global.Version);
+                h2ram = true;
+            }
+            catch
+            {
+                h2ram = false;
+            }
+            return h2ram;
+        }
+
+        private bool FindIT8790H2RAM(
+          SpecialAddressPort targetAddressPort,
+          out ITH2RamSmartFanMultiCurveFanStop pITH2RamSmartFanMultiCurveFanStopManager)
+        {
+            bool h2ram = false;
+            ChipModels index = ChipModels.Unknown;
+            pITH2RamSmartFanMultiCurveFanStopManager = (ITH2RamSmartFanMultiCurveFanStop)null;
+            if ((int)targetAddressPort.AddressPort != 78)
+                return h2ram;
+            if ((int)targetAddressPort.DataPort != 79)
+                return h2ram;
+            try
+            {
+                IT8XXXConfiguration pConfiguration;
+                h2ram = this.RetrieveConfigurationRegistrer4SecondaryEnvironmentController(targetAddressPort, out pConfiguration);
+                if (!h2ram || pConfiguration == null)
+                    return h2ram;
+                index = IT8XXXDecodeRange.AlternateConfiguration(pConfiguration.Global.ChipNumber);
+                if ((ushort)index == (ushort)0 && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
+                    return h2ram;
+                pITH2RamSmartFanMultiCurveFanStopManager = (ITH2RamSmartFanMultiCurveFanStop)new ITH2RamSmartFanMultiCurveMMIOFanStop(index, pConfiguration.EnvironmentControler.BaseAddress, pConfiguration.SMFI.H2RamBaseAddress, pConfiguration.Global.Version);
+                h2ram = true;
+            }
+            catch
+            {
+                h2ram = false;
+            }
+            return h2ram;
+        }
+
+        /// <summary>
+        /// Builds only a version reader, used to choose which multi-curve variant Find should
+        /// return.
+        /// </summary>
+        private bool FindIT8790H2RAM(
+          SpecialAddressPort targetAddressPort,
+          out ITH2RamSmartFanMultiCurveBase pITH2RamSmartFanMultiCurveVersion)
+        {
+            bool h2ram = false;
+            ChipModels index = ChipModels.Unknown;
+            IT8XXXConfiguration pConfiguration = (IT8XXXConfiguration)null;
+            pITH2RamSmartFanMultiCurveVersion = (ITH2RamSmartFanMultiCurveBase)null;
+            if ((int)targetAddressPort.AddressPort != 78)
+                return h2ram;
+            if ((int)targetAddressPort.DataPort != 79)
+                return h2ram;
+            try
+            {
+                h2ram = this.RetrieveConfigurationRegistrer4SecondaryEnvironmentController(targetAddressPort, out pConfiguration);
+                if (!h2ram || pConfiguration == null)
+                    return h2ram;
+                index = IT8XXXDecodeRange.AlternateConfiguration(pConfiguration.Global.ChipNumber);
+                if ((ushort)index == (ushort)0 && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
+                    return h2ram;
+                pITH2RamSmartFanMultiCurveVersion = (ITH2RamSmartFanMultiCurveBase)new ITH2RamSmartFanMultiCurveMMIOVersion(index, pConfiguration.EnvironmentControler.BaseAddress, pConfiguration.SMFI.H2RamBaseAddress, pConfiguration.Global.Version);
+                h2ram = true;
+            }
+            catch
+            {
+                h2ram = false;
+            }
+            return h2ram;
+        }
+
+        /// <summary>
+        /// As in the colour and PMBus lookups, only the address port is checked here.
+        /// </summary>
+        private bool FindIT8790H2RAM(
+          SpecialAddressPort targetAddressPort,
+          out ITH2RamVoltageInput pITH2RamVoltageInput)
+        {
+            bool h2ram = false;
+            ChipModels index = ChipModels.Unknown;
+            pITH2RamVoltageInput = (ITH2RamVoltageInput)null;
+            if ((int)targetAddressPort.AddressPort != 78)
+                return h2ram;
+            try
+            {
+                IT8XXXConfiguration pConfiguration;
+                h2ram = this.RetrieveConfigurationRegistrer4SecondaryEnvironmentController(targetAddressPort, out pConfiguration);
+                if (!h2ram || pConfiguration == null)
+                    return h2ram;
+                index = IT8XXXDecodeRange.AlternateConfiguration(pConfiguration.Global.ChipNumber);
+                if ((ushort)index == (ushort)0 && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
+                    return h2ram;
+                pITH2RamVoltageInput = (ITH2RamVoltageInput)new ITH2RamVoltageInputMMIO(index, pConfiguration.EnvironmentControler.BaseAddress, pConfiguration.SMFI.H2RamBaseAddress, pConfiguration.Global.Version);
+                h2ram = true;
+            }
+            catch
+            {
+                h2ram = false;
+            }
+            return h2ram;
+        }
+
+        /// <summary>
+        /// The bus interface is read from the Intel ISA bridge only. AMD and unknown vendors always
+        /// yield None, which the IT8688E path treats as not eSPI.
+        /// </summary>
+        private BusInterfaceTypes RetrieveBusInterface4ISABridgeDevice()
+        {
+            BusInterfaceTypes interfaceTypes = BusInterfaceTypes.None;
+            ProcessorVendors vendor_id = default(ProcessorVendors);
+            uint num = 0;
+            ProcessorInterpretor.GetManuature(out vendor_id, out num);
+            switch (vendor_id)
+            {
+                case ProcessorVendors.Intel:
+                    interfaceTypes = IntelD31F0Target.Instance.ReadBusInterface();
+                    break;
+                case ProcessorVendors.AMD:
+                    interfaceTypes = BusInterfaceTypes.None;
+                    break;
+                default:
+                    interfaceTypes = BusInterfaceTypes.None;
+                    break;
+            }
+            return interfaceTypes;
+        }
+    }
+}
