@@ -1,5 +1,6 @@
 using System;
 using System.Windows;
+using Norrano.Diagnostics;
 
 
 namespace Norrano.UserControls.Diagnostics

@@ -1,30 +1,8 @@
 using System;
+using Norrano.Globalization.Temperature;
 
 namespace Norrano.Utilities
 {
-    #region Define enumeration data.
-    /// <summary>
-    /// Defines a listing of available temperature unit.
-    /// </summary>
-    public enum TemperatureUnits
-    {
-        /// <summary>
-        /// Unknown or unsupported temperature unit.
-        /// </summary>
-        Unknown = 0,
-
-        /// <summary>
-        /// Celsius unit (e.g. 60C).
-        /// </summary>
-        CelsiusUnit,
-
-        /// <summary>
-        /// Fahrenheit unit (e.g. 60F).
-        /// </summary>
-        FahrenheitUnit,
-    }
-
-    #endregion Define enumeration data.
 
     /// <summary>
     /// Miscellaneous number unit conversion routines.

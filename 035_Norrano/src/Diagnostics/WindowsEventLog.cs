@@ -1,6 +1,6 @@
 using System.Diagnostics;
 
-namespace Norrano.UserControls.Diagnostics
+namespace Norrano.Diagnostics
 {
     /// <summary>
     /// 이벤트로그에 로그 메시지 출력

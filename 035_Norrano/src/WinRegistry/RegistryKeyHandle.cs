@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using Microsoft.Win32;
 
-namespace Norrano.VeldeNo.WinRegistry
+namespace Norrano.WinRegistry
 {
     /// <summary>
     /// Every call reopens the hive's base key in View, so on 64-bit Windows Registry32 and
@@ -400,6 +400,85 @@ namespace Norrano.VeldeNo.WinRegistry
             catch (Exception)
             {
                 throw;
+            }
+        }
+
+        /// <summary>
+        /// Get the value names of a registry subkey; a missing subkey leaves the list empty.
+        /// </summary>
+        public void GetValueNames(RegistryHive hKey, string subKey, ref System.Collections.Generic.List<string> valueNames)
+        {
+            if (valueNames == null)
+            {
+                valueNames = new System.Collections.Generic.List<string>();
+            }
+
+            if (subKey.Length == 0)
+            {
+                return;
+            }
+
+            RegistryKey baseKey = RegistryKey.OpenBaseKey(hKey, View);
+            using (RegistryKey destinationSubKey = baseKey.OpenSubKey(subKey))
+            {
+                if (destinationSubKey == null)
+                {
+                    return;
+                }
+
+                valueNames.AddRange(destinationSubKey.GetValueNames());
+            }
+        }
+
+        /// <summary>
+        /// Read a multi-string value (REG_MULTI_SZ) as one text, its lines joined by new lines.
+        /// A missing value gives the empty string.
+        /// </summary>
+        public void ReadMultipleStringValue(RegistryHive hKey, string subKey, string valueName, out string data)
+        {
+            data = string.Empty;
+
+            if (subKey.Length == 0)
+            {
+                return;
+            }
+
+            if (valueName.Length == 0)
+            {
+                return;
+            }
+
+            RegistryKey baseKey = RegistryKey.OpenBaseKey(hKey, View);
+            using (RegistryKey destinationSubKey = baseKey.OpenSubKey(subKey))
+            {
+                string[] lines = destinationSubKey?.GetValue(valueName) as string[];
+                if (lines != null)
+                {
+                    data = string.Join(Environment.NewLine, lines);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Write a text as a multi-string value (REG_MULTI_SZ), one line a string. If subkey is not exist, it will create subkey first.
+        /// </summary>
+        public void WriteMultipleStringValue(RegistryHive hKey, string subKey, string valueName, string data)
+        {
+            if (subKey.Length == 0)
+            {
+                return;
+            }
+
+            if (valueName.Length == 0)
+            {
+                return;
+            }
+
+            RegistryKey baseKey = RegistryKey.OpenBaseKey(hKey, View);
+            using (RegistryKey destinationSubKey = baseKey.CreateSubKey(subKey))
+            {
+                string[] lines = (data ?? string.Empty).Split(new[] { "\r\n", "\n" }, StringSplitOptions.None);
+                destinationSubKey.SetValue(valueName, lines, RegistryValueKind.MultiString);
             }
         }
 

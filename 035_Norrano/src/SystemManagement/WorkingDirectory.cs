@@ -2,7 +2,7 @@ using System.IO;
 using System.Reflection;
 using System.Diagnostics;
 
-namespace Norrano.VeldeNo.SystemManagement
+namespace Norrano.SystemManagement
 {
     /// <summary>
     /// Records, once at construction, the current directory and the directory of either the main

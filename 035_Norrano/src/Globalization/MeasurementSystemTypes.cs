@@ -1,0 +1,8 @@
+namespace Norrano.Globalization
+{
+    public enum MeasurementSystemTypes
+    {
+        MetricSystem = 0,
+        ImperialSystem,
+    }
+}

@@ -1,0 +1,31 @@
+using Norrano.Globalization;
+using Norrano.Globalization.Flow;
+using Norrano.Globalization.Temperature;
+using Xunit;
+
+namespace Norrano.Tests.Norrano
+{
+    public class MeasurementSystemManagementTests
+    {
+        [Fact]
+        public void TheChosenUnitsAreStoredAndReadBackFromTheRegistry()
+        {
+            using (MeasurementSystemManagement management = new MeasurementSystemManagement())
+            {
+                Assert.Equal(@"SOFTWARE\Norrano\Common\Globalization\MeasurementSystem", management.Subkey);
+
+                Assert.True(management.WriteTemperatureUnitSelection(TemperatureUnits.FahrenheitUnit));
+                Assert.True(management.WriteFlowUnitSelection(FlowUnits.GPM));
+                Assert.False(management.IsCelsiusTemperatureUnit());
+                Assert.False(management.IsFlowRateUnit4LiterPerMinute());
+
+                Assert.True(management.WriteTemperatureUnitSelection(TemperatureUnits.CelsiusUnit));
+                Assert.True(management.WriteFlowUnitSelection(FlowUnits.LPM));
+                TemperatureUnits unit;
+                management.ReadTemperatureUnitSelection(out unit);
+                Assert.Equal(TemperatureUnits.CelsiusUnit, unit);
+                Assert.True(management.IsFlowRateUnit4LiterPerMinute());
+            }
+        }
+    }
+}

@@ -1,2 +1,0 @@
-using Xunit;
-namespace Norrano.Tests { public class SmokeTests { [Fact] public void Runs() { Assert.True(true); } } }
