@@ -1,4 +1,4 @@
-namespace Norrano.ComputerSystemHardware.Processor.Amd
+namespace Norrano.Processor.Amd
 {
     /// <summary>
     /// Code-name lookup for AMD parts, numbered from zero with Unknown as the default.
@@ -11,7 +11,16 @@ namespace Norrano.ComputerSystemHardware.Processor.Amd
         Trinity = 3,
         Richland = 4,
         Kaveri = 5,
-        Carrizo = 6
+        Carrizo = 6,
+        BristolRidge = 7,
+        SummitRidge = 8,
+        PinnacleRidge = 9,
+        RavenRidge = 10,
+        Picasso = 11,
+        Matisse = 12,
+        Renoir = 13,
+        Vermeer = 14,
+        Raphael = 15
     }
 
     /// <summary>
@@ -23,6 +32,8 @@ namespace Norrano.ComputerSystemHardware.Processor.Amd
         AM3 = 1,
         AM3Plus = 2,
         FM2 = 3,
-        FM2Plus = 4
+        FM2Plus = 4,
+        AM4 = 5,
+        AM5 = 6
     }
 }

@@ -2,18 +2,11 @@ using System;
 using System.Linq;
 using System.Text;
 using System.Runtime.InteropServices;
-using Norrano.NativeFunctions;
-using Norrano.VeldeNo.Common;
+using NativeCpuMethods = Norrano.NativeAPI.NativeCpuApi;
 
-namespace Norrano.VeldeNo.Common.Profiles.Processor
+namespace Norrano.Processor
 {
-    enum ProcessorVendorss
-    {
-        Intel,
-        AMD
-    }
-
-    class GenericCPU
+    public class GenericCPU
     {
         #region Methods
         public GenericCPU()
@@ -169,7 +162,7 @@ namespace Norrano.VeldeNo.Common.Profiles.Processor
             // The match is case-sensitive. Any non-empty name without "Intel" maps to AMD. An
             // empty name leaves Vendor at its default, value 0, which is Intel.
             if (Name.Length > 0)
-                Vendor = (ProcessorVendorss)((Name.IndexOf("Intel") >= 0) ? 0 : 1);
+                Vendor = (ProcessorVendors)((Name.IndexOf("Intel") >= 0) ? 0 : 1);
         }
 
         /// <summary>
@@ -254,6 +247,35 @@ namespace Norrano.VeldeNo.Common.Profiles.Processor
                 throw;
             }
         }
+
+        /// <summary>
+        /// Splits Win32_Processor.ProcessorId of the first processor, CPUID leaf 1 EDX then EAX as
+        /// 16 hex digits: "BFEBFBFF000306C3" gives feature flags 0xBFEBFBFF and signature
+        /// 0x000306C3. Any failure leaves both at 0.
+        /// </summary>
+        protected void RetrieveProcessorSignatureByWmi(out uint pProcessorSignature, out uint pProcessorFeatureFlags)
+        {
+            pProcessorSignature = 0;
+            pProcessorFeatureFlags = 0;
+            try
+            {
+                using (System.Management.ManagementClass processorClass = new System.Management.ManagementClass("Win32_Processor"))
+                {
+                    foreach (System.Management.ManagementObject obj in processorClass.GetInstances())
+                    {
+                        string processorId = obj.Properties["ProcessorId"].Value.ToString();
+                        pProcessorFeatureFlags = Convert.ToUInt32(processorId.Substring(0, 8), 16);
+                        pProcessorSignature = Convert.ToUInt32(processorId.Substring(8, 8), 16);
+                        break;
+                    }
+                }
+            }
+            catch
+            {
+                pProcessorSignature = 0;
+                pProcessorFeatureFlags = 0;
+            }
+        }
         #endregion
 
         #region Member
@@ -281,7 +303,7 @@ namespace Norrano.VeldeNo.Common.Profiles.Processor
         /// <summary>
         /// Only UpdateMemberVariables sets Vendor, and only when Name is non-empty.
         /// </summary>
-        public ProcessorVendorss Vendor { get; protected set; }
+        public ProcessorVendors Vendor { get; protected set; }
         public string CpuPort { get; protected set; }
         public uint ProcessorSignature { get; set; }
         #endregion

@@ -1,14 +1,20 @@
-namespace Norrano.ComputerSystemHardware.Processor
+namespace Norrano.Processor
 {
     using Norrano.Diagnostics;
-    using Norrano.NativeFunctions;
+    using Norrano.NativeAPI;
     using System;
     using System.Management;
 
     public enum ProcessorVendors
     {
         Intel = 0,
-        AMD = 1
+        AMD = 1,
+        Unknown = 2,
+        // Other spellings the callers use for the same members.
+        INTEL = Intel,
+        Amd = AMD,
+        Unknow = Unknown,
+        None = Unknown
     }
     public static class ProcessorInterpretor
     {
@@ -178,6 +184,90 @@ namespace Norrano.ComputerSystemHardware.Processor
                 pCoreCount = 0;
                 pThreadCount = 0;
 
+            }
+        }
+
+        /// <summary>
+        /// Reads MSR 0x35 (Intel core and thread count) without asking for the vendor first:
+        /// bits 0..15 hold the threads, bits 16..31 the cores, e.g. 0x00080010 gives 8 cores and
+        /// 16 threads. A call that throws leaves both at 0.
+        /// </summary>
+        public static void GetCoreThreadCountFromMsr(out uint pCoreCount, out uint pThreadCount)
+        {
+            ulong msr = 0;
+
+            pCoreCount = 0;
+            pThreadCount = 0;
+            try
+            {
+                NativeYccMethods.ReadMSR(0x35, out msr);
+                pThreadCount = (uint)(msr & 0xffff);
+                pCoreCount = (uint)((msr >> 16) & 0xffff);
+            }
+            catch
+            {
+                pCoreCount = 0;
+                pThreadCount = 0;
+            }
+        }
+
+        /// <summary>
+        /// Core type of the logical processor selected by the affinity mask, from CPUID leaf 0x1A
+        /// (EAX bits 24..31): 2 for a performance core (0x40), 1 for an efficient core (0x20), 0
+        /// when the processor is not hybrid, not present, or the leaf cannot be read.
+        /// </summary>
+        public static void GetCoreType(UInt64 threadAffinityMask, out UInt32 pCoreType)
+        {
+            uint eax = 0, ebx = 0, ecx = 0, edx = 0;
+
+            pCoreType = 0;
+            try
+            {
+                if (!NativeCpuidMethods.CPUID(0, 0, threadAffinityMask, out eax, out ebx, out ecx, out edx) || eax < 0x1A)
+                {
+                    return;
+                }
+
+                NativeCpuidMethods.CPUID(0x1A, 0, threadAffinityMask, out eax, out ebx, out ecx, out edx);
+                switch (eax >> 24)
+                {
+                    case 0x40:
+                        pCoreType = 2;
+                        break;
+                    case 0x20:
+                        pCoreType = 1;
+                        break;
+                }
+            }
+            catch
+            {
+                pCoreType = 0;
+            }
+        }
+
+        /// <summary>
+        /// Splits a processor signature (CPUID leaf 1 EAX) into its fields. Family and model come
+        /// back as displayed: the extended family is added when the base family is 0xF, and the
+        /// extended model is put above the model when the base family is 0x6 or 0xF. For example
+        /// 0x00A20F10 gives family 0x19, model 0x21, stepping 0; 0x000906EA gives family 0x6,
+        /// model 0x9E, stepping 0xA.
+        /// </summary>
+        public static void ToIdentifiers(UInt32 processorSignature, out UInt32 pExtFamily, out UInt32 pExtModel, out UInt32 pStepping, out UInt32 pModel, out UInt32 pFamily)
+        {
+            pStepping = processorSignature & 0xF;
+            pModel = (processorSignature >> 4) & 0xF;
+            pFamily = (processorSignature >> 8) & 0xF;
+            pExtModel = (processorSignature >> 16) & 0xF;
+            pExtFamily = (processorSignature >> 20) & 0xFF;
+
+            if (pFamily == 0xF || pFamily == 0x6)
+            {
+                pModel |= pExtModel << 4;
+            }
+
+            if (pFamily == 0xF)
+            {
+                pFamily += pExtFamily;
             }
         }
     }

@@ -1,0 +1,134 @@
+using System;
+
+namespace Norrano.Processor.Amd
+{
+    /// <summary>
+    /// Names an AMD processor, and its socket, from its signature (CPUID leaf 1 EAX) by family and
+    /// model.
+    /// </summary>
+    public static class AmdCPUParser
+    {
+        /// <summary>
+        /// Anything not listed is Unknown. For example 0x00800F11 (family 0x17, model 0x01) gives
+        /// SummitRidge and 0x00A20F10 (family 0x19, model 0x21) Vermeer.
+        /// </summary>
+        public static void ToCodeName(UInt32 processorSignature, out AmdCodeNames pCodeName)
+        {
+            UInt32 extFamily, extModel, stepping, model, family;
+
+            pCodeName = AmdCodeNames.Unknown;
+            ProcessorInterpretor.ToIdentifiers(processorSignature, out extFamily, out extModel, out stepping, out model, out family);
+
+            switch (family)
+            {
+                case 0x10:
+                    if (model == 0x04)
+                    {
+                        pCodeName = AmdCodeNames.Deneb;
+                    }
+                    break;
+
+                case 0x15:
+                    if (model == 0x01)
+                    {
+                        pCodeName = AmdCodeNames.Zambezi;
+                    }
+                    else if (model == 0x10)
+                    {
+                        pCodeName = AmdCodeNames.Trinity;
+                    }
+                    else if (model == 0x13)
+                    {
+                        pCodeName = AmdCodeNames.Richland;
+                    }
+                    else if (model >= 0x30 && model <= 0x3F)
+                    {
+                        pCodeName = AmdCodeNames.Kaveri;
+                    }
+                    else if (model >= 0x60 && model <= 0x64)
+                    {
+                        pCodeName = AmdCodeNames.Carrizo;
+                    }
+                    else if (model >= 0x65 && model <= 0x6F)
+                    {
+                        pCodeName = AmdCodeNames.BristolRidge;
+                    }
+                    break;
+
+                case 0x17:
+                    switch (model)
+                    {
+                        case 0x01:
+                            pCodeName = AmdCodeNames.SummitRidge;
+                            break;
+                        case 0x08:
+                            pCodeName = AmdCodeNames.PinnacleRidge;
+                            break;
+                        case 0x11:
+                            pCodeName = AmdCodeNames.RavenRidge;
+                            break;
+                        case 0x18:
+                            pCodeName = AmdCodeNames.Picasso;
+                            break;
+                        case 0x60:
+                            pCodeName = AmdCodeNames.Renoir;
+                            break;
+                        case 0x71:
+                            pCodeName = AmdCodeNames.Matisse;
+                            break;
+                    }
+                    break;
+
+                case 0x19:
+                    if (model == 0x21)
+                    {
+                        pCodeName = AmdCodeNames.Vermeer;
+                    }
+                    else if (model == 0x61)
+                    {
+                        pCodeName = AmdCodeNames.Raphael;
+                    }
+                    break;
+            }
+        }
+
+        public static void ToCodeName(UInt32 processorSignature, out AmdCodeNames pCodeName, out AmdSocketTypes pSocketType)
+        {
+            ToCodeName(processorSignature, out pCodeName);
+
+            switch (pCodeName)
+            {
+                case AmdCodeNames.Deneb:
+                    pSocketType = AmdSocketTypes.AM3;
+                    break;
+                case AmdCodeNames.Zambezi:
+                    pSocketType = AmdSocketTypes.AM3Plus;
+                    break;
+                case AmdCodeNames.Trinity:
+                case AmdCodeNames.Richland:
+                    pSocketType = AmdSocketTypes.FM2;
+                    break;
+                case AmdCodeNames.Kaveri:
+                case AmdCodeNames.Carrizo:
+                    pSocketType = AmdSocketTypes.FM2Plus;
+                    break;
+                case AmdCodeNames.BristolRidge:
+                case AmdCodeNames.SummitRidge:
+                case AmdCodeNames.PinnacleRidge:
+                case AmdCodeNames.RavenRidge:
+                case AmdCodeNames.Picasso:
+                case AmdCodeNames.Matisse:
+                case AmdCodeNames.Renoir:
+                case AmdCodeNames.Vermeer:
+                    pSocketType = AmdSocketTypes.AM4;
+                    break;
+                case AmdCodeNames.Raphael:
+                    pSocketType = AmdSocketTypes.AM5;
+                    break;
+                default:
+                    pSocketType = AmdSocketTypes.Unknown;
+                    break;
+            }
+        }
+    }
+}
