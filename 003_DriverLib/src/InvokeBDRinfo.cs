@@ -91,8 +91,8 @@ namespace Driver_Lib
         public static extern string SearchHW();
 
         [DllImport(DLL_Path, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
-        [return: MarshalAs(UnmanagedType.U4)]
-        public static extern int BDR_Fun([MarshalAs(UnmanagedType.U4)] int Fun_Sel,
+        [return: MarshalAs(UnmanagedType.SysInt)]
+        public static extern IntPtr BDR_Fun([MarshalAs(UnmanagedType.U4)] int Fun_Sel,
                                          [MarshalAs(UnmanagedType.SysUInt)] IntPtr Fun_str,
                                          [MarshalAs(UnmanagedType.U4)] int Byte_Size);
         #endregion

@@ -188,7 +188,17 @@ namespace Driver_Lib
                 Int64 VL1, IL1;
                 if (Int64.TryParse(VLS, out VL1) && Int64.TryParse(ILS, out IL1))
                 {
-                    if (IL1 >= VL1)
+                    // Part by part, so that "10.1" is newer than "9.12"
+                    string[] VP = Ver.Split('.'), IP = I_Ver.Split('.');
+                    int Cmp = 0;
+                    for (int i = 0; Cmp == 0 && i < Math.Max(VP.Length, IP.Length); i++)
+                    {
+                        Int64 V = 0, IV = 0;
+                        if (i < VP.Length) Int64.TryParse(VP[i], out V);
+                        if (i < IP.Length) Int64.TryParse(IP[i], out IV);
+                        Cmp = IV.CompareTo(V);
+                    }
+                    if (Cmp >= 0)
                     {
                         Different_bool = false;
                     }
