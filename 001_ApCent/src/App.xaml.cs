@@ -65,6 +65,7 @@ namespace ApCent
         public static bool bAutoRun = true;
         public static bool bShowUI = false;
         public static bool bAorus = false;
+        public static bool bSeltevia = false;
         public static bool bUD_Model = true;
         #endregion //global variable
         #region dependent variables

@@ -9,7 +9,7 @@ namespace InstUpd
     {
         public void Start(string command, string arguments, bool bWaitForExit)
         {
-            ProcessStartInfo psi = new ProcessStartInfo(command, arguments);
+            ProcessStartInfo psi = new ProcessStartInfo(command.Trim().Trim('"'), arguments);
             psi.UseShellExecute = false;
             using (Process proc = Process.Start(psi))
             {

@@ -17,6 +17,7 @@ using dmLib.MailSlot;
 using dmLib.PInvoke;
 using dmLib.PowerFunc;
 using ucMainWnd;
+using ApCent.HelperClass;
 using dmLib;
 using System.Xml;
 using System.IO;
@@ -2216,7 +2217,7 @@ namespace ApCent.myUserCtrl
 			}
 			try
 			{
-				App.GetPrivateProfileString("Info", "ApName", "unknown", strTmp, (uint)512, ini_path);
+				App.GetPrivateProfileString("Info", "ApName", "unknown", strTmp, 512, ini_path);
 				vi.dicDesc = new Dictionary<string, string>();
 				vi.Name = strTmp.ToString();
 				if (vi.Name == "unknown")
@@ -2225,7 +2226,7 @@ namespace ApCent.myUserCtrl
 				}
 				vi.folder = folder;
 				vi.icon_path = path + folder + "\\icon.png";
-				App.GetPrivateProfileString("Info", "Ver", "unknown", strTmp, (uint)512, ini_path);
+				App.GetPrivateProfileString("Info", "Ver", "unknown", strTmp, 512, ini_path);
 				vi.ver = strTmp.ToString();
 				if (vi.ver == "unknown")
 				{
@@ -2236,7 +2237,7 @@ namespace ApCent.myUserCtrl
 				{
 					return false;
 				}
-				App.GetPrivateProfileString("Info", "Size", "0", strTmp, (uint)512, ini_path);
+				App.GetPrivateProfileString("Info", "Size", "0", strTmp, 512, ini_path);
 				string sTmp = strTmp.ToString();
 				Int64.TryParse(sTmp, out vi.size);
 
@@ -2244,62 +2245,62 @@ namespace ApCent.myUserCtrl
 				
 				App.eLog.wrLog("Server version: " + vi.folder + " " + vi.ver, true);
 
-				App.GetPrivateProfileString("Description", "eng", "unknown", strTmp, (uint)512, ini_path);
+				App.GetPrivateProfileString("Description", "eng", "unknown", strTmp, 512, ini_path);
 				string def_desc = strTmp.ToString();
 				vi.dicDesc.Add("eng", def_desc);
 				
-				App.GetPrivateProfileString("Description", "ara", def_desc, strTmp, (uint)512, ini_path);
+				App.GetPrivateProfileString("Description", "ara", def_desc, strTmp, 512, ini_path);
 				vi.dicDesc.Add("ara", strTmp.ToString());
 
-				App.GetPrivateProfileString("Description", "chs", def_desc, strTmp, (uint)512, ini_path);
+				App.GetPrivateProfileString("Description", "chs", def_desc, strTmp, 512, ini_path);
 				vi.dicDesc.Add("chs", strTmp.ToString());
 
-				App.GetPrivateProfileString("Description", "cht", def_desc, strTmp, (uint)512, ini_path);
+				App.GetPrivateProfileString("Description", "cht", def_desc, strTmp, 512, ini_path);
 				vi.dicDesc.Add("cht", strTmp.ToString());
 
-				App.GetPrivateProfileString("Description", "fra", def_desc, strTmp, (uint)512, ini_path);
+				App.GetPrivateProfileString("Description", "fra", def_desc, strTmp, 512, ini_path);
 				vi.dicDesc.Add("fra", strTmp.ToString());
 
-				App.GetPrivateProfileString("Description", "ger", def_desc, strTmp, (uint)512, ini_path);
+				App.GetPrivateProfileString("Description", "ger", def_desc, strTmp, 512, ini_path);
 				vi.dicDesc.Add("ger", strTmp.ToString());
 
-				App.GetPrivateProfileString("Description", "ind", def_desc, strTmp, (uint)512, ini_path);
+				App.GetPrivateProfileString("Description", "ind", def_desc, strTmp, 512, ini_path);
 				vi.dicDesc.Add("ind", strTmp.ToString());
 
-				App.GetPrivateProfileString("Description", "ita", def_desc, strTmp, (uint)512, ini_path);
+				App.GetPrivateProfileString("Description", "ita", def_desc, strTmp, 512, ini_path);
 				vi.dicDesc.Add("ita", strTmp.ToString());
 
-				App.GetPrivateProfileString("Description", "jap", def_desc, strTmp, (uint)512, ini_path);
+				App.GetPrivateProfileString("Description", "jap", def_desc, strTmp, 512, ini_path);
 				vi.dicDesc.Add("jap", strTmp.ToString());
 
-				App.GetPrivateProfileString("Description", "kor", def_desc, strTmp, (uint)512, ini_path);
+				App.GetPrivateProfileString("Description", "kor", def_desc, strTmp, 512, ini_path);
 				vi.dicDesc.Add("kor", strTmp.ToString());
 
-				App.GetPrivateProfileString("Description", "per", def_desc, strTmp, (uint)512, ini_path);
+				App.GetPrivateProfileString("Description", "per", def_desc, strTmp, 512, ini_path);
 				vi.dicDesc.Add("per", strTmp.ToString());
 
-				App.GetPrivateProfileString("Description", "pol", def_desc, strTmp, (uint)512, ini_path);
+				App.GetPrivateProfileString("Description", "pol", def_desc, strTmp, 512, ini_path);
 				vi.dicDesc.Add("pol", strTmp.ToString());
 
-				App.GetPrivateProfileString("Description", "por", def_desc, strTmp, (uint)512, ini_path);
+				App.GetPrivateProfileString("Description", "por", def_desc, strTmp, 512, ini_path);
 				vi.dicDesc.Add("por", strTmp.ToString());
 
-				App.GetPrivateProfileString("Description", "rus", def_desc, strTmp, (uint)512, ini_path);
+				App.GetPrivateProfileString("Description", "rus", def_desc, strTmp, 512, ini_path);
 				vi.dicDesc.Add("rus", strTmp.ToString());
 
-				App.GetPrivateProfileString("Description", "spa", def_desc, strTmp, (uint)512, ini_path);
+				App.GetPrivateProfileString("Description", "spa", def_desc, strTmp, 512, ini_path);
 				vi.dicDesc.Add("spa", strTmp.ToString());
 
-				App.GetPrivateProfileString("Description", "swe", def_desc, strTmp, (uint)512, ini_path);
+				App.GetPrivateProfileString("Description", "swe", def_desc, strTmp, 512, ini_path);
 				vi.dicDesc.Add("swe", strTmp.ToString());
 
-				App.GetPrivateProfileString("Description", "tha", def_desc, strTmp, (uint)512, ini_path);
+				App.GetPrivateProfileString("Description", "tha", def_desc, strTmp, 512, ini_path);
 				vi.dicDesc.Add("tha", strTmp.ToString());
 				
-				App.GetPrivateProfileString("Description", "tur", def_desc, strTmp, (uint)512, ini_path);
+				App.GetPrivateProfileString("Description", "tur", def_desc, strTmp, 512, ini_path);
 				vi.dicDesc.Add("tur", strTmp.ToString());
 				
-				App.GetPrivateProfileString("Description", "vie", def_desc, strTmp, (uint)512, ini_path);
+				App.GetPrivateProfileString("Description", "vie", def_desc, strTmp, 512, ini_path);
 				vi.dicDesc.Add("vie", strTmp.ToString());
 
 				lstSrvUpdInfo.Add(vi);
