@@ -91,7 +91,7 @@ namespace Driver_Lib
         //---------------------------------------------------------------------------------------
         private void Create_Uti_xml()
         {
-            string mPath = "Util.xml";
+            string mPath = Cur_Dir + "Util.xml";  // beside the program, where 001 reads it
             XmlDocument Doc = new XmlDocument();
             XmlDeclaration XmlDe = Doc.CreateXmlDeclaration("1.0", null, null);
             Doc.AppendChild(XmlDe);
@@ -139,7 +139,7 @@ namespace Driver_Lib
         //---------------------------------------------------------------------------------------
         private void Create_AP_xml()
         {
-            string mPath = "APUpdate.xml";
+            string mPath = Cur_Dir + "APUpdate.xml";  // beside the program, where 001 reads it
             XmlDocument Doc = new XmlDocument();
             XmlDeclaration XmlDe = Doc.CreateXmlDeclaration("1.0", null, null);
             Doc.AppendChild(XmlDe);
@@ -169,7 +169,7 @@ namespace Driver_Lib
         #region Create_Drv_xml()
         private void Create_Drv_xml()
         {
-            string mPath = "Update.xml";
+            string mPath = Cur_Dir + "Update.xml";  // beside the program, where 001 reads it
             XmlDocument Doc = new XmlDocument();
             XmlDeclaration XmlDe = Doc.CreateXmlDeclaration("1.0", null, null);
             Doc.AppendChild(XmlDe);
@@ -219,7 +219,7 @@ namespace Driver_Lib
         #region Create_Driver_DVD_xml()
         private void Create_Driver_DVD_xml()
         {
-            string mPath = "Driver_DVD.xml";
+            string mPath = Cur_Dir + "Driver_DVD.xml";  // beside the program, where 001 reads it
             XmlDocument Doc = new XmlDocument();
             XmlDeclaration XmlDe = Doc.CreateXmlDeclaration("1.0", null, null);
             Doc.AppendChild(XmlDe);

@@ -135,7 +135,7 @@ namespace ApCent.myUserCtrl
 
             //依照工具數量建立grid
             gapp_page_count = (App.lstApInfo.Count - count_of_service) / 24;
-            if ((App.lstApInfo.Count % 24) != 0)
+            if (((App.lstApInfo.Count - count_of_service) % 24) != 0)
             {
                 gapp_page_count++;
             }
@@ -855,7 +855,7 @@ namespace ApCent.myUserCtrl
                     nIndex1 = srcPath.IndexOf("norrano");
                     if (nIndex1 != -1)
                     {
-                        nIndex1 = nIndex1 + 9;
+                        nIndex1 = nIndex1 + 8; // "norrano\"
                         nIndex2 = srcPath.IndexOf('\\', nIndex1);
                         if (nIndex2 != -1)
                         {
@@ -917,7 +917,7 @@ namespace ApCent.myUserCtrl
         {
             bool bisRunning = false;
 
-            Process[] running_process = System.Diagnostics.Process.GetProcessesByName(name);
+            Process[] running_process = System.Diagnostics.Process.GetProcessesByName(System.IO.Path.GetFileNameWithoutExtension(name));
             string fName = _path + name;
 
             foreach (Process p in running_process)
@@ -1687,7 +1687,7 @@ namespace ApCent.myUserCtrl
             idx = srcPic.ToLower().IndexOf("norrano");
             if (idx != -1)
             {
-                destPicPath = srcPic.Substring(idx + 8);
+                destPicPath = srcPic.Substring(idx + 7); // from the "\" after "norrano"
                 destPicPath = destPicPath.Insert(0, this.tempPicPath);
             }
 
@@ -1770,7 +1770,7 @@ namespace ApCent.myUserCtrl
             if (nIndex1 == -1)
                 return;
 
-            nIndex1 = nIndex1 + 9;
+            nIndex1 = nIndex1 + 8; // "norrano\"
             nIndex2 = srcPath.IndexOf('\\', nIndex1);
             if (nIndex2 == -1)
                 return;
