@@ -47,7 +47,6 @@ namespace Norrano.Tests.DriverLib
             {
                 try
                 {
-                    NativeStandIn.Beside(typeof(Update_Lib).Assembly, "libBDR_info.so");
                     Environment.SetEnvironmentVariable("NORRANO_BOARD", Path.Combine(DataDir(), "board.ini"));
                     WebRequest.DefaultWebProxy = new WebProxy("127.0.0.1", server.Port);
                     Directory.SetCurrentDirectory(work);
