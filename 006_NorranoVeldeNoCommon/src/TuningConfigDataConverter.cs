@@ -1,4 +1,3 @@
-using Norrano.Economizer;
 using Norrano.Utilities;
 using System;
 using System.Collections.Generic;

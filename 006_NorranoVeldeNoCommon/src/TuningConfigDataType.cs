@@ -2,7 +2,7 @@ namespace Norrano.VeldeNo.Common
 {
     /// <summary>
     /// Kinds of tuning data; None is 0 and the rest number up from 1 in this order, so reordering
-    /// changes stored numbers.
+    /// changes stored numbers. The aliases at the end add names without values.
     /// </summary>
     public enum TuningConfigDataType
     {
@@ -20,5 +20,18 @@ namespace Norrano.VeldeNo.Common
         OC_PerCoreVoltage,
         OC_Power,
         OC_Uncore,
+        // Names other parts use for the same kinds: the overclock groups (cores, frequency,
+        // graphics, voltage, power limit, uncore) and the power protection (overboost) groups.
+        Cpu = OC_Cores,
+        CpuCoreRatio = OC_Cores,
+        Frequency = OC_Frequency,
+        Graphic = OC_Graphic,
+        Gfx = OC_Graphic,
+        Voltage = OC_Voltage,
+        PowerLimit = OC_Power,
+        Uncore = OC_Uncore,
+        OverboostFrequency = PP_Frequency,
+        OverboostPhase = PP_Phase,
+        OverboostVoltage = PP_Voltage,
     }
 }

@@ -39,8 +39,8 @@ namespace Norrano.VeldeNo.Common.Overclock.Intel
             {
                 case IntelCodeNames.Coffeelake:
                     // Starting values only; GetCoreThreadCount sets both out parameters.
-                    uint _core = 8;
-                    uint _thread = 8;
+                    int _core = 8;
+                    int _thread = 8;
                     ProcessorInterpretor.GetCoreThreadCount(out _core, out _thread);
                     // Coffeelake counts only with ten cores or fewer; more than ten returns false.
                     if (_core > 10)
@@ -53,7 +53,7 @@ namespace Norrano.VeldeNo.Common.Overclock.Intel
                     }
                     break;
 
-                case IntelCodeNames.KabeLake:
+                case IntelCodeNames.KabyLake:
                     isSupport = true;
                     break;
 

@@ -1,11 +1,10 @@
 using System;
 using System.Linq;
 using Norrano.Processor;
-using Norrano.Processor.AMD;
+using Norrano.Processor.Amd;
 using Norrano.WinRegistry;
 using Microsoft.Win32;
 using Norrano.Processor.Intel;
-using Norrano.VeldeNo.Common.Overclock.GraphicsCard;
 
 namespace Norrano.VeldeNo.Common.Overclock.QuickBoost
 {
@@ -420,7 +419,7 @@ namespace Norrano.VeldeNo.Common.Overclock.QuickBoost
 
             // Brand check value.
             ProcessorVendors inTypeValue = ProcessorVendors.Unknow;
-            uint inModelValue = 0, inSteppingValue = 0;
+            int inModelValue = 0, inSteppingValue = 0;
             uint modelId = 0;
             IntelCodeNames intelCodeName = IntelCodeNames.Unknow;
 
@@ -570,7 +569,7 @@ namespace Norrano.VeldeNo.Common.Overclock.QuickBoost
                         // the 5 GHz limit is checked against the highest boost level. For example,
                         // a level Three estimate of 5.10 disables auto-tuning even when quick
                         // boost is supported.
-                        if ((inActualValue >= 5.0) || (intelCodeName >= IntelCodeNames.SkyLake))
+                        if ((inActualValue >= 5.0) || (intelCodeName >= IntelCodeNames.Skylake))
                         {
                             inIsSupportValue = VAL_DISABLE_FLAG;
                         }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Norrano.VeldeNo.Common.Configuration;
 using Norrano.VeldeNo.Common.Overclock;
 
 namespace Norrano.VeldeNo.Common.Overclock.Voltage

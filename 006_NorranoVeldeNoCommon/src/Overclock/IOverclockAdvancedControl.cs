@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace Norrano.VeldeNo.Common
+namespace Norrano.VeldeNo.Common.Overclock
 {
     /// <summary>
     /// Contract for tuning groups chosen by OverClockControlTypes. Reads fill TuningConfigData
@@ -43,7 +43,7 @@ namespace Norrano.VeldeNo.Common
     }
     public interface IOverclockAdvancedControlEventHandler
     {
-        event EventHandler TuningConfigDataChanged;
+        event EventHandler Changed;
     }
     /// <summary>
     /// Explicit numbers keep each member's value fixed even if members are reordered.

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace Norrano.VeldeNo.Common
+namespace Norrano.VeldeNo.Common.Overclock
 {
     /// <summary>
     /// Contract for processor ratio, uncore ratio, base clock, memory ratio and voltage. Ratio
@@ -41,15 +41,11 @@ namespace Norrano.VeldeNo.Common
         void SetVoltageConfig(ref List<SaveTunningConfigData> pSaveTunningConfigDatas);
     }
     /// <summary>
-    /// Each event carries the new value, matching the setter of the same name.
+    /// Changed is the one event the remoting proxy (LocallyHandleChanged) and the engine modules carry.
     /// </summary>
     public interface IOverclockBasicControlEventHandler
     {
-        event ProcessorUncoreRatioChangedEventHandler ProcessorUncoreRatioChanged;
-        event ProcessorRatioChangedEventHandler ProcessorRatioChanged;
-        event ProcessorBaseClockChangedEventHandler ProcessorBaseClockChanged;
-        event MemoryRatioChangedEventHandler MemoryRatioChanged;
-        event VoltageConfigChangedEventHandler VoltageConfigChanged;
+        event EventHandler Changed;
     }
 
     public delegate void ProcessorUncoreRatioChangedEventHandler(UInt32 newCpuRatio); 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace Norrano.VeldeNo.Common
+namespace Norrano.VeldeNo.Common.Overclock.Voltage
 {
     /// <summary>
     /// Voltage settings are read as TuningConfigData lists and written as SaveTunningConfigData
@@ -15,6 +15,6 @@ namespace Norrano.VeldeNo.Common
     }
     public interface IVoltageControlEventHandler
     {
-        event EventHandler TuningConfigDataChanged;
+        event EventHandler Changed;
     }
 }

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace Norrano.VeldeNo.Common
+namespace Norrano.VeldeNo.Common.Overclock.Memory
 {
     /// <summary>
     /// Contract for reading and writing memory timing registers as lists of MemoryTimingConfigData.
@@ -17,7 +17,7 @@ namespace Norrano.VeldeNo.Common
     }
     public interface IMemoryTimingControlEventHandler
     {
-        event EventHandler MemoryTimingConfigDataChanged;
+        event EventHandler Changed;
     }
     /// <summary>
     /// ChannelMutual entries are kept by both the AB and CD conversions, so they show up in both

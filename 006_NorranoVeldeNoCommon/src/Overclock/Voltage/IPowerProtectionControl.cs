@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace Norrano.VeldeNo.Common
+namespace Norrano.VeldeNo.Common.Overclock.Voltage
 {
     /// <summary>
     /// Contract for power protection settings, read and written per PowerProtectionTypes group.
@@ -14,7 +14,7 @@ namespace Norrano.VeldeNo.Common
     }
     public interface IPowerProtectionControlEventHandler
     {
-        event EventHandler TuningConfigDataChanged;
+        event EventHandler Changed;
     }
     public enum PowerProtectionTypes
     {

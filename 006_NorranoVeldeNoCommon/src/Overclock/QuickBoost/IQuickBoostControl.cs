@@ -1,4 +1,4 @@
-namespace Norrano.VeldeNo.Common
+namespace Norrano.VeldeNo.Common.Overclock.QuickBoost
 {
     /// <summary>
     /// Contract for switching boost levels. ProfileDirectory is the only member callers can set.
@@ -62,18 +62,19 @@ namespace Norrano.VeldeNo.Common
     }
 
     /// <summary>
-    /// QuickBoostLevelChanged carries the level after the change.
+    /// LevelChanged carries the level after the change (QuickBoostLevelChangedEventArgs.NewLevel).
     /// </summary>
     public interface IQuickBoostControlEventHandler
     {
-        event QuickBoostLevelChangedEventHandler QuickBoostLevelChanged;
+        event QuickBoostLevelChangedEventHandler LevelChanged;
     }
 
-    public delegate void QuickBoostLevelChangedEventHandler(QuickBoostLevels newLevel);
+    public delegate void QuickBoostLevelChangedEventHandler(object sender, QuickBoostLevelChangedEventArgs e);
 
     /// <summary>
     /// Unknow is 0, the enum's default value, so an unset level reads as Unknow. PowerSaving is 1
-    /// and Three is 5.
+    /// and Three is 5. Undefined, PerformanceMode and TurboMode are the names the button service
+    /// uses for the same places (unset, first and second boost level).
     /// </summary>
     public enum QuickBoostLevels
     {
@@ -83,5 +84,8 @@ namespace Norrano.VeldeNo.Common
         One,
         Two,
         Three,
+        Undefined = Unknow,
+        PerformanceMode = One,
+        TurboMode = Two,
     }
 }
