@@ -19,7 +19,9 @@ using System.Windows.Documents;
 using System.Windows.Interop;
 
 using Norrano.AutoGreen.PowerSchemes;
-using Norrano.AutoGreen.SystemManagement;
+using Norrano.SystemManagement;
+using Norrano.SystemManagement.Authorization;
+using EnergySavingMode = Norrano.AutoGreen.EnergySavingModes;
 
 using Norrano.UserControls;
 using Norrano.UserControls.ControlHelper;
@@ -515,7 +517,7 @@ namespace Norrano.AutoGreen.UserControls
 						else
 						{
 							string strMessage = string.Empty;
-							RetrieveMessageFromXmlFile(MessageType._XML_FILE_BTDISCOVERY_MESSAGE_TYPE, STR_NODE_NOTIFY_BT_PARING, ref strMessage);
+							RetrieveMessageFromXmlFile(MessageType.NotifyMessage, STR_NODE_NOTIFY_BT_PARING, ref strMessage);
 
 							this._busyIndicator.BusyContent = strMessage;
 							this._busyIndicator.IsBusy = true;
@@ -624,7 +626,7 @@ namespace Norrano.AutoGreen.UserControls
                     else
                     {
                         string strMessage = string.Empty;
-                        RetrieveMessageFromXmlFile(MessageType._XML_FILE_BTDISCOVERY_MESSAGE_TYPE, STR_NODE_NOTIFY_BT_PARING, ref strMessage);
+                        RetrieveMessageFromXmlFile(MessageType.NotifyMessage, STR_NODE_NOTIFY_BT_PARING, ref strMessage);
 
                         this._busyIndicator.BusyContent = strMessage;
                         this._busyIndicator.IsBusy = true;
@@ -654,7 +656,7 @@ namespace Norrano.AutoGreen.UserControls
             m_bluetoothDiscoveryMgr.Discovery(m_agConfigMgr.TimeoutMultiplier4RefreshScan);
             
             string strMessage = string.Empty;
-            RetrieveMessageFromXmlFile(MessageType._XML_FILE_BTDISCOVERY_MESSAGE_TYPE, STR_NODE_NOTIFY_DISCOVERING_BTDEVICES, ref strMessage);
+            RetrieveMessageFromXmlFile(MessageType.NotifyMessage, STR_NODE_NOTIFY_DISCOVERING_BTDEVICES, ref strMessage);
 
             this._busyIndicator.BusyContent = strMessage;
             this._busyIndicator.IsBusy = true;
@@ -1181,7 +1183,7 @@ namespace Norrano.AutoGreen.UserControls
 			try
 			{
 				string strMessage = string.Empty;
-				RetrieveMessageFromXmlFile(MessageType._XML_FILE_BTDISCOVERY_MESSAGE_TYPE, STR_NODE_NOTIFY_DISCOVERING_BTDEVICES, ref strMessage);
+				RetrieveMessageFromXmlFile(MessageType.NotifyMessage, STR_NODE_NOTIFY_DISCOVERING_BTDEVICES, ref strMessage);
 
 				this._busyIndicator.BusyContent = strMessage;
 				this._busyIndicator.IsBusy = true;
@@ -1272,7 +1274,7 @@ namespace Norrano.AutoGreen.UserControls
 		private void InitSkinResource()
 		{
 			GuiSkinInfo guiSkinInfo = new GuiSkinInfo();
-			GuiSkinColor skinColor = GuiSkinColor.AMBER;
+			GuiSkinColor skinColor = GuiSkinColor.Blue;
 
 			try
 			{
@@ -1396,7 +1398,7 @@ namespace Norrano.AutoGreen.UserControls
 		private void HandleSkinChangeEvent(object sender, EventArrivedEventArgs e)
 		{
 			GuiSkinInfo guiSkinInfo = new GuiSkinInfo();
-			GuiSkinColor skinColor = GuiSkinColor.AMBER;
+			GuiSkinColor skinColor = GuiSkinColor.Blue;
 
 			try
 			{
@@ -1693,7 +1695,7 @@ namespace Norrano.AutoGreen.UserControls
 			}
 			
 			MultiLanguageResource guiCultureMgr = new MultiLanguageResource(this);
-			guiCultureMgr.GetString(MessageType._XML_FILE_ERROR_MESSAGE_TYPE, nodeName, out getDisplayText);
+			guiCultureMgr.GetString(MessageType.ErrorMessage, nodeName, out getDisplayText);
 			pDisplayText = getDisplayText;
 		} // RetrieveErrorMessage ()
 

@@ -108,7 +108,7 @@ namespace Norrano.AutoGreen.UserControls
             // These values equal the registered defaults, so setting them raises no change
             // callback. The blue resources are therefore applied directly below.
             this.AccentColor = GuiAccentColors.Blue;
-            this.AppTheme = AppThemeTypes.Light;
+            this.AppTheme = AppThemeTypes.BaseLight;
 
             if (this.AccentColor== GuiAccentColors.Blue)
             {
@@ -176,7 +176,7 @@ namespace Norrano.AutoGreen.UserControls
         public static readonly DependencyProperty AppThemeProperty = DependencyProperty.Register("AppTheme"
                                                                                                , typeof(AppThemeTypes)
                                                                                                , typeof(AutoGreenControlPanelUserControl)
-                                                                                               , new UIPropertyMetadata(AppThemeTypes.Light
+                                                                                               , new UIPropertyMetadata(AppThemeTypes.BaseLight
                                                                                                                       , new PropertyChangedCallback(OnAppThemeChanged)));
         /// <summary>
         /// Gets or sets the current application's language.
@@ -359,7 +359,7 @@ namespace Norrano.AutoGreen.UserControls
                 return;
             }
 
-            AppThemeTypes appThemeType = AppThemeTypes.Light;
+            AppThemeTypes appThemeType = AppThemeTypes.BaseLight;
             this.m_themeMgr.GetAppTheme(out appThemeType);
             this.AppTheme = appThemeType;
         }
@@ -493,7 +493,7 @@ namespace Norrano.AutoGreen.UserControls
         private void InitGuiResource()
         {
             GuiAccentColors currentAccentColor = GuiAccentColors.Blue;
-            AppThemeTypes currentAppThemeType = AppThemeTypes.Light;
+            AppThemeTypes currentAppThemeType = AppThemeTypes.BaseLight;
 
             this.InitAccentColorChangedEventHandler(out currentAccentColor, out currentAppThemeType);
             // The theme is set before the accent because ChangeSkin reads this.AppTheme. Setting
@@ -960,7 +960,7 @@ namespace Norrano.AutoGreen.UserControls
                     {
                         /* Try to pair with selected device.*/
                         string strBusyContent = string.Empty;
-                        this.RetrieveMessageFromXmlFile(MessageType.Information, STR_NODE_NOTIFY_BT_PARING, ref strBusyContent);
+                        this.RetrieveMessageFromXmlFile(MessageType.NotifyMessage, STR_NODE_NOTIFY_BT_PARING, ref strBusyContent);
                         this._busyIndicator.BusyContent = strBusyContent;
                         this._busyIndicator.IsBusy = true;
                         BluetoothAuthenticateBackgroundWorker bluetoothAuthenticateMgr = new BluetoothAuthenticateBackgroundWorker(this.m_bluetoothMgr);
@@ -1088,7 +1088,7 @@ namespace Norrano.AutoGreen.UserControls
                     {
                         /* Try to pair with selected device.*/
                         string strBusyContent = string.Empty;
-                        this.RetrieveMessageFromXmlFile(MessageType.Information, STR_NODE_NOTIFY_BT_PARING, ref strBusyContent);
+                        this.RetrieveMessageFromXmlFile(MessageType.NotifyMessage, STR_NODE_NOTIFY_BT_PARING, ref strBusyContent);
                         this._busyIndicator.BusyContent = strBusyContent;
                         this._busyIndicator.IsBusy = true;
                         BluetoothAuthenticateBackgroundWorker bluetoothAuthenticateMgr = new BluetoothAuthenticateBackgroundWorker(this.m_bluetoothMgr);
@@ -1125,7 +1125,7 @@ namespace Norrano.AutoGreen.UserControls
         {
             this.m_bluetoothDiscoveryMgr.Discovery(this.m_autogreenCfgMgr.TimeoutMultiplier4RefreshScan);
             string strBusyContent = string.Empty;
-            this.RetrieveMessageFromXmlFile(MessageType.Information, STR_NODE_NOTIFY_DISCOVERING_BTDEVICES, ref strBusyContent);
+            this.RetrieveMessageFromXmlFile(MessageType.NotifyMessage, STR_NODE_NOTIFY_DISCOVERING_BTDEVICES, ref strBusyContent);
             this._busyIndicator.BusyContent = strBusyContent;
             this._busyIndicator.IsBusy = true;
         }
@@ -1351,7 +1351,7 @@ namespace Norrano.AutoGreen.UserControls
             AutoGreenConfig autgreenConfgMgr = new AutoGreenConfig();
             autgreenConfgMgr.WriteLogonConfig(Environment.UserName, strCurrentPassword);
 
-            this.RetrieveMessageFromXmlFile(MessageType.Information, STR_NODE_CREATE_PASSWORD_SUCCESS, ref strCreatePasswordSuccess);
+            this.RetrieveMessageFromXmlFile(MessageType.NotifyMessage, STR_NODE_CREATE_PASSWORD_SUCCESS, ref strCreatePasswordSuccess);
 
             MessageBox.Show(strCreatePasswordSuccess);
         }
@@ -1417,7 +1417,7 @@ namespace Norrano.AutoGreen.UserControls
 
             try
             {
-                AppThemeTypes changedAppTheme = AppThemeTypes.Light;
+                AppThemeTypes changedAppTheme = AppThemeTypes.BaseLight;
                 changedAppTheme = (AppThemeTypes)args.NewValue;
                 autoGreenControl.HandleOnAppThemeChanged(changedAppTheme);
             }
@@ -1799,7 +1799,7 @@ namespace Norrano.AutoGreen.UserControls
             try
             {
                 string strBusyContent = string.Empty;
-                this.RetrieveMessageFromXmlFile(MessageType.Information, STR_NODE_NOTIFY_DISCOVERING_BTDEVICES, ref strBusyContent);
+                this.RetrieveMessageFromXmlFile(MessageType.NotifyMessage, STR_NODE_NOTIFY_DISCOVERING_BTDEVICES, ref strBusyContent);
                 this._busyIndicator.BusyContent = strBusyContent;
                 this._busyIndicator.IsBusy = true;
 
@@ -1892,7 +1892,7 @@ namespace Norrano.AutoGreen.UserControls
                 // Both out values are assigned before the try and again in the catch, so callers
                 // always get Light and Blue when reading the skin settings fails.
                 pAccentColor = GuiAccentColors.Blue;
-                pAppTheme = AppThemeTypes.Light;
+                pAppTheme = AppThemeTypes.BaseLight;
 
                 if (this.m_themeMgr == null)
                 {
@@ -1906,7 +1906,7 @@ namespace Norrano.AutoGreen.UserControls
             {
                 DebugConsole.WriteLine(ex.ToString(), EventLogEntryType.Error);
                 pAccentColor = GuiAccentColors.Blue;
-                pAppTheme = AppThemeTypes.Light;
+                pAppTheme = AppThemeTypes.BaseLight;
             }
         }
 
@@ -2385,7 +2385,7 @@ namespace Norrano.AutoGreen.UserControls
                 return;
             }
 
-            this.m_multiLanguageResourceMgr.GetString(MessageType.Error
+            this.m_multiLanguageResourceMgr.GetString(MessageType.ErrorMessage
                                                      , nodeName
                                                      , out strMessage);
             pDisplayText = strMessage;

@@ -105,7 +105,7 @@ namespace Norrano.AutoGreen.UserControls
             DependencyProperty.Register("AppTheme",
                                                             typeof(Norrano.SkinColor.AppThemeTypes),
                                                             typeof(AutoGreenControlPanelUserControlEx),
-                                                            new UIPropertyMetadata(Norrano.SkinColor.AppThemeTypes.Dark, AutoGreenControlPanelUserControlEx.OnAppThemeChanged));
+                                                            new UIPropertyMetadata(Norrano.SkinColor.AppThemeTypes.BaseDark, AutoGreenControlPanelUserControlEx.OnAppThemeChanged));
 
         public Norrano.SkinColor.AppThemeTypes AppTheme
         {
@@ -217,7 +217,7 @@ namespace Norrano.AutoGreen.UserControls
 
             // Init with Blue
             this.AccentColor = Norrano.SkinColor.GuiAccentColors.Blue;
-            this.AppTheme = Norrano.SkinColor.AppThemeTypes.Dark;
+            this.AppTheme = Norrano.SkinColor.AppThemeTypes.BaseDark;
 
             // Both properties already default to Blue and Dark, so the assignments above leave the
             // values unchanged and raise no change callback. The Blue resources are therefore
@@ -331,7 +331,7 @@ namespace Norrano.AutoGreen.UserControls
                 return;
             }
 
-            Norrano.SkinColor.AppThemeTypes appTheme = Norrano.SkinColor.AppThemeTypes.Dark;
+            Norrano.SkinColor.AppThemeTypes appTheme = Norrano.SkinColor.AppThemeTypes.BaseDark;
 
             this.m_themeMgr.GetAppTheme(out appTheme);
             this.AppTheme = appTheme;
@@ -1330,7 +1330,7 @@ namespace Norrano.AutoGreen.UserControls
 
             try
             {
-                Norrano.SkinColor.AppThemeTypes newAppThemeType = Norrano.SkinColor.AppThemeTypes.Dark;
+                Norrano.SkinColor.AppThemeTypes newAppThemeType = Norrano.SkinColor.AppThemeTypes.BaseDark;
 
                 newAppThemeType = (Norrano.SkinColor.AppThemeTypes)args.NewValue;
 
@@ -1830,7 +1830,7 @@ namespace Norrano.AutoGreen.UserControls
                 // Both outputs are set before any call so every path assigns them. On any failure
                 // the result is Blue on Dark.
                 pAccentColor = Norrano.SkinColor.GuiAccentColors.Blue;
-                pAppTheme = Norrano.SkinColor.AppThemeTypes.Dark;
+                pAppTheme = Norrano.SkinColor.AppThemeTypes.BaseDark;
 
                 if (this.m_themeMgr == null)
                 {
@@ -1844,7 +1844,7 @@ namespace Norrano.AutoGreen.UserControls
             {
                 System.Console.WriteLine(ex);
                 pAccentColor = Norrano.SkinColor.GuiAccentColors.Blue;
-                pAppTheme = Norrano.SkinColor.AppThemeTypes.Dark;
+                pAppTheme = Norrano.SkinColor.AppThemeTypes.BaseDark;
             }
         }
 

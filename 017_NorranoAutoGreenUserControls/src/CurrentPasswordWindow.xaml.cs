@@ -11,6 +11,7 @@ using System.Management;
 using Norrano.UserControls;
 using Norrano.UserControls.Diagnostics;
 using Norrano.MultiLanguage;
+using Norrano.SystemManagement.Authorization;
 
 namespace Norrano.AutoGreen.UserControls
 {
@@ -221,7 +222,7 @@ namespace Norrano.AutoGreen.UserControls
         private void InitSkinResource()
         {
             GuiSkinInfo objGuiSkinInfo = new GuiSkinInfo();
-            GuiSkinColor mGuiSkinColor = GuiSkinColor.BLUE;
+            GuiSkinColor mGuiSkinColor = GuiSkinColor.Blue;
 
             try
             {
@@ -292,15 +293,15 @@ namespace Norrano.AutoGreen.UserControls
             // uses the blue icon.
             switch (skinColor)
             {
-                case GuiSkinColor.ORANGE:
+                case GuiSkinColor.Orange:
                     strIconName = STR_FILENAME_ICON_ORANGE;
                     break;
 
-                case GuiSkinColor.GREEN:
+                case GuiSkinColor.Green:
                     strIconName = STR_FILENAME_ICON_GREEN;
                     break;
 
-                case GuiSkinColor.BLUE:
+                case GuiSkinColor.Blue:
                 default:
                     strIconName = STR_FILENAME_ICON_BLUE;
                     break;
@@ -357,7 +358,7 @@ namespace Norrano.AutoGreen.UserControls
         private void HandleSkinChangeEvent(object sender, EventArrivedEventArgs e)
         {
             GuiSkinInfo oGuiSkinInfo = new GuiSkinInfo();
-            GuiSkinColor mGuiSkinColor = GuiSkinColor.BLUE;
+            GuiSkinColor mGuiSkinColor = GuiSkinColor.Blue;
 
 
             try
@@ -623,7 +624,7 @@ namespace Norrano.AutoGreen.UserControls
             }
 
             MultiLanguageResource objMultiLanguageResource = new MultiLanguageResource(this);
-            objMultiLanguageResource.GetString(MessageType.ERROR, nodeName, out strMessage);
+            objMultiLanguageResource.GetString(MessageType.ErrorMessage, nodeName, out strMessage);
 
             pDisplayText = strMessage;
         }
