@@ -267,9 +267,9 @@ namespace Norrano.VeldeNo.Common.Profiles
                 bCompatible = string.Compare(processorCodeName, currentIntelProcessorCodeName.ToString(), true, CultureInfo.InvariantCulture) == 0;
                 if (!bCompatible)
                 {
-                    if (currentIntelProcessorCodeName == IntelCodeNames.Haswell_E_EP)
+                    if (currentIntelProcessorCodeName == IntelCodeNames.HaswellE)
                     {
-                        // For Haswell_E_EP the stored code name may also be the literal
+                        // For HaswellE the stored code name may also be the literal
                         // "Haswell-E/EP" rather than the enum's ToString() form. Both spellings
                         // are accepted, ignoring case.
                         bCompatible = string.Compare(processorCodeName, "Haswell-E/EP", true, CultureInfo.InvariantCulture) == 0;
