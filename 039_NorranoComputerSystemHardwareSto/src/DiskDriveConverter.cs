@@ -188,7 +188,7 @@ namespace Norrano.ComputerSystemHardware.Storage
         #region Check
 
         /// <summary>
-        /// Returns true on the first drive whose manufacturer matches; an empty list or an Unknow
+        /// Returns true on the first drive whose manufacturer matches; an empty list or an Unknown
         /// target gives false.
         /// </summary>
         private static bool CheckAnyTargetVendorExist(StorageManufacturers targetManufacturer, List<GenericDiskDrive> sourceDiskDrives)
@@ -200,7 +200,7 @@ namespace Norrano.ComputerSystemHardware.Storage
                 return result;
             }
 
-            if (targetManufacturer == StorageManufacturers.Unknow)
+            if (targetManufacturer == StorageManufacturers.Unknown)
             {
                 return result;
             }

@@ -53,7 +53,7 @@ namespace Norrano.ComputerSystemHardware.Storage
                 m_identifyDeviceData = (CommonIdentifyData)identifyDeviceData.Clone();
                 // With no feature flags the drive stays unsupported, with bus None and zero
                 // temperature sensors, though the identify data is still kept.
-                if (m_identifyDeviceData.FeatureFlag == SupportFeature.None)
+                if (m_identifyDeviceData.FeatureFlag == StorageControllerFeatureTypes.None)
                 {
                     return;
                 }

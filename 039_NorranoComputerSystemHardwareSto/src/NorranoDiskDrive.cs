@@ -334,7 +334,7 @@ namespace Norrano.ComputerSystemHardware.Storage
 
                     // The 12 bytes must match the layout of DriveAttributeValue, because the
                     // struct is read directly from them.
-                    DriveAttributeValue val = CommonStructConverter.Byte_To_Struct<DriveAttributeValue>(tempBuffer);
+                    DriveAttributeValue val = CommonStructConverter.Byte_To_Struct<DriveAttributeValue>(ref tempBuffer);
 
                     pCurrentDriveAttributeValues.Add(val);
                 }
@@ -402,7 +402,7 @@ namespace Norrano.ComputerSystemHardware.Storage
                 case PhisonControllerChipModels.PS3111:
                     // Erase is sent only to the listed controller models, so an unlisted model can
                     // never receive the vendor erase command.
-                    pSuccessful = PhisonSataCommand.SecureErase(identifyDeviceData.PhysicalAddress) == 0;
+                    pSuccessful = PhisonSataCommand.SecureErase(identifyDeviceData.PhysicalAddress, PhisonSataConverter.ToControllerType(controllerChipModel)) == 0;
                     break;
                 default:
                     pSuccessful = false;
@@ -483,7 +483,7 @@ namespace Norrano.ComputerSystemHardware.Storage
             {
                 // The structure is converted only after a zero status, so a failed read never
                 // leaves partly filled attributes in the list.
-                SmartAttributeStructConverter.To(smartInfo, ref pCurrentSmartAttributes);
+                SmartAttributeStructConverter.ToPCIe(smartInfo, ref pCurrentSmartAttributes);
                 pSuccessful = true;
             }
 

@@ -12,7 +12,7 @@ namespace Norrano.ComputerSystemHardware.Storage
         public NorranoInnogritDiskDrive(CommonIdentifyData identifyDeviceData) : base(identifyDeviceData)
         {
             // The manufacturer name comes from the model number, using the Version2 naming rules.
-            Manufacturer = ProductNamingConvention.CreateInstance(ProductNamingRules.Version2).ToManufacturer(identifyDeviceData.ModelNumber);
+            Manufacturer = ProductNamingConventionBase.CreateInstance(ProductNamingRules.Version2).ToManufacturer(identifyDeviceData.ModelNumber);
 
             switch (BusInterface)
             {

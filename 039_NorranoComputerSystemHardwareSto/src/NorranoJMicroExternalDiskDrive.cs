@@ -186,7 +186,7 @@ namespace Norrano.ComputerSystemHardware.Storage
                     case StorageControllerVendors.Phison:
                         {
                             // 透過 Firmware 版本資訊，自動推算控制晶片型號。
-                            PhisonSataControllerChipModels phisonSataChipModel = PhisonSataConverter.ToModel(identifyDeviceData.FirmwareRevision);
+                            Controllers.Phison.PhisonControllerChipModels phisonSataChipModel = PhisonSataConverter.ToModel(identifyDeviceData.FirmwareRevision);
                             PhisonSataSmartDecode.To(phisonSataChipModel, currentSmartValues, ref pCurrentSmartAttributes);
                         }
                         break;

@@ -24,7 +24,7 @@ namespace Norrano.ComputerSystemHardware.Storage
 		{
 			// Manufacturer comes from the model number string, so it is set even when the drive is
 			// not supported.
-			Manufacturer = ProductNamingConvention.CreateInstance(ProductNamingRules.Version2).ToManufacturer(identifyDeviceData.ModelNumber);
+			Manufacturer = ProductNamingConventionBase.CreateInstance(ProductNamingRules.Version2).ToManufacturer(identifyDeviceData.ModelNumber);
 			// Any bus other than SATA or PCIe leaves TemperatureSensorCount at the base class
 			// value.
 			switch (BusInterface)

@@ -29,7 +29,7 @@ namespace Norrano.ComputerSystemHardware.Storage
         {
             // The manufacturer comes from the model number under the Version2 naming rules, not
             // from the vendor field.
-            this.Manufacturer = ProductNamingConvention.CreateInstance(ProductNamingRules.Version2).ToManufacturer(identifyDeviceData.ModelNumber);
+            this.Manufacturer = ProductNamingConventionBase.CreateInstance(ProductNamingRules.Version2).ToManufacturer(identifyDeviceData.ModelNumber);
 
             switch (this.BusInterface)
             {

@@ -10,7 +10,6 @@ using Norrano.ComputerSystemHardware.Storage.Controllers.Phison.SATA;
 using Norrano.ComputerSystemHardware.Storage.Controllers.RealTek;
 using Norrano.ComputerSystemHardware.Storage.Controllers.RealTek.PCIe;
 using Norrano.ComputerSystemHardware.Storage.Controllers.RealTek.SATA;
-using Norrano.ComputerSystemHardware.Storage.Wmi;
 
 namespace Norrano.ComputerSystemHardware.Storage.Controllers
 {

@@ -13,8 +13,8 @@ namespace Norrano.ComputerSystemHardware.Storage.USBControllers
         {
             // These repeat the property initializers, so a new instance always starts with zeros,
             // an empty serial and both flags false.
-            VID = 0u;
-            PID = 0u;
+            VID = 0;
+            PID = 0;
             SerialNumber = string.Empty;
 
             PCIeDeviceDetectedByDetectingCircuit = false;

@@ -37,7 +37,7 @@ namespace Norrano.ComputerSystemHardware.Storage.Controllers.Phison
 
         public static StorageManufacturers ToManufacturer(string sourceModelNumber)
         {
-            return ProductNamingConvention
+            return ProductNamingConventionBase
                 .CreateInstance(ProductNamingRules.Version2)
                 .ToManufacturer(sourceModelNumber);
         }
@@ -54,7 +54,7 @@ namespace Norrano.ComputerSystemHardware.Storage.Controllers.Phison
             if (!IsCorrectFirmareRevisionFormat(sourceInterfaceType, sourceFirmwareRevision))
                 return destination;
 
-            destination = ProductNamingConvention
+            destination = ProductNamingConventionBase
                 .CreateInstance(rule)
                 .ToManufacturer(sourceModelNumber, sourceSerialNumber);
             return destination;
@@ -70,7 +70,7 @@ namespace Norrano.ComputerSystemHardware.Storage.Controllers.Phison
             if(!IsCorrectFirmareRevisionFormat(sourceInterfaceType, sourceFirmwareRevision))
                 return destination;
 
-            destination = ProductNamingConvention
+            destination = ProductNamingConventionBase
                 .CreateInstance(rule)
                 .ToManufacturer(sourceModelNumber);
             return destination;

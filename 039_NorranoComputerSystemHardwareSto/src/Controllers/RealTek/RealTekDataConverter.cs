@@ -58,7 +58,7 @@ namespace Norrano.ComputerSystemHardware.Storage.Controllers.RealTek
             // format test; this one trusts the model number alone.
             ProductNamingRules customRule = ProductNamingRules.Version2;
 
-            result = ProductNamingConvention.CreateInstance(customRule).ToManufacturer(sourceModelNumber);
+            result = ProductNamingConventionBase.CreateInstance(customRule).ToManufacturer(sourceModelNumber);
 
             return result;
         }
@@ -79,7 +79,7 @@ namespace Norrano.ComputerSystemHardware.Storage.Controllers.RealTek
                 return result;
             }
 
-            result = ProductNamingConvention.CreateInstance(customRule).ToManufacturer(sourceModelNumber, sourceSerialNumber);
+            result = ProductNamingConventionBase.CreateInstance(customRule).ToManufacturer(sourceModelNumber, sourceSerialNumber);
 
             return result;
         }
@@ -100,7 +100,7 @@ namespace Norrano.ComputerSystemHardware.Storage.Controllers.RealTek
                 return result;
             }
 
-            result = ProductNamingConvention.CreateInstance(customRule).ToManufacturer(sourceModelNumber);
+            result = ProductNamingConventionBase.CreateInstance(customRule).ToManufacturer(sourceModelNumber);
 
             return result;
         }
@@ -182,14 +182,14 @@ namespace Norrano.ComputerSystemHardware.Storage.Controllers.RealTek
             switch (sourceRtErrorNumber)
             {
                 case RealTekErrorNumber.Success:
-                    result = Win32ErrorCodeConvertLayer.ERROR_SUCCESS; //0;
+                    result = Win32ErrorCode.ERROR_SUCCESS; //0;
                     break;
                 case RealTekErrorNumber.DeviceOpenFailed:
-                    result = Win32ErrorCodeConvertLayer.ERROR_FILE_NOT_FOUND; //2;
+                    result = Win32ErrorCode.ERROR_FILE_NOT_FOUND; //2;
                     break;
                 case RealTekErrorNumber.DeviceIoError:
                 default:
-                    result = Win32ErrorCodeConvertLayer.ERROR_ACCESS_DENIED; //5;
+                    result = Win32ErrorCode.ERROR_ACCESS_DENIED; //5;
                     break;
             }
 

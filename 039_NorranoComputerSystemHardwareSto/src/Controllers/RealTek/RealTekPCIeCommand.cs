@@ -5,7 +5,6 @@ using System.IO;
 using System.Runtime.InteropServices;
 
 using Norrano.Win32;
-using Norrano.ComputerSystemHardware.Storage.Domain;
 using Norrano.ComputerSystemHardware.Storage.Win32.PCIe;
 using Norrano.ComputerSystemHardware.Storage.Controllers.RealTek.PCIe;
 using Norrano.ComputerSystemHardware.Storage.Controllers.RealTek.FirmwareModules.PCIe;
@@ -61,7 +60,7 @@ namespace Norrano.ComputerSystemHardware.Storage.Controllers.RealTek
             IntPtr pIdentifyNamespaceUnmanagedMemoryBuffer = IntPtr.Zero;
 
             // 初始化 Identify Controller 記憶體大小 ~ Buffer size : Identify Controller.
-            int identifyControllerUnmanagedMemoryBufferSize = CommonIdentifyData.VAL_IDENTIFY_CONTROLLER_SIZE;
+            int identifyControllerUnmanagedMemoryBufferSize = (int)BufferSize.Pciei_Identify_Ctrl;
 
             // 指名失敗
             if (destinationIdentifyControllerDatas == null)
@@ -153,7 +152,7 @@ namespace Norrano.ComputerSystemHardware.Storage.Controllers.RealTek
             IntPtr pIdentifyNamespaceUnmanagedMemoryBuffer = IntPtr.Zero;
 
             // 初始化 Identify Controller 記憶體大小 ~ Buffer size : Identify Controller.
-            int identifyControllerUnmanagedMemoryBufferSize = CommonIdentifyData.VAL_IDENTIFY_CONTROLLER_SIZE;
+            int identifyControllerUnmanagedMemoryBufferSize = (int)BufferSize.Pciei_Identify_Ctrl;
 
             // 指名失敗
             if (destinationIdentifyControllerDatas == null)
@@ -464,7 +463,7 @@ namespace Norrano.ComputerSystemHardware.Storage.Controllers.RealTek
 
                     pCurrentSmartAttribute = CommonStructConverter.Byte_To_Struct<STANDARD_SMART>(ref ioctl_gdp_smart_rawbuffer);
 
-                    error = CommonErrorCodes.NO_ERROR;
+                    error = Win32ErrorCode.NO_ERROR;
                 }
                 else
                 {
@@ -514,7 +513,7 @@ namespace Norrano.ComputerSystemHardware.Storage.Controllers.RealTek
             {
                 identifyControllerData = new ADMIN_IDENTIFY_CONTROLLER();
 
-                identifyControllerUnmanagedMemoryBufferSize = CommonIdentifyData.VAL_IDENTIFY_CONTROLLER_SIZE;
+                identifyControllerUnmanagedMemoryBufferSize = (int)BufferSize.Pciei_Identify_Ctrl;
                 pIdentifyControllerUnmanagedMemoryBuffer = Marshal.AllocHGlobal(identifyControllerUnmanagedMemoryBufferSize); // allocated buffer.
 
                 // 判斷是不是屬於本組韌體
@@ -569,7 +568,7 @@ namespace Norrano.ComputerSystemHardware.Storage.Controllers.RealTek
 
             if (sourceUnmanagedMemoryBuffer == IntPtr.Zero || sourceUnmanagedMemoryBufferSize == 0)
             {
-                error = CommonErrorCodes.ERROR_INVALID_HANDLE;
+                error = Win32ErrorCode.ERROR_INVALID_HANDLE;
 
                 return error;
             }
@@ -628,7 +627,7 @@ namespace Norrano.ComputerSystemHardware.Storage.Controllers.RealTek
 
             if (sourceUnmanagedMemoryBuffer == IntPtr.Zero || sourceUnmanagedMemoryBufferSize == 0)
             {
-                error = CommonErrorCodes.ERROR_INVALID_HANDLE;
+                error = Win32ErrorCode.ERROR_INVALID_HANDLE;
 
                 return error;
             }
@@ -738,7 +737,7 @@ namespace Norrano.ComputerSystemHardware.Storage.Controllers.RealTek
 
             if (firmwareRawDataBuffer.Count() == 0)
             {
-                error = CommonErrorCodes.ERROR_INVALID_PARAMETER;
+                error = Win32ErrorCode.ERROR_INVALID_PARAMETER;
 
                 return error;
             }

@@ -142,7 +142,7 @@ namespace Norrano.ComputerSystemHardware.Storage.Controllers.Generic.PCIe
                     FirmwareRevision = CommonByteArrayConverter.ToString(pIdentifyControllerData.FR),
                     ModelNumber = CommonByteArrayConverter.ToString(pIdentifyControllerData.MN),
                     SerialNumber = CommonByteArrayConverter.ToString(pIdentifyControllerData.SN),
-                    ConnectInterface = ControllerConnectInterfaceTypes.NVMe,
+                    ConnectInterface = (int)ControllerConnectInterfaceTypes.NVMe,
                     VendorID = pIdentifyControllerData.VID,
                     ControllerID = 0,
                     FeatureFlag = StorageControllerFeatureTypes.Summary | StorageControllerFeatureTypes.Smart

@@ -527,7 +527,7 @@ namespace Norrano.ComputerSystemHardware.Storage.Controllers.Phison.SATA
                     CircuitBoardType = CircuitBoardType
                 };
 
-                destinationData.VendorID = controllerChip == PhisonControllerChipModels.Unknown ? 0 : (int)ProductVendorID.Phison;
+                destinationData.VendorID = controllerChip == PhisonControllerChipModels.Unknown ? 0 : (int)StorageControllerVendors.Phison;
                 destinationData.ControllerID = (int)controllerChip;
                 // Firmware update is offered only for a recognised chip on a Standard board. Other
                 // drives get just Summary and Smart, whatever flags were detected.

@@ -1,4 +1,3 @@
-using Norrano.ComputerSystemHardware.Storage.Models.ControllerModels;
 using System;
 
 namespace Norrano.ComputerSystemHardware.Storage.Controllers.Phison.SATA

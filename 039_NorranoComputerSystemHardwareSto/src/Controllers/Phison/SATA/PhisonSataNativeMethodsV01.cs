@@ -1,10 +1,6 @@
-using Norrano.Win32.System.IO;
-using Norrano.Win32.System.IO.Windows.Win32;
-using Norrano.Win32.System.IO.Windows.Win32.Storage;
 using System;
 using System.Runtime.InteropServices;
 using System.Text;
-using static Norrano.Win32.System.IO.Windows.Win32.Storage.Ata;
 
 namespace Norrano.ComputerSystemHardware.Storage.Controllers.Phison.SATA
 {
