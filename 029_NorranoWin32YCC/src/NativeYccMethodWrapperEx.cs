@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Norrano.NativeFunctions;
 
 namespace Norrano.Win32.YCC
 {

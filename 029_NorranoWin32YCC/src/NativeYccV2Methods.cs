@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
+using Norrano.NativeFunctions;
 
 namespace Norrano.Win32.YCC
 {

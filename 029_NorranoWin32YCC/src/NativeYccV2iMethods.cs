@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Runtime.InteropServices;
+using Norrano.NativeFunctions;
 
 namespace Norrano.Win32.YCC
 {
