@@ -60,3 +60,22 @@ EXPORT void gb_outpd(uint32_t Port, uint64_t DataValue) { if (M) M->io_write(Por
 EXPORT uint8_t gb_inp(uint32_t Port) { return M ? (uint8_t)M->io_read(Port, 1) : 0xFF; }
 EXPORT uint16_t gb_inpw(uint32_t Port) { return M ? (uint16_t)M->io_read(Port, 2) : 0xFFFF; }
 EXPORT uint32_t gb_inpd(uint32_t Port) { return M ? M->io_read(Port, 4) : 0xFFFFFFFF; }
+
+/* CPUID on the logical processor the lowest set bit of the mask selects; false (registers 0) when
+   the board's CPU ([cpu] threads) has no such processor or no such leaf. Every processor of the
+   board answers the same leaves. */
+EXPORT int CPUID(uint32_t index, uint32_t subIndex, uint64_t threadAffinityMask,
+                 uint32_t *eax, uint32_t *ebx, uint32_t *ecx, uint32_t *edx)
+{
+    uint32_t r[4] = { 0, 0, 0, 0 };
+    uint64_t threads;
+    int cpu = 0, ok = 0;
+    if (M && threadAffinityMask) {
+        threads = board_ini_u64(M->ini(), "cpu", "threads", 1);
+        while (!(threadAffinityMask & 1)) { threadAffinityMask >>= 1; cpu++; }
+        ok = (uint64_t)cpu < threads && M->cpuid(index, subIndex, r) == 0;
+        if (!ok) memset(r, 0, sizeof r);
+    }
+    *eax = r[0]; *ebx = r[1]; *ecx = r[2]; *edx = r[3];
+    return ok;
+}
