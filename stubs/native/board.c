@@ -413,12 +413,20 @@ static void seed_ioindex(const board_section *s)
 
 typedef struct smslave {
     uint8_t address;                     /* 8-bit form: as written to the slave address register, R/W bit 0 */
-    uint8_t regs[256];
+    uint8_t regs[512];                   /* 256, or two pages of 256 (paged = 1, a DDR4 SPD EEPROM) */
+    int paged;
+    int sets_page;                       /* -1, or the page any transaction to this address selects */
     uint8_t pointer;                     /* for send/receive byte */
     uint8_t *blocks[256];                /* block.CMD: count byte then data */
     struct smslave *next;
 } smslave;
 static smslave *g_slaves;
+static int g_spd_page;                   /* the EEPROM page the page-select addresses chose */
+
+static uint8_t *sreg(smslave *s, uint8_t r)
+{
+    return s->paged ? &s->regs[(g_spd_page & 1) * 256 + r] : &s->regs[r];
+}
 
 static struct {
     int present;
@@ -456,28 +464,29 @@ static void smbus_execute(uint8_t hctl)
     smslave *s = slave_find(tsa);
     r[0] &= (uint8_t)~0x1E;
     if (!s) { r[0] |= 0x04; return; }    /* DEV_ERR: no slave answered */
+    if (s->sets_page >= 0) g_spd_page = s->sets_page;
     switch (proto) {
     case 0:                              /* quick */
         break;
     case 1:                              /* send / receive byte */
-        if (rd) r[5] = s->regs[s->pointer++]; else s->pointer = cmd;
+        if (rd) r[5] = *sreg(s, s->pointer++); else s->pointer = cmd;
         break;
     case 2:                              /* byte data */
-        if (rd) r[5] = s->regs[cmd]; else s->regs[cmd] = r[5];
+        if (rd) r[5] = *sreg(s, cmd); else *sreg(s, cmd) = r[5];
         break;
     case 3:                              /* word data */
-        if (rd) { r[5] = s->regs[cmd]; r[6] = s->regs[(uint8_t)(cmd + 1)]; }
-        else { s->regs[cmd] = r[5]; s->regs[(uint8_t)(cmd + 1)] = r[6]; }
+        if (rd) { r[5] = *sreg(s, cmd); r[6] = *sreg(s, (uint8_t)(cmd + 1)); }
+        else { *sreg(s, cmd) = r[5]; *sreg(s, (uint8_t)(cmd + 1)) = r[6]; }
         break;
     case 4:                              /* process call: write a word, read one back */
-        s->regs[cmd] = r[5]; s->regs[(uint8_t)(cmd + 1)] = r[6];
-        r[5] = s->regs[cmd]; r[6] = s->regs[(uint8_t)(cmd + 1)];
+        *sreg(s, cmd) = r[5]; *sreg(s, (uint8_t)(cmd + 1)) = r[6];
+        r[5] = *sreg(s, cmd); r[6] = *sreg(s, (uint8_t)(cmd + 1));
         break;
     case 5:                              /* block */
         if (rd) {
             uint8_t n;
             if (s->blocks[cmd]) { n = s->blocks[cmd][0]; memcpy(g_smbus.block, s->blocks[cmd] + 1, n); }
-            else { n = 32; for (int i = 0; i < 32; i++) g_smbus.block[i] = s->regs[(uint8_t)(cmd + i)]; }
+            else { n = 32; for (int i = 0; i < 32; i++) g_smbus.block[i] = *sreg(s, (uint8_t)(cmd + i)); }
             r[5] = n;
         } else {
             uint8_t n = r[5] > 32 ? 32 : r[5];
@@ -522,6 +531,8 @@ static void seed_smbus_slave(const board_section *s)
     if (!key_number(s->name + 6, &address) || address > 0xFF) { warn("[%s]: not smbus.ADDRESS", s->name); return; }
     d = (smslave *)calloc(1, sizeof *d);
     d->address = (uint8_t)(address & 0xFE);
+    d->paged = board_section_u64(s, "paged", 0) != 0;
+    d->sets_page = board_section_get(s, "sets_page") ? (int)board_section_u64(s, "sets_page", 0) : -1;
     memset(d->regs, (int)board_section_u64(s, "fill", 0), sizeof d->regs);
     for (k = s->keys; k; k = k->next) {
         uint64_t reg;
@@ -529,8 +540,8 @@ static void seed_smbus_slave(const board_section *s)
             if (!key_number(k->name + 6, &reg) || reg > 255) continue;
             d->blocks[reg] = (uint8_t *)calloc(1, 33);
             d->blocks[reg][0] = (uint8_t)board_parse_bytes(k->value, d->blocks[reg] + 1, 32);
-        } else if (key_number(k->name, &reg) && reg <= 255) {
-            board_parse_bytes(k->value, &d->regs[reg], 256 - reg);
+        } else if (key_number(k->name, &reg) && reg < (d->paged ? 512u : 256u)) {
+            board_parse_bytes(k->value, &d->regs[reg], (d->paged ? 512 : 256) - reg);
         }
     }
     d->next = g_slaves;
