@@ -37,10 +37,10 @@ static uint32_t average_erase(const sd_drive *d)
 
 static float endurance(const sd_drive *d)
 {
-    const sd_attr *life = sd_attribute(d, 231);   /* SSD life left */
+    const sd_attr *life = sd_attribute(d, 231);   /* SSD life left: percent in raw byte 0 */
     uint32_t average;
     if (life)
-        return (float)life->value;
+        return (float)(life->raw & 0xFF);
     average = average_erase(d);
     if (average >= d->pe_cycles)
         return 0.0f;

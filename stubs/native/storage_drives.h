@@ -7,9 +7,8 @@
  * Identify Namespace / SMART-Health log, ATA IDENTIFY DEVICE / SMART READ DATA / thresholds), and it
  * keeps what the tools change (secure erase, firmware download, sectors and registers written).
  *
- * Board data file: $NORRANO_BOARD if set, else ../stubs/board.ini beside this library's folder (bin/).
- * A small self-contained reader (as BDR_info.c's): the YCC helper's stubs/native/board.h is not on
- * main yet. The file is read once per process; the state is never written back.
+ * Board data file: stubs/board.ini (or $NORRANO_BOARD), read with board.h's reader once per process;
+ * the state is never written back.
  *
  * Sections [storage.N], N = the physical drive number (0..31). Keys (';' or '#' start a comment):
  *   library     phison | realtek | generic   the controller library that answers for the drive
@@ -39,16 +38,7 @@
 #ifndef NORRANO_STORAGE_DRIVES_H
 #define NORRANO_STORAGE_DRIVES_H
 
-#ifndef _GNU_SOURCE
-#define _GNU_SOURCE
-#endif
-#include <ctype.h>
-#include <dlfcn.h>
-#include <stdint.h>
-#include <stdio.h>
-#include <stdlib.h>
-#include <string.h>
-#include <strings.h>
+#include "board.h"
 
 #define SD_UNUSED __attribute__((unused))
 #define SD_MAX_DRIVES 32
@@ -156,51 +146,6 @@ static SD_UNUSED void sd_store_clear(sd_page **list)
 
 /* ------------------------------------------------------------- board file */
 
-static const char *sd_board_path(char *buf, size_t len)
-{
-    const char *env = getenv("NORRANO_BOARD");
-    Dl_info info;
-    char *slash;
-    if (env && *env)
-        return env;
-    if (dladdr((void *)sd_board_path, &info) && info.dli_fname) {
-        snprintf(buf, len, "%s", info.dli_fname);
-        slash = strrchr(buf, '/');
-        if (slash) {
-            *slash = 0;
-            strncat(buf, "/../stubs/board.ini", len - strlen(buf) - 1);
-            return buf;
-        }
-    }
-    return "../stubs/board.ini";
-}
-
-static char *sd_trim(char *s)
-{
-    char *e;
-    while (isspace((unsigned char)*s)) s++;
-    e = s + strlen(s);
-    while (e > s && isspace((unsigned char)e[-1])) *--e = 0;
-    return s;
-}
-
-static size_t sd_parse_bytes(const char *v, uint8_t *out, size_t max)
-{
-    size_t n = 0;
-    char *end;
-    while (*v && n < max) {
-        while (*v && (isspace((unsigned char)*v) || *v == ','))
-            v++;
-        if (!*v)
-            break;
-        out[n++] = (uint8_t)strtoul(v, &end, 0);
-        if (end == v)
-            break;
-        v = end;
-    }
-    return n;
-}
-
 static void sd_copy(char *dst, size_t len, const char *v)
 {
     snprintf(dst, len, "%s", v);
@@ -263,10 +208,10 @@ static void sd_set(sd_drive *d, const char *key, const char *v)
         a->flags = (uint16_t)strtoul(v, &end, 0); v = end;
         a->threshold = (uint8_t)strtoul(v, &end, 0);
     } else if (!strncasecmp(key, "reg.", 4)) {
-        count = sd_parse_bytes(v, bytes, sizeof bytes);
+        count = board_parse_bytes(v, bytes, sizeof bytes);
         sd_store_write(&d->regs, strtoull(key + 4, NULL, 0), bytes, count);
     } else if (!strncasecmp(key, "block.", 6)) {
-        count = sd_parse_bytes(v, bytes, sizeof bytes);
+        count = board_parse_bytes(v, bytes, sizeof bytes);
         sd_store_write(&d->blocks, strtoull(key + 6, NULL, 0), bytes, count);
     }
     /* nand_id.CH.CE is looked up when a READ ID is sent (sd_nand_id) */
@@ -274,47 +219,32 @@ static void sd_set(sd_drive *d, const char *key, const char *v)
 
 static void sd_load(void)
 {
-    char path[1024], line[2048];
-    FILE *f;
-    sd_drive *cur = NULL;
+    const board_ini *ini;
+    const board_section *sec;
+    const board_key *k;
     int i;
     if (sd_loaded)
         return;
     sd_loaded = 1;
-    f = fopen(sd_board_path(path, sizeof path), "r");
-    if (!f)
+    ini = board_ini_default();
+    if (!ini)
         return;
-    while (fgets(line, sizeof line, f)) {
-        char *s = sd_trim(line), *eq, *c;
-        if (*s == ';' || *s == '#' || !*s)
+    for (sec = ini->first; sec; sec = sec->next) {
+        sd_drive *d;
+        int n;
+        if (!board_section_is(sec, "storage.") || !isdigit((unsigned char)sec->name[8]))
             continue;
-        if (*s == '[') {
-            char *end = strchr(s, ']');
-            cur = NULL;
-            if (end) {
-                *end = 0;
-                s = sd_trim(s + 1);
-                if (!strncasecmp(s, "storage.", 8) && isdigit((unsigned char)s[8])) {
-                    int n = atoi(s + 8);
-                    if (n >= 0 && n < SD_MAX_DRIVES) {
-                        cur = &sd_drives[n];
-                        cur->present = 1;
-                        cur->lba_size = 512;
-                        cur->pe_cycles = 3000;
-                        cur->iface = 0xFFFFFFFF;
-                    }
-                }
-            }
+        n = atoi(sec->name + 8);
+        if (n < 0 || n >= SD_MAX_DRIVES)
             continue;
-        }
-        if (!cur || !(eq = strchr(s, '=')))
-            continue;
-        *eq = 0;
-        if ((c = strpbrk(eq + 1, ";#")) != NULL)
-            *c = 0;
-        sd_set(cur, sd_trim(s), sd_trim(eq + 1));
+        d = &sd_drives[n];
+        d->present = 1;
+        d->lba_size = 512;
+        d->pe_cycles = 3000;
+        d->iface = 0xFFFFFFFF;
+        for (k = sec->keys; k; k = k->next)
+            sd_set(d, k->name, k->value);
     }
-    fclose(f);
     for (i = 0; i < SD_MAX_DRIVES; i++) {
         sd_drive *d = &sd_drives[i];
         if (!d->present)
@@ -341,27 +271,12 @@ static SD_UNUSED sd_drive *sd_find(int number, const char *library, const char *
 
 static SD_UNUSED int sd_nand_id(int number, unsigned ch, unsigned ce, uint8_t *out, size_t max)
 {
-    char path[1024], line[2048], want[64], cur[256] = "";
-    FILE *f = fopen(sd_board_path(path, sizeof path), "r");
-    int n = -1;
-    snprintf(want, sizeof want, "nand_id.%u.%u", ch, ce);
-    if (!f)
-        return -1;
-    while (n < 0 && fgets(line, sizeof line, f)) {
-        char *s = sd_trim(line), *eq;
-        if (*s == '[') {
-            char *end = strchr(s, ']');
-            if (end) { *end = 0; snprintf(cur, sizeof cur, "%s", sd_trim(s + 1)); }
-            continue;
-        }
-        if (!(eq = strchr(s, '=')))
-            continue;
-        *eq = 0;
-        if (!strncasecmp(cur, "storage.", 8) && atoi(cur + 8) == number && !strcasecmp(sd_trim(s), want))
-            n = (int)sd_parse_bytes(eq + 1, out, max);
-    }
-    fclose(f);
-    return n;
+    char section[32], key[32];
+    const char *v;
+    snprintf(section, sizeof section, "storage.%d", number);
+    snprintf(key, sizeof key, "nand_id.%u.%u", ch, ce);
+    v = board_ini_get(board_ini_default(), section, key);
+    return v ? (int)board_parse_bytes(v, out, max) : -1;
 }
 
 /* ------------------------------------------------------------- data builders */
