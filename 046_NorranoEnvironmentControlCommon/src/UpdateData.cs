@@ -3,6 +3,7 @@ using System;
 namespace Norrano.EnvironmentControl.Common
 {
     using Norrano.EnvironmentControl.Common.HardwareMonitor;
+    using SystemAlert = Norrano.EnvironmentControl.Common.HardwareMonitor.SystemAlert;
     public static class UpdateData
     {
         /// <summary>

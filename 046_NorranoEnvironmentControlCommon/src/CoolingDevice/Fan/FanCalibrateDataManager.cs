@@ -4,7 +4,6 @@ using System.IO;
 using Norrano.App.DataPath;
 using Norrano.SystemManagement;
 
-using EEx = Norrano.Exceptions.ExceptionExtencion;
 
 namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan
 {

@@ -1,5 +1,4 @@
 using Norrano.WinRegistry;
-using Norrano.Exceptions;
 using Norrano.Xml;
 
 namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan

@@ -4,7 +4,6 @@ using System.Xml.Linq;
 using System.Linq;
 
 using Norrano.WinRegistry;
-using Norrano.Exceptions;
 using Norrano.Xml;
 
 namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using Microsoft.Win32;
 
 using Norrano.WinRegistry;
-using Norrano.Exceptions;
 using Norrano.Xml;
 
 namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan

@@ -1,7 +1,6 @@
 using System;
 
 using Norrano.WinRegistry;
-using Norrano.Exceptions;
 using Norrano.Xml;
 
 

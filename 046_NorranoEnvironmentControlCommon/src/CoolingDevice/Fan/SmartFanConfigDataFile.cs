@@ -4,7 +4,6 @@ using System.Linq;
 
 
 using Norrano.WinRegistry;
-using Norrano.Exceptions;
 using Norrano.Xml;
 
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Win32;
 
-using Norrano.Generic;
 using Norrano.Xml;
 using Norrano.WinRegistry;
 

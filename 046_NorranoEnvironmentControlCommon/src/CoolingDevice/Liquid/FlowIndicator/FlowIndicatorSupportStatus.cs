@@ -1,6 +1,5 @@
 using Norrano.EnvironmentControl.Common.CoolingDevice.Fan.FanTachometer;
 using Norrano.EnvironmentControl.Common.CoolingDevice.Liquid.Preferences;
-using Norrano.EnvironmentControl.Common.CoolingDevice.Liquid.TemperatureSensor;
 
 using System;
 using System.Collections.Generic;

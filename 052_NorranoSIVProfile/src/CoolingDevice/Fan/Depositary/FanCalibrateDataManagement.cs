@@ -6,7 +6,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.Depositary
     using Norrano.App.DataPath;
     using Norrano.SystemManagement;
 
-    using DSC = Norrano.EnvironmentControl.Common.DataStructure;
+    using DSC = Norrano.EnvironmentControl.Common.CoolingDevice.Fan;
 
     /// <summary>
     /// Stores fan calibration data per fan controller index, either in the registry or as hidden

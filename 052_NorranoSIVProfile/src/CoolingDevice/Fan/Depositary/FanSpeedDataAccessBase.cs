@@ -1,6 +1,6 @@
 namespace Norrano.SIV.Profile.CoolingDevice.Fan.Depositary
 {
-    using DSC = Norrano.EnvironmentControl.Common.DataStructure;
+    using DSC = Norrano.EnvironmentControl.Common.CoolingDevice.Fan;
 
     /// <summary>
     /// Common contract for a fan speed data store. Exists defaults to false for stores that do not

@@ -7,7 +7,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.Depositary
 
     using Norrano.Xml;
 
-    using DSC = Norrano.EnvironmentControl.Common.DataStructure;
+    using DSC = Norrano.EnvironmentControl.Common.CoolingDevice.Fan;
 
     internal class FanSpeedDataFile : FanSpeedDataAccessBase
     {

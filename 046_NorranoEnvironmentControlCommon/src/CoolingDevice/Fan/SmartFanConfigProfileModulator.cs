@@ -2,7 +2,7 @@ using System;
 using Norrano.EnvironmentControl.Common.CoolingDevice.Fan;
 using Norrano.Maths;
 
-namespace Norrano.SIV.Profile.CoolingDevice.Fan.Depositary
+namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan
 {
     /// <summary>
     /// The smart mode config profile offers this kind of fan level to users for the fan.

@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 
-namespace Norrano.SIV.Profile.CoolingDevice.Fan
+namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan
 {
     /// <summary>
     /// Equals compares both duty and RPM, but ordering uses RPM alone. For example, 50%/1200 RPM

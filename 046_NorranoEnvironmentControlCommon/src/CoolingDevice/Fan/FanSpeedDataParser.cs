@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 
-namespace Norrano.SIV.Profile.CoolingDevice.Fan
+namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan
 {
     public static class FanSpeedDataParser
     {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Xml.Serialization;
 using System.ComponentModel;
 
-namespace Norrano.SIV.Profile
+namespace Norrano.EnvironmentControl.Common
 {
     /// <summary>
     /// Observable pair of bounds of any type T. No ordering between MinimumValue and MaximumValue

@@ -1,4 +1,4 @@
-namespace Norrano.SIV.Profile.CoolingDevice.Liquid.Preferences
+namespace Norrano.EnvironmentControl.Common.CoolingDevice.Liquid.Preferences
 {
     /// <summary>
     /// Reads and writes flow-indicator settings under HKLM. Flags and fan limits are stored as
