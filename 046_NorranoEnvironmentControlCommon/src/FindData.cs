@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Linq;
 using Norrano.EnvironmentControl.Common.CoolingDevice.Fan;
 using Norrano.EnvironmentControl.Common.HardwareMonitor;
+using Norrano.EnvironmentControl.Common.HardwareMonitor.SystemAlert;
 
 namespace Norrano.EnvironmentControl.Common
 {
@@ -21,6 +22,88 @@ namespace Norrano.EnvironmentControl.Common
         /// 找不到資料時的索引值。
         /// </summary>
 		const int VAL_DATANOTFOUND = -1;
+
+        /// <summary>
+        /// Finds the first config whose Title equals targetTitle exactly, using ordinal,
+        /// case-sensitive string equality.
+        /// </summary>
+        public static int IndexOf(string targetTitle, ref List<SystemAlertDataConfig> pSystemAlertDataConfigs)
+        {
+            int retVal = 0;
+            bool bFound = false;
+
+            // With an empty list the loop would leave retVal at 0, so this early return keeps "not
+            // found" from being read as index 0.
+            if (pSystemAlertDataConfigs.Count == 0)
+            {
+                retVal = VAL_DATANOTFOUND;
+
+                return retVal;
+            }
+
+            foreach (SystemAlertDataConfig dataItem in pSystemAlertDataConfigs)
+            {
+                if (dataItem.Title != targetTitle)
+                {
+                    // retVal counts the entries skipped so far, so at the break it holds the index
+                    // of the match.
+                    retVal++;
+
+                    continue;
+                }
+
+                bFound = true;
+
+                break;
+            }
+
+            // Without a match retVal ends equal to Count, which is past the end of the list, so it
+            // must be replaced by the sentinel.
+            if (false == bFound)
+            {
+                retVal = VAL_DATANOTFOUND;
+            }
+
+            return retVal;
+        }
+
+        /// <summary>
+        /// Same as the title lookup, but matches on DeviceUUID. When ids repeat, only the first is
+        /// returned.
+        /// </summary>
+        public static int IndexOf(ushort deviceUUID, ref List<SystemAlertDataConfig> pSystemAlertDataConfigs)
+        {
+            int retVal = 0;
+            bool bFound = false;
+
+            if (pSystemAlertDataConfigs.Count == 0)
+            {
+                retVal = VAL_DATANOTFOUND;
+
+                return retVal;
+            }
+
+            foreach (SystemAlertDataConfig dataItem in pSystemAlertDataConfigs)
+            {
+                if (dataItem.DeviceUUID != deviceUUID)
+                {
+                    retVal++;
+
+                    continue;
+                }
+
+                bFound = true;
+
+                break;
+            }
+
+            if (false == bFound)
+            {
+                retVal = VAL_DATANOTFOUND;
+            }
+
+            return retVal;
+        }
 		
         /// <summary>
         /// 尋找指定配置字串集合內，與目標值相同的字串。
@@ -185,7 +268,7 @@ namespace Norrano.EnvironmentControl.Common
 			
 			bool isSuccess = false;
 			
-			if (targetType == SensorTypes.UnKnow)
+			if (targetType == SensorTypes.None)
 			{
 				indexCount = VAL_DATANOTFOUND;
 				
@@ -243,7 +326,7 @@ namespace Norrano.EnvironmentControl.Common
 			
 			bool isSuccess = false;
 			
-			if (targetType == SensorTypes.UnKnow)
+			if (targetType == SensorTypes.None)
 			{
 				indexCount = VAL_DATANOTFOUND;
 				
@@ -300,7 +383,7 @@ namespace Norrano.EnvironmentControl.Common
 			
 			bool isSuccess = false;
 			
-			if (targetType == SensorTypes.UnKnow)
+			if (targetType == SensorTypes.None)
 			{
 				indexCount = VAL_DATANOTFOUND;
 				
@@ -358,7 +441,7 @@ namespace Norrano.EnvironmentControl.Common
 			    return isExist;
 			}
 			
-			if (targetType == SensorTypes.UnKnow)
+			if (targetType == SensorTypes.None)
 			{
 			    return isExist;
 			}

@@ -64,7 +64,7 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan
 
             switch (saveType)
             {
-                case ProfileSaveTypes.None:
+                case ProfileSaveTypes.Unknown:
                     break;
                 case ProfileSaveTypes.WindowsRegistry:
                     m_profileCreater = new FanSpeedDataRegistry();

@@ -53,7 +53,7 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan
                 temp_generation = FanControlGenerations.Third;
             }
             else if ((motherboardGroupNumber >= 0x10020407UL)
-                    && (motherboardGroupNumber < (ulong)MotherboardGroupIdentification.MGID_70000000))
+                    && (motherboardGroupNumber < 0x70000000UL))
             {
                 // This one group number inside the second-generation range is promoted to third
                 // generation.
@@ -82,7 +82,7 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan
             AmdMotherboardGroupIdentification temp_motherboardGroupNumber = AmdMotherboardGroupIdentification.MGID_Unknown;
 
             // AMD boards at or above MGID_80000000 are third generation.
-            if (motherboardGroupNumber >= (ulong)AmdMotherboardGroupIdentification.MGID_80000000)
+            if (motherboardGroupNumber >= 0x80000000UL)
             {
                 temp_generation = FanControlGenerations.Third;
             }

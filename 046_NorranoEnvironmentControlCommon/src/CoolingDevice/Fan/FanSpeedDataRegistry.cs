@@ -200,7 +200,7 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan
 				RegistryKeyHandle registryKeyMgr = new RegistryKeyHandle();
 
 				List<string> lstValueName = new List<string>();
-				registryKeyMgr.GetValueNames(RegistryHive.LocalMachine, subfolder, out lstValueName);
+				registryKeyMgr.GetValueNames(RegistryHive.LocalMachine, subfolder, ref lstValueName);
 
 				iCount = lstValueName.Count();
 			}

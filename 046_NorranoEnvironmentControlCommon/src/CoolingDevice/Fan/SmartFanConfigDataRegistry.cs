@@ -220,11 +220,10 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan
             {
                 string tmpSubkey = string.Empty;
 
-                RegistryNorranoKeyPath.Get(
+                tmpSubkey = RegistryNorranoKeyPath.Get(
                                       REG_SUBKEY_DEFAULT_ROOT_FOLDER,
-                                      REG_SUBKEY_FOLDER,
                                       true,
-                                      out tmpSubkey);
+                                      REG_SUBKEY_FOLDER);
 
                 RegistryKeyHandle regHandle = new RegistryKeyHandle();
                 List<string> subkeyList = new List<string>();

@@ -139,8 +139,8 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan
                 }
 
                 byte targetFullLimit = 0;
-                // i only runs from 0 to 2, so FullLimit is always 0 here.
-                if (i == 3)
+                // The last extra segment reaches full speed.
+                if (i == extraNum - 1)
                 {
                     targetFullLimit = 100;
                 }

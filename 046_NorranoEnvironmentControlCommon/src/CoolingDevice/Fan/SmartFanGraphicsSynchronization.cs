@@ -240,7 +240,7 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan
             // attached twice.
             if (m_registryValueChange != null)
             {
-                (m_registryValueChange as ManagementEventWatcher).Start();
+                m_registryValueChange.Start();
                 bSuccessed = true;
                 return bSuccessed;
             }
@@ -280,7 +280,7 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan
                                                                 REG_MODE_NAME);
                 m_registryValueChange.RegistryValueChanged += new EventHandler<RegistryValueChangedEventArgs>(SmartFanMode_RegistryValueChanged);
 
-                (m_registryValueChange as ManagementEventWatcher).Start();
+                m_registryValueChange.Start();
                 bSuccessed = true;
             }
             catch
@@ -294,7 +294,7 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan
         {
             if (m_registryValueChange != null)
             {
-                (m_registryValueChange as ManagementEventWatcher).Stop();
+                m_registryValueChange.Stop();
             }
         }
 

@@ -137,7 +137,7 @@ namespace Norrano.EnvironmentControl.Common.HardwareMonitor.SystemAlert
 
                 foreach (SystemAlertDataConfig item in newAllSystemAlertDataConfigs)
                 {
-                    XElement childElement = XmlGenerater.ToXElement<SystemAlertDataConfig>(dataContracts: item);
+                    XElement childElement = XmlGenerater.ToXElement<SystemAlertDataConfig>(obj: item);
                     element.Add(content: childElement);
                 }
 

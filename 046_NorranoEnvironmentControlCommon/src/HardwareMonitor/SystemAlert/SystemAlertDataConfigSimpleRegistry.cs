@@ -152,7 +152,7 @@ namespace Norrano.EnvironmentControl.Common.HardwareMonitor.SystemAlert
                 // exists after construction and reads find empty content.
                 if (!m_registryKeyManager.IsValueNameExist(hKey: this.BaseKey, subKey: this.Subkey, valueName: targetProfileName))
                 {
-                    m_registryKeyManager.WriteStringValue(hKey: this.BaseKey, subKey: this.Subkey, valueName: targetProfileName, data: String.Empty);
+                    m_registryKeyManager.WriteStringValue(hKey: this.BaseKey, subKey: this.Subkey, valueName: targetProfileName, valueText: String.Empty);
                 }
             }
             catch
@@ -332,7 +332,7 @@ namespace Norrano.EnvironmentControl.Common.HardwareMonitor.SystemAlert
 
                 foreach (SystemAlertDataConfig item in newAllSystemAlertDataConfigs)
                 {
-                    XElement childElement = XmlGenerater.ToXElement<SystemAlertDataConfig>(dataContracts: item);
+                    XElement childElement = XmlGenerater.ToXElement<SystemAlertDataConfig>(obj: item);
                     element.Add(content: childElement);
                 }
 

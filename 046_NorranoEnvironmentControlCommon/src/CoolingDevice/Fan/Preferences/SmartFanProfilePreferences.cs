@@ -21,7 +21,7 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan.Preferences
             bool bIsWorkload70At90DegreesCelsius = false;
             // The vendor and model defaults are overwritten by GetManuature, and the model value
             // is never read after it.
-            ProcessorVendors eProcessorVendors = ProcessorVendors.PV_Intel;
+            ProcessorVendors eProcessorVendors = ProcessorVendors.Intel;
             uint unExtensionModel = 0;
 
             // A group number of zero means no known board, so the profile is reported as
@@ -53,7 +53,7 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan.Preferences
             //The return value
             //must be correct value while motherboard support 70.90
             //empty value returned if not support 70.90
-            ProcessorVendors eProcessorVendors = ProcessorVendors.PV_Intel;
+            ProcessorVendors eProcessorVendors = ProcessorVendors.Intel;
             uint unExtensionModel = 0;
 
             // The title starts empty so every early return reports "no special title" to the
@@ -75,12 +75,12 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan.Preferences
 
             switch (eProcessorVendors)
             {
-                case ProcessorVendors.PV_Intel:
+                case ProcessorVendors.Intel:
                     RetrieveFanControlTitle4IntelPlatform(
                         sourceGroupNumber,
                         out pTargetFanControlTitle);
                     break;
-                case ProcessorVendors.PV_Amd:
+                case ProcessorVendors.AMD:
                     RetrieveFanControlTitle4AmdPlatform(
                         sourceGroupNumber,
                         out pTargetFanControlTitle);
@@ -108,11 +108,11 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan.Preferences
             // Vendors other than Intel and AMD never support the 70/90 profiles.
             switch (processorVendor)
             {
-                case ProcessorVendors.PV_Intel:
+                case ProcessorVendors.Intel:
                     bIsWorkload70At90DegreesCelsius = CheckWorkload70At90DegreesCelsius4IntelPlatform(
                         sourceGroupNumber);
                     break;
-                case ProcessorVendors.PV_Amd:
+                case ProcessorVendors.AMD:
                     bIsWorkload70At90DegreesCelsius = CheckWorkload70At90DegreesCelsius4AmdPlatform(
                         sourceGroupNumber);
                     break;

@@ -124,7 +124,7 @@ namespace Norrano.EnvironmentControl.Common.HardwareMonitor.SystemAlert.WarningR
         /// </summary>
         public void Get(SensorTypes sensorType, ref List<WarningRangeParameter> pWarningRangeParameters)
         {
-            if (SensorTypes.Null == sensorType)
+            if (SensorTypes.None == sensorType)
                 return;
 
             if (null == pWarningRangeParameters)
@@ -144,7 +144,7 @@ namespace Norrano.EnvironmentControl.Common.HardwareMonitor.SystemAlert.WarningR
             // Assigned first so the out parameter is null on every early return.
             pWarningRangeParameter = null;
 
-            if (SensorTypes.Null == sensorType)
+            if (SensorTypes.None == sensorType)
                 return;
 
             if (null == m_sensorWarningRangeMgr)
@@ -197,7 +197,7 @@ namespace Norrano.EnvironmentControl.Common.HardwareMonitor.SystemAlert.WarningR
                     m_sensorWarningRangeMgr = new IntelSkylakeSensorWarningRange();
                     break;
               
-                case IntelCodeNames.BasinFallsKabylakeX:
+                case IntelCodeNames.KabylakeX:
                     m_sensorWarningRangeMgr = new IntelKabylakeXSensorWarningRange();
 
                     // Only this one board group overrides the Kabylake-X table. Every other group
@@ -207,7 +207,7 @@ namespace Norrano.EnvironmentControl.Common.HardwareMonitor.SystemAlert.WarningR
                         m_sensorWarningRangeMgr = new IntelKabylakeXUniqueSensorWarningRange();
                     break;
 
-                case IntelCodeNames.BasinFallsSkylakeX:
+                case IntelCodeNames.SkylakeX:
                     m_sensorWarningRangeMgr = new IntelSkylakeXSensorWarningRange();
                     break;
 
@@ -263,7 +263,7 @@ namespace Norrano.EnvironmentControl.Common.HardwareMonitor.SystemAlert.WarningR
 
                     // These boards take either Basin Falls CPU, so the code name chooses between
                     // the Skylake-X and Kabylake-X tables for the same group.
-                    if (IntelCodeNames.BasinFallsSkylakeX == intelCodeName)
+                    if (IntelCodeNames.SkylakeX == intelCodeName)
                         m_sensorWarningRangeMgr = new IntelSkylakeXSensorWarningRange();
                     else
                         m_sensorWarningRangeMgr = new IntelKabylakeXSensorWarningRange();
@@ -311,7 +311,7 @@ namespace Norrano.EnvironmentControl.Common.HardwareMonitor.SystemAlert.WarningR
                     {
                         // This picks the same way between Skylake-X and Kabylake-X, but uses the
                         // GlacierFalls tables rather than the BasinFalls ones imported above.
-                        if (IntelCodeNames.BasinFallsSkylakeX == intelCodeName)
+                        if (IntelCodeNames.SkylakeX == intelCodeName)
                             m_sensorWarningRangeMgr = new Intel.GlacierFalls.IntelSkylakeXSensorWarningRange();
                         else
                             m_sensorWarningRangeMgr = new Intel.GlacierFalls.IntelKabylakeXSensorWarningRange();
@@ -362,7 +362,7 @@ namespace Norrano.EnvironmentControl.Common.HardwareMonitor.SystemAlert.WarningR
             switch (amdSocketType)
             {
                 // AM4
-                case AmdSocketTypes.Fm3DdrFm4:
+                case AmdSocketTypes.AM4:
                     // A platform series can only be read from a group number wider than 16 bits.
                     // Smaller values, including 0, fall back to the generic AM4 table with no
                     // board number.

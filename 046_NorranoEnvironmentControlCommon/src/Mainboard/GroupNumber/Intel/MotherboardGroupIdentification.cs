@@ -250,6 +250,14 @@ namespace Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel
         /// </summary>
         MGID_730A090B = 0x730A090B,
         /// <summary>
+        /// Motherboard group identification of 730B090B.
+        /// </summary>
+        MGID_730B090B = 0x730B090B,
+        /// <summary>
+        /// Motherboard group identification of 730C090B.
+        /// </summary>
+        MGID_730C090B = 0x730C090B,
+        /// <summary>
         /// Motherboard group identification of 7108090B.
         /// </summary>
         MGID_7108090B = 0x7108090B,

@@ -226,7 +226,7 @@ namespace Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel
 				{
 					// On Rocket Lake S one voltage input is dropped, for example a table count of
 					// 7 gives 6.
-					if (cpuCodeName == IntelCodeNames.Rocket_Lake_S)
+					if (cpuCodeName == IntelCodeNames.RocketLake)
 					{
 						pNewDescription.VoltageInputCount = (motherboardGroupIdentificationBasicDescription.VoltageInputCount - 1);
 					}

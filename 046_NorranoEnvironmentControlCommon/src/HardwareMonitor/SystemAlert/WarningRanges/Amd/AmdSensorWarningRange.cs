@@ -75,7 +75,7 @@ namespace Norrano.EnvironmentControl.Common.HardwareMonitor.SystemAlert.WarningR
         /// </summary>
         public void Get(SensorTypes sensorType, ref List<WarningRangeParameter> pWarningRangeParameters)
         {
-            if (sensorType == SensorTypes.Unknown)
+            if (sensorType == SensorTypes.None)
             {
                 return;
             }
@@ -101,7 +101,7 @@ namespace Norrano.EnvironmentControl.Common.HardwareMonitor.SystemAlert.WarningR
         {
             pWarningRangeParameter = null;
 
-            if (sensorType == SensorTypes.Unknown)            
+            if (sensorType == SensorTypes.None)            
                 return;
 
             if (sensorType == SensorTypes.Voltage)

@@ -101,7 +101,7 @@ namespace Norrano.EnvironmentControl.Common.HardwareMonitor.SystemAlert.WarningR
         /// <param name="pWarningRangeParameters">Warning range list</param>
         public void Get(SensorTypes sensorType, ref List<WarningRangeParameter> pWarningRangeParameters)
         {
-            if (sensorType == SensorTypes.NONE)
+            if (sensorType == SensorTypes.None)
             {
                 return;
             }
@@ -141,7 +141,7 @@ namespace Norrano.EnvironmentControl.Common.HardwareMonitor.SystemAlert.WarningR
         {
             pWarningRangeParameter = null;
 
-            if (sensorType == SensorTypes.NONE)
+            if (sensorType == SensorTypes.None)
             {
                 return;
             }

@@ -76,7 +76,7 @@ namespace Norrano.EnvironmentControl.Common.HardwareMonitor.SystemAlert.WarningR
         {
             // With an Unknown type the method returns before clearing, so the caller's list is
             // left unchanged.
-            if (SensorTypes.Unknown == sensorType) return;
+            if (SensorTypes.None == sensorType) return;
             if (null == pWarningRangeParameters) return;
             // For any known type the list is emptied first, so a non-voltage type returns an empty
             // list.
@@ -98,7 +98,7 @@ namespace Norrano.EnvironmentControl.Common.HardwareMonitor.SystemAlert.WarningR
         {
             // The result stays null for a non-voltage type or an unmatched id.
             pWarningRangeParameter = null;
-            if (SensorTypes.Unknown == sensorType) return;
+            if (SensorTypes.None == sensorType) return;
 
             if (SensorTypes.Voltage == sensorType)
             {

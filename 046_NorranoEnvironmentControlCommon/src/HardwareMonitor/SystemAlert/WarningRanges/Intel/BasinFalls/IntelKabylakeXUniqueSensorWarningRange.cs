@@ -78,7 +78,7 @@ namespace Norrano.EnvironmentControl.Common.HardwareMonitor.SystemAlert.WarningR
         {
             // Unknown returns before the list is touched, so a list passed in with an unknown type
             // keeps its old contents.
-            if (SensorTypes.Unknown == sensorType) return;
+            if (SensorTypes.None == sensorType) return;
             if (null == pWarningRangeParameters) return;
             // Any other sensor type empties the list first; for a non-voltage type the caller gets
             // back an empty list rather than stale entries.
@@ -100,7 +100,7 @@ namespace Norrano.EnvironmentControl.Common.HardwareMonitor.SystemAlert.WarningR
         {
             // The out value is null unless the type is Voltage and the id maps to a handled rail.
             pWarningRangeParameter = null;
-            if (SensorTypes.Unknown == sensorType) return;
+            if (SensorTypes.None == sensorType) return;
 
             if (SensorTypes.Voltage == sensorType)
             {

@@ -39,7 +39,7 @@ namespace Norrano.EnvironmentControl.Common.HardwareMonitor.SystemAlert.WarningR
         /// </summary>
         public void Get(SensorTypes sensorType, ref List<WarningRangeParameter> pWarningRangeParameters)
         {
-            if (sensorType == SensorTypes.Unknown)
+            if (sensorType == SensorTypes.None)
             {
                 return;
             }
@@ -70,7 +70,7 @@ namespace Norrano.EnvironmentControl.Common.HardwareMonitor.SystemAlert.WarningR
         {
             pWarningRangeParameter = null;
 
-            if (sensorType == SensorTypes.Unknown)
+            if (sensorType == SensorTypes.None)
             {
                 return;
             }

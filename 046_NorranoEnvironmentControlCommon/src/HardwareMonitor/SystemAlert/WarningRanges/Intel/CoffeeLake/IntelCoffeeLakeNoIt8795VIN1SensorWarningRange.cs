@@ -70,7 +70,7 @@ namespace Norrano.EnvironmentControl.Common.HardwareMonitor.SystemAlert.WarningR
         public void Get(SensorTypes sensorType, ref List<WarningRangeParameter> pWarningRangeParameters)
         {
             // Check the parameter.
-            if (sensorType == SensorTypes.Undefined)
+            if (sensorType == SensorTypes.None)
             {
                 // An undefined sensor type returns early and leaves the caller's list as it was.
                 return;
@@ -108,7 +108,7 @@ namespace Norrano.EnvironmentControl.Common.HardwareMonitor.SystemAlert.WarningR
             pWarningRangeParameter = null;
 
             // Check the parameter.
-            if (sensorType == SensorTypes.Undefined)
+            if (sensorType == SensorTypes.None)
             {
                 return;
             }

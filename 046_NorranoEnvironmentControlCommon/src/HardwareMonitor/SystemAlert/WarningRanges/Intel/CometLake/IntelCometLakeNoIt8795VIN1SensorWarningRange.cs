@@ -69,7 +69,7 @@ namespace Norrano.EnvironmentControl.Common.HardwareMonitor.SystemAlert.WarningR
         {
             // Unknown returns with the caller's list left untouched, while any other sensor type
             // that is not Voltage clears the list and leaves it empty.
-            if (SensorTypes.Unknown == sensorType)
+            if (SensorTypes.None == sensorType)
             {
                 return;
             }
@@ -105,7 +105,7 @@ namespace Norrano.EnvironmentControl.Common.HardwareMonitor.SystemAlert.WarningR
             // for null.
             pWarningRangeParameter = null;
 
-            if (SensorTypes.Unknown == sensorType)
+            if (SensorTypes.None == sensorType)
             {
                 return;
             }

@@ -59,7 +59,7 @@ namespace Norrano.EnvironmentControl.Common.HardwareMonitor.SystemAlert.WarningR
         {
             // Unknown returns at once and leaves the caller's list as it was, while any other
             // sensor type that is not Voltage still clears the list and returns it empty.
-            if (sensorType == SensorTypes.Unknown)
+            if (sensorType == SensorTypes.None)
             {
                 return;
             }
@@ -94,7 +94,7 @@ namespace Norrano.EnvironmentControl.Common.HardwareMonitor.SystemAlert.WarningR
             // deviceUUID with no case, returns null instead of throwing.
             pWarningRangeParameter = null;
 
-            if (sensorType == SensorTypes.Unknown)
+            if (sensorType == SensorTypes.None)
             {
                 return;
             }

@@ -36,7 +36,7 @@ namespace Norrano.EnvironmentControl.Common.HardwareMonitor.SystemAlert.WarningR
         {
             // Unknow and a null list return with the list unchanged; otherwise old entries are
             // cleared before filling.
-            if (sensorType == SensorTypes.Unknow)
+            if (sensorType == SensorTypes.None)
             {
                 return;
             }
@@ -69,7 +69,7 @@ namespace Norrano.EnvironmentControl.Common.HardwareMonitor.SystemAlert.WarningR
         {
             // Null is the result for Unknow, non-voltage types and ids with no matching case.
             pWarningRangeParameter = null;
-            if (sensorType == SensorTypes.Unknow)
+            if (sensorType == SensorTypes.None)
             {
                 return;
             }

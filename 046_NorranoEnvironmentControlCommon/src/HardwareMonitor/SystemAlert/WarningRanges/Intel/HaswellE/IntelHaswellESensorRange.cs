@@ -71,7 +71,7 @@ namespace Norrano.EnvironmentControl.Common.HardwareMonitor.SystemAlert.WarningR
         public void Get(SensorTypes sensorType, ref List<WarningRangeParameter> pWarningRangeParameters)
         {
             // Check the parameter.
-            if (sensorType == SensorTypes.Undefined)
+            if (sensorType == SensorTypes.None)
             {
                 // An undefined sensor type leaves the caller's list untouched, including any
                 // entries it already held.
@@ -114,7 +114,7 @@ namespace Norrano.EnvironmentControl.Common.HardwareMonitor.SystemAlert.WarningR
             pWarningRangeParameter = null;
 
             // Check the parameter.
-            if (sensorType == SensorTypes.Undefined)
+            if (sensorType == SensorTypes.None)
             {
                 return;
             }

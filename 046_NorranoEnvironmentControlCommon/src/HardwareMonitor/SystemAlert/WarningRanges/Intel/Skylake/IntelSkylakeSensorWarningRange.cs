@@ -37,7 +37,7 @@ namespace Norrano.EnvironmentControl.Common.HardwareMonitor.SystemAlert.WarningR
         {
             // Unknow and a null list both return without touching the list, so the caller sees no
             // change rather than an empty result.
-            if (sensorType == SensorTypes.Unknow)
+            if (sensorType == SensorTypes.None)
             {
                 return;
             }
@@ -73,7 +73,7 @@ namespace Norrano.EnvironmentControl.Common.HardwareMonitor.SystemAlert.WarningR
             // Assigned first so the out parameter is null on every path that finds no range,
             // including Unknow and non-voltage types.
             pWarningRangeParameter = null;
-            if (sensorType == SensorTypes.Unknow)
+            if (sensorType == SensorTypes.None)
             {
                 return;
             }

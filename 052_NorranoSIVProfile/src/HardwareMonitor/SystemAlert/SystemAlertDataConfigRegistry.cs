@@ -6,7 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Xml.Linq;
 
-namespace Norrano.EnvironmentControl.Common.HardwareMonitor.SystemAlert
+namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert
 {
     /// <summary>
     /// Keeps the alert profile as one XML string in a multi-string value under the local machine
