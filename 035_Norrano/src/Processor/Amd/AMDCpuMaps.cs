@@ -20,7 +20,10 @@ namespace Norrano.Processor.Amd
         Matisse = 12,
         Renoir = 13,
         Vermeer = 14,
-        Raphael = 15
+        Raphael = 15,
+        // Threadripper parts on the X300 and X399 board series (046 AmdMotherboardGroupParser).
+        Vermer_Threadripper = 16,
+        Vermer_Threadripper2 = 17
     }
 
     /// <summary>
@@ -34,6 +37,12 @@ namespace Norrano.Processor.Amd
         FM2 = 3,
         FM2Plus = 4,
         AM4 = 5,
-        AM5 = 6
+        AM5 = 6,
+        // The Threadripper sockets of the X300 and X399 board series, the enthusiast AM4 socket and the
+        // AM4 B350 variant that 046/052 tell apart (SensorWarningRangeArchivist, AmdMotherboardGroupParser).
+        Socket_TRX4 = 7,
+        Socket_sTRX4 = 8,
+        EnthusiastAM4 = 9,
+        AM4_Type2_B350 = 10
     }
 }
