@@ -10,6 +10,8 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice
         /// </summary>
         Fan = 0,
         FlowIndicator = 1,
-        HeatPipe = 2
+        HeatPipe = 2,
+        // A tachometer input that reads a graphics card's fan.
+        GPU_FAN = 3
     }
 }

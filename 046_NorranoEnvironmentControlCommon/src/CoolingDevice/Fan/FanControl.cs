@@ -93,7 +93,13 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan
         // StepStepMode
         StairStepMode = 5,
 
-        TachometerClosedLoopMode = 6
+        TachometerClosedLoopMode = 6,
+        // Modes of the newer (SIV) profiles: a user-drawn curve, a customized preset, the silent
+        // preset and system protection.
+        ManualMode = 7,
+        CustomMode = 8,
+        SilentMode = 9,
+        SystemProtection = 10
     }
 
      /// <summary>

@@ -22,19 +22,19 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan
 
             switch (fanControlGeneration)
             {
-                case FanControlGenerations.V3:
+                case FanControlGenerations.Third:
                     {
                         destinationSubPath = destinationSubPath + "V3";
 
                         break;
                     }
-                case FanControlGenerations.V2:
+                case FanControlGenerations.Second:
                     {
                         destinationSubPath = destinationSubPath + "V2";
 
                         break;
                     }
-                case FanControlGenerations.V1:
+                case FanControlGenerations.First:
                     {
                         destinationSubPath = destinationSubPath + "V1";
 
@@ -64,7 +64,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan
 
             if (string.Compare(currentClassName, compareClassName, StringComparison.InvariantCulture) == 0)
             {
-                fanControlGeneration = FanControlGenerations.V3;
+                fanControlGeneration = FanControlGenerations.Third;
 
                 return fanControlGeneration;
             }
@@ -73,7 +73,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan
 
             if (string.Compare(currentClassName, compareClassName, StringComparison.InvariantCulture) == 0)
             {
-                fanControlGeneration = FanControlGenerations.V2;
+                fanControlGeneration = FanControlGenerations.Second;
 
                 return fanControlGeneration;
             }
@@ -82,7 +82,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan
 
             if (string.Compare(currentClassName, compareClassName, StringComparison.InvariantCulture) == 0)
             {
-                fanControlGeneration = FanControlGenerations.V1;
+                fanControlGeneration = FanControlGenerations.First;
 
                 return fanControlGeneration;
             }

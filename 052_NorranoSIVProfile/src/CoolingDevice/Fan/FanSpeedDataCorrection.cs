@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Norrano.EnvironmentControl.Common.CoolingDevice.Fan;
 
 namespace Norrano.SIV.Profile.CoolingDevice.Fan
 {

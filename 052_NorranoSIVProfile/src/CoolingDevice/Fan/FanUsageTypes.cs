@@ -17,5 +17,6 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan
         /// VRM fan.
         /// </summary>
         VRM = 4,
+        IO = 8,
     }
 }

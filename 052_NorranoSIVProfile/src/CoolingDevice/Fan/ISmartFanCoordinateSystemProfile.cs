@@ -1,5 +1,6 @@
 namespace Norrano.SIV.Profile.CoolingDevice.Fan
 {
+    using Norrano.EnvironmentControl.Common.CoolingDevice.Fan;
     using Norrano.EnvironmentControl.Common.CoolingDevice.Fan.CoordinateSystem;
 
     public interface ISmartFanCoordinateSystemProfile

@@ -4,6 +4,7 @@ using System.Management;
 using String = System.String;
 using Norrano.EnvironmentControl.Common;
 using Norrano.EnvironmentControl.Common.CoolingDevice;
+using Norrano.EnvironmentControl.Common.CoolingDevice.Fan;
 using Norrano.SIV.Profile.CoolingDevice.Fan.Depositary;
 
 namespace Norrano.SIV.Profile.CoolingDevice.Fan

@@ -1,7 +1,6 @@
 namespace Norrano.SIV.Profile.CoolingDevice.Fan
 {
     using Norrano.App.DataPath;
-    using Norrano.SIV.FanProfile.VGA;
     using Norrano.SystemManagement;
     using Norrano.Xml;
     using System;

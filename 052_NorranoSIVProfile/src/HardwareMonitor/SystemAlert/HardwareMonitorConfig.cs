@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Norrano.EnvironmentControl.Common;
 
 namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert
 {

@@ -1,3 +1,4 @@
+using Norrano.EnvironmentControl.Common;
 namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert
 {
     using System;
@@ -127,7 +128,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert
 			}
 
 			// Unknown sensors never compare equal, even to each other.
-			if (dataConfigA.Type == HardwareMonitor.SensorTypes.Unknown)
+			if (dataConfigA.Type == HardwareMonitor.SensorTypes.None)
 			{
 				return bResult;
 			}

@@ -1,3 +1,4 @@
+using Norrano.EnvironmentControl.Common;
 namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert
 {
     using System;

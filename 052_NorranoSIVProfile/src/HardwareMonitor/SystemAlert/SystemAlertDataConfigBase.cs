@@ -28,7 +28,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert
         {
             this.Title = string.Empty;
             this.DeviceUUID = 0x0000;
-            this.Type = SensorTypes.UnknownSensor;
+            this.Type = SensorTypes.None;
             this.EnableAudio = false;
             this.ReadOnly = false;
             // Items are shown by default, while every other flag starts off.

@@ -1,6 +1,5 @@
 namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert
 {
-	using Norrano.SIV.Extension;
 	using System;
 	using System.Collections.Generic;
 
@@ -112,7 +111,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert
 			{
 				switch (sysAlertCfg.Type)
 				{
-					case EnvironmentControl.Common.HardwareMonitor.SensorTypes.Clock:
+					case EnvironmentControl.Common.HardwareMonitor.SensorTypes.Frequency:
 						if (destinationFrequencyAlertConfigs != null)
 						{
 							destinationFrequencyAlertConfigs.Add((SystemAlertDataConfig)sysAlertCfg.Clone());

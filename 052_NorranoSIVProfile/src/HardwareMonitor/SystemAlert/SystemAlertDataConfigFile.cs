@@ -122,7 +122,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert
 				{
 					SystemAlertDataConfig sysAlertCfg = DeSerializer(element);
 
-					if (sysAlertCfg.Type == SensorTypes.Clock || sysAlertCfg.Type == SensorTypes.Voltage)
+					if (sysAlertCfg.Type == SensorTypes.Frequency || sysAlertCfg.Type == SensorTypes.Voltage)
 					{
 						continue;
 					}
@@ -192,7 +192,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert
 				{
 					SystemAlertDataConfig sysAlertCfg = DeSerializer(element);
 
-					if (sysAlertCfg.Type == SensorTypes.Clock)
+					if (sysAlertCfg.Type == SensorTypes.Frequency)
 					{
 						pFrequencyAlertConfigs.Add(sysAlertCfg);
 						continue;
@@ -276,7 +276,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert
 				{
 					SystemAlertDataConfig sysAlertCfg = DeSerializer(element);
 
-					if (sysAlertCfg.Type == SensorTypes.Clock)
+					if (sysAlertCfg.Type == SensorTypes.Frequency)
 					{
 						pFrequencyAlertConfigs.Add(sysAlertCfg);
 						continue;

@@ -475,7 +475,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert
                     SystemAlertDataConfig tempElement2 = XmlGenerater.FromXElement<SystemAlertDataConfig>(tempElement);
 
                     // Frequency.
-                    if (tempElement2.Type == SensorTypes.Clock)
+                    if (tempElement2.Type == SensorTypes.Frequency)
                     {
                         pFrequencyAlertConfigs.Add(tempElement2);
                     }
@@ -488,7 +488,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert
 
                     // Fan.
                     if ((tempElement2.Type == SensorTypes.Fan) ||
-                        (tempElement2.Type == SensorTypes.ControlValue))
+                        (tempElement2.Type == SensorTypes.Control))
                     {
                         pFanAlertConfigs.Add(tempElement2);
                     }

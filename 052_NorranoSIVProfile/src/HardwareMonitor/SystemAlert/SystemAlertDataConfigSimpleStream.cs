@@ -617,7 +617,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert
                     // Fan default: alarm when the speed drops below 1000. The scale runs from 100
                     // to 10000 in steps of 100, which gives 99 steps, and the default sits 9 steps
                     // above the base.
-                    case SensorTypes.FanSpeed:
+                    case SensorTypes.Fan:
                         {
                             pAlertConfig.EnableAudio = false;
                             pAlertConfig.ReadOnly = false;

@@ -19,7 +19,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert
         /// </summary>
         public static void Rearrange(ref List<SystemAlertDataConfig> targetSystemAlertDataConfigs, int startSequenceNumber, out int pNextStartSequenceNumber)
         { 
-            var senserType = SensorTypes.Unknown;
+            var senserType = SensorTypes.None;
             pNextStartSequenceNumber = startSequenceNumber;
             if (targetSystemAlertDataConfigs == null)
             {
@@ -147,7 +147,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert
             {
                 return;
             }
-            if (targetSystemAlertDataConfigs[0].Type == SensorTypes.Unknown)
+            if (targetSystemAlertDataConfigs[0].Type == SensorTypes.None)
             {
                 return;
             }
@@ -224,7 +224,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert
             {
                 return;
             }
-            if (targetSystemAlertDataConfigs[0].Type == SensorTypes.Unknown)
+            if (targetSystemAlertDataConfigs[0].Type == SensorTypes.None)
             {
                 return;
             }

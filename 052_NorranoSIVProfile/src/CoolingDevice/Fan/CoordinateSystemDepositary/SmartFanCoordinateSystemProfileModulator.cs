@@ -205,7 +205,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.CoordinateSystemDepositary
 				targetDutyCycle = ResetValue;
 			}
 			pNewSmartFanControlConfig = new SmartFanDataPointSet();
-			pNewSmartFanControlConfig.Mode = FanConfigMode.RPMFixedMaintainSpeed;
+			pNewSmartFanControlConfig.Mode = FanConfigMode.TachometerClosedLoopMode;
 			pNewSmartFanControlConfig.DeltaTemperature = 1;
 			pNewSmartFanControlConfig.DataPoints.Add(new SmartFanDataPoint(0, (double)targetDutyCycle));
 			pNewSmartFanControlConfig.DataPoints.Add(new SmartFanDataPoint(20, (double)targetDutyCycle));
@@ -288,7 +288,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.CoordinateSystemDepositary
 				targetDutyCycle = ResetValue;
 			}
 			pNewSmartFanControlConfig = new SmartFanDataPointSet();
-			pNewSmartFanControlConfig.Mode = FanConfigMode.AutomaticMode;
+			pNewSmartFanControlConfig.Mode = FanConfigMode.SmartFanMode;
 			pNewSmartFanControlConfig.DeltaTemperature = 1;
 			pNewSmartFanControlConfig.FanSpeed = 0;
 			pNewSmartFanControlConfig.DataPoints.Add(new SmartFanDataPoint((double)temperatureTable[0], (double)targetDutyCycle));
@@ -341,7 +341,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.CoordinateSystemDepositary
 				targetDutyCycle = ResetValue;
 			}
 			pNewSmartFanControlConfig = new SmartFanDataPointSet();
-			pNewSmartFanControlConfig.Mode = FanConfigMode.AutomaticMode;
+			pNewSmartFanControlConfig.Mode = FanConfigMode.SmartFanMode;
 			pNewSmartFanControlConfig.DeltaTemperature = 1;
 			pNewSmartFanControlConfig.FanSpeed = 0;
 			pNewSmartFanControlConfig.DataPoints.Add(new SmartFanDataPoint((double)temperatureTable[0], (double)targetDutyCycle));
@@ -381,7 +381,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.CoordinateSystemDepositary
 				return;
 			}
 			pNewSmartFanControlConfig = new SmartFanDataPointSet();
-			pNewSmartFanControlConfig.Mode = FanConfigMode.AutomaticMode;
+			pNewSmartFanControlConfig.Mode = FanConfigMode.SmartFanMode;
 			pNewSmartFanControlConfig.DeltaTemperature = 1;
 			count = temperatureTable.Count;
 			for (int Index = 0; Index < count; Index++)
@@ -394,7 +394,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.CoordinateSystemDepositary
 		{
 			const float newSlope = 0;
 			pNewSmartFanControlConfig = new SmartFanDataPointSet();
-			pNewSmartFanControlConfig.Mode = FanConfigMode.AutomaticMode;
+			pNewSmartFanControlConfig.Mode = FanConfigMode.SmartFanMode;
 			pNewSmartFanControlConfig.DeltaTemperature = 1;
 			pNewSmartFanControlConfig.DataPoints.Add(new SmartFanDataPoint(0, (double)newSlope));
 			pNewSmartFanControlConfig.DataPoints.Add(new SmartFanDataPoint(0, (double)newSlope));

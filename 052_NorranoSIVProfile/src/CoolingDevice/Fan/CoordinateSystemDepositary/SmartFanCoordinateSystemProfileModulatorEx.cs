@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Norrano.EnvironmentControl.Common.CoolingDevice.Fan;
 
 namespace Norrano.SIV.Profile.CoolingDevice.Fan.CoordinateSystemDepositary
 {
@@ -100,7 +101,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.CoordinateSystemDepositary
             }
 
             pNewSmartFanControlConfig = new EnvironmentControl.Common.CoolingDevice.Fan.CoordinateSystem.SmartFanDataPointSet();
-            pNewSmartFanControlConfig.Mode = EnvironmentControl.Common.CoolingDevice.Fan.FanConfigMode.Fixed;
+            pNewSmartFanControlConfig.Mode = EnvironmentControl.Common.CoolingDevice.Fan.FanConfigMode.RpmFixedMode;
             pNewSmartFanControlConfig.DeltaTemperature = 1;
             // The fixed curve holds the chosen duty from 0 to 20 degrees and then rises to 255 at
             // fullSpeedTemperature. That last value is not checked, so a value at or below 20 puts
@@ -137,7 +138,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.CoordinateSystemDepositary
 
             pNewSmartFanControlConfig = null;
             // Manual level yields no curve: the output stays null and the result is false.
-            if (fanLevel == SmartFanLevels.Manual)
+            if (fanLevel == SmartFanLevels.Unknow)
             {
                 // Manual mode must be control by user manully.
                 return bRet;
@@ -173,7 +174,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.CoordinateSystemDepositary
                     break;
                 case SmartFanLevels.Silent:
                     pNewSmartFanControlConfig = new EnvironmentControl.Common.CoolingDevice.Fan.CoordinateSystem.SmartFanDataPointSet();
-                    pNewSmartFanControlConfig.Mode = EnvironmentControl.Common.CoolingDevice.Fan.FanConfigMode.Linear;
+                    pNewSmartFanControlConfig.Mode = EnvironmentControl.Common.CoolingDevice.Fan.FanConfigMode.SmartFanMode;
                     pNewSmartFanControlConfig.DeltaTemperature = 3;
                     // Duty values are on a 0 to 255 scale, so each is percent × 2.55: 25% gives
                     // 63.75 and 50% gives 127.5. The trailing comments show the default
@@ -191,7 +192,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.CoordinateSystemDepositary
                 case SmartFanLevels.Performance:
                 default:
                     pNewSmartFanControlConfig = new EnvironmentControl.Common.CoolingDevice.Fan.CoordinateSystem.SmartFanDataPointSet();
-                    pNewSmartFanControlConfig.Mode = EnvironmentControl.Common.CoolingDevice.Fan.FanConfigMode.Linear;
+                    pNewSmartFanControlConfig.Mode = EnvironmentControl.Common.CoolingDevice.Fan.FanConfigMode.SmartFanMode;
                     pNewSmartFanControlConfig.DeltaTemperature = 3;
                     pNewSmartFanControlConfig.DataPoints.Add(new EnvironmentControl.Common.CoolingDevice.Fan.CoordinateSystem.SmartFanDataPoint(temperatureTable[0], 63.75));       // 0       #0  25%
                     pNewSmartFanControlConfig.DataPoints.Add(new EnvironmentControl.Common.CoolingDevice.Fan.CoordinateSystem.SmartFanDataPoint(temperatureTable[1], 63.75));       // 20      #1  25%
@@ -220,7 +221,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.CoordinateSystemDepositary
             int nTemperartureTableSize = 0;
 
             pNewSmartFanControlConfig = null;
-            if (fanLevel == SmartFanLevels.Manual)
+            if (fanLevel == SmartFanLevels.Unknow)
             {
                 // Manual mode must be control by user manully.
                 return bRet;
@@ -252,7 +253,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.CoordinateSystemDepositary
                     break;
                 case SmartFanLevels.Silent:
                     pNewSmartFanControlConfig = new EnvironmentControl.Common.CoolingDevice.Fan.CoordinateSystem.SmartFanDataPointSet();
-                    pNewSmartFanControlConfig.Mode = EnvironmentControl.Common.CoolingDevice.Fan.FanConfigMode.Linear;
+                    pNewSmartFanControlConfig.Mode = EnvironmentControl.Common.CoolingDevice.Fan.FanConfigMode.SmartFanMode;
                     pNewSmartFanControlConfig.DeltaTemperature = 1;
                     // Percent × 2.55 again: 24% gives 61.2. On the system table the curve reaches
                     // 255 at 60 degrees rather than 75.
@@ -269,7 +270,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.CoordinateSystemDepositary
                 case SmartFanLevels.Performance:
                 default:
                     pNewSmartFanControlConfig = new EnvironmentControl.Common.CoolingDevice.Fan.CoordinateSystem.SmartFanDataPointSet();
-                    pNewSmartFanControlConfig.Mode = EnvironmentControl.Common.CoolingDevice.Fan.FanConfigMode.Linear;
+                    pNewSmartFanControlConfig.Mode = EnvironmentControl.Common.CoolingDevice.Fan.FanConfigMode.SmartFanMode;
                     pNewSmartFanControlConfig.DeltaTemperature = 1;
                     pNewSmartFanControlConfig.DataPoints.Add(new EnvironmentControl.Common.CoolingDevice.Fan.CoordinateSystem.SmartFanDataPoint(temperatureTable[0], 61.2));       // 0       #0  24%
                     pNewSmartFanControlConfig.DataPoints.Add(new EnvironmentControl.Common.CoolingDevice.Fan.CoordinateSystem.SmartFanDataPoint(temperatureTable[1], 61.2));       // 20      #1  24%
@@ -310,7 +311,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.CoordinateSystemDepositary
             }
 
             pNewSmartFanControlConfig = new EnvironmentControl.Common.CoolingDevice.Fan.CoordinateSystem.SmartFanDataPointSet();
-            pNewSmartFanControlConfig.Mode = EnvironmentControl.Common.CoolingDevice.Fan.FanConfigMode.Linear;
+            pNewSmartFanControlConfig.Mode = EnvironmentControl.Common.CoolingDevice.Fan.FanConfigMode.SmartFanMode;
             pNewSmartFanControlConfig.DeltaTemperature = 1;
 
             nTemperartureTableSize = temperatureTable.Count;

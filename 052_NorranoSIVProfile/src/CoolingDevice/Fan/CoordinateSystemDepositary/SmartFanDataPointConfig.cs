@@ -19,7 +19,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.CoordinateSystemDepositary
 			this.ControlMode = FanSpeedControlModes.Auto;
 			this.TemperatureInputSelection = 0;
 			// 自动模式
-			this.Mode = FanConfigMode.AutomaticMode;
+			this.Mode = FanConfigMode.SmartFanMode;
 			this.ModeSettings = new List<SmartFanDataPointSet>();
 		}
 

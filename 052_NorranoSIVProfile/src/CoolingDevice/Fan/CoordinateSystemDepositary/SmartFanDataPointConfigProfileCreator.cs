@@ -124,12 +124,12 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.CoordinateSystemDepositary
 
                         // Fixed mode is a user choice that a level change must not override; every
                         // other mode is switched to Auto.
-                        if (targetFanDataPointConfig.Mode != FanConfigMode.Fixed)
+                        if (targetFanDataPointConfig.Mode != FanConfigMode.RpmFixedMode)
                         {
-                            targetFanDataPointConfig.Mode = FanConfigMode.Auto;
+                            targetFanDataPointConfig.Mode = FanConfigMode.SmartFanMode;
                             // Removing any existing Auto entry before adding keeps at most one
                             // setting per mode, which IndexOfModeSettings relies on.
-                            index = targetFanDataPointConfig.IndexOfModeSettings(FanConfigMode.Auto);
+                            index = targetFanDataPointConfig.IndexOfModeSettings(FanConfigMode.SmartFanMode);
                             if (index >= 0)
                             { 
                                 targetFanDataPointConfig.ModeSettings.RemoveAt(index);
@@ -143,8 +143,8 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.CoordinateSystemDepositary
                             // The same curve is also stored as the Customize setting, so Customize
                             // starts from the level just applied.
                             newSmartFanDataPointSet_Silent = (SmartFanDataPointSet)newSmartFanDataPointSet.Clone();
-                            newSmartFanDataPointSet_Silent.Mode = FanConfigMode.Customize;
-                            indexSilent = targetFanDataPointConfig.IndexOfModeSettings(FanConfigMode.Customize);
+                            newSmartFanDataPointSet_Silent.Mode = FanConfigMode.CustomMode;
+                            indexSilent = targetFanDataPointConfig.IndexOfModeSettings(FanConfigMode.CustomMode);
                             if (indexSilent >= 0)
                             {
                                 targetFanDataPointConfig.ModeSettings.RemoveAt(indexSilent);
@@ -278,8 +278,8 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.CoordinateSystemDepositary
                     }
 
                     #region CHECK FAN LEVEL : If any one of the fan control is manual mode or customize mode, the fan level is unknown.
-                    if ((pSmartFanDataPointConfig.Mode == FanConfigMode.Manual)
-                        || (pSmartFanDataPointConfig.Mode == FanConfigMode.Customize))
+                    if ((pSmartFanDataPointConfig.Mode == FanConfigMode.ManualMode)
+                        || (pSmartFanDataPointConfig.Mode == FanConfigMode.CustomMode))
                     {
                         validFanLevel = SmartFanLevels.Unknow;
                         break;
@@ -468,7 +468,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.CoordinateSystemDepositary
             // FIRST, CHECK PARAMETER
             #region CHECK PARAMETER
             // first condition : Check the fan mode is equal to manual or customize mode, return isEqual to false.
-            if ((targetFanConfig.Mode == FanConfigMode.Manual) || (targetFanConfig.Mode == FanConfigMode.Customize))
+            if ((targetFanConfig.Mode == FanConfigMode.ManualMode) || (targetFanConfig.Mode == FanConfigMode.CustomMode))
             { 
                 return isEqual;
             }
@@ -510,7 +510,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.CoordinateSystemDepositary
             #endregion
 
             #region CHECK DATA
-            index = targetFanConfig.IndexOfModeSettings(FanConfigMode.Auto);
+            index = targetFanConfig.IndexOfModeSettings(FanConfigMode.SmartFanMode);
             if (index >=0)
             { 
                 isEqual = targetFanConfig.ModeSettings[index].Equals(newSmartFanMultiCurveConfig);
@@ -552,7 +552,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.CoordinateSystemDepositary
             int temperatureInputSelection = 0;
             SmartFanDataPointSet newSmartFanMultiCurveConfig_Fixed = null;
             SmartFanDataPointSet newSmartFanDataPointSet_Silent = null;
-            FanSpeedControlModes fanSpeedControlMode = FanSpeedControlModes.None;
+            FanSpeedControlModes fanSpeedControlMode = FanSpeedControlModes.Auto;
             List<SmartFanDataPointSet> newSmartFanConfigs = new List<SmartFanDataPointSet>();
 
 
@@ -597,7 +597,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.CoordinateSystemDepositary
             bool isSuccess = false;
             List<SmartFanDataPointConfig> pCurrentSmartFanMultiCurveConfig4BIOS = null;
             ulong systemGroupNumber = 0;
-            FanConfigMode newModeFromConfig = FanConfigMode.Auto;
+            FanConfigMode newModeFromConfig = FanConfigMode.SmartFanMode;
 
 
             // STEP 1
@@ -637,7 +637,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.CoordinateSystemDepositary
                     // Config selection can override the Auto mode per fan index within the system
                     // group; group 0 is used when there is no interface.
                     FanConfigModeSelection.GetFanConfigMode(systemGroupNumber, i, out newModeFromConfig);
-                    if (newModeFromConfig != FanConfigMode.Auto)
+                    if (newModeFromConfig != FanConfigMode.SmartFanMode)
                     { 
                         pCurrentSmartFanMultiCurveConfig4BIOS[i].Mode = newModeFromConfig;
                     }
@@ -665,14 +665,14 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.CoordinateSystemDepositary
             #region Data Member
             bool bSoftwareOperationMode = false;
 
-            FanSpeedControlModes fanSpeedControlMode = FanSpeedControlModes.None;
+            FanSpeedControlModes fanSpeedControlMode = FanSpeedControlModes.Auto;
 
             SmartFanDataPointSet fixedRPMModeProfile = null;
             
             int temperatureInputSelection = 0;
             string fanControlTitle = string.Empty;
 
-            FanConfigMode newModeFromConfig = FanConfigMode.Auto;
+            FanConfigMode newModeFromConfig = FanConfigMode.SmartFanMode;
 
             int fanControlCount = 0;
             List<SmartFanDataPointSet> newSmartFanDataPointSet = null;
@@ -726,7 +726,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.CoordinateSystemDepositary
                     SmartFanDataPointSet newSmartFanMultiCurveConfig2 = null;
                     
                     bSoftwareOperationMode = false;
-                    fanSpeedControlMode = FanSpeedControlModes.None;
+                    fanSpeedControlMode = FanSpeedControlModes.Auto;
                     temperatureInputSelection = 0;
                     fanControlTitle = string.Empty;
                     if (newSmartFanDataPointSet.Count > 0)

@@ -93,7 +93,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.CoordinateSystemDepositary
                 {
                     // The mode is read from the live entry, not from the file, so a live Silent
                     // entry is left untouched even if the file holds another mode there.
-                    if (pSmartFanConfigs[i].Mode == FanConfigMode.Silent)
+                    if (pSmartFanConfigs[i].Mode == FanConfigMode.SilentMode)
                     {
                         continue; // except "Silent" mode
                     }
@@ -145,8 +145,8 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.CoordinateSystemDepositary
             }
 
             checkModes = new List<FanConfigMode>();
-            checkModes.Add(FanConfigMode.Smart);
-            checkModes.Add(FanConfigMode.FixedDutyCycle);
+            checkModes.Add(FanConfigMode.SmartFanMode);
+            checkModes.Add(FanConfigMode.RpmFixedMode);
             checkModes.Add(FanConfigMode.SystemProtection);
 
             for (int i = 0; i < checkModes.Count; i++)
@@ -197,7 +197,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.CoordinateSystemDepositary
 
             // The fan speed is copied only when the set is FixedDutyCycle after the mode copy
             // above.
-            if (destinationData.Mode == FanConfigMode.FixedDutyCycle)
+            if (destinationData.Mode == FanConfigMode.RpmFixedMode)
             {
                 if (destinationData.FanSpeed != sourceData.FanSpeed)
                 {

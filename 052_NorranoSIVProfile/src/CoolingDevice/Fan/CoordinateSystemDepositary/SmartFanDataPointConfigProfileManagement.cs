@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Norrano.EnvironmentControl.Common.CoolingDevice.Fan;
 using Norrano.Xml;
-using Norrano.Xml.Generic;
 using Norrano.SystemManagement;
 using Norrano.SIV.Profile.CoolingDevice.Fan;
 using Norrano.EnvironmentControl.Common.CoolingDevice.Fan.CoordinateSystem;
@@ -69,7 +68,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.CoordinateSystemDepositary
             newSmartFanMultiCurveConfig.ControlMode = fanSpeedControlMode;
             newSmartFanMultiCurveConfig.TemperatureInputSelection = temperatureInputSelection;
             // New profiles always start in Auto mode, whatever mode the fan was in before.
-            newSmartFanMultiCurveConfig.Mode = FanConfigMode.Auto;
+            newSmartFanMultiCurveConfig.Mode = FanConfigMode.SmartFanMode;
             foreach (SmartFanDataPointSet newSmartFanDataPointSet in newSmartFanConfigs)
             {
                 newSmartFanMultiCurveConfig.ModeSettings.Add(newSmartFanDataPointSet);

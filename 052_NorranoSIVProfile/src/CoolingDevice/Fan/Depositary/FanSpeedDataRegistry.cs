@@ -1,6 +1,7 @@
 using Norrano;
 using Norrano.WinRegistry;
 using Norrano.Xml;
+using Norrano.EnvironmentControl.Common.CoolingDevice.Fan;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
@@ -280,7 +281,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.Depositary
 				BaseKey = RegistryHive.LocalMachine;
 				ProductName = productName;
 				ProfileName = targetProfileName;
-				keyPath = RegistryNorranoKeyPath.Get(ProductName, true, new object[] { subfolderName });
+				keyPath = RegistryNorranoKeyPath.Get(ProductName, true, new string[] { subfolderName });
 				Subkey = keyPath;
 
 				listPath = new List<string>();

@@ -97,7 +97,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.Depositary
                 {
                     // The mode is forced to normal because FindFanLevel reports Unknow as soon as
                     // any fan is in manual mode.
-                    smartFanConfig.Mode = FanConfigMode.NormalMode;
+                    smartFanConfig.Mode = FanConfigMode.SmartFanMode;
                     smartFanConfig.SmartModeConfig.Clear();
                     foreach (SmartGuardianFanConfig config in newconfig)
                     {
@@ -400,9 +400,9 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.Depositary
 
             bool bIsAutoDetectMode = false;
             string fanControlDisplayName = string.Empty;
-            FanTemperatureInput tempInput = FanTemperatureInput.CPU_TEMP_INPUT;
+            FanTemperatureInput tempInput = FanTemperatureInput.CPU;
             SmartGuardianFanConfigCollection configCollection = new SmartGuardianFanConfigCollection();
-            FanSpeedControlModes fanSpeedControlModes = FanSpeedControlModes.AUTO_DETECT;
+            FanSpeedControlModes fanSpeedControlModes = FanSpeedControlModes.Auto;
 
             try
             {
@@ -412,7 +412,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.Depositary
                 m_fanControlMgr.GetFanControlDisplayName(fanControlIndex, out fanControlDisplayName);
                 m_fanControlMgr.GetTemperatureInputSelection(fanControlIndex, ref tempInput);
                 bIsAutoDetectMode = m_fanControlMgr.IsRequireSoftwareMonitor(fanControlIndex);
-                m_fanControlMgr.GetFanSpeedControlMode(fanControlIndex, ref fanSpeedControlModes);
+                m_fanControlMgr.GetFanSpeedControlMode(fanControlIndex, out fanSpeedControlModes);
 
                 // A CPU OPT fan under the full-speed request starts on the Extreme preset. If that
                 // preset comes back empty, it falls back to the protect values.

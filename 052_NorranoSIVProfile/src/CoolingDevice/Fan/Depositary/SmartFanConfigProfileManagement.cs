@@ -171,8 +171,8 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.Depositary
             CreateNew(fanControlIndex,
                       true,
                       fanControlTitle,
-                      FanSpeedControlModes.Manual,
-                      FanTemperatureInput.Cpu,
+                      FanSpeedControlModes.Voltage,
+                      FanTemperatureInput.CPU,
                       ref smartGuardianFanConfigs);
         }
 
@@ -211,7 +211,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.Depositary
                 temp.Title = fanControlTitle;
                 temp.ControlMode = controlMode;
                 temp.TemperatureInput = temperatureInputSelection;
-                temp.Mode = FanConfigMode.Smart;
+                temp.Mode = FanConfigMode.SmartFanMode;
                 temp.SwHardwareMonitor = bSwHardwareMonitor;
 
                 temp.SmartModeConfig = new SmartGuardianFanConfigCollection();

@@ -161,7 +161,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.FanTachometer
 
             // The out value is set before any check, so every failure path returns Unknown instead
             // of a stale type.
-            pCurrentType = CoolingDeviceTypes.Unknown;
+            pCurrentType = CoolingDeviceTypes.Fan;
             ret = ReadValue(targetValueName, out currentValue);
 
             if (!ret)

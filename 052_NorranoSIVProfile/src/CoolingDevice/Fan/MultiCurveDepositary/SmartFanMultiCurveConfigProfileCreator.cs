@@ -50,7 +50,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.MultiCurveDepositary
 
             for (int lIndex = 0; lIndex < FanControlCount; lIndex++)
             {
-                if ((sourceAllCoolingDeviceTypes.Count > 0) && (lIndex < sourceAllCoolingDeviceTypes.Count) && (sourceAllCoolingDeviceTypes[lIndex] == CoolingDeviceTypes.LiquidCooling)) continue;
+                if ((sourceAllCoolingDeviceTypes.Count > 0) && (lIndex < sourceAllCoolingDeviceTypes.Count) && (sourceAllCoolingDeviceTypes[lIndex] == CoolingDeviceTypes.FlowIndicator)) continue;
 
                 SmartFanMultiCurveConfig lNewFanConfig = new SmartFanMultiCurveConfig();
                 SmartFanControlConfig lTargetFanConfig = null;
@@ -205,7 +205,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.MultiCurveDepositary
 
             for (int lIndex = 0; lIndex < FanControlCount; lIndex++)
             {
-                if ((sourceAllCoolingDeviceTypes.Count > 0) && (lIndex < sourceAllCoolingDeviceTypes.Count) && (sourceAllCoolingDeviceTypes[lIndex] == CoolingDeviceTypes.LiquidCooling)) continue;
+                if ((sourceAllCoolingDeviceTypes.Count > 0) && (lIndex < sourceAllCoolingDeviceTypes.Count) && (sourceAllCoolingDeviceTypes[lIndex] == CoolingDeviceTypes.FlowIndicator)) continue;
 
                 SmartFanMultiCurveConfig lCurrentFanConfig = null;
 
@@ -213,7 +213,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.MultiCurveDepositary
                 m_fanConfigProfileManager.Read(lIndex, ref lCurrentFanConfig);
                 if (CheckContain(sourceSkipCheckFanControlTitleList, lCurrentFanConfig.Title)) continue;
 
-                if (lCurrentFanConfig.Mode == FanConfigMode.FixedMode)
+                if (lCurrentFanConfig.Mode == FanConfigMode.RpmFixedMode)
                 {
                     pFanLevel = SmartFanLevels.Unknow;
                     break;
@@ -342,7 +342,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.MultiCurveDepositary
             string lCurrentFanTitle = string.Empty;
             bool blnFanIsCpu = false;
 
-            if (targetFanConfig.Mode == FanConfigMode.FixedMode) return false;
+            if (targetFanConfig.Mode == FanConfigMode.RpmFixedMode) return false;
             if (m_fanCalibrateDataManager == null) return blnRet;
             if (m_smartFanProfileCreator == null) return blnRet;
 
@@ -412,7 +412,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.MultiCurveDepositary
             int lCurrentTemperatureInputSelection = 0;
             SmartFanControlConfig lCurrentFanConfig = null;
             SmartFanControlConfig lCurrentFixedModeConfig = null;
-            FanSpeedControlModes lCurrentFanSpeedControlMode = FanSpeedControlModes.Config;
+            FanSpeedControlModes lCurrentFanSpeedControlMode = FanSpeedControlModes.Auto;
 
             if (m_fanControlManager == null) return;
             if (m_fanConfigProfileManager == null) return;
@@ -507,7 +507,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.MultiCurveDepositary
             SmartFanControlConfig lCurrentFixedModeConfig = null;
 
             bool blnHasExtTemperatureData = false;
-            FanSpeedControlModes lCurrentFanSpeedControlMode = FanSpeedControlModes.Config;
+            FanSpeedControlModes lCurrentFanSpeedControlMode = FanSpeedControlModes.Auto;
             int lCurrentTemperatureInputSelection = 0;
             string localCurrentFanControlTitle = string.Empty;
             FanConfigMode localFanConfigMode = FanConfigMode.SilentMode;
@@ -531,7 +531,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.MultiCurveDepositary
                     SmartFanControlConfig lCurrentSmartFanControlConfig = new SmartFanControlConfig();
 
                     blnHasExtTemperatureData = false;
-                    lCurrentFanSpeedControlMode = FanSpeedControlModes.Config;
+                    lCurrentFanSpeedControlMode = FanSpeedControlModes.Auto;
                     lCurrentTemperatureInputSelection = 0;
                     localCurrentFanControlTitle = string.Empty;
 

@@ -1,5 +1,4 @@
 using Norrano.EnvironmentControl.Common.CoolingDevice.Fan;
-using Norrano.SIV.Profile.Common;
 using Norrano.SIV.Profile.CoolingDevice.Fan.Depositary;
 using System;
 using System.Collections.Generic;

@@ -149,7 +149,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.MultiCurveDepositary
             newSmartFanMultiCurveConfig.Title = fanControlTitle;
             newSmartFanMultiCurveConfig.ControlMode = fanSpeedControlMode;
             newSmartFanMultiCurveConfig.TemperatureInputSelection = temperatureInputSelection;
-            newSmartFanMultiCurveConfig.Mode = FanConfigMode.Manual;
+            newSmartFanMultiCurveConfig.Mode = FanConfigMode.ManualMode;
             newSmartFanMultiCurveConfig.SoftwareOperationMode = bSoftwareOperationMode;
 
             // The copy helpers only mutate the object they receive, so filling this reference

@@ -88,7 +88,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.MultiCurveDepositary
                 pNewSmartFanControlConfig = new SmartFanDataPointSet();
                 InternalToSmartFanDataPointSet(snsdTemperatureControlProfile, ref pNewSmartFanControlConfig);
                 // Mode is set after conversion because the conversion always marks the set Smart.
-                pNewSmartFanControlConfig.Mode = FanConfigMode.Fixed;
+                pNewSmartFanControlConfig.Mode = FanConfigMode.RpmFixedMode;
             }
 
             return bResult;
@@ -120,7 +120,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.MultiCurveDepositary
                 return;
 
             nVectorCount = sourceConfig.ExtraVectorConfigs.Count;
-            destinationConfig.Mode = FanConfigMode.Smart;
+            destinationConfig.Mode = FanConfigMode.SmartFanMode;
             destinationConfig.DeltaTemperature = sourceConfig.FanConfig.DeltaTemperature;
             destinationConfig.FanSpeed = 0;
 

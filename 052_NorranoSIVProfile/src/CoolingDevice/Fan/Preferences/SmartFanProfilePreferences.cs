@@ -89,7 +89,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.Preferences
         private static bool CheckWorkload70At90DegreesCelsius4IntelPlatform(ulong sourceGroupNumber)
         {
             bool lReturnResult = false;
-            MotherboardGroupIdentification lCurrentMotherboardGroupIdentification = MotherboardGroupIdentification.Nothing;
+            MotherboardGroupIdentification lCurrentMotherboardGroupIdentification = MotherboardGroupIdentification.MGID_Unknown;
 
             if (sourceGroupNumber == 0) return lReturnResult;
 			// The group number is cast to the enum only after the parser accepts it, so unknown
@@ -99,8 +99,8 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.Preferences
 
             switch (lCurrentMotherboardGroupIdentification)
             {
-                case MotherboardGroupIdentification.REACH9_755:
-                case MotherboardGroupIdentification.REACH9_1067:
+                case MotherboardGroupIdentification.MGID_2108090B:
+                case MotherboardGroupIdentification.MGID_3108090B:
                     lReturnResult = true;
                     break;
 
@@ -123,8 +123,8 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.Preferences
 
             switch (lReturnMotherboardGroup)
             {
-                case AmdMotherboardGroupIdentification.REACH15_755:
-                case AmdMotherboardGroupIdentification.REACH15_771:
+                case AmdMotherboardGroupIdentification.MGID_2108090D:
+                case AmdMotherboardGroupIdentification.MGID_2208090D:
                     lReturnResult = true;
                     break;
 
@@ -142,7 +142,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.Preferences
         /// </summary>
         private static void RetrieveFanControlTitle4IntelPlatform(ulong sourceGroupNumber, out string pTargetFanControlTitle)
         {
-            MotherboardGroupIdentification lCurrentMotherboardGroupIdentification = MotherboardGroupIdentification.Nothing;
+            MotherboardGroupIdentification lCurrentMotherboardGroupIdentification = MotherboardGroupIdentification.MGID_Unknown;
 
             pTargetFanControlTitle = string.Empty;
 
@@ -151,8 +151,8 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.Preferences
 
             switch (lCurrentMotherboardGroupIdentification)
             {
-                case MotherboardGroupIdentification.REACH9_755:
-                case MotherboardGroupIdentification.REACH9_1067:
+                case MotherboardGroupIdentification.MGID_2108090B:
+                case MotherboardGroupIdentification.MGID_3108090B:
                     pTargetFanControlTitle = "System 2/VRM";
                     break;
 
@@ -173,10 +173,10 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.Preferences
             // On Amd boards the VRM header differs by group, so each one maps to its own title.
             switch (lReturnMotherboardGroup)
             {
-                case AmdMotherboardGroupIdentification.REACH15_755:
+                case AmdMotherboardGroupIdentification.MGID_2108090D:
                     pTargetFanControlTitle = "System 1/VRM";
                     break;
-                case AmdMotherboardGroupIdentification.REACH15_771:
+                case AmdMotherboardGroupIdentification.MGID_2208090D:
                     pTargetFanControlTitle = "System 2/VRM";
                     break;
 

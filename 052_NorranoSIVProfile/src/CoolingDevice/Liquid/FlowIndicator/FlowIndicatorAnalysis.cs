@@ -7,7 +7,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Liquid.FlowIndicator
     /// </summary>
     public class FlowIndicatorAnalysis
     {
-        public bool IsExist(System.Collections.Generic.List<Norrano.SIV.Profile.CoolingDevice.Fan.FanSpeedData> testFanSpeedDatas)
+        public bool IsExist(System.Collections.Generic.List<Norrano.EnvironmentControl.Common.CoolingDevice.Fan.FanSpeedData> testFanSpeedDatas)
         {
             bool isExist = false;
 
@@ -15,7 +15,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Liquid.FlowIndicator
             int fanSpeedUpperLimitValue = 0;
             double requirePercentageOfGrowthRate = 0.2;
             
-            Norrano.SIV.Profile.CoolingDevice.Liquid.Preferences.FlowIndicatorPreferences flowIndicatorPreferences = new Preferences.FlowIndicatorPreferences();
+            Norrano.EnvironmentControl.Common.CoolingDevice.Liquid.Preferences.FlowIndicatorPreferences flowIndicatorPreferences = new Norrano.EnvironmentControl.Common.CoolingDevice.Liquid.Preferences.FlowIndicatorPreferences();
 
             // Only the upper limit affects the result. The lower limit is read but never checked
             // by IsDeviceExist.
@@ -30,7 +30,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Liquid.FlowIndicator
             return isExist;
         }
 
-        public bool IsExist(System.Collections.Generic.List<Norrano.SIV.Profile.CoolingDevice.Fan.FanSpeedData> testFanSpeedDatas,
+        public bool IsExist(System.Collections.Generic.List<Norrano.EnvironmentControl.Common.CoolingDevice.Fan.FanSpeedData> testFanSpeedDatas,
             double fanSpeedLowerLimitValue,
             double fanSpeedUpperLimitValue,
             double requirePercentageOfGrowthRate)
@@ -45,14 +45,14 @@ namespace Norrano.SIV.Profile.CoolingDevice.Liquid.FlowIndicator
             return isExist;
         }
 
-        public static bool IsDeviceExist(System.Collections.Generic.List<Norrano.SIV.Profile.CoolingDevice.Fan.FanSpeedData> testFanSpeedDatas,
+        public static bool IsDeviceExist(System.Collections.Generic.List<Norrano.EnvironmentControl.Common.CoolingDevice.Fan.FanSpeedData> testFanSpeedDatas,
             double fanSpeedLowerLimitValue, 
             double fanSpeedUpperLimitValue,
             double requirePercentageOfGrowthRate)
         {
             bool isExist = false;
 
-            System.Collections.Generic.List<Norrano.SIV.Profile.CoolingDevice.Fan.FanSpeedData> sortTestFanSpeedDatas = null;
+            System.Collections.Generic.List<Norrano.EnvironmentControl.Common.CoolingDevice.Fan.FanSpeedData> sortTestFanSpeedDatas = null;
 
             // Empty input means "not present". A null list would throw here.
             if (testFanSpeedDatas.Count == 0)
@@ -66,7 +66,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Liquid.FlowIndicator
 
             // A header reporting zero speed is taken to have nothing connected, flow sensor
             // included.
-            if (Norrano.SIV.Profile.CoolingDevice.Fan.FanSpeedDataParser.IsZeroSpeed(sortTestFanSpeedDatas))
+            if (Norrano.EnvironmentControl.Common.CoolingDevice.Fan.FanSpeedDataParser.IsZeroSpeed(sortTestFanSpeedDatas))
             {
                  return isExist;
             }
@@ -81,7 +81,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Liquid.FlowIndicator
 
             // A flow sensor does not respond to PWM. Speed that fails to grow by the required rate
             // as duty rises is therefore taken as a sensor being present.
-            isExist = !Norrano.SIV.Profile.CoolingDevice.Fan.FanSpeedDataParser.IsControllable(sortTestFanSpeedDatas, requirePercentageOfGrowthRate);
+            isExist = !Norrano.EnvironmentControl.Common.CoolingDevice.Fan.FanSpeedDataParser.IsControllable(sortTestFanSpeedDatas, requirePercentageOfGrowthRate);
 
             return isExist;
         }
@@ -90,7 +90,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Liquid.FlowIndicator
         /// Returns true only when the limits are non-zero with lower below upper, and every sample
         /// lies in the range lower &lt; RPM &lt;= upper.
         /// </summary>
-        private static bool CheckValueLowerThanStandardValue(System.Collections.Generic.List<Norrano.SIV.Profile.CoolingDevice.Fan.FanSpeedData> testFanSpeedDatas,
+        private static bool CheckValueLowerThanStandardValue(System.Collections.Generic.List<Norrano.EnvironmentControl.Common.CoolingDevice.Fan.FanSpeedData> testFanSpeedDatas,
             double fanSpeedLowerLimitValue, 
             double fanSpeedUpperLimitValue)
         {
@@ -122,7 +122,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Liquid.FlowIndicator
             }
 
             isExist = true;
-            foreach (Norrano.SIV.Profile.CoolingDevice.Fan.FanSpeedData item in testFanSpeedDatas)
+            foreach (Norrano.EnvironmentControl.Common.CoolingDevice.Fan.FanSpeedData item in testFanSpeedDatas)
             {
                 if(!(item.RPM > fanSpeedLowerLimitValue) || !(item.RPM <= fanSpeedUpperLimitValue))
                 {

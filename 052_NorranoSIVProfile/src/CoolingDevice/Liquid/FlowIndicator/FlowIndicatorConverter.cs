@@ -1,4 +1,4 @@
-using Norrano.SIV.Profile.CoolingDevice.Liquid.Preferences;
+using Norrano.EnvironmentControl.Common.CoolingDevice.Liquid.Preferences;
 
 namespace Norrano.SIV.Profile.CoolingDevice.Liquid.FlowIndicator
 {

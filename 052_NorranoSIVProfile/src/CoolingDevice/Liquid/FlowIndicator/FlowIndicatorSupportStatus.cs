@@ -3,10 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Norrano.EnvironmentControl.Common;
-using Norrano.EnvironmentControl.Common.SensorsAndActuators;
 using Norrano.EnvironmentControl.Common.CoolingDevice;
 using Norrano.SIV.Profile.CoolingDevice.Fan;
-using Norrano.SIV.Profile.CoolingDevice.Liquid.Preferences;
+using Norrano.EnvironmentControl.Common.CoolingDevice.Liquid.Preferences;
 
 namespace Norrano.SIV.Profile.CoolingDevice.Liquid.FlowIndicator
 {
@@ -78,7 +77,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Liquid.FlowIndicator
             if (fanControlIndex >= fanTachometerTypeTable.Count)
                 return ret;
 
-            ret = fanTachometerTypeTable[fanControlIndex] == CoolingDeviceTypes.FLOW_INDICATOR;
+            ret = fanTachometerTypeTable[fanControlIndex] == CoolingDeviceTypes.FlowIndicator;
 
             return ret;
         }

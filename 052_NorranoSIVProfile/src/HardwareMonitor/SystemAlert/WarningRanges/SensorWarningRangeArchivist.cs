@@ -122,7 +122,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges
         public void Get(SensorTypes sensorType, ref List<WarningRangeParameter> pWarningRangeParameters)
         {
             // NONE returns before the clear, so the caller's list keeps whatever it held on input.
-            if (sensorType == SensorTypes.NONE)
+            if (sensorType == SensorTypes.None)
                 return;
             if (pWarningRangeParameters == null)
                 return;
@@ -137,7 +137,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges
             // The out value is set to null first, so every early return leaves the caller with
             // null and not an unassigned value.
             pWarningRangeParameter = null;
-            if (sensorType == SensorTypes.NONE)
+            if (sensorType == SensorTypes.None)
                 return;
             if (m_sensorWarningRangeMgr == null)
                 return;
@@ -177,10 +177,10 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges
                 case IntelCodeNames.CoffeeLake:
                     m_sensorWarningRangeMgr = new IntelCoffeeLakeSensorWarningRange();
                     break;
-                case IntelCodeNames.Skylake_X:
+                case IntelCodeNames.SkylakeX:
                     m_sensorWarningRangeMgr = new Intel.BasinFalls.IntelSkylakeXSensorWarningRange();
                     break;
-                case IntelCodeNames.KabyLake_X:
+                case IntelCodeNames.KabylakeX:
                     // This group number also fits in 16 bits' width check only as a long, and the
                     // same value gets the unique KabyLake_X set in the wider method, so both paths
                     // agree for this board.
@@ -189,12 +189,12 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges
                     else
                         m_sensorWarningRangeMgr = new Intel.BasinFalls.IntelKabylakeXSensorWarningRange();
                     break;
-                case IntelCodeNames.Skylake_R:
-                case IntelCodeNames.Skylake_S:
+                case IntelCodeNames.Kabylake:
+                case IntelCodeNames.Skylake:
                     m_sensorWarningRangeMgr = new IntelSkylakeSensorWarningRange();
                     break;
-                case IntelCodeNames.Haswell_E:
-                case IntelCodeNames.Haswell_EP:
+                case IntelCodeNames.HaswellE:
+                case IntelCodeNames.BroadwellE:
                     m_sensorWarningRangeMgr = new IntelHaswellESensorRange();
                     break;
                 case IntelCodeNames.Haswell:
@@ -353,10 +353,10 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges
                     // gets the KabyLake_X set.
                     switch (codeName)
                     {
-                        case IntelCodeNames.Skylake_X:
+                        case IntelCodeNames.SkylakeX:
                             m_sensorWarningRangeMgr = new Intel.GlacierFalls.IntelSkylakeXSensorWarningRange();
                             break;
-                        case IntelCodeNames.KabyLake_X:
+                        case IntelCodeNames.KabylakeX:
                         default:
                             m_sensorWarningRangeMgr = new Intel.GlacierFalls.IntelKabylakeXSensorWarningRange();
                             break;
@@ -403,10 +403,10 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges
                     // set.
                     switch (codeName)
                     {
-                        case IntelCodeNames.Skylake_X:
+                        case IntelCodeNames.SkylakeX:
                             m_sensorWarningRangeMgr = new Intel.BasinFalls.IntelSkylakeXSensorWarningRange();
                             break;
-                        case IntelCodeNames.KabyLake_X:
+                        case IntelCodeNames.KabylakeX:
                         default:
                             m_sensorWarningRangeMgr = new Intel.BasinFalls.IntelKabylakeXSensorWarningRange();
                             break;
@@ -451,11 +451,11 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges
                         amdMotherboardPlatformSeries = Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Amd.AmdMotherboardGroupParser.To(motherboardGroupIdentificationBasicDescription.PlatformNumber);
                         switch (amdMotherboardPlatformSeries)
                         {
-                            case AmdMotherboardPlatformSeries.AM4_B350:
-                            case AmdMotherboardPlatformSeries.AM4_X370:
+                            case AmdMotherboardPlatformSeries.X300:
+                            case AmdMotherboardPlatformSeries.X400:
                                 m_sensorWarningRangeMgr = new AmdAM4Family17hSensorWarningRange(motherboardGroupNumber);
                                 break;
-                            case AmdMotherboardPlatformSeries.AM4_X570:
+                            case AmdMotherboardPlatformSeries.X500:
                                 // Only this one X570 group number gets the AOC range set; every
                                 // other X570 board gets the plain ExtModel70h set, which is also
                                 // used for B550 and A520.
@@ -464,11 +464,11 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges
                                 else
                                     m_sensorWarningRangeMgr = new AmdAM4Family17hExtModel70hSensorWarningRange(motherboardGroupNumber);
                                 break;
-                            case AmdMotherboardPlatformSeries.AM4_B550:
-                            case AmdMotherboardPlatformSeries.AM4_A520:
+                            case AmdMotherboardPlatformSeries.B550:
+                            case AmdMotherboardPlatformSeries.A520:
                                 m_sensorWarningRangeMgr = new AmdAM4Family17hExtModel70hSensorWarningRange(motherboardGroupNumber);
                                 break;
-                            case AmdMotherboardPlatformSeries.AM4_X570S:
+                            case AmdMotherboardPlatformSeries.X500s:
                                 m_sensorWarningRangeMgr = new AmdAM4Family17hExtModel70hAOCSensorWarningRange(motherboardGroupNumber);
                                 break;
                             default:
@@ -479,7 +479,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges
                     else
                         m_sensorWarningRangeMgr = new AmdAM4SensorWarningRange();
                     break;
-                case AmdSocketTypes.AM4_Type2:
+                case AmdSocketTypes.EnthusiastAM4:
                     // Both the small group number path and the default case give the Ax399 set, so
                     // only an X470 platform leads to the Ax599 set.
                     if (motherboardGroupNumber > UInt16.MaxValue)
@@ -488,10 +488,10 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges
                         amdMotherboardPlatformSeries = Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Amd.AmdMotherboardGroupParser.To(motherboardGroupIdentificationBasicDescription.PlatformNumber);
                         switch (amdMotherboardPlatformSeries)
                         {
-                            case AmdMotherboardPlatformSeries.AM4Type2_B450:
+                            case AmdMotherboardPlatformSeries.X399:
                                 m_sensorWarningRangeMgr = new AmdAM4Ax399SensorWarningRange(motherboardGroupNumber);
                                 break;
-                            case AmdMotherboardPlatformSeries.AM4Type2_X470:
+                            case AmdMotherboardPlatformSeries.X599:
                                 m_sensorWarningRangeMgr = new AmdAM4Ax599SensorWarningRange(motherboardGroupNumber);
                                 break;
                             default:
@@ -513,10 +513,10 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges
                         amdMotherboardPlatformSeries = Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Amd.AmdMotherboardGroupParser.To(motherboardGroupIdentificationBasicDescription.PlatformNumber);
                         switch (amdMotherboardPlatformSeries)
                         {
-                            case AmdMotherboardPlatformSeries.AM5_B650:
+                            case AmdMotherboardPlatformSeries.X600:
                                 m_sensorWarningRangeMgr = new AmdAm5Ax670SeriesSensorWarningRange(motherboardGroupNumber);
                                 break;
-                            case AmdMotherboardPlatformSeries.AM5_X670:
+                            case AmdMotherboardPlatformSeries.X800:
                                 m_sensorWarningRangeMgr = new AmdAm5Ax870SeriesSensorWarningRange(motherboardGroupNumber);
                                 break;
                             default:

@@ -48,7 +48,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.CoordinateSystemDepositary.AMD
                 case SmartFanLevels.Silent:
                     // Duty values run from 63.75 up to 255 at the last point. The first two points
                     // are equal, which gives a flat floor up to the second temperature.
-                    pNewSmartFanControlConfig = new SmartFanDataPointSet { Mode = FanConfigMode.Smart, DeltaTemperature = 3 };
+                    pNewSmartFanControlConfig = new SmartFanDataPointSet { Mode = FanConfigMode.SmartFanMode, DeltaTemperature = 3 };
                     pNewSmartFanControlConfig.DataPoints.Add(new SmartFanDataPoint(temperatureTable[0], 63.75));
                     pNewSmartFanControlConfig.DataPoints.Add(new SmartFanDataPoint(temperatureTable[1], 63.75));
                     pNewSmartFanControlConfig.DataPoints.Add(new SmartFanDataPoint(temperatureTable[2], 86.7));
@@ -63,7 +63,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.CoordinateSystemDepositary.AMD
                 // Any level not listed, including combined flag values, falls back to the Standard
                 // and Performance curve.
                 default:
-                    pNewSmartFanControlConfig = new SmartFanDataPointSet { Mode = FanConfigMode.Smart, DeltaTemperature = 3 };
+                    pNewSmartFanControlConfig = new SmartFanDataPointSet { Mode = FanConfigMode.SmartFanMode, DeltaTemperature = 3 };
                     pNewSmartFanControlConfig.DataPoints.Add(new SmartFanDataPoint(temperatureTable[0], 63.75));
                     pNewSmartFanControlConfig.DataPoints.Add(new SmartFanDataPoint(temperatureTable[1], 63.75));
                     pNewSmartFanControlConfig.DataPoints.Add(new SmartFanDataPoint(temperatureTable[2], 130.05));

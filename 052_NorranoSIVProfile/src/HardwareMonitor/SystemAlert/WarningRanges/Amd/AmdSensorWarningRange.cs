@@ -72,7 +72,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Amd
         /// <param name="pWarningRangeParameters"></param>
         public void Get(SensorTypes sensorType, ref List<WarningRangeParameter> pWarningRangeParameters)
         {
-            if (sensorType == SensorTypes.INVALID) { return; }
+            if (sensorType == SensorTypes.None) { return; }
             if (pWarningRangeParameters == null) { return; }
 
             if (pWarningRangeParameters.Count > 0) { pWarningRangeParameters.Clear(); }
@@ -93,7 +93,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Amd
         {
             pWarningRangeParameter = null;
 
-            if (sensorType == SensorTypes.INVALID) { return; }
+            if (sensorType == SensorTypes.None) { return; }
 
             if (sensorType == SensorTypes.Voltage)
             {

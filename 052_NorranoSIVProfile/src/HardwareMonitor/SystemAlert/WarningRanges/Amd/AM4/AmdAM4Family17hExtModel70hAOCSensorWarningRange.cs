@@ -92,7 +92,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Amd.AM4
             }
             if (sensorType
                 ==
-                SensorTypes.VoltageSensor)
+                SensorTypes.Voltage)
             {
                 this.RetriveVoltageRange(ref pWarningRangeParameters);
             }
@@ -114,7 +114,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Amd.AM4
 
             if (sensorType
                 ==
-                SensorTypes.VoltageSensor)
+                SensorTypes.Voltage)
             {
                 // The cast is unchecked, so unknown ids fall to the switch default and give null.
                 AmdAM4Family17hExtModel70hAOCVoltageTypes voltageType = (AmdAM4Family17hExtModel70hAOCVoltageTypes)deviceUUID;

@@ -78,7 +78,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Amd.AM4
             if (pWarningRangeParameters.Count > 0)
                 pWarningRangeParameters.Clear();
 
-            if (sensorType == SensorTypes.VoltageInput)
+            if (sensorType == SensorTypes.Voltage)
                 this.RetriveVoltageRange(ref pWarningRangeParameters);
         }
 
@@ -93,7 +93,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Amd.AM4
             if (sensorType == SensorTypes.None)
                 return;
 
-            if (sensorType == SensorTypes.VoltageInput)
+            if (sensorType == SensorTypes.Voltage)
             {
                 // The device id is cast directly to the enum, so it must match the numeric enum
                 // value that was written into DeviceUUID.

@@ -38,13 +38,13 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Amd.AM4
     {
       // A null list or an Unknown type leaves the caller's list untouched, even if it already
       // holds entries.
-      if (sensorType == SensorTypes.Unknown || pWarningRangeParameters == null)
+      if (sensorType == SensorTypes.None || pWarningRangeParameters == null)
         return;
       // Any other known sensor type clears the list first and returns it empty, so callers get no
       // stale ranges.
       if (pWarningRangeParameters.Count > 0)
         pWarningRangeParameters.Clear();
-      if (sensorType != SensorTypes.VoltageOutput)
+      if (sensorType != SensorTypes.Voltage)
         return;
       this.RetriveVoltageRange(ref pWarningRangeParameters);
     }
@@ -56,7 +56,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Amd.AM4
     {
       // Null is the answer for non-voltage types and for an id with no matching rail.
       pWarningRangeParameter = (WarningRangeParameter) null;
-      if (sensorType == SensorTypes.Unknown || sensorType != SensorTypes.VoltageOutput)
+      if (sensorType == SensorTypes.None || sensorType != SensorTypes.Voltage)
         return;
       // The id is cast straight to the enum, so a number outside it falls through the switch and
       // yields null instead of throwing.

@@ -61,13 +61,13 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Amd.AM4T
       ref List<WarningRangeParameter> pWarningRangeParameters)
     {
       // A null list or an Unknown type returns without touching the list.
-      if (sensorType == SensorTypes.Unknown || pWarningRangeParameters == null)
+      if (sensorType == SensorTypes.None || pWarningRangeParameters == null)
         return;
       // Known non-voltage types return an empty list rather than leaving old entries in it.
       if (pWarningRangeParameters.Count > 0)
         pWarningRangeParameters.Clear();
       // Only voltage ranges exist here; every other known type ends with the list cleared.
-      if (sensorType != SensorTypes.VoltageOutput)
+      if (sensorType != SensorTypes.Voltage)
         return;
       this.RetriveVoltageRange(ref pWarningRangeParameters);
     }
@@ -78,7 +78,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Amd.AM4T
       out WarningRangeParameter pWarningRangeParameter)
     {
       pWarningRangeParameter = (WarningRangeParameter) null;
-      if (sensorType == SensorTypes.Unknown || sensorType != SensorTypes.VoltageOutput)
+      if (sensorType == SensorTypes.None || sensorType != SensorTypes.Voltage)
         return;
       // An id outside the enum matches no case and leaves the result null.
       this.RetriveVoltageRange((AmdAM4Ax399VoltageTypes) deviceUUID, out pWarningRangeParameter);

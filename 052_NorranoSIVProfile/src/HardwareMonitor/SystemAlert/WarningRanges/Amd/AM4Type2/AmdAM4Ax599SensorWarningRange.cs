@@ -91,7 +91,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Amd.AM4T
         {
             // Clock sensors have no ranges here. The list is returned untouched, not cleared, so a
             // caller reusing a list keeps its old contents.
-            if (sensorType == Norrano.EnvironmentControl.Common.HardwareMonitor.SensorTypes.Clock)
+            if (sensorType == Norrano.EnvironmentControl.Common.HardwareMonitor.SensorTypes.Frequency)
             {
                 return;
             }
@@ -121,7 +121,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Amd.AM4T
         {
             pWarningRangeParameter = null;
 
-            if (sensorType == Norrano.EnvironmentControl.Common.HardwareMonitor.SensorTypes.Clock)
+            if (sensorType == Norrano.EnvironmentControl.Common.HardwareMonitor.SensorTypes.Frequency)
             {
                 return;
             }
@@ -191,7 +191,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Amd.AM4T
                 case AmdAM4Ax599VoltageTypes.CPU_VCore:
                     pWarningRangeParameter = new WarningRangeParameter();
                     pWarningRangeParameter.DeviceUUID = System.Convert.ToUInt16(AmdAM4Ax599VoltageTypes.CPU_VCore);
-                        pWarningRangeParameter.SelectingRangeType = Norrano.EnvironmentControl.Common.HardwareMonitor.TuningSelectingRangeTypes.Both;
+                        pWarningRangeParameter.SelectingRangeType = TuningSelectingRangeTypes.Both;
                         pWarningRangeParameter.ValueRange.Precision = 1000;
                         pWarningRangeParameter.ValueRange.Increment = 100;
                         pWarningRangeParameter.ValueRange.BaseValue = 0;
@@ -203,7 +203,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Amd.AM4T
                 case AmdAM4Ax599VoltageTypes.Positive3:
                     pWarningRangeParameter = new WarningRangeParameter();
                     pWarningRangeParameter.DeviceUUID = System.Convert.ToUInt16(AmdAM4Ax599VoltageTypes.Positive3);
-                        pWarningRangeParameter.SelectingRangeType = Norrano.EnvironmentControl.Common.HardwareMonitor.TuningSelectingRangeTypes.Both;
+                        pWarningRangeParameter.SelectingRangeType = TuningSelectingRangeTypes.Both;
                         pWarningRangeParameter.ValueRange.Precision = 1000;
                         pWarningRangeParameter.ValueRange.Increment = 100;
                         pWarningRangeParameter.ValueRange.BaseValue = 2000;
@@ -215,7 +215,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Amd.AM4T
                 case AmdAM4Ax599VoltageTypes.Positive12:
                     pWarningRangeParameter = new WarningRangeParameter();
                     pWarningRangeParameter.DeviceUUID = System.Convert.ToUInt16(AmdAM4Ax599VoltageTypes.Positive12);
-                        pWarningRangeParameter.SelectingRangeType = Norrano.EnvironmentControl.Common.HardwareMonitor.TuningSelectingRangeTypes.Both;
+                        pWarningRangeParameter.SelectingRangeType = TuningSelectingRangeTypes.Both;
                         pWarningRangeParameter.ValueRange.Precision = 1000;
                         pWarningRangeParameter.ValueRange.Increment = 100;
                         pWarningRangeParameter.ValueRange.BaseValue = 10000;
@@ -229,7 +229,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Amd.AM4T
                 case AmdAM4Ax599VoltageTypes.Positive5:
                     pWarningRangeParameter = new WarningRangeParameter();
                     pWarningRangeParameter.DeviceUUID = System.Convert.ToUInt16(AmdAM4Ax599VoltageTypes.Positive5);
-                        pWarningRangeParameter.SelectingRangeType = Norrano.EnvironmentControl.Common.HardwareMonitor.TuningSelectingRangeTypes.Both;
+                        pWarningRangeParameter.SelectingRangeType = TuningSelectingRangeTypes.Both;
                         pWarningRangeParameter.ValueRange.Precision = 1000;
                         pWarningRangeParameter.ValueRange.Increment = 100;
                         pWarningRangeParameter.ValueRange.BaseValue = 3000;
@@ -241,7 +241,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Amd.AM4T
                 case AmdAM4Ax599VoltageTypes.DRAM_CH_CD:
                     pWarningRangeParameter = new WarningRangeParameter();
                     pWarningRangeParameter.DeviceUUID = System.Convert.ToUInt16(AmdAM4Ax599VoltageTypes.DRAM_CH_CD);
-                        pWarningRangeParameter.SelectingRangeType = Norrano.EnvironmentControl.Common.HardwareMonitor.TuningSelectingRangeTypes.Both;
+                        pWarningRangeParameter.SelectingRangeType = TuningSelectingRangeTypes.Both;
                         pWarningRangeParameter.ValueRange.Precision = 1000;
                         pWarningRangeParameter.ValueRange.Increment = 100;
                         pWarningRangeParameter.ValueRange.BaseValue = 400;
@@ -253,7 +253,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Amd.AM4T
                 case AmdAM4Ax599VoltageTypes.CPU_VCore_SOC:
                     pWarningRangeParameter = new WarningRangeParameter();
                     pWarningRangeParameter.DeviceUUID = System.Convert.ToUInt16(AmdAM4Ax599VoltageTypes.CPU_VCore_SOC);
-                        pWarningRangeParameter.SelectingRangeType = Norrano.EnvironmentControl.Common.HardwareMonitor.TuningSelectingRangeTypes.Both;
+                        pWarningRangeParameter.SelectingRangeType = TuningSelectingRangeTypes.Both;
                         pWarningRangeParameter.ValueRange.Precision = 1000;
                         pWarningRangeParameter.ValueRange.Increment = 100;
                         pWarningRangeParameter.ValueRange.BaseValue = 0;
@@ -265,7 +265,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Amd.AM4T
                 case AmdAM4Ax599VoltageTypes.DRAM_CH_AB:
                     pWarningRangeParameter = new WarningRangeParameter();
                     pWarningRangeParameter.DeviceUUID = System.Convert.ToUInt16(AmdAM4Ax599VoltageTypes.DRAM_CH_AB);
-                        pWarningRangeParameter.SelectingRangeType = Norrano.EnvironmentControl.Common.HardwareMonitor.TuningSelectingRangeTypes.Both;
+                        pWarningRangeParameter.SelectingRangeType = TuningSelectingRangeTypes.Both;
                         pWarningRangeParameter.ValueRange.Precision = 1000;
                         pWarningRangeParameter.ValueRange.Increment = 100;
                         pWarningRangeParameter.ValueRange.BaseValue = 400;
@@ -277,7 +277,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Amd.AM4T
                 case AmdAM4Ax599VoltageTypes.DDRVPP_CH_AB:
                     pWarningRangeParameter = new WarningRangeParameter();
                     pWarningRangeParameter.DeviceUUID = System.Convert.ToUInt16(AmdAM4Ax599VoltageTypes.DDRVPP_CH_AB);
-                        pWarningRangeParameter.SelectingRangeType = Norrano.EnvironmentControl.Common.HardwareMonitor.TuningSelectingRangeTypes.Both;
+                        pWarningRangeParameter.SelectingRangeType = TuningSelectingRangeTypes.Both;
                         pWarningRangeParameter.ValueRange.Precision = 1000;
                         pWarningRangeParameter.ValueRange.Increment = 100;
                         pWarningRangeParameter.ValueRange.BaseValue = 400;
@@ -289,7 +289,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Amd.AM4T
                 case AmdAM4Ax599VoltageTypes.Chipset_Core:
                     pWarningRangeParameter = new WarningRangeParameter();
                     pWarningRangeParameter.DeviceUUID = System.Convert.ToUInt16(AmdAM4Ax599VoltageTypes.Chipset_Core);
-                        pWarningRangeParameter.SelectingRangeType = Norrano.EnvironmentControl.Common.HardwareMonitor.TuningSelectingRangeTypes.Both;
+                        pWarningRangeParameter.SelectingRangeType = TuningSelectingRangeTypes.Both;
                         pWarningRangeParameter.ValueRange.Precision = 1000;
                         pWarningRangeParameter.ValueRange.Increment = 100;
                         pWarningRangeParameter.ValueRange.BaseValue = 400;
@@ -301,7 +301,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Amd.AM4T
                 case AmdAM4Ax599VoltageTypes.CPU_VDD18:
                     pWarningRangeParameter = new WarningRangeParameter();
                     pWarningRangeParameter.DeviceUUID = System.Convert.ToUInt16(AmdAM4Ax599VoltageTypes.CPU_VDD18);
-                        pWarningRangeParameter.SelectingRangeType = Norrano.EnvironmentControl.Common.HardwareMonitor.TuningSelectingRangeTypes.Both;
+                        pWarningRangeParameter.SelectingRangeType = TuningSelectingRangeTypes.Both;
                         pWarningRangeParameter.ValueRange.Precision = 1000;
                         pWarningRangeParameter.ValueRange.Increment = 100;
                         pWarningRangeParameter.ValueRange.BaseValue = 0;
@@ -313,7 +313,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Amd.AM4T
                 case AmdAM4Ax599VoltageTypes.DDRVPP_CH_CD:
                     pWarningRangeParameter = new WarningRangeParameter();
                     pWarningRangeParameter.DeviceUUID = System.Convert.ToUInt16(AmdAM4Ax599VoltageTypes.DDRVPP_CH_CD);
-                        pWarningRangeParameter.SelectingRangeType = Norrano.EnvironmentControl.Common.HardwareMonitor.TuningSelectingRangeTypes.Both;
+                        pWarningRangeParameter.SelectingRangeType = TuningSelectingRangeTypes.Both;
                         pWarningRangeParameter.ValueRange.Precision = 1000;
                         pWarningRangeParameter.ValueRange.Increment = 100;
                         pWarningRangeParameter.ValueRange.BaseValue = 400;

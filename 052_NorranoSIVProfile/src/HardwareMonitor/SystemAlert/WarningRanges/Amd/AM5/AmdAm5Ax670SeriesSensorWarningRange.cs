@@ -110,7 +110,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Amd.AM5
         public void Get(SensorTypes sensorType, ref List<WarningRangeParameter> pWarningRangeParameters)
         {
             // Check arguments validity
-            if (sensorType == SensorTypes.INVALID) { return; }
+            if (sensorType == SensorTypes.None) { return; }
             if (pWarningRangeParameters == null) { return; }
 
             if (pWarningRangeParameters.Count > 0) { pWarningRangeParameters.Clear(); }
@@ -127,7 +127,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Amd.AM5
         {
             pWarningRangeParameter = null;
 
-            if (sensorType == SensorTypes.INVALID) { return; }
+            if (sensorType == SensorTypes.None) { return; }
 
             if (sensorType == SensorTypes.Voltage)
             {

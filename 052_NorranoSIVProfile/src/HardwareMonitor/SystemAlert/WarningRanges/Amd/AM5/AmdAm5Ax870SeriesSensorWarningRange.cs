@@ -93,7 +93,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Amd.AM5
             }
             if (sensorType
                 ==
-                SensorTypes.VoltageSensor)
+                SensorTypes.Voltage)
             {
                 this.RetriveVoltageRange(ref pWarningRangeParameters);
             }
@@ -114,7 +114,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Amd.AM5
             }
             if (sensorType
                 ==
-                SensorTypes.VoltageSensor)
+                SensorTypes.Voltage)
             {
                 // The cast does not check the value, so an undefined id reaches the switch default
                 // and yields null.

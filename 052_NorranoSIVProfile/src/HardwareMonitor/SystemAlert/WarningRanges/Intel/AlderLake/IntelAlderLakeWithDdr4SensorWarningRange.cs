@@ -58,7 +58,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Intel.Al
         /// </summary>
         public void Get(SensorTypes sensorType, ref List<WarningRangeParameter> pWarningRangeParameters)
         {
-            if (sensorType == SensorTypes.Undefined) return;
+            if (sensorType == SensorTypes.None) return;
             if (pWarningRangeParameters == null) return;
 
             if (pWarningRangeParameters.Count > 0)
@@ -78,7 +78,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Intel.Al
         {
             pWarningRangeParameter = null;
 
-            if (sensorType == SensorTypes.Undefined) return;
+            if (sensorType == SensorTypes.None) return;
 
             if (sensorType == SensorTypes.Voltage)
             {

@@ -73,7 +73,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Intel.Al
         /// </summary>
         public void Get(SensorTypes sensorType, ref List<WarningRangeParameter> pWarningRangeParameters)
         {
-            if (sensorType == SensorTypes.INVALID) { return; }
+            if (sensorType == SensorTypes.None) { return; }
             if (pWarningRangeParameters == null) { return; }
 
             // The list is cleared before anything is added, so entries left over from an earlier
@@ -96,7 +96,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Intel.Al
         {
             pWarningRangeParameter = null;
 
-            if (sensorType == SensorTypes.INVALID) { return; }
+            if (sensorType == SensorTypes.None) { return; }
 
             if (sensorType == SensorTypes.Voltage)
             {

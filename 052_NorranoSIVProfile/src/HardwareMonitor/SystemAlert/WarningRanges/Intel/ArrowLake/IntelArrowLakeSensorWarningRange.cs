@@ -1,6 +1,5 @@
 using Norrano.EnvironmentControl.Common.HardwareMonitor;
 using Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Intel.AlderLake;
-using Norrano.SIV.Profile.SystemParameters;
 using System;
 using System.Collections.Generic;
 using System.Security.Policy;
@@ -70,7 +69,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Intel.Ar
         /// </summary>
         public void Get(SensorTypes sensorType, ref List<WarningRangeParameter> pWarningRangeParameters)
         {
-            if (sensorType == SensorTypes.Undefined)
+            if (sensorType == SensorTypes.None)
             {
                 return;
             }
@@ -98,7 +97,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Intel.Ar
         {
             pWarningRangeParameter = null;
 
-            if (sensorType == SensorTypes.Undefined)
+            if (sensorType == SensorTypes.None)
             {
                 return;
             }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using Norrano.EnvironmentControl.Common.HardwareMonitor;
-using Norrano.SIV.Definition.HardwareMonitor;
 
 namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Intel.BasinFalls
 {

@@ -1,5 +1,4 @@
 using Norrano.EnvironmentControl.Common.HardwareMonitor;
-using Norrano.SIV.Profile.SystemParameters;
 using System;
 using System.Collections.Generic;
 using System.Security.Policy;
@@ -71,7 +70,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Intel.Ba
         /// </summary>
         public void Get(SensorTypes sensorType, ref List<WarningRangeParameter> pWarningRangeParameters)
         {
-            if (sensorType == SensorTypes.Undefined)
+            if (sensorType == SensorTypes.None)
             {
                 return;
             }
@@ -100,7 +99,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Intel.Ba
         {
             pWarningRangeParameter = null;
 
-            if (sensorType == SensorTypes.Undefined)
+            if (sensorType == SensorTypes.None)
             {
                 return;
             }

@@ -70,7 +70,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Intel.Co
         /// </summary>
         public void Get(SensorTypes sensorType, ref List<WarningRangeParameter> pWarningRangeParameters)
         {
-            if (sensorType == SensorTypes.NONE)
+            if (sensorType == SensorTypes.None)
             {
                 return;
             }
@@ -87,7 +87,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Intel.Co
                 pWarningRangeParameters.Clear();
             }
 
-            if (sensorType == SensorTypes.VOLTAGE)
+            if (sensorType == SensorTypes.Voltage)
             {
                 this.RetriveVoltageRange(ref pWarningRangeParameters);
             }
@@ -101,12 +101,12 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Intel.Co
         {
             pWarningRangeParameter = null;
 
-            if (sensorType == SensorTypes.NONE)
+            if (sensorType == SensorTypes.None)
             {
                 return;
             }
 
-            if (sensorType == SensorTypes.VOLTAGE)
+            if (sensorType == SensorTypes.Voltage)
             {
                 // The cast accepts any ushort. An unmatched id falls through the switch, which has
                 // no default, and returns null.

@@ -38,12 +38,12 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Intel.Co
         #region Public Methods
         /// <summary>
         /// Refills the caller's list with the ranges of every rail of the requested sensor type. A
-        /// null list or SensorTypes.Null leaves everything untouched. Any other non-voltage type
+        /// null list or SensorTypes.None leaves everything untouched. Any other non-voltage type
         /// ends with an empty list, because the clear runs before the type check.
         /// </summary>
         public void Get(Norrano.EnvironmentControl.Common.HardwareMonitor.SensorTypes sensorType, ref List<WarningRangeParameter> pWarningRangeParameters)
         {
-            if (sensorType == SensorTypes.Null) { return; }
+            if (sensorType == SensorTypes.None) { return; }
             // Checked before Clear, because Clear on a null list would throw.
             if (pWarningRangeParameters == null) { return; }
 
@@ -61,13 +61,13 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Intel.Co
         }
         /// <summary>
         /// Looks up one rail by its numeric id. The out value is set to null first, so the caller
-        /// gets null for SensorTypes.Null, a non-voltage type, or an id with no case.
+        /// gets null for SensorTypes.None, a non-voltage type, or an id with no case.
         /// </summary>
         public void Get(Norrano.EnvironmentControl.Common.HardwareMonitor.SensorTypes sensorType, ushort deviceUUID, out WarningRangeParameter pWarningRangeParameter)
         {
             pWarningRangeParameter = null;
 
-            if (sensorType == SensorTypes.Null) { return; }
+            if (sensorType == SensorTypes.None) { return; }
             if (sensorType == SensorTypes.Voltage)
             {
                 // The cast accepts any ushort, even one with no matching enum name. Such an id

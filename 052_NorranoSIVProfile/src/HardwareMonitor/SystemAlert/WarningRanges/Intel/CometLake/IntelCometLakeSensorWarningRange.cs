@@ -72,7 +72,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Intel.Co
         /// </summary>
         public void Get(SensorTypes sensorType, ref List<WarningRangeParameter> pWarningRangeParameters)
         {
-            if (sensorType == SensorTypes.NONE)
+            if (sensorType == SensorTypes.None)
             {
                 return;
             }
@@ -89,7 +89,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Intel.Co
                 pWarningRangeParameters.Clear();
             }
 
-            if (sensorType == SensorTypes.VOLTAGE)
+            if (sensorType == SensorTypes.Voltage)
             {
                 this.RetriveVoltageRange(ref pWarningRangeParameters);
             }
@@ -103,12 +103,12 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Intel.Co
         {
             pWarningRangeParameter = null;
 
-            if (sensorType == SensorTypes.NONE)
+            if (sensorType == SensorTypes.None)
             {
                 return;
             }
 
-            if (sensorType == SensorTypes.VOLTAGE)
+            if (sensorType == SensorTypes.Voltage)
             {
                 // Any ushort is cast without a range check. An id with no matching enum member
                 // reaches the switch's missing default and yields null.

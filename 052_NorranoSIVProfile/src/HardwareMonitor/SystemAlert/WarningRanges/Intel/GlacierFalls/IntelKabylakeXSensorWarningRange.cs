@@ -58,7 +58,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Intel.Gl
         /// </summary>
         public void Get(SensorTypes sensorType, ref List<WarningRangeParameter> pWarningRangeParameters)
         {
-            if (sensorType == SensorTypes.Unknown) { return; }
+            if (sensorType == SensorTypes.None) { return; }
 
             if (pWarningRangeParameters == null) { return; }
             if (pWarningRangeParameters.Count > 0) { pWarningRangeParameters.Clear(); }
@@ -77,7 +77,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Intel.Gl
         {
             pWarningRangeParameter = null;
 
-            if (sensorType == SensorTypes.Unknown) { return; }
+            if (sensorType == SensorTypes.None) { return; }
 
             // - Voltage
             if (sensorType == SensorTypes.Voltage)

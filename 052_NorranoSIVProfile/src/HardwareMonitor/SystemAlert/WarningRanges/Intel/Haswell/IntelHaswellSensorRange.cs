@@ -55,7 +55,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Intel.Ha
         /// </summary>
         public void Get(SensorTypes sensorType, ref List<WarningRangeParameter> pWarningRangeParameters)
         {
-            if (sensorType == SensorTypes.Unknown) { return; }
+            if (sensorType == SensorTypes.None) { return; }
 
             if (pWarningRangeParameters == null) { return; }
             // A reused list is emptied first, so entries from an earlier call never remain next to
@@ -77,7 +77,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Intel.Ha
         {
             pWarningRangeParameter = null;
 
-            if (sensorType == SensorTypes.Unknown) { return; }
+            if (sensorType == SensorTypes.None) { return; }
 
             // - Voltage
             if (sensorType == SensorTypes.Voltage)

@@ -53,7 +53,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Intel.Ha
         /// </summary>
         public void Get(SensorTypes sensorType, ref List<WarningRangeParameter> pWarningRangeParameters)
         {
-            if (sensorType == SensorTypes.Unknown) { return; }
+            if (sensorType == SensorTypes.None) { return; }
 
             if (pWarningRangeParameters == null) { return; }
             if (pWarningRangeParameters.Count > 0) { pWarningRangeParameters.Clear(); }
@@ -72,7 +72,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Intel.Ha
         {
             pWarningRangeParameter = null;
 
-            if (sensorType == SensorTypes.Unknown) { return; }
+            if (sensorType == SensorTypes.None) { return; }
 
             // - Voltage
             if (sensorType == SensorTypes.Voltage)

@@ -39,7 +39,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Intel.No
         /// </summary>
         public void Get(SensorTypes sensorType, ref List<WarningRangeParameter> pWarningRangeParameters)
         {
-            if (sensorType == SensorTypes.Unknown)
+            if (sensorType == SensorTypes.None)
             {
                 return;
             }
@@ -71,7 +71,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Intel.No
         {
             pWarningRangeParameter = null;
 
-            if (sensorType == SensorTypes.Unknown)
+            if (sensorType == SensorTypes.None)
             {
                 return;
             }

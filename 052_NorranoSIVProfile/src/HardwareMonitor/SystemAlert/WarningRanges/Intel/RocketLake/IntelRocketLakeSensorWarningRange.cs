@@ -2,7 +2,6 @@ using Norrano.EnvironmentControl.Common.HardwareMonitor;
 using System;
 using System.Collections.Generic;
 
-using Norrano.SIV.HardwareMonitor;
 using Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Intel.AlderLake;
 
 namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Intel.RocketLake
@@ -42,7 +41,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Intel.Ro
         public void Get(SensorTypes sensorType, ref List<WarningRangeParameter> pWarningRangeParameters)
         {
             // An Unknown type returns before the clear, so the list keeps whatever it held before.
-            if (sensorType == SensorTypes.Unknown)
+            if (sensorType == SensorTypes.None)
             {
                 return;
             }
@@ -75,7 +74,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Intel.Ro
             // This is set first so every early return leaves a defined null.
             pWarningRangeParameter = null;
 
-            if (sensorType == SensorTypes.Unknown)
+            if (sensorType == SensorTypes.None)
             {
                 return;
             }
