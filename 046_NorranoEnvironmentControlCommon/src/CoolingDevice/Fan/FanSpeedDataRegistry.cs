@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using Microsoft.Win32;
 
 using Norrano.WinRegistry;
-using Norrano.Exceptions;
 using Norrano.Xml;
 
 namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan
@@ -201,7 +200,7 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan
 				RegistryKeyHandle registryKeyMgr = new RegistryKeyHandle();
 
 				List<string> lstValueName = new List<string>();
-				registryKeyMgr.GetValueNames(RegistryHive.LocalMachine, subfolder, out lstValueName);
+				registryKeyMgr.GetValueNames(RegistryHive.LocalMachine, subfolder, ref lstValueName);
 
 				iCount = lstValueName.Count();
 			}

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Win32;
 
-using Norrano.Generic;
 using Norrano.Xml;
 using Norrano.WinRegistry;
 
@@ -221,11 +220,10 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan
             {
                 string tmpSubkey = string.Empty;
 
-                RegistryNorranoKeyPath.Get(
+                tmpSubkey = RegistryNorranoKeyPath.Get(
                                       REG_SUBKEY_DEFAULT_ROOT_FOLDER,
-                                      REG_SUBKEY_FOLDER,
                                       true,
-                                      out tmpSubkey);
+                                      REG_SUBKEY_FOLDER);
 
                 RegistryKeyHandle regHandle = new RegistryKeyHandle();
                 List<string> subkeyList = new List<string>();
