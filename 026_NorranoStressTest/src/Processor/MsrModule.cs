@@ -1,4 +1,5 @@
 using Norrano.NativeFunctions;
+using Norrano.Win32.YCC;
 using Norrano.Diagnostics;
 
 namespace Norrano.StressTest.Processor

@@ -180,16 +180,16 @@ namespace Norrano.StressTest.Processor
             }
         }
 
-        protected uint AllCoreToThreadAffinityMask()
+        protected ulong AllCoreToThreadAffinityMask()
         {
-            uint threadAffinityMask = 0;
+            ulong threadAffinityMask = 0;
             int processorCount = 0;
 
             processorCount = System.Environment.ProcessorCount;
 
             for (int i = 0; i < processorCount; i++)
             {
-                threadAffinityMask = BitWiseHelper.BitSet(threadAffinityMask, i);
+                threadAffinityMask |= 1UL << i;
             }
 
             return threadAffinityMask;

@@ -27,8 +27,8 @@ namespace Norrano.StressTest.SettingRecords
 
         public ProcessorSettingRecord()
         {
-            uint temp_CoreCount = 0;
-            uint temp_ThreadCount = 0;
+            int temp_CoreCount = 0;
+            int temp_ThreadCount = 0;
 
             // The Unknow starting value makes sure the Initial call below does not return early
             // and so always builds the File store.

@@ -1,4 +1,5 @@
 using Norrano.NativeFunctions;
+using Norrano.Win32.YCC;
 using System;
 
 namespace Norrano.StressTest.Processor.Intel

@@ -1,0 +1,53 @@
+using System;
+using System.ComponentModel;
+using System.Threading;
+using Norrano.StressTest.Processor;
+using Xunit;
+
+namespace Norrano.Tests.StressTest
+{
+    [Collection("ProcessorIdentity")]
+    public class ProcessorStressTestTests
+    {
+        // Runs a test on the stand-in board (package at 45 °C: TjMax 100, 55 below) and says which
+        // event ended it.
+        static string Run(double maximumTemperature, TimeSpan duration, out double packageTemperature)
+        {
+            string ended = null;
+            SynchronizationContext.SetSynchronizationContext(null);
+            using (ManualResetEvent done = new ManualResetEvent(false))
+            {
+                ProcessorStressTest test = new ProcessorStressTest
+                {
+                    Duration = duration,
+                    MaximumTemperature = maximumTemperature,
+                    TemperatureMeasurementInterval = TimeSpan.FromMilliseconds(100)
+                };
+                test.TestCompleted += (s, e) => { ended = "completed"; done.Set(); };
+                test.Overheat += (s, e) => { ended = "overheat"; done.Set(); };
+
+                test.RunWorkerAsync();
+                Assert.True(done.WaitOne(TimeSpan.FromSeconds(20)));
+                test.GetPackageTemperature(out packageTemperature);
+            }
+            return ended;
+        }
+
+        [Fact]
+        public void ATestBelowTheMaximumTemperatureRunsItsDurationAndCompletes()
+        {
+            DateTime start = DateTime.Now;
+            Assert.Equal("completed", Run(80.0, TimeSpan.FromSeconds(2), out double temperature));
+            Assert.True(DateTime.Now - start >= TimeSpan.FromSeconds(2));
+            Assert.Equal(45.0, temperature);
+        }
+
+        [Fact]
+        public void APackageAboveTheMaximumTemperatureEndsTheTestAsOverheat()
+        {
+            DateTime start = DateTime.Now;
+            Assert.Equal("overheat", Run(40.0, TimeSpan.FromSeconds(30), out double temperature));
+            Assert.True(DateTime.Now - start < TimeSpan.FromSeconds(10));
+        }
+    }
+}
