@@ -76,7 +76,7 @@ namespace Norrano.SystemManagement
 
             originalDirectory = Directory.GetCurrentDirectory();
 
-            absoluteFilePath = Process.GetCurrentProcess().MainModule.FileName;
+            absoluteFilePath = Assembly.GetEntryAssembly().Location; // the program's file (the process's main module is the runtime under Mono)
             exeDirectory = Path.GetDirectoryName(absoluteFilePath);
 
             Directory.SetCurrentDirectory(exeDirectory);
@@ -107,7 +107,7 @@ namespace Norrano.SystemManagement
             }
             else
             {
-                absoluteFilePath = Process.GetCurrentProcess().MainModule.FileName;
+                absoluteFilePath = Assembly.GetEntryAssembly().Location; // the program's file (the process's main module is the runtime under Mono)
             }
 
             exeDirectory = Path.GetDirectoryName(absoluteFilePath);
@@ -142,7 +142,7 @@ namespace Norrano.SystemManagement
             }
             else
             {
-                absoluteFilePath = Process.GetCurrentProcess().MainModule.FileName;
+                absoluteFilePath = Assembly.GetEntryAssembly().Location; // the program's file (the process's main module is the runtime under Mono)
             }
 
             exeDirectory = Path.GetDirectoryName(absoluteFilePath);
