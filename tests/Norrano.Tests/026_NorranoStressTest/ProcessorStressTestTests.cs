@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Norrano.Tests.StressTest
 {
-    [Collection("ProcessorIdentity")]
+    [Collection("VeldeNo machine state")]
     public class ProcessorStressTestTests
     {
         // Runs a test on the stand-in board (package at 45 °C: TjMax 100, 55 below) and says which

@@ -10,11 +10,11 @@ using Xunit;
 
 namespace Norrano.Tests.VeldeNo.Common.Profiles
 {
-    /// <summary>Tests that record a processor identity run alone (the identity is machine-wide).</summary>
-    [CollectionDefinition("ProcessorIdentity", DisableParallelization = true)]
-    public class ProcessorIdentityCollection { }
+    /// <summary>Tests that set machine-wide state (processor identity, VeldeNo keys, the AutoTune records beside the program) run alone.</summary>
+    [CollectionDefinition("VeldeNo machine state", DisableParallelization = true)]
+    public class VeldeNoMachineStateCollection { }
 
-    [Collection("ProcessorIdentity")]
+    [Collection("VeldeNo machine state")]
     public class OverclockProfileTests
     {
         static List<OverclockProfileData> One(TuningConfigDataType type, int id, uint value)
