@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using System.Diagnostics;
+using MailSlot = dmLib.MailSlot.MailslotServer;
 
 
 namespace AutoTune
