@@ -52,6 +52,8 @@ namespace Norrano.Tests.AutoTune
                         }
 
                         Assert.False(autoTune.HasExited);
+                        // Reset clears the run flag, then writes the ratio: let it finish.
+                        Thread.Sleep(1000);
                         Assert.False(record.IsEnableRunFlag());
                         Assert.True(record.IsEnableVoltageResetFlag());
                     }

@@ -28,10 +28,10 @@ namespace Norrano.Tests.Etinit
 
         void Cleanup()
         {
-            if (registry.IsSubkeyExist(RegistryHive.LocalMachine, VeldeNoKey))
-            {
-                registry.DeleteSubKey(RegistryHive.LocalMachine, VeldeNoKey);
-            }
+            // Switched off rather than deleted: Mono keeps a handle of each key it opened, and one under a
+            // deleted key would lose the next write.
+            Enable(VeldeNoKey, "EnableOverclockConfig", 0);
+            Enable(VeldeNoKey + @"\HotkeySetting", "Enable", 0);
             if (Directory.Exists(Path.Combine(Bin, "AutoTune")))
             {
                 Directory.Delete(Path.Combine(Bin, "AutoTune"), true);
@@ -51,9 +51,9 @@ namespace Norrano.Tests.Etinit
             Process.Start("chmod", "+x \"" + path + "\"").WaitForExit();
         }
 
-        void Enable(string subkey, string name)
+        void Enable(string subkey, string name, uint value = 1)
         {
-            registry.WriteDwordValue(RegistryHive.LocalMachine, subkey, name, 1);
+            registry.WriteDwordValue(RegistryHive.LocalMachine, subkey, name, value);
             // Mono keeps registry writes in memory for a few seconds; the program reads the files.
             using (RegistryKey key = Registry.LocalMachine.OpenSubKey(subkey))
             {
