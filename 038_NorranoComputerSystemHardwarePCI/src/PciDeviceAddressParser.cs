@@ -159,7 +159,7 @@ namespace Norrano.ComputerSystemHardware.PCI
                         continue;
                     if (buffer[i + 1] != 'S')
                         continue;
-                    if (buffer[i + 2] != 'D' && buffer[i + 3] != ' ')
+                    if (buffer[i + 2] != 'D' || buffer[i + 3] != ' ')
                         continue;
                     if (buffer[i + 4] == 'P' && buffer[i + 5] == 'T' && buffer[i + 6] == 'R')
                     {
@@ -196,7 +196,7 @@ namespace Norrano.ComputerSystemHardware.PCI
 
                 var buffer_64Bit_Address = new byte[i32NbufferSize - 36];
                 // ReSharper disable once PossibleInvalidOperationException
-                System.Runtime.InteropServices.Marshal.Copy((IntPtr)(handle+36), buffer_64Bit_Address, 0, i32NbufferSize-36);
+                System.Runtime.InteropServices.Marshal.Copy((IntPtr)(pointerForAccess+36), buffer_64Bit_Address, 0, i32NbufferSize-36);
                 NativeYccMethodWrapper.UnMapMem(pointerForAccess, 256);
                 pointerForAccess = IntPtr.Zero;
                 var buffer_forFourBytes = new byte[4];
@@ -220,7 +220,7 @@ namespace Norrano.ComputerSystemHardware.PCI
                     {
                         var bufferMmioConfigBaseAddress = new byte[4];
                         // ReSharper disable once PossibleInvalidOperationException
-                        System.Runtime.InteropServices.Marshal.Copy((IntPtr)(handle+44), bufferMmioConfigBaseAddress, 0, 4);
+                        System.Runtime.InteropServices.Marshal.Copy((IntPtr)(pointerForAccess+44), bufferMmioConfigBaseAddress, 0, 4);
                         // The result is a 32-bit value, so a PCIe base above 4 GiB cannot come
                         // back from this path.
                         pBaseAddress = (UInt32)((bufferMmioConfigBaseAddress[3] << 24) |

@@ -281,7 +281,7 @@ namespace Norrano.ComputerSystemHardware.PCI.MassStorage
                     uint ioParentDevInst = 0;
                     uint ioChildDevInst = 0;
 
-                    if (CR_SUCCESS != DeviceInterfaceWrapper.CM_Get_Child(out ioParentDevInst,
+                    if (DeviceInterfaceWrapper.CR_SUCCESS != DeviceInterfaceWrapper.CM_Get_Child(out ioParentDevInst,
                                                                           pCommonDevInfoiData.DevInst,
                                                                           0))
                     {
@@ -370,7 +370,7 @@ namespace Norrano.ComputerSystemHardware.PCI.MassStorage
 
             try
             {
-                hDiskDriveDevices = DeviceInterfaceWrapper.SetupDiGetClassDevs(IntPtr.Zero, sourceDeviceProperty.InstanceID, IntPtr.Zero, (int)flags);
+                hDiskDriveDevices = DeviceInterfaceWrapper.SetupDiGetClassDevs(IntPtr.Zero, sourceDeviceProperty.InstanceID, IntPtr.Zero, (uint)flags);
 
                 if (DeviceInterfaceWrapper.INVALID_HANDLE_VALUE == hDiskDriveDevices)
                 {
@@ -420,7 +420,7 @@ namespace Norrano.ComputerSystemHardware.PCI.MassStorage
 
                     uint ioParentDevInst = 0;
 
-                    if (CR_SUCCESS != DeviceInterfaceWrapper.CM_Get_Parent(out ioParentDevInst,
+                    if (DeviceInterfaceWrapper.CR_SUCCESS != DeviceInterfaceWrapper.CM_Get_Parent(out ioParentDevInst,
                                                                           pCommonDevInfoiData.DevInst,
                                                                           0))
                     {

@@ -21,7 +21,7 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.Amd
 
             RegisterOffset = 0;
 
-            string str = Vendor;
+            string str = Vendor.ToString();
         }
 
         /// <summary>

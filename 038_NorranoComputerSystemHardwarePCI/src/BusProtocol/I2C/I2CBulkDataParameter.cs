@@ -45,7 +45,7 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C
             destinationValue.ByteCount = sourceByteCount;
             // Any count above 2 marks the device as sending a byte count; for example 3 gives
             // ByteCount and 2 gives NoByteCount.
-            destinationValue.DeviceWithByteCount = (sourceByteCount > 2) ? I2CDeviceByteCountTypes.ByteCount : I2CDeviceByteCountTypes.NoByteCount;
+            destinationValue.DeviceWithByteCount = (sourceByteCount > 2) ? I2CDeviceByteCountTypes.SendByteCount : I2CDeviceByteCountTypes.NoByteCount;
         }
 
         /// <summary>

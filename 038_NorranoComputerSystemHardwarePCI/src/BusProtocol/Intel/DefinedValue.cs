@@ -1,8 +1,6 @@
 using Microsoft.Win32;
 using Norrano.ComputerSystemHardware.PCI.ISABridge;
 using Norrano.ComputerSystemHardware.PCI.ISABridge.Intel;
-using Norrano.Utility;
-using Norrano.Win32.Api;
 
 namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.Intel
 {

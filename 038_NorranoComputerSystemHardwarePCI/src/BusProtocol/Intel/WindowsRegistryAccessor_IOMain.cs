@@ -1,7 +1,6 @@
 using Microsoft.Win32;
 using Norrano.ComputerSystemHardware.PCI.ISABridge;
 using Norrano.ComputerSystemHardware.PCI.ISABridge.Intel;
-using Norrano.Utility;
 
 namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.Intel
 {

@@ -1,9 +1,7 @@
 using System.Management;
 
 using Norrano.Win32;
-using Norrano.Native;
 
-using Norrano.ComputerSystemHardware.PCI.BusIdentification;
 
 namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.SystemManagementBus
 {

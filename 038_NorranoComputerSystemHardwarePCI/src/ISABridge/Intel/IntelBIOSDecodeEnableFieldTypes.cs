@@ -6,6 +6,7 @@ namespace Norrano.ComputerSystemHardware.PCI.ISABridge.Intel
         /// Unknown is -1 so the bit positions 0 to 15 stay usable as shift counts.
         /// </summary>
         Unknown = -1,
+        Disable_FWH = Unknown,
         E40 = 0,
         E50 = 1,
         E60 = 2,

@@ -1,4 +1,3 @@
-using Norrano.Diagnostic;
 
 namespace Norrano.ComputerSystemHardware.PCI.ISABridge.Intel
 {

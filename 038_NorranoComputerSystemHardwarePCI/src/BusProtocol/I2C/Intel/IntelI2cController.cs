@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Norrano.Win32.YCC.IO;
-using Norrano.Win32.PciUtilities;
-using Norrano.Win32.MiscUtilities.User;
 using Norrano.ComputerSystemHardware.PCI;
 using Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C;
 using Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C.Intel;
@@ -618,7 +616,7 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C.Intel
                     return (result);
                 }
 
-                if (sourceAddressingMode == I2CBitAddressingModes.SevenBit)
+                if (sourceAddressingMode == I2CBitAddressingModes.TransferIn7bit)
                 {
                     uiNewValue = uiValue & ~VAL_IC_10BIT_ADDR;
                 }

@@ -1,7 +1,6 @@
 using System;
 using YccNativeLibrary = Norrano.Win32.YCC.NativeYccMethodWrapper;
 using Norrano.ComputerSystemHardware.PCI;
-using Norrano.ComputerSystemHardware.PCI.DeviceAddressParser;
 
 namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C.Intel
 {

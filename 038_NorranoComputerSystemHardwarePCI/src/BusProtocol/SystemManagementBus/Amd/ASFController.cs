@@ -108,7 +108,7 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.SystemManagementBus.Amd
 
                 // Stale status bits are cleared before the start command so the completion poll
                 // does not see a previous transaction's result.
-                this.ClearHostStatusRegister(bIgnoreRemainingBitZero: true);
+                this.ClearHostStatusRegister(bIgnoreInUseStatusBit: true);
 
                 // The count register is zeroed before the read so the count read back afterwards
                 // comes from this transfer.
@@ -249,7 +249,7 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.SystemManagementBus.Amd
                 NativeYccMethodWrapper.gb_outp((uint)(this.IoPort + 0x04), slaveAddress);
                 NativeYccMethodWrapper.gb_outp((uint)(this.IoPort + 0x03), deviceIndex8Bit);
 
-                this.ClearHostStatusRegister(bIgnoreRemainingBitZero: true);
+                this.ClearHostStatusRegister(bIgnoreInUseStatusBit: true);
 
                 ret = this.AuxcEnable32ByteBuffer(true);
                 if (!ret)
