@@ -2,14 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Management;
 
-using Norrano.Security.Cryptography;
 using Norrano.SystemManagement;
 using Norrano.Win32.YCC;
-using Norrano.Win32.YCC.PCI;
 using Norrano.ComputerSystemHardware.PCI;
 using Norrano.ComputerSystemHardware.PCI.BusProtocol.SystemManagementBus;
 using Norrano.Xml;
-using Norrano.Linq;
 
 namespace Norrano.ComputerSystemHardware.Memory
 {

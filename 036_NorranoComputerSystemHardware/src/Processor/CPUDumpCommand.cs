@@ -21,7 +21,7 @@ namespace Norrano.ComputerSystemHardware.Processor
 
         public CPUDumpCommand()
         {
-            var vendors = ProcessorVendors.INTEL;
+            var vendors = ProcessorVendors.Intel;
 
             // Determine the destination resource by the CPU Identifier
             uint id = 0;
@@ -33,7 +33,7 @@ namespace Norrano.ComputerSystemHardware.Processor
             ProcessorInterpretor.GetManuature(out vendors, out id);
             // Intel processors use a different lock name from all other vendors, so every program
             // that touches the same hardware must agree on these names.
-            if (ProcessorVendors.INTEL == vendors)
+            if (ProcessorVendors.Intel == vendors)
             {
                 this.MutexName = @"Global\Access_Intel_OC_Mailbox";
             }

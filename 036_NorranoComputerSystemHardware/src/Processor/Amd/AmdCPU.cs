@@ -2,9 +2,7 @@ using System;
 using System.Management;
 
 using Norrano.Win32.YCC;
-using Norrano.Win32.YCC.PCI;
 using Norrano.Utilities;
-using Norrano.Linq;
 using Norrano.Processor;
 using Norrano.Processor.Amd;
 using Norrano.Processor.Amd.K10;

@@ -8,7 +8,6 @@ using Norrano.ComputerSystemHardware.PCI.BusProtocol.SystemManagementBus;
 
 namespace Norrano.ComputerSystemHardware.Memory.ExtremeMemoryProfile.DDR4
 {
-    using Diagnosis;
 
     /// <summary>
     /// Reads the first populated DDR4 slot over the system management bus. Modules are addressed

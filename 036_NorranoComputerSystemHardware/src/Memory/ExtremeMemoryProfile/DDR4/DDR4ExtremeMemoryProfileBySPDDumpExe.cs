@@ -3,13 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using Norrano;
-using Norrano.Console;
 using Norrano.ComputerSystemHardware.PCI;
 using Norrano.ComputerSystemHardware.PCI.BusProtocol.SystemManagementBus;
 
 namespace Norrano.ComputerSystemHardware.Memory.ExtremeMemoryProfile.DDR4
 {
-    using Diagnosis;
 
     /// <summary>
     /// Reports DDR4 profile support from a cached SPD dump file when one exists, otherwise from a

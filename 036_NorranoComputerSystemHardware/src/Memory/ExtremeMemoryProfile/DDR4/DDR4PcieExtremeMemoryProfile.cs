@@ -4,7 +4,6 @@ namespace Norrano.ComputerSystemHardware.Memory.ExtremeMemoryProfile.DDR4
     using System.Collections.Generic;
     using System.Linq;
     using System.Threading;
-    using Diagnosis;
     using Norrano.ComputerSystemHardware.PCI;
     using Norrano.ComputerSystemHardware.PCI.BusProtocol.SystemManagementBus;
     using Norrano.Win32;

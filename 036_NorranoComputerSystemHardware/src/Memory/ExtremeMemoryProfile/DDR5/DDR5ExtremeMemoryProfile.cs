@@ -6,7 +6,6 @@ namespace Norrano.ComputerSystemHardware.Memory.ExtremeMemoryProfile.DDR5
     using System.Management.Instrumentation;
     using System.Threading;
     using Norrano;
-    using Diagnosis;
     using Norrano.ComputerSystemHardware.Memory.SerialPresenceDetect.DDR5;
     using Norrano.ComputerSystemHardware.PCI.BusProtocol.SystemManagementBus;
     using Norrano.Processor;

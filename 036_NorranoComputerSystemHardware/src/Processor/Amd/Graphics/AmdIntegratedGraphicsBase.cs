@@ -1,7 +1,6 @@
 using System;
 
 using Norrano.Win32.YCC;
-using Norrano.Win32.YCC.PCI;
 using Norrano.ComputerSystemHardware.PCI;
 
 namespace Norrano.ComputerSystemHardware.Processor.Amd.Graphics

@@ -6,7 +6,6 @@ using Norrano.Processor.Intel.CoreX;
 using Norrano.Processor.Intel.Celeron;
 using Norrano.Processor.Intel.Xeon;
 using Norrano.Win32.YCC;
-using Norrano.Win32.YCC.PCI;
 using Norrano.Utilities;
 
 namespace Norrano.ComputerSystemHardware.Processor.Intel.Graphics
