@@ -13,7 +13,7 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol
 
       public PlatformHostConfigurationBase( )
       {
-         ProcessorVendors vendor = ProcessorVendors.UnKnow;
+         ProcessorVendors vendor = ProcessorVendors.Unknown;
          uint familyID = 0;
 
          this.IsSupported = false;
