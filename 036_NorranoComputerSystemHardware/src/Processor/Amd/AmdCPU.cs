@@ -5,8 +5,6 @@ using Norrano.Win32.YCC;
 using Norrano.Utilities;
 using Norrano.Processor;
 using Norrano.Processor.Amd;
-using Norrano.Processor.Amd.K10;
-using Norrano.Processor.Amd.Zen;
 using Norrano.ComputerSystemHardware.Processor.Amd.SystemManagementUnit;
 
 namespace Norrano.ComputerSystemHardware.Processor.Amd

@@ -1,6 +1,7 @@
 namespace Norrano.ComputerSystemHardware.Processor.Intel
 {
 	using System;
+	using Norrano.Processor.Intel;
 
     public static class IntelCpuConvert
     {
