@@ -2,13 +2,9 @@ using System;
 using System.Management;
 
 using Norrano.Win32.YCC;
-using Norrano.Win32.YCC.PCI;
 using Norrano.Utilities;
-using Norrano.Linq;
 using Norrano.Processor;
 using Norrano.Processor.Amd;
-using Norrano.Processor.Amd.K10;
-using Norrano.Processor.Amd.Zen;
 using Norrano.ComputerSystemHardware.Processor.Amd.SystemManagementUnit;
 
 namespace Norrano.ComputerSystemHardware.Processor.Amd
