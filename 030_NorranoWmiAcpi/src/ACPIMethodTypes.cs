@@ -8,5 +8,8 @@ namespace Norrano.WmiAcpi
         None,
         OCPanelMethod,
         GAS1AcpiMethod,
+        Undefined = None,
+        Type1 = OCPanelMethod,
+        Type2 = GAS1AcpiMethod,
     }
 }

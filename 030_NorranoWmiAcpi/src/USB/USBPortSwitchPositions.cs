@@ -8,6 +8,7 @@ namespace Norrano.WmiAcpi.USB
     public enum USBPortSwitchPositions
     {
         PCH,
-        IT8951
+        IT8951,
+        HUB = IT8951
     }
 }

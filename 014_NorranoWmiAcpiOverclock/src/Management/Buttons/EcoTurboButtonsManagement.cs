@@ -17,7 +17,7 @@ namespace Norrano.WmiAcpi.Overclock.Management.Buttons {
         /// </summary>
         public EcoTurboButtonsManagement() {
             IsSupported = false;
-            MethodType = ACPIMethodTypes.ACPI_METHOD_TYPE_UNSUPPORTED;
+            MethodType = ACPIMethodTypes.None;
             IsDisposed = false;
 
             m_overclockButtonsManager = new EcoTurboButtons();
@@ -28,7 +28,7 @@ namespace Norrano.WmiAcpi.Overclock.Management.Buttons {
             }
 
             IsSupported = true;
-            MethodType = ACPIMethodTypes.ACPI_METHOD_TYPE_General;
+            MethodType = ACPIMethodTypes.GAS1AcpiMethod;
             // Re-raises the inner events with this object as sender, so subscribers never see the
             // inner EcoTurboButtons instance.
             m_overclockButtonsManager.EcoButtonClick += new EventHandler(EcoTurboButtons_EcoButtonClick);

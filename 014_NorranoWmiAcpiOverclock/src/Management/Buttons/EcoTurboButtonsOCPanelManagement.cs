@@ -13,7 +13,7 @@ namespace Norrano.WmiAcpi.Overclock.Management.Buttons {
 
         public EcoTurboButtonsOCPanelManagement() {
             IsSupported = false;
-            MethodType = ACPIMethodTypes.ACPI_METHOD_TYPE_UNSUPPORTED;
+            MethodType = ACPIMethodTypes.None;
             IsDisposed = false;
 
             m_overclockButtonsManager = new OverclockButtons();
@@ -22,7 +22,7 @@ namespace Norrano.WmiAcpi.Overclock.Management.Buttons {
             }
 
             IsSupported = true;
-            MethodType = ACPIMethodTypes.ACPI_METHOD_TYPE_OCPanel;
+            MethodType = ACPIMethodTypes.OCPanelMethod;
             // A board reporting a version above zero but no capability bits stays marked supported
             // yet gets no event handlers, so no presses are forwarded.
             if ((m_overclockButtonsManager.AslVersion > 0) && (m_overclockButtonsManager.Capability == 0)) {

@@ -13,7 +13,7 @@ namespace Norrano.WmiAcpi.Overclock.Management.Buttons {
 
         public OverclockPanelManagement() {
             IsSupported = false;
-            MethodType = ACPIMethodTypes.ACPI_METHOD_TYPE_UNSUPPORTED;
+            MethodType = ACPIMethodTypes.None;
             IsDisposed = false;
             m_controlObject = new OverclockPanel();
             // Unsupported boards keep MethodType unsupported and have no handlers attached.
@@ -22,7 +22,7 @@ namespace Norrano.WmiAcpi.Overclock.Management.Buttons {
             }
 
             IsSupported = true;
-            MethodType = ACPIMethodTypes.ACPI_METHOD_TYPE_General;
+            MethodType = ACPIMethodTypes.GAS1AcpiMethod;
             m_controlObject.RatioUpButtonClick += new EventHandler(OverclockPanel_RatioUpButtonClick);
             m_controlObject.RatioDownButtonClick += new EventHandler(OverclockPanel_RatioDownButtonClick);
             m_controlObject.BCLKUpButtonClick += new EventHandler(OverclockPanel_BCLKUpButtonClick);

@@ -10,7 +10,7 @@ namespace Norrano.WmiAcpi.EnvironmentControl.CoolingDevice.Fan.AutoFanStopMode
     /// <summary>
     /// Auto Fan Stop Management Methods
     /// </summary>
-    public class GAS1AutoFanStopManagement : GAS1AcpiMethodBase
+    public partial class GAS1AutoFanStopManagement : GAS1AcpiMethodBase
     {
         #region Constants
 
