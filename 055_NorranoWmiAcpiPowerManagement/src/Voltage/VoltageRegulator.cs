@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Threading;
 
+using Norrano.MultitaskingManagement.GlobalNamedLowLevelLocking;
 using Norrano.Processor;
 using Norrano.Processor.Amd;
 using Norrano.Processor.Intel;

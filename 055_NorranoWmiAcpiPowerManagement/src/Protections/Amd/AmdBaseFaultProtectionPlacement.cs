@@ -1,5 +1,4 @@
 #define USE_APPLICATON_ID
-using Norrano.SystemInformation.Diagnostics;
 using System.Collections.Generic;
 
 namespace Norrano.WmiAcpi.PowerManagement.Protections.Amd

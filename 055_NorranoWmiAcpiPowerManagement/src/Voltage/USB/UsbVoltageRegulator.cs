@@ -4,6 +4,7 @@ using System.Globalization;
 
 using Norrano.Processor;
 using Norrano.Processor.Intel;
+using Norrano.WmiAcpi.PowerManagement.Data;
 
 namespace Norrano.WmiAcpi.PowerManagement.Voltage.USB
 {
