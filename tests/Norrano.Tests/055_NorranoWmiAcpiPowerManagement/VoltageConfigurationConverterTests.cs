@@ -1,0 +1,56 @@
+using Norrano.WmiAcpi.PowerManagement;
+using Norrano.WmiAcpi.PowerManagement.Data;
+using Xunit;
+
+namespace Norrano.Tests.WmiAcpi.PowerManagement
+{
+    public class VoltageConfigurationConverterTests
+    {
+        // EZVGetUIInfo text of a numerical rail: name, hex capability, "i", hex default, then
+        // groups of minimum, maximum, step and precision; a short trailing group is dropped.
+        [Fact]
+        public void To_DecodesNumericalUIText()
+        {
+            VoltageConfiguration configuration;
+
+            VoltageConfigurationConverter.To("CPU Vcore:1:i:4B0:0x320:0x5DC:0x5:0x3:0x1", out configuration);
+
+            Assert.Equal("CPU Vcore", configuration.Name);
+            Assert.Equal(1, configuration.Capability);
+            Assert.Equal(VoltageParameterTypes.Numerical, configuration.ParameterType);
+            Assert.Equal(0x4B0, configuration.NumericalParameter.Default);
+            VoltageNumericalSegmentItem range = Assert.Single(configuration.NumericalParameter.Range);
+            Assert.Equal(0x320, range.Minimum);
+            Assert.Equal(0x5DC, range.Maximum);
+            Assert.Equal(5u, range.Step);
+            Assert.Equal(3u, range.Precision);
+        }
+
+        // A string rail lists its options after the default; a text without a type is no rail.
+        [Fact]
+        public void To_DecodesStringUITextAndRejectsUntypedText()
+        {
+            VoltageConfiguration configuration;
+
+            VoltageConfigurationConverter.To("Vcore Mode:1:s:Auto:Auto:Static:Dynamic Offset", out configuration);
+            Assert.Equal(VoltageParameterTypes.String, configuration.ParameterType);
+            Assert.Equal("Auto", configuration.StringParameter.Default);
+            Assert.Equal(new[] { "Auto", "Static", "Dynamic Offset" }, configuration.StringParameter.Options);
+
+            VoltageConfigurationConverter.To("Vcore:1", out configuration);
+            Assert.Null(configuration);
+        }
+
+        // The mode switch of a rail with capability bit 0 is its id with bit 31 set.
+        [Fact]
+        public void SwitchSupportApplicationID_SetsBit31OnlyForSwitchableRails()
+        {
+            uint switchID;
+
+            Assert.True(GAS1PowerConverter.GetSwitchSupportApplicationID(new VoltageDeviceDescription { ApplicationID = 5, Capability = 1 }, out switchID));
+            Assert.Equal(0x80000005u, switchID);
+            Assert.False(GAS1PowerConverter.GetSwitchSupportApplicationID(new VoltageDeviceDescription { ApplicationID = 9 }, out switchID));
+            Assert.Equal(0u, switchID);
+        }
+    }
+}
