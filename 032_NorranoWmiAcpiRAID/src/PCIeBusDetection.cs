@@ -896,6 +896,7 @@ namespace Norrano.WmiAcpi.RAID
     public enum PCIeLanesModes : int
     {
         Lanes_X16 = 0x00,
+        AnyLane = Lanes_X16,
         Lanes_X8_Low = 0x01,
         Lanes_X8_High = 0x02,
 
