@@ -69,10 +69,10 @@ namespace Norrano.GraphicsCard
                 pDriverVersion = string.Empty;
                 switch (vendor)
                 {
-                    case GraphicsHardwareVendor.AMD:
+                    case GraphicsHardwareVendor.ATI:
                         RetrieveDriverVersion4Amd(out pDriverVersion);
                         break;
-                    case GraphicsHardwareVendor.Nvidia:
+                    case GraphicsHardwareVendor.NVIDIA:
                         RetrieveDriverVersion4Nvidia(out pDriverVersion);
                         break;
                     default: break;
@@ -105,8 +105,8 @@ namespace Norrano.GraphicsCard
                 if (m_nvdGpuFinder != null &&
                     m_nvdGpuFinder.Supported)
                 {
-                    var nvHandle   = NvApiWrapper.NvCreateInstance.Invoke();
-                    NvApiWrapper.NvDisposeInstance.Invoke(nvHandle);
+                    // Releases the library instance the finder holds.
+                    m_nvdGpuFinder.Dispose();
                 }
 
 

@@ -478,7 +478,7 @@ namespace Norrano.GraphicsCard.Amd
         private void InitMemberVariables4IAmdRadeonGraphics()
         {
             // Supported starts true and is cleared only by the constructor's catch block.
-            this.Vendor = GraphicsHardwareVendor.Amd;
+            this.Vendor = GraphicsHardwareVendor.ATI;
             this.Supported = true;
             // FrequencyPrecision is the scale handed to ConvertNumeric when clocks move between
             // ADL's integer units and the display values. Every clock conversion in this class
@@ -1506,7 +1506,7 @@ namespace Norrano.GraphicsCard.Amd
 
             // the parameter initialization
             pFanSpeed = 0.0f;
-            pFanSpeedType = FanSpeedType.Percentage;
+            pFanSpeedType = FanSpeedType.Percent;
 
             // the parameter initialization
             adlFanSpeedInfo = new ADLFanSpeedInfo();
@@ -1536,19 +1536,19 @@ namespace Norrano.GraphicsCard.Amd
             // Fan Speed Type
             if ((adlFanSpeedInfo.Flags & ctADLFanSpeedPercentRead) == ctADLFanSpeedPercentRead)
             {
-                pFanSpeedType = FanSpeedType.Percentage;
+                pFanSpeedType = FanSpeedType.Percent;
             }
             else if ((adlFanSpeedInfo.Flags & ctADLFanSpeedRpmRead) == ctADLFanSpeedRpmRead)
             {
-                pFanSpeedType = FanSpeedType.Rpm;
+                pFanSpeedType = FanSpeedType.RPM;
             }
             else
             {
-                // When neither read bit is set, the type stays Percentage unless the user-defined
-                // flag is set, in which case Default is reported.
+                // When neither read bit is set, the type stays Percent unless the user-defined
+                // flag is set, in which case UserDefined is reported.
                 flagSpeedValueControlMode = adlFanSpeedValue.Flags & ADLConst.ADL_DL_FANCTRL_FLAG_USER_DEFINED_SPEED;
                 if (flagSpeedValueControlMode == ADLConst.ADL_DL_FANCTRL_FLAG_USER_DEFINED_SPEED)
-                    pFanSpeedType = FanSpeedType.Default;
+                    pFanSpeedType = FanSpeedType.UserDefined;
             }
 
             return status;
@@ -1982,7 +1982,7 @@ namespace Norrano.GraphicsCard.Amd
 
             // the parameter initialization
             pFanSpeed = 0.0f;
-            pFanSpeedType = FanSpeedType.Percentage;
+            pFanSpeedType = FanSpeedType.Percent;
 
             fanSpeedInfo = new ADLOD6FanSpeedInfo();
 
@@ -1994,22 +1994,22 @@ namespace Norrano.GraphicsCard.Amd
             // Assign the returned value
             if ((ADLConst.ADL_OD6_FANSPEED_TYPE_RPM & fanSpeedInfo.iSpeedType) == ADLConst.ADL_OD6_FANSPEED_TYPE_RPM)
             {
-                pFanSpeedType = FanSpeedType.Rpm;
+                pFanSpeedType = FanSpeedType.RPM;
                 pFanSpeed = fanSpeedInfo.iFanSpeedRPM;
             }
             else if ((ADLConst.ADL_OD6_FANSPEED_TYPE_PERCENT & fanSpeedInfo.iSpeedType) == ADLConst.ADL_OD6_FANSPEED_TYPE_PERCENT)
             {
-                pFanSpeedType = FanSpeedType.Percentage;
+                pFanSpeedType = FanSpeedType.Percent;
                 pFanSpeed = fanSpeedInfo.iFanSpeedPercent;
             }
             else if ((ADLConst.ADL_OD6_FANSPEED_USER_DEFINED & fanSpeedInfo.iSpeedType) == ADLConst.ADL_OD6_FANSPEED_USER_DEFINED)
             {
-                pFanSpeedType = FanSpeedType.Default;
+                pFanSpeedType = FanSpeedType.UserDefined;
                 pFanSpeed = 0.0f;
             }
             else
             {
-                // No recognised bit: the type stays Percentage and the speed 0.
+                // No recognised bit: the type stays Percent and the speed 0.
                 pFanSpeed = 0.0f;
             }
 
@@ -3152,8 +3152,8 @@ namespace Norrano.GraphicsCard.Amd
 
             logData = new ADLPMLogDataOutput();
             pFanSpeed = 0.0f;
-            // The type starts as Rpm, but the sensor read below is the fan percentage sensor.
-            pFanSpeedType = FanSpeedType.Rpm;
+            // The sensor read below is the fan percentage sensor.
+            pFanSpeedType = FanSpeedType.Percent;
 
             //Retrieve the current activity information.
             try

@@ -114,7 +114,7 @@ namespace Norrano.GraphicsCard.Language
         {
             switch (tunningFeature)
             {
-                case AmdRadeonTunningFeatures.CoreClock:
+                case AmdRadeonTunningFeatures.EngineClock:
                     {
                         pDisplayText = "GPU Clock(MHz)";
                     }
@@ -132,7 +132,7 @@ namespace Norrano.GraphicsCard.Language
                     }
                     break;
 
-                case AmdRadeonTunningFeatures.PowerLimit:
+                case AmdRadeonTunningFeatures.PowerTarget:
                     {
                         pDisplayText = "Power Target(%)";
                     }
@@ -175,7 +175,7 @@ namespace Norrano.GraphicsCard.Language
         {
             switch (hardwareMonitorType)
             {
-                case AmdRadeonHardwareMonitorTypes.CoreClock:
+                case AmdRadeonHardwareMonitorTypes.EngineClock:
                     {
                         pDisplayText = "GPU Clock";
                     }
@@ -187,21 +187,21 @@ namespace Norrano.GraphicsCard.Language
                     }
                     break;
 
-                case AmdRadeonHardwareMonitorTypes.VddcVoltage:
+                case AmdRadeonHardwareMonitorTypes.Vddc:
                     {
                         pDisplayText = "Vddc";
                     }
                     break;
 
-                case AmdRadeonHardwareMonitorTypes.GpuUsage:
+                case AmdRadeonHardwareMonitorTypes.ActivityPercent:
                     {
                         pDisplayText = "GPU Usage";
                     }
                     break;
 
                 // Both fan readings share one label.
-                case AmdRadeonHardwareMonitorTypes.FanPercent:
-                case AmdRadeonHardwareMonitorTypes.FanTachometer:
+                case AmdRadeonHardwareMonitorTypes.FanSpeed4Percent:
+                case AmdRadeonHardwareMonitorTypes.FanSpeed4Rpm:
                     {
                         pDisplayText = "Fan";
                     }

@@ -119,7 +119,7 @@ namespace Norrano.GraphicsCard.Language
         {
             switch (tunningFeature)
             {
-                case NvidiaTunningFeatures.CoreClock:    
+                case NvidiaTunningFeatures.EngineClock:    
                 {
                     pDisplayText = "GPU Clock(MHz)";      
                 }
@@ -137,31 +137,31 @@ namespace Norrano.GraphicsCard.Language
                 }
                 break;
 
-                case NvidiaTunningFeatures.VoltageLimit:
+                case NvidiaTunningFeatures.CoreVoltage:
                 {
                     pDisplayText = "GPU Voltage(%)";        
                 }
                 break;
 
-                case NvidiaTunningFeatures.VddcMin:
+                case NvidiaTunningFeatures.MinimumCoreVoltage:
                 {
                     pDisplayText = "Min. Core Voltage(mV)";      
                 }
                 break;
 
-                case NvidiaTunningFeatures.VddcMax:
+                case NvidiaTunningFeatures.MaximumCoreVoltage:
                 {
                     pDisplayText = "Max. Core Voltage(mV)";      
                 }
                 break;
 
-                case NvidiaTunningFeatures.PowerLimit:
+                case NvidiaTunningFeatures.PowerTarget:
                 {
                     pDisplayText = "Power Target(%)";
                 }
                 break;
 
-                case NvidiaTunningFeatures.ThermalLimit:
+                case NvidiaTunningFeatures.ThermalTarget:
                 {
                     pDisplayText = "Temperature Target(℃)";
                 }
@@ -204,7 +204,7 @@ namespace Norrano.GraphicsCard.Language
             pDisplayText = string.Empty;
             switch (hardwareMonitorType)
             {
-                case NvidiaHardwareMonitorTypes.CoreClock:     
+                case NvidiaHardwareMonitorTypes.EngineClock:     
                 {
                     pDisplayText = "GPU Clock";      
                 }
@@ -216,32 +216,32 @@ namespace Norrano.GraphicsCard.Language
                 }
                 break;
 
-                case NvidiaHardwareMonitorTypes.GpuUsage:
+                case NvidiaHardwareMonitorTypes.EngineActivityPercent:
                 {
                     pDisplayText = "GPU Usage";
                 }
                 break;
 
-                case NvidiaHardwareMonitorTypes.FrameBufferUsage:
+                case NvidiaHardwareMonitorTypes.FrameBufferActivityPercent:
                 {
                     pDisplayText = "Frame Buffer Usage";
                 }
                 break;
 
-                case NvidiaHardwareMonitorTypes.VideoEngineUsage:
+                case NvidiaHardwareMonitorTypes.VideoEngineActivityPercent:
                 {
                     pDisplayText = "Video Engine Usage";
                 }
                 break;
 
-                case NvidiaHardwareMonitorTypes.BusInterfaceUsage:
+                case NvidiaHardwareMonitorTypes.BusInterfaceActivityPercent:
                 {
                     pDisplayText = "Bus Interface Usage";
                 }
                 break;
 
-                case NvidiaHardwareMonitorTypes.FanPercent:
-                case NvidiaHardwareMonitorTypes.FanTachometer:
+                case NvidiaHardwareMonitorTypes.FanSpeed4Percent:
+                case NvidiaHardwareMonitorTypes.FanSpeed4Rpm:
                 {
                     pDisplayText = "Fan";           
                 }
@@ -268,8 +268,8 @@ namespace Norrano.GraphicsCard.Language
         }
 
         /// <summary>
-        /// The Fahrenheit label sits in an element named after ThermalLimit with an "F" suffix; the
-        /// Celsius label uses the plain ThermalLimit element.
+        /// The Fahrenheit label sits in an element named after ThermalTarget with an "F" suffix; the
+        /// Celsius label uses the plain ThermalTarget element.
         /// </summary>
         private void RetrieveThermalTargetString(bool bCentigrade, ref String pDisplayText)
         {
@@ -285,11 +285,11 @@ namespace Norrano.GraphicsCard.Language
                 String xPath;
                 if(bCentigrade)
                 {
-                    xPath = string.Format("Multilanguage//vTuner//NvidiaTunningFeatures//{0}", NvidiaTunningFeatures.ThermalLimit.ToString());
+                    xPath = string.Format("Multilanguage//vTuner//NvidiaTunningFeatures//{0}", NvidiaTunningFeatures.ThermalTarget.ToString());
                 }
                 else
                 {
-                    xPath = string.Format("Multilanguage//vTuner//NvidiaTunningFeatures//{0}F", NvidiaTunningFeatures.ThermalLimit.ToString());
+                    xPath = string.Format("Multilanguage//vTuner//NvidiaTunningFeatures//{0}F", NvidiaTunningFeatures.ThermalTarget.ToString());
                 }
                 
                 pDisplayText = this.m_languageXmlDataProvider.XPathSelectElement(xPath).Value;

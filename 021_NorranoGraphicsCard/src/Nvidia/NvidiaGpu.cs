@@ -554,7 +554,7 @@ namespace Norrano.GraphicsCard.Nvidia
 
         private void InitMemberVariables4INvidiaGeForceGraphics()
         {
-            this.Vendor = GraphicsHardwareVendor.Nvidia;
+            this.Vendor = GraphicsHardwareVendor.NVIDIA;
             this.Supported = false;
             this.FrequencyPrecision = 1.0f;
             this.VoltagePrecision = 1.0f;
@@ -1564,20 +1564,20 @@ namespace Norrano.GraphicsCard.Nvidia
             pDestinationData.MemoryClock = Convert.ToInt32(ConvertNumeric.ToDisplayFormat((float)sourceData.iMemoryClock, this.FrequencyPrecision));
 
             // Assign Current Activity Value
-            index = (int)NV_GPU_UTILIZATION_DOMAIN_ID.NV_GPU_UTILIZATION_DOMAIN_GPU;
+            index = (int)NV_GPU_UTILIZATION_DOMAIN_ID.NVAPI_GPU_UTILIZATION_DOMAIN_GPU;
             // An entry counts as present only when IsPresent is exactly 1.
             pDestinationData.EngineActivity.bPresent = sourceData.UtilizationTable[index].IsPresent == 1;
             pDestinationData.EngineActivity.Percentage = sourceData.UtilizationTable[index].Percentage;
 
-            index = (int)NV_GPU_UTILIZATION_DOMAIN_ID.NV_GPU_UTILIZATION_DOMAIN_FB;
+            index = (int)NV_GPU_UTILIZATION_DOMAIN_ID.NVAPI_GPU_UTILIZATION_DOMAIN_FB;
             pDestinationData.FrameBufferActivity.bPresent = sourceData.UtilizationTable[index].IsPresent == 1;
             pDestinationData.FrameBufferActivity.Percentage = sourceData.UtilizationTable[index].Percentage;
 
-            index = (int)NV_GPU_UTILIZATION_DOMAIN_ID.NV_GPU_UTILIZATION_DOMAIN_VID;
+            index = (int)NV_GPU_UTILIZATION_DOMAIN_ID.NVAPI_GPU_UTILIZATION_DOMAIN_VID;
             pDestinationData.VideoEngineActivity.bPresent = sourceData.UtilizationTable[index].IsPresent == 1;
             pDestinationData.VideoEngineActivity.Percentage = sourceData.UtilizationTable[index].Percentage;
 
-            index = (int)NV_GPU_UTILIZATION_DOMAIN_ID.NV_GPU_UTILIZATION_DOMAIN_BUS;
+            index = (int)NV_GPU_UTILIZATION_DOMAIN_ID.NVAPI_GPU_UTILIZATION_DOMAIN_BUS;
             pDestinationData.BusInterfaceActivity.bPresent = sourceData.UtilizationTable[index].IsPresent == 1;
             pDestinationData.BusInterfaceActivity.Percentage = sourceData.UtilizationTable[index].Percentage;
         }

@@ -1,3 +1,5 @@
+using Norrano.GraphicsCard.Common.Profiles;
+
 namespace Norrano.GraphicsCard.Profile
 {
     /// <summary>

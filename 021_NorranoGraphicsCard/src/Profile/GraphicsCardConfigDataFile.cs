@@ -1,6 +1,7 @@
 using System.IO;
 using Norrano.Xml;
 
+using Norrano.GraphicsCard.Common.Profiles;
 namespace Norrano.GraphicsCard.Profile
 {
     internal class GraphicsCardConfigDataFile

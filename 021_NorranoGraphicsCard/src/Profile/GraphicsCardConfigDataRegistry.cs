@@ -2,6 +2,7 @@ using Microsoft.Win32;
 using Norrano.Xml;
 using Norrano.WinRegistry;
 
+using Norrano.GraphicsCard.Common.Profiles;
 namespace Norrano.GraphicsCard.Profile
 {
     /// <summary>

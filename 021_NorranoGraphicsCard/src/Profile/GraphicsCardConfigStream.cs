@@ -3,6 +3,7 @@ using System.IO;
 using System.Diagnostics;
 using System.Reflection;
 
+using Norrano.GraphicsCard.Common.Profiles;
 namespace Norrano.GraphicsCard.Profile
 {
     /// <summary>

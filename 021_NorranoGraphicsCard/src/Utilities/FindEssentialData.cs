@@ -122,7 +122,7 @@ namespace Norrano.GraphicsCard.Utilities
                 return findIndex;
             }
 
-            if (featureId == AmdRadeonTunningFeatures.None)
+            if (featureId == AmdRadeonTunningFeatures.Unknown)
             {
                 return findIndex;
             }
@@ -170,7 +170,7 @@ namespace Norrano.GraphicsCard.Utilities
             }
 
 
-            if (featureId == AmdRadeonTunningFeatures.None)
+            if (featureId == AmdRadeonTunningFeatures.Unknown)
             {
                 return findIndex;
             }
@@ -216,7 +216,7 @@ namespace Norrano.GraphicsCard.Utilities
                 return findIndex;
             }
 
-            if (featureId == NvidiaTunningFeatures.None)
+            if (featureId == NvidiaTunningFeatures.Unknown)
             {
                 return findIndex;
             }
@@ -263,7 +263,7 @@ namespace Norrano.GraphicsCard.Utilities
             }
 
 
-            if (featureId == NvidiaTunningFeatures.None)
+            if (featureId == NvidiaTunningFeatures.Unknown)
             {
                 return findIndex;
             }
