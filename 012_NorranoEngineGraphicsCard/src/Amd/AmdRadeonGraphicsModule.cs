@@ -580,7 +580,7 @@ namespace Norrano.Engine.GraphicsCard.Amd
         {
             get
             {
-                var vendor = GraphicsHardwareVendor.None;
+                var vendor = GraphicsHardwareVendor.Unknown;
 
                 if (this.m_controlWrapper == null)
                 {
@@ -593,7 +593,7 @@ namespace Norrano.Engine.GraphicsCard.Amd
                 }
                 catch
                 {
-                    vendor = GraphicsHardwareVendor.None;
+                    vendor = GraphicsHardwareVendor.Unknown;
                 }
 
                 return vendor;
