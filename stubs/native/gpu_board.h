@@ -26,7 +26,7 @@ typedef struct {
 static gpu_section gpu_sections[GPU_MAX_CARDS];
 static int gpu_section_count = -1;
 
-static char *gpu_trim(char *s)
+static inline char *gpu_trim(char *s)
 {
     char *e;
     while (*s && isspace((unsigned char)*s)) s++;
@@ -35,7 +35,7 @@ static char *gpu_trim(char *s)
     return s;
 }
 
-static FILE *gpu_open_board(void)
+static inline FILE *gpu_open_board(void)
 {
     const char *env = getenv("NORRANO_BOARD");
     char path[1024];
@@ -57,7 +57,7 @@ static FILE *gpu_open_board(void)
 }
 
 /* Loads every [gpuN] section once; other sections belong to other stand-ins and are skipped. */
-static void gpu_board_load(void)
+static inline void gpu_board_load(void)
 {
     char line[512];
     gpu_section *cur = NULL;
@@ -77,7 +77,7 @@ static void gpu_board_load(void)
             *end = 0;
             if (strncmp(s + 1, "gpu", 3) == 0 && isdigit((unsigned char)s[4]) && gpu_section_count < GPU_MAX_CARDS) {
                 cur = &gpu_sections[gpu_section_count++];
-                snprintf(cur->section, sizeof(cur->section), "%s", s + 1);
+                snprintf(cur->section, sizeof(cur->section), "%.31s", s + 1);
             }
             continue;
         }
@@ -87,14 +87,14 @@ static void gpu_board_load(void)
         *eq = 0;
         semi = strchr(eq + 1, ';');
         if (semi) *semi = 0;
-        snprintf(cur->key[cur->nkeys], sizeof(cur->key[0]), "%s", gpu_trim(s));
-        snprintf(cur->value[cur->nkeys], sizeof(cur->value[0]), "%s", gpu_trim(eq + 1));
+        snprintf(cur->key[cur->nkeys], sizeof(cur->key[0]), "%.39s", gpu_trim(s));
+        snprintf(cur->value[cur->nkeys], sizeof(cur->value[0]), "%.127s", gpu_trim(eq + 1));
         cur->nkeys++;
     }
     fclose(f);
 }
 
-static const char *gpu_str(const gpu_section *s, const char *key, const char *def)
+static inline const char *gpu_str(const gpu_section *s, const char *key, const char *def)
 {
     int i;
     for (i = 0; i < s->nkeys; i++)
@@ -102,14 +102,14 @@ static const char *gpu_str(const gpu_section *s, const char *key, const char *de
     return def;
 }
 
-static long gpu_int(const gpu_section *s, const char *key, long def)
+static inline long gpu_int(const gpu_section *s, const char *key, long def)
 {
     const char *v = gpu_str(s, key, NULL);
     return v ? strtol(v, NULL, 0) : def;
 }
 
 /* Reads a comma separated list of integers into out[], returns how many were read. */
-static int gpu_list(const gpu_section *s, const char *key, int *out, int max)
+static inline int gpu_list(const gpu_section *s, const char *key, int *out, int max)
 {
     const char *v = gpu_str(s, key, NULL);
     int n = 0;
@@ -125,7 +125,7 @@ static int gpu_list(const gpu_section *s, const char *key, int *out, int max)
 
 /* The index-th section whose vendor is the given one (and, when integrated >= 0, whose
  * integrated flag matches), or NULL. */
-static const gpu_section *gpu_find(const char *vendor, int integrated, int index)
+static inline const gpu_section *gpu_find(const char *vendor, int integrated, int index)
 {
     int i;
     gpu_board_load();
