@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Reflection;
 using System.Reflection.Emit;
 using System.Runtime.InteropServices;
@@ -9,7 +10,9 @@ namespace Norrano.GraphicsCard
     /// Binds a native export to a delegate at run time: a P/Invoke method with the delegate's
     /// signature and the given DllImport description is emitted into a dynamic assembly, and the
     /// delegate is created over it. Used by NvApiWrapper and GvVGAConfigWrapper, whose library file
-    /// names are chosen at run time.
+    /// names are chosen at run time. A dynamic assembly has no folder of its own, so the library is
+    /// looked for beside the assembly that declares the delegate (as a DllImport of that assembly
+    /// would be), under its name or with the "lib" prefix of Unix libraries.
     /// </summary>
     internal static class PInvokeDelegateFactory
     {
@@ -36,7 +39,7 @@ namespace Norrano.GraphicsCard
 
             MethodBuilder methodBuilder = typeBuilder.DefinePInvokeMethod(
                 dllImport.EntryPoint,
-                dllImport.Value,
+                LibraryPath(typeof(T).Assembly, dllImport.Value),
                 dllImport.EntryPoint,
                 MethodAttributes.Public | MethodAttributes.Static | MethodAttributes.PinvokeImpl,
                 CallingConventions.Standard,
@@ -64,6 +67,21 @@ namespace Norrano.GraphicsCard
             Type type = typeBuilder.CreateType();
             MethodInfo method = type.GetMethod(dllImport.EntryPoint, BindingFlags.Public | BindingFlags.Static);
             newDelegate = (T)(object)Delegate.CreateDelegate(typeof(T), method);
+        }
+
+        private static string LibraryPath(Assembly declaringAssembly, string libraryName)
+        {
+            if (Path.IsPathRooted(libraryName)) return libraryName;
+
+            // CodeBase is the assembly's own folder even when it runs from a shadow copy.
+            string folder = Path.GetDirectoryName(new Uri(declaringAssembly.CodeBase).LocalPath);
+            foreach (string candidate in new[] { libraryName, "lib" + libraryName })
+            {
+                string path = Path.Combine(folder, candidate);
+                if (File.Exists(path)) return path;
+            }
+
+            return libraryName;
         }
     }
 }
