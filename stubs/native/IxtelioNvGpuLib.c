@@ -1,5 +1,5 @@
 /* Stand-in for IxtelioNvGpuLib.dll, the NVIDIA GPU library 021 (Norrano.GraphicsCard.Nvidia.NvApiWrapper)
- * binds at run time. It holds the NVIDIA cards of stubs/board.ini ([gpuN] sections with
+ * binds at run time. It holds the NVIDIA cards of stubs/board.ini ([gpu.N] sections with
  * vendor = nvidia) in memory: clocks as offsets from the base clocks (kHz), core voltages (mV),
  * the cooler level (percent), power (per cent mille) and thermal (1/256 degree C) policies.
  * Reads are computed from that state; writes check the limits and change it. */

@@ -1,5 +1,5 @@
 /* Stand-in for atiadlxx.dll, the AMD Display Library that 021 (Norrano.GraphicsCard.Amd.ADL) calls.
- * It holds the AMD cards of stubs/board.ini ([gpuN] sections with vendor = amd) in memory: the
+ * It holds the AMD cards of stubs/board.ini ([gpu.N] sections with vendor = amd) in memory: the
  * engine and memory clock levels (10 kHz units, as ADL), their voltages (mV), the power limit
  * (percent), the fan (percent, with its RPM range) and the readings. A card answers the calls of
  * its Overdrive generation (od_version 5, 6, 7 = OverdriveN, 8 = PM log); the Overdrive 5 fan and

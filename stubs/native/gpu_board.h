@@ -1,5 +1,5 @@
 /* Stand-in support for the graphics card libraries (IxtelioNvGpuLib, atiadlxx, GvVGAConfig,
- * GPU_NV, GPU_ATI, GPU_AMD): a minimal reader of the [gpuN] sections of the board data file
+ * GPU_NV, GPU_ATI, GPU_AMD): a minimal reader of the [gpu.N] sections of the board data file
  * stubs/board.ini, so that each library seeds its cards from the same description.
  * The file is found through $NORRANO_BOARD, else ../stubs/board.ini beside the library's bin/
  * folder, else stubs/board.ini under the current directory. */
@@ -56,7 +56,7 @@ static inline FILE *gpu_open_board(void)
     return fopen("stubs/board.ini", "r");
 }
 
-/* Loads every [gpuN] section once; other sections belong to other stand-ins and are skipped. */
+/* Loads every [gpu.N] section once; other sections belong to other stand-ins and are skipped. */
 static inline void gpu_board_load(void)
 {
     char line[512];
@@ -75,7 +75,7 @@ static inline void gpu_board_load(void)
             cur = NULL;
             if (!end) continue;
             *end = 0;
-            if (strncmp(s + 1, "gpu", 3) == 0 && isdigit((unsigned char)s[4]) && gpu_section_count < GPU_MAX_CARDS) {
+            if (strncmp(s + 1, "gpu.", 4) == 0 && isdigit((unsigned char)s[5]) && gpu_section_count < GPU_MAX_CARDS) {
                 cur = &gpu_sections[gpu_section_count++];
                 snprintf(cur->section, sizeof(cur->section), "%.31s", s + 1);
             }
