@@ -21,7 +21,7 @@ namespace Norrano.GraphicsCard.Language
             this.Language = STR_LANGUAGE_DEFAULT_CODE;
             this.IsDisposed = false;
 
-            this.m_languagePath = new MultiLanguage.MultiLanguagePath(false);
+            this.m_languagePath = new MultiLanguage.MultiLanguagePath();
             this.m_languagePath.GetLanguage(out pLangugageCode);
 
             // An empty language code or a missing file leaves the document null, and every lookup

@@ -17,7 +17,7 @@ namespace Norrano.GraphicsCard.Language
             this.Language = STR_LANGUAGE_DEFAULT_CODE;
             this.IsDisposed = false;
 
-            this.m_languagePath = new MultiLanguage.MultiLanguagePath(false);
+            this.m_languagePath = new MultiLanguage.MultiLanguagePath();
             this.m_languagePath.GetLanguage(out pLangugageCode);
 
             this.InitLanguageResource(pLangugageCode, out this.m_languageXmlDataProvider);
