@@ -1,4 +1,9 @@
+using System;
+using System.Collections.Generic;
 using Microsoft.Win32;
+using Norrano.GraphicsCard;
+using Norrano.GraphicsCard.Amd;
+using Norrano.GraphicsCard.Common;
 using Norrano.GraphicsCard.Synchronization;
 using Norrano.WinRegistry;
 using Xunit;
@@ -7,6 +12,26 @@ namespace Norrano.Tests.GraphicsCard
 {
     public class GraphicsCardTests
     {
+        [Fact]
+        public void AmdSetClock_BeyondTheCardsRange_ThrowsAndKeepsTheClocks()
+        {
+            using (GraphicsCardControl control = new GraphicsCardControl())
+            {
+                List<AmdRadeonGpu> gpus = new List<AmdRadeonGpu>();
+                control.GetObjects(ref gpus);
+                AmdRadeonGpu gpu = Assert.Single(gpus);
+                GraphicsAdapterClockInfo before = new GraphicsAdapterClockInfo();
+                gpu.GetClockInfo(ref before);
+
+                // OverdriveN refuses the level (ADL's invalid parameter), which SetClock reports.
+                Assert.Throws<ArgumentException>(() => gpu.SetClock(before.EngineClock.Maximum + 100, before.MemoryClock.Current));
+
+                GraphicsAdapterClockInfo after = new GraphicsAdapterClockInfo();
+                gpu.GetClockInfo(ref after);
+                Assert.Equal(before.EngineClock.Current, after.EngineClock.Current);
+            }
+        }
+
         [Fact]
         public void GvVGAConfigSync_WritesOffsetsWithinInt16AndReadsThemBack()
         {
