@@ -21,7 +21,7 @@ namespace Norrano.GraphicsCard.Language
             this.Language = STR_LANGUAGE_DEFAULT_CODE;
             this.IsDisposed = false;
 
-            this.m_languagePath = new MultiLanguage.MultiLanguagePath(false);
+            this.m_languagePath = new MultiLanguage.MultiLanguagePath();
             this.m_languagePath.GetLanguage(out pLangugageCode);
 
             // An empty language code or a missing file leaves the document null, and every lookup
@@ -114,7 +114,7 @@ namespace Norrano.GraphicsCard.Language
         {
             switch (tunningFeature)
             {
-                case AmdRadeonTunningFeatures.CoreClock:
+                case AmdRadeonTunningFeatures.EngineClock:
                     {
                         pDisplayText = "GPU Clock(MHz)";
                     }
@@ -132,7 +132,7 @@ namespace Norrano.GraphicsCard.Language
                     }
                     break;
 
-                case AmdRadeonTunningFeatures.PowerLimit:
+                case AmdRadeonTunningFeatures.PowerTarget:
                     {
                         pDisplayText = "Power Target(%)";
                     }
@@ -175,7 +175,7 @@ namespace Norrano.GraphicsCard.Language
         {
             switch (hardwareMonitorType)
             {
-                case AmdRadeonHardwareMonitorTypes.CoreClock:
+                case AmdRadeonHardwareMonitorTypes.EngineClock:
                     {
                         pDisplayText = "GPU Clock";
                     }
@@ -187,21 +187,21 @@ namespace Norrano.GraphicsCard.Language
                     }
                     break;
 
-                case AmdRadeonHardwareMonitorTypes.VddcVoltage:
+                case AmdRadeonHardwareMonitorTypes.Vddc:
                     {
                         pDisplayText = "Vddc";
                     }
                     break;
 
-                case AmdRadeonHardwareMonitorTypes.GpuUsage:
+                case AmdRadeonHardwareMonitorTypes.ActivityPercent:
                     {
                         pDisplayText = "GPU Usage";
                     }
                     break;
 
                 // Both fan readings share one label.
-                case AmdRadeonHardwareMonitorTypes.FanPercent:
-                case AmdRadeonHardwareMonitorTypes.FanTachometer:
+                case AmdRadeonHardwareMonitorTypes.FanSpeed4Percent:
+                case AmdRadeonHardwareMonitorTypes.FanSpeed4Rpm:
                     {
                         pDisplayText = "Fan";
                     }
