@@ -4,7 +4,6 @@ using System.IO;
 using Norrano.App.DataPath;
 using Norrano.SystemManagement;
 
-using EEx = Norrano.Exceptions.ExceptionExtencion;
 
 namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan
 {
@@ -65,7 +64,7 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan
 
             switch (saveType)
             {
-                case ProfileSaveTypes.None:
+                case ProfileSaveTypes.Unknown:
                     break;
                 case ProfileSaveTypes.WindowsRegistry:
                     m_profileCreater = new FanSpeedDataRegistry();

@@ -1,0 +1,25 @@
+using System;
+using System.Collections.Generic;
+
+namespace Norrano.VeldeNo.Common.Overclock.Voltage
+{
+    /// <summary>
+    /// Contract for power protection settings, read and written per PowerProtectionTypes group.
+    /// </summary>
+    public interface IPowerProtectionControl
+    {
+        bool IsSupport();
+        void GetData(PowerProtectionTypes protectionTypes,ref List<TuningConfigData> pTunningConfigDatas);
+        void SetData(PowerProtectionTypes protectionTypes, ref List<SaveTunningConfigData> pSaveTunningConfigDatas);
+    }
+    public interface IPowerProtectionControlEventHandler
+    {
+        event EventHandler Changed;
+    }
+    public enum PowerProtectionTypes
+    {
+        Frequency = 0,
+        Phase,
+        Voltage,
+    }
+}
