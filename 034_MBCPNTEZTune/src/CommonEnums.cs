@@ -2,8 +2,6 @@ using System;
 using Microsoft.Win32;
 
 using Norrano;
-using Norrano.Utility;
-using Norrano.VeldeNo.Communication;
 using Norrano.VeldeNo.Common;
 using Norrano.Processor;
 

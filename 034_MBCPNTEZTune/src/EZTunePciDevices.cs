@@ -34,7 +34,7 @@ namespace MB.CPNT.EZTune
             pciDeviceVendorID = 0;
 
             // Only LPCController is read; every other selection leaves 0.
-            if (pciDeviceSelection == EZTunePciDeviceTypes.Default)
+            if (pciDeviceSelection == EZTunePciDeviceTypes.Unknown)
             {
                 return;
             }

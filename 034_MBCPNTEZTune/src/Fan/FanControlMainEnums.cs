@@ -3,14 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 
 using Norrano;
-using Norrano.Utility;
-using Norrano.IC.Engine;
-using Norrano.BIOSProfile;
-using Norrano.VeldeNo.Communication;
-using Norrano.VeldeNo.Communication.Fan;
 using Norrano.VeldeNo.Common;
-using Norrano.VeldeNo.ExtLanguage;
-using Norrano.VeldeNo.Common.Resources;
 using Norrano.SolroDor;
 
 namespace MB.CPNT.EZTune.Fan

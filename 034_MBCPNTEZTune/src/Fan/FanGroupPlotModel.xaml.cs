@@ -51,7 +51,7 @@ namespace MB.CPNT.EZTune.Fan
             DependencyProperty.Register("Mode",
                                         typeof(FanConfigMode),
                                         typeof(FanGroupPlotModel),
-                                        new UIPropertyMetadata(FanConfigMode.Slope, new PropertyChangedCallback(OnModePropertyChanged)));
+                                        new UIPropertyMetadata(FanConfigMode.SmartFanMode, new PropertyChangedCallback(OnModePropertyChanged)));
         public FanConfigMode Mode
         {
             get
@@ -72,7 +72,7 @@ namespace MB.CPNT.EZTune.Fan
             DependencyProperty.Register("OriginalMode",
                                         typeof(FanConfigMode),
                                         typeof(FanGroupPlotModel),
-                                        new UIPropertyMetadata(FanConfigMode.Slope));
+                                        new UIPropertyMetadata(FanConfigMode.SmartFanMode));
 
         public FanConfigMode OriginalMode
         {
@@ -466,11 +466,11 @@ namespace MB.CPNT.EZTune.Fan
         {
             switch (targetMode)
             {
-                case FanConfigMode.Slope:
-                case FanConfigMode.StairStep:
+                case FanConfigMode.SmartFanMode:
+                case FanConfigMode.StairStepMode:
                     this.Setup(newCoordinates, newDeltaTemperatureInterval, bRefreshOriginalDataPoints);
                     break;
-                case FanConfigMode.FixedSpeed:
+                case FanConfigMode.RpmFixedMode:
                     this.SetupRpmFixedMode(newCoordinates, newDeltaTemperatureInterval, bRefreshOriginalDataPoints);
                     break;
             }
@@ -562,19 +562,19 @@ namespace MB.CPNT.EZTune.Fan
 
             switch (this.Mode)
             {
-                case FanConfigMode.Slope:
+                case FanConfigMode.SmartFanMode:
                     if (this.UcFanLinePlotModel != null && Options.HasFlag(FanChartOptions.Slope))
                     {
                         this.UcFanLinePlotModel.Get(ref pCurrentCoordinates);
                     }
                     break;
-                case FanConfigMode.StairStep:
+                case FanConfigMode.StairStepMode:
                     if (this.UcFanStairStepPlotModel != null && Options.HasFlag(FanChartOptions.StairStep))
                     {
                         this.UcFanStairStepPlotModel.Get(ref pCurrentCoordinates);
                     }
                     break;
-                case FanConfigMode.FixedSpeed:
+                case FanConfigMode.RpmFixedMode:
                     if (this.UcFanConstantSpeedPlotModel != null && Options.HasFlag(FanChartOptions.FixedSpeed))
                     {
                         ConvertFromBuffer4ConstancePwm(
@@ -598,26 +598,26 @@ namespace MB.CPNT.EZTune.Fan
             {
                 pCurrentCoordinates.Clear();
             }
-            if (targetConfigMode == FanConfigMode.Undefined)
+            if (targetConfigMode == FanConfigMode.Unknown)
             {
                 return;
             }
 
             switch (targetConfigMode)
             {
-                case FanConfigMode.Slope:
+                case FanConfigMode.SmartFanMode:
                     if (this.UcFanLinePlotModel != null && Options.HasFlag(FanChartOptions.Slope))
                     {
                         this.UcFanLinePlotModel.Get(ref pCurrentCoordinates);
                     }
                     break;
-                case FanConfigMode.StairStep:
+                case FanConfigMode.StairStepMode:
                     if (this.UcFanStairStepPlotModel != null && Options.HasFlag(FanChartOptions.StairStep))
                     {
                         this.UcFanStairStepPlotModel.Get(ref pCurrentCoordinates);
                     }
                     break;
-                case FanConfigMode.FixedSpeed:
+                case FanConfigMode.RpmFixedMode:
                     if (this.UcFanConstantSpeedPlotModel != null && Options.HasFlag(FanChartOptions.FixedSpeed))
                     {
                         ConvertFromBuffer4ConstancePwm(
@@ -673,13 +673,13 @@ namespace MB.CPNT.EZTune.Fan
 
             switch (modeSelection)
             {
-                case FanConfigMode.Slope:
+                case FanConfigMode.SmartFanMode:
                     bChanged = this.UcFanLinePlotModel.IsChanged();
                     break;
-                case FanConfigMode.StairStep:
+                case FanConfigMode.StairStepMode:
                     bChanged = this.UcFanStairStepPlotModel.IsChanged();
                     break;
-                case FanConfigMode.FixedSpeed:
+                case FanConfigMode.RpmFixedMode:
                     bChanged = this.UcFanConstantSpeedPlotModel.IsChanged();
                     break;
             }
@@ -743,17 +743,17 @@ namespace MB.CPNT.EZTune.Fan
         {
             bool result = true;
 
-            if (newValue == FanConfigMode.Slope ||
-                newValue == FanConfigMode.FixedSpeed ||
-                newValue == FanConfigMode.StairStep)
+            if (newValue == FanConfigMode.SmartFanMode ||
+                newValue == FanConfigMode.RpmFixedMode ||
+                newValue == FanConfigMode.StairStepMode)
             {
                 if (this.IsEnabled == false)
                 {
                     this.IsEnabled = true;
                 }
-                this.SlopeModeRadioButton.IsChecked = newValue == FanConfigMode.Slope;
-                this.StairModeRadioButton.IsChecked = newValue == FanConfigMode.StairStep;
-                this.FixedModeRadioButton.IsChecked = newValue == FanConfigMode.FixedSpeed;
+                this.SlopeModeRadioButton.IsChecked = newValue == FanConfigMode.SmartFanMode;
+                this.StairModeRadioButton.IsChecked = newValue == FanConfigMode.StairStepMode;
+                this.FixedModeRadioButton.IsChecked = newValue == FanConfigMode.RpmFixedMode;
                 if (this.StairModeRadioButton.IsChecked == true)
                 {
                     UcFanStairStepPlotModel.Visibility = Visibility.Visible;
@@ -886,7 +886,7 @@ namespace MB.CPNT.EZTune.Fan
 
         private void SlopeModeRadioButton_Checked(object sender, RoutedEventArgs e)
         {
-            var newValue = FanConfigMode.Slope;
+            var newValue = FanConfigMode.SmartFanMode;
 
             if (!(sender is RadioButton))
             {
@@ -900,7 +900,7 @@ namespace MB.CPNT.EZTune.Fan
         }
         private void StairModeRadioButton_Checked(object sender, RoutedEventArgs e)
         {
-            var newValue = FanConfigMode.StairStep;
+            var newValue = FanConfigMode.StairStepMode;
 
             if (!(sender is RadioButton))
             {
@@ -913,7 +913,7 @@ namespace MB.CPNT.EZTune.Fan
 
         private void FixedModeRadioButton_Checked(object sender, RoutedEventArgs e)
         {
-            var newValue = FanConfigMode.FixedSpeed;
+            var newValue = FanConfigMode.RpmFixedMode;
 
             if (!(sender is RadioButton))
             {
@@ -958,7 +958,7 @@ namespace MB.CPNT.EZTune.Fan
                     );
             }
 
-            OnChanged(FanConfigMode.Slope, senderInstance.IsChanged());
+            OnChanged(FanConfigMode.SmartFanMode, senderInstance.IsChanged());
         }
 
 
@@ -994,7 +994,7 @@ namespace MB.CPNT.EZTune.Fan
                     );
             }
 
-            OnChanged(FanConfigMode.StairStep, senderInstance.IsChanged());
+            OnChanged(FanConfigMode.StairStepMode, senderInstance.IsChanged());
         }
 
         /// <summary>
@@ -1016,7 +1016,7 @@ namespace MB.CPNT.EZTune.Fan
                 return;
             }
 
-            OnChanged(FanConfigMode.FixedSpeed, senderInstance.IsChanged());
+            OnChanged(FanConfigMode.RpmFixedMode, senderInstance.IsChanged());
         }
 
         /// <summary>
@@ -1026,7 +1026,7 @@ namespace MB.CPNT.EZTune.Fan
         private static void OnModePropertyChanged(DependencyObject obj, DependencyPropertyChangedEventArgs args)
         {
             FanGroupPlotModel changedObj = null;
-            FanConfigMode newValue = FanConfigMode.Undefined;
+            FanConfigMode newValue = FanConfigMode.Unknown;
 
             changedObj = obj as FanGroupPlotModel;
             if (changedObj == null)

@@ -11,7 +11,6 @@ using Norrano.EnvironmentControl.Common.HardwareMonitor;
 using Norrano.Engine.EnvironmentControl.HardwareMonitor;
 using Norrano.SIV.UnifiedManagement;
 using Norrano.SIV.UnifiedManagement.CoolingDevice.Fan;
-using Norrano.SIV.UnifiedManagement.Sensors.Temperature;
 using Norrano.EnvironmentControl.Common;
 using Norrano.EnvironmentControl.Common.CoolingDevice.Fan;
 using Norrano.HardwareMonitor.Hardware.GraphicsCard;

@@ -1,10 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using Norrano.VeldeNo.Common.MVVM;
-using Norrano.VeldeNo.Common.Utilities;
 using Norrano.HardwareMonitor;
-using Norrano.Metatool.Profile.TowerFan;
-using GBT_Comm_Fun;
 using NLog;
 using System.Windows.Threading;
 using MB.CPNT.EZTune.Utilities;

@@ -280,7 +280,7 @@ namespace MB.CPNT.EZTune.Fan
 		private void HandleOnConfigurationChanged(SmartFanDataPointSet newEventArgs)
 		{
 			List<WorkloadTemperaturePair> _pairList = null;
-            FanConfigMode _mode = FanConfigMode.MultiFan;
+            FanConfigMode _mode = FanConfigMode.SmartFanMode;
             
 
 			// No process

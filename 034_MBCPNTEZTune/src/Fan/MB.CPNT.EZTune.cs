@@ -10,12 +10,9 @@ using System.Windows.Markup;
 using Norrano.EnvironmentControl.Common;
 using Norrano.EnvironmentControl.Common.CoolingDevice;
 using Norrano.EnvironmentControl.Common.CoolingDevice.Fan;
-using Norrano.EnvironmentControl.Common.CoolingDevice.Fan.API;
 
-using Norrano.Common.Log;
 using Norrano.IC;
 using MB.CPNT;
-using Norrano.IC.Engine;
 using Norrano.IC.Profile;
 using System.ComponentModel;
 
@@ -50,13 +47,13 @@ namespace MB.CPNT.EZTune.Fan
             "Level",
             typeof(FanOperateModes),
             typeof(FanMenuBar),
-            new PropertyMetadata(FanOperateModes.CustomMode, OnLevelPropertyChanged));
+            new PropertyMetadata(FanOperateModes.UserCustom, OnLevelPropertyChanged));
 
         public static readonly DependencyProperty OriginalLevelProperty = DependencyProperty.Register(
             "OriginalLevel",
             typeof(FanOperateModes),
             typeof(FanMenuBar),
-            new PropertyMetadata(FanOperateModes.CustomMode));
+            new PropertyMetadata(FanOperateModes.UserCustom));
 
         /// <summary>
         /// The default shows all four buttons. A later value hides every button whose flag is
@@ -67,7 +64,7 @@ namespace MB.CPNT.EZTune.Fan
             typeof(FanOperateModes),
             typeof(FanMenuBar),
             new PropertyMetadata(
-                FanOperateModes.CustomMode | FanOperateModes.QuietMode | FanOperateModes.PerformanceMode | FanOperateModes.FullSpeedMode,
+                FanOperateModes.UserCustom | FanOperateModes.Silent | FanOperateModes.Performance | FanOperateModes.FullSpeed,
                 OnLevelFlagsPropertyChanged));
 
         public static readonly DependencyProperty ModelProperty = DependencyProperty.Register(
@@ -202,20 +199,20 @@ namespace MB.CPNT.EZTune.Fan
 
             switch (newArgs)
             {
-                case FanOperateModes.QuietMode:
-                case FanOperateModes.PerformanceMode:
-                case FanOperateModes.FullSpeedMode:
-                case FanOperateModes.CustomMode:
-                case FanOperateModes.NormalMode:
+                case FanOperateModes.Silent:
+                case FanOperateModes.Performance:
+                case FanOperateModes.FullSpeed:
+                case FanOperateModes.UserCustom:
+                case FanOperateModes.Standard:
                     if (!this.IsEnabled)
                     {
                         this.IsEnabled  = true;
                     }
                     
-                    QuietModeToggleButton.IsChecked = (newArgs == FanOperateModes.QuietMode);
-                    PerformanceModeToggleButton.IsChecked = (newArgs == FanOperateModes.PerformanceMode);
-                    FullSpeedModeToggleButton.IsChecked = (newArgs == FanOperateModes.FullSpeedMode);
-                    CustomModeToggleButton.IsChecked = (newArgs == FanOperateModes.CustomMode);
+                    QuietModeToggleButton.IsChecked = (newArgs == FanOperateModes.Silent);
+                    PerformanceModeToggleButton.IsChecked = (newArgs == FanOperateModes.Performance);
+                    FullSpeedModeToggleButton.IsChecked = (newArgs == FanOperateModes.FullSpeed);
+                    CustomModeToggleButton.IsChecked = (newArgs == FanOperateModes.UserCustom);
                     OnLevelChanged(newArgs);
                     break;
                 default:
@@ -249,10 +246,10 @@ namespace MB.CPNT.EZTune.Fan
                 return _result;
             }
             
-            QuietModeToggleButton.Visibility = newArgs.HasFlag(FanOperateModes.QuietMode)? Visibility.Visible : Visibility.Collapsed;
-            PerformanceModeToggleButton.Visibility = newArgs.HasFlag(FanOperateModes.PerformanceMode) ? Visibility.Visible : Visibility.Collapsed;
-            FullSpeedModeToggleButton.Visibility = newArgs.HasFlag(FanOperateModes.FullSpeedMode) ? Visibility.Visible : Visibility.Collapsed;
-            CustomModeToggleButton.Visibility = newArgs.HasFlag(FanOperateModes.CustomMode) ? Visibility.Visible : Visibility.Collapsed;
+            QuietModeToggleButton.Visibility = newArgs.HasFlag(FanOperateModes.Silent)? Visibility.Visible : Visibility.Collapsed;
+            PerformanceModeToggleButton.Visibility = newArgs.HasFlag(FanOperateModes.Performance) ? Visibility.Visible : Visibility.Collapsed;
+            FullSpeedModeToggleButton.Visibility = newArgs.HasFlag(FanOperateModes.FullSpeed) ? Visibility.Visible : Visibility.Collapsed;
+            CustomModeToggleButton.Visibility = newArgs.HasFlag(FanOperateModes.UserCustom) ? Visibility.Visible : Visibility.Collapsed;
 
             return _result;
         }

@@ -920,7 +920,7 @@ namespace MB.CPNT.EZTune.Fan
 
             switch (sourceFanConfigMode)
             {
-                case FanConfigMode.RpmFixed:
+                case FanConfigMode.RpmFixedMode:
                     // Every point except the last takes the first point's duty, and the last is
                     // forced to 100. This matches ToRpmFixedMode, which sets the final Y to the
                     // PWM maximum and drops only the tail. Adding (100, 100) restores the count.
@@ -945,7 +945,7 @@ namespace MB.CPNT.EZTune.Fan
                     destinationDatas.Add(new WorkloadTemperaturePair(100.0, 100.0));
 
                     break;
-                case FanConfigMode.Cooperation:
+                case FanConfigMode.StairStepMode:
                     // Cooperation starts the curve at the origin.
                     dTemperature = 0;
                     dWorkload = 0;
@@ -964,7 +964,7 @@ namespace MB.CPNT.EZTune.Fan
 
                     destinationDatas.Add(new WorkloadTemperaturePair(100.0, 100.0));
                     break;
-                case FanConfigMode.Smart:
+                case FanConfigMode.SmartFanMode:
                     {
                         // Smart restores the zero-workload point that ToSmartMode requires at
                         // index 0 and skips, placing it at the first kept temperature.
@@ -1020,14 +1020,14 @@ namespace MB.CPNT.EZTune.Fan
 
             switch (sourceFanConfigMode)
             {
-                case FanConfigMode.Smart:
+                case FanConfigMode.SmartFanMode:
                     ToSmartMode(sourceDatas, ref destinationDatas);
 
                     break;
-                case FanConfigMode.RpmFixed:
+                case FanConfigMode.RpmFixedMode:
                     ToRpmFixedMode(sourceDatas, ref destinationDatas);
                     break;
-                case FanConfigMode.Cooperation:
+                case FanConfigMode.StairStepMode:
                     ToStairStepMode(sourceDatas, ref destinationDatas);
                     break;
                 default:
@@ -1138,7 +1138,7 @@ namespace MB.CPNT.EZTune.Fan
                 if (destinationDatas.DataPoints.Count > 0)
                 {
                     // change mode
-                    destinationDatas.Mode = FanConfigMode.Smart;
+                    destinationDatas.Mode = FanConfigMode.SmartFanMode;
                 }
             }
         }
@@ -1278,7 +1278,7 @@ namespace MB.CPNT.EZTune.Fan
                     destinationDatas.DataPoints[iLast].Y = PwmMaxValue;
 
                     // change mode
-                    destinationDatas.Mode = FanConfigMode.RpmFixed;
+                    destinationDatas.Mode = FanConfigMode.RpmFixedMode;
                 }
             }
 
@@ -1383,7 +1383,7 @@ namespace MB.CPNT.EZTune.Fan
                 if (destinationDatas.DataPoints.Count > 0)
                 {
                     // change mode
-                    destinationDatas.Mode = FanConfigMode.Cooperation;
+                    destinationDatas.Mode = FanConfigMode.StairStepMode;
                 }
             }
 

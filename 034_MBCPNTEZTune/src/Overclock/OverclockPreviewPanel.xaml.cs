@@ -199,7 +199,7 @@ namespace MB.CPNT.EZTune.Overclock
             }
 
             // Update CPU Core Clock.
-            indexOfCPUClockData = FindData.IndexOf(SensorTypes.Clocks,
+            indexOfCPUClockData = FindData.IndexOf(SensorTypes.Frequency,
                         (int)ClockSource.CPU_CORE,
                         newHardwareMonitoredDatas);
             if (newHardwareMonitoredDatas[indexOfCPUClockData].Value > 0)
@@ -208,7 +208,7 @@ namespace MB.CPNT.EZTune.Overclock
             }
 
             // Update DDR Clock.
-            indexOfDDRClockData = FindData.IndexOf(SensorTypes.Clocks,
+            indexOfDDRClockData = FindData.IndexOf(SensorTypes.Frequency,
                         (int)ClockSource.DDR,
                         newHardwareMonitoredDatas);
             if (newHardwareMonitoredDatas[indexOfDDRClockData].Value > 0)

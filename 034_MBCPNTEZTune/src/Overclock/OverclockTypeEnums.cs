@@ -3,13 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 
 using Norrano;
-using Norrano.Utility;
-using Norrano.IC.Engine;
-using Norrano.BIOSProfile;
-using Norrano.VeldeNo.Communication;
-using Norrano.VeldeNo.Communication.Overclock;
 using Norrano.VeldeNo.Common;
-using Norrano.VeldeNo.Common.Resources;
 
 namespace MB.CPNT.EZTune.Overclock
 {

@@ -3,7 +3,6 @@ using System.Windows;
 
 using Norrano; // GBT_Comm_fun.dll
 using Norrano.Processor;
-using Norrano.VeldeNo.Communication;
 using Norrano.VeldeNo.Common;
 
 namespace MB.CPNT.EZTune.Utilities

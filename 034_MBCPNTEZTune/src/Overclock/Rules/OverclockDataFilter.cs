@@ -133,7 +133,7 @@ namespace MB.CPNT.EZTune.Overclock.Rules
                         isIgnore = true;
                     break;
 
-                case TuningConfigDataType.OC_FREQUENCY:
+                case TuningConfigDataType.OC_Frequency:
                     {
                         // Within OC_FREQUENCY only the DDR ratio (9) and XMP (10) entries are
                         // kept.
@@ -193,7 +193,7 @@ namespace MB.CPNT.EZTune.Overclock.Rules
                         isIgnore = true;
                     break;
 
-                case TuningConfigDataType.OC_FREQUENCY:
+                case TuningConfigDataType.OC_Frequency:
                     {
                         switch (targetData.ApplicationId)
                         {
@@ -246,7 +246,7 @@ namespace MB.CPNT.EZTune.Overclock.Rules
 
             switch (targetData.Type)
             {
-                case TuningConfigDataType.OC_FREQUENCY:
+                case TuningConfigDataType.OC_Frequency:
                     int ApplicationId = targetData.ApplicationId;
                     if (!bNoMemoryData)
                     {
@@ -264,8 +264,8 @@ namespace MB.CPNT.EZTune.Overclock.Rules
                     }
                     break;
 
-                case TuningConfigDataType.CPUCACHE:
-                case TuningConfigDataType.CPURATIO:
+                case TuningConfigDataType.OC_Uncore:
+                case TuningConfigDataType.OC_Cores:
                     // The vendor is queried for every CPU ratio or cache entry. The Intel check
                     // depends on Rules; for a vendor that is neither Intel nor AMD the entry is
                     // kept.
@@ -297,7 +297,7 @@ namespace MB.CPNT.EZTune.Overclock.Rules
 
             switch (targetData.Type)
             {
-                case TuningConfigDataType.OC_FREQUENCY:
+                case TuningConfigDataType.OC_Frequency:
                     // For profile file entries DDR ratio and XMP are dropped, while BCLK and other
                     // OC_FREQUENCY ids are kept.
                     if ((targetData.ApplicationId == VAL_APPID_OC_FREQUENCY_DDR_RATIO) || (targetData.ApplicationId == VAL_APPID_OC_FREQUENCY_DDR_XMP))
@@ -306,8 +306,8 @@ namespace MB.CPNT.EZTune.Overclock.Rules
                         isIgnore = false;
                     break;
 
-                case TuningConfigDataType.CPUCACHE:
-                case TuningConfigDataType.CPURATIO:
+                case TuningConfigDataType.OC_Uncore:
+                case TuningConfigDataType.OC_Cores:
                     ProcessorInterpretor.GetManuature(out procVendors, out family);
                     // The Intel check here still depends on Rules; any other vendor keeps the
                     // entry.
@@ -338,13 +338,13 @@ namespace MB.CPNT.EZTune.Overclock.Rules
 
             switch (targetData.Type)
             {
-                case TuningConfigDataType.OC_FREQUENCY:
+                case TuningConfigDataType.OC_Frequency:
                     if ((targetData.ApplicationId == VAL_APPID_OC_FREQUENCY_DDR_RATIO) || (targetData.ApplicationId == VAL_APPID_OC_FREQUENCY_DDR_XMP))
                         isIgnore = true;
                     break;
 
-                case TuningConfigDataType.CPUCACHE:
-                case TuningConfigDataType.CPURATIO:
+                case TuningConfigDataType.OC_Uncore:
+                case TuningConfigDataType.OC_Cores:
                     ProcessorInterpretor.GetManuature(out procVendors, out family);
                     // This Intel check takes no Rules, so the result does not depend on what
                     // ParseRule returned.

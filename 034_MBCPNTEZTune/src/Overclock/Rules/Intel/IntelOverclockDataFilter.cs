@@ -55,7 +55,7 @@ namespace MB.CPNT.EZTune.Overclock.Rules.Intel
 
             foreach (var cfgData in targetConfigs)
             {
-                if (cfgData.Type == TuningConfigDataType.CPURATIO)
+                if (cfgData.Type == TuningConfigDataType.OC_Cores)
                     targetList.Add(cfgData);
             }
 
@@ -92,16 +92,16 @@ namespace MB.CPNT.EZTune.Overclock.Rules.Intel
 
             switch (targetData.Type)
             {
-                case TuningConfigDataType.CPURATIO:
+                case TuningConfigDataType.OC_Cores:
                     isIgnore = CheckIgnoreFrequencyData4OC_Cores(targetData.ApplicationId, filterRules);
                     break;
 
-                case TuningConfigDataType.CPUCACHE:
+                case TuningConfigDataType.OC_Uncore:
                     if (targetData.ApplicationId == VAL_APPID_OC_UNCORE_RATIO)
                         isIgnore = true;
                     break;
 
-                case TuningConfigDataType.OC_FREQUENCY:
+                case TuningConfigDataType.OC_Frequency:
                     break;
             }
 
@@ -124,16 +124,16 @@ namespace MB.CPNT.EZTune.Overclock.Rules.Intel
 
             switch (targetData.Type)
             {
-                case TuningConfigDataType.CPURATIO:
+                case TuningConfigDataType.OC_Cores:
                     isIgnore = CheckIgnoreFrequencyData4OC_Cores(targetData.ApplicationId, filterRules);
                     break;
 
-                case TuningConfigDataType.CPUCACHE:
+                case TuningConfigDataType.OC_Uncore:
                     if (targetData.ApplicationId == VAL_APPID_OC_UNCORE_RATIO)
                         isIgnore = true;
                     break;
 
-                case TuningConfigDataType.OC_FREQUENCY:
+                case TuningConfigDataType.OC_Frequency:
                     break;
             }
 
@@ -157,19 +157,19 @@ namespace MB.CPNT.EZTune.Overclock.Rules.Intel
 
             switch (targetData.Type)
             {
-                case TuningConfigDataType.CPURATIO:
+                case TuningConfigDataType.OC_Cores:
                     if (targetData.ApplicationId >= VAL_APPID_OC_TURBO3_1C)
                         isIgnore = false;
                     else
                         isIgnore = true;
                     break;
 
-                case TuningConfigDataType.CPUCACHE:
+                case TuningConfigDataType.OC_Uncore:
                     if (targetData.ApplicationId == VAL_APPID_OC_UNCORE_RATIO)
                         isIgnore = true;
                     break;
 
-                case TuningConfigDataType.OC_FREQUENCY:
+                case TuningConfigDataType.OC_Frequency:
                     break;
             }
 
@@ -188,7 +188,7 @@ namespace MB.CPNT.EZTune.Overclock.Rules.Intel
 
             if (targetData == null) return isIgnore;
 
-            if (targetData.Type == TuningConfigDataType.CPUVOLTAGE)
+            if (targetData.Type == TuningConfigDataType.OC_Voltage)
                 isIgnore = CheckIgnorePowerAndVoltageData(targetData.ApplicationId);
 
             return isIgnore;
@@ -205,7 +205,7 @@ namespace MB.CPNT.EZTune.Overclock.Rules.Intel
 
             if (targetData == null) return isIgnore;
 
-            if (targetData.Type == TuningConfigDataType.CPUVOLTAGE)
+            if (targetData.Type == TuningConfigDataType.OC_Voltage)
                 isIgnore = CheckIgnorePowerAndVoltageData(targetData.ApplicationId);
 
             return isIgnore;
