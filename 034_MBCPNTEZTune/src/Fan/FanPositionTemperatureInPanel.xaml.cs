@@ -45,12 +45,7 @@ namespace MB.CPNT.EZTune.Fan
 
         #region Events
 
-        /// <summary>
-        /// The event bubbles, so a parent can handle a selection made in any panel. Its args carry
-        /// the previous and the new input index.
-        /// </summary>
-        public static readonly RoutedEvent LocationChangedEvent 
-                = EventManager.RegisterRoutedEvent("LocationChanged", RoutingStrategy.Bubble, typeof(TemperatureInputSelectionChangedRoutedEventHandler), typeof(FanPositionTemperatureInPanel));
+        // LocationChangedEvent is declared once, in FanPositionTemperatureInPanel.6.xaml.cs.
 
         public event TemperatureInputSelectionChangedRoutedEventHandler LocationChanged
         {
@@ -69,8 +64,6 @@ namespace MB.CPNT.EZTune.Fan
 
         #region Fan Control Index
 
-        public static readonly DependencyProperty FanControlIndexProperty
-                = DependencyProperty.Register("FanControlIndex", typeof(int), typeof(FanPositionTemperatureInPanel), new FrameworkPropertyMetadata(-1));
 
         public int FanControlIndex
         {
@@ -83,8 +76,6 @@ namespace MB.CPNT.EZTune.Fan
 
         #region Title
 
-        public static readonly DependencyProperty TitleProperty
-                = DependencyProperty.Register("Title", typeof(string), typeof(FanPositionTemperatureInPanel), new FrameworkPropertyMetadata((string)null));
 
         public string Title
         {
@@ -101,8 +92,6 @@ namespace MB.CPNT.EZTune.Fan
 
         #region HealthNumber
 
-        public static readonly DependencyProperty HealthNumberProperty
-                = DependencyProperty.Register("HealthNumber", typeof(ulong), typeof(FanPositionTemperatureInPanel), new FrameworkPropertyMetadata((ulong)0));
 
         public ulong HealthNumber
         {
@@ -114,8 +103,6 @@ namespace MB.CPNT.EZTune.Fan
 
         #region FormFactor
 
-        public static readonly DependencyProperty FormFactorProperty
-                = DependencyProperty.Register("FormFactor", typeof(MotherboardFormFactors), typeof(FanPositionTemperatureInPanel), new FrameworkPropertyMetadata(MotherboardFormFactors.MFF_ATX));
 
         public MotherboardFormFactors FormFactor
         {
@@ -128,8 +115,6 @@ namespace MB.CPNT.EZTune.Fan
 
         #region SelectedIndex
 
-        public static readonly DependencyProperty SelectedIndexProperty
-                = DependencyProperty.Register("SelectedIndex", typeof(int), typeof(FanPositionTemperatureInPanel), new FrameworkPropertyMetadata(-1));
 
         /// <summary>
         /// A value of -1 means no input is selected.
@@ -145,8 +130,6 @@ namespace MB.CPNT.EZTune.Fan
 
         #region TemperatureInputCount
 
-        public static readonly DependencyProperty TemperatureInputCountProperty
-                = DependencyProperty.Register("TemperatureInputCount", typeof(int), typeof(FanPositionTemperatureInPanel), new FrameworkPropertyMetadata(0));
 
         public int TemperatureInputCount
         {
@@ -159,8 +142,6 @@ namespace MB.CPNT.EZTune.Fan
 
         #region TemperatureUnit
 
-        public static readonly DependencyProperty TemperatureUnitProperty
-                = DependencyProperty.Register("TemperatureUnit", typeof(TemperatureUnits), typeof(FanPositionTemperatureInPanel), new FrameworkPropertyMetadata(TemperatureUnits.Celsius_C));
 
         public TemperatureUnits TemperatureUnit
         {
@@ -173,8 +154,6 @@ namespace MB.CPNT.EZTune.Fan
 
         #region ComboBoxVisibility
 
-        public static readonly DependencyProperty ComboBoxVisibilityProperty
-                = DependencyProperty.Register("ComboBoxVisibility", typeof(Visibility), typeof(FanPositionTemperatureInPanel), new FrameworkPropertyMetadata(Visibility.Visible));
 
         public Visibility ComboBoxVisibility
         {
