@@ -74,7 +74,7 @@ namespace MB.CPNT.EZTune.Fan
 
             // TA_OFF means this board has no second system sensor. In that case index stops at 5,
             // and inputs 0 to 4 are the only ones bound.
-            if (system2MotherboardLayoutPosition != MotherboardLayoutComponentPositions.TA_OFF)
+            if (system2MotherboardLayoutPosition != MotherboardLayoutComponentPositions.None)
             {
                 RetrieveTemperatureTitle(index, out temperatureTitle);
                 system2ToggleButton.TemperatureTitle = temperatureTitle;
@@ -126,7 +126,7 @@ namespace MB.CPNT.EZTune.Fan
 
             // This reads the ComponentPosition stored on the button, not the parameter. In the
             // TA_OFF branch above, the button was hidden and not given a new position.
-            if (system2ToggleButton.ComponentPosition != MotherboardLayoutComponentPositions.TA_OFF)
+            if (system2ToggleButton.ComponentPosition != MotherboardLayoutComponentPositions.None)
             {
                 location = TemperatureCoordinateAssistant.To(formfactor, system2ToggleButton.ComponentPosition);
                 Canvas.SetLeft(this.system2ToggleButton, location.X);

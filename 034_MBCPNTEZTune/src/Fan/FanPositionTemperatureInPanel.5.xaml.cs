@@ -635,11 +635,11 @@ namespace MB.CPNT.EZTune.Fan
             {
                 // System2 and VGA indexes are kept as they are, even when they are not below
                 // TemperatureInputCount.
-                case ProductDeviceTypes.System2Sensor:
-                case ProductDeviceTypes.VGASensor:
+                case ProductDeviceTypes.FanHub:
+                case ProductDeviceTypes.GraphicsCards:
                     retrievedIndex = value;
                     break;
-                case ProductDeviceTypes.System1Sensor:
+                case ProductDeviceTypes.Motherboard:
                 default:
                     // Example: with 6 inputs, a button index of 8 is clamped to 5.
                     if (value >= GroupIdentificationDescription.TemperatureInputCount)
@@ -675,7 +675,7 @@ namespace MB.CPNT.EZTune.Fan
             productDeviceType = SmartFanMultiCurveConfigConverter.ToProductDeviceType(sourceIndex);
             switch (productDeviceType)
             {
-                case ProductDeviceTypes.System1Sensor:
+                case ProductDeviceTypes.Motherboard:
                     if (sourceIndex >= GroupIdentificationDescription.TemperatureInputCount)
                     {
                         destinationIndex = GroupIdentificationDescription.TemperatureInputCount - 1;
@@ -685,7 +685,7 @@ namespace MB.CPNT.EZTune.Fan
                         destinationIndex = sourceIndex;
                     }
                     break;
-                case ProductDeviceTypes.System2Sensor:
+                case ProductDeviceTypes.FanHub:
                     destinationIndex = sourceIndex;
                     break;
                 // Any type other than System1 or System2, VGA included, lands on
@@ -796,12 +796,12 @@ namespace MB.CPNT.EZTune.Fan
                     mbInfo = (MotherboardGroupIdentification)this.HealthNumber;
                     switch (mbInfo)
                     {
-                        case MotherboardGroupIdentification.Legacy_MGID1006090B_MotherboardGroupIdentification:
+                        case MotherboardGroupIdentification.MGID_1006090B:
                             EnableTemperatureInputToggleButton94IntelMGID1006090B(fanControlIndex);
                             break;
-                        case MotherboardGroupIdentification.Legacy_MGID4006090B_MotherboardGroupIdentification:
-                        case MotherboardGroupIdentification.Legacy_MGID4106090B_MotherboardGroupIdentification:
-                        case MotherboardGroupIdentification.Legacy_MGID6406090B_MotherboardGroupIdentification:
+                        case MotherboardGroupIdentification.MGID_4006090B:
+                        case MotherboardGroupIdentification.MGID_4106090B:
+                        case MotherboardGroupIdentification.MGID_6406090B:
                             EnableTemperatureInputToggleButton94IntelMGID4006090B(fanControlIndex);
                             break;
                         default:
@@ -969,7 +969,7 @@ namespace MB.CPNT.EZTune.Fan
 
                     RetrieveTemperatureTitle(ts_index, out temperatureTitle);
                     hardwareIndex = FindData.IndexOf(
-                        Norrano.EnvironmentControl.Common.HardwareMonitor.SensorTypes.MonitorTemp,
+                        Norrano.EnvironmentControl.Common.HardwareMonitor.SensorTypes.Temperature,
                         temperatureTitle,
                         ref newHardwareMonitoredDatas);
 

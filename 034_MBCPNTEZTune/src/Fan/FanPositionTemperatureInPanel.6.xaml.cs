@@ -116,13 +116,13 @@ namespace MB.CPNT.EZTune.Fan
             switch (_pductDeviceType)
             {
                 // Only CPU-socket titles are cached on later calls.
-                case ProductDeviceTypes.CpuSocket:
+                case ProductDeviceTypes.Motherboard:
                     _instance.GetSensorTitle(SensorTypes.Temperature, temperatureInputIndex, out _tmpStr);
                     m_temperatureTitleTable.Add(temperatureInputIndex, _tmpStr);
                     break;
                 // The VGA title is fixed and not cached, so every graphics-card index comes
                 // through here again.
-                case ProductDeviceTypes.GraphicsCard:
+                case ProductDeviceTypes.GraphicsCards:
                     _tmpStr = "VGA";
                     break;
                 // Any other device type returns the "CPU" that _tmpStr started with, also
@@ -182,9 +182,9 @@ namespace MB.CPNT.EZTune.Fan
                     // Created on the first tick and reused afterwards; Initialize runs only when
                     // the module's source is not already Norrano.
                     m_hardwareMonitorControlManager = new HardwareMonitorControlModule();
-                    if (m_hardwareMonitorControlManager.SourceType != HardwareMonitorSourceTypes.Norrano)
+                    if (m_hardwareMonitorControlManager.SourceType != HardwareMonitorSourceTypes.HwRegister)
                     {
-                        m_hardwareMonitorControlManager.Initialize(HardwareMonitorSourceTypes.Norrano);
+                        m_hardwareMonitorControlManager.Initialize(HardwareMonitorSourceTypes.HwRegister);
                     }
                 }
                 _monitoredData = new HardwareMonitoredDataCollection();
@@ -233,7 +233,7 @@ namespace MB.CPNT.EZTune.Fan
 
             //
             // Convert thermal location index
-            _vgaIndex = SmartFanMultiCurveConfigConverter.ToTemperatureInputSelection(ProductDeviceTypes.GraphicsCard, targetTemperatureInputIndex);
+            _vgaIndex = SmartFanMultiCurveConfigConverter.ToTemperatureInputSelection(ProductDeviceTypes.GraphicsCards, targetTemperatureInputIndex);
 
             // A missing mapping becomes 0, which callers can't tell apart from a real index 0.
             return _vgaIndex.GetValueOrDefault();

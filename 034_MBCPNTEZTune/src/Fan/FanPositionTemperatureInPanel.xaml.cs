@@ -353,9 +353,9 @@ namespace MB.CPNT.EZTune.Fan
 
         private void ChangeImage4HealthNumber(ulong newHealthNumber)
         {
-            MotherboardFormFactors tmpFormFactor = MotherboardFormFactors.MFF_ATX;
-            MotherboardFormFactors tmpFormFactor4Intel = MotherboardFormFactors.MFF_ATX;
-            MotherboardFormFactors tmpFormFactor4LED = MotherboardFormFactors.MFF_ATX;
+            MotherboardFormFactors tmpFormFactor = MotherboardFormFactors.ATX;
+            MotherboardFormFactors tmpFormFactor4Intel = MotherboardFormFactors.ATX;
+            MotherboardFormFactors tmpFormFactor4LED = MotherboardFormFactors.ATX;
             MotherboardGroupIdentificationDescription tmpGroupIdentificationDescription4Intel = null;
             AmdMotherboardGroupIdentificationDescription tmpGroupIdentificationDescription4Amd = null;
 
@@ -438,13 +438,13 @@ namespace MB.CPNT.EZTune.Fan
 
             switch (newFormFactor)
             {
-                case MotherboardFormFactors.MFF_ATX:
+                case MotherboardFormFactors.ATX:
                     tmpBrushResourceName = "MotherboardFormFactorATXImageBrush";
                     break;
-                case MotherboardFormFactors.MFF_MicroATX:
+                case MotherboardFormFactors.MicroATX:
                     tmpBrushResourceName = "MotherboardFormFactorMicroATXImageBrush";
                     break;
-                case MotherboardFormFactors.MFF_MiniITX:
+                case MotherboardFormFactors.MiniITX:
                     tmpBrushResourceName = "MotherboardFormFactorMiniITXImageBrush";
                     break;
                 default:
@@ -571,7 +571,7 @@ namespace MB.CPNT.EZTune.Fan
 
             // tmpFormFactor is never reassigned, so every coordinate below is looked up for
             // MFF_ATX whatever the FormFactor property holds.
-            MotherboardFormFactors tmpFormFactor = MotherboardFormFactors.MFF_ATX;
+            MotherboardFormFactors tmpFormFactor = MotherboardFormFactors.ATX;
 
             Point tmpPosition = new Point();
 
@@ -597,7 +597,7 @@ namespace MB.CPNT.EZTune.Fan
             pchToggleButton.ECControlStatus = false;
             pchToggleButton.IsEnabled = bEnableIt8686;
             pchToggleButton.ComponentPosition = pchMotherboardLayoutPosition;
-            if (pchMotherboardLayoutPosition == MotherboardLayoutComponentPositions.Unknow)
+            if (pchMotherboardLayoutPosition == MotherboardLayoutComponentPositions.None)
                 HideUnusedTemperatureToggleButton(pchToggleButton);
             else if (pchToggleButton.Visibility != Visibility.Visible)
                 pchToggleButton.Visibility = Visibility.Visible;
@@ -654,7 +654,7 @@ namespace MB.CPNT.EZTune.Fan
 
             
             // EC2 takes an index and is shown only when its layout position is known.
-            if (ec2MotherboardLayoutPosition != MotherboardLayoutComponentPositions.Unknow)
+            if (ec2MotherboardLayoutPosition != MotherboardLayoutComponentPositions.None)
             {
                 RetrieveTemperatureTitle(tmpTemperatureInputIndex, out strTemperatureTitle);
                 ec2ToggleButton.TemperatureTitle = strTemperatureTitle;
@@ -693,7 +693,7 @@ namespace MB.CPNT.EZTune.Fan
 
             // The PCH button is moved only when it has a known position. Otherwise it stays hidden
             // where it was.
-            if (pchToggleButton.ComponentPosition != MotherboardLayoutComponentPositions.Unknow)
+            if (pchToggleButton.ComponentPosition != MotherboardLayoutComponentPositions.None)
             {
                 tmpPosition = TemperatureCoordinateAssistant.To(tmpFormFactor, pchToggleButton.ComponentPosition);
                 Canvas.SetLeft(pchToggleButton, tmpPosition.X);

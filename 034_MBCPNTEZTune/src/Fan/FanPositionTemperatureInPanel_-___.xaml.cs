@@ -5,8 +5,6 @@ using NLog;
 using System.Windows.Threading;
 using MB.CPNT.EZTune.Utilities;
 using MB.CPNT.EZTune.Utilities.Temperature;
-using MB.CPNT.EZTune.Utilities.Fan;
-using MB.CPNT.EZTune.ViewModel;
 
 namespace MB.CPNT.EZTune.Fan
 {
@@ -78,7 +76,7 @@ namespace MB.CPNT.EZTune.Fan
 
             // ec2 takes an index only when the layout uses it. When it is NotUsed, the ec2 button
             // keeps the title and index it already had and is hidden further down.
-            if (ec2MotherboardLayoutPosition != MotherboardLayoutComponentPositions.NotUsed)
+            if (ec2MotherboardLayoutPosition != MotherboardLayoutComponentPositions.None)
             {
                 this.RetrieveTemperatureTitle(idx, out strTitle);
                 this.ec2ToggleButton.TemperatureTitle = strTitle;
@@ -108,7 +106,7 @@ namespace MB.CPNT.EZTune.Fan
                 this.system1ToggleButton.Visibility = Visibility.Visible;
             }
 
-            if (pchMotherboardLayoutPosition != MotherboardLayoutComponentPositions.NotUsed)
+            if (pchMotherboardLayoutPosition != MotherboardLayoutComponentPositions.None)
             {
                 if (this.pchToggleButton.Visibility != Visibility.Visible)
                 {
@@ -141,7 +139,7 @@ namespace MB.CPNT.EZTune.Fan
                 this.pcie2ndX16ToggleButton.Visibility = Visibility.Visible;
             }
 
-            if (ec2MotherboardLayoutPosition != MotherboardLayoutComponentPositions.NotUsed)
+            if (ec2MotherboardLayoutPosition != MotherboardLayoutComponentPositions.None)
             {
                 if (this.ec2ToggleButton.Visibility != Visibility.Visible)
                 {
@@ -325,7 +323,7 @@ namespace MB.CPNT.EZTune.Fan
             }
 
             // VRM and PCH keep indices 4 and 5 even when NotUsed hides their buttons.
-            if (vrmMotherboardLayoutPosition != MotherboardLayoutComponentPositions.NotUsed)
+            if (vrmMotherboardLayoutPosition != MotherboardLayoutComponentPositions.None)
             {
                 if (this.vrmToggleButton.Visibility != Visibility.Visible)
                 {
@@ -337,7 +335,7 @@ namespace MB.CPNT.EZTune.Fan
                 HideUnusedTemperatureToggleButton(this.vrmToggleButton);
             }
 
-            if (pchMotherboardLayoutPosition != MotherboardLayoutComponentPositions.NotUsed)
+            if (pchMotherboardLayoutPosition != MotherboardLayoutComponentPositions.None)
             {
                 if (this.pchToggleButton.Visibility != Visibility.Visible)
                 {
