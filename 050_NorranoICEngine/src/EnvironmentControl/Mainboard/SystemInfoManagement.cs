@@ -264,6 +264,9 @@ namespace Norrano.IC.Engine.EnvironmentControl.Mainboard
                                 case 19:
                                     memoryType = "DDR2";
                                     break;
+                                case 24:
+                                    memoryType = "DDR3";
+                                    break;
                                 // Codes 34 and 35 both map to DDR5.
                                 case 34:
                                 case 35:
