@@ -1,6 +1,5 @@
 using System;
 using System.Text;
-using Norrano.EnvironmentControl.Common.Number;
 
 namespace Norrano.EnvironmentControl.LowPinCount.ITE
 {

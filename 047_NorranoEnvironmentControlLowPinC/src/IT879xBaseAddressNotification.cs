@@ -1,7 +1,6 @@
 using System;
 using System.Threading;
 using System.Linq;
-using Norrano.EnvironmentControl.Common.Number;
 
 namespace Norrano.EnvironmentControl.LowPinCount.ITE
 {

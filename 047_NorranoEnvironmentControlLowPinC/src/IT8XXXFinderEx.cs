@@ -3,7 +3,6 @@ using Norrano.ComputerSystemHardware.PCI;
 using Norrano.ComputerSystemHardware.PCI.ISABridge.Intel;
 using Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel;
 using Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO;
-using Norrano.EnvironmentControl.LowPinCount.ITE.IT8XXXModel;
 using Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel;
 using Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM;
 using Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Coordinate;

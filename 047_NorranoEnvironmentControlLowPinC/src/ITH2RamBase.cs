@@ -24,18 +24,18 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
         public ITH2RamBase()
         {
             this.ECAddressMap = new EnvironmentControlerPort();
-            this.H2RAMBaseAddressSet = new IT87xxModel.IT879xH2RAMBaseAddressSet();
+            this.H2RAMBaseAddressSet = new IT879xH2RAMBaseAddressSet();
             this.H2RAMBaseAddressSet.MutexName = @"ITH2RamBaseMutex";
         }
         #endregion
 
         #region Properties...
-        public ITE.IT87xxModel.ChipModels ChipModel { get; protected set; }
+        public ITE.ChipModels ChipModel { get; protected set; }
         public byte Version { get; protected set; }
         public bool IsSupported { get; protected set; }
         public EnvironmentControlerPort ECAddressMap { get; protected set; }
         public ushort GpioAddress { get; protected set; }
-        public IT87xxModel.IT879xH2RAMBaseAddressSet H2RAMBaseAddressSet { get; protected set; }
+        public IT879xH2RAMBaseAddressSet H2RAMBaseAddressSet { get; protected set; }
         #endregion
 
         #region Private methods...

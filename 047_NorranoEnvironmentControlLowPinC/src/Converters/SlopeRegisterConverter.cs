@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Norrano.EnvironmentControl.Common.Collections;
-using Norrano.EnvironmentControl.Common.Collections.Extensions;
 using Norrano.EnvironmentControl.Common.CoolingDevice;
 using Norrano.EnvironmentControl.Common.CoolingDevice.Fan;
 

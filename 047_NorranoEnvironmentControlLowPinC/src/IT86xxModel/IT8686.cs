@@ -1,7 +1,6 @@
 using System;
 using System.Threading;
 
-using Norrano.EnvironmentControl.LowPinCount.ITE.Data.TempCurve;
 using Norrano.EnvironmentControl.LowPinCount.ITE.Data.Fan;
 
 using Norrano.Win32.YCC;

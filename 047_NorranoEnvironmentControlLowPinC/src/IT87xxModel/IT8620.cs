@@ -1,13 +1,9 @@
 using System;
 using System.Collections.Generic;
 using Norrano.ComputerSystemHardware.PCI;
-using Norrano.ComputerSystemHardware.PCI.Bridge;
 using Norrano.EnvironmentControl.Common.CoolingDevice.Fan;
-using Norrano.EnvironmentControl.Common.Number;
 using Norrano.EnvironmentControl.LowPinCount.ITE.Data;
 using Norrano.EnvironmentControl.LowPinCount.ITE.Data.Fan;
-using Norrano.EnvironmentControl.LowPinCount.ITE.Data.Temperature;
-using Norrano.EnvironmentControl.LowPinCount.ITE.Data.Voltage;
 
 namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel
 {

@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
-using Norrano.EnvironmentControl.Common.Number;
 
 using Norrano.EnvironmentControl.LowPinCount.ITE.Data;
 using Norrano.EnvironmentControl.LowPinCount.ITE.Data.Fan;
-using Norrano.EnvironmentControl.LowPinCount.ITE.Data.Voltage;
-using Norrano.EnvironmentControl.LowPinCount.ITE.Data.Temperature;
 
 namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel
 {

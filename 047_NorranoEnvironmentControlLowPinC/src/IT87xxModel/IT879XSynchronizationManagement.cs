@@ -1,6 +1,5 @@
 using System;
 using System.Threading;
-using Norrano.ComputerSystemHardware.PCI.ITE;
 using Norrano.EnvironmentControl.LowPinCount.ITE;
 using Norrano.EnvironmentControl.LowPinCount.ITE.LogicalDeviceNumber;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Norrano.ComputerSystemHardware.PCI.ITE;
 using Norrano.EnvironmentControl.LowPinCount.ITE;
 using Norrano.EnvironmentControl.LowPinCount.ITE.Data.Fan;
 

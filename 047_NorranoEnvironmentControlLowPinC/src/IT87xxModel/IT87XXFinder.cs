@@ -5,21 +5,10 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel
     using System.Diagnostics;
     using System.Threading;
 
-    using Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.CPUITSMART;
-    using Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.Encoder;
-    using Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.Fan.Coordinate;
-    using Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.Fan.VoltageHarness;
-    using Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.Flash;
     using Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Coordinate;
     using Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Lighting;
     using Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.PMBus;
-    using Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.I2CInterface;
     using Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.LogicalDeviceNumber;
-    using Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.SecondaryEnvironmentController;
-    using Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.SMBUS;
-    using Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.Tachometer;
-    using Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.TemperatureSensor;
-    using Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.Voltage;
 
 
     /// <summary>

@@ -1,6 +1,6 @@
 namespace Norrano.EnvironmentControl.LowPinCount.ITE.LogicalDeviceNumber
 {
-    using ChipModels = Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.ChipModels;
+    using ChipModels = Norrano.EnvironmentControl.LowPinCount.ITE.ChipModels;
     using System;
     using System.Threading;
 

@@ -1,7 +1,7 @@
 namespace Norrano.EnvironmentControl.LowPinCount.ITE.LogicalDeviceNumber
 {
     using System;
-    using ChipModels = ITE.IT87xxModel.ChipModels;
+    using ChipModels = ITE.ChipModels;
 
     /// <summary>
     /// Global configuration view. LDN stays 0 because these registers are not tied to one logical

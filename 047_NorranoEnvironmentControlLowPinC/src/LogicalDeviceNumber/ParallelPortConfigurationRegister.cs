@@ -1,6 +1,6 @@
 namespace Norrano.EnvironmentControl.LowPinCount.ITE.LogicalDeviceNumber
 {
-    using ChipModels = ITE.IT87xxModel.ChipModels;
+    using ChipModels = ITE.ChipModels;
     using System;
 
     using System.Threading;

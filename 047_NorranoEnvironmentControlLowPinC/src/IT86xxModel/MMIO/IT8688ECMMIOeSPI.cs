@@ -2,8 +2,6 @@ using Norrano.ComputerSystemHardware.PCI.ISABridge;
 using Norrano.EnvironmentControl.Common.CoolingDevice.Fan;
 using Norrano.EnvironmentControl.LowPinCount.ITE.Converters;
 using Norrano.EnvironmentControl.LowPinCount.ITE.Data.Fan;
-using Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.Types;
-using Norrano.Win32.YCC.DLLToolkits;
 using Norrano.Win32.YCC.IO;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using Norrano.EnvironmentControl.Common.Computing;
 using Norrano.EnvironmentControl.LowPinCount.ITE.Converters;
 using Norrano.EnvironmentControl.LowPinCount.ITE.Data.Fan;
 using System;

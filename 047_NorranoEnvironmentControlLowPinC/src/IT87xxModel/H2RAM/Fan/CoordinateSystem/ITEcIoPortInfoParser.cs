@@ -1,6 +1,4 @@
 using System;
-using Norrano.EnvironmentControl.LowPinCount.ITE.ECADDRESS;
-using Norrano.EnvironmentControl.LowPinCount.ITE.IT8795Model.EC.ECIoPort;
 
 namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.CoordinateSystem
 {

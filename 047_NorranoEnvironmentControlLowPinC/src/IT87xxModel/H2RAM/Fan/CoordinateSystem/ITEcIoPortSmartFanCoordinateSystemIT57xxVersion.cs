@@ -1,4 +1,3 @@
-using Norrano.EnvironmentControl.LowPinCount.ITE.ECADDRESS;
 
 namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.CoordinateSystem
 {

@@ -1,7 +1,4 @@
 using System;
-using Norrano.ComputerSystemHardware.PCI.ITE.ECADDRESS;
-using Norrano.EnvironmentControl.LowPinCount.ITE.ECADDRESS;
-using Norrano.EnvironmentControl.LowPinCount.ITE.IT8795Model.EC.ECIoPort;
 using Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan;
 
 namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.CoordinateSystem

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Norrano.Define;
 using Norrano.EnvironmentControl.LowPinCount.ITE.Data;
 using Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.MultiCurves;
 using Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.MultiCurves.BIOS;

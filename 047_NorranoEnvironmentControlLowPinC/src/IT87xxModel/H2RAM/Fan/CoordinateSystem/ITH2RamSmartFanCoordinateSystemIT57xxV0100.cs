@@ -1,10 +1,8 @@
 using Norrano.EnvironmentControl.Common.CoolingDevice.Fan;
-using Norrano.EnvironmentControl.Common.Data.PhysicalMemory;
 using Norrano.EnvironmentControl.Common.HardwareMonitor;
 using Norrano.EnvironmentControl.LowPinCount.ITE.Converters;
 using Norrano.EnvironmentControl.LowPinCount.ITE.Data;
 using Norrano.EnvironmentControl.LowPinCount.ITE.Data.H2RAM;
-using Norrano.EnvironmentControl.LowPinCount.ITE.Data.H2RAM.Register;
 using System;
 using System.Collections.Generic;
 using System.Linq;

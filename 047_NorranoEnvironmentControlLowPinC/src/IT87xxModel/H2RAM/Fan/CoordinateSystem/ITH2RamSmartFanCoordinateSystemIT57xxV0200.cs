@@ -1,7 +1,6 @@
 using System;
 using Norrano.EnvironmentControl.LowPinCount.ITE.Data;
 using Norrano.EnvironmentControl.LowPinCount.ITE.Data.H2RAM;
-using Norrano.EnvironmentControl.LowPinCount.ITE.ECADDRESS;
 
 namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.CoordinateSystem
 {

@@ -1,6 +1,5 @@
 using System;
 using Norrano.EnvironmentControl.LowPinCount.ITE.Data;
-using Norrano.EnvironmentControl.LowPinCount.ITE.ECADDRESS;
 
 namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.CoordinateSystem
 {

@@ -1,5 +1,3 @@
-using Norrano.EnvironmentControl.LowPinCount.EnvironmentController.Analog;
-using Norrano.EnvironmentControl.LowPinCount.H2RAM;
 using System;
 
 namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.CoordinateSystem

@@ -2,13 +2,10 @@ using System;
 using System.Collections.Generic;
 
 using Norrano.EnvironmentControl.Common.CoolingDevice.Fan;
-using Norrano.EnvironmentControl.Windows;
 using Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.MultiCurves;
-using Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.SIO;
 
 using System.Diagnostics.Eventing.Reader;
 using System.Threading;
-using Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.ITXXXInfoCache;
 
 using static Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.MultiCurves.ITH2RamSmartFanMultiCurveV0004;
 
