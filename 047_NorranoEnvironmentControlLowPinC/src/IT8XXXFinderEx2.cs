@@ -945,12 +945,12 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
             {
                 // Only Intel CPUs let the configuration decide the port type, so only they can
                 // reach the EC IO path.
-                case ProcessorVendors.GenuineIntel:
+                case ProcessorVendors.Intel:
                     result = IT879xInfoParser.ToPortType(targetConfiguration);
                     break;
                 // AMD and any unrecognized vendor always use H2RAM, whatever the configuration
                 // says.
-                case ProcessorVendors.AuthenticAMD:
+                case ProcessorVendors.AMD:
                 default:
                     result = LPCCommunicationPortTypes.H2Ram;
                     break;

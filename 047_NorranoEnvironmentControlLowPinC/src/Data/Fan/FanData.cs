@@ -389,7 +389,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.Data.Fan
             Title = string.Empty;
             FanTachometerInputIndex = -1;
             ChipModel = ChipModels.Unknown;
-            Mode = FanSpeedControlModes.Unknown;
+            Mode = FanSpeedControlModes.Auto;
             TemperatureInputIndex = -1;
             HighAmpFanHeaderInfo = new HighAmpFanHeader();
         }

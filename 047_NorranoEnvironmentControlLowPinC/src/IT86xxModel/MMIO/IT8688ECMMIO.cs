@@ -122,7 +122,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                 }
 
                 @object = new IT868xECMMIORegisterValue(ECMMIO.RegisterValue);
-                isaBridgeSwitchManagement = ISABridgeSwitchManagement.CreateInstance(Norrano.ComputerSystemHardware.PCI.ISABridge.LPCDeviceTypes.CustomerSample1, @object.BaseAddress);
+                isaBridgeSwitchManagement = ISABridgeSwitchManagement.CreateInstance(Norrano.ComputerSystemHardware.PCI.ISABridge.LPCDeviceTypes.SuperIO1st, @object.BaseAddress);
                 if (isaBridgeSwitchManagement.IsSupported == false)
                 {
                     return;
@@ -130,7 +130,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
 
                 // Decoding must be switched on before mounting. Without it the MMIO range is not
                 // routed to the controller.
-                if (isaBridgeSwitchManagement.Activate(DecodeAddressActionTypes.Decode) == false)
+                if (isaBridgeSwitchManagement.Activate(DecodeAddressActionTypes.MMIO) == false)
                 {
                     return;
                 }
@@ -172,7 +172,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                     unmanagedMemoryStreamer.Unmount();
 
                 if (isaBridgeSwitchManagement != null)
-                    isaBridgeSwitchManagement.Activate(DecodeAddressActionTypes.NonDecode);
+                    isaBridgeSwitchManagement.Activate(DecodeAddressActionTypes.Normal);
 
                 if (mutex != null)
                 {
@@ -212,13 +212,13 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                 }
                 IT868xMMIOObject = new IT868xECMMIORegisterValue(ECMMIO.RegisterValue);
 
-                isaBridgeSwitchManagement = ISABridgeSwitchManagement.CreateInstance(Norrano.ComputerSystemHardware.PCI.ISABridge.LPCDeviceTypes.CustomerSample1, IT868xMMIOObject.BaseAddress);
+                isaBridgeSwitchManagement = ISABridgeSwitchManagement.CreateInstance(Norrano.ComputerSystemHardware.PCI.ISABridge.LPCDeviceTypes.SuperIO1st, IT868xMMIOObject.BaseAddress);
                 if (isaBridgeSwitchManagement.IsSupported == false)
                 {
                     return result;
                 }
 
-                if (isaBridgeSwitchManagement.Activate(DecodeAddressActionTypes.Decode) == false)
+                if (isaBridgeSwitchManagement.Activate(DecodeAddressActionTypes.MMIO) == false)
                 {
                     return result;
                 }
@@ -272,7 +272,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                     unmanagedMemoryStreamer.Unmount();
 
                 if (isaBridgeSwitchManagement != null)
-                    isaBridgeSwitchManagement.Activate(DecodeAddressActionTypes.NonDecode);
+                    isaBridgeSwitchManagement.Activate(DecodeAddressActionTypes.Normal);
 
                 if (mutex != null)
                 {
@@ -310,13 +310,13 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                 }
                 IT868xMMIOObject = new IT868xECMMIORegisterValue(ECMMIO.RegisterValue);
 
-                isaBridgeSwitchManagement = ISABridgeSwitchManagement.CreateInstance(Norrano.ComputerSystemHardware.PCI.ISABridge.LPCDeviceTypes.CustomerSample1, IT868xMMIOObject.BaseAddress);
+                isaBridgeSwitchManagement = ISABridgeSwitchManagement.CreateInstance(Norrano.ComputerSystemHardware.PCI.ISABridge.LPCDeviceTypes.SuperIO1st, IT868xMMIOObject.BaseAddress);
                 if (isaBridgeSwitchManagement.IsSupported == false)
                 {
                     return;
                 }
 
-                if (isaBridgeSwitchManagement.Activate(DecodeAddressActionTypes.Decode) == false)
+                if (isaBridgeSwitchManagement.Activate(DecodeAddressActionTypes.MMIO) == false)
                 {
                     return;
                 }
@@ -341,7 +341,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                     unmanagedMemoryStreamer.Unmount();
 
                 if (isaBridgeSwitchManagement != null)
-                    isaBridgeSwitchManagement.Activate(DecodeAddressActionTypes.NonDecode);
+                    isaBridgeSwitchManagement.Activate(DecodeAddressActionTypes.Normal);
 
                 if (mutex != null)
                 {
@@ -380,13 +380,13 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                 }
                 IT868xMMIOObject = new IT868xECMMIORegisterValue(ECMMIO.RegisterValue);
 
-                isaBridgeSwitchManagement = ISABridgeSwitchManagement.CreateInstance(Norrano.ComputerSystemHardware.PCI.ISABridge.LPCDeviceTypes.CustomerSample1, IT868xMMIOObject.BaseAddress);
+                isaBridgeSwitchManagement = ISABridgeSwitchManagement.CreateInstance(Norrano.ComputerSystemHardware.PCI.ISABridge.LPCDeviceTypes.SuperIO1st, IT868xMMIOObject.BaseAddress);
                 if (isaBridgeSwitchManagement.IsSupported == false)
                 {
                     return result;
                 }
 
-                if (isaBridgeSwitchManagement.Activate(DecodeAddressActionTypes.Decode) == false)
+                if (isaBridgeSwitchManagement.Activate(DecodeAddressActionTypes.MMIO) == false)
                 {
                     return result;
                 }
@@ -433,7 +433,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                     unmanagedMemoryStreamer.Unmount();
 
                 if (isaBridgeSwitchManagement != null)
-                    isaBridgeSwitchManagement.Activate(DecodeAddressActionTypes.NonDecode);
+                    isaBridgeSwitchManagement.Activate(DecodeAddressActionTypes.Normal);
 
                 if (mutex != null)
                 {
@@ -471,13 +471,13 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                 }
                 IT868xMMIOObject = new IT868xECMMIORegisterValue(ECMMIO.RegisterValue);
 
-                isaBridgeSwitchManagement = ISABridgeSwitchManagement.CreateInstance(Norrano.ComputerSystemHardware.PCI.ISABridge.LPCDeviceTypes.CustomerSample1, IT868xMMIOObject.BaseAddress);
+                isaBridgeSwitchManagement = ISABridgeSwitchManagement.CreateInstance(Norrano.ComputerSystemHardware.PCI.ISABridge.LPCDeviceTypes.SuperIO1st, IT868xMMIOObject.BaseAddress);
                 if (isaBridgeSwitchManagement.IsSupported == false)
                 {
                     return;
                 }
 
-                if (isaBridgeSwitchManagement.Activate(DecodeAddressActionTypes.Decode) == false)
+                if (isaBridgeSwitchManagement.Activate(DecodeAddressActionTypes.MMIO) == false)
                 {
                     return;
                 }
@@ -505,7 +505,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                     unmanagedMemoryStreamer.Unmount();
 
                 if (isaBridgeSwitchManagement != null)
-                    isaBridgeSwitchManagement.Activate(DecodeAddressActionTypes.NonDecode);
+                    isaBridgeSwitchManagement.Activate(DecodeAddressActionTypes.Normal);
 
                 if (mutex != null)
                 {
@@ -539,13 +539,13 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                 }
                 IT868xMMIOObject = new IT868xECMMIORegisterValue(ECMMIO.RegisterValue);
 
-                isaBridgeSwitchManagement = ISABridgeSwitchManagement.CreateInstance(Norrano.ComputerSystemHardware.PCI.ISABridge.LPCDeviceTypes.CustomerSample1, IT868xMMIOObject.BaseAddress);
+                isaBridgeSwitchManagement = ISABridgeSwitchManagement.CreateInstance(Norrano.ComputerSystemHardware.PCI.ISABridge.LPCDeviceTypes.SuperIO1st, IT868xMMIOObject.BaseAddress);
                 if (isaBridgeSwitchManagement.IsSupported == false)
                 {
                     return result;
                 }
 
-                if (isaBridgeSwitchManagement.Activate(DecodeAddressActionTypes.Decode) == false)
+                if (isaBridgeSwitchManagement.Activate(DecodeAddressActionTypes.MMIO) == false)
                 {
                     return result;
                 }
@@ -574,7 +574,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                     unmanagedMemoryStreamer.Unmount();
 
                 if (isaBridgeSwitchManagement != null)
-                    isaBridgeSwitchManagement.Activate(DecodeAddressActionTypes.NonDecode);
+                    isaBridgeSwitchManagement.Activate(DecodeAddressActionTypes.Normal);
 
                 if (mutex != null)
                 {
@@ -608,13 +608,13 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                 }
                 IT868xMMIOObject = new IT868xECMMIORegisterValue(ECMMIO.RegisterValue);
 
-                isaBridgeSwitchManagement = ISABridgeSwitchManagement.CreateInstance(Norrano.ComputerSystemHardware.PCI.ISABridge.LPCDeviceTypes.CustomerSample1, IT868xMMIOObject.BaseAddress);
+                isaBridgeSwitchManagement = ISABridgeSwitchManagement.CreateInstance(Norrano.ComputerSystemHardware.PCI.ISABridge.LPCDeviceTypes.SuperIO1st, IT868xMMIOObject.BaseAddress);
                 if (isaBridgeSwitchManagement.IsSupported == false)
                 {
                     return result;
                 }
 
-                if (isaBridgeSwitchManagement.Activate(DecodeAddressActionTypes.Decode) == false)
+                if (isaBridgeSwitchManagement.Activate(DecodeAddressActionTypes.MMIO) == false)
                 {
                     return result;
                 }
@@ -643,7 +643,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                     unmanagedMemoryStreamer.Unmount();
 
                 if (isaBridgeSwitchManagement != null)
-                    isaBridgeSwitchManagement.Activate(DecodeAddressActionTypes.NonDecode);
+                    isaBridgeSwitchManagement.Activate(DecodeAddressActionTypes.Normal);
 
                 if (mutex != null)
                 {
@@ -681,13 +681,13 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                 }
                 IT868xMMIOObject = new IT868xECMMIORegisterValue(ECMMIO.RegisterValue);
 
-                isaBridgeSwitchManagement = ISABridgeSwitchManagement.CreateInstance(Norrano.ComputerSystemHardware.PCI.ISABridge.LPCDeviceTypes.CustomerSample1, IT868xMMIOObject.BaseAddress);
+                isaBridgeSwitchManagement = ISABridgeSwitchManagement.CreateInstance(Norrano.ComputerSystemHardware.PCI.ISABridge.LPCDeviceTypes.SuperIO1st, IT868xMMIOObject.BaseAddress);
                 if (isaBridgeSwitchManagement.IsSupported == false)
                 {
                     return result;
                 }
 
-                if (isaBridgeSwitchManagement.Activate(DecodeAddressActionTypes.Decode) == false)
+                if (isaBridgeSwitchManagement.Activate(DecodeAddressActionTypes.MMIO) == false)
                 {
                     return result;
                 }
@@ -725,7 +725,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                     unmanagedMemoryStreamer.Unmount();
 
                 if (isaBridgeSwitchManagement != null)
-                    isaBridgeSwitchManagement.Activate(DecodeAddressActionTypes.NonDecode);
+                    isaBridgeSwitchManagement.Activate(DecodeAddressActionTypes.Normal);
 
                 if (mutex != null)
                 {
@@ -766,13 +766,13 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                 }
                 IT868xMMIOObject = new IT868xECMMIORegisterValue(ECMMIO.RegisterValue);
 
-                isaBridgeSwitchManagement = ISABridgeSwitchManagement.CreateInstance(Norrano.ComputerSystemHardware.PCI.ISABridge.LPCDeviceTypes.CustomerSample1, IT868xMMIOObject.BaseAddress);
+                isaBridgeSwitchManagement = ISABridgeSwitchManagement.CreateInstance(Norrano.ComputerSystemHardware.PCI.ISABridge.LPCDeviceTypes.SuperIO1st, IT868xMMIOObject.BaseAddress);
                 if (isaBridgeSwitchManagement.IsSupported == false)
                 {
                     return;
                 }
 
-                if (isaBridgeSwitchManagement.Activate(DecodeAddressActionTypes.Decode) == false)
+                if (isaBridgeSwitchManagement.Activate(DecodeAddressActionTypes.MMIO) == false)
                 {
                     return;
                 }
@@ -802,7 +802,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                     unmanagedMemoryStreamer.Unmount();
 
                 if (isaBridgeSwitchManagement != null)
-                    isaBridgeSwitchManagement.Activate(DecodeAddressActionTypes.NonDecode);
+                    isaBridgeSwitchManagement.Activate(DecodeAddressActionTypes.Normal);
 
                 if (mutex != null)
                 {

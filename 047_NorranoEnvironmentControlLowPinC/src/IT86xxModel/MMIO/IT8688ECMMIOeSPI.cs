@@ -72,13 +72,13 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                 // value. When the bridge reports no support, the method returns before anything is
                 // mounted, and the finally block then only disables the decode and releases the
                 // lock.
-                eSpiSwitch = ISABridgeSwitchManagement.CreateInstance(LPCDeviceTypes.eSPI, eCMMIORegisterValueImpl.BaseAddress);
+                eSpiSwitch = ISABridgeSwitchManagement.CreateInstance(LPCDeviceTypes.SuperIO1st, eCMMIORegisterValueImpl.BaseAddress);
                 if (!eSpiSwitch.IsSupported) return;
 
                 // The decode range must be opened for read and write before the window is mapped.
                 // The finally block always closes it again with DisableWriteAndRead once the
                 // bridge object exists, even when this activation failed.
-                if (!eSpiSwitch.Activate(DecodeAddressActionTypes.EnableWriteAndRead)) return;
+                if (!eSpiSwitch.Activate(DecodeAddressActionTypes.MMIO)) return;
 
                 // Each bank has its own base address within the eSPI window, and
                 // VAL_SHARE_MEMORY_SIZE bytes are mapped from that base.
@@ -110,7 +110,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                 // is released, so no other process can reach the chip while the mapping still
                 // exists.
                 if (yccStream != null) yccStream.Unmount();
-                if (eSpiSwitch != null) eSpiSwitch.Activate(DecodeAddressActionTypes.DisableWriteAndRead);
+                if (eSpiSwitch != null) eSpiSwitch.Activate(DecodeAddressActionTypes.Normal);
 
                 if (mutex != null)
                 {
@@ -157,10 +157,10 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
 
                 eCMMIORegisterValueImpl = new IT868xECMMIORegisterValue(RegisterValue);
 
-                eSpiSwitch = ISABridgeSwitchManagement.CreateInstance(LPCDeviceTypes.eSPI, eCMMIORegisterValueImpl.BaseAddress);
+                eSpiSwitch = ISABridgeSwitchManagement.CreateInstance(LPCDeviceTypes.SuperIO1st, eCMMIORegisterValueImpl.BaseAddress);
                 if (!eSpiSwitch.IsSupported) return result;
 
-                if (!eSpiSwitch.Activate(DecodeAddressActionTypes.EnableWriteAndRead)) return result;
+                if (!eSpiSwitch.Activate(DecodeAddressActionTypes.MMIO)) return result;
 
                 mmioBaseAddress = eCMMIORegisterValueImpl.ToBaseAddressByBankSelection(IT8XXXBankTypes.Bank0);
 
@@ -228,7 +228,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                     BankIndex = (int)oldActiveBankIndex;
                     yccStream.Unmount();
                 }
-                if (eSpiSwitch != null) eSpiSwitch.Activate(DecodeAddressActionTypes.DisableWriteAndRead);
+                if (eSpiSwitch != null) eSpiSwitch.Activate(DecodeAddressActionTypes.Normal);
 
                 if (mutex != null)
                 {
@@ -274,10 +274,10 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
 
                 eCMMIORegisterValueImpl = new IT868xECMMIORegisterValue(RegisterValue);
 
-                eSpiSwitch = ISABridgeSwitchManagement.CreateInstance(LPCDeviceTypes.eSPI, eCMMIORegisterValueImpl.BaseAddress);
+                eSpiSwitch = ISABridgeSwitchManagement.CreateInstance(LPCDeviceTypes.SuperIO1st, eCMMIORegisterValueImpl.BaseAddress);
                 if (!eSpiSwitch.IsSupported) return;
 
-                if (!eSpiSwitch.Activate(DecodeAddressActionTypes.EnableWriteAndRead)) return;
+                if (!eSpiSwitch.Activate(DecodeAddressActionTypes.MMIO)) return;
 
                 mmioBaseAddress = eCMMIORegisterValueImpl.ToBaseAddressByBankSelection(IT8XXXBankTypes.Bank0);
 
@@ -290,7 +290,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
             finally
             {
                 if (yccStream != null) yccStream.Unmount();
-                if (eSpiSwitch != null) eSpiSwitch.Activate(DecodeAddressActionTypes.DisableWriteAndRead);
+                if (eSpiSwitch != null) eSpiSwitch.Activate(DecodeAddressActionTypes.Normal);
 
                 if (mutex != null)
                 {
@@ -334,10 +334,10 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
 
                 eCMMIORegisterValueImpl = new IT868xECMMIORegisterValue(RegisterValue);
 
-                eSpiSwitch = ISABridgeSwitchManagement.CreateInstance(LPCDeviceTypes.eSPI, eCMMIORegisterValueImpl.BaseAddress);
+                eSpiSwitch = ISABridgeSwitchManagement.CreateInstance(LPCDeviceTypes.SuperIO1st, eCMMIORegisterValueImpl.BaseAddress);
                 if (!eSpiSwitch.IsSupported) return result;
 
-                if (!eSpiSwitch.Activate(DecodeAddressActionTypes.EnableWriteAndRead)) return result;
+                if (!eSpiSwitch.Activate(DecodeAddressActionTypes.MMIO)) return result;
 
                 mmioBaseAddress = eCMMIORegisterValueImpl.ToBaseAddressByBankSelection(IT8XXXBankTypes.Bank0);
 
@@ -384,7 +384,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                     BankIndex = (int)oldActiveBankIndex;
                     yccStream.Unmount();
                 }
-                if (eSpiSwitch != null) eSpiSwitch.Activate(DecodeAddressActionTypes.DisableWriteAndRead);
+                if (eSpiSwitch != null) eSpiSwitch.Activate(DecodeAddressActionTypes.Normal);
 
                 if (mutex != null)
                 {
@@ -427,10 +427,10 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
 
                 eCMMIORegisterValueImpl = new IT868xECMMIORegisterValue(RegisterValue);
 
-                eSpiSwitch = ISABridgeSwitchManagement.CreateInstance(LPCDeviceTypes.eSPI, eCMMIORegisterValueImpl.BaseAddress);
+                eSpiSwitch = ISABridgeSwitchManagement.CreateInstance(LPCDeviceTypes.SuperIO1st, eCMMIORegisterValueImpl.BaseAddress);
                 if (!eSpiSwitch.IsSupported) return;
 
-                if (!eSpiSwitch.Activate(DecodeAddressActionTypes.EnableWriteAndRead)) return;
+                if (!eSpiSwitch.Activate(DecodeAddressActionTypes.MMIO)) return;
 
                 mmioBaseAddress = eCMMIORegisterValueImpl.ToBaseAddressByBankSelection(IT8XXXBankTypes.Bank0);
 
@@ -451,7 +451,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
             finally
             {
                 if (yccStream != null) yccStream.Unmount();
-                if (eSpiSwitch != null) eSpiSwitch.Activate(DecodeAddressActionTypes.DisableWriteAndRead);
+                if (eSpiSwitch != null) eSpiSwitch.Activate(DecodeAddressActionTypes.Normal);
 
                 if (mutex != null)
                 {
@@ -495,10 +495,10 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
 
                 eCMMIORegisterValueImpl = new IT868xECMMIORegisterValue(RegisterValue);
 
-                eSpiSwitch = ISABridgeSwitchManagement.CreateInstance(LPCDeviceTypes.eSPI, eCMMIORegisterValueImpl.BaseAddress);
+                eSpiSwitch = ISABridgeSwitchManagement.CreateInstance(LPCDeviceTypes.SuperIO1st, eCMMIORegisterValueImpl.BaseAddress);
                 if (!eSpiSwitch.IsSupported) return result;
 
-                if (!eSpiSwitch.Activate(DecodeAddressActionTypes.EnableWriteAndRead)) return result;
+                if (!eSpiSwitch.Activate(DecodeAddressActionTypes.MMIO)) return result;
 
                 mmioBaseAddress = eCMMIORegisterValueImpl.ToBaseAddressByBankSelection(IT8XXXBankTypes.Bank0);
 
@@ -526,7 +526,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
             finally
             {
                 if (yccStream != null) yccStream.Unmount();
-                if (eSpiSwitch != null) eSpiSwitch.Activate(DecodeAddressActionTypes.DisableWriteAndRead);
+                if (eSpiSwitch != null) eSpiSwitch.Activate(DecodeAddressActionTypes.Normal);
 
                 if (mutex != null)
                 {
@@ -570,10 +570,10 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
 
                 eCMMIORegisterValueImpl = new IT868xECMMIORegisterValue(RegisterValue);
 
-                eSpiSwitch = ISABridgeSwitchManagement.CreateInstance(LPCDeviceTypes.eSPI, eCMMIORegisterValueImpl.BaseAddress);
+                eSpiSwitch = ISABridgeSwitchManagement.CreateInstance(LPCDeviceTypes.SuperIO1st, eCMMIORegisterValueImpl.BaseAddress);
                 if (!eSpiSwitch.IsSupported) return result;
 
-                if (!eSpiSwitch.Activate(DecodeAddressActionTypes.EnableWriteAndRead)) return result;
+                if (!eSpiSwitch.Activate(DecodeAddressActionTypes.MMIO)) return result;
 
                 mmioBaseAddress = eCMMIORegisterValueImpl.ToBaseAddressByBankSelection(IT8XXXBankTypes.Bank0);
 
@@ -600,7 +600,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
             finally
             {
                 if (yccStream != null) yccStream.Unmount();
-                if (eSpiSwitch != null) eSpiSwitch.Activate(DecodeAddressActionTypes.DisableWriteAndRead);
+                if (eSpiSwitch != null) eSpiSwitch.Activate(DecodeAddressActionTypes.Normal);
 
                 if (mutex != null)
                 {
@@ -645,10 +645,10 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
 
                 eCMMIORegisterValueImpl = new IT868xECMMIORegisterValue(RegisterValue);
 
-                eSpiSwitch = ISABridgeSwitchManagement.CreateInstance(LPCDeviceTypes.eSPI, eCMMIORegisterValueImpl.BaseAddress);
+                eSpiSwitch = ISABridgeSwitchManagement.CreateInstance(LPCDeviceTypes.SuperIO1st, eCMMIORegisterValueImpl.BaseAddress);
                 if (!eSpiSwitch.IsSupported) return result;
 
-                if (!eSpiSwitch.Activate(DecodeAddressActionTypes.EnableWriteAndRead)) return result;
+                if (!eSpiSwitch.Activate(DecodeAddressActionTypes.MMIO)) return result;
 
                 mmioBaseAddress = eCMMIORegisterValueImpl.ToBaseAddressByBankSelection(IT8XXXBankTypes.Bank0);
 
@@ -690,7 +690,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
             finally
             {
                 if (yccStream != null) yccStream.Unmount();
-                if (eSpiSwitch != null) eSpiSwitch.Activate(DecodeAddressActionTypes.DisableWriteAndRead);
+                if (eSpiSwitch != null) eSpiSwitch.Activate(DecodeAddressActionTypes.Normal);
 
                 if (mutex != null)
                 {
@@ -740,10 +740,10 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
 
                 eCMMIORegisterValueImpl = new IT868xECMMIORegisterValue(RegisterValue);
 
-                eSpiSwitch = ISABridgeSwitchManagement.CreateInstance(LPCDeviceTypes.eSPI, eCMMIORegisterValueImpl.BaseAddress);
+                eSpiSwitch = ISABridgeSwitchManagement.CreateInstance(LPCDeviceTypes.SuperIO1st, eCMMIORegisterValueImpl.BaseAddress);
                 if (!eSpiSwitch.IsSupported) return;
 
-                if (!eSpiSwitch.Activate(DecodeAddressActionTypes.EnableWriteAndRead)) return;
+                if (!eSpiSwitch.Activate(DecodeAddressActionTypes.MMIO)) return;
 
                 mmioBaseAddress = eCMMIORegisterValueImpl.ToBaseAddressByBankSelection(IT8XXXBankTypes.Bank0);
 
@@ -766,7 +766,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
             finally
             {
                 if (yccStream != null) yccStream.Unmount();
-                if (eSpiSwitch != null) eSpiSwitch.Activate(DecodeAddressActionTypes.DisableWriteAndRead);
+                if (eSpiSwitch != null) eSpiSwitch.Activate(DecodeAddressActionTypes.Normal);
 
                 if (mutex != null)
                 {

@@ -117,14 +117,14 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM
                 IT879xH2RAMBaseAddressRegisterValue it879xRegisterValue = new IT879xH2RAMBaseAddressRegisterValue(this.H2RAMBaseAddressSet.RegisterValue.Value);
 
                 //Initialize the DecodeAddress object to control the hardware state
-                decodeAddress = ISABridgeSwitchManagement.CreateInstance(LPCDeviceTypes.IT87Chip, it879xRegisterValue.BaseAddress);
+                decodeAddress = ISABridgeSwitchManagement.CreateInstance(LPCDeviceTypes.SuperIO2nd, it879xRegisterValue.BaseAddress);
                 // When the bridge is unsupported or cannot be opened, no mount is tried and the
                 // out value stays null.
                 if (decodeAddress.IsSupported == false)
                     return;
 
                 //Open the necessary bridge address for the communication between the CPU and EC space.
-                if (decodeAddress.Activate(DecodeAddressActionTypes.Limit) == false)
+                if (decodeAddress.Activate(DecodeAddressActionTypes.MMIO) == false)
                     return;
 
                 //Maps the memory address space that is used for sharing.
@@ -148,7 +148,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM
 
                 //Back to default setting of ISA bridge switch
                 if (decodeAddress != null)
-                    decodeAddress.Activate(DecodeAddressActionTypes.Default0);
+                    decodeAddress.Activate(DecodeAddressActionTypes.Normal);
 
                 /* Return mutex */
                 if (mtx != null)

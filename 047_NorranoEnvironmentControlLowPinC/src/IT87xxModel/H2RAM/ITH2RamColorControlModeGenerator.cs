@@ -14,22 +14,22 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM
         {
             byte currentValue = 0;
 
-            targetMode = LightingControlModes.Undefined;
+            targetMode = LightingControlModes.None;
             targetColorArrayCount = 0;
 
             if (newValue == 0x00)
             {
-                targetMode = LightingControlModes.Disabled;
+                targetMode = LightingControlModes.Static;
                 return;
             }
 
             if (BitHelper.IsBitSet(newValue, 7))
             {
-                targetMode = LightingControlModes.AcpiAutonomous;
+                targetMode = LightingControlModes.Temperature;
                 return;
             }
 
-            targetMode = LightingControlModes.StaticColor;
+            targetMode = LightingControlModes.ColorCycle;
             currentValue = BitHelper.GetBits(newValue, 0x01, 7);
 
             targetColorArrayCount = currentValue;
@@ -48,15 +48,15 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM
 
             switch (targetMode)
             {
-                case LightingControlModes.AcpiAutonomous:
+                case LightingControlModes.Temperature:
                     targetValue = 0x80;
                     break;
 
-                case LightingControlModes.StaticColor:
+                case LightingControlModes.ColorCycle:
                     targetValue = Convert.ToByte(targetColorArrayCount <= 30 ? targetColorArrayCount : 30);
                     break;
 
-                case LightingControlModes.Disabled:
+                case LightingControlModes.Static:
                 default:
                     targetValue = 0x00;
                     break;

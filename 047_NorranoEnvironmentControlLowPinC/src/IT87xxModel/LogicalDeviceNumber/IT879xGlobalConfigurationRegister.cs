@@ -87,7 +87,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.LogicalDeviceNu
                 // Bit 3 gives the FSPI enable and bit 0 gives the VIN3 function. For example, 0x09
                 // means FSPI is enabled and the VIN3 pin is a temperature sensor.
                 pbCurrentFSPIEnable = (((tmpValue >> 3) & 0x01) == 0x01) ? true : false;
-                pCurrentVin3FunctionSelection = (((tmpValue) & 0x01) == 0x01) ? VinXFunctionTypes.TemperatureSensor : VinXFunctionTypes.InternalVoltageDivider;
+                pCurrentVin3FunctionSelection = (((tmpValue) & 0x01) == 0x01) ? VinXFunctionTypes.ExternalVoltageSensor : VinXFunctionTypes.InternalVoltageDivider;
 
                 ret = true;
             }

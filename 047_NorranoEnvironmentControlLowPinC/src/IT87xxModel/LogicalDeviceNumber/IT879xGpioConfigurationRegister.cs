@@ -93,7 +93,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.LogicalDeviceNu
 
                 //Read the Register Value
                 registerSelectionValue = this.ReadByte(registerPort, valuePort, 0x2C);
-                vin3FunctionSelectionValue = (((int)(registerSelectionValue & (byte)0x01)) == 0x01) ? VinXFunctionTypes.ExternalVoltageDivider : VinXFunctionTypes.InternalVoltageDivider;
+                vin3FunctionSelectionValue = (((int)(registerSelectionValue & (byte)0x01)) == 0x01) ? VinXFunctionTypes.ExternalVoltageSensor : VinXFunctionTypes.InternalVoltageDivider;
 
                 // This early return still runs finally, so configuration mode is exited and the
                 // mutex is released.
@@ -113,7 +113,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.LogicalDeviceNu
                             // for external.
                             registerValue = Convert.ToByte(registerSelectionValue & 0xFE);
                             break;
-                        case VinXFunctionTypes.ExternalVoltageDivider:
+                        case VinXFunctionTypes.ExternalVoltageSensor:
                         // Any value not listed falls through to the external divider.
                         default:
                             registerValue = Convert.ToByte(registerSelectionValue | 0x01);

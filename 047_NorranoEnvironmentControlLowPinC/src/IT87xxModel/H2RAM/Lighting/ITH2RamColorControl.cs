@@ -210,7 +210,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Lighting
             Boolean bResult = false;
             Boolean bMountResult = false;
             Boolean bEnableState = false;
-            LightingControlModes pCyclingMode = LightingControlModes.Unknown;
+            LightingControlModes pCyclingMode = LightingControlModes.None;
             Boolean bCreatedNewMutex = false;
             Mutex pMutex = null;
             Boolean bMutexOwned = false;
@@ -218,7 +218,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Lighting
 
 
             #region -   Local Variables   -
-            pNewMode = LightingControlModes.Unknown;
+            pNewMode = LightingControlModes.None;
             #endregion
 
 
@@ -337,7 +337,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Lighting
 
 
             #region -   Local Variables   -
-            pNewMode = LightingControlModes.Unknown;
+            pNewMode = LightingControlModes.None;
             #endregion
 
 
@@ -433,7 +433,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Lighting
             Boolean bResult = false;
             Boolean bMountResult = false;
             Boolean bEnableState = false;
-            LightingControlModes pNewMode = LightingControlModes.Unknown;
+            LightingControlModes pNewMode = LightingControlModes.None;
             Boolean bCreatedNewMutex = false;
             Mutex pMutex = null;
             Boolean bMutexOwned = false;
@@ -534,7 +534,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Lighting
             Boolean bResult = false;
             Boolean bMountResult = false;
             Boolean bEnableState = false;
-            LightingControlModes pNewMode = LightingControlModes.Unknown;
+            LightingControlModes pNewMode = LightingControlModes.None;
             Boolean bCreatedNewMutex = false;
             Mutex pMutex = null;
             Boolean bMutexOwned = false;
@@ -747,7 +747,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Lighting
             Boolean bReadOKed = false;
             Int32 pIntervalValue = 0;
             Int32 nColorArrayCount = 0;
-            LightingControlModes pCurrentMode = LightingControlModes.Unknown;
+            LightingControlModes pCurrentMode = LightingControlModes.None;
             Boolean bCreatedNewMutex = false;
             Mutex pMutex = null;
             Boolean bMutexOwned = false;
@@ -836,7 +836,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Lighting
                 // The mode byte carries both the mode and the colour count; GetInfo splits them
                 // apart.
                 ITH2RamColorControlModeGenerator.GetInfo(bCurrentValue, out pCurrentMode, out nColorArrayCount);
-                if (pCurrentMode == LightingControlModes.Cycling)
+                if (pCurrentMode == LightingControlModes.ColorCycle)
                 {
                     // Validate
                     if (nColorArrayCount > MAX_COLOR_ARRAY_COUNT)
@@ -1145,7 +1145,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Lighting
                 if (bResult == false) return bResult;
 
                 // Set interval
-                if ((newMode == LightingControlModes.Cycling) && (newColorChangeInterval.TotalSeconds > 0))
+                if ((newMode == LightingControlModes.ColorCycle) && (newColorChangeInterval.TotalSeconds > 0))
                 {
                     // Seconds are rounded to a whole number, and bits above 16 are dropped by the
                     // masks; 70000 s would be stored as 4464 s.
@@ -1218,7 +1218,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Lighting
 
 
             #region -   Local Variables   -
-            pCurrentMode = LightingControlModes.Unknown;
+            pCurrentMode = LightingControlModes.None;
             pCurrentColorArrayCount = 0;
             #endregion
 
@@ -1271,7 +1271,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Lighting
             }
             catch
             {
-                pCurrentMode = LightingControlModes.Unknown;
+                pCurrentMode = LightingControlModes.None;
                 pCurrentColorArrayCount = 0;
             }
             finally
@@ -1605,7 +1605,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Lighting
 
 
             #region -   Local Variables   -
-            pNewMode = LightingControlModes.Unknown;
+            pNewMode = LightingControlModes.None;
             #endregion
 
 
@@ -1678,7 +1678,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Lighting
 
 
             #region -   Local Variables   -
-            pNewMode = LightingControlModes.Unknown;
+            pNewMode = LightingControlModes.None;
             #endregion
 
 
@@ -1735,13 +1735,13 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Lighting
                     if (bWriteMode)
                     {
                         // Set new mode
-                        bModeValue = ITH2RamColorControlModeGenerator.ToMode(LightingControlModes.Cycling, nColorCount);
+                        bModeValue = ITH2RamColorControlModeGenerator.ToMode(LightingControlModes.ColorCycle, nColorCount);
                         bResult = this.WriteByteEx(EC_SPACE_OFFSET_MODE, bModeValue);
                         if (bResult == false)
                         {
                             return bResult;
                         }
-                        pNewMode = LightingControlModes.Cycling;
+                        pNewMode = LightingControlModes.ColorCycle;
                     }
                     #endregion
 
@@ -1772,7 +1772,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Lighting
                 }
 
                 // Recheck mode
-                if (pNewMode == LightingControlModes.Unknown)
+                if (pNewMode == LightingControlModes.None)
                 {
                     // The result of this read does not affect bResult, so a failed read leaves
                     // pNewMode Unknown while the method can still return true.
@@ -1806,7 +1806,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Lighting
 
 
             #region -   Local Variables   -
-            pCurrentMode = LightingControlModes.Unknown;
+            pCurrentMode = LightingControlModes.None;
             pCurrentColorArrayCount = 0;
             #endregion
 
@@ -1833,7 +1833,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Lighting
             }
             catch
             {
-                pCurrentMode = LightingControlModes.Unknown;
+                pCurrentMode = LightingControlModes.None;
                 pCurrentColorArrayCount = 0;
             }
             #endregion

@@ -124,10 +124,10 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.PMBus
         {
             var bResult = false;
             var targetH2RamRegister = new IT879xH2RAMBaseAddressRegisterValue(H2RAMBaseAddressSet.RegisterValue.Value);
-            var switchMgmt_H2RAM = ISABridgeSwitchManagement.CreateInstance(LPCDeviceTypes.RAMBASE_ADD_H,
+            var switchMgmt_H2RAM = ISABridgeSwitchManagement.CreateInstance(LPCDeviceTypes.SuperIO2nd,
                 targetH2RamRegister.BaseAddress);
-            var NewStates = DecodeAddressActionTypes.MIN;
-            var formerStates = DecodeAddressActionTypes.MIN;
+            var NewStates = DecodeAddressActionTypes.None;
+            var formerStates = DecodeAddressActionTypes.None;
 
             pPreviousEnableStatus = false;
 
@@ -137,9 +137,9 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.PMBus
             }
 
             switchMgmt_H2RAM.GetCurrentState(out formerStates);
-            pPreviousEnableStatus = formerStates == DecodeAddressActionTypes.Enable;
+            pPreviousEnableStatus = formerStates == DecodeAddressActionTypes.MMIO;
 
-            NewStates = bEnable ? DecodeAddressActionTypes.Enable : DecodeAddressActionTypes.Disable;
+            NewStates = bEnable ? DecodeAddressActionTypes.MMIO : DecodeAddressActionTypes.Normal;
             bResult = switchMgmt_H2RAM.Activate(NewStates);
 
             return bResult;

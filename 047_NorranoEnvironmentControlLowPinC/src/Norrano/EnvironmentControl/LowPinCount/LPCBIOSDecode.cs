@@ -151,7 +151,7 @@ namespace Norrano.EnvironmentControl.LowPinCount
 
                 if (this.m_isaBridgeSwitchManager != null)
                 {
-                    currentState = this.m_isaBridgeSwitchManager.State;
+                    currentState = (LPCBIOSDecodeAddressActionTypes)this.m_isaBridgeSwitchManager.State;
                 }
                 else
                 {
@@ -194,7 +194,7 @@ namespace Norrano.EnvironmentControl.LowPinCount
             {
                 if (m_isaBridgeSwitchManager.IsSupported)
                 {
-                    isSucceed = this.m_isaBridgeSwitchManager.Activate(setupSelection);
+                    isSucceed = this.m_isaBridgeSwitchManager.Activate((DecodeAddressActionTypes)setupSelection);
                 }
                 else
                 {

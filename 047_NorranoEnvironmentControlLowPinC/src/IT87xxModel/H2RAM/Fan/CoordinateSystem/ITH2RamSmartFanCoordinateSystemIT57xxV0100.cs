@@ -460,7 +460,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Coord
                     }
                 //--------Fan-end
 
-                case SensorTypes.FanPwm:
+                case SensorTypes.Control:
                     //--------FanPwm-begin
                     {
                         foreach (var fanPwmDuty in m_hardwareMonitorContainer.FanPwm)
@@ -628,7 +628,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Coord
             // The emulation offset is looked up before locking, so an index without an emulation
             // slot returns false without touching the mutex. In the emulation table, PWM slots sit
             // at 0x06 and 0x07.
-            physicalLow8EcIndex = m_emulationSpaceOffset.To(SensorTypes.FanPwm, fanControlIndex);
+            physicalLow8EcIndex = m_emulationSpaceOffset.To(SensorTypes.Control, fanControlIndex);
 
             if (physicalLow8EcIndex == -1)
             {
@@ -1093,7 +1093,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Coord
 
             pCurrentFanPwmDuty = 0;
 
-            ecIndex = m_hardwareMonitorSpaceOffset.To(SensorTypes.FanPwm, sensorlIndex);
+            ecIndex = m_hardwareMonitorSpaceOffset.To(SensorTypes.Control, sensorlIndex);
             if (ecIndex == -1)
             {
                 return result;

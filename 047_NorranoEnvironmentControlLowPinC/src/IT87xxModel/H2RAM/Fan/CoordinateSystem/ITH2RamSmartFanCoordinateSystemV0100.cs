@@ -591,7 +591,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Coord
                     }
                     #endregion
                     break;
-                case SensorTypes.FanPwm:
+                case SensorTypes.Control:
                     #region fanPwm
 
                     foreach (int fanSpeed in m_hardwareMonitorContainer.FanPwm)
@@ -760,7 +760,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Coord
 
             // The calibration duty goes to the emulation duty bytes 0x0E to 0x10, not to the
             // hardware monitor PWM offsets.
-            offset = this.m_emulationSpaceOffset.To(SensorTypes.FanPwm, fanControlIndex);
+            offset = this.m_emulationSpaceOffset.To(SensorTypes.Control, fanControlIndex);
 
             if (offset == -1)
             {
@@ -1435,7 +1435,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Coord
 
             pCurrentFanPwmDuty = 0;
 
-            offset = m_hardwareMonitorSpaceOffset.To(SensorTypes.FanPwm, sensorlIndex);
+            offset = m_hardwareMonitorSpaceOffset.To(SensorTypes.Control, sensorlIndex);
             if (offset == -1)
             {
                 return bResult;

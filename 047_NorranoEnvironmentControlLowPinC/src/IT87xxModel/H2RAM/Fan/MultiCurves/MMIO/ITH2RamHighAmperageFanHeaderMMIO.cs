@@ -39,7 +39,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Multi
             //---------------------------
             h2ramBaseAddressRegisterValue = new IT879xH2RAMBaseAddressRegisterValue(this.H2RAMBaseAddressSet.RegisterValue.Value);
             //---------------------------
-            h2ramMMIOManagement = ISABridgeSwitchManagement.CreateInstance(LPCDeviceTypes.IT8783_MMIO, h2ramBaseAddressRegisterValue.BaseAddress);
+            h2ramMMIOManagement = ISABridgeSwitchManagement.CreateInstance(LPCDeviceTypes.SuperIO2nd, h2ramBaseAddressRegisterValue.BaseAddress);
             if (!h2ramMMIOManagement.IsSupported)
             {
                 return bIsSuccess;
@@ -48,15 +48,15 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Multi
             h2ramMMIOManagement.GetCurrentState(out curState);
             // The previous state is recorded before it is changed, so the caller learns whether
             // decoding was already active.
-            pPreviousEnableStatus = (curState == DecodeAddressActionTypes.Action_Active);
+            pPreviousEnableStatus = (curState == DecodeAddressActionTypes.MMIO);
             //---------------------------
             if (bEnable)
             {
-                decodeAddressAction = DecodeAddressActionTypes.Action_Active;
+                decodeAddressAction = DecodeAddressActionTypes.MMIO;
             }
             else
             {
-                decodeAddressAction = DecodeAddressActionTypes.Action_InActive;
+                decodeAddressAction = DecodeAddressActionTypes.Normal;
             }
             //---------------------------
             bIsSuccess = h2ramMMIOManagement.Activate(decodeAddressAction);

@@ -49,7 +49,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Multi
             //---------------------------
             h2ramBaseAddressRegisterValue = new IT879xH2RAMBaseAddressRegisterValue(this.H2RAMBaseAddressSet.RegisterValue.Value);
             //---------------------------
-            h2ramMMIOManagement = ISABridgeSwitchManagement.CreateInstance(LPCDeviceTypes.IT8783_MMIO, h2ramBaseAddressRegisterValue.BaseAddress);
+            h2ramMMIOManagement = ISABridgeSwitchManagement.CreateInstance(LPCDeviceTypes.SuperIO2nd, h2ramBaseAddressRegisterValue.BaseAddress);
             // Nothing is switched when the bridge does not support this device type, and false is
             // returned.
             if (!h2ramMMIOManagement.IsSupported)
@@ -59,15 +59,15 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Multi
             //---------------------------
             h2ramMMIOManagement.GetCurrentState(out curState);
             // The state is captured before the change so the caller can see what it was.
-            pPreviousEnableStatus = (curState == DecodeAddressActionTypes.Action_Active);
+            pPreviousEnableStatus = (curState == DecodeAddressActionTypes.MMIO);
             //---------------------------
             if (bEnable)
             {
-                decodeAddressAction = DecodeAddressActionTypes.Action_Active;
+                decodeAddressAction = DecodeAddressActionTypes.MMIO;
             }
             else
             {
-                decodeAddressAction = DecodeAddressActionTypes.Action_InActive;
+                decodeAddressAction = DecodeAddressActionTypes.Normal;
             }
             //---------------------------
             bIsSuccess = h2ramMMIOManagement.Activate(decodeAddressAction);

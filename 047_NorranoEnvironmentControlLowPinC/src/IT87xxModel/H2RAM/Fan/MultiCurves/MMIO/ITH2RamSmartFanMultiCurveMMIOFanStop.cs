@@ -42,7 +42,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Multi
             //---------------------------
             h2ramBaseAddressRegisterValue = new IT879xH2RAMBaseAddressRegisterValue(this.H2RAMBaseAddressSet.RegisterValue.Value);
             //---------------------------
-            h2ramMMIOManagement = ISABridgeSwitchManagement.CreateInstance(LPCDeviceTypes.IT8783_MMIO, h2ramBaseAddressRegisterValue.BaseAddress);
+            h2ramMMIOManagement = ISABridgeSwitchManagement.CreateInstance(LPCDeviceTypes.SuperIO2nd, h2ramBaseAddressRegisterValue.BaseAddress);
             // On an unsupported bridge this returns false and changes nothing, which makes the
             // caller skip mounting.
             if (!h2ramMMIOManagement.IsSupported)
@@ -53,15 +53,15 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Multi
             h2ramMMIOManagement.GetCurrentState(out curState);
             // The state is read before switching it, so the prior decode state is reported
             // whatever action follows.
-            pPreviousEnableStatus = (curState == DecodeAddressActionTypes.Action_Active);
+            pPreviousEnableStatus = (curState == DecodeAddressActionTypes.MMIO);
             //---------------------------
             if (bEnable)
             {
-                decodeAddressAction = DecodeAddressActionTypes.Action_Active;
+                decodeAddressAction = DecodeAddressActionTypes.MMIO;
             }
             else
             {
-                decodeAddressAction = DecodeAddressActionTypes.Action_InActive;
+                decodeAddressAction = DecodeAddressActionTypes.Normal;
             }
             //---------------------------
             bIsSuccess = h2ramMMIOManagement.Activate(decodeAddressAction);

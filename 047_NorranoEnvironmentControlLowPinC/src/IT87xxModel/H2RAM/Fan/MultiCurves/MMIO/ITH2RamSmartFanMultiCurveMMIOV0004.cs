@@ -30,7 +30,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Multi
 
             // The bridge manager takes the base address decoded from the current H2RAM register
             // value, so that register must hold the right bits before this call.
-            mmioManRef = ISABridgeSwitchManagement.CreateInstance(LPCDeviceTypes.ITE87xx, h2ramBaseAddressValue.BaseAddress);
+            mmioManRef = ISABridgeSwitchManagement.CreateInstance(LPCDeviceTypes.SuperIO2nd, h2ramBaseAddressValue.BaseAddress);
             if (!mmioManRef.IsSupported)
             {//Platform doesn't support such address manager, just return false directly.
                 return retStatus;
@@ -39,10 +39,10 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Multi
             // The earlier state is reported back so a caller can restore it. Only ActionMMIO
             // counts as enabled.
             mmioManRef.GetCurrentState(out currentState);
-            pPreviousEnableStatus = ((currentState == DecodeAddressActionTypes.ActionMMIO) ? true : false);
+            pPreviousEnableStatus = ((currentState == DecodeAddressActionTypes.MMIO) ? true : false);
 
             //Determind the HW action type.
-            newState = bEnable ? DecodeAddressActionTypes.ActionMMIO : DecodeAddressActionTypes.ActionNormal;
+            newState = bEnable ? DecodeAddressActionTypes.MMIO : DecodeAddressActionTypes.Normal;
 
             // Disabling sends the bridge back to ActionNormal decoding.
             retStatus = mmioManRef.Activate(newState);

@@ -107,7 +107,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Multi
 
                 h2ramBaseAddressRegisterValue = new IT879xH2RAMBaseAddressRegisterValue(this.H2RAMBaseAddressSet.RegisterValue.Value);
 
-                h2ramMMIOManagement = ISABridgeSwitchManagement.CreateInstance(LPCDeviceTypes.IT8783_MMIO, h2ramBaseAddressRegisterValue.BaseAddress);
+                h2ramMMIOManagement = ISABridgeSwitchManagement.CreateInstance(LPCDeviceTypes.SuperIO2nd, h2ramBaseAddressRegisterValue.BaseAddress);
                 // If the bridge is unsupported, the version stays 0.0 and the finally block still
                 // releases the mutex.
                 if (!h2ramMMIOManagement.IsSupported)
@@ -117,7 +117,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Multi
                 //---------------------------
                 // Enables memory
                 //---------------------------
-                if (!h2ramMMIOManagement.Activate(DecodeAddressActionTypes.Action_Active))
+                if (!h2ramMMIOManagement.Activate(DecodeAddressActionTypes.MMIO))
                 {
                     return;
                 }
@@ -154,7 +154,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Multi
                 // earlier activation failed.
                 if (h2ramMMIOManagement != null)
                 {
-                    h2ramMMIOManagement.Activate(DecodeAddressActionTypes.Action_InActive);
+                    h2ramMMIOManagement.Activate(DecodeAddressActionTypes.Normal);
                 }
 
                 if (mutex != null)
