@@ -13,7 +13,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
         public IT879xH2RAMBaseAddressSet()
         {
             this.MutexName = "ITH2RamBaseMutex";
-            this.RegisterValue = new IT879x2H2RAMBaseAddressRegisterValue();
+            this.RegisterValue = new IT87xxModel.IT879x2H2RAMBaseAddressRegisterValue();
             this.PhysicalMemoryMap = new SuperIOPhysicalMemoryMapConfig();
         }
 

@@ -124,7 +124,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                     // Index 1 of the special address ports is the secondary controller. If none is
                     // registered the method returns false while still inside the lock, which is
                     // released on return.
-                    IT8XXXFinderEx.RetrieveSpecialAddressPort(1, out addressPort);
+                    this.RetrieveSpecialAddressPort(1, out addressPort);
                     if (addressPort == null)
                         return flag;
                     // Any exception while building the controller is swallowed and the output
@@ -154,7 +154,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
             {
                 lock (this.m_findLock)
                 {
-                    IT8XXXFinderEx.RetrieveSpecialAddressPort(1, out addressPort);
+                    this.RetrieveSpecialAddressPort(1, out addressPort);
                     if (addressPort == null)
                         return flag;
                     try
@@ -182,7 +182,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
             {
                 lock (this.m_findLock)
                 {
-                    IT8XXXFinderEx.RetrieveSpecialAddressPort(1, out addressPort);
+                    this.RetrieveSpecialAddressPort(1, out addressPort);
                     if (addressPort == null)
                         return flag;
                     try
@@ -210,7 +210,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
             {
                 lock (this.m_findLock)
                 {
-                    IT8XXXFinderEx.RetrieveSpecialAddressPort(1, out addressPort);
+                    this.RetrieveSpecialAddressPort(1, out addressPort);
                     if (addressPort == null)
                         return flag;
                     // No try/catch here, unlike the multi-curve lookups. The private
@@ -234,7 +234,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
             {
                 lock (this.m_findLock)
                 {
-                    IT8XXXFinderEx.RetrieveSpecialAddressPort(1, out addressPort);
+                    this.RetrieveSpecialAddressPort(1, out addressPort);
                     if (addressPort == null)
                         return flag;
                     this.FindIT8790H2RAM(addressPort, out pITH2RamUSBDACManager);
@@ -256,7 +256,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
             {
                 lock (this.m_findLock)
                 {
-                    IT8XXXFinderEx.RetrieveSpecialAddressPort(1, out addressPort);
+                    this.RetrieveSpecialAddressPort(1, out addressPort);
                     if (addressPort == null)
                         return flag;
                     this.FindIT8790H2RAM(addressPort, out pITH2RamSmartFanMultiCurveFanStopManager);
@@ -313,7 +313,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
             {
                 lock (this.m_findLock)
                 {
-                    IT8XXXFinderEx.RetrieveSpecialAddressPort(1, out addressPort);
+                    this.RetrieveSpecialAddressPort(1, out addressPort);
                     // A missing secondary port or a failed lookup leaves both versions at 0, which
                     // callers treat as an unsupported version.
                     if (addressPort == null)
@@ -357,7 +357,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
             {
                 lock (this.m_findLock)
                 {
-                    IT8XXXFinderEx.RetrieveSpecialAddressPort(1, out addressPort);
+                    this.RetrieveSpecialAddressPort(1, out addressPort);
                     if (addressPort == null)
                         return flag;
                     this.FindIT8790H2RAM(addressPort, out pPMBusManager);
@@ -382,7 +382,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
             {
                 lock (this.m_findLock)
                 {
-                    IT8XXXFinderEx.RetrieveSpecialAddressPort(1, out addressPort);
+                    this.RetrieveSpecialAddressPort(1, out addressPort);
                     if (addressPort == null)
                         return flag;
                     this.FindIT8790H2RAM(addressPort, out pVoltageInputReader);
@@ -403,7 +403,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
             bool environmentController = false;
             SpecialAddressPort addressPort = (SpecialAddressPort)null;
             pEnvironmentController = (IT8XXXBase)null;
-            IT8XXXFinderEx.RetrieveSpecialAddressPort(0, out addressPort);
+            this.RetrieveSpecialAddressPort(0, out addressPort);
             if (addressPort == null)
                 return environmentController;
             environmentController = this.FindMainEnvironmentController(addressPort, out pEnvironmentController);

@@ -36,6 +36,10 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
         public EnvironmentControlerPort ECAddressMap { get; protected set; }
         public ushort GpioAddress { get; protected set; }
         public IT879xH2RAMBaseAddressSet H2RAMBaseAddressSet { get; protected set; }
+
+        // The names 045's H2RAM classes use for IsSupported and for the window's mutex name.
+        public bool Supported { get { return this.IsSupported; } protected set { this.IsSupported = value; } }
+        public string MutexName { get { return this.H2RAMBaseAddressSet.MutexName; } protected set { this.H2RAMBaseAddressSet.MutexName = value; } }
         #endregion
 
         #region Private methods...

@@ -66,7 +66,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
 
                 // A new register-value wrapper is built from RegisterValue on every call, so the
                 // base addresses always follow the current value of the property.
-                eCMMIORegisterValueImpl = new IT868xECMMIORegisterValue(RegisterValue);
+                eCMMIORegisterValueImpl = new IT868xECMMIORegisterValue(ECMMIO.RegisterValue);
 
                 // The eSPI bridge decode is prepared for the base address taken from the register
                 // value. When the bridge reports no support, the method returns before anything is
@@ -155,7 +155,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                     }
                 }
 
-                eCMMIORegisterValueImpl = new IT868xECMMIORegisterValue(RegisterValue);
+                eCMMIORegisterValueImpl = new IT868xECMMIORegisterValue(ECMMIO.RegisterValue);
 
                 eSpiSwitch = ISABridgeSwitchManagement.CreateInstance(LPCDeviceTypes.SuperIO1st, eCMMIORegisterValueImpl.BaseAddress);
                 if (!eSpiSwitch.IsSupported) return result;
@@ -272,7 +272,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                     }
                 }
 
-                eCMMIORegisterValueImpl = new IT868xECMMIORegisterValue(RegisterValue);
+                eCMMIORegisterValueImpl = new IT868xECMMIORegisterValue(ECMMIO.RegisterValue);
 
                 eSpiSwitch = ISABridgeSwitchManagement.CreateInstance(LPCDeviceTypes.SuperIO1st, eCMMIORegisterValueImpl.BaseAddress);
                 if (!eSpiSwitch.IsSupported) return;
@@ -332,7 +332,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                     }
                 }
 
-                eCMMIORegisterValueImpl = new IT868xECMMIORegisterValue(RegisterValue);
+                eCMMIORegisterValueImpl = new IT868xECMMIORegisterValue(ECMMIO.RegisterValue);
 
                 eSpiSwitch = ISABridgeSwitchManagement.CreateInstance(LPCDeviceTypes.SuperIO1st, eCMMIORegisterValueImpl.BaseAddress);
                 if (!eSpiSwitch.IsSupported) return result;
@@ -425,7 +425,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                     }
                 }
 
-                eCMMIORegisterValueImpl = new IT868xECMMIORegisterValue(RegisterValue);
+                eCMMIORegisterValueImpl = new IT868xECMMIORegisterValue(ECMMIO.RegisterValue);
 
                 eSpiSwitch = ISABridgeSwitchManagement.CreateInstance(LPCDeviceTypes.SuperIO1st, eCMMIORegisterValueImpl.BaseAddress);
                 if (!eSpiSwitch.IsSupported) return;
@@ -493,7 +493,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                     }
                 }
 
-                eCMMIORegisterValueImpl = new IT868xECMMIORegisterValue(RegisterValue);
+                eCMMIORegisterValueImpl = new IT868xECMMIORegisterValue(ECMMIO.RegisterValue);
 
                 eSpiSwitch = ISABridgeSwitchManagement.CreateInstance(LPCDeviceTypes.SuperIO1st, eCMMIORegisterValueImpl.BaseAddress);
                 if (!eSpiSwitch.IsSupported) return result;
@@ -568,7 +568,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                     }
                 }
 
-                eCMMIORegisterValueImpl = new IT868xECMMIORegisterValue(RegisterValue);
+                eCMMIORegisterValueImpl = new IT868xECMMIORegisterValue(ECMMIO.RegisterValue);
 
                 eSpiSwitch = ISABridgeSwitchManagement.CreateInstance(LPCDeviceTypes.SuperIO1st, eCMMIORegisterValueImpl.BaseAddress);
                 if (!eSpiSwitch.IsSupported) return result;
@@ -643,7 +643,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                     }
                 }
 
-                eCMMIORegisterValueImpl = new IT868xECMMIORegisterValue(RegisterValue);
+                eCMMIORegisterValueImpl = new IT868xECMMIORegisterValue(ECMMIO.RegisterValue);
 
                 eSpiSwitch = ISABridgeSwitchManagement.CreateInstance(LPCDeviceTypes.SuperIO1st, eCMMIORegisterValueImpl.BaseAddress);
                 if (!eSpiSwitch.IsSupported) return result;
@@ -738,7 +738,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                     }
                 }
 
-                eCMMIORegisterValueImpl = new IT868xECMMIORegisterValue(RegisterValue);
+                eCMMIORegisterValueImpl = new IT868xECMMIORegisterValue(ECMMIO.RegisterValue);
 
                 eSpiSwitch = ISABridgeSwitchManagement.CreateInstance(LPCDeviceTypes.SuperIO1st, eCMMIORegisterValueImpl.BaseAddress);
                 if (!eSpiSwitch.IsSupported) return;

@@ -3,6 +3,7 @@ using Norrano.EnvironmentControl.Common.HardwareMonitor;
 using Norrano.EnvironmentControl.LowPinCount.ITE.Converters;
 using Norrano.EnvironmentControl.LowPinCount.ITE.Data;
 using Norrano.EnvironmentControl.LowPinCount.ITE.Data.H2RAM;
+using Norrano.EnvironmentControl.LowPinCount.ITE.Data.H2RAM.Register;
 using System;
 using System.Collections.Generic;
 using System.Linq;
