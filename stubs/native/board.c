@@ -347,6 +347,8 @@ typedef struct ioindex {
        the bank being the value of register bank_reg */
     int banked;
     uint8_t bank_reg, banked_from;
+    uint8_t bank_mask, bank_shift;       /* the bank is a field of bank_reg: bank_mask = 0x60 (an ITE
+                                            environment controller's bits 6:5); default 0xFF */
     uint8_t *bank_regs;                  /* 256 banks x 256 registers */
     /* entry key: until these bytes are written to the index port, the data port reads 0xFF */
     uint8_t unlock[16];
@@ -360,7 +362,8 @@ static ioindex *g_ioindex;
 
 static uint8_t *ioindex_reg(ioindex *d, uint8_t r)
 {
-    if (d->banked && r >= d->banked_from) return &d->bank_regs[d->regs[d->bank_reg] * 256 + r];
+    if (d->banked && r >= d->banked_from)
+        return &d->bank_regs[((d->regs[d->bank_reg] & d->bank_mask) >> d->bank_shift) * 256 + r];
     return &d->regs[r];
 }
 
@@ -380,6 +383,9 @@ static void seed_ioindex(const board_section *s)
         d->banked = 1;
         d->bank_reg = (uint8_t)board_parse_u64(v, NULL);
         d->banked_from = (uint8_t)board_section_u64(s, "banked_from", 0x30);
+        d->bank_mask = (uint8_t)board_section_u64(s, "bank_mask", 0xFF);
+        if (!d->bank_mask) d->bank_mask = 0xFF;
+        while (!((d->bank_mask >> d->bank_shift) & 1)) d->bank_shift++;
         d->bank_regs = (uint8_t *)malloc(256 * 256);
         memset(d->bank_regs, fill, 256 * 256);
     }
