@@ -7,8 +7,8 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM
     internal static class ITH2RamColorControlModeGenerator
     {
         /// <summary>
-        /// Decodes a mode byte. 0x00 means disabled. Bit 7 set means ACPI autonomous. Otherwise the
-        /// mode is static colour, with the colour count taken from the low bits.
+        /// Decodes a mode byte. 0x00 means one static colour (cycling off). Bit 7 set means the
+        /// controller's autonomous mode. Otherwise the colours cycle, their count taken from the low bits.
         /// </summary>
         public static void GetInfo(byte newValue, out LightingControlModes targetMode, out int targetColorArrayCount)
         {
