@@ -2,8 +2,6 @@ using Norrano.ComputerSystemHardware.PCI.ISABridge;
 using Norrano.EnvironmentControl.Common.CoolingDevice.Fan;
 using Norrano.EnvironmentControl.LowPinCount.ITE.Converters;
 using Norrano.EnvironmentControl.LowPinCount.ITE.Data.Fan;
-using Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.Types;
-using Norrano.Win32.YCC.DLLToolkits;
 using Norrano.Win32.YCC.IO;
 using System;
 using System.Collections.Generic;
@@ -68,19 +66,19 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
 
                 // A new register-value wrapper is built from RegisterValue on every call, so the
                 // base addresses always follow the current value of the property.
-                eCMMIORegisterValueImpl = new IT868xECMMIORegisterValue(RegisterValue);
+                eCMMIORegisterValueImpl = new IT868xECMMIORegisterValue(ECMMIO.RegisterValue);
 
                 // The eSPI bridge decode is prepared for the base address taken from the register
                 // value. When the bridge reports no support, the method returns before anything is
                 // mounted, and the finally block then only disables the decode and releases the
                 // lock.
-                eSpiSwitch = ISABridgeSwitchManagement.CreateInstance(LPCDeviceTypes.eSPI, eCMMIORegisterValueImpl.BaseAddress);
+                eSpiSwitch = ISABridgeSwitchManagement.CreateInstance(LPCDeviceTypes.SuperIO1st, eCMMIORegisterValueImpl.BaseAddress);
                 if (!eSpiSwitch.IsSupported) return;
 
                 // The decode range must be opened for read and write before the window is mapped.
                 // The finally block always closes it again with DisableWriteAndRead once the
                 // bridge object exists, even when this activation failed.
-                if (!eSpiSwitch.Activate(DecodeAddressActionTypes.EnableWriteAndRead)) return;
+                if (!eSpiSwitch.Activate(DecodeAddressActionTypes.MMIO)) return;
 
                 // Each bank has its own base address within the eSPI window, and
                 // VAL_SHARE_MEMORY_SIZE bytes are mapped from that base.
@@ -112,7 +110,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                 // is released, so no other process can reach the chip while the mapping still
                 // exists.
                 if (yccStream != null) yccStream.Unmount();
-                if (eSpiSwitch != null) eSpiSwitch.Activate(DecodeAddressActionTypes.DisableWriteAndRead);
+                if (eSpiSwitch != null) eSpiSwitch.Activate(DecodeAddressActionTypes.Normal);
 
                 if (mutex != null)
                 {
@@ -157,12 +155,12 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                     }
                 }
 
-                eCMMIORegisterValueImpl = new IT868xECMMIORegisterValue(RegisterValue);
+                eCMMIORegisterValueImpl = new IT868xECMMIORegisterValue(ECMMIO.RegisterValue);
 
-                eSpiSwitch = ISABridgeSwitchManagement.CreateInstance(LPCDeviceTypes.eSPI, eCMMIORegisterValueImpl.BaseAddress);
+                eSpiSwitch = ISABridgeSwitchManagement.CreateInstance(LPCDeviceTypes.SuperIO1st, eCMMIORegisterValueImpl.BaseAddress);
                 if (!eSpiSwitch.IsSupported) return result;
 
-                if (!eSpiSwitch.Activate(DecodeAddressActionTypes.EnableWriteAndRead)) return result;
+                if (!eSpiSwitch.Activate(DecodeAddressActionTypes.MMIO)) return result;
 
                 mmioBaseAddress = eCMMIORegisterValueImpl.ToBaseAddressByBankSelection(IT8XXXBankTypes.Bank0);
 
@@ -230,7 +228,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                     BankIndex = (int)oldActiveBankIndex;
                     yccStream.Unmount();
                 }
-                if (eSpiSwitch != null) eSpiSwitch.Activate(DecodeAddressActionTypes.DisableWriteAndRead);
+                if (eSpiSwitch != null) eSpiSwitch.Activate(DecodeAddressActionTypes.Normal);
 
                 if (mutex != null)
                 {
@@ -274,12 +272,12 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                     }
                 }
 
-                eCMMIORegisterValueImpl = new IT868xECMMIORegisterValue(RegisterValue);
+                eCMMIORegisterValueImpl = new IT868xECMMIORegisterValue(ECMMIO.RegisterValue);
 
-                eSpiSwitch = ISABridgeSwitchManagement.CreateInstance(LPCDeviceTypes.eSPI, eCMMIORegisterValueImpl.BaseAddress);
+                eSpiSwitch = ISABridgeSwitchManagement.CreateInstance(LPCDeviceTypes.SuperIO1st, eCMMIORegisterValueImpl.BaseAddress);
                 if (!eSpiSwitch.IsSupported) return;
 
-                if (!eSpiSwitch.Activate(DecodeAddressActionTypes.EnableWriteAndRead)) return;
+                if (!eSpiSwitch.Activate(DecodeAddressActionTypes.MMIO)) return;
 
                 mmioBaseAddress = eCMMIORegisterValueImpl.ToBaseAddressByBankSelection(IT8XXXBankTypes.Bank0);
 
@@ -292,7 +290,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
             finally
             {
                 if (yccStream != null) yccStream.Unmount();
-                if (eSpiSwitch != null) eSpiSwitch.Activate(DecodeAddressActionTypes.DisableWriteAndRead);
+                if (eSpiSwitch != null) eSpiSwitch.Activate(DecodeAddressActionTypes.Normal);
 
                 if (mutex != null)
                 {
@@ -334,12 +332,12 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                     }
                 }
 
-                eCMMIORegisterValueImpl = new IT868xECMMIORegisterValue(RegisterValue);
+                eCMMIORegisterValueImpl = new IT868xECMMIORegisterValue(ECMMIO.RegisterValue);
 
-                eSpiSwitch = ISABridgeSwitchManagement.CreateInstance(LPCDeviceTypes.eSPI, eCMMIORegisterValueImpl.BaseAddress);
+                eSpiSwitch = ISABridgeSwitchManagement.CreateInstance(LPCDeviceTypes.SuperIO1st, eCMMIORegisterValueImpl.BaseAddress);
                 if (!eSpiSwitch.IsSupported) return result;
 
-                if (!eSpiSwitch.Activate(DecodeAddressActionTypes.EnableWriteAndRead)) return result;
+                if (!eSpiSwitch.Activate(DecodeAddressActionTypes.MMIO)) return result;
 
                 mmioBaseAddress = eCMMIORegisterValueImpl.ToBaseAddressByBankSelection(IT8XXXBankTypes.Bank0);
 
@@ -386,7 +384,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                     BankIndex = (int)oldActiveBankIndex;
                     yccStream.Unmount();
                 }
-                if (eSpiSwitch != null) eSpiSwitch.Activate(DecodeAddressActionTypes.DisableWriteAndRead);
+                if (eSpiSwitch != null) eSpiSwitch.Activate(DecodeAddressActionTypes.Normal);
 
                 if (mutex != null)
                 {
@@ -427,12 +425,12 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                     }
                 }
 
-                eCMMIORegisterValueImpl = new IT868xECMMIORegisterValue(RegisterValue);
+                eCMMIORegisterValueImpl = new IT868xECMMIORegisterValue(ECMMIO.RegisterValue);
 
-                eSpiSwitch = ISABridgeSwitchManagement.CreateInstance(LPCDeviceTypes.eSPI, eCMMIORegisterValueImpl.BaseAddress);
+                eSpiSwitch = ISABridgeSwitchManagement.CreateInstance(LPCDeviceTypes.SuperIO1st, eCMMIORegisterValueImpl.BaseAddress);
                 if (!eSpiSwitch.IsSupported) return;
 
-                if (!eSpiSwitch.Activate(DecodeAddressActionTypes.EnableWriteAndRead)) return;
+                if (!eSpiSwitch.Activate(DecodeAddressActionTypes.MMIO)) return;
 
                 mmioBaseAddress = eCMMIORegisterValueImpl.ToBaseAddressByBankSelection(IT8XXXBankTypes.Bank0);
 
@@ -453,7 +451,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
             finally
             {
                 if (yccStream != null) yccStream.Unmount();
-                if (eSpiSwitch != null) eSpiSwitch.Activate(DecodeAddressActionTypes.DisableWriteAndRead);
+                if (eSpiSwitch != null) eSpiSwitch.Activate(DecodeAddressActionTypes.Normal);
 
                 if (mutex != null)
                 {
@@ -495,12 +493,12 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                     }
                 }
 
-                eCMMIORegisterValueImpl = new IT868xECMMIORegisterValue(RegisterValue);
+                eCMMIORegisterValueImpl = new IT868xECMMIORegisterValue(ECMMIO.RegisterValue);
 
-                eSpiSwitch = ISABridgeSwitchManagement.CreateInstance(LPCDeviceTypes.eSPI, eCMMIORegisterValueImpl.BaseAddress);
+                eSpiSwitch = ISABridgeSwitchManagement.CreateInstance(LPCDeviceTypes.SuperIO1st, eCMMIORegisterValueImpl.BaseAddress);
                 if (!eSpiSwitch.IsSupported) return result;
 
-                if (!eSpiSwitch.Activate(DecodeAddressActionTypes.EnableWriteAndRead)) return result;
+                if (!eSpiSwitch.Activate(DecodeAddressActionTypes.MMIO)) return result;
 
                 mmioBaseAddress = eCMMIORegisterValueImpl.ToBaseAddressByBankSelection(IT8XXXBankTypes.Bank0);
 
@@ -528,7 +526,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
             finally
             {
                 if (yccStream != null) yccStream.Unmount();
-                if (eSpiSwitch != null) eSpiSwitch.Activate(DecodeAddressActionTypes.DisableWriteAndRead);
+                if (eSpiSwitch != null) eSpiSwitch.Activate(DecodeAddressActionTypes.Normal);
 
                 if (mutex != null)
                 {
@@ -570,12 +568,12 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                     }
                 }
 
-                eCMMIORegisterValueImpl = new IT868xECMMIORegisterValue(RegisterValue);
+                eCMMIORegisterValueImpl = new IT868xECMMIORegisterValue(ECMMIO.RegisterValue);
 
-                eSpiSwitch = ISABridgeSwitchManagement.CreateInstance(LPCDeviceTypes.eSPI, eCMMIORegisterValueImpl.BaseAddress);
+                eSpiSwitch = ISABridgeSwitchManagement.CreateInstance(LPCDeviceTypes.SuperIO1st, eCMMIORegisterValueImpl.BaseAddress);
                 if (!eSpiSwitch.IsSupported) return result;
 
-                if (!eSpiSwitch.Activate(DecodeAddressActionTypes.EnableWriteAndRead)) return result;
+                if (!eSpiSwitch.Activate(DecodeAddressActionTypes.MMIO)) return result;
 
                 mmioBaseAddress = eCMMIORegisterValueImpl.ToBaseAddressByBankSelection(IT8XXXBankTypes.Bank0);
 
@@ -602,7 +600,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
             finally
             {
                 if (yccStream != null) yccStream.Unmount();
-                if (eSpiSwitch != null) eSpiSwitch.Activate(DecodeAddressActionTypes.DisableWriteAndRead);
+                if (eSpiSwitch != null) eSpiSwitch.Activate(DecodeAddressActionTypes.Normal);
 
                 if (mutex != null)
                 {
@@ -645,12 +643,12 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                     }
                 }
 
-                eCMMIORegisterValueImpl = new IT868xECMMIORegisterValue(RegisterValue);
+                eCMMIORegisterValueImpl = new IT868xECMMIORegisterValue(ECMMIO.RegisterValue);
 
-                eSpiSwitch = ISABridgeSwitchManagement.CreateInstance(LPCDeviceTypes.eSPI, eCMMIORegisterValueImpl.BaseAddress);
+                eSpiSwitch = ISABridgeSwitchManagement.CreateInstance(LPCDeviceTypes.SuperIO1st, eCMMIORegisterValueImpl.BaseAddress);
                 if (!eSpiSwitch.IsSupported) return result;
 
-                if (!eSpiSwitch.Activate(DecodeAddressActionTypes.EnableWriteAndRead)) return result;
+                if (!eSpiSwitch.Activate(DecodeAddressActionTypes.MMIO)) return result;
 
                 mmioBaseAddress = eCMMIORegisterValueImpl.ToBaseAddressByBankSelection(IT8XXXBankTypes.Bank0);
 
@@ -692,7 +690,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
             finally
             {
                 if (yccStream != null) yccStream.Unmount();
-                if (eSpiSwitch != null) eSpiSwitch.Activate(DecodeAddressActionTypes.DisableWriteAndRead);
+                if (eSpiSwitch != null) eSpiSwitch.Activate(DecodeAddressActionTypes.Normal);
 
                 if (mutex != null)
                 {
@@ -740,12 +738,12 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                     }
                 }
 
-                eCMMIORegisterValueImpl = new IT868xECMMIORegisterValue(RegisterValue);
+                eCMMIORegisterValueImpl = new IT868xECMMIORegisterValue(ECMMIO.RegisterValue);
 
-                eSpiSwitch = ISABridgeSwitchManagement.CreateInstance(LPCDeviceTypes.eSPI, eCMMIORegisterValueImpl.BaseAddress);
+                eSpiSwitch = ISABridgeSwitchManagement.CreateInstance(LPCDeviceTypes.SuperIO1st, eCMMIORegisterValueImpl.BaseAddress);
                 if (!eSpiSwitch.IsSupported) return;
 
-                if (!eSpiSwitch.Activate(DecodeAddressActionTypes.EnableWriteAndRead)) return;
+                if (!eSpiSwitch.Activate(DecodeAddressActionTypes.MMIO)) return;
 
                 mmioBaseAddress = eCMMIORegisterValueImpl.ToBaseAddressByBankSelection(IT8XXXBankTypes.Bank0);
 
@@ -768,7 +766,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
             finally
             {
                 if (yccStream != null) yccStream.Unmount();
-                if (eSpiSwitch != null) eSpiSwitch.Activate(DecodeAddressActionTypes.DisableWriteAndRead);
+                if (eSpiSwitch != null) eSpiSwitch.Activate(DecodeAddressActionTypes.Normal);
 
                 if (mutex != null)
                 {
