@@ -27,6 +27,11 @@ namespace Norrano.VeldeNo.PowerManagement
         public bool IsReadOnly { get; set; } = false;
         public bool IsDVIDExist { get; set; } = false;
         public PowerRegisterValueRange ValueRange { get; set; } = new PowerRegisterValueRange();
+        // The placements and regulators set and read the range values on the register itself; they live in ValueRange.
+        public double DefaultValue { get { return ValueRange.DefaultValue; } set { ValueRange.DefaultValue = value; } }
+        public double MinimumValue { get { return ValueRange.MinimumValue; } set { ValueRange.MinimumValue = value; } }
+        public double MaximumValue { get { return ValueRange.MaximumValue; } set { ValueRange.MaximumValue = value; } }
+        public double StepValue { get { return ValueRange.StepValue; } set { ValueRange.StepValue = value; } }
 
         //Transformation formula
         public List<PowerRegisterLookupItem> Lookupitems { get; set; } = new List<PowerRegisterLookupItem>();

@@ -82,7 +82,7 @@ namespace Norrano.VeldeNo.PowerManagement
 
                     Title = sourcePowerRegister.Title,
 
-                    Type = TuningConfigDataType.Equation,
+                    Type = TuningConfigDataType.USB_Voltage,
 
                     IsDVIDBaseValueExists = sourcePowerRegister.IsDVIDExist,
 

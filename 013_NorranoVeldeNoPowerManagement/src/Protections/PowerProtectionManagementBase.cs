@@ -46,7 +46,7 @@ namespace Norrano.VeldeNo.PowerManagement.Protections
             int intMaxIndex = 0;
             TuningValueRange tuningValueRange = null;
             string strSpecialString = string.Empty;
-            TuningConfigDataType tuningConfigDataType = TuningConfigDataType.NONE; ;
+            TuningConfigDataType tuningConfigDataType = TuningConfigDataType.None; ;
 
             destinationConfigData = null;
 
@@ -136,7 +136,7 @@ namespace Norrano.VeldeNo.PowerManagement.Protections
             int intMaxIndex = 0;
             TuningValueRange tuningValueRange = null;
             string strSpecialString = string.Empty;
-            TuningConfigDataType tuningConfigDataType = TuningConfigDataType.NONE;
+            TuningConfigDataType tuningConfigDataType = TuningConfigDataType.None;
 
             destinationConfigData = null;
 

@@ -1,10 +1,5 @@
 using Norrano.VeldeNo.Common;
-using Norrano.VeldeNo.ApplicationProperties;
-using Norrano.VeldeNo.CommonEnums;
-using Norrano.VeldeNo.DependencyInjectionModule;
-using Norrano.VeldeNo.NativeFunctions;
 using Norrano.VeldeNo.PowerManagement;
-using Norrano.VeldeNo.PowerManagement.Chips;
 using Norrano.ComputerSystemHardware;
 using Norrano.Processor;
 

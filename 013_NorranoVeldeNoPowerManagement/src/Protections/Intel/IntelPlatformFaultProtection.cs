@@ -1,4 +1,4 @@
-using Norrano.ComputerSystemHardware.BusProtocol.SystemManagementBus;
+using Norrano.ComputerSystemHardware.PCI.BusProtocol.SystemManagementBus;
 using Norrano.VeldeNo.PowerManagement.InternationalRectifier.Security;
 using Norrano.VeldeNo.Common;
 using Norrano.VeldeNo.PowerManagement.Protections.Intel.BasinFalls;
@@ -384,9 +384,9 @@ namespace Norrano.VeldeNo.PowerManagement.Protections.Intel
 
             switch (sourceTuningConfigDataType)
             {
-                case TuningConfigDataType.LowestVccp:
-                case TuningConfigDataType.HighestVccp:
-                case TuningConfigDataType.GpuVccp:
+                case TuningConfigDataType.PP_Voltage:
+                case TuningConfigDataType.PP_Phase:
+                case TuningConfigDataType.PP_Frequency:
                     {
                         bRet = true;
                         break;

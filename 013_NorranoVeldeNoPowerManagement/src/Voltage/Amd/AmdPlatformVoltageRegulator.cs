@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System;
-using Norrano.ComputerSystemHardware.BusProtocol.SystemManagementBus;
+using Norrano.ComputerSystemHardware.PCI.BusProtocol.SystemManagementBus;
 using Norrano.VeldeNo.Common;
 using Norrano.Processor.Amd;
 using Norrano.Processor;
@@ -173,7 +173,7 @@ namespace Norrano.VeldeNo.PowerManagement.Voltage.Amd
                 foreach (SaveTunningConfigData item in newSaveTuningConfigDatas)
                 {
                     // Only SoC voltage entries are written; all other types are ignored.
-                    if (item.Type == TuningConfigDataType.SocVoltage)
+                    if (item.Type == TuningConfigDataType.Voltage)
                     {
                         idx = PowerRegisterFinder.IndexOf(m_powerRegisters, item.ApplicationId);
                         // A zero or negative value is skipped rather than written.
@@ -220,7 +220,7 @@ namespace Norrano.VeldeNo.PowerManagement.Voltage.Amd
 
             switch (codeName)
             {
-                case AmdCodeNames.Raven:
+                case AmdCodeNames.RavenRidge:
                 case AmdCodeNames.Picasso:
                     {
                         vPRManagement = new AmdAm4SeriesPowerRegisterPlacementManagement();

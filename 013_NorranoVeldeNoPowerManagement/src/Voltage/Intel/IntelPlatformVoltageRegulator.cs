@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 
-using Norrano.ComputerSystemHardware.BusProtocol.SystemManagementBus;
+using Norrano.ComputerSystemHardware.PCI.BusProtocol.SystemManagementBus;
 using Norrano.VeldeNo.Common;
 using Norrano.VeldeNo.PowerManagement.PowerRegisterFomular;
 using Norrano.VeldeNo.PowerManagement.InternationalRectifier.Security;

@@ -2,18 +2,12 @@ using System;
 using System.Collections.Generic;
 
 using Norrano.VeldeNo.Common;
-using Norrano.VeldeNo.ApplicationProperties;
-using Norrano.VeldeNo.CommonEnums;
-using Norrano.VeldeNo.DependencyInjectionModule;
-using Norrano.VeldeNo.NativeFunctions;
 using Norrano.VeldeNo.PowerManagement;
 using Norrano.ComputerSystemHardware;
 using Norrano.Processor;
 using Norrano.Processor.Intel;
 
 
-using Norrano.VeldeNo.PowerManagement.Manager;
-using Norrano.VeldeNo.PowerManagement.Configuration;
 using Norrano.VeldeNo.PowerManagement.PowerRegisterFomular;
 
 
@@ -137,7 +131,7 @@ namespace Norrano.VeldeNo.PowerManagement.Protections.Intel.BasinFalls
             ProcessorVendors oProcessorVendorId = ProcessorVendors.Intel;
             UInt32 oProcessorDisplayModel = 0;
             // This is only a starting value; the detection call further down overwrites it.
-            IntelCodeNames oProcessorCodeName = IntelCodeNames.Kabylake_XE_Series_LGA2066;
+            IntelCodeNames oProcessorCodeName = IntelCodeNames.KabylakeX;
 
             PowerRegister oPowerRegisterVcore = null;
 
@@ -232,7 +226,7 @@ namespace Norrano.VeldeNo.PowerManagement.Protections.Intel.BasinFalls
             IntelCPUParser.ToCodeName(oProcessorDisplayModel, out oProcessorCodeName);
             // On this family the A/B entry is added, and the C/D entry below is retitled, so both
             // show as channel A/B.
-            if (oProcessorCodeName == IntelCodeNames.Kabylake_XE_Series_LGA2066)
+            if (oProcessorCodeName == IntelCodeNames.KabylakeX)
             {
                 oPowerRegisterVccsaOcDebug = new PowerRegister();
                 oPowerRegisterVccsaOcDebug.ApplicationId = 52;
@@ -272,7 +266,7 @@ namespace Norrano.VeldeNo.PowerManagement.Protections.Intel.BasinFalls
 
             // The slave address stays at the C/D controller; only the title shown to the user
             // changes.
-            if (oProcessorCodeName == IntelCodeNames.Kabylake_XE_Series_LGA2066) // Kabylake-X does not have channel-CD voltage protection. we replace it to channel-AB voltage protection.
+            if (oProcessorCodeName == IntelCodeNames.KabylakeX) // Kabylake-X does not have channel-CD voltage protection. we replace it to channel-AB voltage protection.
             {
                 oPowerRegisterChannelBvcchOcDebug.Title = "DDR CH(A/B) Voltage Protection";
             }
@@ -305,7 +299,7 @@ namespace Norrano.VeldeNo.PowerManagement.Protections.Intel.BasinFalls
             bool bResult = false;
             ProcessorVendors oProcessorVendorId = ProcessorVendors.Intel;
             UInt32 oProcessorDisplayModel = 0;
-            IntelCodeNames oProcessorCodeName = IntelCodeNames.Kabylake_XE_Series_LGA2066;
+            IntelCodeNames oProcessorCodeName = IntelCodeNames.KabylakeX;
 
             PowerRegister oPowerRegisterCpuVccinFrequency = null;
             PowerRegister oPowerRegisterVcoreCurrentThreshold = null;
@@ -397,7 +391,7 @@ namespace Norrano.VeldeNo.PowerManagement.Protections.Intel.BasinFalls
             */
             ProcessorInterpretor.GetProcessorManufacturerByPreparation(out oProcessorVendorId, out oProcessorDisplayModel);
             IntelCPUParser.ToCodeName(oProcessorDisplayModel, out oProcessorCodeName);
-            if (oProcessorCodeName == IntelCodeNames.Kabylake_XE_Series_LGA2066)
+            if (oProcessorCodeName == IntelCodeNames.KabylakeX)
             {
                 oPowerRegisterMemoryPllddrVddqChannelAbCurrentThreshold = new PowerRegister();
                 oPowerRegisterMemoryPllddrVddqChannelAbCurrentThreshold.ApplicationId = 36;
@@ -460,7 +454,7 @@ namespace Norrano.VeldeNo.PowerManagement.Protections.Intel.BasinFalls
             oPowerRegisterMemoryPllddrVddqChannelCdCurrentThreshold.ChipModel = PowerRegisterModels.IR35204;
             oPowerRegisterMemoryPllddrVddqChannelCdCurrentThreshold.Title = "DDR CH(C/D) Current Protection";
 
-            if (oProcessorCodeName == IntelCodeNames.Kabylake_XE_Series_LGA2066) // Kabylake-X does not have channel-CD current protection. we replace it to channel-AB current protection.
+            if (oProcessorCodeName == IntelCodeNames.KabylakeX) // Kabylake-X does not have channel-CD current protection. we replace it to channel-AB current protection.
             {
                 oPowerRegisterMemoryPllddrVddqChannelCdCurrentThreshold.Title = "DDR CH(A/B) Current Protection";
             }
@@ -490,7 +484,7 @@ namespace Norrano.VeldeNo.PowerManagement.Protections.Intel.BasinFalls
             oPowerRegisterMemoryVppVddqChannelCdCurrentThreshold.ChipModel = PowerRegisterModels.IR35204;
             oPowerRegisterMemoryVppVddqChannelCdCurrentThreshold.Title = "DDR VPP CH(C/D) Current Protection";
 
-            if (oProcessorCodeName == IntelCodeNames.Kabylake_XE_Series_LGA2066) // Kabylake-X does not have channel-CD VPP current protection. we replace it to channel-AB VPP current protection.
+            if (oProcessorCodeName == IntelCodeNames.KabylakeX) // Kabylake-X does not have channel-CD VPP current protection. we replace it to channel-AB VPP current protection.
             {
                 oPowerRegisterMemoryVppVddqChannelCdCurrentThreshold.Title = "DDR VPP CH(A/B) Current Protection";
             }
@@ -523,7 +517,7 @@ namespace Norrano.VeldeNo.PowerManagement.Protections.Intel.BasinFalls
             bool bResult = false;
             ProcessorVendors oProcessorVendorId = ProcessorVendors.Intel;
             UInt32 oProcessorDisplayModel = 0;
-            IntelCodeNames oProcessorCodeName = IntelCodeNames.Kabylake_XE_Series_LGA2066;
+            IntelCodeNames oProcessorCodeName = IntelCodeNames.KabylakeX;
 
             PowerRegister oPowerRegisterCpuCoreFrequency = null;
 
@@ -577,7 +571,7 @@ namespace Norrano.VeldeNo.PowerManagement.Protections.Intel.BasinFalls
             ProcessorInterpretor.GetProcessorManufacturerByPreparation(out oProcessorVendorId, out oProcessorDisplayModel);
             IntelCPUParser.ToCodeName(oProcessorDisplayModel, out oProcessorCodeName);
 
-            if (oProcessorCodeName == IntelCodeNames.Kabylake_XE_Series_LGA2066)
+            if (oProcessorCodeName == IntelCodeNames.KabylakeX)
             {
                 oPowerRegisterMemoryPllddrVddqChannelAbFrequency = new PowerRegister();
                 oPowerRegisterMemoryPllddrVddqChannelAbFrequency.ApplicationId = 60;
@@ -634,7 +628,7 @@ namespace Norrano.VeldeNo.PowerManagement.Protections.Intel.BasinFalls
             oPowerRegisterMemoryPllddrVddqChannelCdFrequency.ChipModel = PowerRegisterModels.IR35204;
             oPowerRegisterMemoryPllddrVddqChannelCdFrequency.Title = "DDR CH(C/D) PWM Switch Rate";
 
-            if (oProcessorCodeName == IntelCodeNames.Kabylake_XE_Series_LGA2066) // Kabylake-X does not have channel-CD PWM Switch Rate. we replace it to channel-AB PWM Switch Rate.
+            if (oProcessorCodeName == IntelCodeNames.KabylakeX) // Kabylake-X does not have channel-CD PWM Switch Rate. we replace it to channel-AB PWM Switch Rate.
             {
                 oPowerRegisterMemoryPllddrVddqChannelCdFrequency.Title = "DDR CH(A/B) PWM Switch Rate";
             }
@@ -662,7 +656,7 @@ namespace Norrano.VeldeNo.PowerManagement.Protections.Intel.BasinFalls
             oPowerRegisterMemoryVppVddqChannelCdFrequency.ChipModel = PowerRegisterModels.IR35204;
             oPowerRegisterMemoryVppVddqChannelCdFrequency.Title = "DDR VPP CH(C/D) PWM Switch Rate";
 
-            if (oProcessorCodeName == IntelCodeNames.Kabylake_XE_Series_LGA2066) // Kabylake-X does not have channel-CD PWM Switch rate. we replace it to channel-AB PWM Switch Rate.
+            if (oProcessorCodeName == IntelCodeNames.KabylakeX) // Kabylake-X does not have channel-CD PWM Switch rate. we replace it to channel-AB PWM Switch Rate.
             {
                 oPowerRegisterMemoryVppVddqChannelCdFrequency.Title = "DDR VPP CH(A/B) PWM Switch Rate";
             }

@@ -1,4 +1,4 @@
-using Norrano.ComputerSystemHardware.BusProtocol.SystemManagementBus;
+using Norrano.ComputerSystemHardware.PCI.BusProtocol.SystemManagementBus;
 using Norrano.Processor.Amd;
 using Norrano.Processor;
 

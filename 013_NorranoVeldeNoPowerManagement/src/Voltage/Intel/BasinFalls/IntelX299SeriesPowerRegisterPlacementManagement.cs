@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Norrano.ComputerSystemHardware.BusProtocol.SystemManagementBus;
+using Norrano.ComputerSystemHardware.PCI.BusProtocol.SystemManagementBus;
 using Norrano.VeldeNo.PowerManagement.PowerRegisterFomular;
 using Norrano.Processor;
 using Norrano.Processor.Intel;

@@ -1,9 +1,7 @@
 using Norrano.ComputerSystemHardware.PCI.BusProtocol.SystemManagementBus;
 using Norrano.VeldeNo.Common;
-using Norrano.VeldeNo.PowerManagement.DVID;
 using Norrano.VeldeNo.PowerManagement.GeneralPurposeInputOutput.Amd;
 using Norrano.VeldeNo.PowerManagement.PowerRegisterFomular;
-using Norrano.VeldeNo.PowerManagement.Voltage.CPU.Amd;
 using Norrano.Processor;
 using Norrano.Processor.Amd;
 using System;
@@ -241,7 +239,7 @@ namespace Norrano.VeldeNo.PowerManagement.Voltage.USB.Amd
                 pTable = new List<IndexNumericLookupItem>();
                 foreach (var pNewData in newSaveTuningConfigDatas)
                 {
-                    if (pNewData.Type == TuningConfigDataType.USBVoltage)
+                    if (pNewData.Type == TuningConfigDataType.USB_Voltage)
                     {
                         // Entries are matched to registers by ApplicationId; ids that are not
                         // found and types other than USBVoltage are skipped silently.

@@ -168,7 +168,7 @@ namespace Norrano.VeldeNo.PowerManagement.Voltage.USB.Intel
                 foreach (SaveTunningConfigData item in newSaveTuningConfigDatas)
                 {
                     // Auto items are skipped; the hardware is only changed for manual values.
-                    if (item.Type != TuningConfigDataType.Manual)
+                    if (item.Type != TuningConfigDataType.USB_Voltage)
                     { continue; }
 
                     iIndexFound = PowerRegisterFinder.IndexOf(m_powerRegisters, item.ApplicationId);
