@@ -1,0 +1,103 @@
+using System.Collections.Generic;
+using System.Linq;
+
+using Microsoft.Win32;
+using Norrano.ComputerSystemHardware.PCI.BusProtocol.SystemManagementBus;
+using Norrano.Diagnostics;
+using Norrano.VeldeNo.Common;
+using Norrano.VeldeNo.PowerManagement;
+using Norrano.VeldeNo.PowerManagement.PowerRegisterFomular;
+using Norrano.VeldeNo.PowerManagement.Protections.Intel;
+using Norrano.WinRegistry;
+using Xunit;
+
+using UsbX299Placement = Norrano.VeldeNo.PowerManagement.Voltage.USB.Intel.BasinFalls.IntelX299SeriesPowerRegisterPlacementManagement;
+
+namespace Norrano.Tests.VeldeNo.PowerManagement
+{
+    /// <summary>
+    /// 013 over the stand-in board's voltage regulators (stubs/board.ini, "voltage regulators"):
+    /// IR3520x controllers at SMBus 0x74 / 0x7E, NCT3933 DACs for the USB DAC-UP ports.
+    /// </summary>
+    [Collection("Stand-in board")]
+    public class PowerManagementTests
+    {
+        [Fact]
+        public void FaultProtectionsAreReadFromTheVcoreController_AndALoadLineLevelIsWrittenIntoItsFieldOnly()
+        {
+            new HardwareAid().WriteProcessor("Intel", 0x000506E3);   // Skylake: the X299 protection placement
+            Assert.True(SMBusBaseAddress.Instance.Read(out uint ioBase));
+            SMBusCommand smbus = new SMBusCommand(ioBase);
+            try
+            {
+                IntelPlatformFaultProtection protection = new IntelPlatformFaultProtection();
+                Assert.True(protection.IsSupported);
+
+                List<TuningConfigData> read = new List<TuningConfigData>();
+                Assert.True(protection.Read(ref read));
+                TuningConfigData loadLine = read.Single(d => d.ApplicationId == 27);
+                Assert.Equal(TuningConfigDataType.PP_Voltage, loadLine.Type);
+                Assert.Equal(0u, loadLine.CurrentValue);            // 0x0C: Standard, the first item
+                Assert.StartsWith("0=Standard,1=Low,", loadLine.SpecialString);
+                Assert.Equal(2u, read.Single(d => d.ApplicationId == 45).CurrentValue);   // phase control 0x444000 over 0x2C-0x2E: "Perf"
+                Assert.Equal(TuningConfigDataType.PP_Frequency, read.Single(d => d.ApplicationId == 38).Type);
+
+                Assert.True(protection.Write(new List<SaveTunningConfigData>()
+                {
+                    new SaveTunningConfigData() { ApplicationId = 27, Type = TuningConfigDataType.PP_Voltage, CurrentValue = 4 }   // Turbo, 0x02
+                }));
+                Assert.True(smbus.ReadByte(0x74, 0xEB, out byte register));
+                Assert.Equal(0x62, register);                      // bits 7:5 kept
+
+                Assert.True(protection.Read(ref read));
+                Assert.Equal(4u, read.Single(d => d.ApplicationId == 27).CurrentValue);
+            }
+            finally
+            {
+                smbus.WriteByte(0x74, 0xEB, 0x6C);
+                new RegistryKeyHandle().DeleteSubKey(RegistryHive.LocalMachine, @"SOFTWARE\Norrano\ThermalConsole\HardwareAid");
+            }
+        }
+
+        [Fact]
+        public void AUsbPortRegisterConvertsThroughItsVoltageTable_AndTheOffValueReadsBelowTheRange()
+        {
+            List<PowerRegister> registers = new List<PowerRegister>();
+            Assert.True(new UsbX299Placement().Read(ref registers));
+            PowerRegister rear = registers.Single(r => r.ApplicationId == 112);
+
+            Assert.True(PowerRegisterDataConverter.ToUSBVoltageTuningConfigData(rear, 0x02, out TuningConfigData data));
+            Assert.Equal(520000u, data.CurrentValue);               // index 2 of 5.0, 5.1, 5.2, 5.3 V
+            Assert.Equal(500000u, data.DefaultValue);
+            Assert.True(data.IsEditable);
+            Assert.Equal(new uint[] { 490000, 500000 }, data.ValueRanges.Select(r => r.BaseValue));
+
+            Assert.True(PowerRegisterDataConverter.ToUSBVoltageTuningConfigData(rear, 0xFF, out data));
+            Assert.Equal(490000u, data.CurrentValue);               // off: one step below the minimum
+            Assert.True(PowerRegisterDataConverter.ToUSBVoltageTuningConfigData(rear, 0x09, out data));
+            Assert.False(data.IsEditable);                          // no such index: the default, locked
+        }
+
+        [Fact]
+        public void AnIndexTableRaisesBit7ForStepsBelowItsBase_AndSortsByVoltage()
+        {
+            PowerRegister pchCore = new PowerRegister()
+            {
+                DefaultValue = 1.0, MinimumValue = 0.8, MaximumValue = 1.3, StepValue = 0.02,
+                FormulaType = PowerRegisterFormulaTypes.IndexNumericLookupTable
+            };
+            pchCore.IndexNumericLookupTable.BaseValue = 1.0;
+            pchCore.IndexNumericLookupTable.Type = IndexNumericLookupTableTypes.RaiseBit7ForDecrementPowerValue;
+            List<IndexNumericLookupItem> table = new List<IndexNumericLookupItem>();
+
+            Assert.True(IndexNumericLookupTableConvertor.GenerateTable(pchCore, ref table));
+
+            Assert.Equal(26, table.Count);
+            Assert.Equal(0.8, table[0].VoltageValue);
+            Assert.Equal(0x8Au, table[0].Index);
+            Assert.Equal(0x81u, table[IndexNumericLookupItemFinder.IndexOf(table, 0.98)].Index);
+            Assert.Equal(0x00u, table[IndexNumericLookupItemFinder.IndexOf(table, 1.0)].Index);
+            Assert.Equal(15u, table.Last().Index);
+        }
+    }
+}
