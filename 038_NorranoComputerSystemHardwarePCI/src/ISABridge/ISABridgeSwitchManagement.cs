@@ -12,7 +12,7 @@ namespace Norrano.ComputerSystemHardware.PCI.ISABridge
     /// processor vendor (the Intel bridge at 0:31.0 is driven as eSPI when it reports that bus),
     /// turns the window's base address into the bridge's Normal and MMIO register settings (the
     /// first Super I/O at 0x2E/0x2F, the second at 0x4E/0x4F) and switches between them. Written
-    /// from its callers in 047 (CreateInstance, IsSupported, Activate).
+    /// from its callers in 047 (CreateInstance, IsSupported, Activate, State, GetCurrentState).
     /// </summary>
     public class ISABridgeSwitchManagement
     {
@@ -87,6 +87,23 @@ namespace Norrano.ComputerSystemHardware.PCI.ISABridge
         public bool Activate(DecodeAddressActionTypes setupSelection)
         {
             return (m_switch != null) && m_switch.Activate(setupSelection);
+        }
+
+        /// <summary>
+        /// The setting last activated through this switch.
+        /// </summary>
+        public DecodeAddressActionTypes State
+        {
+            get { return (m_switch != null) ? m_switch.State : DecodeAddressActionTypes.None; }
+        }
+
+        /// <summary>
+        /// The setting the bridge holds now, read back from its registers.
+        /// </summary>
+        public bool GetCurrentState(out DecodeAddressActionTypes pCurrentDecodeAddressSelection)
+        {
+            pCurrentDecodeAddressSelection = DecodeAddressActionTypes.None;
+            return (m_switch != null) && m_switch.GetCurrentState(out pCurrentDecodeAddressSelection);
         }
     }
 }
