@@ -7,7 +7,7 @@ namespace Norrano.WinRegistry
     /// <summary>
     /// Raised by RegistryTreeChange when a key below the watched root changes.
     /// </summary>
-    internal class RegistryTreeChangedEventArgs : EventArgs
+    public class RegistryTreeChangedEventArgs : EventArgs
     {
         public RegistryTreeChangedEventArgs(ManagementBaseObject data)
         {
@@ -19,10 +19,9 @@ namespace Norrano.WinRegistry
 
     /// <summary>
     /// Watches a registry tree through WMI's RegistryTreeChangeEvent, as RegistryKeyChange and
-    /// RegistryValueChange (035) watch a key and a value. Used by GvVGAConfigSync; it belongs
-    /// beside them in 035 (Norrano.dll) and stays internal here until it is there.
+    /// RegistryValueChange watch a key and a value. Used by GvVGAConfigSync (021).
     /// </summary>
-    internal class RegistryTreeChange : IDisposable
+    public class RegistryTreeChange : IDisposable
     {
         private readonly ManagementEventWatcher m_watcher;
 
