@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Norrano.Xml;
+using Norrano.EnvironmentControl.Common.CoolingDevice.Fan;
 
 namespace Norrano.EnvironmentControl.LowPinCount
 {

@@ -4,6 +4,7 @@ using Norrano.Xml;
 using System.Xml;
 using System.Xml.Linq;
 using System.Xml.Serialization;
+using Norrano.EnvironmentControl.Common.CoolingDevice.Fan;
 
 namespace Norrano.EnvironmentControl.LowPinCount
 {

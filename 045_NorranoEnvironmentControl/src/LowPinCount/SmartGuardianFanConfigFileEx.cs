@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Norrano.Xml;
 using System.Xml.Serialization;
+using Norrano.EnvironmentControl.Common.CoolingDevice.Fan;
 
 namespace Norrano.EnvironmentControl.LowPinCount
 {

@@ -3,6 +3,7 @@ using System.IO;
 
 using Norrano.SystemManagement;
 using Norrano.EnvironmentControl.LowPinCount;
+using Norrano.EnvironmentControl.Common.CoolingDevice.Fan;
 
 namespace Norrano.EnvironmentControl.CoolingDevice.Fan
 {

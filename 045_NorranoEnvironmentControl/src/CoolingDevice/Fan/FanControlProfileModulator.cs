@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 
 using Norrano.EnvironmentControl.LowPinCount;
+using Norrano.EnvironmentControl.Common.CoolingDevice.Fan;
 
 namespace Norrano.EnvironmentControl.CoolingDevice.Fan
 {

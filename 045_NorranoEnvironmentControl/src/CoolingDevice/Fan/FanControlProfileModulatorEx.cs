@@ -3,6 +3,7 @@ using System.Linq;
 using Norrano;
 using Norrano.EnvironmentControl;
 using Norrano.EnvironmentControl.LowPinCount;
+using Norrano.EnvironmentControl.Common.CoolingDevice.Fan;
 
 namespace Norrano.EnvironmentControl.CoolingDevice.Fan
 {
