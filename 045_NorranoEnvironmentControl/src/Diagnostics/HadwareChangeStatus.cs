@@ -1,7 +1,5 @@
 using System.ServiceProcess;
 using Norrano.Utilities;
-using Norrano.ComputerSystemHardware.BootConfiguration;
-using Norrano.ComputerSystemHardware.ControlMethod;
 
 namespace Norrano.EnvironmentControl.Diagnostics
 {  

@@ -2,7 +2,7 @@ using System;
 using System.ServiceProcess;
 using System.Management;
 using W = Norrano.WinRegistry;
-using C = Norrano.ComputerSystemHardware.Processor;
+using C = Norrano.Processor;
 using M = Norrano.ComputerSystemHardware.Mainboard;
 
 namespace Norrano.EnvironmentControl.Diagnostics

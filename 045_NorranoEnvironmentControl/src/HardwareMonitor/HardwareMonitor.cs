@@ -12,7 +12,6 @@ using Norrano.ComputerSystemHardware.Processor;
 using Norrano.ComputerSystemHardware.Processor.Amd;
 using Norrano.ComputerSystemHardware.Processor.Intel;
 using Norrano.ComputerSystemHardware.Memory.Amd;
-using Norrano.ComputerSystemHardware.Memory.Intel;
 
 using Norrano.EnvironmentControl.Common;
 using Norrano.EnvironmentControl.Common.HardwareMonitor;

@@ -11,7 +11,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor
     abstract class SubzeroTemperatureMeter
     {
         #region == member variable ==
-        protected LowPinCount.ITE.IT87xxModel.IT879XSubzero m_subzeroReader;
+        protected LowPinCount.ITE.IT879XSubzero m_subzeroReader;
         #endregion == member variable ==
 
         #region == Properties ==

@@ -12,7 +12,6 @@ using Norrano.ComputerSystemHardware.Processor;
 using Norrano.ComputerSystemHardware.Mainboard;
 using Norrano.ComputerSystemHardware.Processor.Intel;
 using Norrano.ComputerSystemHardware.Memory;
-using Norrano.ComputerSystemHardware.Memory.Intel;
 using Norrano.ComputerSystemHardware.Memory.Amd;
 using Norrano.EnvironmentControl.EasyFunctions;
 

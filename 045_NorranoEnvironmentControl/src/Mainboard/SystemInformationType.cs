@@ -1,8 +1,6 @@
 using System;
 using System.ServiceProcess;
 using Norrano.Utilities;
-using Norrano.ComputerSystemHardware.BootConfiguration;
-using Norrano.ComputerSystemHardware.ControlMethod;
 using System.Management;
 using Microsoft.Win32;
 

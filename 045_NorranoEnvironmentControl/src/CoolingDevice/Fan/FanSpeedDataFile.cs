@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Xml;
 using System.Xml.Linq;
-using Norrano.EnvironmentControl.Config;
 using Norrano.Xml;
 
 namespace Norrano.EnvironmentControl.CoolingDevice.Fan

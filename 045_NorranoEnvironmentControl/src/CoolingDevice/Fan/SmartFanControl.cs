@@ -1,7 +1,6 @@
 namespace Norrano.EnvironmentControl.CoolingDevice.Fan
 {
     using System.Xml.Serialization;
-    using Norrano.NativeFunctions.Windows;
     using Norrano.EnvironmentControl.Common.CoolingDevice.Fan;
 
 

@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Norrano.ComputerSystemHardware.BIOS.SensorVariable;
 using Norrano.EnvironmentControl.Common.CoolingDevice.Fan.CoordinateSystem;
 using Norrano.EnvironmentControl.Common.CoolingDevice.Fan.AutoFanStopMode;
 using Norrano.EnvironmentControl.CoolingDevice.Fan.AutoFanStopMode;
-using Norrano.Diagnostics.Serilog;
 
 namespace Norrano.EnvironmentControl.CoolingDevice.Fan
 {

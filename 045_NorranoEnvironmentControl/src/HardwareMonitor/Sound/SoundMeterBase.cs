@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Norrano.EnvironmentControl.LowPinCount.ITE;
-using Norrano.Win32.Advapi32;
 
 namespace Norrano.EnvironmentControl.HardwareMonitor.Sound
 {

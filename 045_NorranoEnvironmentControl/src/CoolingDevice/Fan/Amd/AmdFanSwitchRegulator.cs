@@ -9,7 +9,6 @@ using Norrano.EnvironmentControl.Mainboard.GroupNumber;
 using Norrano.EnvironmentControl.Common.HardwareMonitor;
 using Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Amd;
 using Norrano.EnvironmentControl.LowPinCount.ITE.Data.Fan;
-using Norrano.EnvironmentControl.SecondaryEnvironmentController;
 
 namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd
 {

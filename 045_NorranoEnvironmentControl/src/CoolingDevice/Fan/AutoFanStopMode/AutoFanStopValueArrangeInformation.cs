@@ -1,6 +1,5 @@
 using System;
 
-using Norrano.EnvironmentControl.Public.Service;
 
 namespace Norrano.EnvironmentControl.CoolingDevice.Fan.AutoFanStopMode
 {

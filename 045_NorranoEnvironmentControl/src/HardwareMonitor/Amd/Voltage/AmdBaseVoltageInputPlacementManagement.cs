@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Norrano.ComputerSystemHardware.Advanced.DetailsOfBaseBoard;
 using Norrano.EnvironmentControl.LowPinCount.ITE.Data.VoltageInputs;
-using Norrano.ComputerSystemHardware.Advanced.DetailsOfProcessor;
 using Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Amd;
 
 namespace Norrano.EnvironmentControl.HardwareMonitor.Amd.Voltage

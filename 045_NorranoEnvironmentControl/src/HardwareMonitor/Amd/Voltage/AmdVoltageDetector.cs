@@ -2,14 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using Norrano.Tasks;
 using Norrano.ComputerSystemHardware;
 
 using Norrano.EnvironmentControl;
-using Norrano.EnvironmentControl.Information;
 
 using Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Amd;
-using Norrano.EnvironmentControl.Common.MessageBoxes;
 
 using Norrano.EnvironmentControl.LowPinCount.ITE;
 using Norrano.EnvironmentControl.LowPinCount.ITE.Data;

@@ -1,11 +1,9 @@
 using Norrano.EnvironmentControl.Common;
 using Norrano.EnvironmentControl.Common.HardwareMonitor;
 using Norrano.EnvironmentControl.LowPinCount.ITE;
-using Norrano.EnvironmentControl.LowPinCount.ITE.Etc;
 using Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.LogicalDeviceNumber;
 using Norrano.EnvironmentControl.Mainboard.GroupNumber.Intel;
 using Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel;
-using Norrano.Win32.Advapi32;
 using System;
 using System.Collections.Generic;
 using System.Linq;

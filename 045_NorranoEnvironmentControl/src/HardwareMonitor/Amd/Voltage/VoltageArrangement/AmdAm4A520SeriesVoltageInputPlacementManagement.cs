@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using Norrano.Services.Hsbb.Data;
 
 using Norrano.EnvironmentControl.Common.Mainboard;
 using Norrano.EnvironmentControl.Common.Mainboard.GroupNumber;

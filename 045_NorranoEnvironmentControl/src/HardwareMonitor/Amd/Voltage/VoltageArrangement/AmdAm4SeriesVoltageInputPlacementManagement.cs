@@ -2,7 +2,6 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Amd.Voltage.VoltageArrangem
 {
     using System;
     using System.Collections.Generic;
-    using Norrano.EnvironmentControl.Common.Extension;
     using Norrano.EnvironmentControl.Common.Mainboard.GroupNumber;
     using Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Amd;
     using Norrano.EnvironmentControl.LowPinCount.ITE;

@@ -1,6 +1,5 @@
 using Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel;
 using Norrano.EnvironmentControl.LowPinCount.ITE;
-using Norrano.EnvironmentControl.LowPinCount.ITE.Data.Devices;
 using Norrano.EnvironmentControl.LowPinCount.ITE.Data.VoltageInputs;
 using Norrano.Processor;
 using Norrano.Processor.Intel;

@@ -7,7 +7,6 @@ using Norrano.EnvironmentControl.LowPinCount.ITE;
 using Norrano.EnvironmentControl.LowPinCount.ITE.Data.VoltageInputs;
 using Norrano.EnvironmentControl.Common.Mainboard.GroupNumber;
 using Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel;
-using Norrano.EnvironmentControl.Common.Temperatures;
 using Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage;
 using SMotherboardGroupParser = Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel.MotherboardGroupParser;
 

@@ -4,7 +4,6 @@ using Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Amd;
 using Norrano.EnvironmentControl.LowPinCount.ITE;
 using Norrano.EnvironmentControl.LowPinCount.ITE.Data.Fan;
 using Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.MultiCurves;
-using Norrano.EnvironmentControl.WmiAcpiRepository.StoredBaseInformation;
 using System;
 using System.Collections.Generic;
 

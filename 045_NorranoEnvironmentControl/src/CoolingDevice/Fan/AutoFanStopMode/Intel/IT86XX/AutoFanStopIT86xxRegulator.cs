@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using Norrano.EnvironmentControl.Common.Mainboard.GroupNumber;
 using Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel;
-using Norrano.EnvironmentControl.Common.Layout;
 using Norrano.EnvironmentControl.Common.CoolingDevice.Fan;
 
 using Norrano.EnvironmentControl.LowPinCount.ITE;

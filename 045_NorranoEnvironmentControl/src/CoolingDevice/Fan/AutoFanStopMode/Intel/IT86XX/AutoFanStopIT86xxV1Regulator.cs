@@ -2,11 +2,9 @@ using System.Collections.Generic;
 
 
 using Norrano.EnvironmentControl.Common;
-using Norrano.EnvironmentControl.Common.Diagnostics;
 using Norrano.EnvironmentControl.Common.CoolingDevice.Fan;
 using Norrano.EnvironmentControl.Common.Mainboard.GroupNumber;
 using Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel;
-using Norrano.EnvironmentControl.Common.Layout;
 
 using Norrano.EnvironmentControl.LowPinCount.ITE;
 using Norrano.EnvironmentControl.LowPinCount.ITE.Data.Fan;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Norrano.EnvironmentControl.Common.CoolingDevice.Fan;
 using Norrano.EnvironmentControl.Common.CoolingDevice.Fan.BIOS;
-using Norrano.EnvironmentControl.Common.CoolingDevice.Fan.Firmware.GlobalCustomerSetting;
 using Norrano.EnvironmentControl.Common.Mainboard.GroupNumber;
 using Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel;
 using Norrano.EnvironmentControl.LowPinCount.ITE;

@@ -1,15 +1,11 @@
 using System.Collections.Generic;
 using Norrano.EnvironmentControl.Common.CoolingDevice.Fan;
 using Norrano.EnvironmentControl.Common.CoolingDevice.Fan.BIOS;
-using Norrano.EnvironmentControl.Common.CoolingDevice.Fan.IT86XX;
-using Norrano.EnvironmentControl.Common.Mainboard.Chipset.Intel;
 using Norrano.EnvironmentControl.Common.Mainboard.GroupNumber;
 using Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel;
 using Norrano.EnvironmentControl.LowPinCount.ITE;
 using Norrano.EnvironmentControl.LowPinCount.ITE.Data.Fan;
 using Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM;
-using Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.SuperIO;
-using Norrano.EnvironmentControl.LowPinCount.ITE.IT8XXXFamily.Fan;
 using Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.MultiCurves;
 
 namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangement

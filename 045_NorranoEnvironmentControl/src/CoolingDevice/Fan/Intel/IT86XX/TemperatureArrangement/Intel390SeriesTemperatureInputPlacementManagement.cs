@@ -1,6 +1,5 @@
 using Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel;
 
-using Norrano.EnvironmentControl.LowPinCount.ITE.ChipModels;
 using Norrano.EnvironmentControl.LowPinCount.ITE.Data.TemperatureInputs;
 
 using System.Collections.Generic;
