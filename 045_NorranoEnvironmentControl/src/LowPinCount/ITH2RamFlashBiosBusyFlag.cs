@@ -4,6 +4,11 @@ using Norrano.WinRegistry;
 using Microsoft.Win32;
 using System;
 using System.Security.Principal;
+using Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Amd;
+using Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel;
+using Norrano.Processor;
+using Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel;
+using Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM;
 
 namespace Norrano.EnvironmentControl.LowPinCount
 {

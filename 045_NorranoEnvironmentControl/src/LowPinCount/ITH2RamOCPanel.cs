@@ -6,6 +6,7 @@ using System.Text;
 using Norrano.EnvironmentControl.LowPinCount;
 using Norrano.EnvironmentControl.OCPanel;
 using Norrano.Utilities;
+using Norrano.EnvironmentControl.LowPinCount.ITE;
 
 namespace Norrano.EnvironmentControl.LowPinCount
 {

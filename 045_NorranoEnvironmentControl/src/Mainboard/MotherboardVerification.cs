@@ -2,6 +2,7 @@ using Microsoft.Win32;
 using Norrano.ComputerSystemHardware.Processor;
 using Norrano.EnvironmentControl.Diagnostics;
 using Norrano.WinRegistry;
+using Norrano.Processor;
 
 namespace Norrano.EnvironmentControl.Mainboard
 {

@@ -640,7 +640,7 @@ namespace Norrano.EnvironmentControl.Mainboard
                 string data;
                 m_registryKeyManager.ReadStringValue(BaseKey, Subkey, REG_MB_NAME, out data);
 
-                Norrano.EnvironmentControl.Common.Mainboard.MotherboardInfoConverter.ToObject(data, ref pMainboardInfo);
+                MotherboardInfoConverter.ToObject(data, ref pMainboardInfo);
             }
             catch
             {

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Threading;
 using Norrano.EnvironmentControl.CoolingDevice.Fan.Intel;
 using Norrano.EnvironmentControl.LowPinCount;
+using Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel;
+using Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel;
 
 namespace Norrano.EnvironmentControl.OCPanel
 {

@@ -1,3 +1,4 @@
+using Norrano.Processor;
 namespace Norrano.EnvironmentControl.CoolingDevice.Fan
 {
     using System;

@@ -1,3 +1,5 @@
+using Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Amd;
+using Norrano.Processor;
 namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd
 {
     using System;

@@ -1,3 +1,5 @@
+using Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel;
+using Norrano.Processor;
 namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel
 {
     using System;

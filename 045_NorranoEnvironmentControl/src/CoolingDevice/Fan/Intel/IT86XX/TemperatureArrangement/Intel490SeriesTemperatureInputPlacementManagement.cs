@@ -3,6 +3,7 @@ using Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel;
 using Norrano.EnvironmentControl.LowPinCount.ITE.Data.TemperatureInputs;
 
 using System.Collections.Generic;
+using Norrano.EnvironmentControl.LowPinCount.ITE;
 
 
 namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.TemperatureArrangement
