@@ -265,7 +265,7 @@ namespace OLEDDisplayService
         private void CPUMSRReadClock(out float pCurrentBaseClock, out uint pCurrentCorePStateRatio)
         {
             ProcessorHardwareMonitor oHardwareMonitor = null;
-            // The outputs are zeroed first because ReadClock takes them by ref.
+            // The outputs are zeroed first, so they are set when the monitor is unsupported too.
             pCurrentBaseClock = 0f;
             pCurrentCorePStateRatio = 0;
 
@@ -276,7 +276,7 @@ namespace OLEDDisplayService
             }
 
             // do operation
-            oHardwareMonitor.ReadClock(ref pCurrentBaseClock, ref pCurrentCorePStateRatio);
+            oHardwareMonitor.ReadClock(out pCurrentBaseClock, out pCurrentCorePStateRatio);
         }
         #endregion
         #endregion

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Norrano.ComputerSystemHardware.BIOS;
+using Norrano.ComputerSystemHardware.BIOS.EasyMethods;
 
 namespace Norrano.EnvironmentControl.EasyFunctions
 {

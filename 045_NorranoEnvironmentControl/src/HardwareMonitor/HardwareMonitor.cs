@@ -126,8 +126,8 @@ namespace Norrano.EnvironmentControl.HardwareMonitor
         public abstract bool IsValueOutOfRange4Temperature(ushort targetDeviceUUID, float targetValue); //IsValueOutOfRange4Temperature
 
         /// <summary>
-        /// Creates the vendor-specific CPU manager lazily. An existing manager is kept as is. On a
-        /// nonzero probe result or an unknown vendor the manager stays null, and the probe runs
+        /// Creates the vendor-specific CPU manager lazily. An existing manager is kept as is. For an
+        /// unknown vendor the manager stays null, and the probe runs
         /// again on the next call.
         /// </summary>
         protected void InitCpuObject(ref GenericCPU pProcessorManager)
@@ -140,13 +140,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor
                 return;
             }
 
-            // A nonzero result from the manufacturer probe means the vendor could not be
-            // determined.
-            if(ProcessorInterpretor.GetProcessorManufacturerByPreparation(out oVendor, out uiPreparation) != 0)
-            {
-                pProcessorManager = null;
-                return;
-            }
+            ProcessorInterpretor.GetProcessorManufacturerByPreparation(out oVendor, out uiPreparation);
 
             switch(oVendor)
             {

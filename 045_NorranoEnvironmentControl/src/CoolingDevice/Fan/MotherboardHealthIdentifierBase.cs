@@ -2,7 +2,7 @@ using Norrano.Processor;
 namespace Norrano.EnvironmentControl.CoolingDevice.Fan
 {
     using System;
-    using Norrano.ComputerSystemHardware.BIOS;
+    using Norrano.ComputerSystemHardware.BIOS.EasyMethods;
     using Norrano.ComputerSystemHardware.Mainboard;
     using Norrano.ComputerSystemHardware.Processor;
 
