@@ -608,6 +608,196 @@ namespace Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel
         /// <summary>
         /// Motherboard group identification of B1020407.
         /// </summary>
-        MGID_B1020407 = 0xB1020407
+        MGID_B1020407 = 0xB1020407,
+
+        // Names the environment-control library (045) gives some groups; each carries its group number in its name.
+        /// <summary>
+        /// Motherboard group identification of 30020407 (named by the board series).
+        /// </summary>
+        INTEL_300SERIES_GROUP0030020407 = 0x30020407,
+        /// <summary>
+        /// Motherboard group identification of 30030407 (named by the board series).
+        /// </summary>
+        INTEL_300SERIES_GROUP0030030407 = 0x30030407,
+        /// <summary>
+        /// Motherboard group identification of 30040607 (named by the board series).
+        /// </summary>
+        INTEL_300SERIES_GROUP0030040607 = 0x30040607,
+        /// <summary>
+        /// Motherboard group identification of 30050607 (named by the board series).
+        /// </summary>
+        INTEL_300SERIES_GROUP0030050607 = 0x30050607,
+        /// <summary>
+        /// Motherboard group identification of 3008090B (named by the board series).
+        /// </summary>
+        INTEL_300SERIES_GROUP003008090B = 0x3008090B,
+        /// <summary>
+        /// Motherboard group identification of 31020407 (named by the board series).
+        /// </summary>
+        INTEL_300SERIES_GROUP0031020407 = 0x31020407,
+        /// <summary>
+        /// Motherboard group identification of 31050607 (named by the board series).
+        /// </summary>
+        INTEL_300SERIES_GROUP0031050607 = 0x31050607,
+        /// <summary>
+        /// Motherboard group identification of 3108090B (named by the board series).
+        /// </summary>
+        INTEL_300SERIES_GROUP003108090B = 0x3108090B,
+        /// <summary>
+        /// Motherboard group identification of 32050607 (named by the board series).
+        /// </summary>
+        INTEL_300SERIES_GROUP0032050607 = 0x32050607,
+        /// <summary>
+        /// Motherboard group identification of 20050809 (named by the board series).
+        /// </summary>
+        MGID20050809 = 0x20050809,
+        /// <summary>
+        /// Motherboard group identification of 2005080B (named by the board series).
+        /// </summary>
+        MGID2005080B = 0x2005080B,
+        /// <summary>
+        /// Motherboard group identification of 2008090B (named by the board series).
+        /// </summary>
+        MGID2008090B = 0x2008090B,
+        /// <summary>
+        /// Motherboard group identification of 2108090B (named by the board series).
+        /// </summary>
+        MGID2108090B = 0x2108090B,
+        /// <summary>
+        /// Motherboard group identification of 2208090B (named by the board series).
+        /// </summary>
+        MGID2208090B = 0x2208090B,
+        /// <summary>
+        /// Motherboard group identification of 2308090B (named by the board series).
+        /// </summary>
+        MGID2308090B = 0x2308090B,
+        /// <summary>
+        /// Motherboard group identification of 2408090B (named by the board series).
+        /// </summary>
+        MGID2408090B = 0x2408090B,
+        /// <summary>
+        /// Motherboard group identification of 40020407 (named by the board series).
+        /// </summary>
+        MGID40020407 = 0x40020407,
+        /// <summary>
+        /// Motherboard group identification of 40030307 (named by the board series).
+        /// </summary>
+        MGID40030307 = 0x40030307,
+        /// <summary>
+        /// Motherboard group identification of 40030407 (named by the board series).
+        /// </summary>
+        MGID40030407 = 0x40030407,
+        /// <summary>
+        /// Motherboard group identification of 40040607 (named by the board series).
+        /// </summary>
+        MGID40040607 = 0x40040607,
+        /// <summary>
+        /// Motherboard group identification of 40050607 (named by the board series).
+        /// </summary>
+        MGID40050607 = 0x40050607,
+        /// <summary>
+        /// Motherboard group identification of 4006090B (named by the board series).
+        /// </summary>
+        MGID4006090B = 0x4006090B,
+        /// <summary>
+        /// Motherboard group identification of 4008090A (named by the board series).
+        /// </summary>
+        MGID4008090A = 0x4008090A,
+        /// <summary>
+        /// Motherboard group identification of 4008090B (named by the board series).
+        /// </summary>
+        MGID4008090B = 0x4008090B,
+        /// <summary>
+        /// Motherboard group identification of 41030607 (named by the board series).
+        /// </summary>
+        MGID41030607 = 0x41030607,
+        /// <summary>
+        /// Motherboard group identification of 4106090B (named by the board series).
+        /// </summary>
+        MGID4106090B = 0x4106090B,
+        /// <summary>
+        /// Motherboard group identification of 42040607 (named by the board series).
+        /// </summary>
+        MGID42040607 = 0x42040607,
+        /// <summary>
+        /// Motherboard group identification of 5008090A (named by the board series).
+        /// </summary>
+        MGID5008090A = 0x5008090A,
+        /// <summary>
+        /// Motherboard group identification of 5108090A (named by the board series).
+        /// </summary>
+        MGID5108090A = 0x5108090A,
+        /// <summary>
+        /// Motherboard group identification of 7106090B (named by the board series).
+        /// </summary>
+        MGID7106090B = 0x7106090B,
+        /// <summary>
+        /// Motherboard group identification of 7108090B (named by the board series).
+        /// </summary>
+        MGID7108090B = 0x7108090B,
+        /// <summary>
+        /// Motherboard group identification of 710A090A (named by the board series).
+        /// </summary>
+        MGID710A090A = 0x710A090A,
+        /// <summary>
+        /// Motherboard group identification of 710A090B (named by the board series).
+        /// </summary>
+        MGID710A090B = 0x710A090B,
+        /// <summary>
+        /// Motherboard group identification of 7208090B (named by the board series).
+        /// </summary>
+        MGID7208090B = 0x7208090B,
+        /// <summary>
+        /// Motherboard group identification of 730A090B (named by the board series).
+        /// </summary>
+        MGID730A090B = 0x730A090B,
+        /// <summary>
+        /// Motherboard group identification of 8008090A (named by the board series).
+        /// </summary>
+        MGID8008090A = 0x8008090A,
+        /// <summary>
+        /// Motherboard group identification of 8008090B (named by the board series).
+        /// </summary>
+        MGID8008090B = 0x8008090B,
+        /// <summary>
+        /// Motherboard group identification of 800A0909 (named by the board series).
+        /// </summary>
+        MGID800A0909 = 0x800A0909,
+        /// <summary>
+        /// Motherboard group identification of 800A090A (named by the board series).
+        /// </summary>
+        MGID800A090A = 0x800A090A,
+        /// <summary>
+        /// Motherboard group identification of 8108090A (named by the board series).
+        /// </summary>
+        MGID8108090A = 0x8108090A,
+        /// <summary>
+        /// Motherboard group identification of 810A090A (named by the board series).
+        /// </summary>
+        MGID810A090A = 0x810A090A,
+        /// <summary>
+        /// Motherboard group identification of 9008090A (named by the board series).
+        /// </summary>
+        MGID9008090A = 0x9008090A,
+        /// <summary>
+        /// Motherboard group identification of 9008090B (named by the board series).
+        /// </summary>
+        MGID9008090B = 0x9008090B,
+        /// <summary>
+        /// Motherboard group identification of 900A0909 (named by the board series).
+        /// </summary>
+        MGID900A0909 = 0x900A0909,
+        /// <summary>
+        /// Motherboard group identification of 900A090A (named by the board series).
+        /// </summary>
+        MGID900A090A = 0x900A090A,
+        /// <summary>
+        /// Motherboard group identification of 9108090A (named by the board series).
+        /// </summary>
+        MGID9108090A = 0x9108090A,
+        /// <summary>
+        /// Motherboard group identification of 910A090A (named by the board series).
+        /// </summary>
+        MGID910A090A = 0x910A090A
     }//End of enum MotherboardGroupIdentification
 }
