@@ -374,7 +374,7 @@ namespace Norrano.EnvironmentControl.DataStructure
             int retVal = 0;
             bool bFound = false;
 
-            if (SensorTypes.Unknown == targetType)
+            if (SensorTypes.None == targetType)
             {
                 retVal = VAL_DATANOTFOUND;
 
@@ -428,7 +428,7 @@ namespace Norrano.EnvironmentControl.DataStructure
             int retVal = 0;
             bool bFound = false;
 
-            if (SensorTypes.Unknown == targetType)
+            if (SensorTypes.None == targetType)
             {
                 retVal = VAL_DATANOTFOUND;
 

@@ -200,7 +200,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor
                 oHardwareMonitoredData4Cpu.DeviceUUID = (ushort)HardwareMonitorCommonDeviceUUID.CPU;
                 oHardwareMonitoredData4Cpu.DisplayItem = true;
                 oHardwareMonitoredData4Cpu.DetectionTime = dtDetectionTime;
-                oHardwareMonitoredData4Cpu.Type = SensorTypes.Clock;
+                oHardwareMonitoredData4Cpu.Type = SensorTypes.Frequency;
                 fSingle = 0.0F;
                 strUnit = string.Empty;
                 uiResult = BasicMath.ToSingle(strCpuFrequency, out fSingle, out strUnit);
@@ -213,7 +213,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor
                 oHardwareMonitoredData4Bclk.DeviceUUID = (ushort)HardwareMonitorCommonDeviceUUID.Bclk;
                 oHardwareMonitoredData4Bclk.DisplayItem = true;
                 oHardwareMonitoredData4Bclk.DetectionTime = dtDetectionTime;
-                oHardwareMonitoredData4Bclk.Type = SensorTypes.Clock;
+                oHardwareMonitoredData4Bclk.Type = SensorTypes.Frequency;
                 fSingle = 0.0F;
                 strUnit = string.Empty;
                 uiResult = BasicMath.ToSingle(strBclkFrequency, out fSingle, out strUnit);
@@ -226,7 +226,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor
                 oHardwareMonitoredData4Multipiler.DeviceUUID = (ushort)HardwareMonitorCommonDeviceUUID.Multipilier;
                 oHardwareMonitoredData4Multipiler.DisplayItem = true;
                 oHardwareMonitoredData4Multipiler.DetectionTime = dtDetectionTime;
-                oHardwareMonitoredData4Multipiler.Type = SensorTypes.Clock;
+                oHardwareMonitoredData4Multipiler.Type = SensorTypes.Frequency;
                 fSingle = 0.0F;
                 strUnit = string.Empty;
                 uiResult = BasicMath.ToSingle(strMultipilier, out fSingle, out strUnit);
@@ -260,7 +260,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor
                 oHardwareMonitoredDataForDDR.DeviceUUID = (ushort)HardwareMonitorCommonDeviceUUID.MemoryBus;
                 oHardwareMonitoredDataForDDR.DisplayItem = true;
                 oHardwareMonitoredDataForDDR.DetectionTime = dtDetectionTime;
-                oHardwareMonitoredDataForDDR.Type = SensorTypes.Clock;
+                oHardwareMonitoredDataForDDR.Type = SensorTypes.Frequency;
                 fSingle = 0.0F;
                 strUnit = string.Empty;
                 uiResult = BasicMath.ToSingle(strMemoryFrequency, out fSingle, out strUnit);
@@ -545,7 +545,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor
             // lacks power energy status.
             List<IntelEnergyConsumption> oIntelEnergyConsumptions = null;
             String strTitle = string.Empty;
-            HardwareMonitorCustomDeviceUUID eTargetDeviceUUID = HardwareMonitorCustomDeviceUUID.PL1;
+            HardwareMonitorCustomDeviceUUID eTargetDeviceUUID = HardwareMonitorCustomDeviceUUID.CpuEnergyPackage;
 
             if (pHwMonitoredDatas == null)
             {
@@ -596,7 +596,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor
                     oItemData.DeviceUUID = (ushort)eTargetDeviceUUID;
                     oItemData.DisplayItem = true;
                     oItemData.DetectionTime = oItem.DetectTime;
-                    oItemData.Type = SensorTypes.Energy;
+                    oItemData.Type = SensorTypes.Power;
                     oItemData.Value = Convert.ToSingle(Math.Round(oItem.EnergyConsumed, 2));
                     oItemData.Unit = "W";
 
@@ -635,20 +635,20 @@ namespace Norrano.EnvironmentControl.HardwareMonitor
         {
             switch (type)
             {
-                case IntelEnergySensorTypes.PL1_Pkg:
-                    pTargetDeviceUUID = HardwareMonitorCustomDeviceUUID.PL1;
+                case IntelEnergySensorTypes.CpuPackage:
+                    pTargetDeviceUUID = HardwareMonitorCustomDeviceUUID.CpuEnergyPackage;
                     break;
-                case IntelEnergySensorTypes.PL2_Pkg:
-                    pTargetDeviceUUID = HardwareMonitorCustomDeviceUUID.PL2;
+                case IntelEnergySensorTypes.CpuDRAM:
+                    pTargetDeviceUUID = HardwareMonitorCustomDeviceUUID.CpuEnergyDram;
                     break;
-                case IntelEnergySensorTypes.PP0_Cores:
-                    pTargetDeviceUUID = HardwareMonitorCustomDeviceUUID.PP0;
+                case IntelEnergySensorTypes.CpuCores:
+                    pTargetDeviceUUID = HardwareMonitorCustomDeviceUUID.CpuEnergyCores;
                     break;
-                case IntelEnergySensorTypes.PP1_RestSystem:
-                    pTargetDeviceUUID = HardwareMonitorCustomDeviceUUID.PP1_IA;
+                case IntelEnergySensorTypes.CpuGraphics:
+                    pTargetDeviceUUID = HardwareMonitorCustomDeviceUUID.CpuEnergyGraphics;
                     break;
                 default:
-                    pTargetDeviceUUID = HardwareMonitorCustomDeviceUUID.PL1;
+                    pTargetDeviceUUID = HardwareMonitorCustomDeviceUUID.CpuEnergyPackage;
                     break;
             }
         }

@@ -167,7 +167,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor
 
             switch (sourceType)
             {
-                case HardwareMonitorSourceTypes.HardwareRegister:
+                case HardwareMonitorSourceTypes.HwRegister:
                     // The return value is not checked. For a vendor other than Intel or Amd,
                     // uGroupNumber stays 0, so no manager is built.
                     ProcessorInterpretor.GetProcessorManufacturerByPreparation(out eProcessorType, out uiPreparation);
@@ -200,7 +200,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor
                 default:
                     this.m_hardwareMonitorManager = new HardwareMonitorSmi(bEnableMultiLanguage);
                     // Reported as Windows whatever non-register type was passed in.
-                    this.SourceType = HardwareMonitorSourceTypes.Windows;
+                    this.SourceType = HardwareMonitorSourceTypes.SMI;
                     break;
             }
         }

@@ -24,7 +24,7 @@ namespace Norrano.EnvironmentControl.LightingControl
         public LEDColorControl()
         {
             HealthNumber = 0U;
-            Mode = LightingControlModes.NONE;
+            Mode = LightingControlModes.None;
             // The default static colour is opaque red. SetMode(ON) uses it until SetColor or
             // GetColor replaces it.
             StaticColor = System.Drawing.Color.FromArgb(0xff, 0xff, 0x00, 0x00);
@@ -87,7 +87,7 @@ namespace Norrano.EnvironmentControl.LightingControl
         {
             bool bResult = false;
 
-            pNewMode = LightingControlModes.NONE;
+            pNewMode = LightingControlModes.None;
             List<Color> pColors = new List<Color>();
             // Picks the built-in table, then delegates, so the same copy-and-send rules apply.
             if (bWhiteBlackTable)
@@ -113,7 +113,7 @@ namespace Norrano.EnvironmentControl.LightingControl
         {
             bool bResult = false;
 
-            pNewMode = LightingControlModes.NONE;
+            pNewMode = LightingControlModes.None;
             // Without a manager, the local table is left untouched.
             if (m_iteH2RamManager == null)
                 return bResult;
@@ -143,7 +143,7 @@ namespace Norrano.EnvironmentControl.LightingControl
         {
             bool bResult = false;
 
-            pNewMode = LightingControlModes.NONE;
+            pNewMode = LightingControlModes.None;
             List<Color> pColors = new List<Color>();
             if (bWhiteBlackTable)
             {
@@ -168,7 +168,7 @@ namespace Norrano.EnvironmentControl.LightingControl
         {
             bool bResult = false;
 
-            pNewMode = LightingControlModes.NONE;
+            pNewMode = LightingControlModes.None;
             if (m_iteH2RamManager == null)
                 return bResult;
 
@@ -244,7 +244,7 @@ namespace Norrano.EnvironmentControl.LightingControl
         public bool SetMode(LightingControlModes newMode, TimeSpan newColorChangeInterval)
         {
             bool bResult = false;
-            LightingControlModes pCurrentMode = LightingControlModes.NONE;
+            LightingControlModes pCurrentMode = LightingControlModes.None;
 
             if (m_iteH2RamManager == null)
                 return bResult;
@@ -258,11 +258,11 @@ namespace Norrano.EnvironmentControl.LightingControl
 
             switch (newMode)
             {
-                case LightingControlModes.ON:
+                case LightingControlModes.Static:
                     // ON mode is realised by writing the static colour to the hardware.
                     bResult = m_iteH2RamManager.SetColor(StaticColor);
                     break;
-                case LightingControlModes.CYCLING:
+                case LightingControlModes.ColorCycle:
                     // The hardware receives the number of entries in Colors, so the table must
                     // already be loaded, which the step above ensures.
                     bResult = m_iteH2RamManager.SetMode(newMode, Colors.Count, newColorChangeInterval);
@@ -287,7 +287,7 @@ namespace Norrano.EnvironmentControl.LightingControl
         {
             int piCycleShowTime = 0;
 
-            pCurrentMode = LightingControlModes.NONE;
+            pCurrentMode = LightingControlModes.None;
             if (m_iteH2RamManager == null)
                 return;
             if (!m_iteH2RamManager.IsSupported)

@@ -473,7 +473,7 @@ namespace Norrano.EnvironmentControl.LowPinCount
             byte data = 0x00;
             int temperatureSourceSelection = 0x00;
 
-            pTemperatureInputSelection = FanTemperatureInput.None;
+            pTemperatureInputSelection = FanTemperatureInput.Unknown;
 
             if (m_pwmControlRegisters == null)
             {
@@ -516,13 +516,13 @@ namespace Norrano.EnvironmentControl.LowPinCount
                         break;
                     case 0x05:
                     default:
-                        pTemperatureInputSelection = FanTemperatureInput.None;
+                        pTemperatureInputSelection = FanTemperatureInput.Unknown;
                         break;
                 }
             }
             catch
             {
-                pTemperatureInputSelection = FanTemperatureInput.None;
+                pTemperatureInputSelection = FanTemperatureInput.Unknown;
             }
         }
         #endregion

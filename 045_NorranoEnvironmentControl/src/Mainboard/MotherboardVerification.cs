@@ -102,10 +102,10 @@ namespace Norrano.EnvironmentControl.Mainboard
         private void InitObjects(string projectName)
         {
             // Any vendor other than Intel is handled by the AMD helper.
-            ProcessorVendors processorVendors = ProcessorVendors.ProcessorVendor_Intel;
+            ProcessorVendors processorVendors = ProcessorVendors.Intel;
             uint pNumberOfCoreIDBits = 0x00;
             ProcessorInterpretor.GetManuature(out processorVendors, out pNumberOfCoreIDBits);
-            if (processorVendors == ProcessorVendors.ProcessorVendor_Intel)
+            if (processorVendors == ProcessorVendors.Intel)
             {
                 m_hardwareHelper = new IntelHardwareAid();
             }

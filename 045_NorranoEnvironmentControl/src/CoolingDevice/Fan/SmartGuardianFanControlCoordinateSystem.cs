@@ -228,7 +228,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan
             }
 
             // Unknown sensor types return an empty title without reaching the regulator.
-            if (SensorTypes.Unknown == sensorType)
+            if (SensorTypes.None == sensorType)
             {
                 return;
             }

@@ -26,17 +26,17 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Liquid
     private IT879XLiquidNotification m_liquidSensorReader = null;
 
     public LiquidSensor()
-                          : this(ProcessorVendors.NONE)
+                          : this(ProcessorVendors.Unknown)
     {
     }
 
     /// <summary>
-    /// Passing ProcessorVendors.NONE makes the constructor detect the vendor itself; any vendor
+    /// Passing ProcessorVendors.Unknown makes the constructor detect the vendor itself; any vendor
     /// other than Intel or AMD leaves the sensor unsupported.
     /// </summary>
     public LiquidSensor(Norrano.Processor.ProcessorVendors targetProcessorVendor)
     {
-      ProcessorVendors currentProcessorVendors = ProcessorVendors.NONE;
+      ProcessorVendors currentProcessorVendors = ProcessorVendors.Unknown;
       uint numberOfPreparationCores = 0;
       MotherboardGroupIdentification currentMotherboardGroupNumber = MotherboardGroupIdentification.DEFAULT;
       #region Class Dependency
@@ -47,7 +47,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Liquid
 
       m_liquidSensorReader = null;
       currentProcessorVendors = targetProcessorVendor;
-      if (currentProcessorVendors == ProcessorVendors.NONE)
+      if (currentProcessorVendors == ProcessorVendors.Unknown)
       {
         ProcessorInterpretor.GetProcessorManufacturerByPreparation(out currentProcessorVendors, out numberOfPreparationCores);
       }

@@ -144,7 +144,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Screen
                     ITH2RamOLedIT57xxV0100 objV100 = m_oledDisplayer as ITH2RamOLedIT57xxV0100;
                     if (objV100 != null)
                     {
-                        inputSensors.Add(new ITH2RamOLedSensorData(ITH2RamOLedSensorTypes.CPUClock, cpuBaseClock));
+                        inputSensors.Add(new ITH2RamOLedSensorData(ITH2RamOLedSensorTypes.CPUBaseClock, cpuBaseClock));
                         inputSensors.Add(new ITH2RamOLedSensorData(ITH2RamOLedSensorTypes.CPURatio, cpuRatio));
                         bResult = objV100.Write(inputSensors);
                     }
@@ -153,7 +153,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Screen
                     ITH2RamOLedIT57xxV0200 objV200 = m_oledDisplayer as ITH2RamOLedIT57xxV0200;
                     if (objV200 != null)
                     {
-                        inputSensors.Add(new ITH2RamOLedSensorData(ITH2RamOLedSensorTypes.CPUClock, cpuBaseClock));
+                        inputSensors.Add(new ITH2RamOLedSensorData(ITH2RamOLedSensorTypes.CPUBaseClock, cpuBaseClock));
                         inputSensors.Add(new ITH2RamOLedSensorData(ITH2RamOLedSensorTypes.CPURatio, cpuRatio));
                         bResult = objV200.Write(inputSensors);
                     }
@@ -287,7 +287,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Screen
                     ITH2RamOLedIT57xxV0200 objV200 = m_oledDisplayer as ITH2RamOLedIT57xxV0200;
                     if (objV200 != null)
                     {
-                        inputSensors.Add(new ITH2RamOLedSensorData(ITH2RamOLedSensorTypes.USBPDPowerWatts, newUsbPdWatt));
+                        inputSensors.Add(new ITH2RamOLedSensorData(ITH2RamOLedSensorTypes.USBPowerDelivery, newUsbPdWatt));
                         bResult = objV200.Write(inputSensors);
                     }
                     break;

@@ -788,7 +788,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd
             }
             else
             {
-                pCurrentMode = FanSpeedControlModes.VoltageFanRheostat;
+                pCurrentMode = FanSpeedControlModes.Voltage;
             }
         }
 
@@ -1167,7 +1167,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd
 
                         if (fCORSelFan1 == FanControlOutputModeSelection.PwmMode)
                         {
-                            targetVirtualToPhysicalIndexTable.Add(0, FanSpeedControlModes.VoltageFanRheostat);
+                            targetVirtualToPhysicalIndexTable.Add(0, FanSpeedControlModes.Voltage);
                         }
                         else
                         {

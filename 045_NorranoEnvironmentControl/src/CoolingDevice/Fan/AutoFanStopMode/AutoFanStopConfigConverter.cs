@@ -291,7 +291,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.AutoFanStopMode
                                 }
                             }
                             break;
-                        case ProductDeviceTypes.GraphicsCard:
+                        case ProductDeviceTypes.GraphicsCards:
                         case ProductDeviceTypes.ExternalDevice:
                             // External and graphics card sensors are turned into a position in the
                             // external table. The chip stores that placement's Index, not the

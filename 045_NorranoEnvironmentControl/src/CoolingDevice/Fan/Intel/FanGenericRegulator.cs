@@ -1012,7 +1012,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel
 
                         // If the first selection read maps to None, it is read again with the
                         // alternate flag, so both selection sources are tried.
-                        if (pTemperatureInputSelection == FanTemperatureInput.None)
+                        if (pTemperatureInputSelection == FanTemperatureInput.Unknown)
                         {
                             m_iteMgr.GetTemperatureInputSelection(nPhysicalIndex, true, out nTemperatureInputIndex);
                             RetrieveFanTemperatureInputFromTable(nTemperatureInputIndex, out pTemperatureInputSelection);
@@ -1258,7 +1258,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel
                     // ITE 0, ITE 1 (unless None) and then the external reading.
                     for (int i = 0; i < temperatureDatas.Count - 1; ++i)
                     {
-                        if (i == 1 && m_temperatureInputTable[i] == FanTemperatureInput.None)
+                        if (i == 1 && m_temperatureInputTable[i] == FanTemperatureInput.Unknown)
                         {
                             continue;
                         }
@@ -1313,7 +1313,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel
                         {
                             for (int i = 0; i < temperatureDatas.Count; ++i)
                             {
-                                if (m_temperatureInputTable[i] == FanTemperatureInput.None)
+                                if (m_temperatureInputTable[i] == FanTemperatureInput.Unknown)
                                 {
                                     continue;
                                 }
@@ -1328,7 +1328,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel
                                 // When input 1 is marked None but reads a real value, it is
                                 // reported and the loop stops. Input 2 is then omitted, so at most
                                 // one remote reading appears.
-                                if (i == 1 && m_temperatureInputTable[i] == FanTemperatureInput.None)
+                                if (i == 1 && m_temperatureInputTable[i] == FanTemperatureInput.Unknown)
                                 {
                                     if (temperatureDatas[i] != fTemperature2)
                                     {
@@ -1456,7 +1456,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel
             nTemperatureIndex = temperatureIndex;
 
             // get right matched index to display
-            if (temperatureIndex == 1 && (m_temperatureInputTable[temperatureIndex] == FanTemperatureInput.None))
+            if (temperatureIndex == 1 && (m_temperatureInputTable[temperatureIndex] == FanTemperatureInput.Unknown))
             {
                 // When input 1 is None in the last slot there is no input 2, and the shifted index
                 // can be out of range.
@@ -1879,11 +1879,11 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel
                     if (nTemperatureInputSelection == 1)
                     {
                         m_temperatureInputTable.Add(FanTemperatureInput.RemoteTemperature2);
-                        m_temperatureInputTable.Add(FanTemperatureInput.None);
+                        m_temperatureInputTable.Add(FanTemperatureInput.Unknown);
                     }
                     else
                     {
-                        m_temperatureInputTable.Add(FanTemperatureInput.None);
+                        m_temperatureInputTable.Add(FanTemperatureInput.Unknown);
                         m_temperatureInputTable.Add(FanTemperatureInput.RemoteTemperature2);
                     }
 

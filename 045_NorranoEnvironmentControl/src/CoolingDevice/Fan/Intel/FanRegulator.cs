@@ -1549,7 +1549,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel
                 case MotherboardHealthIdentification.MHID_B001:
                 case MotherboardHealthIdentification.MHID_B002:
                     this.m_temperatureInputTable.Add(FanTemperatureInput.Thermistor);
-                    this.m_temperatureInputTable.Add(FanTemperatureInput.PchTemperature);
+                    this.m_temperatureInputTable.Add(FanTemperatureInput.PCH);
                     this.m_temperatureInputTable.Add(FanTemperatureInput.MemoryTemperature);
                     break;
                 case MotherboardHealthIdentification.MHID_B003:
@@ -1566,7 +1566,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel
                 case MotherboardHealthIdentification.MHID_A004:
                 case MotherboardHealthIdentification.MHID_A005:
                     this.m_temperatureInputTable.Add(FanTemperatureInput.OptSystin);
-                    this.m_temperatureInputTable.Add(FanTemperatureInput.PchTemperature);
+                    this.m_temperatureInputTable.Add(FanTemperatureInput.PCH);
                     this.m_temperatureInputTable.Add(FanTemperatureInput.MemoryTemperature);
                     this.m_temperatureInputTable.Add(FanTemperatureInput.Thermistor);
                     break;
@@ -1586,14 +1586,14 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel
                 case MotherboardHealthIdentification.MHID_E107:
                 case MotherboardHealthIdentification.MHID_E10B:
                     this.m_temperatureInputTable.Add(FanTemperatureInput.Thermistor);
-                    this.m_temperatureInputTable.Add(FanTemperatureInput.PchTemperature);
+                    this.m_temperatureInputTable.Add(FanTemperatureInput.PCH);
                     this.m_temperatureInputTable.Add(FanTemperatureInput.MemoryTemperature);
                     break;
                 case MotherboardHealthIdentification.MHID_E008:
                 case MotherboardHealthIdentification.MHID_E009:
                 case MotherboardHealthIdentification.MHID_E00B:
                     this.m_temperatureInputTable.Add(FanTemperatureInput.OptSystin);
-                    this.m_temperatureInputTable.Add(FanTemperatureInput.PchTemperature);
+                    this.m_temperatureInputTable.Add(FanTemperatureInput.PCH);
                     this.m_temperatureInputTable.Add(FanTemperatureInput.MemoryTemperature);
                     this.m_temperatureInputTable.Add(FanTemperatureInput.Thermistor);
                     break;

@@ -715,7 +715,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel
 
             // None is returned when unsupported, out of range, on an unmapped selection or on
             // error.
-            pTemperatureInputSelection = FanTemperatureInput.None;
+            pTemperatureInputSelection = FanTemperatureInput.Unknown;
 
             if (!this.IsSupported)
             {
@@ -766,7 +766,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel
             }
             catch
             {
-                pTemperatureInputSelection = FanTemperatureInput.None;
+                pTemperatureInputSelection = FanTemperatureInput.Unknown;
             }
         }
 
@@ -1092,9 +1092,9 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel
             // to 2 are on-board inputs, and 3 to 5 are the external sensors 1 to 3.
             if (healthid == MotherboardHealthIdentification.MHID_E00D)
             {
-                this.m_temperatureInputTable.Add(FanTemperatureInput.CpuTemperatureInput);
-                this.m_temperatureInputTable.Add(FanTemperatureInput.PchTemperatureInput);
-                this.m_temperatureInputTable.Add(FanTemperatureInput.SystemTemperatureInput);
+                this.m_temperatureInputTable.Add(FanTemperatureInput.CPU);
+                this.m_temperatureInputTable.Add(FanTemperatureInput.PCH);
+                this.m_temperatureInputTable.Add(FanTemperatureInput.SYSTEM);
                 this.m_temperatureInputTable.Add(FanTemperatureInput.TemperatureSensor1Input);
                 this.m_temperatureInputTable.Add(FanTemperatureInput.TemperatureSensor2Input);
                 this.m_temperatureInputTable.Add(FanTemperatureInput.TemperatureSensor3Input);
@@ -1251,7 +1251,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel
 
                 for (int nLoop = 0; nLoop < temperatureRegistersPerMinute.Count; nLoop++)
                 {
-                    if (nLoop == TEMPSENSOR_OFFSET && this.m_temperatureInputTable[nLoop] == FanTemperatureInput.None)
+                    if (nLoop == TEMPSENSOR_OFFSET && this.m_temperatureInputTable[nLoop] == FanTemperatureInput.Unknown)
                     {
                         continue;
                     }
@@ -1271,7 +1271,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel
                     for (int nLoop = 0; nLoop < temperatureRegistersPerMinute.Count; nLoop++)
                     {
                         if (Index < this.m_temperatureInputTable.Count &&
-                            this.m_temperatureInputTable[Index] != FanTemperatureInput.None)
+                            this.m_temperatureInputTable[Index] != FanTemperatureInput.Unknown)
                         {
                             pTemperatureDatas.Add(temperatureRegistersPerMinute[nLoop]);
                         }

@@ -133,7 +133,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Temperature
             if ((MotherboardHealthIdentification.InH570_DDR4_OLED_GACA == healthid))
             {
                 GuiSkinInfo skinInfo = new GuiSkinInfo();
-                MotherboardProductTypes mbType = MotherboardProductTypes.UNKOWN;
+                MotherboardProductTypes mbType = MotherboardProductTypes.None;
 
                 skinInfo.GetMotherboardType(out mbType);
                 if (MotherboardProductTypes.SubZero == mbType)

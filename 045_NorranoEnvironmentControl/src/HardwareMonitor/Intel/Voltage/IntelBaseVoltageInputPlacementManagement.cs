@@ -23,7 +23,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage
         {
             this.IsSupported = false;
             this.GroupNumber = 0;
-            this.ProcessorCodeName = IntelCodeNames.NONE;
+            this.ProcessorCodeName = IntelCodeNames.Unknown;
             this.HealthNumber = MotherboardGroupIdentification.DEFAULT;
             this.IsSecondSuperIOExist = false;
             this.VoltageInputCount = 0;

@@ -288,9 +288,9 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage
         private Boolean InitVoltagePlacementManagementObject(MotherboardGroupIdentification healthid, out Boolean pbSecondSuperIoExist, out Int32 pCurrentVoltageInputCount)
         {
             Boolean retValue = false;
-            ProcessorVendors oProcessorVendor = ProcessorVendors.Error;
+            ProcessorVendors oProcessorVendor = ProcessorVendors.Unknown;
             UInt32 nProcessorSignature = 0;
-            IntelCodeNames enIntelCpuCodeName = IntelCodeNames.Uknown;
+            IntelCodeNames enIntelCpuCodeName = IntelCodeNames.Unknown;
 
             pbSecondSuperIoExist = false;
             pCurrentVoltageInputCount = 0;

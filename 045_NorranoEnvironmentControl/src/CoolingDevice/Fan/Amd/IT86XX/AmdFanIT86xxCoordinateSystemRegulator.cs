@@ -315,7 +315,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX
         {
             Boolean returnData = false;
 
-            ProductDeviceTypes converted = ProductDeviceTypes.UnknownDevice;
+            ProductDeviceTypes converted = ProductDeviceTypes.None;
 
             if (!this.IsSupported)
             {
@@ -519,7 +519,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX
                 default:
                     break;
 
-                case SensorTypes.TemperatureSensor:
+                case SensorTypes.Temperature:
                     this.RetrieveTemperatureMappingTable(sensorIndex,
                                                          out temperatureInputMapping);
                     if (temperatureInputMapping != null)
@@ -531,8 +531,8 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX
 
                 // Internal and external tachometers share one placement table, so a sensor index
                 // is a fan control index.
-                case SensorTypes.FanTachometer:
-                case SensorTypes.ExternalFanTachometer:
+                case SensorTypes.Fan:
+                case SensorTypes.Fan:
                     this.RetrieveFanMappingTable(sensorIndex,
                                                  out indexedFanMapping);
                     if (indexedFanMapping != null)
@@ -1196,7 +1196,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX
                     if (this.m_ite57xxH2RamManager != null)
                     {
                         this.m_ite57xxH2RamManager.Update();
-                        this.m_ite57xxH2RamManager.GetHardwareMonitor(SensorTypes.FanTachometer,
+                        this.m_ite57xxH2RamManager.GetHardwareMonitor(SensorTypes.Fan,
                                                                       ref datas);
                         foreach (FanControlPlacement mapping in this.m_fanControlPlacements)
                         {

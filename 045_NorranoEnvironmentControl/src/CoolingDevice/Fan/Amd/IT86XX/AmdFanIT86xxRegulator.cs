@@ -490,7 +490,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX
         public override bool SetTemperatureInputSelection(int fanControlIndex, int newTemperatureInputSelection)
         {
             bool bRet = false;
-            ProductDeviceTypes productType = ProductDeviceTypes.Unknown;
+            ProductDeviceTypes productType = ProductDeviceTypes.None;
 
             if (!IsSupported)
             {

@@ -366,7 +366,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
                     }
 
                     break;
-                case ProductDeviceTypes.GraphicCard:
+                case ProductDeviceTypes.GraphicsCards:
                 case ProductDeviceTypes.FMax_EC:
                     onSting = this.ChangeTemperatureInputSelection4GraphicsCards(fanControlIndex, newTemperatureInputSelection);
                     break;
@@ -528,7 +528,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
                 // Fan and pump titles share the fan control table, and the index is the fan
                 // control index.
                 case SensorTypes.Fan:
-                case SensorTypes.Pump:
+                case SensorTypes.Fan:
                     this.RetrieveFanMappingTable(sensorIndex, out info);
                     if (info != null)
                     {
@@ -536,7 +536,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
                     }
 
                     break;
-                case SensorTypes.TemperatureInput:
+                case SensorTypes.Temperature:
                     this.RetrieveTemperatureMappingTable(sensorIndex, out info2);
                     if (info2 != null)
                     {

@@ -323,7 +323,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
 		/// </summary>
 		public override void GetFanSpeedControlMode(int fanControlIndex, out FanSpeedControlModes pCurrentMode)
 		{
-			pCurrentMode = FanSpeedControlModes.PMW;
+			pCurrentMode = FanSpeedControlModes.PWM;
 		}
 
 		/// <summary>
@@ -386,7 +386,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
 		public override bool SetTemperatureInputSelection(int fanControlIndex, int newTemperatureInputSelection)
 		{
 			bool result = false;
-			ProductDeviceTypes productDeviceTypes = ProductDeviceTypes.NONE;
+			ProductDeviceTypes productDeviceTypes = ProductDeviceTypes.None;
 			if (!IsSupported)
 			{
 				return result;
@@ -405,7 +405,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
 			productDeviceTypes = SmartFanMultiCurveConfigConverter.ToProductDeviceType(newTemperatureInputSelection);
 			switch (productDeviceTypes)
 			{
-			case ProductDeviceTypes.Mainboard:
+			case ProductDeviceTypes.Motherboard:
 				if (newTemperatureInputSelection < TemperatureInputCount)
 				{
 					result = ChangeTemperatureInputSelection(fanControlIndex, newTemperatureInputSelection);

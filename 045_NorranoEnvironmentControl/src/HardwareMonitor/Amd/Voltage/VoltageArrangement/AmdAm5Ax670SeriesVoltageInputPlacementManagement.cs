@@ -255,7 +255,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Amd.Voltage.VoltageArrangem
             pVoltageInputPlacements.Add(new VoltageInputPlacement() { Index = 5, Title = "CPU VCORE MISC", ChipModel = superIOModel });
 
             // Passing UNKNOWN gives the same six entries as InitVoltageInput4IT868x.
-            if (voltageInput6 != VoltageInputTypes.UNKNOWN)
+            if (voltageInput6 != VoltageInputTypes.None)
             {
                 placement6 = new VoltageInputPlacement();
                 placement6.Index = 6;

@@ -206,7 +206,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Amd.Voltage.VoltageArrangem
 
             pVoltageInputPlacements.Add(new VoltageInputPlacement() { Index = 5, Title = "CPU VCORE MISC", ChipModel = currentSuperIoModel });
 
-            if (voltageInput6 != VoltageInputTypes.NONE)
+            if (voltageInput6 != VoltageInputTypes.None)
             {
                 constVoltageInputPlacement = new VoltageInputPlacement();
                 constVoltageInputPlacement.Index = 6;

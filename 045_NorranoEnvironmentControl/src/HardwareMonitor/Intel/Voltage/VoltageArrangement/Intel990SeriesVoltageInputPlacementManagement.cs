@@ -24,7 +24,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
         /// </summary>
         /// <param name="healthNumber"></param>
         public Intel990SeriesVoltageInputPlacementManagement(MotherboardGroupIdentification healthNumber)
-            : this(healthNumber, IntelCodeNames.NULL)
+            : this(healthNumber, IntelCodeNames.Unknown)
         {
         }
 
@@ -37,10 +37,10 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
         {
             MotherboardGroupIdentificationDescription model = null;
             List<VoltageInputPlacement> pValues = null;
-            ProcessorVendors vendor = ProcessorVendors.Undefined;
+            ProcessorVendors vendor = ProcessorVendors.Unknown;
             UInt32 family = 0;
-            IntelCodeNames codeName = IntelCodeNames.NULL;
-            IntelSocketTypes socketType = IntelSocketTypes.Unknow;
+            IntelCodeNames codeName = IntelCodeNames.Unknown;
+            IntelSocketTypes socketType = IntelSocketTypes.Unknown;
 
             // Reset so a later first-chip conversion starts with no pins skipped.
             m_skipIndex1stSIOTable = null;
@@ -58,7 +58,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
 
             // A NULL code name means detect the processor now. Any other value is trusted as
             // given, and only its socket type is looked up.
-            if (processorCodeName == IntelCodeNames.NULL)
+            if (processorCodeName == IntelCodeNames.Unknown)
             {
                 // Detect the CPU code name.
                 ProcessorInterpretor.GetManuature(out vendor, out family);

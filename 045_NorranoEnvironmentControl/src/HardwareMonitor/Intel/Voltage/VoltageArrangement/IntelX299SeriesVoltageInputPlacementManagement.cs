@@ -19,7 +19,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
         /// Initializes a new instance of the <see cref="IntelX299SeriesVoltageInputPlacementManagement" /> class.
         /// </summary>
         /// <param name="healthNumber">The health number.</param>
-        public IntelX299SeriesVoltageInputPlacementManagement(MotherboardGroupIdentification healthNumber) : this(healthNumber, IntelCodeNames.INVALID) { }
+        public IntelX299SeriesVoltageInputPlacementManagement(MotherboardGroupIdentification healthNumber) : this(healthNumber, IntelCodeNames.Unknown) { }
 
         /// <summary>
         /// Initializes a new instance of the <see cref="IntelX299SeriesVoltageInputPlacementManagement" /> class.
@@ -31,10 +31,10 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
             MotherboardGroupIdentificationDescription pGroupDesc = null;
             List<VoltageInputPlacement> pVoltageInputPlacementDescs = null;
 
-            ProcessorVendors nVendorID = ProcessorVendors.INVALID;
+            ProcessorVendors nVendorID = ProcessorVendors.Unknown;
             UInt32 nFamilyID = 0;
-            IntelCodeNames nProcessorCodeName = IntelCodeNames.INVALID;
-            IntelSocketTypes nSocketType = IntelSocketTypes.INVALID;
+            IntelCodeNames nProcessorCodeName = IntelCodeNames.Unknown;
+            IntelSocketTypes nSocketType = IntelSocketTypes.Unknown;
             Boolean bSkylakeX = false;
 
             // Support is decided first so that an unsupported group returns before any processor
@@ -50,7 +50,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
             this.HealthNumber = healthNumber;
 
             // Specify CPU model.
-            if (processorCodeName.Equals(IntelCodeNames.INVALID) == true)
+            if (processorCodeName.Equals(IntelCodeNames.Unknown) == true)
             {
                 // Only reached when the caller passes INVALID; the code name and socket are then
                 // derived from the processor family instead of the argument.
@@ -67,7 +67,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
 
             this.ProcessorCodeName = nProcessorCodeName;
 
-            bSkylakeX = nProcessorCodeName == IntelCodeNames.SKYLAKE_X;
+            bSkylakeX = nProcessorCodeName == IntelCodeNames.SkylakeX;
 
             // Get the description of current mainboard.
             MotherboardGroupParser.GetDescription(this.GroupNumber, nProcessorCodeName, nSocketType, out pGroupDesc);
@@ -139,13 +139,13 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
                     {
                         switch (this.ProcessorCodeName)
                         {
-                            case IntelCodeNames.SKYLAKE_X:
+                            case IntelCodeNames.SkylakeX:
                                 {
                                     bSkylakeX = true;
                                 }
                                 break;
 
-                            case IntelCodeNames.KABY_LAKE_X:
+                            case IntelCodeNames.KabylakeX:
                                 {
                                     bSkylakeX = false;
                                 }
@@ -221,7 +221,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
             {
                 // Only the second chip's conversion depends on the processor; the first chip's
                 // conversion reads ProcessorCodeName by itself.
-                bSkylakeX = this.ProcessorCodeName == IntelCodeNames.SKYLAKE_X;
+                bSkylakeX = this.ProcessorCodeName == IntelCodeNames.SkylakeX;
                 bRet = this.ToVoltageGain4SecondSuperIO(sourceValues, bSkylakeX, ref destinationValues);
             }
 
@@ -551,7 +551,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
 
                 // Only the 7-input Kaby Lake-X case drops the last value, which keeps 6 outputs to
                 // match the 6-entry layout.
-                if (this.ProcessorCodeName == IntelCodeNames.KABY_LAKE_X && nSourceCount == 7)
+                if (this.ProcessorCodeName == IntelCodeNames.KabylakeX && nSourceCount == 7)
                 {
                     // Remove:Five: VCCGT
                     // index= 5 it's CPU_VCCSA, index= 6 IT's CPU_VCCGT
@@ -727,7 +727,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
 
                 // Kaby Lake-X drops indices 1 and 5 as well, so its outputs are indices 2, 4 and 6
                 // when 7 sources are given.
-                if (this.ProcessorCodeName == IntelCodeNames.KABY_LAKE_X)
+                if (this.ProcessorCodeName == IntelCodeNames.KabylakeX)
                 {
                     switch (nX)
                     {

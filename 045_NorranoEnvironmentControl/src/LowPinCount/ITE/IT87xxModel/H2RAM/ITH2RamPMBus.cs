@@ -2002,7 +2002,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM
 
                 pNewHardwareMonitoredData = new HardwareMonitoredData();
 
-                pNewHardwareMonitoredData.Type = SensorTypes.TemperatureSensor;
+                pNewHardwareMonitoredData.Type = SensorTypes.Temperature;
 
                 pNewHardwareMonitoredData.Title = dataMemorySpace.Title;
                 pNewHardwareMonitoredData.DeviceUUID = Convert.ToUInt16(dataMemorySpace.CommandCode);

@@ -316,7 +316,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
                 // Super IO晶片型號
                 ChipModel = chipModel,
                 // 自動控制模式
-                Mode = FanSpeedControlModes.FAN_SPEED_CONTROL_AUTO,
+                Mode = FanSpeedControlModes.Auto,
                 // CPU溫度
                 TemperatureInputIndex = 2
             };
@@ -461,7 +461,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
                 // Super IO晶片型號
                 ChipModel = chipModel,
                 // 自動控制模式
-                Mode = FanSpeedControlModes.FAN_SPEED_CONTROL_AUTO,
+                Mode = FanSpeedControlModes.Auto,
                 // CPU溫度
                 TemperatureInputIndex = 2
             });
@@ -553,7 +553,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
                 // Super IO晶片型號
                 ChipModel = chipModel,
                 // 自動控制模式
-                Mode = FanSpeedControlModes.FAN_SPEED_CONTROL_AUTO,
+                Mode = FanSpeedControlModes.Auto,
                 // CPU溫度
                 TemperatureInputIndex = 2
             });
@@ -628,7 +628,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
                 // Super IO晶片型號
                 ChipModel = chipModel,
                 // 自動控制模式
-                Mode = FanSpeedControlModes.FAN_SPEED_CONTROL_AUTO,
+                Mode = FanSpeedControlModes.Auto,
                 // CPU溫度
                 TemperatureInputIndex = 2
             });

@@ -164,7 +164,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
                 FanTachometerInputIndex = 0,
                 Title = "CPU",
                 ChipModel = ChipModels.IT8686,
-                Mode = FanSpeedControlModes.AutomaticMode,
+                Mode = FanSpeedControlModes.Auto,
                 TemperatureInputIndex = 2
             });
 
@@ -267,7 +267,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
                 FanTachometerInputIndex = 0,
                 Title = "CPU",
                 ChipModel = ChipModels.IT8686,
-                Mode = FanSpeedControlModes.AutomaticMode,
+                Mode = FanSpeedControlModes.Auto,
                 TemperatureInputIndex = 2
             });
 
@@ -324,7 +324,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
                 FanTachometerInputIndex = 0,
                 Title = "CPU",
                 ChipModel = ChipModels.IT8686,
-                Mode = FanSpeedControlModes.AutomaticMode,
+                Mode = FanSpeedControlModes.Auto,
                 TemperatureInputIndex = 2
             });
 
@@ -371,7 +371,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
                 FanTachometerInputIndex = 0,
                 Title = "CPU",
                 ChipModel = ChipModels.IT8686,
-                Mode = FanSpeedControlModes.AutomaticMode,
+                Mode = FanSpeedControlModes.Auto,
                 TemperatureInputIndex = 2
             });
 

@@ -168,7 +168,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
 		/// </summary>
 		protected void Init5FanControl4IT8686(ref List<FanControlPlacement> pFanControlPlacements, FanHeaderFunctionTypes newSystemFan2FunctionType, FanHeaderFunctionTypes newSystemFan3FunctionType)
 		{
-			FanSpeedControlModes				nCurrentMode				= FanSpeedControlModes.VOLTAGE;
+			FanSpeedControlModes				nCurrentMode				= FanSpeedControlModes.Voltage;
 			Boolean								bCurrentStopEnable			= false;
 			FanControlPlacement					pCurrentCpuFanController	= null;
 			FanControlPlacement					pCurrentSysFanController	= null;
@@ -203,7 +203,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
 				FanTachometerInputIndex = 1,
 				Title = "System 1",
 				ChipModel = ChipModels.IT8686,
-				Mode = FanSpeedControlModes.VOLTAGE,
+				Mode = FanSpeedControlModes.Voltage,
 				TemperatureInputIndex = 0
 			};
 			RetrieveBiosFanControlConfigs(pCurrentSysFanController.ChipModel, pCurrentSysFanController.Index, out nCurrentMode, out bCurrentStopEnable);
@@ -215,7 +215,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
 				Index = 2,
 				FanTachometerInputIndex = 2,
 				ChipModel = ChipModels.IT8686,
-				Mode = FanSpeedControlModes.VOLTAGE,
+				Mode = FanSpeedControlModes.Voltage,
 				TemperatureInputIndex = 0
 			};
 			switch(newSystemFan2FunctionType)
@@ -246,7 +246,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
 				FanTachometerInputIndex = 3,
 				Title = "System 3 Pump",
 				ChipModel = ChipModels.IT8686,
-				Mode = FanSpeedControlModes.VOLTAGE,
+				Mode = FanSpeedControlModes.Voltage,
 				TemperatureInputIndex = 0
 			};
 			// Only PUMP_FAN gives the "Pump" title. Every other value, including SYSTEM_FAN_A_B
@@ -265,7 +265,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
 				FanTachometerInputIndex = 4,
 				Title = "CPU OPT",
 				ChipModel = ChipModels.IT8686,
-				Mode = FanSpeedControlModes.VOLTAGE,
+				Mode = FanSpeedControlModes.Voltage,
 				TemperatureInputIndex = 2
 			};
 			RetrieveBiosFanControlConfigs(pCurrentSys4FanController.ChipModel, pCurrentSys4FanController.Index, out nCurrentMode, out bCurrentStopEnable);
@@ -275,7 +275,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
 
 		protected void Init4FanControl4IT8686(ref List<FanControlPlacement> pFanControlPlacements, FanHeaderFunctionTypes newSystemFan3FunctionType)
 		{
-			FanSpeedControlModes				nCurrentMode				= FanSpeedControlModes.VOLTAGE;
+			FanSpeedControlModes				nCurrentMode				= FanSpeedControlModes.Voltage;
 			Boolean								bCurrentStopEnable			= false;
 			FanControlPlacement					pCurrentCpuFanController	= null;
 			FanControlPlacement					pCurrentSysFanController	= null;
@@ -306,7 +306,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
 				FanTachometerInputIndex = 1,
 				Title = "System 1",
 				ChipModel = ChipModels.IT8686,
-				Mode = FanSpeedControlModes.VOLTAGE,
+				Mode = FanSpeedControlModes.Voltage,
 				TemperatureInputIndex = 0
 			};
 			RetrieveBiosFanControlConfigs(pCurrentSysFanController.ChipModel, pCurrentSysFanController.Index, out nCurrentMode, out bCurrentStopEnable);
@@ -319,7 +319,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
 				FanTachometerInputIndex = 2,
 				Title = "System 2",
 				ChipModel = ChipModels.IT8686,
-				Mode = FanSpeedControlModes.VOLTAGE,
+				Mode = FanSpeedControlModes.Voltage,
 				TemperatureInputIndex = 0
 			};
 			RetrieveBiosFanControlConfigs(pCurrentSys2FanController.ChipModel, pCurrentSys2FanController.Index, out nCurrentMode, out bCurrentStopEnable);
@@ -334,7 +334,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
 				FanTachometerInputIndex = 4,
 				Title = "System 3 Pump",
 				ChipModel = ChipModels.IT8686,
-				Mode = FanSpeedControlModes.VOLTAGE,
+				Mode = FanSpeedControlModes.Voltage,
 				TemperatureInputIndex = 0
 			};
 			if(newSystemFan3FunctionType != FanHeaderFunctionTypes.SYSTEM_FAN && newSystemFan3FunctionType == FanHeaderFunctionTypes.PUMP_FAN)
@@ -348,7 +348,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
 
 		protected void Init3FanControl3IT8686(ref List<FanControlPlacement> pFanControlPlacements)
 		{
-			FanSpeedControlModes				nCurrentMode				= FanSpeedControlModes.VOLTAGE;
+			FanSpeedControlModes				nCurrentMode				= FanSpeedControlModes.Voltage;
 			Boolean								bCurrentStopEnable			= false;
 			FanControlPlacement					pCurrentCpuFanController	= null;
 			FanControlPlacement					pCurrentSysFanController	= null;
@@ -378,7 +378,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
 				FanTachometerInputIndex = 1,
 				Title = "System 1",
 				ChipModel = ChipModels.IT8686,
-				Mode = FanSpeedControlModes.VOLTAGE,
+				Mode = FanSpeedControlModes.Voltage,
 				TemperatureInputIndex = 0
 			};
 			RetrieveBiosFanControlConfigs(pCurrentSysFanController.ChipModel, pCurrentSysFanController.Index, out nCurrentMode, out bCurrentStopEnable);
@@ -391,7 +391,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
 				FanTachometerInputIndex = 2,
 				Title = "System 2",
 				ChipModel = ChipModels.IT8686,
-				Mode = FanSpeedControlModes.VOLTAGE,
+				Mode = FanSpeedControlModes.Voltage,
 				TemperatureInputIndex = 0
 			};
 			RetrieveBiosFanControlConfigs(pCurrentSys2FanController.ChipModel, pCurrentSys2FanController.Index, out nCurrentMode, out bCurrentStopEnable);
@@ -401,7 +401,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
 
 		protected void Init2FanControl3IT8686(ref List<FanControlPlacement> pFanControlPlacements)
 		{
-			FanSpeedControlModes				nCurrentMode				= FanSpeedControlModes.VOLTAGE;
+			FanSpeedControlModes				nCurrentMode				= FanSpeedControlModes.Voltage;
 			Boolean								bCurrentStopEnable			= false;
 			FanControlPlacement					pCurrentCpuFanController	= null;
 			FanControlPlacement					pCurrentSysFanController	= null;
@@ -430,7 +430,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
 				FanTachometerInputIndex = 1,
 				Title = "System 1",
 				ChipModel = ChipModels.IT8686,
-				Mode = FanSpeedControlModes.VOLTAGE,
+				Mode = FanSpeedControlModes.Voltage,
 				TemperatureInputIndex = 0
 			};
 			RetrieveBiosFanControlConfigs(pCurrentSysFanController.ChipModel, pCurrentSysFanController.Index, out nCurrentMode, out bCurrentStopEnable);
@@ -448,7 +448,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
 			HighAmpFanHeader					pHighAmpFanHeader		 = null;
 			FanControlPlacement					pSystemFanController1	 = null;
 			FanControlPlacement					pSystemFanController2	 = null;
-			FanSpeedControlModes				nCurrentMode			 = FanSpeedControlModes.VOLTAGE;
+			FanSpeedControlModes				nCurrentMode			 = FanSpeedControlModes.Voltage;
 			Boolean								bCurrentStopEnable		 = false;
 			
 			if(pFanControlPlacements == null)
@@ -467,7 +467,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
 			// An enabled high-amperage header is driven in VOLTAGE mode, and a disabled one in
 			// PWM. This header takes its mode from the high-amperage state, not from the firmware
 			// mode list.
-			pCpuFanController.Mode = (pHighAmpFanHeader.Status) ? FanSpeedControlModes.VOLTAGE : FanSpeedControlModes.PWM;
+			pCpuFanController.Mode = (pHighAmpFanHeader.Status) ? FanSpeedControlModes.Voltage : FanSpeedControlModes.PWM;
 			pCpuFanController.TemperatureInputIndex = 2;
 			pCpuFanController.HighAmpFanHeaderInfo.Status = pHighAmpFanHeader.Status;
 			pCpuFanController.HighAmpFanHeaderInfo.MinimumDutyCyclePercentage = pHighAmpFanHeader.MinimumDutyCyclePercentage;
@@ -477,7 +477,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
 			// successful read gives for an enabled header.
 			if(!bValue)
 			{
-				pCpuFanController.Mode = FanSpeedControlModes.VOLTAGE;
+				pCpuFanController.Mode = FanSpeedControlModes.Voltage;
 				pCpuFanController.HighAmpFanHeaderInfo.Status = true;
 				pCpuFanController.HighAmpFanHeaderInfo.MinimumDutyCyclePercentage = 60;
 			}
@@ -489,7 +489,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
 				FanTachometerInputIndex = 1,
 				Title = "System 5 Pump",
 				ChipModel = ChipModels.IT8792,
-				Mode = FanSpeedControlModes.VOLTAGE,
+				Mode = FanSpeedControlModes.Voltage,
 				TemperatureInputIndex = 2
 			};
 			RetrieveBiosFanControlConfigs(pSystemFanController1.ChipModel, pSystemFanController1.Index, out nCurrentMode, out bCurrentStopEnable);
@@ -502,7 +502,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
 				FanTachometerInputIndex = 2,
 				Title = "System 4",
 				ChipModel = ChipModels.IT8792,
-				Mode = FanSpeedControlModes.VOLTAGE,
+				Mode = FanSpeedControlModes.Voltage,
 				TemperatureInputIndex = 8
 			};
 			RetrieveBiosFanControlConfigs(pSystemFanController2.ChipModel, pSystemFanController2.Index, out nCurrentMode, out bCurrentStopEnable);
@@ -580,7 +580,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
 			Boolean					bResult = false;
 			Int32					nTargetPhysicalIndex = 0;
 			
-			pCurrentMode = FanSpeedControlModes.VOLTAGE;
+			pCurrentMode = FanSpeedControlModes.Voltage;
 			pCurrentStopEnable = false;
 
 			// Initialize

@@ -193,7 +193,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
         /// </summary>
         protected void Init5FanControl4IT8688(ref List<FanControlPlacement> pFanControlPlacements, FanHeaderFunctionTypes newSystemFan2FunctionType, FanHeaderFunctionTypes newSystemFan3FunctionType)
         {
-            var currentMode = FanSpeedControlModes.Automatic;
+            var currentMode = FanSpeedControlModes.Auto;
 
             var currentStopEnable = false;
 
@@ -248,7 +248,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 Title = "System 1",
 
                 ChipModel = ChipModels.IT8688E,
-                Mode = FanSpeedControlModes.Automatic,
+                Mode = FanSpeedControlModes.Auto,
 
                 TemperatureInputIndex = 0
             };
@@ -264,7 +264,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 FanTachometerInputIndex = 2,
 
                 ChipModel = ChipModels.IT8688E,
-                Mode = FanSpeedControlModes.Automatic,
+                Mode = FanSpeedControlModes.Auto,
 
                 TemperatureInputIndex = 0
             };
@@ -308,7 +308,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 Title = "System 3 Pump",
 
                 ChipModel = ChipModels.IT8688E,
-                Mode = FanSpeedControlModes.Automatic,
+                Mode = FanSpeedControlModes.Auto,
 
                 TemperatureInputIndex = 0
             };
@@ -337,7 +337,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 Title = "CPU OPT",
 
                 ChipModel = ChipModels.IT8688E,
-                Mode = FanSpeedControlModes.Automatic,
+                Mode = FanSpeedControlModes.Auto,
 
                 TemperatureInputIndex = 2
             };
@@ -353,7 +353,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
         /// </summary>
         protected void Init4FanControl4IT8688(ref List<FanControlPlacement> pFanControlPlacements, FanHeaderFunctionTypes newSystemFan3FunctionType)
         {
-            var currentMode = FanSpeedControlModes.Automatic;
+            var currentMode = FanSpeedControlModes.Auto;
 
             var currentStopEnable = false;
 
@@ -402,7 +402,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 Title = "System 1",
 
                 ChipModel = ChipModels.IT8688E,
-                Mode = FanSpeedControlModes.Automatic,
+                Mode = FanSpeedControlModes.Auto,
 
                 TemperatureInputIndex = 0
             };
@@ -420,7 +420,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 Title = "System 2",
 
                 ChipModel = ChipModels.IT8688E,
-                Mode = FanSpeedControlModes.Automatic,
+                Mode = FanSpeedControlModes.Auto,
 
                 TemperatureInputIndex = 0
             };
@@ -438,7 +438,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 Title = "System 3 Pump",
 
                 ChipModel = ChipModels.IT8688E,
-                Mode = FanSpeedControlModes.Automatic,
+                Mode = FanSpeedControlModes.Auto,
 
                 TemperatureInputIndex = 0
             };
@@ -463,7 +463,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
         /// </summary>
         protected void Init3FanControl4IT8688(ref List<FanControlPlacement> pFanControlPlacements)
         {
-            var currentMode = FanSpeedControlModes.Automatic;
+            var currentMode = FanSpeedControlModes.Auto;
 
             var currentStopEnable = false;
 
@@ -510,7 +510,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 Title = "System 1",
 
                 ChipModel = ChipModels.IT8688E,
-                Mode = FanSpeedControlModes.Automatic,
+                Mode = FanSpeedControlModes.Auto,
 
                 TemperatureInputIndex = 0
             };
@@ -528,7 +528,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 Title = "System 2",
 
                 ChipModel = ChipModels.IT8688E,
-                Mode = FanSpeedControlModes.Automatic,
+                Mode = FanSpeedControlModes.Auto,
 
                 TemperatureInputIndex = 0
             };
@@ -545,7 +545,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
         /// </summary>
         protected void Init3FanControl4IT8688ForMGID4006090B(ref List<FanControlPlacement> pFanControlPlacements)
         {
-            var currentMode = FanSpeedControlModes.Automatic;
+            var currentMode = FanSpeedControlModes.Auto;
 
             var currentStopEnable = false;
 
@@ -592,7 +592,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 Title = "System 1",
 
                 ChipModel = ChipModels.IT8688E,
-                Mode = FanSpeedControlModes.Automatic,
+                Mode = FanSpeedControlModes.Auto,
 
                 TemperatureInputIndex = 0
             };
@@ -612,7 +612,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 Title = "CPU OPT",
 
                 ChipModel = ChipModels.IT8688E,
-                Mode = FanSpeedControlModes.Automatic,
+                Mode = FanSpeedControlModes.Auto,
 
                 TemperatureInputIndex = 0
             };
@@ -628,7 +628,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
         /// </summary>
         protected void Init2FanControl4IT8688(ref List<FanControlPlacement> pFanControlPlacements)
         {
-            var currentMode = FanSpeedControlModes.Automatic;
+            var currentMode = FanSpeedControlModes.Auto;
 
             var currentStopEnable = false;
 
@@ -673,7 +673,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 Title = "System 1",
 
                 ChipModel = ChipModels.IT8688E,
-                Mode = FanSpeedControlModes.Automatic,
+                Mode = FanSpeedControlModes.Auto,
 
                 TemperatureInputIndex = 0
             };
@@ -695,7 +695,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
 
             var fanControlPlacement_2 = default(FanControlPlacement);
 
-            var currentMode = FanSpeedControlModes.Automatic;
+            var currentMode = FanSpeedControlModes.Auto;
 
             var currentStopEnable = false;
 
@@ -722,7 +722,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 Title = "System 6 Pump",
 
                 ChipModel = ChipModels.IT8792E,
-                Mode = FanSpeedControlModes.Automatic,
+                Mode = FanSpeedControlModes.Auto,
 
                 TemperatureInputIndex = 2
             };
@@ -740,7 +740,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 Title = "System 5 Pump",
 
                 ChipModel = ChipModels.IT8792E,
-                Mode = FanSpeedControlModes.Automatic,
+                Mode = FanSpeedControlModes.Auto,
 
                 TemperatureInputIndex = 2
             };
@@ -760,7 +760,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 Title = "System 4",
 
                 ChipModel = ChipModels.IT8792E,
-                Mode = FanSpeedControlModes.Automatic,
+                Mode = FanSpeedControlModes.Auto,
 
                 TemperatureInputIndex = 8
             };
@@ -783,7 +783,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
 
             var fanControlPlacement_2 = default(FanControlPlacement);
 
-            var currentMode = FanSpeedControlModes.Automatic;
+            var currentMode = FanSpeedControlModes.Auto;
 
             var currentStopEnable = false;
 
@@ -810,7 +810,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 Title = "System 3",
 
                 ChipModel = ChipModels.IT8792E,
-                Mode = FanSpeedControlModes.Automatic,
+                Mode = FanSpeedControlModes.Auto,
 
                 TemperatureInputIndex = 2
             };
@@ -841,7 +841,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 Title = "System 4",
 
                 ChipModel = ChipModels.IT8792E,
-                Mode = FanSpeedControlModes.Automatic,
+                Mode = FanSpeedControlModes.Auto,
 
                 TemperatureInputIndex = 2
             };
@@ -871,7 +871,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 Title = "System 2",
 
                 ChipModel = ChipModels.IT8792E,
-                Mode = FanSpeedControlModes.Automatic,
+                Mode = FanSpeedControlModes.Auto,
 
                 TemperatureInputIndex = 8
             };
@@ -970,7 +970,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
             var iWriteIndex = -1;
 
             // Defaults are set before any early return so the out values are always valid.
-            pCurrentMode = FanSpeedControlModes.Automatic;
+            pCurrentMode = FanSpeedControlModes.Auto;
 
             pCurrentStopEnable = false;
 

@@ -399,7 +399,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 FanTachometerInputIndex = 0,
                 Title = "CPU",
                 ChipModel = tChipModel,
-                Mode = FanSpeedControlModes.DC,
+                Mode = FanSpeedControlModes.Voltage,
                 TemperatureInputIndex = 2,
             };
 

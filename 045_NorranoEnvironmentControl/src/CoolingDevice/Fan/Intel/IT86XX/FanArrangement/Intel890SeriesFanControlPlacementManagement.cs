@@ -359,7 +359,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 FanTachometerInputIndex = 0,
                 Title = "CPU",
                 ChipModel = targetChipModel,
-                Mode = FanSpeedControlModes.Automatic,
+                Mode = FanSpeedControlModes.Auto,
                 TemperatureInputIndex = 2
             };
 
@@ -592,7 +592,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 FanTachometerInputIndex = 0,
                 Title = "CPU",
                 ChipModel = targetChipModel,
-                Mode = FanSpeedControlModes.Automatic,
+                Mode = FanSpeedControlModes.Auto,
                 TemperatureInputIndex = 2
             };
 

@@ -505,7 +505,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 FanTachometerInputIndex = 0,
                 Title = "CPU",
                 ChipModel = targetChipModel,
-                Mode = FanSpeedControlModes.DC,
+                Mode = FanSpeedControlModes.Voltage,
                 TemperatureInputIndex = 2
             };
             // The pCurrentStopEnable value read here is never stored in the placement. Only the
@@ -768,7 +768,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 FanTachometerInputIndex = 0,
                 Title = "CPU",
                 ChipModel = targetChipModel,
-                Mode = FanSpeedControlModes.DC,
+                Mode = FanSpeedControlModes.Voltage,
                 TemperatureInputIndex = 2
             };
             RetrieveBiosFanControlConfigs(
