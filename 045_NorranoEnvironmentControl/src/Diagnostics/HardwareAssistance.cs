@@ -461,7 +461,7 @@ namespace Norrano.EnvironmentControl.Diagnostics
 
         private void InitObjects( C.GenericCPU genericCpu )
         {
-            Norrano.ComputerSystemHardware.Processor.ProcessorVendors vendor = 0;
+            Norrano.Processor.ProcessorVendors vendor = 0;
             uint signature = 0;
 
             Norrano.ComputerSystemHardware.Processor.ProcessorInterpretor.GetManuature( out vendor, out signature );

@@ -881,7 +881,7 @@ namespace Norrano.EnvironmentControl.Mainboard
         {
             m_memoryDeviceInfos = new System.Collections.Generic.List<MemoryDeviceInfo>();
             // The default type is kept when WMI fails or reports no modules.
-            SMBIOSMemoryType = Norrano.EnvironmentControl.Common.Mainboard.SMBIOS.SMBIOSMemoryTypes.ddr2sdram;
+            SMBIOSMemoryType = Norrano.EnvironmentControl.Common.Mainboard.SMBIOS.SMBIOSMemoryTypes.DDR2;
             try
             {
                 RetrieveWmiInfo(ref m_memoryDeviceInfos);

@@ -5,6 +5,7 @@ using Norrano.EnvironmentControl.CoolingDevice.Fan.Intel;
 using Norrano.EnvironmentControl.LowPinCount;
 using Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel;
 using Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel;
+using Norrano.EnvironmentControl.Mainboard.GroupNumber.Intel;
 
 namespace Norrano.EnvironmentControl.OCPanel
 {

@@ -18,7 +18,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd
             :   base()
         {
             // Initializes
-            this.Vendor = Norrano.ComputerSystemHardware.Processor.ProcessorVendors.Amd;
+            this.Vendor = Norrano.Processor.ProcessorVendors.Amd;
         }
 
         //

@@ -177,10 +177,10 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.AutoFanStopMode.Amd.IT86X
 
             pCurrentGroupNumberDescription = new MotherboardGroupIdentificationBasicDescription();
 
-            Processor.ProcessorVendors eProcessorVendorValue = Processor.ProcessorVendors.VENDOR_INTEL;
+            Processor.ProcessorVendors eProcessorVendorValue = Processor.ProcessorVendors.Intel;
             UInt32 u32ProcessorNameStringValue;
             Processor.ProcessorInterpretor.GetProcessorManufacturerByPreparation(out eProcessorVendorValue, out u32ProcessorNameStringValue);
-            if (((eProcessorVendorValue == Processor.ProcessorVendors.VENDOR_AMD)))
+            if (((eProcessorVendorValue == Processor.ProcessorVendors.AMD)))
             {
                 MotherboardGroupBasicParser.ToDescription(groupNumber, out pCurrentGroupNumberDescription);
 
@@ -258,7 +258,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.AutoFanStopMode.Amd.IT86X
         /// <returns></returns>
         private bool InitMotherboardGroupIdentifierObject()
         {
-            Norrano.Processor.ProcessorVendors eProcessorVendorValue = Norrano.Processor.ProcessorVendors.VENDOR_INTEL;
+            Norrano.Processor.ProcessorVendors eProcessorVendorValue = Norrano.Processor.ProcessorVendors.Intel;
             UInt32 dwProcessorNameStringValue = 0;
 
             // An identifier that already exists is reused instead of being created again.
@@ -268,7 +268,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.AutoFanStopMode.Amd.IT86X
             }
 
             Norrano.Processor.ProcessorInterpretor.GetProcessorManufacturerByPreparation(out eProcessorVendorValue, out dwProcessorNameStringValue);
-            if (eProcessorVendorValue == Norrano.Processor.ProcessorVendors.VENDOR_AMD)
+            if (eProcessorVendorValue == Norrano.Processor.ProcessorVendors.AMD)
             {
                 m_mbHealthIdentifier = new AmdMotherboardGroupIdentifier();
             }

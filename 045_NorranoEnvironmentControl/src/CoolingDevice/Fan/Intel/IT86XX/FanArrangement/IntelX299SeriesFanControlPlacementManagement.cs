@@ -140,7 +140,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
         /// </summary>
         protected void Init5FanControl4IT8686(ref List<FanControlPlacement> pFanControlPlacements, Common.CoolingDevice.Fan.FanHeaderFunctionTypes newSystemFan2FunctionType)
         {
-            Common.CoolingDevice.Fan.FanSpeedControlModes currentBiosMode = Common.CoolingDevice.Fan.FanSpeedControlModes.PWM_MODE;
+            Common.CoolingDevice.Fan.FanSpeedControlModes currentBiosMode = Common.CoolingDevice.Fan.FanSpeedControlModes.PWM;
             bool currentBiosStopEnable = false;
             FanControlPlacement fanControlPlacement = null;
             FanControlPlacement fanControlPlacement2 = null;
@@ -164,7 +164,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 FanTachometerInputIndex = 0,
                 Title = "CPU",
                 ChipModel = ChipModels.IT8686E,
-                Mode = Common.CoolingDevice.Fan.FanSpeedControlModes.DCCTRL_MODE,
+                Mode = Common.CoolingDevice.Fan.FanSpeedControlModes.Voltage,
                 TemperatureInputIndex = 2
             };
             // The stop-enable flag is read but not stored on the placement. Only the mode is used
@@ -179,7 +179,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 FanTachometerInputIndex = 1,
                 Title = "System 1",
                 ChipModel = ChipModels.IT8686E,
-                Mode = Common.CoolingDevice.Fan.FanSpeedControlModes.PWM_MODE,
+                Mode = Common.CoolingDevice.Fan.FanSpeedControlModes.PWM,
                 TemperatureInputIndex = 0
             };
             this.RetrieveBiosFanControlConfigs(fanControlPlacement2.ChipModel, fanControlPlacement2.Index, out currentBiosMode, out currentBiosStopEnable);
@@ -191,7 +191,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 Index = 2,
                 FanTachometerInputIndex = 2,
                 ChipModel = ChipModels.IT8686E,
-                Mode = Common.CoolingDevice.Fan.FanSpeedControlModes.PWM_MODE,
+                Mode = Common.CoolingDevice.Fan.FanSpeedControlModes.PWM,
                 TemperatureInputIndex = 0
             };
             // With VRM_FAN, System 2 follows temperature input 4 instead of input 0.
@@ -215,7 +215,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 FanTachometerInputIndex = 3,
                 Title = "System 3",
                 ChipModel = ChipModels.IT8686E,
-                Mode = Common.CoolingDevice.Fan.FanSpeedControlModes.PWM_MODE,
+                Mode = Common.CoolingDevice.Fan.FanSpeedControlModes.PWM,
                 TemperatureInputIndex = 0
             };
             this.RetrieveBiosFanControlConfigs(fanControlPlacement4.ChipModel, fanControlPlacement4.Index, out currentBiosMode, out currentBiosStopEnable);
@@ -228,7 +228,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 FanTachometerInputIndex = 4,
                 Title = "CPU OPT",
                 ChipModel = ChipModels.IT8686E,
-                Mode = Common.CoolingDevice.Fan.FanSpeedControlModes.PWM_MODE,
+                Mode = Common.CoolingDevice.Fan.FanSpeedControlModes.PWM,
                 TemperatureInputIndex = 2
             };
             this.RetrieveBiosFanControlConfigs(fanControlPlacement5.ChipModel, fanControlPlacement5.Index, out currentBiosMode, out currentBiosStopEnable);
@@ -242,7 +242,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
         /// </summary>
         protected void Init4FanControl4IT8686(ref List<FanControlPlacement> pFanControlPlacements)
         {
-            Common.CoolingDevice.Fan.FanSpeedControlModes currentBiosMode = Common.CoolingDevice.Fan.FanSpeedControlModes.PWM_MODE;
+            Common.CoolingDevice.Fan.FanSpeedControlModes currentBiosMode = Common.CoolingDevice.Fan.FanSpeedControlModes.PWM;
             bool currentBiosStopEnable = false;
             FanControlPlacement fanControlPlacement = null;
             FanControlPlacement fanControlPlacement2 = null;
@@ -265,7 +265,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 FanTachometerInputIndex = 0,
                 Title = "CPU",
                 ChipModel = ChipModels.IT8686E,
-                Mode = Common.CoolingDevice.Fan.FanSpeedControlModes.DCCTRL_MODE,
+                Mode = Common.CoolingDevice.Fan.FanSpeedControlModes.Voltage,
                 TemperatureInputIndex = 2
             };
             this.RetrieveBiosFanControlConfigs(fanControlPlacement.ChipModel, fanControlPlacement.Index, out currentBiosMode, out currentBiosStopEnable);
@@ -278,7 +278,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 FanTachometerInputIndex = 1,
                 Title = "System 1",
                 ChipModel = ChipModels.IT8686E,
-                Mode = Common.CoolingDevice.Fan.FanSpeedControlModes.PWM_MODE,
+                Mode = Common.CoolingDevice.Fan.FanSpeedControlModes.PWM,
                 TemperatureInputIndex = 0
             };
             this.RetrieveBiosFanControlConfigs(fanControlPlacement2.ChipModel, fanControlPlacement2.Index, out currentBiosMode, out currentBiosStopEnable);
@@ -291,7 +291,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 FanTachometerInputIndex = 2,
                 Title = "System 2",
                 ChipModel = ChipModels.IT8686E,
-                Mode = Common.CoolingDevice.Fan.FanSpeedControlModes.PWM_MODE,
+                Mode = Common.CoolingDevice.Fan.FanSpeedControlModes.PWM,
                 TemperatureInputIndex = 5
             };
             this.RetrieveBiosFanControlConfigs(fanControlPlacement3.ChipModel, fanControlPlacement3.Index, out currentBiosMode, out currentBiosStopEnable);
@@ -304,7 +304,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 FanTachometerInputIndex = 4,
                 Title = "CPU OPT",
                 ChipModel = ChipModels.IT8686E,
-                Mode = Common.CoolingDevice.Fan.FanSpeedControlModes.PWM_MODE,
+                Mode = Common.CoolingDevice.Fan.FanSpeedControlModes.PWM,
                 TemperatureInputIndex = 2
             };
             this.RetrieveBiosFanControlConfigs(fanControlPlacement5.ChipModel, fanControlPlacement5.Index, out currentBiosMode, out currentBiosStopEnable);
@@ -319,7 +319,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
         /// </summary>
         protected void Init3FanControl4IT8792(ref List<FanControlPlacement> pFanControlPlacements, Common.CoolingDevice.Fan.FanHeaderFunctionTypes newFunctionType4FanControl1)
         {
-            Common.CoolingDevice.Fan.FanSpeedControlModes currentBiosMode = Common.CoolingDevice.Fan.FanSpeedControlModes.PWM_MODE;
+            Common.CoolingDevice.Fan.FanSpeedControlModes currentBiosMode = Common.CoolingDevice.Fan.FanSpeedControlModes.PWM;
             bool currentBiosStopEnable = false;
             FanControlPlacement fanControlPlacement = null;
             HighAmpFanHeader currentHighAmpFanHeaderInfo = null;
@@ -351,7 +351,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 fanControlPlacement.ChipModel = ChipModels.IT8792E;
                 // An enabled high-current header runs in PWM mode, and a disabled one runs in DC
                 // mode.
-                fanControlPlacement.Mode = currentHighAmpFanHeaderInfo.Status ? Common.CoolingDevice.Fan.FanSpeedControlModes.PWM_MODE : Common.CoolingDevice.Fan.FanSpeedControlModes.DCCTRL_MODE;
+                fanControlPlacement.Mode = currentHighAmpFanHeaderInfo.Status ? Common.CoolingDevice.Fan.FanSpeedControlModes.PWM : Common.CoolingDevice.Fan.FanSpeedControlModes.Voltage;
                 fanControlPlacement.TemperatureInputIndex = 2;
                 fanControlPlacement.HighAmpFanHeaderInfo.Status = currentHighAmpFanHeaderInfo.Status;
                 fanControlPlacement.HighAmpFanHeaderInfo.MinimumDutyCyclePercentage = currentHighAmpFanHeaderInfo.MinimumDutyCyclePercentage;
@@ -359,7 +359,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 // high-current setting on and a 60% floor, rather than to the disabled values.
                 if (false == bResult)
                 {
-                    fanControlPlacement.Mode = Common.CoolingDevice.Fan.FanSpeedControlModes.PWM_MODE;
+                    fanControlPlacement.Mode = Common.CoolingDevice.Fan.FanSpeedControlModes.PWM;
                     fanControlPlacement.HighAmpFanHeaderInfo.Status = true;
                     fanControlPlacement.HighAmpFanHeaderInfo.MinimumDutyCyclePercentage = 60;
                 }
@@ -372,7 +372,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                     FanTachometerInputIndex = 0,
                     Title = "System 6 Pump",
                     ChipModel = ChipModels.IT8792E,
-                    Mode = Common.CoolingDevice.Fan.FanSpeedControlModes.PWM_MODE,
+                    Mode = Common.CoolingDevice.Fan.FanSpeedControlModes.PWM,
                     TemperatureInputIndex = 2
                 };
                 this.RetrieveBiosFanControlConfigs(fanControlPlacement.ChipModel, fanControlPlacement.Index, out currentBiosMode, out currentBiosStopEnable);
@@ -386,7 +386,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 FanTachometerInputIndex = 1,
                 Title = "System 5 Pump",
                 ChipModel = ChipModels.IT8792E,
-                Mode = Common.CoolingDevice.Fan.FanSpeedControlModes.PWM_MODE,
+                Mode = Common.CoolingDevice.Fan.FanSpeedControlModes.PWM,
                 TemperatureInputIndex = 2
             };
             this.RetrieveBiosFanControlConfigs(fanControlPlacement2.ChipModel, fanControlPlacement2.Index, out currentBiosMode, out currentBiosStopEnable);
@@ -399,7 +399,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 FanTachometerInputIndex = 2,
                 Title = "System 4",
                 ChipModel = ChipModels.IT8792E,
-                Mode = Common.CoolingDevice.Fan.FanSpeedControlModes.PWM_MODE,
+                Mode = Common.CoolingDevice.Fan.FanSpeedControlModes.PWM,
                 TemperatureInputIndex = 8
             };
             this.RetrieveBiosFanControlConfigs(fanControlPlacement3.ChipModel, fanControlPlacement3.Index, out currentBiosMode, out currentBiosStopEnable);
@@ -436,13 +436,13 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
             fanControlPlacement.FanTachometerInputIndex = 0;
             fanControlPlacement.Title = "HPWR Pump";
             fanControlPlacement.ChipModel = ChipModels.IT8792E;
-            fanControlPlacement.Mode = currentHighAmpFanHeaderInfo.Status ? Common.CoolingDevice.Fan.FanSpeedControlModes.PWM_MODE : Common.CoolingDevice.Fan.FanSpeedControlModes.DCCTRL_MODE;
+            fanControlPlacement.Mode = currentHighAmpFanHeaderInfo.Status ? Common.CoolingDevice.Fan.FanSpeedControlModes.PWM : Common.CoolingDevice.Fan.FanSpeedControlModes.Voltage;
             fanControlPlacement.TemperatureInputIndex = 2;
             fanControlPlacement.HighAmpFanHeaderInfo.Status = currentHighAmpFanHeaderInfo.Status;
             fanControlPlacement.HighAmpFanHeaderInfo.MinimumDutyCyclePercentage = currentHighAmpFanHeaderInfo.MinimumDutyCyclePercentage;
             if (false == bResult)
             {
-                fanControlPlacement.Mode = Common.CoolingDevice.Fan.FanSpeedControlModes.PWM_MODE;
+                fanControlPlacement.Mode = Common.CoolingDevice.Fan.FanSpeedControlModes.PWM;
                 fanControlPlacement.HighAmpFanHeaderInfo.Status = true;
                 fanControlPlacement.HighAmpFanHeaderInfo.MinimumDutyCyclePercentage = 60;
             }
@@ -495,7 +495,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
             bool bResult = false;
             int physicalIndex = 0;
 
-            pCurrentMode = Common.CoolingDevice.Fan.FanSpeedControlModes.PWM_MODE;
+            pCurrentMode = Common.CoolingDevice.Fan.FanSpeedControlModes.PWM;
             pCurrentStopEnable = false;
 
             bResult = this.InitITH2RamSmartFanMultiCurveLowTemperatureTriggerObject();
