@@ -203,7 +203,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor
                 oHardwareMonitoredData4Cpu.Type = SensorTypes.Frequency;
                 fSingle = 0.0F;
                 strUnit = string.Empty;
-                uiResult = BasicMath.ToSingle(strCpuFrequency, out fSingle, out strUnit);
+                BasicMath.ToSingle(strCpuFrequency, out fSingle, out strUnit);
                 oHardwareMonitoredData4Cpu.Value = fSingle;
                 oHardwareMonitoredData4Cpu.Unit = strUnit;
 
@@ -216,7 +216,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor
                 oHardwareMonitoredData4Bclk.Type = SensorTypes.Frequency;
                 fSingle = 0.0F;
                 strUnit = string.Empty;
-                uiResult = BasicMath.ToSingle(strBclkFrequency, out fSingle, out strUnit);
+                BasicMath.ToSingle(strBclkFrequency, out fSingle, out strUnit);
                 oHardwareMonitoredData4Bclk.Value = fSingle;
                 oHardwareMonitoredData4Bclk.Unit = strUnit;
 
@@ -229,7 +229,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor
                 oHardwareMonitoredData4Multipiler.Type = SensorTypes.Frequency;
                 fSingle = 0.0F;
                 strUnit = string.Empty;
-                uiResult = BasicMath.ToSingle(strMultipilier, out fSingle, out strUnit);
+                BasicMath.ToSingle(strMultipilier, out fSingle, out strUnit);
                 oHardwareMonitoredData4Multipiler.Value = fSingle;
                 oHardwareMonitoredData4Multipiler.Unit = strUnit;
 
@@ -263,7 +263,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor
                 oHardwareMonitoredDataForDDR.Type = SensorTypes.Frequency;
                 fSingle = 0.0F;
                 strUnit = string.Empty;
-                uiResult = BasicMath.ToSingle(strMemoryFrequency, out fSingle, out strUnit);
+                BasicMath.ToSingle(strMemoryFrequency, out fSingle, out strUnit);
                 oHardwareMonitoredDataForDDR.Value = fSingle;
                 oHardwareMonitoredDataForDDR.Unit = strUnit;                
 

@@ -98,9 +98,8 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan
 
             if (string.IsNullOrEmpty(m_smartFanVersion) || string.IsNullOrWhiteSpace(m_smartFanVersion))
             {
-                // The finder takes ref parameters here, so the zeros set above are what it starts
-                // from.
-                m_iteFinder.GetSmartFanVersion(ref majorVersion, ref minorVersion);
+                // The finder sets both numbers (out parameters), replacing the zeros set above.
+                m_iteFinder.GetSmartFanVersion(out majorVersion, out minorVersion);
 
                 m_smartFanVersion = new System.Version(majorVersion, minorVersion).ToString();
             }

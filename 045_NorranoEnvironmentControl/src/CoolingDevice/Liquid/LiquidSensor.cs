@@ -254,7 +254,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Liquid
         return bResult;
       }
 
-      bResult = m_liquidSensorReader.ReadValue(ref pCurrentAdcValue);
+      bResult = m_liquidSensorReader.ReadValue(out pCurrentAdcValue);
       return bResult;
     }
 

@@ -210,7 +210,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.AutoFanStopMode
                 return lbRet;
             }
 
-            lbRet = m_lowTemperatureTriggerManager.ReadMonitorPollingTime(ref pCurrentPollingTime);
+            lbRet = m_lowTemperatureTriggerManager.ReadMonitorPollingTime(out pCurrentPollingTime);
             return lbRet;
         }
 

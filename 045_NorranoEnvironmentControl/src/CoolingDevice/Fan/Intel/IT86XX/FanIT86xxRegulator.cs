@@ -83,7 +83,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
 				{
 					m_mbHealthIdentifier = MotherboardGroupIdentifier.Instance;
 				}
-				m_mbHealthIdentifier.GetGroupNumber(_bHealth: true, out numVal);
+				m_mbHealthIdentifier.GetGroupNumber(true, out numVal);
 				if (m_mbHealthIdentifier.IsSupport(numVal))
 				{
 					motherboardGroupIdentification = (MotherboardGroupIdentification)numVal;
@@ -767,7 +767,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
 				m_fanControlPlacementManager.GetInitializeFlag(out bInitSuperIo, out bInitH2Ram, out bInitIT879x);
 				if (bInitSuperIo)
 				{
-					m_superioFinder.Find(bEnableFan: true, out m_iteMgr);
+					m_superioFinder.Find(true, out m_iteMgr);
 				}
 				// The super I/O manager is required. Without it, the exception reaches the
 				// constructor and support is turned off.
@@ -788,7 +788,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
 				}
 				if (m_ite879xMgr == null && bInitIT879x)
 				{
-					m_superioFinder.Find(bEnableFan: false, out m_ite879xMgr);
+					m_superioFinder.Find(false, out m_ite879xMgr);
 				}
 				// A single synchronization manager is shared by the H2RAM and IT879x paths. It is
 				// created only once, whichever path needs it first.
@@ -1226,9 +1226,9 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
 				{
 					// The bus is set up once here for both reads, so the inner methods get
 					// bSyncWithIT8792EC false and do not set it up a second time. The matching
-					// call with bOnlyLowPass true in the finally block runs only if this first
+					// call with bEnable true in the finally block runs only if this first
 					// call returned.
-					SetupSmbusSlave0(bOnlyLowPass: false, bExclude879X: true, ref mutex);
+					SetupSmbusSlave0(false, true, ref mutex);
 					bSmbusLocked = true;
 				}
 				RetrieveTemperatureHardwareMonitorDatas(bSyncWithIT8792EC: false, ref pTemperatureHardwareMonitorDatas);
@@ -1242,7 +1242,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
 			{
 				if (bSmbusLocked)
 				{
-					SetupSmbusSlave0(bOnlyLowPass: true, bExclude879X: true, ref mutex);
+					SetupSmbusSlave0(true, true, ref mutex);
 					if (mutex != null)
 					{
 						mutex.Close();
@@ -1284,10 +1284,10 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
 				{
 					if (bSyncWithIT8792EC)
 					{
-						SetupSmbusSlave0(bOnlyLowPass: false, bExclude879X: true, ref mutex);
+						SetupSmbusSlave0(false, true, ref mutex);
 						bSmbusLocked = true;
 					}
-					m_iteMgr.Update(bFanControl: false, bTemperatureInput: true, bFanTachometerInput: false, bVoltageInput: false);
+					m_iteMgr.Update(bUpdatePWMControl: false, bUpdateTemperature: true, bUpdateFanSpeed: false, bUpdateVoltage: false);
 					m_iteMgr.GetTemperatureHardwareMonitorDatas(ref rawDatas);
 					if (rawDatas.Count > 0)
 					{
@@ -1311,7 +1311,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
 				}
 				if (m_ite879xMgr != null)
 				{
-					m_ite879xMgr.Update(bFanControl: false, bTemperatureInput: true, bFanTachometerInput: false, bVoltageInput: false);
+					m_ite879xMgr.Update(bUpdatePWMControl: false, bUpdateTemperature: true, bUpdateFanSpeed: false, bUpdateVoltage: false);
 					m_ite879xMgr.GetTemperatureHardwareMonitorDatas(ref rawDatas);
 					if (rawDatas.Count > 0)
 					{
@@ -1339,7 +1339,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
 			{
 				if (bSmbusLocked)
 				{
-					SetupSmbusSlave0(bOnlyLowPass: true, bExclude879X: true, ref mutex);
+					SetupSmbusSlave0(true, true, ref mutex);
 					if (mutex != null)
 					{
 						mutex.Close();
@@ -1381,10 +1381,10 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
 				{
 					if (bSyncWithIT8792EC)
 					{
-						SetupSmbusSlave0(bOnlyLowPass: false, bExclude879X: true, ref mutex);
+						SetupSmbusSlave0(false, true, ref mutex);
 						bSmbusLocked = true;
 					}
-					m_iteMgr.Update(bFanControl: false, bTemperatureInput: false, bFanTachometerInput: true, bVoltageInput: false);
+					m_iteMgr.Update(bUpdatePWMControl: false, bUpdateTemperature: false, bUpdateFanSpeed: true, bUpdateVoltage: false);
 					m_iteMgr.GetFanHardwareMonitorDatas(ref rawDatas);
 					// IT8792 fans are skipped here. Their speeds come from the EC block below,
 					// which runs only when H2RamFlag is set.
@@ -1399,7 +1399,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
 				}
 				if (H2RamFlag && m_ite879xMgr != null)
 				{
-					m_ite879xMgr.Update(bFanControl: false, bTemperatureInput: false, bFanTachometerInput: true, bVoltageInput: false);
+					m_ite879xMgr.Update(bUpdatePWMControl: false, bUpdateTemperature: false, bUpdateFanSpeed: true, bUpdateVoltage: false);
 					m_ite879xMgr.GetFanHardwareMonitorDatas(ref rawDatas);
 					foreach (TemperatureInputPlacement temperatureInputPlacement in m_temperatureInputPlacements)
 					{
@@ -1422,7 +1422,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
 			{
 				if (bSmbusLocked)
 				{
-					SetupSmbusSlave0(bOnlyLowPass: true, bExclude879X: true, ref mutex);
+					SetupSmbusSlave0(true, true, ref mutex);
 					if (mutex != null)
 					{
 						mutex.Close();
@@ -1451,7 +1451,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
 				{
 					if (m_iteMgr != null)
 					{
-						m_iteMgr.GetTemperatureInputSelection(fanControlPlacement.Index, bPercentage: false, out pTemperatureInputSelection);
+						m_iteMgr.GetTemperatureInputSelection(fanControlPlacement.Index, false, out pTemperatureInputSelection);
 					}
 				}
 				else if (m_iteH2RamManager != null)
@@ -1498,9 +1498,9 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
 				{
 					if (m_iteMgr != null)
 					{
-						SetupSmbusSlave0(bOnlyLowPass: false, bExclude879X: true, ref mutex);
+						SetupSmbusSlave0(false, true, ref mutex);
 						pValue = temperatureInputPlacement.Index;
-						result = m_iteMgr.SetTemperatureInputSelection(fanControlPlacement.Index, bPercentage: false, pValue);
+						result = m_iteMgr.SetTemperatureInputSelection(fanControlPlacement.Index, false, pValue);
 					}
 				}
 				else if (m_iteH2RamManager != null)
@@ -1523,7 +1523,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
 			{
 				if (fanControlPlacement.ChipModel != ChipModels.IT8792)
 				{
-					SetupSmbusSlave0(bOnlyLowPass: true, bExclude879X: true, ref mutex);
+					SetupSmbusSlave0(true, true, ref mutex);
 					if (mutex != null)
 					{
 						mutex.Close();
@@ -1592,7 +1592,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
 			{
 				if (fanControlPlacement.ChipModel != ChipModels.IT8792)
 				{
-					SetupSmbusSlave0(bOnlyLowPass: true, bExclude879X: true, ref mutex);
+					SetupSmbusSlave0(true, true, ref mutex);
 					if (mutex != null)
 					{
 						mutex.Close();
@@ -1728,9 +1728,9 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
 			try
 			{
 				// Every chip access in this class follows the same pattern: set up with
-				// bOnlyLowPass false, then finally call again with true and close the returned
+				// bEnable false, then finally call again with true and close the returned
 				// mutex. This keeps the second call running even when the chip access throws.
-				SetupSmbusSlave0(bOnlyLowPass: false, bExclude879X: true, ref mutex);
+				SetupSmbusSlave0(false, true, ref mutex);
 				pSmartFanConfig = pCurrentConfig.FanConfig;
 				extraVectorConfigs = pCurrentConfig.ExtraVectorConfigs;
 				it8686.GetFanSmartGuardianConfig(fanControlPlacement.Index, ref pSmartFanConfig, ref extraVectorConfigs);
@@ -1743,7 +1743,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
 			}
 			finally
 			{
-				SetupSmbusSlave0(bOnlyLowPass: true, bExclude879X: true, ref mutex);
+				SetupSmbusSlave0(true, true, ref mutex);
 				if (mutex != null)
 				{
 					mutex.Close();
@@ -1792,7 +1792,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
 			}
 			try
 			{
-				SetupSmbusSlave0(bOnlyLowPass: false, bExclude879X: true, ref mutex);
+				SetupSmbusSlave0(false, true, ref mutex);
 				pSmartFanConfig = pCurrentConfig.FanConfig;
 				extraVectorConfigs = pCurrentConfig.ExtraVectorConfigs;
 				it86xx.GetFanSmartGuardianConfig(fanControlPlacement.Index, ref pSmartFanConfig, ref extraVectorConfigs);
@@ -1805,7 +1805,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
 			}
 			finally
 			{
-				SetupSmbusSlave0(bOnlyLowPass: true, bExclude879X: true, ref mutex);
+				SetupSmbusSlave0(true, true, ref mutex);
 				if (mutex != null)
 				{
 					mutex.Close();
@@ -1862,7 +1862,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
 			}
 			try
 			{
-				SetupSmbusSlave0(bOnlyLowPass: false, bExclude879X: true, ref mutex);
+				SetupSmbusSlave0(false, true, ref mutex);
 				pSmartFanConfig = newSmartFanControlConfig.FanConfig;
 				if (newSmartFanControlConfig.ExtraVectorConfigs.Count > 0 && newSmartFanControlConfig.ExtraVectorConfigs[0].TemperatureInputSelection >= 0)
 				{
@@ -1881,7 +1881,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
 			}
 			finally
 			{
-				SetupSmbusSlave0(bOnlyLowPass: true, bExclude879X: true, ref mutex);
+				SetupSmbusSlave0(true, true, ref mutex);
 				if (mutex != null)
 				{
 					mutex.Close();
@@ -1934,7 +1934,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
 			}
 			try
 			{
-				SetupSmbusSlave0(bOnlyLowPass: false, bExclude879X: true, ref mutex);
+				SetupSmbusSlave0(false, true, ref mutex);
 				pSmartFanConfig = newSmartFanControlConfig.FanConfig;
 				if (newSmartFanControlConfig.ExtraVectorConfigs.Count > 0 && newSmartFanControlConfig.ExtraVectorConfigs[0].TemperatureInputSelection >= 0)
 				{
@@ -1953,7 +1953,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
 			}
 			finally
 			{
-				SetupSmbusSlave0(bOnlyLowPass: true, bExclude879X: true, ref mutex);
+				SetupSmbusSlave0(true, true, ref mutex);
 				if (mutex != null)
 				{
 					mutex.Close();
@@ -2005,7 +2005,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
 			}
 			try
 			{
-				SetupSmbusSlave0(bOnlyLowPass: false, bExclude879X: true, ref mutex);
+				SetupSmbusSlave0(false, true, ref mutex);
 				pSmartFanConfig = newSmartFanControlConfig.FanConfig;
 				if (newSmartFanControlConfig.ExtraVectorConfigs.Count > 0 && newSmartFanControlConfig.ExtraVectorConfigs[0].TemperatureInputSelection >= 0)
 				{
@@ -2024,7 +2024,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
 			}
 			finally
 			{
-				SetupSmbusSlave0(bOnlyLowPass: true, bExclude879X: true, ref mutex);
+				SetupSmbusSlave0(true, true, ref mutex);
 				if (mutex != null)
 				{
 					mutex.Close();
@@ -2073,7 +2073,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
 			}
 			try
 			{
-				SetupSmbusSlave0(bOnlyLowPass: false, bExclude879X: true, ref mutex);
+				SetupSmbusSlave0(false, true, ref mutex);
 				pSmartFanConfig = newSmartFanControlConfig.FanConfig;
 				if (newSmartFanControlConfig.ExtraVectorConfigs.Count > 0 && newSmartFanControlConfig.ExtraVectorConfigs[0].TemperatureInputSelection >= 0)
 				{
@@ -2092,7 +2092,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
 			}
 			finally
 			{
-				SetupSmbusSlave0(bOnlyLowPass: true, bExclude879X: true, ref mutex);
+				SetupSmbusSlave0(true, true, ref mutex);
 				if (mutex != null)
 				{
 					mutex.Close();
@@ -2151,7 +2151,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
 				// RetrieveRPMFixedModeProfile as the fan's whole smart-guardian config. This
 				// replaces the fan's current curve.
 				pwm = SmartFanDutyCycleConverter.ToPwm(255f, pwmPercentage);
-				SetupSmbusSlave0(bOnlyLowPass: false, bExclude879X: true, ref mutex);
+				SetupSmbusSlave0(false, true, ref mutex);
 				RetrieveRPMFixedModeProfile(Convert.ToInt32(pwm), out pCurrentConfig);
 				pSmartFanConfig = pCurrentConfig.FanConfig;
 				extraVectorConfigs = pCurrentConfig.ExtraVectorConfigs;
@@ -2163,7 +2163,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
 			}
 			finally
 			{
-				SetupSmbusSlave0(bOnlyLowPass: true, bExclude879X: true, ref mutex);
+				SetupSmbusSlave0(true, true, ref mutex);
 				if (mutex != null)
 				{
 					mutex.Close();
@@ -2222,7 +2222,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
 			try
 			{
 				pwm = SmartFanDutyCycleConverter.ToPwm(255f, pwmPercentage);
-				SetupSmbusSlave0(bOnlyLowPass: false, bExclude879X: true, ref mutex);
+				SetupSmbusSlave0(false, true, ref mutex);
 				RetrieveRPMFixedModeProfile(Convert.ToInt32(pwm), out pCurrentConfig);
 				pSmartFanConfig = pCurrentConfig.FanConfig;
 				extraVectorConfigs = pCurrentConfig.ExtraVectorConfigs;
@@ -2234,7 +2234,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
 			}
 			finally
 			{
-				SetupSmbusSlave0(bOnlyLowPass: true, bExclude879X: true, ref mutex);
+				SetupSmbusSlave0(true, true, ref mutex);
 				if (mutex != null)
 				{
 					mutex.Close();
