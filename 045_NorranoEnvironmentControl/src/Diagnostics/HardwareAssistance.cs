@@ -464,7 +464,7 @@ namespace Norrano.EnvironmentControl.Diagnostics
             Norrano.Processor.ProcessorVendors vendor = 0;
             uint signature = 0;
 
-            Norrano.ComputerSystemHardware.Processor.ProcessorInterpretor.GetManuature( out vendor, out signature );
+            Norrano.Processor.ProcessorInterpretor.GetManuature( out vendor, out signature );
             ProcessorVendor                     = vendor;
             ProcessorSignature                  = signature;
 

@@ -1,5 +1,6 @@
 using System.Collections.Specialized;
 using System.Collections.ObjectModel;
+using Norrano.EnvironmentControl.Common.CoolingDevice.Fan;
 
 namespace Norrano.EnvironmentControl.CoolingDevice.Fan
 {

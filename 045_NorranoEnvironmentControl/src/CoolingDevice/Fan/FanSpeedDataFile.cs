@@ -3,6 +3,7 @@ using System.IO;
 using System.Xml;
 using System.Xml.Linq;
 using Norrano.Xml;
+using Norrano.EnvironmentControl.Common.CoolingDevice.Fan;
 
 namespace Norrano.EnvironmentControl.CoolingDevice.Fan
 {

@@ -161,7 +161,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Amd.Voltage
             bool bIsExceptionHappened = false;
 
             //LPC/SuperIO
-            IT87xxModel.IT879XSmbusNotification oIT879XSmbusNotification = null;
+            LowPinCount.ITE.IT879XSmbusNotification oIT879XSmbusNotification = null;
 
             #endregion
 

@@ -192,7 +192,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 Title = ("CPU"),
                 ChipModel = bSuperIoModel,
                 Mode = FanSpeedControlModes.ManualControlProgram,
-                TemperatureInputIndex = 2U
+                TemperatureInputIndex = 2
             };
             // The mode set in the initializer is always overwritten here. If the firmware settings
             // cannot be read, the CPU header ends up as FullSpeed rather than
@@ -207,7 +207,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 Title = (IntelFanNameGenerator.ToTitle(FanPositions.System1)),
                 ChipModel = bSuperIoModel,
                 Mode = FanSpeedControlModes.FullSpeed,
-                TemperatureInputIndex = 0U
+                TemperatureInputIndex = 0
             };
             RetrieveBiosFanControlConfigs(pTargetFanControlPlacement2.ChipModel, pTargetFanControlPlacement2.Index, out fanSpeedControlMode, out bStopEnable);
             pTargetFanControlPlacement2.Mode = fanSpeedControlMode;
@@ -219,7 +219,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 Title = (IntelFanNameGenerator.ToTitle(FanPositions.System2)),
                 ChipModel = bSuperIoModel,
                 Mode = FanSpeedControlModes.FullSpeed,
-                TemperatureInputIndex = 0U
+                TemperatureInputIndex = 0
             };
             RetrieveBiosFanControlConfigs(pTargetFanControlPlacement3.ChipModel, pTargetFanControlPlacement3.Index, out fanSpeedControlMode, out bStopEnable);
             pTargetFanControlPlacement3.Mode = fanSpeedControlMode;
@@ -231,7 +231,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 Title = "System 3 Pump",
                 ChipModel = bSuperIoModel,
                 Mode = FanSpeedControlModes.FullSpeed,
-                TemperatureInputIndex = 0U
+                TemperatureInputIndex = 0
             };
             // Only SystemFan_Pump selects the pump title. SystemFan and every other type give
             // System3. The "System 3 Pump" text in the initializer is always replaced.
@@ -253,7 +253,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 Title = "CPU OPT",
                 ChipModel = bSuperIoModel,
                 Mode = FanSpeedControlModes.FullSpeed,
-                TemperatureInputIndex = 2U
+                TemperatureInputIndex = 2
             };
             // Any type other than SystemFan titles this header CPU OPT. SystemFan turns it into
             // System 4, which the three-system-fan board uses.
@@ -297,7 +297,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 Title = ("CPU"),
                 ChipModel = bSuperIoModel,
                 Mode = FanSpeedControlModes.ManualControlProgram,
-                TemperatureInputIndex = 2U
+                TemperatureInputIndex = 2
             };
             RetrieveBiosFanControlConfigs(pTargetFanControlPlacement.ChipModel, pTargetFanControlPlacement.Index, out fanSpeedControlMode, out bStopEnable);
             pTargetFanControlPlacement.Mode = fanSpeedControlMode;
@@ -309,7 +309,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 Title = (IntelFanNameGenerator.ToTitle(FanPositions.System1)),
                 ChipModel = bSuperIoModel,
                 Mode = FanSpeedControlModes.FullSpeed,
-                TemperatureInputIndex = 0U
+                TemperatureInputIndex = 0
             };
             RetrieveBiosFanControlConfigs(pTargetFanControlPlacement2.ChipModel, pTargetFanControlPlacement2.Index, out fanSpeedControlMode, out bStopEnable);
             pTargetFanControlPlacement2.Mode = fanSpeedControlMode;
@@ -321,7 +321,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 Title = (IntelFanNameGenerator.ToTitle(FanPositions.System2)),
                 ChipModel = bSuperIoModel,
                 Mode = FanSpeedControlModes.FullSpeed,
-                TemperatureInputIndex = 0U
+                TemperatureInputIndex = 0
             };
             RetrieveBiosFanControlConfigs(pTargetFanControlPlacement3.ChipModel, pTargetFanControlPlacement3.Index, out fanSpeedControlMode, out bStopEnable);
             pTargetFanControlPlacement3.Mode = fanSpeedControlMode;
@@ -333,7 +333,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 Title = "System 3 Pump",
                 ChipModel = bSuperIoModel,
                 Mode = FanSpeedControlModes.FullSpeed,
-                TemperatureInputIndex = 0U
+                TemperatureInputIndex = 0
             };
             // Only SystemFan_Pump selects the pump title, and any other value gives System3. The
             // initializer text is always replaced.
@@ -377,7 +377,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 Title = ("CPU"),
                 ChipModel = bSuperIoModel,
                 Mode = FanSpeedControlModes.ManualControlProgram,
-                TemperatureInputIndex = 2U
+                TemperatureInputIndex = 2
             };
             RetrieveBiosFanControlConfigs(pTargetFanControlPlacement.ChipModel, pTargetFanControlPlacement.Index, out fanSpeedControlMode, out bStopEnable);
             pTargetFanControlPlacement.Mode = fanSpeedControlMode;
@@ -389,7 +389,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 Title = (IntelFanNameGenerator.ToTitle(FanPositions.System1)),
                 ChipModel = bSuperIoModel,
                 Mode = FanSpeedControlModes.FullSpeed,
-                TemperatureInputIndex = 0U
+                TemperatureInputIndex = 0
             };
             RetrieveBiosFanControlConfigs(pTargetFanControlPlacement2.ChipModel, pTargetFanControlPlacement2.Index, out fanSpeedControlMode, out bStopEnable);
             pTargetFanControlPlacement2.Mode = fanSpeedControlMode;
@@ -401,7 +401,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 Title = (IntelFanNameGenerator.ToTitle(FanPositions.System2)),
                 ChipModel = bSuperIoModel,
                 Mode = FanSpeedControlModes.FullSpeed,
-                TemperatureInputIndex = 0U
+                TemperatureInputIndex = 0
             };
             // Only PWR_FAN gives the System2A2B title. Every other value keeps System2, the same
             // as the initializer.
@@ -445,7 +445,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 Title = ("CPU"),
                 ChipModel = bSuperIoModel,
                 Mode = FanSpeedControlModes.ManualControlProgram,
-                TemperatureInputIndex = 2U
+                TemperatureInputIndex = 2
             };
             RetrieveBiosFanControlConfigs(pTargetFanControlPlacement.ChipModel, pTargetFanControlPlacement.Index, out fanSpeedControlMode, out bStopEnable);
             pTargetFanControlPlacement.Mode = fanSpeedControlMode;
@@ -457,7 +457,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 Title = (IntelFanNameGenerator.ToTitle(FanPositions.System1)),
                 ChipModel = bSuperIoModel,
                 Mode = FanSpeedControlModes.FullSpeed,
-                TemperatureInputIndex = 0U
+                TemperatureInputIndex = 0
             };
             RetrieveBiosFanControlConfigs(pTargetFanControlPlacement2.ChipModel, pTargetFanControlPlacement2.Index, out fanSpeedControlMode, out bStopEnable);
             pTargetFanControlPlacement2.Mode = fanSpeedControlMode;
@@ -469,7 +469,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 Title = (IntelFanNameGenerator.ToTitle(FanPositions.CPUOPT)),
                 ChipModel = bSuperIoModel,
                 Mode = FanSpeedControlModes.FullSpeed,
-                TemperatureInputIndex = 2U
+                TemperatureInputIndex = 2
             };
             RetrieveBiosFanControlConfigs(pTargetFanControlPlacement3.ChipModel, pTargetFanControlPlacement3.Index, out fanSpeedControlMode, out bStopEnable);
             pTargetFanControlPlacement3.Mode = fanSpeedControlMode;
@@ -507,7 +507,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 Title = ("CPU"),
                 ChipModel = chipModel,
                 Mode = FanSpeedControlModes.ManualControlProgram,
-                TemperatureInputIndex = 2U
+                TemperatureInputIndex = 2
             };
             RetrieveBiosFanControlConfigs(pTargetFanControlPlacement.ChipModel, pTargetFanControlPlacement.Index, out fanSpeedControlMode, out bStopEnable);
             pTargetFanControlPlacement.Mode = fanSpeedControlMode;
@@ -519,7 +519,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 Title = (IntelFanNameGenerator.ToTitle(FanPositions.System1)),
                 ChipModel = chipModel,
                 Mode = FanSpeedControlModes.FullSpeed,
-                TemperatureInputIndex = 0U
+                TemperatureInputIndex = 0
             };
             RetrieveBiosFanControlConfigs(pTargetFanControlPlacement2.ChipModel, pTargetFanControlPlacement2.Index, out fanSpeedControlMode, out bStopEnable);
             pTargetFanControlPlacement2.Mode = fanSpeedControlMode;
@@ -559,7 +559,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 Title = (IntelFanNameGenerator.ToTitle(FanPositions.System6Pump)),
                 ChipModel = bSuperIoModel,
                 Mode = FanSpeedControlModes.FullSpeed,
-                TemperatureInputIndex = 0x2u
+                TemperatureInputIndex = 0x2
             };
             RetrieveBiosFanControlConfigs(fanControlPlacement.ChipModel, fanControlPlacement.Index, out fanSpeedControlMode, out bStopEnable);
             fanControlPlacement.Mode = fanSpeedControlMode;
@@ -572,7 +572,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 Title = (IntelFanNameGenerator.ToTitle(FanPositions.System5Pump)),
                 ChipModel = bSuperIoModel,
                 Mode = FanSpeedControlModes.FullSpeed,
-                TemperatureInputIndex = 0x2u
+                TemperatureInputIndex = 0x2
             };
             RetrieveBiosFanControlConfigs(fanControlPlacement2.ChipModel, fanControlPlacement2.Index, out fanSpeedControlMode, out bStopEnable);
             fanControlPlacement2.Mode = fanSpeedControlMode;
@@ -585,7 +585,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 Title = (IntelFanNameGenerator.ToTitle(FanPositions.System4)),
                 ChipModel = bSuperIoModel,
                 Mode = FanSpeedControlModes.FullSpeed,
-                TemperatureInputIndex = 0x8u
+                TemperatureInputIndex = 0x8
             };
             RetrieveBiosFanControlConfigs(fanControlPlacement3.ChipModel, fanControlPlacement3.Index, out fanSpeedControlMode, out bStopEnable);
             fanControlPlacement3.Mode = fanSpeedControlMode;
@@ -623,7 +623,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 Title = (IntelFanNameGenerator.ToTitle(FanPositions.System3Pump)),
                 ChipModel = bSuperIoModel,
                 Mode = FanSpeedControlModes.FullSpeed,
-                TemperatureInputIndex = 0x2u
+                TemperatureInputIndex = 0x2
             };
             RetrieveBiosFanControlConfigs(fanControlPlacement.ChipModel, fanControlPlacement.Index, out fanSpeedControlMode, out bStopEnable);
             fanControlPlacement.Mode = fanSpeedControlMode;
@@ -636,7 +636,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 Title = (IntelFanNameGenerator.ToTitle(FanPositions.System4Pump)),
                 ChipModel = bSuperIoModel,
                 Mode = FanSpeedControlModes.FullSpeed,
-                TemperatureInputIndex = 0x2u
+                TemperatureInputIndex = 0x2
             };
             RetrieveBiosFanControlConfigs(fanControlPlacement2.ChipModel, fanControlPlacement2.Index, out fanSpeedControlMode, out bStopEnable);
             fanControlPlacement2.Mode = fanSpeedControlMode;
@@ -649,7 +649,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 Title = (IntelFanNameGenerator.ToTitle(FanPositions.System2)),
                 ChipModel = bSuperIoModel,
                 Mode = FanSpeedControlModes.FullSpeed,
-                TemperatureInputIndex = 0x8u
+                TemperatureInputIndex = 0x8
             };
             RetrieveBiosFanControlConfigs(fanControlPlacement3.ChipModel, fanControlPlacement3.Index, out fanSpeedControlMode, out bStopEnable);
             fanControlPlacement3.Mode = fanSpeedControlMode;
