@@ -32,7 +32,7 @@ namespace Norrano.EnvironmentControl
       public override void Get(ref List<TemperatureInputPlacement> pTargetTemperatureInputPlacements)
       {
         // This is the default chip model. The ITE8689 and R10 variants below switch to IT8689.
-        ChipModels superIoModel = ChipModels.IT8688Chip;
+        ChipModels superIoModel = ChipModels.IT8688E;
         // With System2 as the default, index 1 on six-input boards is labelled System2 rather than
         // EC_TEMP1.
         TemperatureInputTypes temperatureIn2Type = TemperatureInputTypes.System2;
@@ -56,11 +56,11 @@ namespace Norrano.EnvironmentControl
             break;
           case AmdMotherboardGroupIdentification.B450M_DS3H_V2_ITE8689:
           case AmdMotherboardGroupIdentification.B450M_S2H_V2_R10:
-            superIoModel = ChipModels.IT8689Chip;
+            superIoModel = ChipModels.IT8689E;
             this.Init5TemperatureInput4IT868x(superIoModel, ref pTargetTemperatureInputPlacements);
             break;
           case AmdMotherboardGroupIdentification.B450M_S2H_ITE8689:
-            superIoModel = ChipModels.IT8689Chip;
+            superIoModel = ChipModels.IT8689E;
             this.Init6TemperatureInput4IT868x(superIoModel, ref pTargetTemperatureInputPlacements, temperatureIn2Type, temperatureIn4Type);
             break;
         }
@@ -80,12 +80,12 @@ namespace Norrano.EnvironmentControl
         TemperatureInputPlacement placement2 = null;
         TemperatureInputPlacement placement3 = null;
         TemperatureInputPlacement placement4 = null;
-        ChipModels chipModels = ChipModels.IT8688Chip;
+        ChipModels chipModels = ChipModels.IT8688E;
         if (pTemperatureInputPlacements.Count > 0)
           pTemperatureInputPlacements.Clear();
         // UnknownChipModel falls back to IT8688, so every entry always carries a concrete chip
         // model.
-        if (superIoModel != ChipModels.UnknownChipModel && superIoModel != chipModels)
+        if (superIoModel != ChipModels.Unknown && superIoModel != chipModels)
           chipModels = superIoModel;
         placement1 = new TemperatureInputPlacement()
         {
@@ -155,10 +155,10 @@ namespace Norrano.EnvironmentControl
         TemperatureInputPlacement placement3 = null;
         TemperatureInputPlacement placement4 = null;
         TemperatureInputPlacement placement5 = null;
-        ChipModels chipModels = ChipModels.IT8688Chip;
+        ChipModels chipModels = ChipModels.IT8688E;
         if (pTemperatureInputPlacements.Count > 0)
           pTemperatureInputPlacements.Clear();
-        if (superIoModel != ChipModels.UnknownChipModel && superIoModel != chipModels)
+        if (superIoModel != ChipModels.Unknown && superIoModel != chipModels)
           chipModels = superIoModel;
         placement1 = new TemperatureInputPlacement()
         {

@@ -36,7 +36,7 @@ namespace Norrano.EnvironmentControl
       public override void Get(ref List<TemperatureInputPlacement> pTargetTemperatureInputPlacements)
       {
         // Indexes 0 to 5 are tagged with this chip model.
-        ChipModels superIoModel = ChipModels.IT8696Chip;
+        ChipModels superIoModel = ChipModels.IT8696E;
         // Indexes 6 to 8 are tagged with this second chip model, but only on boards whose case
         // also calls Init3TemperatureInput4IT879x.
         ChipModels hw = ChipModels.IT87952Chip;

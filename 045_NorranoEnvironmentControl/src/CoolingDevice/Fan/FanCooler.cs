@@ -895,9 +895,9 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan {
             // model keeps the BitIsOne defaults set above, so callers read all three outputs as
             // enabled.
             switch (m_iteMgr.ChipModel) {
-                case ChipModels.IT8620:
-                case ChipModels.IT8628:
-                case ChipModels.IT8728:
+                case ChipModels.IT8620E:
+                case ChipModels.IT8628E:
+                case ChipModels.IT8728F:
                     bIsEnhancedC0CB = true;
                     break;
                 default:
@@ -943,9 +943,9 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan {
             // Must list the same chip models as RetrieveFanControlOutputModeSelection; otherwise a
             // read-modify-write could read defaults on one chip and write them to another.
             switch (m_iteMgr.ChipModel) {
-                case ChipModels.IT8620:
-                case ChipModels.IT8628:
-                case ChipModels.IT8728:
+                case ChipModels.IT8620E:
+                case ChipModels.IT8628E:
+                case ChipModels.IT8728F:
                     bIsEnhancedC0CB = true;
                     break;
                 default:

@@ -878,11 +878,11 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd
                 // Models other than these three leave the list cleared and empty.
                 switch (m_iteMgr.ChipModel)
                 {
-                    case ChipModels.IT8620:
-                    case ChipModels.IT8628: 
+                    case ChipModels.IT8620E:
+                    case ChipModels.IT8628E: 
                         this.RetrieveFanHardwareMonitorDatas4IT8620E(ref pFanSpeeds);
                         break;
-                    case ChipModels.IT8728:
+                    case ChipModels.IT8728F:
                         this.RetrieveFanHardwareMonitorDatas4IT8728F(ref pFanSpeeds);
                         break;
                 }
@@ -901,7 +901,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd
 
             if (pFanSpeeds.Count > 0) pFanSpeeds.Clear();
             if (m_iteMgr == null) return;
-            if (m_iteMgr.ChipModel != ChipModels.IT8728) return;
+            if (m_iteMgr.ChipModel != ChipModels.IT8728F) return;
 
             try
             {
@@ -923,7 +923,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd
                 // On IT8728 boards with more than three tachometers, raw readings from index 3
                 // upward are appended after the mapped ones. These may repeat entries already
                 // added through the mapping table.
-                if ((m_iteMgr.ChipModel == ChipModels.IT8728) && (FanTachometerInputCount > 3))
+                if ((m_iteMgr.ChipModel == ChipModels.IT8728F) && (FanTachometerInputCount > 3))
                 {
                     for (int index = 3; index < FanTachometerInputCount; index++)
                     {
@@ -949,8 +949,8 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd
 
             switch (m_iteMgr.ChipModel)
             {
-                case ChipModels.IT8620:
-                case ChipModels.IT8628: 
+                case ChipModels.IT8620E:
+                case ChipModels.IT8628E: 
                     chipAvailable = true;
                     break;
                 default: 
@@ -1046,11 +1046,11 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd
             // ones, takes the IT8728 path.
             switch (m_iteMgr.ChipModel)
             {
-                case ChipModels.IT8620:
-                case ChipModels.IT8628: 
+                case ChipModels.IT8620E:
+                case ChipModels.IT8628E: 
                     WriteProtectValue2it8620(fanControlIndex, slopeIndex, ref smartGuardianFanConfigs);
                     break;
-                case ChipModels.IT8728:
+                case ChipModels.IT8728F:
                 default:
                     WriteProtectValue2it8728(fanControlIndex, slopeIndex, ref smartGuardianFanConfigs);
                     break;
@@ -1140,11 +1140,11 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd
 
             switch (m_iteMgr.ChipModel)
             {
-                case ChipModels.IT8620:
-                case ChipModels.IT8628: 
+                case ChipModels.IT8620E:
+                case ChipModels.IT8628E: 
                     WriteProtectValue2it8620(fanControlIndex, ref smartGuardianFanConfig);
                     break;
-                case ChipModels.IT8728:
+                case ChipModels.IT8728F:
                 default:
                     WriteProtectValue2it8728(fanControlIndex, ref smartGuardianFanConfig);
                     break;

@@ -493,7 +493,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd
 
             // IT8790E and an unknown chip get no per-board configuration; all counts stay zero and
             // HealthID is not updated.
-            if (this.m_iteMgr.ChipModel == ChipModels.IT8790E ||
+            if (this.m_iteMgr.ChipModel == ChipModels.IT8790F ||
                 this.m_iteMgr.ChipModel == ChipModels.Unknown)
             {
                 return;

@@ -370,8 +370,8 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd
 
                 switch (this.m_iteMgr.ChipModel)
                 {
-                    case ChipModels.IT8620:
-                    case ChipModels.IT8628:
+                    case ChipModels.IT8620E:
+                    case ChipModels.IT8628E:
                         {
                             // Whatever index was mapped above, the IT8620/IT8628 reader maps its
                             // argument again through the control-index table.
@@ -406,13 +406,13 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd
             {
                 switch (this.m_iteMgr.ChipModel)
                 {
-                    case ChipModels.IT8620:
-                    case ChipModels.IT8628:
+                    case ChipModels.IT8620E:
+                    case ChipModels.IT8628E:
                         {
                             this.GetFanSpeed(fanIndex, out fanSpeed);
                             break;
                         }
-                    default: /// case ChipModels.IT8728:
+                    default: /// case ChipModels.IT8728F:
                         {
                             /// Do not need to switch fan control index order for IT8728
                             this.GetFanSpeed(fanIndex, out fanSpeed);
@@ -443,13 +443,13 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd
 
             switch (this.m_iteMgr.ChipModel)
             {
-                case ChipModels.IT8620:
-                case ChipModels.IT8628:
+                case ChipModels.IT8620E:
+                case ChipModels.IT8628E:
                     {
                         this.RetrieveFanDisplayName4it8620(physicalFanControlIndex, out pDisplayName);
                         break;
                     }
-                default: // case ChipModels.IT8728:
+                default: // case ChipModels.IT8728F:
                     {
                         this.RetrieveFanDisplayName4it8728(physicalFanControlIndex, out pDisplayName);
                         break;
@@ -476,13 +476,13 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd
             // the index the caller selected.
             switch (this.m_iteMgr.ChipModel)
             {
-                case ChipModels.IT8620:
-                case ChipModels.IT8628:
+                case ChipModels.IT8620E:
+                case ChipModels.IT8628E:
                     {
                         this.RetrieveFanControlDisplayName4it8620(fanControlIndex, out pDisplayName);
                         break;
                     }
-                default: // case ChipModels.IT8728:
+                default: // case ChipModels.IT8728F:
                     {
                         this.RetrieveFanControlDisplayName(fanControlIndex, out pDisplayName);
                         break;
@@ -1106,8 +1106,8 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd
             // Chip models other than the three listed here leave the table empty.
             switch (this.m_iteMgr.ChipModel)
             {
-                case ChipModels.IT8620:
-                case ChipModels.IT8628:
+                case ChipModels.IT8620E:
+                case ChipModels.IT8628E:
                     {
                         // For IT8620/IT8628 the table lists only the channels whose current
                         // configuration CheckActivated accepts, scanning all of the chip's nominal
@@ -1118,7 +1118,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd
                             ref this.m_virtual2PhysicalFanControlTable);
                         break;
                     }
-                case ChipModels.IT8728:
+                case ChipModels.IT8728F:
                     {
                         this.InitFanMappingTable4it8728(
                             actualFanControlRegisterCount,
@@ -1497,13 +1497,13 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd
 
             switch (this.m_iteMgr.ChipModel)
             {
-                case ChipModels.IT8620:
-                case ChipModels.IT8628:
+                case ChipModels.IT8620E:
+                case ChipModels.IT8628E:
                     {
                         this.WriteProtectValue2it8620(fanControlIndex, slopeIndex, ref smartGuardianFanConfigs);
                         break;
                     }
-                default: /// Case ChipModels.IT8728
+                default: /// Case ChipModels.IT8728F
                     {
                         this.WriteProtectValue2it8728(fanControlIndex, slopeIndex, ref smartGuardianFanConfigs);
                         break;
@@ -1618,13 +1618,13 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd
 
             switch (this.m_iteMgr.ChipModel)
             {
-                case ChipModels.IT8620:
-                case ChipModels.IT8628:
+                case ChipModels.IT8620E:
+                case ChipModels.IT8628E:
                     {
                         this.WriteProtectValue2it8620(fanControlIndex, ref smartGuardianFanConfig);
                         break;
                     }
-                default: // case ChipModels.IT8728
+                default: // case ChipModels.IT8728F
                     {
                         this.WriteProtectValue2it8728(fanControlIndex, ref smartGuardianFanConfig);
                         break;

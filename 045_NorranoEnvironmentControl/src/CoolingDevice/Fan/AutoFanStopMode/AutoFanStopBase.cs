@@ -40,7 +40,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.AutoFanStopMode
         {
             bool bResult = false;
 
-            if (ChipModels.NONE == targetChipModel)
+            if (ChipModels.Unknown == targetChipModel)
             {
                 return bResult;
             }

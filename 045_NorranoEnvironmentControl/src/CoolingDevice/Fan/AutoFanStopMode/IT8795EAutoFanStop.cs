@@ -613,7 +613,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.AutoFanStopMode
 
             // Dual-chip boards split the merged lists between the two chips. Single-chip boards
             // pass the full lists straight to the main manager.
-            if (CheckAnyChipModelExist(LowPinCount.ITE.ChipModels.IT8795 |
+            if (CheckAnyChipModelExist(LowPinCount.ITE.ChipModels.IT8795E |
                                        LowPinCount.ITE.ChipModels.IT8792) == true)
             {
                 // For IT8795E/IT8792E
@@ -880,7 +880,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.AutoFanStopMode
             // On dual-chip boards, the main chip's values come first and the second chip's values
             // are appended after them. Index i therefore matches the same fan that the Front9Back2
             // split sends back to the same chip on write.
-            if (CheckAnyChipModelExist(LowPinCount.ITE.ChipModels.IT8795 |
+            if (CheckAnyChipModelExist(LowPinCount.ITE.ChipModels.IT8795E |
                                        LowPinCount.ITE.ChipModels.IT8792) == true)
             {
                 // For IT8795E/IT8792E

@@ -536,11 +536,11 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel
             {
                 switch (this.m_iteMgr.ChipModel)
                 {
-                    case LowPinCount.ITE.ChipModels.IT8620: // 34336
-                    case LowPinCount.ITE.ChipModels.IT8628: // 34344
+                    case LowPinCount.ITE.ChipModels.IT8620E: // 34336
+                    case LowPinCount.ITE.ChipModels.IT8628E: // 34344
                         RetrieveFanSpeed4it8620(fanIndex, out fanSpeed);
                         break;
-                    case LowPinCount.ITE.ChipModels.IT8728: // 34600
+                    case LowPinCount.ITE.ChipModels.IT8728F: // 34600
                     default:
                         RetrieveFanSpeed4it8728(fanIndex, out fanSpeed);
                         break;
@@ -566,11 +566,11 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel
             {
                 switch (this.m_iteMgr.ChipModel)
                 {
-                    case LowPinCount.ITE.ChipModels.IT8620: // 34336
-                    case LowPinCount.ITE.ChipModels.IT8628: // 34344
+                    case LowPinCount.ITE.ChipModels.IT8620E: // 34336
+                    case LowPinCount.ITE.ChipModels.IT8628E: // 34344
                         GetFanSpeed(fanIndex, out fanSpeed);
                         break;
-                    case LowPinCount.ITE.ChipModels.IT8728: // 34600
+                    case LowPinCount.ITE.ChipModels.IT8728F: // 34600
                     default:
                         nFanIndex = fanIndex;
 
@@ -631,12 +631,12 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel
             {
                 switch (this.m_iteMgr.ChipModel)
                 {
-                    case LowPinCount.ITE.ChipModels.IT8620: // 34336
-                    case LowPinCount.ITE.ChipModels.IT8628: // 34344
+                    case LowPinCount.ITE.ChipModels.IT8620E: // 34336
+                    case LowPinCount.ITE.ChipModels.IT8628E: // 34344
                         RetrieveFanDisplayName4it8620(nFanIndex, out pDisplayName);
                         break;
 
-                    case LowPinCount.ITE.ChipModels.IT8728: // 34600
+                    case LowPinCount.ITE.ChipModels.IT8728F: // 34600
                     default:
                         RetrieveFanDisplayName4it8728(nFanIndex, out pDisplayName);
                         break;
@@ -674,11 +674,11 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel
             {
                 switch (this.m_iteMgr.ChipModel)
                 {
-                    case LowPinCount.ITE.ChipModels.IT8620: // 34336
-                    case LowPinCount.ITE.ChipModels.IT8628: // 34344
+                    case LowPinCount.ITE.ChipModels.IT8620E: // 34336
+                    case LowPinCount.ITE.ChipModels.IT8628E: // 34344
                         RetrieveFanControlDisplayName4H2RamFlag4it8620(nPhysicalIndex, out pDisplayName);
                         break;
-                    case LowPinCount.ITE.ChipModels.IT8728: // 34600
+                    case LowPinCount.ITE.ChipModels.IT8728F: // 34600
                     default:
                         RetrieveFanControlDisplayName4H2RamFlag(nPhysicalIndex, out pDisplayName);
                         break;
@@ -688,11 +688,11 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel
             {
                 switch (this.m_iteMgr.ChipModel)
                 {
-                    case LowPinCount.ITE.ChipModels.IT8620: // 34336
-                    case LowPinCount.ITE.ChipModels.IT8628: // 34344
+                    case LowPinCount.ITE.ChipModels.IT8620E: // 34336
+                    case LowPinCount.ITE.ChipModels.IT8628E: // 34344
                         RetrieveFanControlDisplayName4it8620(nPhysicalIndex, out pDisplayName);
                         break;
-                    case LowPinCount.ITE.ChipModels.IT8728: // 34600
+                    case LowPinCount.ITE.ChipModels.IT8728F: // 34600
                     default:
                         RetrieveFanControlDisplayName(nPhysicalIndex, out pDisplayName);
                         break;
@@ -1640,8 +1640,8 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel
             // initialize fan mapping  
             switch (m_iteMgr.ChipModel)
             {
-                case LowPinCount.ITE.ChipModels.IT8620: // 34336
-                case LowPinCount.ITE.ChipModels.IT8628: // 34344
+                case LowPinCount.ITE.ChipModels.IT8620E: // 34336
+                case LowPinCount.ITE.ChipModels.IT8628E: // 34344
 
                     if (!bH2RamFlag)
                     {
@@ -1654,7 +1654,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel
 
                     break;
 
-                case LowPinCount.ITE.ChipModels.IT8728: // 34600
+                case LowPinCount.ITE.ChipModels.IT8728F: // 34600
                     if (!bH2RamFlag)
                     {
                         InitFanMappingTable4it8728(nFanControlRegisterCount, ref m_virtual2PhysicalFanControlTable);
@@ -2045,7 +2045,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel
             }
 
             // Only 8728 boards are named here. Any other chip model gets an empty name.
-            if (this.m_iteMgr.ChipModel != LowPinCount.ITE.ChipModels.IT8728)
+            if (this.m_iteMgr.ChipModel != LowPinCount.ITE.ChipModels.IT8728F)
             {
                 return;
             }
@@ -2374,11 +2374,11 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel
 
             switch (this.m_iteMgr.ChipModel)
             {
-                case LowPinCount.ITE.ChipModels.IT8620: // 34336
-                case LowPinCount.ITE.ChipModels.IT8628: // 34344
+                case LowPinCount.ITE.ChipModels.IT8620E: // 34336
+                case LowPinCount.ITE.ChipModels.IT8628E: // 34344
                     WriteProtectValue2it8620(fanControlIndex, slopeIndex, ref smartGuardianFanConfigs);
                     break;
-                case LowPinCount.ITE.ChipModels.IT8728: // 34600
+                case LowPinCount.ITE.ChipModels.IT8728F: // 34600
                 default:
                     WriteProtectValue2it8728(fanControlIndex, slopeIndex, ref smartGuardianFanConfigs);
                     break;
@@ -2493,11 +2493,11 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel
 
             switch (this.m_iteMgr.ChipModel)
             {
-                case LowPinCount.ITE.ChipModels.IT8620: // 34336
-                case LowPinCount.ITE.ChipModels.IT8628: // 34344
+                case LowPinCount.ITE.ChipModels.IT8620E: // 34336
+                case LowPinCount.ITE.ChipModels.IT8628E: // 34344
                     WriteProtectValue2it8620(fanControlIndex, ref smartGuardianFanConfig);
                     break;
-                case LowPinCount.ITE.ChipModels.IT8728: // 34600
+                case LowPinCount.ITE.ChipModels.IT8728F: // 34600
                 default:
                     WriteProtectValue2it8728(fanControlIndex, ref smartGuardianFanConfig);
                     break;

@@ -1399,7 +1399,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel
                 {
                     // Without the second controller, the IT8728 path pads missing readings with 0;
                     // the other path indexes directly.
-                    if (this.m_iteMgr.ChipModel == ChipModels.MODEL_IT8728)
+                    if (this.m_iteMgr.ChipModel == ChipModels.IT8728F)
                     {
                         this.RetrieveFanHardwareMonitorDatas4IT8728F(ref pFanSpeeds);
                     }
@@ -1544,12 +1544,12 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel
             // ones, uses the IT8728 limit.
             switch (this.m_iteMgr.ChipModel)
             {
-                case ChipModels.MODEL_IT8620:
-                case ChipModels.MODEL_IT8628:
+                case ChipModels.IT8620E:
+                case ChipModels.IT8628E:
                     this.WriteProtectValue2it8620(fanControlIndex, slopeIndex, ref smartGuardianFanConfigs);
                     break;
 
-                case ChipModels.MODEL_IT8728:
+                case ChipModels.IT8728F:
                 default:
                     this.WriteProtectValue2it8728(fanControlIndex, slopeIndex, ref smartGuardianFanConfigs);
                     break;
@@ -1673,12 +1673,12 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel
 
             switch (this.m_iteMgr.ChipModel)
             {
-                case ChipModels.MODEL_IT8620:
-                case ChipModels.MODEL_IT8628:
+                case ChipModels.IT8620E:
+                case ChipModels.IT8628E:
                     this.WriteProtectValue2it8620(fanControlIndex, ref smartGuardianFanConfig);
                     break;
 
-                case ChipModels.MODEL_IT8728:
+                case ChipModels.IT8728F:
                 default:
                     this.WriteProtectValue2it8728(fanControlIndex, ref smartGuardianFanConfig);
                     break;

@@ -536,7 +536,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel
 
             // An undetected chip model leaves the counts at zero, and HealthID and HealthNumber
             // are not updated.
-            if ((m_iteMgr.ChipModel == ChipModels.NotSet) || (m_iteMgr.ChipModel == ChipModels.Unknown))
+            if ((m_iteMgr.ChipModel == ChipModels.Unknown) || (m_iteMgr.ChipModel == ChipModels.Unknown))
             {
                 return;
             }
@@ -669,7 +669,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel
                 return;
             }
 
-            if ((m_iteMgr.ChipModel == ChipModels.NotSet) || (m_iteMgr.ChipModel == ChipModels.Unknown))
+            if ((m_iteMgr.ChipModel == ChipModels.Unknown) || (m_iteMgr.ChipModel == ChipModels.Unknown))
             {
                 return;
             }
@@ -730,7 +730,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel
                 return;
             }
 
-            if ((m_iteMgr.ChipModel == ChipModels.NotSet) || (m_iteMgr.ChipModel == ChipModels.Unknown))
+            if ((m_iteMgr.ChipModel == ChipModels.Unknown) || (m_iteMgr.ChipModel == ChipModels.Unknown))
             {
                 return;
             }

@@ -207,7 +207,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX
                         break;
 
                     case ChipModels.It8686D:
-                    case ChipModels.It8689E:
+                    case ChipModels.IT8689E:
                     case ChipModels.It8689FN:
                         this.Get4It8689(indexedFanMapping, ref pCurrentSmartFanControlConfig);
                         returnData = true;
@@ -262,7 +262,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX
                     break;
 
                 case ChipModels.It8686D:
-                case ChipModels.It8689E:
+                case ChipModels.IT8689E:
                 case ChipModels.It8689FN:
                     returnData = this.Set4IT8689(mappingIndexed, newSmartFanControlConfig);
                     break;
@@ -390,9 +390,9 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX
 
                 // It8686E takes a calibration duty cycle here, but Get and Set do not list it and
                 // return false for it.
-                case ChipModels.It8686E:
+                case ChipModels.IT8686E:
                 case ChipModels.It8686D:
-                case ChipModels.It8689E:
+                case ChipModels.IT8689E:
                 case ChipModels.It8689FN:
                     // This branch passes the raw percentage, not pwmValue, because
                     // SetCalibrationPwm4IT8689 does its own conversion to the 255 scale.
@@ -531,7 +531,6 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX
 
                 // Internal and external tachometers share one placement table, so a sensor index
                 // is a fan control index.
-                case SensorTypes.Fan:
                 case SensorTypes.Fan:
                     this.RetrieveFanMappingTable(sensorIndex,
                                                  out indexedFanMapping);
@@ -1038,10 +1037,10 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX
 
                                 case ChipModels.It8665E:
                                 case ChipModels.It8671E:
-                                case ChipModels.It8688E:
-                                case ChipModels.It8686E:
+                                case ChipModels.IT8688E:
+                                case ChipModels.IT8686E:
                                 case ChipModels.It8686D:
-                                case ChipModels.It8689E:
+                                case ChipModels.IT8689E:
                                 case ChipModels.It8689FN:
                                     break;
                             }
@@ -1921,9 +1920,9 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX
             control = targetFanControlPlacement;
             // This repeats the chip-model gate from SetCalibrationPwm, so a direct caller with
             // another model gets false without any hardware access.
-            if (control.ChipModel == ChipModels.It8686E ||
+            if (control.ChipModel == ChipModels.IT8686E ||
                 control.ChipModel == ChipModels.It8686D ||
-                control.ChipModel == ChipModels.It8689E ||
+                control.ChipModel == ChipModels.IT8689E ||
                 control.ChipModel == ChipModels.It8689FN)
             {
                 returnData = true;

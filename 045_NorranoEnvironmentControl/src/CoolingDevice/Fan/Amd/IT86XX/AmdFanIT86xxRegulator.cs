@@ -191,10 +191,10 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX
             // again, while the H2Ram branch passes the placement's chip-local Index.
             switch (tmpFanControlItem.ChipModel)
             {
-                case ChipModels.Itx8686:
+                case ChipModels.IT8686E:
                     bRet = Retrieve4IT8686(fanControlIndex, ref pCurrentConfig);
                     break;
-                case ChipModels.Itx8688:
+                case ChipModels.IT8688E:
                     bRet = Retrieve4IT8688(fanControlIndex, ref pCurrentConfig);
                     break;
                 case ChipModels.Ith2R1:
@@ -259,10 +259,10 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX
 
             switch (tmpFanControlItem.ChipModel)
             {
-                case ChipModels.Itx8686:
+                case ChipModels.IT8686E:
                     bRet = Set4IT8686(fanControlIndex, newSmartFanControlConfig);
                     break;
-                case ChipModels.Itx8688:
+                case ChipModels.IT8688E:
                     bRet = Set4IT8688(fanControlIndex, newSmartFanControlConfig);
                     break;
                 case ChipModels.Ith2R1:
@@ -334,10 +334,10 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX
 
             switch (tmpFanControlItem.ChipModel)
             {
-                case ChipModels.Itx8686:
+                case ChipModels.IT8686E:
                     bRet = Set4IT8686(fanControlIndex, bCalibrateMode, newSmartFanControlConfig);
                     break;
-                case ChipModels.Itx8688:
+                case ChipModels.IT8688E:
                     bRet = Set4IT8688(fanControlIndex, bCalibrateMode, newSmartFanControlConfig);
                     break;
                 case ChipModels.Ith2R1:
@@ -657,10 +657,10 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX
 
             switch (tmpFanControlItem.ChipModel)
             {
-                case ChipModels.Itx8686:
+                case ChipModels.IT8686E:
                     bRet = SetCalibrationPwm4IT8686(fanControlIndex, pwmPercentage);
                     break;
-                case ChipModels.Itx8688:
+                case ChipModels.IT8688E:
                     bRet = SetCalibrationPwm4IT8688(fanControlIndex, pwmPercentage);
                     break;
                 case ChipModels.Ith2R1:
@@ -719,8 +719,8 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX
 
             switch (tmpFanControlItem.ChipModel)
             {
-                case ChipModels.Itx8686:
-                case ChipModels.Itx8688:
+                case ChipModels.IT8686E:
+                case ChipModels.IT8688E:
                     break;
 
                 case ChipModels.Ith2R1:
@@ -1627,10 +1627,10 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX
                             
                             switch (item.ChipModel)
                             {
-                                case ChipModels.Itx8620:
-                                case ChipModels.Itx8628:
-                                case ChipModels.Itx8686:
-                                case ChipModels.Itx8688:
+                                case ChipModels.IT8620E:
+                                case ChipModels.IT8628E:
+                                case ChipModels.IT8686E:
+                                case ChipModels.IT8688E:
 
                                     // The raw list is indexed by the placement's chip-local Index,
                                     // not by its position in m_temperatureInputPlacements. An
@@ -2235,7 +2235,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX
             }
 
 
-            if (tmpFanControlItem.ChipModel != ChipModels.Itx8686)
+            if (tmpFanControlItem.ChipModel != ChipModels.IT8686E)
             {
                 return bRet;
             }
@@ -2325,7 +2325,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX
             }
             
 
-            if (tmpFanControlItem.ChipModel != ChipModels.Itx8688)
+            if (tmpFanControlItem.ChipModel != ChipModels.IT8688E)
             {
                 return bRet;
             }
@@ -2414,7 +2414,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX
             }
 
 
-            if (tmpFanControlItem.ChipModel != ChipModels.Itx8686)
+            if (tmpFanControlItem.ChipModel != ChipModels.IT8686E)
             {
                 return bRet;
             }
@@ -2512,7 +2512,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX
             }
 
 
-            if (tmpFanControlItem.ChipModel != ChipModels.Itx8688)
+            if (tmpFanControlItem.ChipModel != ChipModels.IT8688E)
             {
                 return bRet;
             }
@@ -2605,7 +2605,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX
             }
 
 
-            if (tmpFanControlItem.ChipModel != ChipModels.Itx8686)
+            if (tmpFanControlItem.ChipModel != ChipModels.IT8686E)
             {
                 return bRet;
             }
@@ -2697,7 +2697,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX
             }
 
 
-            if (tmpFanControlItem.ChipModel != ChipModels.Itx8688)
+            if (tmpFanControlItem.ChipModel != ChipModels.IT8688E)
             {
                 return bRet;
             }
@@ -2798,7 +2798,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX
             }
 
 
-            if (tmpFanControlItem.ChipModel != ChipModels.Itx8686)
+            if (tmpFanControlItem.ChipModel != ChipModels.IT8686E)
             {
                 return bRet;
             }
@@ -2899,7 +2899,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX
             }
 
 
-            if (tmpFanControlItem.ChipModel != ChipModels.Itx8688)
+            if (tmpFanControlItem.ChipModel != ChipModels.IT8688E)
             {
                 return bRet;
             }

@@ -239,7 +239,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
             {
                 switch (info.ChipModel)
                 {
-                    case ChipModels.IT8689:
+                    case ChipModels.IT8689E:
                     case ChipModels.IT8792:
                     case ChipModels.IT8793:
                         // IT8689, IT8792 and IT8793 share one path, through the first chip manager
@@ -247,7 +247,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
                         this.Get4It8689(info, ref pCurrentSmartFanControlConfig);
                         onSting = true;
                         break;
-                    case ChipModels.IT8795:
+                    case ChipModels.IT8795E:
                         this.Get4It8795(info, ref pCurrentSmartFanControlConfig);
                         onSting = true;
                         break;
@@ -293,12 +293,12 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
             // reaches the caller.
             switch (info.ChipModel)
             {
-                case ChipModels.IT8689:
+                case ChipModels.IT8689E:
                 case ChipModels.IT8792:
                 case ChipModels.IT8793:
                     acceptable = this.Set4IT8689(info, newSmartFanControlConfig);
                     break;
-                case ChipModels.IT8795:
+                case ChipModels.IT8795E:
                     acceptable = this.Set4IT8795(info, newSmartFanControlConfig);
                     break;
                 case ChipModels.IT5701:
@@ -406,13 +406,13 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
             switch (info.ChipModel)
             {
                 // IT8686 is accepted for calibration here even though Get and Set do not route it.
-                case ChipModels.IT8686:
-                case ChipModels.IT8689:
+                case ChipModels.IT8686E:
+                case ChipModels.IT8689E:
                 case ChipModels.IT8792:
                 case ChipModels.IT8793:
                     on = this.SetCalibrationPwm4IT8689(info, pwmPercentage);
                     break;
-                case ChipModels.IT8795:
+                case ChipModels.IT8795E:
                     if (this.m_iteH2RamManager != null)
                     {
                         // High-amp headers on IT8795 have a floor. A request below the header's
@@ -495,7 +495,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
 
                         break;
 
-                    case ChipModels.IT8795:
+                    case ChipModels.IT8795E:
                         if (this.m_iteH2RamManager != null)
                         {
                             this.m_iteH2RamManager.ResetCalibrationPwm(info.Index);
@@ -527,7 +527,6 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
             {
                 // Fan and pump titles share the fan control table, and the index is the fan
                 // control index.
-                case SensorTypes.Fan:
                 case SensorTypes.Fan:
                     this.RetrieveFanMappingTable(sensorIndex, out info);
                     if (info != null)
@@ -1059,9 +1058,9 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
                             {
                                 case ChipModels.IT8718:
                                 case ChipModels.IT8720:
-                                case ChipModels.IT8688:
-                                case ChipModels.IT8686:
-                                case ChipModels.IT8689:
+                                case ChipModels.IT8688E:
+                                case ChipModels.IT8686E:
+                                case ChipModels.IT8689E:
                                 case ChipModels.IT8792:
                                 case ChipModels.IT8793:
                                     // Values are appended in placement order, not by chip index,
@@ -1212,7 +1211,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
                         {
                             // Speeds from the IT57xx manager are added only for IT5701 placements,
                             // and only while that manager reports the IT8795 model.
-                            if (this.m_ite57xxH2RamManager.ChipModel == ChipModels.IT8795 && item.ChipModel == ChipModels.IT5701)
+                            if (this.m_ite57xxH2RamManager.ChipModel == ChipModels.IT8795E && item.ChipModel == ChipModels.IT5701)
                             {
                                 ioOffsetIndex = item.Index;
                                 pHardwareMonitorDatas.Add(unknownHardwareMonitorDatas[ioOffsetIndex]);
@@ -1259,7 +1258,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
             {
                 switch (targetFanControlPlacement.ChipModel)
                 {
-                    case ChipModels.IT8795:
+                    case ChipModels.IT8795E:
                         if (this.m_iteH2RamManager == null)
                         {
                             break;
@@ -1353,7 +1352,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
             {
                 switch (targetFanControlPlacement.ChipModel)
                 {
-                    case ChipModels.IT8795:
+                    case ChipModels.IT8795E:
                         if (this.m_iteH2RamManager == null)
                         {
                             break;
@@ -1440,7 +1439,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
             switch (targetFanControlPlacement.ChipModel)
             {
                 case ChipModels.IT5701:
-                case ChipModels.IT8795:
+                case ChipModels.IT8795E:
                 case ChipModels.IT8611:
                     onSting = true;
                     break;
@@ -1474,7 +1473,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
             {
                 switch (targetFanControlPlacement.ChipModel)
                 {
-                    case ChipModels.IT8795:
+                    case ChipModels.IT8795E:
                         onSting = this.ChangeTemperatureInputSelection4GraphicsCardsIT879xH2Ram(targetFanControlPlacement, newThermalSensingElementInfo);
                         break;
 
@@ -1547,7 +1546,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
             switch (targetFanControlPlacement.ChipModel)
             {
                 case ChipModels.IT5701:
-                case ChipModels.IT8795:
+                case ChipModels.IT8795E:
                 case ChipModels.IT8611:
                     onSting = true;
                     break;
@@ -1667,8 +1666,8 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
             // model returns false.
             switch (info.ChipModel)
             {
-                case ChipModels.IT8686:
-                case ChipModels.IT8689:
+                case ChipModels.IT8686E:
+                case ChipModels.IT8689E:
                 case ChipModels.IT8792:
                 case ChipModels.IT8793:
                     onSting = true;

@@ -153,10 +153,10 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
 			}
 			switch (fanControlPlacement.ChipModel)
 			{
-			case ChipModels.IT8686:
+			case ChipModels.IT8686E:
 				result = Retrieve4IT8686(fanControlIndex, ref pCurrentConfig);
 				break;
-			case ChipModels.IT8688:
+			case ChipModels.IT8688E:
 				result = Retrieve4IT8688(fanControlIndex, ref pCurrentConfig);
 				break;
 			case ChipModels.IT8792:
@@ -205,10 +205,10 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
 			}
 			switch (fanControlPlacement.ChipModel)
 			{
-			case ChipModels.IT8686:
+			case ChipModels.IT8686E:
 				result = Set4IT8686(fanControlIndex, newSmartFanControlConfig);
 				break;
-			case ChipModels.IT8688:
+			case ChipModels.IT8688E:
 				result = Set4IT8688(fanControlIndex, newSmartFanControlConfig);
 				break;
 			case ChipModels.IT8792:
@@ -267,10 +267,10 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
 			}
 			switch (fanControlPlacement.ChipModel)
 			{
-			case ChipModels.IT8686:
+			case ChipModels.IT8686E:
 				result = Set4IT8686(fanControlIndex, bCalibrateMode, newSmartFanControlConfig);
 				break;
-			case ChipModels.IT8688:
+			case ChipModels.IT8688E:
 				result = Set4IT8688(fanControlIndex, bCalibrateMode, newSmartFanControlConfig);
 				break;
 			case ChipModels.IT8792:
@@ -472,7 +472,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
 					break;
 				}
 				case ChipModels.IT8792:
-				case ChipModels.IT8790:
+				case ChipModels.IT8790F:
 					result = false;
 					break;
 				}
@@ -507,7 +507,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
 					break;
 				}
 				case ChipModels.IT8792:
-				case ChipModels.IT8790:
+				case ChipModels.IT8790F:
 					result = false;
 					break;
 				}
@@ -551,10 +551,10 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
 			pwm = SmartFanDutyCycleConverter.ToPwm(255f, pwmPercentage);
 			switch (fanControlPlacement.ChipModel)
 			{
-			case ChipModels.IT8686:
+			case ChipModels.IT8686E:
 				result = SetCalibrationPwm4IT8686(fanControlIndex, pwmPercentage);
 				break;
-			case ChipModels.IT8688:
+			case ChipModels.IT8688E:
 				result = SetCalibrationPwm4IT8688(fanControlIndex, pwmPercentage);
 				break;
 			case ChipModels.IT8792:
@@ -613,8 +613,8 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
 					m_iteH2RamManager.ResetCalibrationPwm(fanControlPlacement.Index);
 				}
 				break;
-			case ChipModels.IT8686:
-			case ChipModels.IT8688:
+			case ChipModels.IT8686E:
+			case ChipModels.IT8688E:
 				break;
 			}
 		}
@@ -1298,10 +1298,10 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
 						{
 							switch (temperatureInputPlacement.ChipModel)
 							{
-							case ChipModels.IT8686:
-							case ChipModels.IT8688:
-							case ChipModels.IT8620:
-							case ChipModels.IT8628:
+							case ChipModels.IT8686E:
+							case ChipModels.IT8688E:
+							case ChipModels.IT8620E:
+							case ChipModels.IT8628E:
 								pHardwareMonitorDatas.Add(rawDatas[temperatureInputPlacement.Index]);
 								break;
 							}
@@ -1716,7 +1716,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
 			{
 				return result;
 			}
-			if (fanControlPlacement.ChipModel != ChipModels.IT8686)
+			if (fanControlPlacement.ChipModel != ChipModels.IT8686E)
 			{
 				return result;
 			}
@@ -1781,7 +1781,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
 			{
 				return result;
 			}
-			if (fanControlPlacement.ChipModel != ChipModels.IT8688)
+			if (fanControlPlacement.ChipModel != ChipModels.IT8688E)
 			{
 				return result;
 			}
@@ -1847,7 +1847,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
 			{
 				return result;
 			}
-			if (fanControlPlacement.ChipModel != ChipModels.IT8686)
+			if (fanControlPlacement.ChipModel != ChipModels.IT8686E)
 			{
 				return result;
 			}
@@ -1919,7 +1919,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
 			{
 				return result;
 			}
-			if (fanControlPlacement.ChipModel != ChipModels.IT8688)
+			if (fanControlPlacement.ChipModel != ChipModels.IT8688E)
 			{
 				return result;
 			}
@@ -1990,7 +1990,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
 			{
 				return result;
 			}
-			if (fanControlPlacement.ChipModel != ChipModels.IT8686)
+			if (fanControlPlacement.ChipModel != ChipModels.IT8686E)
 			{
 				return result;
 			}
@@ -2058,7 +2058,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
 			{
 				return result;
 			}
-			if (fanControlPlacement.ChipModel != ChipModels.IT8688)
+			if (fanControlPlacement.ChipModel != ChipModels.IT8688E)
 			{
 				return result;
 			}
@@ -2132,7 +2132,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
 			{
 				return result;
 			}
-			if (fanControlPlacement.ChipModel != ChipModels.IT8686)
+			if (fanControlPlacement.ChipModel != ChipModels.IT8686E)
 			{
 				return result;
 			}
@@ -2206,7 +2206,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
 			{
 				return result;
 			}
-			if (fanControlPlacement.ChipModel != ChipModels.IT8688)
+			if (fanControlPlacement.ChipModel != ChipModels.IT8688E)
 			{
 				return result;
 			}

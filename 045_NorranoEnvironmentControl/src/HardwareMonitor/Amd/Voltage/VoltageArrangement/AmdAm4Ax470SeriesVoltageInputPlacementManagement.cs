@@ -270,7 +270,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Amd.Voltage.VoltageArrangem
             LowPinCount.ITE.ChipModels targetSuperIoModel = LowPinCount.ITE.ChipModels.IT8686E;
 
             // Non adds nothing, so the caller's count for this chip becomes zero.
-            if (superIoModel == LowPinCount.ITE.ChipModels.Non)
+            if (superIoModel == LowPinCount.ITE.ChipModels.Unknown)
                 return;
 
             // A null list is ignored rather than created, because the caller owns the list.
@@ -336,7 +336,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Amd.Voltage.VoltageArrangem
             // The initial value is always replaced before use, because the Non case returns first.
             LowPinCount.ITE.ChipModels targetSuperIoModel = LowPinCount.ITE.ChipModels.IT8795E;
 
-            if (superIoModel == LowPinCount.ITE.ChipModels.Non)
+            if (superIoModel == LowPinCount.ITE.ChipModels.Unknown)
                 return;
 
             if (pVoltageInputPlacements == null)

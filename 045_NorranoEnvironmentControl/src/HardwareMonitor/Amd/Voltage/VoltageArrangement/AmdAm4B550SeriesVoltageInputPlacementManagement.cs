@@ -272,7 +272,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Amd.Voltage.VoltageArrangem
 
             // If the model is None or equals the default, IT8688E is kept. Any other model passed
             // in is copied onto every entry this method adds.
-            if (superIoModel != ChipModels.None && superIoModel != superIoModel2)
+            if (superIoModel != ChipModels.Unknown && superIoModel != superIoModel2)
             {
                 superIoModel2 = superIoModel;
             }

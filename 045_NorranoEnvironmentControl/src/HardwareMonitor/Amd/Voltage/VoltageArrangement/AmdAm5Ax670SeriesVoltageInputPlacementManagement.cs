@@ -52,12 +52,12 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Amd.Voltage.VoltageArrangem
                 healthNumber == AmdMotherboardGroupIdentification.AM5_AX670_ELITE_AX_DDR4_924)
             {
                 VoltageInputTypes voltageInput6 = VoltageInputTypes.CPU_VDDIO_MEM;
-                InitVoltageInput4IT868X(ChipModels.IT8696, voltageInput6,
+                InitVoltageInput4IT868X(ChipModels.IT8696E, voltageInput6,
                     ref placements);
             }
             else
             {
-                InitVoltageInput4IT868x(ChipModels.IT8689, ref placements);
+                InitVoltageInput4IT868x(ChipModels.IT8689E, ref placements);
             }
 
             // Counts only the first controller's entries, because placements holds nothing else
@@ -66,7 +66,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Amd.Voltage.VoltageArrangem
 
             if (IsSecondSuperIOExist)
             {
-                Init3VoltageInput4IT879x(ChipModels.IT8791, ref placements);
+                Init3VoltageInput4IT879x(ChipModels.IT8791E, ref placements);
                 // This count includes the first controller's entries, since the same list is
                 // appended to. For example, 6 + 3 = 9, or 7 + 3 = 10 on the _924 ids.
                 SecondSuperIOVoltageInputCount = placements.Count;
@@ -83,8 +83,8 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Amd.Voltage.VoltageArrangem
         /// <param name="pTargetTemperatureInputPlacements">The target temperature input placements.</param>
         public override void Get(ref List<VoltageInputPlacement> pTargetTemperatureInputPlacements)
         {
-            ChipModels secondSuperIOModel = ChipModels.IT8689;
-            ChipModels thirdSuperIOModel = ChipModels.IT8791;
+            ChipModels secondSuperIOModel = ChipModels.IT8689E;
+            ChipModels thirdSuperIOModel = ChipModels.IT8791E;
             VoltageInputTypes voltageInput6 = VoltageInputTypes.CPU_VDDIO_MEM;
 
             // A null list is left untouched. A non-null list is always cleared before the support
@@ -117,7 +117,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Amd.Voltage.VoltageArrangem
                     }
                 case AmdMotherboardGroupIdentification.AM5_AX670_EASY_PLUS_DDR5:
                     {
-                        secondSuperIOModel = ChipModels.IT8696;
+                        secondSuperIOModel = ChipModels.IT8696E;
                         InitVoltageInput4IT868x(secondSuperIOModel, ref pTargetTemperatureInputPlacements);
                         Init2VoltageInput4IT879x(thirdSuperIOModel, ref pTargetTemperatureInputPlacements);
                         break;
@@ -137,14 +137,14 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Amd.Voltage.VoltageArrangem
                 case AmdMotherboardGroupIdentification.AM5_AX670_MASTER_DDR4_924:
                 case AmdMotherboardGroupIdentification.AM5_AX670_ELITE_AX_DDR4_924:
                     {
-                        secondSuperIOModel = ChipModels.IT8696;
+                        secondSuperIOModel = ChipModels.IT8696E;
                         InitVoltageInput4IT868X(secondSuperIOModel, voltageInput6,
                             ref pTargetTemperatureInputPlacements);
                     }
                     break;
                 case AmdMotherboardGroupIdentification.AM5_AX670_EASY_AX_DDR5:
                     {
-                        secondSuperIOModel = ChipModels.IT8696;
+                        secondSuperIOModel = ChipModels.IT8696E;
                         InitVoltageInput4IT868x(secondSuperIOModel, ref pTargetTemperatureInputPlacements);
                     }
                     break;

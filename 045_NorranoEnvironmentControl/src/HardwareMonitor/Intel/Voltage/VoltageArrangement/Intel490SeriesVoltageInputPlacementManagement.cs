@@ -236,7 +236,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
             if (pVoltageInputPlacements.Count > 0) pVoltageInputPlacements.Clear();
 
             // None or IT8688E both produce IT8688E entries. Any other model is used as given.
-            if (superIoModel != ChipModels.None && superIoModel != chipModel)
+            if (superIoModel != ChipModels.Unknown && superIoModel != chipModel)
             {
                 chipModel = superIoModel;
             }

@@ -431,7 +431,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
 
             VoltageInputPlacement tTmpVoltageInputPlacementPlus8 = null;
 
-            ITE.ChipModels tSuperIOChipmodel = ITE.ChipModels.IT8689;
+            ITE.ChipModels tSuperIOChipmodel = ITE.ChipModels.IT8689E;
 
             if (pVoltageInputPlacements == null)
             {

@@ -340,7 +340,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
             VoltageInputPlacement       vip4        = null;
             VoltageInputPlacement       vip5        = null;
             VoltageInputPlacement       vip6        = null;
-            ChipModels                  chipModel   = ChipModels.IT8689;
+            ChipModels                  chipModel   = ChipModels.IT8689E;
                 
             if (pVoltageInputPlacements == null)
                 return;
@@ -402,7 +402,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
             VoltageInputPlacement       vip2        = null;
             VoltageInputPlacement       vip3        = null;
             VoltageInputPlacement       vip6        = null;
-            ChipModels                  chipModel   = ChipModels.IT8689;
+            ChipModels                  chipModel   = ChipModels.IT8689E;
 
             if (pVoltageInputPlacements == null)
                 return;

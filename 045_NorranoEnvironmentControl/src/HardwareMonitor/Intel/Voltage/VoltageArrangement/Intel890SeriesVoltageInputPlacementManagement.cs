@@ -372,7 +372,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
             VoltageInputPlacement pPlacement5 = null;
             VoltageInputPlacement pPlacement6 = null;
             VoltageInputPlacement pPlacement7 = null;
-            ChipModels chipModel = ChipModels.IT8689;
+            ChipModels chipModel = ChipModels.IT8689E;
 
             if (pVoltageInputPlacements == null)
                 return;
@@ -438,7 +438,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
             VoltageInputPlacement pPlacement2 = null;
             VoltageInputPlacement pPlacement3 = null;
             VoltageInputPlacement pPlacement4 = null;
-            ChipModels chipModel = ChipModels.IT8689;
+            ChipModels chipModel = ChipModels.IT8689E;
 
             if (pVoltageInputPlacements == null)
                 return;
@@ -486,7 +486,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
             VoltageInputPlacement pPlacement5 = null;
             VoltageInputPlacement pPlacement6 = null;
             VoltageInputPlacement pPlacement7 = null;
-            ChipModels chipModel = ChipModels.IT8689;
+            ChipModels chipModel = ChipModels.IT8689E;
 
             if (pVoltageInputPlacements == null)
                 return;
@@ -553,7 +553,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
             VoltageInputPlacement pPlacement3 = null;
             VoltageInputPlacement pPlacement4 = null;
             VoltageInputPlacement pPlacement5 = null;
-            ChipModels chipModel = ChipModels.IT8689;
+            ChipModels chipModel = ChipModels.IT8689E;
 
             if (pVoltageInputPlacements == null)
                 return;

@@ -195,43 +195,43 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
             {
                 Index = 0,
                 Title = "CPU Vcore",
-                ChipModel = ChipModels.IT8686
+                ChipModel = ChipModels.IT8686E
             });
             pVoltageInputPlacements.Add(new VoltageInputPlacement()
             {
                 Index = 1,
                 Title = "+3.3V",
-                ChipModel = ChipModels.IT8686
+                ChipModel = ChipModels.IT8686E
             });
             pVoltageInputPlacements.Add(new VoltageInputPlacement()
             {
                 Index = 2,
                 Title = "+12V",
-                ChipModel = ChipModels.IT8686
+                ChipModel = ChipModels.IT8686E
             });
             pVoltageInputPlacements.Add(new VoltageInputPlacement()
             {
                 Index = 3,
                 Title = "+5V",
-                ChipModel = ChipModels.IT8686
+                ChipModel = ChipModels.IT8686E
             });
             pVoltageInputPlacements.Add(new VoltageInputPlacement()
             {
                 Index = 4,
                 Title = "CPU VAXG",
-                ChipModel = ChipModels.IT8686
+                ChipModel = ChipModels.IT8686E
             });
             pVoltageInputPlacements.Add(new VoltageInputPlacement()
             {
                 Index = 5,
                 Title = "CPU VCCSA",
-                ChipModel = ChipModels.IT8686
+                ChipModel = ChipModels.IT8686E
             });
             pVoltageInputPlacements.Add(new VoltageInputPlacement()
             {
                 Index = 6,
                 Title = "DRAM CH(A/B)",
-                ChipModel = ChipModels.IT8686
+                ChipModel = ChipModels.IT8686E
             });
         }
 
@@ -561,43 +561,43 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
             {
                 Index = 0,
                 Title = "CPU Vcore",
-                ChipModel = ChipModels.IT8686
+                ChipModel = ChipModels.IT8686E
             });
             pVoltageInputPlacements.Add(new VoltageInputPlacement()
             {
                 Index = 1,
                 Title = "+3.3V",
-                ChipModel = ChipModels.IT8686
+                ChipModel = ChipModels.IT8686E
             });
             pVoltageInputPlacements.Add(new VoltageInputPlacement()
             {
                 Index = 2,
                 Title = "+12V",
-                ChipModel = ChipModels.IT8686
+                ChipModel = ChipModels.IT8686E
             });
             pVoltageInputPlacements.Add(new VoltageInputPlacement()
             {
                 Index = 3,
                 Title = "+5V",
-                ChipModel = ChipModels.IT8686
+                ChipModel = ChipModels.IT8686E
             });
             pVoltageInputPlacements.Add(new VoltageInputPlacement()
             {
                 Index = 4,
                 Title = "CPU VAXG",
-                ChipModel = ChipModels.IT8686
+                ChipModel = ChipModels.IT8686E
             });
             pVoltageInputPlacements.Add(new VoltageInputPlacement()
             {
                 Index = 5,
                 Title = "CPU VCCSA",
-                ChipModel = ChipModels.IT8686
+                ChipModel = ChipModels.IT8686E
             });
             pVoltageInputPlacements.Add(new VoltageInputPlacement()
             {
                 Index = 6,
                 Title = "DRAM CH(A/B)",
-                ChipModel = ChipModels.IT8686
+                ChipModel = ChipModels.IT8686E
             });
         }
 

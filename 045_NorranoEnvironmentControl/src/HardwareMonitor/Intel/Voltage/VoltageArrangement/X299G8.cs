@@ -265,7 +265,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
 
             tVoltageInput00 = new VoltageInputPlacement();
             tVoltageInput00.Index = 0;
-            tVoltageInput00.ChipModel = ChipModels.IT8688;
+            tVoltageInput00.ChipModel = ChipModels.IT8688E;
             // Input 0 is titled CPU VRIN with SkylakeX and CPU VCore otherwise.
             if (bSkylakeX)
             {
@@ -279,26 +279,26 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
 
             tVoltageInput01 = new VoltageInputPlacement();
             tVoltageInput01.Index = 1;
-            tVoltageInput01.ChipModel = ChipModels.IT8688;
+            tVoltageInput01.ChipModel = ChipModels.IT8688E;
             tVoltageInput01.Title = IntelVoltageInNameGenerator.ToTitle(VoltageInputTypes.Positive3);
             pVoltageInputPlacements.Add(tVoltageInput01);
 
             tVoltageInput02 = new VoltageInputPlacement();
             tVoltageInput02.Index = 2;
-            tVoltageInput02.ChipModel = ChipModels.IT8688;
+            tVoltageInput02.ChipModel = ChipModels.IT8688E;
             tVoltageInput02.Title = IntelVoltageInNameGenerator.ToTitle(VoltageInputTypes.Positive12);
             pVoltageInputPlacements.Add(tVoltageInput02);
 
             tVoltageInput03 = new VoltageInputPlacement();
             tVoltageInput03.Index = 3;
-            tVoltageInput03.ChipModel = ChipModels.IT8688;
+            tVoltageInput03.ChipModel = ChipModels.IT8688E;
             tVoltageInput03.Title = IntelVoltageInNameGenerator.ToTitle(VoltageInputTypes.Positive5);
             pVoltageInputPlacements.Add(tVoltageInput03);
 
 
             tVoltageInput04 = new VoltageInputPlacement();
             tVoltageInput04.Index = 4;
-            tVoltageInput04.ChipModel = ChipModels.IT8688;
+            tVoltageInput04.ChipModel = ChipModels.IT8688E;
             // With SkylakeX, input 4 is DRAM CD and channel AB moves to input 6. Otherwise input 4
             // is AB and input 6 is not listed.
             if (bSkylakeX)
@@ -314,7 +314,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
 
             tVoltageInput05 = new VoltageInputPlacement();
             tVoltageInput05.Index = 5;
-            tVoltageInput05.ChipModel = ChipModels.IT8688;
+            tVoltageInput05.ChipModel = ChipModels.IT8688E;
             tVoltageInput05.Title = IntelVoltageInNameGenerator.ToTitle(VoltageInputTypes.CPU_VCCSA);;
             pVoltageInputPlacements.Add(tVoltageInput05);
 
@@ -322,7 +322,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
             {
                 tVoltageInput06 = new VoltageInputPlacement();
                 tVoltageInput06.Index = 6;
-                tVoltageInput06.ChipModel = ChipModels.IT8688;
+                tVoltageInput06.ChipModel = ChipModels.IT8688E;
                 tVoltageInput06.Title = IntelVoltageInNameGenerator.ToTitle(VoltageInputTypes.DRAM_Channel_AB);
                 pVoltageInputPlacements.Add(tVoltageInput06);
             }

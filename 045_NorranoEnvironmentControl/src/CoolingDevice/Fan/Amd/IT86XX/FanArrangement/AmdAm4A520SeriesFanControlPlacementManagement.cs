@@ -170,9 +170,9 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
             if (pFanControlPlacements.Count > 0)
                 pFanControlPlacements.Clear();
 
-            // Passing ChipModels.None keeps the IT8688E default, so callers cannot clear the chip
+            // Passing ChipModels.Unknown keeps the IT8688E default, so callers cannot clear the chip
             // model through this parameter.
-            if (superIoModel != ChipModels.None)
+            if (superIoModel != ChipModels.Unknown)
             {
                 if (superIoModel != currentSuperIOModel)
                 {
@@ -282,7 +282,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
             if (pFanControlPlacements.Count > 0)
                 pFanControlPlacements.Clear();
 
-            if (superIoModel != ChipModels.None)
+            if (superIoModel != ChipModels.Unknown)
             {
                 if (superIoModel != currentSuperIOModel)
                 {
@@ -352,7 +352,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
             if (pFanControlPlacements.Count > 0)
                 pFanControlPlacements.Clear();
 
-            if (superIoModel != ChipModels.None)
+            if (superIoModel != ChipModels.Unknown)
             {
                 if (superIoModel != currentSuperIOModel)
                 {

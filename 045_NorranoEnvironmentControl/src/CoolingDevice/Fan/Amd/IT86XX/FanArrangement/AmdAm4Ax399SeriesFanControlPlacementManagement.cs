@@ -202,7 +202,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
             targetPlacement.Index = (int)FanPositions.CPU;
             targetPlacement.FanTachometerInputIndex = (int)FanPositions.CPU;
             targetPlacement.Title = "CPU";
-            targetPlacement.ChipModel = LowPinCount.ITE.ChipModels.IT8686;
+            targetPlacement.ChipModel = LowPinCount.ITE.ChipModels.IT8686E;
             targetPlacement.Mode = Common.CoolingDevice.Fan.FanSpeedControlModes.ManualRPM;
             targetPlacement.TemperatureInputIndex = 2;
             pFanControlPlacements.Add(targetPlacement);
@@ -212,7 +212,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
             targetPlacement1 = new LowPinCount.ITE.Data.Fan.FanControlPlacement();
             targetPlacement1.Index = 1;
             targetPlacement1.FanTachometerInputIndex = 1;
-            targetPlacement1.ChipModel = LowPinCount.ITE.ChipModels.IT8686;
+            targetPlacement1.ChipModel = LowPinCount.ITE.ChipModels.IT8686E;
             targetPlacement1.Mode = Common.CoolingDevice.Fan.FanSpeedControlModes.AutomaticPWM;
             targetPlacement1.TemperatureInputIndex = 0;
             if (newSystemFan1FunctionType == Common.CoolingDevice.Fan.FanHeaderFunctionTypes.CPU_Fan)
@@ -235,7 +235,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
             targetPlacement2 = new LowPinCount.ITE.Data.Fan.FanControlPlacement();
             targetPlacement2.Index = 2;
             targetPlacement2.FanTachometerInputIndex = 2;
-            targetPlacement2.ChipModel = LowPinCount.ITE.ChipModels.IT8686;
+            targetPlacement2.ChipModel = LowPinCount.ITE.ChipModels.IT8686E;
             targetPlacement2.Mode = Common.CoolingDevice.Fan.FanSpeedControlModes.AutomaticPWM;
             targetPlacement2.TemperatureInputIndex = 0;
             if (newSystemFan2FunctionType == Common.CoolingDevice.Fan.FanHeaderFunctionTypes.CPU_Fan)
@@ -257,7 +257,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
             targetPlacement3.Index = 3;
             targetPlacement3.FanTachometerInputIndex = 3;
             targetPlacement3.Title = "System 3";
-            targetPlacement3.ChipModel = LowPinCount.ITE.ChipModels.IT8686;
+            targetPlacement3.ChipModel = LowPinCount.ITE.ChipModels.IT8686E;
             targetPlacement3.Mode = Common.CoolingDevice.Fan.FanSpeedControlModes.AutomaticPWM;
             targetPlacement3.TemperatureInputIndex = 0;
             pFanControlPlacements.Add(targetPlacement3);
@@ -268,7 +268,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
             targetPlacement4.Index = 4;
             targetPlacement4.FanTachometerInputIndex = 4;
             targetPlacement4.Title = "CPU OPT";
-            targetPlacement4.ChipModel = LowPinCount.ITE.ChipModels.IT8686;
+            targetPlacement4.ChipModel = LowPinCount.ITE.ChipModels.IT8686E;
             targetPlacement4.Mode = Common.CoolingDevice.Fan.FanSpeedControlModes.AutomaticPWM;
             targetPlacement4.TemperatureInputIndex = 2;
             pFanControlPlacements.Add(targetPlacement4);
@@ -299,7 +299,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
                         Index = (int)FanPositions.CPU,
                         FanTachometerInputIndex = (int)FanPositions.CPU,
                         Title = "CPU",
-                        ChipModel = LowPinCount.ITE.ChipModels.IT8686,
+                        ChipModel = LowPinCount.ITE.ChipModels.IT8686E,
                         Mode = Common.CoolingDevice.Fan.FanSpeedControlModes.ManualRPM,
                         TemperatureInputIndex = 2,
                     }
@@ -312,7 +312,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
                         Index = 1,
                         FanTachometerInputIndex = 1,
                         Title = "System 1",
-                        ChipModel = LowPinCount.ITE.ChipModels.IT8686,
+                        ChipModel = LowPinCount.ITE.ChipModels.IT8686E,
                         Mode = Common.CoolingDevice.Fan.FanSpeedControlModes.AutomaticPWM,
                         TemperatureInputIndex = 0,
                     }
@@ -325,7 +325,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
                         Index = 2,
                         FanTachometerInputIndex = 2,
                         Title = "System 2",
-                        ChipModel = LowPinCount.ITE.ChipModels.IT8686,
+                        ChipModel = LowPinCount.ITE.ChipModels.IT8686E,
                         Mode = Common.CoolingDevice.Fan.FanSpeedControlModes.AutomaticPWM,
                         TemperatureInputIndex = 0,
                     }
@@ -338,7 +338,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
                         Index = 3,
                         FanTachometerInputIndex = 3,
                         Title = "System 3",
-                        ChipModel = LowPinCount.ITE.ChipModels.IT8686,
+                        ChipModel = LowPinCount.ITE.ChipModels.IT8686E,
                         Mode = Common.CoolingDevice.Fan.FanSpeedControlModes.AutomaticPWM,
                         TemperatureInputIndex = 2,
                     }
@@ -370,7 +370,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
                         Index = (int)FanPositions.CPU,
                         FanTachometerInputIndex = (int)FanPositions.CPU,
                         Title = "CPU",
-                        ChipModel = LowPinCount.ITE.ChipModels.IT8686,
+                        ChipModel = LowPinCount.ITE.ChipModels.IT8686E,
                         Mode = Common.CoolingDevice.Fan.FanSpeedControlModes.ManualRPM,
                         TemperatureInputIndex = 2,
                     }
@@ -383,7 +383,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
                         Index = 1,
                         FanTachometerInputIndex = 1,
                         Title = "System 1",
-                        ChipModel = LowPinCount.ITE.ChipModels.IT8686,
+                        ChipModel = LowPinCount.ITE.ChipModels.IT8686E,
                         Mode = Common.CoolingDevice.Fan.FanSpeedControlModes.AutomaticPWM,
                         TemperatureInputIndex = 0,
                     }
@@ -396,7 +396,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
                         Index = 2,
                         FanTachometerInputIndex = 2,
                         Title = "System 2",
-                        ChipModel = LowPinCount.ITE.ChipModels.IT8686,
+                        ChipModel = LowPinCount.ITE.ChipModels.IT8686E,
                         Mode = Common.CoolingDevice.Fan.FanSpeedControlModes.AutomaticPWM,
                         TemperatureInputIndex = 0,
                     }
@@ -427,7 +427,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
                         Index = (int)FanPositions.CPU,
                         FanTachometerInputIndex = (int)FanPositions.CPU,
                         Title = "CPU",
-                        ChipModel = LowPinCount.ITE.ChipModels.IT8686,
+                        ChipModel = LowPinCount.ITE.ChipModels.IT8686E,
                         Mode = Common.CoolingDevice.Fan.FanSpeedControlModes.ManualRPM,
                         TemperatureInputIndex = 2,
                     }
@@ -440,7 +440,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
                         Index = 1,
                         FanTachometerInputIndex = 1,
                         Title = "System 1",
-                        ChipModel = LowPinCount.ITE.ChipModels.IT8686,
+                        ChipModel = LowPinCount.ITE.ChipModels.IT8686E,
                         Mode = Common.CoolingDevice.Fan.FanSpeedControlModes.AutomaticPWM,
                         TemperatureInputIndex = 0,
                     }

@@ -141,7 +141,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
         public override void Get(ref List<FanControlPlacement> pTargetFanControlPlacements)
         {
             // IT8686型號
-            ChipModels superIoModel = ChipModels.IT8686;
+            ChipModels superIoModel = ChipModels.IT8686E;
             // IT8792型號
             ChipModels it8792Model = ChipModels.IT8792;
             // 系統風扇1功能類型
@@ -224,7 +224,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
                 case AmdMotherboardGroupIdentification.E0A0_B0_C0_E0_E15h__4gt_360__5gt_427__6gt_494__3gT_273__7ft_557__1gT_91__3ft_269__CPUOPT60:
                 {
                     // IT8689型號
-                    superIoModel = ChipModels.IT8689;
+                    superIoModel = ChipModels.IT8689E;
                     // Same two-header layout as the IT8686 groups, but every entry reports IT8689
                     // as its chip.
                     Init2FanControl4IT86xx(superIoModel, ref pTargetFanControlPlacements);
@@ -238,7 +238,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
                 case AmdMotherboardGroupIdentification.E0A0_B0_C0_E15h__4gt_360__5gt_427__6gt_494__3gT_273__7ft_557__1gT_91__3ft_269:
                 {
                     // IT8689型號
-                    superIoModel = ChipModels.IT8689;
+                    superIoModel = ChipModels.IT8689E;
                     // Three-header layout, reported as IT8689.
                     Init3FanControl4IT86xx(superIoModel, ref pTargetFanControlPlacements);
                 }
@@ -249,7 +249,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
                 case AmdMotherboardGroupIdentification.E0A0_B0_C0_E0_E15h__4gt_360__5gt_427__6gt_494__68cH__3gT_273__6gt_480__ft_543__3ft_269:
                 {
                     // IT8689型號
-                    superIoModel = ChipModels.IT8689;
+                    superIoModel = ChipModels.IT8689E;
                     // Four-header layout, reported as IT8689.
                     Init4FanControl4IT86xx(superIoModel, ref pTargetFanControlPlacements);
                 }
@@ -259,7 +259,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
                 case AmdMotherboardGroupIdentification.E0A0_B0_C0_E15h__4gt_360__5gt_427__6gt_494__3gT_273__7ft_557__1gT_91__3ft_269__37799h__16_740:
                 {
                     // IT8689型號
-                    superIoModel = ChipModels.IT8689;
+                    superIoModel = ChipModels.IT8689E;
                     // Five-header layout including CPU OPT, reported as IT8689, with no second
                     // chip.
                     Init5FanControl4IT86xx(superIoModel, ref pTargetFanControlPlacements, true, systemFan1FunctionType);
@@ -294,9 +294,9 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
             // CPUOPT
             FanControlPlacement fanControlPlacementCPUOPT = null;
             // IT8686型號
-            ChipModels chipModel = ChipModels.IT8686;
+            ChipModels chipModel = ChipModels.IT8686E;
             // Super IO晶片型號未設定
-            if (superIoModel == ChipModels.Unassigned) { return; }
+            if (superIoModel == ChipModels.Unknown) { return; }
             // 主機板所使用的風扇控制類別集合
             if (pFanControlPlacements == null) { return; }
             // 主機板所使用的風扇控制類別集合有資料
@@ -438,9 +438,9 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
         protected void Init4FanControl4IT86xx(ChipModels superIoModel, ref List<FanControlPlacement> pFanControlPlacements)
         {
             // IT8686型號
-            ChipModels chipModel = ChipModels.IT8686;
+            ChipModels chipModel = ChipModels.IT8686E;
             // Super IO晶片型號未設定
-            if (superIoModel == ChipModels.Unassigned) { return; }
+            if (superIoModel == ChipModels.Unknown) { return; }
             // 主機板所使用的風扇控制類別集合
             if (pFanControlPlacements == null) { return; }
             // 主機板所使用的風扇控制類別集合有資料
@@ -530,9 +530,9 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
         protected void Init3FanControl4IT86xx(ChipModels superIoModel, ref List<FanControlPlacement> pFanControlPlacements)
         {
             // IT8686型號
-            ChipModels chipModel = ChipModels.IT8686;
+            ChipModels chipModel = ChipModels.IT8686E;
             // Super IO晶片型號未設定
-            if (superIoModel == ChipModels.Unassigned) { return; }
+            if (superIoModel == ChipModels.Unknown) { return; }
             // 主機板所使用的風扇控制類別集合
             if (pFanControlPlacements == null) { return; }
             // 主機板所使用的風扇控制類別集合有資料
@@ -605,9 +605,9 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
         protected void Init2FanControl4IT86xx(ChipModels superIoModel, ref List<FanControlPlacement> pFanControlPlacements)
         {
             // IT8686型號
-            ChipModels chipModel = ChipModels.IT8686;
+            ChipModels chipModel = ChipModels.IT8686E;
             // Super IO晶片型號未設定
-            if (superIoModel == ChipModels.Unassigned) { return; }
+            if (superIoModel == ChipModels.Unknown) { return; }
             // 主機板所使用的風扇控制類別集合
             if (pFanControlPlacements == null) { return; }
             // 主機板所使用的風扇控制類別集合有資料
@@ -665,7 +665,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
             // IT8792型號
             ChipModels chipModel = ChipModels.IT8792;
             // Super IO晶片型號未設定
-            if (superIoModel == ChipModels.Unassigned) { return; }
+            if (superIoModel == ChipModels.Unknown) { return; }
             // 主機板所使用的風扇控制類別集合
             if (pFanControlPlacements == null) { return; }
             // 主機板所使用的風扇控制類別集合沒有資料

@@ -241,7 +241,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
             FanControlPlacement pwm5FanControlPlacement = null;
             FanControlPlacement pwm6FanControlPlacement = null;
 
-            ChipModels chipModel = ChipModels.IT8689;
+            ChipModels chipModel = ChipModels.IT8689E;
 
             if (pFanControlPlacements == null)
             {

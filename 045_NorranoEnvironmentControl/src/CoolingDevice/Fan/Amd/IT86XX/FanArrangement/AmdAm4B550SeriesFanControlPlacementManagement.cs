@@ -101,7 +101,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
         {
             // System1 means the header keeps its standard title and temperature input. Boards
             // change only the values that differ from these defaults.
-            ChipModels sFirstSuperIoModel = ChipModels.IT8688;
+            ChipModels sFirstSuperIoModel = ChipModels.IT8688E;
             FanHeaderFunctionTypes nFirst1FunctionType = FanHeaderFunctionTypes.System1;
             FanHeaderFunctionTypes nFirst2FunctionType = FanHeaderFunctionTypes.System1;
             FanHeaderFunctionTypes nFirst3FunctionType = FanHeaderFunctionTypes.System1;
@@ -141,7 +141,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
                     Init5FanControl4IT868x(sFirstSuperIoModel, ref pTargetFanControlPlacements, nFirst1FunctionType, nFirst2FunctionType, nFirst3FunctionType, nFirst4FunctionType);
                     break;
                 case AmdMotherboardGroupIdentification.A520M_H_2_NGK_DMXKXCXNc1909FW:
-                    sFirstSuperIoModel = ChipModels.IT8689;
+                    sFirstSuperIoModel = ChipModels.IT8689E;
                     nFirst2FunctionType = FanHeaderFunctionTypes.RESERVED;
                     // RESERVED is passed as the second header type, but Init6 only reacts to PCH
                     // for that header. The third header is therefore still added, titled System 2.
@@ -150,7 +150,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
                     Init6FanControl4IT868x(sFirstSuperIoModel, ref pTargetFanControlPlacements, nFirst1FunctionType, nFirst2FunctionType, nFirst3FunctionType, nFirst4FunctionType, nFirst5FunctionType);
                     break;
                 case AmdMotherboardGroupIdentification.B550M_DS3H_AC_NGK_DMXKXCXNkw1912FW:
-                    sFirstSuperIoModel = ChipModels.IT8689;
+                    sFirstSuperIoModel = ChipModels.IT8689E;
                     Init6FanControl4IT868x(sFirstSuperIoModel, ref pTargetFanControlPlacements, nFirst1FunctionType, nFirst2FunctionType, nFirst3FunctionType, nFirst4FunctionType, nFirst5FunctionType);
                     break;
                 case AmdMotherboardGroupIdentification.B450MA_UD4H_NGK_DMXKXCXNEa1909FW:
@@ -164,18 +164,18 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
                     Init3FanControl4IT8792(ref pTargetFanControlPlacements, nFirst6FunctionType, nSecond1FunctionType, nSecond2FunctionType);
                     break;
                 case AmdMotherboardGroupIdentification.A520M_H_2_NGK_DMXKXCXNc1907FW:
-                    sFirstSuperIoModel = ChipModels.IT8689;
+                    sFirstSuperIoModel = ChipModels.IT8689E;
                     nFirst2FunctionType = FanHeaderFunctionTypes.RESERVED;
                     // RESERVED as the third header type makes Init3 stop after two headers, CPU
                     // and System 1.
                     Init3FanControl4IT868x(sFirstSuperIoModel, ref pTargetFanControlPlacements, nFirst1FunctionType, nFirst2FunctionType);
                     break;
                 case AmdMotherboardGroupIdentification.A520I_AC_NGK_DMXkXdXNuLw1906FW:
-                    sFirstSuperIoModel = ChipModels.IT8689;
+                    sFirstSuperIoModel = ChipModels.IT8689E;
                     Init3FanControl4IT868x(sFirstSuperIoModel, ref pTargetFanControlPlacements, nFirst1FunctionType, nFirst2FunctionType);
                     break;
                 case AmdMotherboardGroupIdentification.B450MA_UD4H_NGK_DMXKXCXNEa1907FW:
-                    sFirstSuperIoModel = ChipModels.IT8689;
+                    sFirstSuperIoModel = ChipModels.IT8689E;
                     nFirst2FunctionType = FanHeaderFunctionTypes.System2Pump3Pin;
 
                     // System2Pump3Pin gives the third header the System 2 pump title on
@@ -184,7 +184,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
                     Init4FanControl4IT868x(sFirstSuperIoModel, ref pTargetFanControlPlacements, nFirst1FunctionType, nFirst2FunctionType, nFirst3FunctionType);
                     break;
                 case AmdMotherboardGroupIdentification.B550M_DS3H_AC_NGK_DMXKXCXNkw1907FW:
-                    sFirstSuperIoModel = ChipModels.IT8689;
+                    sFirstSuperIoModel = ChipModels.IT8689E;
                     Init5FanControl4IT868x(sFirstSuperIoModel, ref pTargetFanControlPlacements, nFirst1FunctionType, nFirst2FunctionType, nFirst3FunctionType, nFirst4FunctionType);
                     break;
                 default:
@@ -204,7 +204,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
             FanControlPlacement rFanControl4 = null;
             FanControlPlacement rFanControl5 = null;
             FanControlPlacement rFanControl6 = null;
-            ChipModels sChipModel = ChipModels.IT8688;
+            ChipModels sChipModel = ChipModels.IT8688E;
 
             if (pFanControlPlacements == null)
             {
@@ -218,7 +218,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
 
             // INVALID, or the IT8688 default itself, keeps IT8688. Any other model replaces it for
             // every header in this layout.
-            if ((superIoModel != ChipModels.INVALID) && (superIoModel != sChipModel))
+            if ((superIoModel != ChipModels.Unknown) && (superIoModel != sChipModel))
             {
                 sChipModel = superIoModel;
             }
@@ -347,7 +347,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
             FanControlPlacement rFanControl3 = null;
             FanControlPlacement rFanControl4 = null;
             FanControlPlacement rFanControl5 = null;
-            ChipModels sChipModel = ChipModels.IT8688;
+            ChipModels sChipModel = ChipModels.IT8688E;
 
             if (pFanControlPlacements == null)
             {
@@ -360,7 +360,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
             }
 
             
-            if ((superIoModel != ChipModels.INVALID) && (superIoModel != sChipModel))
+            if ((superIoModel != ChipModels.Unknown) && (superIoModel != sChipModel))
             {
                 sChipModel = superIoModel;
             }
@@ -461,7 +461,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
             FanControlPlacement rFanControl2 = null;
             FanControlPlacement rFanControl3 = null;
             FanControlPlacement rFanControl4 = null;
-            ChipModels sChipModel = ChipModels.IT8688;
+            ChipModels sChipModel = ChipModels.IT8688E;
 
             if (pFanControlPlacements == null)
             {
@@ -473,7 +473,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
                 pFanControlPlacements.Clear();
             }
 
-            if ((superIoModel != ChipModels.INVALID) && (superIoModel != sChipModel))
+            if ((superIoModel != ChipModels.Unknown) && (superIoModel != sChipModel))
             {
                 sChipModel = superIoModel;
             }
@@ -576,7 +576,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
             FanControlPlacement rFanControl1 = null;
             FanControlPlacement rFanControl2 = null;
             FanControlPlacement rFanControl3 = null;
-            ChipModels sChipModel = ChipModels.IT8688;
+            ChipModels sChipModel = ChipModels.IT8688E;
 
             if (pFanControlPlacements == null)
             {
@@ -588,7 +588,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
                 pFanControlPlacements.Clear();
             }
 
-            if ((superIoModel != ChipModels.INVALID) && (superIoModel != sChipModel))
+            if ((superIoModel != ChipModels.Unknown) && (superIoModel != sChipModel))
             {
                 sChipModel = superIoModel;
             }

@@ -163,7 +163,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
                 Index = 0,
                 FanTachometerInputIndex = 0,
                 Title = "CPU",
-                ChipModel = ChipModels.IT8686,
+                ChipModel = ChipModels.IT8686E,
                 Mode = FanSpeedControlModes.Auto,
                 TemperatureInputIndex = 2
             });
@@ -173,7 +173,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
                 Index = 1,
                 FanTachometerInputIndex = 1,
                 Title = "System 1",
-                ChipModel = ChipModels.IT8686,
+                ChipModel = ChipModels.IT8686E,
                 Mode = FanSpeedControlModes.ManualMode,
                 TemperatureInputIndex = 0
             });
@@ -185,7 +185,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
                     Index = 2,
                     FanTachometerInputIndex = 2,
                     Title = "System 2",
-                    ChipModel = ChipModels.IT8686,
+                    ChipModel = ChipModels.IT8686E,
                     Mode = FanSpeedControlModes.ManualMode,
                     TemperatureInputIndex = 0
                 });
@@ -195,7 +195,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
                     Index = 3,
                     FanTachometerInputIndex = 3,
                     Title = "System 3",
-                    ChipModel = ChipModels.IT8686,
+                    ChipModel = ChipModels.IT8686E,
                     Mode = FanSpeedControlModes.ManualMode,
                     TemperatureInputIndex = 0
                 });
@@ -206,7 +206,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
                     Index = 4,
                     FanTachometerInputIndex = 4,
                     Title = "CPU OPT",
-                    ChipModel = ChipModels.IT8686,
+                    ChipModel = ChipModels.IT8686E,
                     Mode = FanSpeedControlModes.ManualMode,
                     TemperatureInputIndex = 2
                 });
@@ -218,7 +218,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
                     Index = 2,
                     FanTachometerInputIndex = 2,
                     Title = "System 2",
-                    ChipModel = ChipModels.IT8686,
+                    ChipModel = ChipModels.IT8686E,
                     Mode = FanSpeedControlModes.ManualMode,
                     TemperatureInputIndex = 5
                 });
@@ -228,7 +228,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
                     Index = 3,
                     FanTachometerInputIndex = 3,
                     Title = "System 3 Pump",
-                    ChipModel = ChipModels.IT8686,
+                    ChipModel = ChipModels.IT8686E,
                     Mode = FanSpeedControlModes.ManualMode,
                     TemperatureInputIndex = 2
                 });
@@ -238,7 +238,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
                     Index = 4,
                     FanTachometerInputIndex = 4,
                     Title = "CPU OPT",
-                    ChipModel = ChipModels.IT8686,
+                    ChipModel = ChipModels.IT8686E,
                     Mode = FanSpeedControlModes.ManualMode,
                     TemperatureInputIndex = 2
                 });
@@ -266,7 +266,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
                 Index = 0,
                 FanTachometerInputIndex = 0,
                 Title = "CPU",
-                ChipModel = ChipModels.IT8686,
+                ChipModel = ChipModels.IT8686E,
                 Mode = FanSpeedControlModes.Auto,
                 TemperatureInputIndex = 2
             });
@@ -276,7 +276,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
                 Index = 1,
                 FanTachometerInputIndex = 1,
                 Title = "System 1",
-                ChipModel = ChipModels.IT8686,
+                ChipModel = ChipModels.IT8686E,
                 Mode = FanSpeedControlModes.ManualMode,
                 TemperatureInputIndex = 0
             });
@@ -286,7 +286,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
                 Index = 2,
                 FanTachometerInputIndex = 2,
                 Title = "System 2",
-                ChipModel = ChipModels.IT8686,
+                ChipModel = ChipModels.IT8686E,
                 Mode = FanSpeedControlModes.ManualMode,
                 TemperatureInputIndex = 0
             });
@@ -296,7 +296,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
                 Index = 3,
                 FanTachometerInputIndex = 3,
                 Title = "System 3",
-                ChipModel = ChipModels.IT8686,
+                ChipModel = ChipModels.IT8686E,
                 Mode = FanSpeedControlModes.ManualMode,
                 TemperatureInputIndex = 2
             });
@@ -323,7 +323,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
                 Index = 0,
                 FanTachometerInputIndex = 0,
                 Title = "CPU",
-                ChipModel = ChipModels.IT8686,
+                ChipModel = ChipModels.IT8686E,
                 Mode = FanSpeedControlModes.Auto,
                 TemperatureInputIndex = 2
             });
@@ -333,7 +333,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
                 Index = 1,
                 FanTachometerInputIndex = 1,
                 Title = "System 1",
-                ChipModel = ChipModels.IT8686,
+                ChipModel = ChipModels.IT8686E,
                 Mode = FanSpeedControlModes.ManualMode,
                 TemperatureInputIndex = 0
             });
@@ -343,7 +343,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
                 Index = 2,
                 FanTachometerInputIndex = 2,
                 Title = "System 2",
-                ChipModel = ChipModels.IT8686,
+                ChipModel = ChipModels.IT8686E,
                 Mode = FanSpeedControlModes.ManualMode,
                 TemperatureInputIndex = 0
             });
@@ -370,7 +370,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
                 Index = 0,
                 FanTachometerInputIndex = 0,
                 Title = "CPU",
-                ChipModel = ChipModels.IT8686,
+                ChipModel = ChipModels.IT8686E,
                 Mode = FanSpeedControlModes.Auto,
                 TemperatureInputIndex = 2
             });
@@ -380,7 +380,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
                 Index = 1,
                 FanTachometerInputIndex = 1,
                 Title = "System 1",
-                ChipModel = ChipModels.IT8686,
+                ChipModel = ChipModels.IT8686E,
                 Mode = FanSpeedControlModes.ManualMode,
                 TemperatureInputIndex = 0
             });

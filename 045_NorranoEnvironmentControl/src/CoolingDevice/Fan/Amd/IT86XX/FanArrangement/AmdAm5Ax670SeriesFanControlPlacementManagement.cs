@@ -535,12 +535,12 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
             FanControlPlacement placement5 = null;
             FanControlPlacement placement6 = null;
 
-            ChipModels targetChipModel = ChipModels.Undetermined;
+            ChipModels targetChipModel = ChipModels.Unknown;
             #endregion
 
             #region Validate the given parameter.
             // An undetermined chip adds nothing and leaves the caller's list as it was.
-            if (superIoModel == ChipModels.Undetermined)
+            if (superIoModel == ChipModels.Unknown)
             {
                 return;
             }
@@ -852,11 +852,11 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
             FanSpeedControlModes currentFanControlMode = FanSpeedControlModes.SmartOperating;
             Boolean emuFanStop = false;
 
-            ChipModels targetChipModel = ChipModels.Undetermined;
+            ChipModels targetChipModel = ChipModels.Unknown;
             #endregion
 
             #region Validate the given parameter.
-            if (superIoModel == ChipModels.Undetermined)
+            if (superIoModel == ChipModels.Unknown)
             {
                 return;
             }
@@ -984,11 +984,11 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
             FanSpeedControlModes currentFanControlMode = FanSpeedControlModes.SmartOperating;
             Boolean emuFanStop = false;
 
-            ChipModels targetChipModel = ChipModels.Undetermined;
+            ChipModels targetChipModel = ChipModels.Unknown;
             #endregion
 
             #region Validate the given parameter.
-            if (superIoModel == ChipModels.Undetermined)
+            if (superIoModel == ChipModels.Unknown)
             {
                 return;
             }
@@ -1094,13 +1094,13 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
             FanSpeedControlModes currentFanControlMode = FanSpeedControlModes.SmartOperating;
             Boolean emuFanStop = false;
 
-            ChipModels targetChipModel = ChipModels.Undetermined;
+            ChipModels targetChipModel = ChipModels.Unknown;
             #endregion
 
             #region Validate the given parameter.
             // Like the two-header variant, this either starts a new list or appends, depending on
             // bClearOutputList.
-            if (superIoModel == ChipModels.Undetermined)
+            if (superIoModel == ChipModels.Unknown)
             {
                 return;
             }

@@ -198,7 +198,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
             // IT8695E
             ChipModels current8695eModel = ChipModels.IT8695E;
             // IT5701E
-            ChipModels current5701eModel = ChipModels.IT5701E;
+            ChipModels current5701eModel = ChipModels.IT5701;
 
             // Used by IT8696 channel #2
             FanHeaderFunctionTypes pwm2FunctionType = FanHeaderFunctionTypes.System;
@@ -574,11 +574,11 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
             FanControlPlacement systemFanControlPlacement3 = null;
             FanControlPlacement systemFanControlPlacement4 = null;
             FanControlPlacement systemFanControlPlacement5 = null;
-            ChipModels currentModel = ChipModels.Error;
+            ChipModels currentModel = ChipModels.Unknown;
 
             // Error marks an unresolved chip; no placements are built for it and the list is not
             // touched.
-            if (superIoModel == ChipModels.Error)
+            if (superIoModel == ChipModels.Unknown)
             {
                 return;
             }
@@ -829,9 +829,9 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
             FanControlPlacement sys4FanPlacement = null;
             FanSpeedControlModes currentMode = FanSpeedControlModes.Manual;
             bool bCurrentStopEnable = false;
-            ChipModels currentModel = ChipModels.Error;
+            ChipModels currentModel = ChipModels.Unknown;
 
-            if (superIoModel == ChipModels.Error)
+            if (superIoModel == ChipModels.Unknown)
             {
                 return;
             }
@@ -914,9 +914,9 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
             FanControlPlacement sys4FanPlacement = null;
             FanSpeedControlModes currentMode = FanSpeedControlModes.Manual;
             bool bCurrentStopEnable = false;
-            ChipModels currentModel = ChipModels.Error;
+            ChipModels currentModel = ChipModels.Unknown;
 
-            if (superIoModel == ChipModels.Error)
+            if (superIoModel == ChipModels.Unknown)
             {
                 return;
             }
@@ -1002,9 +1002,9 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
             FanControlPlacement systemPumpFan8Placement = null;
             FanSpeedControlModes currentMode = FanSpeedControlModes.Manual;
             bool bCurrentStopEnable = false;
-            ChipModels currentModel = ChipModels.Error;
+            ChipModels currentModel = ChipModels.Unknown;
 
-            if (superIoModel == ChipModels.Error)
+            if (superIoModel == ChipModels.Unknown)
             {
                 return;
             }
@@ -1084,9 +1084,9 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
             FanControlPlacement sysDdrPlacement = null;
             FanSpeedControlModes currentMode = FanSpeedControlModes.Manual;
             bool bCurrentStopEnable = false;
-            ChipModels currentModel = ChipModels.Error;
+            ChipModels currentModel = ChipModels.Unknown;
 
-            if (superIoModel == ChipModels.Error)
+            if (superIoModel == ChipModels.Unknown)
             {
                 return;
             }
@@ -1187,9 +1187,9 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
             FanControlPlacement M2Placement = null;
             FanSpeedControlModes currentMode = FanSpeedControlModes.Manual;
             bool bCurrentStopEnable = false;
-            ChipModels currentModel = ChipModels.Error;
+            ChipModels currentModel = ChipModels.Unknown;
 
-            if (superIoModel == ChipModels.Error)
+            if (superIoModel == ChipModels.Unknown)
             {
                 return;
             }

@@ -100,7 +100,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.TemperatureArr
         {
             TemperatureInputPlacement anTemperatureInputPlacement = null;
             TemperatureInputPlacement anTemperatureInputPlacement4Index4 = null;
-            ChipModels superIoModel = ChipModels.IT8689;
+            ChipModels superIoModel = ChipModels.IT8689E;
 
             if (pTemperatureInputPlacements.Count > 0)
                 pTemperatureInputPlacements.Clear();
@@ -182,7 +182,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.TemperatureArr
             TemperatureInputPlacement anTemperatureInputPlacement1Index1 = null;
             TemperatureInputPlacement anTemperatureInputPlacement2Index2 = null;
             TemperatureInputPlacement anTemperatureInputPlacement3Index4 = null;
-            ChipModels superIoModel = ChipModels.IT8689;
+            ChipModels superIoModel = ChipModels.IT8689E;
 
             if (pTemperatureInputPlacements.Count > 0)
                 pTemperatureInputPlacements.Clear();
@@ -229,7 +229,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.TemperatureArr
         protected virtual void Init4TemperatureInput4IT8689(ref List<TemperatureInputPlacement> pTemperatureInputPlacements)
         {
             /* Initialize super i/o model. */
-            ChipModels superIoModel = ChipModels.IT8689;
+            ChipModels superIoModel = ChipModels.IT8689E;
 
             #region Temperature 1: System 1
             if (pTemperatureInputPlacements.Count > 0)

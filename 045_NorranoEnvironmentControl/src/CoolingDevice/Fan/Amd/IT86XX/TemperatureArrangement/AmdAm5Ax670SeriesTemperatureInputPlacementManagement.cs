@@ -30,8 +30,8 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.TemperatureArr
         /// </summary>
         public override void Get(ref List<TemperatureInputPlacement> pTargetTemperatureInputPlacements)
         {
-            ChipModels superIoModel1 = ChipModels.IT8689;
-            ChipModels superIoModel2 = ChipModels.IT8791;
+            ChipModels superIoModel1 = ChipModels.IT8689E;
+            ChipModels superIoModel2 = ChipModels.IT8791E;
 
             TemperatureInputTypes types1 = TemperatureInputTypes.System1;
             TemperatureInputTypes types2 = TemperatureInputTypes.PCH;
@@ -70,14 +70,14 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.TemperatureArr
                 case AmdMotherboardGroupIdentification.MODEL__X670E_SELTEVIA_MASTER:
                 case AmdMotherboardGroupIdentification.MODEL__X670E_SELTEVIA_PRO:
                 case AmdMotherboardGroupIdentification.MODEL__B650M_I_SELTEVIA_ELITE_AX:
-                    superIoModel2 = ChipModels.IT8791;
+                    superIoModel2 = ChipModels.IT8791E;
                     this.Init6TemperatureInput4IT868x(superIoModel1, ref pTargetTemperatureInputPlacements, types1, types2, types3, types4, types5, types6);
                     this.Init3TemperatureInput4IT879x(superIoModel2, ref pTargetTemperatureInputPlacements, types7, types8, types9);
                     break;
                 case AmdMotherboardGroupIdentification.MODEL__X670E_SELTEVIA_MASTER_1:
                     // Here only the first chip changes, to IT8696. The second chip stays at the
                     // IT8791 default.
-                    superIoModel1 = ChipModels.IT8696;
+                    superIoModel1 = ChipModels.IT8696E;
                     this.Init6TemperatureInput4IT868x(superIoModel1, ref pTargetTemperatureInputPlacements, types1, types2, types3, types4, types5, types6);
                     this.Init3TemperatureInput4IT879x(superIoModel2, ref pTargetTemperatureInputPlacements, types7, types8, types9);
                     break;
@@ -103,7 +103,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.TemperatureArr
                 case AmdMotherboardGroupIdentification.MODEL__A620M_SELTEVIA_ELITE:
                 case AmdMotherboardGroupIdentification.MODEL__B650_TACHYON:
                 case AmdMotherboardGroupIdentification.MODEL__B650_SELTEVIA_PRO_AX:
-                    superIoModel1 = ChipModels.IT8696;
+                    superIoModel1 = ChipModels.IT8696E;
                     // Setting types6 to None drops slot 5, so these boards end with five entries,
                     // Index 0 to 4.
                     types4 = TemperatureInputTypes.PCIEX16;
@@ -112,7 +112,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.TemperatureArr
                     break;
                 case AmdMotherboardGroupIdentification.MODEL__B650_EAGLE_AX:
                 case AmdMotherboardGroupIdentification.MODEL__B650M_TACHYON_X:
-                    superIoModel1 = ChipModels.IT8689;
+                    superIoModel1 = ChipModels.IT8689E;
                     types6 = TemperatureInputTypes.None;
                     this.Init6TemperatureInput4IT868x(superIoModel1, ref pTargetTemperatureInputPlacements, types1, types2, types3, types4, types5, types6);
                     break;

@@ -186,7 +186,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
 				Index = 0,
 				FanTachometerInputIndex = 0,
 				Title = "CPU",
-				ChipModel = ChipModels.IT8686,
+				ChipModel = ChipModels.IT8686E,
 				Mode = FanSpeedControlModes.PWM,
 				TemperatureInputIndex = 2
 			};
@@ -202,7 +202,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
 				Index = 1,
 				FanTachometerInputIndex = 1,
 				Title = "System 1",
-				ChipModel = ChipModels.IT8686,
+				ChipModel = ChipModels.IT8686E,
 				Mode = FanSpeedControlModes.Voltage,
 				TemperatureInputIndex = 0
 			};
@@ -214,7 +214,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
 			{
 				Index = 2,
 				FanTachometerInputIndex = 2,
-				ChipModel = ChipModels.IT8686,
+				ChipModel = ChipModels.IT8686E,
 				Mode = FanSpeedControlModes.Voltage,
 				TemperatureInputIndex = 0
 			};
@@ -245,7 +245,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
 				Index = 3,
 				FanTachometerInputIndex = 3,
 				Title = "System 3 Pump",
-				ChipModel = ChipModels.IT8686,
+				ChipModel = ChipModels.IT8686E,
 				Mode = FanSpeedControlModes.Voltage,
 				TemperatureInputIndex = 0
 			};
@@ -264,7 +264,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
 				Index = 4,
 				FanTachometerInputIndex = 4,
 				Title = "CPU OPT",
-				ChipModel = ChipModels.IT8686,
+				ChipModel = ChipModels.IT8686E,
 				Mode = FanSpeedControlModes.Voltage,
 				TemperatureInputIndex = 2
 			};
@@ -292,7 +292,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
 				Index = 0,
 				FanTachometerInputIndex = 0,
 				Title = "CPU",
-				ChipModel = ChipModels.IT8686,
+				ChipModel = ChipModels.IT8686E,
 				Mode = FanSpeedControlModes.PWM,
 				TemperatureInputIndex = 2
 			};
@@ -305,7 +305,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
 				Index = 1,
 				FanTachometerInputIndex = 1,
 				Title = "System 1",
-				ChipModel = ChipModels.IT8686,
+				ChipModel = ChipModels.IT8686E,
 				Mode = FanSpeedControlModes.Voltage,
 				TemperatureInputIndex = 0
 			};
@@ -318,7 +318,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
 				Index = 2,
 				FanTachometerInputIndex = 2,
 				Title = "System 2",
-				ChipModel = ChipModels.IT8686,
+				ChipModel = ChipModels.IT8686E,
 				Mode = FanSpeedControlModes.Voltage,
 				TemperatureInputIndex = 0
 			};
@@ -333,7 +333,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
 				Index = 3,
 				FanTachometerInputIndex = 4,
 				Title = "System 3 Pump",
-				ChipModel = ChipModels.IT8686,
+				ChipModel = ChipModels.IT8686E,
 				Mode = FanSpeedControlModes.Voltage,
 				TemperatureInputIndex = 0
 			};
@@ -364,7 +364,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
 				Index = 0,
 				FanTachometerInputIndex = 0,
 				Title = "CPU",
-				ChipModel = ChipModels.IT8686,
+				ChipModel = ChipModels.IT8686E,
 				Mode = FanSpeedControlModes.PWM,
 				TemperatureInputIndex = 2
 			};
@@ -377,7 +377,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
 				Index = 1,
 				FanTachometerInputIndex = 1,
 				Title = "System 1",
-				ChipModel = ChipModels.IT8686,
+				ChipModel = ChipModels.IT8686E,
 				Mode = FanSpeedControlModes.Voltage,
 				TemperatureInputIndex = 0
 			};
@@ -390,7 +390,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
 				Index = 2,
 				FanTachometerInputIndex = 2,
 				Title = "System 2",
-				ChipModel = ChipModels.IT8686,
+				ChipModel = ChipModels.IT8686E,
 				Mode = FanSpeedControlModes.Voltage,
 				TemperatureInputIndex = 0
 			};
@@ -416,7 +416,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
 				Index = 0,
 				FanTachometerInputIndex = 0,
 				Title = "CPU",
-				ChipModel = ChipModels.IT8686,
+				ChipModel = ChipModels.IT8686E,
 				Mode = FanSpeedControlModes.PWM,
 				TemperatureInputIndex = 2
 			};
@@ -429,7 +429,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
 				Index = 1,
 				FanTachometerInputIndex = 1,
 				Title = "System 1",
-				ChipModel = ChipModels.IT8686,
+				ChipModel = ChipModels.IT8686E,
 				Mode = FanSpeedControlModes.Voltage,
 				TemperatureInputIndex = 0
 			};

@@ -496,7 +496,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
             }
             // INVALID or IT8688E both keep the default chip. Any other model, such as IT8689E, is
             // used as given.
-            if (superIoModel != ChipModels.INVALID && superIoModel != chipModel)
+            if (superIoModel != ChipModels.Unknown && superIoModel != chipModel)
             {
                 chipModel = superIoModel;
             }

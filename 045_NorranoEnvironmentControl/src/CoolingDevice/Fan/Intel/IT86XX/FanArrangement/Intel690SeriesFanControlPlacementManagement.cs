@@ -379,7 +379,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
             FanControlPlacement tSystemFanControlPlacement4 = null;
             FanControlPlacement tSystemFanControlPlacement5 = null;
 
-            ChipModels tChipModel = ChipModels.IT8689;
+            ChipModels tChipModel = ChipModels.IT8689E;
 
             if (pFanControlPlacements == null)
             {

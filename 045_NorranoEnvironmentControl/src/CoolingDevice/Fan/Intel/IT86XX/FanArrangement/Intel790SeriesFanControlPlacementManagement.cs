@@ -680,7 +680,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
             FanControlPlacement pFan8Configuration = null;
             FanSpeedControlModes enmCurrentMode = FanSpeedControlModes.manualMode;
             bool bCurrentStopEnable = false;
-            ChipModels enmChipModel = ChipModels.IT5701E;
+            ChipModels enmChipModel = ChipModels.IT5701;
 
             if (pFanControlPlacements == null)
             {

@@ -345,7 +345,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
             FanControlPlacement fanCpuOptFanPlacement = null;
             FanControlPlacement fanExtraFanPlacement = null;
 
-            ChipModels targetChipModel = ChipModels.IT8696;
+            ChipModels targetChipModel = ChipModels.IT8696E;
 
             // The list is cleared here, so this must run before any routine that appends to the
             // same list.
@@ -580,7 +580,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
             FanControlPlacement fanCpuOptFanPlacement = null;
             FanControlPlacement fanExtraFanPlacement = null;
 
-            ChipModels targetChipModel = ChipModels.IT8698;
+            ChipModels targetChipModel = ChipModels.IT8698E;
 
             if (pFanControlPlacements == null) { return; }
             if (pFanControlPlacements.Count > 0) { pFanControlPlacements.Clear(); }

@@ -482,7 +482,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
             FanControlPlacement fanControlPlacement4 = null;
             FanControlPlacement fanControlPlacement5 = null;
             FanControlPlacement fanControlPlacement6 = null;
-            ChipModels targetChipModel = ChipModels.IT8698;
+            ChipModels targetChipModel = ChipModels.IT8698E;
             // A null list is left untouched and no entries are built.
             if (pFanControlPlacements == null)
             {
@@ -747,7 +747,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
             FanControlPlacement fanControlPlacement4 = null;
             FanControlPlacement fanControlPlacement5 = null;
             FanControlPlacement fanControlPlacement6 = null;
-            ChipModels targetChipModel = ChipModels.IT8698;
+            ChipModels targetChipModel = ChipModels.IT8698E;
             if (pFanControlPlacements == null)
             {
                 return;

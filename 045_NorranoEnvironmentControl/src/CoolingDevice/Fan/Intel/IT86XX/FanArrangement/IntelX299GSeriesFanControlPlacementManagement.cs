@@ -144,7 +144,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 Index = 0,
                 FanTachometerInputIndex = 0,
                 Title = "CPU",
-                ChipModel = ChipModels.IT8688,
+                ChipModel = ChipModels.IT8688E,
                 Mode = FanSpeedControlModes.FullSpeed,
                 TemperatureInputIndex = 2,
             };
@@ -160,7 +160,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 Index = 1,
                 FanTachometerInputIndex = 1,
                 Title = "System 1",
-                ChipModel = ChipModels.IT8688,
+                ChipModel = ChipModels.IT8688E,
                 Mode = FanSpeedControlModes.ManualControl,
                 TemperatureInputIndex = 0,
             };
@@ -172,7 +172,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
             {
                 Index = 2,
                 FanTachometerInputIndex = 2,
-                ChipModel = ChipModels.IT8688,
+                ChipModel = ChipModels.IT8688E,
                 Mode = FanSpeedControlModes.ManualControl,
                 TemperatureInputIndex = 0,
             };
@@ -200,7 +200,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 Index = 3,
                 FanTachometerInputIndex = 3,
                 Title = "System 3",
-                ChipModel = ChipModels.IT8688,
+                ChipModel = ChipModels.IT8688E,
                 Mode = FanSpeedControlModes.ManualControl,
                 TemperatureInputIndex = 0,
             };
@@ -213,7 +213,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 Index = 4,
                 FanTachometerInputIndex = 4,
                 Title = "CPU OPT",
-                ChipModel = ChipModels.IT8688,
+                ChipModel = ChipModels.IT8688E,
                 Mode = FanSpeedControlModes.ManualControl,
                 TemperatureInputIndex = 2,
             };
@@ -249,7 +249,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 Index = 0,
                 FanTachometerInputIndex = 0,
                 Title = "CPU",
-                ChipModel = ChipModels.IT8688,
+                ChipModel = ChipModels.IT8688E,
                 Mode = FanSpeedControlModes.FullSpeed,
                 TemperatureInputIndex = 2,
             };
@@ -262,7 +262,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 Index = 1,
                 FanTachometerInputIndex = 1,
                 Title = "System 1",
-                ChipModel = ChipModels.IT8688,
+                ChipModel = ChipModels.IT8688E,
                 Mode = FanSpeedControlModes.ManualControl,
                 TemperatureInputIndex = 0,
             };
@@ -275,7 +275,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 Index = 2,
                 FanTachometerInputIndex = 2,
                 Title = "System 2",
-                ChipModel = ChipModels.IT8688,
+                ChipModel = ChipModels.IT8688E,
                 Mode = FanSpeedControlModes.ManualControl,
                 TemperatureInputIndex = 5,
             };
@@ -288,7 +288,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 Index = 4,
                 FanTachometerInputIndex = 4,
                 Title = "CPU OPT",
-                ChipModel = ChipModels.IT8688,
+                ChipModel = ChipModels.IT8688E,
                 Mode = FanSpeedControlModes.ManualControl,
                 TemperatureInputIndex = 2,
             };

@@ -99,28 +99,28 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.TemperatureA
                 pTemperatureInputPlacements.Clear();
             }
 
-            pTemperatureInputPlacements.Add(new TemperatureInputPlacement() { Index = 0, Title = "System 1", ChipModel = ChipModels.IT8686 });
-            pTemperatureInputPlacements.Add(new TemperatureInputPlacement() { Index = 1, Title = "PCH", ChipModel = ChipModels.IT8686 });
-            pTemperatureInputPlacements.Add(new TemperatureInputPlacement() { Index = 2, Title = "CPU", ChipModel = ChipModels.IT8686 });
+            pTemperatureInputPlacements.Add(new TemperatureInputPlacement() { Index = 0, Title = "System 1", ChipModel = ChipModels.IT8686E });
+            pTemperatureInputPlacements.Add(new TemperatureInputPlacement() { Index = 1, Title = "PCH", ChipModel = ChipModels.IT8686E });
+            pTemperatureInputPlacements.Add(new TemperatureInputPlacement() { Index = 2, Title = "CPU", ChipModel = ChipModels.IT8686E });
 
             if (!bPCIEX16One)
             {
-                pTemperatureInputPlacements.Add(new TemperatureInputPlacement() { Index = 3, Title = "PCIEX16", ChipModel = ChipModels.IT8686 });
+                pTemperatureInputPlacements.Add(new TemperatureInputPlacement() { Index = 3, Title = "PCIEX16", ChipModel = ChipModels.IT8686E });
             }
             else
             {
-                pTemperatureInputPlacements.Add(new TemperatureInputPlacement() { Index = 3, Title = "PCIEX16_1", ChipModel = ChipModels.IT8686 });
+                pTemperatureInputPlacements.Add(new TemperatureInputPlacement() { Index = 3, Title = "PCIEX16_1", ChipModel = ChipModels.IT8686E });
             }
 
-            pTemperatureInputPlacements.Add(new TemperatureInputPlacement() { Index = 4, Title = "VRM MOS", ChipModel = ChipModels.IT8686 });
+            pTemperatureInputPlacements.Add(new TemperatureInputPlacement() { Index = 4, Title = "VRM MOS", ChipModel = ChipModels.IT8686E });
 
             if (bSystemTemperature2)
             {
-                pTemperatureInputPlacements.Add(new TemperatureInputPlacement() { Index = 5, Title = "System 2", ChipModel = ChipModels.IT8686 });
+                pTemperatureInputPlacements.Add(new TemperatureInputPlacement() { Index = 5, Title = "System 2", ChipModel = ChipModels.IT8686E });
             }
             else
             {
-                pTemperatureInputPlacements.Add(new TemperatureInputPlacement() { Index = 5, Title = "EC_TEMP1", ChipModel = ChipModels.IT8686 });
+                pTemperatureInputPlacements.Add(new TemperatureInputPlacement() { Index = 5, Title = "EC_TEMP1", ChipModel = ChipModels.IT8686E });
             }
         }
 
@@ -134,11 +134,11 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.TemperatureA
                 pTemperatureInputPlacements.Clear();
             }
 
-            pTemperatureInputPlacements.Add(new TemperatureInputPlacement() { Index = 0, Title = "System", ChipModel = ChipModels.IT8686 });
-            pTemperatureInputPlacements.Add(new TemperatureInputPlacement() { Index = 1, Title = "PCH", ChipModel = ChipModels.IT8686 });
-            pTemperatureInputPlacements.Add(new TemperatureInputPlacement() { Index = 2, Title = "CPU", ChipModel = ChipModels.IT8686 });
+            pTemperatureInputPlacements.Add(new TemperatureInputPlacement() { Index = 0, Title = "System", ChipModel = ChipModels.IT8686E });
+            pTemperatureInputPlacements.Add(new TemperatureInputPlacement() { Index = 1, Title = "PCH", ChipModel = ChipModels.IT8686E });
+            pTemperatureInputPlacements.Add(new TemperatureInputPlacement() { Index = 2, Title = "CPU", ChipModel = ChipModels.IT8686E });
 
-            pTemperatureInputPlacements.Add(new TemperatureInputPlacement() { Index = 4, Title = "VRM MOS", ChipModel = ChipModels.IT8686 });
+            pTemperatureInputPlacements.Add(new TemperatureInputPlacement() { Index = 4, Title = "VRM MOS", ChipModel = ChipModels.IT8686E });
         }
 
         /// <summary>

@@ -91,14 +91,14 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.TemperatureA
                 pTemperatureInputPlacements.Clear();
             }
 
-            pTemperatureInputPlacements.Add(new TemperatureInputPlacement() { Index = 0, Title = "System 1", ChipModel = ChipModels.IT8686 });
-            pTemperatureInputPlacements.Add(new TemperatureInputPlacement() { Index = 1, Title = "PCH", ChipModel = ChipModels.IT8686 });
-            pTemperatureInputPlacements.Add(new TemperatureInputPlacement() { Index = 2, Title = "CPU", ChipModel = ChipModels.IT8686 });
+            pTemperatureInputPlacements.Add(new TemperatureInputPlacement() { Index = 0, Title = "System 1", ChipModel = ChipModels.IT8686E });
+            pTemperatureInputPlacements.Add(new TemperatureInputPlacement() { Index = 1, Title = "PCH", ChipModel = ChipModels.IT8686E });
+            pTemperatureInputPlacements.Add(new TemperatureInputPlacement() { Index = 2, Title = "CPU", ChipModel = ChipModels.IT8686E });
 
-            pTemperatureInputPlacements.Add(new TemperatureInputPlacement() { Index = 3, Title = !bPCIEX16One ? "PCIEX16" : "PCIEX16_1", ChipModel = ChipModels.IT8686 });
+            pTemperatureInputPlacements.Add(new TemperatureInputPlacement() { Index = 3, Title = !bPCIEX16One ? "PCIEX16" : "PCIEX16_1", ChipModel = ChipModels.IT8686E });
 
-            pTemperatureInputPlacements.Add(new TemperatureInputPlacement() { Index = 4, Title = "VRM MOS", ChipModel = ChipModels.IT8686 });
-            pTemperatureInputPlacements.Add(new TemperatureInputPlacement() { Index = 5, Title = bSystemTemperature2 ? "System 2" : "EC_TEMP1", ChipModel = ChipModels.IT8686 });
+            pTemperatureInputPlacements.Add(new TemperatureInputPlacement() { Index = 4, Title = "VRM MOS", ChipModel = ChipModels.IT8686E });
+            pTemperatureInputPlacements.Add(new TemperatureInputPlacement() { Index = 5, Title = bSystemTemperature2 ? "System 2" : "EC_TEMP1", ChipModel = ChipModels.IT8686E });
         }
 
         /// <summary>
@@ -111,11 +111,11 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.TemperatureA
                 pTemperatureInputPlacements.Clear();
             }
 
-            pTemperatureInputPlacements.Add(new TemperatureInputPlacement() { Index = 0, Title = "System 1", ChipModel = ChipModels.IT8686 });
-            pTemperatureInputPlacements.Add(new TemperatureInputPlacement() { Index = 1, Title = "PCH", ChipModel = ChipModels.IT8686 });
-            pTemperatureInputPlacements.Add(new TemperatureInputPlacement() { Index = 2, Title = "CPU", ChipModel = ChipModels.IT8686 });
+            pTemperatureInputPlacements.Add(new TemperatureInputPlacement() { Index = 0, Title = "System 1", ChipModel = ChipModels.IT8686E });
+            pTemperatureInputPlacements.Add(new TemperatureInputPlacement() { Index = 1, Title = "PCH", ChipModel = ChipModels.IT8686E });
+            pTemperatureInputPlacements.Add(new TemperatureInputPlacement() { Index = 2, Title = "CPU", ChipModel = ChipModels.IT8686E });
 
-            pTemperatureInputPlacements.Add(new TemperatureInputPlacement() { Index = 4, Title = "VRM MOS", ChipModel = ChipModels.IT8686 });
+            pTemperatureInputPlacements.Add(new TemperatureInputPlacement() { Index = 4, Title = "VRM MOS", ChipModel = ChipModels.IT8686E });
         }
 
         /// <summary>

@@ -137,7 +137,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.TemperatureA
         {
             TemperatureInputPlacement insTemperatureIn4 = null;
             TemperatureInputPlacement insTemperatureIn6 = null;
-            ChipModels enuTemperatureInChipModel = ChipModels.IT8689;
+            ChipModels enuTemperatureInChipModel = ChipModels.IT8689E;
 
 
             // This method always starts from an empty list, so it has to be the first builder
@@ -246,7 +246,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.TemperatureA
         /// <param name="pTemperatureInputPlacements">Will be returned temperature input placements</param>
         protected virtual void Init4TemperatureInput4IT8689(ref List<TemperatureInputPlacement> pTemperatureInputPlacements)
         {
-            ChipModels enuTemperatureInChipModel = ChipModels.IT8689;
+            ChipModels enuTemperatureInChipModel = ChipModels.IT8689E;
 
 
             // Like the six-input builder, this one clears the list first and has to run before any

@@ -119,7 +119,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.TemperatureA
         {
             TemperatureInputPlacement _temperatureInputPlacement4 = null;
             TemperatureInputPlacement _temperatureInputPlacement6 = null;
-            ChipModels _chipModel = ChipModels.IT8689;
+            ChipModels _chipModel = ChipModels.IT8689E;
 
             if (pTemperatureInputPlacements.Count > 0)
             {
@@ -176,7 +176,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.TemperatureA
         /// </summary>
         protected virtual void Init4TemperatureInput4IT8689(ref List<TemperatureInputPlacement> pTemperatureInputPlacements)
         {
-            ChipModels _chipModel = ChipModels.IT8689;
+            ChipModels _chipModel = ChipModels.IT8689E;
 
             if (pTemperatureInputPlacements.Count > 0)
             {

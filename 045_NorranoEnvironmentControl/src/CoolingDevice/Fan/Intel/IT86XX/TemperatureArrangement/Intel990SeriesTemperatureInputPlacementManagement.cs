@@ -107,7 +107,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.TemperatureA
         protected virtual void Init6TemperatureInput4IT8698(ref List<TemperatureInputPlacement> pTemperatureInputPlacements, TemperatureInputTypes temperatureIn4Type, TemperatureInputTypes temperatureIn6Type)
         {
             // Variable initial.
-            ChipModels dChipModel = ChipModels.IT8698;
+            ChipModels dChipModel = ChipModels.IT8698E;
 
             // Initial check.
             if (pTemperatureInputPlacements.Count > 0)
@@ -166,7 +166,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.TemperatureA
         protected virtual void Init6TemperatureInput2IT8689(ref List<TemperatureInputPlacement> pTemperatureInputPlacements, TemperatureInputTypes temperatureIn2Type, TemperatureInputTypes temperatureIn5Type, TemperatureInputTypes temperatureIn6Type)
         {
             // Variable initial.
-            ChipModels dChipModel = ChipModels.IT8698;
+            ChipModels dChipModel = ChipModels.IT8698E;
 
             // Initial check.
             if (pTemperatureInputPlacements.Count > 0)
@@ -226,7 +226,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.TemperatureA
             // Variable initial.
             TemperatureInputPlacement dTemperatureInputPlacementTemp2 = null;
             TemperatureInputPlacement dTemperatureInputPlacementTemp6 = null;
-            ChipModels dChipModel = ChipModels.IT8696;
+            ChipModels dChipModel = ChipModels.IT8696E;
 
             // Initial check.
             if (pTemperatureInputPlacements.Count > 0)
@@ -320,7 +320,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.TemperatureA
             // Variable initial.
             TemperatureInputPlacement dTemperatureInputPlacementTemp4 = null;
             TemperatureInputPlacement dTemperatureInputPlacementTemp6 = null;
-            ChipModels dChipModel = ChipModels.IT8696;
+            ChipModels dChipModel = ChipModels.IT8696E;
 
             // Initial check.
             if (pTemperatureInputPlacements.Count > 0)
@@ -410,7 +410,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.TemperatureA
         {
             // Variable initial.
             TemperatureInputPlacement dTemperatureInputPlacementTemp6 = null;
-            ChipModels dChipModel = ChipModels.IT8696;
+            ChipModels dChipModel = ChipModels.IT8696E;
 
             // Initial check.
             if (pTemperatureInputPlacements.Count > 0)
@@ -482,7 +482,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.TemperatureA
         protected virtual void Init4TemperatureInput4IT8689(ref List<TemperatureInputPlacement> pTemperatureInputPlacements)
         {
             // Variable initial.
-            ChipModels dChipModel = ChipModels.IT8696;
+            ChipModels dChipModel = ChipModels.IT8696E;
 
             // Initial check.
             if (pTemperatureInputPlacements.Count > 0)

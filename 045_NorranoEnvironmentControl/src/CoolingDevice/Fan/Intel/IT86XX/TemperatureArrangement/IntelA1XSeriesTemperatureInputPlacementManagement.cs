@@ -106,21 +106,21 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.TemperatureA
             {
                 Index = 0,
                 Title = "System 1",
-                ChipModel = ChipModels.IT8686
+                ChipModel = ChipModels.IT8686E
             });
 
             pTemperatureInputPlacements.Add(new TemperatureInputPlacement
             {
                 Index = 1,
                 Title = "PCH",
-                ChipModel = ChipModels.IT8686
+                ChipModel = ChipModels.IT8686E
             });
 
             pTemperatureInputPlacements.Add(new TemperatureInputPlacement
             {
                 Index = 2,
                 Title = "CPU",
-                ChipModel = ChipModels.IT8686
+                ChipModel = ChipModels.IT8686E
             });
 
             if (bPCIEX16One == false)
@@ -129,7 +129,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.TemperatureA
                 {
                     Index = 3,
                     Title = "PCIEX16",
-                    ChipModel = ChipModels.IT8686
+                    ChipModel = ChipModels.IT8686E
                 });
             }
             else
@@ -138,7 +138,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.TemperatureA
                 {
                     Index = 3,
                     Title = "PCIEX16_1",
-                    ChipModel = ChipModels.IT8686
+                    ChipModel = ChipModels.IT8686E
                 });
             }
 
@@ -146,7 +146,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.TemperatureA
             {
                 Index = 4,
                 Title = "VRM MOS",
-                ChipModel = ChipModels.IT8686
+                ChipModel = ChipModels.IT8686E
             });
 
             if (bSystemTemperature2 == true)
@@ -155,7 +155,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.TemperatureA
                 {
                     Index = 5,
                     Title = "System 2",
-                    ChipModel = ChipModels.IT8686
+                    ChipModel = ChipModels.IT8686E
                 });
             }
             else
@@ -164,7 +164,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.TemperatureA
                 {
                     Index = 5,
                     Title = "EC_TEMP1",
-                    ChipModel = ChipModels.IT8686
+                    ChipModel = ChipModels.IT8686E
                 });
             }
         }
@@ -190,28 +190,28 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.TemperatureA
             {
                 Index = 0,
                 Title = "System",
-                ChipModel = ChipModels.IT8686
+                ChipModel = ChipModels.IT8686E
             });
 
             pTemperatureInputPlacements.Add(new TemperatureInputPlacement
             {
                 Index = 1,
                 Title = "PCH",
-                ChipModel = ChipModels.IT8686
+                ChipModel = ChipModels.IT8686E
             });
 
             pTemperatureInputPlacements.Add(new TemperatureInputPlacement
             {
                 Index = 2,
                 Title = "CPU",
-                ChipModel = ChipModels.IT8686
+                ChipModel = ChipModels.IT8686E
             });
 
             pTemperatureInputPlacements.Add(new TemperatureInputPlacement
             {
                 Index = 4,
                 Title = "VRM MOS",
-                ChipModel = ChipModels.IT8686
+                ChipModel = ChipModels.IT8686E
             });
         }
 

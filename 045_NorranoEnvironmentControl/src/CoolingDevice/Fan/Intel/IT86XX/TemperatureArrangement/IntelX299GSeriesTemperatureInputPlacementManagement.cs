@@ -109,7 +109,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.TemperatureA
             {
                 Index = 0,
                 Title = "System 1",
-                ChipModel = ChipModels.IT8688
+                ChipModel = ChipModels.IT8688E
             });
             #endregion
 
@@ -119,7 +119,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.TemperatureA
             {
                 Index = 1,
                 Title = "PCH",
-                ChipModel = ChipModels.IT8688
+                ChipModel = ChipModels.IT8688E
             });
             #endregion
 
@@ -129,7 +129,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.TemperatureA
             {
                 Index = 2,
                 Title = "CPU",
-                ChipModel = ChipModels.IT8688
+                ChipModel = ChipModels.IT8688E
             });
             #endregion
 
@@ -138,7 +138,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.TemperatureA
             insTemperatureIn4 = new TemperatureInputPlacement
             {
                 Index = 3,
-                ChipModel = ChipModels.IT8688
+                ChipModel = ChipModels.IT8688E
             };
 
             // Any value other than PCIEX16_1, including ones the switch does not name, ends up
@@ -165,7 +165,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.TemperatureA
             {
                 Index = 4,
                 Title = "VRM MOS",
-                ChipModel = ChipModels.IT8688
+                ChipModel = ChipModels.IT8688E
             });
             #endregion
 
@@ -174,7 +174,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.TemperatureA
             insTemperatureIn6 = new TemperatureInputPlacement
             {
                 Index = 5,
-                ChipModel = ChipModels.IT8688
+                ChipModel = ChipModels.IT8688E
             };
 
             // Any value other than System2 ends up labelled EC_TEMP1.
