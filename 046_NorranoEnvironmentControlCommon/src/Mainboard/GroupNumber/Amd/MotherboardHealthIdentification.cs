@@ -31,7 +31,6 @@ namespace Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Amd
 
         // Spellings of the unknown health identification that the environment-control library (045) uses.
         None = MHID_Unknown,
-        Unknown = MHID_Unknown,
 
         // Health identifications 045 names with their number in the name.
         B000 = 0xB000,
@@ -54,10 +53,6 @@ namespace Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Amd
         B001_009 = 0x10008,
         B002_003 = 0x10009,
         B005_001 = 0x1000A,
-        B005_002 = 0x1000B,
-        G65JM_15098BC6 = 0x1000C,
-        G66MS_967CC3BD = 0x1000D,
-        G71JM_0CA49854 = 0x1000E,
-        G71MS_2B5C2C80 = 0x1000F
+        B005_002 = 0x1000B
     }//End of enum MotherboardHealthIdentification
 }

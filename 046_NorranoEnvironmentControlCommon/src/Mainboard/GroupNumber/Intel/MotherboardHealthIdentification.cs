@@ -132,7 +132,6 @@ namespace Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel
         NoSupport = MHID_Unknown,
         None = MHID_Unknown,
         Reserved = MHID_Unknown,
-        Unknown = MHID_Unknown,
 
         // Health identifications 045 names with their number in the name.
         MHID_A006 = 0xA006,
@@ -146,9 +145,7 @@ namespace Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel
         // Board names 045 tests for, whose health identification is given nowhere in the project:
         // numbered above 16 bits, where no BIOS health identification lies, so that none of them matches a board.
         AForce_X399_XTREME_II = 0x10000,
-        G15E1F14_9_657DC6D7 = 0x10001,
         G1SniperB6 = 0x10002,
-        G1_Sniper_B6 = 0x10003,
         G41MT_S2_Rev100 = 0x10004,
         G41MT_S2_rev21 = 0x10005,
         G41MT_S2q_Rev100 = 0x10006,
