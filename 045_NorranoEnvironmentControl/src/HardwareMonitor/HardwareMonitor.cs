@@ -197,7 +197,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor
                 //第一個監控
                 oHardwareMonitoredData4Cpu = new HardwareMonitoredData();
                 oHardwareMonitoredData4Cpu.Title = STR_TITLE_CPU_FREQUENCY;
-                oHardwareMonitoredData4Cpu.DeviceUUID = (ushort)HardwareMonitorCommonDeviceUUID.CPU;
+                oHardwareMonitoredData4Cpu.DeviceUUID = (ushort)HardwareMonitorCustomDeviceUUID.CpuFrequecny;
                 oHardwareMonitoredData4Cpu.DisplayItem = true;
                 oHardwareMonitoredData4Cpu.DetectionTime = dtDetectionTime;
                 oHardwareMonitoredData4Cpu.Type = SensorTypes.Frequency;
@@ -210,7 +210,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor
                 //第二個監控
                 oHardwareMonitoredData4Bclk = new HardwareMonitoredData();
                 oHardwareMonitoredData4Bclk.Title = STR_TITLE_BCLK_FREQUENCY;
-                oHardwareMonitoredData4Bclk.DeviceUUID = (ushort)HardwareMonitorCommonDeviceUUID.Bclk;
+                oHardwareMonitoredData4Bclk.DeviceUUID = (ushort)HardwareMonitorCustomDeviceUUID.CpuBclk;
                 oHardwareMonitoredData4Bclk.DisplayItem = true;
                 oHardwareMonitoredData4Bclk.DetectionTime = dtDetectionTime;
                 oHardwareMonitoredData4Bclk.Type = SensorTypes.Frequency;
@@ -223,7 +223,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor
                 //第三個監控
                 oHardwareMonitoredData4Multipiler = new HardwareMonitoredData();
                 oHardwareMonitoredData4Multipiler.Title = STR_TITLE_MULTIPILIER;
-                oHardwareMonitoredData4Multipiler.DeviceUUID = (ushort)HardwareMonitorCommonDeviceUUID.Multipilier;
+                oHardwareMonitoredData4Multipiler.DeviceUUID = (ushort)HardwareMonitorCustomDeviceUUID.CpuMultipilier;
                 oHardwareMonitoredData4Multipiler.DisplayItem = true;
                 oHardwareMonitoredData4Multipiler.DetectionTime = dtDetectionTime;
                 oHardwareMonitoredData4Multipiler.Type = SensorTypes.Frequency;
@@ -257,7 +257,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor
 
                 oHardwareMonitoredDataForDDR = new HardwareMonitoredData();
                 oHardwareMonitoredDataForDDR.Title = STR_TITLE_MEMORY_FREQUENCY;
-                oHardwareMonitoredDataForDDR.DeviceUUID = (ushort)HardwareMonitorCommonDeviceUUID.MemoryBus;
+                oHardwareMonitoredDataForDDR.DeviceUUID = (ushort)HardwareMonitorCustomDeviceUUID.MemFrequecny;
                 oHardwareMonitoredDataForDDR.DisplayItem = true;
                 oHardwareMonitoredDataForDDR.DetectionTime = dtDetectionTime;
                 oHardwareMonitoredDataForDDR.Type = SensorTypes.Frequency;

@@ -369,7 +369,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
             VoltageInputPlacement pVoltageInput06 = null;
             // The chip model is an LPC chip type cast into ChipModels, and every pin in this table
             // carries it.
-            ChipModels sourceChipModel = (ChipModels)LPCChipTypes.ITE8688E;
+            ChipModels sourceChipModel = ChipModels.IT8688E;
 
             // check if the source storage container is exist or not.
             if (pVoltageInputPlacements == null)
@@ -455,7 +455,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
             VoltageInputPlacement pVoltageInput01 = null;
             VoltageInputPlacement pVoltageInput02 = null;
             VoltageInputPlacement pVoltageInput03 = null;
-            ChipModels sourceChipModel = (ChipModels)LPCChipTypes.ITE8688E;
+            ChipModels sourceChipModel = ChipModels.IT8688E;
 
             // check if the source storage container is exist or not.
             if (pVoltageInputPlacements == null)
@@ -517,7 +517,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
             VoltageInputPlacement pVoltageInput04 = null;
             VoltageInputPlacement pVoltageInput05 = null;
             VoltageInputPlacement pVoltageInput06 = null;
-            ChipModels sourceChipModel = (ChipModels)LPCChipTypes.ITE8688E;
+            ChipModels sourceChipModel = ChipModels.IT8688E;
 
             // check if the source storage container is exist or not.
             if (pVoltageInputPlacements == null)
@@ -604,7 +604,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
             VoltageInputPlacement pVoltageInput02 = null;
             VoltageInputPlacement pVoltageInput03 = null;
             VoltageInputPlacement pVoltageInput04 = null;
-            ChipModels sourceChipModel = (ChipModels)LPCChipTypes.ITE8688E;
+            ChipModels sourceChipModel = ChipModels.IT8688E;
 
             // check if the source storage container is exist or not.
             if (pVoltageInputPlacements == null)
@@ -673,7 +673,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
             VoltageInputPlacement pVoltageInput03 = null;
             VoltageInputPlacement pVoltageInput04 = null;
             // The second chip's pins are tagged with the ITE8689E model value.
-            ChipModels sourceChipModel = (ChipModels)LPCChipTypes.ITE8689E;
+            ChipModels sourceChipModel = ChipModels.IT8689E;
 
             // check if the source storage container is exist or not.
             if (pVoltageInputPlacements == null)
@@ -728,7 +728,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
             VoltageInputPlacement pVoltageInput02 = null;
             VoltageInputPlacement pVoltageInput03 = null;
             VoltageInputPlacement pVoltageInput04 = null;
-            ChipModels sourceChipModel = (ChipModels)LPCChipTypes.ITE8689E;
+            ChipModels sourceChipModel = ChipModels.IT8689E;
 
             // check if the source storage container is exist or not.
             if (pVoltageInputPlacements == null)
