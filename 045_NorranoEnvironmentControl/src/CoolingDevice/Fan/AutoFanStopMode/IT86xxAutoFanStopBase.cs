@@ -241,7 +241,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.AutoFanStopMode
             }
 
             // Backup Current
-            lbRet = m_lowTemperatureTriggerManager.ReadMonitorPollingTime(ref liCurrentPollingTime);
+            lbRet = m_lowTemperatureTriggerManager.ReadMonitorPollingTime(out liCurrentPollingTime);
             if (!lbRet)
             {
                 return lbRet;

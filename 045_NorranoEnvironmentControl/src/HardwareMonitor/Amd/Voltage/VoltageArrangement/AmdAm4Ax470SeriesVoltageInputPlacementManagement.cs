@@ -182,6 +182,28 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Amd.Voltage.VoltageArrangem
         /// </summary>
         /// <param name="healthNumber">健康號碼</param>
         /// <returns>檢查結果</returns>
+        /// <summary>
+        /// The chip models of a group, as Get places them: the first Super I/O is an IT8686E, or an IT8689E on the
+        /// X-Master, Trident X and Aorus Alien groups; the second controller is the IT8795E.
+        /// </summary>
+        private void ToChipModels(Common.Mainboard.GroupNumber.Amd.AmdMotherboardGroupIdentification healthNumber,
+                                  out LowPinCount.ITE.ChipModels pSuperIoModel01, out LowPinCount.ITE.ChipModels pSuperIoModel02)
+        {
+            pSuperIoModel01 = LowPinCount.ITE.ChipModels.IT8686E;
+            pSuperIoModel02 = LowPinCount.ITE.ChipModels.IT8795E;
+
+            switch (healthNumber)
+            {
+                case Common.Mainboard.GroupNumber.Amd.AmdMotherboardGroupIdentification.Ax570XMASTERFxByteNotChecked:
+                case Common.Mainboard.GroupNumber.Amd.AmdMotherboardGroupIdentification.Ax570XMASTERFxByteNotChecked01:
+                case Common.Mainboard.GroupNumber.Amd.AmdMotherboardGroupIdentification.Ax570XMASTERFxByteNotChecked02:
+                case Common.Mainboard.GroupNumber.Amd.AmdMotherboardGroupIdentification.Ax570TridentXFxByteNotChecked:
+                case Common.Mainboard.GroupNumber.Amd.AmdMotherboardGroupIdentification.Ax570AORUSALIENFxByteNotChecked:
+                    pSuperIoModel01 = LowPinCount.ITE.ChipModels.IT8689E;
+                    break;
+            }
+        }
+
         #region private bool CheckSupport(AmdMotherboardGroupIdentification healthNumber)
         private bool CheckSupport(Common.Mainboard.GroupNumber.Amd.AmdMotherboardGroupIdentification healthNumber)
         {
