@@ -25,5 +25,9 @@ namespace Norrano.EnvironmentControl.HardwareMonitor
         Current = 0x00000040,
         Flow = 0x00000080,
         Sound = 0x00000100,
+        // The device groups SensorDeviceConverter.ToSlectMainHealthSensor combines.
+        System = 0x00000200,
+        Processor = 0x00000400,
+        Graphic = 0x00000800,
     }
 }
