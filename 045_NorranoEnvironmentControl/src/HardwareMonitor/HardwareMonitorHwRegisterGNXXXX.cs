@@ -20,7 +20,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor
     /// </summary>
     internal class HardwareMonitorHwRegisterGNXXXX : HardwareMonitor
     {
-        private FanControl m_fanControlManager = null;
+        private SmartGuardianFanControl m_fanControlManager = null;
         private HardwareMonitoredDataCollection m_allHardwareMonitorDatas = null;
         private VoltageMeter m_voltageDetector = null;
         private SubzeroTemperatureDetect m_subzeroTemperatuerDetector = null;
@@ -35,7 +35,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor
         {
         }
 
-        public HardwareMonitorHwRegisterGNXXXX(bool bEnableMultiLanguage, FanControl oFanManager)
+        public HardwareMonitorHwRegisterGNXXXX(bool bEnableMultiLanguage, SmartGuardianFanControl oFanManager)
         {
             this.EnableMultiLanguage = bEnableMultiLanguage;
             InitObjects(bEnableMultiLanguage, oFanManager);
@@ -93,7 +93,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor
             }
             if (m_fanControlManager.ProcessorVendor == Norrano.Processor.ProcessorVendors.Intel)
             {
-                result = CheckValueOutOfRange4Temperature(targetDeviceUUID, targetValue, (UInt32)m_fanControlManager.HealthNumber);
+                result = CheckValueOutOfRange4Temperature(targetDeviceUUID, targetValue, (UInt32)m_fanControlManager.GroupNumber);
             }
             return result;
         }
@@ -106,7 +106,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor
         /// <summary>
         /// 初始化建構過程中用到的內部物件
         /// </summary>
-        private void InitObjects(bool bEnableMultiLanguage, FanControl oFanManager)
+        private void InitObjects(bool bEnableMultiLanguage, SmartGuardianFanControl oFanManager)
         {
             try
             {
@@ -125,11 +125,11 @@ namespace Norrano.EnvironmentControl.HardwareMonitor
                 }
                 else if (m_fanControlManager == null)
                 {
-                    m_fanControlManager = new FanControl();
+                    m_fanControlManager = new SmartGuardianFanControl();
                 }
                 // Health numbers above 16 bits are rejected, leaving the monitor unsupported with
                 // every count at zero.
-                if (m_fanControlManager.HealthNumber > 0xFFFF)
+                if (m_fanControlManager.GroupNumber > 0xFFFF)
                 {
                     return;
                 }
@@ -139,10 +139,10 @@ namespace Norrano.EnvironmentControl.HardwareMonitor
                 switch (m_fanControlManager.ProcessorVendor)
                 {
                     case Norrano.Processor.ProcessorVendors.Intel:
-                        InitIntelObjects(m_fanControlManager.HealthNumber);
+                        InitIntelObjects((UInt32)m_fanControlManager.GroupNumber);
                         break;
                     case Norrano.Processor.ProcessorVendors.Amd:
-                        InitAmdObjects(m_fanControlManager.HealthNumber);
+                        InitAmdObjects((UInt32)m_fanControlManager.GroupNumber);
                         break;
                 }
                 this.InitMemberVariables();
@@ -217,8 +217,8 @@ namespace Norrano.EnvironmentControl.HardwareMonitor
             if (m_fanControlManager != null)
             {
                 this.Supported = true;
-                this.FanCount = m_fanControlManager.FanCount;
-                this.TemperatureCount = m_fanControlManager.TemperatureCount;
+                this.FanCount = m_fanControlManager.FanTachometerInputCount;
+                this.TemperatureCount = m_fanControlManager.TemperatureInputCount;
                 if (m_subzeroTemperatuerDetector != null)
                 {
                     if (m_subzeroTemperatuerDetector.Supported)
@@ -275,11 +275,11 @@ namespace Norrano.EnvironmentControl.HardwareMonitor
                     sTitle = string.Empty;
                     // The manager may return more values than FanCount; the extra ones are
                     // dropped.
-                    if (i >= m_fanControlManager.FanCount)
+                    if (i >= m_fanControlManager.FanTachometerInputCount)
                     {
                         break;
                     }
-                    m_fanControlManager.GetFanDisplayName(i, out sTitle);
+                    m_fanControlManager.GetFanTachometerInputTitle(i, out sTitle);
                     pHwMonitoredDatas.Add(new HardwareMonitoredData()
                     {
                         DeviceUUID = nDeviceUUID,
@@ -296,18 +296,18 @@ namespace Norrano.EnvironmentControl.HardwareMonitor
                     // Board temperature UUIDs start at 512 (0x200), so with at most 16 entries
                     // they stay below the subzero range at 0x210.
                     nDeviceUUID = (UInt16)(512 + Convert.ToUInt16(i));
-                    if (i >= m_fanControlManager.TemperatureCount)
+                    if (i >= m_fanControlManager.TemperatureInputCount)
                     {
                         break;
                     }
                     // With two reported sensors but three values, the second entry takes its value
                     // and name from index 2, skipping index 1; it keeps UUID 513, which was set
                     // before the jump, and setting i to 2 also ends the loop.
-                    if ((i == 1 && m_fanControlManager.TemperatureCount == 2) && (motherboardTemperatureValues.Count == 3))
+                    if ((i == 1 && m_fanControlManager.TemperatureInputCount == 2) && (motherboardTemperatureValues.Count == 3))
                     {
                         i = 2;
                     }
-                    m_fanControlManager.GetTemperatureDisplayName(i, out sTitle);
+                    m_fanControlManager.GetTemperatureInputTitle(i, out sTitle);
                     pHwMonitoredDatas.Add(new HardwareMonitoredData()
                     {
                         DeviceUUID = nDeviceUUID,
