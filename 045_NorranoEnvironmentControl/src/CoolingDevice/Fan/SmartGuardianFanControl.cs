@@ -753,7 +753,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan
 				}
 				else
 				{
-					m_fanManager = new Intel.FanEarlyStageRegulator();
+					m_fanManager = new Intel.FanGenericRegulator();
 				}
 
 				m_fanManager.UsingExtendedTemperature = false;
