@@ -259,7 +259,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor
                             hwMonitoredData.Type = CommonDef.HardwareMonitor.SensorTypes.Fan;
                             hwMonitoredData.Unit = "RPM";
                             break;
-                        case ComputerSystemHardware.BIOS.EasyMethods.EASY_HEALTH_DEVICE_TYPE.Temperature:
+                        case ComputerSystemHardware.BIOS.EasyMethods.EASY_HEALTH_DEVICE_TYPE.Thermal:
                             hwMonitoredData.Type = CommonDef.HardwareMonitor.SensorTypes.Temperature;
                             hwMonitoredData.Unit = "℃";
                             break;
@@ -288,7 +288,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor
                         float resolution = (float)sensorData.Resolution;
 
                         // 如果是 Temperature 則需扣掉 2550
-                        if( deviceType == Norrano.ComputerSystemHardware.BIOS.EasyMethods.EASY_HEALTH_DEVICE_TYPE.Temperature
+                        if( deviceType == Norrano.ComputerSystemHardware.BIOS.EasyMethods.EASY_HEALTH_DEVICE_TYPE.Thermal
                                 && currentValue > 1280 )
                         { currentValue -= 2550; }
 
