@@ -9,7 +9,6 @@ using Norrano.EnvironmentControl.Mainboard.GroupNumber;
 using Norrano.EnvironmentControl.Common.HardwareMonitor;
 using Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Amd;
 using Norrano.EnvironmentControl.LowPinCount.ITE.Data.Fan;
-using Norrano.EnvironmentControl.SecondaryEnvironmentController;
 
 namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd
 {
@@ -494,7 +493,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd
 
             // IT8790E and an unknown chip get no per-board configuration; all counts stay zero and
             // HealthID is not updated.
-            if (this.m_iteMgr.ChipModel == ChipModels.IT8790E ||
+            if (this.m_iteMgr.ChipModel == ChipModels.IT8790F ||
                 this.m_iteMgr.ChipModel == ChipModels.Unknown)
             {
                 return;

@@ -1,3 +1,5 @@
+using Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Amd;
+using Norrano.Processor;
 namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd
 {
     using System;
@@ -16,7 +18,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd
             :   base()
         {
             // Initializes
-            this.Vendor = Norrano.ComputerSystemHardware.Processor.ProcessorVendors.Amd;
+            this.Vendor = Norrano.Processor.ProcessorVendors.Amd;
         }
 
         //

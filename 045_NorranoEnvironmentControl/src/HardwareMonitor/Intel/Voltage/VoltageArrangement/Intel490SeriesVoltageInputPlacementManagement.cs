@@ -1,6 +1,5 @@
 using Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel;
 using Norrano.EnvironmentControl.LowPinCount.ITE;
-using Norrano.EnvironmentControl.LowPinCount.ITE.Data.Devices;
 using Norrano.EnvironmentControl.LowPinCount.ITE.Data.VoltageInputs;
 using Norrano.Processor;
 using Norrano.Processor.Intel;
@@ -237,7 +236,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
             if (pVoltageInputPlacements.Count > 0) pVoltageInputPlacements.Clear();
 
             // None or IT8688E both produce IT8688E entries. Any other model is used as given.
-            if (superIoModel != ChipModels.None && superIoModel != chipModel)
+            if (superIoModel != ChipModels.Unknown && superIoModel != chipModel)
             {
                 chipModel = superIoModel;
             }

@@ -24,7 +24,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
         /// </summary>
         /// <param name="healthNumber"></param>
         public Intel990SeriesVoltageInputPlacementManagement(MotherboardGroupIdentification healthNumber)
-            : this(healthNumber, IntelCodeNames.NULL)
+            : this(healthNumber, IntelCodeNames.Unknown)
         {
         }
 
@@ -37,10 +37,10 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
         {
             MotherboardGroupIdentificationDescription model = null;
             List<VoltageInputPlacement> pValues = null;
-            ProcessorVendors vendor = ProcessorVendors.Undefined;
+            ProcessorVendors vendor = ProcessorVendors.Unknown;
             UInt32 family = 0;
-            IntelCodeNames codeName = IntelCodeNames.NULL;
-            IntelSocketTypes socketType = IntelSocketTypes.Unknow;
+            IntelCodeNames codeName = IntelCodeNames.Unknown;
+            IntelSocketTypes socketType = IntelSocketTypes.Unknown;
 
             // Reset so a later first-chip conversion starts with no pins skipped.
             m_skipIndex1stSIOTable = null;
@@ -58,7 +58,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
 
             // A NULL code name means detect the processor now. Any other value is trusted as
             // given, and only its socket type is looked up.
-            if (processorCodeName == IntelCodeNames.NULL)
+            if (processorCodeName == IntelCodeNames.Unknown)
             {
                 // Detect the CPU code name.
                 ProcessorInterpretor.GetManuature(out vendor, out family);
@@ -369,7 +369,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
             VoltageInputPlacement pVoltageInput06 = null;
             // The chip model is an LPC chip type cast into ChipModels, and every pin in this table
             // carries it.
-            ChipModels sourceChipModel = (ChipModels)LPCChipTypes.ITE8688E;
+            ChipModels sourceChipModel = ChipModels.IT8688E;
 
             // check if the source storage container is exist or not.
             if (pVoltageInputPlacements == null)
@@ -455,7 +455,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
             VoltageInputPlacement pVoltageInput01 = null;
             VoltageInputPlacement pVoltageInput02 = null;
             VoltageInputPlacement pVoltageInput03 = null;
-            ChipModels sourceChipModel = (ChipModels)LPCChipTypes.ITE8688E;
+            ChipModels sourceChipModel = ChipModels.IT8688E;
 
             // check if the source storage container is exist or not.
             if (pVoltageInputPlacements == null)
@@ -517,7 +517,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
             VoltageInputPlacement pVoltageInput04 = null;
             VoltageInputPlacement pVoltageInput05 = null;
             VoltageInputPlacement pVoltageInput06 = null;
-            ChipModels sourceChipModel = (ChipModels)LPCChipTypes.ITE8688E;
+            ChipModels sourceChipModel = ChipModels.IT8688E;
 
             // check if the source storage container is exist or not.
             if (pVoltageInputPlacements == null)
@@ -604,7 +604,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
             VoltageInputPlacement pVoltageInput02 = null;
             VoltageInputPlacement pVoltageInput03 = null;
             VoltageInputPlacement pVoltageInput04 = null;
-            ChipModels sourceChipModel = (ChipModels)LPCChipTypes.ITE8688E;
+            ChipModels sourceChipModel = ChipModels.IT8688E;
 
             // check if the source storage container is exist or not.
             if (pVoltageInputPlacements == null)
@@ -673,7 +673,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
             VoltageInputPlacement pVoltageInput03 = null;
             VoltageInputPlacement pVoltageInput04 = null;
             // The second chip's pins are tagged with the ITE8689E model value.
-            ChipModels sourceChipModel = (ChipModels)LPCChipTypes.ITE8689E;
+            ChipModels sourceChipModel = ChipModels.IT8689E;
 
             // check if the source storage container is exist or not.
             if (pVoltageInputPlacements == null)
@@ -728,7 +728,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
             VoltageInputPlacement pVoltageInput02 = null;
             VoltageInputPlacement pVoltageInput03 = null;
             VoltageInputPlacement pVoltageInput04 = null;
-            ChipModels sourceChipModel = (ChipModels)LPCChipTypes.ITE8689E;
+            ChipModels sourceChipModel = ChipModels.IT8689E;
 
             // check if the source storage container is exist or not.
             if (pVoltageInputPlacements == null)

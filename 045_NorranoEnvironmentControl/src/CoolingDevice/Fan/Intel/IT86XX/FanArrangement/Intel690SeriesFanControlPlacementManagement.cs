@@ -379,7 +379,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
             FanControlPlacement tSystemFanControlPlacement4 = null;
             FanControlPlacement tSystemFanControlPlacement5 = null;
 
-            ChipModels tChipModel = ChipModels.IT8689;
+            ChipModels tChipModel = ChipModels.IT8689E;
 
             if (pFanControlPlacements == null)
             {
@@ -399,7 +399,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 FanTachometerInputIndex = 0,
                 Title = "CPU",
                 ChipModel = tChipModel,
-                Mode = FanSpeedControlModes.DC,
+                Mode = FanSpeedControlModes.Voltage,
                 TemperatureInputIndex = 2,
             };
 

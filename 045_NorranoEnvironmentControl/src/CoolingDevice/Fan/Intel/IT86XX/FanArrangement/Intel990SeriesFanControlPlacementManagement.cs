@@ -482,7 +482,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
             FanControlPlacement fanControlPlacement4 = null;
             FanControlPlacement fanControlPlacement5 = null;
             FanControlPlacement fanControlPlacement6 = null;
-            ChipModels targetChipModel = ChipModels.IT8698;
+            ChipModels targetChipModel = ChipModels.IT8698E;
             // A null list is left untouched and no entries are built.
             if (pFanControlPlacements == null)
             {
@@ -505,7 +505,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 FanTachometerInputIndex = 0,
                 Title = "CPU",
                 ChipModel = targetChipModel,
-                Mode = FanSpeedControlModes.DC,
+                Mode = FanSpeedControlModes.Voltage,
                 TemperatureInputIndex = 2
             };
             // The pCurrentStopEnable value read here is never stored in the placement. Only the
@@ -747,7 +747,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
             FanControlPlacement fanControlPlacement4 = null;
             FanControlPlacement fanControlPlacement5 = null;
             FanControlPlacement fanControlPlacement6 = null;
-            ChipModels targetChipModel = ChipModels.IT8698;
+            ChipModels targetChipModel = ChipModels.IT8698E;
             if (pFanControlPlacements == null)
             {
                 return;
@@ -768,7 +768,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 FanTachometerInputIndex = 0,
                 Title = "CPU",
                 ChipModel = targetChipModel,
-                Mode = FanSpeedControlModes.DC,
+                Mode = FanSpeedControlModes.Voltage,
                 TemperatureInputIndex = 2
             };
             RetrieveBiosFanControlConfigs(

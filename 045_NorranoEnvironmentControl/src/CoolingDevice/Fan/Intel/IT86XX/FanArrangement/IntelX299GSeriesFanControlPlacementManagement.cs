@@ -1,15 +1,11 @@
 using System.Collections.Generic;
 using Norrano.EnvironmentControl.Common.CoolingDevice.Fan;
 using Norrano.EnvironmentControl.Common.CoolingDevice.Fan.BIOS;
-using Norrano.EnvironmentControl.Common.CoolingDevice.Fan.IT86XX;
-using Norrano.EnvironmentControl.Common.Mainboard.Chipset.Intel;
 using Norrano.EnvironmentControl.Common.Mainboard.GroupNumber;
 using Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel;
 using Norrano.EnvironmentControl.LowPinCount.ITE;
 using Norrano.EnvironmentControl.LowPinCount.ITE.Data.Fan;
 using Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM;
-using Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.SuperIO;
-using Norrano.EnvironmentControl.LowPinCount.ITE.IT8XXXFamily.Fan;
 using Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.MultiCurves;
 
 namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangement
@@ -148,7 +144,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 Index = 0,
                 FanTachometerInputIndex = 0,
                 Title = "CPU",
-                ChipModel = ChipModels.IT8688,
+                ChipModel = ChipModels.IT8688E,
                 Mode = FanSpeedControlModes.FullSpeed,
                 TemperatureInputIndex = 2,
             };
@@ -164,7 +160,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 Index = 1,
                 FanTachometerInputIndex = 1,
                 Title = "System 1",
-                ChipModel = ChipModels.IT8688,
+                ChipModel = ChipModels.IT8688E,
                 Mode = FanSpeedControlModes.ManualControl,
                 TemperatureInputIndex = 0,
             };
@@ -176,7 +172,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
             {
                 Index = 2,
                 FanTachometerInputIndex = 2,
-                ChipModel = ChipModels.IT8688,
+                ChipModel = ChipModels.IT8688E,
                 Mode = FanSpeedControlModes.ManualControl,
                 TemperatureInputIndex = 0,
             };
@@ -204,7 +200,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 Index = 3,
                 FanTachometerInputIndex = 3,
                 Title = "System 3",
-                ChipModel = ChipModels.IT8688,
+                ChipModel = ChipModels.IT8688E,
                 Mode = FanSpeedControlModes.ManualControl,
                 TemperatureInputIndex = 0,
             };
@@ -217,7 +213,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 Index = 4,
                 FanTachometerInputIndex = 4,
                 Title = "CPU OPT",
-                ChipModel = ChipModels.IT8688,
+                ChipModel = ChipModels.IT8688E,
                 Mode = FanSpeedControlModes.ManualControl,
                 TemperatureInputIndex = 2,
             };
@@ -253,7 +249,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 Index = 0,
                 FanTachometerInputIndex = 0,
                 Title = "CPU",
-                ChipModel = ChipModels.IT8688,
+                ChipModel = ChipModels.IT8688E,
                 Mode = FanSpeedControlModes.FullSpeed,
                 TemperatureInputIndex = 2,
             };
@@ -266,7 +262,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 Index = 1,
                 FanTachometerInputIndex = 1,
                 Title = "System 1",
-                ChipModel = ChipModels.IT8688,
+                ChipModel = ChipModels.IT8688E,
                 Mode = FanSpeedControlModes.ManualControl,
                 TemperatureInputIndex = 0,
             };
@@ -279,7 +275,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 Index = 2,
                 FanTachometerInputIndex = 2,
                 Title = "System 2",
-                ChipModel = ChipModels.IT8688,
+                ChipModel = ChipModels.IT8688E,
                 Mode = FanSpeedControlModes.ManualControl,
                 TemperatureInputIndex = 5,
             };
@@ -292,7 +288,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
                 Index = 4,
                 FanTachometerInputIndex = 4,
                 Title = "CPU OPT",
-                ChipModel = ChipModels.IT8688,
+                ChipModel = ChipModels.IT8688E,
                 Mode = FanSpeedControlModes.ManualControl,
                 TemperatureInputIndex = 2,
             };
