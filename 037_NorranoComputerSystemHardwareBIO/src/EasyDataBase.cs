@@ -71,8 +71,8 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods {
             var cpuVendor = ProcessorVendors.Intel;
             uint preparedID = 0;
             var intelCpuClass = IntelCodeNames.None;
-            var amdAmm = AmdCodeNames.None;
-            var amdSktType = AmdSocketTypes._None;
+            var amdAmm = AmdCodeNames.Unknown;
+            var amdSktType = AmdSocketTypes.Unknown;
 
             this.Language = new EasyDataLanguage();
             this.Language.IsLanguagePackSupported = false;
@@ -403,7 +403,7 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods {
 
             pPreviousEnableStatus = false;
 
-            objLpcDecode = LPCBIOSDecode.CreateInstance(LPCBIOSDecodeDeviceTypes.CommunicationBuffer);
+            objLpcDecode = LPCBIOSDecode.CreateInstance(LPCBIOSDecodeDeviceTypes.SuperIO2nd);
             // Boards without the communication buffer decode are treated as success, so callers go
             // on with SMI access. pPreviousEnableStatus is always left false.
             if (!objLpcDecode.IsSupported) {
@@ -412,9 +412,9 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods {
             }
 
             if (bEnable) {
-                result = objLpcDecode.Active(LPCBIOSDecodeAddressActionTypes.Enable);
+                result = objLpcDecode.Active(LPCBIOSDecodeAddressActionTypes.MMIO);
             } else {
-                result = objLpcDecode.Active(LPCBIOSDecodeAddressActionTypes.Disable);
+                result = objLpcDecode.Active(LPCBIOSDecodeAddressActionTypes.Normal);
             }
             return result;
         }

@@ -6,7 +6,6 @@ using System.IO;
 using System.Linq;
 
 using Norrano.Win32.YCC;
-using Norrano.ApplicationDevelopment.XmlParsers;
 
 using Norrano.Processor;
 using Norrano.Processor.Intel;
@@ -303,22 +302,22 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods
 
                 switch (codeName)
                 {
-                    case IntelCodeNames.SANDYBRIDGE_E:
-                    case IntelCodeNames.IVYBRIDGE_E:
+                    case IntelCodeNames.SandyBridgeE:
+                    case IntelCodeNames.IvyBridgeE:
                         pUpdateFileName = string.Format("{0}.{1}.{2}.xml", this.CpuVender.ToString(), this.EasyFeatureName, "x79s");
                         break;
 
-                    case IntelCodeNames.HASWELL_E:
-                    case IntelCodeNames.BROADWELL_E:
+                    case IntelCodeNames.HaswellE:
+                    case IntelCodeNames.BroadwellE:
                         pUpdateFileName = string.Format("{0}.{1}.{2}.xml", this.CpuVender.ToString(), this.EasyFeatureName, "x99s");
                         break;
 
-                    case IntelCodeNames.SKYLAKE_DT:
-                    case IntelCodeNames.KABYLAKE_DT:
+                    case IntelCodeNames.Skylake:
+                    case IntelCodeNames.KabyLake:
                         // These code names share a platform, so the chipset picks between the
                         // 200-series and 100-series language files.
                         Motherboard.GetSeriesChipsets(ref seriesChipsets);
-                        if ((seriesChipsets == SeriesChipsets.X299) || (seriesChipsets == SeriesChipsets.Z270))
+                        if ((seriesChipsets == SeriesChipsets.Intel_X299Series) || (seriesChipsets == SeriesChipsets.Intel_Z200Series))
                         {
                             pUpdateFileName = string.Format("{0}.{1}.{2}.xml", this.CpuVender.ToString(), this.EasyFeatureName, "200s");
                         }
@@ -355,10 +354,10 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods
                 // Classification must name an AmdSocketTypes member. Otherwise the catch falls
                 // back to the base class names.
                 socketType = (AmdSocketTypes)Enum.Parse(typeof(AmdSocketTypes), this.Classification);
-                if (socketType == AmdSocketTypes.STRX4)
+                if (socketType == AmdSocketTypes.Socket_sTRX4)
                 {
 					Motherboard.GetSeriesChipsets(ref seriesChipsets);
-					if(seriesChipsets == SeriesChipsets.X470)
+					if(seriesChipsets == SeriesChipsets.AMD_AX470Series)
 					{
 						pUpdateFileName = string.Format("{0}.{1}.{2}.xml", this.CpuVender.ToString(), this.EasyFeatureName, "AX470s");
 					}
