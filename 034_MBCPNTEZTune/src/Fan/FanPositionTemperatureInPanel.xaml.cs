@@ -45,12 +45,7 @@ namespace MB.CPNT.EZTune.Fan
 
         #region Events
 
-        /// <summary>
-        /// The event bubbles, so a parent can handle a selection made in any panel. Its args carry
-        /// the previous and the new input index.
-        /// </summary>
-        public static readonly RoutedEvent LocationChangedEvent 
-                = EventManager.RegisterRoutedEvent("LocationChanged", RoutingStrategy.Bubble, typeof(TemperatureInputSelectionChangedRoutedEventHandler), typeof(FanPositionTemperatureInPanel));
+        // LocationChangedEvent is declared once, in FanPositionTemperatureInPanel.6.xaml.cs.
 
         public event TemperatureInputSelectionChangedRoutedEventHandler LocationChanged
         {
@@ -69,8 +64,6 @@ namespace MB.CPNT.EZTune.Fan
 
         #region Fan Control Index
 
-        public static readonly DependencyProperty FanControlIndexProperty
-                = DependencyProperty.Register("FanControlIndex", typeof(int), typeof(FanPositionTemperatureInPanel), new FrameworkPropertyMetadata(-1));
 
         public int FanControlIndex
         {
@@ -83,8 +76,6 @@ namespace MB.CPNT.EZTune.Fan
 
         #region Title
 
-        public static readonly DependencyProperty TitleProperty
-                = DependencyProperty.Register("Title", typeof(string), typeof(FanPositionTemperatureInPanel), new FrameworkPropertyMetadata((string)null));
 
         public string Title
         {
@@ -101,8 +92,6 @@ namespace MB.CPNT.EZTune.Fan
 
         #region HealthNumber
 
-        public static readonly DependencyProperty HealthNumberProperty
-                = DependencyProperty.Register("HealthNumber", typeof(ulong), typeof(FanPositionTemperatureInPanel), new FrameworkPropertyMetadata((ulong)0));
 
         public ulong HealthNumber
         {
@@ -114,8 +103,6 @@ namespace MB.CPNT.EZTune.Fan
 
         #region FormFactor
 
-        public static readonly DependencyProperty FormFactorProperty
-                = DependencyProperty.Register("FormFactor", typeof(MotherboardFormFactors), typeof(FanPositionTemperatureInPanel), new FrameworkPropertyMetadata(MotherboardFormFactors.MFF_ATX));
 
         public MotherboardFormFactors FormFactor
         {
@@ -128,8 +115,6 @@ namespace MB.CPNT.EZTune.Fan
 
         #region SelectedIndex
 
-        public static readonly DependencyProperty SelectedIndexProperty
-                = DependencyProperty.Register("SelectedIndex", typeof(int), typeof(FanPositionTemperatureInPanel), new FrameworkPropertyMetadata(-1));
 
         /// <summary>
         /// A value of -1 means no input is selected.
@@ -145,8 +130,6 @@ namespace MB.CPNT.EZTune.Fan
 
         #region TemperatureInputCount
 
-        public static readonly DependencyProperty TemperatureInputCountProperty
-                = DependencyProperty.Register("TemperatureInputCount", typeof(int), typeof(FanPositionTemperatureInPanel), new FrameworkPropertyMetadata(0));
 
         public int TemperatureInputCount
         {
@@ -159,8 +142,6 @@ namespace MB.CPNT.EZTune.Fan
 
         #region TemperatureUnit
 
-        public static readonly DependencyProperty TemperatureUnitProperty
-                = DependencyProperty.Register("TemperatureUnit", typeof(TemperatureUnits), typeof(FanPositionTemperatureInPanel), new FrameworkPropertyMetadata(TemperatureUnits.Celsius_C));
 
         public TemperatureUnits TemperatureUnit
         {
@@ -173,8 +154,6 @@ namespace MB.CPNT.EZTune.Fan
 
         #region ComboBoxVisibility
 
-        public static readonly DependencyProperty ComboBoxVisibilityProperty
-                = DependencyProperty.Register("ComboBoxVisibility", typeof(Visibility), typeof(FanPositionTemperatureInPanel), new FrameworkPropertyMetadata(Visibility.Visible));
 
         public Visibility ComboBoxVisibility
         {
@@ -374,9 +353,9 @@ namespace MB.CPNT.EZTune.Fan
 
         private void ChangeImage4HealthNumber(ulong newHealthNumber)
         {
-            MotherboardFormFactors tmpFormFactor = MotherboardFormFactors.MFF_ATX;
-            MotherboardFormFactors tmpFormFactor4Intel = MotherboardFormFactors.MFF_ATX;
-            MotherboardFormFactors tmpFormFactor4LED = MotherboardFormFactors.MFF_ATX;
+            MotherboardFormFactors tmpFormFactor = MotherboardFormFactors.ATX;
+            MotherboardFormFactors tmpFormFactor4Intel = MotherboardFormFactors.ATX;
+            MotherboardFormFactors tmpFormFactor4LED = MotherboardFormFactors.ATX;
             MotherboardGroupIdentificationDescription tmpGroupIdentificationDescription4Intel = null;
             AmdMotherboardGroupIdentificationDescription tmpGroupIdentificationDescription4Amd = null;
 
@@ -459,13 +438,13 @@ namespace MB.CPNT.EZTune.Fan
 
             switch (newFormFactor)
             {
-                case MotherboardFormFactors.MFF_ATX:
+                case MotherboardFormFactors.ATX:
                     tmpBrushResourceName = "MotherboardFormFactorATXImageBrush";
                     break;
-                case MotherboardFormFactors.MFF_MicroATX:
+                case MotherboardFormFactors.MicroATX:
                     tmpBrushResourceName = "MotherboardFormFactorMicroATXImageBrush";
                     break;
-                case MotherboardFormFactors.MFF_MiniITX:
+                case MotherboardFormFactors.MiniITX:
                     tmpBrushResourceName = "MotherboardFormFactorMiniITXImageBrush";
                     break;
                 default:
@@ -592,7 +571,7 @@ namespace MB.CPNT.EZTune.Fan
 
             // tmpFormFactor is never reassigned, so every coordinate below is looked up for
             // MFF_ATX whatever the FormFactor property holds.
-            MotherboardFormFactors tmpFormFactor = MotherboardFormFactors.MFF_ATX;
+            MotherboardFormFactors tmpFormFactor = MotherboardFormFactors.ATX;
 
             Point tmpPosition = new Point();
 
@@ -618,7 +597,7 @@ namespace MB.CPNT.EZTune.Fan
             pchToggleButton.ECControlStatus = false;
             pchToggleButton.IsEnabled = bEnableIt8686;
             pchToggleButton.ComponentPosition = pchMotherboardLayoutPosition;
-            if (pchMotherboardLayoutPosition == MotherboardLayoutComponentPositions.Unknow)
+            if (pchMotherboardLayoutPosition == MotherboardLayoutComponentPositions.None)
                 HideUnusedTemperatureToggleButton(pchToggleButton);
             else if (pchToggleButton.Visibility != Visibility.Visible)
                 pchToggleButton.Visibility = Visibility.Visible;
@@ -675,7 +654,7 @@ namespace MB.CPNT.EZTune.Fan
 
             
             // EC2 takes an index and is shown only when its layout position is known.
-            if (ec2MotherboardLayoutPosition != MotherboardLayoutComponentPositions.Unknow)
+            if (ec2MotherboardLayoutPosition != MotherboardLayoutComponentPositions.None)
             {
                 RetrieveTemperatureTitle(tmpTemperatureInputIndex, out strTemperatureTitle);
                 ec2ToggleButton.TemperatureTitle = strTemperatureTitle;
@@ -714,7 +693,7 @@ namespace MB.CPNT.EZTune.Fan
 
             // The PCH button is moved only when it has a known position. Otherwise it stays hidden
             // where it was.
-            if (pchToggleButton.ComponentPosition != MotherboardLayoutComponentPositions.Unknow)
+            if (pchToggleButton.ComponentPosition != MotherboardLayoutComponentPositions.None)
             {
                 tmpPosition = TemperatureCoordinateAssistant.To(tmpFormFactor, pchToggleButton.ComponentPosition);
                 Canvas.SetLeft(pchToggleButton, tmpPosition.X);
