@@ -1,5 +1,4 @@
 using Norrano.EnvironmentControl.Common.CoolingDevice.Fan;
-using Norrano.EnvironmentControl.Common.Data.PhysicalMemory;
 using Norrano.EnvironmentControl.Common.HardwareMonitor;
 using Norrano.EnvironmentControl.LowPinCount.ITE.Converters;
 using Norrano.EnvironmentControl.LowPinCount.ITE.Data;
@@ -462,7 +461,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Coord
                     }
                 //--------Fan-end
 
-                case SensorTypes.FanPwm:
+                case SensorTypes.Control:
                     //--------FanPwm-begin
                     {
                         foreach (var fanPwmDuty in m_hardwareMonitorContainer.FanPwm)
@@ -630,7 +629,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Coord
             // The emulation offset is looked up before locking, so an index without an emulation
             // slot returns false without touching the mutex. In the emulation table, PWM slots sit
             // at 0x06 and 0x07.
-            physicalLow8EcIndex = m_emulationSpaceOffset.To(SensorTypes.FanPwm, fanControlIndex);
+            physicalLow8EcIndex = m_emulationSpaceOffset.To(SensorTypes.Control, fanControlIndex);
 
             if (physicalLow8EcIndex == -1)
             {
@@ -1095,7 +1094,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Coord
 
             pCurrentFanPwmDuty = 0;
 
-            ecIndex = m_hardwareMonitorSpaceOffset.To(SensorTypes.FanPwm, sensorlIndex);
+            ecIndex = m_hardwareMonitorSpaceOffset.To(SensorTypes.Control, sensorlIndex);
             if (ecIndex == -1)
             {
                 return result;
