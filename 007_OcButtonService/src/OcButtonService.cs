@@ -6,6 +6,7 @@ using System.Threading;
 using System.Timers;
 using System.Configuration.Install;
 using OcButtonService.Utilities;
+using Norrano.SystemInformation.Mainboard;
 
 namespace OcButtonService
 {

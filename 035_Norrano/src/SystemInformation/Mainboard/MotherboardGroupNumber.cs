@@ -1,15 +1,20 @@
-namespace OcButtonService.Utilities
+using Norrano.NativeAPI;
+
+namespace Norrano.SystemInformation.Mainboard
 {
 	/// <summary>
-	/// To mark this object as a singleton.
+	/// To mark this object as a singleton. The board's group numbers come from its firmware: a
+	/// software SMI CMD_GET_MB_GROUPID (0xB300 + function) with the SMI port in EDX; function 100
+	/// is the smart-fan group number, 101 the LED group number.
 	/// </summary>
-	internal class MotherboardGroupNumber
+	public class MotherboardGroupNumber
 	{
 		private static MotherboardGroupNumber m_instance;
 
 		public MotherboardGroupNumber()
 		{
 			GroupNumber = 0;
+			LedNumber = 0;
 		}
 
 		public static MotherboardGroupNumber Instance
@@ -20,6 +25,8 @@ namespace OcButtonService.Utilities
 		}
 
 		public ulong GroupNumber { get; set; }
+
+		public ulong LedNumber { get; set; }
 
 		public void GetGroupNumber(out ulong pGroupNumber)
 		{
@@ -33,7 +40,7 @@ namespace OcButtonService.Utilities
 			}
 
 			// On failure the out value stays 0 and nothing is cached, so a later call retries.
-			if (!RetrieveGroupNumber(out pGroupNumber))
+			if (!RetrieveGroupNumber(0xB364, out pGroupNumber))
 			{
 				return;
 			}
@@ -41,21 +48,41 @@ namespace OcButtonService.Utilities
 			GroupNumber = pGroupNumber;
 		}
 
-		private bool RetrieveGroupNumber(out ulong pGroupNumber)
+		/// <summary>
+		/// The LED group number (SMI function 101), cached as GetGroupNumber caches the fan group.
+		/// </summary>
+		public void GetLedNumber(out ulong pLedNumber)
+		{
+			pLedNumber = 0;
+			if (LedNumber != 0)
+			{
+				pLedNumber = LedNumber;
+				return;
+			}
+
+			if (!RetrieveGroupNumber(0xB365, out pLedNumber))
+			{
+				return;
+			}
+
+			LedNumber = pLedNumber;
+		}
+
+		private bool RetrieveGroupNumber(uint command, out ulong pGroupNumber)
 		{
 			var result = false;
-			ulong eax = 0;
-			ulong ebx = 0;
-			ulong ecx = 0;
-			ulong edx = 0;
-			ulong esi = 0;
-			ulong edi = 0;
-			ulong flag = 0;
+			uint eax = 0;
+			uint ebx = 0;
+			uint ecx = 0;
+			uint edx = 0;
+			uint esi = 0;
+			uint edi = 0;
+			uint flag = 0;
 			pGroupNumber = 0;
 
 			try
 			{
-				eax = 0xB364; /// #define CMD_GET_MB_GROUPID 0xB364
+				eax = command; /// #define CMD_GET_MB_GROUPID 0xB364
 				edx = 178;
 				ecx = 0;
 				ebx = 0;
@@ -63,7 +90,7 @@ namespace OcButtonService.Utilities
 				edi = 0;
 				flag = 0;
 
-				var ret = NativeYccV2X86Methods.SMICmd(
+				var ret = NativeYccMethods.SMICmd(
 					ref eax, ref ebx, ref ecx, ref edx,
 					ref esi, ref edi, ref flag);
 				if (!ret)
