@@ -14,7 +14,13 @@ namespace Norrano.Processor
         INTEL = Intel,
         Amd = AMD,
         Unknow = Unknown,
-        None = Unknown
+        None = Unknown,
+        // The CPUID vendor strings, and Any for a vendor not (yet) told.
+        GenuineIntel = Intel,
+        AuthenticAMD = AMD,
+        AuthenticAmD = AMD,
+        AuthenticAmd = AMD,
+        Any = Unknown
     }
     public static class ProcessorInterpretor
     {
@@ -114,9 +120,10 @@ namespace Norrano.Processor
                 {
                     GetManuature(out pProcessorVendor, out temProcessorSignatureBasCpuId);
                     pProcessorSignature = temProcessorSignatureBasCpuId;
-                    // The cache stores the enum name, so later reads compare it case-insensitively
-                    // with "intel".
-                    temHardAid.WriteProcessor(pProcessorVendor.ToString(), temProcessorSignatureBasCpuId);
+                    // The cache stores the vendor's name, so later reads compare it case-insensitively
+                    // with "intel". Written out, as ToString() of a value with alias members may give
+                    // any of its names (GenuineIntel).
+                    temHardAid.WriteProcessor(pProcessorVendor == ProcessorVendors.Intel ? "Intel" : "AMD", temProcessorSignatureBasCpuId);
                 }
                 else
                 {

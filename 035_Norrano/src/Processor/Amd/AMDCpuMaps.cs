@@ -23,7 +23,41 @@ namespace Norrano.Processor.Amd
         Raphael = 15,
         // Threadripper parts on the X300 and X399 board series (046 AmdMotherboardGroupParser).
         Vermer_Threadripper = 16,
-        Vermer_Threadripper2 = 17
+        Vermer_Threadripper2 = 17,
+        Cezanne = 18,
+        Rembrandt = 19,
+        StormPeak = 20,
+        Genoa = 21,
+        GraniteRidge = 22,
+        // Names 055 lists beside Raphael, SummitRidge, PinnacleRidge, RavenRidge and GraniteRidge
+        // (other AM5 parts, other steppings); no parser rule gives them.
+        Raphael_2 = 23,
+        Raphael_3 = 24,
+        AM4_R0_Summit_Ridge_ZP_B0 = 25,
+        AM4_C0_Pinnacle_Ridge_PiR_B0 = 26,
+        AM4_R2_Raven_Ridge_RV_A0 = 27,
+        AM5_P5_Granite_Ridge_B1 = 28,
+        // Other spellings the callers use for the same members; a stepping name stands for its
+        // code name (the parser tells code names by family and model).
+        Unknow = Unknown,
+        Summit_Ridge = SummitRidge,
+        Pinnacle_Ridge = PinnacleRidge,
+        Raven_Ridge_2 = RavenRidge,
+        Picasso_2 = Picasso,
+        Cezanne_2 = Cezanne,
+        Threadripper = Vermer_Threadripper,
+        Threadripper_2 = Vermer_Threadripper2,
+        Threadripper_3 = StormPeak,
+        AM4_R1_Summit_Ridge_ZP_B1 = SummitRidge,
+        AM4_C2_Pinnacle_Ridge_PiR_B2 = PinnacleRidge,
+        AM4_R3_Raven_Ridge_RV_B0 = RavenRidge,
+        AM4_P2_Picasso_PCO_R1_B2 = Picasso,
+        AM4_A1_Matisse = Matisse,
+        TR4_P1_Colfax_CFX_A0 = Vermer_Threadripper,
+        TRX4_Castle_Peak = Vermer_Threadripper2,
+        AM5_P3_Granite_Ridge_B0 = GraniteRidge,
+        AM5_O1_Storm_Peak = StormPeak,
+        AM5_SP5_Genoa = Genoa
     }
 
     /// <summary>

@@ -10,7 +10,9 @@ namespace Norrano.Processor.Amd
     {
         /// <summary>
         /// Anything not listed is Unknown. For example 0x00800F11 (family 0x17, model 0x01) gives
-        /// SummitRidge and 0x00A20F10 (family 0x19, model 0x21) Vermeer.
+        /// SummitRidge and 0x00A20F10 (family 0x19, model 0x21) Vermeer. Threadripper 3000 (family
+        /// 0x17, model 0x31) is Vermer_Threadripper2; the first Threadrippers share Summit Ridge's and
+        /// Pinnacle Ridge's family and model and read as those.
         /// </summary>
         public static void ToCodeName(UInt32 processorSignature, out AmdCodeNames pCodeName)
         {
@@ -70,6 +72,9 @@ namespace Norrano.Processor.Amd
                         case 0x18:
                             pCodeName = AmdCodeNames.Picasso;
                             break;
+                        case 0x31:
+                            pCodeName = AmdCodeNames.Vermer_Threadripper2;
+                            break;
                         case 0x60:
                             pCodeName = AmdCodeNames.Renoir;
                             break;
@@ -80,13 +85,33 @@ namespace Norrano.Processor.Amd
                     break;
 
                 case 0x19:
-                    if (model == 0x21)
+                    switch (model)
                     {
-                        pCodeName = AmdCodeNames.Vermeer;
+                        case 0x11:
+                            pCodeName = AmdCodeNames.Genoa;
+                            break;
+                        case 0x18:
+                            pCodeName = AmdCodeNames.StormPeak;
+                            break;
+                        case 0x21:
+                            pCodeName = AmdCodeNames.Vermeer;
+                            break;
+                        case 0x44:
+                            pCodeName = AmdCodeNames.Rembrandt;
+                            break;
+                        case 0x50:
+                            pCodeName = AmdCodeNames.Cezanne;
+                            break;
+                        case 0x61:
+                            pCodeName = AmdCodeNames.Raphael;
+                            break;
                     }
-                    else if (model == 0x61)
+                    break;
+
+                case 0x1A:
+                    if (model == 0x44)
                     {
-                        pCodeName = AmdCodeNames.Raphael;
+                        pCodeName = AmdCodeNames.GraniteRidge;
                     }
                     break;
             }
@@ -120,10 +145,15 @@ namespace Norrano.Processor.Amd
                 case AmdCodeNames.Matisse:
                 case AmdCodeNames.Renoir:
                 case AmdCodeNames.Vermeer:
+                case AmdCodeNames.Cezanne:
                     pSocketType = AmdSocketTypes.AM4;
                     break;
                 case AmdCodeNames.Raphael:
+                case AmdCodeNames.GraniteRidge:
                     pSocketType = AmdSocketTypes.AM5;
+                    break;
+                case AmdCodeNames.Vermer_Threadripper2:
+                    pSocketType = AmdSocketTypes.Socket_sTRX4;
                     break;
                 default:
                     pSocketType = AmdSocketTypes.Unknown;

@@ -11,7 +11,7 @@ namespace Norrano.Processor.Intel
         /// <summary>
         /// Family 6 models (and family 0x12 for Nova Lake); anything else is Unknown. Model 0x9E is
         /// Kaby Lake at stepping 9 and below and Coffee Lake above, e.g. 0x000906E9 gives KabyLake
-        /// and 0x000906EA CoffeeLake.
+        /// and 0x000906EA CoffeeLake. Tiger Lake: model 0x8C, its H parts 0x8D.
         /// </summary>
         public static void ToCodeName(UInt32 processorSignature, out IntelCodeNames pCodeName)
         {
@@ -74,6 +74,12 @@ namespace Norrano.Processor.Intel
                     break;
                 case 0x9E:
                     pCodeName = (stepping <= 0x9) ? IntelCodeNames.KabyLake : IntelCodeNames.CoffeeLake;
+                    break;
+                case 0x8C:
+                    pCodeName = IntelCodeNames.TigerLake;
+                    break;
+                case 0x8D:
+                    pCodeName = IntelCodeNames.TigerLakeH;
                     break;
                 case 0xA5: case 0xA6:
                     pCodeName = IntelCodeNames.CometLake;

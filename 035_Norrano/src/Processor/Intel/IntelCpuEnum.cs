@@ -30,6 +30,13 @@ namespace Norrano.Processor.Intel
         Raptorlake = 18,
         Arrowlake = 19,
         Novalake = 20,
+        // Finer names callers list beside the coarser ones. ToCodeName gives the Tiger Lake ones;
+        // it keeps giving CoffeeLake and Raptorlake for the refreshes (same family and model; most
+        // callers switch on the coarser member only).
+        CoffeeLakeRefresh = 21,
+        RaptorlakeRefresh = 22,
+        TigerLake = 23,
+        TigerLakeH = 24,
         // Other spellings the callers use for the same members.
         None = Unknown,
         Unknow = Unknown,
@@ -38,7 +45,25 @@ namespace Norrano.Processor.Intel
         Kabylake = KabyLake,
         Coffeelake = CoffeeLake,
         Cometlake = CometLake,
-        Rocketlake = RocketLake
+        Rocketlake = RocketLake,
+        CoffeeLake_S = CoffeeLake,
+        CoffeeLake_R = CoffeeLakeRefresh,
+        CoffeeLake_Plus_Refresh = CoffeeLakeRefresh,
+        CometLake_S = CometLake,
+        RocketLake_S = RocketLake,
+        Alder_Lake_S = Alderlake,
+        AlderLake = Alderlake,
+        Raptor_Lake_S = Raptorlake,
+        RaptorLake = Raptorlake,
+        Raptor_Lake_S_Refresh = RaptorlakeRefresh,
+        RaptorLake_Refresh = RaptorlakeRefresh,
+        ArrowLake = Arrowlake,
+        Tiger_Lake = TigerLake,
+        Tiger_Lake_H45_H35 = TigerLakeH,
+        SkyLake_X = SkylakeX,
+        // 055 (FaultProtectionRegulator) gives it the X299 layout, as SkyLake_X elsewhere: the
+        // Skylake server core (Skylake-SP/X), not the desktop Skylake-S.
+        SkyLake_S = SkylakeX
     }
 
 

@@ -16,6 +16,7 @@ namespace Norrano.Tests.Norrano.Processor
         [InlineData(0x000906EAu, IntelCodeNames.CoffeeLake, IntelSocketTypes.LGA1151)]
         [InlineData(0x00050654u, IntelCodeNames.SkylakeX, IntelSocketTypes.LGA2066)]
         [InlineData(0x000B0671u, IntelCodeNames.Raptorlake, IntelSocketTypes.LGA1700)]
+        [InlineData(0x000806D1u, IntelCodeNames.Tiger_Lake_H45_H35, IntelSocketTypes.Unknown)]
         [InlineData(0x00300F11u, IntelCodeNames.Novalake, IntelSocketTypes.Unknown)]
         [InlineData(0x00000F41u, IntelCodeNames.Unknown, IntelSocketTypes.Unknown)]
         public void IntelCodeNameAndSocketComeFromFamilyAndModel(uint signature, IntelCodeNames codeName, IntelSocketTypes socket)
@@ -30,6 +31,7 @@ namespace Norrano.Tests.Norrano.Processor
         [InlineData(0x00610F01u, AmdCodeNames.Trinity, AmdSocketTypes.FM2)]
         [InlineData(0x00800F11u, AmdCodeNames.SummitRidge, AmdSocketTypes.AM4)]
         [InlineData(0x00A20F10u, AmdCodeNames.Vermeer, AmdSocketTypes.AM4)]
+        [InlineData(0x00830F10u, AmdCodeNames.TRX4_Castle_Peak, AmdSocketTypes.Socket_sTRX4)]
         [InlineData(0x00A60F12u, AmdCodeNames.Raphael, AmdSocketTypes.AM5)]
         [InlineData(0x000906EAu, AmdCodeNames.Unknown, AmdSocketTypes.Unknown)]
         public void AmdCodeNameAndSocketComeFromExtendedFamilyAndModel(uint signature, AmdCodeNames codeName, AmdSocketTypes socket)
