@@ -20,6 +20,8 @@ namespace Norrano.VeldeNo.Common
         OC_PerCoreVoltage,
         OC_Power,
         OC_Uncore,
+        // An integer setting of the BIOS setup table (020 fast boot options).
+        ttINTEGER,
         // Names other parts use for the same kinds: the overclock groups (cores, frequency,
         // graphics, voltage, power limit, uncore) and the power protection (overboost) groups.
         Cpu = OC_Cores,
