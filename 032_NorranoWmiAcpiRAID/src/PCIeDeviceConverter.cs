@@ -196,19 +196,19 @@ namespace Norrano.WmiAcpi.RAID
                                     // leaves the location unchanged.
                                     if (uint16 == 18)
                                     {
-                                        messageObject.I2CLocation = I2CControllerLocation.I2C_0;
+                                        messageObject.I2CLocation = I2CControllerLocation.I2C0;
                                     }
                                     else if (uint16 == 19)
                                     {
-                                        messageObject.I2CLocation = I2CControllerLocation.I2C_1;
+                                        messageObject.I2CLocation = I2CControllerLocation.I2C1;
                                     }
                                     else if (uint16 == 20)
                                     {
-                                        messageObject.I2CLocation = I2CControllerLocation.I2C_2;
+                                        messageObject.I2CLocation = I2CControllerLocation.I2C2;
                                     }
                                     else if (uint16 == 17)
                                     {
-                                        messageObject.I2CLocation = I2CControllerLocation.I2C_Any;
+                                        messageObject.I2CLocation = I2CControllerLocation.Any;
                                     }
                                 }
                                 break;

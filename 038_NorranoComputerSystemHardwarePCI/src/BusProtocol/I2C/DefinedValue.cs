@@ -11,6 +11,9 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C
         I2C3,
         I2C4,
         I2C5,
+        // Any controller, and none known (032's PCIe slot table).
+        Any,
+        Unknown,
     }
 
     public enum I2CDeviceByteCountTypes
