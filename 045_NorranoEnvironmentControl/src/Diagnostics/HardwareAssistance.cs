@@ -2,7 +2,7 @@ using System;
 using System.ServiceProcess;
 using System.Management;
 using W = Norrano.WinRegistry;
-using C = Norrano.ComputerSystemHardware.Processor;
+using C = Norrano.Processor;
 using M = Norrano.ComputerSystemHardware.Mainboard;
 
 namespace Norrano.EnvironmentControl.Diagnostics
@@ -461,10 +461,10 @@ namespace Norrano.EnvironmentControl.Diagnostics
 
         private void InitObjects( C.GenericCPU genericCpu )
         {
-            Norrano.ComputerSystemHardware.Processor.ProcessorVendors vendor = 0;
+            Norrano.Processor.ProcessorVendors vendor = 0;
             uint signature = 0;
 
-            Norrano.ComputerSystemHardware.Processor.ProcessorInterpretor.GetManuature( out vendor, out signature );
+            Norrano.Processor.ProcessorInterpretor.GetManuature( out vendor, out signature );
             ProcessorVendor                     = vendor;
             ProcessorSignature                  = signature;
 

@@ -2,7 +2,6 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Amd.Voltage.VoltageArrangem
 {
     using System;
     using System.Collections.Generic;
-    using Norrano.EnvironmentControl.Common.Extension;
     using Norrano.EnvironmentControl.Common.Mainboard.GroupNumber;
     using Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Amd;
     using Norrano.EnvironmentControl.LowPinCount.ITE;
@@ -273,7 +272,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Amd.Voltage.VoltageArrangem
 
             // If the model is None or equals the default, IT8688E is kept. Any other model passed
             // in is copied onto every entry this method adds.
-            if (superIoModel != ChipModels.None && superIoModel != superIoModel2)
+            if (superIoModel != ChipModels.Unknown && superIoModel != superIoModel2)
             {
                 superIoModel2 = superIoModel;
             }

@@ -4,7 +4,6 @@ using Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Amd;
 using Norrano.EnvironmentControl.LowPinCount.ITE;
 using Norrano.EnvironmentControl.LowPinCount.ITE.Data.Fan;
 using Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.MultiCurves;
-using Norrano.EnvironmentControl.WmiAcpiRepository.StoredBaseInformation;
 using System;
 using System.Collections.Generic;
 
@@ -242,7 +241,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
             FanControlPlacement pwm5FanControlPlacement = null;
             FanControlPlacement pwm6FanControlPlacement = null;
 
-            ChipModels chipModel = ChipModels.IT8689;
+            ChipModels chipModel = ChipModels.IT8689E;
 
             if (pFanControlPlacements == null)
             {

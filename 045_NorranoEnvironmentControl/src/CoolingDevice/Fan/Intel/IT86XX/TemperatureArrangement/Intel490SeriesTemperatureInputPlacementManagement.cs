@@ -1,9 +1,9 @@
 using Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel;
 
-using Norrano.EnvironmentControl.LowPinCount.ITE.ChipModels;
 using Norrano.EnvironmentControl.LowPinCount.ITE.Data.TemperatureInputs;
 
 using System.Collections.Generic;
+using Norrano.EnvironmentControl.LowPinCount.ITE;
 
 
 namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.TemperatureArrangement
