@@ -8,6 +8,7 @@ using Norrano.VeldeNo.Common;
 using Norrano.VeldeNo.PowerManagement;
 using Norrano.VeldeNo.PowerManagement.PowerRegisterFomular;
 using Norrano.VeldeNo.PowerManagement.Protections.Intel;
+using Norrano.VeldeNo.PowerManagement.Voltage.Intel;
 using Norrano.WinRegistry;
 using Xunit;
 
@@ -22,6 +23,47 @@ namespace Norrano.Tests.VeldeNo.PowerManagement
     [Collection("Stand-in board")]
     public class PowerManagementTests
     {
+        [Fact]
+        public void VoltagesAreReadFromTheX299Regulators_AndWrittenThroughTheirFormulaAndIndexTable()
+        {
+            new HardwareAid().WriteProcessor("Intel", 0x00050654);   // Skylake-X: the X299 (Basin Falls) placement
+            Assert.True(SMBusBaseAddress.Instance.Read(out uint ioBase));
+            SMBusCommand smbus = new SMBusCommand(ioBase);
+            try
+            {
+                IntelPlatformVoltageRegulator regulator = new IntelPlatformVoltageRegulator();
+                Assert.True(regulator.IsSupported);
+
+                List<TuningConfigData> read = new List<TuningConfigData>();
+                Assert.True(regulator.Read(ref read));
+                Assert.Equal(105000u, read.Single(d => d.ApplicationId == 9).CurrentValue);     // VCCSA: 0xE3 0x69, 0xE5 bit 7 clear: 210 x 5 mV
+                Assert.Equal(100000u, read.Single(d => d.ApplicationId == 12).CurrentValue);    // PCH core: index 0, the table base
+
+                Assert.True(regulator.Write(new List<SaveTunningConfigData>()
+                {
+                    new SaveTunningConfigData() { ApplicationId = 9, Type = TuningConfigDataType.Voltage, CurrentValue = 110500 },
+                    new SaveTunningConfigData() { ApplicationId = 12, Type = TuningConfigDataType.Voltage, CurrentValue = 98000 }
+                }));
+                Assert.True(smbus.ReadByte(0x76, 0xE3, out byte high));
+                Assert.True(smbus.ReadByte(0x76, 0xE5, out byte low));
+                Assert.Equal(0x6E, high);                              // 221 = 0x6E << 1 + 1
+                Assert.Equal(0x80, low);
+                Assert.True(smbus.ReadByte(0x2A, 0x03, out byte index));
+                Assert.Equal(0x81, index);                             // one step below the base: bit 7 set
+
+                Assert.True(regulator.Read(ref read));
+                Assert.Equal(110500u, read.Single(d => d.ApplicationId == 9).CurrentValue);
+                Assert.Equal(98000u, read.Single(d => d.ApplicationId == 12).CurrentValue);
+            }
+            finally
+            {
+                smbus.WriteByte(0x76, 0xE3, 0x69);
+                smbus.WriteByte(0x76, 0xE5, 0x00);
+                smbus.WriteByte(0x2A, 0x03, 0x00);
+                new RegistryKeyHandle().DeleteSubKey(RegistryHive.LocalMachine, @"SOFTWARE\Norrano\ThermalConsole\HardwareAid");
+            }
+        }
+
         [Fact]
         public void FaultProtectionsAreReadFromTheVcoreController_AndALoadLineLevelIsWrittenIntoItsFieldOnly()
         {

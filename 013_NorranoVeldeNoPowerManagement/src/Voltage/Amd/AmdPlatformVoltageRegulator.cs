@@ -179,9 +179,9 @@ namespace Norrano.VeldeNo.PowerManagement.Voltage.Amd
                         // A zero or negative value is skipped rather than written.
                         if ((idx != -1) && (item.CurrentValue > 0))
                         {
-                            // CurrentValue is in microvolts and is converted to volts. For
-                            // example, 1250000 becomes 1.25.
-                            ttt = item.CurrentValue / 1000000.0;
+                            // CurrentValue is in tuning units (volts x DefaultPrecision) and is converted to volts. For
+                            // example, 125000 becomes 1.25.
+                            ttt = item.CurrentValue / (double)TuningValueRangeConvertor.DefaultPrecision;
                             bRet = PowerRegisterFomular.PowerRegisterFormulaCalculator.CalculateRegisterValue(
                                 m_powerRegisters[idx], Convert.ToDouble(ttt), ref vOutput);
                             if (bRet)

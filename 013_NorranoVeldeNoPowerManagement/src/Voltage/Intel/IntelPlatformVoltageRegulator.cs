@@ -381,15 +381,15 @@ namespace Norrano.VeldeNo.PowerManagement.Voltage.Intel
             #region Retrieve processor information
             ProcessorVendors procVendor = ProcessorVendors.Unknown;
             UInt32 procSignature = 0;
-            IntelCodeNames intelCodeName = IntelCodeNames.BasinFalls;
+            IntelCodeNames intelCodeName = IntelCodeNames.SkylakeX;
             ProcessorInterpretor.GetProcessorManufacturerByPreparation(out procVendor, out procSignature);
             IntelCPUParser.ToCodeName(procSignature, out intelCodeName);
             #endregion
             switch (intelCodeName)
             {
                 // Both families share the X299 series register placement.
-                case IntelCodeNames.BasinFalls:
-                case IntelCodeNames.BasinFallsRefresh:
+                case IntelCodeNames.SkylakeX:
+                case IntelCodeNames.KabylakeX:
                     {
                         IntelBasePowerRegisterPlacementManagement pPowerRegister = new IntelX299SeriesPowerRegisterPlacementManagement();
                         isOK = pPowerRegister.Read(ref pCurrentPowerRegisters);
@@ -402,7 +402,7 @@ namespace Norrano.VeldeNo.PowerManagement.Voltage.Intel
             return isOK;
         }
         /// <summary>
-        /// CurrentValue is in microvolts. For example, 1,050,000 / 1E+6 gives 1.05 V. A value of
+        /// CurrentValue is in tuning units (volts x DefaultPrecision): 105,000 gives 1.05 V. A value of
         /// zero or less writes nothing and returns false.
         /// </summary>
         private bool Write2PowerRegister(PowerRegister sourcePowerRegister, SaveTunningConfigData sourceSaveTunningConfigData)
@@ -413,7 +413,7 @@ namespace Norrano.VeldeNo.PowerManagement.Voltage.Intel
             newPowerRegisterValue = new List<byte>();
             if (sourceSaveTunningConfigData.CurrentValue > 0)
             {
-                newVoltage = Convert.ToDouble(sourceSaveTunningConfigData.CurrentValue) / 1E+6;
+                newVoltage = Convert.ToDouble(sourceSaveTunningConfigData.CurrentValue) / TuningValueRangeConvertor.DefaultPrecision;
                 // The formula turns the voltage into one or more register bytes. A failure stops
                 // the write before the bus is touched.
                 isOK = PowerRegisterFormulaCalculator.CalculateRegisterValue(sourcePowerRegister, newVoltage, ref newPowerRegisterValue);
@@ -450,7 +450,7 @@ namespace Norrano.VeldeNo.PowerManagement.Voltage.Intel
             if (sourcePowerRegister.IsDVIDExist)
             {
                 byte newPowerRegisterValue = 0;
-                newVoltage = Convert.ToDouble(sourceSaveTunningConfigData.CurrentValue) / 1E+6;
+                newVoltage = Convert.ToDouble(sourceSaveTunningConfigData.CurrentValue) / TuningValueRangeConvertor.DefaultPrecision;
                 // The offset above the default is stored as a positive step count. For example,
                 // with a default of 1.00 V and a step of 0.005 V, 1.05 V gives (0.05 / 0.005) =
                 // 10.
@@ -481,7 +481,7 @@ namespace Norrano.VeldeNo.PowerManagement.Voltage.Intel
             }
             else
             {
-                newVoltage = Convert.ToDouble(sourceSaveTunningConfigData.CurrentValue) / 1E+6;
+                newVoltage = Convert.ToDouble(sourceSaveTunningConfigData.CurrentValue) / TuningValueRangeConvertor.DefaultPrecision;
                 // IndexOf returns -1 when the requested voltage is not in the table. Nothing is
                 // written in that case, and the result stays true from table generation.
                 idx = Norrano.VeldeNo.PowerManagement.PowerRegisterFomular.IndexNumericLookupItemFinder.IndexOf(pIndexNumericLookupItems, newVoltage);

@@ -40,8 +40,8 @@ namespace Norrano.VeldeNo.PowerManagement.Voltage.Intel
             switch (codeName)
             {
                 //USB Boost
-                case IntelCodeNames.BasinFalls: // Intel X299
-                case IntelCodeNames.LGA1151SeriesX299: // Intel X299
+                case IntelCodeNames.SkylakeX: // Intel X299
+                case IntelCodeNames.KabylakeX: // Intel X299
                     InitBasinFallsVoltageRegulator(targetSMBusBaseAddress);
                     break;
                 default:

@@ -223,15 +223,15 @@ namespace Norrano.VeldeNo.PowerManagement.Voltage.USB.Intel
             // step1: check the platform is found.
             ProcessorVendors cpuVendor = ProcessorVendors.Intel;
             UInt32 CpuId = 0;
-            IntelCodeNames intelCodeName = IntelCodeNames.BasinFalls;
+            IntelCodeNames intelCodeName = IntelCodeNames.SkylakeX;
 
             ProcessorInterpretor.GetProcessorManufacturerByPreparation(out cpuVendor, out CpuId);
             IntelCPUParser.ToCodeName(CpuId, out intelCodeName);
 
             switch (intelCodeName)
             {
-                case IntelCodeNames.BasinFalls:
-                case IntelCodeNames.BasinFallsRefresh:
+                case IntelCodeNames.SkylakeX:
+                case IntelCodeNames.KabylakeX:
                     {
                         IntelX299SeriesPowerRegisterPlacementManagement platformManager = new IntelX299SeriesPowerRegisterPlacementManagement();
                         bResult = platformManager.Read(ref pCurrentPowerRegisters);

@@ -24,15 +24,15 @@ namespace Norrano.VeldeNo.PowerManagement.Voltage.USB.Intel
             // step1: check the platform is found.
             ProcessorVendors cpuVendor = ProcessorVendors.Intel;
             UInt32 CpuId = 0;
-            IntelCodeNames intelCodeName = IntelCodeNames.TylerSpicket;
+            IntelCodeNames intelCodeName = IntelCodeNames.Unknown;
 
             ProcessorInterpretor.GetProcessorManufacturerByPreparation(out cpuVendor, out CpuId);
             IntelCPUParser.ToCodeName(CpuId, out intelCodeName);
 
             switch (intelCodeName)
             {
-                case IntelCodeNames.BasinFalls:
-                case IntelCodeNames.BasinFallsRefresh:
+                case IntelCodeNames.SkylakeX:
+                case IntelCodeNames.KabylakeX:
                     {
                         InitBasinFallsVoltageRegulator(targetSMBusBaseAddress);
                     }
