@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Runtime.InteropServices;
 using System.Linq;
 
 using Microsoft.Win32;
@@ -9,6 +11,8 @@ using Norrano.VeldeNo.PowerManagement;
 using Norrano.VeldeNo.PowerManagement.PowerRegisterFomular;
 using Norrano.VeldeNo.PowerManagement.Protections.Intel;
 using Norrano.VeldeNo.PowerManagement.Voltage.Intel;
+using Norrano.VeldeNo.PowerManagement.Voltage.USB.Intel;
+using Norrano.Win32.YCC;
 using Norrano.WinRegistry;
 using Xunit;
 
@@ -65,6 +69,48 @@ namespace Norrano.Tests.VeldeNo.PowerManagement
         }
 
         [Fact]
+        public void AUsbDacUpPortIsSetThroughItsDac_AndAVoltageBelowFiveVoltsSwitchesItsPowerOff()
+        {
+            new HardwareAid().WriteProcessor("Intel", 0x00050654);   // Skylake-X
+            Assert.True(SMBusBaseAddress.Instance.Read(out uint ioBase));
+            SMBusCommand smbus = new SMBusCommand(ioBase);
+            try
+            {
+                IntelPlatformUsbVoltageRegulator regulator = new IntelPlatformUsbVoltageRegulator();
+                Assert.True(regulator.IsSupported);
+
+                Assert.True(regulator.Write(new List<SaveTunningConfigData>()
+                {
+                    new SaveTunningConfigData() { ApplicationId = 112, Type = TuningConfigDataType.USB_Voltage, CurrentValue = 520000 },
+                    new SaveTunningConfigData() { ApplicationId = 114, Type = TuningConfigDataType.USB_Voltage, CurrentValue = 490000 }
+                }));
+                Assert.True(smbus.ReadByte(0x28, 0x01, out byte rear));
+                Assert.Equal(0x02, rear);                               // 5.2 V: index 2
+                Assert.Equal(0u, PadRegister(0xFDAE0458) & 1);          // front B: off
+
+                List<TuningConfigData> read = new List<TuningConfigData>();
+                Assert.True(regulator.Read(ref read));
+                Assert.Equal(520000u, read.Single(d => d.ApplicationId == 112).CurrentValue);
+                Assert.Equal(490000u, read.Single(d => d.ApplicationId == 114).CurrentValue);   // off
+            }
+            finally
+            {
+                smbus.WriteByte(0x28, 0x01, 0x00);
+                IntPtr pad = NativeYccMethodWrapper.MapMem(0xFDAE0458, 4);
+                Marshal.WriteInt32(pad, 1);
+                NativeYccMethodWrapper.UnMapMem(pad, 4);
+                new RegistryKeyHandle().DeleteSubKey(RegistryHive.LocalMachine, @"SOFTWARE\Norrano\ThermalConsole\HardwareAid");
+            }
+        }
+
+        static uint PadRegister(uint address)
+        {
+            IntPtr pad = NativeYccMethodWrapper.MapMem(address, 4);
+            try { return (uint)Marshal.ReadInt32(pad); }
+            finally { NativeYccMethodWrapper.UnMapMem(pad, 4); }
+        }
+
+        [Fact]
         public void FaultProtectionsAreReadFromTheVcoreController_AndALoadLineLevelIsWrittenIntoItsFieldOnly()
         {
             new HardwareAid().WriteProcessor("Intel", 0x000506E3);   // Skylake: the X299 protection placement
@@ -102,7 +148,7 @@ namespace Norrano.Tests.VeldeNo.PowerManagement
         }
 
         [Fact]
-        public void AUsbPortRegisterConvertsThroughItsVoltageTable_AndTheOffValueReadsBelowTheRange()
+        public void AUsbPortRegisterConvertsThroughItsVoltageTable_AndAnIndexOutsideItIsLockedAtTheDefault()
         {
             List<PowerRegister> registers = new List<PowerRegister>();
             Assert.True(new UsbX299Placement().Read(ref registers));
@@ -114,8 +160,6 @@ namespace Norrano.Tests.VeldeNo.PowerManagement
             Assert.True(data.IsEditable);
             Assert.Equal(new uint[] { 490000, 500000 }, data.ValueRanges.Select(r => r.BaseValue));
 
-            Assert.True(PowerRegisterDataConverter.ToUSBVoltageTuningConfigData(rear, 0xFF, out data));
-            Assert.Equal(490000u, data.CurrentValue);               // off: one step below the minimum
             Assert.True(PowerRegisterDataConverter.ToUSBVoltageTuningConfigData(rear, 0x09, out data));
             Assert.False(data.IsEditable);                          // no such index: the default, locked
         }
