@@ -9,8 +9,6 @@ using Norrano.Diagnostics;
 using Norrano.VeldeNo.Common;
 using Norrano.VeldeNo.PowerManagement;
 using Norrano.VeldeNo.PowerManagement.PowerRegisterFomular;
-using Norrano.VeldeNo.PowerManagement.Protections.Intel;
-using Norrano.VeldeNo.PowerManagement.Voltage.Intel;
 using Norrano.VeldeNo.PowerManagement.Voltage.USB.Intel;
 using Norrano.Win32.YCC;
 using Norrano.WinRegistry;
@@ -35,7 +33,7 @@ namespace Norrano.Tests.VeldeNo.PowerManagement
             SMBusCommand smbus = new SMBusCommand(ioBase);
             try
             {
-                IntelPlatformVoltageRegulator regulator = new IntelPlatformVoltageRegulator();
+                PowerManagementBase regulator = new PlatformVoltageManagement();   // as 040 reaches them
                 Assert.True(regulator.IsSupported);
 
                 List<TuningConfigData> read = new List<TuningConfigData>();
@@ -118,7 +116,7 @@ namespace Norrano.Tests.VeldeNo.PowerManagement
             SMBusCommand smbus = new SMBusCommand(ioBase);
             try
             {
-                IntelPlatformFaultProtection protection = new IntelPlatformFaultProtection();
+                PowerManagementBase protection = new PlatformFaultProtectionManagement();   // as 040 reaches them
                 Assert.True(protection.IsSupported);
 
                 List<TuningConfigData> read = new List<TuningConfigData>();

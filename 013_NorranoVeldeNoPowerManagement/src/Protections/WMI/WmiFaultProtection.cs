@@ -35,7 +35,7 @@ namespace Norrano.VeldeNo.PowerManagement.Protections.WMI
         public override bool Write(List<SaveTunningConfigData> newSaveTuningConfigDatas)
         {
             bool blnRet = false;
-            VoltageParameterTypes eMethodVoltageParameterType = VoltageParameterTypes.UNIT;
+            VoltageParameterTypes eMethodVoltageParameterType = VoltageParameterTypes.Numerical;
             uint uintApplicationId = 0;
             string strOptionText = string.Empty;
             int intValue = 0;
@@ -61,12 +61,12 @@ namespace Norrano.VeldeNo.PowerManagement.Protections.WMI
             {
                 uintApplicationId = Convert.ToUInt32(saveTuningConfigData.ApplicationId);
                 // Reset per item so a failed type lookup falls into the UNIT path.
-                eMethodVoltageParameterType = VoltageParameterTypes.UNIT;
+                eMethodVoltageParameterType = VoltageParameterTypes.Numerical;
 
                 // This result is overwritten by the write below, or kept as is when no write
                 // happens.
                 blnRet = RetrieveVoltageParameterType(uintApplicationId, out eMethodVoltageParameterType);
-                if (eMethodVoltageParameterType == VoltageParameterTypes.UNIT)
+                if (eMethodVoltageParameterType == VoltageParameterTypes.Numerical)
                 {
                     // Settings whose range includes negatives store values in unsigned form. They
                     // must be mapped back to signed before the range check.
@@ -85,7 +85,7 @@ namespace Norrano.VeldeNo.PowerManagement.Protections.WMI
                         blnRet = m_gas1PowerManagemer.Write(uintApplicationId, intValue);
                     }
                 }
-                else if (eMethodVoltageParameterType == VoltageParameterTypes.LSB)
+                else if (eMethodVoltageParameterType == VoltageParameterTypes.String)
                 {
                     // LSB settings are written as their option text, not as a number.
                     if (RetriveOptionText(uintApplicationId, saveTuningConfigData.CurrentValue, out strOptionText))

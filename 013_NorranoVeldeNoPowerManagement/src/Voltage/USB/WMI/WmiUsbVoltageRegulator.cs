@@ -77,7 +77,7 @@ namespace Norrano.VeldeNo.PowerManagement.Voltage.USB.WMI
         {
             bool bResult = false;
 
-            VoltageParameterTypes newVoltageParameterTypes = VoltageParameterTypes.Auto;
+            VoltageParameterTypes newVoltageParameterTypes = VoltageParameterTypes.Unknown;
             uint uiApplicationID = 0;
             uint uiSwitchSupportID = 0;
             string strNewOptionText = string.Empty;
@@ -96,14 +96,14 @@ namespace Norrano.VeldeNo.PowerManagement.Voltage.USB.WMI
             {
                 uiApplicationID = Convert.ToUInt32(item.ApplicationId);
 
-                newVoltageParameterTypes = VoltageParameterTypes.Auto;
+                newVoltageParameterTypes = VoltageParameterTypes.Unknown;
                 // The returned success is overwritten by later writes; only the parameter type
                 // decides what happens.
                 bResult = RetrieveVoltageParameterType(uiApplicationID, out newVoltageParameterTypes);
 
                 switch (newVoltageParameterTypes)
                 {
-                    case VoltageParameterTypes.Manual:
+                    case VoltageParameterTypes.String:
                         {
                             if (RetriveOptionText(uiApplicationID, item.CurrentValue, out strNewOptionText))
                             {
@@ -128,7 +128,7 @@ namespace Norrano.VeldeNo.PowerManagement.Voltage.USB.WMI
                             }
                         }
                         break;
-                    case VoltageParameterTypes.Auto:
+                    case VoltageParameterTypes.Unknown:
                         break;
                 }
             }
@@ -166,7 +166,7 @@ namespace Norrano.VeldeNo.PowerManagement.Voltage.USB.WMI
             if (iVoltageConfigFound == -1)
             { return bResult; }
 
-            if (m_voltageConfigurations[iVoltageConfigFound].ParameterType != VoltageParameterTypes.Manual)
+            if (m_voltageConfigurations[iVoltageConfigFound].ParameterType != VoltageParameterTypes.String)
             { return bResult; }
 
             PowerDataConverter.UsbStringToNumerical(m_voltageConfigurations[iVoltageConfigFound], out targetTuningConfigData);
