@@ -1,5 +1,5 @@
 using Norrano.ComputerSystemHardware;
-using Norrano.ComputerSystemHardware.BIOS.EasyFunctions;
+using Norrano.ComputerSystemHardware.BIOS.EasyMethods;
 using Norrano.VeldeNo.Common;
 using System;
 using System.Collections.Generic;

@@ -139,8 +139,8 @@ namespace Norrano.USBDACUP.PowerManagement
     {
       bool bResult = false;
 
-      AmdCodeNames codeName = AmdCodeNames.Invalid;
-      AmdSocketTypes socketType = AmdSocketTypes.Invalid;
+      AmdCodeNames codeName = AmdCodeNames.Unknown;
+      AmdSocketTypes socketType = AmdSocketTypes.Unknown;
 
       if (processorSignature == 0)
         return bResult;

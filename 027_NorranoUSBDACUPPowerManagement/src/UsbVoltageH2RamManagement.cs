@@ -16,6 +16,7 @@ using Norrano.Processor.Intel;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using PowerRegisterFomular = Norrano.VeldeNo.PowerManagement.PowerRegisterFomular;
 
 namespace Norrano.USBDACUP.PowerManagement
 {
@@ -360,7 +361,7 @@ namespace Norrano.USBDACUP.PowerManagement
     {
       Boolean bResult = false;
 
-      IntelCodeNames codeName = IntelCodeNames.SkylakeE;
+      IntelCodeNames codeName = IntelCodeNames.SkylakeX;
       IntelBasePowerRegisterPlacementManagement powerRegisterPlacement = null;
 
       if (pCurrentPowerRegisters == null) {
@@ -374,8 +375,7 @@ namespace Norrano.USBDACUP.PowerManagement
       IntelCPUParser.ToCodeName(processorSignature, out codeName);
       switch (codeName) {
         // Only these code names have a register table; all others leave the backend unsupported.
-        case IntelCodeNames.SkylakeE:
-        case IntelCodeNames.CascadeLakeX:
+        case IntelCodeNames.SkylakeX: // Skylake-E/X and Cascade Lake-X: one family and model, 035 reads both as SkylakeX
           powerRegisterPlacement = new IntelX299SeriesPowerRegisterPlacementManagement();
           bResult = powerRegisterPlacement.Read(ref pCurrentPowerRegisters);
           break;
@@ -434,8 +434,8 @@ namespace Norrano.USBDACUP.PowerManagement
     {
       Boolean bResult = false;
 
-      AmdCodeNames codeName = AmdCodeNames.Invalid;
-      AmdSocketTypes socketType = AmdSocketTypes.Invalid;
+      AmdCodeNames codeName = AmdCodeNames.Unknown;
+      AmdSocketTypes socketType = AmdSocketTypes.Unknown;
       AmdBasePowerRegisterPlacementManagement powerRegisterPlacement = null;
 
       if (pCurrentPowerRegisters == null) {
