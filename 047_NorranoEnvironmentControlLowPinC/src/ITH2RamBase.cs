@@ -40,6 +40,14 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
         // The names 045's H2RAM classes use for IsSupported and for the window's mutex name.
         public bool Supported { get { return this.IsSupported; } protected set { this.IsSupported = value; } }
         public string MutexName { get { return this.H2RAMBaseAddressSet.MutexName; } protected set { this.H2RAMBaseAddressSet.MutexName = value; } }
+
+        // Moved from 045's older copy of this class (LowPinCount/ITE/ITH2RamBase.Impl.cs), for the
+        // H2RAM classes of 045 that set them (ITH2RamAudioJack).
+        public ushort BaseAddress { get; protected set; }
+        public ushort AddressRegister { get; protected set; }
+        public ushort DataRegister { get; protected set; }
+        public UInt32 H2RamBaseAddress { get; protected set; }
+        public UInt64 H2RamPhysicalAddress { get; protected set; }
         #endregion
 
         #region Private methods...

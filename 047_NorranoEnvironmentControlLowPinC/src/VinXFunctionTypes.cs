@@ -7,7 +7,12 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
         /// The stored value selects how a voltage input is measured.
         /// </summary>
         ExternalVoltageSensor = 0x00,
-        InternalVoltageDivider = 0x01
+        InternalVoltageDivider = 0x01,
+
+        // 045's decibel meters' spellings: the pin read as it is (the microphone's voltage), as an
+        // external sensor.
+        VinAsOriginal = ExternalVoltageSensor,
+        EXPECTED = ExternalVoltageSensor
     }
     #endregion
 }

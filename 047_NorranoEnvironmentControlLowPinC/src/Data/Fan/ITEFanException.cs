@@ -9,7 +9,24 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.Data.Fan
         /// On/Off Mode. (Full Speed)
         /// </summary>
         OnOffMode = 0,
-        SmartGuardianMode = 1
+        SmartGuardianMode = 1,
+
+        /// <summary>
+        /// Not read yet (045's regulators start from it before they read the selection).
+        /// </summary>
+        Unknown = -1,
+
+        // 045's spellings of the mode bit (register 0x13 bits 0-2): set = SmartGuardian, the PWM
+        // output; clear = on/off.
+        BitIsOne = SmartGuardianMode,
+        SmartFanMode = SmartGuardianMode,
+        Pwm = SmartGuardianMode,
+        PwmMode = SmartGuardianMode,
+        StepMotor = SmartGuardianMode,
+        BitIsZero = OnOffMode,
+        Normal = OnOffMode,
+        Dc = OnOffMode,
+        DcMotor = OnOffMode
     }
 
     public enum FanControlPWMModeOperationSelection

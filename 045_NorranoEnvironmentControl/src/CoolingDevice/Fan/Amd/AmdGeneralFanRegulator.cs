@@ -1136,9 +1136,9 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd
             int fanControlRegisterCount,
             ref VirtualToPhysicalIndexTableEx targetVirtualToPhysicalIndexTable)
         {
-            FanControlOutputModeSelection fCORSelFan1 = FanControlOutputModeSelection.Mode;
-            FanControlOutputModeSelection fCORSelFan2 = FanControlOutputModeSelection.Mode;
-            FanControlOutputModeSelection fCORSelFan3 = FanControlOutputModeSelection.Mode;
+            FanControlOutputModeSelection fCORSelFan1 = FanControlOutputModeSelection.Unknown;
+            FanControlOutputModeSelection fCORSelFan2 = FanControlOutputModeSelection.Unknown;
+            FanControlOutputModeSelection fCORSelFan3 = FanControlOutputModeSelection.Unknown;
 
             if (targetVirtualToPhysicalIndexTable == null)
             {
