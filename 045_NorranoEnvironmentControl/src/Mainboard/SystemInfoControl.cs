@@ -552,7 +552,7 @@ namespace Norrano.EnvironmentControl.Mainboard
                 // here.
                 IntelCPUParser.ToCodeName(m_processorInfo.ProcessorSignature, out codeName);
 
-                MemoryController controller = new MemoryController(codeName);
+                MemoryController controller = new MemoryController(codeName.ToString());
                 controller.GetRatio(out pMemoryRatio);
             }
             catch
