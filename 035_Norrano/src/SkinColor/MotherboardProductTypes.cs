@@ -14,5 +14,10 @@ namespace Norrano.SkinColor
         /// Set to 0x1000 (4096), well apart from the implicit values 0 to 4.
         /// </summary>
         Standard4TurboX = 0x1000,
+        /// <summary>
+        /// The board with the second (sub-zero) temperature controller, as 045's
+        /// SubzeroTemperatureDetect asks for it.
+        /// </summary>
+        SubZero = 0x1001,
     }
 }

@@ -37,6 +37,20 @@ namespace Norrano.Processor.Amd
         AM4_C0_Pinnacle_Ridge_PiR_B0 = 26,
         AM4_R2_Raven_Ridge_RV_A0 = 27,
         AM5_P5_Granite_Ridge_B1 = 28,
+        // Names 045's memory-ratio readers list (HardwareMonitor, SystemInfoControl); no parser
+        // rule gives them yet.
+        Stoney = 29,
+        Kabini = 30,
+        Audi = 31,
+        Naples = 32,
+        Milan = 33,
+        GenoaX = 34,
+        PictureRock = 35,
+        Phoenix = 36,
+        Dragon_Range = 37,
+        Pink_Sardine = 38,
+        Hawk_Point = 39,
+        StrixPoint = 40,
         // Other spellings the callers use for the same members; a stepping name stands for its
         // code name (the parser tells code names by family and model).
         Unknow = Unknown,
@@ -57,7 +71,9 @@ namespace Norrano.Processor.Amd
         TRX4_Castle_Peak = Vermer_Threadripper2,
         AM5_P3_Granite_Ridge_B0 = GraniteRidge,
         AM5_O1_Storm_Peak = StormPeak,
-        AM5_SP5_Genoa = Genoa
+        AM5_SP5_Genoa = Genoa,
+        ThreadRipper = Vermer_Threadripper,
+        Granite_Ridge = GraniteRidge
     }
 
     /// <summary>
