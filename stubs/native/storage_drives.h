@@ -34,6 +34,10 @@
  *   reg.0xADDR = byte list     controller registers (RealTek ReadReg/WriteReg)
  *   block.0xADDR = byte list   firmware blocks (RealTek ReadBlk)
  *   nand_id.CH.CE = byte list  NAND READ ID answer of channel CH, chip enable CE (RealTek LLF)
+ *   usb_bridge  jmicron | realtek | asmedia: the drive sits in a USB enclosure behind that bridge
+ *               (kernel32 stand-in: the bridge's SCSI pass-through commands reach it; give it
+ *               library = none so that no controller library answers for it)
+ *   usb_bridge_asic  the bridge's ASIC number, INQUIRY bytes 36-37 (ASMedia: 0x2362 ASM2362)
  */
 #ifndef NORRANO_STORAGE_DRIVES_H
 #define NORRANO_STORAGE_DRIVES_H
@@ -83,6 +87,8 @@ typedef struct {
     sd_page *sectors, *regs, *blocks;
     uint8_t nand_resp[64];
     int nand_resp_len;
+    char usb_bridge[16];
+    uint32_t usb_bridge_asic;
 } sd_drive;
 
 static sd_drive sd_drives[SD_MAX_DRIVES];
@@ -198,6 +204,8 @@ static void sd_set(sd_drive *d, const char *key, const char *v)
     else if (!strcasecmp(key, "word86")) d->word86 = (uint32_t)n;
     else if (!strcasecmp(key, "word169")) d->word169 = (uint32_t)n;
     else if (!strcasecmp(key, "pe_cycles")) d->pe_cycles = (uint32_t)n;
+    else if (!strcasecmp(key, "usb_bridge")) sd_copy(d->usb_bridge, sizeof d->usb_bridge, v);
+    else if (!strcasecmp(key, "usb_bridge_asic")) d->usb_bridge_asic = (uint32_t)n;
     else if (!strncasecmp(key, "attr.", 5) && d->attr_count < SD_MAX_ATTRS) {
         sd_attr *a = &d->attr[d->attr_count++];
         char *end;
