@@ -51,6 +51,14 @@ namespace Norrano.Processor.Amd
         Pink_Sardine = 38,
         Hawk_Point = 39,
         StrixPoint = 40,
+        // Short names 013's USB voltage regulator lists for the AM4 and AM4-Type2 series; nothing
+        // tells which processors they stand for, so no parser rule gives them.
+        MC = 41,
+        PiC = 42,
+        RnD = 43,
+        PnR = 44,
+        CmB = 45,
+        MwN = 46,
         // Other spellings the callers use for the same members; a stepping name stands for its
         // code name (the parser tells code names by family and model).
         Unknow = Unknown,
@@ -93,6 +101,9 @@ namespace Norrano.Processor.Amd
         Socket_TRX4 = 7,
         Socket_sTRX4 = 8,
         EnthusiastAM4 = 9,
-        AM4_Type2_B350 = 10
+        AM4_Type2_B350 = 10,
+        // The older desktop and the first Threadripper sockets (027); no parser rule gives them.
+        Am2Plus = 11,
+        TR4 = 12
     }
 }

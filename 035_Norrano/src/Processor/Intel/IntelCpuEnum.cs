@@ -37,6 +37,9 @@ namespace Norrano.Processor.Intel
         RaptorlakeRefresh = 22,
         TigerLake = 23,
         TigerLakeH = 24,
+        // The first Core generations (027 lists them beside Sandy Bridge); no parser rule gives them.
+        Nehalem = 25,
+        Westmere = 26,
         // Other spellings the callers use for the same members.
         None = Unknown,
         Unknow = Unknown,
