@@ -1,4 +1,3 @@
-using Norrano.VeldeNo.CommonHelper.ModelInfo;
 using System;
 using System.ComponentModel;
 using System.Runtime.Remoting;
