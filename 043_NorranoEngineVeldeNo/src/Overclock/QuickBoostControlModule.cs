@@ -143,7 +143,7 @@ namespace Norrano.Engine.VeldeNo.Overclock
         {
             get
             {
-                QuickBoostLevels currentLevel = QuickBoostLevels.Base;
+                QuickBoostLevels currentLevel = QuickBoostLevels.Unknow;
 
                 if (m_controlWrapper == null)
                 {
@@ -156,7 +156,7 @@ namespace Norrano.Engine.VeldeNo.Overclock
                 }
                 catch
                 {
-                    currentLevel = QuickBoostLevels.Base;
+                    currentLevel = QuickBoostLevels.Unknow;
                 }
 
                 return currentLevel;
