@@ -53,7 +53,7 @@ namespace Norrano.Engine.EnvironmentControl.HardwareMonitor
         {
             get
             {
-                HardwareMonitorSourceTypes sourceType = HardwareMonitorSourceTypes.TYPE_FILE;
+                HardwareMonitorSourceTypes sourceType = HardwareMonitorSourceTypes.None;
                 if (this.m_controlWrapper == null)
                     return sourceType;
 
@@ -63,7 +63,7 @@ namespace Norrano.Engine.EnvironmentControl.HardwareMonitor
                 }
                 catch
                 {
-                    sourceType = HardwareMonitorSourceTypes.TYPE_FILE;
+                    sourceType = HardwareMonitorSourceTypes.None;
                 }
 
                 return sourceType;

@@ -24,11 +24,11 @@ namespace Norrano.Engine.EnvironmentControl.ServiceProcess
         {
             string strServiceName = string.Empty;
             EngineServiceProcessTypes currentServiceProcessTypes =
-                EngineServiceProcessTypes.None;
+                EngineServiceProcessTypes.Unknown;
 
             EngineServiceProcessAgent.GetInstallEngine(
                 out currentServiceProcessTypes);
-            if (currentServiceProcessTypes == EngineServiceProcessTypes.None)
+            if (currentServiceProcessTypes == EngineServiceProcessTypes.Unknown)
             {
                 //current no existed any service engine.
                 return;
@@ -40,12 +40,12 @@ namespace Norrano.Engine.EnvironmentControl.ServiceProcess
                     EngineServiceProcessTypes.EnvironmentalControl,
                     out strServiceName);
             }
-            else if (currentServiceProcessTypes.HasFlag(EngineServiceProcessTypes.EnvironmentalControl))
+            else if (currentServiceProcessTypes.HasFlag(EngineServiceProcessTypes.VeldeNo))
             {
-                //current service engine is EnvironmentControl.
+                //current service engine is VeldeNo (it serves EnvironmentControl, see IPCProtocolManagement).
 
                 EngineServiceProcessAgent.GetServiceName(
-                    EngineServiceProcessTypes.EnvironmentalControl,
+                    EngineServiceProcessTypes.VeldeNo,
                     out strServiceName);
             }
             else

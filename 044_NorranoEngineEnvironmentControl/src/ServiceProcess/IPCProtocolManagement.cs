@@ -13,7 +13,7 @@ namespace Norrano.Engine.EnvironmentControl.ServiceProcess
         public static void GetProxyPortName(out string pCurrentProxyPortName)
         {
             EngineServiceProcessTypes currentServiceProcessTypes =
-                EngineServiceProcessTypes.None;
+                EngineServiceProcessTypes.Unknown;
             pCurrentProxyPortName = string.Empty;
 
             EngineServiceProcessAgent.GetInstallEngine(out currentServiceProcessTypes);
@@ -21,7 +21,7 @@ namespace Norrano.Engine.EnvironmentControl.ServiceProcess
             {
                 pCurrentProxyPortName = STR_IPC_PORT_NAME_ENVIRONMENT_CONTROL;
             }
-            else if (currentServiceProcessTypes.HasFlag(EngineServiceProcessTypes.Veldeno))
+            else if (currentServiceProcessTypes.HasFlag(EngineServiceProcessTypes.VeldeNo))
             {
                 pCurrentProxyPortName = STR_IPC_PORT_NAME_VELDENO;
             }

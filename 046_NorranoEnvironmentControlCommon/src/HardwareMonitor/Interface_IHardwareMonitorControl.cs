@@ -28,7 +28,13 @@ namespace Norrano.EnvironmentControl.Common.HardwareMonitor
 
         HwRegister = 0x01,
 
-        SMI = 0x02        
+        SMI = 0x02,
+
+        /// <summary>
+        /// The source the history recorder (044 HardwareMonitorRecorder) asks for; the monitor
+        /// serves every source but HwRegister through SMI.
+        /// </summary>
+        Aida64 = 0x03
     }
 
     /// <summary>

@@ -8,7 +8,6 @@ namespace Norrano.Engine.EnvironmentControl.CoolingDevice.Fan {
     using System.Runtime.Remoting.Channels;
     using System.Runtime.Remoting.Channels.Ipc;
 
-    using Norrano.EnvironmentControl.Common.Logger;
     using Norrano.EnvironmentControl.Common.EventProxy.CoolingDevice.Fan;
     using Norrano.EnvironmentControl.Common.CoolingDevice.Fan;
 
@@ -390,7 +389,7 @@ namespace Norrano.Engine.EnvironmentControl.CoolingDevice.Fan {
             return bValue;
         }
         public void GetFanSpeedControlMode(int fanControlIndex, out FanSpeedControlModes pCurrentMode) {
-            pCurrentMode = FanSpeedControlModes.SmartGuardian;
+            pCurrentMode = FanSpeedControlModes.Auto;
 
             if (m_controlWrapper == null) {
                 return;
@@ -708,7 +707,7 @@ namespace Norrano.Engine.EnvironmentControl.CoolingDevice.Fan {
             bool bFlasg = false;
             Mutex mutexPort = null;
             bool bInitiallyOwned = false;
-            pTemperatureInputSelection = FanTemperatureInput.EXTERNAL;
+            pTemperatureInputSelection = FanTemperatureInput.Unknown;
 
             if (m_controlWrapper == null) {
                 return;

@@ -22,8 +22,6 @@ namespace Norrano.Engine.EnvironmentControl.CoolingDevice.Fan
 
 	#region [Norrano Framwork Reference]
 
-	using Norrano.Framework;
-	using Norrano.Framework.Feature;
 
 	#endregion
 

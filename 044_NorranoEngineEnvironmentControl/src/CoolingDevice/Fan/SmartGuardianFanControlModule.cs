@@ -22,8 +22,6 @@ namespace Norrano.Engine.EnvironmentControl.CoolingDevice.Fan
 
 	#region [Norrano Framwork Reference]
 
-	using Norrano.Framework;
-	using Norrano.Framework.Feature;
 
 	#endregion
 
@@ -411,7 +409,7 @@ namespace Norrano.Engine.EnvironmentControl.CoolingDevice.Fan
 
 		public void GetFanSpeedControlMode(int fanControlIndex, out FanSpeedControlModes pCurrentMode)
 		{
-			pCurrentMode = FanSpeedControlModes.FSCM_AUTO;
+			pCurrentMode = FanSpeedControlModes.Auto;
 
 			if (null == m_controlWrapper)
 			{

@@ -117,12 +117,12 @@ namespace Norrano.Engine.EnvironmentControl.CoolingDevice.Fan
             // leave the title empty.
             switch (sensorType)
             {
-                case SensorTypes.TemperatureInput:
+                case SensorTypes.Temperature:
                     m_controlWrapper.GetTemperatureInputTitle(sensorIndex, out pTitle);
                     break;
 
-                case SensorTypes.FanOutput:
-                case SensorTypes.FanTachometerInput:
+                case SensorTypes.Control:
+                case SensorTypes.Fan:
                     m_controlWrapper.GetFanControlTitle(sensorIndex, out pTitle);
                     break;
             }
@@ -202,7 +202,7 @@ namespace Norrano.Engine.EnvironmentControl.CoolingDevice.Fan
             if ((sourceConfig == null) || (sourceConfig.ExtraVectorConfigs.Count == 0)) return;
 
             internalVectorCount = sourceConfig.ExtraVectorConfigs.Count;
-            destinationConfig.Mode = FanConfigMode.Custom;
+            destinationConfig.Mode = FanConfigMode.CustomMode;
             destinationConfig.DeltaTemperature = (int)sourceConfig.FanConfig.DeltaTemperature;
             // The curve is marked Custom with FanSpeed 0, because the points describe the fan's
             // behaviour.

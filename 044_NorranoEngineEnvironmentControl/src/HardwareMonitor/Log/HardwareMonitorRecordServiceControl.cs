@@ -1,4 +1,3 @@
-using Norrano.Engine.EnvironmentControl.ICStateControl;
 using System;
 using System.ServiceProcess;
 using System.Threading;

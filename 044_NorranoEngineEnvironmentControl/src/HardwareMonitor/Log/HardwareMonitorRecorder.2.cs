@@ -2,8 +2,6 @@ using System;
 using System.Runtime.Serialization.Formatters;
 
 using Norrano;
-using Norrano.EnvironmentControl.Common.Log;
-using Norrano.Engine.EnvironmentControl.ESIF.SensorBank;
 
 namespace Norrano.Engine.EnvironmentControl.HardwareMonitor.Log
 {

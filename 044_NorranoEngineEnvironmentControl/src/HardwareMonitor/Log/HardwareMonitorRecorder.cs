@@ -1,5 +1,4 @@
 using Norrano.Diagnostics;
-using Norrano.Engine.EnvironmentControl.ICStateControl;
 using Norrano.EnvironmentControl.Common;
 using Norrano.EnvironmentControl.Common.HardwareMonitor;
 using Microsoft.Win32;

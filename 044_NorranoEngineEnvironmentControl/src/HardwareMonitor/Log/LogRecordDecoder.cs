@@ -63,14 +63,14 @@ namespace Norrano.Engine.EnvironmentControl.HardwareMonitor.Log
             // type in the middle and shifts the rest left.
             foreach (string textType in lineText.Split(','))
             {
-                // Names that match no enum member become SensorTypes.Unknown rather than being
+                // Names that match no enum member become SensorTypes.None rather than being
                 // dropped, keeping the column count.
                 if (textType.Trim() == "")
                     continue;
 
                 Console.WriteLine(textType);
 
-                SensorTypes sensorType = SensorTypes.Unknown;
+                SensorTypes sensorType = SensorTypes.None;
                 sensorType = TranslateToSensorType(textType);
 
                 pHardwareMonitoredDatas.Add(new HardwareMonitoredData() { Type = sensorType });
@@ -206,7 +206,7 @@ namespace Norrano.Engine.EnvironmentControl.HardwareMonitor.Log
 
         protected SensorTypes TranslateToSensorType(string textToken)
         {
-            SensorTypes sensorType = SensorTypes.Unknown;
+            SensorTypes sensorType = SensorTypes.None;
 
             if (string.IsNullOrEmpty(textToken)
                 || string.IsNullOrWhiteSpace(textToken))
