@@ -387,7 +387,7 @@ namespace OcButtonService
             bool bFlag1 = false;
 
             Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.MotherboardGroupIdentificationBasicDescription pDescriptor = null;
-            Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Amd.AmdMotherboardPlatformSeries platformSeries = Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Amd.AmdMotherboardPlatformSeries.Undefined;
+            Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Amd.AmdMotherboardPlatformSeries platformSeries = Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Amd.AmdMotherboardPlatformSeries.Unknown;
 
             pbStopService = false;
 

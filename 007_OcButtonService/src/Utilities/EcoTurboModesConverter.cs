@@ -18,7 +18,7 @@ namespace OcButtonService.Utilities
                 case EcoTurboModes.Turbo:
                     resultMode = QuickBoostLevels.PerformanceMode;
                     break;
-                case EcoTurboModes.Eco:
+                case EcoTurboModes.ECO:
                     resultMode = QuickBoostLevels.PowerSaving;
                     break;
                 case EcoTurboModes.Normal:
@@ -45,7 +45,7 @@ namespace OcButtonService.Utilities
                     resulfMode = EcoTurboModes.Turbo;
                     break;
                 case QuickBoostLevels.PowerSaving:
-                    resulfMode = EcoTurboModes.Eco;
+                    resulfMode = EcoTurboModes.ECO;
                     break;
                 case QuickBoostLevels.Default:
                 default:

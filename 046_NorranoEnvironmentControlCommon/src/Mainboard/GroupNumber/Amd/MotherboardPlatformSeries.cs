@@ -40,6 +40,13 @@ namespace Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Amd
         A520,
         X500s,
         X600,
-        X800
+        X800,
+        /// <summary>
+        /// The platforms whose boards carry the OC panel buttons (007 OcButtonService). No
+        /// platform digit given here names them, so AmdMotherboardGroupParser.To never gives them.
+        /// </summary>
+        PlatformA,
+        PlatformM,
+        PlatformY
     }//End of enum MotherboardPlatformSeries
 }

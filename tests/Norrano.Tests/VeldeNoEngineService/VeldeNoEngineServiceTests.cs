@@ -1,0 +1,70 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using Norrano.Engine.ServiceProcess;
+using Xunit;
+
+namespace Norrano.Tests.Engine
+{
+    /// <summary>
+    /// Runs VeldeNoEngineService.exe under mono-service (its start command) for the tests that
+    /// reach it through the engine's client modules.
+    /// </summary>
+    public sealed class VeldeNoEngineServiceFixture : IDisposable
+    {
+        private readonly Process m_service;
+        private readonly string m_lockFile;
+
+        public VeldeNoEngineServiceFixture()
+        {
+            m_lockFile = Path.Combine(Path.GetTempPath(), "VeldeNoEngineService." + Guid.NewGuid().ToString("N") + ".lock");
+            ProcessStartInfo start = new ProcessStartInfo("mono-service", string.Format("-l:{0} --no-daemon VeldeNoEngineService.exe", m_lockFile))
+            {
+                WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory,
+                UseShellExecute = false,
+            };
+            start.EnvironmentVariables["MONO_IOMAP"] = "all";
+            m_service = Process.Start(start);
+
+            // The service publishes its objects in OnStart: wait until the engine answers.
+            EngineServiceProcessModule module = new EngineServiceProcessModule();
+            for (int i = 0; i < 100; i++)
+            {
+                try
+                {
+                    Version version;
+                    module.GetVersion(out version);
+                    return;
+                }
+                catch (Exception)
+                {
+                    Thread.Sleep(100);
+                }
+            }
+        }
+
+        public void Dispose()
+        {
+            // mono-service ends the service (OnStop) on SIGTERM.
+            Process.Start("kill", m_service.Id.ToString()).WaitForExit();
+            if (!m_service.WaitForExit(10000)) m_service.Kill();
+            m_service.Dispose();
+            File.Delete(m_lockFile);
+        }
+    }
+
+    public class VeldeNoEngineServiceTests : IClassFixture<VeldeNoEngineServiceFixture>
+    {
+        [Fact]
+        public void EngineServiceProcess_GivesTheEngineVersionOverIpc()
+        {
+            EngineServiceProcessModule module = new EngineServiceProcessModule();
+            Version version;
+            module.GetVersion(out version);
+
+            Assert.True(module.IsEngineSupported);
+            Assert.Equal(new Version(8, 0), version);
+        }
+    }
+}
