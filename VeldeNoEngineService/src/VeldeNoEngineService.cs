@@ -13,7 +13,10 @@ namespace VeldeNoEngineService
     /// <summary>
     /// Registers the IPC port the engine's client modules connect to (NorranoEngine) and publishes
     /// the server objects, in Singleton mode, under the URIs they use: ServiceProcess/EngineServiceProcess
-    /// and VeldeNo/{QuickBoost, OverclockBasic, OverclockAdvanced, MemoryTiming, PowerProtection}.
+    /// and VeldeNo/{QuickBoost, OverclockBasic, OverclockAdvanced, MemoryTiming, PowerProtection};
+    /// and the environment-control objects (EnvironmentControl/&lt;Sub&gt;), which the client modules
+    /// reach on this port when EnvironmentalControlService isn't installed (009's board
+    /// verification module always does).
     /// </summary>
     public class VeldeNoEngineService : ServiceBase
     {
@@ -24,6 +27,8 @@ namespace VeldeNoEngineService
         public VeldeNoEngineService()
         {
             this.ServiceName = "VeldeNoEngineService";
+            // Suspend/resume reach the environment-control fan and monitor objects.
+            this.CanHandlePowerEvent = true;
         }
 
         protected override void OnStart(string[] args)
@@ -48,6 +53,14 @@ namespace VeldeNoEngineService
             //RemotingConfiguration.RegisterWellKnownServiceType(typeof(OverclockAdvancedControlWrapper), "VeldeNo/OverclockAdvanced", WellKnownObjectMode.Singleton);
             //RemotingConfiguration.RegisterWellKnownServiceType(typeof(MemoryTimingControlWrapper), "VeldeNo/MemoryTiming", WellKnownObjectMode.Singleton);
             //RemotingConfiguration.RegisterWellKnownServiceType(typeof(PowerProtectionControlWrapper), "VeldeNo/PowerProtection", WellKnownObjectMode.Singleton);
+            // The environment-control objects are 048's, not built until 045 lands (see the csproj):
+            //EnvironmentalControlService.EnvironmentControlServerObjects.Publish();
+        }
+
+        protected override bool OnPowerEvent(PowerBroadcastStatus powerStatus)
+        {
+            //EnvironmentalControlService.EnvironmentControlServerObjects.HandlePowerEvent(powerStatus);
+            return base.OnPowerEvent(powerStatus);
         }
 
         protected override void OnStop()
