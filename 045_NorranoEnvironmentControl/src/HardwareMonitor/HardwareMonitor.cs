@@ -12,7 +12,6 @@ using Norrano.ComputerSystemHardware.Processor;
 using Norrano.ComputerSystemHardware.Processor.Amd;
 using Norrano.ComputerSystemHardware.Processor.Intel;
 using Norrano.ComputerSystemHardware.Memory.Amd;
-using Norrano.ComputerSystemHardware.Memory.Intel;
 
 using Norrano.EnvironmentControl.Common;
 using Norrano.EnvironmentControl.Common.HardwareMonitor;
@@ -127,8 +126,8 @@ namespace Norrano.EnvironmentControl.HardwareMonitor
         public abstract bool IsValueOutOfRange4Temperature(ushort targetDeviceUUID, float targetValue); //IsValueOutOfRange4Temperature
 
         /// <summary>
-        /// Creates the vendor-specific CPU manager lazily. An existing manager is kept as is. On a
-        /// nonzero probe result or an unknown vendor the manager stays null, and the probe runs
+        /// Creates the vendor-specific CPU manager lazily. An existing manager is kept as is. For an
+        /// unknown vendor the manager stays null, and the probe runs
         /// again on the next call.
         /// </summary>
         protected void InitCpuObject(ref GenericCPU pProcessorManager)
@@ -141,13 +140,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor
                 return;
             }
 
-            // A nonzero result from the manufacturer probe means the vendor could not be
-            // determined.
-            if(ProcessorInterpretor.GetProcessorManufacturerByPreparation(out oVendor, out uiPreparation) != 0)
-            {
-                pProcessorManager = null;
-                return;
-            }
+            ProcessorInterpretor.GetProcessorManufacturerByPreparation(out oVendor, out uiPreparation);
 
             switch(oVendor)
             {
@@ -204,39 +197,39 @@ namespace Norrano.EnvironmentControl.HardwareMonitor
                 //第一個監控
                 oHardwareMonitoredData4Cpu = new HardwareMonitoredData();
                 oHardwareMonitoredData4Cpu.Title = STR_TITLE_CPU_FREQUENCY;
-                oHardwareMonitoredData4Cpu.DeviceUUID = (ushort)HardwareMonitorCommonDeviceUUID.CPU;
+                oHardwareMonitoredData4Cpu.DeviceUUID = (ushort)HardwareMonitorCustomDeviceUUID.CpuFrequecny;
                 oHardwareMonitoredData4Cpu.DisplayItem = true;
                 oHardwareMonitoredData4Cpu.DetectionTime = dtDetectionTime;
-                oHardwareMonitoredData4Cpu.Type = SensorTypes.Clock;
+                oHardwareMonitoredData4Cpu.Type = SensorTypes.Frequency;
                 fSingle = 0.0F;
                 strUnit = string.Empty;
-                uiResult = BasicMath.ToSingle(strCpuFrequency, out fSingle, out strUnit);
+                BasicMath.ToSingle(strCpuFrequency, out fSingle, out strUnit);
                 oHardwareMonitoredData4Cpu.Value = fSingle;
                 oHardwareMonitoredData4Cpu.Unit = strUnit;
 
                 //第二個監控
                 oHardwareMonitoredData4Bclk = new HardwareMonitoredData();
                 oHardwareMonitoredData4Bclk.Title = STR_TITLE_BCLK_FREQUENCY;
-                oHardwareMonitoredData4Bclk.DeviceUUID = (ushort)HardwareMonitorCommonDeviceUUID.Bclk;
+                oHardwareMonitoredData4Bclk.DeviceUUID = (ushort)HardwareMonitorCustomDeviceUUID.CpuBclk;
                 oHardwareMonitoredData4Bclk.DisplayItem = true;
                 oHardwareMonitoredData4Bclk.DetectionTime = dtDetectionTime;
-                oHardwareMonitoredData4Bclk.Type = SensorTypes.Clock;
+                oHardwareMonitoredData4Bclk.Type = SensorTypes.Frequency;
                 fSingle = 0.0F;
                 strUnit = string.Empty;
-                uiResult = BasicMath.ToSingle(strBclkFrequency, out fSingle, out strUnit);
+                BasicMath.ToSingle(strBclkFrequency, out fSingle, out strUnit);
                 oHardwareMonitoredData4Bclk.Value = fSingle;
                 oHardwareMonitoredData4Bclk.Unit = strUnit;
 
                 //第三個監控
                 oHardwareMonitoredData4Multipiler = new HardwareMonitoredData();
                 oHardwareMonitoredData4Multipiler.Title = STR_TITLE_MULTIPILIER;
-                oHardwareMonitoredData4Multipiler.DeviceUUID = (ushort)HardwareMonitorCommonDeviceUUID.Multipilier;
+                oHardwareMonitoredData4Multipiler.DeviceUUID = (ushort)HardwareMonitorCustomDeviceUUID.CpuMultipilier;
                 oHardwareMonitoredData4Multipiler.DisplayItem = true;
                 oHardwareMonitoredData4Multipiler.DetectionTime = dtDetectionTime;
-                oHardwareMonitoredData4Multipiler.Type = SensorTypes.Clock;
+                oHardwareMonitoredData4Multipiler.Type = SensorTypes.Frequency;
                 fSingle = 0.0F;
                 strUnit = string.Empty;
-                uiResult = BasicMath.ToSingle(strMultipilier, out fSingle, out strUnit);
+                BasicMath.ToSingle(strMultipilier, out fSingle, out strUnit);
                 oHardwareMonitoredData4Multipiler.Value = fSingle;
                 oHardwareMonitoredData4Multipiler.Unit = strUnit;
 
@@ -264,13 +257,13 @@ namespace Norrano.EnvironmentControl.HardwareMonitor
 
                 oHardwareMonitoredDataForDDR = new HardwareMonitoredData();
                 oHardwareMonitoredDataForDDR.Title = STR_TITLE_MEMORY_FREQUENCY;
-                oHardwareMonitoredDataForDDR.DeviceUUID = (ushort)HardwareMonitorCommonDeviceUUID.MemoryBus;
+                oHardwareMonitoredDataForDDR.DeviceUUID = (ushort)HardwareMonitorCustomDeviceUUID.MemFrequecny;
                 oHardwareMonitoredDataForDDR.DisplayItem = true;
                 oHardwareMonitoredDataForDDR.DetectionTime = dtDetectionTime;
-                oHardwareMonitoredDataForDDR.Type = SensorTypes.Clock;
+                oHardwareMonitoredDataForDDR.Type = SensorTypes.Frequency;
                 fSingle = 0.0F;
                 strUnit = string.Empty;
-                uiResult = BasicMath.ToSingle(strMemoryFrequency, out fSingle, out strUnit);
+                BasicMath.ToSingle(strMemoryFrequency, out fSingle, out strUnit);
                 oHardwareMonitoredDataForDDR.Value = fSingle;
                 oHardwareMonitoredDataForDDR.Unit = strUnit;                
 
@@ -552,7 +545,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor
             // lacks power energy status.
             List<IntelEnergyConsumption> oIntelEnergyConsumptions = null;
             String strTitle = string.Empty;
-            HardwareMonitorCustomDeviceUUID eTargetDeviceUUID = HardwareMonitorCustomDeviceUUID.PL1;
+            HardwareMonitorCustomDeviceUUID eTargetDeviceUUID = HardwareMonitorCustomDeviceUUID.CpuEnergyPackage;
 
             if (pHwMonitoredDatas == null)
             {
@@ -603,7 +596,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor
                     oItemData.DeviceUUID = (ushort)eTargetDeviceUUID;
                     oItemData.DisplayItem = true;
                     oItemData.DetectionTime = oItem.DetectTime;
-                    oItemData.Type = SensorTypes.Energy;
+                    oItemData.Type = SensorTypes.Power;
                     oItemData.Value = Convert.ToSingle(Math.Round(oItem.EnergyConsumed, 2));
                     oItemData.Unit = "W";
 
@@ -642,20 +635,20 @@ namespace Norrano.EnvironmentControl.HardwareMonitor
         {
             switch (type)
             {
-                case IntelEnergySensorTypes.PL1_Pkg:
-                    pTargetDeviceUUID = HardwareMonitorCustomDeviceUUID.PL1;
+                case IntelEnergySensorTypes.CpuPackage:
+                    pTargetDeviceUUID = HardwareMonitorCustomDeviceUUID.CpuEnergyPackage;
                     break;
-                case IntelEnergySensorTypes.PL2_Pkg:
-                    pTargetDeviceUUID = HardwareMonitorCustomDeviceUUID.PL2;
+                case IntelEnergySensorTypes.CpuDRAM:
+                    pTargetDeviceUUID = HardwareMonitorCustomDeviceUUID.CpuEnergyDram;
                     break;
-                case IntelEnergySensorTypes.PP0_Cores:
-                    pTargetDeviceUUID = HardwareMonitorCustomDeviceUUID.PP0;
+                case IntelEnergySensorTypes.CpuCores:
+                    pTargetDeviceUUID = HardwareMonitorCustomDeviceUUID.CpuEnergyCores;
                     break;
-                case IntelEnergySensorTypes.PP1_RestSystem:
-                    pTargetDeviceUUID = HardwareMonitorCustomDeviceUUID.PP1_IA;
+                case IntelEnergySensorTypes.CpuGraphics:
+                    pTargetDeviceUUID = HardwareMonitorCustomDeviceUUID.CpuEnergyGraphics;
                     break;
                 default:
-                    pTargetDeviceUUID = HardwareMonitorCustomDeviceUUID.PL1;
+                    pTargetDeviceUUID = HardwareMonitorCustomDeviceUUID.CpuEnergyPackage;
                     break;
             }
         }

@@ -2,8 +2,8 @@ using System;
 using System.IO;
 using System.Xml;
 using System.Xml.Linq;
-using Norrano.EnvironmentControl.Config;
 using Norrano.Xml;
+using Norrano.EnvironmentControl.Common.CoolingDevice.Fan;
 
 namespace Norrano.EnvironmentControl.CoolingDevice.Fan
 {
