@@ -261,7 +261,7 @@ namespace Norrano.HardwareMonitor.Hardware
                 // There is always exactly one entry, titled "DDR". If ReadTemperature does not
                 // write the value, the entry reads 0.
                 oSensorData = new TemperatureSensorData();
-                m_ddrPmicManager.ReadTemperature(ref DdrThermistorValue);
+                m_ddrPmicManager.ReadTemperature(out DdrThermistorValue);
                 oSensorData.Title = "DDR";
                 oSensorData.Value = DdrThermistorValue;
                 pCurrentTemperatureSensorDatas.Add(oSensorData);

@@ -65,10 +65,10 @@ namespace Norrano.HardwareMonitor.Hardware
 			}
 
 			destinationData.Title = sourceData.Title;
-            destinationData.Type = SensorTypes.ThermalSensor;
-			// Each sensor gets its own device id counting up from the VGAs base, so index 2 gives
+            destinationData.Type = Norrano.EnvironmentControl.Common.HardwareMonitor.SensorTypes.Temperature;
+			// Each sensor gets its own device id counting up from the GPU_Temperature base, so index 2 gives
 			// base plus 2.
-			destinationData.DeviceUUID = (ushort)(Convert.ToInt32(HardwareMonitorDeviceUuid4BeginDefinitions.VGAs) + sourceIndex);
+			destinationData.DeviceUUID = (ushort)(Convert.ToInt32(HardwareMonitorDeviceUuid4BeginDefinitions.GPU_Temperature) + sourceIndex);
 			destinationData.Value = sourceData.Value;
             destinationData.Unit = "℃";
 			destinationData.DetectionTime = sourceCreateTime;

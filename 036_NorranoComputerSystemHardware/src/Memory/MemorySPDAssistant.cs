@@ -15,7 +15,7 @@ namespace Norrano.ComputerSystemHardware.Memory
     /// Maps SMBIOS memory types to device types. Types without a case, DDR3 included, map to
     /// Reverved.
     /// </summary>
-    internal class MemoryDeviceConverter
+    public class MemoryDeviceConverter
     {
         private const UInt32 SPD_START_ADDRESS = 0xA0;
 

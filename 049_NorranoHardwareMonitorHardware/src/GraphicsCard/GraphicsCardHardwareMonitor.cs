@@ -92,8 +92,8 @@ namespace Norrano.HardwareMonitor.Hardware.GraphicsCard
             bool isSuccess = false;
             bool bIsExistAGpu = false;
             bool bIsExistNGpu = false;
-            GraphicsCardDetectingTypes detectingTypeOfAmd = GraphicsCardDetectingTypes.None;
-            GraphicsCardDetectingTypes detectingTypeOfNvd = GraphicsCardDetectingTypes.None;
+            GraphicsCardDetectingTypes detectingTypeOfAmd = GraphicsCardDetectingTypes.NotExist;
+            GraphicsCardDetectingTypes detectingTypeOfNvd = GraphicsCardDetectingTypes.NotExist;
 
             if (m_videoControllerInspector == null)
                 m_videoControllerInspector = new WmiVideoControllerInspection();
@@ -104,10 +104,10 @@ namespace Norrano.HardwareMonitor.Hardware.GraphicsCard
                 return isSuccess;
 
             IsInitialized = true;
-            // A vendor that WMI reported gets Auto detection, and the other vendor gets
-            // ForceReadReg rather than None.
-            detectingTypeOfAmd = (bIsExistAGpu) ? (GraphicsCardDetectingTypes.Auto) : (GraphicsCardDetectingTypes.ForceReadReg);
-            detectingTypeOfNvd = (bIsExistNGpu) ? (GraphicsCardDetectingTypes.Auto) : (GraphicsCardDetectingTypes.ForceReadReg);
+            // A vendor that WMI reported gets Scan detection, and the other vendor gets
+            // Exist rather than NotExist.
+            detectingTypeOfAmd = (bIsExistAGpu) ? (GraphicsCardDetectingTypes.Scan) : (GraphicsCardDetectingTypes.Exist);
+            detectingTypeOfNvd = (bIsExistNGpu) ? (GraphicsCardDetectingTypes.Scan) : (GraphicsCardDetectingTypes.Exist);
 
             // The manager and both lists are built only once. Later calls reuse them until Dispose
             // clears the manager, and the next call after that rebuilds everything.
@@ -208,7 +208,7 @@ namespace Norrano.HardwareMonitor.Hardware.GraphicsCard
 
             //Fan Speed Information
             float fFanSpeedRPM = 0f;
-            FanSpeedType pFanSpeedType = FanSpeedType.Rpm;
+            FanSpeedType pFanSpeedType = FanSpeedType.RPM;
 
 
             //Temperature Information
@@ -234,7 +234,7 @@ namespace Norrano.HardwareMonitor.Hardware.GraphicsCard
             pCurrentSensorData.Add(new SensorData { Type = SensorTypes.Frequency, Title = "GPU Usage", Value = pCurrentActivity.ActivityPercent, Unit = "%", DetectionTime = dtCreateTime });
 
             fFanSpeedRPM = 0;
-            pFanSpeedType = FanSpeedType.Rpm;
+            pFanSpeedType = FanSpeedType.RPM;
 
             m_amdGpuList[deviceIndex].GetFanSpeed(ref fFanSpeedRPM, ref pFanSpeedType);
 

@@ -33,14 +33,14 @@ namespace Norrano.HardwareMonitor.Hardware.Mainboard
 
             switch (currSmarFanControlGeneration)
             {
-                case FanControlGenerations.MultiCurveGeneration:
+                case FanControlGenerations.Second:
                     {
                         this.m_h2ramManager = new Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.MultiCurves.ITH2RamExternalDeviceTemperature();
                         SmartFanControlGeneration = currSmarFanControlGeneration;
                     }
                     break;
 
-                case FanControlGenerations.CoordinateSystemGeneration:
+                case FanControlGenerations.Third:
                     {
                         this.m_h2ramManager = new Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.CoordinateSystem.ITH2RamExternalDeviceTemperature();
                         SmartFanControlGeneration = currSmarFanControlGeneration;

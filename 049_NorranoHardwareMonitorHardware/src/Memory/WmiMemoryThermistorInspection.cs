@@ -16,10 +16,10 @@ namespace Norrano.HardwareMonitor.Hardware.Memory
             Exist = false;
 
             // Convert the memory device type.
-            MemoryDeviceTypes mdtMemoryDeviceType = WmiPhysicalMemory.To(WmiPhysicalMemory.Instance.MemoryType);
+            MemoryDeviceTypes mdtMemoryDeviceType = MemoryDeviceConverter.To(WmiPhysicalMemory.Instance.MemoryType);
 
             // Arbitrate the thermistor on memory module.
-            if (mdtMemoryDeviceType == MemoryDeviceTypes.MemoryDeviceTypeDdr4)
+            if (mdtMemoryDeviceType == MemoryDeviceTypes.DDR4)
             {
                 // Ddr.
                 Exist = true;
