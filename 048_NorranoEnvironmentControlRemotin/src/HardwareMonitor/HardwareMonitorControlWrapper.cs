@@ -39,9 +39,9 @@ namespace Norrano.EnvironmentControl.Remoting.HardwareMonitor
             {
                 if (m_hardwareMonitorMgr == null)
                 {
-                    // Physical is what callers get while the manager has been released for a
-                    // suspend.
-                    return HardwareMonitorSourceTypes.Physical;
+                    // The register source is what callers get while the manager has been
+                    // released for a suspend.
+                    return HardwareMonitorSourceTypes.HwRegister;
                 }
 
                 return m_hardwareMonitorMgr.SourceType;
@@ -229,9 +229,9 @@ namespace Norrano.EnvironmentControl.Remoting.HardwareMonitor
                     if (m_hardwareMonitorMgr == null)
                     {// in order to avoid the call the Exit command and InitLib will reset the shared object data .32 that will occur an exception.
                         m_hardwareMonitorMgr = new Norrano.EnvironmentControl.HardwareMonitor.HardwareMonitorControl();
-                        // A recreated manager always uses PhysicalAndSubzero, whatever source type
-                        // was chosen before the suspend.
-                        m_hardwareMonitorMgr.Initialize(HardwareMonitorSourceTypes.PhysicalAndSubzero);
+                        // A recreated manager always uses the register source (with the subzero
+                        // temperatures), whatever source type was chosen before the suspend.
+                        m_hardwareMonitorMgr.Initialize(HardwareMonitorSourceTypes.HwRegister);
                     }
 
                 }

@@ -193,8 +193,7 @@ namespace Norrano.EnvironmentControl.Remoting.CoolingDevice.Fan
                                                 int sensorIndex,
                                                 out string pTitle)
         {
-            // The out parameter is set to empty first, so it can be passed by ref to the manager,
-            // which requires a definitely assigned variable.
+            // The out parameter is set to empty first, for the early return below.
             pTitle = string.Empty;
 
             if (!IsSupported)
@@ -202,12 +201,10 @@ namespace Norrano.EnvironmentControl.Remoting.CoolingDevice.Fan
                 return;
             }
 
-            // The manager takes the title by ref; if it does not assign it, the caller gets the
-            // empty string.
             m_fanManager.GetSensorTitle(
                                                    sensorType,
                                                    sensorIndex,
-                                                   ref pTitle);
+                                                   out pTitle);
         }
 
         /// <summary>

@@ -175,12 +175,11 @@ namespace Norrano.EnvironmentControl.Remoting.CoolingDevice.Fan
         /// <param name="pCurrentMode">current mode</param>
         public void GetFanSpeedControlMode(int fanControlIndex, out FanSpeedControlModes pCurrentMode)
         {
-            // The out value must be assigned before the early return; the hardware layer receives
-            // it by ref, so it starts from the enum default.
+            // The out value must be assigned before the early return.
             pCurrentMode = default(FanSpeedControlModes);
 
             if (m_fanManager == null) return;
-            m_fanManager.GetFanSpeedControlMode(fanControlIndex, ref pCurrentMode);
+            m_fanManager.GetFanSpeedControlMode(fanControlIndex, out pCurrentMode);
         }
 
         /// <summary>
