@@ -39,13 +39,12 @@ namespace EnvironmentalControlService
             m_channel = new IpcChannel(properties, new BinaryClientFormatterSinkProvider(), serverProvider);
             ChannelServices.RegisterChannel(m_channel, false);
 
-            // 048's server objects, not built until 045 lands (see the csproj):
-            //EnvironmentControlServerObjects.Publish();
+            EnvironmentControlServerObjects.Publish();
         }
 
         protected override bool OnPowerEvent(PowerBroadcastStatus powerStatus)
         {
-            //EnvironmentControlServerObjects.HandlePowerEvent(powerStatus);
+            EnvironmentControlServerObjects.HandlePowerEvent(powerStatus);
             return base.OnPowerEvent(powerStatus);
         }
 

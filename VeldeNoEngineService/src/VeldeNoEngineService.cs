@@ -53,13 +53,13 @@ namespace VeldeNoEngineService
             //RemotingConfiguration.RegisterWellKnownServiceType(typeof(OverclockAdvancedControlWrapper), "VeldeNo/OverclockAdvanced", WellKnownObjectMode.Singleton);
             //RemotingConfiguration.RegisterWellKnownServiceType(typeof(MemoryTimingControlWrapper), "VeldeNo/MemoryTiming", WellKnownObjectMode.Singleton);
             //RemotingConfiguration.RegisterWellKnownServiceType(typeof(PowerProtectionControlWrapper), "VeldeNo/PowerProtection", WellKnownObjectMode.Singleton);
-            // The environment-control objects are 048's, not built until 045 lands (see the csproj):
-            //EnvironmentalControlService.EnvironmentControlServerObjects.Publish();
+            // The environment-control objects (048's), the list EnvironmentalControlService publishes:
+            EnvironmentalControlService.EnvironmentControlServerObjects.Publish();
         }
 
         protected override bool OnPowerEvent(PowerBroadcastStatus powerStatus)
         {
-            //EnvironmentalControlService.EnvironmentControlServerObjects.HandlePowerEvent(powerStatus);
+            EnvironmentalControlService.EnvironmentControlServerObjects.HandlePowerEvent(powerStatus);
             return base.OnPowerEvent(powerStatus);
         }
 
