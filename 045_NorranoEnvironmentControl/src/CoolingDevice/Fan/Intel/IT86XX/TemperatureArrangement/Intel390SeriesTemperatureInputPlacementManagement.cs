@@ -70,6 +70,28 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.TemperatureA
                     // only appends indexes 6 to 8 from the second chip, giving nine entries.
                     Init3TemperatureInput4IT8792(ref pTargetTemperatureInputPlacements, false);
                     break;
+                // The group numbers FanIT86xxRegulator sends here (the ones its 390-series fan table
+                // lists), laid out by the temperature input count their group number carries.
+                case MotherboardGroupIdentification.MGID40030307:
+                    Init3TemperatureInput4IT8688(ref pTargetTemperatureInputPlacements);
+                    break;
+                case MotherboardGroupIdentification.MGID40020407:
+                case MotherboardGroupIdentification.MGID40030407:
+                    Init4TemperatureInput4IT8688(ref pTargetTemperatureInputPlacements);
+                    break;
+                case MotherboardGroupIdentification.MGID40040607:
+                case MotherboardGroupIdentification.MGID40050607:
+                case MotherboardGroupIdentification.MGID41030607:
+                case MotherboardGroupIdentification.MGID42040607:
+                    Init6TemperatureInput4IT8688(ref pTargetTemperatureInputPlacements, true, false);
+                    break;
+                case MotherboardGroupIdentification.MGID4006090B:
+                case MotherboardGroupIdentification.MGID4008090A:
+                case MotherboardGroupIdentification.MGID4008090B:
+                case MotherboardGroupIdentification.MGID4106090B:
+                    Init6TemperatureInput4IT8688(ref pTargetTemperatureInputPlacements, false, false);
+                    Init3TemperatureInput4IT8792(ref pTargetTemperatureInputPlacements, false);
+                    break;
                 // Ids that pass CheckSupport but are not listed here get an empty list, so both
                 // switches must be kept in step.
                 default:
@@ -162,6 +184,17 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.TemperatureA
                 case MotherboardGroupIdentification.BM21_393_0_7FEP:
                 case MotherboardGroupIdentification.BM21_395_0_7CFD:
                 case MotherboardGroupIdentification.BM21_396_0_7CFD:
+                case MotherboardGroupIdentification.MGID40020407:
+                case MotherboardGroupIdentification.MGID40030307:
+                case MotherboardGroupIdentification.MGID40030407:
+                case MotherboardGroupIdentification.MGID40040607:
+                case MotherboardGroupIdentification.MGID40050607:
+                case MotherboardGroupIdentification.MGID4006090B:
+                case MotherboardGroupIdentification.MGID4008090A:
+                case MotherboardGroupIdentification.MGID4008090B:
+                case MotherboardGroupIdentification.MGID41030607:
+                case MotherboardGroupIdentification.MGID4106090B:
+                case MotherboardGroupIdentification.MGID42040607:
                     { result = true; break; }
                 default:
                     { result = false; break; }
