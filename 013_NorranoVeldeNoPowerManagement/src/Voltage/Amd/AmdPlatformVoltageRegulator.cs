@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System;
-using Norrano.ComputerSystemHardware.BusProtocol.SystemManagementBus;
+using Norrano.ComputerSystemHardware.PCI.BusProtocol.SystemManagementBus;
 using Norrano.VeldeNo.Common;
 using Norrano.Processor.Amd;
 using Norrano.Processor;
@@ -173,15 +173,15 @@ namespace Norrano.VeldeNo.PowerManagement.Voltage.Amd
                 foreach (SaveTunningConfigData item in newSaveTuningConfigDatas)
                 {
                     // Only SoC voltage entries are written; all other types are ignored.
-                    if (item.Type == TuningConfigDataType.SocVoltage)
+                    if (item.Type == TuningConfigDataType.Voltage)
                     {
                         idx = PowerRegisterFinder.IndexOf(m_powerRegisters, item.ApplicationId);
                         // A zero or negative value is skipped rather than written.
                         if ((idx != -1) && (item.CurrentValue > 0))
                         {
-                            // CurrentValue is in microvolts and is converted to volts. For
-                            // example, 1250000 becomes 1.25.
-                            ttt = item.CurrentValue / 1000000.0;
+                            // CurrentValue is in tuning units (volts x DefaultPrecision) and is converted to volts. For
+                            // example, 125000 becomes 1.25.
+                            ttt = item.CurrentValue / (double)TuningValueRangeConvertor.DefaultPrecision;
                             bRet = PowerRegisterFomular.PowerRegisterFormulaCalculator.CalculateRegisterValue(
                                 m_powerRegisters[idx], Convert.ToDouble(ttt), ref vOutput);
                             if (bRet)
@@ -220,7 +220,7 @@ namespace Norrano.VeldeNo.PowerManagement.Voltage.Amd
 
             switch (codeName)
             {
-                case AmdCodeNames.Raven:
+                case AmdCodeNames.RavenRidge:
                 case AmdCodeNames.Picasso:
                     {
                         vPRManagement = new AmdAm4SeriesPowerRegisterPlacementManagement();
