@@ -16,6 +16,7 @@
  *   PCI configuration space, also memory-mapped at the ECAM base              [pci], [pci.B.D.F]
  *   physical memory: one sparse 64 GiB space, all mappings alias it           [memory], [memory.*]
  *   MSRs of the CPU (absent ones fault)                                       [msr], [msr.*]
+ *     - the Intel overclocking mailbox MSR, which answers commands             [ocmailbox]
  *   CPUID leaves                                                              [cpu], [cpuid.LEAF]
  *
  * A new device: parse its section in board_init() and claim its ports in io_read_byte() /
@@ -263,10 +264,13 @@ static int msr_read(uint32_t index, uint64_t *value)
     return m ? 0 : 1;
 }
 
+static int ocmailbox_write(uint32_t index, uint64_t *value);
+
 static int msr_write(uint32_t index, uint64_t value)
 {
     msr *m;
     pthread_mutex_lock(&lock);
+    ocmailbox_write(index, &value);
     m = msr_find(index);
     if (m) m->value = value;
     pthread_mutex_unlock(&lock);
@@ -288,6 +292,41 @@ static void seed_msrs(const board_section *s)
         }
         m->value = board_parse_u64(k->value, NULL);
     }
+}
+
+/* ------------------------------------------------------------------ Intel overclocking mailbox (045)
+   [ocmailbox]: msr = 0x150 (the mailbox MSR), 0xCMD = the data command CMD answers. A write with bit 63
+   (run/busy) set runs the command in bits 39:32; what a read then returns is the answer: bit 63 clear,
+   the status in bits 39:32 (0 done, 1 a command the mailbox doesn't know) and the data in bits 31:0.
+   A write without bit 63 is kept as written. */
+static const board_section *g_ocmailbox;
+static uint32_t g_ocmailbox_msr;
+
+static int ocmailbox_write(uint32_t index, uint64_t *value)
+{
+    const board_key *k;
+    uint64_t command, cmd;
+    if (!g_ocmailbox || index != g_ocmailbox_msr || !(*value >> 63)) return 0;
+    command = (*value >> 32) & 0xFF;
+    for (k = g_ocmailbox->keys; k; k = k->next)
+        if (key_number(k->name, &cmd) && cmd == command) {
+            *value = board_parse_u64(k->value, NULL) & 0xFFFFFFFFULL;
+            return 1;
+        }
+    *value = 1ULL << 32;
+    return 1;
+}
+
+static void seed_ocmailbox(const board_section *s)
+{
+    msr *m;
+    g_ocmailbox = s;
+    g_ocmailbox_msr = (uint32_t)board_section_u64(s, "msr", 0x150);
+    if (msr_find(g_ocmailbox_msr)) return;
+    g_msrs = (msr *)realloc(g_msrs, (g_msr_count + 1) * sizeof *g_msrs);
+    m = &g_msrs[g_msr_count++];
+    m->index = g_ocmailbox_msr;
+    m->value = 0;
 }
 
 /* [cpuid.LEAF] or [cpuid.LEAF.SUBLEAF] with eax, ebx, ecx, edx; [cpu] vendor and brand fill
@@ -775,6 +814,7 @@ static void board_init(void)
         if (named(s, "memory")) seed_memory(s);
         else if (board_section_is(s, "pci.")) seed_pci(s);
         else if (named(s, "msr")) seed_msrs(s);
+        else if (named(s, "ocmailbox")) seed_ocmailbox(s);
         else if (named(s, "io")) seed_io(s);
         else if (board_section_is(s, "ioindex.")) seed_ioindex(s);
         else if (board_section_is(s, "smbus.")) seed_smbus_slave(s);
