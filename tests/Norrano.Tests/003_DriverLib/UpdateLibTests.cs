@@ -119,6 +119,8 @@ namespace Norrano.Tests.DriverLib
             }
             if (!existed)
             {
+                // Written out first: Mono deletes the key's folder, which it may not have written yet.
+                Registry.LocalMachine.OpenSubKey(@"SOFTWARE\DownloadCenter").Flush();
                 Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\DownloadCenter");
             }
         }

@@ -62,7 +62,7 @@ namespace Norrano.Tests.VeldeNo.PowerManagement
                 smbus.WriteByte(0x76, 0xE3, 0x69);
                 smbus.WriteByte(0x76, 0xE5, 0x00);
                 smbus.WriteByte(0x2A, 0x03, 0x00);
-                new RegistryKeyHandle().DeleteSubKey(RegistryHive.LocalMachine, @"SOFTWARE\Norrano\ThermalConsole\HardwareAid");
+                new HardwareAid().WriteProcessor(string.Empty, 0);   // nothing recorded (Mono may not have written the key out yet, so it is not deleted)
             }
         }
 
@@ -97,7 +97,7 @@ namespace Norrano.Tests.VeldeNo.PowerManagement
                 IntPtr pad = NativeYccMethodWrapper.MapMem(0xFDAE0458, 4);
                 Marshal.WriteInt32(pad, 1);
                 NativeYccMethodWrapper.UnMapMem(pad, 4);
-                new RegistryKeyHandle().DeleteSubKey(RegistryHive.LocalMachine, @"SOFTWARE\Norrano\ThermalConsole\HardwareAid");
+                new HardwareAid().WriteProcessor(string.Empty, 0);   // nothing recorded (Mono may not have written the key out yet, so it is not deleted)
             }
         }
 
@@ -141,7 +141,7 @@ namespace Norrano.Tests.VeldeNo.PowerManagement
             finally
             {
                 smbus.WriteByte(0x74, 0xEB, 0x6C);
-                new RegistryKeyHandle().DeleteSubKey(RegistryHive.LocalMachine, @"SOFTWARE\Norrano\ThermalConsole\HardwareAid");
+                new HardwareAid().WriteProcessor(string.Empty, 0);   // nothing recorded (Mono may not have written the key out yet, so it is not deleted)
             }
         }
 

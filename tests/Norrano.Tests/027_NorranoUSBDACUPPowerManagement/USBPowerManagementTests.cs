@@ -17,7 +17,6 @@ namespace Norrano.Tests.USBDACUP.PowerManagement
     [Collection("BIOS Easy tables")]
     public class USBPowerManagementTests
     {
-        private const string HardwareAidKey = @"SOFTWARE\Norrano\ThermalConsole\HardwareAid";
         private const int UsbDac = 0x70;
 
         private static bool WriteUsbDac(USBPowerManagement usb, uint millivolts)
@@ -46,7 +45,7 @@ namespace Norrano.Tests.USBDACUP.PowerManagement
             finally
             {
                 WriteUsbDac(usb, 5000);
-                new RegistryKeyHandle().DeleteSubKey(RegistryHive.LocalMachine, HardwareAidKey);
+                new HardwareAid().WriteProcessor(string.Empty, 0);   // nothing recorded (Mono may not have written the key out yet, so it is not deleted)
             }
         }
 
@@ -64,7 +63,7 @@ namespace Norrano.Tests.USBDACUP.PowerManagement
             }
             finally
             {
-                new RegistryKeyHandle().DeleteSubKey(RegistryHive.LocalMachine, HardwareAidKey);
+                new HardwareAid().WriteProcessor(string.Empty, 0);   // nothing recorded (Mono may not have written the key out yet, so it is not deleted)
             }
         }
     }

@@ -28,7 +28,7 @@ namespace Norrano.Tests.WmiAcpi.RAID
             }
             finally
             {
-                new RegistryKeyHandle().DeleteSubKey(RegistryHive.LocalMachine, @"SOFTWARE\Norrano\ThermalConsole\HardwareAid");
+                new HardwareAid().WriteProcessor(string.Empty, 0);   // nothing recorded (Mono may not have written the key out yet, so it is not deleted)
             }
         }
 

@@ -57,6 +57,8 @@ namespace Norrano.Tests.InstUpd
             finally
             {
                 Directory.SetCurrentDirectory(oldDir);
+                // Written out first: Mono deletes the key's folder, which it may not have written yet.
+                Hklm32().OpenSubKey(Uninstall + "\\" + guid).Flush();
                 Hklm32().DeleteSubKeyTree(Uninstall + "\\" + guid);
                 Directory.Delete(dir, true);
             }

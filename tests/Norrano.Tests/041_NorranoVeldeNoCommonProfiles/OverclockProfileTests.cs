@@ -72,7 +72,7 @@ namespace Norrano.Tests.VeldeNo.Common.Profiles
             finally
             {
                 manager.Delete();
-                new RegistryKeyHandle().DeleteSubKey(RegistryHive.LocalMachine, @"SOFTWARE\Norrano\ThermalConsole\HardwareAid");
+                new HardwareAid().WriteProcessor(string.Empty, 0);   // nothing recorded (Mono may not have written the key out yet, so it is not deleted)
             }
         }
 
@@ -105,7 +105,7 @@ namespace Norrano.Tests.VeldeNo.Common.Profiles
             finally
             {
                 manager.Delete();
-                new RegistryKeyHandle().DeleteSubKey(RegistryHive.LocalMachine, @"SOFTWARE\Norrano\ThermalConsole\HardwareAid");
+                new HardwareAid().WriteProcessor(string.Empty, 0);   // nothing recorded (Mono may not have written the key out yet, so it is not deleted)
             }
         }
     }
