@@ -55,6 +55,16 @@ namespace Norrano.VeldeNo.Common.Overclock
         Graphic = 2,
         Cores = 3,
         Voltage = 4,
-        Power = 5
+        Power = 5,
+
+        /// <summary>
+        /// Every tuning group at once (050's OverclockAdvancedTweak probes support with it).
+        /// </summary>
+        All = 6,
+
+        /// <summary>
+        /// The default tuning group (050 reads it when the All probe returns nothing).
+        /// </summary>
+        Default = 7
     }
 }

@@ -16,7 +16,13 @@ namespace Norrano.EnvironmentControl.Common.HardwareMonitor
         Power = 0x06,
         Current = 0x07,
         Flow = 0x08,
-        Sound = 0x09
+        Sound = 0x09,
+
+        /// <summary>
+        /// The Com reading 050's SystemInfoManagement asks for after the temperatures (kind named by
+        /// that caller only).
+        /// </summary>
+        Com = 0x0A
     }
 
     /// <summary>
@@ -34,7 +40,13 @@ namespace Norrano.EnvironmentControl.Common.HardwareMonitor
         /// The source the history recorder (044 HardwareMonitorRecorder) asks for; the monitor
         /// serves every source but HwRegister through SMI.
         /// </summary>
-        Aida64 = 0x03
+        Aida64 = 0x03,
+
+        /// <summary>
+        /// The shared-memory source 050's SystemInfoManagement asks for; like every source but
+        /// HwRegister, the monitor serves it through SMI.
+        /// </summary>
+        ShareMemory = 0x04
     }
 
     /// <summary>
