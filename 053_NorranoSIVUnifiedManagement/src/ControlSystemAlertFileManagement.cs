@@ -106,7 +106,7 @@ namespace Norrano.SIV.UnifiedManagement. HardwareMonitor.Alert
             #endregion
 
             // New Object
-            configSimpleStreamManager = new SystemAlertDataConfigSimpleStream(ProfileSaveTypes.ExplicitInstall, workingDirectory);
+            configSimpleStreamManager = new SystemAlertDataConfigSimpleStream(ProfileSaveTypes.File, workingDirectory);
 
             interval = 0;
             videoAlertProbeConfigs = new List<SystemAlertDataConfig>();
@@ -246,7 +246,7 @@ namespace Norrano.SIV.UnifiedManagement. HardwareMonitor.Alert
             List<SystemAlertDataConfig> videoAlertProbeConfigs = null;
             List<SystemAlertDataConfig> notifyMessageTriggerProbeConfigs = null;
             List<SystemAlertDataConfig> debugMessageTriggerProbeConfigs = null;
-            ProfileSaveTypes profileSaveType = ProfileSaveTypes.ExplicitInstall;
+            ProfileSaveTypes profileSaveType = ProfileSaveTypes.File;
 
             IsSupported = false;
 

@@ -191,7 +191,15 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan
         TemperatureSensor3Input = 0x15,
         Thermistor = 0x16,
         Tsi0_Temp = 0x17,
-        Unsupport = 0x18
+        Unsupport = 0x18,
+
+        // Inputs of the first-generation boards the SIV fan management (053) walks through; their
+        // names are the sensor titles (FanTemperatureInputConvertor.ToTitle).
+        CPUOpt = 0x19,
+        Enviroment = 0x1A,
+        CPUPump = 0x1B,
+        ThermalCruise0 = 0x1C,
+        ThermalCruise1 = 0x1D
     }
 
     /// <summary>
@@ -226,7 +234,15 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan
 
         // Curve modes the environment-control library (045) sets on a read-back configuration.
         AutomaticFanControlA = 0xB,
-        SpeedDifferentialDualSection = 0xC
+        SpeedDifferentialDualSection = 0xC,
+
+        // Modes the SIV fan management (053) tests for: a fan held at full speed, the VRM MOS
+        // header's curve, a speed the user defined, and the older multi-curve mode its 2nd
+        // generation files keep apart from the smart curve.
+        FullSpeedMode = 0xD,
+        VrmMos = 0xE,
+        SpeedSpeciallyDefined = 0xF,
+        MultiCurve = 0x10
     }
 
      /// <summary>

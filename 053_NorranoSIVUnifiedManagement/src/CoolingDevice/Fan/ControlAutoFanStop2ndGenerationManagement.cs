@@ -20,7 +20,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
         #region constructor
         public ControlAutoFanStop2ndGenerationManagement()
         {
-            this.SmartFanControlGeneration = FanControlGenerations.Hw2ndGeneration;
+            this.SmartFanControlGeneration = FanControlGenerations.Second;
         }
         #endregion
 
@@ -322,10 +322,10 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
             {
                 switch (targetSmartFanMultiCurveConfigs[i].Mode)
                 {
-                    case FanConfigMode.Smart:
+                    case FanConfigMode.SmartFanMode:
                         bRet = this.RetrieveEnableFanStopFlag4SetupSmartFanMode(targetSmartFanMultiCurveConfigs[i], bAutoFanStop4CalibbrationTestResults[i], out bEnableFanStopControl);
                         break;
-                    case FanConfigMode.RpmFixed:
+                    case FanConfigMode.RpmFixedMode:
                         bRet = this.RetrieveEnableFanStopFlag4SetupRpmFixedMode(targetSmartFanMultiCurveConfigs[i], bAutoFanStop4CalibbrationTestResults[i], out bEnableFanStopControl);
                         break;
                     case FanConfigMode.MultiCurve:
@@ -399,10 +399,10 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
 
                 switch (targetSmartFanMultiCurveConfigs[i].Mode)
                 {
-                    case FanConfigMode.Smart:
+                    case FanConfigMode.SmartFanMode:
                         newAutoFanStopConfig.TemperatureInputConfig.MinimumValue = (int)targetSmartFanMultiCurveConfigs[i].SmartModeConfig.FanConfig.TemperatureLimitValueOfFanOff;
                         break;
-                    case FanConfigMode.RpmFixed:
+                    case FanConfigMode.RpmFixedMode:
                         newAutoFanStopConfig.TemperatureInputConfig.MinimumValue = (int)targetSmartFanMultiCurveConfigs[i].FixedModeConfig.FanConfig.TemperatureLimitValueOfFanOff;
                         break;
                     default:
@@ -437,10 +437,10 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
 
             switch (targetSmartFanConfig.Mode)
             {
-                case FanConfigMode.Smart:
+                case FanConfigMode.SmartFanMode:
                     bRet = this.RetrieveEnableFanStopFlag4SetupSmartFanMode(targetSmartFanConfig, bAutoFanStop4CalibbrationTestResult, out bEnableFanStopControl);
                     break;
-                case FanConfigMode.RpmFixed:
+                case FanConfigMode.RpmFixedMode:
                     bRet = this.RetrieveEnableFanStopFlag4SetupRpmFixedMode(targetSmartFanConfig, bAutoFanStop4CalibbrationTestResult, out bEnableFanStopControl);
                     break;
                 case FanConfigMode.MultiCurve:
@@ -529,10 +529,10 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
 
             switch (targetSmartFanConfig.Mode)
             {
-                case FanConfigMode.Smart:
+                case FanConfigMode.SmartFanMode:
                     bRet = this.EnableFanControlAsync(targetSmartFanConfig.Title, bEnableZeroRPMModeFanControl, targetSmartFanConfig.TemperatureInputSelection, (int)targetSmartFanConfig.SmartModeConfig.FanConfig.TemperatureLimitValueOfFanOff, nDebounceValue);
                     break;
-                case FanConfigMode.RpmFixed:
+                case FanConfigMode.RpmFixedMode:
                     bRet = this.EnableFanControlAsync(targetSmartFanConfig.Title, bEnableZeroRPMModeFanControl, targetSmartFanConfig.TemperatureInputSelection, (int)targetSmartFanConfig.FixedModeConfig.FanConfig.TemperatureLimitValueOfFanOff, nDebounceValue);
                     break;
                 default:

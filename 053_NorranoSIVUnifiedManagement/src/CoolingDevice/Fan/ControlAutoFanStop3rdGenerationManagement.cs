@@ -30,7 +30,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
         {
             // The generation is fixed here so that the base class talks to third-generation fan
             // control.
-            this.SmartFanControlGeneration = SmartFans.FanControlGenerations.Generation_3;
+            this.SmartFanControlGeneration = SmartFans.FanControlGenerations.Third;
         }
 
         public static ControlAutoFanStop3rdGenerationManagement Instance
@@ -93,7 +93,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
             //
             // Check smart fan mode settings.
             //
-            newSmartFanMode    = SmartFans.FanConfigMode.SmartFan;
+            newSmartFanMode    = SmartFans.FanConfigMode.SmartFanMode;
             indexOfSmartFanMode = newSmartFanConfig.IndexOfModeSettings(newSmartFanMode);
             // Without a SmartFan mode setting, the method returns false and the flag stays false.
             if (indexOfSmartFanMode == -1) { return result; }
@@ -189,7 +189,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
 
                 // The read result is ignored and every slot is added, even one that failed to
                 // read.
-                result = profileManager.Read(i, ref newSmartFanConfig);
+                profileManager.Read(i, ref newSmartFanConfig);
 
                 currentSmartFanConfigs.Add(newSmartFanConfig);
             }
@@ -297,19 +297,19 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
             {
                 switch (targetSmartFanConfigs[indexOfSmartFanConfig].Mode)
                 {
-                    case SmartFans.FanConfigMode.SmartFan:
+                    case SmartFans.FanConfigMode.SmartFanMode:
                         result = this.RetrieveEnableFanStopFlag4SetupSmartFanMode(targetSmartFanConfigs[indexOfSmartFanConfig],
                                                                           bAutoFanStop4CalibbrationTestResults[indexOfSmartFanConfig],
                                                                           out bEnableFanStopControl);
                         break;
 
-                    case SmartFans.FanConfigMode.FixedValue:
+                    case SmartFans.FanConfigMode.RpmFixedMode:
                         result = this.RetrieveEnableFanStopFlag4SetupRpmFixedMode(targetSmartFanConfigs[indexOfSmartFanConfig],
                                                                           bAutoFanStop4CalibbrationTestResults[indexOfSmartFanConfig],
                                                                           out bEnableFanStopControl);
                         break;
 
-                    case SmartFans.FanConfigMode.Custom:
+                    case SmartFans.FanConfigMode.CustomMode:
                     // Custom and any unlisted mode never enable fan stop but still count as
                     // success, so each config still gets one table entry.
                     default:
@@ -367,7 +367,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
                 SmartFans.FanConfigMode currentProfileMode = targetSmartFanConfigs[indexOfAutoFanStopConfig].Mode;
                 // Only these three modes carry a curve to read a threshold from. Custom and every
                 // other mode get a threshold of 0.
-                if ((currentProfileMode == SmartFans.FanConfigMode.FixedValue) || (currentProfileMode == SmartFans.FanConfigMode.SmartFan) || (currentProfileMode == SmartFans.FanConfigMode.Manual))
+                if ((currentProfileMode == SmartFans.FanConfigMode.RpmFixedMode) || (currentProfileMode == SmartFans.FanConfigMode.SmartFanMode) || (currentProfileMode == SmartFans.FanConfigMode.ManualMode))
                 {
                     indexOfModeSettings = targetSmartFanConfigs[indexOfAutoFanStopConfig].IndexOfModeSettings(targetSmartFanConfigs[indexOfAutoFanStopConfig].Mode);
                     if (indexOfModeSettings >= 0)
@@ -404,17 +404,17 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
 
             switch (targetSmartFanConfig.Mode)
             {
-                case SmartFans.FanConfigMode.SmartFan:
+                case SmartFans.FanConfigMode.SmartFanMode:
                 // In this single-fan path, Manual is evaluated like SmartFan. The bulk table in
                 // RetrieveEnableFanControlTable sends Manual to the default branch and never
                 // enables fan stop for it.
-                case SmartFans.FanConfigMode.Manual:
+                case SmartFans.FanConfigMode.ManualMode:
                     result = RetrieveEnableFanStopFlag4SetupSmartFanMode(targetSmartFanConfig,
                                                                     bAutoFanStop4CalibbrationTestResult,
                                                                     out bEnableFanStopControl);
                     break;
 
-                case SmartFans.FanConfigMode.FixedValue:
+                case SmartFans.FanConfigMode.RpmFixedMode:
                     result = RetrieveEnableFanStopFlag4SetupRpmFixedMode(targetSmartFanConfig,
                                                                     bAutoFanStop4CalibbrationTestResult,
                                                                     out bEnableFanStopControl);
@@ -483,7 +483,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
             inputSelection = targetSmartFanConfig.TemperatureInputSelection;
 
             SmartFans.FanConfigMode currentProfileMode = targetSmartFanConfig.Mode;
-            if ((currentProfileMode == SmartFans.FanConfigMode.FixedValue) || (currentProfileMode == SmartFans.FanConfigMode.SmartFan) || (currentProfileMode == SmartFans.FanConfigMode.Manual))
+            if ((currentProfileMode == SmartFans.FanConfigMode.RpmFixedMode) || (currentProfileMode == SmartFans.FanConfigMode.SmartFanMode) || (currentProfileMode == SmartFans.FanConfigMode.ManualMode))
             {
                 indexOfModeSettings = targetSmartFanConfig.IndexOfModeSettings(targetSmartFanConfig.Mode);
                 if (indexOfModeSettings >= 0)

@@ -72,7 +72,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
             IsSupported = false;
             IsDisposed = false;
 
-            SmartFanControlGeneration = FanControlGenerations.Undefined;
+            SmartFanControlGeneration = FanControlGenerations.Unknown;
 
             try
             {

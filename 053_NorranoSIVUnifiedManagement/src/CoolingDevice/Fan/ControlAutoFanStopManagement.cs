@@ -20,7 +20,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
         #region constructor
         public ControlAutoFanStopManagement()
         {
-            this.SmartFanControlGeneration = FanControlGenerations.Hw4thGeneration;
+            this.SmartFanControlGeneration = FanControlGenerations.Common;
         }
         #endregion
 

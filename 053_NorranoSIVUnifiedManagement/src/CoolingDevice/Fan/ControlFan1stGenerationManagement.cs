@@ -19,7 +19,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
         {
             UInt32 nPack = 0;
             UInt64 nRevision = 0;
-            this.SmartFanControlGeneration = FanControlGenerations.Hw1stGeneration;
+            this.SmartFanControlGeneration = FanControlGenerations.First;
             this.m_fanControlManager = new FanControlModule();
 
             if (this.m_fanControlManager.IsSupported)

@@ -18,7 +18,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
         private Fan.EnvironmentControllerInfo m_hardwareInfo;
         public ControlFan2ndGenerationManagement()
         {
-            this.SmartFanControlGeneration = Fan.FanControlGenerations.SecondGeneration;
+            this.SmartFanControlGeneration = Fan.FanControlGenerations.Second;
             m_fanControlManager = new FanModule.SmartGuardianFanControlModule();
 
             if (m_fanControlManager.IsSupported)
@@ -71,10 +71,10 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
             {
                 switch (sensorType)
                 {
-                    case DataSensor.SensorTypes.kTemperatureInput:
+                    case DataSensor.SensorTypes.Temperature:
                         m_fanControlManager.GetTemperatureInputTitle(sensorIndex, out pTitle);
                         break;
-                    case DataSensor.SensorTypes.kFanController:
+                    case DataSensor.SensorTypes.Fan:
                         m_fanControlManager.GetFanControlTitle(sensorIndex, out pTitle);
                         break;
                     default:
@@ -85,11 +85,11 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
             {
                 switch (sensorType)
                 {
-                    case DataSensor.SensorTypes.kTemperatureInput:
+                    case DataSensor.SensorTypes.Temperature:
                         // Index is printed as given, so index 0 yields "Temperature 0".
                         pTitle = string.Format("Temperature {0}", sensorIndex);
                         break;
-                    case DataSensor.SensorTypes.kFanController:
+                    case DataSensor.SensorTypes.Fan:
                         pTitle = string.Format("Fan {0}", sensorIndex);
                         break;
                     default:

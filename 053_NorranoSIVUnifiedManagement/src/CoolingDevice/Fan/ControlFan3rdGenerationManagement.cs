@@ -14,7 +14,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
         private FanModule.SmartGuardianFanControlCoordinateSystemModule m_fanControlManager;
         public ControlFan3rdGenerationManagement()
         {
-            this.SmartFanControlGeneration = Fan.FanControlGenerations.ThirdGeneration;
+            this.SmartFanControlGeneration = Fan.FanControlGenerations.Third;
             m_fanControlManager = new FanModule.SmartGuardianFanControlCoordinateSystemModule();
         }
 
@@ -61,10 +61,10 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
             {
                 switch (sensorType)
                 {
-                    case DataSensor.SensorTypes.kTemperatureInput:
+                    case DataSensor.SensorTypes.Temperature:
                         pTitle = string.Format("Temperature {0}", sensorIndex);
                         break;
-                    case DataSensor.SensorTypes.kFanController:
+                    case DataSensor.SensorTypes.Fan:
                         pTitle = string.Format("Fan {0}", sensorIndex);
                         break;
                     default:

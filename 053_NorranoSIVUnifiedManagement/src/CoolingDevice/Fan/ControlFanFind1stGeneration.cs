@@ -16,7 +16,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
         public ControlFanFind1stGeneration()
         {
             this.IsSupported = false;
-            this.SmartFanControlGeneration = FanControlGenerations.Hw1stGeneration;
+            this.SmartFanControlGeneration = FanControlGenerations.First;
 
             this.FanControlCount = 0;
             this.m_fanControlManager = new FanControlModule();

@@ -4,6 +4,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
     using Norrano.EnvironmentControl.Common.CoolingDevice.Fan;
     using Norrano.Engine.EnvironmentControl.CoolingDevice.Fan;
     using Norrano.SIV.Profile.CoolingDevice.Fan.MultiCurveDepositary;
+    using SmartFanMultiCurveConfigProfileModulator = Norrano.SIV.Profile.CoolingDevice.Fan.MultiCurveDepositary.SmartFanMultiCurveConfigProfileModulator;
 
     using Norrano.EnvironmentControl.Common.CoolingDevice.Fan.AutoFanStopMode;
 
@@ -23,7 +24,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
             this.IsSupported = false;
             // The generation is reported as first generation even though this class drives the
             // SmartGuardian module.
-            this.SmartFanControlGeneration = FanControlGenerations.Hw1stGeneration;
+            this.SmartFanControlGeneration = FanControlGenerations.First;
 
             this.FanControlCount = 0;
             this.m_fanControlManager = new SmartGuardianFanControlModule();
@@ -120,10 +121,10 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
                     multiCurveConfigProfileManagement.Read(i, ref profileConfig);
                     switch (profileConfig.Mode)
                     {
-                        case FanConfigMode.Smart:
+                        case FanConfigMode.SmartFanMode:
                             this.m_fanControlManager.Set(i, profileConfig.SmartModeConfig);
                             break;
-                        case FanConfigMode.RpmFixed:
+                        case FanConfigMode.RpmFixedMode:
                             this.m_fanControlManager.Set(i, profileConfig.FixedModeConfig);
                             break;
                         case FanConfigMode.MultiCurve:

@@ -17,7 +17,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
         public ControlFanFind3rdGeneration()
         {
             this.IsSupported = false;
-            this.SmartFanControlGeneration = Fan.FanControlGenerations.ThirdGeneration;
+            this.SmartFanControlGeneration = Fan.FanControlGenerations.Third;
             // Count stays 0 when unsupported so callers looping over fans do nothing.
             this.FanControlCount = 0;
 

@@ -32,7 +32,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
         }
         public ControlFanManagement(ulong motherboardGroupNumber)
         {
-            Fan.FanControlGenerations pFanControlGeneration = Fan.FanControlGenerations.Unsupported;
+            Fan.FanControlGenerations pFanControlGeneration = Fan.FanControlGenerations.Unknown;
             ulong groupNumber = 0;
             m_fanManager = null;
 
@@ -52,13 +52,13 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
             // unsupported.
             switch (pFanControlGeneration)
             {
-                case Fan.FanControlGenerations.ThirdGeneration:
+                case Fan.FanControlGenerations.Third:
                     m_fanManager = new ControlFan3rdGenerationManagement();
                     break;
-                case Fan.FanControlGenerations.SecondGeneration:
+                case Fan.FanControlGenerations.Second:
                     m_fanManager = new ControlFan2ndGenerationManagement();
                     break;
-                case Fan.FanControlGenerations.FirstGeneration:
+                case Fan.FanControlGenerations.First:
                     m_fanManager = new ControlFan1stGenerationManagement();
                     break;
                 default:
@@ -94,7 +94,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
 
         public static void GetFanControlGeneration(ulong motherboardGroupNumber, out Fan.FanControlGenerations pFanControlGeneration)
         {
-            pFanControlGeneration = Fan.FanControlGenerations.Unsupported;
+            pFanControlGeneration = Fan.FanControlGenerations.Unknown;
             // Unlike the constructor, 0 here returns Unsupported instead of looking up the board's
             // group number.
             if (0 == motherboardGroupNumber)
@@ -125,7 +125,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
             {
                 if (null == m_fanManager)
                 {
-                    return Fan.FanControlGenerations.Unsupported;
+                    return Fan.FanControlGenerations.Unknown;
                 }
 
                 return m_fanManager.SmartFanControlGeneration;

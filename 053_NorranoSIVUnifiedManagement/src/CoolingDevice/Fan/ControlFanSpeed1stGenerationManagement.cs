@@ -54,7 +54,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
             // An instance counts as unsupported, with no fans, until Initialize succeeds.
             FanControlCount = 0;
             IsSupported = false;
-            SmartFanControlGeneration = FanControlGenerations.Generation1;
+            SmartFanControlGeneration = FanControlGenerations.First;
             CustomProfileSource = CreateCustomProfileSourceTypes.SuperIO;
             IsDisposed = false;
         }
@@ -351,7 +351,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
 
                     if (m_fanConfigProfileManager != null)
                     {
-                        Dispose();
+                        m_fanConfigProfileManager.Dispose();
                         m_fanConfigProfileManager = null;
                     }
 
@@ -473,8 +473,8 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
                     SetupAllSmartFanConfigsToControlRegister(FanTemperatureInput.CPU, ref smartFanConfigs, ref hardwareMonitoredDatas, bIgnoreFanStop);
                 if (CheckExist4FanTemperatureInput(FanTemperatureInput.Enviroment, hardwareMonitoredDatas))
                     SetupAllSmartFanConfigsToControlRegister(FanTemperatureInput.Enviroment, ref smartFanConfigs, ref hardwareMonitoredDatas, bIgnoreFanStop);
-                if (CheckExist4FanTemperatureInput(FanTemperatureInput.System, hardwareMonitoredDatas))
-                    SetupAllSmartFanConfigsToControlRegister(FanTemperatureInput.System, ref smartFanConfigs, ref hardwareMonitoredDatas, bIgnoreFanStop);
+                if (CheckExist4FanTemperatureInput(FanTemperatureInput.SYSTEM, hardwareMonitoredDatas))
+                    SetupAllSmartFanConfigsToControlRegister(FanTemperatureInput.SYSTEM, ref smartFanConfigs, ref hardwareMonitoredDatas, bIgnoreFanStop);
                 if (CheckExist4FanTemperatureInput(FanTemperatureInput.CPUPump, hardwareMonitoredDatas))
                     SetupAllSmartFanConfigsToControlRegister(FanTemperatureInput.CPUPump, ref smartFanConfigs, ref hardwareMonitoredDatas, bIgnoreFanStop);
                 if (CheckExist4FanTemperatureInput(FanTemperatureInput.ThermalCruise0, hardwareMonitoredDatas))
@@ -507,7 +507,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
             SmartGuardianFanConfigCollection smartModeConfigCollection = null;
             Boolean bIsCPUOPTAlwaysFullSpeed = false;
 
-            if (temperatureSelection == FanTemperatureInput.None)
+            if (temperatureSelection == FanTemperatureInput.Unknown)
                 return;
             if (smartFanConfigs.Count == 0)
                 return;
@@ -553,7 +553,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
                         }
 
                         // Forces set fan speed to max.
-                        if (fanConfig.Mode == FanConfigMode.Fixed)
+                        if (fanConfig.Mode == FanConfigMode.RpmFixedMode)
                         {
                             fixedModeConfig = fanConfig.FixedModeConfig;
                             fixedModeConfig4Check = new SmartGuardianFanConfig();
@@ -669,8 +669,8 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
                 // Periodic setup walks the same inputs as initial setup, in its own order. Because
                 // each fan belongs to one input, the order does not change which section a fan
                 // ends on.
-                if (CheckExist4FanTemperatureInput(FanTemperatureInput.System, hardwareMonitoredDatas))
-                    SetupSmartFanConfigsToControlRegister(FanTemperatureInput.System, ref smartFanConfigs, ref hardwareMonitoredDatas, bIgnoreFanStop);
+                if (CheckExist4FanTemperatureInput(FanTemperatureInput.SYSTEM, hardwareMonitoredDatas))
+                    SetupSmartFanConfigsToControlRegister(FanTemperatureInput.SYSTEM, ref smartFanConfigs, ref hardwareMonitoredDatas, bIgnoreFanStop);
                 if (CheckExist4FanTemperatureInput(FanTemperatureInput.Enviroment, hardwareMonitoredDatas))
                     SetupSmartFanConfigsToControlRegister(FanTemperatureInput.Enviroment, ref smartFanConfigs, ref hardwareMonitoredDatas, bIgnoreFanStop);
                 if (CheckExist4FanTemperatureInput(FanTemperatureInput.CPU, hardwareMonitoredDatas))
@@ -706,7 +706,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
             Int32 nSection = 0;
             Boolean bIsCPUOPTAlwaysFullSpeed = false;
 
-            if (temperatureSelection == FanTemperatureInput.None)
+            if (temperatureSelection == FanTemperatureInput.Unknown)
                 return;
             if (smartFanConfigs.Count == 0)
                 return;
@@ -740,7 +740,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
                         // written by Initialize.
                         if (!fanConfig.SwHardwareMonitor)
                             continue;
-                        if (fanConfig.Mode == FanConfigMode.Fixed)
+                        if (fanConfig.Mode == FanConfigMode.RpmFixedMode)
                             continue;
 
                         // When the client requests CPU OPT always at full speed, the fan titled
@@ -859,7 +859,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
 
             String titleOfFanTemperatureInput = String.Empty;
 
-            if (targetFanTemperatureInput == FanTemperatureInput.None)
+            if (targetFanTemperatureInput == FanTemperatureInput.Unknown)
                 return bExists;
             if (targetHardwareMonitoredDatas == null)
                 return bExists;
@@ -925,10 +925,10 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
 
             Boolean bRequireSoftwareMonitor = false;
             FanSpeedControlModes controlMode = FanSpeedControlModes.Auto;
-            FanTemperatureInput fanTemperatureInput = FanTemperatureInput.None;
+            FanTemperatureInput fanTemperatureInput = FanTemperatureInput.Unknown;
             String titleOfFanControl = String.Empty;
 
-            SmartFanLevels smartFanLevel = SmartFanLevels.Default;
+            SmartFanLevels smartFanLevel = SmartFanLevels.Standard;
 
             if (m_fanControlManager == null)
                 return bExecutionResult;
@@ -981,10 +981,10 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
 
             Boolean bRequireSoftwareMonitor = false;
             FanSpeedControlModes controlMode = FanSpeedControlModes.Auto;
-            FanTemperatureInput fanTemperatureInput = FanTemperatureInput.None;
+            FanTemperatureInput fanTemperatureInput = FanTemperatureInput.Unknown;
             String titleOfFanControl = String.Empty;
 
-            SmartFanLevels smartFanLevel = SmartFanLevels.Default;
+            SmartFanLevels smartFanLevel = SmartFanLevels.Standard;
 
             if (m_fanControlManager == null)
                 return bExecutionResult;
@@ -1000,7 +1000,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
                 profileModulator.GetProfile(smartFanLevel, ref smartFanConfig);
 
                 smartFanConfig4CPUOPTFullSpeed = new SmartGuardianFanConfigCollection();
-                profileModulator.GetProfile(SmartFanLevels.FullSpeed, ref smartFanConfig4CPUOPTFullSpeed);
+                profileModulator.GetProfile(SmartFanLevels.Extreme, ref smartFanConfig4CPUOPTFullSpeed);
 
 
                 for (Int32 i = 0; i < m_fanControlManager.FanControlCount; i++)

@@ -5,6 +5,7 @@ using Norrano.Engine.EnvironmentControl.CoolingDevice.Fan;
 using Norrano.SIV.Profile.CoolingDevice.Fan;
 using Norrano.SIV.Profile.CoolingDevice.Fan.Depositary;
 using Norrano.SIV.Profile.CoolingDevice.Fan.MultiCurveDepositary;
+using SmartFanMultiCurveConfigProfileModulator = Norrano.SIV.Profile.CoolingDevice.Fan.MultiCurveDepositary.SmartFanMultiCurveConfigProfileModulator;
 using Norrano.SIV.UnifiedManagement.CoolingDevice.Fan.HighAmperage;
 using Norrano.SIV.UnifiedManagement.CoolingDevice.Fan.VRM;
 using System;
@@ -59,7 +60,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
             // InitObjects publishes the real header count.
             this.FanControlCount = 0;
             this.IsSupported = false;
-            this.SmartFanControlGeneration = (FanControlGenerations.SecondGeneration);
+            this.SmartFanControlGeneration = (FanControlGenerations.Second);
             this.CustomProfileSource = CreateCustomProfileSourceTypes.SuperIO;
             this.IsDisposed = false;
         }
@@ -388,7 +389,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
 
                         switch (sifProfile.Mode)
                         {
-                            case FanConfigMode.SmartMode:
+                            case FanConfigMode.SmartFanMode:
                                 if (sifBios.SmartModeConfig.Equals(sifProfile.SmartModeConfig) == false)
                                 {
                                     pDifferentConfigs.Add(sifBios);
@@ -702,7 +703,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
 
                     if (this.m_fanConfigProfileManager != null)
                     {
-                        this.Dispose();
+                        this.m_fanConfigProfileManager.Dispose();
                         this.m_fanConfigProfileManager = null;
                     }
 
@@ -885,7 +886,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
                 FanConfigMode eMode = smartFanConfigs[i].Mode;
                 switch (eMode)
                 {
-                    case FanConfigMode.SmartMode:
+                    case FanConfigMode.SmartFanMode:
                         {
                             if (smartFanConfigs[i].SoftwareOperationMode == false)
                             {
@@ -977,7 +978,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
                 FanConfigMode eMode = smartFanConfigs[i].Mode;
                 switch (eMode)
                 {
-                    case FanConfigMode.SmartMode:
+                    case FanConfigMode.SmartFanMode:
                         {
                             if (smartFanConfigs[i].SoftwareOperationMode == false)
                             {
@@ -1046,7 +1047,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
             bool bResult = false;
             List<SmartFanMultiCurveConfig> sifCurrentSmartFanMultiCurveConfig4BIOS = null;
             ulong nGroup = 0;
-            FanConfigMode eMode = FanConfigMode.SmartMode;
+            FanConfigMode eMode = FanConfigMode.SmartFanMode;
 
             if (this.m_fanConfigProfileManager == null)
             {
@@ -1072,14 +1073,14 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
 
                 for (int i = 0; i < sifCurrentSmartFanMultiCurveConfig4BIOS.Count; i++)
                 {
-                    eMode = FanConfigMode.SmartMode;
+                    eMode = FanConfigMode.SmartFanMode;
 
                     // The mode selection for the controller's group and header can override the
                     // mode read from the controller. Only a non-smart result replaces the
                     // generated mode.
                     FanConfigModeSelection.GetFanConfigMode(nGroup, i, out eMode);
 
-                    if (eMode != FanConfigMode.SmartMode)
+                    if (eMode != FanConfigMode.SmartFanMode)
                     {
                         sifCurrentSmartFanMultiCurveConfig4BIOS[i].Mode = eMode;
                     }
@@ -1133,8 +1134,8 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
                 // The extreme-zero profile is used only as a pattern to detect. Headers whose BIOS
                 // curve equals it get the balanced CPU or system curve instead.
                 sifModulator4MultiCurveSmartSetProfile.GetExtremeZeroProfile(true, out sifPureConfig);
-                sifModulator4MultiCurveSmartSetProfile.GetProfile(SmartFanLevels.BalancedModLevel, true, out sifCPUPragmaticConfig);
-                sifModulator4MultiCurveSmartSetProfile.GetProfile(SmartFanLevels.BalancedModLevel, false, out sifSystemPragmaticConfig);
+                sifModulator4MultiCurveSmartSetProfile.GetProfile(SmartFanLevels.Standard, true, out sifCPUPragmaticConfig);
+                sifModulator4MultiCurveSmartSetProfile.GetProfile(SmartFanLevels.Standard, false, out sifSystemPragmaticConfig);
 
                 for (int i = 0; i < sifCurrentSmartFanMultiCurveConfig4BIOS.Count; i++)
                 {
@@ -1180,7 +1181,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
             bool bResult = false;
             SmartFanControlConfig sifPureRpmFixedModeConfig = null;
             bool bSoftwareOperationMode = false;
-            FanSpeedControlModes eSelectedMode = FanSpeedControlModes.RpmFixedMode;
+            FanSpeedControlModes eSelectedMode = FanSpeedControlModes.FixedSpeedMode;
             int nTemperatureInputSelection = 0;
             string strTitle = string.Empty;
 
@@ -1210,7 +1211,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
                     SmartFanControlConfig sifSmartModeConfig = new SmartFanControlConfig();
 
                     bSoftwareOperationMode = false;
-                    eSelectedMode = FanSpeedControlModes.RpmFixedMode;
+                    eSelectedMode = FanSpeedControlModes.FixedSpeedMode;
                     nTemperatureInputSelection = 0;
                     strTitle = string.Empty;
 
@@ -1246,12 +1247,12 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
             bool bResult = false;
             SmartFanControlConfig sifCPUCustom = null, sifSystemCustom = null, sifPureRpmFixedModeConfig = null;
             bool bSoftwareOperationMode = false;
-            FanSpeedControlModes eSelectedMode = FanSpeedControlModes.RpmFixedMode;
+            FanSpeedControlModes eSelectedMode = FanSpeedControlModes.FixedSpeedMode;
             int nTemperatureInputSelection = 0;
             string strTitle = string.Empty;
             bool bIsCPU = false;
 
-            SmartFanLevels eAchievering = SmartFanLevels.BalancedModLevel;
+            SmartFanLevels eAchievering = SmartFanLevels.Standard;
 
             if (this.m_fanControlManager == null)
             {
@@ -1279,7 +1280,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
                 for (int i = 0; i < this.m_fanControlManager.FanControlCount; i++)
                 {
                     bSoftwareOperationMode = false;
-                    eSelectedMode = FanSpeedControlModes.RpmFixedMode;
+                    eSelectedMode = FanSpeedControlModes.FixedSpeedMode;
                     nTemperatureInputSelection = 0;
                     strTitle = string.Empty;
 
@@ -1334,11 +1335,11 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
             bool bResult = false;
             SmartFanControlConfig sifPureRpmFixedModeConfig = null;
             bool bSoftwareOperationMode = false;
-            FanSpeedControlModes eSelectedMode = FanSpeedControlModes.RpmFixedMode;
+            FanSpeedControlModes eSelectedMode = FanSpeedControlModes.FixedSpeedMode;
             int nTemperatureInputSelection = 0;
             string strTitle = string.Empty;
 
-            FanConfigMode eManualModied = FanConfigMode.SmartMode;
+            FanConfigMode eManualModied = FanConfigMode.SmartFanMode;
 
             if (this.m_fanControlManager == null)
             {
@@ -1370,7 +1371,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
                     SmartFanControlConfig sifSmartModeConfig = new SmartFanControlConfig();
 
                     bSoftwareOperationMode = false;
-                    eSelectedMode = FanSpeedControlModes.RpmFixedMode;
+                    eSelectedMode = FanSpeedControlModes.FixedSpeedMode;
                     nTemperatureInputSelection = 0;
                     strTitle = string.Empty;
 
@@ -1380,7 +1381,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
                     this.m_fanControlManager.GetFanControlTitle(i, out strTitle);
                     this.m_fanControlManager.Get(i, ref sifSmartModeConfig);
 
-                    eManualModied = FanConfigMode.SmartMode;
+                    eManualModied = FanConfigMode.SmartFanMode;
 
                     // The manual-modified mode is always passed as smart mode here, so the
                     // generated configs reflect the controller alone. Mode overrides are applied
@@ -1599,7 +1600,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
             List<SmartFanMultiCurveConfig> sifSmartConfig = null;
             SmartFanMultiCurveConfig sifTempConfig = null;
             ControlHighAmperageFanHeader2ndGenerationManagement sifFanMaster = null;
-            SmartFanLevels eAchievering = SmartFanLevels.BalancedModLevel;
+            SmartFanLevels eAchievering = SmartFanLevels.Standard;
             bool bIsWritten = false;
 
             sifFanMaster = new ControlHighAmperageFanHeader2ndGenerationManagement();
@@ -1661,7 +1662,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
             List<SmartFanMultiCurveConfig> sifSmartConfig = null;
             SmartFanMultiCurveConfig sifTempConfig = null;
             ControlVrmMosFanHeader2ndGenerationManagement sifFanMaster = null;
-            SmartFanLevels eAchievering = SmartFanLevels.BalancedModLevel;
+            SmartFanLevels eAchievering = SmartFanLevels.Standard;
             bool bIsWritten = false;
 
             sifFanMaster = new ControlVrmMosFanHeader2ndGenerationManagement();

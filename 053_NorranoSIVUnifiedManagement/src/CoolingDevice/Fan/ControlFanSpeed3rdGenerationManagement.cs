@@ -9,7 +9,6 @@ using Norrano.EnvironmentControl.Common.CoolingDevice.Fan.CoordinateSystem;
 using Norrano.SIV.Profile.CoolingDevice.Fan.CoordinateSystemDepositary;
 using Norrano.EnvironmentControl.Common.HardwareMonitor;
 using Norrano.Engine.EnvironmentControl.CoolingDevice.Fan;
-using Norrano.SIV.Profile.CoolingDevice.VRM;
 using Norrano.SIV.UnifiedManagement.CoolingDevice.Fan.VRM;
 
 namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
@@ -308,9 +307,9 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
                         FanConfigMode fanConfigMode = curConfig.Mode;
                         switch (fanConfigMode)
                         {
-                            case FanConfigMode.Manual:
-                            case FanConfigMode.FixedRpm:
-                            case FanConfigMode.StairStep:
+                            case FanConfigMode.SmartFanMode:
+                            case FanConfigMode.RpmFixedMode:
+                            case FanConfigMode.StairStepMode:
                                 biosModeIndx = curConfig.IndexOfModeSettings(curConfig.Mode);
                                 index = biosConfig.IndexOfModeSettings(curConfig.Mode);
                                 if ((index >= 0) && (biosModeIndx >= 0))
@@ -438,7 +437,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
                 for (int i = 0; i < fanControlCount; i++)
                 {
                     string tempDesc;
-                    this.m_fanControlManager.GetSensorTitle(SensorTypes.FanSpeed, i, out tempDesc);
+                    this.m_fanControlManager.GetSensorTitle(SensorTypes.Fan, i, out tempDesc);
                     pCurrentFanControlTitleTable.Add(tempDesc);
                 }
 
@@ -503,7 +502,6 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
 
                     if (m_fanConfigProfileManager != null)
                     {
-                        this.Dispose();
                         this.m_fanConfigProfileManager = null;
                     }
 
@@ -656,7 +654,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
 
                 switch (smartFanConfigs[i].Mode)
                 {
-                    case Norrano.EnvironmentControl.Common.CoolingDevice.Fan.FanConfigMode.Manual:
+                    case Norrano.EnvironmentControl.Common.CoolingDevice.Fan.FanConfigMode.SmartFanMode:
                         {
                             iConfigModeIndx = smartFanConfigs[i].IndexOfModeSettings(smartFanConfigs[i].Mode);
                             if (iConfigModeIndx >= 0)
@@ -669,8 +667,8 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
                         }
                         break;
 
-                    case Norrano.EnvironmentControl.Common.CoolingDevice.Fan.FanConfigMode.FixedRpm:
-                    case Norrano.EnvironmentControl.Common.CoolingDevice.Fan.FanConfigMode.StairStep:
+                    case Norrano.EnvironmentControl.Common.CoolingDevice.Fan.FanConfigMode.RpmFixedMode:
+                    case Norrano.EnvironmentControl.Common.CoolingDevice.Fan.FanConfigMode.StairStepMode:
                         {
                             iConfigModeIndx = smartFanConfigs[i].IndexOfModeSettings(smartFanConfigs[i].Mode);
                             if (iConfigModeIndx >= 0)
@@ -709,7 +707,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
                 {
                     // Fixed-RPM channels are written only when the caller asks for it, because the
                     // default call comes from the periodic Setup.
-                    case FanConfigMode.FixedRpm:
+                    case FanConfigMode.RpmFixedMode:
                         {
                             if (bIgnoreRpmFixedMode)
                             {
@@ -726,7 +724,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
                         }
                         break;
 
-                    case FanConfigMode.Manual:
+                    case FanConfigMode.SmartFanMode:
                         {
                             iConfigModeIndx = smartFanConfigs[i].IndexOfModeSettings(smartFanConfigs[i].Mode);
                             if (iConfigModeIndx >= 0)
@@ -739,7 +737,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
                         }
                         break;
 
-                    case FanConfigMode.StairStep:
+                    case FanConfigMode.StairStepMode:
                         {
                             iConfigModeIndx = smartFanConfigs[i].IndexOfModeSettings(smartFanConfigs[i].Mode);
                             if (iConfigModeIndx >= 0)
@@ -837,7 +835,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
             List<SmartFanDataPointConfig> pCurConfigs = null;
 
             ulong groupNumber = 0;
-            FanConfigMode configMode = FanConfigMode.Manual;
+            FanConfigMode configMode = FanConfigMode.SmartFanMode;
 
             if (this.m_fanConfigProfileManager == null)
             {
@@ -864,9 +862,9 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
                     int size = pCurConfigs.Count;
                     for (int i = 0; i < size; i++)
                     {
-                        configMode = FanConfigMode.Manual;
+                        configMode = FanConfigMode.SmartFanMode;
                         FanConfigModeSelection.GetFanConfigMode(groupNumber, i, out configMode);
-                        if (configMode != FanConfigMode.Manual)
+                        if (configMode != FanConfigMode.SmartFanMode)
                         {
                             pCurConfigs[i].Mode = configMode;
                         }
@@ -914,12 +912,12 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
 
                 SmartFanCoordinateSystemProfileModulator modulator = new SmartFanCoordinateSystemProfileModulator();
 
-                modulator.GetProfile(SmartFanLevels.Pro, true, out cpuPointSet);
-                modulator.GetProfile(SmartFanLevels.Pro, false, out sysPointSet);
+                modulator.GetProfile(SmartFanLevels.Performance, true, out cpuPointSet);
+                modulator.GetProfile(SmartFanLevels.Performance, false, out sysPointSet);
 
                 for (int i = 0; i < addresses.Count; i++)
                 {
-                    modeSettingsIndx = addresses[i].IndexOfModeSettings(FanConfigMode.Manual);
+                    modeSettingsIndx = addresses[i].IndexOfModeSettings(FanConfigMode.SmartFanMode);
                     if (modeSettingsIndx != -1)
                     {
                         if (addresses[i].ModeSettings[modeSettingsIndx].DataPoints.Count == 0)
@@ -964,12 +962,12 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
             SmartFanDataPointSet manualPointSet = null;
 
             bool bFanRpmFixed = false;
-            FanSpeedControlModes controlMode = FanSpeedControlModes.DutyCycle;
+            FanSpeedControlModes controlMode = FanSpeedControlModes.PWM;
             int temperatureInputIndex = 0;
             string title = String.Empty;
             bool bIsCPU = false;
 
-            SmartFanLevels customFanLevelSelection = SmartFanLevels.Commercial;
+            SmartFanLevels customFanLevelSelection = SmartFanLevels.Standard;
 
             if (this.m_fanControlManager == null)
             {
@@ -1000,11 +998,11 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
                 for (int i = 0; i < m_fanControlManager.HardwareInfo.FanControlCount; i++)
                 {
                     bFanRpmFixed = false;
-                    controlMode = FanSpeedControlModes.DutyCycle;
+                    controlMode = FanSpeedControlModes.PWM;
                     temperatureInputIndex = 0;
                     title = String.Empty;
                     m_fanControlManager.GetTemperatureInputSelection(i, out temperatureInputIndex);
-                    m_fanControlManager.GetSensorTitle(SensorTypes.FanSpeed, i, out title);
+                    m_fanControlManager.GetSensorTitle(SensorTypes.Fan, i, out title);
 
                     bIsCPU = false;
                     // CPU detection is a case-sensitive "CPU" prefix. A null, empty or blank title
@@ -1059,10 +1057,10 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
             SmartFanDataPointSet normalManualPointSet = null;
 
             bool bRpmFixed = false;
-            FanSpeedControlModes controlMode = FanSpeedControlModes.DutyCycle;
+            FanSpeedControlModes controlMode = FanSpeedControlModes.PWM;
             int temperatureInputIndex = 0;
             string title = string.Empty;
-            FanConfigMode mode = FanConfigMode.Manual;
+            FanConfigMode mode = FanConfigMode.SmartFanMode;
             List<SmartFanDataPointSet> modeSettingSet = null;
             SmartFanDataPointConfig dataPointConfig = null; //fan setting of each channel
 
@@ -1093,12 +1091,12 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
                     SmartFanDataPointSet pointSet = new SmartFanDataPointSet();
 
                     bRpmFixed = false;
-                    controlMode = FanSpeedControlModes.DutyCycle;
+                    controlMode = FanSpeedControlModes.PWM;
                     temperatureInputIndex = 0;
                     title = String.Empty;
 
                     m_fanControlManager.GetTemperatureInputSelection(i, out temperatureInputIndex);
-                    m_fanControlManager.GetSensorTitle(SensorTypes.FanSpeed, i, out title);
+                    m_fanControlManager.GetSensorTitle(SensorTypes.Fan, i, out title);
 
                     m_fanControlManager.Get(i, ref pointSet);
 
@@ -1128,7 +1126,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
                     // allocate and assign data to each fan setting based on modeSettingSet
                     if (modeSettingSet.Count > 0)
                     {
-                        mode = FanConfigMode.Manual;
+                        mode = FanConfigMode.SmartFanMode;
                         Norrano.SIV.Profile.CoolingDevice.Fan.CoordinateSystemDepositary.SmartFanDataPointConfigProfileManagement.Generate(i, bRpmFixed, title, controlMode, mode, temperatureInputIndex, modeSettingSet, out dataPointConfig);
 
                         if (dataPointConfig != null)

@@ -213,7 +213,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
             {
                 fanStartTemperatureLimitValues = string.Empty;
 
-                modeSettingIndex = item.IndexOfModeSettings( FanConfigMode.MultipleCurve );
+                modeSettingIndex = item.IndexOfModeSettings( FanConfigMode.SmartFanMode );
                 if ( modeSettingIndex != -1 )
                 {
                     FanStartTemperatureLimitValuesToString( item.ModeSettings[ modeSettingIndex ].DataPoints , out fanStartTemperatureLimitValues );
@@ -271,7 +271,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
 
             // If the config has no MultipleCurve setting, the mode has already been updated but
             // the thresholds and the timestamps are left unchanged.
-            modeSettingIndex = targetSmartFanMultiCurveConfig.IndexOfModeSettings( FanConfigMode.MultipleCurve );
+            modeSettingIndex = targetSmartFanMultiCurveConfig.IndexOfModeSettings( FanConfigMode.SmartFanMode );
             if ( modeSettingIndex == -1 )
             {
                 return;
@@ -424,7 +424,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
             } 
             // The slope index is stored only when the new config is MultipleCurve under software
             // hardware monitoring. Otherwise the recorded slope is kept.
-            if ( ( fanControlConfig.Mode != FanConfigMode.MultipleCurve ) || 
+            if ( ( fanControlConfig.Mode != FanConfigMode.SmartFanMode ) || 
                  ( ! fanControlConfig.SwHardwareMonitor ) )
             {
                 allowMatchedTheConditions = true;
@@ -572,7 +572,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
             } 
             // Same rule as the 1st generation: the slope is stored only for MultipleCurve under
             // software operation mode.
-            if ( ( targetSmartFanMultiCurveConfig.Mode != FanConfigMode.MultipleCurve ) || 
+            if ( ( targetSmartFanMultiCurveConfig.Mode != FanConfigMode.SmartFanMode ) || 
                  ( ! targetSmartFanMultiCurveConfig.SoftwareOperationMode ) )
             {
                 allowMatchedTheConditions = true;

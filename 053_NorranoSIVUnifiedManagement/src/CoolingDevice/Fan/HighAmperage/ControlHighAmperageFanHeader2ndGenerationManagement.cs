@@ -1,5 +1,6 @@
 using System;
 using Norrano.SIV.Profile.CoolingDevice.Fan.MultiCurveDepositary;
+using SmartFanMultiCurveConfigProfileModulator = Norrano.SIV.Profile.CoolingDevice.Fan.MultiCurveDepositary.SmartFanMultiCurveConfigProfileModulator;
 using Norrano.Engine.EnvironmentControl.CoolingDevice.Fan;
 using Norrano.EnvironmentControl.Common.CoolingDevice.Fan;
 using Norrano.EnvironmentControl.Common.Mainboard.GroupNumber;
@@ -38,7 +39,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan.HighAmperage
             this.MinimumDutyCyclePercentage = 0;
             this.IsSupported = false;
             this.IsDisposed = false;
-            this.SmartFanControlGeneration = FanControlGenerations.Generation2;
+            this.SmartFanControlGeneration = FanControlGenerations.Second;
 
             try
             {
@@ -81,11 +82,11 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan.HighAmperage
             // Modes other than Smart and Fixed, VrmMos included, are treated as compliant here.
             switch (targetSmartFanConfig.Mode)
             {
-                case FanConfigMode.SmartMode:
+                case FanConfigMode.SmartFanMode:
                     result = targetSmartFanConfig.SmartModeConfig.FanConfig.StartPWM >= startPwmValue;
                     break;
 
-                case FanConfigMode.FixedMode:
+                case FanConfigMode.RpmFixedMode:
                     result = targetSmartFanConfig.FixedModeConfig.FanConfig.StartPWM >= startPwmValue;
                     break;
 
@@ -136,7 +137,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan.HighAmperage
 
                 // The mode is switched to Smart before the null check below, so a missing
                 // SmartModeConfig leaves the mode changed while the method returns false.
-                targetSmartFanConfig.Mode = FanConfigMode.SmartMode;
+                targetSmartFanConfig.Mode = FanConfigMode.SmartFanMode;
                 currentFanControlConfig = targetSmartFanConfig.SmartModeConfig;
                 if (currentFanControlConfig == null) return result;
 

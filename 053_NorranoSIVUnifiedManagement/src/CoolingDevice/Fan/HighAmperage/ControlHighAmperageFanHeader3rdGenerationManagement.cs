@@ -39,7 +39,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan.HighAmperage
             this.MinimumDutyCyclePercentage = 0;
             this.IsSupported = false;
             this.IsDisposed = false;
-            this.SmartFanControlGeneration = FanControlGenerations.Generation3;
+            this.SmartFanControlGeneration = FanControlGenerations.Third;
 
             try
             {
@@ -85,8 +85,8 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan.HighAmperage
 
             switch (targetSmartFanConfig.Mode)
             {
-                case FanConfigMode.SmartMode:
-                case FanConfigMode.FixedMode:
+                case FanConfigMode.SmartFanMode:
+                case FanConfigMode.RpmFixedMode:
                 case FanConfigMode.VrmMos:
                     // Only the first data point of the active mode's curve is compared, so it is
                     // treated as the curve's starting PWM.
@@ -143,8 +143,8 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan.HighAmperage
                 // false.
                 if ((targetFanDatapointSet == null)) return result;
 
-                targetSmartFanConfig.Mode = FanConfigMode.SmartMode;
-                index = targetSmartFanConfig.IndexOfModeSettings(FanConfigMode.SmartMode);
+                targetSmartFanConfig.Mode = FanConfigMode.SmartFanMode;
+                index = targetSmartFanConfig.IndexOfModeSettings(FanConfigMode.SmartFanMode);
                 // Any existing SmartMode curve is removed before the preset is added, so only one
                 // SmartMode entry remains.
                 if (index >= 0) targetSmartFanConfig.ModeSettings.RemoveAt(index);

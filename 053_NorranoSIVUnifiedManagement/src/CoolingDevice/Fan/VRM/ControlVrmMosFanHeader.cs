@@ -153,7 +153,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan.VRM
         public ControlVrmMosFanHeader3rdGenerationManagement()
         {
             FanControlTitle = string.Empty;
-            SmartFanControlGeneration = FanControlGenerations.ThirdGeneration;
+            SmartFanControlGeneration = FanControlGenerations.Third;
         }
 
         public static ControlVrmMosFanHeader3rdGenerationManagement Instance
@@ -239,8 +239,8 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan.VRM
                 } // if ( bestDataPointSet == null )
                 // Mode is set to MultipleCurve even when the config has no such setting to
                 // replace. In that case nothing is swapped and pbModifyContent stays false.
-                targetSmartFanConfig.Mode = FanConfigMode.MultipleCurve;
-                VrmMosIndex = targetSmartFanConfig.IndexOfModeSettings( FanConfigMode.MultipleCurve );
+                targetSmartFanConfig.Mode = FanConfigMode.SmartFanMode;
+                VrmMosIndex = targetSmartFanConfig.IndexOfModeSettings( FanConfigMode.SmartFanMode );
                 if ( VrmMosIndex >= 0 )
                 {
                     // Remove then Add moves the curve to the end of ModeSettings, so earlier

@@ -6,6 +6,7 @@ using Norrano.EnvironmentControl.Common.Mainboard;
 using Norrano.EnvironmentControl.Common.Mainboard.GroupNumber;
 using Norrano.SIV.Profile.CoolingDevice.Fan;
 using Norrano.SIV.Profile.CoolingDevice.Fan.MultiCurveDepositary;
+using SmartFanMultiCurveConfigProfileModulator = Norrano.SIV.Profile.CoolingDevice.Fan.MultiCurveDepositary.SmartFanMultiCurveConfigProfileModulator;
 
 namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan.VRM
 {
@@ -29,7 +30,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan.VRM
         public ControlVrmMosFanHeader2ndGenerationManagement()
         {
             this.FanControlTitle = string.Empty;
-            this.SmartFanControlGeneration = FanControlGenerations.Generation2;
+            this.SmartFanControlGeneration = FanControlGenerations.Second;
         }
 
 
@@ -87,7 +88,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan.VRM
 
                 // The mode is switched to Smart before the null check below, so a missing
                 // SmartModeConfig leaves the mode changed while the method returns false.
-                targetSmartFanConfig.Mode = FanConfigMode.SmartMode;
+                targetSmartFanConfig.Mode = FanConfigMode.SmartFanMode;
                 currentFanControlConfig = targetSmartFanConfig.SmartModeConfig;
                 if (currentFanControlConfig == null) return result;
 
@@ -188,12 +189,12 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan.VRM
 
             switch (targetSmartFanMultiCurveConfig.Mode)
             {
-                case FanConfigMode.SmartMode:
+                case FanConfigMode.SmartFanMode:
                     result = targetSmartFanMultiCurveConfig.SmartModeConfig.FanConfig.StartPWM <
                         sourceSmartFanControlConfig.FanConfig.StartPWM;
                     break;
 
-                case FanConfigMode.FixedMode:
+                case FanConfigMode.RpmFixedMode:
                     result = targetSmartFanMultiCurveConfig.FixedModeConfig.FanConfig.StartPWM <
                         sourceSmartFanControlConfig.FanConfig.StartPWM;
                     break;
