@@ -35,7 +35,7 @@ namespace etSetupICC
       }
 
       // Step-2: check the CPU code-name is Kaby Lake or not...
-      string currentModuleDir = System.IO.Path.GetDirectoryName(System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName);
+      string currentModuleDir = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetEntryAssembly().Location); // the program's file (the process's main module is the runtime under Mono)
       // Sets the working directory to the executable's folder, so the installer paths resolve
       // beside this program.
       System.IO.Directory.SetCurrentDirectory(currentModuleDir);
