@@ -51,11 +51,11 @@ namespace AMDRyzenMasterCmd
                 nStatus = 0;
                 RyzenMasterOptions options = new RyzenMasterOptions();
                 // A parse failure leaves nStatus at 1, so the finally block prints failure.
-                if (Parser.Default.ParseArguments(args, options))
+                if (Parser.Default.ParseArguments<RyzenMasterOptions>(args).WithParsed(parsed => options = parsed).Tag == ParserResultType.Parsed)
                 {
                     switch (options.Type)
                     {
-                        case OverClockControlTypes.GFX:
+                        case OverClockControlTypes.Graphic:
                             {
                                 nStatus = RunOptionsAndReturnExitCode(options);
                             }
@@ -106,7 +106,7 @@ namespace AMDRyzenMasterCmd
             {
                 switch (options.Type)
                 {
-                    case OverClockControlTypes.GFX:
+                    case OverClockControlTypes.Graphic:
                         {
                             nStatus = ExportFile4Gfx(options.OutputFile) ? 0 : -1;
                         }
@@ -123,7 +123,7 @@ namespace AMDRyzenMasterCmd
             {
                 switch (options.Type)
                 {
-                    case OverClockControlTypes.GFX:
+                    case OverClockControlTypes.Graphic:
                         {
                             // The reboot flag from the import is read back here but never
                             // returned, so the caller cannot act on it.
@@ -182,13 +182,13 @@ namespace AMDRyzenMasterCmd
 
                 outputDataPackages = new List<TuningConfigData>();
 
-                amdRyzenGpu.GetClock(ref clockDataPackage);
+                amdRyzenGpu.GetClock(out clockDataPackage);
                 if (null != clockDataPackage)
                 {
                     outputDataPackages.Add(clockDataPackage);
                 }
 
-                amdRyzenGpu.GetVoltage(ref voltageDataPackage);
+                amdRyzenGpu.GetVoltage(out voltageDataPackage);
                 if (null != voltageDataPackage)
                 {
                     outputDataPackages.Add(voltageDataPackage);

@@ -79,7 +79,7 @@ namespace Norrano.VeldeNo.Processor.Amd.Graphics
             pGfxClockTuningConfigData.ActiveValue = pGfxClockTuningConfigData.CurrentValue;
             pGfxClockTuningConfigData.ApplicationId = APPID_GFX_RATIO;
             pGfxClockTuningConfigData.Title = TXT_GFX_RATIO;
-            pGfxClockTuningConfigData.Type = TuningConfigDataType.List;
+            pGfxClockTuningConfigData.Type = TuningConfigDataType.Gfx;
             pGfxClockTuningConfigData.Unit = TXT_GFX_RATIO_UNIT;
             pGfxClockTuningConfigData.IsEditable = true;
         }
@@ -153,7 +153,7 @@ namespace Norrano.VeldeNo.Processor.Amd.Graphics
 
             pGfxVoltageTuningConfigData = new TuningConfigData();
 
-            GARMMinMaxStepInfoConverter.To(AmdRyzenGPU.APPID_GFX_VOLTAGE, AmdRyzenGPU.TXT_GFX_VOLTAGE, TuningConfigDataType.List,
+            GARMMinMaxStepInfoConverter.To(AmdRyzenGPU.APPID_GFX_VOLTAGE, AmdRyzenGPU.TXT_GFX_VOLTAGE, TuningConfigDataType.Gfx,
                 AmdRyzenGPU.TXT_GFX_VOLTAGE_UNIT, dValue, oMinMaxStepInfo, ref pGfxVoltageTuningConfigData);
 
             // The default shown to the user is a fixed 1.1 V in tuning units, not the live
