@@ -1,7 +1,7 @@
 using System;
 
 using Norrano.VeldeNo.DataStructure;
-using Norrano.VeldeNo.WinRegistry;
+using Norrano.WinRegistry;
 using Microsoft.Win32;
 
 namespace Norrano.VeldeNo.AutoTuning
@@ -19,19 +19,19 @@ namespace Norrano.VeldeNo.AutoTuning
         private const string REG_OC_PROFILE_NAME = "ocProfieName";
 
         /// <summary>
-        /// Any read failure returns AtuOverclockState.Default. A stored number is cast without
+        /// Any read failure returns AutoOverclockState.Default. A stored number is cast without
         /// checking that it is a defined enum member.
         /// </summary>
-        public AtuOverclockState Read()
+        public AutoOverclockState Read()
         {
-            AtuOverclockState ocState = AtuOverclockState.Default;
+            AutoOverclockState ocState = AutoOverclockState.Default;
             RegistryKeyHandle handle = new RegistryKeyHandle();
             uint value = 0;
 
             try
             {
                 handle.ReadDwordValue(RegistryHive.LocalMachine, REG_SUBKEY_VELDENO, REG_OC_NAME, out value);
-                ocState = (AtuOverclockState)value;
+                ocState = (AutoOverclockState)value;
             }
             catch(Exception)
             { }
@@ -43,7 +43,7 @@ namespace Norrano.VeldeNo.AutoTuning
         /// Failures are swallowed, so a failed write leaves the previous value in place with no
         /// signal to the caller.
         /// </summary>
-        public void Write(AtuOverclockState newState)
+        public void Write(AutoOverclockState newState)
         {
             RegistryKeyHandle handle = new RegistryKeyHandle();
             uint value = 0;
@@ -70,7 +70,7 @@ namespace Norrano.VeldeNo.AutoTuning
             try
             {
                 RegistryKeyHandle handle = new RegistryKeyHandle();
-                handle.WriteStringValue(RegistryHive.LocalMachine, REG_SUBKEY_VELDENO, REG_OC_NAME, filePath);
+                handle.WriteStringValue(RegistryHive.LocalMachine, REG_SUBKEY_VELDENO, REG_EXPORT_NAME, filePath);
             }
             catch (Exception)
             { }
@@ -90,7 +90,7 @@ namespace Norrano.VeldeNo.AutoTuning
                 RegistryKeyHandle handle = new RegistryKeyHandle();
                 string newFilePath = string.Empty;
 
-                handle.ReadStringValue(RegistryHive.LocalMachine, REG_SUBKEY_VELDENO, REG_OC_NAME, out newFilePath);
+                handle.ReadStringValue(RegistryHive.LocalMachine, REG_SUBKEY_VELDENO, REG_EXPORT_NAME, out newFilePath);
                 if ((newFilePath != null) && (newFilePath.Length > 0))
                 {
                     pFilePath = newFilePath;

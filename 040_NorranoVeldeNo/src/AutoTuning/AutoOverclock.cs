@@ -1,4 +1,3 @@
-using Norrano.VeldeNo.Core;
 using Norrano.VeldeNo.Overclock.QuickBoost;
 using Norrano.VeldeNo.DataStructure;
 using Norrano.VeldeNo.Overclock;

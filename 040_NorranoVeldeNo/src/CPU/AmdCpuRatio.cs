@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using Norrano.VeldeNo.EasyFunctions;
-using Norrano.VeldeNo.DataConverter;
 using Norrano.VeldeNo.DataStructure;
 using Norrano.NativeAPI;
 

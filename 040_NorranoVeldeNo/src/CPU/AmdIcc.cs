@@ -5,7 +5,6 @@ using System.Linq;
 using Norrano.NativeAPI;
 using Norrano.VeldeNo.EasyFunctions;
 using Norrano.VeldeNo.BusProtocol;
-using Norrano.VeldeNo.DataConverter;
 using Norrano.VeldeNo.DataStructure;
 
 namespace Norrano.VeldeNo.CPU

@@ -3,9 +3,7 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using Norrano.NativeAPI;
 using Norrano.EasyFunctions;
-using Norrano.VeldeNo.Graphic;
 using Norrano.VeldeNo.Service;
-using Norrano.VeldeNo.Resources;
 using Norrano.VeldeNo.Mainboard;
 
 namespace Norrano.VeldeNo.CPU

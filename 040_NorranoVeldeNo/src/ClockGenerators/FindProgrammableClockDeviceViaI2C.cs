@@ -1,6 +1,5 @@
 using System;
 
-using Norrano.Utilities.UsefulExtensions;
 
 using Norrano.ComputerSystemHardware.PCI;
 using Norrano.ComputerSystemHardware.PCI.BusProtocol;

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 
-using Norrano.Utilities.UsefulExtensions;
 
 using Norrano.ComputerSystemHardware.PCI;
 using Norrano.ComputerSystemHardware.PCI.BusProtocol.SystemManagementBus;

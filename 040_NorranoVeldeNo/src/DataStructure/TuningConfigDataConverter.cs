@@ -2,9 +2,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using System.Diagnostics;
-using Norrano.ComputerSystemHardware.OC_DataStructure;
-using Norrano.ComputerSystemHardware.COM;
-using Norrano.VeldeNo.Utilities;
 
 namespace Norrano.VeldeNo.DataStructure
 {

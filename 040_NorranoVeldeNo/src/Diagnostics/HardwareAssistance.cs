@@ -1,3 +1,4 @@
+using Norrano.Processor;
 using Norrano.ComputerSystemHardware.Mainboard;
 using Norrano.ComputerSystemHardware.Processor;
 using Norrano.VeldeNo.DataStructure;

@@ -1,3 +1,4 @@
+using Norrano.Processor;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -6,8 +7,7 @@ using Microsoft.Win32;
 using Norrano.VeldeNo.Sensor;
 using Norrano.VeldeNo.CPU;
 using Norrano.VeldeNo;
-using Norrano.VeldeNo.Core;
-using Norrano.VeldeNo.WinRegistry;
+using Norrano.WinRegistry;
 using Norrano.VeldeNo.SystemManagement;
 using Norrano.EasyFunctions;
 

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 
 using Norrano.VeldeNo.SystemManagement;
-using Norrano.VeldeNo.Core;
+using Norrano.SystemManagement;
 
 namespace Norrano.VeldeNo.Fan
 {

@@ -3,7 +3,7 @@ using System.Linq;
 using System.IO;
 
 using Norrano.VeldeNo.SystemManagement;
-using Norrano.VeldeNo.Core;
+using Norrano.SystemManagement;
 using Norrano.VeldeNo.Sensor;
 
 namespace Norrano.VeldeNo.Fan

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Norrano.VeldeNo.Exceptions;
 using Norrano.EasyFunctions.NativeAPI;
-using Norrano.VeldeNo.NativeAPI;
 using Norrano.VeldeNo.Sensor;
 
 namespace Norrano.VeldeNo.Fan

@@ -1,6 +1,5 @@
 using System;
-using Norrano.VeldeNo.WinRegistry;
-using Norrano.VeldeNo.Exceptions;
+using Norrano.WinRegistry;
 using Microsoft.Win32;
 
 namespace Norrano.VeldeNo.Fan

@@ -2,7 +2,7 @@ using System;
 using Norrano.VeldeNo.Sensor;
 using Norrano.EasyFunctions.NativeAPI;
 using Norrano.VeldeNo.HwMonitor;
-using Norrano.VeldeNo.WinRegistry;
+using Norrano.WinRegistry;
 using Microsoft.Win32;
 using Norrano.EasyFunctions;
 

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Norrano.VeldeNo.Exceptions;
 using Norrano.VeldeNo.DataStructure;
 using Norrano.EasyFunctions.NativeAPI;
-using Norrano.VeldeNo.NativeAPI;
 
 namespace Norrano.VeldeNo.Graphics
 {

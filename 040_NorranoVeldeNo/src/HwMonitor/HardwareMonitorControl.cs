@@ -5,6 +5,7 @@ using System.IO;
 using Norrano.EasyFunctions;
 using Norrano.VeldeNo.DataStructure;
 using Norrano.VeldeNo.SystemManagement;
+using Norrano.SystemManagement;
 
 namespace Norrano.VeldeNo.HwMonitor
 {

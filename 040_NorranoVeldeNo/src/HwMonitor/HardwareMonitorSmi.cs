@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 
 using Norrano.EasyFunctions;
-using Norrano.VeldeNo.CommonInterface;
 using Norrano.VeldeNo.SystemManagement;
-using Norrano.VeldeNo.HwMonitor.XmlFileReader;
 
 namespace Norrano.VeldeNo.HwMonitor
 {

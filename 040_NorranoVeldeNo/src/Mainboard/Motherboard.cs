@@ -1,3 +1,4 @@
+using Norrano.Processor;
 using Norrano.EasyFunctions;
 using Norrano.VeldeNo;
 using Norrano.VeldeNo.CPU;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using Norrano.VeldeNo.Common;
-using Norrano.VeldeNo.Resource;
 using Norrano.ComputerSystemHardware.BIOS;
 
 namespace Norrano.VeldeNo.Overclock

@@ -1,5 +1,6 @@
 namespace Norrano.VeldeNo.Overclock
 {
+    using Norrano.Processor;
     using System;
     using System.Collections.Generic;
     using System.IO;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Norrano.VeldeNo.Common;
-using Norrano.VeldeNo.Common.Overclock.PowerManagement;
 using Norrano.VeldeNo.Common.Overclock.Voltage;
 using Norrano.Processor.Intel;
 using Norrano.Processor.Amd;

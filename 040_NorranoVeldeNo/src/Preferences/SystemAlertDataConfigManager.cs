@@ -7,6 +7,7 @@ using Norrano.VeldeNo.Preferences;
 using Norrano.VeldeNo.DataStructure;
 using Norrano.VeldeNo.HwMonitor;
 using Norrano.VeldeNo.SystemManagement;
+using Norrano.SystemManagement;
 
 namespace Norrano.VeldeNo.Preferences
 {

@@ -1,4 +1,4 @@
-using Norrano.VeldeNo.WinRegistry;
+using Norrano.WinRegistry;
 using Microsoft.Win32;
 using System;
 using System.Management;

@@ -4,7 +4,6 @@ using System.Linq;
 using Norrano.ComputerSystemHardware.PCI.BusProtocol;
 using Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C;
 using System.Threading;
-using Norrano.ComputerSystemHardware.BIOS.SetupControl;
 
 namespace Norrano.VeldeNo.ClockGenerators.Renesas
 {

@@ -1,6 +1,5 @@
 using Norrano.VeldeNo.CPU;
 using Norrano.VeldeNo.DataStructure;
-using Norrano.VeldeNo.Log;
 using System;
 using System.Collections.Generic;
 

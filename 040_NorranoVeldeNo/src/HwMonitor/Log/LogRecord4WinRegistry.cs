@@ -3,7 +3,7 @@ using System.Management;
 
 using Microsoft.Win32;
 
-using Norrano.VeldeNo.WinRegistry;
+using Norrano.WinRegistry;
 
 namespace Norrano.VeldeNo.HwMonitor.Log
 {

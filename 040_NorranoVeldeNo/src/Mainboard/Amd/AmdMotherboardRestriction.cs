@@ -60,7 +60,7 @@ namespace Norrano.VeldeNo.Mainboard.Amd
          if (processorVender != Norrano.Processor.ProcessorVendors.AMD)
          { return isEdit; }
 
-         if (targetDataType == TuningConfigDataType.UniversalCore)
+         if (targetDataType == TuningConfigDataType.OC_Cores)
          {
             // The model name is fetched by WMI only once and then cached.
             RetrieveModelName(out modelName);

@@ -1,5 +1,4 @@
 using Norrano;
-using Norrano.ComputerSystemHardware.BIOS.SetupControlEnvironment.GlobalVariables.SetupOptions;
 
 namespace Norrano.VeldeNo.Mainboard.Intel
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Norrano.VeldeNo.Common.MessageProcess.Exception;
 using Norrano.VeldeNo.Common.Overclock.Memory;
 using Norrano.VeldeNo.Overclock.Memory.Amd;
 using Norrano.VeldeNo.Overclock.Memory.Intel;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Management;
-using Norrano.VeldeNo.Common.MessageProcess.Exception;
 using Norrano.VeldeNo.Common.Overclock.Memory;
 
 namespace Norrano.VeldeNo.Overclock.Memory

@@ -1,16 +1,11 @@
 using System;
 using System.Collections.Generic;
 using Ges=Norrano.VeldeNo.Overclock.Global;
-using Norrano.VeldeNo.Overclock.Global;
 using Norrano.VeldeNo.DataStructure;
 
 // NativeFunctions
-using Norrano.VeldeNo.Bios;
 using Norrano.NativeFunctions;
-using Norrano.NativeFunctions.Peci;
-using Norrano.NativeFunctions.Bios;
 
-using Norrano.VeldeNo.Interface;
 
 
 namespace Norrano.VeldeNo.Overclock.Memory

@@ -1,14 +1,9 @@
 using System;
-using Norrano.VeldeNo.Overclock.Global;
 using Norrano.VeldeNo.DataStructure;
 
 // NativeFunctions
-using Norrano.VeldeNo.Bios;
 using Norrano.NativeFunctions;
-using Norrano.NativeFunctions.Peci;
-using Norrano.NativeFunctions.Bios;
 
-using Norrano.VeldeNo.Interface;
 
 
 namespace Norrano.VeldeNo.Overclock.Memory

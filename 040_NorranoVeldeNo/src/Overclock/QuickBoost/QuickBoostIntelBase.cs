@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Norrano.VeldeNo.CPU;
-using Norrano.VeldeNo.PCI;
 using Norrano.VeldeNo.DataStructure;
 using Norrano.VeldeNo.EasyFunctions;
 using Norrano.VeldeNo.Mainboard;

@@ -1,3 +1,4 @@
+using Norrano.Processor;
 using System;
 using System.Collections.Generic;
 using System.Threading;

@@ -187,7 +187,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                         // Per-core entries use ApplicationId 3 upward. Id 2 is kept for the
                         // real-time ratio, and the writer relies on that.
                         oConfigData.ApplicationId = i + 3;
-                        oConfigData.Type = TuningConfigDataType.DT_UINT32;
+                        oConfigData.Type = TuningConfigDataType.CpuCoreRatio;
                         oConfigData.Title = string.Format("{0} Active Core", i+1);
                         oConfigData.DefaultValue = uChangeValue;
                         oConfigData.CurrentValue = uChangeValue;

@@ -921,7 +921,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                         tuningConfigData.ApplicationId = iCoreIndex + 31;
                     }
 
-                    tuningConfigData.Type = TuningConfigDataType.UInt32;
+                    tuningConfigData.Type = TuningConfigDataType.CpuCoreRatio;
                     tuningConfigData.Title = string.Format("{0} Active Core", iCoreIndex + 1);
                     tuningConfigData.DefaultValue = Convert.ToUInt32(iPerCoreD4Ratio);
                     tuningConfigData.CurrentValue = Convert.ToUInt32(iPerCoreRatio);

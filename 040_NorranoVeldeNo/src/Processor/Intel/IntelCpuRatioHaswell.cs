@@ -118,7 +118,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                 foreach (var item in pSaveTunningConfigDatas)
                 {
                     if (item.ApplicationId == 16384 &&
-                        item.Type == TuningConfigDataType.UncoreRatio)
+                        item.Type == TuningConfigDataType.Uncore)
                     {
                         isUncoreActived = true;
                         uncoreRatio = item.CurrentValue;
@@ -379,7 +379,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                             // ApplicationId j + 3 ties a row to its core count: 3 is one active
                             // core.
                             oData.ApplicationId = j + 3;
-                            oData.Type = TuningConfigDataType.Ratio;
+                            oData.Type = TuningConfigDataType.CpuCoreRatio;
                             oData.Title = string.Format("{0} Active Core", j + 1);
                             oData.DefaultValue = Convert.ToUInt32(iRatio);
                             oData.CurrentValue = Convert.ToUInt32(iRatio);
@@ -401,7 +401,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                                 Precision = 1
                             });
                             oData.ApplicationId = 2;
-                            oData.Type = TuningConfigDataType.Ratio;
+                            oData.Type = TuningConfigDataType.CpuCoreRatio;
                             oData.Title = string.Format("Real Time Ratio");
                             oData.DefaultValue = var32;
                             oData.CurrentValue = var32;
@@ -517,7 +517,7 @@ namespace Norrano.VeldeNo.Processor.Intel
             {
                 TuningConfigData oData = new TuningConfigData();
                 TuningValueRange oTuningValueRange = new TuningValueRange();
-                oData.Type = TuningConfigDataType.UncoreRatio;
+                oData.Type = TuningConfigDataType.Uncore;
                 oData.IsUsingFormula = true;
                 oData.IsEditable = true;
                 oData.Unit = string.Empty;

@@ -92,7 +92,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                     // 0x4000 is the ApplicationId RetrieveUncorRatio assigns to the uncore entry.
                     // If several entries match, the last one wins, and if none match, nothing is
                     // written.
-                    if (pData.ApplicationId == 0x4000 && pData.Type == TuningConfigDataType.M_Uncore)
+                    if (pData.ApplicationId == 0x4000 && pData.Type == TuningConfigDataType.Uncore)
                     {
                         bRetrieved = true;
                         rValue = pData.CurrentValue;
@@ -353,7 +353,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                     {
                         pData.ApplicationId = i + 13;
                     }
-                    pData.Type = TuningConfigDataType.Core;
+                    pData.Type = TuningConfigDataType.CpuCoreRatio;
                     pData.Title = string.Format("{0} Active Core", i + 1);
                     pData.DefaultValue = Convert.ToUInt32(ratioValue);
                     pData.CurrentValue = Convert.ToUInt32(ratioValue);
@@ -395,7 +395,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                             }
                             );
                         pData.ApplicationId = i + 21;
-                        pData.Type = TuningConfigDataType.Core;
+                        pData.Type = TuningConfigDataType.CpuCoreRatio;
                         pData.Title = string.Format("{0} Active Core", i + 9);
                         pData.DefaultValue = Convert.ToUInt32(ratioValue);
                         pData.CurrentValue = Convert.ToUInt32(ratioValue);
@@ -438,7 +438,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                             }
                             );
                         pData.ApplicationId = i + 29;
-                        pData.Type = TuningConfigDataType.Core;
+                        pData.Type = TuningConfigDataType.CpuCoreRatio;
                         pData.Title = string.Format("{0} Active Core", i + 17);
                         pData.DefaultValue = Convert.ToUInt32(ratioValue);
                         pData.CurrentValue = Convert.ToUInt32(ratioValue);
@@ -624,7 +624,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                 TuningConfigData tempTunning = new TuningConfigData();
                 TuningValueRange tempValueRange = new TuningValueRange();
 
-                tempTunning.Type = TuningConfigDataType.M_Uncore;
+                tempTunning.Type = TuningConfigDataType.Uncore;
                 tempTunning.IsUsingFormula = true;
                 tempTunning.IsEditable = true;
                 tempTunning.Unit = "";

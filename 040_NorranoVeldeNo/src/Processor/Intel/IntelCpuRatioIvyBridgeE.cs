@@ -83,7 +83,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                         Precision = 1
                     });
                     oData.ApplicationId = i + 3;
-                    oData.Type = TuningConfigDataType.Ratio;
+                    oData.Type = TuningConfigDataType.CpuCoreRatio;
                     oData.Title = string.Format("{0} Active Core", i + 1);
                     oData.DefaultValue = (uint)iRatioLimit;
                     oData.CurrentValue = (uint)iRatio;

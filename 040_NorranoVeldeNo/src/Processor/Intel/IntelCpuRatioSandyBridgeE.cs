@@ -118,7 +118,7 @@ namespace Norrano.VeldeNo.Processor.Intel
 
                      // Ids start at 3 so the first core maps to id 3. The saving ratio uses id 2.
                      tempConfigData.ApplicationId = count + 3;
-                     tempConfigData.Type = TuningConfigDataType.MultiOption;
+                     tempConfigData.Type = TuningConfigDataType.CpuCoreRatio;
                      tempConfigData.Title = String.Format("{0} Active Core", (count + 1));
                      tempConfigData.DefaultValue = (UInt32)ratioValue;
                      tempConfigData.CurrentValue = (UInt32)ratioValue;

@@ -123,7 +123,7 @@ namespace Norrano.VeldeNo.Processor.Intel
             foreach (SaveTunningConfigData szItem in pSaveTunningConfigDatas)
             {
                // Search Uncore
-               if (szItem.ApplicationId == 16384 && szItem.Type == TuningConfigDataType.Range_Integer)
+               if (szItem.ApplicationId == 16384 && szItem.Type == TuningConfigDataType.Uncore)
                {
                   bEnable = true;
                   uncoreValue = szItem.CurrentValue;
@@ -334,7 +334,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                else
                   tempConfigData.ApplicationId = count + 13;
 
-               tempConfigData.Type = TuningConfigDataType.MultiOption;
+               tempConfigData.Type = TuningConfigDataType.CpuCoreRatio;
                tempConfigData.Title = String.Format("{0} Active Core", (count + 1));
                tempConfigData.DefaultValue = Convert.ToUInt32(ratioValue);
                tempConfigData.CurrentValue = Convert.ToUInt32(ratioValue);
@@ -398,7 +398,7 @@ namespace Norrano.VeldeNo.Processor.Intel
          {
             TuningConfigData tempConfigData = new TuningConfigData();
             TuningValueRange tmpValueRange = new TuningValueRange();
-            tempConfigData.Type = TuningConfigDataType.Range_Integer;
+            tempConfigData.Type = TuningConfigDataType.Uncore;
             tempConfigData.IsUsingFormula = true;
             bEditable = true;
             tempConfigData.IsEditable = bEditable;

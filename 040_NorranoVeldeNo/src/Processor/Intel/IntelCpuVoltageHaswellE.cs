@@ -4,7 +4,6 @@ using System.ComponentModel;
 
 using Norrano.ComputerSystemHardware.BusProtocol;
 using Norrano.VeldeNo.Common;
-using Norrano.VeldeNo.Dumper;
 using Norrano.VeldeNo.Overclock;
 using Norrano.NativeFunctions;
 

@@ -1,9 +1,7 @@
 using WMINameSpace = Norrano.ComputerSystemHardware.WMINameSpaces;
 using Norrano.ComputerSystemHardware;
-using Norrano.ComputerSystemHardware.WMI;
 using Norrano.VeldeNo.EasyFunctions;
 using Norrano.NativeFunctions;
-using Norrano.Kernel;
 using Norrano.Utilities;
 using INTEL = Norrano.ComputerSystemHardware.Intel;
 using KERNEL = Norrano.Kernel;

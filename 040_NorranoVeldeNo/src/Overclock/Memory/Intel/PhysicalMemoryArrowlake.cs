@@ -1,5 +1,4 @@
 using Norrano.ComputerSystemHardware.PCI;
-using Norrano.ComputerSystemHardware.PCI.BusProtocol.PciCommon;
 using Norrano.VeldeNo.Common.Overclock.Memory;
 using Norrano.VeldeNo.Overclock.Memory.Intel;
 using Norrano.VeldeNo.PowerManagement;

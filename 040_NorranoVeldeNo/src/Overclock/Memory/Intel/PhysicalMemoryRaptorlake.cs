@@ -5,10 +5,8 @@ using Norrano.VeldeNo.Common.Overclock.Memory;
 using Norrano.VeldeNo.Processor.Intel.Mailbox;
 using System.Threading;
 using Norrano.ComputerSystemHardware.PCI;
-using Norrano.VeldeNo.Utility.Common;
 using Norrano.ComputerSystemHardware.PCI.BusProtocol.SystemManagementBus;
 using Norrano.Win32.Processor;
-using Norrano.Win32.Processor.X86;
 
 namespace Norrano.VeldeNo.Overclock.Memory.Intel
 {

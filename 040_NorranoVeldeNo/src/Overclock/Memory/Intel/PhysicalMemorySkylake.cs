@@ -1,7 +1,5 @@
 using Norrano.Win32.YCC;
 using Norrano.VeldeNo.Common.Overclock.Memory;
-using Norrano.VeldeNo.Common.Hardware;
-using Norrano.VeldeNo.Common.Hardware.Register;
 using System;
 using System.Collections.Generic;
 

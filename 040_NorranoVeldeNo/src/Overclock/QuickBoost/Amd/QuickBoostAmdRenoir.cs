@@ -11,7 +11,6 @@ using System.Threading;
 using Norrano.Utilities;
 using System;
 using Norrano.SystemInformation.Mainboard;
-using Norrano.SystemInformation.Cpu;
 
 namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
 {

@@ -6,7 +6,6 @@ using Norrano.VeldeNo.Common.Overclock;
 using Norrano.VeldeNo.Common.Overclock.QuickBoost;
 using Norrano.VeldeNo.Common.Overclock.Voltage;
 using Norrano.VeldeNo.EasyFunctions;
-using Norrano.RegistryBrowser;
 using Norrano.Processor;
 using Norrano.Processor.Amd;
 using Norrano.SystemInformation.Mainboard;

@@ -1,8 +1,5 @@
 using Norrano.ComputerSystemHardware.Processor;
 using Norrano.VeldeNo.EasyFunctions;
-using Norrano.VeldeNo.EasyFunctions.Model;
-using Norrano.VeldeNo.ParameterSettings.DataModel;
-using Norrano.VeldeNo.ParameterSettings.ViewModel;
 
 
 namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel

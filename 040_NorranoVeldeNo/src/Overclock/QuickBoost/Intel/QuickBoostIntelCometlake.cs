@@ -7,7 +7,6 @@ using System.Threading;
 using Norrano.ComputerSystemHardware.BIOS.EasyMethods;
 using Norrano.ComputerSystemHardware.PCI;
 using Norrano.VeldeNo.Common;
-using Norrano.VeldeNo.Common.Mainboard;
 using Norrano.VeldeNo.Common.Overclock;
 using Norrano.VeldeNo.Common.Overclock.QuickBoost;
 using Norrano.VeldeNo.Common.Overclock.Voltage;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Norrano.VeldeNo.Common;
 using Norrano.VeldeNo.Common.Overclock.QuickBoost;
-using Norrano.VeldeNo.Common.Logs;
 using Norrano.VeldeNo.EasyFunctions;
 using Norrano.VeldeNo.Processor.Intel.Ratio;
 using Norrano.VeldeNo.Processor.Intel.Voltage;

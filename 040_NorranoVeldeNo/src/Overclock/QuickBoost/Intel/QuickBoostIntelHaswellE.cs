@@ -9,9 +9,7 @@ using Norrano.VeldeNo.Common.Overclock.QuickBoost;
 using Norrano.VeldeNo.Processor.Intel.Ratio;
 using Norrano.ComputerSystemHardware.Mainboard;
 using Norrano.VeldeNo.Common.Overclock.Voltage;
-using Norrano.VeldeNo.Common.Overclock.CPU;
 using System.Threading;
-using Norrano.VeldeNo.EasyFunctions.MemoryEvents;
 
 namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 {

@@ -2,27 +2,16 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using Norrano.ErrorRecord;
 using Norrano.VeldeNo.Common;
 using Norrano.VeldeNo.Common.Overclock;
-using Norrano.VeldeNo.Common.Overclock.CPU;
 using Norrano.VeldeNo.Common.Overclock.Voltage;
-using Norrano.VeldeNo.Common.Overclock.Advanced;
 using Norrano.VeldeNo.Common.Overclock.QuickBoost;
-using Norrano.VeldeNo.Overclock.Voltage;
-using Norrano.VeldeNo.Overclock.CPU;
-using Norrano.VeldeNo.Overclock.Advanced;
-using Norrano.Win32.Processor.Intel;
 using Norrano.WinRegistry;
-using Norrano.ComputerSystemHardware.Utilities;
 using Norrano.ComputerSystemHardware.Mainboard;
 using Norrano.ComputerSystemHardware.BIOS.EasyMethods;
-using Norrano.ComputerSystemHardware.BIOS.SetupControlEnvironment;
 using Norrano.VeldeNo.EasyFunctions;
 using Norrano.VeldeNo.Processor;
 using Norrano.VeldeNo.Processor.Intel.Ratio;
-using Norrano.VeldeNo.PowerManagement.Alpha.PMC;
-using Norrano.VeldeNo.PowerManagement.InternationalRectifier.Security;
 
 
 namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel

@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using Norrano.Common;
 using Norrano.Processor;
 using Norrano.Processor.Intel;
-using Norrano.Processor.Intel.Architecture;
 using Norrano.Utilities;
 using Norrano.ComputerSystemHardware;
 using Norrano.ComputerSystemHardware.Mainboard;
@@ -17,7 +15,6 @@ using Norrano.VeldeNo.Common.Overclock;
 using Norrano.VeldeNo.Common.Overclock.Voltage;
 using Norrano.VeldeNo.EasyFunctions;
 using Norrano.VeldeNo.Common.Overclock.QuickBoost;
-using Norrano.VeldeNo.Processor.Intel.Architecture;
 using Norrano.VeldeNo.Processor.Intel.Ratio;
 
 namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel

@@ -4,7 +4,6 @@ using System.Threading;
 
 using Norrano;
 using Norrano.ComputerSystemHardware.Mainboard;
-using Norrano.ComputerSystemHardware.Mainboard.OverclockController;
 using Norrano.VeldeNo;
 using Norrano.VeldeNo.EasyFunctions;
 using Norrano.VeldeNo.ClockGenerators;

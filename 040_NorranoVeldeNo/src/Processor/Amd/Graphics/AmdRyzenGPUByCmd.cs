@@ -9,8 +9,6 @@ using Norrano.VeldeNo.Common;
 
 using Norrano.Processor;
 using Norrano.Processor.Amd;
-using Norrano.Processor.Interpretor;
-using Norrano.Processor.Parser.Accessor;
 
 using Norrano.SystemManagement;
 

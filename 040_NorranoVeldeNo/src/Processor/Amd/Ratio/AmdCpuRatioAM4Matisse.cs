@@ -10,7 +10,6 @@ using YccWrapper = Norrano.Win32.YCC.NativeYccMethodWrapper;
 using Norrano.VeldeNo.Common;
 using Norrano.VeldeNo.EasyFunctions;
 
-using Norrano.VeldeNo.Processor.Amd.Common;
 
 
 namespace Norrano.VeldeNo.Processor.Amd.Ratio

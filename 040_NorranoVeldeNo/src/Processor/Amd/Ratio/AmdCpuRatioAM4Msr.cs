@@ -5,7 +5,6 @@ using Norrano.VeldeNo.EasyFunctions;
 using Norrano.VeldeNo.Overclock;
 using Norrano.VeldeNo.Common.Overclock;
 using Norrano.VeldeNo.Common.Overclock.Voltage;
-using Norrano.VeldeNo.Common.Overclock.AMD;
 using YCCW = Norrano.Win32.YCC.NativeYccMethodWrapper;
 using Norrano.ComputerSystemHardware.PCI;
 using Norrano.Utilities;

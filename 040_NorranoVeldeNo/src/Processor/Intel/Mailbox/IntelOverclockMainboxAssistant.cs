@@ -1,6 +1,5 @@
 using System;
 using System.Threading;
-using NumericsString = Norrano.Utilities.NumericsString;
 using Norrano.Win32.YCC;
 
 namespace Norrano.VeldeNo.Processor.Intel.Mailbox

@@ -1,6 +1,5 @@
 using System;
 
-using Norrano.VeldeNo.Processor.Common;
 using Norrano.Win32.YCC;
 
 namespace Norrano.VeldeNo.Processor.Intel.Mailbox

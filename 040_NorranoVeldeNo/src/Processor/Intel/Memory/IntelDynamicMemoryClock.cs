@@ -1,19 +1,13 @@
 using System;
 using Norrano.VeldeNo.Common;
 using Norrano.VeldeNo.Processor.Intel.Mailbox;
-using Norrano.VeldeNo.Processor.Common;
 using Norrano.ComputerSystemHardware.Memory;
 using Norrano.VeldeNo.Processor.Intel.Ratio;
 using Norrano.VeldeNo.Processor.Intel;
 using Norrano.Utilities;
 using System.Management;
-using Norrano.ElementsParser;
-using Norrano.VeldeNo.Processor.Common.Memory;
 using Norrano.Win32.YCC;
 using Norrano.Xml;
-using Norrano.ComputerSystemHardware.Processor.Intel.CPUID;
-using Norrano.ComputerSystemHardware.Processor.Intel.FamilyModel;
-using Norrano.ComputerSystemHardware.Processor.Intel.Microarchitecture;
 
 namespace Norrano.VeldeNo.Processor.Intel.Memory
 {

@@ -8,7 +8,6 @@ using Norrano.VeldeNo.Common;
 using Norrano.VeldeNo.EasyFunctions;
 using Norrano.VeldeNo.PowerManagement.Policy;
 using Norrano.Win32.YCC;
-using Norrano.ComputerSystemHardware.BIOS.SetupControlEnvironment;
 using Norrano.WinRegistry;
 using Microsoft.Win32;
 using Norrano.Processor;

@@ -3,10 +3,8 @@ using Norrano.Win32;
 using Norrano.Win32.YCC;
 using Norrano.VeldeNo.Common;
 using Norrano.VeldeNo.EasyFunctions;
-using Norrano.VeldeNo.Functions;
 using Norrano.VeldeNo.PowerManagement.Policy;
 using Norrano.VeldeNo.PowerManagement.ComprehensiveManagement;
-using Norrano.VeldeNo.Processor.Intel.Framework;
 using Norrano.VeldeNo.Processor.Intel.Mailbox;
 using Norrano.Processor;
 

@@ -3,10 +3,7 @@ using System.IO;
 using System.Collections.Generic;
 using Norrano.VeldeNo.Processor.Intel.Mailbox;
 using Norrano.VeldeNo.Common;
-using Norrano.VeldeNo.Processor.Common;
 using Norrano.ComputerSystemHardware.Memory;
-using Norrano.ComputerSystemHardware.Hardware;
-using Norrano.ComputerSystemHardware.BIOS.SetupControlEnvironment;
 using Norrano.ComputerSystemHardware.BIOS.EasyMethods;
 using Norrano.Win32.YCC;
 

@@ -1,6 +1,5 @@
 using Norrano.VeldeNo.Common;
 using Norrano.VeldeNo.Processor.Intel.Mailbox;
-using Norrano.VeldeNo.Processor.Intel.Voltage.Property;
 using Norrano.Processor;
 using Norrano.Win32.YCC;
 using System;

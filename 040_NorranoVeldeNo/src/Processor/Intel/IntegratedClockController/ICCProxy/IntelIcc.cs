@@ -1,10 +1,7 @@
 using System;
 using Interop.IccProxy;
-using Norrano.VeldeNo.Processor.Intel.IntegratedClockController.Common;
-using Norrano.ElementsParser;
 using Norrano.Utilities;
 using Norrano.Maths;
-using Norrano.NumericsString;
 
 
 namespace Norrano.VeldeNo.Processor.Intel.IntegratedClockController.ICCProxy

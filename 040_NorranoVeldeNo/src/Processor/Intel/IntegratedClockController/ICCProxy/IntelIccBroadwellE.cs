@@ -1,5 +1,4 @@
 using Norrano.VeldeNo.EasyFunctions;
-using Norrano.VeldeNo.Processor.Intel.IntegratedClockController.Common;
 
 namespace Norrano.VeldeNo.Processor.Intel.IntegratedClockController.ICCProxy
 {

@@ -7,9 +7,6 @@ using Norrano.ComputerSystemHardware.Mainboard;
 using Norrano.VeldeNo.Common;
 using Norrano.Utilities;
 using Norrano.Maths;
-using Norrano.NumericsString;
-using Norrano.VeldeNo.Processor.Common;
-using Norrano.VeldeNo.Processor.Intel.IntegratedClockController.Common;
 using Norrano.VeldeNo.Processor.Intel.Ratio;
 
 namespace Norrano.VeldeNo.Processor.Intel.IntegratedClockController.ICCProxy
