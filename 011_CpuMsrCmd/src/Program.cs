@@ -8,6 +8,7 @@ using System.IO;
 
 using CommandLine;
 using Norrano.NativeFunctions;
+using Norrano.Win32.YCC;
 using Norrano.VeldeNo.Common;
 using Norrano.VeldeNo.Common.Overclock;
 using Norrano.VeldeNo.Overclock;
@@ -39,7 +40,7 @@ namespace CpuMsrCmd
             CpuMsrFileOptions options = new CpuMsrFileOptions();
             // Parse failure is reported as "status: failed" like any other failure, so callers
             // only need to check the status line.
-            if (Parser.Default.ParseArguments(args, options))
+            if (Parser.Default.ParseArguments<CpuMsrFileOptions>(args).WithParsed(parsed => options = parsed).Tag == ParserResultType.Parsed)
             {
                 bResult = RunCpuMsrFileOptions(options);
             }
@@ -116,7 +117,7 @@ namespace CpuMsrCmd
                 }
 
                  pAControlDatas = new List<TuningConfigData>();
-                 pAOverclockAdvancedControl.GetData(OverClockControlTypes.eCpuType, ref pAControlDatas);
+                 pAOverclockAdvancedControl.GetData(OverClockControlTypes.Cores, ref pAControlDatas);
                 // An empty CPU data set counts as failure rather than writing an empty file.
                 if (pAControlDatas.Count == 0)
                 {
@@ -231,7 +232,7 @@ namespace CpuMsrCmd
                 }
 
                 pAControlDatas = new List<TuningConfigData>();
-                pAOverclockAdvancedControl.GetData(OverClockControlTypes.eCpuType, ref pAControlDatas);
+                pAOverclockAdvancedControl.GetData(OverClockControlTypes.Cores, ref pAControlDatas);
                 if (pAControlDatas.Count == 0)
                 {
                     return bChk;
@@ -264,7 +265,7 @@ namespace CpuMsrCmd
                 }
                 // Only the current values of core ratio entries were changed; all other entries
                 // are written back as they were read.
-                pAOverclockAdvancedControl.SetData(OverClockControlTypes.eCpuType, ref pASaveControlDatas, ref pbRebootSystem);
+                pAOverclockAdvancedControl.SetData(OverClockControlTypes.Cores, ref pASaveControlDatas, out pbRebootSystem);
                 bChk = true;
             }
             catch
@@ -325,7 +326,7 @@ namespace CpuMsrCmd
             try
             {
                 pASaveTunningConfigDatas = newSaveTunningConfigDatas;
-                pAOverclockAdvancedControl.SetData(OverClockControlTypes.eCpuType, ref pASaveTunningConfigDatas, ref pbRebootSystem);
+                pAOverclockAdvancedControl.SetData(OverClockControlTypes.Cores, ref pASaveTunningConfigDatas, out pbRebootSystem);
                 bChk = true;
             }
             catch 

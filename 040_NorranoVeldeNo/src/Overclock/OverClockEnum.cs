@@ -9,13 +9,6 @@ namespace Norrano.VeldeNo.Overclock
         Voltage
     }
 
-    public enum VoltageControlTypes
-    {
-        Frequency,
-        Phase,
-        Voltage
-    }
-
     /// <summary>
     /// Memory is first here but comes after Frequency in TuningConfigDataType, so the two do not
     /// map by position.

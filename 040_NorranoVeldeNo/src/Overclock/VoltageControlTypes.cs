@@ -1,0 +1,11 @@
+using System;
+
+namespace Norrano.VeldeNo.Overclock
+{
+    public enum VoltageControlTypes
+    {
+        Frequency,
+        Phase,
+        Voltage
+    }
+}
