@@ -5,6 +5,7 @@ using Norrano.VeldeNo.Common;
 using Norrano.VeldeNo.EasyFunctions;
 using Norrano.VeldeNo.Processor.Intel.Mailbox;
 using Norrano.Win32;
+using YCC = Norrano.Win32.YCC;
 
 
 namespace Norrano.VeldeNo.Processor.Intel.Ratio

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using Norrano.VeldeNo.Common;
 using Norrano.Win32;
+using YCC = Norrano.Win32.YCC;
 using Norrano.VeldeNo.EasyFunctions;
 
 
