@@ -299,7 +299,7 @@ namespace Norrano.VeldeNo.CPU
             // overflows the int shift.
             for (int i = 0; i < ThreadCount; i++)
             {
-                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1) << i);
+                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L) << i);
 
                 NativeYccMethods.ReadMSR(msrAddress, out msrValue);
                 // Only the low byte is replaced, so fid and the divisor bit are set here and all

@@ -427,7 +427,7 @@ namespace Norrano.VeldeNo.CPU
                     // Pinning the process to one logical processor at a time sends each MSR write
                     // to that processor. Afterwards the affinity stays on the last processor in
                     // the loop.
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                     NativeYccMethods.WriteMSR(MSR_IA32_PERF_CTL, ref ullPerfCtlValue);
                 }
                 #endregion Select affinity each core to process and force to use tarnet ration
@@ -630,7 +630,7 @@ namespace Norrano.VeldeNo.CPU
                 #region Select affinity each core to process and force to use tarnet ration
                 for (int i = 0; i < threadcount; i++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                     NativeYccMethods.WriteMSR(MSR_IA32_PERF_CTL, ref ullPerfCtlValue);
                 }
                 #endregion Select affinity each core to process and force to use tarnet ration
@@ -672,7 +672,7 @@ namespace Norrano.VeldeNo.CPU
                 // value from the caller.
                 for (int i = 0; i < ThreadCount; i++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                     NativeYccMethods.WriteMSR(MSR_IA32_PERF_CTL, ref ullPerfCtlValue);
                 }
                 #endregion Select affinity each core to process and force to use tarnet ration

@@ -195,7 +195,7 @@ namespace Norrano.VeldeNo.CPU
                             // Pinning the process to one logical processor at a time makes each
                             // write land on that processor's own register. This loop must run over
                             // every thread so that all of them get the new ratio.
-                            System.Diagnostics.Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(0x1 << i);
+                            System.Diagnostics.Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(0x1L << i);
                             NativeYccMethods.WriteMSR(MSR_IA32_PERF_CTL, ref ullValue);
                         }
 
@@ -258,7 +258,7 @@ namespace Norrano.VeldeNo.CPU
                         ullValue |= ((ullRatioValue << 8));
                         for (int i = 0; i < ThreadCount; i++)
                         {
-                            System.Diagnostics.Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(0x1 << i);
+                            System.Diagnostics.Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(0x1L << i);
                             NativeYccMethods.WriteMSR(MSR_IA32_PERF_CTL, ref ullValue);
                         }
 
@@ -551,7 +551,7 @@ namespace Norrano.VeldeNo.CPU
             // gets its own write.
             for (int i = 0; i < ThreadCount; i++)
             {
-                System.Diagnostics.Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(0x1 << i);                
+                System.Diagnostics.Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(0x1L << i);                
                 NativeYccMethods.WriteMSR(MSR_IA32_MISC_ENABLES, ref ullValue64);                
             }
         }

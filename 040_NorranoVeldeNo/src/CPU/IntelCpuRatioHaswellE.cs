@@ -213,7 +213,7 @@ namespace Norrano.VeldeNo.CPU
                 for (int i = 0; i < ThreadCount; i++)
                 {
                     //Affinity core
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                     NativeYccMethods.WriteMSR(MSR_IA32_PERF_CTL, ref ulMSR_IA32_PERF_CTL);
                     
                 }
@@ -585,7 +585,7 @@ namespace Norrano.VeldeNo.CPU
                 // Uses the ThreadCount property, so the threadcount argument has no effect here.
                 for (int i = 0; i < ThreadCount; i++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);                    
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);                    
                     NativeYccMethods.WriteMSR(MSR_IA32_PERF_CTL, ref ulValue);
                 }
             }
@@ -773,7 +773,7 @@ namespace Norrano.VeldeNo.CPU
                 for (int i = 0; i < threadcount; i++)
                 {
                     //Affinity core
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                     NativeYccMethods.WriteMSR(MSR_IA32_PERF_CTL, ref ulMSR_IA32_PERF_CTL);
                     
                 }
@@ -834,7 +834,7 @@ namespace Norrano.VeldeNo.CPU
             for (int i = 0; i < ThreadCount; i++)
             {
                 //Affinity core
-                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                 NativeYccMethods.WriteMSR(MSR_IA32_MISC_ENABLES, ref ulMSR_IA32_MISC_ENABLES);
 
                 

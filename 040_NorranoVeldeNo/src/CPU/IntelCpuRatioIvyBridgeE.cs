@@ -162,7 +162,7 @@ namespace Norrano.VeldeNo.CPU
                 for (int i = 0; i < threadcount; i++)
                 {
                     //Affinity core
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                     NativeYccMethods.WriteMSR(MSR_IA32_PERF_CTL, ref ulValue);
                     
                 }
@@ -205,7 +205,7 @@ namespace Norrano.VeldeNo.CPU
                 for (int i = 0; i < pTunningConfigDatas.Count; i++)
                 {
                     //Affinity core
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
 
                     NativeYccMethods.WriteMSR(MSR_IA32_PERF_CTL, ref ulVv);
 

@@ -528,7 +528,7 @@ namespace Norrano.VeldeNo.Processor.Amd
             for (int i = 0; i < ThreadCount; i++)
             {
                 // 1 << i is an int shift, so this only reaches processors 0 to 30.
-                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << (int)i);
+                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (int)i);
                 NativeYccMethods.WriteMSR(msrAddress, ref value);
             }
         }

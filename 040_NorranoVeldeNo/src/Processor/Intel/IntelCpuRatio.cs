@@ -464,7 +464,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                     // process to each bit in turn writes it on every logical processor. 1 << tc is
                     // an int shift, so it only reaches bit 31. The affinity is left on the last
                     // processor afterwards.
-                    Process.GetCurrentProcess().ProcessorAffinity = new IntPtr(1 << tc);
+                    Process.GetCurrentProcess().ProcessorAffinity = new IntPtr(1L << tc);
                     NativeYccMethods.WriteMSR(MSR_IA32_PERF_CTL, ref uCurrMsrValue);
                 }
                 
@@ -665,7 +665,7 @@ namespace Norrano.VeldeNo.Processor.Intel
 
                 for (int tc = 0; tc < threadcount; tc++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = new IntPtr(1 << tc);
+                    Process.GetCurrentProcess().ProcessorAffinity = new IntPtr(1L << tc);
                     NativeYccMethods.WriteMSR(MSR_IA32_PERF_CTL, ref uCurrValue);
                 }
 
@@ -698,7 +698,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                 // in.
                 for (int tc = 0; tc < ThreadCount; tc++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = new IntPtr(1 << tc);
+                    Process.GetCurrentProcess().ProcessorAffinity = new IntPtr(1L << tc);
                     NativeYccMethods.WriteMSR(MSR_IA32_PERF_CTL, ref uCurrValue);
                 }
 

@@ -135,70 +135,70 @@ namespace Norrano.VeldeNo.Processor.Intel
                             // The same idea applies to every case below. For example, APPID_CPU_3C
                             // on a hyper-threaded part pins to 1 << 4 = logical processor 4, which
                             // is the third core's first thread.
-                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << 0);
+                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << 0);
                             break;
                         case APPID_CPU_2C:
-                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << 1 * iIncrement);
+                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << 1 * iIncrement);
                             break;
                         case APPID_CPU_3C:
-                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << 2 * iIncrement);
+                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << 2 * iIncrement);
                             break;
                         case APPID_CPU_4C:
-                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << 3 * iIncrement);
+                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << 3 * iIncrement);
                             break;
                         case APPID_CPU_5C:
-                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << 4 * iIncrement);
+                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << 4 * iIncrement);
                             break;     
                         case APPID_CPU_6C:
-                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << 5 * iIncrement);
+                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << 5 * iIncrement);
                             break; 
                         case APPID_CPU_7C:
-                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << 6 * iIncrement);
+                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << 6 * iIncrement);
                             break; 
                         case APPID_CPU_8C:
-                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << 7 * iIncrement);
+                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << 7 * iIncrement);
                             break;
                         case APPID_CPU_9C:
-                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << 8 * iIncrement);
+                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << 8 * iIncrement);
                             break;
                         case APPID_CPU_10C:
-                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << 9 * iIncrement);
+                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << 9 * iIncrement);
                             break;
                         case APPID_CPU_11C:
-                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << 10 * iIncrement);
+                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << 10 * iIncrement);
                             break;
                         case APPID_CPU_12C:
-                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << 11 * iIncrement);
+                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << 11 * iIncrement);
                             break;
                         case APPID_CPU_13C:
-                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << 12 * iIncrement);
+                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << 12 * iIncrement);
                             break;
                         case APPID_CPU_14C:
-                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << 13 * iIncrement);
+                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << 13 * iIncrement);
                             break;
                         case APPID_CPU_15C:
-                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << 14 * iIncrement);
+                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << 14 * iIncrement);
                             break;
                         case APPID_CPU_16C:
-                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << 15 * iIncrement);
+                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << 15 * iIncrement);
                             break;
                         case APPID_CPU_17C:
-                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << 16 * iIncrement);
+                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << 16 * iIncrement);
                             break;
                         case APPID_CPU_18C:
-                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << 17 * iIncrement);
+                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << 17 * iIncrement);
                             break;
                         case APPID_CPU_19C:
-                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << 18 * iIncrement);
+                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << 18 * iIncrement);
                             break;
                         case APPID_CPU_20C:
-                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << 19 * iIncrement);
+                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << 19 * iIncrement);
                             break;
                         case APPID_CPU_21C:
-                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << 20 * iIncrement);
+                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << 20 * iIncrement);
                             break;
                         case APPID_CPU_22C:
-                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << 21 * iIncrement);
+                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << 21 * iIncrement);
                             break;
                         default:
                             break;
@@ -238,70 +238,70 @@ namespace Norrano.VeldeNo.Processor.Intel
                         switch (item.ApplicationId)
                         {
                             case APPID_CPU_1C:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << 0) + 1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << 0) + 1);
                                 break;
                             case APPID_CPU_2C:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << 1 * iIncrement) + 1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << 1 * iIncrement) + 1);
                                 break;
                             case APPID_CPU_3C:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << 2 * iIncrement) + 1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << 2 * iIncrement) + 1);
                                 break;
                             case APPID_CPU_4C:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << 3 * iIncrement)+1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << 3 * iIncrement)+1);
                                 break;
                             case APPID_CPU_5C:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << 4 * iIncrement)+1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << 4 * iIncrement)+1);
                                 break;
                             case APPID_CPU_6C:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << 5 * iIncrement)+1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << 5 * iIncrement)+1);
                                 break;
                             case APPID_CPU_7C:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << 6 * iIncrement)+1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << 6 * iIncrement)+1);
                                 break;
                             case APPID_CPU_8C:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << 7 * iIncrement)+1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << 7 * iIncrement)+1);
                                 break;
                             case APPID_CPU_9C:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << 8 * iIncrement)+1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << 8 * iIncrement)+1);
                                 break;
                             case APPID_CPU_10C:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << 9 * iIncrement)+1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << 9 * iIncrement)+1);
                                 break;
                             case APPID_CPU_11C:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << 10 * iIncrement)+1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << 10 * iIncrement)+1);
                                 break;
                             case APPID_CPU_12C:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << 11 * iIncrement)+1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << 11 * iIncrement)+1);
                                 break;
                             case APPID_CPU_13C:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << 12 * iIncrement)+1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << 12 * iIncrement)+1);
                                 break;
                             case APPID_CPU_14C:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << 13 * iIncrement)+1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << 13 * iIncrement)+1);
                                 break;
                             case APPID_CPU_15C:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << 14 * iIncrement)+1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << 14 * iIncrement)+1);
                                 break;
                             case APPID_CPU_16C:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << 15 * iIncrement)+1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << 15 * iIncrement)+1);
                                 break;
                             case APPID_CPU_17C:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << 16 * iIncrement)+1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << 16 * iIncrement)+1);
                                 break;
                             case APPID_CPU_18C:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << 17 * iIncrement)+1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << 17 * iIncrement)+1);
                                 break;
                             case APPID_CPU_19C:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << 18 * iIncrement)+1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << 18 * iIncrement)+1);
                                 break;
                             case APPID_CPU_20C:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << 19 * iIncrement)+1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << 19 * iIncrement)+1);
                                 break;
                             case APPID_CPU_21C:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << 20 * iIncrement)+1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << 20 * iIncrement)+1);
                                 break;
                             case APPID_CPU_22C:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << 21 * iIncrement)+1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << 21 * iIncrement)+1);
                                 break;
                             default:
                                 break;
@@ -354,7 +354,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                 {
                     // The cast goes through uint, so the mask stays positive when bit 31 is set.
                     // The int shift itself only covers indexes 0-31.
-                    clusterProcess.ProcessorAffinity = (IntPtr)(long)(uint)(1 << iIncrement);
+                    clusterProcess.ProcessorAffinity = (IntPtr)(1L << iIncrement);
                 }
 
                 mailboxData = (ulong)1 << 63;
@@ -468,7 +468,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                     // thread to each one. The int mask limits this to 32 logical processors.
                     for (int iThreadIndex = 0; iThreadIndex < ThreadCount; iThreadIndex++)
                     {
-                        Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << iThreadIndex);
+                        Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << iThreadIndex);
                         NativeYccMethods.WriteMSR(MSR_IA32_PERF_CTL, ref mailboxData);
                     }
                     #endregion
@@ -646,7 +646,7 @@ namespace Norrano.VeldeNo.Processor.Intel
 
                 for (int iThreadIndex = 0; iThreadIndex < ThreadCount; iThreadIndex++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << iThreadIndex);
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << iThreadIndex);
                     NativeYccMethods.WriteMSR(MSR_IA32_PERF_CTL, ref PerCoredata);
                 }
                 #endregion
@@ -1074,7 +1074,7 @@ namespace Norrano.VeldeNo.Processor.Intel
 
                     for (int iThreadIndex = 0; iThreadIndex < threadcount; iThreadIndex++)
                     {
-                        Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << iThreadIndex);
+                        Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << iThreadIndex);
                         NativeYccMethods.WriteMSR(MSR_IA32_PERF_CTL, ref PerCoredata);
                     }
                     #endregion
@@ -1231,7 +1231,7 @@ namespace Norrano.VeldeNo.Processor.Intel
 
                 for (int iThreadIndex = 0; iThreadIndex < threadcount; iThreadIndex++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << iThreadIndex);
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << iThreadIndex);
                     NativeYccMethods.WriteMSR(MSR_IA32_PERF_CTL, ref PerCoredata);
                 }
                 #endregion
@@ -1245,7 +1245,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                 // read-then-write mailbox pattern runs once per core.
                 for (int iIndex = 0; iIndex < CoreCount; iIndex++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << iIndex);
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << iIndex);
 
                     mailboxData = ((ulong)1 << 63) | (OVERCLOCKING_PERCORE_COMMAND_READ << 32);
 
@@ -1271,7 +1271,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                     {
                         // The second pass uses the doubled index plus bit 0. For example, core 2
                         // gives (1 << 4) + 1 = 0x11.
-                        Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << iIndex * 2) + 1);
+                        Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << iIndex * 2) + 1);
 
                         mailboxData = ((ulong)1 << 63) | (OVERCLOCKING_PERCORE_COMMAND_READ << 32);
 
@@ -1392,7 +1392,7 @@ namespace Norrano.VeldeNo.Processor.Intel
             {
                 // The int shift limits this loop to 32 logical processors. The thread stays pinned
                 // to the last one afterwards.
-                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << iThreadIndex);
+                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << iThreadIndex);
                 NativeYccMethods.WriteMSR(MSR_IA32_MISC_ENABLES, ref ulData);
             }
         }

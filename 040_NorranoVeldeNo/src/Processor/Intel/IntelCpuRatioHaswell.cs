@@ -211,11 +211,10 @@ namespace Norrano.VeldeNo.Processor.Intel
                             StatusValue &= 0xFFFFFFFFFFFF00FF;
                             StatusValue |= (pSaveTunningConfigDatas[0].CurrentValue << 8);
                             // Each MSR write acts only on the CPU the thread runs on, so affinity
-                            // is moved to each logical CPU in turn. 1 << j is an int, so this
-                            // works only for j below 31.
+                            // is moved to each logical CPU in turn.
                             for (int j = 0; j < ThreadCount; j++)
                             {
-                                Process.GetCurrentProcess().ProcessorAffinity = new IntPtr(1 << j);
+                                Process.GetCurrentProcess().ProcessorAffinity = new IntPtr(1L << j);
                                 NativeYccMethods.WriteMSR(MSR_IA32_PERF_CTL, ref StatusValue);
                             }
                             StatusValue = 0;
@@ -269,7 +268,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                             StatusValue |= (ldValue << 8);
                             for (int j = 0; j < ThreadCount; j++)
                             {
-                                Process.GetCurrentProcess().ProcessorAffinity = new IntPtr(1 << j);
+                                Process.GetCurrentProcess().ProcessorAffinity = new IntPtr(1L << j);
                                 NativeYccMethods.WriteMSR(MSR_IA32_PERF_CTL, ref StatusValue);
                             }
                             StatusValue = 0;

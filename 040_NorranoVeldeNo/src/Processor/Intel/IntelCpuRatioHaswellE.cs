@@ -176,7 +176,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                     // 1 << i is a 32-bit int shift, so the mask is only correct for thread indexes
                     // below 31. Affinity is left set to the last thread when the loop ends.
                     System.Diagnostics.Process.GetCurrentProcess().ProcessorAffinity =
-                            (IntPtr)(1 << i);
+                            (IntPtr)(1L << i);
                     NativeYccMethods.WriteMSR(MSR_IA32_PERF_CTL, ref perff);
                 }
 
@@ -480,7 +480,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                 for (int i = 0; i < ThreadCount; ++i)
                 {
                     System.Diagnostics.Process.GetCurrentProcess().ProcessorAffinity =
-                        (IntPtr)(1 << i);
+                        (IntPtr)(1L << i);
                     NativeYccMethods.WriteMSR(MSR_IA32_PERF_CTL, ref perff);
                 }
             }
@@ -601,7 +601,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                 for (int i = 0; i < threadcount; ++i)
                 {
                     System.Diagnostics.Process.GetCurrentProcess().ProcessorAffinity =
-                        (IntPtr)(1 << i);
+                        (IntPtr)(1L << i);
                     NativeYccMethods.WriteMSR(MSR_IA32_PERF_CTL, ref MSR_Ratiovalue);
                 }
                 NativeYccMethods.ReadMSR(0xCE, out currentFlexRatio);
@@ -735,7 +735,7 @@ namespace Norrano.VeldeNo.Processor.Intel
             for (int i = 0; i < ThreadCount; ++i)
             {
                 System.Diagnostics.Process.GetCurrentProcess().ProcessorAffinity =
-                    (IntPtr)(1 << i);
+                    (IntPtr)(1L << i);
                 NativeYccMethods.WriteMSR(MSR_IA32_MISC_ENABLES, ref perff);
             }
         }

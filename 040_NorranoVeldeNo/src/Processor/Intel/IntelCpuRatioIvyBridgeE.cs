@@ -122,7 +122,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                 }
                 for (int j = 0; j < threadcount; j++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = new IntPtr(1 << j);
+                    Process.GetCurrentProcess().ProcessorAffinity = new IntPtr(1L << j);
                     NativeYccMethods.WriteMSR(MSR_IA32_PERF_CTL, ref value);
                 }
             }
@@ -151,7 +151,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                 // entry count keep their old PERF_CTL.
                 for (int j = 0; j < pTunningConfigDatas.Count; j++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = new IntPtr(1 << j);
+                    Process.GetCurrentProcess().ProcessorAffinity = new IntPtr(1L << j);
                     NativeYccMethods.WriteMSR(MSR_IA32_PERF_CTL, ref CpuRatioPerfCtrl);
                 }
                 NativeYccMethods.ReadMSR(MSR_TURBO_RATIO_LIMIT, out value);

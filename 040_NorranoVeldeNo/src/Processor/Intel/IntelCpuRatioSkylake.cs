@@ -188,7 +188,7 @@ namespace Norrano.VeldeNo.Processor.Intel
             // CPUs.
             for (Int32 count = 0; count < ThreadCount; count++)
             {
-               Process.GetCurrentProcess().ProcessorAffinity = (System.IntPtr)(0x01 << count);
+               Process.GetCurrentProcess().ProcessorAffinity = (System.IntPtr)(0x01L << count);
                NativeYccMethods.WriteMSR(MSR_IA32_PERF_CTL, ref MSRValue);
             }
 
@@ -373,7 +373,7 @@ namespace Norrano.VeldeNo.Processor.Intel
 
             for (Int32 count = 0; count < ThreadCount; count++)
             {
-               Process.GetCurrentProcess().ProcessorAffinity = (System.IntPtr)(0x01 << count);
+               Process.GetCurrentProcess().ProcessorAffinity = (System.IntPtr)(0x01L << count);
                NativeYccMethods.WriteMSR(MSR_IA32_PERF_CTL, ref powerCtlValue);
             }
          }
@@ -505,7 +505,7 @@ namespace Norrano.VeldeNo.Processor.Intel
 
             for (Int32 count = 0; count < ThreadCount; count++)
             {
-               Process.GetCurrentProcess().ProcessorAffinity = (System.IntPtr)(0x01 << count);
+               Process.GetCurrentProcess().ProcessorAffinity = (System.IntPtr)(0x01L << count);
                NativeYccMethods.WriteMSR(MSR_IA32_PERF_CTL, ref powerCtlValue);
             }
 
@@ -574,7 +574,7 @@ namespace Norrano.VeldeNo.Processor.Intel
 
          for (var count = 0; count < ThreadCount; count++)
          {
-            Process.GetCurrentProcess().ProcessorAffinity = (System.IntPtr)(0x01 << count);
+            Process.GetCurrentProcess().ProcessorAffinity = (System.IntPtr)(0x01L << count);
             NativeYccMethods.WriteMSR(MSR_IA32_MISC_ENABLES, ref ulMsr);
          }
       }

@@ -467,7 +467,7 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
             for (int threadid = 0x00; threadid < ThreadCount; threadid++)
             {
                 //to fixed by thread of processor
-                Process.GetCurrentProcess().ProcessorAffinity = new IntPtr(0x01 << threadid);
+                Process.GetCurrentProcess().ProcessorAffinity = new IntPtr(0x01L << threadid);
                 NativeYccMethodWrapper.WriteMSR(msrAddress, ref ulMSRValue);
             }
 

@@ -298,7 +298,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                             // process affinity is moved to one logical processor per pass. The
                             // shift is on a 32-bit int, so the mask repeats after 32 logical
                             // processors.
-                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << CoreNo);
+                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << CoreNo);
                             NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref ulValue);
                         }
 
@@ -403,7 +403,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                         ulValue = ulValue | ((MaxCoreCount) << 8);
                         for (int CoreNo = 0; CoreNo < (int)ThreadCount; CoreNo++)
                         {
-                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << CoreNo);
+                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << CoreNo);
                             NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref ulValue);
                         }
 

@@ -615,7 +615,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     // The performance control register is per logical processor. The process is
                     // pinned to each thread in turn so that the write reaches every thread. The
                     // affinity is left on the last thread afterwards.
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                     NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref ulValue);
                 }
 
@@ -877,7 +877,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
             for (int i = 0; i < threadcount; i++)
             {
-                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                 NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref msrPerfCtl);
             }
         }
@@ -905,7 +905,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             // This overload uses the stored ThreadCount instead of a caller-supplied count.
             for (int i = 0; i < this.ThreadCount; i++)
             {
-                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                 NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref msrPerfCtl);
             }
         }

@@ -150,67 +150,67 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                             Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1));
                             break;
                         case 4:
-                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << iIncrement));
+                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << iIncrement));
                             break;
                         case 5:
-                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << (2 * iIncrement)));
+                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (2 * iIncrement)));
                             break;
                         case 6:
-                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << (3 * iIncrement)));
+                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (3 * iIncrement)));
                             break;
                         case 7:
-                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << (4 * iIncrement)));
+                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (4 * iIncrement)));
                             break;
                         case 8:
-                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << (5 * iIncrement)));
+                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (5 * iIncrement)));
                             break;
                         case 28:
-                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << (6 * iIncrement)));
+                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (6 * iIncrement)));
                             break;
                         case 29:
-                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << (7 * iIncrement)));
+                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (7 * iIncrement)));
                             break;
                         case 39:
-                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << (8 * iIncrement)));
+                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (8 * iIncrement)));
                             break;
                         case 40:
-                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << (9 * iIncrement)));
+                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (9 * iIncrement)));
                             break;
                         case 41:
-                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << (10 * iIncrement)));
+                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (10 * iIncrement)));
                             break;
                         case 42:
-                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << (11 * iIncrement)));
+                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (11 * iIncrement)));
                             break;
                         case 43:
-                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << (12 * iIncrement)));
+                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (12 * iIncrement)));
                             break;
                         case 44:
-                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << (13 * iIncrement)));
+                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (13 * iIncrement)));
                             break;
                         case 45:
-                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << (14 * iIncrement)));
+                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (14 * iIncrement)));
                             break;
                         case 46:
-                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << (15 * iIncrement)));
+                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (15 * iIncrement)));
                             break;
                         case 47:
-                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << (16 * iIncrement)));
+                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (16 * iIncrement)));
                             break;
                         case 48:
-                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << (17 * iIncrement)));
+                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (17 * iIncrement)));
                             break;
                         case 49:
-                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << (18 * iIncrement)));
+                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (18 * iIncrement)));
                             break;
                         case 50:
-                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << (19 * iIncrement)));
+                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (19 * iIncrement)));
                             break;
                         case 51:
-                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << (20 * iIncrement)));
+                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (20 * iIncrement)));
                             break;
                         case 52:
-                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << (21 * iIncrement)));
+                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (21 * iIncrement)));
                             break;
                         // IDs 30..38 leave the affinity where the previous item put it, so their
                         // mailbox command runs on that same logical processor.
@@ -266,67 +266,67 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                                 Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 + 1));
                                 break;
                             case 4:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << iIncrement) + 1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << iIncrement) + 1);
                                 break;
                             case 5:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << (2 * iIncrement)) + 1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (2 * iIncrement)) + 1);
                                 break;
                             case 6:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << (3 * iIncrement)) + 1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (3 * iIncrement)) + 1);
                                 break;
                             case 7:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << (4 * iIncrement)) + 1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (4 * iIncrement)) + 1);
                                 break;
                             case 8:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << (5 * iIncrement)) + 1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (5 * iIncrement)) + 1);
                                 break;
                             case 28:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << (6 * iIncrement)) + 1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (6 * iIncrement)) + 1);
                                 break;
                             case 29:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << (7 * iIncrement)) + 1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (7 * iIncrement)) + 1);
                                 break;
                             case 39:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << (8 * iIncrement)) + 1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (8 * iIncrement)) + 1);
                                 break;
                             case 40:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << (9 * iIncrement)) + 1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (9 * iIncrement)) + 1);
                                 break;
                             case 41:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << (10 * iIncrement)) + 1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (10 * iIncrement)) + 1);
                                 break;
                             case 42:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << (11 * iIncrement)) + 1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (11 * iIncrement)) + 1);
                                 break;
                             case 43:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << (12 * iIncrement)) + 1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (12 * iIncrement)) + 1);
                                 break;
                             case 44:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << (13 * iIncrement)) + 1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (13 * iIncrement)) + 1);
                                 break;
                             case 45:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << (14 * iIncrement)) + 1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (14 * iIncrement)) + 1);
                                 break;
                             case 46:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << (15 * iIncrement)) + 1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (15 * iIncrement)) + 1);
                                 break;
                             case 47:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << (16 * iIncrement)) + 1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (16 * iIncrement)) + 1);
                                 break;
                             case 48:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << (17 * iIncrement)) + 1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (17 * iIncrement)) + 1);
                                 break;
                             case 49:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << (18 * iIncrement)) + 1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (18 * iIncrement)) + 1);
                                 break;
                             case 50:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << (19 * iIncrement)) + 1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (19 * iIncrement)) + 1);
                                 break;
                             case 51:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << (20 * iIncrement)) + 1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (20 * iIncrement)) + 1);
                                 break;
                             case 52:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << (21 * iIncrement)) + 1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (21 * iIncrement)) + 1);
                                 break;
                             case 30:
                                 break;
@@ -403,7 +403,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 processCurrent = Process.GetCurrentProcess();
                 if (processCurrent != null)
                 {
-                    processCurrent.ProcessorAffinity = (IntPtr)(uint)((1 << iIncrement));
+                    processCurrent.ProcessorAffinity = (IntPtr)((1L << iIncrement));
                 }
 
                 uLowValue = 0x8000000000000000;
@@ -538,7 +538,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 // steps run there until they set their own affinity.
                 for (int threadItem = 0; threadItem < ThreadCount; threadItem++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << threadItem));
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << threadItem));
                     NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref uPerfCTlValue);
                 }
 
@@ -722,7 +722,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
                 for (int threadItem = 0; threadItem < ThreadCount; threadItem++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << threadItem));
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << threadItem));
                     NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref uPerfCTlValue);
                 }
 
@@ -1175,7 +1175,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
                 for (int index = 0; index < threadcount; index++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << index));
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << index));
                     NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref lpWriteBuffer);
                 }
                 #endregion
@@ -1184,7 +1184,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 // threads per core, it also writes from the mask (index*2 bit plus bit 0).
                 for (int index = 0; index < CoreCount; index++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << index));
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << index));
 
                     lpWriteBuffer = 0x8000000000000000;
                     lpWriteBuffer |= OVERCLOCKING_PERCORE_COMMAND_READ << 32;
@@ -1212,7 +1212,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     #region [ ===== 更新多线程 ===== ]
                     if (ThreadCount > CoreCount)
                     {
-                        Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << (index * 2)) + 1);
+                        Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (index * 2)) + 1);
 
                         lpWriteBuffer = 0x8000000000000000;
                         lpWriteBuffer |= OVERCLOCKING_PERCORE_COMMAND_READ << 32;
@@ -1386,7 +1386,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
                 for (int index = 0; index < threadcount; index++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << index));
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << index));
                     NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref lpWriteBuffer);
                 }
                 #endregion
@@ -1479,7 +1479,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             // The process is left pinned to the last logical processor after this loop.
             for (int index = 0; index < ThreadCount; index++)
             {
-                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 << index));
+                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << index));
                 NativeYccMethodWrapper.WriteMSR(MSR_IA32_MISC_ENABLES, ref uLowValue);
             }
         }

@@ -156,7 +156,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     // Each write lands on one logical processor, so affinity is pinned to each
                     // thread in turn. 1 << ii is an int shift, so it only addresses threads 0 to
                     // 30. Affinity stays pinned to the last thread afterwards.
-                    Process.GetCurrentProcess().ProcessorAffinity = ((IntPtr)(1 << ii));
+                    Process.GetCurrentProcess().ProcessorAffinity = ((IntPtr)(1L << ii));
                     NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref turboRatioMsrValue64);
                 }
 
@@ -353,7 +353,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 }
                 for (int ii = 0; ii < ThreadCount; ii++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = ((IntPtr)(1 << ii));
+                    Process.GetCurrentProcess().ProcessorAffinity = ((IntPtr)(1L << ii));
                     NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref turboRatioMsrValue64);
                 }
             }
@@ -437,7 +437,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 perfCtrlValue |= (ratioValue << 8);
                 for (int ii = 0; ii < ThreadCount; ii++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = ((IntPtr)(1 << ii));
+                    Process.GetCurrentProcess().ProcessorAffinity = ((IntPtr)(1L << ii));
                     NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref perfCtrlValue);
                 }
 
@@ -513,7 +513,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
             for (int ii = 0; ii < ThreadCount; ii++)
             {
-                Process.GetCurrentProcess().ProcessorAffinity = ((IntPtr)(1 << ii));
+                Process.GetCurrentProcess().ProcessorAffinity = ((IntPtr)(1L << ii));
                 NativeYccMethodWrapper.WriteMSR(MSR_IA32_MISC_ENABLES, ref flagValue);
             }
         }

@@ -195,7 +195,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                  // turn; the affinity is left on the last processor afterwards.
                  for (int iIdx = 0; iIdx < ThreadCount; iIdx++)
                  {
-                     Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << iIdx);
+                     Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << iIdx);
                      YCC.NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref uValue);
                  }
 
@@ -605,7 +605,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 // Loops over ThreadCount, not the threadcount parameter.
                 for (int iIdx = 0; iIdx < ThreadCount; iIdx++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = (System.IntPtr)(1 << iIdx);
+                    Process.GetCurrentProcess().ProcessorAffinity = (System.IntPtr)(1L << iIdx);
                     YCC.NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref ullValue);
                 }
             }
@@ -769,7 +769,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 // Writes one PERF_CTL per logical processor up to the caller's threadcount.
                 for (int iIdx = 0; iIdx < threadcount; iIdx++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = (System.IntPtr)(1 << iIdx);
+                    Process.GetCurrentProcess().ProcessorAffinity = (System.IntPtr)(1L << iIdx);
                     YCC.NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref uValue);
                 }
 
@@ -914,7 +914,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             // affinity pinned to it.
             for (int iIdx = 0; iIdx < ThreadCount; iIdx++)
             {
-                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << iIdx);
+                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << iIdx);
                 YCC.NativeYccMethodWrapper.WriteMSR(MSR_IA32_MISC_ENABLES, ref uValue);
             }
 

@@ -141,7 +141,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
                 for (int iIdx = 0; iIdx < threadcount; iIdx++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = (System.IntPtr)(1 << iIdx);
+                    Process.GetCurrentProcess().ProcessorAffinity = (System.IntPtr)(1L << iIdx);
                     YCC.NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref uValue);
                 }
             }
@@ -186,7 +186,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 // PERF_CTL is written on as many logical processors as there are list entries.
                 for (int idx = 0; idx < pTunningConfigDatas.Count; idx++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = (System.IntPtr)(1 << idx);
+                    Process.GetCurrentProcess().ProcessorAffinity = (System.IntPtr)(1L << idx);
                     YCC.NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref uPerfCtl);
                 }
 

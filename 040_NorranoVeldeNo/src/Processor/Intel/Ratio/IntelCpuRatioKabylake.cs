@@ -96,12 +96,11 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
                 }                
                 // Each write is pinned to one logical processor through process affinity, because
-                // an MSR write lands on the thread it runs on. The mask 1 << i is an int, so only
-                // the first 31 threads can be addressed this way, and the affinity is left on the
+                // an MSR write lands on the thread it runs on. The affinity is left on the
                 // last thread afterwards.
                 for (int i = 0; i < (int)ThreadCount; i++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                     Win32.YCC.NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref msrData);
                 }
 
@@ -147,7 +146,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 msrData |= 0x00000001;
                 for (int i = 0; i < (int)ThreadCount; i++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                     Win32.YCC.NativeYccMethodWrapper.WriteMSR(MSR_PM_ENABLE, ref msrData);
                 }
 
@@ -156,7 +155,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 msrData |= 0x00000001;
                 for (int i = 0; i < (int)ThreadCount; i++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                     Win32.YCC.NativeYccMethodWrapper.WriteMSR(MSR_HWP_INTERRUPT, ref msrData);
                 }
 
@@ -166,7 +165,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 msrData |= ratio << 8;
                 for (int i = 0; i < (int)ThreadCount; i++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                     Win32.YCC.NativeYccMethodWrapper.WriteMSR(MSR_HWP_REQUEST, ref msrData);
                 }
 
@@ -175,7 +174,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 msrData |= 0x80;
                 for (int i = 0; i < (int)ThreadCount; i++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                     Win32.YCC.NativeYccMethodWrapper.WriteMSR(MSR_PWR_MGMT, ref msrData);
                 }
                 return;
@@ -231,7 +230,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
                 for (int i = 0; i < (int)ThreadCount; i++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                     Win32.YCC.NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref value);
                 }
 
@@ -272,7 +271,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 value |= 0x00000001;
                 for (int i = 0; i < (int)ThreadCount; i++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                     Win32.YCC.NativeYccMethodWrapper.WriteMSR(MSR_PM_ENABLE, ref value);
                 }
 
@@ -281,7 +280,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 value |= 0x00000001;
                 for (int i = 0; i < (int)ThreadCount; i++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                     Win32.YCC.NativeYccMethodWrapper.WriteMSR(MSR_HWP_INTERRUPT, ref value);
                 }
 
@@ -291,7 +290,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 value |= ratioValue << 8;
                 for (int i = 0; i < (int)ThreadCount; i++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                     Win32.YCC.NativeYccMethodWrapper.WriteMSR(MSR_HWP_REQUEST, ref value);
                 }
 
@@ -300,7 +299,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 value |= 0x80;
                 for (int i = 0; i < (int)ThreadCount; i++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                     Win32.YCC.NativeYccMethodWrapper.WriteMSR(MSR_PWR_MGMT, ref value);
                 }
                 return;

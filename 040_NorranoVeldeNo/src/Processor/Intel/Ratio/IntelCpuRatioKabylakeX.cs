@@ -122,11 +122,10 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
                 }  
               
-                // Affinity mask 1 << i is an int, so threads beyond 31 cannot be selected, and the
-                // process stays pinned to the last thread.
+                // The process stays pinned to the last thread afterwards.
                 for (int i = 0; i < (int)ThreadCount; i++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                     Win32.YCC.NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref msrData);
                 }
 
@@ -166,7 +165,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 msrData |= 0x00000001;
                 for (int i = 0; i < (int)ThreadCount; i++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                     Win32.YCC.NativeYccMethodWrapper.WriteMSR(MSR_PM_ENABLE, ref msrData);
                 }
 
@@ -175,7 +174,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 msrData |= 0x00000001;
                 for (int i = 0; i < (int)ThreadCount; i++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                     Win32.YCC.NativeYccMethodWrapper.WriteMSR(MSR_HWP_INTERRUPT, ref msrData);
                 }
 
@@ -185,7 +184,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 msrData |= ratio << 8;
                 for (int i = 0; i < (int)ThreadCount; i++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                     Win32.YCC.NativeYccMethodWrapper.WriteMSR(MSR_HWP_REQUEST, ref msrData);
                 }
 
@@ -194,7 +193,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 msrData |= 0x80;
                 for (int i = 0; i < (int)ThreadCount; i++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                     Win32.YCC.NativeYccMethodWrapper.WriteMSR(MSR_PWR_MGMT, ref msrData);
                 }
                 return;
@@ -246,7 +245,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
                 for (int i = 0; i < (int)ThreadCount; i++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                     Win32.YCC.NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref value);
                 }
 
@@ -286,7 +285,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 value |= 0x00000001;
                 for (int i = 0; i < (int)ThreadCount; i++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                     Win32.YCC.NativeYccMethodWrapper.WriteMSR(MSR_PM_ENABLE, ref value);
                 }
 
@@ -295,7 +294,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 value |= 0x00000001;
                 for (int i = 0; i < (int)ThreadCount; i++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                     Win32.YCC.NativeYccMethodWrapper.WriteMSR(MSR_HWP_INTERRUPT, ref value);
                 }
 
@@ -305,7 +304,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 value |= ratioValue << 8;
                 for (int i = 0; i < (int)ThreadCount; i++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                     Win32.YCC.NativeYccMethodWrapper.WriteMSR(MSR_HWP_REQUEST, ref value);
                 }
 
@@ -314,7 +313,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 value |= 0x80;
                 for (int i = 0; i < (int)ThreadCount; i++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                     Win32.YCC.NativeYccMethodWrapper.WriteMSR(MSR_PWR_MGMT, ref value);
                 }
                 return;

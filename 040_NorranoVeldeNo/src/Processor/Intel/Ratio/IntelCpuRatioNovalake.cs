@@ -1201,8 +1201,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
                 for (int i = 0; i < ThreadCount; i++)
                 {
-                    // 1 << i is an int, so this mask is only valid for i up to 30.
-                    Process.GetCurrentProcess().ProcessorAffinity = ((IntPtr)(1 << i));
+                    Process.GetCurrentProcess().ProcessorAffinity = ((IntPtr)(1L << i));
                     YCC.NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref msrValue);
 
                     msrValueTemp = 0;
@@ -1326,7 +1325,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 {
                     if (i < 31)
                     {
-                        Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                        Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                         YCC.NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref perfCtlValue);
                     }
                     msrValue = 0;
@@ -1782,7 +1781,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 //Update Performance State Control MSR for all Core.
                 for (int i = 0; i < ThreadCount; i++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = ((IntPtr)(1 << i));
+                    Process.GetCurrentProcess().ProcessorAffinity = ((IntPtr)(1L << i));
                     YCC.NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref MsrTurboRationValue);
 
                     //Write A OC Mailbox

@@ -551,7 +551,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     // thread stays pinned to processor 30.
                     if (i < 31)
                     {
-                        affinity = (ulong)(1 << i);
+                        affinity = (ulong)(1L << i);
                         p.ProcessorAffinity = (IntPtr)(long)affinity;
                     }
                     else
@@ -656,7 +656,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 {
                     if (i < 31)
                     {
-                        affinity = (ulong)(1 << i);
+                        affinity = (ulong)(1L << i);
                         p.ProcessorAffinity = (IntPtr)(long)affinity;
                     }
 
@@ -693,7 +693,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             {
                 if (i < 31)
                 {
-                    affinity = (ulong)(1 << i);
+                    affinity = (ulong)(1L << i);
                     p.ProcessorAffinity = (IntPtr)(long)affinity;
                 }
                 NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref regValue);
@@ -736,7 +736,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 {
                     if (i < 31)
                     {
-                        affinity = (ulong)(1 << i);
+                        affinity = (ulong)(1L << i);
                         p.ProcessorAffinity = (IntPtr)(long)affinity;
                     }
 
@@ -870,7 +870,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 {
                     if (i < 31)
                     {
-                        affinity = (ulong)(1 << i);
+                        affinity = (ulong)(1L << i);
                         currentProcess.ProcessorAffinity = (IntPtr)(long)affinity;
                     }
                     NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref ulCpuRatio);
@@ -945,7 +945,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     {
                         if (i < 31)
                         {
-                            affinity = (ulong)(1 << i);
+                            affinity = (ulong)(1L << i);
                             currentProcess.ProcessorAffinity = (IntPtr)(long)affinity;
                         }
                         NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref ulCpuRatio);
@@ -1126,7 +1126,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
                 for (int i = 0; i < ThreadCount; i++)
                 {
-                    affinity = (ulong)(1 << i);
+                    affinity = (ulong)(1L << i);
                     System.Diagnostics.Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)affinity;
                     NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref regValue);
 
@@ -1238,7 +1238,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 {
                     if (i < 31)
                     {
-                        System.Diagnostics.Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                        System.Diagnostics.Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                         NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref regPerfCtrl);
                     }
                     regValue = 0;
@@ -1313,7 +1313,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     {
                         if (i < 31)
                         {
-                            affinity = (ulong)(1 << i);
+                            affinity = (ulong)(1L << i);
                             currentProcess.ProcessorAffinity = (IntPtr)(long)affinity;
                         }
                         NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref regPerfCtrl);
@@ -1471,7 +1471,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 // shift.
                 if (i < 31)
                 {
-                    affinity = (ulong)(1 << i);
+                    affinity = (ulong)(1L << i);
                     currentProcess.ProcessorAffinity = (IntPtr)(long)affinity;
                 }
                 NativeYccMethodWrapper.WriteMSR(MSR_IA32_MISC_ENABLES, ref regValue);
@@ -1656,7 +1656,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 //Using for loop to access all cpu number & enable the feature.
                 for (int i = 0; i < this.ThreadCount; i++)
                 {
-                    System.Diagnostics.Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                    System.Diagnostics.Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                     NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref regPerfCtrl);
 
                     regValue = 0;
@@ -1764,7 +1764,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     {
                         if (i < 31)
                         {
-                            affinity = (ulong)(1 << i);
+                            affinity = (ulong)(1L << i);
                             currentProcess.ProcessorAffinity = (IntPtr)(long)affinity;
                         }
                         NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref regPerfCtrl);

@@ -988,7 +988,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 {
                     // 1 << i is an int shift, so the mask is only valid for fewer than 31 logical
                     // processors.
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                     NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref _value);
 
                     ratioBuffer = 0;
@@ -1122,7 +1122,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 buffer |= ratioValue << 8;
                 for (Int32 i = 0; i < ThreadCount; i++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                     NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref buffer);
 
                     value = 0;

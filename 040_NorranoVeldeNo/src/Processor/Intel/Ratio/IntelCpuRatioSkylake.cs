@@ -126,9 +126,8 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 				for (int i = 0; i < this.ThreadCount; i++)
 				{
 					// The affinity is moved to each logical processor in turn so that every thread
-					// gets the write. 1 << i is a 32-bit int shift, so it only reaches the first
-					// 31 threads.
-					Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+					// gets the write.
+					Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
 					NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref num);
 				}
 				NativeYccMethodWrapper.ReadMSR(MSR_TURBO_RATIO_LIMIT, out num3);
@@ -299,7 +298,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 				}
 				for (int i = 0; i < this.ThreadCount; i++)
 				{
-					Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+					Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
 					NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref num);
 				}
 			}
@@ -382,7 +381,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 				num5 |= (ulong)(ratioValue << 8);
 				for (int i = 0; i < this.ThreadCount; i++)
 				{
-					Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+					Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
 					NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref num5);
 				}
 				NativeYccMethodWrapper.ReadMSR(MSR_TURBO_RATIO_LIMIT, out num);
@@ -452,7 +451,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 			}
 			for (int i = 0; i < this.ThreadCount; i++)
 			{
-				Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+				Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
 				NativeYccMethodWrapper.WriteMSR(MSR_IA32_MISC_ENABLES, ref num);
 			}
 		}

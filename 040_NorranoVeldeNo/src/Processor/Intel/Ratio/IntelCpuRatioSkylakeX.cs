@@ -659,10 +659,10 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
                     if (ThreadCount > CoreCount)
                     {
-                        // The sibling mask here is an int shift plus one: for core 2 it is 0x11,
+                        // The sibling mask here is a shift plus one: for core 2 it is 0x11,
                         // which allows both processors 4 and 0, so the thread may not run on the
-                        // sibling alone. Core indexes of 31 and up overflow the shift.
-                        process.ProcessorAffinity = (IntPtr)((1 << (coreIndex * 2)) + 1);
+                        // sibling alone.
+                        process.ProcessorAffinity = (IntPtr)((1L << (coreIndex * 2)) + 1);
 
                         // Read
                         value = 0UL;

@@ -770,9 +770,9 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                 for (i = 0; i < PCoreCount; i = i + core_interval)
                 {
                     // Pins the process to one logical processor so the mailbox read goes to that
-                    // core. 1 << i is an int shift, so only indices below 31 give a valid mask.
+                    // core.
                     // Affinity is not restored here.
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
 
                     MailboxValue = 0x0000000000000000;
                     MailboxValue = MailboxValue | IntelOverclockMailboxPlatform.VOLTAGE_FREQUENCY_READ_MASK_64bit;
@@ -792,7 +792,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
 
                 // This runs once more after the loop, with i already advanced past the last P-core
                 // index.
-                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
 
                 MailboxValue = 0x0000000000000000;
                 MailboxValue = MailboxValue | IntelOverclockMailboxPlatform.VOLTAGE_FREQUENCY_READ_MASK_64bit;
@@ -869,7 +869,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                     {
                         // Each editable VCore item goes to the next core slot. i advances only for
                         // matching items, so item order sets which core gets which offset.
-                        Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                        Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
 
                         NewMailboxValue = 0x0000000000000000;
                         OldMailboxValue = 0x0000000000000000;

@@ -713,7 +713,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                     i = 0;
                     while(i<PCoreCount)
                     {
-                        Process.GetCurrentProcess().ProcessorAffinity = (System.IntPtr)(1 << i);
+                        Process.GetCurrentProcess().ProcessorAffinity = (System.IntPtr)(1L << i);
 
                         outputValue = 0;
                         outputValue |= (1UL << 36);
@@ -736,7 +736,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                         i += Increment;
                     }
 
-                    Process.GetCurrentProcess().ProcessorAffinity = (System.IntPtr)(1 << i);
+                    Process.GetCurrentProcess().ProcessorAffinity = (System.IntPtr)(1L << i);
 
                     outputValue = 0;
                     outputValue |= (1UL << 36);
@@ -810,7 +810,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                 {
                     if (pNewConfig.IsEditable && pNewConfig.ApplicationId==0x1101)
                     {
-                        Process.GetCurrentProcess().ProcessorAffinity = (System.IntPtr)(1 << core);
+                        Process.GetCurrentProcess().ProcessorAffinity = (System.IntPtr)(1L << core);
                         writeValue = 0;
                         outputValue = 0;
 

@@ -731,8 +731,8 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
 
                     Process currentProcess = Process.GetCurrentProcess();
                     // Pinning the process to one logical processor makes the next mailbox access
-                    // run on that core. The mask is an int shift of 1 by the index.
-                    currentProcess.ProcessorAffinity = (IntPtr)(0x01 << index);
+                    // run on that core. The mask is a 64-bit shift of 1 by the index.
+                    currentProcess.ProcessorAffinity = (IntPtr)(0x01L << index);
 
                     mailboxValue |= ((UInt64)OVERCLOCKING_VOLTAGE_COMMAND_READ << 32);
                     // perCoreBits is always zero, so the domain field of this read is 0.
@@ -796,7 +796,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                         Process currentProcess = Process.GetCurrentProcess();
                         // smalli moves by skip for each written offset entry. The nth editable
                         // offset goes to logical processor n*skip.
-                        currentProcess.ProcessorAffinity = (IntPtr)(0x01 << smalli);
+                        currentProcess.ProcessorAffinity = (IntPtr)(0x01L << smalli);
                         mailboxValue = 0x0000000000000000;
                         mailboxCommand = 0x0000000000000000;
                         
