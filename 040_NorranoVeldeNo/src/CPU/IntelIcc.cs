@@ -1,3 +1,4 @@
+using Norrano.ComputerSystemHardware.Mainboard;
 using System;
 using System.Linq;
 using System.Runtime.InteropServices;

@@ -7,8 +7,10 @@ using Norrano.Processor;
 using Norrano.Processor.Intel;
 using Norrano.ComputerSystemHardware.Mainboard;
 using Norrano.ComputerSystemHardware.BIOS;
+using Norrano.ComputerSystemHardware.BIOS.EasyMethods;
+using Norrano.ComputerSystemHardware.PCI;
 using Norrano.ComputerSystemHardware.BusProtocol;
-using Norrano.ComputerSystemHardware.BusProtocol.SystemManagementBus;
+using Norrano.ComputerSystemHardware.PCI.BusProtocol.SystemManagementBus;
 
 using System.Collections.Generic;
 using Norrano.NativeFunctions;
@@ -105,7 +107,7 @@ namespace Norrano.VeldeNo.EasyFunctions
 
             ProcessorVendors lProcessorVendor = 0;
             uint lProcessorSignature = 0x00000000;
-            IntelCodeNames lIntelCodeName = IntelCodeNames.NONE;
+            IntelCodeNames lIntelCodeName = IntelCodeNames.Unknown;
 
             PciDeviceAddressParser lDeviceAddressParser = null;
 
@@ -139,16 +141,15 @@ namespace Norrano.VeldeNo.EasyFunctions
                     // nothing unless RetrieveDDR_PartNumber sets a flag later.
                     switch (lIntelCodeName)
                     {
-                        case IntelCodeNames.IVY_BRIDGE:
-                        case IntelCodeNames.HASWELL:
+                        case IntelCodeNames.IvyBridge:
+                        case IntelCodeNames.Haswell:
                             bDDR3Series = true;
                             break;
-                        case IntelCodeNames.HASWELL_REFRESH:
-                        case IntelCodeNames.BROADWELL:
+                        case IntelCodeNames.Broadwell:
                             bDDR4Series = true;
                             break;
-                        case IntelCodeNames.SKYLAKE:
-                        case IntelCodeNames.KABY_LAKE:
+                        case IntelCodeNames.Skylake:
+                        case IntelCodeNames.KabyLake:
                             bSkylake = true;
                             break;
                     }
@@ -797,7 +798,7 @@ namespace Norrano.VeldeNo.EasyFunctions
                             {
                                 pTunningConfigData = new TuningConfigData();
                                 RetrieveConfiguration(ref I_X, ref pTunningConfigData);
-                                pTunningConfigData.Type = TuningConfigDataType.NumericStepper;
+                                pTunningConfigData.Type = TuningConfigDataType.OC_Memory;
                                 pTunningConfigData.Hint = string.Format("{0} displayed for this element in the user interface", pTunningConfigData.Title);
                             }
                             break;
@@ -860,7 +861,7 @@ namespace Norrano.VeldeNo.EasyFunctions
                             {
                                 pTunningConfigData = new TuningConfigData();
                                 RetrieveConfiguration(ref I_X, ref pTunningConfigData);
-                                pTunningConfigData.Type = TuningConfigDataType.NumericStepper;
+                                pTunningConfigData.Type = TuningConfigDataType.Frequency;
                                 pTunningConfigData.Hint = string.Format("{0} displayed for this element in the user interface", pTunningConfigData.Title);
 
                                 bFoundEntry = true;
@@ -921,7 +922,7 @@ namespace Norrano.VeldeNo.EasyFunctions
                             {
                                 pTunningConfigData = new TuningConfigData();
                                 RetrieveConfiguration(ref I_X, ref pTunningConfigData);
-                                pTunningConfigData.Type = TuningConfigDataType.NumericStepper;
+                                pTunningConfigData.Type = TuningConfigDataType.OC_Memory;
                                 pTunningConfigData.Hint = string.Format("{0} displayed for this element in the user interface", pTunningConfigData.Title);
                             }
                             break;
@@ -956,7 +957,7 @@ namespace Norrano.VeldeNo.EasyFunctions
         private void RetrieveCPURatioData(out TuningConfigData pTunningConfigData)
         {
             List<EasySetupDeviceDescription> lEasySetupDeviceDescriptions;
-            IntelCodeNames lIntelCodeName = IntelCodeNames.NONE;
+            IntelCodeNames lIntelCodeName = IntelCodeNames.Unknown;
 
             try
             {
@@ -981,12 +982,11 @@ namespace Norrano.VeldeNo.EasyFunctions
                                     IntelCPUParser.ToCodeName(this.ProcessorSignature, out lIntelCodeName);
                                     switch (lIntelCodeName)
                                     {
-                                        case IntelCodeNames.NEHALEM:
-                                        case IntelCodeNames.SANDY_BRIDGE:
-                                        case IntelCodeNames.SANDY_BRIDGE_E:
+                                        case IntelCodeNames.SandyBridge:
+                                        case IntelCodeNames.SandyBridgeE:
                                             pTunningConfigData = new TuningConfigData();
                                             RetrieveConfiguration(ref I_X, ref pTunningConfigData);
-                                            pTunningConfigData.Type = TuningConfigDataType.RatioStepper;
+                                            pTunningConfigData.Type = TuningConfigDataType.CpuCoreRatio;
                                             pTunningConfigData.Hint = string.Format("{0} displayed for this element in the user interface", pTunningConfigData.Title);
                                             break;
                                     }
@@ -995,7 +995,7 @@ namespace Norrano.VeldeNo.EasyFunctions
                                 {
                                     pTunningConfigData = new TuningConfigData();
                                     RetrieveConfiguration(ref I_X, ref pTunningConfigData);
-                                    pTunningConfigData.Type = TuningConfigDataType.RatioStepper;
+                                    pTunningConfigData.Type = TuningConfigDataType.CpuCoreRatio;
                                     pTunningConfigData.Hint = string.Format("{0} displayed for this element in the user interface", pTunningConfigData.Title);
                                 }
                                 break;
@@ -1036,7 +1036,7 @@ namespace Norrano.VeldeNo.EasyFunctions
                         case APPID_CPU_1C:
                             {
                                 RetrieveConfiguration(ref lEasySetupDeviceDescription_X, ref lTunningConfigData);
-                                lTunningConfigData.Type = TuningConfigDataType.RatioStepper;
+                                lTunningConfigData.Type = TuningConfigDataType.OC_PerCore;
                                 lTunningConfigData.Hint = string.Format("{0} displayed for this element in the user interface", lTunningConfigData.Title);
                                 pTunningConfigDatas.Add(lTunningConfigData);
                             }
@@ -1044,7 +1044,7 @@ namespace Norrano.VeldeNo.EasyFunctions
                         case APPID_CPU_2C:
                             {
                                 RetrieveConfiguration(ref lEasySetupDeviceDescription_X, ref lTunningConfigData);
-                                lTunningConfigData.Type = TuningConfigDataType.RatioStepper;
+                                lTunningConfigData.Type = TuningConfigDataType.OC_PerCore;
                                 lTunningConfigData.Hint = string.Format("{0} displayed for this element in the user interface", lTunningConfigData.Title);
                                 pTunningConfigDatas.Add(lTunningConfigData);
                             }
@@ -1052,7 +1052,7 @@ namespace Norrano.VeldeNo.EasyFunctions
                         case APPID_CPU_3C:
                             {
                                 RetrieveConfiguration(ref lEasySetupDeviceDescription_X, ref lTunningConfigData);
-                                lTunningConfigData.Type = TuningConfigDataType.RatioStepper;
+                                lTunningConfigData.Type = TuningConfigDataType.OC_PerCore;
                                 lTunningConfigData.Hint = string.Format("{0} displayed for this element in the user interface", lTunningConfigData.Title);
                                 pTunningConfigDatas.Add(lTunningConfigData);
                             }
@@ -1060,7 +1060,7 @@ namespace Norrano.VeldeNo.EasyFunctions
                         case APPID_CPU_4C:
                             {
                                 RetrieveConfiguration(ref lEasySetupDeviceDescription_X, ref lTunningConfigData);
-                                lTunningConfigData.Type = TuningConfigDataType.RatioStepper;
+                                lTunningConfigData.Type = TuningConfigDataType.OC_PerCore;
                                 lTunningConfigData.Hint = string.Format("{0} displayed for this element in the user interface", lTunningConfigData.Title);
                                 pTunningConfigDatas.Add(lTunningConfigData);
                             }
@@ -1068,7 +1068,7 @@ namespace Norrano.VeldeNo.EasyFunctions
                         case APPID_CPU_5C:
                             {
                                 RetrieveConfiguration(ref lEasySetupDeviceDescription_X, ref lTunningConfigData);
-                                lTunningConfigData.Type = TuningConfigDataType.RatioStepper;
+                                lTunningConfigData.Type = TuningConfigDataType.OC_PerCore;
                                 lTunningConfigData.Hint = string.Format("{0} displayed for this element in the user interface", lTunningConfigData.Title);
                                 pTunningConfigDatas.Add(lTunningConfigData);
                             }
@@ -1076,7 +1076,7 @@ namespace Norrano.VeldeNo.EasyFunctions
                         case APPID_CPU_6C:
                             {
                                 RetrieveConfiguration(ref lEasySetupDeviceDescription_X, ref lTunningConfigData);
-                                lTunningConfigData.Type = TuningConfigDataType.RatioStepper;
+                                lTunningConfigData.Type = TuningConfigDataType.OC_PerCore;
                                 lTunningConfigData.Hint = string.Format("{0} displayed for this element in the user interface", lTunningConfigData.Title);
                                 pTunningConfigDatas.Add(lTunningConfigData);
                             }
@@ -1084,7 +1084,7 @@ namespace Norrano.VeldeNo.EasyFunctions
                         case APPID_CPU_7C:
                             {
                                 RetrieveConfiguration(ref lEasySetupDeviceDescription_X, ref lTunningConfigData);
-                                lTunningConfigData.Type = TuningConfigDataType.RatioStepper;
+                                lTunningConfigData.Type = TuningConfigDataType.OC_PerCore;
                                 lTunningConfigData.Hint = string.Format("{0} displayed for this element in the user interface", lTunningConfigData.Title);
                                 pTunningConfigDatas.Add(lTunningConfigData);
                             }
@@ -1092,7 +1092,7 @@ namespace Norrano.VeldeNo.EasyFunctions
                         case APPID_CPU_8C:
                             {
                                 RetrieveConfiguration(ref lEasySetupDeviceDescription_X, ref lTunningConfigData);
-                                lTunningConfigData.Type = TuningConfigDataType.RatioStepper;
+                                lTunningConfigData.Type = TuningConfigDataType.OC_PerCore;
                                 lTunningConfigData.Hint = string.Format("{0} displayed for this element in the user interface", lTunningConfigData.Title);
                                 pTunningConfigDatas.Add(lTunningConfigData);
                             }
@@ -1100,7 +1100,7 @@ namespace Norrano.VeldeNo.EasyFunctions
                         case APPID_CPU_9C:
                             {
                                 RetrieveConfiguration(ref lEasySetupDeviceDescription_X, ref lTunningConfigData);
-                                lTunningConfigData.Type = TuningConfigDataType.RatioStepper;
+                                lTunningConfigData.Type = TuningConfigDataType.OC_PerCore;
                                 lTunningConfigData.Hint = string.Format("{0} displayed for this element in the user interface", lTunningConfigData.Title);
                                 pTunningConfigDatas.Add(lTunningConfigData);
                             }
@@ -1108,7 +1108,7 @@ namespace Norrano.VeldeNo.EasyFunctions
                         case APPID_CPU_10C:
                             {
                                 RetrieveConfiguration(ref lEasySetupDeviceDescription_X, ref lTunningConfigData);
-                                lTunningConfigData.Type = TuningConfigDataType.RatioStepper;
+                                lTunningConfigData.Type = TuningConfigDataType.OC_PerCore;
                                 lTunningConfigData.Hint = string.Format("{0} displayed for this element in the user interface", lTunningConfigData.Title);
                                 pTunningConfigDatas.Add(lTunningConfigData);
                             }
@@ -1116,7 +1116,7 @@ namespace Norrano.VeldeNo.EasyFunctions
                         case APPID_CPU_11C:
                             {
                                 RetrieveConfiguration(ref lEasySetupDeviceDescription_X, ref lTunningConfigData);
-                                lTunningConfigData.Type = TuningConfigDataType.RatioStepper;
+                                lTunningConfigData.Type = TuningConfigDataType.OC_PerCore;
                                 lTunningConfigData.Hint = string.Format("{0} displayed for this element in the user interface", lTunningConfigData.Title);
                                 pTunningConfigDatas.Add(lTunningConfigData);
                             }
@@ -1124,7 +1124,7 @@ namespace Norrano.VeldeNo.EasyFunctions
                         case APPID_CPU_12C:
                             {
                                 RetrieveConfiguration(ref lEasySetupDeviceDescription_X, ref lTunningConfigData);
-                                lTunningConfigData.Type = TuningConfigDataType.RatioStepper;
+                                lTunningConfigData.Type = TuningConfigDataType.OC_PerCore;
                                 lTunningConfigData.Hint = string.Format("{0} displayed for this element in the user interface", lTunningConfigData.Title);
                                 pTunningConfigDatas.Add(lTunningConfigData);
                             }
@@ -1132,7 +1132,7 @@ namespace Norrano.VeldeNo.EasyFunctions
                         case APPID_CPU_13C:
                             {
                                 RetrieveConfiguration(ref lEasySetupDeviceDescription_X, ref lTunningConfigData);
-                                lTunningConfigData.Type = TuningConfigDataType.RatioStepper;
+                                lTunningConfigData.Type = TuningConfigDataType.OC_PerCore;
                                 lTunningConfigData.Hint = string.Format("{0} displayed for this element in the user interface", lTunningConfigData.Title);
                                 pTunningConfigDatas.Add(lTunningConfigData);
                             }
@@ -1140,7 +1140,7 @@ namespace Norrano.VeldeNo.EasyFunctions
                         case APPID_CPU_14C:
                             {
                                 RetrieveConfiguration(ref lEasySetupDeviceDescription_X, ref lTunningConfigData);
-                                lTunningConfigData.Type = TuningConfigDataType.RatioStepper;
+                                lTunningConfigData.Type = TuningConfigDataType.OC_PerCore;
                                 lTunningConfigData.Hint = string.Format("{0} displayed for this element in the user interface", lTunningConfigData.Title);
                                 pTunningConfigDatas.Add(lTunningConfigData);
                             }
@@ -1148,7 +1148,7 @@ namespace Norrano.VeldeNo.EasyFunctions
                         case APPID_CPU_15C:
                             {
                                 RetrieveConfiguration(ref lEasySetupDeviceDescription_X, ref lTunningConfigData);
-                                lTunningConfigData.Type = TuningConfigDataType.RatioStepper;
+                                lTunningConfigData.Type = TuningConfigDataType.OC_PerCore;
                                 lTunningConfigData.Hint = string.Format("{0} displayed for this element in the user interface", lTunningConfigData.Title);
                                 pTunningConfigDatas.Add(lTunningConfigData);
                             }
@@ -1156,7 +1156,7 @@ namespace Norrano.VeldeNo.EasyFunctions
                         case APPID_CPU_16C:
                             {
                                 RetrieveConfiguration(ref lEasySetupDeviceDescription_X, ref lTunningConfigData);
-                                lTunningConfigData.Type = TuningConfigDataType.RatioStepper;
+                                lTunningConfigData.Type = TuningConfigDataType.OC_PerCore;
                                 lTunningConfigData.Hint = string.Format("{0} displayed for this element in the user interface", lTunningConfigData.Title);
                                 pTunningConfigDatas.Add(lTunningConfigData);
                             }
@@ -1164,7 +1164,7 @@ namespace Norrano.VeldeNo.EasyFunctions
                         case APPID_CPU_17C:
                             {
                                 RetrieveConfiguration(ref lEasySetupDeviceDescription_X, ref lTunningConfigData);
-                                lTunningConfigData.Type = TuningConfigDataType.RatioStepper;
+                                lTunningConfigData.Type = TuningConfigDataType.OC_PerCore;
                                 lTunningConfigData.Hint = string.Format("{0} displayed for this element in the user interface", lTunningConfigData.Title);
                                 pTunningConfigDatas.Add(lTunningConfigData);
                             }
@@ -1172,7 +1172,7 @@ namespace Norrano.VeldeNo.EasyFunctions
                         case APPID_CPU_18C:
                             {
                                 RetrieveConfiguration(ref lEasySetupDeviceDescription_X, ref lTunningConfigData);
-                                lTunningConfigData.Type = TuningConfigDataType.RatioStepper;
+                                lTunningConfigData.Type = TuningConfigDataType.OC_PerCore;
                                 lTunningConfigData.Hint = string.Format("{0} displayed for this element in the user interface", lTunningConfigData.Title);
                                 pTunningConfigDatas.Add(lTunningConfigData);
                             }
@@ -1180,7 +1180,7 @@ namespace Norrano.VeldeNo.EasyFunctions
                         case APPID_CPU_19C:
                             {
                                 RetrieveConfiguration(ref lEasySetupDeviceDescription_X, ref lTunningConfigData);
-                                lTunningConfigData.Type = TuningConfigDataType.RatioStepper;
+                                lTunningConfigData.Type = TuningConfigDataType.OC_PerCore;
                                 lTunningConfigData.Hint = string.Format("{0} displayed for this element in the user interface", lTunningConfigData.Title);
                                 pTunningConfigDatas.Add(lTunningConfigData);
                             }
@@ -1188,7 +1188,7 @@ namespace Norrano.VeldeNo.EasyFunctions
                         case APPID_CPU_20C:
                             {
                                 RetrieveConfiguration(ref lEasySetupDeviceDescription_X, ref lTunningConfigData);
-                                lTunningConfigData.Type = TuningConfigDataType.RatioStepper;
+                                lTunningConfigData.Type = TuningConfigDataType.OC_PerCore;
                                 lTunningConfigData.Hint = string.Format("{0} displayed for this element in the user interface", lTunningConfigData.Title);
                                 pTunningConfigDatas.Add(lTunningConfigData);
                             }
@@ -1196,7 +1196,7 @@ namespace Norrano.VeldeNo.EasyFunctions
                         case APPID_CPU_21C:
                             {
                                 RetrieveConfiguration(ref lEasySetupDeviceDescription_X, ref lTunningConfigData);
-                                lTunningConfigData.Type = TuningConfigDataType.RatioStepper;
+                                lTunningConfigData.Type = TuningConfigDataType.OC_PerCore;
                                 lTunningConfigData.Hint = string.Format("{0} displayed for this element in the user interface", lTunningConfigData.Title);
                                 pTunningConfigDatas.Add(lTunningConfigData);
                             }
@@ -1204,7 +1204,7 @@ namespace Norrano.VeldeNo.EasyFunctions
                         case APPID_CPU_22C:
                             {
                                 RetrieveConfiguration(ref lEasySetupDeviceDescription_X, ref lTunningConfigData);
-                                lTunningConfigData.Type = TuningConfigDataType.RatioStepper;
+                                lTunningConfigData.Type = TuningConfigDataType.OC_PerCore;
                                 lTunningConfigData.Hint = string.Format("{0} displayed for this element in the user interface", lTunningConfigData.Title);
                                 pTunningConfigDatas.Add(lTunningConfigData);
                             }
@@ -1259,7 +1259,7 @@ namespace Norrano.VeldeNo.EasyFunctions
                             {
                                 pTunningConfigData = new TuningConfigData();
                                 RetrieveConfiguration(ref I_X, ref pTunningConfigData);
-                                pTunningConfigData.Type = TuningConfigDataType.GfxRatioStepper;
+                                pTunningConfigData.Type = TuningConfigDataType.Gfx;
                                 pTunningConfigData.Hint = string.Format("{0} displayed for this element in the user interface", pTunningConfigData.Title);
                             }
                             break;
@@ -1362,7 +1362,7 @@ namespace Norrano.VeldeNo.EasyFunctions
                             {
                                 pTunningConfigData = new TuningConfigData();
                                 RetrieveConfiguration(ref I_X, ref pTunningConfigData);
-                                pTunningConfigData.Type = TuningConfigDataType.NumericStepper;
+                                pTunningConfigData.Type = TuningConfigDataType.OC_Cores;
                                 pTunningConfigData.Hint = string.Format("{0} displayed for this element in the user interface", pTunningConfigData.Title);
                             }
                             break;
@@ -2191,14 +2191,17 @@ namespace Norrano.VeldeNo.EasyFunctions
 
             bool bFirstRetValue = false;
 
-            SeriesChipsets lSeriesChipsets = SeriesChipsets.NONE;
+            SeriesChipsets lSeriesChipsets = SeriesChipsets.Unknow;
 
-            Motherboard.GetSeriesChipsets(ref lSeriesChipsets);
+            Norrano.VeldeNo.Mainboard.Motherboard.GetSeriesChipsets(ref lSeriesChipsets);
             // Only the listed chipset series, or an AMD processor, are probed over SMBus. Every
-            // other board reports no XMP support without touching the bus.
-            if ((lSeriesChipsets != SeriesChipsets.SERIES_8) &&
-                (lSeriesChipsets != SeriesChipsets.SERIES_6) && (lSeriesChipsets != SeriesChipsets.SERIES_F) &&
-                (lSeriesChipsets != SeriesChipsets.SERIES_1C) && (lSeriesChipsets != SeriesChipsets.SERIES_1D) &&
+            // other board reports no XMP support without touching the bus. (The 6-series, 7-series
+            // and X79 this list also named have no member in SeriesChipsets, whose Intel 8-series
+            // members are these.)
+            if ((lSeriesChipsets != SeriesChipsets.Intel_Z87Series) && (lSeriesChipsets != SeriesChipsets.Intel_Z85Series) &&
+                (lSeriesChipsets != SeriesChipsets.Intel_H81Series) && (lSeriesChipsets != SeriesChipsets.Intel_H86Series) &&
+                (lSeriesChipsets != SeriesChipsets.Intel_H87Series) && (lSeriesChipsets != SeriesChipsets.Intel_Q85Series) &&
+                (lSeriesChipsets != SeriesChipsets.Intel_Q87Series) && (lSeriesChipsets != SeriesChipsets.Intel_B85Series) &&
                 (bAMD == false))
             {
                 XMPStatus = XMPOptions.None;

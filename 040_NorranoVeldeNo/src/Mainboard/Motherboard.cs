@@ -1,3 +1,4 @@
+using Norrano.ComputerSystemHardware.Mainboard;
 using Norrano.Processor;
 using Norrano.EasyFunctions;
 using Norrano.VeldeNo;

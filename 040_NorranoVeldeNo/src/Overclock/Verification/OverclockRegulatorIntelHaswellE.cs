@@ -148,14 +148,14 @@ namespace Norrano.VeldeNo.Overclock.Verification
                                         ref List<DataStructure.SaveTunningConfigData> pVoltageConfigDatas)
 
         {
-            Mainboard.SeriesChipsets    chipset     = Mainboard.SeriesChipsets.Unknown;
+            ComputerSystemHardware.Mainboard.SeriesChipsets    chipset     = ComputerSystemHardware.Mainboard.SeriesChipsets.Unknown;
             bool                        chkRequire  = false;
 
             // Return if the platform is Aylmer series due to
             //  the voltage control follow offset mode
             Mainboard.Motherboard.GetSeriesChipsets(ref chipset);
             // Aylmer boards use offset-mode voltage, so no fixed Vcore is forced on them.
-            if ( chipset == Mainboard.SeriesChipsets.Haswell_Aylmer )
+            if ( chipset == ComputerSystemHardware.Mainboard.SeriesChipsets.Haswell_Aylmer )
                 return;
 
             // Assumes pCoreConfigDatas is not empty; an empty list throws here.

@@ -561,7 +561,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
             #region Chipset support
 
-            Mainboard.SeriesChipsets chipsetInfo = Mainboard.SeriesChipsets.NONE;
+            ComputerSystemHardware.Mainboard.SeriesChipsets chipsetInfo = ComputerSystemHardware.Mainboard.SeriesChipsets.NONE;
             Mainboard.Motherboard.GetSeriesChipsets(ref chipsetInfo);
             this.IsSupport = CheckSupportStatus(chipsetInfo);
             #endregion
@@ -572,7 +572,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
         /// 2 above its default. This throws if the table is empty, and the constructor catches that
         /// and marks the board unsupported.
         /// </summary>
-        private bool CheckSupportStatus(Mainboard.SeriesChipsets chipsetInfo)
+        private bool CheckSupportStatus(ComputerSystemHardware.Mainboard.SeriesChipsets chipsetInfo)
         {
             bool bRet = false;
             {
@@ -580,7 +580,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
                 List<TuningConfigData> oConfigs = new List<TuningConfigData>();
                 List<TuningConfigData> oRatioConfigs = new List<TuningConfigData>();
-                if (chipsetInfo == Mainboard.SeriesChipsets.Z590)
+                if (chipsetInfo == ComputerSystemHardware.Mainboard.SeriesChipsets.Z590)
                 {
                     this.m_ezSetupTableMgr.GetData(EasySetupControlTypes.BASICOC, ref oConfigs);
                     this.m_cpuRatioMgr.GetRatio(ref oRatioConfigs);
