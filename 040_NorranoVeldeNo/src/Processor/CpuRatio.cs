@@ -10,9 +10,9 @@ namespace Norrano.VeldeNo.Processor
     /// </summary>
     public abstract class CpuRatio
     {
-        public int CoreCount { get; protected set; }
-        public int ThreadCount { get; protected set; }
-        public int MaximumNonTurboRatio { get; protected set; }
+        public uint CoreCount { get; protected set; }
+        public uint ThreadCount { get; protected set; }
+        public uint MaximumNonTurboRatio { get; protected set; }
 
         public abstract void GetRatio(ref List<TuningConfigData> pTunningConfigDatas);
         public abstract void GetRatio(ref uint pRatioValue, ref CpuRatioRange pRatioRange);

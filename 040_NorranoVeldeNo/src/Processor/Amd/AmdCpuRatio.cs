@@ -644,7 +644,7 @@ namespace Norrano.VeldeNo.Processor.Amd
             try
             {
                 //proc info  
-                ProcessorInterpretor.GetManuature(ref pVendor, ref pFamily, ref pCoreCount, ref pThreadCount);
+                ProcessorInterpretor.GetManuature(out pVendor, out pFamily, out pCoreCount, out pThreadCount);
 
                 // Setup Table object
                 if (null == oEasySetupTableManager)
@@ -664,8 +664,8 @@ namespace Norrano.VeldeNo.Processor.Amd
                 CorePerformanceBoostCount = cpbCount;
                 PstateCount = pstateCount;
 
-                CoreCount = (Convert.ToInt32(pCoreCount));
-                ThreadCount = (Convert.ToInt32(pThreadCount));
+                CoreCount = (Convert.ToUInt32(pCoreCount));
+                ThreadCount = (Convert.ToUInt32(pThreadCount));
             }
             catch
             {

@@ -737,15 +737,15 @@ namespace Norrano.VeldeNo.Processor.Intel
                 FlexRatio = uFlexRatio;
                 MaxNonTurboRatio = uMaxNonTurboRatio;
                 // Both properties hold the same non-turbo ratio. The write paths compare against
-                // the base-class int copy.
-                MaximumNonTurboRatio = (int)uMaxNonTurboRatio;
+                // the base-class copy.
+                MaximumNonTurboRatio = uMaxNonTurboRatio;
 
                 // Counts come from MSR 0x35 and not from WMI, so CoreCount bounds the per-core
                 // byte loops.
                 RetrieveCoreThreadCount(out uCoreCount, out uThreadCount);
 
-                CoreCount = uCoreCount;
-                ThreadCount = uThreadCount;
+                CoreCount = (uint)uCoreCount;
+                ThreadCount = (uint)uThreadCount;
 
             }
             catch { throw; }

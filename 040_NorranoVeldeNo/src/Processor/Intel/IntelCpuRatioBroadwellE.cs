@@ -774,7 +774,7 @@ namespace Norrano.VeldeNo.Processor.Intel
 
                 // This is a bit offset, not a byte count. For example, 8 cores give 7*8 = 56,
                 // which selects bits 56-63.
-                iValidCoreBytes = (CoreCount - 1)*8;
+                iValidCoreBytes = (int)(CoreCount - 1)*8;
 
                 uiOverclockingOption = (uint)((mailboxData & ((ulong)0xFF << iValidCoreBytes)) >> iValidCoreBytes);
 

@@ -263,7 +263,7 @@ namespace Norrano.VeldeNo.Processor.Intel
             try
             {
                 NativeYccMethods.ReadMSR(MSR_TURBO_RATIO_LIMIT, out perff);
-                workIndex = (CoreCount - 1) * 8;
+                workIndex = (int)(CoreCount - 1) * 8;
                 // The reported ratio is the byte for the highest active-core count within this
                 // register. For example, with CoreCount 6 this is bits 40..47. With CoreCount
                 // above 8 the shift reaches 64 or more, and C# masks a long shift count to 6 bits.
