@@ -1,4 +1,5 @@
 using Norrano.ComputerSystemHardware.Mainboard;
+using Norrano.ComputerSystemHardware.BIOS.BDR;
 using Norrano.Processor;
 using Norrano.EasyFunctions;
 using Norrano.VeldeNo;
@@ -105,7 +106,7 @@ namespace Norrano.VeldeNo.Mainboard
             SeriesChipsets chipsetInfo = SeriesChipsets.Unknow;
             GenericCPU cpu = new GenericCPU();
 
-            if (cpu.Vendor == VendorTypes.Intel) {
+            if (cpu.Vendor == ProcessorVendors.Intel) {
                 Motherboard.RetrieveMotherboardSeriesNumber(out seriesNumber);
             }
             else {
@@ -171,11 +172,11 @@ namespace Norrano.VeldeNo.Mainboard
         }
 
         /// <summary>
-        /// The model and version come from BdrStructure; RetrieveModel and RetrieveBiosVersion are
+        /// The model and version come from BIOSDataRecordAid; RetrieveModel and RetrieveBiosVersion are
         /// not used for this.
         /// </summary>
         private void RetrieveBoardInfo(out string pModel, out string pBiosVersion) {
-            BdrStructure bdr = new BdrStructure();
+            BIOSDataRecordAid bdr = new BIOSDataRecordAid();
             bdr.GetMotherboardInfo(out pModel, out pBiosVersion);
         }
 
@@ -190,7 +191,7 @@ namespace Norrano.VeldeNo.Mainboard
             }
             GenericCPU cpu = new GenericCPU();
 
-            if (cpu.Vendor == VendorTypes.Intel) {
+            if (cpu.Vendor == ProcessorVendors.Intel) {
                 // Z97 shares the Z87 family, so callers cannot tell the two apart from Chipset
                 // alone.
                 if (seriesNumber == VAL_Z87SERIES || seriesNumber == VAL_Z97SERIES) {
