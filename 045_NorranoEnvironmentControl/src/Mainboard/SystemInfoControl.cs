@@ -12,7 +12,6 @@ using Norrano.ComputerSystemHardware.Processor;
 using Norrano.ComputerSystemHardware.Mainboard;
 using Norrano.ComputerSystemHardware.Processor.Intel;
 using Norrano.ComputerSystemHardware.Memory;
-using Norrano.ComputerSystemHardware.Memory.Intel;
 using Norrano.ComputerSystemHardware.Memory.Amd;
 using Norrano.EnvironmentControl.EasyFunctions;
 
@@ -553,7 +552,7 @@ namespace Norrano.EnvironmentControl.Mainboard
                 // here.
                 IntelCPUParser.ToCodeName(m_processorInfo.ProcessorSignature, out codeName);
 
-                MemoryController controller = new MemoryController(codeName);
+                MemoryController controller = new MemoryController(codeName.ToString());
                 controller.GetRatio(out pMemoryRatio);
             }
             catch

@@ -210,7 +210,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.AutoFanStopMode
                 return lbRet;
             }
 
-            lbRet = m_lowTemperatureTriggerManager.ReadMonitorPollingTime(ref pCurrentPollingTime);
+            lbRet = m_lowTemperatureTriggerManager.ReadMonitorPollingTime(out pCurrentPollingTime);
             return lbRet;
         }
 
@@ -241,7 +241,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.AutoFanStopMode
             }
 
             // Backup Current
-            lbRet = m_lowTemperatureTriggerManager.ReadMonitorPollingTime(ref liCurrentPollingTime);
+            lbRet = m_lowTemperatureTriggerManager.ReadMonitorPollingTime(out liCurrentPollingTime);
             if (!lbRet)
             {
                 return lbRet;

@@ -536,11 +536,11 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel
             {
                 switch (this.m_iteMgr.ChipModel)
                 {
-                    case LowPinCount.ITE.ChipModels.IT8620: // 34336
-                    case LowPinCount.ITE.ChipModels.IT8628: // 34344
+                    case LowPinCount.ITE.ChipModels.IT8620E: // 34336
+                    case LowPinCount.ITE.ChipModels.IT8628E: // 34344
                         RetrieveFanSpeed4it8620(fanIndex, out fanSpeed);
                         break;
-                    case LowPinCount.ITE.ChipModels.IT8728: // 34600
+                    case LowPinCount.ITE.ChipModels.IT8728F: // 34600
                     default:
                         RetrieveFanSpeed4it8728(fanIndex, out fanSpeed);
                         break;
@@ -566,11 +566,11 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel
             {
                 switch (this.m_iteMgr.ChipModel)
                 {
-                    case LowPinCount.ITE.ChipModels.IT8620: // 34336
-                    case LowPinCount.ITE.ChipModels.IT8628: // 34344
+                    case LowPinCount.ITE.ChipModels.IT8620E: // 34336
+                    case LowPinCount.ITE.ChipModels.IT8628E: // 34344
                         GetFanSpeed(fanIndex, out fanSpeed);
                         break;
-                    case LowPinCount.ITE.ChipModels.IT8728: // 34600
+                    case LowPinCount.ITE.ChipModels.IT8728F: // 34600
                     default:
                         nFanIndex = fanIndex;
 
@@ -631,12 +631,12 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel
             {
                 switch (this.m_iteMgr.ChipModel)
                 {
-                    case LowPinCount.ITE.ChipModels.IT8620: // 34336
-                    case LowPinCount.ITE.ChipModels.IT8628: // 34344
+                    case LowPinCount.ITE.ChipModels.IT8620E: // 34336
+                    case LowPinCount.ITE.ChipModels.IT8628E: // 34344
                         RetrieveFanDisplayName4it8620(nFanIndex, out pDisplayName);
                         break;
 
-                    case LowPinCount.ITE.ChipModels.IT8728: // 34600
+                    case LowPinCount.ITE.ChipModels.IT8728F: // 34600
                     default:
                         RetrieveFanDisplayName4it8728(nFanIndex, out pDisplayName);
                         break;
@@ -674,11 +674,11 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel
             {
                 switch (this.m_iteMgr.ChipModel)
                 {
-                    case LowPinCount.ITE.ChipModels.IT8620: // 34336
-                    case LowPinCount.ITE.ChipModels.IT8628: // 34344
+                    case LowPinCount.ITE.ChipModels.IT8620E: // 34336
+                    case LowPinCount.ITE.ChipModels.IT8628E: // 34344
                         RetrieveFanControlDisplayName4H2RamFlag4it8620(nPhysicalIndex, out pDisplayName);
                         break;
-                    case LowPinCount.ITE.ChipModels.IT8728: // 34600
+                    case LowPinCount.ITE.ChipModels.IT8728F: // 34600
                     default:
                         RetrieveFanControlDisplayName4H2RamFlag(nPhysicalIndex, out pDisplayName);
                         break;
@@ -688,11 +688,11 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel
             {
                 switch (this.m_iteMgr.ChipModel)
                 {
-                    case LowPinCount.ITE.ChipModels.IT8620: // 34336
-                    case LowPinCount.ITE.ChipModels.IT8628: // 34344
+                    case LowPinCount.ITE.ChipModels.IT8620E: // 34336
+                    case LowPinCount.ITE.ChipModels.IT8628E: // 34344
                         RetrieveFanControlDisplayName4it8620(nPhysicalIndex, out pDisplayName);
                         break;
-                    case LowPinCount.ITE.ChipModels.IT8728: // 34600
+                    case LowPinCount.ITE.ChipModels.IT8728F: // 34600
                     default:
                         RetrieveFanControlDisplayName(nPhysicalIndex, out pDisplayName);
                         break;
@@ -1012,7 +1012,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel
 
                         // If the first selection read maps to None, it is read again with the
                         // alternate flag, so both selection sources are tried.
-                        if (pTemperatureInputSelection == FanTemperatureInput.None)
+                        if (pTemperatureInputSelection == FanTemperatureInput.Unknown)
                         {
                             m_iteMgr.GetTemperatureInputSelection(nPhysicalIndex, true, out nTemperatureInputIndex);
                             RetrieveFanTemperatureInputFromTable(nTemperatureInputIndex, out pTemperatureInputSelection);
@@ -1258,7 +1258,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel
                     // ITE 0, ITE 1 (unless None) and then the external reading.
                     for (int i = 0; i < temperatureDatas.Count - 1; ++i)
                     {
-                        if (i == 1 && m_temperatureInputTable[i] == FanTemperatureInput.None)
+                        if (i == 1 && m_temperatureInputTable[i] == FanTemperatureInput.Unknown)
                         {
                             continue;
                         }
@@ -1313,7 +1313,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel
                         {
                             for (int i = 0; i < temperatureDatas.Count; ++i)
                             {
-                                if (m_temperatureInputTable[i] == FanTemperatureInput.None)
+                                if (m_temperatureInputTable[i] == FanTemperatureInput.Unknown)
                                 {
                                     continue;
                                 }
@@ -1328,7 +1328,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel
                                 // When input 1 is marked None but reads a real value, it is
                                 // reported and the loop stops. Input 2 is then omitted, so at most
                                 // one remote reading appears.
-                                if (i == 1 && m_temperatureInputTable[i] == FanTemperatureInput.None)
+                                if (i == 1 && m_temperatureInputTable[i] == FanTemperatureInput.Unknown)
                                 {
                                     if (temperatureDatas[i] != fTemperature2)
                                     {
@@ -1456,7 +1456,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel
             nTemperatureIndex = temperatureIndex;
 
             // get right matched index to display
-            if (temperatureIndex == 1 && (m_temperatureInputTable[temperatureIndex] == FanTemperatureInput.None))
+            if (temperatureIndex == 1 && (m_temperatureInputTable[temperatureIndex] == FanTemperatureInput.Unknown))
             {
                 // When input 1 is None in the last slot there is no input 2, and the shifted index
                 // can be out of range.
@@ -1640,8 +1640,8 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel
             // initialize fan mapping  
             switch (m_iteMgr.ChipModel)
             {
-                case LowPinCount.ITE.ChipModels.IT8620: // 34336
-                case LowPinCount.ITE.ChipModels.IT8628: // 34344
+                case LowPinCount.ITE.ChipModels.IT8620E: // 34336
+                case LowPinCount.ITE.ChipModels.IT8628E: // 34344
 
                     if (!bH2RamFlag)
                     {
@@ -1654,7 +1654,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel
 
                     break;
 
-                case LowPinCount.ITE.ChipModels.IT8728: // 34600
+                case LowPinCount.ITE.ChipModels.IT8728F: // 34600
                     if (!bH2RamFlag)
                     {
                         InitFanMappingTable4it8728(nFanControlRegisterCount, ref m_virtual2PhysicalFanControlTable);
@@ -1879,11 +1879,11 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel
                     if (nTemperatureInputSelection == 1)
                     {
                         m_temperatureInputTable.Add(FanTemperatureInput.RemoteTemperature2);
-                        m_temperatureInputTable.Add(FanTemperatureInput.None);
+                        m_temperatureInputTable.Add(FanTemperatureInput.Unknown);
                     }
                     else
                     {
-                        m_temperatureInputTable.Add(FanTemperatureInput.None);
+                        m_temperatureInputTable.Add(FanTemperatureInput.Unknown);
                         m_temperatureInputTable.Add(FanTemperatureInput.RemoteTemperature2);
                     }
 
@@ -2045,7 +2045,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel
             }
 
             // Only 8728 boards are named here. Any other chip model gets an empty name.
-            if (this.m_iteMgr.ChipModel != LowPinCount.ITE.ChipModels.IT8728)
+            if (this.m_iteMgr.ChipModel != LowPinCount.ITE.ChipModels.IT8728F)
             {
                 return;
             }
@@ -2374,11 +2374,11 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel
 
             switch (this.m_iteMgr.ChipModel)
             {
-                case LowPinCount.ITE.ChipModels.IT8620: // 34336
-                case LowPinCount.ITE.ChipModels.IT8628: // 34344
+                case LowPinCount.ITE.ChipModels.IT8620E: // 34336
+                case LowPinCount.ITE.ChipModels.IT8628E: // 34344
                     WriteProtectValue2it8620(fanControlIndex, slopeIndex, ref smartGuardianFanConfigs);
                     break;
-                case LowPinCount.ITE.ChipModels.IT8728: // 34600
+                case LowPinCount.ITE.ChipModels.IT8728F: // 34600
                 default:
                     WriteProtectValue2it8728(fanControlIndex, slopeIndex, ref smartGuardianFanConfigs);
                     break;
@@ -2493,11 +2493,11 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel
 
             switch (this.m_iteMgr.ChipModel)
             {
-                case LowPinCount.ITE.ChipModels.IT8620: // 34336
-                case LowPinCount.ITE.ChipModels.IT8628: // 34344
+                case LowPinCount.ITE.ChipModels.IT8620E: // 34336
+                case LowPinCount.ITE.ChipModels.IT8628E: // 34344
                     WriteProtectValue2it8620(fanControlIndex, ref smartGuardianFanConfig);
                     break;
-                case LowPinCount.ITE.ChipModels.IT8728: // 34600
+                case LowPinCount.ITE.ChipModels.IT8728F: // 34600
                 default:
                     WriteProtectValue2it8728(fanControlIndex, ref smartGuardianFanConfig);
                     break;
