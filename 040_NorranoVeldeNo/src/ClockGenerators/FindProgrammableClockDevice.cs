@@ -31,7 +31,7 @@ namespace Norrano.VeldeNo.ClockGenerators
          // empty default.
          switch (motherboardIdentity.CPUVendor)
          {
-            case Processor.ProcessorVendors.Intel:
+            case Norrano.Processor.ProcessorVendors.Intel:
 
                // Intel platform IDs 1 to 7 use SMBus and IDs of 8 or more use I2C; an ID of 0
                // leaves no finder, so IsSupported is false.
@@ -46,7 +46,7 @@ namespace Norrano.VeldeNo.ClockGenerators
                }
                break;
 
-            case Processor.ProcessorVendors.AMD:
+            case Norrano.Processor.ProcessorVendors.AMD:
                // AMD uses I2C for platform IDs of 8 or more, and uses SMBus for every lower ID,
                // including 0.
                if (motherboardIdentity.PlatformID >= 8)

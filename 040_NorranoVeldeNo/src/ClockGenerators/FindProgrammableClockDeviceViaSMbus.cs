@@ -187,24 +187,24 @@ namespace Norrano.VeldeNo.ClockGenerators
         private bool ReadIntelPlatformDeviceNumber(out uint pCurrentDeviceNumber)
         {
             bool        IsExecute               = false;
-            SeriesChipsets  currentSeriesChipset    = SeriesChipsets.Unknown;
+            SeriesChipsets  currentSeriesChipset    = SeriesChipsets.Unknow;
             pCurrentDeviceNumber = 0;
             Motherboard.GetSeriesChipsets(ref currentSeriesChipset);
             switch(currentSeriesChipset)
             {
-                case SeriesChipsets.X299:
+                case SeriesChipsets.Intel_X299Series:
                     IsExecute = ReadIntelPlatformDeviceNumber4X299(out pCurrentDeviceNumber);
                     break;
 
-                case SeriesChipsets.Z300:
+                case SeriesChipsets.Intel_Z300Series:
                     IsExecute = ReadIntelPlatformDeviceNumber4Z300(out pCurrentDeviceNumber);
                     break;
 
-                case SeriesChipsets.Z400:
+                case SeriesChipsets.Intel_Z400Series:
                     IsExecute = ReadIntelPlatformDeviceNumber4Z400(out pCurrentDeviceNumber);
                     break;
 
-                case SeriesChipsets.Z500:
+                case SeriesChipsets.Intel_Z500Series:
                     IsExecute = ReadIntelPlatformDeviceNumber4Z500(out pCurrentDeviceNumber);
                     break;
 

@@ -97,10 +97,10 @@ namespace Norrano.VeldeNo.ClockGenerators
             if (!IsSupported)
             {  return;  }
 
-            Processor.ProcessorVendors currCPUVendor = MotherboardID.CPUVendor;
+            Norrano.Processor.ProcessorVendors currCPUVendor = MotherboardID.CPUVendor;
             // Only Intel returns a clock object here; every other vendor gets null and an offset
             // of 0.
-            if (currCPUVendor != Processor.ProcessorVendors.Intel)
+            if (currCPUVendor != Norrano.Processor.ProcessorVendors.Intel)
             {
                 return;
             }

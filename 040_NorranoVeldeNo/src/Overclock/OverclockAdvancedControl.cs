@@ -207,7 +207,7 @@ namespace Norrano.VeldeNo.Overclock
 					case OverClockControlTypes.Memory:
 						RetrieveMemoryData(ref pTunningConfigDatas);
 						break;
-					case OverClockControlTypes.CpuRatio:
+					case OverClockControlTypes.Cores:
 						RetrieveCpuRatioData(ref pTunningConfigDatas);
 						break;
 					case OverClockControlTypes.Frequency:
@@ -260,7 +260,7 @@ namespace Norrano.VeldeNo.Overclock
 					case OverClockControlTypes.Memory:
 						UpdateMemoryData(ref pSaveTunningConfigDatas, out bRebootSystem);
 						break;
-					case OverClockControlTypes.CpuRatio:
+					case OverClockControlTypes.Cores:
 						UpdateCoresData(ref pSaveTunningConfigDatas, out bRebootSystem);
 						break;
 					case OverClockControlTypes.Frequency:
@@ -355,22 +355,22 @@ namespace Norrano.VeldeNo.Overclock
 				pAssignValueConfigDatas = null;
 				switch (pSaveTunningConfigData.Type)
 				{
-					case TuningConfigDataType.DataTypeVoltage:
+					case TuningConfigDataType.Voltage:
 						pAssignValueConfigDatas = pVoltageConfigDatas;
 						break;
-					case TuningConfigDataType.DataTypeRatio:
+					case TuningConfigDataType.CpuCoreRatio:
 						pAssignValueConfigDatas = pCoreConfigDatas;
 						break;
-					case TuningConfigDataType.DataTypeFrequency:
+					case TuningConfigDataType.Frequency:
 						pAssignValueConfigDatas = pFrequencyConfigDatas;
 						break;
-					case TuningConfigDataType.DataTypeGraphic:
+					case TuningConfigDataType.Gfx:
 						pAssignValueConfigDatas = pGraphicConfigDatas;
 						break;
-					case TuningConfigDataType.DataTypePower:
+					case TuningConfigDataType.PowerLimit:
 						pAssignValueConfigDatas = pPowerConfigDatas;
 						break;
-					case TuningConfigDataType.DataTypeUncore:
+					case TuningConfigDataType.Uncore:
 						pAssignValueConfigDatas = pUncoreConfigDatas;
 						break;
 				}
@@ -447,7 +447,7 @@ namespace Norrano.VeldeNo.Overclock
 					// Base clock and memory changes go first. If any of them needs a restart,
 					// nothing further is applied, because later ratio, voltage and power values
 					// would be written against a clock that only takes effect after reboot.
-					if (pFrequencyConfigDatas.Count > 0 && pFrequencyConfigDatas[0].Type == TuningConfigDataType.DataTypeFrequency)
+					if (pFrequencyConfigDatas.Count > 0 && pFrequencyConfigDatas[0].Type == TuningConfigDataType.Frequency)
 					{
 						// Each group is only applied when its first entry carries the matching
 						// type. A list whose first entry has another type is skipped as a whole,
@@ -465,7 +465,7 @@ namespace Norrano.VeldeNo.Overclock
 						}
 					}
 
-					if (pUncoreConfigDatas.Count > 0 && pUncoreConfigDatas[0].Type == TuningConfigDataType.DataTypeUncore)
+					if (pUncoreConfigDatas.Count > 0 && pUncoreConfigDatas[0].Type == TuningConfigDataType.Uncore)
 					{
 						UpdateUncoresData(ref pUncoreConfigDatas, out bLocalRebootSystem);
 						if (bRebootSystem == false)
@@ -478,7 +478,7 @@ namespace Norrano.VeldeNo.Overclock
 						}
 					}
 
-					if (pPowerConfigDatas.Count > 0 && pPowerConfigDatas[0].Type == TuningConfigDataType.DataTypePower)
+					if (pPowerConfigDatas.Count > 0 && pPowerConfigDatas[0].Type == TuningConfigDataType.PowerLimit)
 					{
 						UpdatePowerData(ref pPowerConfigDatas);
 					}
@@ -486,7 +486,7 @@ namespace Norrano.VeldeNo.Overclock
 					// voltages are written first, then ratios.
 					if (intelCodeName == IntelCodeNames.SkylakeX)
 					{
-						if (pCoreConfigDatas.Count > 0 && pCoreConfigDatas[0].Type == TuningConfigDataType.DataTypeRatio)
+						if (pCoreConfigDatas.Count > 0 && pCoreConfigDatas[0].Type == TuningConfigDataType.CpuCoreRatio)
 						{
 							UpdateCoresData(ref pCoreConfigDatas, out bLocalRebootSystem);
 							if (bRebootSystem == false)
@@ -495,18 +495,18 @@ namespace Norrano.VeldeNo.Overclock
 							}
 						}
 
-						if (pVoltageConfigDatas.Count > 0 && pVoltageConfigDatas[0].Type == TuningConfigDataType.DataTypeVoltage)
+						if (pVoltageConfigDatas.Count > 0 && pVoltageConfigDatas[0].Type == TuningConfigDataType.Voltage)
 						{
 							UpdateVoltageData(ref pVoltageConfigDatas);
 						}
 					}
 					else
 					{
-						if (pVoltageConfigDatas.Count > 0 && pVoltageConfigDatas[0].Type == TuningConfigDataType.DataTypeVoltage)
+						if (pVoltageConfigDatas.Count > 0 && pVoltageConfigDatas[0].Type == TuningConfigDataType.Voltage)
 						{
 							UpdateVoltageData(ref pVoltageConfigDatas);
 						}
-						if (pCoreConfigDatas.Count > 0 && pCoreConfigDatas[0].Type == TuningConfigDataType.DataTypeRatio)
+						if (pCoreConfigDatas.Count > 0 && pCoreConfigDatas[0].Type == TuningConfigDataType.CpuCoreRatio)
 						{
 							UpdateCoresData(ref pCoreConfigDatas, out bLocalRebootSystem);
 							if (bRebootSystem == false)
@@ -516,14 +516,14 @@ namespace Norrano.VeldeNo.Overclock
 						}
 					}
 
-					if (pGraphicConfigDatas.Count > 0 && pGraphicConfigDatas[0].Type == TuningConfigDataType.DataTypeGraphic)
+					if (pGraphicConfigDatas.Count > 0 && pGraphicConfigDatas[0].Type == TuningConfigDataType.Gfx)
 					{
 						UpdateGraphicRatioData(ref pGraphicConfigDatas);
 					}
 				}
 				else
 				{
-					if (pFrequencyConfigDatas.Count > 0 && pFrequencyConfigDatas[0].Type == TuningConfigDataType.DataTypeFrequency)
+					if (pFrequencyConfigDatas.Count > 0 && pFrequencyConfigDatas[0].Type == TuningConfigDataType.Frequency)
 					{
 						UpdateFrequencyData(ref pFrequencyConfigDatas, out bLocalRebootSystem);
 						if (bRebootSystem == false)
@@ -536,16 +536,16 @@ namespace Norrano.VeldeNo.Overclock
 						}
 					}
 
-					if (pPowerConfigDatas.Count > 0 && pPowerConfigDatas[0].Type == TuningConfigDataType.DataTypePower)
+					if (pPowerConfigDatas.Count > 0 && pPowerConfigDatas[0].Type == TuningConfigDataType.PowerLimit)
 					{
 						UpdatePowerData(ref pPowerConfigDatas);
 					}
 
-					if (pVoltageConfigDatas.Count > 0 && pVoltageConfigDatas[0].Type == TuningConfigDataType.DataTypeVoltage)
+					if (pVoltageConfigDatas.Count > 0 && pVoltageConfigDatas[0].Type == TuningConfigDataType.Voltage)
 					{
 						UpdateVoltageData(ref pVoltageConfigDatas);
 					}
-					if (pCoreConfigDatas.Count > 0 && pCoreConfigDatas[0].Type == TuningConfigDataType.DataTypeRatio)
+					if (pCoreConfigDatas.Count > 0 && pCoreConfigDatas[0].Type == TuningConfigDataType.CpuCoreRatio)
 					{
 						UpdateCoresData(ref pCoreConfigDatas, out bLocalRebootSystem);
 						if (bRebootSystem == false)
@@ -553,7 +553,7 @@ namespace Norrano.VeldeNo.Overclock
 							bRebootSystem = bLocalRebootSystem;
 						}
 					}
-					if (pGraphicConfigDatas.Count > 0 && pGraphicConfigDatas[0].Type == TuningConfigDataType.DataTypeGraphic)
+					if (pGraphicConfigDatas.Count > 0 && pGraphicConfigDatas[0].Type == TuningConfigDataType.Gfx)
 					{
 						UpdateGraphicRatioData(ref pGraphicConfigDatas);
 					}
@@ -1485,7 +1485,7 @@ namespace Norrano.VeldeNo.Overclock
 			}
 			// The list's first entry must be of the frequency type, so a memory list that starts
 			// with another type is silently skipped.
-			if (pSaveTunningConfigDatas[0].Type != TuningConfigDataType.DataTypeFrequency)
+			if (pSaveTunningConfigDatas[0].Type != TuningConfigDataType.Frequency)
 			{
 				return;
 			}
@@ -1537,7 +1537,7 @@ namespace Norrano.VeldeNo.Overclock
 			{
 				return;
 			}
-			if (pSaveTunningConfigDatas[0].Type != TuningConfigDataType.DataTypeFrequency)
+			if (pSaveTunningConfigDatas[0].Type != TuningConfigDataType.Frequency)
 			{
 				return;
 			}
@@ -1590,7 +1590,7 @@ namespace Norrano.VeldeNo.Overclock
 			// The realtime memory mode is only applied when the list's first entry is of the CPU
 			// ratio type and the dynamic memory clock manager reports support; otherwise the call
 			// does nothing.
-			if (pSaveTunningConfigDatas[0].Type != TuningConfigDataType.DataTypeCpuRatio)
+			if (pSaveTunningConfigDatas[0].Type != TuningConfigDataType.CpuCoreRatio)
 			{
 				return;
 			}
@@ -1617,7 +1617,7 @@ namespace Norrano.VeldeNo.Overclock
 		/// </summary>
 		private void RetrieveCpuRatioData(ref List<TuningConfigData> pTunningConfigDatas)
 		{
-			TuningConfigDataType checkDataType = TuningConfigDataType.DataTypeRatio;
+			TuningConfigDataType checkDataType = TuningConfigDataType.CpuCoreRatio;
 			bool bValidRatioData = false;
 
 			if (pTunningConfigDatas == null)
@@ -1734,7 +1734,7 @@ namespace Norrano.VeldeNo.Overclock
 			{
 				foreach (TuningConfigData data in pTunningConfigDatas)
 				{
-					if ((data.Type == TuningConfigDataType.DataTypeGraphic) && (data.ApplicationId == APPID_GFX_RATIO))
+					if ((data.Type == TuningConfigDataType.Gfx) && (data.ApplicationId == APPID_GFX_RATIO))
 					{
 						// The GPU manager returns the clock in steps of 50; the table value is
 						// that step count times 50. For example a step count of 22 is shown as
@@ -1868,7 +1868,7 @@ namespace Norrano.VeldeNo.Overclock
 			tmpGraphicConfigDatas = new List<SaveTunningConfigData>();
 			foreach (SaveTunningConfigData item in pSaveTunningConfigDatas)
 			{
-				if (item.Type == TuningConfigDataType.DataTypeGraphic)
+				if (item.Type == TuningConfigDataType.Gfx)
 				{
 					tmpGraphicConfigDatas.Add(new SaveTunningConfigData() { ApplicationId = item.ApplicationId, CurrentValue = item.CurrentValue, IsEditable = item.IsEditable, Type = item.Type });
 				}

@@ -80,9 +80,9 @@ namespace Norrano.VeldeNo.Overclock
                 // Default mode 2 makes VCore editable and Dynamic VCore read-only in
                 // SetupEditable4VoltageData; only mode 1 reverses this.
                 VCoreDVIDMode = 2;
-                SeriesChipset = SeriesChipsets.Unknown;
+                SeriesChipset = SeriesChipsets.Unknow;
 
-                SeriesChipsets oSeriesChipsets = SeriesChipsets.Unknown;
+                SeriesChipsets oSeriesChipsets = SeriesChipsets.Unknow;
                 // Chipset series drives the skip rules in UpdateSettingData; it stays Unknown if
                 // detection leaves the value unchanged.
                 Motherboard.GetSeriesChipsets(ref oSeriesChipsets);
@@ -266,7 +266,7 @@ namespace Norrano.VeldeNo.Overclock
 
                                 // VCCIN 如果 <= 預設值 + Offset 時, 寫回去時, 修改為預設值 + Offset
                                 if (pEasyVoltageDeviceDescriptions[iIndex].Attribute.ApplicationId == APPID_VCCIN &&
-                                    this.SeriesChipset == SeriesChipsets.X299PCH)
+                                    this.SeriesChipset == SeriesChipsets.Intel_X299Series)
                                 {
                                     // On X299 a saved VCCIN is raised to at least default plus
                                     // 1000; for example default 18000 and saved 18500 are written

@@ -148,7 +148,7 @@ namespace Norrano.VeldeNo.Overclock.Verification
                                         ref List<DataStructure.SaveTunningConfigData> pVoltageConfigDatas)
 
         {
-            ComputerSystemHardware.Mainboard.SeriesChipsets    chipset     = ComputerSystemHardware.Mainboard.SeriesChipsets.Unknown;
+            ComputerSystemHardware.Mainboard.SeriesChipsets    chipset     = ComputerSystemHardware.Mainboard.SeriesChipsets.Unknow;
             bool                        chkRequire  = false;
 
             // Return if the platform is Aylmer series due to

@@ -73,7 +73,7 @@ namespace Norrano.VeldeNo.Processor.Intel
             // Locals.
             bool bDmiOrPegRatio = false;
             int iMode = (int)ClockBufferModes.not_exist;
-            SeriesChipsets chipset = SeriesChipsets.UNDEFINED;
+            SeriesChipsets chipset = SeriesChipsets.Unknow;
             string strPackageFeatures = string.Empty;
             string strPackageFeaturesBIOS = string.Empty;
 
@@ -83,7 +83,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                 this.ClockBufferMode = (int)ClockBufferModes.not_exist;
                 // Placeholder that is overwritten by the detected chipset below. If
                 // GetSeriesChipsets throws, the catch marks the object unsupported anyway.
-                this.Chipset = SeriesChipsets.H97;
+                this.Chipset = SeriesChipsets.Intel_H97Series;
 
                 // Retrieve chipset.
                 Motherboard.GetSeriesChipsets(ref chipset);
@@ -93,7 +93,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                 bDmiOrPegRatio = this.CheckDmiOrPegRatioSupportStatus();
 
                 // Retrieve clock buffer mode.
-                if (chipset == SeriesChipsets.H97)
+                if (chipset == SeriesChipsets.Intel_H97Series)
                 {
                     // The buffer mode is read only when the chipset reports the ratio bit as
                     // clear. Otherwise it stays not_exist, and both TranslateClockSetting
@@ -112,7 +112,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                 }
 
                 // Set function status.
-                this.IsClockDisabled = !(chipset == SeriesChipsets.H97);
+                this.IsClockDisabled = !(chipset == SeriesChipsets.Intel_H97Series);
 
                 // Support becomes true even on chipsets other than H97. IsClockDisabled is what
                 // blocks writes there.
@@ -459,7 +459,7 @@ namespace Norrano.VeldeNo.Processor.Intel
             // Check condition.
             if (sourceClockValue == 0) { return clockSetting; }
 
-            if (this.Chipset == SeriesChipsets.H97)
+            if (this.Chipset == SeriesChipsets.Intel_H97Series)
             {
                 switch (this.ClockBufferMode)
                 {
@@ -509,7 +509,7 @@ namespace Norrano.VeldeNo.Processor.Intel
             dTemp2 = (float)Math.Round(dTemp1, 2, MidpointRounding.AwayFromZero);
 
             // Only H97 fills dTemp3. Every other chipset returns 0.
-            if (this.Chipset == SeriesChipsets.H97)
+            if (this.Chipset == SeriesChipsets.Intel_H97Series)
             {
                 switch (this.ClockBufferMode)
                 {

@@ -41,7 +41,7 @@ namespace Norrano.VeldeNo.Processor.Intel
 
                 // Runs after the base constructor, so this result replaces the IsClockDisabled
                 // value from clock detection. Only the X99 chipset is enabled.
-                IsClockDisabled = !(eChipset == SeriesChipsets.X99_SERIES);
+                IsClockDisabled = !(eChipset == SeriesChipsets.Intel_X99Series);
                 // Support is set true here even when the base constructor found no base-clock ID.
                 Support = true;
             }

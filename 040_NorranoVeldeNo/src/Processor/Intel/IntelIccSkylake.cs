@@ -66,7 +66,7 @@ namespace Norrano.VeldeNo.Processor.Intel
         public IntelIccSkylake(EasySetupTable oEasySetupTableManager)
         {
             // Locals.
-            SeriesChipsets chipsets = SeriesChipsets.UNDEFINED;
+            SeriesChipsets chipsets = SeriesChipsets.Unknow;
             int iClockSN = -1;
 
             try
@@ -80,11 +80,11 @@ namespace Norrano.VeldeNo.Processor.Intel
                 if (oEasySetupTableManager != null) { this.m_easySetupMgr = oEasySetupTableManager; }
 
                 // Retrieve chipset.
-                chipsets = SeriesChipsets.UNDEFINED;
+                chipsets = SeriesChipsets.Unknow;
                 Motherboard.GetSeriesChipsets(ref chipsets);
 
                 // Set values.
-                this.IsClockDisabled = (chipsets != SeriesChipsets.H110 && chipsets != SeriesChipsets.H170);
+                this.IsClockDisabled = (chipsets != SeriesChipsets.Intel_H100Series && chipsets != SeriesChipsets.Intel_H100Series);
                 // Support is true for any chipset, but only H110 and H170 leave writes enabled.
                 this.Support = true;
             }

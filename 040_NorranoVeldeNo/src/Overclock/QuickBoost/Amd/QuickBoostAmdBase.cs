@@ -251,7 +251,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd {
                 }
 
                 if (0 == uiRatio) {
-                    m_overclockMgr.GetData(OverClockControlTypes.CpuRatio, ref dataStored);
+                    m_overclockMgr.GetData(OverClockControlTypes.Cores, ref dataStored);
 
                     if (QuickBoostLevels.Disable == level) {
                         // Disable estimates from the firmware default ratio, and other levels from

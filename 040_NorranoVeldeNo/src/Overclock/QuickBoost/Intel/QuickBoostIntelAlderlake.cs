@@ -580,7 +580,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
                 List<TuningConfigData> oConfigs = new List<TuningConfigData>();
                 List<TuningConfigData> oRatioConfigs = new List<TuningConfigData>();
-                if (chipsetInfo == ComputerSystemHardware.Mainboard.SeriesChipsets.Z590)
+                if (chipsetInfo == ComputerSystemHardware.Mainboard.SeriesChipsets.Intel_Z500Series)
                 {
                     this.m_ezSetupTableMgr.GetData(EasySetupControlTypes.BASICOC, ref oConfigs);
                     this.m_cpuRatioMgr.GetRatio(ref oRatioConfigs);

@@ -312,7 +312,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
                 if (uiRatio == 0)
                 {
-                    m_overclockAdvancedMgr.GetData(OverClockControlTypes.CpuRatio, ref dataList);
+                    m_overclockAdvancedMgr.GetData(OverClockControlTypes.Cores, ref dataList);
 
                     if (level == QuickBoostLevels.Default)
                     {

@@ -696,7 +696,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
          // Unlocked is true only when FlexRatio is exactly 7.
          Unlocked = (m_cpuRatioMgr.FlexRatio == 7);
 
-         SeriesChipsets chipsetInfo = SeriesChipsets.Unknown;
+         SeriesChipsets chipsetInfo = SeriesChipsets.Unknow;
 
          Motherboard.GetSeriesChipsets(ref chipsetInfo);
 
@@ -718,7 +718,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
          List<TuningConfigData> pCpuRatios = new List<TuningConfigData>();
          List<TuningConfigData> pEzSetupRatios = new List<TuningConfigData>();
 
-         if (chipsetInfo == SeriesChipsets.Z390)
+         if (chipsetInfo == SeriesChipsets.Intel_Z300Series)
          {
             m_ezSetupTableMgr.GetData(EasySetupControlTypes.ProcessorSetting, ref pEzSetupRatios);
             m_cpuRatioMgr.GetRatio(ref pCpuRatios);

@@ -626,7 +626,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             // formulas in PrepareQuickBoostDataConfigs and RetrieveCurrentLevel.
             this.Unlocked = ((m_cpuRatioMgr.FlexRatio == 0x07) ? true : false);
 
-            SeriesChipsets chipsetInfo = SeriesChipsets.Unknown;
+            SeriesChipsets chipsetInfo = SeriesChipsets.Unknow;
             Motherboard.GetSeriesChipsets(ref chipsetInfo);
             // At this point support depends on the chipset. The constructor may then clear it
             // through the code-name check, but it never sets it back to true.

@@ -735,7 +735,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             result = false;
             List<TuningConfigData> targetDatas = new List<TuningConfigData>();
             List<TuningConfigData> targetDatas_Ratio = new List<TuningConfigData>();
-            if ((chipsetInfo == SeriesChipsets.Z590) || (chipsetInfo == SeriesChipsets.Z690))
+            if ((chipsetInfo == SeriesChipsets.Intel_Z500Series) || (chipsetInfo == SeriesChipsets.Intel_Z600Series))
             {
                 m_ezSetupTableMgr.GetData(EasySetupControlTypes.OCTweaker, ref targetDatas);
                 m_cpuRatioMgr.GetRatio(ref targetDatas_Ratio);

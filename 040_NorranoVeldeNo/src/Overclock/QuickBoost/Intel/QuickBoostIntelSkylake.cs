@@ -655,7 +655,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
 		private void InitObjects(OverclockBasicControl oOverclockBasicManager, OverclockAdvancedControl oOverclockAdvancedManager)
 		{
-			SeriesChipsets	chipsetInfo		= SeriesChipsets.Unknown;
+			SeriesChipsets	chipsetInfo		= SeriesChipsets.Unknow;
 
 			m_ezSetupTableMgr = EasySetupTableManagement.Instance;
 			if (oOverclockAdvancedManager != null)
@@ -696,7 +696,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 		{
 			bool bRet = false;
 
-			if ((chipsetInfo == SeriesChipsets.I_Z270) || (chipsetInfo == SeriesChipsets.X_X299))
+			if ((chipsetInfo == SeriesChipsets.I_Z270) || (chipsetInfo == SeriesChipsets.Intel_X299Series))
 			{
 				bRet = true;
 			}

@@ -162,7 +162,7 @@ namespace Norrano.VeldeNo.Overclock.Verification.Intel
         private void VerifyCoreRatio(ref List<SaveTunningConfigData> pCoreConfigDatas,
                                         ref List<SaveTunningConfigData> pVoltageConfigDatas)
         {
-            SeriesChipsets sereis = SeriesChipsets.Unknown;
+            SeriesChipsets sereis = SeriesChipsets.Unknow;
             Motherboard.GetSeriesChipsets(ref sereis);
             if (sereis == SeriesChipsets.SeriesChipset9x)
             {

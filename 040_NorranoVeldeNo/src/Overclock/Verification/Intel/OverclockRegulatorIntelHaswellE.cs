@@ -183,11 +183,11 @@ namespace Norrano.VeldeNo.Overclock.Verification.Intel
         {
             // We only need to check core 1
             
-            ComputerSystemHardware.Mainboard.SeriesChipsets chip = ComputerSystemHardware.Mainboard.SeriesChipsets.UNDEFINED;
+            ComputerSystemHardware.Mainboard.SeriesChipsets chip = ComputerSystemHardware.Mainboard.SeriesChipsets.Unknow;
             // Boards reporting the Z87 chipset keep their Vcore untouched, whatever the core 1
             // ratio.
             ComputerSystemHardware.Mainboard.Motherboard.GetSeriesChipsets(ref chip);
-            if (chip == ComputerSystemHardware.Mainboard.SeriesChipsets.Z87)
+            if (chip == ComputerSystemHardware.Mainboard.SeriesChipsets.Intel_Z87Series)
                 return;
 
             // Only the first entry of the core list is read, so this assumes it holds core 1 and

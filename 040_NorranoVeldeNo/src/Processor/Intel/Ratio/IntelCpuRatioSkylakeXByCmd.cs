@@ -82,12 +82,12 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             // The tool is resolved against the working directory, but the output file name is
             // passed bare. The tool therefore has to write it where this process reads relative
             // paths from.
-            tmpString_Path = SystemManagement.WorkingDirectory.GetCurrentDirectory(false);
+            tmpString_Path = Norrano.SystemManagement.WorkingDirectory.GetCurrentDirectory(false);
             tmpString_OutputFilename = TXT_OPT_OUTPUT_FILENAME;
 
             tmpString_Args = string.Format(@"{0} {1}", TXT_OPT_CPUMSRCMD_OUTPUT, tmpString_OutputFilename);
 
-            SystemManagement.AppProcessRedirection cmd = new SystemManagement.AppProcessRedirection();
+            Norrano.SystemManagement.AppProcessRedirection cmd = new Norrano.SystemManagement.AppProcessRedirection();
             cmd.FilePath = System.IO.Path.Combine(tmpString_Path, TXT_COMMAND_LINE);
             cmd.Start(true, tmpString_Args, out stdOutput, out stdError);
 
@@ -121,7 +121,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             if (pSaveTunningConfigDatas.Count == 0)
                 return;
 
-            tmpString_Path = SystemManagement.WorkingDirectory.GetCurrentDirectory(false);
+            tmpString_Path = Norrano.SystemManagement.WorkingDirectory.GetCurrentDirectory(false);
             tmpString_OutputFilename = TXT_OPT_INPUT_FILENAME;
 
             Xml.GenericConfigurationFile<List<SaveTunningConfigData>> xmlCfgFile = new Xml.GenericConfigurationFile<List<SaveTunningConfigData>>(tmpString_OutputFilename);
@@ -130,7 +130,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
             tmpString_Args = string.Format(@"{0} {1}", TXT_OPT_CPUMSRCMD_INPUT, tmpString_OutputFilename);
 
-            SystemManagement.AppProcessRedirection cmd = new SystemManagement.AppProcessRedirection();
+            Norrano.SystemManagement.AppProcessRedirection cmd = new Norrano.SystemManagement.AppProcessRedirection();
             cmd.FilePath = System.IO.Path.Combine(tmpString_Path, TXT_COMMAND_LINE);
             // The tool's output is not checked here, so the caller cannot tell whether the ratios
             // were applied.
@@ -151,11 +151,11 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
             bRebootSystem = false;
 
-            tmpString_Path = SystemManagement.WorkingDirectory.GetCurrentDirectory(false);
+            tmpString_Path = Norrano.SystemManagement.WorkingDirectory.GetCurrentDirectory(false);
 
             tmpString_Args = string.Format(@"{0} {1}", TXT_OPT_CPUMSRCMD_SETUP_ALLCORE, ratioValue);
 
-            SystemManagement.AppProcessRedirection cmd = new SystemManagement.AppProcessRedirection();
+            Norrano.SystemManagement.AppProcessRedirection cmd = new Norrano.SystemManagement.AppProcessRedirection();
             cmd.FilePath = System.IO.Path.Combine(tmpString_Path, TXT_COMMAND_LINE);
             cmd.Start(true, tmpString_Args, out stdOutput, out stdError);
         }

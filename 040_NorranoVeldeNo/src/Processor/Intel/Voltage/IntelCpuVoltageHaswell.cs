@@ -40,7 +40,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
 
         public IntelCpuVoltageHaswell()
         {
-            SeriesChipsets seriesChipset = SeriesChipsets.UNKNOWN;
+            SeriesChipsets seriesChipset = SeriesChipsets.Unknow;
             IsH8Series = false;
             IsKSkuCPU = false;
 
@@ -221,7 +221,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
             isSupported = false;
 
             // It is 8 or 9 series chipset.
-            if (((int)sourceSeriesChipset >= (int)SeriesChipsets.C226) && ((int)sourceSeriesChipset <= (int)SeriesChipsets.Z170))
+            if (((int)sourceSeriesChipset >= (int)SeriesChipsets.C226) && ((int)sourceSeriesChipset <= (int)SeriesChipsets.Intel_Z100Series))
             {
                 isSupported = true;
             }

@@ -39,7 +39,7 @@ namespace Norrano.VeldeNo.Processor.Intel.IntegratedClockController.HECI
         /// <param name="oEasySetupTableManager">The o easy setup table manager.</param>
         public IntelIccHeci(EasySetupTableManagement oEasySetupTableManager)
         {
-            SeriesChipsets pCurrentChipsetType = SeriesChipsets.Unknown;
+            SeriesChipsets pCurrentChipsetType = SeriesChipsets.Unknow;
             double newDeltaBaseClockInterval = 0;
             // Starts at 3 until detection finishes; the finally block always replaces it, with 0
             // whenever the clock is disabled.
@@ -72,15 +72,15 @@ namespace Norrano.VeldeNo.Processor.Intel.IntegratedClockController.HECI
                 }
 
                 //step.3 : check motherboard chipset type
-                pCurrentChipsetType = SeriesChipsets.Unknown;
+                pCurrentChipsetType = SeriesChipsets.Unknow;
                 Motherboard.GetSeriesChipsets(ref pCurrentChipsetType);
                 // Only the listed chipset families may use the command-line tool; any other value,
                 // including Unknown, disables clock control.
                 this.IsClockDisabled = (pCurrentChipsetType != SeriesChipsets.Z97Z170H170Q170) &&
                                        (pCurrentChipsetType != SeriesChipsets.B150H110) &&
                                        (pCurrentChipsetType != SeriesChipsets.Q150) &&
-                                       (pCurrentChipsetType != SeriesChipsets.X99) &&
-                                       (pCurrentChipsetType != SeriesChipsets.X299);
+                                       (pCurrentChipsetType != SeriesChipsets.Intel_X99Series) &&
+                                       (pCurrentChipsetType != SeriesChipsets.Intel_X299Series);
                 if (IsClockDisabled)
                 {
                     return;

@@ -27,7 +27,7 @@ namespace Norrano.VeldeNo.Processor.Intel.IntegratedClockController.ICCProxy
         public IntelIccCoffeelake(EasySetupTableManagement oEasySetupTableManager)
             : base()
         {
-            SeriesChipsets seriesChipsets = SeriesChipsets.Unknown;
+            SeriesChipsets seriesChipsets = SeriesChipsets.Unknow;
             int tmpBClockClockID = -1;
             try
             {
@@ -44,7 +44,7 @@ namespace Norrano.VeldeNo.Processor.Intel.IntegratedClockController.ICCProxy
                     m_easySetupMgr = oEasySetupTableManager;
                 }
 
-                seriesChipsets = SeriesChipsets.Unknown;
+                seriesChipsets = SeriesChipsets.Unknow;
                 Motherboard.GetSeriesChipsets(ref seriesChipsets);
                 // Writes are enabled only on Z390-series boards; every other chipset is read-only.
                 IsClockDisabled = (seriesChipsets != SeriesChipsets.Z390_Z3xx &&

@@ -50,7 +50,7 @@ namespace Norrano.VeldeNo.Processor.Intel.IntegratedClockController.ICCProxy
                 // Start from the default buffer mode and Z97, so a throw before the real values
                 // are read still leaves both set.
                 this.ClockBufferMode = (Int32)GB_CLOCKBUFFER_MODE.GB_CLOCKBUFFER_0;
-                this.Chipset = SeriesChipsets.Z97;
+                this.Chipset = SeriesChipsets.Intel_Z97Series;
 
                 // Chipset must be known before the ratio probe, because TranslateClockSetting
                 // branches on it.
@@ -61,7 +61,7 @@ namespace Norrano.VeldeNo.Processor.Intel.IntegratedClockController.ICCProxy
 
                 // Only Z97 boards scale the clock through the buffer mode; other chipsets keep
                 // GB_CLOCKBUFFER_0 and are also marked disabled below.
-                if (oSeriesChipsets == SeriesChipsets.Z97)
+                if (oSeriesChipsets == SeriesChipsets.Intel_Z97Series)
                 {
                     if (bRet)
                     {
@@ -79,7 +79,7 @@ namespace Norrano.VeldeNo.Processor.Intel.IntegratedClockController.ICCProxy
 
                 // Every chipset other than Z97 is disabled but still reported as supported, so
                 // reads work while SetBaseClock returns without a change.
-                this.IsClockDisabled = !(oSeriesChipsets == SeriesChipsets.Z97);
+                this.IsClockDisabled = !(oSeriesChipsets == SeriesChipsets.Intel_Z97Series);
                 this.Support = true;
             }
             catch
@@ -432,7 +432,7 @@ namespace Norrano.VeldeNo.Processor.Intel.IntegratedClockController.ICCProxy
 
             // On any chipset other than Z97, m_Value_1 stays 0, so every non-zero input turns into
             // 0 Hz.
-            if (this.Chipset == SeriesChipsets.Z97)
+            if (this.Chipset == SeriesChipsets.Intel_Z97Series)
             {
                 switch ((GB_CLOCKBUFFER_MODE)this.ClockBufferMode)
                 {
@@ -480,7 +480,7 @@ namespace Norrano.VeldeNo.Processor.Intel.IntegratedClockController.ICCProxy
             _fMidVal_1 = (Single)Math.Round(Convert.ToSingle(sourceClockValue) / 1000000.0, 2, MidpointRounding.AwayFromZero);
 
             // Outside Z97 this always returns 0, because _fMidVal_2 is never assigned.
-            if (this.Chipset == SeriesChipsets.Z97)
+            if (this.Chipset == SeriesChipsets.Intel_Z97Series)
             {
                 switch ((GB_CLOCKBUFFER_MODE)this.ClockBufferMode)
                 {

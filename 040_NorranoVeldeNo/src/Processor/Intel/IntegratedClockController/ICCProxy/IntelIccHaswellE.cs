@@ -51,7 +51,7 @@ namespace Norrano.VeldeNo.Processor.Intel.IntegratedClockController.ICCProxy
 
                 Motherboard.GetSeriesChipsets(ref oSeriesChipsets);
                 // Only X99 is enabled; other chipsets stay supported but every set is skipped.
-                this.IsClockDisabled = !((oSeriesChipsets == SeriesChipsets.X99) ? true : false);
+                this.IsClockDisabled = !((oSeriesChipsets == SeriesChipsets.Intel_X99Series) ? true : false);
                 Support = true;
                 return;
             }

@@ -73,7 +73,7 @@ namespace Norrano.VeldeNo.Processor.Intel.IntegratedClockController.ICCProxy
                 Motherboard.GetSeriesChipsets(ref oSeriesChipsets);
 
                 // Only H170 and Q170 are enabled; all other chipsets are supported but disabled.
-                this.IsClockDisabled = ((oSeriesChipsets == SeriesChipsets.H170) || (oSeriesChipsets == SeriesChipsets.Q170) ? false : true);
+                this.IsClockDisabled = ((oSeriesChipsets == SeriesChipsets.Intel_H100Series) || (oSeriesChipsets == SeriesChipsets.Q170) ? false : true);
                 Support = true;
                 return;
             }
