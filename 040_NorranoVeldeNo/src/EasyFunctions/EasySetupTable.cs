@@ -982,6 +982,7 @@ namespace Norrano.VeldeNo.EasyFunctions
                                     IntelCPUParser.ToCodeName(this.ProcessorSignature, out lIntelCodeName);
                                     switch (lIntelCodeName)
                                     {
+                                        case IntelCodeNames.Nehalem:
                                         case IntelCodeNames.SandyBridge:
                                         case IntelCodeNames.SandyBridgeE:
                                             pTunningConfigData = new TuningConfigData();

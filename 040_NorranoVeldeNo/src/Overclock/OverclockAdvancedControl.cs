@@ -405,7 +405,7 @@ namespace Norrano.VeldeNo.Overclock
 			ref List<SaveTunningConfigData> pPowerConfigDatas, ref List<SaveTunningConfigData> pUncoreConfigDatas, out bool bRebootSystem)
 		{
 			bool bLocalRebootSystem = false;
-			IntelCodeNames intelCodeName = IntelCodeNames.Reserved;
+			IntelCodeNames intelCodeName = IntelCodeNames.Unknown;
 
 			bRebootSystem = false;
 			if (!IsSupported)
@@ -609,7 +609,7 @@ namespace Norrano.VeldeNo.Overclock
 		private void InitIntelObjects(uint processorSignature)
 		{
 			float baseClockFrequency = 0f;
-			IntelCodeNames intlCodeName = IntelCodeNames.Reserved;
+			IntelCodeNames intlCodeName = IntelCodeNames.Unknown;
 			IntelCpuRatio intelCpuRatio = null;
 
 			try
@@ -755,7 +755,7 @@ namespace Norrano.VeldeNo.Overclock
 						m_dynamicMemoryClockManager = new IntelDynamicMemoryClock();
 						IsSupported = true;
 						break;
-					case IntelCodeNames.Atom:
+					case IntelCodeNames.Silvermont:
 					default:
 						IsSupported = false;
 						break;
@@ -796,8 +796,8 @@ namespace Norrano.VeldeNo.Overclock
 			bool bSuound = false;
 
 			float baseClockFrequency = 0f;
-			AmdCodeNames codeName = AmdCodeNames.Reserved;
-			AmdSocketTypes socketType = AmdSocketTypes.Reserved;
+			AmdCodeNames codeName = AmdCodeNames.Unknown;
+			AmdSocketTypes socketType = AmdSocketTypes.Unknown;
 
 			try
 			{
@@ -806,7 +806,7 @@ namespace Norrano.VeldeNo.Overclock
 				switch (socketType)
 				{
 					case AmdSocketTypes.FM2:
-					case AmdSocketTypes.FM2plus:
+					case AmdSocketTypes.FM2Plus:
 						m_cpuRatioMgr = new AmdCpuRatio();
 						m_voltageMgr = VoltageGeneralManagement.Instance;
 						m_iccMgr = new AmdIcc(m_easySetupTableMgr);
@@ -814,14 +814,14 @@ namespace Norrano.VeldeNo.Overclock
 						IsSupported = true;
 						break;
 					case AmdSocketTypes.SocketFM1:
-					case AmdSocketTypes.SocketAM3plus:
+					case AmdSocketTypes.AM3Plus:
 						m_cpuRatioMgr = new AmdCpuRatioAM3Plus(m_easySetupTableMgr);
 						m_voltageMgr = VoltageGeneralManagement.Instance;
 						m_iccMgr = new AmdIccAM3Plus(m_easySetupTableMgr);
 						m_iccMgr.GetBaseClock(out baseClockFrequency, out m_iccclkRanges);
 						IsSupported = true;
 						break;
-					case AmdSocketTypes.SocketAM4:
+					case AmdSocketTypes.AM4:
 						switch (codeName)
 						{
 							// SummitRidge is reported as unsupported and gets no ratio or voltage
@@ -888,16 +888,16 @@ namespace Norrano.VeldeNo.Overclock
 						}
 
 						break;
-					case AmdSocketTypes.SocketAM4Plus:
+					case AmdSocketTypes.AM5:
 						// Only the three listed code names are set up on this socket. Any other
 						// leaves all managers null.
-						if ((codeName == AmdCodeNames.VermeerChagall) || (codeName == AmdCodeNames.VermeerPiccholo) || (codeName == AmdCodeNames.VermeerDragon))
+						if ((codeName == AmdCodeNames.Phoenix) || (codeName == AmdCodeNames.Raphael) || (codeName == AmdCodeNames.GraniteRidge))
 						{
-							if (codeName == AmdCodeNames.VermeerChagall)
+							if (codeName == AmdCodeNames.Phoenix)
 							{
 								m_cpuRatioMgr = new AmdCpuRatioAM5PHX(m_easySetupTableMgr, processorSignature);
 							}
-							else if (codeName == AmdCodeNames.VermeerDragon)
+							else if (codeName == AmdCodeNames.GraniteRidge)
 							{
 								m_cpuRatioMgr = new AmdCpuRatioAM5GRA(m_easySetupTableMgr, processorSignature);
 							}
@@ -929,7 +929,7 @@ namespace Norrano.VeldeNo.Overclock
 						IsSupported = true;
 						break;
 					case AmdSocketTypes.SocketSTRX50:
-						if (codeName == AmdCodeNames.Chagall_SHT)
+						if (codeName == AmdCodeNames.StormPeak)
 						{
 							m_cpuRatioMgr = new AmdCpuRatioTRX50(m_easySetupTableMgr);
 							m_voltageMgr = VoltageGeneralManagement.Instance;
@@ -964,8 +964,8 @@ namespace Norrano.VeldeNo.Overclock
 		{
 			bool bSuound = false;
 
-			AmdCodeNames codeName = AmdCodeNames.Reserved;
-			AmdSocketTypes socketType = AmdSocketTypes.Reserved;
+			AmdCodeNames codeName = AmdCodeNames.Unknown;
+			AmdSocketTypes socketType = AmdSocketTypes.Unknown;
 
 			if (m_iccMgr != null)
 			{
@@ -981,9 +981,9 @@ namespace Norrano.VeldeNo.Overclock
 				{
 					// Only the AM4 sockets get an ICC manager on demand; any other socket returns
 					// false.
-					case AmdSocketTypes.SocketAM4:
+					case AmdSocketTypes.AM4:
 					case AmdSocketTypes.SocketAM4Native:
-					case AmdSocketTypes.SocketAM4Plus:
+					case AmdSocketTypes.AM5:
 						m_iccMgr = new AmdIccAM4(m_easySetupTableMgr);
 						break;
 					default:
@@ -1371,9 +1371,9 @@ namespace Norrano.VeldeNo.Overclock
 		{
 			float newFrequency = 0;
 			IccBaseClockRanges pBaseClockRanges = null;
-			IntelCodeNames pIntelCodeName = IntelCodeNames.Reserved;
-			AmdCodeNames pAmdCodeName = AmdCodeNames.Reserved;
-			AmdSocketTypes pAmdSocketTypes = AmdSocketTypes.Reserved;
+			IntelCodeNames pIntelCodeName = IntelCodeNames.Unknown;
+			AmdCodeNames pAmdCodeName = AmdCodeNames.Unknown;
+			AmdSocketTypes pAmdSocketTypes = AmdSocketTypes.Unknown;
 
 
 			bRebootSystem = false;
@@ -1452,10 +1452,10 @@ namespace Norrano.VeldeNo.Overclock
 					switch (pAmdSocketTypes)
 					{
 						case AmdSocketTypes.FM2:
-						case AmdSocketTypes.FM2plus:
-						case AmdSocketTypes.SocketAM4:
+						case AmdSocketTypes.FM2Plus:
+						case AmdSocketTypes.AM4:
 						case AmdSocketTypes.SocketAM4Native:
-						case AmdSocketTypes.SocketAM4Plus:
+						case AmdSocketTypes.AM5:
 							newFrequency = (float)(pSaveTunningConfigData.CurrentValue / Math.Pow(10, pBaseClockRanges.Precision));
 							m_iccMgr.SetBaseClock(newFrequency, out bRebootSystem);
 							break;
@@ -1752,7 +1752,7 @@ namespace Norrano.VeldeNo.Overclock
 		{
 			TuningConfigData graphicRatioTunningConfigData = null;
 			TuningConfigData graphicVoltageTunningConfigData = null;
-			AmdCodeNames codeName = AmdCodeNames.Reserved;
+			AmdCodeNames codeName = AmdCodeNames.Unknown;
 			AmdRyzenGPU amdRyzenGPUMgr = null;
 
 			if (pTunningConfigDatas.Count > 0)
@@ -1806,7 +1806,7 @@ namespace Norrano.VeldeNo.Overclock
 		private void UpdateGraphicRatioData(ref List<SaveTunningConfigData> pSaveTunningConfigDatas)
 		{
 			uint clock = 0;
-			IntelCodeNames codeName = IntelCodeNames.Reserved;
+			IntelCodeNames codeName = IntelCodeNames.Unknown;
 
 			try
 			{
@@ -1926,7 +1926,7 @@ namespace Norrano.VeldeNo.Overclock
 				pTunningConfigDatas.Clear();
 			}
 
-			IntelCodeNames intelCodeName = IntelCodeNames.Reserved;
+			IntelCodeNames intelCodeName = IntelCodeNames.Unknown;
 
 			List<TuningConfigData> pCoreIntegratedVoltageData = new List<TuningConfigData>();
 
@@ -1971,7 +1971,7 @@ namespace Norrano.VeldeNo.Overclock
 
 		private void UpdateVoltageData(ref List<SaveTunningConfigData> pSaveTunningConfigDatas)
 		{
-			IntelCodeNames intelCodeName = IntelCodeNames.Reserved;
+			IntelCodeNames intelCodeName = IntelCodeNames.Unknown;
 
 			try
 			{
@@ -2007,7 +2007,7 @@ namespace Norrano.VeldeNo.Overclock
 
 		private void RetrievePowerData(ref List<TuningConfigData> pTunningConfigDatas)
 		{
-			IntelCodeNames intlCodeName = IntelCodeNames.Reserved;
+			IntelCodeNames intlCodeName = IntelCodeNames.Unknown;
 			if (pTunningConfigDatas.Count > 0)
 			{
 				pTunningConfigDatas.Clear();
@@ -2052,7 +2052,7 @@ namespace Norrano.VeldeNo.Overclock
 		/// </summary>
 		private void UpdatePowerData(ref List<SaveTunningConfigData> pSaveTunningConfigDatas)
 		{
-			IntelCodeNames intlCodeName = IntelCodeNames.Reserved;
+			IntelCodeNames intlCodeName = IntelCodeNames.Unknown;
 
 			try
 			{
@@ -2088,7 +2088,7 @@ namespace Norrano.VeldeNo.Overclock
 
 		private void RetrieveUncoreData(ref List<TuningConfigData> pTunningConfigDatas)
 		{
-			IntelCodeNames intelCodeName = IntelCodeNames.Reserved;
+			IntelCodeNames intelCodeName = IntelCodeNames.Unknown;
 			if (pTunningConfigDatas.Count > 0)
 			{
 				pTunningConfigDatas.Clear();
@@ -2133,7 +2133,7 @@ namespace Norrano.VeldeNo.Overclock
 		/// </summary>
 		private void UpdateUncoreData(ref List<SaveTunningConfigData> pSaveTunningConfigDatas)
 		{
-			IntelCodeNames intelCodeName = IntelCodeNames.Reserved;
+			IntelCodeNames intelCodeName = IntelCodeNames.Unknown;
 
 			if (m_cpuRatioMgr == null)
 			{

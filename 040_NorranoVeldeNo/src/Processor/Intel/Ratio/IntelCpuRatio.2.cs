@@ -46,7 +46,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             uint procCoreCount = 0;
             uint procThreadCount = 0;
 
-            ProcessorCodeName = IntelCodeNames.UNDEFINED;
+            ProcessorCodeName = IntelCodeNames.Unknown;
             CoreCount = 0;
             ThreadCount = 0;
 
@@ -62,11 +62,11 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
         {
             ProcessorVendors procVendor = ProcessorVendors.Intel;
             uint procFamilyId = 0;
-            IntelCodeNames intelCodeName = IntelCodeNames.UNDEFINED;
+            IntelCodeNames intelCodeName = IntelCodeNames.Unknown;
 
             // The detected code name is cached, so later calls reuse it without reading the
             // processor again.
-            if (ProcessorCodeName == IntelCodeNames.UNDEFINED)
+            if (ProcessorCodeName == IntelCodeNames.Unknown)
             {
                 ProcessorInterpretor.GetManuature(out procVendor, out procFamilyId);
                 IntelCPUParser.ToCodeName(procFamilyId, out intelCodeName);
