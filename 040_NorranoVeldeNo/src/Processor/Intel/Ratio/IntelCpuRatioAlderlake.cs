@@ -17,6 +17,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 {
     class IntelCpuRatioAlderlake : IntelCpuRatioSkylakeX
     {
+        private const ulong OC_COMMAND_ID_MASK = 0x8000000000000000; // the mailbox run/busy bit
         private const ulong PERCORE_RATIO_LIMIT_CAPABILITY = 0x2;
         private const ulong OVERCLOCKING_VOLTAGE_COMMAND_READ = 0x10;
         private const ulong OVERCLOCKING_VOLTAGE_COMMAND_WRITE = 0x11;

@@ -127,7 +127,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             {
                 // If the mailbox cannot be locked, nothing is written. The finally block still
                 // calls Unlock, even on this early return.
-                if (m_overclockingMailboxManager.Lock() == false)
+                if (m_overclockingMailboxManager.Lock(true) == false)
                     return;
 
                 // The last entry is read as a mode marker and the first as the target ratio. A
@@ -416,7 +416,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
             try
             {
-                if (m_overclockingMailboxManager.Lock() == false)
+                if (m_overclockingMailboxManager.Lock(true) == false)
                     return;
 
                 //--> Turbo Ratio Limit

@@ -73,7 +73,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             {
                 // Lock is released in finally, so it is held for the whole sequence, including the
                 // early return after a successful lock.
-                if (!m_overclockingMailboxManager.Lock())
+                if (!m_overclockingMailboxManager.Lock(true))
                 {
                     return;
                 }
@@ -206,7 +206,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             }
             try
             {
-                if (!m_overclockingMailboxManager.Lock())
+                if (!m_overclockingMailboxManager.Lock(true))
                 {
                     return;
                 }

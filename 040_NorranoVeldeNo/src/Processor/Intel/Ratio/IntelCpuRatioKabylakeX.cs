@@ -102,7 +102,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             }
             try
             {
-                if (!m_overclockingMailboxManager.Lock())
+                if (!m_overclockingMailboxManager.Lock(true))
                 {
                     return;
                 }
@@ -225,7 +225,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             }
             try
             {
-                if (!m_overclockingMailboxManager.Lock())
+                if (!m_overclockingMailboxManager.Lock(true))
                 {
                     return;
                 }

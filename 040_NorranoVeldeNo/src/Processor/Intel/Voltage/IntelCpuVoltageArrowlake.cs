@@ -270,7 +270,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
             try
             {
 #endif
-                if (false == m_overclockingMailboxManager.Lock())
+                if (false == m_overclockingMailboxManager.Lock(true))
                 {
                     return;
                 }
@@ -540,7 +540,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                     m_overclockingMailboxManager = new Norrano.VeldeNo.Processor.Intel.Mailbox.OverclockingMailbox();
                 }
 
-                if (false == m_overclockingMailboxManager.Lock())
+                if (false == m_overclockingMailboxManager.Lock(true))
                 {
                     return;
                 }
@@ -699,7 +699,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
             try
             {
 #endif
-                if (false == m_overclockingMailboxManager.Lock())
+                if (false == m_overclockingMailboxManager.Lock(true))
                 {
                     return;
                 }
@@ -798,7 +798,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                     m_overclockingMailboxManager = new Norrano.VeldeNo.Processor.Intel.Mailbox.OverclockingMailbox();
                 }
 
-                if (false == m_overclockingMailboxManager.Lock())
+                if (false == m_overclockingMailboxManager.Lock(true))
                 {
                     return;
                 }
