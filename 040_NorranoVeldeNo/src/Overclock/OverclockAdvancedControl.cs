@@ -1515,7 +1515,7 @@ namespace Norrano.VeldeNo.Overclock
 					return;
 				}
 
-				m_easySetupTableMgr.SetData(EasySetupControlTypes.SetMemoryClock, ref pSaveTunningConfigDatas);
+				m_easySetupTableMgr.SetData(EasySetupControlTypes.Memory, ref pSaveTunningConfigDatas);
 				bRebootSystem = true;
 
 			}
@@ -1568,7 +1568,7 @@ namespace Norrano.VeldeNo.Overclock
 					return;
 				}
 
-				m_easySetupTableMgr.SetData(EasySetupControlTypes.SetMemoryXMP, ref pSaveTunningConfigDatas);
+				m_easySetupTableMgr.SetData(EasySetupControlTypes.XMP, ref pSaveTunningConfigDatas);
 				bRebootSystem = true;
 			}
 			catch
@@ -1728,7 +1728,7 @@ namespace Norrano.VeldeNo.Overclock
 			{
 				m_easySetupTableMgr = EasySetupTableManagement.Instance;
 			}
-			m_easySetupTableMgr.GetData(EasySetupControlTypes.GeneralBios, ref pTunningConfigDatas);
+			m_easySetupTableMgr.GetData(EasySetupControlTypes.GFX, ref pTunningConfigDatas);
 			m_internalGpuMgr.GetClock(out clock);
 			if (clock > 0)
 			{
@@ -1820,7 +1820,7 @@ namespace Norrano.VeldeNo.Overclock
 					{
 						if (m_easySetupTableMgr != null)
 						{
-							m_easySetupTableMgr.SetData(EasySetupControlTypes.GeneralBios, ref pSaveTunningConfigDatas);
+							m_easySetupTableMgr.SetData(EasySetupControlTypes.GFX, ref pSaveTunningConfigDatas);
 						}
 					}
 					else if (codeName == IntelCodeNames.IvyBridge)

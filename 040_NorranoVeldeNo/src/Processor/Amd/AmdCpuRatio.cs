@@ -743,7 +743,7 @@ namespace Norrano.VeldeNo.Processor.Amd
             // written.
             foreach (SaveTunningConfigData saveData in pSaveTunningConfigDatas)
             {
-                if (saveData.Type != TuningConfigDataType.Ratio)
+                if (saveData.Type != TuningConfigDataType.CpuCoreRatio)
                 {
                     bResult = false;
                     break;

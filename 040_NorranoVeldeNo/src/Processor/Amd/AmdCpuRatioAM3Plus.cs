@@ -330,7 +330,7 @@ namespace Norrano.VeldeNo.Processor.Amd
             // An empty list or any non-Ratio entry causes an early return with no writes.
             foreach (SaveTunningConfigData saveData in pSaveTunningConfigDatas)
             {
-                if (saveData.Type != TuningConfigDataType.Ratio)
+                if (saveData.Type != TuningConfigDataType.CpuCoreRatio)
                 {
                     bResult = false;
                     break;

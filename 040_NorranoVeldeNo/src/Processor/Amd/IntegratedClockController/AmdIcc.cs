@@ -563,7 +563,7 @@ namespace Norrano.VeldeNo.Processor.Amd.IntegratedClockController
 				//
 				pTuningConfigDataList.Add(pSaveTuningDataConfig);
 				//
-				m_easySetupMgr.SetData(EasySetupControlTypes.All, ref pTuningConfigDataList);
+				m_easySetupMgr.SetData(EasySetupControlTypes.BCLK, ref pTuningConfigDataList);
 				//
 				bRebootSystem = true;
 			}

@@ -562,7 +562,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                         // Per-core entries get ApplicationId 3 and up. Entry n describes the limit
                         // with n+1 active cores.
                         SaveTurboBoostRatioValues.ApplicationId = nIndex + 3;
-                        SaveTurboBoostRatioValues.Type = TuningConfigDataType.Core;
+                        SaveTurboBoostRatioValues.Type = TuningConfigDataType.CpuCoreRatio;
                         SaveTurboBoostRatioValues.Title = string.Format("{0} Active Core", nIndex +1);
                         SaveTurboBoostRatioValues.DefaultValue = Convert.ToUInt32(nTurboRatio);
                         SaveTurboBoostRatioValues.CurrentValue = Convert.ToUInt32(nTurboRatio);
@@ -586,7 +586,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                         SaveTurboBoostRatioValues.ValueRanges.Add(new TuningValueRange() { BaseValue = 0x08, Increment = 1, MaximumValue = (uint)64, Precision = 1 }); 
 
                         SaveTurboBoostRatioValues.ApplicationId = 2;
-                        SaveTurboBoostRatioValues.Type = TuningConfigDataType.Core;
+                        SaveTurboBoostRatioValues.Type = TuningConfigDataType.CpuCoreRatio;
                         SaveTurboBoostRatioValues.Title = string.Format("Real Time Ratio", Array.Empty<object>());
                         SaveTurboBoostRatioValues.DefaultValue = RealTimeModeValue;
                         SaveTurboBoostRatioValues.CurrentValue = RealTimeModeValue;
@@ -674,7 +674,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 if ((scInfo != SeriesChipsets.Intel_C612_Haswell)&&(scInfo != SeriesChipsets.Intel_C610_Haswell))
                 {
                     TunningConfigDatas = new List<TuningConfigData>();
-                    m_easySetupMgr.GetData(EasySetupControlTypes.CPU_Service, ref TunningConfigDatas);
+                    m_easySetupMgr.GetData(EasySetupControlTypes.TurboRatio, ref TunningConfigDatas);
 
                     for (int nIndex = 0; nIndex < TunningConfigDatas.Count; nIndex++)
                     {
@@ -715,7 +715,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
                 // A failed store reports no reboot, so the caller never restarts for settings that
                 // were not saved.
-                m_easySetupMgr.SetData(EasySetupControlTypes.Set, ref pSaveTunningConfigDatas);
+                m_easySetupMgr.SetData(EasySetupControlTypes.Ratio, ref pSaveTunningConfigDatas);
                 bRebootSystem = true;
             }
             catch
@@ -820,7 +820,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             }
 
             TunningConfigDatas = new List<TuningConfigData>();
-            m_easySetupMgr.GetData(EasySetupControlTypes.CPU_Service, ref TunningConfigDatas);
+            m_easySetupMgr.GetData(EasySetupControlTypes.TurboRatio, ref TunningConfigDatas);
 
             UpdateDefaultValue(ref TunningConfigDatas, ref pTunningConfigDatas);
 

@@ -242,7 +242,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                         // Application ids start at 3 for one active core. Id 2 is reserved for the
                         // real-time entry.
                         fData.ApplicationId = index + 3;
-                        fData.Type = TuningConfigDataType.Integer;
+                        fData.Type = TuningConfigDataType.CpuCoreRatio;
                         fData.Title = string.Format("{0} Active Core", index + 1);
                         // Both values come from the mapped byte, which is 0xFF in this branch, not
                         // from the per-core ratio just read. UpdateDefaultValue later replaces
@@ -1063,11 +1063,11 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             // Otherwise the multi-core table is used.
             if (pTunningConfigDatas.Count == 1)
             {
-                m_easySetupMgr.GetData(EasySetupControlTypes.MaxCPUFrequencySingleCoreApplicationRatio, ref pEasySetupData);
+                m_easySetupMgr.GetData(EasySetupControlTypes.Ratio, ref pEasySetupData);
             }
             else
             {
-                m_easySetupMgr.GetData(EasySetupControlTypes.MaxCPUFrequencyMultiCoresApplicationRatio, ref pEasySetupData);
+                m_easySetupMgr.GetData(EasySetupControlTypes.TurboRatio, ref pEasySetupData);
             }
 
             // Without speed shift support, or when it is not enabled, the defaults are merged

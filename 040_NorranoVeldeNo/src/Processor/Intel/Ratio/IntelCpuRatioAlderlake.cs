@@ -221,7 +221,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             foreach (SaveTunningConfigData pCurrentSaveTunningConfigData in pSaveTunningConfigDatas)
             {
                 if (pCurrentSaveTunningConfigData.ApplicationId == (UInt16)TuningConfigDataApplicationId.UncoreRatioLimit
-                    && pCurrentSaveTunningConfigData.Type == TuningConfigDataType.UncoreRatio)
+                    && pCurrentSaveTunningConfigData.Type == TuningConfigDataType.Uncore)
                 {
                     bFindUncore = true;
                     newUncoreRatio = pCurrentSaveTunningConfigData.CurrentValue;
@@ -270,7 +270,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     // P-core entries start at id 64; SetRatio and UpdatePerCoreRatioLimitMsr use
                     // the 64 and 96 thresholds to tell them apart.
                     configData.ApplicationId = (UInt16)(64 + iCpu);
-                    configData.Type = TuningConfigDataType.TurboRatio;           // Enum for define data type.
+                    configData.Type = TuningConfigDataType.CpuCoreRatio;           // Enum for define data type.
                     configData.Title = string.Format("Active Core {0}", iCpu);                    // The data title.
                     configData.DefaultValue = Convert.ToUInt32(cpu_baseratio);
                     configData.CurrentValue = Convert.ToUInt32(cpu_ratio);
@@ -301,7 +301,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     // Id 96 marks the shared E-core entry; WriteMsrTurboRatioLimit looks for it as
                     // the last item of the list.
                     configData.ApplicationId = (UInt16)(96 + iCpu);
-                    configData.Type = TuningConfigDataType.TurboRatio;           // Enum for define data type.
+                    configData.Type = TuningConfigDataType.CpuCoreRatio;           // Enum for define data type.
                     configData.Title = string.Format("Atom Cores");                    // The data title.
                     configData.DefaultValue = Convert.ToUInt32(eCpu_baseratio);
                     configData.CurrentValue = Convert.ToUInt32(eCpu_ratio);
@@ -972,7 +972,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     else
                         configData.ApplicationId = (UInt16)(APPID_CPU_9C + (iCpu - 8));
 
-                    configData.Type = TuningConfigDataType.TurboRatio;           // Enum for define data type.
+                    configData.Type = TuningConfigDataType.CpuCoreRatio;           // Enum for define data type.
                     configData.Title = string.Format("{0} Active Core", iCpu + 1);                    // The data title.
                     // DefaultValue is always 0 here; GetRatio corrects it through
                     // UpdateRangeValue.
@@ -1338,7 +1338,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 TuningConfigData configData = new TuningConfigData();
                 TuningValueRange valueRange = new TuningValueRange();
 
-                configData.Type = TuningConfigDataType.UncoreRatio;
+                configData.Type = TuningConfigDataType.Uncore;
                 configData.IsUsingFormula = true;
                 configData.IsEditable = true;
                 configData.Unit = "";

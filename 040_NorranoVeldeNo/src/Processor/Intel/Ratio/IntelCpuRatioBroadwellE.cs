@@ -989,7 +989,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                         dataItem.ApplicationId = index + 31;
                     }
 
-                    dataItem.Type = TuningConfigDataType.Ratio;
+                    dataItem.Type = TuningConfigDataType.CpuCoreRatio;
                     // Titles count from 1, so index 0 becomes "1 Active Core".
                     dataItem.Title = string.Format("{0} Active Core", index + 1);
                     dataItem.DefaultValue = Convert.ToUInt32(iDefaulValue);

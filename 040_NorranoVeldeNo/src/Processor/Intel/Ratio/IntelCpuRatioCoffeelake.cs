@@ -308,7 +308,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                         {
                             coreRatio.ApplicationId = coreIdx + 13;
                         }
-                        coreRatio.Type = TuningConfigDataType.Core;
+                        coreRatio.Type = TuningConfigDataType.CpuCoreRatio;
                         coreRatio.Title = string.Format("{0} Active Core", (coreIdx + 1));
                         coreRatio.DefaultValue = Convert.ToUInt32(unsignedCoreRatio);
                         coreRatio.CurrentValue = Convert.ToUInt32(unsignedCoreRatio);
@@ -497,7 +497,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             }
 
             normalDatas = new List<TuningConfigData>();
-            m_easySetupMgr.GetData(EasySetupControlTypes.CPU_RATIO, ref normalDatas);
+            m_easySetupMgr.GetData(EasySetupControlTypes.Ratio, ref normalDatas);
 
             UpdateDefaultValue(ref normalDatas, ref pTunningConfigDatas);
         }

@@ -894,7 +894,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             }
 
             oDefaultConfigData = new List<TuningConfigData>();
-            m_easySetupMgr.GetData(EasySetupControlTypes.EasySetup_Control_PerCoreRatio_HWData, ref oDefaultConfigData);
+            m_easySetupMgr.GetData(EasySetupControlTypes.TurboRatio, ref oDefaultConfigData);
             UpdateDefaultValue(ref oDefaultConfigData, ref pTunningConfigDatas);
 
         }

@@ -86,7 +86,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
             oDefaultConfigData = new List<TuningConfigData>();
             // Defaults and limits come from the setup table, not from hardware.
-            m_easySetupMgr.GetData(EasySetupControlTypes.EasySetup_Control_PerCoreRatio_HWData, ref oDefaultConfigData);
+            m_easySetupMgr.GetData(EasySetupControlTypes.TurboRatio, ref oDefaultConfigData);
             UpdateDefaultValue(ref oDefaultConfigData, ref pTunningConfigDatas);
 
         }

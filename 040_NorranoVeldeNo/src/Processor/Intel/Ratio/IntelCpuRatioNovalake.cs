@@ -319,7 +319,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     }
 
                     tuneConfig.ApplicationId = iLoopIndex + 64;
-                    tuneConfig.Type = TuningConfigDataType.FixedRatio;
+                    tuneConfig.Type = TuningConfigDataType.CpuCoreRatio;
                     tuneConfig.Title = String.Format("Active Core {0}", iLoopIndex);
                     tuneConfig.DefaultValue = Convert.ToUInt32(PerCoreD4Ratio);
                     tuneConfig.CurrentValue = Convert.ToUInt32(PerCoreRatio);
@@ -355,7 +355,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                         }
 
                         tuneConfig.ApplicationId = j + 96;
-                        tuneConfig.Type = TuningConfigDataType.FixedRatio;
+                        tuneConfig.Type = TuningConfigDataType.CpuCoreRatio;
                         tuneConfig.Title = "Atom Cores";
                         tuneConfig.DefaultValue = Convert.ToUInt32(AtomD4Ratio);
                         tuneConfig.CurrentValue = Convert.ToUInt32(AtomRatio);
@@ -1109,7 +1109,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                         tuneConfig.ApplicationId = (i - 8) + APPID_CPU_9C;
                     }
 
-                    tuneConfig.Type = TuningConfigDataType.FixedRatio;
+                    tuneConfig.Type = TuningConfigDataType.CpuCoreRatio;
                     tuneConfig.Title = string.Format("{0} Active Core", i + 1);
                     tuneConfig.DefaultValue = Convert.ToUInt32(ratio4c);
                     tuneConfig.CurrentValue = Convert.ToUInt32(ratio1c);

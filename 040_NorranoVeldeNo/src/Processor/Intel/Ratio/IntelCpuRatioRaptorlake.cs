@@ -243,7 +243,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             // Only the first uncore row is used; when there is none, nothing is written.
             foreach (SaveTunningConfigData o in pSaveTunningConfigDatas)
             {
-                if (o.ApplicationId == (int)AppIDType.APPID_CPU_RATIO_UNCORE && o.Type == TuningConfigDataType.TCDT_Uncore)
+                if (o.ApplicationId == (int)AppIDType.APPID_CPU_RATIO_UNCORE && o.Type == TuningConfigDataType.Uncore)
                 {
                     bRetrieveNewRatio = true;
                     ulNewUncorRatio = o.CurrentValue;
@@ -292,7 +292,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     // Big-core rows use ids 64 and up, and the single atom row uses 96. SetRatio
                     // relies on the 64 split to send them to the per-core path.
                     o.ApplicationId = i + 64;
-                    o.Type = TuningConfigDataType.TCDT_RatioPercore;
+                    o.Type = TuningConfigDataType.CpuCoreRatio;
                     o.Title = String.Format("Active Core {0}", i);
                     o.DefaultValue = Convert.ToUInt32(perCoreD4Ratio);
                     o.CurrentValue = Convert.ToUInt32(perCoreRatio);
@@ -323,7 +323,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                             atomRatio = atomD4Ratio;
                         }
                         o.ApplicationId = i + 96;
-                        o.Type = TuningConfigDataType.TCDT_RatioPercore;
+                        o.Type = TuningConfigDataType.CpuCoreRatio;
                         o.Title = String.Format("Atom Cores");
                         o.DefaultValue = Convert.ToUInt32(atomD4Ratio);
                         o.CurrentValue = Convert.ToUInt32(atomRatio);
@@ -1037,7 +1037,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     {
                         o.ApplicationId = (i + 31);
                     }
-                    o.Type = TuningConfigDataType.TCDT_RatioPercore;
+                    o.Type = TuningConfigDataType.CpuCoreRatio;
                     o.Title = String.Format("{0} Active Core", i + 1); ;
                     // The default always stays 0 here and is filled in later by UpdateRangeValue.
                     o.DefaultValue = Convert.ToUInt32(uiCoreRatioLimit);
@@ -1415,7 +1415,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 TuningConfigData UncoreRatioData = new TuningConfigData();
                 TuningValueRange sourceUncoreRatioRange = new TuningValueRange();
 
-                UncoreRatioData.Type = TuningConfigDataType.TCDT_Uncore;
+                UncoreRatioData.Type = TuningConfigDataType.Uncore;
                 UncoreRatioData.IsUsingFormula = true;
                 UncoreRatioData.IsEditable = true;
                 UncoreRatioData.Unit = "";

@@ -543,7 +543,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     }
 
                     _data.ApplicationId = i + 64;
-                    _data.Type          = TuningConfigDataType.Ratio;
+                    _data.Type          = TuningConfigDataType.CpuCoreRatio;
                     _data.Title         = String.Format( "Active Core {0}", i );
                     _data.DefaultValue  = Convert.ToUInt32( _d4Ratio );
                     _data.CurrentValue  = Convert.ToUInt32( _ratio );
@@ -916,7 +916,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                         _data.ApplicationId = i + 31;
                     }
 
-                    _data.Type          = TuningConfigDataType.Ratio;
+                    _data.Type          = TuningConfigDataType.CpuCoreRatio;
                     _data.Title         = String.Format( "{0} Active Core", i + 1 );
                     _data.DefaultValue  = Convert.ToUInt32( _baseValue );
                     _data.CurrentValue  = Convert.ToUInt32( _maxRatio );

@@ -106,7 +106,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 						// Per-core entries use ids starting at 3; id 2 is the real-time ratio
 						// entry in the branch below.
 						tuningConfigData.ApplicationId = i + 3;
-						tuningConfigData.Type = TuningConfigDataType.CPU_RATIO;
+						tuningConfigData.Type = TuningConfigDataType.CpuCoreRatio;
 						tuningConfigData.Title = string.Format("{0} Active Core", i + 1);
 						tuningConfigData.DefaultValue = Convert.ToUInt32(num);
 						tuningConfigData.CurrentValue = Convert.ToUInt32(num);

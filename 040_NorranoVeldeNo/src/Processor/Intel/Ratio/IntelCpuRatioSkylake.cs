@@ -67,7 +67,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 				foreach (SaveTunningConfigData saveTunningConfigData in pSaveTunningConfigDatas)
 				{
 					// If several entries match, the last one wins.
-					if (saveTunningConfigData.ApplicationId == 16384 && saveTunningConfigData.Type == TuningConfigDataType.CPU_UNCORE_RATIO)
+					if (saveTunningConfigData.ApplicationId == 16384 && saveTunningConfigData.Type == TuningConfigDataType.Uncore)
 					{
 						flag = true;
 						uncoreRatio = saveTunningConfigData.CurrentValue;
@@ -261,7 +261,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 					{
 						tuningConfigData.ApplicationId = i + 13;
 					}
-					tuningConfigData.Type = TuningConfigDataType.CPU_RATIO;
+					tuningConfigData.Type = TuningConfigDataType.CpuCoreRatio;
 					tuningConfigData.Title = string.Format("{0} Active Core", i + 1);
 					tuningConfigData.DefaultValue = Convert.ToUInt32(num2);
 					tuningConfigData.CurrentValue = Convert.ToUInt32(num2);
@@ -314,7 +314,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 			uint currentValue = 0U;
 			TuningConfigData tuningConfigData = new TuningConfigData();
 			TuningValueRange item = new TuningValueRange();
-			tuningConfigData.Type = TuningConfigDataType.CPU_UNCORE_RATIO;
+			tuningConfigData.Type = TuningConfigDataType.Uncore;
 			tuningConfigData.IsUsingFormula = true;
 			tuningConfigData.IsEditable = true;
 			tuningConfigData.Unit = "";
@@ -431,7 +431,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 				m_easySetupMgr = EasySetupTableManagement.Instance;
 			}
 			list = new List<TuningConfigData>();
-			m_easySetupMgr.GetData(EasySetupControlTypes.BCLK_RATIO, ref list);
+			m_easySetupMgr.GetData(EasySetupControlTypes.TurboRatio, ref list);
 			UpdateDefaultValue(ref list, ref pTunningConfigDatas);
 		}
 

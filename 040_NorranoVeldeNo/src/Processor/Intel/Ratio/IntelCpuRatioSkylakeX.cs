@@ -283,7 +283,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     // Per-core ids start at APPID_MULTI_CORE_RATIO plus the zero-based core index;
                     // the per-core update methods subtract it again to find the core.
                     item.ApplicationId = coreIndex + APPID_MULTI_CORE_RATIO;
-                    item.Type = TuningConfigDataType.eCoreRatio;
+                    item.Type = TuningConfigDataType.CpuCoreRatio;
                     item.Title = string.Format("Active Core {0}", coreIndex);
                     item.DefaultValue = Convert.ToUInt32(iCoreD4Ratio);
                     item.CurrentValue = Convert.ToUInt32(iCoreRatio);
@@ -833,7 +833,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                         item.ApplicationId = coreIndex + 31;
                     }
                     
-                    item.Type = TuningConfigDataType.eCoreRatio;
+                    item.Type = TuningConfigDataType.CpuCoreRatio;
                     item.Title = string.Format("{0} Active Core", coreIndex + 1);
                     item.DefaultValue = Convert.ToUInt32(iD4Ratio);
                     item.CurrentValue = Convert.ToUInt32(iPerCoreRatio);

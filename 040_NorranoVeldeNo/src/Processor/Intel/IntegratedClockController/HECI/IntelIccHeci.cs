@@ -399,7 +399,7 @@ namespace Norrano.VeldeNo.Processor.Intel.IntegratedClockController.HECI
                 easySetupTableDataList = new List<TuningConfigData>();
                 newSetupSettingsList = new List<SaveTunningConfigData>();
 
-                this.m_easySetupManager.GetData(EasySetupControlTypes.BaseClock, ref easySetupTableDataList);
+                this.m_easySetupManager.GetData(EasySetupControlTypes.BCLK, ref easySetupTableDataList);
 
                 // The table stores hundredths of a MHz, e.g. 104.25 gives 10425; the added 1 makes
                 // the stored value 10426.
@@ -416,7 +416,7 @@ namespace Norrano.VeldeNo.Processor.Intel.IntegratedClockController.HECI
                 newTuningData.Type = originalTuningData.Type;
                 newSetupSettingsList.Add(newTuningData);
 
-                this.m_easySetupManager.SetData(EasySetupControlTypes.BaseClock, ref newSetupSettingsList);
+                this.m_easySetupManager.SetData(EasySetupControlTypes.BCLK, ref newSetupSettingsList);
                 // Set only after SetData returns without throwing.
                 bRebootSystem = true;
             }

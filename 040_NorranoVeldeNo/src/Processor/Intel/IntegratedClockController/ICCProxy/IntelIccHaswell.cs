@@ -633,7 +633,7 @@ namespace Norrano.VeldeNo.Processor.Intel.IntegratedClockController.ICCProxy
                 bRebootSystem = false;
                 
                 // Get the data from easy setup table.
-                m_easySetupMgr.GetData(EasySetupControlTypes.Oc_BaseClock12x, ref _tStructBaseClock);
+                m_easySetupMgr.GetData(EasySetupControlTypes.BCLK, ref _tStructBaseClock);
 
                 // Stored in hundredths plus one. Example: 100.00 MHz → 10000 + 1 = 10001.
                 // Convert.ToUInt32 throws for negative input.
@@ -654,7 +654,7 @@ namespace Norrano.VeldeNo.Processor.Intel.IntegratedClockController.ICCProxy
                 _tSetData.Add(_cTmpData);
 
                 // Set the data to easy setup table.
-                m_easySetupMgr.SetData(EasySetupControlTypes.Oc_BaseClock12x, ref _tSetData);
+                m_easySetupMgr.SetData(EasySetupControlTypes.BCLK, ref _tSetData);
 
                 // Set only after SetData returns, so a failed write leaves it false.
                 bRebootSystem = true;

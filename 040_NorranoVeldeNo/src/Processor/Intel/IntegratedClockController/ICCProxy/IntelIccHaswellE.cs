@@ -272,7 +272,7 @@ namespace Norrano.VeldeNo.Processor.Intel.IntegratedClockController.ICCProxy
                 bRebootSystem = false;
 
                 // Get the data from easy setup table.
-                m_easySetupMgr.GetData(EasySetupControlTypes.Oc_BaseClock12x, ref _tStruct);
+                m_easySetupMgr.GetData(EasySetupControlTypes.BCLK, ref _tStruct);
 
                 // Hundredths plus one. Example: 102.50 → 10250 + 1 = 10251.
                 _uiValue = Convert.ToUInt32(clockValue * 100);
@@ -290,7 +290,7 @@ namespace Norrano.VeldeNo.Processor.Intel.IntegratedClockController.ICCProxy
                 _tSetData.Add(_cTmpData);
 
                 // Set the data to easy setup table.
-                m_easySetupMgr.SetData(EasySetupControlTypes.Oc_BaseClock12x, ref _tSetData);
+                m_easySetupMgr.SetData(EasySetupControlTypes.BCLK, ref _tSetData);
 
                 bRebootSystem = true;
             }

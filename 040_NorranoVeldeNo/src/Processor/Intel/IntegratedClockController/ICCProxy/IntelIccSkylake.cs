@@ -529,7 +529,7 @@ namespace Norrano.VeldeNo.Processor.Intel.IntegratedClockController.ICCProxy
                 bRebootSystem = false;
 
                 // Get the data from easy setup table.
-                m_easySetupMgr.GetData(EasySetupControlTypes.Oc_BaseClock12x, ref _tStructList);
+                m_easySetupMgr.GetData(EasySetupControlTypes.BCLK, ref _tStructList);
 
                 // Hundredths plus one. Example: 100.00 → 10001.
                 _uiValue = Convert.ToUInt32(clockValue * 100);
@@ -547,7 +547,7 @@ namespace Norrano.VeldeNo.Processor.Intel.IntegratedClockController.ICCProxy
                 _tSetData.Add(_cTmpData);
 
                 // Set the data to easy setup table.
-                m_easySetupMgr.SetData(EasySetupControlTypes.Oc_BaseClock12x, ref _tSetData);
+                m_easySetupMgr.SetData(EasySetupControlTypes.BCLK, ref _tSetData);
 
                 bRebootSystem = true;
             }
