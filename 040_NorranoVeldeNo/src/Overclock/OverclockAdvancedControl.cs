@@ -189,6 +189,12 @@ namespace Norrano.VeldeNo.Overclock
 
 		public bool IsIccReadOnly { get; protected set; }
 
+		// IOverclockAdvancedControl asks for these too; this control sets neither (Pentium K and automatic
+		// QuickBoost are the older OverclockControl's).
+		public bool IsAutoQuickBoost { get; protected set; }
+
+		public bool IsPentiumK { get; protected set; }
+
 
 		#endregion
 
@@ -807,17 +813,17 @@ namespace Norrano.VeldeNo.Overclock
 				{
 					case AmdSocketTypes.FM2:
 					case AmdSocketTypes.FM2Plus:
-						m_cpuRatioMgr = new AmdCpuRatio();
+						m_cpuRatioMgr = new Processor.Amd.Ratio.AmdCpuRatio();
 						m_voltageMgr = VoltageGeneralManagement.Instance;
-						m_iccMgr = new AmdIcc(m_easySetupTableMgr);
+						m_iccMgr = new Processor.Amd.IntegratedClockController.AmdIcc(m_easySetupTableMgr);
 						m_iccMgr.GetBaseClock(out baseClockFrequency, out m_iccclkRanges);
 						IsSupported = true;
 						break;
 					case AmdSocketTypes.SocketFM1:
 					case AmdSocketTypes.AM3Plus:
-						m_cpuRatioMgr = new AmdCpuRatioAM3Plus(m_easySetupTableMgr);
+						m_cpuRatioMgr = new Processor.Amd.Ratio.AmdCpuRatioAM3Plus(m_easySetupTableMgr);
 						m_voltageMgr = VoltageGeneralManagement.Instance;
-						m_iccMgr = new AmdIccAM3Plus(m_easySetupTableMgr);
+						m_iccMgr = new Processor.Amd.IntegratedClockController.AmdIccAM3Plus(m_easySetupTableMgr);
 						m_iccMgr.GetBaseClock(out baseClockFrequency, out m_iccclkRanges);
 						IsSupported = true;
 						break;
