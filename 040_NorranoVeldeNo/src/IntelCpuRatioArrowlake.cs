@@ -306,7 +306,7 @@ out bool bRebootSystem
             foreach (SaveTunningConfigData tunningData in pSaveTunningConfigDatas)
             {
                 // 0x04000 is the ID RetrieveUncorRatio gives the ring ratio entry.
-                if (tunningData.ApplicationId == 0x04000 && tunningData.Type == TuningConfigDataType.DropDownListWithFormula)
+                if (tunningData.ApplicationId == 0x04000 && tunningData.Type == TuningConfigDataType.Uncore)
                 {
                     bIsUncorRatio = true;
                     UncoreRatio = tunningData.CurrentValue;
@@ -379,7 +379,7 @@ out bool bRebootSystem
                         iPerCoreRatio = iPerCoreD4Ratio;
                     }
                     item.ApplicationId = 0x40 + i;
-                    item.Type = TuningConfigDataType.DropDownListWithCheckBox;
+                    item.Type = TuningConfigDataType.CpuCoreRatio;
                     item.Title = string.Format("Active Core {0}", i);
                     item.DefaultValue = Convert.ToUInt32(iPerCoreD4Ratio);
                     item.CurrentValue = Convert.ToUInt32(iPerCoreRatio);
@@ -415,7 +415,7 @@ out bool bRebootSystem
                         }
 
                         item.ApplicationId = 0x60 + i;
-                        item.Type = TuningConfigDataType.DropDownListWithCheckBox;
+                        item.Type = TuningConfigDataType.CpuCoreRatio;
                         item.Title = string.Format("{0} {1}", "Atom", "Cores");
                         item.DefaultValue = Convert.ToUInt32(iAtomD4Ratio);
                         item.CurrentValue = Convert.ToUInt32(iAtomRatio);
@@ -1279,7 +1279,7 @@ UpdateTurboRatioLimitMsr(
                         item.ApplicationId = (Int32)(i + 0x1F);
                     }
 
-                    item.Type = TuningConfigDataType.DropDownListWithCheckBox;
+                    item.Type = TuningConfigDataType.CpuCoreRatio;
                     item.Title = string.Format("{0} Active {1}", i + 1, "Core");
                     // cpuDefaultRatio is never read from hardware, so this is 0. UpdateRangeValue
                     // replaces it later in GetRatio.
@@ -1725,7 +1725,7 @@ RetrieveUncorRatio(
             {
                 TuningConfigData item = new TuningConfigData();
                 TuningValueRange tmpVauleRatio;
-                item.Type = TuningConfigDataType.DropDownListWithFormula;
+                item.Type = TuningConfigDataType.Uncore;
                 item.IsUsingFormula = true;
                 item.IsEditable = true;
                 item.Unit = "";

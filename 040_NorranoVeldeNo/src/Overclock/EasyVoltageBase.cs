@@ -73,7 +73,7 @@ namespace Norrano.VeldeNo.Overclock
             // The active value starts equal to the chosen current value, so an unedited entry
             // begins with nothing pending.
             pTunningConfigData.ActiveValue = pTunningConfigData.CurrentValue;
-            pTunningConfigData.Type = TuningConfigDataType.CurrentOnlyBIOS;
+            pTunningConfigData.Type = TuningConfigDataType.Voltage;
         }
 
         protected virtual void UpdateSettingData(ref List<SaveTunningConfigData> pSaveTunningConfigDatas)

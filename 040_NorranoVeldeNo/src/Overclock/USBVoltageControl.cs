@@ -144,7 +144,7 @@ namespace Norrano.VeldeNo.Overclock
                             RetrieveConfiguration(ref oTmpVoltageDesc, ref objTmpTunningConfigData);
                             // Tags the entries as overclock tool data so they can be told apart
                             // from other tuning data.
-                            objTmpTunningConfigData.Type = TuningConfigDataType.OverClockToolConfigData;
+                            objTmpTunningConfigData.Type = TuningConfigDataType.USB_Voltage;
                             pTunningConfigDatas.Add(objTmpTunningConfigData);
                             break;
                     }

@@ -1150,7 +1150,7 @@ namespace Norrano.VeldeNo.Overclock
 		private bool CheckCpuRatioEditable()
 		{
 			bool result = true;
-			TuningConfigDataType configDataType = TuningConfigDataType.RatioConfig;
+			TuningConfigDataType configDataType = TuningConfigDataType.CpuCoreRatio;
 			if (ProcessorVendor == ProcessorVendors.Amd)
 			{
 				result = ((IMotherboardRestriction)AmdMotherboardRestriction.Instance).IsEditable(configDataType);

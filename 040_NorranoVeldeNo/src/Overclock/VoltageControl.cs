@@ -320,7 +320,7 @@ namespace Norrano.VeldeNo.Overclock
 
             // Only the first element's type is checked; the whole list is assumed to share that
             // type.
-            if (pSaveTunningConfigDatas[0].Type != TuningConfigDataType.XMPSetupConfigData)
+            if (pSaveTunningConfigDatas[0].Type != TuningConfigDataType.OC_Memory)
             {
                 return;
             }

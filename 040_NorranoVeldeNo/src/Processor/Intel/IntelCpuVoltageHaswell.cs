@@ -173,7 +173,7 @@ namespace Norrano.VeldeNo.Processor.Intel
         TuningConfigData pTuningConfigData = new TuningConfigData();
         TuningValueRange pTuningValueRange = new TuningValueRange();
 
-        pTuningConfigData.Type = TuningConfigDataType.TurboPackage;
+        pTuningConfigData.Type = TuningConfigDataType.PowerLimit;
         pTuningConfigData.IsUsingFormula = true;
         pTuningConfigData.IsEditable = true;
         pTuningConfigData.Unit = "W";
@@ -287,7 +287,7 @@ namespace Norrano.VeldeNo.Processor.Intel
               TuningConfigData pTuningConfigData = new TuningConfigData();
               TuningValueRange pTuningValueRange = new TuningValueRange();
 
-              pTuningConfigData.Type = TuningConfigDataType.CpuVoltage;
+              pTuningConfigData.Type = TuningConfigDataType.Voltage;
               pTuningConfigData.IsUsingFormula = true;
               pTuningConfigData.IsEditable = false;
               pTuningConfigData.Unit = "V";

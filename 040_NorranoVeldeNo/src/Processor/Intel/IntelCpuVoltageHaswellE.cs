@@ -227,7 +227,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                 TuningConfigData tempTuningConfigData = new TuningConfigData();
                 TuningValueRange pValueRange = new TuningValueRange();
 
-                tempTuningConfigData.Type = TuningConfigDataType.DecMultiPoints;
+                tempTuningConfigData.Type = TuningConfigDataType.PowerLimit;
                 tempTuningConfigData.IsUsingFormula = true;
                 tempTuningConfigData.IsEditable = true;
                 tempTuningConfigData.Unit = "W";
@@ -392,7 +392,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                         TuningConfigData pTuningConfigData = new TuningConfigData();
                         TuningValueRange pTuningValueRange = new TuningValueRange();
 
-                        pTuningConfigData.Type = TuningConfigDataType.HexMultiPoints;
+                        pTuningConfigData.Type = TuningConfigDataType.Voltage;
                         pTuningConfigData.IsUsingFormula = true;
                         pTuningConfigData.IsEditable = false;
                         pTuningConfigData.Unit = "V";

@@ -215,7 +215,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                         TuningConfigData oTuningConfigData = new TuningConfigData();
                         TuningValueRange oTuningValueRange = new TuningValueRange();
 
-                        oTuningConfigData.Type = TuningConfigDataType.TUNNING_CONFIG_DATA_TYPE_FORMULA;
+                        oTuningConfigData.Type = TuningConfigDataType.Voltage;
                         oTuningConfigData.IsUsingFormula = true;
                         oTuningConfigData.IsEditable = false;
                         oTuningConfigData.Unit = @"V";

@@ -51,7 +51,7 @@ internal class PowerProtectionDirectManagement : PowerProtectionManagementBase
     {
         bool status = false;
         List<TuningConfigData> pTunningConfigDatasTemp = null;
-        TuningConfigDataType newControlType = TuningConfigDataType.Empty;
+        TuningConfigDataType newControlType = TuningConfigDataType.None;
 
         pTunningConfigDatasTemp = new List<TuningConfigData>();
         if (pTunningConfigDatas == null)

@@ -369,7 +369,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             {
                 if (dwEasySetupRatio < tcd.DefaultValue)
                 {
-                    if (tcd.Type == TuningConfigDataType.Divisor4Ratio)
+                    if (tcd.Type == TuningConfigDataType.CpuCoreRatio)
                     {
                         dwRatioBase = tcd.DefaultValue;
                         dwEasySetupRatio = tcd.DefaultValue;
@@ -591,7 +591,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                     {
                         if (tcd.DefaultValue > D4Ratio)
                         {
-                            if (tcd.Type == TuningConfigDataType.Divisor4Ratio)
+                            if (tcd.Type == TuningConfigDataType.CpuCoreRatio)
                             {
                                 D4Ratio = tcd.DefaultValue;
                                 D4RatioIndex = idx;

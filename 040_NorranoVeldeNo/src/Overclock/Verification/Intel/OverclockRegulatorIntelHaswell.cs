@@ -127,12 +127,12 @@ namespace Norrano.VeldeNo.Overclock.Verification.Intel
                 return;
             }
 
-            if (pFrequencyConfigDatas[0].Type != TuningConfigDataType.PCIeClock)
+            if (pFrequencyConfigDatas[0].Type != TuningConfigDataType.Frequency)
             {
                 throw new ArgumentException();
             }
 
-            if (pVoltageConfigDatas[0].Type !=  TuningConfigDataType.VoltageStepByStep)
+            if (pVoltageConfigDatas[0].Type !=  TuningConfigDataType.Voltage)
             {
                 throw new ArgumentException();
             }

@@ -162,11 +162,11 @@ namespace Norrano.VeldeNo.Overclock.Verification.Intel
             // voltage list with the DDR divider entry; any other first entry is an
             // ArgumentException that stops the whole analysis before the core ratio and OCP steps
             // run.
-            if (pFrequencyConfigDatas[0].Type != Common.TuningConfigDataType.BaseClock )
+            if (pFrequencyConfigDatas[0].Type != Common.TuningConfigDataType.Frequency )
             {
                 throw new ArgumentException();
             }
-            if (pVoltageConfigDatases[0].Type != Common.TuningConfigDataType.DDRDivider)
+            if (pVoltageConfigDatases[0].Type != Common.TuningConfigDataType.OC_Memory)
             {
                 throw new ArgumentException();
             }

@@ -131,12 +131,12 @@ namespace Norrano.VeldeNo.Overclock.Verification.Intel
                 return;
             }
 
-            if (pFrequencyConfigDatas[0].Type != TuningConfigDataType.PCIeClock)
+            if (pFrequencyConfigDatas[0].Type != TuningConfigDataType.Frequency)
             {
                 return;
             }
 
-            if (pVoltageConfigDatas[0].Type != TuningConfigDataType.VoltageStepByStep)
+            if (pVoltageConfigDatas[0].Type != TuningConfigDataType.Voltage)
             {
                 return;
             }

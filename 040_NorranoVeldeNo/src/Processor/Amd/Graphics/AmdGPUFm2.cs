@@ -236,7 +236,7 @@ namespace Norrano.VeldeNo.Processor.Amd.Graphics
                 pTunningConfigData.DefaultValue = Convert.ToUInt32(tmpDefau);
                 pTunningConfigData.ApplicationId = APPID_GFX_RATIO;
                 pTunningConfigData.Title = "Core Clock";
-                pTunningConfigData.Type = TuningConfigDataType.ListValue;
+                pTunningConfigData.Type = TuningConfigDataType.Gfx;
                 pTunningConfigData.IsEditable = true;
             }
             catch

@@ -290,7 +290,7 @@ namespace Norrano.VeldeNo.Processor.Amd.Graphics
 
             foreach (TuningConfigData Item in sourceTuningConfigDatas)
             {
-                if (Item.Type == TuningConfigDataType.List && Item.ApplicationId == sourceApplicationID)
+                if (Item.Type == TuningConfigDataType.Gfx && Item.ApplicationId == sourceApplicationID)
                 {
                     pGfxClockTuningConfigData = new TuningConfigData();
 
@@ -307,7 +307,7 @@ namespace Norrano.VeldeNo.Processor.Amd.Graphics
                 ApplicationId = sourceApplicationID,
                 CurrentValue = sourceValue,
                 IsEditable = true,
-                Type = TuningConfigDataType.List
+                Type = TuningConfigDataType.Gfx
             };
         }
 

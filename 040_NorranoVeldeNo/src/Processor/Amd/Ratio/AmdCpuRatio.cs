@@ -633,7 +633,7 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
             // returns without change.
             foreach (SaveTunningConfigData oRetSaveTunningConfigData in pSaveTunningConfigDatas)
             {
-                if (oRetSaveTunningConfigData.Type == TuningConfigDataType.EasyCurrentValue)
+                if (oRetSaveTunningConfigData.Type == TuningConfigDataType.CpuCoreRatio)
                     bTurboRatioLimit = true;
                 else
                 {

@@ -117,7 +117,7 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
             bRebootSystem = false;
             foreach (var item in pSaveTunningConfigDatas)
             {
-                if (item.Type != TuningConfigDataType.Range)
+                if (item.Type != TuningConfigDataType.CpuCoreRatio)
                 {
                     TResult = false;
                     break;

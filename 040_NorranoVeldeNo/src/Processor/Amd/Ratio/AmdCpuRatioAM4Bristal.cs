@@ -188,7 +188,7 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
 
             foreach (var item in pSaveTunningConfigDatas)
             {
-                if (item.Type != TuningConfigDataType.Range)
+                if (item.Type != TuningConfigDataType.CpuCoreRatio)
                 {
                     TResult = false;
                     break;

@@ -238,7 +238,7 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
 
             foreach (SaveTunningConfigData pConfigData in pSaveTunningConfigDatas)
             {
-                if (pConfigData.Type == TuningConfigDataType.FREQUENCY)
+                if (pConfigData.Type == TuningConfigDataType.CpuCoreRatio)
                 {
                     bCurrentTunning = true;
                     continue;

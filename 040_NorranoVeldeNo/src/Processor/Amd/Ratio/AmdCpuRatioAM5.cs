@@ -139,7 +139,7 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
             {
                 // The list is applied only when every entry is a P-state ratio. An empty list is
                 // ignored.
-                if (pSaveTunningConfigData.Type != TuningConfigDataType.PstateRatio)
+                if (pSaveTunningConfigData.Type != TuningConfigDataType.CpuCoreRatio)
                 {
                     isSortedByPst = false;
                     break;

@@ -210,7 +210,7 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
             // false and nothing is written.
             foreach (SaveTunningConfigData temp in pSaveTunningConfigDatas)
             {
-                if (temp.Type != TuningConfigDataType.OC_SETTING)
+                if (temp.Type != TuningConfigDataType.CpuCoreRatio)
                 {
                     bSet = false;
                     break;

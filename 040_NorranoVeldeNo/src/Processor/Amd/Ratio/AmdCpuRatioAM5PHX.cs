@@ -205,7 +205,7 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
             // Any entry that is not OC_SETTING, or an empty list, cancels the whole save.
             foreach (SaveTunningConfigData temp in pSaveTunningConfigDatas)
             {
-                if (temp.Type != TuningConfigDataType.OC_SETTING)
+                if (temp.Type != TuningConfigDataType.CpuCoreRatio)
                 {
                     bSet = false;
                     break;

@@ -135,7 +135,7 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
             // One non-OC_SETTING entry, or an empty list, and nothing is written.
             foreach (SaveTunningConfigData temp in pSaveTunningConfigDatas)
             {
-                if (temp.Type != TuningConfigDataType.OC_SETTING)
+                if (temp.Type != TuningConfigDataType.CpuCoreRatio)
                 {
                     bSet = false;
                     break;

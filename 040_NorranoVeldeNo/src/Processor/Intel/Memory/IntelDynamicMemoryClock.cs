@@ -93,7 +93,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Memory
             pMemoryClockConfig.IsSpecialIndexBase33MHZ = false;
             pMemoryClockConfig.SpecialString = "0=Low,1=High";
             pMemoryClockConfig.Title = "DDR5 Realtime Frequncey mode";
-            pMemoryClockConfig.Type = TuningConfigDataType.TYPE_CHOICE_LIST;
+            pMemoryClockConfig.Type = TuningConfigDataType.OC_Memory;
             valueRange = new TuningValueRange();
             valueRange.BaseValue = 0x8000_0000U;
             valueRange.Increment = 1;

@@ -302,7 +302,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 }
 
                 r.ApplicationId = 0x40 + i;
-                r.Type = Common.TuningConfigDataType.IntegerDecimal;
+                r.Type = Common.TuningConfigDataType.CpuCoreRatio;
                 r.Title = string.Format("Active Core {0}", i);
 
                 r.DefaultValue = Convert.ToUInt32(defaultRatio);
@@ -934,7 +934,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                         t.ApplicationId = i + 31;
                     }
 
-                    t.Type = Common.TuningConfigDataType.IntegerDecimal;
+                    t.Type = Common.TuningConfigDataType.CpuCoreRatio;
                     t.Title = string.Format("{0} Active Core", i + 1);
                     t.DefaultValue = Convert.ToUInt32(defaultRatio);
                     t.CurrentValue = Convert.ToUInt32(r);

@@ -80,7 +80,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             // If several entries carry the ring ratio item, the last one wins.
             foreach (var oConfigData in pSaveTunningConfigDatas)
             {
-                if ((oConfigData.ApplicationId == (int)EasySetup_HardwareLiteItemID.EasySetup_RING_RATIO_LIMIT) && (oConfigData.Type == TuningConfigDataType.HARDWARE_SETUP_ITEM))
+                if ((oConfigData.ApplicationId == (int)EasySetup_HardwareLiteItemID.EasySetup_RING_RATIO_LIMIT) && (oConfigData.Type == TuningConfigDataType.Uncore))
                 {
                     bHasUncorRatio = true;
                     uUncoreRatioValue = oConfigData.CurrentValue;
@@ -452,7 +452,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     {
                         oData.ApplicationId = iIdx + (int)EasySetup_SaveApplicationDataItemX.EasySetup_PER_CORE_RatioX;
                     }
-                    oData.Type = TuningConfigDataType.READ_ONLY_HARDWARE_SETUP_ITEM;
+                    oData.Type = TuningConfigDataType.CpuCoreRatio;
                     oData.Title = String.Format("{0} Active Core", iIdx + 1);
                     oData.DefaultValue = Convert.ToUInt32(iRatio);
                     oData.CurrentValue = Convert.ToUInt32(iRatio);
@@ -507,7 +507,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
                         oData.ApplicationId = iIdx + (int)EasySetup_SaveApplicationDataItemX1.EasySetup_PER_CORE_RatioX1;
 
-                        oData.Type = TuningConfigDataType.READ_ONLY_HARDWARE_SETUP_ITEM;
+                        oData.Type = TuningConfigDataType.CpuCoreRatio;
                         // Entries from this register start at 9 active cores.
                         oData.Title = String.Format("{0} Active Core", iIdx + 9);
                         oData.DefaultValue = Convert.ToUInt32(iRatio);
@@ -561,7 +561,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
                         oData.ApplicationId = iIdx + (int)EasySetup_SaveApplicationDataItemX2.EasySetup_PER_CORE_RatioX2;
 
-                        oData.Type = TuningConfigDataType.READ_ONLY_HARDWARE_SETUP_ITEM;
+                        oData.Type = TuningConfigDataType.CpuCoreRatio;
                         // Entries from this register start at 17 active cores.
                         oData.Title = String.Format("{0} Active Core", iIdx + 17);
                         oData.DefaultValue = Convert.ToUInt32(iRatio);
@@ -807,7 +807,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 TuningConfigData oConfigData = new TuningConfigData();
                 TuningValueRange oRange = new TuningValueRange();
 
-                oConfigData.Type = TuningConfigDataType.HARDWARE_SETUP_ITEM;
+                oConfigData.Type = TuningConfigDataType.Uncore;
                 oConfigData.IsUsingFormula = true;
                 oConfigData.IsEditable = true;
                 oConfigData.Unit = "";

@@ -100,7 +100,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                                                            );
 
                     oData.ApplicationId = iIdx + (int)EasySetup_SaveApplicationDataItem.EasySetup_PER_CORE_Ratio;
-                    oData.Type = TuningConfigDataType.READ_ONLY_HARDWARE_SETUP_ITEM;
+                    oData.Type = TuningConfigDataType.CpuCoreRatio;
                     oData.Title = String.Format("{0} Active Core", iIdx + 1);  // Changed Maximum Turbo Factors To Active Core
                     oData.DefaultValue = (uint)iMask;
                     oData.CurrentValue = Convert.ToUInt32(iRatio);

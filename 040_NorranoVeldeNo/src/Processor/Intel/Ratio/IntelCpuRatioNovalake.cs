@@ -259,7 +259,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
             foreach (var value in pSaveTunningConfigDatas)
             {
-                if (value.ApplicationId == 16384 && value.Type == TuningConfigDataType.SwitchRatioFormula)
+                if (value.ApplicationId == 16384 && value.Type == TuningConfigDataType.Uncore)
                 {
                     bGetNewUncoreRatio = true;
                     newUncoreRatio = value.CurrentValue;
@@ -1505,7 +1505,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 TuningConfigData tempData = new TuningConfigData();
                 TuningValueRange tempValueRange = new TuningValueRange();
 
-                tempData.Type = TuningConfigDataType.SwitchRatioFormula;
+                tempData.Type = TuningConfigDataType.Uncore;
                 tempData.IsUsingFormula = true;
                 tempData.IsEditable = true;
                 tempData.Unit = "";

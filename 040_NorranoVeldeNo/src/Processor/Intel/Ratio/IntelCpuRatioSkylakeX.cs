@@ -226,7 +226,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 // 16384 is 0x4000, the ApplicationId that RetrieveUncorRatio gives the mesh ratio
                 // item; only the first item with that id and the eCLMRatio type is applied, and
                 // any others are ignored.
-                if (item.ApplicationId == 16384 && item.Type == TuningConfigDataType.eCLMRatio)
+                if (item.ApplicationId == 16384 && item.Type == TuningConfigDataType.Uncore)
                 {
                     bGotUncoreRatio = true;
                     newRatio = item.CurrentValue;
@@ -1187,7 +1187,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 TuningConfigData tuningConfigData = new TuningConfigData();
                 TuningValueRange valueRange = new TuningValueRange();
 
-                tuningConfigData.Type = TuningConfigDataType.eCLMRatio;
+                tuningConfigData.Type = TuningConfigDataType.Uncore;
                 tuningConfigData.IsUsingFormula = true;
                 tuningConfigData.IsEditable = true;
                 tuningConfigData.Unit = "";

@@ -99,7 +99,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
 
                 newModeData.SpecialString = "0=Auto,1=Dynamic Offset,2=Static";
                 newModeData.Title = "CPU Internal VCore Mode";
-                newModeData.Type = TuningConfigDataType.IndividualVoltage; //10
+                newModeData.Type = TuningConfigDataType.Voltage; //10
 
                 newModeData.SafeguardFlags = TuningSafeguardFeatures.NONE;
 
@@ -131,7 +131,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
             }
 
             newModeData = new TuningConfigDataEx();
-            newModeData.Type = TuningConfigDataType.IndividualVoltage;
+            newModeData.Type = TuningConfigDataType.Voltage;
             newModeData.IsUsingFormula = true;
             newModeData.IsEditable = false;
             newModeData.Unit = "V";
@@ -186,7 +186,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                 newRangeData = new TuningConfigData();
                 newRange = new TuningValueRange();
 
-                newRangeData.Type = TuningConfigDataType.PowerSetting; //=12
+                newRangeData.Type = TuningConfigDataType.PowerLimit; //=12
                 newRangeData.IsUsingFormula = true;
                 newRangeData.IsEditable = true;
                 newRangeData.Unit = "W";

@@ -99,7 +99,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                 newModeData.SpecialString = "0=Auto,1=Dynamic Offset,2=Static";
 
                 newModeData.Title = "CPU Internal VCore Mode";
-                newModeData.Type = TuningConfigDataType.Specialindex;
+                newModeData.Type = TuningConfigDataType.Voltage;
 
                 newModeData.SafeguardFlags = TuningSafeguardFeatures.None;
 
@@ -140,7 +140,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
             newModeData = new TuningConfigDataEx();
             newValueRange = new TuningValueRange();
 
-            newModeData.Type = TuningConfigDataType.Specialindex;
+            newModeData.Type = TuningConfigDataType.Voltage;
             newModeData.IsUsingFormula = true;
             newModeData.IsEditable = false;
             newModeData.Unit = "V";
@@ -197,7 +197,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                 tuningValueRange = new TuningValueRange();
 
                 // Basic.
-                tuningConfigData.Type = TuningConfigDataType.RangeofShortint;
+                tuningConfigData.Type = TuningConfigDataType.PowerLimit;
                 tuningConfigData.IsUsingFormula = true;
                 tuningConfigData.IsEditable = true;
                 tuningConfigData.Unit = "W";

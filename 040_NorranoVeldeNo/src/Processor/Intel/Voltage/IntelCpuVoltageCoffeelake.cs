@@ -81,7 +81,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                 TuningConfigData tuningConfigData = new TuningConfigData();
                 TuningValueRange tuningValueRange = new TuningValueRange();
 
-                tuningConfigData.Type = TuningConfigDataType.CpuPower;
+                tuningConfigData.Type = TuningConfigDataType.PowerLimit;
                 tuningConfigData.IsUsingFormula = true;
                 tuningConfigData.IsEditable = true;
                 tuningConfigData.Unit = "W";
@@ -196,7 +196,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                         TuningConfigData tuningConfigData = new TuningConfigData();
                         TuningValueRange tuningValueRange = new TuningValueRange();
 
-                        tuningConfigData.Type = TuningConfigDataType.CpuVcore;
+                        tuningConfigData.Type = TuningConfigDataType.Voltage;
                         tuningConfigData.IsUsingFormula = true;
                         tuningConfigData.IsEditable = false;
                         tuningConfigData.Unit = "V";

@@ -57,7 +57,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                 TuningConfigData newTuningConfigData = new TuningConfigData();
                 TuningValueRange newTuningValueRange = new TuningValueRange();
 
-                newTuningConfigData.Type = TuningConfigDataType.YccReadOnly;
+                newTuningConfigData.Type = TuningConfigDataType.PowerLimit;
                 newTuningConfigData.IsUsingFormula = true;
                 newTuningConfigData.IsEditable = true;
                 newTuningConfigData.Unit = "W";
@@ -183,7 +183,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                         newTuningConfigData.IsSpecialIndexBase33MHZ = false;
                         newTuningConfigData.SpecialString = "0=Auto,1=Dynamic Offset,2=Static";
                         newTuningConfigData.Title = "CPU Internal VCore Mode";
-                        newTuningConfigData.Type = TuningConfigDataType.Combobox;
+                        newTuningConfigData.Type = TuningConfigDataType.Voltage;
 
                         TuningValueRange newTuningValueRange = new TuningValueRange();
 
@@ -214,7 +214,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                         TuningConfigData newTuningConfigData = new TuningConfigData();
                         TuningValueRange newTuningValueRange = new TuningValueRange();
                         
-                        newTuningConfigData.Type = TuningConfigDataType.Combobox;
+                        newTuningConfigData.Type = TuningConfigDataType.Voltage;
                         newTuningConfigData.IsUsingFormula = true;
                         newTuningConfigData.IsEditable = false;
                         newTuningConfigData.Unit = "V";

@@ -259,7 +259,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                 TuningConfigData tdpConfigData = new TuningConfigData();
                 TuningValueRange tdpValueRange = new TuningValueRange();
 
-                tdpConfigData.Type = TuningConfigDataType.WATT;
+                tdpConfigData.Type = TuningConfigDataType.PowerLimit;
                 tdpConfigData.IsUsingFormula = true;
                 tdpConfigData.IsEditable = true;
                 tdpConfigData.Unit = "W";
@@ -406,7 +406,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                         TuningConfigData voltageConfigData = new TuningConfigData();
                         TuningValueRange voltageValueRanges = new TuningValueRange();
 
-                        voltageConfigData.Type = TuningConfigDataType.VOLTAGE;
+                        voltageConfigData.Type = TuningConfigDataType.Voltage;
                         voltageConfigData.IsUsingFormula = true;
                         voltageConfigData.IsEditable = false;
                         voltageConfigData.Unit = "V";

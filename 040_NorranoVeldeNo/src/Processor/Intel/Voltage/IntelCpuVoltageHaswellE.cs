@@ -90,7 +90,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                 TuningConfigData tuningConfigData = new TuningConfigData();
                 TuningValueRange tuningValueRange = new TuningValueRange();
 
-                tuningConfigData.Type = TuningConfigDataType.Power;
+                tuningConfigData.Type = TuningConfigDataType.PowerLimit;
                 tuningConfigData.IsUsingFormula = true;
                 tuningConfigData.IsEditable = true;
                 tuningConfigData.Unit = "W";
@@ -312,7 +312,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                         TuningValueRange tuningValueRange = new TuningValueRange();
 
                         // Setup Tuning Config Data.
-                        tuningConfigData.Type = TuningConfigDataType.Number;
+                        tuningConfigData.Type = TuningConfigDataType.Voltage;
                         tuningConfigData.IsUsingFormula = true;
                         tuningConfigData.IsEditable = false;
                         tuningConfigData.Unit = "V";

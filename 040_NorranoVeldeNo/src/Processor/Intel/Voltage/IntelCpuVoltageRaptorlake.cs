@@ -98,7 +98,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                 // below.
                 newModeData.SpecialString = "0=Auto,1=Dynamic Offset,2=Static";
                 newModeData.Title = "CPU Internal VCore Mode";
-                newModeData.Type = TuningConfigDataType.SpecialField;
+                newModeData.Type = TuningConfigDataType.Voltage;
                 newModeData.SafeguardFlags = default(TuningSafeguardFeatures);
                 range = new TuningValueRange();
                 range.BaseValue = Convert.ToUInt32((uint)0x80000000);
@@ -128,7 +128,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
             newModeData = new TuningConfigDataEx();
             valueRange = new TuningValueRange();
 
-            newModeData.Type = TuningConfigDataType.SpecialField;
+            newModeData.Type = TuningConfigDataType.Voltage;
             newModeData.IsUsingFormula = true;
             newModeData.IsEditable = false;
             newModeData.Unit = "V";
@@ -180,7 +180,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                 TuningConfigData newModeData = new TuningConfigData();
                 TuningValueRange range = new TuningValueRange();
 
-                newModeData.Type = TuningConfigDataType.PowerField;
+                newModeData.Type = TuningConfigDataType.PowerLimit;
                 newModeData.IsUsingFormula = true;
                 newModeData.IsEditable = true;
                 newModeData.Unit = "W";

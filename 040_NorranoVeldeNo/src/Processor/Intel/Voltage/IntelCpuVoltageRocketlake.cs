@@ -53,7 +53,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                 TuningConfigData tunningConfigData = new TuningConfigData();
                 TuningValueRange valueRange = new TuningValueRange();
 
-                tunningConfigData.Type = TuningConfigDataType.eUint;
+                tunningConfigData.Type = TuningConfigDataType.PowerLimit;
                 tunningConfigData.IsUsingFormula = true;
                 tunningConfigData.IsEditable = true;
                 tunningConfigData.Unit = "W";
@@ -171,7 +171,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                         // this string, in order.
                         tunningConfigData.SpecialString = "0=Auto,1=Dynamic Offset,2=Static";
                         tunningConfigData.Title = "CPU Internal VCore Mode";
-                        tunningConfigData.Type = TuningConfigDataType.eSpecial;
+                        tunningConfigData.Type = TuningConfigDataType.Voltage;
 
                         TuningValueRange valueRange = new TuningValueRange();
                         valueRange.BaseValue = Convert.ToUInt32(0x80000000);
@@ -204,7 +204,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                         }
                         TuningConfigData tunningConfigData = new TuningConfigData();
                         TuningValueRange valueRange = new TuningValueRange();
-                        tunningConfigData.Type = TuningConfigDataType.eSpecial;
+                        tunningConfigData.Type = TuningConfigDataType.Voltage;
                         tunningConfigData.IsUsingFormula = true;
                         tunningConfigData.IsEditable = false;
                         tunningConfigData.Unit = "V";

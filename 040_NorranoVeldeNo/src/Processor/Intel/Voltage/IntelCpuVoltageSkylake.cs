@@ -150,7 +150,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                         TuningConfigData tuningConfigData = new TuningConfigData();
                         tuningValueRange = new TuningValueRange();
 
-                        tuningConfigData.Type = TuningConfigDataType.UI_TYPE_NUMERIC;
+                        tuningConfigData.Type = TuningConfigDataType.Voltage;
                         tuningConfigData.IsUsingFormula = true;
                         tuningConfigData.IsEditable = false;
                         tuningConfigData.Unit = "V";

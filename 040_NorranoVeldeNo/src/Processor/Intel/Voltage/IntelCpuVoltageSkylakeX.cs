@@ -70,7 +70,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
 			TuningValueRange pl1Range = new TuningValueRange();
 
 			//set P1 data field 
-			powerPL1.Type = TuningConfigDataType.Power;
+			powerPL1.Type = TuningConfigDataType.PowerLimit;
 			powerPL1.IsUsingFormula = true;
 			powerPL1.IsEditable = true;
 			powerPL1.Unit = "W";
@@ -195,7 +195,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
 						radioTuningConfig.IsSpecialIndexBase33MHZ = false;
 						radioTuningConfig.SpecialString = "0=Auto,1=Dynamic Offset,2=Static";
 						radioTuningConfig.Title = "CPU Internal VCore Mode";
-						radioTuningConfig.Type = TuningConfigDataType.VDroopOrVDD;
+						radioTuningConfig.Type = TuningConfigDataType.Voltage;
 						TuningValueRange radioSkylakeXLegacyMode = new TuningValueRange();
 
 						radioSkylakeXLegacyMode.BaseValue = Convert.ToUInt32(0x80000000);
@@ -224,7 +224,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
 						radioTuningConfig.IsSpecialIndexBase33MHZ = false;
 						radioTuningConfig.SpecialString = "0=Auto,1=Dynamic Offset,2=Static";
 						radioTuningConfig.Title = "CPU MESH Mode";
-						radioTuningConfig.Type = TuningConfigDataType.VDroopOrVDD;
+						radioTuningConfig.Type = TuningConfigDataType.Voltage;
 						TuningValueRange radioSkylakeXLegacyMode = new TuningValueRange();
 
 						radioSkylakeXLegacyMode.BaseValue = Convert.ToUInt32(0x80000000);
@@ -252,7 +252,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
 						TuningValueRange range = new TuningValueRange();
 
 						// Set voltage data field 
-						tuningConfig.Type = TuningConfigDataType.VDroopOrVDD;
+						tuningConfig.Type = TuningConfigDataType.Voltage;
 						tuningConfig.IsUsingFormula = true;
 						tuningConfig.IsEditable = false;
 						tuningConfig.Unit = "V";
