@@ -310,7 +310,7 @@ namespace Norrano.VeldeNo.ClockGenerators
             const uint UIntZ370GroupC         = 0x3108090B;
             pCurrentDeviceNumber = 0;
 
-            EasySmartFanComWrapper.Instance.GetGroupNumber(Is2P: true, pGroupNumber: out veldeNoGroupNo);
+            EasySmartFanComWrapper.Instance.GetGroupNumber(true, out veldeNoGroupNo);
             // The constant is cast to UInt32, while the B and C branches compare it unconverted.
             // The result is the same either way, because the ulong group number is widened for the
             // comparison.
@@ -340,7 +340,7 @@ namespace Norrano.VeldeNo.ClockGenerators
             ulong veldeNoGroupNo = 0;
             pCurrentDeviceNumber = 0;
             SlaveAddress = 0xD8;
-            EasySmartFanComWrapper.Instance.GetGroupNumber(Is2P: true, pGroupNumber: out veldeNoGroupNo);
+            EasySmartFanComWrapper.Instance.GetGroupNumber(true, out veldeNoGroupNo);
             if (veldeNoGroupNo == 0x4108090B || veldeNoGroupNo == 0x4208090B)
             { 
                 SlaveAddress = 0xD8;

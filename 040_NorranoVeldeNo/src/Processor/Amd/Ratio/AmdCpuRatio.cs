@@ -732,7 +732,7 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
             int cpbCount = 0x00;
             int pStateCount = 0x00;
             ProcessorVendors cpuVendor = ProcessorVendors.Amd;
-            uint uiFamily = 0, uiType = 0, uiModel = 0;
+            uint uiFamily = 0; int uiType = 0, uiModel = 0;
 
             // Type and model output are used as the core and thread counts.
             ProcessorInterpretor.GetManuature(out cpuVendor, out uiFamily, out uiType, out uiModel);
@@ -752,8 +752,8 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
             RetrievePstateCount(out pStateCount);
             CorePerformanceBoostCount = cpbCount;
             PstateCount = pStateCount;
-            CoreCount = uiType;
-            ThreadCount = uiModel;
+            CoreCount = (uint)uiType;
+            ThreadCount = (uint)uiModel;
         }
         #endregion
     }

@@ -613,7 +613,7 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
             }
             tempString = keyword.ToLower();
             List<string> pTokens = new List<string>();
-            StringToken.Split(specialText, ",", ref pTokens);
+            Norrano.Utilities.StringToken.Split(specialText, ",", ref pTokens);
 
             if (pTokens.Count == 0)
             {
@@ -643,7 +643,7 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
             }
 
             List<string> pEqualToTokens = new List<string>();
-            StringToken.Split(equalToString2, "=", ref pEqualToTokens);
+            Norrano.Utilities.StringToken.Split(equalToString2, "=", ref pEqualToTokens);
 
             if (pEqualToTokens.Count < 2)
             {

@@ -20,6 +20,9 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
         #region Constant
 
         // Overclocking Mailbox command
+        // The number of efficient (Atom) cores the hybrid managers derived from this one find.
+        protected uint smallCoreCount;
+
         const ulong OVERCLOCKING_VOLTAGE_COMMAND_READ               = 0x10;
         const ulong OVERCLOCKING_VOLTAGE_COMMAND_WRITE              = 0x11;
         const ulong OVERCLOCKING_PERCORE_COMMAND_READ               = 0x1C;
@@ -149,10 +152,10 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
                 foreach (SaveTunningConfigData item in pSaveTunningConfigDatas)
                 {
-                    // Ids below APPID_MULTI_CORE_RATIO are the "N Active Core" turbo entries and
+                    // Ids below APPID_CPU_1C are the "N Active Core" turbo entries and
                     // ids at or above it are the per-core "Active Core i" entries; only one of the
                     // two groups is written, depending on IsPerCoreSupported.
-                    if (item.ApplicationId < APPID_MULTI_CORE_RATIO)
+                    if (item.ApplicationId < APPID_CPU_1C)
                     {
                         normalRatios.Add(item);
                     }
@@ -165,7 +168,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 if (IsPerCoreSupported)
                 {
                     // Max throws InvalidOperationException when no item has an ApplicationId at or
-                    // above APPID_MULTI_CORE_RATIO. The catch below rethrows it, so the power plan
+                    // above APPID_CPU_1C. The catch below rethrows it, so the power plan
                     // change already made stays in place.
                     maximumRatio = perCoreRatios.Max(r => r.CurrentValue);
                     OptimizePowerSetting(maximumRatio);
@@ -280,9 +283,9 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                         iCoreRatio = iCoreD4Ratio;
                     }
 
-                    // Per-core ids start at APPID_MULTI_CORE_RATIO plus the zero-based core index;
+                    // Per-core ids start at APPID_CPU_1C plus the zero-based core index;
                     // the per-core update methods subtract it again to find the core.
-                    item.ApplicationId = coreIndex + APPID_MULTI_CORE_RATIO;
+                    item.ApplicationId = coreIndex + APPID_CPU_1C;
                     item.Type = TuningConfigDataType.CpuCoreRatio;
                     item.Title = string.Format("Active Core {0}", coreIndex);
                     item.DefaultValue = Convert.ToUInt32(iCoreD4Ratio);
@@ -433,12 +436,12 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
                 foreach (SaveTunningConfigData item in pSaveTunningConfigDatas)
                 {
-                    if (item.ApplicationId >= APPID_MULTI_CORE_RATIO)
+                    if (item.ApplicationId >= APPID_CPU_1C)
                     {
                         // The core index comes from the ApplicationId. affinityStep isn't reset
                         // between items, so for core 0 the step from the previous item is kept and
                         // only the first item falls through to mask 0x01.
-                        coreNumber = item.ApplicationId - APPID_MULTI_CORE_RATIO;
+                        coreNumber = item.ApplicationId - APPID_CPU_1C;
                         if (coreNumber > 0)
                         {
                             affinityStep = coreNumber * threadStep;

@@ -259,7 +259,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
 
 						// Get current calibrate mailbox
 						value = (UInt64)mode << 20;
-						value |= (UInt64)(UInt64)IntelOverclockMainboxMailboxCommands.READ_VOLTAGE_OFFSET << 32;
+						value |= (UInt64)(UInt64)OC_MAILBOX_COMMAND.OC_VOLTAGE_FREQUENCY_OVERRIDE_DEFINITION_READ << 32;
 						value |= (UInt64)command << 40;
 						value |= (UInt64)IntelMailboxCommand.INTEL_OVERCLOCK_MAILBOX_BUSY_MASK;
 						m_overclockingMailboxManager.Write(value);
@@ -515,7 +515,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
 							if (mode == IntelOverclockMainboxVoltageTargetModes.Override)
 							{
 								rawVoltageValue = (config.CurrentValue & 0x7FF);
-								mailboxValue |= ((UInt64)IntelOverclockMainboxMailboxCommands.WRITE_VOLTAGE_OFFSET) << 32;
+								mailboxValue |= ((UInt64)OC_MAILBOX_COMMAND.OC_VOLTAGE_FREQUENCY_OVERRIDE_DEFINITION_WRITE) << 32;
 								mailboxValue |= ((UInt64)command << 40);
 								mailboxValue |= (UInt64)IntelMailboxCommand.INTEL_OVERCLOCK_MAILBOX_BUSY_MASK;
 								// The new 11-bit offset goes at bit 21. The current offset is read
@@ -523,7 +523,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
 								mailboxValue |= (UInt64)rawVoltageValue << 21;
 
 								powerDeliveryAdaptiveOffset = 0;
-								value |= ((UInt64)IntelOverclockMainboxMailboxCommands.READ_VOLTAGE_OFFSET << 32);
+								value |= ((UInt64)OC_MAILBOX_COMMAND.OC_VOLTAGE_FREQUENCY_OVERRIDE_DEFINITION_READ << 32);
 								value |= ((UInt64)command << 40);
 								value |= (UInt64)IntelMailboxCommand.INTEL_OVERCLOCK_MAILBOX_BUSY_MASK;
 								m_overclockingMailboxManager.Write(value);
@@ -553,13 +553,13 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
 								// Bit 20 is set to mark the adaptive target. The requested value
 								// goes in at bit 8 and is not masked to 11 bits.
 								mailboxValue = 0x100000;
-								mailboxValue |= ((UInt64)IntelOverclockMainboxMailboxCommands.WRITE_VOLTAGE_OFFSET) << 32;
+								mailboxValue |= ((UInt64)OC_MAILBOX_COMMAND.OC_VOLTAGE_FREQUENCY_OVERRIDE_DEFINITION_WRITE) << 32;
 								mailboxValue |= ((UInt64)command << 40);
 								mailboxValue |= (UInt64)IntelMailboxCommand.INTEL_OVERCLOCK_MAILBOX_BUSY_MASK;
 								mailboxValue |= (UInt64)powerDeliveryAdaptiveOffset << 8;
 
 								value = 0;
-								value |= ((UInt64)IntelOverclockMainboxMailboxCommands.READ_VOLTAGE_OFFSET << 32);
+								value |= ((UInt64)OC_MAILBOX_COMMAND.OC_VOLTAGE_FREQUENCY_OVERRIDE_DEFINITION_READ << 32);
 								value |= ((UInt64)command << 40);
 								value |= (UInt64)IntelMailboxCommand.INTEL_OVERCLOCK_MAILBOX_BUSY_MASK;
 								m_overclockingMailboxManager.Write(value);
