@@ -44,7 +44,7 @@ namespace Norrano.VeldeNo.CPU
 
             SeriesChipsets st = SeriesChipsets.Unknow;
 
-            Motherboard.GetSeriesChipsets(ref st);
+            Norrano.ComputerSystemHardware.Mainboard.Motherboard.GetSeriesChipsets(ref st);
 
             // First guess from the chipset: anything but Z87/H87 counts as H8 series. The VCCIN
             // scan below can still set it true, but never sets it false.

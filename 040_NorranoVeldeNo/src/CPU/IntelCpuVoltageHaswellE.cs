@@ -54,7 +54,7 @@ namespace Norrano.VeldeNo.CPU
             List<TuningConfigData> lstTunningConfigDatas = new List<TuningConfigData>();
             SeriesChipsets scInfo = SeriesChipsets.Unknow;
 
-            Motherboard.GetSeriesChipsets(ref scInfo);
+            Norrano.ComputerSystemHardware.Mainboard.Motherboard.GetSeriesChipsets(ref scInfo);
             // Initialize VoltageControl instance.
             m_voltageMgr = new VoltageControl();
             m_voltageMgr.GetData(VoltageControlTypes.Voltage, ref lstTunningConfigDatas);

@@ -75,7 +75,7 @@ namespace Norrano.VeldeNo.CPU
                     ClockCount = maxCLockIndex;
 
                     scInfo = SeriesChipsets.Unknow;
-                    Motherboard.GetSeriesChipsets(ref scInfo);
+                    Norrano.ComputerSystemHardware.Mainboard.Motherboard.GetSeriesChipsets(ref scInfo);
 
                     // ClockBuffer_Mode is read only on Z87 when the ratio check passes. Everywhere
                     // else it stays 0, and the read and write paths then apply no scaling.

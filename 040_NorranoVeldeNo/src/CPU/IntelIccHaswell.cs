@@ -167,7 +167,7 @@ namespace Norrano.VeldeNo.CPU
             }
             
             SeriesChipsets chipseries = SeriesChipsets.Unknow;
-            Motherboard.GetSeriesChipsets(ref chipseries);
+            Norrano.ComputerSystemHardware.Mainboard.Motherboard.GetSeriesChipsets(ref chipseries);
             // Only Z87 series boards allow clock changes. An unknown chipset disables the clock.
             this.IsClockDisabled = !(chipseries == SeriesChipsets.Intel_Z87Series);
         }

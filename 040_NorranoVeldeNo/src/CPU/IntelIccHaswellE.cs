@@ -168,7 +168,7 @@ namespace Norrano.VeldeNo.CPU
             }
 
             SeriesChipsets chipseries = SeriesChipsets.Unknow;
-            Motherboard.GetSeriesChipsets(ref chipseries);
+            Norrano.ComputerSystemHardware.Mainboard.Motherboard.GetSeriesChipsets(ref chipseries);
             // Only X99 series boards allow clock changes. An unknown chipset disables the clock.
             this.IsClockDisabled = (chipseries != SeriesChipsets.Intel_X99Series);
         }

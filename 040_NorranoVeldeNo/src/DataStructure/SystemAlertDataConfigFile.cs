@@ -1,3 +1,5 @@
+using Norrano.Xml;
+using SENSOR_TYPE = Norrano.EnvironmentControl.Common.HardwareMonitor.SensorTypes;
 using System;
 using System.Collections.Generic;
 using System.Xml.Linq;
@@ -171,17 +173,17 @@ namespace Norrano.VeldeNo.DataStructure
                     data = this.DeSerializer(element);
                     // This reader drops frequency and voltage entries, so this overload returns
                     // only fan and temperature settings.
-                    if (data.Type == Norrano.VeldeNo.HwMonitor.SENSOR_TYPE.Frequency
-                        || data.Type == Norrano.VeldeNo.HwMonitor.SENSOR_TYPE.Voltage)
+                    if (data.Type == SENSOR_TYPE.Frequency
+                        || data.Type == SENSOR_TYPE.Voltage)
                     {
                         continue;
                     }
 
-                    if (data.Type == Norrano.VeldeNo.HwMonitor.SENSOR_TYPE.Fan)
+                    if (data.Type == SENSOR_TYPE.Fan)
                     {
                         pFanAlertConfigs.Add(data);
                     }
-                    else if (data.Type == Norrano.VeldeNo.HwMonitor.SENSOR_TYPE.Temperature)
+                    else if (data.Type == SENSOR_TYPE.Temperature)
                     {
                         pTemperatureAlertConfigs.Add(data);
                     }
@@ -245,19 +247,19 @@ namespace Norrano.VeldeNo.DataStructure
                 {
                     data = this.DeSerializer(element);
 
-                    if (data.Type == Norrano.VeldeNo.HwMonitor.SENSOR_TYPE.Frequency)
+                    if (data.Type == SENSOR_TYPE.Frequency)
                     {
                         pFrequencyAlertConfigs.Add(data);
                     }
-                    else if (data.Type == Norrano.VeldeNo.HwMonitor.SENSOR_TYPE.Voltage)
+                    else if (data.Type == SENSOR_TYPE.Voltage)
                     {
                         pVoltageAlertConfigs.Add(data);
                     }
-                    else if (data.Type == Norrano.VeldeNo.HwMonitor.SENSOR_TYPE.Fan)
+                    else if (data.Type == SENSOR_TYPE.Fan)
                     {
                         pFanAlertConfigs.Add(data);
                     }
-                    else if (data.Type == Norrano.VeldeNo.HwMonitor.SENSOR_TYPE.Temperature)
+                    else if (data.Type == SENSOR_TYPE.Temperature)
                     {
                         pTemperatureAlertConfigs.Add(data);
                     }
@@ -308,13 +310,13 @@ namespace Norrano.VeldeNo.DataStructure
                 // order in the file.
                 foreach (SystemAlertDataConfig data in pFanAlertConfigs)
                 {
-                    element = Norrano.VeldeNo.XML.XmlGenerater.ToXElement<SystemAlertDataConfig>(data);
+                    element = Norrano.Xml.XmlGenerater.ToXElement<SystemAlertDataConfig>(data);
                     root.Add(element);
                 }
                 
                 foreach (SystemAlertDataConfig data in pTemperatureAlertConfigs)
                 {
-                    element = Norrano.VeldeNo.XML.XmlGenerater.ToXElement<SystemAlertDataConfig>(data);
+                    element = Norrano.Xml.XmlGenerater.ToXElement<SystemAlertDataConfig>(data);
                     root.Add(element);
                 }
                 
@@ -374,26 +376,26 @@ namespace Norrano.VeldeNo.DataStructure
                 // Written in the order frequency, voltage, fan, temperature.
                 foreach (SystemAlertDataConfig data in pFrequencyAlertConfigs)
                 {
-                    element = Norrano.VeldeNo.XML.XmlGenerater.ToXElement<SystemAlertDataConfig>(data);
+                    element = Norrano.Xml.XmlGenerater.ToXElement<SystemAlertDataConfig>(data);
                     root.Add(element);
                 }
 
                 foreach (SystemAlertDataConfig data in pVoltageAlertConfigs)
                 {
-                    element = Norrano.VeldeNo.XML.XmlGenerater.ToXElement<SystemAlertDataConfig>(data);
+                    element = Norrano.Xml.XmlGenerater.ToXElement<SystemAlertDataConfig>(data);
                     root.Add(element);
                 }
 
 
                 foreach (SystemAlertDataConfig data in pFanAlertConfigs)
                 {
-                    element = Norrano.VeldeNo.XML.XmlGenerater.ToXElement<SystemAlertDataConfig>(data);
+                    element = Norrano.Xml.XmlGenerater.ToXElement<SystemAlertDataConfig>(data);
                     root.Add(element);
                 }
 
                 foreach (SystemAlertDataConfig data in pTemperatureAlertConfigs)
                 {
-                    element = Norrano.VeldeNo.XML.XmlGenerater.ToXElement<SystemAlertDataConfig>(data);
+                    element = Norrano.Xml.XmlGenerater.ToXElement<SystemAlertDataConfig>(data);
                     root.Add(element);
                 }
 

@@ -1,3 +1,4 @@
+using Norrano.Xml;
 using System;
 using System.Xml.Linq;
 using System.IO;

@@ -1,3 +1,4 @@
+using SENSOR_TYPE = Norrano.EnvironmentControl.Common.HardwareMonitor.SensorTypes;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -360,7 +361,7 @@ namespace Norrano.VeldeNo.Preferences
                         // Frequency and voltage entries are display-only. Their limit is 0, they
                         // are read-only and their range is all zeros, so no alert threshold can be
                         // set.
-                        case Norrano.VeldeNo.HwMonitor.SENSOR_TYPE.Frequency:
+                        case SENSOR_TYPE.Frequency:
                             tmpSystemAlertDataConfig.EnableAudio = false;
                             tmpSystemAlertDataConfig.CurrentLimitValue = 0.0f;
                             tmpSystemAlertDataConfig.ReadOnly = true;
@@ -370,7 +371,7 @@ namespace Norrano.VeldeNo.Preferences
                             tmpSystemAlertDataConfig.LimitValueRange.Precision = 0;
                             pFrequencyAlertConfigs.Add(tmpSystemAlertDataConfig);
                             break;
-                        case Norrano.VeldeNo.HwMonitor.SENSOR_TYPE.Voltage:
+                        case SENSOR_TYPE.Voltage:
                             tmpSystemAlertDataConfig.EnableAudio = false;
                             tmpSystemAlertDataConfig.CurrentLimitValue = 0.0f;
                             tmpSystemAlertDataConfig.ReadOnly = true;
@@ -382,7 +383,7 @@ namespace Norrano.VeldeNo.Preferences
                             break;
                         // Fans default to an alert at 1500, adjustable from 600 to 10000 in steps
                         // of 100. For example, 600, 700 and so on up to 10000 gives 95 settings.
-                        case Norrano.VeldeNo.HwMonitor.SENSOR_TYPE.Fan:
+                        case SENSOR_TYPE.Fan:
                             tmpSystemAlertDataConfig.EnableAudio = false;
                             tmpSystemAlertDataConfig.CurrentLimitValue = VAL_FAN_DEFAULT_LIMIT;
                             tmpSystemAlertDataConfig.ReadOnly = false;
@@ -393,7 +394,7 @@ namespace Norrano.VeldeNo.Preferences
                             pFanAlertConfigs.Add(tmpSystemAlertDataConfig);
                             break;
                         // Temperatures default to 40, adjustable from 0 to 100 in steps of 1.
-                        case Norrano.VeldeNo.HwMonitor.SENSOR_TYPE.Temperature:
+                        case SENSOR_TYPE.Temperature:
                             tmpSystemAlertDataConfig.EnableAudio = false;
                             tmpSystemAlertDataConfig.CurrentLimitValue = VAL_TEMPERATURE_DEFAULT_LIMIT;
                             tmpSystemAlertDataConfig.ReadOnly = false;

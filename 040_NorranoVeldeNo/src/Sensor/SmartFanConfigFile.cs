@@ -1,3 +1,4 @@
+using Norrano.Xml;
 using System;
 using System.IO;
 using Norrano.VeldeNo.DataStructure;

@@ -212,7 +212,7 @@ namespace Norrano.VeldeNo.Overclock.Memory
             {
                 AmdCPUParser.ToCodeName(processorSignature, out codenames, out socket);
 
-                if(socket == AmdSocketTypes.Socket_FM2)
+                if(socket == AmdSocketTypes.FM2)
                 {
                     m_physicalMemoryMgr = new PhysicalMemoryAmdFM2();
                     this.IsSupported = true;

@@ -1,3 +1,4 @@
+using Norrano.ComputerSystemHardware.PCI;
 using System;
 using System.Collections.Generic;
 using System.Threading;

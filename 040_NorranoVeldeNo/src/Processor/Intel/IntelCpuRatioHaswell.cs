@@ -462,7 +462,7 @@ namespace Norrano.VeldeNo.Processor.Intel
             {
                 scInfo = 0;
                 Motherboard.GetSeriesChipsets(ref scInfo);
-                if (scInfo != SeriesChipsets.INTEL100 && scInfo != SeriesChipsets.INTEL100F)
+                if (scInfo != SeriesChipsets.Intel_Z100Series && scInfo != SeriesChipsets.Intel_Z100Series)
                 {
                     List<TuningConfigData> tuningDatas = new List<TuningConfigData>();
                     m_easySetupMgr.GetData(EasySetupControlTypes.TurboRatio, ref tuningDatas);

@@ -110,7 +110,7 @@ namespace Norrano.VeldeNo.Processor.Intel
         //Detect H8 series chipset.
         Norrano.ComputerSystemHardware.Mainboard.Motherboard.GetSeriesChipsets(ref eChipsets);
         // IsH8Series becomes true for every chipset other than Z87 and H87.
-        this.IsH8Series = (eChipsets != SeriesChipsets.Intel_Haswell_8_Series_Intel_Z87_Express_Chipset && eChipsets != SeriesChipsets.Intel_Haswell_8_Series_Intel_H87_Express_Chipset);
+        this.IsH8Series = (eChipsets != SeriesChipsets.Intel_Z87Series && eChipsets != SeriesChipsets.Intel_Z87Series);
 
         #region Detect VCCIN voltage.
         // An existing manager is kept. Otherwise, the one passed in is used, or a new one is

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using WMI = Norrano.ComputerSystemHardware.WMI;
-using WMINameSpace = Norrano.ComputerSystemHardware.WMINameSpaces;
 using Norrano.NativeFunctions;
 using Norrano.Utilities;
 using Norrano.VeldeNo.Common;

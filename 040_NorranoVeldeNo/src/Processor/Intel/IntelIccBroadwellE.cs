@@ -1,10 +1,7 @@
-using WMINameSpace = Norrano.ComputerSystemHardware.WMINameSpaces;
 using Norrano.ComputerSystemHardware;
 using Norrano.VeldeNo.EasyFunctions;
 using Norrano.NativeFunctions;
 using Norrano.Utilities;
-using INTEL = Norrano.ComputerSystemHardware.Intel;
-using KERNEL = Norrano.Kernel;
 using Interop.IccProxy;
 namespace Norrano.VeldeNo.Processor.Intel
 {

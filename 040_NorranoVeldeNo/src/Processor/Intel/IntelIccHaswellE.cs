@@ -1,14 +1,11 @@
 using System;
 using System.Collections.Generic;
-using WMINameSpace = Norrano.ComputerSystemHardware.WMINameSpaces;
 using Norrano.ComputerSystemHardware;
 using Norrano.ComputerSystemHardware.Mainboard;
 using Norrano.VeldeNo.EasyFunctions;
 using Norrano.VeldeNo.Common;
 using Norrano.NativeFunctions;
 using Norrano.Utilities;
-using INTEL = Norrano.ComputerSystemHardware.Intel;
-using KERNEL = Norrano.Kernel;
 using Interop.IccProxy;
 
 namespace Norrano.VeldeNo.Processor.Intel

@@ -287,8 +287,8 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
             switch (chipsetInfo)
             {
-                case Norrano.ComputerSystemHardware.Mainboard.SeriesChipsets.Intel8Series:
-                case Norrano.ComputerSystemHardware.Mainboard.SeriesChipsets.Intel9Series:
+                case Norrano.ComputerSystemHardware.Mainboard.SeriesChipsets.Intel_Z87Series:
+                case Norrano.ComputerSystemHardware.Mainboard.SeriesChipsets.Intel_Z97Series:
                 case Norrano.ComputerSystemHardware.Mainboard.SeriesChipsets.IntelHM86:
                 case Norrano.ComputerSystemHardware.Mainboard.SeriesChipsets.Intel100Series:
                     {
@@ -359,8 +359,8 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
             switch (chipsetInfo)
             {
-                case Norrano.ComputerSystemHardware.Mainboard.SeriesChipsets.Intel8Series:
-                case Norrano.ComputerSystemHardware.Mainboard.SeriesChipsets.Intel9Series:
+                case Norrano.ComputerSystemHardware.Mainboard.SeriesChipsets.Intel_Z87Series:
+                case Norrano.ComputerSystemHardware.Mainboard.SeriesChipsets.Intel_Z97Series:
                     {
                         bIsZChipset = true;
                     }

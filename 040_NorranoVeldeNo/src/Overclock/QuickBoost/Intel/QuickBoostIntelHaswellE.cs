@@ -39,7 +39,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
         public QuickBoostIntelHaswellE(OverclockAdvancedControl oOverclockMamager)
         {
-            ProcessorVendors CPUVendor = ProcessorVendors.InteGenuine;
+            ProcessorVendors CPUVendor = ProcessorVendors.Intel;
             UInt32 CPUManuSig = 0x00;
             IntelCodeNames CPUCodeName = IntelCodeNames.Unknown;
             // Volts are scaled by this factor to get a voltage index, so 1.1 V becomes index 1126
@@ -529,7 +529,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 this.MemorySpeed = memorySpeed;
             }
             // Check Quick Boost supported.
-            SeriesChipsets currentChipsetInfo = SeriesChipsets.Series8X;
+            SeriesChipsets currentChipsetInfo = SeriesChipsets.Intel_Z87Series;
             Motherboard.GetSeriesChipsets(ref currentChipsetInfo);
             // The chipset and flex ratio checks run last and overwrite IsSupport.
             this.IsSupport =  CheckSupportStatus(currentChipsetInfo);
@@ -544,7 +544,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
         {
             bool blSupport = false;
 
-            if (chipsetInfo == SeriesChipsets.Series9X)
+            if (chipsetInfo == SeriesChipsets.Intel_Z97Series)
             {
                 blSupport = true;
             }

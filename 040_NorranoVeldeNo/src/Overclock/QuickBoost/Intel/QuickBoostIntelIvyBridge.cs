@@ -20,7 +20,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
         {
             int memoryMode = 0;
             int memorySpeed = 0;
-            ProcessorVendors CPUVendor = ProcessorVendors.InteGenuine;
+            ProcessorVendors CPUVendor = ProcessorVendors.Intel;
             UInt32 CPUManuSig = 0x00;
             IntelCodeNames CPUCodeName = IntelCodeNames.Unknown;
 

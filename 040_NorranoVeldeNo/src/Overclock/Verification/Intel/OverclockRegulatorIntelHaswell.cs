@@ -164,7 +164,7 @@ namespace Norrano.VeldeNo.Overclock.Verification.Intel
         {
             SeriesChipsets sereis = SeriesChipsets.Unknow;
             Motherboard.GetSeriesChipsets(ref sereis);
-            if (sereis == SeriesChipsets.SeriesChipset9x)
+            if (sereis == SeriesChipsets.Intel_Z97Series)
             {
                 return;
             }
@@ -250,7 +250,7 @@ namespace Norrano.VeldeNo.Overclock.Verification.Intel
             {
                 ltcd = new List<TuningConfigData>();
 
-                EasySetupTableManagement.Instance.GetData( EasySetupControlTypes.CoreClock,
+                EasySetupTableManagement.Instance.GetData( EasySetupControlTypes.BCLK,
                     ref  ltcd);
 
                 if (ltcd.Count == 0)

@@ -218,7 +218,7 @@ namespace Norrano.VeldeNo.Overclock.Verification.Intel
             {
                 ltcd = new List<TuningConfigData>();
 
-                EasySetupTableManagement.Instance.GetData(EasySetupControlTypes.CoreClock,
+                EasySetupTableManagement.Instance.GetData(EasySetupControlTypes.BCLK,
                     ref  ltcd);
 
                 if (ltcd.Count == 0)

@@ -500,7 +500,7 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
                 if (PstateCount > 0)
                 {
                     oRetriveConfigData = new List<TuningConfigData>();
-                    m_easySetupMgr.GetData(EasySetupControlTypes.CPUPstate, ref oRetriveConfigData);
+                    m_easySetupMgr.GetData(EasySetupControlTypes.Ratio, ref oRetriveConfigData);
                     // An empty setup table leaves the value and range unchanged.
                     if (oRetriveConfigData.Count == 0)
                         return;
@@ -587,7 +587,7 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
                     // Only index 0 of each group is reported, and only when the setup table has a
                     // matching template.
                     RetrievePstateRatio(0, out ratioValue);
-                    m_easySetupMgr.GetData(EasySetupControlTypes.CPUPstate, ref oPstateRetriveConfigDatas);
+                    m_easySetupMgr.GetData(EasySetupControlTypes.Ratio, ref oPstateRetriveConfigDatas);
                     if (oPstateRetriveConfigDatas.Count > 0)
                     {
                         TuningConfigData oPstateData = oPstateRetriveConfigDatas[0];

@@ -4,7 +4,6 @@ using System.Threading;
 
 using YccWrapper = Norrano.Win32.YCC.NativeYccMethodWrapper;
 
-using CommonDefine = Norrano.VeldeNo.Common.SoftwareCommon;
 using FindData = Norrano.VeldeNo.Common.FindData;
 
 using Norrano.ComputerSystemHardware.PCI;

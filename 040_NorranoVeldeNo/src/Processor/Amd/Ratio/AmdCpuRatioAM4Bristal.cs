@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using CommonDefine = Norrano.VeldeNo.Common.SoftwareCommon;
 using FindData = Norrano.VeldeNo.Common.FindData;
 
 using YccWrapper = Norrano.Win32.YCC.NativeYccMethodWrapper;
@@ -160,7 +159,7 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
             try
             {
                 RetrievePstateRatio(0, out nCpuRatioValue);
-                m_easySetupMgr.GetData(EasySetupControlTypes.CpuStatus, ref cpbDatas);
+                m_easySetupMgr.GetData(EasySetupControlTypes.CPBStatus, ref cpbDatas);
 
                 if (cpbDatas.Count > 0)
                 {

@@ -1,4 +1,3 @@
-using CommonDefine = Norrano.VeldeNo.Common.SoftwareCommon;
 using FindData = Norrano.VeldeNo.Common.FindData;
 
 using YccWrapper = Norrano.Win32.YCC.NativeYccMethodWrapper;

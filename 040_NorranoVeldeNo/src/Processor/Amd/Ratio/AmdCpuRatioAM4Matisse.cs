@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 
-using CommonDefine = Norrano.VeldeNo.Common.SoftwareCommon;
 using FindData = Norrano.VeldeNo.Common.FindData;
 
 using YccWrapper = Norrano.Win32.YCC.NativeYccMethodWrapper;

@@ -131,7 +131,7 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio {
                     RetrievePstateRatio(0, out nRatioValue);
 
                     //Get EasySetup Limit Configuration
-                    m_easySetupMgr.GetData(EasySetupControlTypes.CPUFREQUENCY, ref tunningConfigDatasMSR);
+                    m_easySetupMgr.GetData(EasySetupControlTypes.BCLK, ref tunningConfigDatasMSR);
                     if (tunningConfigDatasMSR.Count > 0) {
                         TuningConfigData tunningMsr = tunningConfigDatasMSR[0];
                         GenerateTuningConfigData(ref tunningMsr, nRatioValue, out pConfigData);

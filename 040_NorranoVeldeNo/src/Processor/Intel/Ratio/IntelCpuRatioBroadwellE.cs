@@ -98,7 +98,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             }
 
             pSourceData = new List<TuningConfigData>();
-            m_easySetupMgr.GetData(EasySetupControlTypes.Turbo, ref pSourceData);
+            m_easySetupMgr.GetData(EasySetupControlTypes.TurboRatio, ref pSourceData);
 
             UpdateRangeValue(ref pSourceData, ref pTunningConfigDatas);
         }

@@ -8,7 +8,6 @@ using DateTime = System.DateTime;
 
 namespace Norrano.VeldeNo.Processor.Intel.Ratio
 {
-    using MsrSetting = Win32.YCC.MsrSetting;
 
     /// <summary>
     /// Kaby Lake variant of the Skylake ratio logic that also pushes the 1-core ratio through the

@@ -8,7 +8,6 @@ using DateTime = System.DateTime;
 
 namespace Norrano.VeldeNo.Processor.Intel.Ratio
 {
-    using MsrSetting = Win32.YCC.MsrSetting;
 
     /// <summary>
     /// Kaby Lake X variant: the same turbo ratio sequence as Kaby Lake, plus setting the uncore

@@ -47,8 +47,8 @@ namespace Norrano.VeldeNo.Processor.Intel.IntegratedClockController.ICCProxy
                 seriesChipsets = SeriesChipsets.Unknow;
                 Motherboard.GetSeriesChipsets(ref seriesChipsets);
                 // Writes are enabled only on Z390-series boards; every other chipset is read-only.
-                IsClockDisabled = (seriesChipsets != SeriesChipsets.Z390_Z3xx &&
-                    seriesChipsets != SeriesChipsets.Z390_ROG_Z3xx);
+                IsClockDisabled = (seriesChipsets != SeriesChipsets.Intel_Z300Series &&
+                    seriesChipsets != SeriesChipsets.Intel_Z300Series);
 
                 Support = true;
             }
