@@ -126,13 +126,13 @@ namespace Norrano.VeldeNo.HwMonitor
             RetrieveCurrentMonitoredData(ref allHwMonitorData);
 
             RetrieveCurrentMonitoredData(SENSOR_TYPE.Fan, ref allHwMonitorData, ref hwMonitorData);
-            FanCount = (UInt32)hwMonitorData.Count;
+            FanCount = hwMonitorData.Count;
 
             RetrieveCurrentMonitoredData(SENSOR_TYPE.Voltage, ref allHwMonitorData, ref hwMonitorData);
-            VoltageCount = (UInt32)hwMonitorData.Count;
+            VoltageCount = hwMonitorData.Count;
 
             RetrieveCurrentMonitoredData(SENSOR_TYPE.Temperature, ref allHwMonitorData, ref hwMonitorData);
-            TemperatureCount = (UInt32)hwMonitorData.Count;
+            TemperatureCount = hwMonitorData.Count;
 
         }
 

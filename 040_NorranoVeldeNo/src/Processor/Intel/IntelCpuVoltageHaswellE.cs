@@ -196,7 +196,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                 this.IsKSkuCPU = iRatioL == 7 ? true : false;
 
                 PciDeviceAddressParser oPria = new PciDeviceAddressParser();
-                this.VAL_PCIE_BASE_ADDRESS = oPria.BaseAddress4PciE;
+                this.VAL_PCIE_BASE_ADDRESS = (uint)oPria.BaseAddress4PciE;
             }
             catch
             {

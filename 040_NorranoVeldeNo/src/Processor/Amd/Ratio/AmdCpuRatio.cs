@@ -600,7 +600,7 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
                 if (CorePerformanceBoostCount > 0)
                 {
                     RetrieveCpbRatio(0, out ratioValue);
-                    m_easySetupMgr.GetData(EasySetupControlTypes.CPUCpbRatio, ref oCpbRetriveConfigDatas);
+                    m_easySetupMgr.GetData(EasySetupControlTypes.TurboRatio, ref oCpbRetriveConfigDatas);
                     if (oCpbRetriveConfigDatas.Count > 0)
                     {
                         TuningConfigData oCpbData = oCpbRetriveConfigDatas[0];

@@ -433,7 +433,7 @@ namespace Norrano.VeldeNo.Processor.Intel.IntegratedClockController.ICCProxy
             try
             {
                 bRebootSystem = false;
-                m_easySetupMgr.GetData(EasySetupControlTypes.Intel, ref cfgItems);
+                m_easySetupMgr.GetData(EasySetupControlTypes.BCLK, ref cfgItems);
 
                 // Setup value in hundredths plus one. Example: 103.00 MHz becomes 10301.
                 iccValue = Convert.ToUInt32(clockValue * 100);
@@ -448,7 +448,7 @@ namespace Norrano.VeldeNo.Processor.Intel.IntegratedClockController.ICCProxy
                 inputItem.Type = newSettingItem.Type;
 
                 saveItems.Add(inputItem);
-                m_easySetupMgr.SetData(EasySetupControlTypes.Intel, ref saveItems);
+                m_easySetupMgr.SetData(EasySetupControlTypes.BCLK, ref saveItems);
                 bRebootSystem = true;
             }
             catch
