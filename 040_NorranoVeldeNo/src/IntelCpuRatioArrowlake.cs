@@ -134,7 +134,7 @@ Norrano.VeldeNo.Processor.Intel.Ratio
             }
 
             EasyFuntionConfig = new List<TuningConfigData>();
-            this.m_easySetupMgr.GetData(EasySetupControlTypes.Cpu_Ratio, ref EasyFuntionConfig);
+            this.m_easySetupMgr.GetData(EasySetupControlTypes.Ratio, ref EasyFuntionConfig);
 
             this.UpdateRangeValue(ref EasyFuntionConfig, ref pTunningConfigDatas);
 

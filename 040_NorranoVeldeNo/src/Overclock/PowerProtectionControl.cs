@@ -104,17 +104,13 @@ namespace Norrano.VeldeNo.Overclock
             // to another direct manager instance.
             switch(codeName)
             {
-                case IntelCodeNames.Ivy_Bridge_E:
-                case IntelCodeNames.Haswell_DT:
-                case IntelCodeNames.Haswell_S_1:
-                case IntelCodeNames.Haswell_S_2:
-                case IntelCodeNames.Haswell_Refresh_DT1:
-                case IntelCodeNames.Haswell_Refresh_DT2:
-                case IntelCodeNames.Haswell_E1:
-                case IntelCodeNames.Haswell_E2:
-                case IntelCodeNames.Broadwell_S_1:
-                case IntelCodeNames.Broadwell_S_2:
-                case IntelCodeNames.Skylake_DT:
+                // (The desktop, refresh and stepping variants this list named are one code name each
+                // in 035's IntelCodeNames.)
+                case IntelCodeNames.IvyBridgeE:
+                case IntelCodeNames.Haswell:
+                case IntelCodeNames.HaswellE:
+                case IntelCodeNames.Broadwell:
+                case IntelCodeNames.Skylake:
                     m_powerProtectionManager = new EasyPowerProtectionManagement();
                     break;
                 default:
@@ -139,10 +135,10 @@ namespace Norrano.VeldeNo.Overclock
             switch (socketType)
             {
                 case AmdSocketTypes.AM3:
-                case AmdSocketTypes.AM3_Plus:
+                case AmdSocketTypes.AM3Plus:
                 case AmdSocketTypes.AM4:
                 case AmdSocketTypes.FM2:
-                case AmdSocketTypes.FM2_Plus:
+                case AmdSocketTypes.FM2Plus:
                     m_powerProtectionManager = new EasyPowerProtectionManagement();                    
                     break;
                 default:

@@ -171,7 +171,7 @@ internal class VoltageGeneralManagement
             case IntelCodeNames.Yorkfield:
             case IntelCodeNames.Nehalem:
             case IntelCodeNames.Sandybridge:
-            case IntelCodeNames.Ivybridge:
+            case IntelCodeNames.IvyBridge:
             case IntelCodeNames.Haswell:
             case IntelCodeNames.Broadwell:
             case IntelCodeNames.Skylake:
@@ -198,8 +198,8 @@ internal class VoltageGeneralManagement
     private bool InitAmdPowerProtectionManagementObject(uint processorSignature)
     {
         bool status = false;
-        AmdCodeNames codeName = AmdCodeNames.K17_Zeppelin;
-        AmdSocketTypes socketType = AmdSocketTypes.Empty;
+        AmdCodeNames codeName = AmdCodeNames.SummitRidge;
+        AmdSocketTypes socketType = AmdSocketTypes.Unknown;
 
         // A signature of 0 leaves m_voltageManager null.
         if (processorSignature == 0)
@@ -213,11 +213,11 @@ internal class VoltageGeneralManagement
         // direct access.
         switch (socketType)
         {
-            case AmdSocketTypes.Am3:
-            case AmdSocketTypes.Am3p:
-            case AmdSocketTypes.Am4:
-            case AmdSocketTypes.Fm2:
-            case AmdSocketTypes.Fm2p:
+            case AmdSocketTypes.AM3:
+            case AmdSocketTypes.AM3Plus:
+            case AmdSocketTypes.AM4:
+            case AmdSocketTypes.FM2:
+            case AmdSocketTypes.FM2Plus:
                 m_voltageManager = new EasyVoltageManagement();
                 break;
             default:

@@ -607,7 +607,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             try
             {
                 m_ezSetupTableMgr.GetData(EasySetupControlTypes.BCLK, ref pEasySetupDatas);
-                m_ezSetupTableMgr.GetData(EasySetupControlTypes.CpuRatio, ref pEasySetupDatas);
+                m_ezSetupTableMgr.GetData(EasySetupControlTypes.Ratio, ref pEasySetupDatas);
                 m_ezSetupTableMgr.GetData(EasySetupControlTypes.DDR, ref pEasySetupDatas);
                 m_ezSetupTableMgr.GetData(EasySetupControlTypes.GFX, ref pEasySetupDatas);
                 m_ezSetupTableMgr.GetData(EasySetupControlTypes.BIOSSetting, ref pEasySetupDatas);
@@ -637,7 +637,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 converter.ToSaveTunningConfigData(ref pEasySetupDatas, ref saveDatas);
 
                 m_ezSetupTableMgr.SetData(EasySetupControlTypes.BCLK, ref saveDatas);
-                m_ezSetupTableMgr.SetData(EasySetupControlTypes.CpuRatio, ref saveDatas);
+                m_ezSetupTableMgr.SetData(EasySetupControlTypes.Ratio, ref saveDatas);
                 m_ezSetupTableMgr.SetData(EasySetupControlTypes.DDR, ref saveDatas);
                 m_ezSetupTableMgr.SetData(EasySetupControlTypes.GFX, ref saveDatas);
                 m_ezSetupTableMgr.SetData(EasySetupControlTypes.VCore, ref saveDatas);

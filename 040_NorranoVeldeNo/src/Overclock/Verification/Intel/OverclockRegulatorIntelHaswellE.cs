@@ -288,7 +288,7 @@ namespace Norrano.VeldeNo.Overclock.Verification.Intel
                 bclkRanges = new List<TuningConfigData>();
 
                 // Get cpu ratio infomation
-                EasySetupTableManagement.Instance.GetData(EasySetupControlTypes.CpuRatio, ref bclkRanges);
+                EasySetupTableManagement.Instance.GetData(EasySetupControlTypes.Ratio, ref bclkRanges);
 
                 if (bclkRanges.Count == 0)
                 {

@@ -67,13 +67,13 @@ namespace Norrano.VeldeNo.Processor.Amd.Graphics
 
             switch (currentArchitecture)
             {
-                case AmdCodeNames.FAM17H_ZEN:
-                case AmdCodeNames.FAM17H_ZENPLUS:
-                case AmdCodeNames.FAM17H_ZENRAVEN:
-                case AmdCodeNames.FAM17H_ZEN2:
-                case AmdCodeNames.FAM17H_ZENPLUSRAVEN:
-                case AmdCodeNames.FAM17H_ZENPLUSPICASSO:
-                case AmdCodeNames.FAM17H_ZEN2RENOIR:
+                // Family 17h: Zen, Zen+, Raven Ridge, Zen 2, Picasso (Zen+ Raven) and Renoir.
+                case AmdCodeNames.SummitRidge:
+                case AmdCodeNames.PinnacleRidge:
+                case AmdCodeNames.RavenRidge:
+                case AmdCodeNames.Matisse:
+                case AmdCodeNames.Picasso:
+                case AmdCodeNames.Renoir:
                     this.IsSupported = true;
                     break;
                 default:

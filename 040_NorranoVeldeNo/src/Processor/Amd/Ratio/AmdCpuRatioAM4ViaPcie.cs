@@ -204,7 +204,7 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
                 {
                     #region Retrieve CPU PstateRatioLimit
                     RetrievePstateRatio(0, out pRatioValue);
-                    m_easySetupMgr.GetData(EasySetupControlTypes.ProcessorPStateRatios, ref pPstateCurrents);
+                    m_easySetupMgr.GetData(EasySetupControlTypes.Ratio, ref pPstateCurrents);
                     // An entry is added only when the setup table has a matching template.
                     // Otherwise the list stays without it.
                     if (pPstateCurrents.Count > 0)
@@ -220,7 +220,7 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
                 {
                     #region Retrieve CPU CpbRatioLimit
                     RetrieveCpbRatio(0, out pRatioValue);
-                    m_easySetupMgr.GetData(EasySetupControlTypes.ProcessorRatios, ref pVoltages);
+                    m_easySetupMgr.GetData(EasySetupControlTypes.Ratio, ref pVoltages);
                     if (pVoltages.Count > 0)
                     {
                         TuningConfigData pVoltage = pVoltages[0];

@@ -102,7 +102,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 m_easySetupMgr = EasySetupTableManagement.Instance;
 
             pDestTunningConfigDatas = new List<TuningConfigData>();
-            m_easySetupMgr.GetData(EasySetupControlTypes.Cpu, ref pDestTunningConfigDatas);
+            m_easySetupMgr.GetData(EasySetupControlTypes.Ratio, ref pDestTunningConfigDatas);
 
             // re-Update Range Value
             UpdateRangeValue(ref pDestTunningConfigDatas, ref pTunningConfigDatas);

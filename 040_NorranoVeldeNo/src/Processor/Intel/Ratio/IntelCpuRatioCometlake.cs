@@ -108,7 +108,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             // The setup table supplies range maxima and defaults. UpdateRangeValue copies them by
             // index onto the entries read from the MSR, so the MSR entries must already be in the
             // list.
-            this.m_easySetupMgr.GetData(EasyFunctions.EasySetupControlTypes.CpuTurboMode, ref datas);
+            this.m_easySetupMgr.GetData(EasyFunctions.EasySetupControlTypes.TurboRatio, ref datas);
 
             //apply range value
             this.UpdateRangeValue(ref datas, ref pTunningConfigDatas);

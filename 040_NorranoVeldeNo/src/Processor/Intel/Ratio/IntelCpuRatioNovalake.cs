@@ -110,7 +110,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             if (m_easySetupMgr == null) m_easySetupMgr = EasySetupTableManagement.Instance;
 
             oTunningConfigDatasTemp = new List<TuningConfigData>();
-            m_easySetupMgr.GetData(EasySetupControlTypes.CPURatio, ref oTunningConfigDatasTemp);
+            m_easySetupMgr.GetData(EasySetupControlTypes.Ratio, ref oTunningConfigDatasTemp);
 
             UpdateRangeValue(ref oTunningConfigDatasTemp, ref pTunningConfigDatas);
 

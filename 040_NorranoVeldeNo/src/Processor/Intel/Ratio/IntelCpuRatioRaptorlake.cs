@@ -103,7 +103,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 this.m_easySetupMgr = EasySetupTableManagement.Instance;
             }
             pSourceData = new List<TuningConfigData>();
-            this.m_easySetupMgr.GetData(EasySetupControlTypes.STCT_CPU, ref pSourceData);
+            this.m_easySetupMgr.GetData(EasySetupControlTypes.Ratio, ref pSourceData);
             this.UpdateRangeValue(ref pSourceData, ref pTunningConfigDatas);
 
             if (this.IsPerCoreSupported)

@@ -119,7 +119,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             }
             availableRatioRanges = new List<TuningConfigData>();
             //Gets the freqmap
-            m_easySetupMgr.GetData(EasySetupControlTypes.FrequencyMapSetup, ref availableRatioRanges);
+            m_easySetupMgr.GetData(EasySetupControlTypes.TurboRatio, ref availableRatioRanges);
 
             //Updates the ValueRanges in each TuningConfigData using the ValueRange from the pSourceData.
             this.UpdateRangeValue(ref availableRatioRanges, ref pTunningConfigDatas);
