@@ -1,3 +1,4 @@
+using Norrano.Maths;
 using System;
 using Norrano.ComputerSystemHardware;
 using Norrano.NativeFunctions;
