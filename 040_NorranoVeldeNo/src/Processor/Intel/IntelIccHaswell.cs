@@ -274,17 +274,17 @@ namespace Norrano.VeldeNo.Processor.Intel
                 // as unknown.
                 if (clockRange.FrequencyMax > 0)
                 {
-                    fTemp = (float)Norrano.Utilities.BasicMath.Division(clockRange.FrequencyMax, VAL_MEGA);
+                    fTemp = (float)Norrano.Maths.BasicMath.Division(clockRange.FrequencyMax, VAL_MEGA);
                     pClockRange.FrequencyMax = (float)Math.Round(fTemp, pClockRange.Precision, MidpointRounding.AwayFromZero);
                 }
                 if (clockRange.FrequencyMin > 0)
                 {
-                    fTemp = (float)Norrano.Utilities.BasicMath.Division(clockRange.FrequencyMin, VAL_MEGA);
+                    fTemp = (float)Norrano.Maths.BasicMath.Division(clockRange.FrequencyMin, VAL_MEGA);
                     pClockRange.FrequencyMin = (float)Math.Round(fTemp, pClockRange.Precision, MidpointRounding.AwayFromZero);
                 }
                 if (defaultBootSetting.Frequency > 0)
                 {
-                    fTemp = (float)Norrano.Utilities.BasicMath.Division(defaultBootSetting.Frequency, VAL_MEGA);
+                    fTemp = (float)Norrano.Maths.BasicMath.Division(defaultBootSetting.Frequency, VAL_MEGA);
                     pClockRange.FrequencyDefault = (float)Math.Round(fTemp, pClockRange.Precision, MidpointRounding.AwayFromZero);
                 }
             }
