@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 
-using Norrano.Utilities.UsefulExtensions;
 
 using Norrano.ComputerSystemHardware.PCI;
 using Norrano.ComputerSystemHardware.PCI.BusProtocol.SystemManagementBus;
@@ -188,24 +187,24 @@ namespace Norrano.VeldeNo.ClockGenerators
         private bool ReadIntelPlatformDeviceNumber(out uint pCurrentDeviceNumber)
         {
             bool        IsExecute               = false;
-            SeriesChipsets  currentSeriesChipset    = SeriesChipsets.Unknown;
+            SeriesChipsets  currentSeriesChipset    = SeriesChipsets.Unknow;
             pCurrentDeviceNumber = 0;
             Motherboard.GetSeriesChipsets(ref currentSeriesChipset);
             switch(currentSeriesChipset)
             {
-                case SeriesChipsets.X299:
+                case SeriesChipsets.Intel_X299Series:
                     IsExecute = ReadIntelPlatformDeviceNumber4X299(out pCurrentDeviceNumber);
                     break;
 
-                case SeriesChipsets.Z300:
+                case SeriesChipsets.Intel_Z300Series:
                     IsExecute = ReadIntelPlatformDeviceNumber4Z300(out pCurrentDeviceNumber);
                     break;
 
-                case SeriesChipsets.Z400:
+                case SeriesChipsets.Intel_Z400Series:
                     IsExecute = ReadIntelPlatformDeviceNumber4Z400(out pCurrentDeviceNumber);
                     break;
 
-                case SeriesChipsets.Z500:
+                case SeriesChipsets.Intel_Z500Series:
                     IsExecute = ReadIntelPlatformDeviceNumber4Z500(out pCurrentDeviceNumber);
                     break;
 
@@ -311,7 +310,7 @@ namespace Norrano.VeldeNo.ClockGenerators
             const uint UIntZ370GroupC         = 0x3108090B;
             pCurrentDeviceNumber = 0;
 
-            EasySmartFanComWrapper.Instance.GetGroupNumber(Is2P: true, pGroupNumber: out veldeNoGroupNo);
+            EasySmartFanComWrapper.Instance.GetGroupNumber(true, out veldeNoGroupNo);
             // The constant is cast to UInt32, while the B and C branches compare it unconverted.
             // The result is the same either way, because the ulong group number is widened for the
             // comparison.
@@ -341,7 +340,7 @@ namespace Norrano.VeldeNo.ClockGenerators
             ulong veldeNoGroupNo = 0;
             pCurrentDeviceNumber = 0;
             SlaveAddress = 0xD8;
-            EasySmartFanComWrapper.Instance.GetGroupNumber(Is2P: true, pGroupNumber: out veldeNoGroupNo);
+            EasySmartFanComWrapper.Instance.GetGroupNumber(true, out veldeNoGroupNo);
             if (veldeNoGroupNo == 0x4108090B || veldeNoGroupNo == 0x4208090B)
             { 
                 SlaveAddress = 0xD8;

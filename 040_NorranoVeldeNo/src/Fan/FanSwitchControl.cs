@@ -1,8 +1,9 @@
+using SENSOR_TYPE = Norrano.EnvironmentControl.Common.HardwareMonitor.SensorTypes;
 using System;
 using Norrano.VeldeNo.Sensor;
 using Norrano.EasyFunctions.NativeAPI;
 using Norrano.VeldeNo.HwMonitor;
-using Norrano.VeldeNo.WinRegistry;
+using Norrano.WinRegistry;
 using Microsoft.Win32;
 using Norrano.EasyFunctions;
 

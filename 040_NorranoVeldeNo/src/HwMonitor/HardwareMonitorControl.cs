@@ -1,3 +1,4 @@
+using SENSOR_TYPE = Norrano.EnvironmentControl.Common.HardwareMonitor.SensorTypes;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -5,6 +6,7 @@ using System.IO;
 using Norrano.EasyFunctions;
 using Norrano.VeldeNo.DataStructure;
 using Norrano.VeldeNo.SystemManagement;
+using Norrano.SystemManagement;
 
 namespace Norrano.VeldeNo.HwMonitor
 {

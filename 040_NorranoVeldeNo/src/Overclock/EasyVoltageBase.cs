@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using Norrano.VeldeNo.Common;
-using Norrano.VeldeNo.Resource;
 using Norrano.ComputerSystemHardware.BIOS;
 
 namespace Norrano.VeldeNo.Overclock
@@ -74,7 +73,7 @@ namespace Norrano.VeldeNo.Overclock
             // The active value starts equal to the chosen current value, so an unedited entry
             // begins with nothing pending.
             pTunningConfigData.ActiveValue = pTunningConfigData.CurrentValue;
-            pTunningConfigData.Type = TuningConfigDataType.CurrentOnlyBIOS;
+            pTunningConfigData.Type = TuningConfigDataType.Voltage;
         }
 
         protected virtual void UpdateSettingData(ref List<SaveTunningConfigData> pSaveTunningConfigDatas)

@@ -189,6 +189,12 @@ namespace Norrano.VeldeNo.Overclock
 
 		public bool IsIccReadOnly { get; protected set; }
 
+		// IOverclockAdvancedControl asks for these too; this control sets neither (Pentium K and automatic
+		// QuickBoost are the older OverclockControl's).
+		public bool IsAutoQuickBoost { get; protected set; }
+
+		public bool IsPentiumK { get; protected set; }
+
 
 		#endregion
 
@@ -207,7 +213,7 @@ namespace Norrano.VeldeNo.Overclock
 					case OverClockControlTypes.Memory:
 						RetrieveMemoryData(ref pTunningConfigDatas);
 						break;
-					case OverClockControlTypes.CpuRatio:
+					case OverClockControlTypes.Cores:
 						RetrieveCpuRatioData(ref pTunningConfigDatas);
 						break;
 					case OverClockControlTypes.Frequency:
@@ -260,7 +266,7 @@ namespace Norrano.VeldeNo.Overclock
 					case OverClockControlTypes.Memory:
 						UpdateMemoryData(ref pSaveTunningConfigDatas, out bRebootSystem);
 						break;
-					case OverClockControlTypes.CpuRatio:
+					case OverClockControlTypes.Cores:
 						UpdateCoresData(ref pSaveTunningConfigDatas, out bRebootSystem);
 						break;
 					case OverClockControlTypes.Frequency:
@@ -355,22 +361,22 @@ namespace Norrano.VeldeNo.Overclock
 				pAssignValueConfigDatas = null;
 				switch (pSaveTunningConfigData.Type)
 				{
-					case TuningConfigDataType.DataTypeVoltage:
+					case TuningConfigDataType.Voltage:
 						pAssignValueConfigDatas = pVoltageConfigDatas;
 						break;
-					case TuningConfigDataType.DataTypeRatio:
+					case TuningConfigDataType.CpuCoreRatio:
 						pAssignValueConfigDatas = pCoreConfigDatas;
 						break;
-					case TuningConfigDataType.DataTypeFrequency:
+					case TuningConfigDataType.Frequency:
 						pAssignValueConfigDatas = pFrequencyConfigDatas;
 						break;
-					case TuningConfigDataType.DataTypeGraphic:
+					case TuningConfigDataType.Gfx:
 						pAssignValueConfigDatas = pGraphicConfigDatas;
 						break;
-					case TuningConfigDataType.DataTypePower:
+					case TuningConfigDataType.PowerLimit:
 						pAssignValueConfigDatas = pPowerConfigDatas;
 						break;
-					case TuningConfigDataType.DataTypeUncore:
+					case TuningConfigDataType.Uncore:
 						pAssignValueConfigDatas = pUncoreConfigDatas;
 						break;
 				}
@@ -405,7 +411,7 @@ namespace Norrano.VeldeNo.Overclock
 			ref List<SaveTunningConfigData> pPowerConfigDatas, ref List<SaveTunningConfigData> pUncoreConfigDatas, out bool bRebootSystem)
 		{
 			bool bLocalRebootSystem = false;
-			IntelCodeNames intelCodeName = IntelCodeNames.Reserved;
+			IntelCodeNames intelCodeName = IntelCodeNames.Unknown;
 
 			bRebootSystem = false;
 			if (!IsSupported)
@@ -447,7 +453,7 @@ namespace Norrano.VeldeNo.Overclock
 					// Base clock and memory changes go first. If any of them needs a restart,
 					// nothing further is applied, because later ratio, voltage and power values
 					// would be written against a clock that only takes effect after reboot.
-					if (pFrequencyConfigDatas.Count > 0 && pFrequencyConfigDatas[0].Type == TuningConfigDataType.DataTypeFrequency)
+					if (pFrequencyConfigDatas.Count > 0 && pFrequencyConfigDatas[0].Type == TuningConfigDataType.Frequency)
 					{
 						// Each group is only applied when its first entry carries the matching
 						// type. A list whose first entry has another type is skipped as a whole,
@@ -465,7 +471,7 @@ namespace Norrano.VeldeNo.Overclock
 						}
 					}
 
-					if (pUncoreConfigDatas.Count > 0 && pUncoreConfigDatas[0].Type == TuningConfigDataType.DataTypeUncore)
+					if (pUncoreConfigDatas.Count > 0 && pUncoreConfigDatas[0].Type == TuningConfigDataType.Uncore)
 					{
 						UpdateUncoresData(ref pUncoreConfigDatas, out bLocalRebootSystem);
 						if (bRebootSystem == false)
@@ -478,7 +484,7 @@ namespace Norrano.VeldeNo.Overclock
 						}
 					}
 
-					if (pPowerConfigDatas.Count > 0 && pPowerConfigDatas[0].Type == TuningConfigDataType.DataTypePower)
+					if (pPowerConfigDatas.Count > 0 && pPowerConfigDatas[0].Type == TuningConfigDataType.PowerLimit)
 					{
 						UpdatePowerData(ref pPowerConfigDatas);
 					}
@@ -486,7 +492,7 @@ namespace Norrano.VeldeNo.Overclock
 					// voltages are written first, then ratios.
 					if (intelCodeName == IntelCodeNames.SkylakeX)
 					{
-						if (pCoreConfigDatas.Count > 0 && pCoreConfigDatas[0].Type == TuningConfigDataType.DataTypeRatio)
+						if (pCoreConfigDatas.Count > 0 && pCoreConfigDatas[0].Type == TuningConfigDataType.CpuCoreRatio)
 						{
 							UpdateCoresData(ref pCoreConfigDatas, out bLocalRebootSystem);
 							if (bRebootSystem == false)
@@ -495,18 +501,18 @@ namespace Norrano.VeldeNo.Overclock
 							}
 						}
 
-						if (pVoltageConfigDatas.Count > 0 && pVoltageConfigDatas[0].Type == TuningConfigDataType.DataTypeVoltage)
+						if (pVoltageConfigDatas.Count > 0 && pVoltageConfigDatas[0].Type == TuningConfigDataType.Voltage)
 						{
 							UpdateVoltageData(ref pVoltageConfigDatas);
 						}
 					}
 					else
 					{
-						if (pVoltageConfigDatas.Count > 0 && pVoltageConfigDatas[0].Type == TuningConfigDataType.DataTypeVoltage)
+						if (pVoltageConfigDatas.Count > 0 && pVoltageConfigDatas[0].Type == TuningConfigDataType.Voltage)
 						{
 							UpdateVoltageData(ref pVoltageConfigDatas);
 						}
-						if (pCoreConfigDatas.Count > 0 && pCoreConfigDatas[0].Type == TuningConfigDataType.DataTypeRatio)
+						if (pCoreConfigDatas.Count > 0 && pCoreConfigDatas[0].Type == TuningConfigDataType.CpuCoreRatio)
 						{
 							UpdateCoresData(ref pCoreConfigDatas, out bLocalRebootSystem);
 							if (bRebootSystem == false)
@@ -516,14 +522,14 @@ namespace Norrano.VeldeNo.Overclock
 						}
 					}
 
-					if (pGraphicConfigDatas.Count > 0 && pGraphicConfigDatas[0].Type == TuningConfigDataType.DataTypeGraphic)
+					if (pGraphicConfigDatas.Count > 0 && pGraphicConfigDatas[0].Type == TuningConfigDataType.Gfx)
 					{
 						UpdateGraphicRatioData(ref pGraphicConfigDatas);
 					}
 				}
 				else
 				{
-					if (pFrequencyConfigDatas.Count > 0 && pFrequencyConfigDatas[0].Type == TuningConfigDataType.DataTypeFrequency)
+					if (pFrequencyConfigDatas.Count > 0 && pFrequencyConfigDatas[0].Type == TuningConfigDataType.Frequency)
 					{
 						UpdateFrequencyData(ref pFrequencyConfigDatas, out bLocalRebootSystem);
 						if (bRebootSystem == false)
@@ -536,16 +542,16 @@ namespace Norrano.VeldeNo.Overclock
 						}
 					}
 
-					if (pPowerConfigDatas.Count > 0 && pPowerConfigDatas[0].Type == TuningConfigDataType.DataTypePower)
+					if (pPowerConfigDatas.Count > 0 && pPowerConfigDatas[0].Type == TuningConfigDataType.PowerLimit)
 					{
 						UpdatePowerData(ref pPowerConfigDatas);
 					}
 
-					if (pVoltageConfigDatas.Count > 0 && pVoltageConfigDatas[0].Type == TuningConfigDataType.DataTypeVoltage)
+					if (pVoltageConfigDatas.Count > 0 && pVoltageConfigDatas[0].Type == TuningConfigDataType.Voltage)
 					{
 						UpdateVoltageData(ref pVoltageConfigDatas);
 					}
-					if (pCoreConfigDatas.Count > 0 && pCoreConfigDatas[0].Type == TuningConfigDataType.DataTypeRatio)
+					if (pCoreConfigDatas.Count > 0 && pCoreConfigDatas[0].Type == TuningConfigDataType.CpuCoreRatio)
 					{
 						UpdateCoresData(ref pCoreConfigDatas, out bLocalRebootSystem);
 						if (bRebootSystem == false)
@@ -553,7 +559,7 @@ namespace Norrano.VeldeNo.Overclock
 							bRebootSystem = bLocalRebootSystem;
 						}
 					}
-					if (pGraphicConfigDatas.Count > 0 && pGraphicConfigDatas[0].Type == TuningConfigDataType.DataTypeGraphic)
+					if (pGraphicConfigDatas.Count > 0 && pGraphicConfigDatas[0].Type == TuningConfigDataType.Gfx)
 					{
 						UpdateGraphicRatioData(ref pGraphicConfigDatas);
 					}
@@ -609,7 +615,7 @@ namespace Norrano.VeldeNo.Overclock
 		private void InitIntelObjects(uint processorSignature)
 		{
 			float baseClockFrequency = 0f;
-			IntelCodeNames intlCodeName = IntelCodeNames.Reserved;
+			IntelCodeNames intlCodeName = IntelCodeNames.Unknown;
 			IntelCpuRatio intelCpuRatio = null;
 
 			try
@@ -755,7 +761,7 @@ namespace Norrano.VeldeNo.Overclock
 						m_dynamicMemoryClockManager = new IntelDynamicMemoryClock();
 						IsSupported = true;
 						break;
-					case IntelCodeNames.Atom:
+					case IntelCodeNames.Silvermont:
 					default:
 						IsSupported = false;
 						break;
@@ -796,8 +802,8 @@ namespace Norrano.VeldeNo.Overclock
 			bool bSuound = false;
 
 			float baseClockFrequency = 0f;
-			AmdCodeNames codeName = AmdCodeNames.Reserved;
-			AmdSocketTypes socketType = AmdSocketTypes.Reserved;
+			AmdCodeNames codeName = AmdCodeNames.Unknown;
+			AmdSocketTypes socketType = AmdSocketTypes.Unknown;
 
 			try
 			{
@@ -806,22 +812,22 @@ namespace Norrano.VeldeNo.Overclock
 				switch (socketType)
 				{
 					case AmdSocketTypes.FM2:
-					case AmdSocketTypes.FM2plus:
-						m_cpuRatioMgr = new AmdCpuRatio();
+					case AmdSocketTypes.FM2Plus:
+						m_cpuRatioMgr = new Processor.Amd.Ratio.AmdCpuRatio();
 						m_voltageMgr = VoltageGeneralManagement.Instance;
-						m_iccMgr = new AmdIcc(m_easySetupTableMgr);
+						m_iccMgr = new Processor.Amd.IntegratedClockController.AmdIcc(m_easySetupTableMgr);
 						m_iccMgr.GetBaseClock(out baseClockFrequency, out m_iccclkRanges);
 						IsSupported = true;
 						break;
 					case AmdSocketTypes.SocketFM1:
-					case AmdSocketTypes.SocketAM3plus:
-						m_cpuRatioMgr = new AmdCpuRatioAM3Plus(m_easySetupTableMgr);
+					case AmdSocketTypes.AM3Plus:
+						m_cpuRatioMgr = new Processor.Amd.Ratio.AmdCpuRatioAM3Plus(m_easySetupTableMgr);
 						m_voltageMgr = VoltageGeneralManagement.Instance;
-						m_iccMgr = new AmdIccAM3Plus(m_easySetupTableMgr);
+						m_iccMgr = new Processor.Amd.IntegratedClockController.AmdIccAM3Plus(m_easySetupTableMgr);
 						m_iccMgr.GetBaseClock(out baseClockFrequency, out m_iccclkRanges);
 						IsSupported = true;
 						break;
-					case AmdSocketTypes.SocketAM4:
+					case AmdSocketTypes.AM4:
 						switch (codeName)
 						{
 							// SummitRidge is reported as unsupported and gets no ratio or voltage
@@ -888,16 +894,16 @@ namespace Norrano.VeldeNo.Overclock
 						}
 
 						break;
-					case AmdSocketTypes.SocketAM4Plus:
+					case AmdSocketTypes.AM5:
 						// Only the three listed code names are set up on this socket. Any other
 						// leaves all managers null.
-						if ((codeName == AmdCodeNames.VermeerChagall) || (codeName == AmdCodeNames.VermeerPiccholo) || (codeName == AmdCodeNames.VermeerDragon))
+						if ((codeName == AmdCodeNames.Phoenix) || (codeName == AmdCodeNames.Raphael) || (codeName == AmdCodeNames.GraniteRidge))
 						{
-							if (codeName == AmdCodeNames.VermeerChagall)
+							if (codeName == AmdCodeNames.Phoenix)
 							{
 								m_cpuRatioMgr = new AmdCpuRatioAM5PHX(m_easySetupTableMgr, processorSignature);
 							}
-							else if (codeName == AmdCodeNames.VermeerDragon)
+							else if (codeName == AmdCodeNames.GraniteRidge)
 							{
 								m_cpuRatioMgr = new AmdCpuRatioAM5GRA(m_easySetupTableMgr, processorSignature);
 							}
@@ -929,7 +935,7 @@ namespace Norrano.VeldeNo.Overclock
 						IsSupported = true;
 						break;
 					case AmdSocketTypes.SocketSTRX50:
-						if (codeName == AmdCodeNames.Chagall_SHT)
+						if (codeName == AmdCodeNames.StormPeak)
 						{
 							m_cpuRatioMgr = new AmdCpuRatioTRX50(m_easySetupTableMgr);
 							m_voltageMgr = VoltageGeneralManagement.Instance;
@@ -964,8 +970,8 @@ namespace Norrano.VeldeNo.Overclock
 		{
 			bool bSuound = false;
 
-			AmdCodeNames codeName = AmdCodeNames.Reserved;
-			AmdSocketTypes socketType = AmdSocketTypes.Reserved;
+			AmdCodeNames codeName = AmdCodeNames.Unknown;
+			AmdSocketTypes socketType = AmdSocketTypes.Unknown;
 
 			if (m_iccMgr != null)
 			{
@@ -981,9 +987,9 @@ namespace Norrano.VeldeNo.Overclock
 				{
 					// Only the AM4 sockets get an ICC manager on demand; any other socket returns
 					// false.
-					case AmdSocketTypes.SocketAM4:
+					case AmdSocketTypes.AM4:
 					case AmdSocketTypes.SocketAM4Native:
-					case AmdSocketTypes.SocketAM4Plus:
+					case AmdSocketTypes.AM5:
 						m_iccMgr = new AmdIccAM4(m_easySetupTableMgr);
 						break;
 					default:
@@ -1371,9 +1377,9 @@ namespace Norrano.VeldeNo.Overclock
 		{
 			float newFrequency = 0;
 			IccBaseClockRanges pBaseClockRanges = null;
-			IntelCodeNames pIntelCodeName = IntelCodeNames.Reserved;
-			AmdCodeNames pAmdCodeName = AmdCodeNames.Reserved;
-			AmdSocketTypes pAmdSocketTypes = AmdSocketTypes.Reserved;
+			IntelCodeNames pIntelCodeName = IntelCodeNames.Unknown;
+			AmdCodeNames pAmdCodeName = AmdCodeNames.Unknown;
+			AmdSocketTypes pAmdSocketTypes = AmdSocketTypes.Unknown;
 
 
 			bRebootSystem = false;
@@ -1452,10 +1458,10 @@ namespace Norrano.VeldeNo.Overclock
 					switch (pAmdSocketTypes)
 					{
 						case AmdSocketTypes.FM2:
-						case AmdSocketTypes.FM2plus:
-						case AmdSocketTypes.SocketAM4:
+						case AmdSocketTypes.FM2Plus:
+						case AmdSocketTypes.AM4:
 						case AmdSocketTypes.SocketAM4Native:
-						case AmdSocketTypes.SocketAM4Plus:
+						case AmdSocketTypes.AM5:
 							newFrequency = (float)(pSaveTunningConfigData.CurrentValue / Math.Pow(10, pBaseClockRanges.Precision));
 							m_iccMgr.SetBaseClock(newFrequency, out bRebootSystem);
 							break;
@@ -1485,7 +1491,7 @@ namespace Norrano.VeldeNo.Overclock
 			}
 			// The list's first entry must be of the frequency type, so a memory list that starts
 			// with another type is silently skipped.
-			if (pSaveTunningConfigDatas[0].Type != TuningConfigDataType.DataTypeFrequency)
+			if (pSaveTunningConfigDatas[0].Type != TuningConfigDataType.Frequency)
 			{
 				return;
 			}
@@ -1515,7 +1521,7 @@ namespace Norrano.VeldeNo.Overclock
 					return;
 				}
 
-				m_easySetupTableMgr.SetData(EasySetupControlTypes.SetMemoryClock, ref pSaveTunningConfigDatas);
+				m_easySetupTableMgr.SetData(EasySetupControlTypes.Memory, ref pSaveTunningConfigDatas);
 				bRebootSystem = true;
 
 			}
@@ -1537,7 +1543,7 @@ namespace Norrano.VeldeNo.Overclock
 			{
 				return;
 			}
-			if (pSaveTunningConfigDatas[0].Type != TuningConfigDataType.DataTypeFrequency)
+			if (pSaveTunningConfigDatas[0].Type != TuningConfigDataType.Frequency)
 			{
 				return;
 			}
@@ -1568,7 +1574,7 @@ namespace Norrano.VeldeNo.Overclock
 					return;
 				}
 
-				m_easySetupTableMgr.SetData(EasySetupControlTypes.SetMemoryXMP, ref pSaveTunningConfigDatas);
+				m_easySetupTableMgr.SetData(EasySetupControlTypes.XMP, ref pSaveTunningConfigDatas);
 				bRebootSystem = true;
 			}
 			catch
@@ -1590,7 +1596,7 @@ namespace Norrano.VeldeNo.Overclock
 			// The realtime memory mode is only applied when the list's first entry is of the CPU
 			// ratio type and the dynamic memory clock manager reports support; otherwise the call
 			// does nothing.
-			if (pSaveTunningConfigDatas[0].Type != TuningConfigDataType.DataTypeCpuRatio)
+			if (pSaveTunningConfigDatas[0].Type != TuningConfigDataType.CpuCoreRatio)
 			{
 				return;
 			}
@@ -1617,7 +1623,7 @@ namespace Norrano.VeldeNo.Overclock
 		/// </summary>
 		private void RetrieveCpuRatioData(ref List<TuningConfigData> pTunningConfigDatas)
 		{
-			TuningConfigDataType checkDataType = TuningConfigDataType.DataTypeRatio;
+			TuningConfigDataType checkDataType = TuningConfigDataType.CpuCoreRatio;
 			bool bValidRatioData = false;
 
 			if (pTunningConfigDatas == null)
@@ -1728,13 +1734,13 @@ namespace Norrano.VeldeNo.Overclock
 			{
 				m_easySetupTableMgr = EasySetupTableManagement.Instance;
 			}
-			m_easySetupTableMgr.GetData(EasySetupControlTypes.GeneralBios, ref pTunningConfigDatas);
+			m_easySetupTableMgr.GetData(EasySetupControlTypes.GFX, ref pTunningConfigDatas);
 			m_internalGpuMgr.GetClock(out clock);
 			if (clock > 0)
 			{
 				foreach (TuningConfigData data in pTunningConfigDatas)
 				{
-					if ((data.Type == TuningConfigDataType.DataTypeGraphic) && (data.ApplicationId == APPID_GFX_RATIO))
+					if ((data.Type == TuningConfigDataType.Gfx) && (data.ApplicationId == APPID_GFX_RATIO))
 					{
 						// The GPU manager returns the clock in steps of 50; the table value is
 						// that step count times 50. For example a step count of 22 is shown as
@@ -1752,7 +1758,7 @@ namespace Norrano.VeldeNo.Overclock
 		{
 			TuningConfigData graphicRatioTunningConfigData = null;
 			TuningConfigData graphicVoltageTunningConfigData = null;
-			AmdCodeNames codeName = AmdCodeNames.Reserved;
+			AmdCodeNames codeName = AmdCodeNames.Unknown;
 			AmdRyzenGPU amdRyzenGPUMgr = null;
 
 			if (pTunningConfigDatas.Count > 0)
@@ -1806,7 +1812,7 @@ namespace Norrano.VeldeNo.Overclock
 		private void UpdateGraphicRatioData(ref List<SaveTunningConfigData> pSaveTunningConfigDatas)
 		{
 			uint clock = 0;
-			IntelCodeNames codeName = IntelCodeNames.Reserved;
+			IntelCodeNames codeName = IntelCodeNames.Unknown;
 
 			try
 			{
@@ -1820,7 +1826,7 @@ namespace Norrano.VeldeNo.Overclock
 					{
 						if (m_easySetupTableMgr != null)
 						{
-							m_easySetupTableMgr.SetData(EasySetupControlTypes.GeneralBios, ref pSaveTunningConfigDatas);
+							m_easySetupTableMgr.SetData(EasySetupControlTypes.GFX, ref pSaveTunningConfigDatas);
 						}
 					}
 					else if (codeName == IntelCodeNames.IvyBridge)
@@ -1868,7 +1874,7 @@ namespace Norrano.VeldeNo.Overclock
 			tmpGraphicConfigDatas = new List<SaveTunningConfigData>();
 			foreach (SaveTunningConfigData item in pSaveTunningConfigDatas)
 			{
-				if (item.Type == TuningConfigDataType.DataTypeGraphic)
+				if (item.Type == TuningConfigDataType.Gfx)
 				{
 					tmpGraphicConfigDatas.Add(new SaveTunningConfigData() { ApplicationId = item.ApplicationId, CurrentValue = item.CurrentValue, IsEditable = item.IsEditable, Type = item.Type });
 				}
@@ -1926,7 +1932,7 @@ namespace Norrano.VeldeNo.Overclock
 				pTunningConfigDatas.Clear();
 			}
 
-			IntelCodeNames intelCodeName = IntelCodeNames.Reserved;
+			IntelCodeNames intelCodeName = IntelCodeNames.Unknown;
 
 			List<TuningConfigData> pCoreIntegratedVoltageData = new List<TuningConfigData>();
 
@@ -1971,7 +1977,7 @@ namespace Norrano.VeldeNo.Overclock
 
 		private void UpdateVoltageData(ref List<SaveTunningConfigData> pSaveTunningConfigDatas)
 		{
-			IntelCodeNames intelCodeName = IntelCodeNames.Reserved;
+			IntelCodeNames intelCodeName = IntelCodeNames.Unknown;
 
 			try
 			{
@@ -2007,7 +2013,7 @@ namespace Norrano.VeldeNo.Overclock
 
 		private void RetrievePowerData(ref List<TuningConfigData> pTunningConfigDatas)
 		{
-			IntelCodeNames intlCodeName = IntelCodeNames.Reserved;
+			IntelCodeNames intlCodeName = IntelCodeNames.Unknown;
 			if (pTunningConfigDatas.Count > 0)
 			{
 				pTunningConfigDatas.Clear();
@@ -2052,7 +2058,7 @@ namespace Norrano.VeldeNo.Overclock
 		/// </summary>
 		private void UpdatePowerData(ref List<SaveTunningConfigData> pSaveTunningConfigDatas)
 		{
-			IntelCodeNames intlCodeName = IntelCodeNames.Reserved;
+			IntelCodeNames intlCodeName = IntelCodeNames.Unknown;
 
 			try
 			{
@@ -2088,7 +2094,7 @@ namespace Norrano.VeldeNo.Overclock
 
 		private void RetrieveUncoreData(ref List<TuningConfigData> pTunningConfigDatas)
 		{
-			IntelCodeNames intelCodeName = IntelCodeNames.Reserved;
+			IntelCodeNames intelCodeName = IntelCodeNames.Unknown;
 			if (pTunningConfigDatas.Count > 0)
 			{
 				pTunningConfigDatas.Clear();
@@ -2133,7 +2139,7 @@ namespace Norrano.VeldeNo.Overclock
 		/// </summary>
 		private void UpdateUncoreData(ref List<SaveTunningConfigData> pSaveTunningConfigDatas)
 		{
-			IntelCodeNames intelCodeName = IntelCodeNames.Reserved;
+			IntelCodeNames intelCodeName = IntelCodeNames.Unknown;
 
 			if (m_cpuRatioMgr == null)
 			{

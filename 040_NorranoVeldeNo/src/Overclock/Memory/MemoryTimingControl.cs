@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Norrano.VeldeNo.Common.MessageProcess.Exception;
 using Norrano.VeldeNo.Common.Overclock.Memory;
 using Norrano.VeldeNo.Overclock.Memory.Amd;
 using Norrano.VeldeNo.Overclock.Memory.Intel;
@@ -213,7 +212,7 @@ namespace Norrano.VeldeNo.Overclock.Memory
             {
                 AmdCPUParser.ToCodeName(processorSignature, out codenames, out socket);
 
-                if(socket == AmdSocketTypes.Socket_FM2)
+                if(socket == AmdSocketTypes.FM2)
                 {
                     m_physicalMemoryMgr = new PhysicalMemoryAmdFM2();
                     this.IsSupported = true;

@@ -1,9 +1,9 @@
+using Norrano.ComputerSystemHardware.Mainboard;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
 using Norrano.VeldeNo.CPU;
-using Norrano.VeldeNo.PCI;
 using Norrano.VeldeNo.DataStructure;
 using Norrano.VeldeNo.EasyFunctions;
 using Norrano.VeldeNo.Mainboard;

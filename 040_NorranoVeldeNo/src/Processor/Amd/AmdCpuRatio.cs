@@ -1,3 +1,4 @@
+using Norrano.Processor;
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -527,7 +528,7 @@ namespace Norrano.VeldeNo.Processor.Amd
             for (int i = 0; i < ThreadCount; i++)
             {
                 // 1 << i is an int shift, so this only reaches processors 0 to 30.
-                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << (int)i);
+                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (int)i);
                 NativeYccMethods.WriteMSR(msrAddress, ref value);
             }
         }
@@ -643,7 +644,7 @@ namespace Norrano.VeldeNo.Processor.Amd
             try
             {
                 //proc info  
-                ProcessorInterpretor.GetManuature(ref pVendor, ref pFamily, ref pCoreCount, ref pThreadCount);
+                ProcessorInterpretor.GetManuature(out pVendor, out pFamily, out pCoreCount, out pThreadCount);
 
                 // Setup Table object
                 if (null == oEasySetupTableManager)
@@ -663,8 +664,8 @@ namespace Norrano.VeldeNo.Processor.Amd
                 CorePerformanceBoostCount = cpbCount;
                 PstateCount = pstateCount;
 
-                CoreCount = (Convert.ToInt32(pCoreCount));
-                ThreadCount = (Convert.ToInt32(pThreadCount));
+                CoreCount = (Convert.ToUInt32(pCoreCount));
+                ThreadCount = (Convert.ToUInt32(pThreadCount));
             }
             catch
             {
@@ -742,7 +743,7 @@ namespace Norrano.VeldeNo.Processor.Amd
             // written.
             foreach (SaveTunningConfigData saveData in pSaveTunningConfigDatas)
             {
-                if (saveData.Type != TuningConfigDataType.Ratio)
+                if (saveData.Type != TuningConfigDataType.CpuCoreRatio)
                 {
                     bResult = false;
                     break;

@@ -187,7 +187,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                         // Per-core entries use ApplicationId 3 upward. Id 2 is kept for the
                         // real-time ratio, and the writer relies on that.
                         oConfigData.ApplicationId = i + 3;
-                        oConfigData.Type = TuningConfigDataType.DT_UINT32;
+                        oConfigData.Type = TuningConfigDataType.CpuCoreRatio;
                         oConfigData.Title = string.Format("{0} Active Core", i+1);
                         oConfigData.DefaultValue = uChangeValue;
                         oConfigData.CurrentValue = uChangeValue;
@@ -464,7 +464,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                     // process to each bit in turn writes it on every logical processor. 1 << tc is
                     // an int shift, so it only reaches bit 31. The affinity is left on the last
                     // processor afterwards.
-                    Process.GetCurrentProcess().ProcessorAffinity = new IntPtr(1 << tc);
+                    Process.GetCurrentProcess().ProcessorAffinity = new IntPtr(1L << tc);
                     NativeYccMethods.WriteMSR(MSR_IA32_PERF_CTL, ref uCurrMsrValue);
                 }
                 
@@ -665,7 +665,7 @@ namespace Norrano.VeldeNo.Processor.Intel
 
                 for (int tc = 0; tc < threadcount; tc++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = new IntPtr(1 << tc);
+                    Process.GetCurrentProcess().ProcessorAffinity = new IntPtr(1L << tc);
                     NativeYccMethods.WriteMSR(MSR_IA32_PERF_CTL, ref uCurrValue);
                 }
 
@@ -698,7 +698,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                 // in.
                 for (int tc = 0; tc < ThreadCount; tc++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = new IntPtr(1 << tc);
+                    Process.GetCurrentProcess().ProcessorAffinity = new IntPtr(1L << tc);
                     NativeYccMethods.WriteMSR(MSR_IA32_PERF_CTL, ref uCurrValue);
                 }
 
@@ -737,15 +737,15 @@ namespace Norrano.VeldeNo.Processor.Intel
                 FlexRatio = uFlexRatio;
                 MaxNonTurboRatio = uMaxNonTurboRatio;
                 // Both properties hold the same non-turbo ratio. The write paths compare against
-                // the base-class int copy.
-                MaximumNonTurboRatio = (int)uMaxNonTurboRatio;
+                // the base-class copy.
+                MaximumNonTurboRatio = uMaxNonTurboRatio;
 
                 // Counts come from MSR 0x35 and not from WMI, so CoreCount bounds the per-core
                 // byte loops.
                 RetrieveCoreThreadCount(out uCoreCount, out uThreadCount);
 
-                CoreCount = uCoreCount;
-                ThreadCount = uThreadCount;
+                CoreCount = (uint)uCoreCount;
+                ThreadCount = (uint)uThreadCount;
 
             }
             catch { throw; }

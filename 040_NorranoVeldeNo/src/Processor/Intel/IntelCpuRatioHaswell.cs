@@ -118,7 +118,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                 foreach (var item in pSaveTunningConfigDatas)
                 {
                     if (item.ApplicationId == 16384 &&
-                        item.Type == TuningConfigDataType.UncoreRatio)
+                        item.Type == TuningConfigDataType.Uncore)
                     {
                         isUncoreActived = true;
                         uncoreRatio = item.CurrentValue;
@@ -211,11 +211,10 @@ namespace Norrano.VeldeNo.Processor.Intel
                             StatusValue &= 0xFFFFFFFFFFFF00FF;
                             StatusValue |= (pSaveTunningConfigDatas[0].CurrentValue << 8);
                             // Each MSR write acts only on the CPU the thread runs on, so affinity
-                            // is moved to each logical CPU in turn. 1 << j is an int, so this
-                            // works only for j below 31.
+                            // is moved to each logical CPU in turn.
                             for (int j = 0; j < ThreadCount; j++)
                             {
-                                Process.GetCurrentProcess().ProcessorAffinity = new IntPtr(1 << j);
+                                Process.GetCurrentProcess().ProcessorAffinity = new IntPtr(1L << j);
                                 NativeYccMethods.WriteMSR(MSR_IA32_PERF_CTL, ref StatusValue);
                             }
                             StatusValue = 0;
@@ -269,7 +268,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                             StatusValue |= (ldValue << 8);
                             for (int j = 0; j < ThreadCount; j++)
                             {
-                                Process.GetCurrentProcess().ProcessorAffinity = new IntPtr(1 << j);
+                                Process.GetCurrentProcess().ProcessorAffinity = new IntPtr(1L << j);
                                 NativeYccMethods.WriteMSR(MSR_IA32_PERF_CTL, ref StatusValue);
                             }
                             StatusValue = 0;
@@ -379,7 +378,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                             // ApplicationId j + 3 ties a row to its core count: 3 is one active
                             // core.
                             oData.ApplicationId = j + 3;
-                            oData.Type = TuningConfigDataType.Ratio;
+                            oData.Type = TuningConfigDataType.CpuCoreRatio;
                             oData.Title = string.Format("{0} Active Core", j + 1);
                             oData.DefaultValue = Convert.ToUInt32(iRatio);
                             oData.CurrentValue = Convert.ToUInt32(iRatio);
@@ -401,7 +400,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                                 Precision = 1
                             });
                             oData.ApplicationId = 2;
-                            oData.Type = TuningConfigDataType.Ratio;
+                            oData.Type = TuningConfigDataType.CpuCoreRatio;
                             oData.Title = string.Format("Real Time Ratio");
                             oData.DefaultValue = var32;
                             oData.CurrentValue = var32;
@@ -463,7 +462,7 @@ namespace Norrano.VeldeNo.Processor.Intel
             {
                 scInfo = 0;
                 Motherboard.GetSeriesChipsets(ref scInfo);
-                if (scInfo != SeriesChipsets.INTEL100 && scInfo != SeriesChipsets.INTEL100F)
+                if (scInfo != SeriesChipsets.Intel_Z100Series && scInfo != SeriesChipsets.Intel_Z100Series)
                 {
                     List<TuningConfigData> tuningDatas = new List<TuningConfigData>();
                     m_easySetupMgr.GetData(EasySetupControlTypes.TurboRatio, ref tuningDatas);
@@ -517,7 +516,7 @@ namespace Norrano.VeldeNo.Processor.Intel
             {
                 TuningConfigData oData = new TuningConfigData();
                 TuningValueRange oTuningValueRange = new TuningValueRange();
-                oData.Type = TuningConfigDataType.UncoreRatio;
+                oData.Type = TuningConfigDataType.Uncore;
                 oData.IsUsingFormula = true;
                 oData.IsEditable = true;
                 oData.Unit = string.Empty;

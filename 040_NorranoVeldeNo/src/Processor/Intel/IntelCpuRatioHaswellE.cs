@@ -92,7 +92,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                     // 0x4000 is the ApplicationId RetrieveUncorRatio assigns to the uncore entry.
                     // If several entries match, the last one wins, and if none match, nothing is
                     // written.
-                    if (pData.ApplicationId == 0x4000 && pData.Type == TuningConfigDataType.M_Uncore)
+                    if (pData.ApplicationId == 0x4000 && pData.Type == TuningConfigDataType.Uncore)
                     {
                         bRetrieved = true;
                         rValue = pData.CurrentValue;
@@ -176,7 +176,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                     // 1 << i is a 32-bit int shift, so the mask is only correct for thread indexes
                     // below 31. Affinity is left set to the last thread when the loop ends.
                     System.Diagnostics.Process.GetCurrentProcess().ProcessorAffinity =
-                            (IntPtr)(1 << i);
+                            (IntPtr)(1L << i);
                     NativeYccMethods.WriteMSR(MSR_IA32_PERF_CTL, ref perff);
                 }
 
@@ -263,7 +263,7 @@ namespace Norrano.VeldeNo.Processor.Intel
             try
             {
                 NativeYccMethods.ReadMSR(MSR_TURBO_RATIO_LIMIT, out perff);
-                workIndex = (CoreCount - 1) * 8;
+                workIndex = (int)(CoreCount - 1) * 8;
                 // The reported ratio is the byte for the highest active-core count within this
                 // register. For example, with CoreCount 6 this is bits 40..47. With CoreCount
                 // above 8 the shift reaches 64 or more, and C# masks a long shift count to 6 bits.
@@ -353,7 +353,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                     {
                         pData.ApplicationId = i + 13;
                     }
-                    pData.Type = TuningConfigDataType.Core;
+                    pData.Type = TuningConfigDataType.CpuCoreRatio;
                     pData.Title = string.Format("{0} Active Core", i + 1);
                     pData.DefaultValue = Convert.ToUInt32(ratioValue);
                     pData.CurrentValue = Convert.ToUInt32(ratioValue);
@@ -395,7 +395,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                             }
                             );
                         pData.ApplicationId = i + 21;
-                        pData.Type = TuningConfigDataType.Core;
+                        pData.Type = TuningConfigDataType.CpuCoreRatio;
                         pData.Title = string.Format("{0} Active Core", i + 9);
                         pData.DefaultValue = Convert.ToUInt32(ratioValue);
                         pData.CurrentValue = Convert.ToUInt32(ratioValue);
@@ -438,7 +438,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                             }
                             );
                         pData.ApplicationId = i + 29;
-                        pData.Type = TuningConfigDataType.Core;
+                        pData.Type = TuningConfigDataType.CpuCoreRatio;
                         pData.Title = string.Format("{0} Active Core", i + 17);
                         pData.DefaultValue = Convert.ToUInt32(ratioValue);
                         pData.CurrentValue = Convert.ToUInt32(ratioValue);
@@ -480,7 +480,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                 for (int i = 0; i < ThreadCount; ++i)
                 {
                     System.Diagnostics.Process.GetCurrentProcess().ProcessorAffinity =
-                        (IntPtr)(1 << i);
+                        (IntPtr)(1L << i);
                     NativeYccMethods.WriteMSR(MSR_IA32_PERF_CTL, ref perff);
                 }
             }
@@ -601,7 +601,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                 for (int i = 0; i < threadcount; ++i)
                 {
                     System.Diagnostics.Process.GetCurrentProcess().ProcessorAffinity =
-                        (IntPtr)(1 << i);
+                        (IntPtr)(1L << i);
                     NativeYccMethods.WriteMSR(MSR_IA32_PERF_CTL, ref MSR_Ratiovalue);
                 }
                 NativeYccMethods.ReadMSR(0xCE, out currentFlexRatio);
@@ -624,7 +624,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                 TuningConfigData tempTunning = new TuningConfigData();
                 TuningValueRange tempValueRange = new TuningValueRange();
 
-                tempTunning.Type = TuningConfigDataType.M_Uncore;
+                tempTunning.Type = TuningConfigDataType.Uncore;
                 tempTunning.IsUsingFormula = true;
                 tempTunning.IsEditable = true;
                 tempTunning.Unit = "";
@@ -735,7 +735,7 @@ namespace Norrano.VeldeNo.Processor.Intel
             for (int i = 0; i < ThreadCount; ++i)
             {
                 System.Diagnostics.Process.GetCurrentProcess().ProcessorAffinity =
-                    (IntPtr)(1 << i);
+                    (IntPtr)(1L << i);
                 NativeYccMethods.WriteMSR(MSR_IA32_MISC_ENABLES, ref perff);
             }
         }

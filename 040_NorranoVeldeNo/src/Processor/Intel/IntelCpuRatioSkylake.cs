@@ -123,7 +123,7 @@ namespace Norrano.VeldeNo.Processor.Intel
             foreach (SaveTunningConfigData szItem in pSaveTunningConfigDatas)
             {
                // Search Uncore
-               if (szItem.ApplicationId == 16384 && szItem.Type == TuningConfigDataType.Range_Integer)
+               if (szItem.ApplicationId == 16384 && szItem.Type == TuningConfigDataType.Uncore)
                {
                   bEnable = true;
                   uncoreValue = szItem.CurrentValue;
@@ -188,7 +188,7 @@ namespace Norrano.VeldeNo.Processor.Intel
             // CPUs.
             for (Int32 count = 0; count < ThreadCount; count++)
             {
-               Process.GetCurrentProcess().ProcessorAffinity = (System.IntPtr)(0x01 << count);
+               Process.GetCurrentProcess().ProcessorAffinity = (System.IntPtr)(0x01L << count);
                NativeYccMethods.WriteMSR(MSR_IA32_PERF_CTL, ref MSRValue);
             }
 
@@ -334,7 +334,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                else
                   tempConfigData.ApplicationId = count + 13;
 
-               tempConfigData.Type = TuningConfigDataType.MultiOption;
+               tempConfigData.Type = TuningConfigDataType.CpuCoreRatio;
                tempConfigData.Title = String.Format("{0} Active Core", (count + 1));
                tempConfigData.DefaultValue = Convert.ToUInt32(ratioValue);
                tempConfigData.CurrentValue = Convert.ToUInt32(ratioValue);
@@ -373,7 +373,7 @@ namespace Norrano.VeldeNo.Processor.Intel
 
             for (Int32 count = 0; count < ThreadCount; count++)
             {
-               Process.GetCurrentProcess().ProcessorAffinity = (System.IntPtr)(0x01 << count);
+               Process.GetCurrentProcess().ProcessorAffinity = (System.IntPtr)(0x01L << count);
                NativeYccMethods.WriteMSR(MSR_IA32_PERF_CTL, ref powerCtlValue);
             }
          }
@@ -398,7 +398,7 @@ namespace Norrano.VeldeNo.Processor.Intel
          {
             TuningConfigData tempConfigData = new TuningConfigData();
             TuningValueRange tmpValueRange = new TuningValueRange();
-            tempConfigData.Type = TuningConfigDataType.Range_Integer;
+            tempConfigData.Type = TuningConfigDataType.Uncore;
             tempConfigData.IsUsingFormula = true;
             bEditable = true;
             tempConfigData.IsEditable = bEditable;
@@ -505,7 +505,7 @@ namespace Norrano.VeldeNo.Processor.Intel
 
             for (Int32 count = 0; count < ThreadCount; count++)
             {
-               Process.GetCurrentProcess().ProcessorAffinity = (System.IntPtr)(0x01 << count);
+               Process.GetCurrentProcess().ProcessorAffinity = (System.IntPtr)(0x01L << count);
                NativeYccMethods.WriteMSR(MSR_IA32_PERF_CTL, ref powerCtlValue);
             }
 
@@ -574,7 +574,7 @@ namespace Norrano.VeldeNo.Processor.Intel
 
          for (var count = 0; count < ThreadCount; count++)
          {
-            Process.GetCurrentProcess().ProcessorAffinity = (System.IntPtr)(0x01 << count);
+            Process.GetCurrentProcess().ProcessorAffinity = (System.IntPtr)(0x01L << count);
             NativeYccMethods.WriteMSR(MSR_IA32_MISC_ENABLES, ref ulMsr);
          }
       }

@@ -1,10 +1,10 @@
+using Norrano.ComputerSystemHardware.PCI;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 
 using Norrano.ComputerSystemHardware.BusProtocol;
 using Norrano.VeldeNo.Common;
-using Norrano.VeldeNo.Dumper;
 using Norrano.VeldeNo.Overclock;
 using Norrano.NativeFunctions;
 
@@ -196,7 +196,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                 this.IsKSkuCPU = iRatioL == 7 ? true : false;
 
                 PciDeviceAddressParser oPria = new PciDeviceAddressParser();
-                this.VAL_PCIE_BASE_ADDRESS = oPria.BaseAddress4PciE;
+                this.VAL_PCIE_BASE_ADDRESS = (uint)oPria.BaseAddress4PciE;
             }
             catch
             {
@@ -228,7 +228,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                 TuningConfigData tempTuningConfigData = new TuningConfigData();
                 TuningValueRange pValueRange = new TuningValueRange();
 
-                tempTuningConfigData.Type = TuningConfigDataType.DecMultiPoints;
+                tempTuningConfigData.Type = TuningConfigDataType.PowerLimit;
                 tempTuningConfigData.IsUsingFormula = true;
                 tempTuningConfigData.IsEditable = true;
                 tempTuningConfigData.Unit = "W";
@@ -393,7 +393,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                         TuningConfigData pTuningConfigData = new TuningConfigData();
                         TuningValueRange pTuningValueRange = new TuningValueRange();
 
-                        pTuningConfigData.Type = TuningConfigDataType.HexMultiPoints;
+                        pTuningConfigData.Type = TuningConfigDataType.Voltage;
                         pTuningConfigData.IsUsingFormula = true;
                         pTuningConfigData.IsEditable = false;
                         pTuningConfigData.Unit = "V";

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using WMI = Norrano.ComputerSystemHardware.WMI;
-using WMINameSpace = Norrano.ComputerSystemHardware.WMINameSpaces;
 using Norrano.NativeFunctions;
 using Norrano.Utilities;
 using Norrano.VeldeNo.Common;
@@ -215,7 +213,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                         TuningConfigData oTuningConfigData = new TuningConfigData();
                         TuningValueRange oTuningValueRange = new TuningValueRange();
 
-                        oTuningConfigData.Type = TuningConfigDataType.TUNNING_CONFIG_DATA_TYPE_FORMULA;
+                        oTuningConfigData.Type = TuningConfigDataType.Voltage;
                         oTuningConfigData.IsUsingFormula = true;
                         oTuningConfigData.IsEditable = false;
                         oTuningConfigData.Unit = @"V";

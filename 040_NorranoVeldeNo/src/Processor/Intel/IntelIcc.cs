@@ -1,12 +1,8 @@
+using Norrano.Maths;
 using System;
-using WMINameSpace = Norrano.ComputerSystemHardware.WMINameSpaces;
 using Norrano.ComputerSystemHardware;
-using Norrano.ComputerSystemHardware.WMI;
 using Norrano.NativeFunctions;
-using Norrano.Kernel;
 using Norrano.Utilities;
-using INTEL = Norrano.ComputerSystemHardware.Intel;
-using KERNEL = Norrano.Kernel;
 using Interop.IccProxy;
 
 namespace Norrano.VeldeNo.Processor.Intel

@@ -1,16 +1,11 @@
 using System;
 using System.Collections.Generic;
-using WMINameSpace = Norrano.ComputerSystemHardware.WMINameSpaces;
 using Norrano.ComputerSystemHardware;
 using Norrano.ComputerSystemHardware.Mainboard;
-using Norrano.ComputerSystemHardware.WMI;
 using Norrano.VeldeNo.EasyFunctions;
 using Norrano.VeldeNo.Common;
 using Norrano.NativeFunctions;
-using Norrano.Kernel;
 using Norrano.Utilities;
-using INTEL = Norrano.ComputerSystemHardware.Intel;
-using KERNEL = Norrano.Kernel;
 using Interop.IccProxy;
 
 namespace Norrano.VeldeNo.Processor.Intel
@@ -43,7 +38,7 @@ namespace Norrano.VeldeNo.Processor.Intel
 
                 // Runs after the base constructor, so this result replaces the IsClockDisabled
                 // value from clock detection. Only the X99 chipset is enabled.
-                IsClockDisabled = !(eChipset == SeriesChipsets.X99_SERIES);
+                IsClockDisabled = !(eChipset == SeriesChipsets.Intel_X99Series);
                 // Support is set true here even when the base constructor found no base-clock ID.
                 Support = true;
             }

@@ -66,7 +66,7 @@ namespace Norrano.VeldeNo.Processor.Intel
         public IntelIccSkylake(EasySetupTable oEasySetupTableManager)
         {
             // Locals.
-            SeriesChipsets chipsets = SeriesChipsets.UNDEFINED;
+            SeriesChipsets chipsets = SeriesChipsets.Unknow;
             int iClockSN = -1;
 
             try
@@ -80,11 +80,11 @@ namespace Norrano.VeldeNo.Processor.Intel
                 if (oEasySetupTableManager != null) { this.m_easySetupMgr = oEasySetupTableManager; }
 
                 // Retrieve chipset.
-                chipsets = SeriesChipsets.UNDEFINED;
+                chipsets = SeriesChipsets.Unknow;
                 Motherboard.GetSeriesChipsets(ref chipsets);
 
                 // Set values.
-                this.IsClockDisabled = (chipsets != SeriesChipsets.H110 && chipsets != SeriesChipsets.H170);
+                this.IsClockDisabled = (chipsets != SeriesChipsets.Intel_H100Series && chipsets != SeriesChipsets.Intel_H100Series);
                 // Support is true for any chipset, but only H110 and H170 leave writes enabled.
                 this.Support = true;
             }
@@ -247,17 +247,17 @@ namespace Norrano.VeldeNo.Processor.Intel
                 pClockRange.StepSize = 0.01f;
                 if (clockRange.FrequencyMax > 0)
                 {
-                    fTemp = (float)Norrano.Utilities.BasicMath.Division(clockRange.FrequencyMax, VAL_MEGA);
+                    fTemp = (float)Norrano.Maths.BasicMath.Division(clockRange.FrequencyMax, VAL_MEGA);
                     pClockRange.FrequencyMax = (float)Math.Round(fTemp, pClockRange.Precision, MidpointRounding.AwayFromZero);
                 }
                 if (clockRange.FrequencyMin > 0)
                 {
-                    fTemp = (float)Norrano.Utilities.BasicMath.Division(clockRange.FrequencyMin, VAL_MEGA);
+                    fTemp = (float)Norrano.Maths.BasicMath.Division(clockRange.FrequencyMin, VAL_MEGA);
                     pClockRange.FrequencyMin = (float)Math.Round(fTemp, pClockRange.Precision, MidpointRounding.AwayFromZero);
                 }
                 if (defaultBootSetting.Frequency > 0)
                 {
-                    fTemp = (float)Norrano.Utilities.BasicMath.Division(defaultBootSetting.Frequency, VAL_MEGA);
+                    fTemp = (float)Norrano.Maths.BasicMath.Division(defaultBootSetting.Frequency, VAL_MEGA);
                     pClockRange.FrequencyDefault = (float)Math.Round(fTemp, pClockRange.Precision, MidpointRounding.AwayFromZero);
                 }
             }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Norrano.VeldeNo.Common;
 using Norrano.VeldeNo.Common.Overclock;
 using Norrano.VeldeNo.Common.Overclock.QuickBoost;
-using Norrano.VeldeNo.Common.Logs;
 using Norrano.VeldeNo.EasyFunctions;
 using Norrano.VeldeNo.Processor.Intel.Ratio;
 using Norrano.VeldeNo.Processor.Intel.Voltage;
@@ -313,7 +312,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
                 if (uiRatio == 0)
                 {
-                    m_overclockAdvancedMgr.GetData(OverClockControlTypes.CpuRatio, ref dataList);
+                    m_overclockAdvancedMgr.GetData(OverClockControlTypes.Cores, ref dataList);
 
                     if (level == QuickBoostLevels.Default)
                     {
@@ -608,7 +607,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             try
             {
                 m_ezSetupTableMgr.GetData(EasySetupControlTypes.BCLK, ref pEasySetupDatas);
-                m_ezSetupTableMgr.GetData(EasySetupControlTypes.CpuRatio, ref pEasySetupDatas);
+                m_ezSetupTableMgr.GetData(EasySetupControlTypes.Ratio, ref pEasySetupDatas);
                 m_ezSetupTableMgr.GetData(EasySetupControlTypes.DDR, ref pEasySetupDatas);
                 m_ezSetupTableMgr.GetData(EasySetupControlTypes.GFX, ref pEasySetupDatas);
                 m_ezSetupTableMgr.GetData(EasySetupControlTypes.BIOSSetting, ref pEasySetupDatas);
@@ -638,7 +637,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 converter.ToSaveTunningConfigData(ref pEasySetupDatas, ref saveDatas);
 
                 m_ezSetupTableMgr.SetData(EasySetupControlTypes.BCLK, ref saveDatas);
-                m_ezSetupTableMgr.SetData(EasySetupControlTypes.CpuRatio, ref saveDatas);
+                m_ezSetupTableMgr.SetData(EasySetupControlTypes.Ratio, ref saveDatas);
                 m_ezSetupTableMgr.SetData(EasySetupControlTypes.DDR, ref saveDatas);
                 m_ezSetupTableMgr.SetData(EasySetupControlTypes.GFX, ref saveDatas);
                 m_ezSetupTableMgr.SetData(EasySetupControlTypes.VCore, ref saveDatas);

@@ -7,7 +7,6 @@ using System.Threading;
 using Norrano.ComputerSystemHardware.BIOS.EasyMethods;
 using Norrano.ComputerSystemHardware.PCI;
 using Norrano.VeldeNo.Common;
-using Norrano.VeldeNo.Common.Mainboard;
 using Norrano.VeldeNo.Common.Overclock;
 using Norrano.VeldeNo.Common.Overclock.QuickBoost;
 using Norrano.VeldeNo.Common.Overclock.Voltage;
@@ -627,7 +626,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             // formulas in PrepareQuickBoostDataConfigs and RetrieveCurrentLevel.
             this.Unlocked = ((m_cpuRatioMgr.FlexRatio == 0x07) ? true : false);
 
-            SeriesChipsets chipsetInfo = SeriesChipsets.Unknown;
+            SeriesChipsets chipsetInfo = SeriesChipsets.Unknow;
             Motherboard.GetSeriesChipsets(ref chipsetInfo);
             // At this point support depends on the chipset. The constructor may then clear it
             // through the code-name check, but it never sets it back to true.

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Norrano.VeldeNo.Common;
 using Norrano.VeldeNo.Common.Overclock.QuickBoost;
-using Norrano.VeldeNo.Common.Logs;
 using Norrano.VeldeNo.EasyFunctions;
 using Norrano.VeldeNo.Processor.Intel.Ratio;
 using Norrano.VeldeNo.Processor.Intel.Voltage;
@@ -288,8 +287,8 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
             switch (chipsetInfo)
             {
-                case Norrano.ComputerSystemHardware.Mainboard.SeriesChipsets.Intel8Series:
-                case Norrano.ComputerSystemHardware.Mainboard.SeriesChipsets.Intel9Series:
+                case Norrano.ComputerSystemHardware.Mainboard.SeriesChipsets.Intel_Z87Series:
+                case Norrano.ComputerSystemHardware.Mainboard.SeriesChipsets.Intel_Z97Series:
                 case Norrano.ComputerSystemHardware.Mainboard.SeriesChipsets.IntelHM86:
                 case Norrano.ComputerSystemHardware.Mainboard.SeriesChipsets.Intel100Series:
                     {
@@ -360,8 +359,8 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
             switch (chipsetInfo)
             {
-                case Norrano.ComputerSystemHardware.Mainboard.SeriesChipsets.Intel8Series:
-                case Norrano.ComputerSystemHardware.Mainboard.SeriesChipsets.Intel9Series:
+                case Norrano.ComputerSystemHardware.Mainboard.SeriesChipsets.Intel_Z87Series:
+                case Norrano.ComputerSystemHardware.Mainboard.SeriesChipsets.Intel_Z97Series:
                     {
                         bIsZChipset = true;
                     }

@@ -127,12 +127,12 @@ namespace Norrano.VeldeNo.Overclock.Verification.Intel
                 return;
             }
 
-            if (pFrequencyConfigDatas[0].Type != TuningConfigDataType.PCIeClock)
+            if (pFrequencyConfigDatas[0].Type != TuningConfigDataType.Frequency)
             {
                 throw new ArgumentException();
             }
 
-            if (pVoltageConfigDatas[0].Type !=  TuningConfigDataType.VoltageStepByStep)
+            if (pVoltageConfigDatas[0].Type !=  TuningConfigDataType.Voltage)
             {
                 throw new ArgumentException();
             }
@@ -162,9 +162,9 @@ namespace Norrano.VeldeNo.Overclock.Verification.Intel
         private void VerifyCoreRatio(ref List<SaveTunningConfigData> pCoreConfigDatas,
                                         ref List<SaveTunningConfigData> pVoltageConfigDatas)
         {
-            SeriesChipsets sereis = SeriesChipsets.Unknown;
+            SeriesChipsets sereis = SeriesChipsets.Unknow;
             Motherboard.GetSeriesChipsets(ref sereis);
-            if (sereis == SeriesChipsets.SeriesChipset9x)
+            if (sereis == SeriesChipsets.Intel_Z97Series)
             {
                 return;
             }
@@ -250,7 +250,7 @@ namespace Norrano.VeldeNo.Overclock.Verification.Intel
             {
                 ltcd = new List<TuningConfigData>();
 
-                EasySetupTableManagement.Instance.GetData( EasySetupControlTypes.CoreClock,
+                EasySetupTableManagement.Instance.GetData( EasySetupControlTypes.BCLK,
                     ref  ltcd);
 
                 if (ltcd.Count == 0)

@@ -162,11 +162,11 @@ namespace Norrano.VeldeNo.Overclock.Verification.Intel
             // voltage list with the DDR divider entry; any other first entry is an
             // ArgumentException that stops the whole analysis before the core ratio and OCP steps
             // run.
-            if (pFrequencyConfigDatas[0].Type != Common.TuningConfigDataType.BaseClock )
+            if (pFrequencyConfigDatas[0].Type != Common.TuningConfigDataType.Frequency )
             {
                 throw new ArgumentException();
             }
-            if (pVoltageConfigDatases[0].Type != Common.TuningConfigDataType.DDRDivider)
+            if (pVoltageConfigDatases[0].Type != Common.TuningConfigDataType.OC_Memory)
             {
                 throw new ArgumentException();
             }
@@ -183,11 +183,11 @@ namespace Norrano.VeldeNo.Overclock.Verification.Intel
         {
             // We only need to check core 1
             
-            ComputerSystemHardware.Mainboard.SeriesChipsets chip = ComputerSystemHardware.Mainboard.SeriesChipsets.UNDEFINED;
+            ComputerSystemHardware.Mainboard.SeriesChipsets chip = ComputerSystemHardware.Mainboard.SeriesChipsets.Unknow;
             // Boards reporting the Z87 chipset keep their Vcore untouched, whatever the core 1
             // ratio.
             ComputerSystemHardware.Mainboard.Motherboard.GetSeriesChipsets(ref chip);
-            if (chip == ComputerSystemHardware.Mainboard.SeriesChipsets.Z87)
+            if (chip == ComputerSystemHardware.Mainboard.SeriesChipsets.Intel_Z87Series)
                 return;
 
             // Only the first entry of the core list is read, so this assumes it holds core 1 and
@@ -288,7 +288,7 @@ namespace Norrano.VeldeNo.Overclock.Verification.Intel
                 bclkRanges = new List<TuningConfigData>();
 
                 // Get cpu ratio infomation
-                EasySetupTableManagement.Instance.GetData(EasySetupControlTypes.CpuRatio, ref bclkRanges);
+                EasySetupTableManagement.Instance.GetData(EasySetupControlTypes.Ratio, ref bclkRanges);
 
                 if (bclkRanges.Count == 0)
                 {

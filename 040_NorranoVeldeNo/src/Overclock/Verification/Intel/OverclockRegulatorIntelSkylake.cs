@@ -131,12 +131,12 @@ namespace Norrano.VeldeNo.Overclock.Verification.Intel
                 return;
             }
 
-            if (pFrequencyConfigDatas[0].Type != TuningConfigDataType.PCIeClock)
+            if (pFrequencyConfigDatas[0].Type != TuningConfigDataType.Frequency)
             {
                 return;
             }
 
-            if (pVoltageConfigDatas[0].Type != TuningConfigDataType.VoltageStepByStep)
+            if (pVoltageConfigDatas[0].Type != TuningConfigDataType.Voltage)
             {
                 return;
             }
@@ -218,7 +218,7 @@ namespace Norrano.VeldeNo.Overclock.Verification.Intel
             {
                 ltcd = new List<TuningConfigData>();
 
-                EasySetupTableManagement.Instance.GetData(EasySetupControlTypes.CoreClock,
+                EasySetupTableManagement.Instance.GetData(EasySetupControlTypes.BCLK,
                     ref  ltcd);
 
                 if (ltcd.Count == 0)

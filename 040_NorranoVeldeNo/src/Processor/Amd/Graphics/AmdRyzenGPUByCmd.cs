@@ -9,8 +9,6 @@ using Norrano.VeldeNo.Common;
 
 using Norrano.Processor;
 using Norrano.Processor.Amd;
-using Norrano.Processor.Interpretor;
-using Norrano.Processor.Parser.Accessor;
 
 using Norrano.SystemManagement;
 
@@ -69,13 +67,13 @@ namespace Norrano.VeldeNo.Processor.Amd.Graphics
 
             switch (currentArchitecture)
             {
-                case AmdCodeNames.FAM17H_ZEN:
-                case AmdCodeNames.FAM17H_ZENPLUS:
-                case AmdCodeNames.FAM17H_ZENRAVEN:
-                case AmdCodeNames.FAM17H_ZEN2:
-                case AmdCodeNames.FAM17H_ZENPLUSRAVEN:
-                case AmdCodeNames.FAM17H_ZENPLUSPICASSO:
-                case AmdCodeNames.FAM17H_ZEN2RENOIR:
+                // Family 17h: Zen, Zen+, Raven Ridge, Zen 2, Picasso (Zen+ Raven) and Renoir.
+                case AmdCodeNames.SummitRidge:
+                case AmdCodeNames.PinnacleRidge:
+                case AmdCodeNames.RavenRidge:
+                case AmdCodeNames.Matisse:
+                case AmdCodeNames.Picasso:
+                case AmdCodeNames.Renoir:
                     this.IsSupported = true;
                     break;
                 default:
@@ -292,7 +290,7 @@ namespace Norrano.VeldeNo.Processor.Amd.Graphics
 
             foreach (TuningConfigData Item in sourceTuningConfigDatas)
             {
-                if (Item.Type == TuningConfigDataType.List && Item.ApplicationId == sourceApplicationID)
+                if (Item.Type == TuningConfigDataType.Gfx && Item.ApplicationId == sourceApplicationID)
                 {
                     pGfxClockTuningConfigData = new TuningConfigData();
 
@@ -309,7 +307,7 @@ namespace Norrano.VeldeNo.Processor.Amd.Graphics
                 ApplicationId = sourceApplicationID,
                 CurrentValue = sourceValue,
                 IsEditable = true,
-                Type = TuningConfigDataType.List
+                Type = TuningConfigDataType.Gfx
             };
         }
 

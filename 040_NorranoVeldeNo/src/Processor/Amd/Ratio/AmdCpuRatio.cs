@@ -467,7 +467,7 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
             for (int threadid = 0x00; threadid < ThreadCount; threadid++)
             {
                 //to fixed by thread of processor
-                Process.GetCurrentProcess().ProcessorAffinity = new IntPtr(0x01 << threadid);
+                Process.GetCurrentProcess().ProcessorAffinity = new IntPtr(0x01L << threadid);
                 NativeYccMethodWrapper.WriteMSR(msrAddress, ref ulMSRValue);
             }
 
@@ -500,7 +500,7 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
                 if (PstateCount > 0)
                 {
                     oRetriveConfigData = new List<TuningConfigData>();
-                    m_easySetupMgr.GetData(EasySetupControlTypes.CPUPstate, ref oRetriveConfigData);
+                    m_easySetupMgr.GetData(EasySetupControlTypes.Ratio, ref oRetriveConfigData);
                     // An empty setup table leaves the value and range unchanged.
                     if (oRetriveConfigData.Count == 0)
                         return;
@@ -587,7 +587,7 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
                     // Only index 0 of each group is reported, and only when the setup table has a
                     // matching template.
                     RetrievePstateRatio(0, out ratioValue);
-                    m_easySetupMgr.GetData(EasySetupControlTypes.CPUPstate, ref oPstateRetriveConfigDatas);
+                    m_easySetupMgr.GetData(EasySetupControlTypes.Ratio, ref oPstateRetriveConfigDatas);
                     if (oPstateRetriveConfigDatas.Count > 0)
                     {
                         TuningConfigData oPstateData = oPstateRetriveConfigDatas[0];
@@ -600,7 +600,7 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
                 if (CorePerformanceBoostCount > 0)
                 {
                     RetrieveCpbRatio(0, out ratioValue);
-                    m_easySetupMgr.GetData(EasySetupControlTypes.CPUCpbRatio, ref oCpbRetriveConfigDatas);
+                    m_easySetupMgr.GetData(EasySetupControlTypes.TurboRatio, ref oCpbRetriveConfigDatas);
                     if (oCpbRetriveConfigDatas.Count > 0)
                     {
                         TuningConfigData oCpbData = oCpbRetriveConfigDatas[0];
@@ -633,7 +633,7 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
             // returns without change.
             foreach (SaveTunningConfigData oRetSaveTunningConfigData in pSaveTunningConfigDatas)
             {
-                if (oRetSaveTunningConfigData.Type == TuningConfigDataType.EasyCurrentValue)
+                if (oRetSaveTunningConfigData.Type == TuningConfigDataType.CpuCoreRatio)
                     bTurboRatioLimit = true;
                 else
                 {
@@ -732,7 +732,7 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
             int cpbCount = 0x00;
             int pStateCount = 0x00;
             ProcessorVendors cpuVendor = ProcessorVendors.Amd;
-            uint uiFamily = 0, uiType = 0, uiModel = 0;
+            uint uiFamily = 0; int uiType = 0, uiModel = 0;
 
             // Type and model output are used as the core and thread counts.
             ProcessorInterpretor.GetManuature(out cpuVendor, out uiFamily, out uiType, out uiModel);
@@ -752,8 +752,8 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
             RetrievePstateCount(out pStateCount);
             CorePerformanceBoostCount = cpbCount;
             PstateCount = pStateCount;
-            CoreCount = uiType;
-            ThreadCount = uiModel;
+            CoreCount = (uint)uiType;
+            ThreadCount = (uint)uiModel;
         }
         #endregion
     }

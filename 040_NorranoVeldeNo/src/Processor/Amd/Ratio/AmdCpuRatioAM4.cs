@@ -4,7 +4,6 @@ using System.Threading;
 
 using YccWrapper = Norrano.Win32.YCC.NativeYccMethodWrapper;
 
-using CommonDefine = Norrano.VeldeNo.Common.SoftwareCommon;
 using FindData = Norrano.VeldeNo.Common.FindData;
 
 using Norrano.ComputerSystemHardware.PCI;
@@ -117,7 +116,7 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
             bRebootSystem = false;
             foreach (var item in pSaveTunningConfigDatas)
             {
-                if (item.Type != TuningConfigDataType.Range)
+                if (item.Type != TuningConfigDataType.CpuCoreRatio)
                 {
                     TResult = false;
                     break;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using CommonDefine = Norrano.VeldeNo.Common.SoftwareCommon;
 using FindData = Norrano.VeldeNo.Common.FindData;
 
 using YccWrapper = Norrano.Win32.YCC.NativeYccMethodWrapper;
@@ -9,7 +8,6 @@ using YccWrapper = Norrano.Win32.YCC.NativeYccMethodWrapper;
 using Norrano.VeldeNo.Common;
 using Norrano.VeldeNo.EasyFunctions;
 
-using Norrano.VeldeNo.Processor.Amd.Common;
 
 
 namespace Norrano.VeldeNo.Processor.Amd.Ratio
@@ -161,7 +159,7 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
             try
             {
                 RetrievePstateRatio(0, out nCpuRatioValue);
-                m_easySetupMgr.GetData(EasySetupControlTypes.CpuStatus, ref cpbDatas);
+                m_easySetupMgr.GetData(EasySetupControlTypes.CPBStatus, ref cpbDatas);
 
                 if (cpbDatas.Count > 0)
                 {
@@ -189,7 +187,7 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
 
             foreach (var item in pSaveTunningConfigDatas)
             {
-                if (item.Type != TuningConfigDataType.Range)
+                if (item.Type != TuningConfigDataType.CpuCoreRatio)
                 {
                     TResult = false;
                     break;

@@ -1,4 +1,3 @@
-using CommonDefine = Norrano.VeldeNo.Common.SoftwareCommon;
 using FindData = Norrano.VeldeNo.Common.FindData;
 
 using YccWrapper = Norrano.Win32.YCC.NativeYccMethodWrapper;
@@ -6,7 +5,6 @@ using YccWrapper = Norrano.Win32.YCC.NativeYccMethodWrapper;
 using Norrano.VeldeNo.Common;
 using Norrano.VeldeNo.EasyFunctions;
 
-using Norrano.VeldeNo.Processor.Amd.Common;
 
 
 namespace Norrano.VeldeNo.Processor.Amd.Ratio

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 
-using CommonDefine = Norrano.VeldeNo.Common.SoftwareCommon;
 using FindData = Norrano.VeldeNo.Common.FindData;
 
 using YccWrapper = Norrano.Win32.YCC.NativeYccMethodWrapper;
@@ -10,7 +9,6 @@ using YccWrapper = Norrano.Win32.YCC.NativeYccMethodWrapper;
 using Norrano.VeldeNo.Common;
 using Norrano.VeldeNo.EasyFunctions;
 
-using Norrano.VeldeNo.Processor.Amd.Common;
 
 
 namespace Norrano.VeldeNo.Processor.Amd.Ratio
@@ -93,7 +91,7 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
             bRebootSystem = false;
             foreach (var item in pSaveTunningConfigDatas)
             {
-                if (item.Type != TuningConfigDataType.Range)
+                if (item.Type != TuningConfigDataType.CpuCoreRatio)
                 {
                     TResult = false;
                     break;

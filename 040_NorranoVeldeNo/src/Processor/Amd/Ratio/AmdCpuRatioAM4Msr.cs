@@ -5,7 +5,6 @@ using Norrano.VeldeNo.EasyFunctions;
 using Norrano.VeldeNo.Overclock;
 using Norrano.VeldeNo.Common.Overclock;
 using Norrano.VeldeNo.Common.Overclock.Voltage;
-using Norrano.VeldeNo.Common.Overclock.AMD;
 using YCCW = Norrano.Win32.YCC.NativeYccMethodWrapper;
 using Norrano.ComputerSystemHardware.PCI;
 using Norrano.Utilities;
@@ -132,7 +131,7 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio {
                     RetrievePstateRatio(0, out nRatioValue);
 
                     //Get EasySetup Limit Configuration
-                    m_easySetupMgr.GetData(EasySetupControlTypes.CPUFREQUENCY, ref tunningConfigDatasMSR);
+                    m_easySetupMgr.GetData(EasySetupControlTypes.BCLK, ref tunningConfigDatasMSR);
                     if (tunningConfigDatasMSR.Count > 0) {
                         TuningConfigData tunningMsr = tunningConfigDatasMSR[0];
                         GenerateTuningConfigData(ref tunningMsr, nRatioValue, out pConfigData);

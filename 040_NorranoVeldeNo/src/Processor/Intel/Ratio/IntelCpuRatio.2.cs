@@ -46,7 +46,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             uint procCoreCount = 0;
             uint procThreadCount = 0;
 
-            ProcessorCodeName = IntelCodeNames.UNDEFINED;
+            ProcessorCodeName = IntelCodeNames.Unknown;
             CoreCount = 0;
             ThreadCount = 0;
 
@@ -62,11 +62,11 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
         {
             ProcessorVendors procVendor = ProcessorVendors.Intel;
             uint procFamilyId = 0;
-            IntelCodeNames intelCodeName = IntelCodeNames.UNDEFINED;
+            IntelCodeNames intelCodeName = IntelCodeNames.Unknown;
 
             // The detected code name is cached, so later calls reuse it without reading the
             // processor again.
-            if (ProcessorCodeName == IntelCodeNames.UNDEFINED)
+            if (ProcessorCodeName == IntelCodeNames.Unknown)
             {
                 ProcessorInterpretor.GetManuature(out procVendor, out procFamilyId);
                 IntelCPUParser.ToCodeName(procFamilyId, out intelCodeName);
@@ -298,7 +298,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                             // process affinity is moved to one logical processor per pass. The
                             // shift is on a 32-bit int, so the mask repeats after 32 logical
                             // processors.
-                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << CoreNo);
+                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << CoreNo);
                             NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref ulValue);
                         }
 
@@ -403,7 +403,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                         ulValue = ulValue | ((MaxCoreCount) << 8);
                         for (int CoreNo = 0; CoreNo < (int)ThreadCount; CoreNo++)
                         {
-                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << CoreNo);
+                            Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << CoreNo);
                             NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref ulValue);
                         }
 
@@ -562,7 +562,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                         // Per-core entries get ApplicationId 3 and up. Entry n describes the limit
                         // with n+1 active cores.
                         SaveTurboBoostRatioValues.ApplicationId = nIndex + 3;
-                        SaveTurboBoostRatioValues.Type = TuningConfigDataType.Core;
+                        SaveTurboBoostRatioValues.Type = TuningConfigDataType.CpuCoreRatio;
                         SaveTurboBoostRatioValues.Title = string.Format("{0} Active Core", nIndex +1);
                         SaveTurboBoostRatioValues.DefaultValue = Convert.ToUInt32(nTurboRatio);
                         SaveTurboBoostRatioValues.CurrentValue = Convert.ToUInt32(nTurboRatio);
@@ -586,7 +586,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                         SaveTurboBoostRatioValues.ValueRanges.Add(new TuningValueRange() { BaseValue = 0x08, Increment = 1, MaximumValue = (uint)64, Precision = 1 }); 
 
                         SaveTurboBoostRatioValues.ApplicationId = 2;
-                        SaveTurboBoostRatioValues.Type = TuningConfigDataType.Core;
+                        SaveTurboBoostRatioValues.Type = TuningConfigDataType.CpuCoreRatio;
                         SaveTurboBoostRatioValues.Title = string.Format("Real Time Ratio", Array.Empty<object>());
                         SaveTurboBoostRatioValues.DefaultValue = RealTimeModeValue;
                         SaveTurboBoostRatioValues.CurrentValue = RealTimeModeValue;
@@ -674,7 +674,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 if ((scInfo != SeriesChipsets.Intel_C612_Haswell)&&(scInfo != SeriesChipsets.Intel_C610_Haswell))
                 {
                     TunningConfigDatas = new List<TuningConfigData>();
-                    m_easySetupMgr.GetData(EasySetupControlTypes.CPU_Service, ref TunningConfigDatas);
+                    m_easySetupMgr.GetData(EasySetupControlTypes.TurboRatio, ref TunningConfigDatas);
 
                     for (int nIndex = 0; nIndex < TunningConfigDatas.Count; nIndex++)
                     {
@@ -715,7 +715,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
                 // A failed store reports no reboot, so the caller never restarts for settings that
                 // were not saved.
-                m_easySetupMgr.SetData(EasySetupControlTypes.Set, ref pSaveTunningConfigDatas);
+                m_easySetupMgr.SetData(EasySetupControlTypes.Ratio, ref pSaveTunningConfigDatas);
                 bRebootSystem = true;
             }
             catch
@@ -820,7 +820,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             }
 
             TunningConfigDatas = new List<TuningConfigData>();
-            m_easySetupMgr.GetData(EasySetupControlTypes.CPU_Service, ref TunningConfigDatas);
+            m_easySetupMgr.GetData(EasySetupControlTypes.TurboRatio, ref TunningConfigDatas);
 
             UpdateDefaultValue(ref TunningConfigDatas, ref pTunningConfigDatas);
 

@@ -242,7 +242,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                         // Application ids start at 3 for one active core. Id 2 is reserved for the
                         // real-time entry.
                         fData.ApplicationId = index + 3;
-                        fData.Type = TuningConfigDataType.Integer;
+                        fData.Type = TuningConfigDataType.CpuCoreRatio;
                         fData.Title = string.Format("{0} Active Core", index + 1);
                         // Both values come from the mapped byte, which is 0xFF in this branch, not
                         // from the per-core ratio just read. UpdateDefaultValue later replaces
@@ -615,7 +615,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     // The performance control register is per logical processor. The process is
                     // pinned to each thread in turn so that the write reaches every thread. The
                     // affinity is left on the last thread afterwards.
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                     NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref ulValue);
                 }
 
@@ -877,7 +877,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
             for (int i = 0; i < threadcount; i++)
             {
-                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                 NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref msrPerfCtl);
             }
         }
@@ -905,7 +905,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             // This overload uses the stored ThreadCount instead of a caller-supplied count.
             for (int i = 0; i < this.ThreadCount; i++)
             {
-                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                 NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref msrPerfCtl);
             }
         }
@@ -1063,11 +1063,11 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             // Otherwise the multi-core table is used.
             if (pTunningConfigDatas.Count == 1)
             {
-                m_easySetupMgr.GetData(EasySetupControlTypes.MaxCPUFrequencySingleCoreApplicationRatio, ref pEasySetupData);
+                m_easySetupMgr.GetData(EasySetupControlTypes.Ratio, ref pEasySetupData);
             }
             else
             {
-                m_easySetupMgr.GetData(EasySetupControlTypes.MaxCPUFrequencyMultiCoresApplicationRatio, ref pEasySetupData);
+                m_easySetupMgr.GetData(EasySetupControlTypes.TurboRatio, ref pEasySetupData);
             }
 
             // Without speed shift support, or when it is not enabled, the defaults are merged

@@ -17,6 +17,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 {
     class IntelCpuRatioAlderlake : IntelCpuRatioSkylakeX
     {
+        private const ulong OC_COMMAND_ID_MASK = 0x8000000000000000; // the mailbox run/busy bit
         private const ulong PERCORE_RATIO_LIMIT_CAPABILITY = 0x2;
         private const ulong OVERCLOCKING_VOLTAGE_COMMAND_READ = 0x10;
         private const ulong OVERCLOCKING_VOLTAGE_COMMAND_WRITE = 0x11;
@@ -101,7 +102,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 m_easySetupMgr = EasySetupTableManagement.Instance;
 
             pDestTunningConfigDatas = new List<TuningConfigData>();
-            m_easySetupMgr.GetData(EasySetupControlTypes.Cpu, ref pDestTunningConfigDatas);
+            m_easySetupMgr.GetData(EasySetupControlTypes.Ratio, ref pDestTunningConfigDatas);
 
             // re-Update Range Value
             UpdateRangeValue(ref pDestTunningConfigDatas, ref pTunningConfigDatas);
@@ -220,7 +221,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             foreach (SaveTunningConfigData pCurrentSaveTunningConfigData in pSaveTunningConfigDatas)
             {
                 if (pCurrentSaveTunningConfigData.ApplicationId == (UInt16)TuningConfigDataApplicationId.UncoreRatioLimit
-                    && pCurrentSaveTunningConfigData.Type == TuningConfigDataType.UncoreRatio)
+                    && pCurrentSaveTunningConfigData.Type == TuningConfigDataType.Uncore)
                 {
                     bFindUncore = true;
                     newUncoreRatio = pCurrentSaveTunningConfigData.CurrentValue;
@@ -269,7 +270,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     // P-core entries start at id 64; SetRatio and UpdatePerCoreRatioLimitMsr use
                     // the 64 and 96 thresholds to tell them apart.
                     configData.ApplicationId = (UInt16)(64 + iCpu);
-                    configData.Type = TuningConfigDataType.TurboRatio;           // Enum for define data type.
+                    configData.Type = TuningConfigDataType.CpuCoreRatio;           // Enum for define data type.
                     configData.Title = string.Format("Active Core {0}", iCpu);                    // The data title.
                     configData.DefaultValue = Convert.ToUInt32(cpu_baseratio);
                     configData.CurrentValue = Convert.ToUInt32(cpu_ratio);
@@ -300,7 +301,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     // Id 96 marks the shared E-core entry; WriteMsrTurboRatioLimit looks for it as
                     // the last item of the list.
                     configData.ApplicationId = (UInt16)(96 + iCpu);
-                    configData.Type = TuningConfigDataType.TurboRatio;           // Enum for define data type.
+                    configData.Type = TuningConfigDataType.CpuCoreRatio;           // Enum for define data type.
                     configData.Title = string.Format("Atom Cores");                    // The data title.
                     configData.DefaultValue = Convert.ToUInt32(eCpu_baseratio);
                     configData.CurrentValue = Convert.ToUInt32(eCpu_ratio);
@@ -971,7 +972,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     else
                         configData.ApplicationId = (UInt16)(APPID_CPU_9C + (iCpu - 8));
 
-                    configData.Type = TuningConfigDataType.TurboRatio;           // Enum for define data type.
+                    configData.Type = TuningConfigDataType.CpuCoreRatio;           // Enum for define data type.
                     configData.Title = string.Format("{0} Active Core", iCpu + 1);                    // The data title.
                     // DefaultValue is always 0 here; GetRatio corrects it through
                     // UpdateRangeValue.
@@ -1337,7 +1338,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 TuningConfigData configData = new TuningConfigData();
                 TuningValueRange valueRange = new TuningValueRange();
 
-                configData.Type = TuningConfigDataType.UncoreRatio;
+                configData.Type = TuningConfigDataType.Uncore;
                 configData.IsUsingFormula = true;
                 configData.IsEditable = true;
                 configData.Unit = "";

@@ -127,7 +127,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             {
                 // If the mailbox cannot be locked, nothing is written. The finally block still
                 // calls Unlock, even on this early return.
-                if (m_overclockingMailboxManager.Lock() == false)
+                if (m_overclockingMailboxManager.Lock(true) == false)
                     return;
 
                 // The last entry is read as a mode marker and the first as the target ratio. A
@@ -156,7 +156,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     // Each write lands on one logical processor, so affinity is pinned to each
                     // thread in turn. 1 << ii is an int shift, so it only addresses threads 0 to
                     // 30. Affinity stays pinned to the last thread afterwards.
-                    Process.GetCurrentProcess().ProcessorAffinity = ((IntPtr)(1 << ii));
+                    Process.GetCurrentProcess().ProcessorAffinity = ((IntPtr)(1L << ii));
                     NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref turboRatioMsrValue64);
                 }
 
@@ -308,7 +308,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                         {
                             coreRatio.ApplicationId = coreIdx + 13;
                         }
-                        coreRatio.Type = TuningConfigDataType.Core;
+                        coreRatio.Type = TuningConfigDataType.CpuCoreRatio;
                         coreRatio.Title = string.Format("{0} Active Core", (coreIdx + 1));
                         coreRatio.DefaultValue = Convert.ToUInt32(unsignedCoreRatio);
                         coreRatio.CurrentValue = Convert.ToUInt32(unsignedCoreRatio);
@@ -353,7 +353,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 }
                 for (int ii = 0; ii < ThreadCount; ii++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = ((IntPtr)(1 << ii));
+                    Process.GetCurrentProcess().ProcessorAffinity = ((IntPtr)(1L << ii));
                     NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref turboRatioMsrValue64);
                 }
             }
@@ -416,7 +416,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
             try
             {
-                if (m_overclockingMailboxManager.Lock() == false)
+                if (m_overclockingMailboxManager.Lock(true) == false)
                     return;
 
                 //--> Turbo Ratio Limit
@@ -437,7 +437,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 perfCtrlValue |= (ratioValue << 8);
                 for (int ii = 0; ii < ThreadCount; ii++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = ((IntPtr)(1 << ii));
+                    Process.GetCurrentProcess().ProcessorAffinity = ((IntPtr)(1L << ii));
                     NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref perfCtrlValue);
                 }
 
@@ -497,7 +497,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             }
 
             normalDatas = new List<TuningConfigData>();
-            m_easySetupMgr.GetData(EasySetupControlTypes.CPU_RATIO, ref normalDatas);
+            m_easySetupMgr.GetData(EasySetupControlTypes.Ratio, ref normalDatas);
 
             UpdateDefaultValue(ref normalDatas, ref pTunningConfigDatas);
         }
@@ -513,7 +513,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
             for (int ii = 0; ii < ThreadCount; ii++)
             {
-                Process.GetCurrentProcess().ProcessorAffinity = ((IntPtr)(1 << ii));
+                Process.GetCurrentProcess().ProcessorAffinity = ((IntPtr)(1L << ii));
                 NativeYccMethodWrapper.WriteMSR(MSR_IA32_MISC_ENABLES, ref flagValue);
             }
         }

@@ -5,6 +5,7 @@ using Norrano.VeldeNo.Common;
 using Norrano.VeldeNo.EasyFunctions;
 using Norrano.VeldeNo.Processor.Intel.Mailbox;
 using Norrano.Win32;
+using YCC = Norrano.Win32.YCC;
 
 
 namespace Norrano.VeldeNo.Processor.Intel.Ratio
@@ -79,7 +80,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             // If several entries carry the ring ratio item, the last one wins.
             foreach (var oConfigData in pSaveTunningConfigDatas)
             {
-                if ((oConfigData.ApplicationId == (int)EasySetup_HardwareLiteItemID.EasySetup_RING_RATIO_LIMIT) && (oConfigData.Type == TuningConfigDataType.HARDWARE_SETUP_ITEM))
+                if ((oConfigData.ApplicationId == (int)EasySetup_HardwareLiteItemID.EasySetup_RING_RATIO_LIMIT) && (oConfigData.Type == TuningConfigDataType.Uncore))
                 {
                     bHasUncorRatio = true;
                     uUncoreRatioValue = oConfigData.CurrentValue;
@@ -194,7 +195,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                  // turn; the affinity is left on the last processor afterwards.
                  for (int iIdx = 0; iIdx < ThreadCount; iIdx++)
                  {
-                     Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << iIdx);
+                     Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << iIdx);
                      YCC.NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref uValue);
                  }
 
@@ -451,7 +452,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     {
                         oData.ApplicationId = iIdx + (int)EasySetup_SaveApplicationDataItemX.EasySetup_PER_CORE_RatioX;
                     }
-                    oData.Type = TuningConfigDataType.READ_ONLY_HARDWARE_SETUP_ITEM;
+                    oData.Type = TuningConfigDataType.CpuCoreRatio;
                     oData.Title = String.Format("{0} Active Core", iIdx + 1);
                     oData.DefaultValue = Convert.ToUInt32(iRatio);
                     oData.CurrentValue = Convert.ToUInt32(iRatio);
@@ -506,7 +507,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
                         oData.ApplicationId = iIdx + (int)EasySetup_SaveApplicationDataItemX1.EasySetup_PER_CORE_RatioX1;
 
-                        oData.Type = TuningConfigDataType.READ_ONLY_HARDWARE_SETUP_ITEM;
+                        oData.Type = TuningConfigDataType.CpuCoreRatio;
                         // Entries from this register start at 9 active cores.
                         oData.Title = String.Format("{0} Active Core", iIdx + 9);
                         oData.DefaultValue = Convert.ToUInt32(iRatio);
@@ -560,7 +561,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
                         oData.ApplicationId = iIdx + (int)EasySetup_SaveApplicationDataItemX2.EasySetup_PER_CORE_RatioX2;
 
-                        oData.Type = TuningConfigDataType.READ_ONLY_HARDWARE_SETUP_ITEM;
+                        oData.Type = TuningConfigDataType.CpuCoreRatio;
                         // Entries from this register start at 17 active cores.
                         oData.Title = String.Format("{0} Active Core", iIdx + 17);
                         oData.DefaultValue = Convert.ToUInt32(iRatio);
@@ -604,7 +605,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 // Loops over ThreadCount, not the threadcount parameter.
                 for (int iIdx = 0; iIdx < ThreadCount; iIdx++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = (System.IntPtr)(1 << iIdx);
+                    Process.GetCurrentProcess().ProcessorAffinity = (System.IntPtr)(1L << iIdx);
                     YCC.NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref ullValue);
                 }
             }
@@ -768,7 +769,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 // Writes one PERF_CTL per logical processor up to the caller's threadcount.
                 for (int iIdx = 0; iIdx < threadcount; iIdx++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = (System.IntPtr)(1 << iIdx);
+                    Process.GetCurrentProcess().ProcessorAffinity = (System.IntPtr)(1L << iIdx);
                     YCC.NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref uValue);
                 }
 
@@ -806,7 +807,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 TuningConfigData oConfigData = new TuningConfigData();
                 TuningValueRange oRange = new TuningValueRange();
 
-                oConfigData.Type = TuningConfigDataType.HARDWARE_SETUP_ITEM;
+                oConfigData.Type = TuningConfigDataType.Uncore;
                 oConfigData.IsUsingFormula = true;
                 oConfigData.IsEditable = true;
                 oConfigData.Unit = "";
@@ -893,7 +894,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             }
 
             oDefaultConfigData = new List<TuningConfigData>();
-            m_easySetupMgr.GetData(EasySetupControlTypes.EasySetup_Control_PerCoreRatio_HWData, ref oDefaultConfigData);
+            m_easySetupMgr.GetData(EasySetupControlTypes.TurboRatio, ref oDefaultConfigData);
             UpdateDefaultValue(ref oDefaultConfigData, ref pTunningConfigDatas);
 
         }
@@ -913,7 +914,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             // affinity pinned to it.
             for (int iIdx = 0; iIdx < ThreadCount; iIdx++)
             {
-                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << iIdx);
+                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << iIdx);
                 YCC.NativeYccMethodWrapper.WriteMSR(MSR_IA32_MISC_ENABLES, ref uValue);
             }
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using Norrano.VeldeNo.Common;
 using Norrano.Win32;
+using YCC = Norrano.Win32.YCC;
 using Norrano.VeldeNo.EasyFunctions;
 
 
@@ -99,7 +100,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                                                            );
 
                     oData.ApplicationId = iIdx + (int)EasySetup_SaveApplicationDataItem.EasySetup_PER_CORE_Ratio;
-                    oData.Type = TuningConfigDataType.READ_ONLY_HARDWARE_SETUP_ITEM;
+                    oData.Type = TuningConfigDataType.CpuCoreRatio;
                     oData.Title = String.Format("{0} Active Core", iIdx + 1);  // Changed Maximum Turbo Factors To Active Core
                     oData.DefaultValue = (uint)iMask;
                     oData.CurrentValue = Convert.ToUInt32(iRatio);
@@ -140,7 +141,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
                 for (int iIdx = 0; iIdx < threadcount; iIdx++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = (System.IntPtr)(1 << iIdx);
+                    Process.GetCurrentProcess().ProcessorAffinity = (System.IntPtr)(1L << iIdx);
                     YCC.NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref uValue);
                 }
             }
@@ -185,7 +186,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 // PERF_CTL is written on as many logical processors as there are list entries.
                 for (int idx = 0; idx < pTunningConfigDatas.Count; idx++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = (System.IntPtr)(1 << idx);
+                    Process.GetCurrentProcess().ProcessorAffinity = (System.IntPtr)(1L << idx);
                     YCC.NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref uPerfCtl);
                 }
 
@@ -229,7 +230,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             }
 
             oDefaultConfigData = new List<TuningConfigData>();
-            m_easySetupMgr.GetData(EasySetupControlTypes.EasySetup_Control_PerCoreRatio_HWData, ref oDefaultConfigData);
+            m_easySetupMgr.GetData(EasySetupControlTypes.TurboRatio, ref oDefaultConfigData);
             UpdateDefaultValue(ref oDefaultConfigData, ref pTunningConfigDatas);
         }
 

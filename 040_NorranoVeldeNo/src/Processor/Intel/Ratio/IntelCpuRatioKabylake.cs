@@ -8,7 +8,6 @@ using DateTime = System.DateTime;
 
 namespace Norrano.VeldeNo.Processor.Intel.Ratio
 {
-    using MsrSetting = Win32.YCC.MsrSetting;
 
     /// <summary>
     /// Kaby Lake variant of the Skylake ratio logic that also pushes the 1-core ratio through the
@@ -73,7 +72,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             {
                 // Lock is released in finally, so it is held for the whole sequence, including the
                 // early return after a successful lock.
-                if (!m_overclockingMailboxManager.Lock())
+                if (!m_overclockingMailboxManager.Lock(true))
                 {
                     return;
                 }
@@ -96,12 +95,11 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
                 }                
                 // Each write is pinned to one logical processor through process affinity, because
-                // an MSR write lands on the thread it runs on. The mask 1 << i is an int, so only
-                // the first 31 threads can be addressed this way, and the affinity is left on the
+                // an MSR write lands on the thread it runs on. The affinity is left on the
                 // last thread afterwards.
                 for (int i = 0; i < (int)ThreadCount; i++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                     Win32.YCC.NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref msrData);
                 }
 
@@ -147,7 +145,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 msrData |= 0x00000001;
                 for (int i = 0; i < (int)ThreadCount; i++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                     Win32.YCC.NativeYccMethodWrapper.WriteMSR(MSR_PM_ENABLE, ref msrData);
                 }
 
@@ -156,7 +154,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 msrData |= 0x00000001;
                 for (int i = 0; i < (int)ThreadCount; i++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                     Win32.YCC.NativeYccMethodWrapper.WriteMSR(MSR_HWP_INTERRUPT, ref msrData);
                 }
 
@@ -166,7 +164,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 msrData |= ratio << 8;
                 for (int i = 0; i < (int)ThreadCount; i++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                     Win32.YCC.NativeYccMethodWrapper.WriteMSR(MSR_HWP_REQUEST, ref msrData);
                 }
 
@@ -175,7 +173,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 msrData |= 0x80;
                 for (int i = 0; i < (int)ThreadCount; i++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                     Win32.YCC.NativeYccMethodWrapper.WriteMSR(MSR_PWR_MGMT, ref msrData);
                 }
                 return;
@@ -207,7 +205,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             }
             try
             {
-                if (!m_overclockingMailboxManager.Lock())
+                if (!m_overclockingMailboxManager.Lock(true))
                 {
                     return;
                 }
@@ -231,7 +229,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
                 for (int i = 0; i < (int)ThreadCount; i++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                     Win32.YCC.NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref value);
                 }
 
@@ -272,7 +270,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 value |= 0x00000001;
                 for (int i = 0; i < (int)ThreadCount; i++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                     Win32.YCC.NativeYccMethodWrapper.WriteMSR(MSR_PM_ENABLE, ref value);
                 }
 
@@ -281,7 +279,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 value |= 0x00000001;
                 for (int i = 0; i < (int)ThreadCount; i++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                     Win32.YCC.NativeYccMethodWrapper.WriteMSR(MSR_HWP_INTERRUPT, ref value);
                 }
 
@@ -291,7 +289,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 value |= ratioValue << 8;
                 for (int i = 0; i < (int)ThreadCount; i++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                     Win32.YCC.NativeYccMethodWrapper.WriteMSR(MSR_HWP_REQUEST, ref value);
                 }
 
@@ -300,7 +298,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 value |= 0x80;
                 for (int i = 0; i < (int)ThreadCount; i++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                     Win32.YCC.NativeYccMethodWrapper.WriteMSR(MSR_PWR_MGMT, ref value);
                 }
                 return;

@@ -8,7 +8,6 @@ using DateTime = System.DateTime;
 
 namespace Norrano.VeldeNo.Processor.Intel.Ratio
 {
-    using MsrSetting = Win32.YCC.MsrSetting;
 
     /// <summary>
     /// Kaby Lake X variant: the same turbo ratio sequence as Kaby Lake, plus setting the uncore
@@ -102,7 +101,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             }
             try
             {
-                if (!m_overclockingMailboxManager.Lock())
+                if (!m_overclockingMailboxManager.Lock(true))
                 {
                     return;
                 }
@@ -122,11 +121,10 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
                 }  
               
-                // Affinity mask 1 << i is an int, so threads beyond 31 cannot be selected, and the
-                // process stays pinned to the last thread.
+                // The process stays pinned to the last thread afterwards.
                 for (int i = 0; i < (int)ThreadCount; i++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                     Win32.YCC.NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref msrData);
                 }
 
@@ -166,7 +164,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 msrData |= 0x00000001;
                 for (int i = 0; i < (int)ThreadCount; i++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                     Win32.YCC.NativeYccMethodWrapper.WriteMSR(MSR_PM_ENABLE, ref msrData);
                 }
 
@@ -175,7 +173,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 msrData |= 0x00000001;
                 for (int i = 0; i < (int)ThreadCount; i++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                     Win32.YCC.NativeYccMethodWrapper.WriteMSR(MSR_HWP_INTERRUPT, ref msrData);
                 }
 
@@ -185,7 +183,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 msrData |= ratio << 8;
                 for (int i = 0; i < (int)ThreadCount; i++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                     Win32.YCC.NativeYccMethodWrapper.WriteMSR(MSR_HWP_REQUEST, ref msrData);
                 }
 
@@ -194,7 +192,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 msrData |= 0x80;
                 for (int i = 0; i < (int)ThreadCount; i++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                     Win32.YCC.NativeYccMethodWrapper.WriteMSR(MSR_PWR_MGMT, ref msrData);
                 }
                 return;
@@ -226,7 +224,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             }
             try
             {
-                if (!m_overclockingMailboxManager.Lock())
+                if (!m_overclockingMailboxManager.Lock(true))
                 {
                     return;
                 }
@@ -246,7 +244,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
                 for (int i = 0; i < (int)ThreadCount; i++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                     Win32.YCC.NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref value);
                 }
 
@@ -286,7 +284,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 value |= 0x00000001;
                 for (int i = 0; i < (int)ThreadCount; i++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                     Win32.YCC.NativeYccMethodWrapper.WriteMSR(MSR_PM_ENABLE, ref value);
                 }
 
@@ -295,7 +293,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 value |= 0x00000001;
                 for (int i = 0; i < (int)ThreadCount; i++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                     Win32.YCC.NativeYccMethodWrapper.WriteMSR(MSR_HWP_INTERRUPT, ref value);
                 }
 
@@ -305,7 +303,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 value |= ratioValue << 8;
                 for (int i = 0; i < (int)ThreadCount; i++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                     Win32.YCC.NativeYccMethodWrapper.WriteMSR(MSR_HWP_REQUEST, ref value);
                 }
 
@@ -314,7 +312,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 value |= 0x80;
                 for (int i = 0; i < (int)ThreadCount; i++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                     Win32.YCC.NativeYccMethodWrapper.WriteMSR(MSR_PWR_MGMT, ref value);
                 }
                 return;

@@ -8,7 +8,6 @@ using Norrano.VeldeNo.Common;
 using Norrano.VeldeNo.EasyFunctions;
 using Norrano.VeldeNo.PowerManagement.Policy;
 using Norrano.Win32.YCC;
-using Norrano.ComputerSystemHardware.BIOS.SetupControlEnvironment;
 using Norrano.WinRegistry;
 using Microsoft.Win32;
 using Norrano.Processor;
@@ -111,7 +110,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             if (m_easySetupMgr == null) m_easySetupMgr = EasySetupTableManagement.Instance;
 
             oTunningConfigDatasTemp = new List<TuningConfigData>();
-            m_easySetupMgr.GetData(EasySetupControlTypes.CPURatio, ref oTunningConfigDatasTemp);
+            m_easySetupMgr.GetData(EasySetupControlTypes.Ratio, ref oTunningConfigDatasTemp);
 
             UpdateRangeValue(ref oTunningConfigDatasTemp, ref pTunningConfigDatas);
 
@@ -260,7 +259,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
             foreach (var value in pSaveTunningConfigDatas)
             {
-                if (value.ApplicationId == 16384 && value.Type == TuningConfigDataType.SwitchRatioFormula)
+                if (value.ApplicationId == 16384 && value.Type == TuningConfigDataType.Uncore)
                 {
                     bGetNewUncoreRatio = true;
                     newUncoreRatio = value.CurrentValue;
@@ -320,7 +319,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     }
 
                     tuneConfig.ApplicationId = iLoopIndex + 64;
-                    tuneConfig.Type = TuningConfigDataType.FixedRatio;
+                    tuneConfig.Type = TuningConfigDataType.CpuCoreRatio;
                     tuneConfig.Title = String.Format("Active Core {0}", iLoopIndex);
                     tuneConfig.DefaultValue = Convert.ToUInt32(PerCoreD4Ratio);
                     tuneConfig.CurrentValue = Convert.ToUInt32(PerCoreRatio);
@@ -356,7 +355,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                         }
 
                         tuneConfig.ApplicationId = j + 96;
-                        tuneConfig.Type = TuningConfigDataType.FixedRatio;
+                        tuneConfig.Type = TuningConfigDataType.CpuCoreRatio;
                         tuneConfig.Title = "Atom Cores";
                         tuneConfig.DefaultValue = Convert.ToUInt32(AtomD4Ratio);
                         tuneConfig.CurrentValue = Convert.ToUInt32(AtomRatio);
@@ -1110,7 +1109,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                         tuneConfig.ApplicationId = (i - 8) + APPID_CPU_9C;
                     }
 
-                    tuneConfig.Type = TuningConfigDataType.FixedRatio;
+                    tuneConfig.Type = TuningConfigDataType.CpuCoreRatio;
                     tuneConfig.Title = string.Format("{0} Active Core", i + 1);
                     tuneConfig.DefaultValue = Convert.ToUInt32(ratio4c);
                     tuneConfig.CurrentValue = Convert.ToUInt32(ratio1c);
@@ -1202,8 +1201,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
                 for (int i = 0; i < ThreadCount; i++)
                 {
-                    // 1 << i is an int, so this mask is only valid for i up to 30.
-                    Process.GetCurrentProcess().ProcessorAffinity = ((IntPtr)(1 << i));
+                    Process.GetCurrentProcess().ProcessorAffinity = ((IntPtr)(1L << i));
                     YCC.NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref msrValue);
 
                     msrValueTemp = 0;
@@ -1327,7 +1325,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 {
                     if (i < 31)
                     {
-                        Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                        Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                         YCC.NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref perfCtlValue);
                     }
                     msrValue = 0;
@@ -1507,7 +1505,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 TuningConfigData tempData = new TuningConfigData();
                 TuningValueRange tempValueRange = new TuningValueRange();
 
-                tempData.Type = TuningConfigDataType.SwitchRatioFormula;
+                tempData.Type = TuningConfigDataType.Uncore;
                 tempData.IsUsingFormula = true;
                 tempData.IsEditable = true;
                 tempData.Unit = "";
@@ -1783,7 +1781,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 //Update Performance State Control MSR for all Core.
                 for (int i = 0; i < ThreadCount; i++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = ((IntPtr)(1 << i));
+                    Process.GetCurrentProcess().ProcessorAffinity = ((IntPtr)(1L << i));
                     YCC.NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref MsrTurboRationValue);
 
                     //Write A OC Mailbox

@@ -103,7 +103,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 this.m_easySetupMgr = EasySetupTableManagement.Instance;
             }
             pSourceData = new List<TuningConfigData>();
-            this.m_easySetupMgr.GetData(EasySetupControlTypes.STCT_CPU, ref pSourceData);
+            this.m_easySetupMgr.GetData(EasySetupControlTypes.Ratio, ref pSourceData);
             this.UpdateRangeValue(ref pSourceData, ref pTunningConfigDatas);
 
             if (this.IsPerCoreSupported)
@@ -243,7 +243,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             // Only the first uncore row is used; when there is none, nothing is written.
             foreach (SaveTunningConfigData o in pSaveTunningConfigDatas)
             {
-                if (o.ApplicationId == (int)AppIDType.APPID_CPU_RATIO_UNCORE && o.Type == TuningConfigDataType.TCDT_Uncore)
+                if (o.ApplicationId == (int)AppIDType.APPID_CPU_RATIO_UNCORE && o.Type == TuningConfigDataType.Uncore)
                 {
                     bRetrieveNewRatio = true;
                     ulNewUncorRatio = o.CurrentValue;
@@ -292,7 +292,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     // Big-core rows use ids 64 and up, and the single atom row uses 96. SetRatio
                     // relies on the 64 split to send them to the per-core path.
                     o.ApplicationId = i + 64;
-                    o.Type = TuningConfigDataType.TCDT_RatioPercore;
+                    o.Type = TuningConfigDataType.CpuCoreRatio;
                     o.Title = String.Format("Active Core {0}", i);
                     o.DefaultValue = Convert.ToUInt32(perCoreD4Ratio);
                     o.CurrentValue = Convert.ToUInt32(perCoreRatio);
@@ -323,7 +323,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                             atomRatio = atomD4Ratio;
                         }
                         o.ApplicationId = i + 96;
-                        o.Type = TuningConfigDataType.TCDT_RatioPercore;
+                        o.Type = TuningConfigDataType.CpuCoreRatio;
                         o.Title = String.Format("Atom Cores");
                         o.DefaultValue = Convert.ToUInt32(atomD4Ratio);
                         o.CurrentValue = Convert.ToUInt32(atomRatio);
@@ -551,7 +551,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     // thread stays pinned to processor 30.
                     if (i < 31)
                     {
-                        affinity = (ulong)(1 << i);
+                        affinity = (ulong)(1L << i);
                         p.ProcessorAffinity = (IntPtr)(long)affinity;
                     }
                     else
@@ -656,7 +656,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 {
                     if (i < 31)
                     {
-                        affinity = (ulong)(1 << i);
+                        affinity = (ulong)(1L << i);
                         p.ProcessorAffinity = (IntPtr)(long)affinity;
                     }
 
@@ -693,7 +693,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             {
                 if (i < 31)
                 {
-                    affinity = (ulong)(1 << i);
+                    affinity = (ulong)(1L << i);
                     p.ProcessorAffinity = (IntPtr)(long)affinity;
                 }
                 NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref regValue);
@@ -736,7 +736,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 {
                     if (i < 31)
                     {
-                        affinity = (ulong)(1 << i);
+                        affinity = (ulong)(1L << i);
                         p.ProcessorAffinity = (IntPtr)(long)affinity;
                     }
 
@@ -870,7 +870,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 {
                     if (i < 31)
                     {
-                        affinity = (ulong)(1 << i);
+                        affinity = (ulong)(1L << i);
                         currentProcess.ProcessorAffinity = (IntPtr)(long)affinity;
                     }
                     NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref ulCpuRatio);
@@ -945,7 +945,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     {
                         if (i < 31)
                         {
-                            affinity = (ulong)(1 << i);
+                            affinity = (ulong)(1L << i);
                             currentProcess.ProcessorAffinity = (IntPtr)(long)affinity;
                         }
                         NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref ulCpuRatio);
@@ -1037,7 +1037,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     {
                         o.ApplicationId = (i + 31);
                     }
-                    o.Type = TuningConfigDataType.TCDT_RatioPercore;
+                    o.Type = TuningConfigDataType.CpuCoreRatio;
                     o.Title = String.Format("{0} Active Core", i + 1); ;
                     // The default always stays 0 here and is filled in later by UpdateRangeValue.
                     o.DefaultValue = Convert.ToUInt32(uiCoreRatioLimit);
@@ -1126,7 +1126,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
                 for (int i = 0; i < ThreadCount; i++)
                 {
-                    affinity = (ulong)(1 << i);
+                    affinity = (ulong)(1L << i);
                     System.Diagnostics.Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)affinity;
                     NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref regValue);
 
@@ -1238,7 +1238,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 {
                     if (i < 31)
                     {
-                        System.Diagnostics.Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                        System.Diagnostics.Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                         NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref regPerfCtrl);
                     }
                     regValue = 0;
@@ -1313,7 +1313,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     {
                         if (i < 31)
                         {
-                            affinity = (ulong)(1 << i);
+                            affinity = (ulong)(1L << i);
                             currentProcess.ProcessorAffinity = (IntPtr)(long)affinity;
                         }
                         NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref regPerfCtrl);
@@ -1415,7 +1415,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 TuningConfigData UncoreRatioData = new TuningConfigData();
                 TuningValueRange sourceUncoreRatioRange = new TuningValueRange();
 
-                UncoreRatioData.Type = TuningConfigDataType.TCDT_Uncore;
+                UncoreRatioData.Type = TuningConfigDataType.Uncore;
                 UncoreRatioData.IsUsingFormula = true;
                 UncoreRatioData.IsEditable = true;
                 UncoreRatioData.Unit = "";
@@ -1471,7 +1471,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 // shift.
                 if (i < 31)
                 {
-                    affinity = (ulong)(1 << i);
+                    affinity = (ulong)(1L << i);
                     currentProcess.ProcessorAffinity = (IntPtr)(long)affinity;
                 }
                 NativeYccMethodWrapper.WriteMSR(MSR_IA32_MISC_ENABLES, ref regValue);
@@ -1656,7 +1656,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 //Using for loop to access all cpu number & enable the feature.
                 for (int i = 0; i < this.ThreadCount; i++)
                 {
-                    System.Diagnostics.Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                    System.Diagnostics.Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                     NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref regPerfCtrl);
 
                     regValue = 0;
@@ -1764,7 +1764,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     {
                         if (i < 31)
                         {
-                            affinity = (ulong)(1 << i);
+                            affinity = (ulong)(1L << i);
                             currentProcess.ProcessorAffinity = (IntPtr)(long)affinity;
                         }
                         NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref regPerfCtrl);

@@ -119,7 +119,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             }
             availableRatioRanges = new List<TuningConfigData>();
             //Gets the freqmap
-            m_easySetupMgr.GetData(EasySetupControlTypes.FrequencyMapSetup, ref availableRatioRanges);
+            m_easySetupMgr.GetData(EasySetupControlTypes.TurboRatio, ref availableRatioRanges);
 
             //Updates the ValueRanges in each TuningConfigData using the ValueRange from the pSourceData.
             this.UpdateRangeValue(ref availableRatioRanges, ref pTunningConfigDatas);
@@ -543,7 +543,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     }
 
                     _data.ApplicationId = i + 64;
-                    _data.Type          = TuningConfigDataType.Ratio;
+                    _data.Type          = TuningConfigDataType.CpuCoreRatio;
                     _data.Title         = String.Format( "Active Core {0}", i );
                     _data.DefaultValue  = Convert.ToUInt32( _d4Ratio );
                     _data.CurrentValue  = Convert.ToUInt32( _ratio );
@@ -916,7 +916,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                         _data.ApplicationId = i + 31;
                     }
 
-                    _data.Type          = TuningConfigDataType.Ratio;
+                    _data.Type          = TuningConfigDataType.CpuCoreRatio;
                     _data.Title         = String.Format( "{0} Active Core", i + 1 );
                     _data.DefaultValue  = Convert.ToUInt32( _baseValue );
                     _data.CurrentValue  = Convert.ToUInt32( _maxRatio );
@@ -988,7 +988,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 {
                     // 1 << i is an int shift, so the mask is only valid for fewer than 31 logical
                     // processors.
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                     NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref _value);
 
                     ratioBuffer = 0;
@@ -1122,7 +1122,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 buffer |= ratioValue << 8;
                 for (Int32 i = 0; i < ThreadCount; i++)
                 {
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                     NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref buffer);
 
                     value = 0;

@@ -67,7 +67,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 				foreach (SaveTunningConfigData saveTunningConfigData in pSaveTunningConfigDatas)
 				{
 					// If several entries match, the last one wins.
-					if (saveTunningConfigData.ApplicationId == 16384 && saveTunningConfigData.Type == TuningConfigDataType.CPU_UNCORE_RATIO)
+					if (saveTunningConfigData.ApplicationId == 16384 && saveTunningConfigData.Type == TuningConfigDataType.Uncore)
 					{
 						flag = true;
 						uncoreRatio = saveTunningConfigData.CurrentValue;
@@ -126,9 +126,8 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 				for (int i = 0; i < this.ThreadCount; i++)
 				{
 					// The affinity is moved to each logical processor in turn so that every thread
-					// gets the write. 1 << i is a 32-bit int shift, so it only reaches the first
-					// 31 threads.
-					Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+					// gets the write.
+					Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
 					NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref num);
 				}
 				NativeYccMethodWrapper.ReadMSR(MSR_TURBO_RATIO_LIMIT, out num3);
@@ -262,7 +261,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 					{
 						tuningConfigData.ApplicationId = i + 13;
 					}
-					tuningConfigData.Type = TuningConfigDataType.CPU_RATIO;
+					tuningConfigData.Type = TuningConfigDataType.CpuCoreRatio;
 					tuningConfigData.Title = string.Format("{0} Active Core", i + 1);
 					tuningConfigData.DefaultValue = Convert.ToUInt32(num2);
 					tuningConfigData.CurrentValue = Convert.ToUInt32(num2);
@@ -299,7 +298,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 				}
 				for (int i = 0; i < this.ThreadCount; i++)
 				{
-					Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+					Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
 					NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref num);
 				}
 			}
@@ -315,7 +314,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 			uint currentValue = 0U;
 			TuningConfigData tuningConfigData = new TuningConfigData();
 			TuningValueRange item = new TuningValueRange();
-			tuningConfigData.Type = TuningConfigDataType.CPU_UNCORE_RATIO;
+			tuningConfigData.Type = TuningConfigDataType.Uncore;
 			tuningConfigData.IsUsingFormula = true;
 			tuningConfigData.IsEditable = true;
 			tuningConfigData.Unit = "";
@@ -382,7 +381,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 				num5 |= (ulong)(ratioValue << 8);
 				for (int i = 0; i < this.ThreadCount; i++)
 				{
-					Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+					Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
 					NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref num5);
 				}
 				NativeYccMethodWrapper.ReadMSR(MSR_TURBO_RATIO_LIMIT, out num);
@@ -432,7 +431,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 				m_easySetupMgr = EasySetupTableManagement.Instance;
 			}
 			list = new List<TuningConfigData>();
-			m_easySetupMgr.GetData(EasySetupControlTypes.BCLK_RATIO, ref list);
+			m_easySetupMgr.GetData(EasySetupControlTypes.TurboRatio, ref list);
 			UpdateDefaultValue(ref list, ref pTunningConfigDatas);
 		}
 
@@ -452,7 +451,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 			}
 			for (int i = 0; i < this.ThreadCount; i++)
 			{
-				Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+				Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
 				NativeYccMethodWrapper.WriteMSR(MSR_IA32_MISC_ENABLES, ref num);
 			}
 		}

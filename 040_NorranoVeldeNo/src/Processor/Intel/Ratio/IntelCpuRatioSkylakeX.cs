@@ -3,10 +3,8 @@ using Norrano.Win32;
 using Norrano.Win32.YCC;
 using Norrano.VeldeNo.Common;
 using Norrano.VeldeNo.EasyFunctions;
-using Norrano.VeldeNo.Functions;
 using Norrano.VeldeNo.PowerManagement.Policy;
 using Norrano.VeldeNo.PowerManagement.ComprehensiveManagement;
-using Norrano.VeldeNo.Processor.Intel.Framework;
 using Norrano.VeldeNo.Processor.Intel.Mailbox;
 using Norrano.Processor;
 
@@ -22,6 +20,9 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
         #region Constant
 
         // Overclocking Mailbox command
+        // The number of efficient (Atom) cores the hybrid managers derived from this one find.
+        protected uint smallCoreCount;
+
         const ulong OVERCLOCKING_VOLTAGE_COMMAND_READ               = 0x10;
         const ulong OVERCLOCKING_VOLTAGE_COMMAND_WRITE              = 0x11;
         const ulong OVERCLOCKING_PERCORE_COMMAND_READ               = 0x1C;
@@ -151,10 +152,10 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
                 foreach (SaveTunningConfigData item in pSaveTunningConfigDatas)
                 {
-                    // Ids below APPID_MULTI_CORE_RATIO are the "N Active Core" turbo entries and
+                    // Ids below APPID_CPU_1C are the "N Active Core" turbo entries and
                     // ids at or above it are the per-core "Active Core i" entries; only one of the
                     // two groups is written, depending on IsPerCoreSupported.
-                    if (item.ApplicationId < APPID_MULTI_CORE_RATIO)
+                    if (item.ApplicationId < APPID_CPU_1C)
                     {
                         normalRatios.Add(item);
                     }
@@ -167,7 +168,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 if (IsPerCoreSupported)
                 {
                     // Max throws InvalidOperationException when no item has an ApplicationId at or
-                    // above APPID_MULTI_CORE_RATIO. The catch below rethrows it, so the power plan
+                    // above APPID_CPU_1C. The catch below rethrows it, so the power plan
                     // change already made stays in place.
                     maximumRatio = perCoreRatios.Max(r => r.CurrentValue);
                     OptimizePowerSetting(maximumRatio);
@@ -228,7 +229,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 // 16384 is 0x4000, the ApplicationId that RetrieveUncorRatio gives the mesh ratio
                 // item; only the first item with that id and the eCLMRatio type is applied, and
                 // any others are ignored.
-                if (item.ApplicationId == 16384 && item.Type == TuningConfigDataType.eCLMRatio)
+                if (item.ApplicationId == 16384 && item.Type == TuningConfigDataType.Uncore)
                 {
                     bGotUncoreRatio = true;
                     newRatio = item.CurrentValue;
@@ -282,10 +283,10 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                         iCoreRatio = iCoreD4Ratio;
                     }
 
-                    // Per-core ids start at APPID_MULTI_CORE_RATIO plus the zero-based core index;
+                    // Per-core ids start at APPID_CPU_1C plus the zero-based core index;
                     // the per-core update methods subtract it again to find the core.
-                    item.ApplicationId = coreIndex + APPID_MULTI_CORE_RATIO;
-                    item.Type = TuningConfigDataType.eCoreRatio;
+                    item.ApplicationId = coreIndex + APPID_CPU_1C;
+                    item.Type = TuningConfigDataType.CpuCoreRatio;
                     item.Title = string.Format("Active Core {0}", coreIndex);
                     item.DefaultValue = Convert.ToUInt32(iCoreD4Ratio);
                     item.CurrentValue = Convert.ToUInt32(iCoreRatio);
@@ -435,12 +436,12 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
                 foreach (SaveTunningConfigData item in pSaveTunningConfigDatas)
                 {
-                    if (item.ApplicationId >= APPID_MULTI_CORE_RATIO)
+                    if (item.ApplicationId >= APPID_CPU_1C)
                     {
                         // The core index comes from the ApplicationId. affinityStep isn't reset
                         // between items, so for core 0 the step from the previous item is kept and
                         // only the first item falls through to mask 0x01.
-                        coreNumber = item.ApplicationId - APPID_MULTI_CORE_RATIO;
+                        coreNumber = item.ApplicationId - APPID_CPU_1C;
                         if (coreNumber > 0)
                         {
                             affinityStep = coreNumber * threadStep;
@@ -661,10 +662,10 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
                     if (ThreadCount > CoreCount)
                     {
-                        // The sibling mask here is an int shift plus one: for core 2 it is 0x11,
+                        // The sibling mask here is a shift plus one: for core 2 it is 0x11,
                         // which allows both processors 4 and 0, so the thread may not run on the
-                        // sibling alone. Core indexes of 31 and up overflow the shift.
-                        process.ProcessorAffinity = (IntPtr)((1 << (coreIndex * 2)) + 1);
+                        // sibling alone.
+                        process.ProcessorAffinity = (IntPtr)((1L << (coreIndex * 2)) + 1);
 
                         // Read
                         value = 0UL;
@@ -835,7 +836,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                         item.ApplicationId = coreIndex + 31;
                     }
                     
-                    item.Type = TuningConfigDataType.eCoreRatio;
+                    item.Type = TuningConfigDataType.CpuCoreRatio;
                     item.Title = string.Format("{0} Active Core", coreIndex + 1);
                     item.DefaultValue = Convert.ToUInt32(iD4Ratio);
                     item.CurrentValue = Convert.ToUInt32(iPerCoreRatio);
@@ -1189,7 +1190,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 TuningConfigData tuningConfigData = new TuningConfigData();
                 TuningValueRange valueRange = new TuningValueRange();
 
-                tuningConfigData.Type = TuningConfigDataType.eCLMRatio;
+                tuningConfigData.Type = TuningConfigDataType.Uncore;
                 tuningConfigData.IsUsingFormula = true;
                 tuningConfigData.IsEditable = true;
                 tuningConfigData.Unit = "";

@@ -1,6 +1,5 @@
 using Norrano.VeldeNo.Common;
 using Norrano.VeldeNo.Processor.Intel.Mailbox;
-using Norrano.VeldeNo.Processor.Intel.Voltage.Property;
 using Norrano.Processor;
 using Norrano.Win32.YCC;
 using System;
@@ -100,7 +99,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
 
                 newModeData.SpecialString = "0=Auto,1=Dynamic Offset,2=Static";
                 newModeData.Title = "CPU Internal VCore Mode";
-                newModeData.Type = TuningConfigDataType.IndividualVoltage; //10
+                newModeData.Type = TuningConfigDataType.Voltage; //10
 
                 newModeData.SafeguardFlags = TuningSafeguardFeatures.NONE;
 
@@ -132,7 +131,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
             }
 
             newModeData = new TuningConfigDataEx();
-            newModeData.Type = TuningConfigDataType.IndividualVoltage;
+            newModeData.Type = TuningConfigDataType.Voltage;
             newModeData.IsUsingFormula = true;
             newModeData.IsEditable = false;
             newModeData.Unit = "V";
@@ -187,7 +186,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                 newRangeData = new TuningConfigData();
                 newRange = new TuningValueRange();
 
-                newRangeData.Type = TuningConfigDataType.PowerSetting; //=12
+                newRangeData.Type = TuningConfigDataType.PowerLimit; //=12
                 newRangeData.IsUsingFormula = true;
                 newRangeData.IsEditable = true;
                 newRangeData.Unit = "W";
@@ -771,9 +770,9 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                 for (i = 0; i < PCoreCount; i = i + core_interval)
                 {
                     // Pins the process to one logical processor so the mailbox read goes to that
-                    // core. 1 << i is an int shift, so only indices below 31 give a valid mask.
+                    // core.
                     // Affinity is not restored here.
-                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                    Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
 
                     MailboxValue = 0x0000000000000000;
                     MailboxValue = MailboxValue | IntelOverclockMailboxPlatform.VOLTAGE_FREQUENCY_READ_MASK_64bit;
@@ -793,7 +792,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
 
                 // This runs once more after the loop, with i already advanced past the last P-core
                 // index.
-                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
 
                 MailboxValue = 0x0000000000000000;
                 MailboxValue = MailboxValue | IntelOverclockMailboxPlatform.VOLTAGE_FREQUENCY_READ_MASK_64bit;
@@ -870,7 +869,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                     {
                         // Each editable VCore item goes to the next core slot. i advances only for
                         // matching items, so item order sets which core gets which offset.
-                        Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1 << i);
+                        Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
 
                         NewMailboxValue = 0x0000000000000000;
                         OldMailboxValue = 0x0000000000000000;

@@ -40,7 +40,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
 
         public IntelCpuVoltageHaswell()
         {
-            SeriesChipsets seriesChipset = SeriesChipsets.UNKNOWN;
+            SeriesChipsets seriesChipset = SeriesChipsets.Unknow;
             IsH8Series = false;
             IsKSkuCPU = false;
 
@@ -221,7 +221,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
             isSupported = false;
 
             // It is 8 or 9 series chipset.
-            if (((int)sourceSeriesChipset >= (int)SeriesChipsets.C226) && ((int)sourceSeriesChipset <= (int)SeriesChipsets.Z170))
+            if (((int)sourceSeriesChipset >= (int)SeriesChipsets.C226) && ((int)sourceSeriesChipset <= (int)SeriesChipsets.Intel_Z100Series))
             {
                 isSupported = true;
             }
@@ -259,7 +259,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                 TuningConfigData tdpConfigData = new TuningConfigData();
                 TuningValueRange tdpValueRange = new TuningValueRange();
 
-                tdpConfigData.Type = TuningConfigDataType.WATT;
+                tdpConfigData.Type = TuningConfigDataType.PowerLimit;
                 tdpConfigData.IsUsingFormula = true;
                 tdpConfigData.IsEditable = true;
                 tdpConfigData.Unit = "W";
@@ -406,7 +406,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                         TuningConfigData voltageConfigData = new TuningConfigData();
                         TuningValueRange voltageValueRanges = new TuningValueRange();
 
-                        voltageConfigData.Type = TuningConfigDataType.VOLTAGE;
+                        voltageConfigData.Type = TuningConfigDataType.Voltage;
                         voltageConfigData.IsUsingFormula = true;
                         voltageConfigData.IsEditable = false;
                         voltageConfigData.Unit = "V";

@@ -98,7 +98,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                 // below.
                 newModeData.SpecialString = "0=Auto,1=Dynamic Offset,2=Static";
                 newModeData.Title = "CPU Internal VCore Mode";
-                newModeData.Type = TuningConfigDataType.SpecialField;
+                newModeData.Type = TuningConfigDataType.Voltage;
                 newModeData.SafeguardFlags = default(TuningSafeguardFeatures);
                 range = new TuningValueRange();
                 range.BaseValue = Convert.ToUInt32((uint)0x80000000);
@@ -128,7 +128,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
             newModeData = new TuningConfigDataEx();
             valueRange = new TuningValueRange();
 
-            newModeData.Type = TuningConfigDataType.SpecialField;
+            newModeData.Type = TuningConfigDataType.Voltage;
             newModeData.IsUsingFormula = true;
             newModeData.IsEditable = false;
             newModeData.Unit = "V";
@@ -180,7 +180,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                 TuningConfigData newModeData = new TuningConfigData();
                 TuningValueRange range = new TuningValueRange();
 
-                newModeData.Type = TuningConfigDataType.PowerField;
+                newModeData.Type = TuningConfigDataType.PowerLimit;
                 newModeData.IsUsingFormula = true;
                 newModeData.IsEditable = true;
                 newModeData.Unit = "W";
@@ -731,8 +731,8 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
 
                     Process currentProcess = Process.GetCurrentProcess();
                     // Pinning the process to one logical processor makes the next mailbox access
-                    // run on that core. The mask is an int shift of 1 by the index.
-                    currentProcess.ProcessorAffinity = (IntPtr)(0x01 << index);
+                    // run on that core. The mask is a 64-bit shift of 1 by the index.
+                    currentProcess.ProcessorAffinity = (IntPtr)(0x01L << index);
 
                     mailboxValue |= ((UInt64)OVERCLOCKING_VOLTAGE_COMMAND_READ << 32);
                     // perCoreBits is always zero, so the domain field of this read is 0.
@@ -796,7 +796,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                         Process currentProcess = Process.GetCurrentProcess();
                         // smalli moves by skip for each written offset entry. The nth editable
                         // offset goes to logical processor n*skip.
-                        currentProcess.ProcessorAffinity = (IntPtr)(0x01 << smalli);
+                        currentProcess.ProcessorAffinity = (IntPtr)(0x01L << smalli);
                         mailboxValue = 0x0000000000000000;
                         mailboxCommand = 0x0000000000000000;
                         

@@ -70,7 +70,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
 			TuningValueRange pl1Range = new TuningValueRange();
 
 			//set P1 data field 
-			powerPL1.Type = TuningConfigDataType.Power;
+			powerPL1.Type = TuningConfigDataType.PowerLimit;
 			powerPL1.IsUsingFormula = true;
 			powerPL1.IsEditable = true;
 			powerPL1.Unit = "W";
@@ -195,7 +195,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
 						radioTuningConfig.IsSpecialIndexBase33MHZ = false;
 						radioTuningConfig.SpecialString = "0=Auto,1=Dynamic Offset,2=Static";
 						radioTuningConfig.Title = "CPU Internal VCore Mode";
-						radioTuningConfig.Type = TuningConfigDataType.VDroopOrVDD;
+						radioTuningConfig.Type = TuningConfigDataType.Voltage;
 						TuningValueRange radioSkylakeXLegacyMode = new TuningValueRange();
 
 						radioSkylakeXLegacyMode.BaseValue = Convert.ToUInt32(0x80000000);
@@ -224,7 +224,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
 						radioTuningConfig.IsSpecialIndexBase33MHZ = false;
 						radioTuningConfig.SpecialString = "0=Auto,1=Dynamic Offset,2=Static";
 						radioTuningConfig.Title = "CPU MESH Mode";
-						radioTuningConfig.Type = TuningConfigDataType.VDroopOrVDD;
+						radioTuningConfig.Type = TuningConfigDataType.Voltage;
 						TuningValueRange radioSkylakeXLegacyMode = new TuningValueRange();
 
 						radioSkylakeXLegacyMode.BaseValue = Convert.ToUInt32(0x80000000);
@@ -252,14 +252,14 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
 						TuningValueRange range = new TuningValueRange();
 
 						// Set voltage data field 
-						tuningConfig.Type = TuningConfigDataType.VDroopOrVDD;
+						tuningConfig.Type = TuningConfigDataType.Voltage;
 						tuningConfig.IsUsingFormula = true;
 						tuningConfig.IsEditable = false;
 						tuningConfig.Unit = "V";
 
 						// Get current calibrate mailbox
 						value = (UInt64)mode << 20;
-						value |= (UInt64)(UInt64)IntelOverclockMainboxMailboxCommands.READ_VOLTAGE_OFFSET << 32;
+						value |= (UInt64)(UInt64)OC_MAILBOX_COMMAND.OC_VOLTAGE_FREQUENCY_OVERRIDE_DEFINITION_READ << 32;
 						value |= (UInt64)command << 40;
 						value |= (UInt64)IntelMailboxCommand.INTEL_OVERCLOCK_MAILBOX_BUSY_MASK;
 						m_overclockingMailboxManager.Write(value);
@@ -515,7 +515,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
 							if (mode == IntelOverclockMainboxVoltageTargetModes.Override)
 							{
 								rawVoltageValue = (config.CurrentValue & 0x7FF);
-								mailboxValue |= ((UInt64)IntelOverclockMainboxMailboxCommands.WRITE_VOLTAGE_OFFSET) << 32;
+								mailboxValue |= ((UInt64)OC_MAILBOX_COMMAND.OC_VOLTAGE_FREQUENCY_OVERRIDE_DEFINITION_WRITE) << 32;
 								mailboxValue |= ((UInt64)command << 40);
 								mailboxValue |= (UInt64)IntelMailboxCommand.INTEL_OVERCLOCK_MAILBOX_BUSY_MASK;
 								// The new 11-bit offset goes at bit 21. The current offset is read
@@ -523,7 +523,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
 								mailboxValue |= (UInt64)rawVoltageValue << 21;
 
 								powerDeliveryAdaptiveOffset = 0;
-								value |= ((UInt64)IntelOverclockMainboxMailboxCommands.READ_VOLTAGE_OFFSET << 32);
+								value |= ((UInt64)OC_MAILBOX_COMMAND.OC_VOLTAGE_FREQUENCY_OVERRIDE_DEFINITION_READ << 32);
 								value |= ((UInt64)command << 40);
 								value |= (UInt64)IntelMailboxCommand.INTEL_OVERCLOCK_MAILBOX_BUSY_MASK;
 								m_overclockingMailboxManager.Write(value);
@@ -553,13 +553,13 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
 								// Bit 20 is set to mark the adaptive target. The requested value
 								// goes in at bit 8 and is not masked to 11 bits.
 								mailboxValue = 0x100000;
-								mailboxValue |= ((UInt64)IntelOverclockMainboxMailboxCommands.WRITE_VOLTAGE_OFFSET) << 32;
+								mailboxValue |= ((UInt64)OC_MAILBOX_COMMAND.OC_VOLTAGE_FREQUENCY_OVERRIDE_DEFINITION_WRITE) << 32;
 								mailboxValue |= ((UInt64)command << 40);
 								mailboxValue |= (UInt64)IntelMailboxCommand.INTEL_OVERCLOCK_MAILBOX_BUSY_MASK;
 								mailboxValue |= (UInt64)powerDeliveryAdaptiveOffset << 8;
 
 								value = 0;
-								value |= ((UInt64)IntelOverclockMainboxMailboxCommands.READ_VOLTAGE_OFFSET << 32);
+								value |= ((UInt64)OC_MAILBOX_COMMAND.OC_VOLTAGE_FREQUENCY_OVERRIDE_DEFINITION_READ << 32);
 								value |= ((UInt64)command << 40);
 								value |= (UInt64)IntelMailboxCommand.INTEL_OVERCLOCK_MAILBOX_BUSY_MASK;
 								m_overclockingMailboxManager.Write(value);

@@ -7,9 +7,6 @@ using Norrano.ComputerSystemHardware.Mainboard;
 using Norrano.VeldeNo.Common;
 using Norrano.Utilities;
 using Norrano.Maths;
-using Norrano.NumericsString;
-using Norrano.VeldeNo.Processor.Common;
-using Norrano.VeldeNo.Processor.Intel.IntegratedClockController.Common;
 using Norrano.VeldeNo.Processor.Intel.Ratio;
 
 namespace Norrano.VeldeNo.Processor.Intel.IntegratedClockController.ICCProxy
@@ -30,7 +27,7 @@ namespace Norrano.VeldeNo.Processor.Intel.IntegratedClockController.ICCProxy
         public IntelIccCoffeelake(EasySetupTableManagement oEasySetupTableManager)
             : base()
         {
-            SeriesChipsets seriesChipsets = SeriesChipsets.Unknown;
+            SeriesChipsets seriesChipsets = SeriesChipsets.Unknow;
             int tmpBClockClockID = -1;
             try
             {
@@ -47,11 +44,11 @@ namespace Norrano.VeldeNo.Processor.Intel.IntegratedClockController.ICCProxy
                     m_easySetupMgr = oEasySetupTableManager;
                 }
 
-                seriesChipsets = SeriesChipsets.Unknown;
+                seriesChipsets = SeriesChipsets.Unknow;
                 Motherboard.GetSeriesChipsets(ref seriesChipsets);
                 // Writes are enabled only on Z390-series boards; every other chipset is read-only.
-                IsClockDisabled = (seriesChipsets != SeriesChipsets.Z390_Z3xx &&
-                    seriesChipsets != SeriesChipsets.Z390_ROG_Z3xx);
+                IsClockDisabled = (seriesChipsets != SeriesChipsets.Intel_Z300Series &&
+                    seriesChipsets != SeriesChipsets.Intel_Z300Series);
 
                 Support = true;
             }
@@ -436,7 +433,7 @@ namespace Norrano.VeldeNo.Processor.Intel.IntegratedClockController.ICCProxy
             try
             {
                 bRebootSystem = false;
-                m_easySetupMgr.GetData(EasySetupControlTypes.Intel, ref cfgItems);
+                m_easySetupMgr.GetData(EasySetupControlTypes.BCLK, ref cfgItems);
 
                 // Setup value in hundredths plus one. Example: 103.00 MHz becomes 10301.
                 iccValue = Convert.ToUInt32(clockValue * 100);
@@ -451,7 +448,7 @@ namespace Norrano.VeldeNo.Processor.Intel.IntegratedClockController.ICCProxy
                 inputItem.Type = newSettingItem.Type;
 
                 saveItems.Add(inputItem);
-                m_easySetupMgr.SetData(EasySetupControlTypes.Intel, ref saveItems);
+                m_easySetupMgr.SetData(EasySetupControlTypes.BCLK, ref saveItems);
                 bRebootSystem = true;
             }
             catch
