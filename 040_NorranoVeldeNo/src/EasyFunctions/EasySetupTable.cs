@@ -2194,7 +2194,7 @@ namespace Norrano.VeldeNo.EasyFunctions
 
             SeriesChipsets lSeriesChipsets = SeriesChipsets.Unknow;
 
-            Norrano.VeldeNo.Mainboard.Motherboard.GetSeriesChipsets(ref lSeriesChipsets);
+            Norrano.ComputerSystemHardware.Mainboard.Motherboard.GetSeriesChipsets(ref lSeriesChipsets);
             // Only the listed chipset series, or an AMD processor, are probed over SMBus. Every
             // other board reports no XMP support without touching the bus. (The 6-series, 7-series
             // and X79 this list also named have no member in SeriesChipsets, whose Intel 8-series
