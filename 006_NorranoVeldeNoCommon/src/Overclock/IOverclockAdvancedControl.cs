@@ -65,6 +65,11 @@ namespace Norrano.VeldeNo.Common.Overclock
         /// <summary>
         /// The default tuning group (050 reads it when the All probe returns nothing).
         /// </summary>
-        Default = 7
+        Default = 7,
+
+        UnCore = 8,
+        PerCoersRatio = 9,
+        PerCoersVoltage = 10,
+        BCLK = 11
     }
 }

@@ -2,25 +2,10 @@ using System;
 
 namespace Norrano.VeldeNo.Overclock
 {
-    public enum PowerProtectionTypes
-    {
-        Frequency,
-        Phase,
-        Voltage
-    }
+    // PowerProtectionTypes stands in 006 (Norrano.VeldeNo.Common.Overclock.Voltage, the same members and
+    // values, the fullest copy); callers here use that one.
 
-    /// <summary>
-    /// Memory is first here but comes after Frequency in TuningConfigDataType, so the two do not
-    /// map by position.
-    /// </summary>
-    public enum OverClockControlTypes
-    {
-        Memory,
-        Frequency,
-        Graphic,
-        Cores,
-        Voltage,
-        Power
-    }
+    // OverClockControlTypes stands in 006 (Norrano.VeldeNo.Common.Overclock, the same members and values, the
+    // fullest copy); callers here use that one.
 
 }

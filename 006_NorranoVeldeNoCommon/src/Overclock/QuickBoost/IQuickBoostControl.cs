@@ -87,5 +87,13 @@ namespace Norrano.VeldeNo.Common.Overclock.QuickBoost
         Undefined = Unknow,
         PerformanceMode = One,
         TurboMode = Two,
+        // The levels of the older Intel presets that 040's overclock regulators read back from the registry.
+        Normal = Default,
+        Turbo35 = 6,
+        Turbo40 = 7,
+        Turbo45 = 8,
+        Xtreme = 9,
+        XtremeSubRatio = 10,
+        XtremeLowerRatio = 11,
     }
 }

@@ -21,5 +21,8 @@ namespace Norrano.VeldeNo.Common.Overclock.Voltage
         Frequency = 0,
         Phase,
         Voltage,
+        // The groups 040's overclock regulators ask PowerProtectionControl for.
+        CPU,
+        PCIe,
     }
 }

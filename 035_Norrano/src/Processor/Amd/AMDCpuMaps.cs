@@ -59,6 +59,11 @@ namespace Norrano.Processor.Amd
         PnR = 44,
         CmB = 45,
         MwN = 46,
+        // Names 040's OverclockAdvancedControl picks ratio managers by; no parser rule gives them.
+        RavenRidge2 = 47,
+        MatisseGoldenPin = 48,
+        MatisseViaPcie = 49,
+        VauxhallPfR = 50,
         // Other spellings the callers use for the same members; a stepping name stands for its
         // code name (the parser tells code names by family and model).
         Unknow = Unknown,
@@ -104,6 +109,10 @@ namespace Norrano.Processor.Amd
         AM4_Type2_B350 = 10,
         // The older desktop and the first Threadripper sockets (027); no parser rule gives them.
         Am2Plus = 11,
-        TR4 = 12
+        TR4 = 12,
+        // Sockets 040's OverclockAdvancedControl picks managers by; no parser rule gives them.
+        SocketFM1 = 13,
+        SocketAM4Native = 14,
+        SocketSTRX50 = 15
     }
 }

@@ -40,6 +40,12 @@ namespace Norrano.Processor.Intel
         // The first Core generations (027 lists them beside Sandy Bridge); no parser rule gives them.
         Nehalem = 25,
         Westmere = 26,
+        // The Core 2 parts 040's VoltageGeneralManagement tells apart; no parser rule gives them.
+        Conroe = 27,
+        Allendale = 28,
+        Wolfdale = 29,
+        Kentsfield = 30,
+        Yorkfield = 31,
         // Other spellings the callers use for the same members.
         None = Unknown,
         Unknow = Unknown,
