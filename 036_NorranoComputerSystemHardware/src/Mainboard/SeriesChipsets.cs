@@ -9,6 +9,8 @@ namespace Norrano.ComputerSystemHardware.Mainboard
         /// inserting or reordering renumbers everything below.
         /// </summary>
         Unknow = 0,
+        C226,
+        C222,
         Intel_Z97Series,
         Intel_H97Series, 
         Intel_Z87Series,
@@ -39,6 +41,12 @@ namespace Norrano.ComputerSystemHardware.Mainboard
         Intel_H700Series,
         Intel_Z800Series,
         Intel_H800Series,
+        Intel_C612_Haswell,
+        Intel_C610_Haswell,
+        Z97Z170H170Q170,
+        B150H110,
+        Q150,
+        Q170,
 
         /// <summary>
         /// The AMD numbers follow the Intel ones, so adding an Intel series above shifts them.
@@ -47,6 +55,10 @@ namespace Norrano.ComputerSystemHardware.Mainboard
         AMD_A75,
         AMD_A55,
         AMD_A88X,
+        AMD_AM2Series,
+        AMD_AM3Series,
+        AMD_FM1Series,
+        AMD_AM3PlusSeries,
         AMD_FM2Series,
         AMD_FM2PlusSeries,
 

@@ -260,7 +260,7 @@ namespace Norrano.VeldeNo.ClockGenerators
         private bool ReadIntelPlatformDeviceNumber4X299(out uint pCurrentDeviceNumber)
         {
             bool IsExecute = false;
-            EasyVoltageGroupIdentification groupID = EasyVoltageGroupIdentification.Unknown;
+            EasyVoltageGroupIdentification groupID = EasyVoltageGroupIdentification.EVGID_Unknown;
             const UInt32 x299Group1                     = 0x74CD;
             const UInt32 x299Group2                     = 0x74CE;
             const UInt32 x299Group3                     = 0x74CF;

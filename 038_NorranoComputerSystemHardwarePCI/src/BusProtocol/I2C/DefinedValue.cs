@@ -14,18 +14,28 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C
         // Any controller, and none known (032's PCIe slot table).
         Any,
         Unknown,
+        // The SMBus host controller of the south bridge (040's clock chips, address 0xD2), and
+        // the first PCH/CPU I2C controller, as 040's clock generator code names them.
+        SMBus,
+        Host = SMBus,
+        SBController = SMBus,
+        PCH_CPU = I2C0,
+        Primary = I2C0,
     }
 
     public enum I2CDeviceByteCountTypes
     {
         NoByteCount = 0,
-        SendByteCount = 1
+        SendByteCount = 1,
+        // 040's name for a plain data transfer.
+        DATA = NoByteCount
     }
 
     public enum I2CBitAddressingModes
     {
         TransferIn7bit = 0,
         TransferIn10bit = 1,
+        SevenBit = TransferIn7bit,
     }
 
     public enum I2CBusSpeed
@@ -35,7 +45,9 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C
         /// </summary>
         StandardMode = 0x1,
         FastMode = 0x2,
-        HighSpeedMode = 0x3
+        HighSpeedMode = 0x3,
+        // SMBus 2.0 runs at up to 100 kHz, the standard mode.
+        SmBus2_0 = StandardMode
     }
 
     public enum I2CSharingMode

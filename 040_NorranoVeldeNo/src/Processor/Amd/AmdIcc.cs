@@ -6,6 +6,7 @@ using Norrano.VeldeNo.EasyFunctions;
 using Norrano.VeldeNo.Processor;
 using Norrano.NativeFunctions;
 using Norrano.ComputerSystemHardware.BusProtocol;
+using Norrano.ComputerSystemHardware.PCI.BusProtocol.SystemManagementBus;
 
 namespace Norrano.VeldeNo.Processor.Amd
 {
@@ -64,11 +65,13 @@ namespace Norrano.VeldeNo.Processor.Amd
         /// The range fields stay zero with precision 2; only pClockValue carries a reading, in
         /// whole MHz.
         /// </summary>
-        public override void GetBaseClock(out float pClockValue, out IXTELIO_ICC_BASE_CLOCK_RANGES pClockRange)
+        public override void GetBaseClock(out float pClockValue, out IccBaseClockRanges pClockRange)
         {
             uint uiBaseClock = 0;
 
             pClockValue = 0.0f;
+
+            pClockRange = new IccBaseClockRanges();
             pClockRange.FrequencyDefault = 0.0f;
             pClockRange.FrequencyMax = 0.0f;
             pClockRange.FrequencyMin = 0.0f;
@@ -293,12 +296,12 @@ namespace Norrano.VeldeNo.Processor.Amd
 
                 // Both SMBus accesses use address 0xD2. Register 0x99 holds the divider select and
                 // 0x98:0x97 holds the 16-bit count.
-                byValue = oSMBusMgr.ReadByte(0xD2, 0x99); //11010010b
+                oSMBusMgr.ReadByte(0xD2, 0x99, out byValue); //11010010b
                 byValue &= 0x7;
                 bySmbAddr = System.Convert.ToByte(RS4850_DIV[byValue]);
 
-                byHigherValue = oSMBusMgr.ReadByte(0xD2, 0x98);
-                byLowerValue = oSMBusMgr.ReadByte(0xD2, 0x97);
+                oSMBusMgr.ReadByte(0xD2, 0x98, out byHigherValue);
+                oSMBusMgr.ReadByte(0xD2, 0x97, out byLowerValue);
 
 
                 iWordValue = (Int32)((Int32)byHigherValue << 8 | (Int32)byLowerValue);
@@ -420,7 +423,7 @@ namespace Norrano.VeldeNo.Processor.Amd
             UInt16 uiValue;
             SMBusCommand oSMBusMgr = new SMBusCommand(SMBusIoPort);
 
-            byValue = oSMBusMgr.ReadByte(0xD2, 0x99); //11010010b
+            oSMBusMgr.ReadByte(0xD2, 0x99, out byValue); //11010010b
             byValue &= 0x7; //REF_FB_MASK
             bySmbAddr = System.Convert.ToByte(RS4850_DIV[byValue]);
 

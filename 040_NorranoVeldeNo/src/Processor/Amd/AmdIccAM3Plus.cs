@@ -3,6 +3,7 @@ using Norrano.VeldeNo.Common;
 using Norrano.VeldeNo.EasyFunctions;
 using Norrano.NativeFunctions;
 using Norrano.ComputerSystemHardware.BusProtocol;
+using Norrano.ComputerSystemHardware.PCI.BusProtocol.SystemManagementBus;
 
 namespace Norrano.VeldeNo.Processor.Amd
 {
@@ -26,11 +27,13 @@ namespace Norrano.VeldeNo.Processor.Amd
 
         #region Override Methods
 
-        public override void GetBaseClock(out float pClockValue, out IXTELIO_ICC_BASE_CLOCK_RANGES pClockRange)
+        public override void GetBaseClock(out float pClockValue, out IccBaseClockRanges pClockRange)
         {
             uint uiBaseClock = 0;
 
             pClockValue = 0.0f;
+
+            pClockRange = new IccBaseClockRanges();
             pClockRange.FrequencyDefault = 0.0f;
             pClockRange.FrequencyMax = 0.0f;
             pClockRange.FrequencyMin = 0.0f;
@@ -107,7 +110,7 @@ namespace Norrano.VeldeNo.Processor.Amd
             {
 
 
-                byValue = oSMBusMgr.ReadByte(0xD2, 0x8C); //11010010b
+                oSMBusMgr.ReadByte(0xD2, 0x8C, out byValue); //11010010b
                 // When bit 7 of register 0x8C is clear, 200 is reported without reading the
                 // dividers.
                 if ((byValue & 0x80) == 0x80)
@@ -121,12 +124,12 @@ namespace Norrano.VeldeNo.Processor.Amd
                 }
                 else
                 {
-                    byValue = oSMBusMgr.ReadByte(0xD2, 0x94); //10010100b
+                    oSMBusMgr.ReadByte(0xD2, 0x94, out byValue); //10010100b
                     byValue &= 0x3F; //REF_FB_MASK
                     bySmbAddr = System.Convert.ToByte(RS4850_DIV[byValue]);
 
-                    byHigherValue = oSMBusMgr.ReadByte(0xD2, 0x90);
-                    byLowerValue = oSMBusMgr.ReadByte(0xD2, 0x91);
+                    oSMBusMgr.ReadByte(0xD2, 0x90, out byHigherValue);
+                    oSMBusMgr.ReadByte(0xD2, 0x91, out byLowerValue);
 
                     // Register 0x90 is the high byte and 0x91 is the low byte. This is the reverse
                     // of the write, which sends the low byte to 0x90.
@@ -161,11 +164,11 @@ namespace Norrano.VeldeNo.Processor.Amd
             UInt16 uiValue;
             SMBusCommand oSMBusMgr = new SMBusCommand(SMBusIoPort);
 
-            byValue = oSMBusMgr.ReadByte(0xD2, 0x8C); //11010010b
+            oSMBusMgr.ReadByte(0xD2, 0x8C, out byValue); //11010010b
             byValue |= 0x80;
             oSMBusMgr.WriteByte(0xD2, 0x8C, byValue);
 
-            byValue = oSMBusMgr.ReadByte(0xD2, 0x94); //10010100b
+            oSMBusMgr.ReadByte(0xD2, 0x94, out byValue); //10010100b
             byValue &= 0x3F; //REF_FB_MASK
             bySmbAddr = System.Convert.ToByte(RS4850_DIV[byValue]);
 

@@ -84,7 +84,7 @@ namespace Norrano.VeldeNo.Processor.Intel
 
         #region Public Methodes
 
-        public override void GetBaseClock(out float pClockValue, out GBT_ICC_BASE_CLOCK_RANGES pClockRange)
+        public override void GetBaseClock(out float pClockValue, out IccBaseClockRanges pClockRange)
         {
             try
             {
@@ -93,6 +93,7 @@ namespace Norrano.VeldeNo.Processor.Intel
             catch
             {
                 pClockValue = 0.0f;
+                pClockRange = new IccBaseClockRanges();
                 pClockRange.FrequencyDefault = 0.00f;
                 pClockRange.FrequencyMax = 0.00f;
                 pClockRange.FrequencyMin = 0.00f;
@@ -161,7 +162,7 @@ namespace Norrano.VeldeNo.Processor.Intel
             }
         }
 
-        protected virtual void RetrieveBaseClock(out float pClockValue, out GBT_ICC_BASE_CLOCK_RANGES pClockRange)
+        protected virtual void RetrieveBaseClock(out float pClockValue, out IccBaseClockRanges pClockRange)
         {
             _ICC_LIB_STATUS eStatus = 0;
             _ICC_CLOCK_SETTINGS oCurrentClockSetting, oDefaultClockSetting;
@@ -172,6 +173,7 @@ namespace Norrano.VeldeNo.Processor.Intel
             float fValue = 0.0f;
 
             pClockValue = 0.0f;
+            pClockRange = new IccBaseClockRanges();
             pClockRange.FrequencyDefault = 0.00f;
             pClockRange.FrequencyMax = 0.00f;
             pClockRange.FrequencyMin = 0.00f;

@@ -216,7 +216,7 @@ namespace Norrano.VeldeNo.Processor.Intel
         /// has been filled so far. For example, if the range read fails, the current value is set
         /// but the range stays zero.
         /// </summary>
-        protected override void RetrieveBaseClock(out float pClockValue, out IXTELIO_ICC_BASE_CLOCK_RANGES pClockRange)
+        protected override void RetrieveBaseClock(out float pClockValue, out IccBaseClockRanges pClockRange)
         {
             // Locals.
             _ICC_LIB_STATUS iccCode = 0;
@@ -227,6 +227,7 @@ namespace Norrano.VeldeNo.Processor.Intel
 
             // Assign output data as default.
             pClockValue = 0;
+            pClockRange = new IccBaseClockRanges();
             pClockRange.FrequencyDefault = 0;
             pClockRange.FrequencyMax = 0;
             pClockRange.FrequencyMin = 0;
@@ -541,7 +542,7 @@ namespace Norrano.VeldeNo.Processor.Intel
             // Not called in this class. The routing in SetBaseClock uses the setup table check
             // instead.
             float fBaseClock = 0;
-            IXTELIO_ICC_BASE_CLOCK_RANGES oBaseClockRange;
+            IccBaseClockRanges oBaseClockRange;
             IntelCpuRatio cpuRatio;
             float fClockDiff = 0f;
             bool bBuffer = false;

@@ -123,7 +123,7 @@ namespace Norrano.VeldeNo.Processor.Intel
         {
             bool bShouldReboot = false;
             float fOldBclk = 0;
-            GBT_ICC_BASE_CLOCK_RANGES pClockRange;
+            IccBaseClockRanges pClockRange;
 
             float fDelta = 0;
             bool bIsBclkOutOfBandrage = false;

@@ -53,7 +53,7 @@ namespace Norrano.VeldeNo.Processor.Intel
           /// Created lazily as an IDT530ClockBuffer. When the chip exists, the magnification path
           /// is used in place of direct ICC frequency writes.
           /// </summary>
-          private ProgrammableClock m_programmableClockMgr;
+          private ProgrammableClockViaSMBus m_programmableClockMgr;
           #endregion
 
 
@@ -165,7 +165,7 @@ namespace Norrano.VeldeNo.Processor.Intel
           }
 
           /// <remarks>Source Code from 8AA30_VeldeNov7.3.19_Release, MODEL_SEC/IDT530ClockBuffer.cpp, method GetIDTCTLSetting() .</remarks>
-          protected override void RetrieveBaseClock(out float pClockValue, out IXTELIO_ICC_BASE_CLOCK_RANGES pClockRange)
+          protected override void RetrieveBaseClock(out float pClockValue, out IccBaseClockRanges pClockRange)
           {
                // Locals.
                _ICC_LIB_STATUS iccCode = 0;
@@ -180,6 +180,7 @@ namespace Norrano.VeldeNo.Processor.Intel
 
                // Assign output data as default.
                pClockValue = 0f;
+               pClockRange = new IccBaseClockRanges();
                pClockRange.FrequencyDefault = 0f;
                pClockRange.FrequencyMax = 0f;
                pClockRange.FrequencyMin = 0f;
@@ -392,7 +393,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                bool bRet = false;
                // Not called in this class.
                float fBaseClock = 0;
-               IXTELIO_ICC_BASE_CLOCK_RANGES oBaseClockRange;
+               IccBaseClockRanges oBaseClockRange;
                IntelCpuRatio cpuRatio;
                float fClockDiff = 0f;
                bool bBuffer = false;
