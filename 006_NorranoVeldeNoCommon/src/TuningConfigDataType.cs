@@ -35,5 +35,8 @@ namespace Norrano.VeldeNo.Common
         OverboostFrequency = PP_Frequency,
         OverboostPhase = PP_Phase,
         OverboostVoltage = PP_Voltage,
+        // 040's Arrow Lake voltage class names the voltage and power limit groups so.
+        CychAndHanging = OC_Voltage,
+        CychAndHardware = OC_Power,
     }
 }

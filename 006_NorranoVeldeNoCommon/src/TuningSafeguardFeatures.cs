@@ -9,6 +9,7 @@ namespace Norrano.VeldeNo.Common
     public enum TuningSafeguardFeatures
     { 
         None = 0,
+        NONE = None,
         OTP = 0x00000001,
         OPP = 0x00000002,
         OCP = 0x00000004,

@@ -84,7 +84,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
             {
                 newModeData = new TuningConfigDataEx();
 
-                newModeData.ApplicationId = (uint)TunningIndividualVoltageApplicationID.EditOffset;
+                newModeData.ApplicationId = (int)TunningIndividualVoltageApplicationID.EditOffset;
 
                 newModeData.ActiveValue = 0x8000_0000;
                 newModeData.CurrentValue = newModeData.ActiveValue;
@@ -207,7 +207,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                 newRangeData.ValueRanges.Add(newRange);
 
                 // Populate the basic config data
-                newRangeData.ApplicationId = (uint)ApplicationIdPower.PowerLimit;
+                newRangeData.ApplicationId = (int)ApplicationIdPower.PowerLimit;
                 newRangeData.Title = string.Format("Power Limit");
                 newRangeData.Hint = string.Format("{0} displayed for this element in the user interface", newRangeData.Title);
                 newRangeData.IsAutoOption = false;
@@ -427,17 +427,17 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                             uiValue = 1300;
                         }
 
-                        pTunningConfigData.ApplicationId4Relative = (uint)TunningIndividualVoltageApplicationID.EditOffset;
+                        pTunningConfigData.ApplicationId4Relative = (int)TunningIndividualVoltageApplicationID.EditOffset;
                         pTunningConfigData.IsEditable = false;
                     }
                     else if (mode == IntelOverclockMainboxVoltageTargetModes.Override)
                     {
-                        pTunningConfigData.ApplicationId = (uint)ApplicationIdVoltage.VCore;
+                        pTunningConfigData.ApplicationId = (int)ApplicationIdVoltage.VCore;
                         pTunningConfigData.Title = string.Format("CPU Internal Vcore Offset");
                         pTunningConfigData.Hint = string.Format("{0} displayed for this element in the user interface", pTunningConfigData.Title);
                         pTunningConfigData.IsSignSymbol = true;
 
-                        pTunningConfigData.ApplicationId4Relative = (uint)TunningIndividualVoltageApplicationID.EditOffset;
+                        pTunningConfigData.ApplicationId4Relative = (int)TunningIndividualVoltageApplicationID.EditOffset;
                         pTunningConfigData.IsEditable = false;
                     }
                     break;
@@ -591,24 +591,24 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                             Mode = IntelOverclockMainboxVoltageTargetModes.PcuAdaptive;
                             break;
 
-                        case (uint)ApplicationIdVoltage.VCore: //0x1101
+                        case (int)ApplicationIdVoltage.VCore: //0x1101
                             Domain = IntelOverclockMainboxDomainIDsSkylakeX.IA_CORE;
                             Mode = IntelOverclockMainboxVoltageTargetModes.Override;
                             break;
 
-                        case (uint)ApplicationIdVoltage.EditOffset: //0x1102
+                        case (int)ApplicationIdVoltage.EditOffset: //0x1102
                             break;
 
-                        case (uint)ApplicationIdVoltage.GT_SLICE: //0x1103
+                        case (int)ApplicationIdVoltage.GT_SLICE: //0x1103
                             break;
 
-                        case (uint)ApplicationIdVoltage.LLC_RING: //0x1104
+                        case (int)ApplicationIdVoltage.LLC_RING: //0x1104
                             break;
 
-                        case (uint)ApplicationIdVoltage.SYSTEM_AGENT: //0x1105
+                        case (int)ApplicationIdVoltage.SYSTEM_AGENT: //0x1105
                             break;
 
-                        case (uint)ApplicationIdVoltage.SYSTEM_CLOCK: //0x1106
+                        case (int)ApplicationIdVoltage.SYSTEM_CLOCK: //0x1106
                             break;
                     }
 
@@ -785,7 +785,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                     UInt64 ia_core_ratio = ((MailboxValue >> 8) & 0x7FF);
                     newRangeData.IsEditable = true;
 
-                    newRangeData.ApplicationId4Relative = (uint)TunningIndividualVoltageApplicationID.EditOffset;
+                    newRangeData.ApplicationId4Relative = (int)TunningIndividualVoltageApplicationID.EditOffset;
                     newRangeData.IsEditable = false;
                 }
 
@@ -806,7 +806,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                 UInt64 ia_core_ratio1 = ((MailboxValue >> 8) & 0x7FF);
                 newRangeData.IsEditable = true;
 
-                newRangeData.ApplicationId4Relative = (uint)TunningIndividualVoltageApplicationID.EditOffset;
+                newRangeData.ApplicationId4Relative = (int)TunningIndividualVoltageApplicationID.EditOffset;
                 newRangeData.IsEditable = false;
 
                 return;

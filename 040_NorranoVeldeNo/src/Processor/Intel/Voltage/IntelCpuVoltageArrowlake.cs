@@ -1,3 +1,4 @@
+using Norrano.VeldeNo.Common;
 using System;
 using System.Diagnostics;
 using System.Collections.Generic;

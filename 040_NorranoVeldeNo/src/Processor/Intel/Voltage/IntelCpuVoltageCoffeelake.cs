@@ -12,6 +12,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
         private const UInt32 MSR_POWER_LIMIT = 0x610;
         private const UInt32 OVERCLOCKING_VOLTAGE_COMMAND_READ = 16;
         private const UInt32 OVERCLOCKING_VOLTAGE_COMMAND_WRITE = 17;
+        private const UInt64 BIT63 = 0x8000000000000000;
 
         public IntelCpuVoltageCoffeelake()
         {
