@@ -24,5 +24,8 @@ namespace Norrano.VeldeNo.Common.Overclock.Voltage
         // The groups 040's overclock regulators ask PowerProtectionControl for.
         CPU,
         PCIe,
+        // The CPU load line (application ID 27), a voltage protection setting.
+        LoadLine = Voltage,
+        LOADLINE = Voltage,
     }
 }

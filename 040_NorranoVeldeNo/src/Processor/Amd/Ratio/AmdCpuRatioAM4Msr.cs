@@ -256,7 +256,7 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio {
             item = keyword.ToLower();
 
             List<string> items = new List<string>();
-            StringToken.Split(specialText, ",", ref items);
+            Norrano.Utilities.StringToken.Split(specialText, ",", ref items);
 
             if (items.Count == 0) {
                 return nMode;
@@ -277,7 +277,7 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio {
             }
 
             List<string> itemNames = new List<string>();
-            StringToken.Split(indexText, "=", ref itemNames);
+            Norrano.Utilities.StringToken.Split(indexText, "=", ref itemNames);
 
             // A matched item without a '=' has only one part, so it gives -1.
             if (itemNames.Count < 2) {
