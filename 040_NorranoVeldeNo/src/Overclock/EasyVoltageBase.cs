@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using Norrano.VeldeNo.Common;
 using Norrano.ComputerSystemHardware.BIOS;
+using Norrano.ComputerSystemHardware.BIOS.EasyMethods;
 
 namespace Norrano.VeldeNo.Overclock
 {

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 
 using Norrano.VeldeNo.Common;
 using Norrano.ComputerSystemHardware.BIOS;
+using Norrano.ComputerSystemHardware.BIOS.EasyMethods;
 
 using Norrano.VeldeNo.Common.Overclock.Voltage;
 

@@ -7,6 +7,7 @@ using Norrano.VeldeNo.Common.Overclock.Voltage;
 
 using Norrano.ComputerSystemHardware.Mainboard;
 using Norrano.ComputerSystemHardware.BIOS;
+using Norrano.ComputerSystemHardware.BIOS.EasyMethods;
 
 
 namespace Norrano.VeldeNo.Overclock
