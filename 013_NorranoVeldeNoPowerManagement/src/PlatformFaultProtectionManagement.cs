@@ -1,15 +1,19 @@
 using System;
 
 using Norrano.Processor;
+using Norrano.Processor.Intel;
 using Norrano.VeldeNo.PowerManagement.Protections.Intel;
 using Norrano.VeldeNo.PowerManagement.Protections.WMI;
+using Norrano.VeldeNo.PowerManagement.Protections.WMI.Intel.CoffeeLake;
+using Norrano.VeldeNo.PowerManagement.Protections.WMI.Intel.CometLake;
 
 namespace Norrano.VeldeNo.PowerManagement
 {
     /// <summary>
     /// The board's voltage regulator fault protections (load line, over-voltage and current
     /// protection, phases, switch rates), by the first way that reaches them: the X299 regulators
-    /// over SMBus (IntelPlatformFaultProtection), else the BIOS (WmiFaultProtectionManagement).
+    /// over SMBus (IntelPlatformFaultProtection), else the BIOS (WmiFaultProtectionManagement; on
+    /// Coffee Lake and Comet Lake its variants that lock the load line on their voltage group).
     /// </summary>
     public class PlatformFaultProtectionManagement : PowerManagementBase
     {
@@ -28,9 +32,27 @@ namespace Norrano.VeldeNo.PowerManagement
                 }
             }
 
+            IntelCodeNames codeName = IntelCodeNames.Unknown;
+            if (vendor == ProcessorVendors.Intel)
+            {
+                IntelCPUParser.ToCodeName(signature, out codeName);
+            }
+
             try
             {
-                m_powerRegulatorManager = new WmiFaultProtectionManagement();
+                switch (codeName)
+                {
+                    case IntelCodeNames.CoffeeLake:
+                    case IntelCodeNames.CoffeeLakeRefresh:
+                        m_powerRegulatorManager = new IntelCoffeeLakeWmiFaultProtectionManagement();
+                        break;
+                    case IntelCodeNames.CometLake:
+                        m_powerRegulatorManager = new IntelCometLakeWmiFaultProtectionManagement();
+                        break;
+                    default:
+                        m_powerRegulatorManager = new WmiFaultProtectionManagement();
+                        break;
+                }
             }
             catch (Exception)
             {
