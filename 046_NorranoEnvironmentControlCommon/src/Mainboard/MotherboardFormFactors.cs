@@ -20,6 +20,10 @@ namespace Norrano.EnvironmentControl.Common.Mainboard
         /// <summary>
         /// Mini ITX motherboard.
         /// </summary>
-        MiniITX
+        MiniITX,
+        // The two form factors 034's board picker takes from a board's LED group number
+        // (MotherboardLedInfo.FormFactor); the health-number tables never give them.
+        AmpmITX,
+        SFF
     }//End of enum MotherboardFormFactors
 }//End of namespace Norrano.EnvironmentControl.Common.Mainboard

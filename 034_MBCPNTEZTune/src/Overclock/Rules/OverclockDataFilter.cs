@@ -127,8 +127,8 @@ namespace MB.CPNT.EZTune.Overclock.Rules
 
             switch (targetData.Type)
             {
-                case TuningConfigDataType.MEMORY:
-                    // Within MEMORY only the DDR5 RT frequency mode entry (0x00a0) is dropped.
+                case TuningConfigDataType.OC_Memory:
+                    // Within OC_Memory only the DDR5 RT frequency mode entry (0x00a0) is dropped.
                     if (targetData.ApplicationId == VAL_APPID_OC_MEMORY_DDR5_RT_FREQUENCY_MODE)
                         isIgnore = true;
                     break;
@@ -150,9 +150,9 @@ namespace MB.CPNT.EZTune.Overclock.Rules
                     }
                     break;
 
-                case TuningConfigDataType.OC_VOLTAGE:
+                case TuningConfigDataType.OC_Voltage:
                     {
-                        // Within OC_VOLTAGE only the DDR4 ids 0x000f, 0x0010 and 0x0018 are kept.
+                        // Within OC_Voltage only the DDR4 ids 0x000f, 0x0010 and 0x0018 are kept.
                         switch (targetData.ApplicationId)
                         {
                             case VAL_APPID_OC_VOLTAGE_DDR4_F:
@@ -178,7 +178,7 @@ namespace MB.CPNT.EZTune.Overclock.Rules
         /// <returns>true: the specified setting data is ignored. false: otherwise.</returns>
         public bool IsIgnoreMemoryData4File(OverclockProfileData targetData)
         {
-            // Null data is ignored, and types not listed are kept. MEMORY and OC_VOLTAGE follow
+            // Null data is ignored, and types not listed are kept. OC_Memory and OC_Voltage follow
             // the same rules as IsIgnoreMemoryData.
             bool isIgnore = true;
 
@@ -188,7 +188,7 @@ namespace MB.CPNT.EZTune.Overclock.Rules
 
             switch (targetData.Type)
             {
-                case TuningConfigDataType.MEMORY:
+                case TuningConfigDataType.OC_Memory:
                     if (targetData.ApplicationId == VAL_APPID_OC_MEMORY_DDR5_RT_FREQUENCY_MODE)
                         isIgnore = true;
                     break;
@@ -208,7 +208,7 @@ namespace MB.CPNT.EZTune.Overclock.Rules
                     }
                     break;
 
-                case TuningConfigDataType.OC_VOLTAGE:
+                case TuningConfigDataType.OC_Voltage:
                     {
                         switch (targetData.ApplicationId)
                         {

@@ -9,5 +9,13 @@ namespace Norrano.SystemInformation.Mainboard
         ATXSmall,
         ATXBig,
         MiniITX,
+
+        // The form factors 034's board picker reads from MotherboardLedInfo. Nothing in the
+        // project tells whether they are the four above under other names (SFF has no match
+        // above), so they are values of their own.
+        ATX,
+        ATX_MicroATX,
+        AmpmITX,
+        SFF,
     }
 }

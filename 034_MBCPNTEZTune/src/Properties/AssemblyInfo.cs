@@ -1,0 +1,4 @@
+using System.Runtime.CompilerServices;
+
+// The overclock data filters are internal; the shared tests project reaches them.
+[assembly: InternalsVisibleTo("Norrano.Tests")]
