@@ -118,7 +118,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Amd
 
         /// <summary>
         /// Maps 0x2FF bytes at ChannelAddress, which covers the TC3 word at byte 0x2C, and appends
-        /// one Channel_0 entry per timing. The finally block always unmaps the region once it has
+        /// one ChannelMutual entry per timing. The finally block always unmaps the region once it has
         /// been mapped, whether the read succeeded or not.
         /// </summary>
         private void RetrieveTimingTable(ref List<MemoryTimingConfigData>
@@ -160,7 +160,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Amd
                             new MemoryTimingConfigData();
 
                         memoryTimingConfigData_0.Channel =
-                            MemoryChannel.Channel_0;
+                            MemoryChannel.ChannelMutual;
 
                         memoryTimingConfigData_0.Register =
                             MemoryTimingParameters.tCL;
@@ -198,7 +198,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Amd
                             new MemoryTimingConfigData();
 
                         memoryTimingConfigData_1.Channel =
-                            MemoryChannel.Channel_0;
+                            MemoryChannel.ChannelMutual;
 
                         memoryTimingConfigData_1.Register =
                             MemoryTimingParameters.tRCD;
@@ -231,7 +231,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Amd
                             new MemoryTimingConfigData();
 
                         memoryTimingConfigData_2.Channel =
-                            MemoryChannel.Channel_0;
+                            MemoryChannel.ChannelMutual;
 
                         memoryTimingConfigData_2.Register =
                             MemoryTimingParameters.tRP;
@@ -264,7 +264,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Amd
                             new MemoryTimingConfigData();
 
                         memoryTimingConfigData_3.Channel =
-                            MemoryChannel.Channel_0;
+                            MemoryChannel.ChannelMutual;
 
                         memoryTimingConfigData_3.Register =
                             MemoryTimingParameters.tRAS;
@@ -297,7 +297,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Amd
                             new MemoryTimingConfigData();
 
                         memoryTimingConfigData_4.Channel =
-                            MemoryChannel.Channel_0;
+                            MemoryChannel.ChannelMutual;
 
                         memoryTimingConfigData_4.Register =
                             MemoryTimingParameters.tRRD;
@@ -331,7 +331,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Amd
                             new MemoryTimingConfigData();
 
                         memoryTimingConfigData_5.Channel =
-                            MemoryChannel.Channel_0;
+                            MemoryChannel.ChannelMutual;
 
                         memoryTimingConfigData_5.Register =
                             MemoryTimingParameters.tFAW;
@@ -364,7 +364,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Amd
                             new MemoryTimingConfigData();
 
                         memoryTimingConfigData_6.Channel =
-                            MemoryChannel.Channel_0;
+                            MemoryChannel.ChannelMutual;
 
                         memoryTimingConfigData_6.Register =
                             MemoryTimingParameters.tRTP;
@@ -397,7 +397,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Amd
                             new MemoryTimingConfigData();
 
                         memoryTimingConfigData_7.Channel =
-                            MemoryChannel.Channel_0;
+                            MemoryChannel.ChannelMutual;
 
                         memoryTimingConfigData_7.Register =
                             MemoryTimingParameters.tRFC;
@@ -431,7 +431,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Amd
                         MemoryTimingConfigData memoryTimingConfigData_8 =
                             new MemoryTimingConfigData();
 
-                        memoryTimingConfigData_8.Channel = MemoryChannel.Channel_0;
+                        memoryTimingConfigData_8.Channel = MemoryChannel.ChannelMutual;
 
                         memoryTimingConfigData_8.Register = MemoryTimingParameters.tWL;
                         memoryTimingConfigData_8.Hint = string.Format(
@@ -463,7 +463,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Amd
                         MemoryTimingConfigData memoryTimingConfigData_9 =
                            new MemoryTimingConfigData();
 
-                        memoryTimingConfigData_9.Channel = MemoryChannel.Channel_0;
+                        memoryTimingConfigData_9.Channel = MemoryChannel.ChannelMutual;
 
                         memoryTimingConfigData_9.Register =
                             MemoryTimingParameters.tWTR;
@@ -496,7 +496,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Amd
                             new MemoryTimingConfigData();
 
                         memoryTimingConfigData_10.Channel =
-                            MemoryChannel.Channel_0;
+                            MemoryChannel.ChannelMutual;
 
                         memoryTimingConfigData_10.Register =
                             MemoryTimingParameters.tWR;

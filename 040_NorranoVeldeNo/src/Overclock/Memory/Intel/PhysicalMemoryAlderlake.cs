@@ -496,7 +496,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
         }
 
         /// <summary>
-        /// Appends one Main-channel entry per supported timing to the caller's list. It does not
+        /// Appends one ChannelMutual entry per supported timing to the caller's list. It does not
         /// clear the list first, so calling it twice yields duplicate entries. If a mailbox call
         /// throws part-way, the entries added so far stay in the list and the exception propagates.
         /// </summary>
@@ -515,7 +515,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                 ItemObject = new MemoryTimingConfigData();
 
-                ItemObject.Channel = MemoryChannel.Main;
+                ItemObject.Channel = MemoryChannel.ChannelMutual;
                 ItemObject.Register = MemoryTimingParameters.tREFI;
                 ItemObject.Hint = string.Format("{0} displayed for this element in the user interface", ItemObject.Register);
                 MRC_Read(RFTP, RFTP_REFI_OFFSET, RFTP_REFI_MASK, out u32Reg);
@@ -538,7 +538,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                 ItemObject = new MemoryTimingConfigData();
 
-                ItemObject.Channel = MemoryChannel.Main;
+                ItemObject.Channel = MemoryChannel.ChannelMutual;
                 ItemObject.Register = MemoryTimingParameters.tRFC;
                 ItemObject.Hint = string.Format("{0} displayed for this element in the user interface", ItemObject.Register);
                 MRC_Read(RFTP, RFTP_RFC_OFFSET, RFTP_RFC_MASK, out u32Reg);
@@ -558,7 +558,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                 ItemObject = new MemoryTimingConfigData();
 
-                ItemObject.Channel = MemoryChannel.Main;
+                ItemObject.Channel = MemoryChannel.ChannelMutual;
                 ItemObject.Register = MemoryTimingParameters.tPRE;
                 ItemObject.Hint = string.Format("{0} displayed for this element in the user interface", ItemObject.Register);
                 MRC_Read(PRE_L, PRE_TRP_OFFSET, PRE_TRP_MASK, out u32Reg);
@@ -577,7 +577,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                 ItemObject = new MemoryTimingConfigData();
 
-                ItemObject.Channel = MemoryChannel.Main;
+                ItemObject.Channel = MemoryChannel.ChannelMutual;
                 ItemObject.Register = MemoryTimingParameters.tRAS;
                 ItemObject.Hint = string.Format("{0} displayed for this element in the user interface", ItemObject.Register);
                 MRC_Read(PRE_H, PRE_H_TRAS_OFFSET, PRE_H_TRAS_MASK, out u32Reg);
@@ -597,7 +597,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                 ItemObject = new MemoryTimingConfigData();
 
-                ItemObject.Channel = MemoryChannel.Main;
+                ItemObject.Channel = MemoryChannel.ChannelMutual;
                 ItemObject.Register = MemoryTimingParameters.tFAW;
                 ItemObject.Hint = string.Format("{0} displayed for this element in the user interface", ItemObject.Register);
                 MRC_Read(ACT, ACT_FAW_OFFSET, ACT_FAW_MASK, out u32Reg);
@@ -616,7 +616,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                 ItemObject = new MemoryTimingConfigData();
 
-                ItemObject.Channel = MemoryChannel.Main;
+                ItemObject.Channel = MemoryChannel.ChannelMutual;
                 ItemObject.Register = MemoryTimingParameters.tRRD_SG;
                 ItemObject.Hint = string.Format("{0} displayed for this element in the user interface", ItemObject.Register);
                 MRC_Read(ACT, ACT_TRRD_SG_OFFSET, ACT_TRRD_SG_MASK, out u32Reg);
@@ -636,7 +636,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                 ItemObject = new MemoryTimingConfigData();
 
-                ItemObject.Channel = MemoryChannel.Main;
+                ItemObject.Channel = MemoryChannel.ChannelMutual;
                 ItemObject.Register = MemoryTimingParameters.tRRD_DG;
                 ItemObject.Hint = string.Format("{0} displayed for this element in the user interface", ItemObject.Register);
                 MRC_Read(ACT, ACT_TRRD_DG_OFFSET, ACT_TRRD_DG_MASK, out u32Reg);
@@ -655,7 +655,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                 ItemObject = new MemoryTimingConfigData();
 
-                ItemObject.Channel = MemoryChannel.Main;
+                ItemObject.Channel = MemoryChannel.ChannelMutual;
                 ItemObject.Register = MemoryTimingParameters.tRDRD_SG;
                 ItemObject.Hint = string.Format("{0} displayed for this element in the user interface", ItemObject.Register);
                 MRC_Read(RDRD, RDRD_RRSG_OFFSET, RDRD_RRSG_MASK, out u32Reg);
@@ -674,7 +674,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                 ItemObject = new MemoryTimingConfigData();
 
-                ItemObject.Channel = MemoryChannel.Main;
+                ItemObject.Channel = MemoryChannel.ChannelMutual;
                 ItemObject.Register = MemoryTimingParameters.tRDRD_DG;
                 ItemObject.Hint = string.Format("{0} displayed for this element in the user interface", ItemObject.Register);
                 MRC_Read(RDRD, RDRD_RRDG_OFFSET, RDRD_RRDG_MASK, out u32Reg);
@@ -693,7 +693,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                 ItemObject = new MemoryTimingConfigData();
 
-                ItemObject.Channel = MemoryChannel.Main;
+                ItemObject.Channel = MemoryChannel.ChannelMutual;
                 ItemObject.Register = MemoryTimingParameters.tRDRD_dr;
                 ItemObject.Hint = string.Format("{0} displayed for this element in the user interface", ItemObject.Register);
                 MRC_Read(RDRD, RDRD_RRDR_OFFSET, RDRD_RRDR_MASK, out u32Reg);
@@ -712,7 +712,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                 ItemObject = new MemoryTimingConfigData();
 
-                ItemObject.Channel = MemoryChannel.Main;
+                ItemObject.Channel = MemoryChannel.ChannelMutual;
                 ItemObject.Register = MemoryTimingParameters.tRDRD_dd;
                 ItemObject.Hint = string.Format("{0} displayed for this element in the user interface", ItemObject.Register);
                 MRC_Read(RDRD, RDRD_RRDD_OFFSET, RDRD_RRDD_MASK, out u32Reg);
@@ -731,7 +731,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                 ItemObject = new MemoryTimingConfigData();
 
-                ItemObject.Channel = MemoryChannel.Main;
+                ItemObject.Channel = MemoryChannel.ChannelMutual;
                 ItemObject.Register = MemoryTimingParameters.tRDWR_SG;
                 ItemObject.Hint = string.Format("{0} displayed for this element in the user interface", ItemObject.Register);
                 MRC_Read(RDWR, RDWR_RWSG_OFFSET, RDWR_RWSG_MASK, out u32Reg);
@@ -750,7 +750,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                 ItemObject = new MemoryTimingConfigData();
 
-                ItemObject.Channel = MemoryChannel.Main;
+                ItemObject.Channel = MemoryChannel.ChannelMutual;
                 ItemObject.Register = MemoryTimingParameters.tRDWR_DG;
                 ItemObject.Hint = string.Format("{0} displayed for this element in the user interface", ItemObject.Register);
                 MRC_Read(RDWR, RDWR_RWDG_OFFSET, RDWR_RWDG_MASK, out u32Reg);
@@ -769,7 +769,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                 ItemObject = new MemoryTimingConfigData();
 
-                ItemObject.Channel = MemoryChannel.Main;
+                ItemObject.Channel = MemoryChannel.ChannelMutual;
                 ItemObject.Register = MemoryTimingParameters.tRDWR_dr;
                 ItemObject.Hint = string.Format("{0} displayed for this element in the user interface", ItemObject.Register);
                 MRC_Read(RDWR, RDWR_RWDR_OFFSET, RDWR_RWDR_MASK, out u32Reg);
@@ -788,7 +788,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                 ItemObject = new MemoryTimingConfigData();
 
-                ItemObject.Channel = MemoryChannel.Main;
+                ItemObject.Channel = MemoryChannel.ChannelMutual;
                 ItemObject.Register = MemoryTimingParameters.tRDWR_dd;
                 ItemObject.Hint = string.Format("{0} displayed for this element in the user interface", ItemObject.Register);
                 MRC_Read(RDWR, RDWR_RWDD_OFFSET, RDWR_RWDD_MASK, out u32Reg);
@@ -807,7 +807,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                 ItemObject = new MemoryTimingConfigData();
 
-                ItemObject.Channel = MemoryChannel.Main;
+                ItemObject.Channel = MemoryChannel.ChannelMutual;
                 ItemObject.Register = MemoryTimingParameters.tWRRD_SG;
                 ItemObject.Hint = string.Format("{0} displayed for this element in the user interface", ItemObject.Register);
                 MRC_Read(WRRD, WRRD_WRSG_OFFSET, WRRD_WRSG_MASK, out u32Reg);
@@ -826,7 +826,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                 ItemObject = new MemoryTimingConfigData();
 
-                ItemObject.Channel = MemoryChannel.Main;
+                ItemObject.Channel = MemoryChannel.ChannelMutual;
                 ItemObject.Register = MemoryTimingParameters.tWRRD_DG;
                 ItemObject.Hint = string.Format("{0} displayed for this element in the user interface", ItemObject.Register);
                 MRC_Read(WRRD, WRRD_WRDG_OFFSET, WRRD_WRDG_MASK, out u32Reg);
@@ -845,7 +845,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                 ItemObject = new MemoryTimingConfigData();
 
-                ItemObject.Channel = MemoryChannel.Main;
+                ItemObject.Channel = MemoryChannel.ChannelMutual;
                 ItemObject.Register = MemoryTimingParameters.tWRRD_dr;
                 ItemObject.Hint = string.Format("{0} displayed for this element in the user interface", ItemObject.Register);
                 MRC_Read(WRRD, WRRD_WRDR_OFFSET, WRRD_WRDR_MASK, out u32Reg);
@@ -864,7 +864,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                 ItemObject = new MemoryTimingConfigData();
 
-                ItemObject.Channel = MemoryChannel.Main;
+                ItemObject.Channel = MemoryChannel.ChannelMutual;
                 ItemObject.Register = MemoryTimingParameters.tWRRD_dd;
                 ItemObject.Hint = string.Format("{0} displayed for this element in the user interface", ItemObject.Register);
                 MRC_Read(WRRD, WRRD_WRDD_OFFSET, WRRD_WRDD_MASK, out u32Reg);
@@ -883,7 +883,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                 ItemObject = new MemoryTimingConfigData();
 
-                ItemObject.Channel = MemoryChannel.Main;
+                ItemObject.Channel = MemoryChannel.ChannelMutual;
                 ItemObject.Register = MemoryTimingParameters.tWRWR_SG;
                 ItemObject.Hint = string.Format("{0} displayed for this element in the user interface", ItemObject.Register);
                 MRC_Read(WRWR, WRWR_WWSG_OFFSET, WRWR_WWSG_MASK, out u32Reg);
@@ -902,7 +902,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                 ItemObject = new MemoryTimingConfigData();
 
-                ItemObject.Channel = MemoryChannel.Main;
+                ItemObject.Channel = MemoryChannel.ChannelMutual;
                 ItemObject.Register = MemoryTimingParameters.tWRWR_DG;
                 ItemObject.Hint = string.Format("{0} displayed for this element in the user interface", ItemObject.Register);
                 MRC_Read(WRWR, WRWR_WWDG_OFFSET, WRWR_WWDG_MASK, out u32Reg);
@@ -921,7 +921,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                 ItemObject = new MemoryTimingConfigData();
 
-                ItemObject.Channel = MemoryChannel.Main;
+                ItemObject.Channel = MemoryChannel.ChannelMutual;
                 ItemObject.Register = MemoryTimingParameters.tWRWR_dr;
                 ItemObject.Hint = string.Format("{0} displayed for this element in the user interface", ItemObject.Register);
                 MRC_Read(WRWR, WRWR_WWDR_OFFSET, WRWR_WWDR_MASK, out u32Reg);
@@ -940,7 +940,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                 ItemObject = new MemoryTimingConfigData();
 
-                ItemObject.Channel = MemoryChannel.Main;
+                ItemObject.Channel = MemoryChannel.ChannelMutual;
                 ItemObject.Register = MemoryTimingParameters.tWRWR_dd;
                 ItemObject.Hint = string.Format("{0} displayed for this element in the user interface", ItemObject.Register);
                 MRC_Read(WRWR, WRWR_WWDD_OFFSET, WRWR_WWDD_MASK, out u32Reg);
@@ -959,7 +959,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                 ItemObject = new MemoryTimingConfigData();
 
-                ItemObject.Channel = MemoryChannel.Main;
+                ItemObject.Channel = MemoryChannel.ChannelMutual;
                 ItemObject.Register = MemoryTimingParameters.tCWL;
                 ItemObject.Hint = string.Format("{0} displayed for this element in the user interface", ItemObject.Register);
                 // This entry is filled from the PWRDN register's TCKE field at bits 0-6, and
@@ -979,7 +979,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                 ItemObject = new MemoryTimingConfigData();
 
-                ItemObject.Channel = MemoryChannel.Main;
+                ItemObject.Channel = MemoryChannel.ChannelMutual;
                 ItemObject.Register = MemoryTimingParameters.tCL;
                 ItemObject.Hint = string.Format("{0} displayed for this element in the user interface", ItemObject.Register);
                 // tCL comes from the ODT register at bits 16-22 (mask 0x7F0000).
@@ -999,7 +999,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                 ItemObject = new MemoryTimingConfigData();
 
-                ItemObject.Channel = MemoryChannel.Main;
+                ItemObject.Channel = MemoryChannel.ChannelMutual;
                 ItemObject.Register = MemoryTimingParameters.tRCD;
                 ItemObject.Hint = string.Format("{0} displayed for this element in the user interface", ItemObject.Register);
                 // tRCD shares the PRE_H register with tRAS. Each write re-reads that register, so
@@ -1038,7 +1038,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
             }
 
             // Channel selector codes placed in bits 48 and up of the write command. ChannelB and
-            // Main entries go to 0x02, and ChannelA and Main entries go to 0x04. A Main entry is
+            // ChannelMutual entries go to 0x02, and ChannelA and ChannelMutual entries go to 0x04. A ChannelMutual entry is
             // therefore written twice, once per channel, each time with its own read-modify-write.
             UInt32 u32channel0 = 0x02;
             UInt32 u32channel1 = 0x04;
@@ -1056,7 +1056,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                         {
                             case MemoryTimingParameters.tREFI:
                                 if (ItemObject.Channel == MemoryChannel.ChannelB ||
-                                    ItemObject.Channel == MemoryChannel.Main)
+                                    ItemObject.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     // CurrentValue is an int cast to uint; a negative value would
                                     // become a large unsigned number before shifting.
@@ -1064,332 +1064,332 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                                 }
 
                                 if (ItemObject.Channel == MemoryChannel.ChannelA ||
-                                  ItemObject.Channel == MemoryChannel.Main)
+                                  ItemObject.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(RFTP, (uint)ItemObject.CurrentValue, RFTP_REFI_OFFSET, RFTP_REFI_MASK, u32channel1);
                                 }
                                 break;
                             case MemoryTimingParameters.tRFC:
                                 if (ItemObject.Channel == MemoryChannel.ChannelB ||
-                                   ItemObject.Channel == MemoryChannel.Main)
+                                   ItemObject.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(RFTP, (uint)ItemObject.CurrentValue, RFTP_RFC_OFFSET, RFTP_RFC_MASK, u32channel0);
                                 }
 
                                 if (ItemObject.Channel == MemoryChannel.ChannelA ||
-                                   ItemObject.Channel == MemoryChannel.Main)
+                                   ItemObject.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(RFTP, (uint)ItemObject.CurrentValue, RFTP_RFC_OFFSET, RFTP_RFC_MASK, u32channel1);
                                 }
                                 break;
                             case MemoryTimingParameters.tPRE:
                                 if (ItemObject.Channel == MemoryChannel.ChannelB ||
-                                    ItemObject.Channel == MemoryChannel.Main)
+                                    ItemObject.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(PRE_L, (uint)ItemObject.CurrentValue, PRE_TRP_OFFSET, PRE_TRP_MASK, u32channel0);
                                 }
 
                                 if (ItemObject.Channel == MemoryChannel.ChannelA ||
-                                    ItemObject.Channel == MemoryChannel.Main)
+                                    ItemObject.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(PRE_L, (uint)ItemObject.CurrentValue, PRE_TRP_OFFSET, PRE_TRP_MASK, u32channel1);
                                 }
                                 break;
                             case MemoryTimingParameters.tRAS:
                                 if (ItemObject.Channel == MemoryChannel.ChannelB ||
-                                   ItemObject.Channel == MemoryChannel.Main)
+                                   ItemObject.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(PRE_H, (uint)ItemObject.CurrentValue, PRE_H_TRAS_OFFSET, PRE_H_TRAS_MASK, u32channel0);
                                 }
 
                                 if (ItemObject.Channel == MemoryChannel.ChannelA ||
-                                   ItemObject.Channel == MemoryChannel.Main)
+                                   ItemObject.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(PRE_H, (uint)ItemObject.CurrentValue, PRE_H_TRAS_OFFSET, PRE_H_TRAS_MASK, u32channel1);
                                 }
                                 break;
                             case MemoryTimingParameters.tFAW:
                                 if (ItemObject.Channel == MemoryChannel.ChannelB ||
-                                  ItemObject.Channel == MemoryChannel.Main)
+                                  ItemObject.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(ACT, (uint)ItemObject.CurrentValue, ACT_FAW_OFFSET, ACT_FAW_MASK, u32channel0);
                                 }
 
                                 if (ItemObject.Channel == MemoryChannel.ChannelA ||
-                                  ItemObject.Channel == MemoryChannel.Main)
+                                  ItemObject.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(ACT, (uint)ItemObject.CurrentValue, ACT_FAW_OFFSET, ACT_FAW_MASK, u32channel1);
                                 }
                                 break;
                             case MemoryTimingParameters.tRRD_SG:
                                 if (ItemObject.Channel == MemoryChannel.ChannelB ||
-                                  ItemObject.Channel == MemoryChannel.Main)
+                                  ItemObject.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(ACT, (uint)ItemObject.CurrentValue, ACT_TRRD_SG_OFFSET, ACT_TRRD_SG_MASK, u32channel0);
                                 }
 
                                 if (ItemObject.Channel == MemoryChannel.ChannelA ||
-                                  ItemObject.Channel == MemoryChannel.Main)
+                                  ItemObject.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(ACT, (uint)ItemObject.CurrentValue, ACT_TRRD_SG_OFFSET, ACT_TRRD_SG_MASK, u32channel1);
                                 }
                                 break;
                             case MemoryTimingParameters.tRRD_DG:
                                 if (ItemObject.Channel == MemoryChannel.ChannelB ||
-                                  ItemObject.Channel == MemoryChannel.Main)
+                                  ItemObject.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(ACT, (uint)ItemObject.CurrentValue, ACT_TRRD_DG_OFFSET, ACT_TRRD_DG_MASK, u32channel0);
                                 }
 
                                 if (ItemObject.Channel == MemoryChannel.ChannelA ||
-                                  ItemObject.Channel == MemoryChannel.Main)
+                                  ItemObject.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(ACT, (uint)ItemObject.CurrentValue, ACT_TRRD_DG_OFFSET, ACT_TRRD_DG_MASK, u32channel1);
                                 }
                                 break;
                             case MemoryTimingParameters.tRDRD_SG:
                                 if (ItemObject.Channel == MemoryChannel.ChannelB ||
-                                  ItemObject.Channel == MemoryChannel.Main)
+                                  ItemObject.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(RDRD, (uint)ItemObject.CurrentValue, RDRD_RRSG_OFFSET, RDRD_RRSG_MASK, u32channel0);
                                 }
 
                                 if (ItemObject.Channel == MemoryChannel.ChannelA ||
-                                  ItemObject.Channel == MemoryChannel.Main)
+                                  ItemObject.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(RDRD, (uint)ItemObject.CurrentValue, RDRD_RRSG_OFFSET, RDRD_RRSG_MASK, u32channel1);
                                 }
                                 break;
                             case MemoryTimingParameters.tRDRD_DG:
                                 if (ItemObject.Channel == MemoryChannel.ChannelB ||
-                                  ItemObject.Channel == MemoryChannel.Main)
+                                  ItemObject.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(RDRD, (uint)ItemObject.CurrentValue, RDRD_RRDG_OFFSET, RDRD_RRDG_MASK, u32channel0);
                                 }
 
                                 if (ItemObject.Channel == MemoryChannel.ChannelA ||
-                                  ItemObject.Channel == MemoryChannel.Main)
+                                  ItemObject.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(RDRD, (uint)ItemObject.CurrentValue, RDRD_RRDG_OFFSET, RDRD_RRDG_MASK, u32channel1);
                                 }
                                 break;
                             case MemoryTimingParameters.tRDRD_dr:
                                 if (ItemObject.Channel == MemoryChannel.ChannelB ||
-                                   ItemObject.Channel == MemoryChannel.Main)
+                                   ItemObject.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(RDRD, (uint)ItemObject.CurrentValue, RDRD_RRDR_OFFSET, RDRD_RRDR_MASK, u32channel0);
                                 }
 
                                 if (ItemObject.Channel == MemoryChannel.ChannelA ||
-                                  ItemObject.Channel == MemoryChannel.Main)
+                                  ItemObject.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(RDRD, (uint)ItemObject.CurrentValue, RDRD_RRDR_OFFSET, RDRD_RRDR_MASK, u32channel1);
                                 }
                                 break;
                             case MemoryTimingParameters.tRDRD_dd:
                                 if (ItemObject.Channel == MemoryChannel.ChannelB ||
-                                   ItemObject.Channel == MemoryChannel.Main)
+                                   ItemObject.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(RDRD, (uint)ItemObject.CurrentValue, RDRD_RRDD_OFFSET, RDRD_RRDD_MASK, u32channel0);
                                 }
 
                                 if (ItemObject.Channel == MemoryChannel.ChannelA ||
-                                  ItemObject.Channel == MemoryChannel.Main)
+                                  ItemObject.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(RDRD, (uint)ItemObject.CurrentValue, RDRD_RRDD_OFFSET, RDRD_RRDD_MASK, u32channel1);
                                 }
                                 break;
                             case MemoryTimingParameters.tRDWR_SG:
                                 if (ItemObject.Channel == MemoryChannel.ChannelB ||
-                                   ItemObject.Channel == MemoryChannel.Main)
+                                   ItemObject.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(RDWR, (uint)ItemObject.CurrentValue, RDWR_RWSG_OFFSET, RDWR_RWSG_MASK, u32channel0);
                                 }
 
                                 if (ItemObject.Channel == MemoryChannel.ChannelA ||
-                                  ItemObject.Channel == MemoryChannel.Main)
+                                  ItemObject.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(RDWR, (uint)ItemObject.CurrentValue, RDWR_RWSG_OFFSET, RDWR_RWSG_MASK, u32channel1);
                                 }
                                 break;
                             case MemoryTimingParameters.tRDWR_DG:
                                 if (ItemObject.Channel == MemoryChannel.ChannelB ||
-                                   ItemObject.Channel == MemoryChannel.Main)
+                                   ItemObject.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(RDWR, (uint)ItemObject.CurrentValue, RDWR_RWDG_OFFSET, RDWR_RWDG_MASK, u32channel0);
                                 }
 
                                 if (ItemObject.Channel == MemoryChannel.ChannelA ||
-                                  ItemObject.Channel == MemoryChannel.Main)
+                                  ItemObject.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(RDWR, (uint)ItemObject.CurrentValue, RDWR_RWDG_OFFSET, RDWR_RWDG_MASK, u32channel1);
                                 }
                                 break;
                             case MemoryTimingParameters.tRDWR_dr:
                                 if (ItemObject.Channel == MemoryChannel.ChannelB ||
-                                   ItemObject.Channel == MemoryChannel.Main)
+                                   ItemObject.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(RDWR, (uint)ItemObject.CurrentValue, RDWR_RWDR_OFFSET, RDWR_RWDR_MASK, u32channel0);
                                 }
 
                                 if (ItemObject.Channel == MemoryChannel.ChannelA ||
-                                  ItemObject.Channel == MemoryChannel.Main)
+                                  ItemObject.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(RDWR, (uint)ItemObject.CurrentValue, RDWR_RWDR_OFFSET, RDWR_RWDR_MASK, u32channel1);
                                 }
                                 break;
                             case MemoryTimingParameters.tRDWR_dd:
                                 if (ItemObject.Channel == MemoryChannel.ChannelB ||
-                                   ItemObject.Channel == MemoryChannel.Main)
+                                   ItemObject.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(RDWR, (uint)ItemObject.CurrentValue, RDWR_RWDD_OFFSET, RDWR_RWDD_MASK, u32channel0);
                                 }
 
                                 if (ItemObject.Channel == MemoryChannel.ChannelA ||
-                                  ItemObject.Channel == MemoryChannel.Main)
+                                  ItemObject.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(RDWR, (uint)ItemObject.CurrentValue, RDWR_RWDD_OFFSET, RDWR_RWDD_MASK, u32channel1);
                                 }
                                 break;
                             case MemoryTimingParameters.tWRRD_SG:
                                 if (ItemObject.Channel == MemoryChannel.ChannelB ||
-                                  ItemObject.Channel == MemoryChannel.Main)
+                                  ItemObject.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(WRRD, (uint)ItemObject.CurrentValue, WRRD_WRSG_OFFSET, WRRD_WRSG_MASK, u32channel0);
                                 }
 
                                 if (ItemObject.Channel == MemoryChannel.ChannelA ||
-                                  ItemObject.Channel == MemoryChannel.Main)
+                                  ItemObject.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(WRRD, (uint)ItemObject.CurrentValue, WRRD_WRSG_OFFSET, WRRD_WRSG_MASK, u32channel1);
                                 }
                                 break;
                             case MemoryTimingParameters.tWRRD_DG:
                                 if (ItemObject.Channel == MemoryChannel.ChannelB ||
-                                  ItemObject.Channel == MemoryChannel.Main)
+                                  ItemObject.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(WRRD, (uint)ItemObject.CurrentValue, WRRD_WRDG_OFFSET, WRRD_WRDG_MASK, u32channel0);
                                 }
 
                                 if (ItemObject.Channel == MemoryChannel.ChannelA ||
-                                  ItemObject.Channel == MemoryChannel.Main)
+                                  ItemObject.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(WRRD, (uint)ItemObject.CurrentValue, WRRD_WRDG_OFFSET, WRRD_WRDG_MASK, u32channel1);
                                 }
                                 break;
                             case MemoryTimingParameters.tWRRD_dd:
                                 if (ItemObject.Channel == MemoryChannel.ChannelB ||
-                                  ItemObject.Channel == MemoryChannel.Main)
+                                  ItemObject.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(WRRD, (uint)ItemObject.CurrentValue, WRRD_WRDD_OFFSET, WRRD_WRDD_MASK, u32channel0);
                                 }
 
                                 if (ItemObject.Channel == MemoryChannel.ChannelA ||
-                                  ItemObject.Channel == MemoryChannel.Main)
+                                  ItemObject.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(WRRD, (uint)ItemObject.CurrentValue, WRRD_WRDD_OFFSET, WRRD_WRDD_MASK, u32channel1);
                                 }
                                 break;
                             case MemoryTimingParameters.tWRRD_dr:
                                 if (ItemObject.Channel == MemoryChannel.ChannelB ||
-                                  ItemObject.Channel == MemoryChannel.Main)
+                                  ItemObject.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(WRRD, (uint)ItemObject.CurrentValue, WRRD_WRDR_OFFSET, WRRD_WRDR_MASK, u32channel0);
                                 }
 
                                 if (ItemObject.Channel == MemoryChannel.ChannelA ||
-                                  ItemObject.Channel == MemoryChannel.Main)
+                                  ItemObject.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(WRRD, (uint)ItemObject.CurrentValue, WRRD_WRDR_OFFSET, WRRD_WRDR_MASK, u32channel1);
                                 }
                                 break;
                             case MemoryTimingParameters.tWRWR_SG:
                                 if (ItemObject.Channel == MemoryChannel.ChannelB ||
-                                  ItemObject.Channel == MemoryChannel.Main)
+                                  ItemObject.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(WRWR, (uint)ItemObject.CurrentValue, WRWR_WWSG_OFFSET, WRWR_WWSG_MASK, u32channel0);
                                 }
 
                                 if (ItemObject.Channel == MemoryChannel.ChannelA ||
-                                  ItemObject.Channel == MemoryChannel.Main)
+                                  ItemObject.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(WRWR, (uint)ItemObject.CurrentValue, WRWR_WWSG_OFFSET, WRWR_WWSG_MASK, u32channel1);
                                 }
                                 break;
                             case MemoryTimingParameters.tWRWR_DG:
                                 if (ItemObject.Channel == MemoryChannel.ChannelB ||
-                                  ItemObject.Channel == MemoryChannel.Main)
+                                  ItemObject.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(WRWR, (uint)ItemObject.CurrentValue, WRWR_WWDG_OFFSET, WRWR_WWDG_MASK, u32channel0);
                                 }
 
                                 if (ItemObject.Channel == MemoryChannel.ChannelA ||
-                                  ItemObject.Channel == MemoryChannel.Main)
+                                  ItemObject.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(WRWR, (uint)ItemObject.CurrentValue, WRWR_WWDG_OFFSET, WRWR_WWDG_MASK, u32channel1);
                                 }
                                 break;
                             case MemoryTimingParameters.tWRWR_dr:
                                 if (ItemObject.Channel == MemoryChannel.ChannelB ||
-                                  ItemObject.Channel == MemoryChannel.Main)
+                                  ItemObject.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(WRWR, (uint)ItemObject.CurrentValue, WRWR_WWDR_OFFSET, WRWR_WWDR_MASK, u32channel0);
                                 }
 
                                 if (ItemObject.Channel == MemoryChannel.ChannelA ||
-                                  ItemObject.Channel == MemoryChannel.Main)
+                                  ItemObject.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(WRWR, (uint)ItemObject.CurrentValue, WRWR_WWDR_OFFSET, WRWR_WWDR_MASK, u32channel1);
                                 }
                                 break;
                             case MemoryTimingParameters.tWRWR_dd:
                                 if (ItemObject.Channel == MemoryChannel.ChannelB ||
-                                  ItemObject.Channel == MemoryChannel.Main)
+                                  ItemObject.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(WRWR, (uint)ItemObject.CurrentValue, WRWR_WWDD_OFFSET, WRWR_WWDD_MASK, u32channel0);
                                 }
 
                                 if (ItemObject.Channel == MemoryChannel.ChannelA ||
-                                  ItemObject.Channel == MemoryChannel.Main)
+                                  ItemObject.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(WRWR, (uint)ItemObject.CurrentValue, WRWR_WWDD_OFFSET, WRWR_WWDD_MASK, u32channel1);
                                 }
                                 break;
                             case MemoryTimingParameters.tCWL:
                                 if (ItemObject.Channel == MemoryChannel.ChannelB ||
-                                  ItemObject.Channel == MemoryChannel.Main)
+                                  ItemObject.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(PWRDN, (uint)ItemObject.CurrentValue, PWRDN_TCKE_OFFSET, PWRDN_TCKE_MASK, u32channel0);
                                 }
 
                                 if (ItemObject.Channel == MemoryChannel.ChannelA ||
-                                 ItemObject.Channel == MemoryChannel.Main)
+                                 ItemObject.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(PWRDN, (uint)ItemObject.CurrentValue, PWRDN_TCKE_OFFSET, PWRDN_TCKE_MASK, u32channel1);
                                 }
                                 break;
                             case MemoryTimingParameters.tCL:
                                 if (ItemObject.Channel == MemoryChannel.ChannelB ||
-                                 ItemObject.Channel == MemoryChannel.Main)
+                                 ItemObject.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(ODT, (uint)ItemObject.CurrentValue, ODT_TCL_OFFSET, ODT_TCL_MASK, u32channel0);
                                 }
 
                                 if (ItemObject.Channel == MemoryChannel.ChannelA ||
-                                  ItemObject.Channel == MemoryChannel.Main)
+                                  ItemObject.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(ODT, (uint)ItemObject.CurrentValue, ODT_TCL_OFFSET, ODT_TCL_MASK, u32channel1);
                                 }
                                 break;
                             case MemoryTimingParameters.tRCD:
                                 if (ItemObject.Channel == MemoryChannel.ChannelB ||
-                                  ItemObject.Channel == MemoryChannel.Main)
+                                  ItemObject.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(PRE_H, (uint)ItemObject.CurrentValue, PRE_H_TRCD_OFFSET, PRE_H_TRCD_MASK, u32channel0);
                                 }
 
                                 if (ItemObject.Channel == MemoryChannel.ChannelA ||
-                                  ItemObject.Channel == MemoryChannel.Main)
+                                  ItemObject.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(PRE_H, (uint)ItemObject.CurrentValue, PRE_H_TRCD_OFFSET, PRE_H_TRCD_MASK, u32channel1);
                                 }

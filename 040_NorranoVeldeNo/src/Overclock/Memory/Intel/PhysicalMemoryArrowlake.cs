@@ -981,7 +981,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 #region tRFTP
 
                 MemoryTimingConfigData addMemoryTimingConfigData_tRFTP = new MemoryTimingConfigData();
-                addMemoryTimingConfigData_tRFTP.Channel = MemoryChannel.eChannelA;
+                addMemoryTimingConfigData_tRFTP.Channel = MemoryChannel.ChannelMutual;
                 addMemoryTimingConfigData_tRFTP.Register = MemoryTimingParameters.MEMORYTIMINGPARAMETER_REFTREFI;
                 addMemoryTimingConfigData_tRFTP.Hint = string.Format("{0} displayed for this element in the user interface",
                     addMemoryTimingConfigData_tRFTP.Register);
@@ -1019,7 +1019,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 #region tRFTP_REFI_Auto
 
                 MemoryTimingConfigData addMemoryTimingConfigData_tRFTP_REFI_Auto = new MemoryTimingConfigData();
-                addMemoryTimingConfigData_tRFTP_REFI_Auto.Channel = MemoryChannel.eChannelA;
+                addMemoryTimingConfigData_tRFTP_REFI_Auto.Channel = MemoryChannel.ChannelMutual;
                 addMemoryTimingConfigData_tRFTP_REFI_Auto.Register = MemoryTimingParameters.MEMORYTIMINGPARAMETER_REFTRFC;
                 addMemoryTimingConfigData_tRFTP_REFI_Auto.Hint = string.Format("{0} displayed for this element in the user interface",
                     addMemoryTimingConfigData_tRFTP_REFI_Auto.Register);
@@ -1052,7 +1052,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 #region tPRE_TRP
 
                 MemoryTimingConfigData addMemoryTimingConfigData_tPRE_TRP = new MemoryTimingConfigData();
-                addMemoryTimingConfigData_tPRE_TRP.Channel = MemoryChannel.eChannelA;
+                addMemoryTimingConfigData_tPRE_TRP.Channel = MemoryChannel.ChannelMutual;
                 addMemoryTimingConfigData_tPRE_TRP.Register = MemoryTimingParameters.MEMORYTIMINGPARAMETER_TRP;
                 addMemoryTimingConfigData_tPRE_TRP.Hint = string.Format("{0} displayed for this element in the user interface",
                     addMemoryTimingConfigData_tPRE_TRP.Register);
@@ -1084,7 +1084,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 #region tPRE_TRAS
 
                 MemoryTimingConfigData addMemoryTimingConfigData_tPRE_TRAS = new MemoryTimingConfigData();
-                addMemoryTimingConfigData_tPRE_TRAS.Channel = MemoryChannel.eChannelA;
+                addMemoryTimingConfigData_tPRE_TRAS.Channel = MemoryChannel.ChannelMutual;
                 addMemoryTimingConfigData_tPRE_TRAS.Register = MemoryTimingParameters.MEMORYTIMINGPARAMETER_TRAS;
                 addMemoryTimingConfigData_tPRE_TRAS.Hint = string.Format("{0} displayed for this element in the user interface",
                     addMemoryTimingConfigData_tPRE_TRAS.Register);
@@ -1116,7 +1116,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 #region tFAW
 
                 MemoryTimingConfigData addMemoryTimingConfigData_tFAW = new MemoryTimingConfigData();
-                addMemoryTimingConfigData_tFAW.Channel = MemoryChannel.eChannelA;
+                addMemoryTimingConfigData_tFAW.Channel = MemoryChannel.ChannelMutual;
                 addMemoryTimingConfigData_tFAW.Register = MemoryTimingParameters.MEMORYTIMINGPARAMETER_FAW;
                 addMemoryTimingConfigData_tFAW.Hint = string.Format("{0} displayed for this element in the user interface",
                     addMemoryTimingConfigData_tFAW.Register);
@@ -1148,7 +1148,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 #region tT_RRD_SG
 
                 MemoryTimingConfigData addMemoryTimingConfigData_tT_RRD_SG = new MemoryTimingConfigData();
-                addMemoryTimingConfigData_tT_RRD_SG.Channel = MemoryChannel.eChannelA;
+                addMemoryTimingConfigData_tT_RRD_SG.Channel = MemoryChannel.ChannelMutual;
                 addMemoryTimingConfigData_tT_RRD_SG.Register = MemoryTimingParameters.MEMORYTIMINGPARAMETER_T_RRD_SG;
                 addMemoryTimingConfigData_tT_RRD_SG.Hint = string.Format("{0} displayed for this element in the user interface",
                     addMemoryTimingConfigData_tT_RRD_SG.Register);
@@ -1180,7 +1180,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 #region tT_RRD_DG
 
                 MemoryTimingConfigData addMemoryTimingConfigData_tT_RRD_DG = new MemoryTimingConfigData();
-                addMemoryTimingConfigData_tT_RRD_DG.Channel = MemoryChannel.eChannelA;
+                addMemoryTimingConfigData_tT_RRD_DG.Channel = MemoryChannel.ChannelMutual;
                 addMemoryTimingConfigData_tT_RRD_DG.Register = MemoryTimingParameters.MEMORYTIMINGPARAMETER_T_RRD_DG;
                 addMemoryTimingConfigData_tT_RRD_DG.Hint = string.Format("{0} displayed for this element in the user interface",
                     addMemoryTimingConfigData_tT_RRD_DG.Register);
@@ -1212,7 +1212,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 #region tT_RDRD_SG
 
                 MemoryTimingConfigData addMemoryTimingConfigData_tT_RDRD_SG = new MemoryTimingConfigData();
-                addMemoryTimingConfigData_tT_RDRD_SG.Channel = MemoryChannel.eChannelA;
+                addMemoryTimingConfigData_tT_RDRD_SG.Channel = MemoryChannel.ChannelMutual;
                 addMemoryTimingConfigData_tT_RDRD_SG.Register = MemoryTimingParameters.MEMORYTIMINGPARAMETER_T_RDRD_SG;
                 addMemoryTimingConfigData_tT_RDRD_SG.Hint = string.Format("{0} displayed for this element in the user interface",
                     addMemoryTimingConfigData_tT_RDRD_SG.Register);
@@ -1244,7 +1244,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 #region tT_RDRD_DG
 
                 MemoryTimingConfigData addMemoryTimingConfigData_tT_RDRD_DG = new MemoryTimingConfigData();
-                addMemoryTimingConfigData_tT_RDRD_DG.Channel = MemoryChannel.eChannelA;
+                addMemoryTimingConfigData_tT_RDRD_DG.Channel = MemoryChannel.ChannelMutual;
                 addMemoryTimingConfigData_tT_RDRD_DG.Register = MemoryTimingParameters.MEMORYTIMINGPARAMETER_T_RDRD_DG;
                 addMemoryTimingConfigData_tT_RDRD_DG.Hint = string.Format("{0} displayed for this element in the user interface",
                     addMemoryTimingConfigData_tT_RDRD_DG.Register);
@@ -1276,7 +1276,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 #region tT_RDRD_DR
 
                 MemoryTimingConfigData addMemoryTimingConfigData_tT_RDRD_DR = new MemoryTimingConfigData();
-                addMemoryTimingConfigData_tT_RDRD_DR.Channel = MemoryChannel.eChannelA;
+                addMemoryTimingConfigData_tT_RDRD_DR.Channel = MemoryChannel.ChannelMutual;
                 addMemoryTimingConfigData_tT_RDRD_DR.Register = MemoryTimingParameters.MEMORYTIMINGPARAMETER_T_RDRD_DR;
                 addMemoryTimingConfigData_tT_RDRD_DR.Hint = string.Format("{0} displayed for this element in the user interface",
                     addMemoryTimingConfigData_tT_RDRD_DR.Register);
@@ -1308,7 +1308,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 #region tT_RDRD_DD
 
                 MemoryTimingConfigData addMemoryTimingConfigData_tT_RDRD_DD = new MemoryTimingConfigData();
-                addMemoryTimingConfigData_tT_RDRD_DD.Channel = MemoryChannel.eChannelA;
+                addMemoryTimingConfigData_tT_RDRD_DD.Channel = MemoryChannel.ChannelMutual;
                 addMemoryTimingConfigData_tT_RDRD_DD.Register = MemoryTimingParameters.MEMORYTIMINGPARAMETER_T_RDRD_DD;
                 addMemoryTimingConfigData_tT_RDRD_DD.Hint = string.Format("{0} displayed for this element in the user interface",
                     addMemoryTimingConfigData_tT_RDRD_DD.Register);
@@ -1340,7 +1340,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 #region tT_RDWR_SG
 
                 MemoryTimingConfigData addMemoryTimingConfigData_tT_RDWR_SG = new MemoryTimingConfigData();
-                addMemoryTimingConfigData_tT_RDWR_SG.Channel = MemoryChannel.eChannelA;
+                addMemoryTimingConfigData_tT_RDWR_SG.Channel = MemoryChannel.ChannelMutual;
                 addMemoryTimingConfigData_tT_RDWR_SG.Register = MemoryTimingParameters.MEMORYTIMINGPARAMETER_T_RDWR_SG;
                 addMemoryTimingConfigData_tT_RDWR_SG.Hint = string.Format("{0} displayed for this element in the user interface",
                     addMemoryTimingConfigData_tT_RDWR_SG.Register);
@@ -1372,7 +1372,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 #region tT_RDWR_DG
 
                 MemoryTimingConfigData addMemoryTimingConfigData_tT_RDWR_DG = new MemoryTimingConfigData();
-                addMemoryTimingConfigData_tT_RDWR_DG.Channel = MemoryChannel.eChannelA;
+                addMemoryTimingConfigData_tT_RDWR_DG.Channel = MemoryChannel.ChannelMutual;
                 addMemoryTimingConfigData_tT_RDWR_DG.Register = MemoryTimingParameters.MEMORYTIMINGPARAMETER_T_RDWR_DG;
                 addMemoryTimingConfigData_tT_RDWR_DG.Hint = string.Format("{0} displayed for this element in the user interface",
                     addMemoryTimingConfigData_tT_RDWR_DG.Register);
@@ -1404,7 +1404,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 #region tT_RDWR_DR
 
                 MemoryTimingConfigData addMemoryTimingConfigData_tT_RDWR_DR = new MemoryTimingConfigData();
-                addMemoryTimingConfigData_tT_RDWR_DR.Channel = MemoryChannel.eChannelA;
+                addMemoryTimingConfigData_tT_RDWR_DR.Channel = MemoryChannel.ChannelMutual;
                 addMemoryTimingConfigData_tT_RDWR_DR.Register = MemoryTimingParameters.MEMORYTIMINGPARAMETER_T_RDWR_DR;
                 addMemoryTimingConfigData_tT_RDWR_DR.Hint = string.Format("{0} displayed for this element in the user interface",
                     addMemoryTimingConfigData_tT_RDWR_DR.Register);
@@ -1436,7 +1436,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 #region tT_RDWR_DD
 
                 MemoryTimingConfigData addMemoryTimingConfigData_tT_RDWR_DD = new MemoryTimingConfigData();
-                addMemoryTimingConfigData_tT_RDWR_DD.Channel = MemoryChannel.eChannelA;
+                addMemoryTimingConfigData_tT_RDWR_DD.Channel = MemoryChannel.ChannelMutual;
                 addMemoryTimingConfigData_tT_RDWR_DD.Register = MemoryTimingParameters.MEMORYTIMINGPARAMETER_T_RDWR_DD;
                 addMemoryTimingConfigData_tT_RDWR_DD.Hint = string.Format("{0} displayed for this element in the user interface",
                     addMemoryTimingConfigData_tT_RDWR_DD.Register);
@@ -1468,7 +1468,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 #region tT_WRRD_SG
 
                 MemoryTimingConfigData addMemoryTimingConfigData_tT_WRRD_SG = new MemoryTimingConfigData();
-                addMemoryTimingConfigData_tT_WRRD_SG.Channel = MemoryChannel.eChannelA;
+                addMemoryTimingConfigData_tT_WRRD_SG.Channel = MemoryChannel.ChannelMutual;
                 addMemoryTimingConfigData_tT_WRRD_SG.Register = MemoryTimingParameters.MEMORYTIMINGPARAMETER_T_WRRD_SG;
                 addMemoryTimingConfigData_tT_WRRD_SG.Hint = string.Format("{0} displayed for this element in the user interface",
                     addMemoryTimingConfigData_tT_WRRD_SG.Register);
@@ -1500,7 +1500,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 #region tT_WRRD_DG
 
                 MemoryTimingConfigData addMemoryTimingConfigData_tT_WRRD_DG = new MemoryTimingConfigData();
-                addMemoryTimingConfigData_tT_WRRD_DG.Channel = MemoryChannel.eChannelA;
+                addMemoryTimingConfigData_tT_WRRD_DG.Channel = MemoryChannel.ChannelMutual;
                 addMemoryTimingConfigData_tT_WRRD_DG.Register = MemoryTimingParameters.MEMORYTIMINGPARAMETER_T_WRRD_DG;
                 addMemoryTimingConfigData_tT_WRRD_DG.Hint = string.Format("{0} displayed for this element in the user interface",
                     addMemoryTimingConfigData_tT_WRRD_DG.Register);
@@ -1532,7 +1532,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 #region tT_WRRD_DR
 
                 MemoryTimingConfigData addMemoryTimingConfigData_tT_WRRD_DR = new MemoryTimingConfigData();
-                addMemoryTimingConfigData_tT_WRRD_DR.Channel = MemoryChannel.eChannelA;
+                addMemoryTimingConfigData_tT_WRRD_DR.Channel = MemoryChannel.ChannelMutual;
                 addMemoryTimingConfigData_tT_WRRD_DR.Register = MemoryTimingParameters.MEMORYTIMINGPARAMETER_T_WRRD_DR;
                 addMemoryTimingConfigData_tT_WRRD_DR.Hint = string.Format("{0} displayed for this element in the user interface",
                     addMemoryTimingConfigData_tT_WRRD_DR.Register);
@@ -1564,7 +1564,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 #region tT_WRRD_DD
 
                 MemoryTimingConfigData addMemoryTimingConfigData_tT_WRRD_DD = new MemoryTimingConfigData();
-                addMemoryTimingConfigData_tT_WRRD_DD.Channel = MemoryChannel.eChannelA;
+                addMemoryTimingConfigData_tT_WRRD_DD.Channel = MemoryChannel.ChannelMutual;
                 addMemoryTimingConfigData_tT_WRRD_DD.Register = MemoryTimingParameters.MEMORYTIMINGPARAMETER_T_WRRD_DD;
                 addMemoryTimingConfigData_tT_WRRD_DD.Hint = string.Format("{0} displayed for this element in the user interface",
                     addMemoryTimingConfigData_tT_WRRD_DD.Register);
@@ -1596,7 +1596,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 #region tT_WRWR_SG
 
                 MemoryTimingConfigData addMemoryTimingConfigData_tT_WRWR_SG = new MemoryTimingConfigData();
-                addMemoryTimingConfigData_tT_WRWR_SG.Channel = MemoryChannel.eChannelA;
+                addMemoryTimingConfigData_tT_WRWR_SG.Channel = MemoryChannel.ChannelMutual;
                 addMemoryTimingConfigData_tT_WRWR_SG.Register = MemoryTimingParameters.MEMORYTIMINGPARAMETER_T_WRWR_SG;
                 addMemoryTimingConfigData_tT_WRWR_SG.Hint = string.Format("{0} displayed for this element in the user interface",
                     addMemoryTimingConfigData_tT_WRWR_SG.Register);
@@ -1628,7 +1628,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 #region tT_WRWR_DG
 
                 MemoryTimingConfigData addMemoryTimingConfigData_tT_WRWR_DG = new MemoryTimingConfigData();
-                addMemoryTimingConfigData_tT_WRWR_DG.Channel = MemoryChannel.eChannelA;
+                addMemoryTimingConfigData_tT_WRWR_DG.Channel = MemoryChannel.ChannelMutual;
                 addMemoryTimingConfigData_tT_WRWR_DG.Register = MemoryTimingParameters.MEMORYTIMINGPARAMETER_T_WRWR_DG;
                 addMemoryTimingConfigData_tT_WRWR_DG.Hint = string.Format("{0} displayed for this element in the user interface",
                     addMemoryTimingConfigData_tT_WRWR_DG.Register);
@@ -1660,7 +1660,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 #region tT_WRWR_DR
 
                 MemoryTimingConfigData addMemoryTimingConfigData_tT_WRWR_DR = new MemoryTimingConfigData();
-                addMemoryTimingConfigData_tT_WRWR_DR.Channel = MemoryChannel.eChannelA;
+                addMemoryTimingConfigData_tT_WRWR_DR.Channel = MemoryChannel.ChannelMutual;
                 addMemoryTimingConfigData_tT_WRWR_DR.Register = MemoryTimingParameters.MEMORYTIMINGPARAMETER_T_WRWR_DR;
                 addMemoryTimingConfigData_tT_WRWR_DR.Hint = string.Format("{0} displayed for this element in the user interface",
                     addMemoryTimingConfigData_tT_WRWR_DR.Register);
@@ -1692,7 +1692,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 #region tT_WRWR_DD
 
                 MemoryTimingConfigData addMemoryTimingConfigData_tT_WRWR_DD = new MemoryTimingConfigData();
-                addMemoryTimingConfigData_tT_WRWR_DD.Channel = MemoryChannel.eChannelA;
+                addMemoryTimingConfigData_tT_WRWR_DD.Channel = MemoryChannel.ChannelMutual;
                 addMemoryTimingConfigData_tT_WRWR_DD.Register = MemoryTimingParameters.MEMORYTIMINGPARAMETER_T_WRWR_DD;
                 addMemoryTimingConfigData_tT_WRWR_DD.Hint = string.Format("{0} displayed for this element in the user interface",
                     addMemoryTimingConfigData_tT_WRWR_DD.Register);
@@ -1724,7 +1724,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 #region tCKE_PowerDown
 
                 MemoryTimingConfigData addMemoryTimingConfigData_tCKE_PowerDown = new MemoryTimingConfigData();
-                addMemoryTimingConfigData_tCKE_PowerDown.Channel = MemoryChannel.eChannelA;
+                addMemoryTimingConfigData_tCKE_PowerDown.Channel = MemoryChannel.ChannelMutual;
                 addMemoryTimingConfigData_tCKE_PowerDown.Register = MemoryTimingParameters.MEMORYTIMINGPARAMETER_POWERDOWN_tCKE;
                 addMemoryTimingConfigData_tCKE_PowerDown.Hint = string.Format("{0} displayed for this element in the user interface",
                     addMemoryTimingConfigData_tCKE_PowerDown.Register);
@@ -1757,7 +1757,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 #region tCL (PDA)
 
                 MemoryTimingConfigData addMemoryTimingConfigData_tCL = new MemoryTimingConfigData();
-                addMemoryTimingConfigData_tCL.Channel = MemoryChannel.eChannelA;
+                addMemoryTimingConfigData_tCL.Channel = MemoryChannel.ChannelMutual;
                 addMemoryTimingConfigData_tCL.Register = MemoryTimingParameters.MEMORYTIMINGPARAMETER_CL;
                 addMemoryTimingConfigData_tCL.Hint = string.Format("{0} displayed for this element in the user interface",
                     addMemoryTimingConfigData_tCL.Register);
@@ -1789,7 +1789,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 #region tCS_PRE_H
 
                 MemoryTimingConfigData addMemoryTimingConfigData_tPRE_tRCD = new MemoryTimingConfigData();
-                addMemoryTimingConfigData_tPRE_tRCD.Channel = MemoryChannel.eChannelA;
+                addMemoryTimingConfigData_tPRE_tRCD.Channel = MemoryChannel.ChannelMutual;
                 addMemoryTimingConfigData_tPRE_tRCD.Register = MemoryTimingParameters.MEMORYTIMINGPARAMETER_TRCD;
                 addMemoryTimingConfigData_tPRE_tRCD.Hint = string.Format("{0} displayed for this element in the user interface",
                     addMemoryTimingConfigData_tPRE_tRCD.Register);
@@ -1853,14 +1853,14 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                             case MemoryTimingParameters.MEMORYTIMINGPARAMETER_REFTREFI:
                                 {
                                     //RFTP 1 Work 0 / Static 0
-                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.eChannelB || pMemoryTimingConfigData.Channel == MemoryChannel.eChannelA)
+                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.ChannelA || pMemoryTimingConfigData.Channel == MemoryChannel.ChannelMutual)
                                     {
                                         // CurrentValue is cast to uint unchecked. A negative value
                                         // would become a large number and, since MRC_Write does
                                         // not clip it, would spill past the field.
                                         MRC_Write(RFTP, (uint)pMemoryTimingConfigData.CurrentValue, RFTP_REFI_OFFSET, RFTP_REFI_MASK, c0);
                                     }
-                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.eChannelC || pMemoryTimingConfigData.Channel == MemoryChannel.eChannelA)
+                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.ChannelB || pMemoryTimingConfigData.Channel == MemoryChannel.ChannelMutual)
                                     {
                                         MRC_Write(RFTP, (uint)pMemoryTimingConfigData.CurrentValue, RFTP_REFI_OFFSET, RFTP_REFI_MASK, c01);
                                     }
@@ -1870,11 +1870,11 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                             case MemoryTimingParameters.MEMORYTIMINGPARAMETER_REFTRFC:
                                 {
                                     //RFTP 1 Work 18 / Static 18
-                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.eChannelB || pMemoryTimingConfigData.Channel == MemoryChannel.eChannelA)
+                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.ChannelA || pMemoryTimingConfigData.Channel == MemoryChannel.ChannelMutual)
                                     {
                                         MRC_Write(RFTP, (uint)pMemoryTimingConfigData.CurrentValue, RFTP_RFC_OFFSET, RFTP_RFC_MASK, c0);
                                     }
-                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.eChannelC || pMemoryTimingConfigData.Channel == MemoryChannel.eChannelA)
+                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.ChannelB || pMemoryTimingConfigData.Channel == MemoryChannel.ChannelMutual)
                                     {
                                         MRC_Write(RFTP, (uint)pMemoryTimingConfigData.CurrentValue, RFTP_RFC_OFFSET, RFTP_RFC_MASK, c01);
                                     }
@@ -1884,11 +1884,11 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                             case MemoryTimingParameters.MEMORYTIMINGPARAMETER_TRP:
                                 {
                                     //PRE_L 6 Work 0 / Static 0
-                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.eChannelB || pMemoryTimingConfigData.Channel == MemoryChannel.eChannelA)
+                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.ChannelA || pMemoryTimingConfigData.Channel == MemoryChannel.ChannelMutual)
                                     {
                                         MRC_Write(PRE_L, (uint)pMemoryTimingConfigData.CurrentValue, PRE_TRP_OFFSET, PRE_TRP_MASK, c0);
                                     }
-                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.eChannelC || pMemoryTimingConfigData.Channel == MemoryChannel.eChannelA)
+                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.ChannelB || pMemoryTimingConfigData.Channel == MemoryChannel.ChannelMutual)
                                     {
                                         MRC_Write(PRE_L, (uint)pMemoryTimingConfigData.CurrentValue, PRE_TRP_OFFSET, PRE_TRP_MASK, c01);
                                     }
@@ -1898,11 +1898,11 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                             case MemoryTimingParameters.MEMORYTIMINGPARAMETER_TRAS:
                                 {
                                     //PRE_H 7 Work 10 / Static 10
-                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.eChannelB || pMemoryTimingConfigData.Channel == MemoryChannel.eChannelA)
+                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.ChannelA || pMemoryTimingConfigData.Channel == MemoryChannel.ChannelMutual)
                                     {
                                         MRC_Write(PRE_H, (uint)pMemoryTimingConfigData.CurrentValue, PRE_H_TRAS_OFFSET, PRE_H_TRAS_MASK, c0);
                                     }
-                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.eChannelC || pMemoryTimingConfigData.Channel == MemoryChannel.eChannelA)
+                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.ChannelB || pMemoryTimingConfigData.Channel == MemoryChannel.ChannelMutual)
                                     {
                                         MRC_Write(PRE_H, (uint)pMemoryTimingConfigData.CurrentValue, PRE_H_TRAS_OFFSET, PRE_H_TRAS_MASK, c01);
                                     }
@@ -1912,11 +1912,11 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                             case MemoryTimingParameters.MEMORYTIMINGPARAMETER_FAW:
                                 {
                                     //ACT 8 Work 0 / Static 0
-                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.eChannelB || pMemoryTimingConfigData.Channel == MemoryChannel.eChannelA)
+                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.ChannelA || pMemoryTimingConfigData.Channel == MemoryChannel.ChannelMutual)
                                     {
                                         MRC_Write(ACT, (uint)pMemoryTimingConfigData.CurrentValue, ACT_FAW_OFFSET, ACT_FAW_MASK, c0);
                                     }
-                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.eChannelC || pMemoryTimingConfigData.Channel == MemoryChannel.eChannelA)
+                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.ChannelB || pMemoryTimingConfigData.Channel == MemoryChannel.ChannelMutual)
                                     {
                                         MRC_Write(ACT, (uint)pMemoryTimingConfigData.CurrentValue, ACT_FAW_OFFSET, ACT_FAW_MASK, c01);
                                     }
@@ -1926,11 +1926,11 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                             case MemoryTimingParameters.MEMORYTIMINGPARAMETER_T_RRD_SG:
                                 {
                                     //ACT 8 Work 9 / Static 9
-                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.eChannelB || pMemoryTimingConfigData.Channel == MemoryChannel.eChannelA)
+                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.ChannelA || pMemoryTimingConfigData.Channel == MemoryChannel.ChannelMutual)
                                     {
                                         MRC_Write(ACT, (uint)pMemoryTimingConfigData.CurrentValue, ACT_TRRD_SG_OFFSET, ACT_TRRD_SG_MASK, c0);
                                     }
-                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.eChannelC || pMemoryTimingConfigData.Channel == MemoryChannel.eChannelA)
+                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.ChannelB || pMemoryTimingConfigData.Channel == MemoryChannel.ChannelMutual)
                                     {
                                         MRC_Write(ACT, (uint)pMemoryTimingConfigData.CurrentValue, ACT_TRRD_SG_OFFSET, ACT_TRRD_SG_MASK, c01);
                                     }
@@ -1940,11 +1940,11 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                             case MemoryTimingParameters.MEMORYTIMINGPARAMETER_T_RRD_DG:
                                 {
                                     //ACT 8 Work 15 / Static 15
-                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.eChannelB || pMemoryTimingConfigData.Channel == MemoryChannel.eChannelA)
+                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.ChannelA || pMemoryTimingConfigData.Channel == MemoryChannel.ChannelMutual)
                                     {
                                         MRC_Write(ACT, (uint)pMemoryTimingConfigData.CurrentValue, ACT_TRRD_DG_OFFSET, ACT_TRRD_DG_MASK, c0);
                                     }
-                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.eChannelC || pMemoryTimingConfigData.Channel == MemoryChannel.eChannelA)
+                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.ChannelB || pMemoryTimingConfigData.Channel == MemoryChannel.ChannelMutual)
                                     {
                                         MRC_Write(ACT, (uint)pMemoryTimingConfigData.CurrentValue, ACT_TRRD_DG_OFFSET, ACT_TRRD_DG_MASK, c01);
                                     }
@@ -1954,11 +1954,11 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                             case MemoryTimingParameters.MEMORYTIMINGPARAMETER_T_RDRD_SG:
                                 {
                                     //RD_LATENCY_RD 9 Work 0 / Static 0
-                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.eChannelB || pMemoryTimingConfigData.Channel == MemoryChannel.eChannelA)
+                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.ChannelA || pMemoryTimingConfigData.Channel == MemoryChannel.ChannelMutual)
                                     {
                                         MRC_Write(RDRD, (uint)pMemoryTimingConfigData.CurrentValue, RDRD_RRSG_OFFSET, RDRD_RRSG_MASK, c0);
                                     }
-                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.eChannelC || pMemoryTimingConfigData.Channel == MemoryChannel.eChannelA)
+                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.ChannelB || pMemoryTimingConfigData.Channel == MemoryChannel.ChannelMutual)
                                     {
                                         MRC_Write(RDRD, (uint)pMemoryTimingConfigData.CurrentValue, RDRD_RRSG_OFFSET, RDRD_RRSG_MASK, c01);
                                     }
@@ -1968,11 +1968,11 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                             case MemoryTimingParameters.MEMORYTIMINGPARAMETER_T_RDRD_DG:
                                 {
                                     //RD_LATENCY_RD 9 Work 8 / Static 8
-                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.eChannelB || pMemoryTimingConfigData.Channel == MemoryChannel.eChannelA)
+                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.ChannelA || pMemoryTimingConfigData.Channel == MemoryChannel.ChannelMutual)
                                     {
                                         MRC_Write(RDRD, (uint)pMemoryTimingConfigData.CurrentValue, RDRD_RRDG_OFFSET, RDRD_RRDG_MASK, c0);
                                     }
-                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.eChannelC || pMemoryTimingConfigData.Channel == MemoryChannel.eChannelA)
+                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.ChannelB || pMemoryTimingConfigData.Channel == MemoryChannel.ChannelMutual)
                                     {
                                         MRC_Write(RDRD, (uint)pMemoryTimingConfigData.CurrentValue, RDRD_RRDG_OFFSET, RDRD_RRDG_MASK, c01);
                                     }
@@ -1982,11 +1982,11 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                             case MemoryTimingParameters.MEMORYTIMINGPARAMETER_T_RDRD_DD:
                                 {
                                     //RD_LATENCY_RD 9 Work 24 / Static 24
-                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.eChannelB || pMemoryTimingConfigData.Channel == MemoryChannel.eChannelA)
+                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.ChannelA || pMemoryTimingConfigData.Channel == MemoryChannel.ChannelMutual)
                                     {
                                         MRC_Write(RDRD, (uint)pMemoryTimingConfigData.CurrentValue, RDRD_RRDD_OFFSET, RDRD_RRDD_MASK, c0);
                                     }
-                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.eChannelC || pMemoryTimingConfigData.Channel == MemoryChannel.eChannelA)
+                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.ChannelB || pMemoryTimingConfigData.Channel == MemoryChannel.ChannelMutual)
                                     {
                                         MRC_Write(RDRD, (uint)pMemoryTimingConfigData.CurrentValue, RDRD_RRDD_OFFSET, RDRD_RRDD_MASK, c01);
                                     }
@@ -1996,11 +1996,11 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                             case MemoryTimingParameters.MEMORYTIMINGPARAMETER_T_RDRD_DR:
                                 {
                                     //RD_LATENCY_RD 9 Work 16 / Static 16
-                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.eChannelB || pMemoryTimingConfigData.Channel == MemoryChannel.eChannelA)
+                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.ChannelA || pMemoryTimingConfigData.Channel == MemoryChannel.ChannelMutual)
                                     {
                                         MRC_Write(RDRD, (uint)pMemoryTimingConfigData.CurrentValue, RDRD_RRDR_OFFSET, RDRD_RRDR_MASK, c0);
                                     }
-                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.eChannelC || pMemoryTimingConfigData.Channel == MemoryChannel.eChannelA)
+                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.ChannelB || pMemoryTimingConfigData.Channel == MemoryChannel.ChannelMutual)
                                     {
                                         MRC_Write(RDRD, (uint)pMemoryTimingConfigData.CurrentValue, RDRD_RRDR_OFFSET, RDRD_RRDR_MASK, c01);
                                     }
@@ -2010,11 +2010,11 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                             case MemoryTimingParameters.MEMORYTIMINGPARAMETER_T_RDWR_SG:
                                 {
                                     //RD_LATENCY_WR 10 Work 0 / Static 0
-                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.eChannelB || pMemoryTimingConfigData.Channel == MemoryChannel.eChannelA)
+                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.ChannelA || pMemoryTimingConfigData.Channel == MemoryChannel.ChannelMutual)
                                     {
                                         MRC_Write(RDWR, (uint)pMemoryTimingConfigData.CurrentValue, RDWR_RWSG_OFFSET, RDWR_RWSG_MASK, c0);
                                     }
-                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.eChannelC || pMemoryTimingConfigData.Channel == MemoryChannel.eChannelA)
+                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.ChannelB || pMemoryTimingConfigData.Channel == MemoryChannel.ChannelMutual)
                                     {
                                         MRC_Write(RDWR, (uint)pMemoryTimingConfigData.CurrentValue, RDWR_RWSG_OFFSET, RDWR_RWSG_MASK, c01);
                                     }
@@ -2024,11 +2024,11 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                             case MemoryTimingParameters.MEMORYTIMINGPARAMETER_T_RDWR_DG:
                                 {
                                     //RD_LATENCY_WR 10 Work 8 / Static 8
-                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.eChannelB || pMemoryTimingConfigData.Channel == MemoryChannel.eChannelA)
+                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.ChannelA || pMemoryTimingConfigData.Channel == MemoryChannel.ChannelMutual)
                                     {
                                         MRC_Write(RDWR, (uint)pMemoryTimingConfigData.CurrentValue, RDWR_RWDG_OFFSET, RDWR_RWDG_MASK, c0);
                                     }
-                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.eChannelC || pMemoryTimingConfigData.Channel == MemoryChannel.eChannelA)
+                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.ChannelB || pMemoryTimingConfigData.Channel == MemoryChannel.ChannelMutual)
                                     {
                                         MRC_Write(RDWR, (uint)pMemoryTimingConfigData.CurrentValue, RDWR_RWDG_OFFSET, RDWR_RWDG_MASK, c01);
                                     }
@@ -2038,11 +2038,11 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                             case MemoryTimingParameters.MEMORYTIMINGPARAMETER_T_RDWR_DD:
                                 {
                                     //RD_LATENCY_WR 10 Work 24 / Static 24
-                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.eChannelB || pMemoryTimingConfigData.Channel == MemoryChannel.eChannelA)
+                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.ChannelA || pMemoryTimingConfigData.Channel == MemoryChannel.ChannelMutual)
                                     {
                                         MRC_Write(RDWR, (uint)pMemoryTimingConfigData.CurrentValue, RDWR_RWDD_OFFSET, RDWR_RWDD_MASK, c0);
                                     }
-                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.eChannelC || pMemoryTimingConfigData.Channel == MemoryChannel.eChannelA)
+                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.ChannelB || pMemoryTimingConfigData.Channel == MemoryChannel.ChannelMutual)
                                     {
                                         MRC_Write(RDWR, (uint)pMemoryTimingConfigData.CurrentValue, RDWR_RWDD_OFFSET, RDWR_RWDD_MASK, c01);
                                     }
@@ -2052,11 +2052,11 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                             case MemoryTimingParameters.MEMORYTIMINGPARAMETER_T_RDWR_DR:
                                 {
                                     //RD_LATENCY_WR 10 Work 16 / Static 16
-                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.eChannelB || pMemoryTimingConfigData.Channel == MemoryChannel.eChannelA)
+                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.ChannelA || pMemoryTimingConfigData.Channel == MemoryChannel.ChannelMutual)
                                     {
                                         MRC_Write(RDWR, (uint)pMemoryTimingConfigData.CurrentValue, RDWR_RWDR_OFFSET, RDWR_RWDR_MASK, c0);
                                     }
-                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.eChannelC || pMemoryTimingConfigData.Channel == MemoryChannel.eChannelA)
+                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.ChannelB || pMemoryTimingConfigData.Channel == MemoryChannel.ChannelMutual)
                                     {
                                         MRC_Write(RDWR, (uint)pMemoryTimingConfigData.CurrentValue, RDWR_RWDR_OFFSET, RDWR_RWDR_MASK, c01);
                                     }
@@ -2066,11 +2066,11 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                             case MemoryTimingParameters.MEMORYTIMINGPARAMETER_T_WRRD_SG:
                                 {
                                     //WR_LATENCY_RD 11 Work 0 / Static 0
-                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.eChannelB || pMemoryTimingConfigData.Channel == MemoryChannel.eChannelA)
+                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.ChannelA || pMemoryTimingConfigData.Channel == MemoryChannel.ChannelMutual)
                                     {
                                         MRC_Write(WRRD, (uint)pMemoryTimingConfigData.CurrentValue, WRRD_WRSG_OFFSET, WRRD_WRSG_MASK, c0);
                                     }
-                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.eChannelC || pMemoryTimingConfigData.Channel == MemoryChannel.eChannelA)
+                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.ChannelB || pMemoryTimingConfigData.Channel == MemoryChannel.ChannelMutual)
                                     {
                                         MRC_Write(WRRD, (uint)pMemoryTimingConfigData.CurrentValue, WRRD_WRSG_OFFSET, WRRD_WRSG_MASK, c01);
                                     }
@@ -2080,11 +2080,11 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                             case MemoryTimingParameters.MEMORYTIMINGPARAMETER_T_WRRD_DG:
                                 {
                                     //WR_LATENCY_RD 11 Work 9 / Static 9
-                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.eChannelB || pMemoryTimingConfigData.Channel == MemoryChannel.eChannelA)
+                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.ChannelA || pMemoryTimingConfigData.Channel == MemoryChannel.ChannelMutual)
                                     {
                                         MRC_Write(WRRD, (uint)pMemoryTimingConfigData.CurrentValue, WRRD_WRDG_OFFSET, WRRD_WRDG_MASK, c0);
                                     }
-                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.eChannelC || pMemoryTimingConfigData.Channel == MemoryChannel.eChannelA)
+                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.ChannelB || pMemoryTimingConfigData.Channel == MemoryChannel.ChannelMutual)
                                     {
                                         MRC_Write(WRRD, (uint)pMemoryTimingConfigData.CurrentValue, WRRD_WRDG_OFFSET, WRRD_WRDG_MASK, c01);
                                     }
@@ -2094,11 +2094,11 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                             case MemoryTimingParameters.MEMORYTIMINGPARAMETER_T_WRRD_DD:
                                 {
                                     //WR_LATENCY_RD 11 Work 25 / Static 25
-                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.eChannelB || pMemoryTimingConfigData.Channel == MemoryChannel.eChannelA)
+                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.ChannelA || pMemoryTimingConfigData.Channel == MemoryChannel.ChannelMutual)
                                     {
                                         MRC_Write(WRRD, (uint)pMemoryTimingConfigData.CurrentValue, WRRD_WRDD_OFFSET, WRRD_WRDD_MASK, c0);
                                     }
-                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.eChannelC || pMemoryTimingConfigData.Channel == MemoryChannel.eChannelA)
+                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.ChannelB || pMemoryTimingConfigData.Channel == MemoryChannel.ChannelMutual)
                                     {
                                         MRC_Write(WRRD, (uint)pMemoryTimingConfigData.CurrentValue, WRRD_WRDD_OFFSET, WRRD_WRDD_MASK, c01);
                                     }
@@ -2108,11 +2108,11 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                             case MemoryTimingParameters.MEMORYTIMINGPARAMETER_T_WRRD_DR:
                                 {
                                     //WR_LATENCY_RD 11 Work 18 / Static 18
-                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.eChannelB || pMemoryTimingConfigData.Channel == MemoryChannel.eChannelA)
+                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.ChannelA || pMemoryTimingConfigData.Channel == MemoryChannel.ChannelMutual)
                                     {
                                         MRC_Write(WRRD, (uint)pMemoryTimingConfigData.CurrentValue, WRRD_WRDR_OFFSET, WRRD_WRDR_MASK, c0);
                                     }
-                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.eChannelC || pMemoryTimingConfigData.Channel == MemoryChannel.eChannelA)
+                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.ChannelB || pMemoryTimingConfigData.Channel == MemoryChannel.ChannelMutual)
                                     {
                                         MRC_Write(WRRD, (uint)pMemoryTimingConfigData.CurrentValue, WRRD_WRDR_OFFSET, WRRD_WRDR_MASK, c01);
                                     }
@@ -2122,11 +2122,11 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                             case MemoryTimingParameters.MEMORYTIMINGPARAMETER_T_WRWR_SG:
                                 {
                                     //WRWR 12 Work 0 / Static 0
-                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.eChannelB || pMemoryTimingConfigData.Channel == MemoryChannel.eChannelA)
+                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.ChannelA || pMemoryTimingConfigData.Channel == MemoryChannel.ChannelMutual)
                                     {
                                         MRC_Write(WRWR, (uint)pMemoryTimingConfigData.CurrentValue, WRWR_WWSG_OFFSET, WRWR_WWSG_MASK, c0);
                                     }
-                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.eChannelC || pMemoryTimingConfigData.Channel == MemoryChannel.eChannelA)
+                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.ChannelB || pMemoryTimingConfigData.Channel == MemoryChannel.ChannelMutual)
                                     {
                                         MRC_Write(WRWR, (uint)pMemoryTimingConfigData.CurrentValue, WRWR_WWSG_OFFSET, WRWR_WWSG_MASK, c01);
                                     }
@@ -2136,11 +2136,11 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                             case MemoryTimingParameters.MEMORYTIMINGPARAMETER_T_WRWR_DG:
                                 {
                                     //WRWR 12 Work 8 / Static 8
-                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.eChannelB || pMemoryTimingConfigData.Channel == MemoryChannel.eChannelA)
+                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.ChannelA || pMemoryTimingConfigData.Channel == MemoryChannel.ChannelMutual)
                                     {
                                         MRC_Write(WRWR, (uint)pMemoryTimingConfigData.CurrentValue, WRWR_WWDG_OFFSET, WRWR_WWDG_MASK, c0);
                                     }
-                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.eChannelC || pMemoryTimingConfigData.Channel == MemoryChannel.eChannelA)
+                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.ChannelB || pMemoryTimingConfigData.Channel == MemoryChannel.ChannelMutual)
                                     {
                                         MRC_Write(WRWR, (uint)pMemoryTimingConfigData.CurrentValue, WRWR_WWDG_OFFSET, WRWR_WWDG_MASK, c01);
                                     }
@@ -2150,11 +2150,11 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                             case MemoryTimingParameters.MEMORYTIMINGPARAMETER_T_WRWR_DR:
                                 {
                                     //WRWR 12 Work 16 / Static 16
-                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.eChannelB || pMemoryTimingConfigData.Channel == MemoryChannel.eChannelA)
+                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.ChannelA || pMemoryTimingConfigData.Channel == MemoryChannel.ChannelMutual)
                                     {
                                         MRC_Write(WRWR, (uint)pMemoryTimingConfigData.CurrentValue, WRWR_WWDR_OFFSET, WRWR_WWDR_MASK, c0);
                                     }
-                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.eChannelC || pMemoryTimingConfigData.Channel == MemoryChannel.eChannelA)
+                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.ChannelB || pMemoryTimingConfigData.Channel == MemoryChannel.ChannelMutual)
                                     {
                                         MRC_Write(WRWR, (uint)pMemoryTimingConfigData.CurrentValue, WRWR_WWDR_OFFSET, WRWR_WWDR_MASK, c01);
                                     }
@@ -2164,11 +2164,11 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                             case MemoryTimingParameters.MEMORYTIMINGPARAMETER_T_WRWR_DD:
                                 {
                                     //WRWR 12 Work 24 / Static 24
-                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.eChannelB || pMemoryTimingConfigData.Channel == MemoryChannel.eChannelA)
+                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.ChannelA || pMemoryTimingConfigData.Channel == MemoryChannel.ChannelMutual)
                                     {
                                         MRC_Write(WRWR, (uint)pMemoryTimingConfigData.CurrentValue, WRWR_WWDD_OFFSET, WRWR_WWDD_MASK, c0);
                                     }
-                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.eChannelC || pMemoryTimingConfigData.Channel == MemoryChannel.eChannelA)
+                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.ChannelB || pMemoryTimingConfigData.Channel == MemoryChannel.ChannelMutual)
                                     {
                                         MRC_Write(WRWR, (uint)pMemoryTimingConfigData.CurrentValue, WRWR_WWDD_OFFSET, WRWR_WWDD_MASK, c01);
                                     }
@@ -2178,11 +2178,11 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                             case MemoryTimingParameters.MEMORYTIMINGPARAMETER_POWERDOWN_tCKE:
                                 {
                                     //PWRDN 15 Work 0 / Static 0
-                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.eChannelB || pMemoryTimingConfigData.Channel == MemoryChannel.eChannelA)
+                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.ChannelA || pMemoryTimingConfigData.Channel == MemoryChannel.ChannelMutual)
                                     {
                                         MRC_Write(PWRDN, (uint)pMemoryTimingConfigData.CurrentValue, PWRDN_TCKE_OFFSET, PWRDN_TCKE_MASK, c0);
                                     }
-                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.eChannelC || pMemoryTimingConfigData.Channel == MemoryChannel.eChannelA)
+                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.ChannelB || pMemoryTimingConfigData.Channel == MemoryChannel.ChannelMutual)
                                     {
                                         MRC_Write(PWRDN, (uint)pMemoryTimingConfigData.CurrentValue, PWRDN_TCKE_OFFSET, PWRDN_TCKE_MASK, c01);
                                     }
@@ -2192,11 +2192,11 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                             case MemoryTimingParameters.MEMORYTIMINGPARAMETER_CL:
                                 {
                                     //ODT 17 Work 16 / Static 16
-                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.eChannelB || pMemoryTimingConfigData.Channel == MemoryChannel.eChannelA)
+                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.ChannelA || pMemoryTimingConfigData.Channel == MemoryChannel.ChannelMutual)
                                     {
                                         MRC_Write(ODT, (uint)pMemoryTimingConfigData.CurrentValue, ODT_TCL_OFFSET, ODT_TCL_MASK, c0);
                                     }
-                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.eChannelC || pMemoryTimingConfigData.Channel == MemoryChannel.eChannelA)
+                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.ChannelB || pMemoryTimingConfigData.Channel == MemoryChannel.ChannelMutual)
                                     {
                                         MRC_Write(ODT, (uint)pMemoryTimingConfigData.CurrentValue, ODT_TCL_OFFSET, ODT_TCL_MASK, c01);
                                     }
@@ -2206,11 +2206,11 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                             case MemoryTimingParameters.MEMORYTIMINGPARAMETER_TRCD:
                                 {
                                     //PRE_H 7 Work 19 / Static 19
-                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.eChannelB || pMemoryTimingConfigData.Channel == MemoryChannel.eChannelA)
+                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.ChannelA || pMemoryTimingConfigData.Channel == MemoryChannel.ChannelMutual)
                                     {
                                         MRC_Write(PRE_H, (uint)pMemoryTimingConfigData.CurrentValue, PRE_H_TRCD_OFFSET, PRE_H_TRCD_MASK, c0);
                                     }
-                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.eChannelC || pMemoryTimingConfigData.Channel == MemoryChannel.eChannelA)
+                                    if (pMemoryTimingConfigData.Channel == MemoryChannel.ChannelB || pMemoryTimingConfigData.Channel == MemoryChannel.ChannelMutual)
                                     {
                                         MRC_Write(PRE_H, (uint)pMemoryTimingConfigData.CurrentValue, PRE_H_TRCD_OFFSET, PRE_H_TRCD_MASK, c01);
                                     }

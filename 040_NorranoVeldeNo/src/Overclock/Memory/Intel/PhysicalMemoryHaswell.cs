@@ -337,7 +337,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //  channel 1: bank
                     MemoryTimingConfigData tCL = new MemoryTimingConfigData();
-                    tCL.Channel = MemoryChannel.CHA;
+                    tCL.Channel = MemoryChannel.ChannelA;
                     tCL.Register = MemoryTimingParameters.TCL;
                     tCL.Hint = String.Format("{0} displayed for this element in the user interface", tCL.Register);
                     // CAS latency is read from the RANKD word (index 5), not from the bank word.
@@ -353,7 +353,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(tCL);
 
                     MemoryTimingConfigData tRCD = new MemoryTimingConfigData();
-                    tRCD.Channel = MemoryChannel.CHA;
+                    tRCD.Channel = MemoryChannel.ChannelA;
                     tRCD.Register = MemoryTimingParameters.TRCD;
                     tRCD.Hint = String.Format("{0} displayed for this element in the user interface", tRCD.Register);
                     tRCD.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH0 + BANK), BANK_TRCD_OFFSET, BANK_TRCD_MASK);
@@ -368,7 +368,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(tRCD);
 
                     MemoryTimingConfigData tRP = new MemoryTimingConfigData();
-                    tRP.Channel = MemoryChannel.CHA;
+                    tRP.Channel = MemoryChannel.ChannelA;
                     tRP.Register = MemoryTimingParameters.TRP;
                     tRP.Hint = String.Format("{0} displayed for this element in the user interface", tRP.Register);
                     tRP.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH0 + BANK), BANK_TRP_OFFSET, BANK_TRP_MASK);
@@ -383,7 +383,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(tRP);
 
                     MemoryTimingConfigData tRAS = new MemoryTimingConfigData();
-                    tRAS.Channel = MemoryChannel.CHA;
+                    tRAS.Channel = MemoryChannel.ChannelA;
                     tRAS.Register = MemoryTimingParameters.TRAS;
                     tRAS.Hint = String.Format("{0} displayed for this element in the user interface", tRAS.Register);
                     tRAS.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH0 + BANK), BANK_TRAS_OFFSET, BANK_TRAS_MASK);
@@ -399,7 +399,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //  channel 2: bank
                     MemoryTimingConfigData tCL_B = new MemoryTimingConfigData();
-                    tCL_B.Channel = MemoryChannel.CHB;
+                    tCL_B.Channel = MemoryChannel.ChannelB;
                     tCL_B.Register = MemoryTimingParameters.TCL;
                     tCL_B.Hint = String.Format("{0} displayed for this element in the user interface", tCL_B.Register);
                     tCL_B.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH1 + RANKD), RANKD_TCL_OFFSET, RANKD_TCL_MASK);
@@ -414,7 +414,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(tCL_B);
 
                     MemoryTimingConfigData tRCD_B = new MemoryTimingConfigData();
-                    tRCD_B.Channel = MemoryChannel.CHB;
+                    tRCD_B.Channel = MemoryChannel.ChannelB;
                     tRCD_B.Register = MemoryTimingParameters.TRCD;
                     tRCD_B.Hint = String.Format("{0} displayed for this element in the user interface", tRCD_B.Register);
                     tRCD_B.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH1 + BANK), BANK_TRCD_OFFSET, BANK_TRCD_MASK);
@@ -429,7 +429,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(tRCD_B);
 
                     MemoryTimingConfigData tRP_B = new MemoryTimingConfigData();
-                    tRP_B.Channel = MemoryChannel.CHB;
+                    tRP_B.Channel = MemoryChannel.ChannelB;
                     tRP_B.Register = MemoryTimingParameters.TRP;
                     tRP_B.Hint = String.Format("{0} displayed for this element in the user interface", tRP_B.Register);
                     tRP_B.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH1 + BANK), BANK_TRP_OFFSET, BANK_TRP_MASK);
@@ -444,7 +444,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(tRP_B);
 
                     MemoryTimingConfigData tRAS_B = new MemoryTimingConfigData();
-                    tRAS_B.Channel = MemoryChannel.CHB;
+                    tRAS_B.Channel = MemoryChannel.ChannelB;
                     tRAS_B.Register = MemoryTimingParameters.TRAS;
                     tRAS_B.Hint = String.Format("{0} displayed for this element in the user interface", tRAS_B.Register);
                     tRAS_B.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH1 + BANK), BANK_TRAS_OFFSET, BANK_TRAS_MASK);
@@ -459,7 +459,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(tRAS_B);
 
                     MemoryTimingConfigData tRRD = new MemoryTimingConfigData();
-                    tRRD.Channel = MemoryChannel.CHA;
+                    tRRD.Channel = MemoryChannel.ChannelA;
                     tRRD.Register = MemoryTimingParameters.TRRD;
                     tRRD.Hint = String.Format("{0} displayed for this element in the user interface", tRRD.Register);
                     tRRD.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH0 + BANK), BANK_TRRD_OFFSET, BANK_TRRD_MASK);
@@ -474,7 +474,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(tRRD);
 
                     MemoryTimingConfigData tWTR = new MemoryTimingConfigData();
-                    tWTR.Channel = MemoryChannel.CHA;
+                    tWTR.Channel = MemoryChannel.ChannelA;
                     tWTR.Register = MemoryTimingParameters.TWTR;
                     tWTR.Hint = String.Format("{0} displayed for this element in the user interface", tWTR.Register);
                     // This value is fixed at 6, not read from a register, so it does not follow
@@ -491,7 +491,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(tWTR);
 
                     MemoryTimingConfigData tWR = new MemoryTimingConfigData();
-                    tWR.Channel = MemoryChannel.CHA;
+                    tWR.Channel = MemoryChannel.ChannelA;
                     tWR.Register = MemoryTimingParameters.TWR;
                     tWR.Hint = String.Format("{0} displayed for this element in the user interface", tWR.Register);
                     // This value is fixed at 12, not read from a register.
@@ -507,7 +507,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(tWR);
 
                     MemoryTimingConfigData tWTP = new MemoryTimingConfigData();
-                    tWTP.Channel = MemoryChannel.CHA;
+                    tWTP.Channel = MemoryChannel.ChannelA;
                     tWTP.Register = MemoryTimingParameters.TWTP;
                     tWTP.Hint = String.Format("{0} displayed for this element in the user interface", tWTP.Register);
                     tWTP.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH0 + BANK), BANK_TWTP_OFFSET, BANK_TWTP_MASK);
@@ -522,7 +522,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(tWTP);
 
                     MemoryTimingConfigData tRPab = new MemoryTimingConfigData();
-                    tRPab.Channel = MemoryChannel.CHA;
+                    tRPab.Channel = MemoryChannel.ChannelA;
                     tRPab.Register = MemoryTimingParameters.TRPab;
                     tRPab.Hint = String.Format("{0} displayed for this element in the user interface", tRPab.Register);
                     tRPab.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH0 + RANKD), RANKD_TWCL_OFFSET, RANKD_TWCL_MASK);
@@ -537,7 +537,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(tRPab);
 
                     MemoryTimingConfigData tRFC = new MemoryTimingConfigData();
-                    tRFC.Channel = MemoryChannel.CHA;
+                    tRFC.Channel = MemoryChannel.ChannelA;
                     tRFC.Register = MemoryTimingParameters.TRFC;
                     tRFC.Hint = String.Format("{0} displayed for this element in the user interface", tRFC.Register);
                     // The refresh word is read through the same channel pointer, at byte offset
@@ -554,7 +554,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(tRFC);
 
                     MemoryTimingConfigData TRTP = new MemoryTimingConfigData();
-                    TRTP.Channel = MemoryChannel.CHA;
+                    TRTP.Channel = MemoryChannel.ChannelA;
                     TRTP.Register = MemoryTimingParameters.TRTP;
                     TRTP.Hint = String.Format("{0} displayed for this element in the user interface", TRTP.Register);
                     TRTP.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH0 + BANK), BANK_TRTP_OFFSET, BANK_TRTP_MASK);
@@ -569,7 +569,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(TRTP);
 
                     MemoryTimingConfigData tFAW = new MemoryTimingConfigData();
-                    tFAW.Channel = MemoryChannel.CHA;
+                    tFAW.Channel = MemoryChannel.ChannelA;
                     tFAW.Register = MemoryTimingParameters.TFAW;
                     tFAW.Hint = String.Format("{0} displayed for this element in the user interface", tFAW.Register);
                     tFAW.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH0 + RANKA), RANKA_FAW_OFFSET, RANKA_FAW_MASK);
@@ -584,7 +584,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(tFAW);
 
                     MemoryTimingConfigData tCR = new MemoryTimingConfigData();
-                    tCR.Channel = MemoryChannel.CHA;
+                    tCR.Channel = MemoryChannel.ChannelA;
                     tCR.Register = MemoryTimingParameters.TCR;
                     tCR.Hint = String.Format("{0} displayed for this element in the user interface", tCR.Register);
                     // The command rate field starts at bit 1; bit 0 of the same word is a separate
@@ -601,7 +601,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(tCR);
 
                     MemoryTimingConfigData tRRD_B = new MemoryTimingConfigData();
-                    tRRD_B.Channel = MemoryChannel.CHB;
+                    tRRD_B.Channel = MemoryChannel.ChannelB;
                     tRRD_B.Register = MemoryTimingParameters.TRRD;
                     tRRD_B.Hint = String.Format("{0} displayed for this element in the user interface", tRRD_B.Register);
                     tRRD_B.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH1 + BANK), BANK_TRRD_OFFSET, BANK_TRRD_MASK);
@@ -616,7 +616,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(tRRD_B);
 
                     MemoryTimingConfigData tWTR_B = new MemoryTimingConfigData();
-                    tWTR_B.Channel = MemoryChannel.CHB;
+                    tWTR_B.Channel = MemoryChannel.ChannelB;
                     tWTR_B.Register = MemoryTimingParameters.TWTR;
                     tWTR_B.Hint = String.Format("{0} displayed for this element in the user interface", tWTR_B.Register);
                     // Fixed at 6 for channel B as well, not read from hardware.
@@ -632,7 +632,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(tWTR_B);
 
                     MemoryTimingConfigData tWR_B = new MemoryTimingConfigData();
-                    tWR_B.Channel = MemoryChannel.CHB;
+                    tWR_B.Channel = MemoryChannel.ChannelB;
                     tWR_B.Register = MemoryTimingParameters.TWR;
                     tWR_B.Hint = String.Format("{0} displayed for this element in the user interface", tWR_B.Register);
                     // Fixed at 12 for channel B as well.
@@ -648,7 +648,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(tWR_B);
 
                     MemoryTimingConfigData tWTP_B = new MemoryTimingConfigData();
-                    tWTP_B.Channel = MemoryChannel.CHB;
+                    tWTP_B.Channel = MemoryChannel.ChannelB;
                     tWTP_B.Register = MemoryTimingParameters.TWTP;
                     tWTP_B.Hint = String.Format("{0} displayed for this element in the user interface", tWTP_B.Register);
                     tWTP_B.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH1 + BANK), BANK_TWTP_OFFSET, BANK_TWTP_MASK);
@@ -663,7 +663,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(tWTP_B);
 
                     MemoryTimingConfigData tRPab_B = new MemoryTimingConfigData();
-                    tRPab_B.Channel = MemoryChannel.CHB;
+                    tRPab_B.Channel = MemoryChannel.ChannelB;
                     tRPab_B.Register = MemoryTimingParameters.TRPab;
                     tRPab_B.Hint = String.Format("{0} displayed for this element in the user interface", tRPab_B.Register);
                     tRPab_B.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH1 + RANKD), RANKD_TWCL_OFFSET, RANKD_TWCL_MASK);
@@ -678,7 +678,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(tRPab_B);
 
                     MemoryTimingConfigData tRFC_B = new MemoryTimingConfigData();
-                    tRFC_B.Channel = MemoryChannel.CHB;
+                    tRFC_B.Channel = MemoryChannel.ChannelB;
                     tRFC_B.Register = MemoryTimingParameters.TRFC;
                     tRFC_B.Hint = String.Format("{0} displayed for this element in the user interface", tRFC_B.Register);
                     tRFC_B.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH1 + RFTP), RFTP_RFC_OFFSET, RFTP_RFC_MASK);
@@ -693,7 +693,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(tRFC_B);
 
                     MemoryTimingConfigData TRTP_B = new MemoryTimingConfigData();
-                    TRTP_B.Channel = MemoryChannel.CHB;
+                    TRTP_B.Channel = MemoryChannel.ChannelB;
                     TRTP_B.Register = MemoryTimingParameters.TRTP;
                     TRTP_B.Hint = String.Format("{0} displayed for this element in the user interface", TRTP_B.Register);
                     TRTP_B.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH1 + BANK), BANK_TRTP_OFFSET, BANK_TRTP_MASK);
@@ -708,7 +708,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(TRTP_B);
 
                     MemoryTimingConfigData tFAW_B = new MemoryTimingConfigData();
-                    tFAW_B.Channel = MemoryChannel.CHB;
+                    tFAW_B.Channel = MemoryChannel.ChannelB;
                     tFAW_B.Register = MemoryTimingParameters.TFAW;
                     tFAW_B.Hint = String.Format("{0} displayed for this element in the user interface", tFAW_B.Register);
                     tFAW_B.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH1 + RANKA), RANKA_FAW_OFFSET, RANKA_FAW_MASK);
@@ -723,7 +723,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(tFAW_B);
 
                     MemoryTimingConfigData tCR_B = new MemoryTimingConfigData();
-                    tCR_B.Channel = MemoryChannel.CHB;
+                    tCR_B.Channel = MemoryChannel.ChannelB;
                     tCR_B.Register = MemoryTimingParameters.TCR;
                     tCR_B.Hint = String.Format("{0} displayed for this element in the user interface", tCR_B.Register);
                     tCR_B.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH1 + CMD_RATE), CMD_RATE_CMD_RATE_OFFSET, CMD_RATE_CMD_RATE_MASK);
@@ -740,7 +740,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     //  CHANNEL A
 
                     MemoryTimingConfigData rtlR0D0 = new MemoryTimingConfigData();
-                    rtlR0D0.Channel = MemoryChannel.CHA;
+                    rtlR0D0.Channel = MemoryChannel.ChannelA;
                     rtlR0D0.Register = MemoryTimingParameters.RTLR0D0;
                     rtlR0D0.Hint = String.Format("{0} displayed for this element in the user interface", rtlR0D0.Register);
                     // The displayed value is the raw field minus 42, so raw 42 shows 0. The range
@@ -757,7 +757,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(rtlR0D0);
 
                     MemoryTimingConfigData rtlR1D0 = new MemoryTimingConfigData();
-                    rtlR1D0.Channel = MemoryChannel.CHA;
+                    rtlR1D0.Channel = MemoryChannel.ChannelA;
                     rtlR1D0.Register = MemoryTimingParameters.RTLR1D0;
                     rtlR1D0.Hint = String.Format("{0} displayed for this element in the user interface", rtlR1D0.Register);
                     rtlR1D0.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH0 + ROUND_TRIP_LATENCY), RTL_R1D0_OFFSET, RTL_R1D0_MASK) - 42;
@@ -772,7 +772,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(rtlR1D0);
 
                     MemoryTimingConfigData rtlR0D1 = new MemoryTimingConfigData();
-                    rtlR0D1.Channel = MemoryChannel.CHA;
+                    rtlR0D1.Channel = MemoryChannel.ChannelA;
                     rtlR0D1.Register = MemoryTimingParameters.RTLR0D1;
                     rtlR0D1.Hint = String.Format("{0} displayed for this element in the user interface", rtlR0D1.Register);
                     rtlR0D1.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH0 + ROUND_TRIP_LATENCY), RTL_R0D1_OFFSET, RTL_R0D1_MASK) - 42;
@@ -787,7 +787,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(rtlR0D1);
 
                     MemoryTimingConfigData rtlR1D1 = new MemoryTimingConfigData();
-                    rtlR1D1.Channel = MemoryChannel.CHA;
+                    rtlR1D1.Channel = MemoryChannel.ChannelA;
                     rtlR1D1.Register = MemoryTimingParameters.RTLR1D1;
                     rtlR1D1.Hint = String.Format("{0} displayed for this element in the user interface", rtlR1D1.Register);
                     rtlR1D1.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH0 + ROUND_TRIP_LATENCY), RTL_R1D1_OFFSET, RTL_R1D1_MASK) - 42;
@@ -802,7 +802,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(rtlR1D1);
 
                     MemoryTimingConfigData iolR0D0 = new MemoryTimingConfigData();
-                    iolR0D0.Channel = MemoryChannel.CHA;
+                    iolR0D0.Channel = MemoryChannel.ChannelA;
                     iolR0D0.Register = MemoryTimingParameters.IOLR0D0;
                     iolR0D0.Hint = String.Format("{0} displayed for this element in the user interface", iolR0D0.Register);
                     // The displayed value is the raw field minus 4, so raw 4 shows 0. The range
@@ -819,7 +819,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(iolR0D0);
 
                     MemoryTimingConfigData iolR1D0 = new MemoryTimingConfigData();
-                    iolR1D0.Channel = MemoryChannel.CHA;
+                    iolR1D0.Channel = MemoryChannel.ChannelA;
                     iolR1D0.Register = MemoryTimingParameters.IOLR1D0;
                     iolR1D0.Hint = String.Format("{0} displayed for this element in the user interface", iolR1D0.Register);
                     iolR1D0.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH0 + IO_LATENCY), IOL_R1D0_OFFSET, IOL_R1D0_MASK) - 4;
@@ -834,7 +834,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(iolR1D0);
 
                     MemoryTimingConfigData iolR0D1 = new MemoryTimingConfigData();
-                    iolR0D1.Channel = MemoryChannel.CHA;
+                    iolR0D1.Channel = MemoryChannel.ChannelA;
                     iolR0D1.Register = MemoryTimingParameters.IOLR0D1;
                     iolR0D1.Hint = String.Format("{0} displayed for this element in the user interface", iolR0D1.Register);
                     iolR0D1.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH0 + IO_LATENCY), IOL_R0D1_OFFSET, IOL_R0D1_MASK) - 4;
@@ -849,7 +849,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(iolR0D1);
 
                     MemoryTimingConfigData iolR1D1 = new MemoryTimingConfigData();
-                    iolR1D1.Channel = MemoryChannel.CHA;
+                    iolR1D1.Channel = MemoryChannel.ChannelA;
                     iolR1D1.Register = MemoryTimingParameters.IOLR1D1;
                     iolR1D1.Hint = String.Format("{0} displayed for this element in the user interface", iolR1D1.Register);
                     iolR1D1.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH0 + IO_LATENCY), IOL_R1D1_OFFSET, IOL_R1D1_MASK) - 4;
@@ -864,7 +864,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(iolR1D1);
 
                     MemoryTimingConfigData REFI = new MemoryTimingConfigData();
-                    REFI.Channel = MemoryChannel.CHA;
+                    REFI.Channel = MemoryChannel.ChannelA;
                     REFI.Register = MemoryTimingParameters.REFI;
                     REFI.Hint = String.Format("{0} displayed for this element in the user interface", REFI);
                     REFI.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH0 + RFTP), RFTP_REFI_OFFSET, RFTP_REFI_MASK);
@@ -879,7 +879,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(REFI);
 
                     MemoryTimingConfigData REFIX9 = new MemoryTimingConfigData();
-                    REFIX9.Channel = MemoryChannel.CHA;
+                    REFIX9.Channel = MemoryChannel.ChannelA;
                     REFIX9.Register = MemoryTimingParameters.REFIX9;
                     REFIX9.Hint = String.Format("{0} displayed for this element in the user interface", REFIX9);
                     REFIX9.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH0 + RFTP), RFTP_REFIX9_OFFSET, RFTP_REFIX9_MASK);
@@ -894,7 +894,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(REFIX9);
 
                     MemoryTimingConfigData TPMODE = new MemoryTimingConfigData();
-                    TPMODE.Channel = MemoryChannel.CHA;
+                    TPMODE.Channel = MemoryChannel.ChannelA;
                     TPMODE.Register = MemoryTimingParameters.TPMODE;
                     TPMODE.Hint = String.Format("{0} displayed for this element in the user interface", TPMODE);
                     // The remaining fields are stored as value minus one, so 1 is added for
@@ -912,7 +912,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(TPMODE);
 
                     MemoryTimingConfigData tRRSR = new MemoryTimingConfigData();
-                    tRRSR.Channel = MemoryChannel.CHA;
+                    tRRSR.Channel = MemoryChannel.ChannelA;
                     tRRSR.Register = MemoryTimingParameters.TRRSR;
                     tRRSR.Hint = String.Format("{0} displayed for this element in the user interface", tRRSR);
                     // Raw 0..7 in this 3-bit field shows as 1..8.
@@ -928,7 +928,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(tRRSR);
 
                     MemoryTimingConfigData tRRDR = new MemoryTimingConfigData();
-                    tRRDR.Channel = MemoryChannel.CHA;
+                    tRRDR.Channel = MemoryChannel.ChannelA;
                     tRRDR.Register = MemoryTimingParameters.TRRDR;
                     tRRDR.Hint = String.Format("{0} displayed for this element in the user interface", tRRDR);
                     tRRDR.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH0 + RANKA), RANKA_RRDR_OFFSET, RANKA_RRDR_MASK) + 1;
@@ -943,7 +943,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(tRRDR);
 
                     MemoryTimingConfigData tRRDD = new MemoryTimingConfigData();
-                    tRRDD.Channel = MemoryChannel.CHA;
+                    tRRDD.Channel = MemoryChannel.ChannelA;
                     tRRDD.Register = MemoryTimingParameters.TRRDD;
                     tRRDD.Hint = String.Format("{0} displayed for this element in the user interface", tRRDD);
                     tRRDD.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH0 + RANKA), RANKA_RRDD_OFFSET, RANKA_RRDD_MASK) + 1;
@@ -958,7 +958,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(tRRDD);
 
                     MemoryTimingConfigData tRWSR = new MemoryTimingConfigData();
-                    tRWSR.Channel = MemoryChannel.CHA;
+                    tRWSR.Channel = MemoryChannel.ChannelA;
                     tRWSR.Register = MemoryTimingParameters.TRWSR;
                     tRWSR.Hint = String.Format("{0} displayed for this element in the user interface", tRWSR);
                     // Read from the RANKC word (index 3), as are the other read-to-write fields.
@@ -974,7 +974,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(tRWSR);
 
                     MemoryTimingConfigData tRWDR = new MemoryTimingConfigData();
-                    tRWDR.Channel = MemoryChannel.CHA;
+                    tRWDR.Channel = MemoryChannel.ChannelA;
                     tRWDR.Register = MemoryTimingParameters.TRWDR;
                     tRWDR.Hint = String.Format("{0} displayed for this element in the user interface", tRWDR);
                     tRWDR.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH0 + RANKC), RANKC_RWDR_OFFSET, RANKC_RWDR_MASK) + 1;
@@ -989,7 +989,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(tRWDR);
 
                     MemoryTimingConfigData tRWDD = new MemoryTimingConfigData();
-                    tRWDD.Channel = MemoryChannel.CHA;
+                    tRWDD.Channel = MemoryChannel.ChannelA;
                     tRWDD.Register = MemoryTimingParameters.TRWDD;
                     tRWDD.Hint = String.Format("{0} displayed for this element in the user interface", tRWDD);
                     tRWDD.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH0 + RANKC), RANKC_RWDD_OFFSET, RANKC_RWDD_MASK) + 1;
@@ -1004,7 +1004,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(tRWDD);
 
                     MemoryTimingConfigData tWRSR = new MemoryTimingConfigData();
-                    tWRSR.Channel = MemoryChannel.CHA;
+                    tWRSR.Channel = MemoryChannel.ChannelA;
                     tWRSR.Register = MemoryTimingParameters.TWRSR;
                     tWRSR.Hint = String.Format("{0} displayed for this element in the user interface", tWRSR);
                     // The write-to-read and write-to-write fields come from the RANKB word (index
@@ -1021,7 +1021,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(tWRSR);
 
                     MemoryTimingConfigData tWRDR = new MemoryTimingConfigData();
-                    tWRDR.Channel = MemoryChannel.CHA;
+                    tWRDR.Channel = MemoryChannel.ChannelA;
                     tWRDR.Register = MemoryTimingParameters.TWRDR;
                     tWRDR.Hint = String.Format("{0} displayed for this element in the user interface", tWRDR);
                     tWRDR.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH0 + RANKB), RANKB_WRDR_OFFSET, RANKB_WRDR_MASK) + 1;
@@ -1036,7 +1036,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(tWRDR);
 
                     MemoryTimingConfigData tWRDD = new MemoryTimingConfigData();
-                    tWRDD.Channel = MemoryChannel.CHA;
+                    tWRDD.Channel = MemoryChannel.ChannelA;
                     tWRDD.Register = MemoryTimingParameters.TWRDD;
                     tWRDD.Hint = String.Format("{0} displayed for this element in the user interface", tWRDD);
                     tWRDD.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH0 + RANKB), RANKB_WRDD_OFFSET, RANKB_WRDD_MASK) + 1;
@@ -1051,7 +1051,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(tWRDD);
 
                     MemoryTimingConfigData tWWSR = new MemoryTimingConfigData();
-                    tWWSR.Channel = MemoryChannel.CHA;
+                    tWWSR.Channel = MemoryChannel.ChannelA;
                     tWWSR.Register = MemoryTimingParameters.TWWSR;
                     tWWSR.Hint = String.Format("{0} displayed for this element in the user interface", tWWSR);
                     tWWSR.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH0 + RANKB), RANKB_WWSR_OFFSET, RANKB_WWSR_MASK) + 1;
@@ -1066,7 +1066,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(tWWSR);
 
                     MemoryTimingConfigData tWWDR = new MemoryTimingConfigData();
-                    tWWDR.Channel = MemoryChannel.CHA;
+                    tWWDR.Channel = MemoryChannel.ChannelA;
                     tWWDR.Register = MemoryTimingParameters.TWWDR;
                     tWWDR.Hint = String.Format("{0} displayed for this element in the user interface", tWWDR);
                     tWWDR.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH0 + RANKB), RANKB_WWDR_OFFSET, RANKB_WWDR_MASK) + 1;
@@ -1081,7 +1081,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(tWWDR);
 
                     MemoryTimingConfigData tWWDD = new MemoryTimingConfigData();
-                    tWWDD.Channel = MemoryChannel.CHA;
+                    tWWDD.Channel = MemoryChannel.ChannelA;
                     tWWDD.Register = MemoryTimingParameters.TWWDD;
                     tWWDD.Hint = String.Format("{0} displayed for this element in the user interface", tWWDD);
                     tWWDD.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH0 + RANKB), RANKB_WWDD_OFFSET, RANKB_WWDD_MASK) + 1;
@@ -1096,7 +1096,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(tWWDD);
 
                     MemoryTimingConfigData tCPDED = new MemoryTimingConfigData();
-                    tCPDED.Channel = MemoryChannel.CHA;
+                    tCPDED.Channel = MemoryChannel.ChannelA;
                     tCPDED.Register = MemoryTimingParameters.TCPDED;
                     tCPDED.Hint = String.Format("{0} displayed for this element in the user interface", tWWDD);
                     tCPDED.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH0 + RANKD), RANKD_CPDED_OFFSET, RANKD_CPDED_MASK) + 1;
@@ -1111,7 +1111,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(tCPDED);
 
                     MemoryTimingConfigData tPRPDEN = new MemoryTimingConfigData();
-                    tPRPDEN.Channel = MemoryChannel.CHA;
+                    tPRPDEN.Channel = MemoryChannel.ChannelA;
                     tPRPDEN.Register = MemoryTimingParameters.TPRPDEN;
                     tPRPDEN.Hint = String.Format("{0} displayed for this element in the user interface", tPRPDEN);
                     tPRPDEN.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH0 + RANKD), RANKD_PRPDEN_OFFSET, RANKD_PRPDEN_MASK) + 1;
@@ -1126,7 +1126,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(tPRPDEN);
 
                     MemoryTimingConfigData tRDPDEN = new MemoryTimingConfigData();
-                    tRDPDEN.Channel = MemoryChannel.CHA;
+                    tRDPDEN.Channel = MemoryChannel.ChannelA;
                     tRDPDEN.Register = MemoryTimingParameters.TRDPDEN;
                     tRDPDEN.Hint = String.Format("{0} displayed for this element in the user interface", tRDPDEN);
                     tRDPDEN.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH0 + RANKA), RANKA_RDPDEN_OFFSET, RANKA_RDPDEN_MASK) + 1;
@@ -1141,7 +1141,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(tRDPDEN);
 
                     MemoryTimingConfigData tWRPDEN = new MemoryTimingConfigData();
-                    tWRPDEN.Channel = MemoryChannel.CHA;
+                    tWRPDEN.Channel = MemoryChannel.ChannelA;
                     tWRPDEN.Register = MemoryTimingParameters.TWRPDEN;
                     tWRPDEN.Hint = String.Format("{0} displayed for this element in the user interface", tWRPDEN);
                     // A 6-bit field with the plus-one display shows 1..64, matching the maximum
@@ -1158,7 +1158,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(tWRPDEN);
 
                     MemoryTimingConfigData TXPDLL = new MemoryTimingConfigData();
-                    TXPDLL.Channel = MemoryChannel.CHA;
+                    TXPDLL.Channel = MemoryChannel.ChannelA;
                     TXPDLL.Register = MemoryTimingParameters.TXPDLL;
                     TXPDLL.Hint = String.Format("{0} displayed for this element in the user interface", TXPDLL);
                     // A 6-bit field with the plus-one display shows 1..64.
@@ -1174,7 +1174,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(TXPDLL);
 
                     MemoryTimingConfigData tXP = new MemoryTimingConfigData();
-                    tXP.Channel = MemoryChannel.CHA;
+                    tXP.Channel = MemoryChannel.ChannelA;
                     tXP.Register = MemoryTimingParameters.TXP;
                     tXP.Hint = String.Format("{0} displayed for this element in the user interface", tXP);
                     tXP.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH0 + RANKC), RANKC_XP_OFFSET, RANKC_XP_MASK) + 1;
@@ -1189,7 +1189,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(tXP);
 
                     MemoryTimingConfigData tAONPD = new MemoryTimingConfigData();
-                    tAONPD.Channel = MemoryChannel.CHA;
+                    tAONPD.Channel = MemoryChannel.ChannelA;
                     tAONPD.Register = MemoryTimingParameters.TAONPD;
                     tAONPD.Hint = String.Format("{0} displayed for this element in the user interface", tAONPD);
                     tAONPD.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH0 + RANKC), RANKC_TAONPD_OFFSET, RANKC_TAONPD_MASK) + 1;
@@ -1204,7 +1204,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(tAONPD);
 
                     MemoryTimingConfigData tCKE = new MemoryTimingConfigData();
-                    tCKE.Channel = MemoryChannel.CHA;
+                    tCKE.Channel = MemoryChannel.ChannelA;
                     tCKE.Register = MemoryTimingParameters.TCKE;
                     tCKE.Hint = String.Format("{0} displayed for this element in the user interface", tCKE);
                     tCKE.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH0 + RANKA), RANKA_TCKE_OFFSET, RANKA_TCKE_MASK) + 1;
@@ -1219,7 +1219,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(tCKE);
 
                     MemoryTimingConfigData TDWR = new MemoryTimingConfigData();
-                    TDWR.Channel = MemoryChannel.CHA;
+                    TDWR.Channel = MemoryChannel.ChannelA;
                     TDWR.Register = MemoryTimingParameters.TDWR;
                     TDWR.Hint = String.Format("{0} displayed for this element in the user interface", TDWR);
                     // Single-bit field at bit 31; the plus-one display gives 1 or 2.
@@ -1237,7 +1237,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     //  CHANNEL B
 
                     MemoryTimingConfigData rtlR0D0_B = new MemoryTimingConfigData();
-                    rtlR0D0_B.Channel = MemoryChannel.CHB;
+                    rtlR0D0_B.Channel = MemoryChannel.ChannelB;
                     rtlR0D0_B.Register = MemoryTimingParameters.RTLR0D0;
                     rtlR0D0_B.Hint = String.Format("{0} displayed for this element in the user interface", rtlR0D0_B.Register);
                     // Channel B repeats channel A's decoding at the same word indexes, read
@@ -1254,7 +1254,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(rtlR0D0_B);
 
                     MemoryTimingConfigData rtlR1D0_B = new MemoryTimingConfigData();
-                    rtlR1D0_B.Channel = MemoryChannel.CHB;
+                    rtlR1D0_B.Channel = MemoryChannel.ChannelB;
                     rtlR1D0_B.Register = MemoryTimingParameters.RTLR1D0;
                     rtlR1D0_B.Hint = String.Format("{0} displayed for this element in the user interface", rtlR1D0_B.Register);
                     rtlR1D0_B.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH1 + ROUND_TRIP_LATENCY), RTL_R1D0_OFFSET, RTL_R1D0_MASK) - 42;
@@ -1269,7 +1269,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(rtlR1D0_B);
 
                     MemoryTimingConfigData rtlR0D1_B = new MemoryTimingConfigData();
-                    rtlR0D1_B.Channel = MemoryChannel.CHB;
+                    rtlR0D1_B.Channel = MemoryChannel.ChannelB;
                     rtlR0D1_B.Register = MemoryTimingParameters.RTLR0D1;
                     rtlR0D1_B.Hint = String.Format("{0} displayed for this element in the user interface", rtlR0D1_B.Register);
                     rtlR0D1_B.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH1 + ROUND_TRIP_LATENCY), RTL_R0D1_OFFSET, RTL_R0D1_MASK) - 42;
@@ -1284,7 +1284,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(rtlR0D1_B);
 
                     MemoryTimingConfigData rtlR1D1_B = new MemoryTimingConfigData();
-                    rtlR1D1_B.Channel = MemoryChannel.CHB;
+                    rtlR1D1_B.Channel = MemoryChannel.ChannelB;
                     rtlR1D1_B.Register = MemoryTimingParameters.RTLR1D1;
                     rtlR1D1_B.Hint = String.Format("{0} displayed for this element in the user interface", rtlR1D1_B.Register);
                     rtlR1D1_B.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH1 + ROUND_TRIP_LATENCY), RTL_R1D1_OFFSET, RTL_R1D1_MASK) - 42;
@@ -1299,7 +1299,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(rtlR1D1_B);
 
                     MemoryTimingConfigData iolR0D0_B = new MemoryTimingConfigData();
-                    iolR0D0_B.Channel = MemoryChannel.CHB;
+                    iolR0D0_B.Channel = MemoryChannel.ChannelB;
                     iolR0D0_B.Register = MemoryTimingParameters.IOLR0D0;
                     iolR0D0_B.Hint = String.Format("{0} displayed for this element in the user interface", iolR0D0_B.Register);
                     // The same minus-4 display as channel A: raw 4 shows 0.
@@ -1315,7 +1315,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(iolR0D0_B);
 
                     MemoryTimingConfigData iolR1D0_B = new MemoryTimingConfigData();
-                    iolR1D0_B.Channel = MemoryChannel.CHB;
+                    iolR1D0_B.Channel = MemoryChannel.ChannelB;
                     iolR1D0_B.Register = MemoryTimingParameters.IOLR1D0;
                     iolR1D0_B.Hint = String.Format("{0} displayed for this element in the user interface", iolR1D0_B.Register);
                     iolR1D0_B.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH1 + IO_LATENCY), IOL_R1D0_OFFSET, IOL_R1D0_MASK) - 4;
@@ -1330,7 +1330,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(iolR1D0_B);
 
                     MemoryTimingConfigData iolR0D1_B = new MemoryTimingConfigData();
-                    iolR0D1_B.Channel = MemoryChannel.CHB;
+                    iolR0D1_B.Channel = MemoryChannel.ChannelB;
                     iolR0D1_B.Register = MemoryTimingParameters.IOLR0D1;
                     iolR0D1_B.Hint = String.Format("{0} displayed for this element in the user interface", iolR0D1_B.Register);
                     iolR0D1_B.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH1 + IO_LATENCY), IOL_R0D1_OFFSET, IOL_R0D1_MASK) - 4;
@@ -1345,7 +1345,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(iolR0D1_B);
 
                     MemoryTimingConfigData iolR1D1_B = new MemoryTimingConfigData();
-                    iolR1D1_B.Channel = MemoryChannel.CHB;
+                    iolR1D1_B.Channel = MemoryChannel.ChannelB;
                     iolR1D1_B.Register = MemoryTimingParameters.IOLR1D1;
                     iolR1D1_B.Hint = String.Format("{0} displayed for this element in the user interface", iolR1D1_B.Register);
                     iolR1D1_B.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH1 + IO_LATENCY), IOL_R1D1_OFFSET, IOL_R1D1_MASK) - 4;
@@ -1360,7 +1360,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(iolR1D1_B);
 
                     MemoryTimingConfigData REFI_B = new MemoryTimingConfigData();
-                    REFI_B.Channel = MemoryChannel.CHB;
+                    REFI_B.Channel = MemoryChannel.ChannelB;
                     REFI_B.Register = MemoryTimingParameters.REFI;
                     REFI_B.Hint = String.Format("{0} displayed for this element in the user interface", REFI_B);
                     REFI_B.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH1 + RFTP), RFTP_REFI_OFFSET, RFTP_REFI_MASK);
@@ -1375,7 +1375,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(REFI_B);
 
                     MemoryTimingConfigData REFIX9_B = new MemoryTimingConfigData();
-                    REFIX9_B.Channel = MemoryChannel.CHB;
+                    REFIX9_B.Channel = MemoryChannel.ChannelB;
                     REFIX9_B.Register = MemoryTimingParameters.REFIX9;
                     REFIX9_B.Hint = String.Format("{0} displayed for this element in the user interface", REFIX9_B);
                     REFIX9_B.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH1 + RFTP), RFTP_REFIX9_OFFSET, RFTP_REFIX9_MASK);
@@ -1390,7 +1390,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(REFIX9_B);
 
                     MemoryTimingConfigData TPMODE_B = new MemoryTimingConfigData();
-                    TPMODE_B.Channel = MemoryChannel.CHB;
+                    TPMODE_B.Channel = MemoryChannel.ChannelB;
                     TPMODE_B.Register = MemoryTimingParameters.TPMODE;
                     TPMODE_B.Hint = String.Format("{0} displayed for this element in the user interface", TPMODE_B);
                     // The same plus-one display as channel A's TPMODE.
@@ -1406,7 +1406,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(TPMODE_B);
 
                     MemoryTimingConfigData tRRSR_B = new MemoryTimingConfigData();
-                    tRRSR_B.Channel = MemoryChannel.CHB;
+                    tRRSR_B.Channel = MemoryChannel.ChannelB;
                     tRRSR_B.Register = MemoryTimingParameters.TRRSR;
                     tRRSR_B.Hint = String.Format("{0} displayed for this element in the user interface", tRRSR_B);
                     tRRSR_B.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH1 + RANKA), RANKA_RRSR_OFFSET, RANKA_RRSR_MASK) + 1;
@@ -1421,7 +1421,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(tRRSR_B);
 
                     MemoryTimingConfigData tRRDR_B = new MemoryTimingConfigData();
-                    tRRDR_B.Channel = MemoryChannel.CHB;
+                    tRRDR_B.Channel = MemoryChannel.ChannelB;
                     tRRDR_B.Register = MemoryTimingParameters.TRRDR;
                     tRRDR_B.Hint = String.Format("{0} displayed for this element in the user interface", tRRDR_B);
                     tRRDR_B.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH1 + RANKA), RANKA_RRDR_OFFSET, RANKA_RRDR_MASK) + 1;
@@ -1436,7 +1436,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(tRRDR_B);
 
                     MemoryTimingConfigData tRRDD_B = new MemoryTimingConfigData();
-                    tRRDD_B.Channel = MemoryChannel.CHB;
+                    tRRDD_B.Channel = MemoryChannel.ChannelB;
                     tRRDD_B.Register = MemoryTimingParameters.TRRDD;
                     tRRDD_B.Hint = String.Format("{0} displayed for this element in the user interface", tRRDD_B);
                     tRRDD_B.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH1 + RANKA), RANKA_RRDD_OFFSET, RANKA_RRDD_MASK) + 1;
@@ -1451,7 +1451,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(tRRDD_B);
 
                     MemoryTimingConfigData tRWSR_B = new MemoryTimingConfigData();
-                    tRWSR_B.Channel = MemoryChannel.CHB;
+                    tRWSR_B.Channel = MemoryChannel.ChannelB;
                     tRWSR_B.Register = MemoryTimingParameters.TRWSR;
                     tRWSR_B.Hint = String.Format("{0} displayed for this element in the user interface", tRWSR_B);
                     tRWSR_B.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH1 + RANKC), RANKC_RWSR_OFFSET, RANKC_RWSR_MASK) + 1;
@@ -1466,7 +1466,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(tRWSR_B);
 
                     MemoryTimingConfigData tRWDR_B = new MemoryTimingConfigData();
-                    tRWDR_B.Channel = MemoryChannel.CHB;
+                    tRWDR_B.Channel = MemoryChannel.ChannelB;
                     tRWDR_B.Register = MemoryTimingParameters.TRWDR;
                     tRWDR_B.Hint = String.Format("{0} displayed for this element in the user interface", tRWDR_B);
                     tRWDR_B.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH1 + RANKC), RANKC_RWDR_OFFSET, RANKC_RWDR_MASK) + 1;
@@ -1481,7 +1481,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(tRWDR_B);
 
                     MemoryTimingConfigData tRWDD_B = new MemoryTimingConfigData();
-                    tRWDD_B.Channel = MemoryChannel.CHB;
+                    tRWDD_B.Channel = MemoryChannel.ChannelB;
                     tRWDD_B.Register = MemoryTimingParameters.TRWDD;
                     tRWDD_B.Hint = String.Format("{0} displayed for this element in the user interface", tRWDD_B);
                     tRWDD_B.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH1 + RANKC), RANKC_RWDD_OFFSET, RANKC_RWDD_MASK) + 1;
@@ -1496,7 +1496,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(tRWDD_B);
 
                     MemoryTimingConfigData TWRSR_B = new MemoryTimingConfigData();
-                    TWRSR_B.Channel = MemoryChannel.CHB;
+                    TWRSR_B.Channel = MemoryChannel.ChannelB;
                     TWRSR_B.Register = MemoryTimingParameters.TWRSR;
                     TWRSR_B.Hint = String.Format("{0} displayed for this element in the user interface", TWRSR_B);
                     TWRSR_B.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH1 + RANKB), RANKB_WRSR_OFFSET, RANKB_WRSR_MASK) + 1;
@@ -1511,7 +1511,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(TWRSR_B);
 
                     MemoryTimingConfigData TWRDR_B = new MemoryTimingConfigData();
-                    TWRDR_B.Channel = MemoryChannel.CHB;
+                    TWRDR_B.Channel = MemoryChannel.ChannelB;
                     TWRDR_B.Register = MemoryTimingParameters.TWRDR;
                     TWRDR_B.Hint = String.Format("{0} displayed for this element in the user interface", TWRDR_B);
                     TWRDR_B.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH1 + RANKB), RANKB_WRDR_OFFSET, RANKB_WRDR_MASK) + 1;
@@ -1526,7 +1526,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(TWRDR_B);
 
                     MemoryTimingConfigData TWRDD_B = new MemoryTimingConfigData();
-                    TWRDD_B.Channel = MemoryChannel.CHB;
+                    TWRDD_B.Channel = MemoryChannel.ChannelB;
                     TWRDD_B.Register = MemoryTimingParameters.TWRDD;
                     TWRDD_B.Hint = String.Format("{0} displayed for this element in the user interface", TWRDD_B);
                     TWRDD_B.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH1 + RANKB), RANKB_WRDD_OFFSET, RANKB_WRDD_MASK) + 1;
@@ -1541,7 +1541,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(TWRDD_B);
 
                     MemoryTimingConfigData TWWSR_B = new MemoryTimingConfigData();
-                    TWWSR_B.Channel = MemoryChannel.CHB;
+                    TWWSR_B.Channel = MemoryChannel.ChannelB;
                     TWWSR_B.Register = MemoryTimingParameters.TWWSR;
                     TWWSR_B.Hint = String.Format("{0} displayed for this element in the user interface", TWWSR_B);
                     TWWSR_B.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH1 + RANKB), RANKB_WWSR_OFFSET, RANKB_WWSR_MASK) + 1;
@@ -1556,7 +1556,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(TWWSR_B);
 
                     MemoryTimingConfigData TWWDR_B = new MemoryTimingConfigData();
-                    TWWDR_B.Channel = MemoryChannel.CHB;
+                    TWWDR_B.Channel = MemoryChannel.ChannelB;
                     TWWDR_B.Register = MemoryTimingParameters.TWWDR;
                     TWWDR_B.Hint = String.Format("{0} displayed for this element in the user interface", TWWDR_B);
                     TWWDR_B.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH1 + RANKB), RANKB_WWDR_OFFSET, RANKB_WWDR_MASK) + 1;
@@ -1571,7 +1571,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(TWWDR_B);
 
                     MemoryTimingConfigData TWWDD_B = new MemoryTimingConfigData();
-                    TWWDD_B.Channel = MemoryChannel.CHB;
+                    TWWDD_B.Channel = MemoryChannel.ChannelB;
                     TWWDD_B.Register = MemoryTimingParameters.TWWDD;
                     TWWDD_B.Hint = String.Format("{0} displayed for this element in the user interface", TWWDD_B);
                     TWWDD_B.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH1 + RANKB), RANKB_WWDD_OFFSET, RANKB_WWDD_MASK) + 1;
@@ -1586,7 +1586,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(TWWDD_B);
 
                     MemoryTimingConfigData TCPDED_B = new MemoryTimingConfigData();
-                    TCPDED_B.Channel = MemoryChannel.CHB;
+                    TCPDED_B.Channel = MemoryChannel.ChannelB;
                     TCPDED_B.Register = MemoryTimingParameters.TCPDED;
                     TCPDED_B.Hint = String.Format("{0} displayed for this element in the user interface", TWWDD_B);
                     TCPDED_B.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH1 + RANKD), RANKD_CPDED_OFFSET, RANKD_CPDED_MASK) + 1;
@@ -1601,7 +1601,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(TCPDED_B);
 
                     MemoryTimingConfigData tPRPDEN_B = new MemoryTimingConfigData();
-                    tPRPDEN_B.Channel = MemoryChannel.CHB;
+                    tPRPDEN_B.Channel = MemoryChannel.ChannelB;
                     tPRPDEN_B.Register = MemoryTimingParameters.TPRPDEN;
                     tPRPDEN_B.Hint = String.Format("{0} displayed for this element in the user interface", tPRPDEN_B);
                     tPRPDEN_B.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH1 + RANKD), RANKD_PRPDEN_OFFSET, RANKD_PRPDEN_MASK) + 1;
@@ -1616,7 +1616,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(tPRPDEN_B);
 
                     MemoryTimingConfigData tRDPDEN_B = new MemoryTimingConfigData();
-                    tRDPDEN_B.Channel = MemoryChannel.CHB;
+                    tRDPDEN_B.Channel = MemoryChannel.ChannelB;
                     tRDPDEN_B.Register = MemoryTimingParameters.TRDPDEN;
                     tRDPDEN_B.Hint = String.Format("{0} displayed for this element in the user interface", tRDPDEN_B);
                     tRDPDEN_B.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH1 + RANKA), RANKA_RDPDEN_OFFSET, RANKA_RDPDEN_MASK) + 1;
@@ -1631,7 +1631,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(tRDPDEN_B);
 
                     MemoryTimingConfigData tWRPDEN_B = new MemoryTimingConfigData();
-                    tWRPDEN_B.Channel = MemoryChannel.CHB;
+                    tWRPDEN_B.Channel = MemoryChannel.ChannelB;
                     tWRPDEN_B.Register = MemoryTimingParameters.TWRPDEN;
                     tWRPDEN_B.Hint = String.Format("{0} displayed for this element in the user interface", tWRPDEN_B);
                     tWRPDEN_B.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH1 + RANKB), RANKB_WRPDEN_OFFSET, RANKB_WRPDEN_MASK) + 1;
@@ -1646,7 +1646,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(tWRPDEN_B);
 
                     MemoryTimingConfigData TXPDLL_B = new MemoryTimingConfigData();
-                    TXPDLL_B.Channel = MemoryChannel.CHB;
+                    TXPDLL_B.Channel = MemoryChannel.ChannelB;
                     TXPDLL_B.Register = MemoryTimingParameters.TXPDLL;
                     TXPDLL_B.Hint = String.Format("{0} displayed for this element in the user interface", TXPDLL_B);
                     TXPDLL_B.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH1 + RANKC), RANKC_XPDLL_OFFSET, RANKC_XPDLL_MASK) + 1;
@@ -1661,7 +1661,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(TXPDLL_B);
 
                     MemoryTimingConfigData tXP_B = new MemoryTimingConfigData();
-                    tXP_B.Channel = MemoryChannel.CHB;
+                    tXP_B.Channel = MemoryChannel.ChannelB;
                     tXP_B.Register = MemoryTimingParameters.TXP;
                     tXP_B.Hint = String.Format("{0} displayed for this element in the user interface", tXP_B);
                     tXP_B.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH1 + RANKC), RANKC_XP_OFFSET, RANKC_XP_MASK) + 1;
@@ -1676,7 +1676,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(tXP_B);
 
                     MemoryTimingConfigData tAONPD_B = new MemoryTimingConfigData();
-                    tAONPD_B.Channel = MemoryChannel.CHB;
+                    tAONPD_B.Channel = MemoryChannel.ChannelB;
                     tAONPD_B.Register = MemoryTimingParameters.TAONPD;
                     tAONPD_B.Hint = String.Format("{0} displayed for this element in the user interface", tAONPD_B);
                     tAONPD_B.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH1 + RANKC), RANKC_TAONPD_OFFSET, RANKC_TAONPD_MASK) + 1;
@@ -1691,7 +1691,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(tAONPD_B);
 
                     MemoryTimingConfigData TCKE_B = new MemoryTimingConfigData();
-                    TCKE_B.Channel = MemoryChannel.CHB;
+                    TCKE_B.Channel = MemoryChannel.ChannelB;
                     TCKE_B.Register = MemoryTimingParameters.TCKE;
                     TCKE_B.Hint = String.Format("{0} displayed for this element in the user interface", TCKE_B);
                     TCKE_B.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH1 + RANKA), RANKA_TCKE_OFFSET, RANKA_TCKE_MASK) + 1;
@@ -1706,7 +1706,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(TCKE_B);
 
                     MemoryTimingConfigData TDWR_B = new MemoryTimingConfigData();
-                    TDWR_B.Channel = MemoryChannel.CHB;
+                    TDWR_B.Channel = MemoryChannel.ChannelB;
                     TDWR_B.Register = MemoryTimingParameters.TDWR;
                     TDWR_B.Hint = String.Format("{0} displayed for this element in the user interface", TDWR_B);
                     TDWR_B.CurrentValue = (int)UpdateMRC(*(ptrMMIORegisterRow_CH1 + RANKB), RANKB_DECWR_OFFSET, RANKB_DECWR_MASK) + 1;

@@ -326,7 +326,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //To load Memory Timing RC setting into List.
                     MemoryTimingConfigData RC = new MemoryTimingConfigData();
-                    RC.Channel = MemoryChannel.A;
+                    RC.Channel = MemoryChannel.ChannelA;
                     RC.Register = MemoryTimingParameters.RAS_CAS_Delay_Time;
                     RC.Hint = String.Format("{0} displayed for this element in the user interface", RC.Register);
                     // The mask and offset select bits 0-4 of the TC_REG word.
@@ -340,7 +340,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //To load Memory Timing RP setting into List.
                     MemoryTimingConfigData RP = new MemoryTimingConfigData();
-                    RP.Channel = MemoryChannel.A;
+                    RP.Channel = MemoryChannel.ChannelA;
                     RP.Register = MemoryTimingParameters.Row_Precharge_Time;
                     RP.Hint = String.Format("{0} displayed for this element in the user interface", RP.Register);
                     RP.CurrentValue = (int)UpdateMRC((*value0), TC_TRP_OFFSET, TC_TRP_MASK);
@@ -351,7 +351,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //To load Memory Timing CL setting into List.
                     MemoryTimingConfigData CL = new MemoryTimingConfigData();
-                    CL.Channel = MemoryChannel.A;
+                    CL.Channel = MemoryChannel.ChannelA;
                     CL.Register = MemoryTimingParameters.CAS_Latency;
                     CL.Hint = String.Format("{0} displayed for this element in the user interface", CL.Register);
                     CL.CurrentValue = (int)UpdateMRC((*value0), TC_TCL_OFFSET, TC_TCL_MASK);
@@ -362,7 +362,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //To load Memory Timing WR setting into List.
                     MemoryTimingConfigData WR = new MemoryTimingConfigData();
-                    WR.Channel = MemoryChannel.A;
+                    WR.Channel = MemoryChannel.ChannelA;
                     WR.Register = MemoryTimingParameters.WR;
                     WR.Hint = String.Format("{0} displayed for this element in the user interface", WR.Register);
                     WR.CurrentValue = (int)UpdateMRC((*value0), TC_TWCL_OFFSET, TC_TWCL_MASK);
@@ -373,7 +373,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //To load Memory Timing RAS setting into List.
                     MemoryTimingConfigData RAS = new MemoryTimingConfigData();
-                    RAS.Channel = MemoryChannel.A;
+                    RAS.Channel = MemoryChannel.ChannelA;
                     RAS.Register = MemoryTimingParameters.RAS_Precharge_Time;
                     RAS.Hint = String.Format("{0} displayed for this element in the user interface", RAS.Register);
                     RAS.CurrentValue = (int)UpdateMRC((*value0), TC_TRAS_OFFSET, TC_TRAS_MASK);
@@ -383,7 +383,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(RAS);
 
                     MemoryTimingConfigData RRD = new MemoryTimingConfigData();
-                    RRD.Channel = MemoryChannel.A;
+                    RRD.Channel = MemoryChannel.ChannelA;
                     RRD.Register = MemoryTimingParameters.RAS_RAS_Delay;
                     RRD.Hint = String.Format("{0} displayed for this element in the user interface", RRD.Register);
                     // value0 + 1 advances by one UInt32, i.e. 4 bytes, to the TC_RANK_A word.
@@ -394,7 +394,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(RRD);
 
                     MemoryTimingConfigData RTP = new MemoryTimingConfigData();
-                    RTP.Channel = MemoryChannel.A;
+                    RTP.Channel = MemoryChannel.ChannelA;
                     RTP.Register = MemoryTimingParameters.Read_to_Precharge;
                     RTP.Hint = String.Format("{0} displayed for this element in the user interface", RTP.Register);
                     RTP.CurrentValue = (int)UpdateMRC((*(value0 + 1)), RANK_A_TRTP_OFFSET, RANK_A_TRTP_MASK);
@@ -404,7 +404,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(RTP);
 
                     MemoryTimingConfigData CKE = new MemoryTimingConfigData();
-                    CKE.Channel = MemoryChannel.A;
+                    CKE.Channel = MemoryChannel.ChannelA;
                     CKE.Register = MemoryTimingParameters.tCKE;
                     CKE.Hint = String.Format("{0} displayed for this element in the user interface", CKE.Register);
                     CKE.CurrentValue = (int)UpdateMRC((*(value0 + 1)), RANK_A_TCKE_OFFSET, RANK_A_TCKE_MASK);
@@ -414,7 +414,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(CKE);
 
                     MemoryTimingConfigData WTR = new MemoryTimingConfigData();
-                    WTR.Channel = MemoryChannel.A;
+                    WTR.Channel = MemoryChannel.ChannelA;
                     WTR.Register = MemoryTimingParameters.WTR;
                     WTR.Hint = String.Format("{0} displayed for this element in the user interface", WTR.Register);
                     WTR.CurrentValue = (int)UpdateMRC((*(value0 + 1)), RANK_A_TWTR_OFFSET, RANK_A_TWTR_MASK);
@@ -424,7 +424,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(WTR);
 
                     MemoryTimingConfigData FAW = new MemoryTimingConfigData();
-                    FAW.Channel = MemoryChannel.A;
+                    FAW.Channel = MemoryChannel.ChannelA;
                     FAW.Register = MemoryTimingParameters.tFAW;
                     FAW.Hint = String.Format("{0} displayed for this element in the user interface", FAW.Register);
                     FAW.CurrentValue = (int)UpdateMRC((*(value0 + 1)), RANK_A_TFAW_OFFSET, RANK_A_TFAW_MASK);
@@ -433,7 +433,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(FAW);
 
                     MemoryTimingConfigData WRRD = new MemoryTimingConfigData();
-                    WRRD.Channel = MemoryChannel.A;
+                    WRRD.Channel = MemoryChannel.ChannelA;
                     WRRD.Register = MemoryTimingParameters.WR_WR_Delay;
                     WRRD.Hint = String.Format("{0} displayed for this element in the user interface", WRRD.Register);
                     // Fixed display value, not read from hardware. Saving an editable WR_WR_Delay
@@ -447,7 +447,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     //To load Memory Timing Command Rate setting into List.
 
                     MemoryTimingConfigData CMD = new MemoryTimingConfigData();
-                    CMD.Channel = MemoryChannel.A;
+                    CMD.Channel = MemoryChannel.ChannelA;
                     CMD.Register = MemoryTimingParameters.Command_Rate;
                     CMD.Hint = String.Format("{0} displayed for this element in the user interface", CMD.Register);
                     UInt32 val = UpdateMRC((*(value0 + 1)), RANK_A_CMD_OFFSET, RANK_A_CMD_MASK);
@@ -473,7 +473,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     //To load Memory Timing RFC setting into List.
 
                     MemoryTimingConfigData RFC = new MemoryTimingConfigData();
-                    RFC.Channel = MemoryChannel.A;
+                    RFC.Channel = MemoryChannel.ChannelA;
                     RFC.Register = MemoryTimingParameters.RFC;
                     RFC.Hint = String.Format("{0} displayed for this element in the user interface", RFC.Register);
                     // value0 + 5 is 5 * 4 = 20 bytes past TC_REG, which is register 0x214.
@@ -484,7 +484,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //To load Memory Timing RC setting into List.
                     RC = new MemoryTimingConfigData();
-                    RC.Channel = MemoryChannel.B;
+                    RC.Channel = MemoryChannel.ChannelB;
                     RC.Register = MemoryTimingParameters.RAS_CAS_Delay_Time;
                     RC.Hint = String.Format("{0} displayed for this element in the user interface", RC.Register);
                     RC.CurrentValue = (int)UpdateMRC((*value1), TC_TRCD_OFFSET, TC_TRCD_MASK);
@@ -495,7 +495,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //To load Memory Timing RP setting into List.
                     RP = new MemoryTimingConfigData();
-                    RP.Channel = MemoryChannel.B;
+                    RP.Channel = MemoryChannel.ChannelB;
                     RP.Register = MemoryTimingParameters.Row_Precharge_Time;
                     RP.Hint = String.Format("{0} displayed for this element in the user interface", RP.Register);
                     RP.CurrentValue = (int)UpdateMRC((*value1), TC_TRP_OFFSET, TC_TRP_MASK);
@@ -506,7 +506,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //To load Memory Timing CL setting into List.
                     CL = new MemoryTimingConfigData();
-                    CL.Channel = MemoryChannel.B;
+                    CL.Channel = MemoryChannel.ChannelB;
                     CL.Register = MemoryTimingParameters.CAS_Latency;
                     CL.Hint = String.Format("{0} displayed for this element in the user interface", CL.Register);
                     CL.CurrentValue = (int)UpdateMRC((*value1), TC_TCL_OFFSET, TC_TCL_MASK);
@@ -517,7 +517,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //To load Memory Timing WR setting into List.
                     WR = new MemoryTimingConfigData();
-                    WR.Channel = MemoryChannel.B;
+                    WR.Channel = MemoryChannel.ChannelB;
                     WR.Register = MemoryTimingParameters.WR;
                     WR.Hint = String.Format("{0} displayed for this element in the user interface", WR.Register);
                     WR.CurrentValue = (int)UpdateMRC((*value1), TC_TWCL_OFFSET, TC_TWCL_MASK);
@@ -528,7 +528,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //To load Memory Timing RAS setting into List.
                     RAS = new MemoryTimingConfigData();
-                    RAS.Channel = MemoryChannel.B;
+                    RAS.Channel = MemoryChannel.ChannelB;
                     RAS.Register = MemoryTimingParameters.RAS_Precharge_Time;
                     RAS.Hint = String.Format("{0} displayed for this element in the user interface", RAS.Register);
                     RAS.CurrentValue = (int)UpdateMRC((*value1), TC_TRAS_OFFSET, TC_TRAS_MASK);
@@ -538,7 +538,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(RAS);
 
                     RRD = new MemoryTimingConfigData();
-                    RRD.Channel = MemoryChannel.B;
+                    RRD.Channel = MemoryChannel.ChannelB;
                     RRD.Register = MemoryTimingParameters.RAS_RAS_Delay;
                     RRD.Hint = String.Format("{0} displayed for this element in the user interface", RRD.Register);
                     RRD.CurrentValue = (int)UpdateMRC(*(value1 + 1), RANK_A_TRRD_OFFSET, RANK_A_TRRD_MASK);
@@ -548,7 +548,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(RRD);
 
                     RTP = new MemoryTimingConfigData();
-                    RTP.Channel = MemoryChannel.B;
+                    RTP.Channel = MemoryChannel.ChannelB;
                     RTP.Register = MemoryTimingParameters.Read_to_Precharge;
                     RTP.Hint = String.Format("{0} displayed for this element in the user interface", RTP.Register);
                     RTP.CurrentValue = (int)UpdateMRC((*(value1 + 1)), RANK_A_TRTP_OFFSET, RANK_A_TRTP_MASK);
@@ -558,7 +558,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(RTP);
 
                     CKE = new MemoryTimingConfigData();
-                    CKE.Channel = MemoryChannel.B;
+                    CKE.Channel = MemoryChannel.ChannelB;
                     CKE.Register = MemoryTimingParameters.tCKE;
                     CKE.Hint = String.Format("{0} displayed for this element in the user interface", CKE.Register);
                     CKE.CurrentValue = (int)UpdateMRC((*(value1 + 1)), RANK_A_TCKE_OFFSET, RANK_A_TCKE_MASK);
@@ -568,7 +568,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(CKE);
 
                     WTR = new MemoryTimingConfigData();
-                    WTR.Channel = MemoryChannel.B;
+                    WTR.Channel = MemoryChannel.ChannelB;
                     WTR.Register = MemoryTimingParameters.WTR;
                     WTR.Hint = String.Format("{0} displayed for this element in the user interface", WTR.Register);
                     WTR.CurrentValue = (int)UpdateMRC((*(value1 + 1)), RANK_A_TWTR_OFFSET, RANK_A_TWTR_MASK);
@@ -577,7 +577,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(WTR);
 
                     FAW = new MemoryTimingConfigData();
-                    FAW.Channel = MemoryChannel.B;
+                    FAW.Channel = MemoryChannel.ChannelB;
                     FAW.Register = MemoryTimingParameters.tFAW;
                     FAW.Hint = String.Format("{0} displayed for this element in the user interface", FAW.Register);
                     FAW.CurrentValue = (int)UpdateMRC((*(value1 + 1)), RANK_A_TFAW_OFFSET, RANK_A_TFAW_MASK);
@@ -586,7 +586,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(FAW);
 
                     WRRD = new MemoryTimingConfigData();
-                    WRRD.Channel = MemoryChannel.B;
+                    WRRD.Channel = MemoryChannel.ChannelB;
                     WRRD.Register = MemoryTimingParameters.WR_WR_Delay;
                     WRRD.Hint = String.Format("{0} displayed for this element in the user interface", WRRD.Register);
                     WRRD.CurrentValue = 10;
@@ -598,7 +598,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     //To load Memory Timing Command Rate setting into List.
 
                     CMD = new MemoryTimingConfigData();
-                    CMD.Channel = MemoryChannel.B;
+                    CMD.Channel = MemoryChannel.ChannelB;
                     CMD.Register = MemoryTimingParameters.Command_Rate;
                     CMD.Hint = String.Format("{0} displayed for this element in the user interface", CMD.Register);
                     val = UpdateMRC((*(value1 + 1)), RANK_A_CMD_OFFSET, RANK_A_CMD_MASK);
@@ -622,7 +622,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     //To load Memory Timing RFC setting into List.
 
                     RFC = new MemoryTimingConfigData();
-                    RFC.Channel = MemoryChannel.B;
+                    RFC.Channel = MemoryChannel.ChannelB;
                     RFC.Register = MemoryTimingParameters.RFC;
                     RFC.Hint = String.Format("{0} displayed for this element in the user interface", RFC.Register);
                     RFC.CurrentValue = (int)UpdateMRC((*(value1 + 5)), TC_RFTP_TRFC_OFFSET, TC_RFTP_TRFC_MASK);
@@ -633,7 +633,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //To load Memory Timing RC setting into List.
                     RC = new MemoryTimingConfigData();
-                    RC.Channel = MemoryChannel.C;
+                    RC.Channel = MemoryChannel.ChannelC;
                     RC.Register = MemoryTimingParameters.RAS_CAS_Delay_Time;
                     RC.Hint = String.Format("{0} displayed for this element in the user interface", RC.Register);
                     RC.CurrentValue = (int)UpdateMRC((*value2), TC_TRCD_OFFSET, TC_TRCD_MASK);
@@ -644,7 +644,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //To load Memory Timing RP setting into List.
                     RP = new MemoryTimingConfigData();
-                    RP.Channel = MemoryChannel.C;
+                    RP.Channel = MemoryChannel.ChannelC;
                     RP.Register = MemoryTimingParameters.Row_Precharge_Time;
                     RP.Hint = String.Format("{0} displayed for this element in the user interface", RP.Register);
                     RP.CurrentValue = (int)UpdateMRC((*value2), TC_TRP_OFFSET, TC_TRP_MASK);
@@ -655,7 +655,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //To load Memory Timing CL setting into List.
                     CL = new MemoryTimingConfigData();
-                    CL.Channel = MemoryChannel.C;
+                    CL.Channel = MemoryChannel.ChannelC;
                     CL.Register = MemoryTimingParameters.CAS_Latency;
                     CL.Hint = String.Format("{0} displayed for this element in the user interface", CL.Register);
                     CL.CurrentValue = (int)UpdateMRC((*value2), TC_TCL_OFFSET, TC_TCL_MASK);
@@ -666,7 +666,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //To load Memory Timing WR setting into List.
                     WR = new MemoryTimingConfigData();
-                    WR.Channel = MemoryChannel.C;
+                    WR.Channel = MemoryChannel.ChannelC;
                     WR.Register = MemoryTimingParameters.WR;
                     WR.Hint = String.Format("{0} displayed for this element in the user interface", WR.Register);
                     WR.CurrentValue = (int)UpdateMRC((*value2), TC_TWCL_OFFSET, TC_TWCL_MASK);
@@ -677,7 +677,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //To load Memory Timing RAS setting into List.
                     RAS = new MemoryTimingConfigData();
-                    RAS.Channel = MemoryChannel.C;
+                    RAS.Channel = MemoryChannel.ChannelC;
                     RAS.Register = MemoryTimingParameters.RAS_Precharge_Time;
                     RAS.Hint = String.Format("{0} displayed for this element in the user interface", RAS.Register);
                     RAS.CurrentValue = (int)UpdateMRC((*value2), TC_TRAS_OFFSET, TC_TRAS_MASK);
@@ -687,7 +687,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(RAS);
 
                     RRD = new MemoryTimingConfigData();
-                    RRD.Channel = MemoryChannel.C;
+                    RRD.Channel = MemoryChannel.ChannelC;
                     RRD.Register = MemoryTimingParameters.RAS_RAS_Delay;
                     RRD.Hint = String.Format("{0} displayed for this element in the user interface", RRD.Register);
                     RRD.CurrentValue = (int)UpdateMRC(*(value2 + 1), RANK_A_TRRD_OFFSET, RANK_A_TRRD_MASK);
@@ -697,7 +697,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(RRD);
 
                     RTP = new MemoryTimingConfigData();
-                    RTP.Channel = MemoryChannel.C;
+                    RTP.Channel = MemoryChannel.ChannelC;
                     RTP.Register = MemoryTimingParameters.Read_to_Precharge;
                     RTP.Hint = String.Format("{0} displayed for this element in the user interface", RTP.Register);
                     RTP.CurrentValue = (int)UpdateMRC((*(value2 + 1)), RANK_A_TRTP_OFFSET, RANK_A_TRTP_MASK);
@@ -707,7 +707,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(RTP);
 
                     CKE = new MemoryTimingConfigData();
-                    CKE.Channel = MemoryChannel.C;
+                    CKE.Channel = MemoryChannel.ChannelC;
                     CKE.Register = MemoryTimingParameters.tCKE;
                     CKE.Hint = String.Format("{0} displayed for this element in the user interface", CKE.Register);
                     CKE.CurrentValue = (int)UpdateMRC((*(value2 + 1)), RANK_A_TCKE_OFFSET, RANK_A_TCKE_MASK);
@@ -717,7 +717,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(CKE);
 
                     WTR = new MemoryTimingConfigData();
-                    WTR.Channel = MemoryChannel.C;
+                    WTR.Channel = MemoryChannel.ChannelC;
                     WTR.Register = MemoryTimingParameters.WTR;
                     WTR.Hint = String.Format("{0} displayed for this element in the user interface", WTR.Register);
                     WTR.CurrentValue = (int)UpdateMRC((*(value2 + 1)), RANK_A_TWTR_OFFSET, RANK_A_TWTR_MASK);
@@ -726,7 +726,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(WTR);
 
                     FAW = new MemoryTimingConfigData();
-                    FAW.Channel = MemoryChannel.C;
+                    FAW.Channel = MemoryChannel.ChannelC;
                     FAW.Register = MemoryTimingParameters.tFAW;
                     FAW.Hint = String.Format("{0} displayed for this element in the user interface", FAW.Register);
                     FAW.CurrentValue = (int)UpdateMRC((*(value2 + 1)), RANK_A_TFAW_OFFSET, RANK_A_TFAW_MASK);
@@ -735,7 +735,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(FAW);
 
                     WRRD = new MemoryTimingConfigData();
-                    WRRD.Channel = MemoryChannel.C;
+                    WRRD.Channel = MemoryChannel.ChannelC;
                     WRRD.Register = MemoryTimingParameters.WR_WR_Delay;
                     WRRD.Hint = String.Format("{0} displayed for this element in the user interface", WRRD.Register);
                     WRRD.CurrentValue = 10;
@@ -747,7 +747,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     //To load Memory Timing Command Rate setting into List.
 
                     CMD = new MemoryTimingConfigData();
-                    CMD.Channel = MemoryChannel.C;
+                    CMD.Channel = MemoryChannel.ChannelC;
                     CMD.Register = MemoryTimingParameters.Command_Rate;
                     CMD.Hint = String.Format("{0} displayed for this element in the user interface", CMD.Register);
                     val = UpdateMRC((*(value2 + 1)), RANK_A_CMD_OFFSET, RANK_A_CMD_MASK);
@@ -771,7 +771,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     //To load Memory Timing RFC setting into List.
 
                     RFC = new MemoryTimingConfigData();
-                    RFC.Channel = MemoryChannel.C;
+                    RFC.Channel = MemoryChannel.ChannelC;
                     RFC.Register = MemoryTimingParameters.RFC;
                     RFC.Hint = String.Format("{0} displayed for this element in the user interface", RFC.Register);
                     RFC.CurrentValue = (int)UpdateMRC((*(value2 + 5)), TC_RFTP_TRFC_OFFSET, TC_RFTP_TRFC_MASK);
@@ -781,7 +781,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //To load Memory Timing RC setting into List.
                     RC = new MemoryTimingConfigData();
-                    RC.Channel = MemoryChannel.D;
+                    RC.Channel = MemoryChannel.ChannelD;
                     RC.Register = MemoryTimingParameters.RAS_CAS_Delay_Time;
                     RC.Hint = String.Format("{0} displayed for this element in the user interface", RC.Register);
                     RC.CurrentValue = (int)UpdateMRC((*value3), TC_TRCD_OFFSET, TC_TRCD_MASK);
@@ -792,7 +792,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //To load Memory Timing RP setting into List.
                     RP = new MemoryTimingConfigData();
-                    RP.Channel = MemoryChannel.D;
+                    RP.Channel = MemoryChannel.ChannelD;
                     RP.Register = MemoryTimingParameters.Row_Precharge_Time;
                     RP.Hint = String.Format("{0} displayed for this element in the user interface", RP.Register);
                     RP.CurrentValue = (int)UpdateMRC((*value3), TC_TRP_OFFSET, TC_TRP_MASK);
@@ -803,7 +803,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //To load Memory Timing CL setting into List.
                     CL = new MemoryTimingConfigData();
-                    CL.Channel = MemoryChannel.D;
+                    CL.Channel = MemoryChannel.ChannelD;
                     CL.Register = MemoryTimingParameters.CAS_Latency;
                     CL.Hint = String.Format("{0} displayed for this element in the user interface", CL.Register);
                     CL.CurrentValue = (int)UpdateMRC((*value3), TC_TCL_OFFSET, TC_TCL_MASK);
@@ -814,7 +814,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //To load Memory Timing WR setting into List.
                     WR = new MemoryTimingConfigData();
-                    WR.Channel = MemoryChannel.D;
+                    WR.Channel = MemoryChannel.ChannelD;
                     WR.Register = MemoryTimingParameters.WR;
                     WR.Hint = String.Format("{0} displayed for this element in the user interface", WR.Register);
                     WR.CurrentValue = (int)UpdateMRC((*value3), TC_TWCL_OFFSET, TC_TWCL_MASK);
@@ -825,7 +825,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //To load Memory Timing RAS setting into List.
                     RAS = new MemoryTimingConfigData();
-                    RAS.Channel = MemoryChannel.D;
+                    RAS.Channel = MemoryChannel.ChannelD;
                     RAS.Register = MemoryTimingParameters.RAS_Precharge_Time;
                     RAS.Hint = String.Format("{0} displayed for this element in the user interface", RAS.Register);
                     RAS.CurrentValue = (int)UpdateMRC((*value3), TC_TRAS_OFFSET, TC_TRAS_MASK);
@@ -835,7 +835,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(RAS);
 
                     RRD = new MemoryTimingConfigData();
-                    RRD.Channel = MemoryChannel.D;
+                    RRD.Channel = MemoryChannel.ChannelD;
                     RRD.Register = MemoryTimingParameters.RAS_RAS_Delay;
                     RRD.Hint = String.Format("{0} displayed for this element in the user interface", RRD.Register);
                     RRD.CurrentValue = (int)UpdateMRC(*(value3 + 1), RANK_A_TRRD_OFFSET, RANK_A_TRRD_MASK);
@@ -845,7 +845,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(RRD);
 
                     RTP = new MemoryTimingConfigData();
-                    RTP.Channel = MemoryChannel.D;
+                    RTP.Channel = MemoryChannel.ChannelD;
                     RTP.Register = MemoryTimingParameters.Read_to_Precharge;
                     RTP.Hint = String.Format("{0} displayed for this element in the user interface", RTP.Register);
                     RTP.CurrentValue = (int)UpdateMRC((*(value3 + 1)), RANK_A_TRTP_OFFSET, RANK_A_TRTP_MASK);
@@ -855,7 +855,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(RTP);
 
                     CKE = new MemoryTimingConfigData();
-                    CKE.Channel = MemoryChannel.D;
+                    CKE.Channel = MemoryChannel.ChannelD;
                     CKE.Register = MemoryTimingParameters.tCKE;
                     CKE.Hint = String.Format("{0} displayed for this element in the user interface", CKE.Register);
                     CKE.CurrentValue = (int)UpdateMRC((*(value3 + 1)), RANK_A_TCKE_OFFSET, RANK_A_TCKE_MASK);
@@ -865,7 +865,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(CKE);
 
                     WTR = new MemoryTimingConfigData();
-                    WTR.Channel = MemoryChannel.D;
+                    WTR.Channel = MemoryChannel.ChannelD;
                     WTR.Register = MemoryTimingParameters.WTR;
                     WTR.Hint = String.Format("{0} displayed for this element in the user interface", WTR.Register);
                     WTR.CurrentValue = (int)UpdateMRC((*(value3 + 1)), RANK_A_TWTR_OFFSET, RANK_A_TWTR_MASK);
@@ -874,7 +874,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(WTR);
 
                     FAW = new MemoryTimingConfigData();
-                    FAW.Channel = MemoryChannel.D;
+                    FAW.Channel = MemoryChannel.ChannelD;
                     FAW.Register = MemoryTimingParameters.tFAW;
                     FAW.Hint = String.Format("{0} displayed for this element in the user interface", FAW.Register);
                     FAW.CurrentValue = (int)UpdateMRC((*(value3 + 1)), RANK_A_TFAW_OFFSET, RANK_A_TFAW_MASK);
@@ -883,7 +883,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(FAW);
 
                     WRRD = new MemoryTimingConfigData();
-                    WRRD.Channel = MemoryChannel.D;
+                    WRRD.Channel = MemoryChannel.ChannelD;
                     WRRD.Register = MemoryTimingParameters.WR_WR_Delay;
                     WRRD.Hint = String.Format("{0} displayed for this element in the user interface", WRRD.Register);
                     WRRD.CurrentValue = 10;
@@ -895,7 +895,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     //To load Memory Timing Command Rate setting into List.
 
                     CMD = new MemoryTimingConfigData();
-                    CMD.Channel = MemoryChannel.D;
+                    CMD.Channel = MemoryChannel.ChannelD;
                     CMD.Register = MemoryTimingParameters.Command_Rate;
                     CMD.Hint = String.Format("{0} displayed for this element in the user interface", CMD.Register);
                     val = UpdateMRC((*(value3 + 1)), RANK_A_CMD_OFFSET, RANK_A_CMD_MASK);
@@ -919,7 +919,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     //To load Memory Timing RFC setting into List.
 
                     RFC = new MemoryTimingConfigData();
-                    RFC.Channel = MemoryChannel.D;
+                    RFC.Channel = MemoryChannel.ChannelD;
                     RFC.Register = MemoryTimingParameters.RFC;
                     RFC.Hint = String.Format("{0} displayed for this element in the user interface", RFC.Register);
                     RFC.CurrentValue = (int)UpdateMRC((*(value3 + 5)), TC_RFTP_TRFC_OFFSET, TC_RFTP_TRFC_MASK);

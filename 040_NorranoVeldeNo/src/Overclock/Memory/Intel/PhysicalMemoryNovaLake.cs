@@ -481,7 +481,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
             try
             {
                 VeldeNo.Common.Overclock.Memory.MemoryTimingConfigData tRFTP_REFI = new VeldeNo.Common.Overclock.Memory.MemoryTimingConfigData();
-                tRFTP_REFI.Channel = VeldeNo.Common.Overclock.Memory.MemoryChannel.OneOrTwo;
+                tRFTP_REFI.Channel = VeldeNo.Common.Overclock.Memory.MemoryChannel.ChannelMutual;
                 tRFTP_REFI.Register = VeldeNo.Common.Overclock.Memory.MemoryTimingParameters.tREFI;
                 tRFTP_REFI.Hint = string.Format("{0} displayed for this element in the user interface",
                     tRFTP_REFI.Register);
@@ -518,7 +518,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 pMemoryTimingConfigDatas.Add(tRFTP_REFI);
 
                 VeldeNo.Common.Overclock.Memory.MemoryTimingConfigData tRFTP_RFC = new VeldeNo.Common.Overclock.Memory.MemoryTimingConfigData();
-                tRFTP_RFC.Channel = VeldeNo.Common.Overclock.Memory.MemoryChannel.OneOrTwo;
+                tRFTP_RFC.Channel = VeldeNo.Common.Overclock.Memory.MemoryChannel.ChannelMutual;
                 tRFTP_RFC.Register = VeldeNo.Common.Overclock.Memory.MemoryTimingParameters.tRFC;
                 tRFTP_RFC.Hint = string.Format("{0} displayed for this element in the user interface",
                     tRFTP_RFC.Register);
@@ -550,7 +550,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 pMemoryTimingConfigDatas.Add(tRFTP_RFC);
 
                 VeldeNo.Common.Overclock.Memory.MemoryTimingConfigData tPRE_L_TRP = new VeldeNo.Common.Overclock.Memory.MemoryTimingConfigData();
-                tPRE_L_TRP.Channel = VeldeNo.Common.Overclock.Memory.MemoryChannel.OneOrTwo;
+                tPRE_L_TRP.Channel = VeldeNo.Common.Overclock.Memory.MemoryChannel.ChannelMutual;
                 tPRE_L_TRP.Register = VeldeNo.Common.Overclock.Memory.MemoryTimingParameters.tRP;
                 tPRE_L_TRP.Hint = string.Format("{0} displayed for this element in the user interface",
                     tPRE_L_TRP.Register);
@@ -582,7 +582,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 pMemoryTimingConfigDatas.Add(tPRE_L_TRP);
 
                 VeldeNo.Common.Overclock.Memory.MemoryTimingConfigData tPRE_H_TRAS = new VeldeNo.Common.Overclock.Memory.MemoryTimingConfigData();
-                tPRE_H_TRAS.Channel = VeldeNo.Common.Overclock.Memory.MemoryChannel.OneOrTwo;
+                tPRE_H_TRAS.Channel = VeldeNo.Common.Overclock.Memory.MemoryChannel.ChannelMutual;
                 tPRE_H_TRAS.Register = VeldeNo.Common.Overclock.Memory.MemoryTimingParameters.tMinRAS;
                 tPRE_H_TRAS.Hint = string.Format("{0} displayed for this element in the user interface",
                     tPRE_H_TRAS.Register);
@@ -614,7 +614,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 pMemoryTimingConfigDatas.Add(tPRE_H_TRAS);
 
                 VeldeNo.Common.Overclock.Memory.MemoryTimingConfigData tACT_FAW = new VeldeNo.Common.Overclock.Memory.MemoryTimingConfigData();
-                tACT_FAW.Channel = VeldeNo.Common.Overclock.Memory.MemoryChannel.OneOrTwo;
+                tACT_FAW.Channel = VeldeNo.Common.Overclock.Memory.MemoryChannel.ChannelMutual;
                 tACT_FAW.Register = VeldeNo.Common.Overclock.Memory.MemoryTimingParameters.tFAW;
                 tACT_FAW.Hint = string.Format("{0} displayed for this element in the user interface",
                     tACT_FAW.Register);
@@ -646,7 +646,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 pMemoryTimingConfigDatas.Add(tACT_FAW);
 
                 VeldeNo.Common.Overclock.Memory.MemoryTimingConfigData tACT_TRRD_SG = new VeldeNo.Common.Overclock.Memory.MemoryTimingConfigData();
-                tACT_TRRD_SG.Channel = VeldeNo.Common.Overclock.Memory.MemoryChannel.OneOrTwo;
+                tACT_TRRD_SG.Channel = VeldeNo.Common.Overclock.Memory.MemoryChannel.ChannelMutual;
                 tACT_TRRD_SG.Register = VeldeNo.Common.Overclock.Memory.MemoryTimingParameters.tTRRD_S;
                 tACT_TRRD_SG.Hint = string.Format("{0} displayed for this element in the user interface",
                     tACT_TRRD_SG.Register);
@@ -678,7 +678,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 pMemoryTimingConfigDatas.Add(tACT_TRRD_SG);
 
                 VeldeNo.Common.Overclock.Memory.MemoryTimingConfigData tACT_TRRD_DG = new VeldeNo.Common.Overclock.Memory.MemoryTimingConfigData();
-                tACT_TRRD_DG.Channel = VeldeNo.Common.Overclock.Memory.MemoryChannel.OneOrTwo;
+                tACT_TRRD_DG.Channel = VeldeNo.Common.Overclock.Memory.MemoryChannel.ChannelMutual;
                 tACT_TRRD_DG.Register = VeldeNo.Common.Overclock.Memory.MemoryTimingParameters.tTRRD_L;
                 tACT_TRRD_DG.Hint = string.Format("{0} displayed for this element in the user interface",
                     tACT_TRRD_DG.Register);
@@ -710,7 +710,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 pMemoryTimingConfigDatas.Add(tACT_TRRD_DG);
 
                 VeldeNo.Common.Overclock.Memory.MemoryTimingConfigData tRDRD_RRSG = new VeldeNo.Common.Overclock.Memory.MemoryTimingConfigData();
-                tRDRD_RRSG.Channel = VeldeNo.Common.Overclock.Memory.MemoryChannel.OneOrTwo;
+                tRDRD_RRSG.Channel = VeldeNo.Common.Overclock.Memory.MemoryChannel.ChannelMutual;
                 tRDRD_RRSG.Register = VeldeNo.Common.Overclock.Memory.MemoryTimingParameters.tRDRD_S;
                 tRDRD_RRSG.Hint = string.Format("{0} displayed for this element in the user interface",
                     tRDRD_RRSG.Register);
@@ -742,7 +742,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 pMemoryTimingConfigDatas.Add(tRDRD_RRSG);
 
                 VeldeNo.Common.Overclock.Memory.MemoryTimingConfigData tRDRD_RRDG = new VeldeNo.Common.Overclock.Memory.MemoryTimingConfigData();
-                tRDRD_RRDG.Channel = VeldeNo.Common.Overclock.Memory.MemoryChannel.OneOrTwo;
+                tRDRD_RRDG.Channel = VeldeNo.Common.Overclock.Memory.MemoryChannel.ChannelMutual;
                 tRDRD_RRDG.Register = VeldeNo.Common.Overclock.Memory.MemoryTimingParameters.tRDRD_L;
                 tRDRD_RRDG.Hint = string.Format("{0} displayed for this element in the user interface",
                     tRDRD_RRDG.Register);
@@ -774,7 +774,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 pMemoryTimingConfigDatas.Add(tRDRD_RRDG);
 
                 VeldeNo.Common.Overclock.Memory.MemoryTimingConfigData tRDRD_RRDR = new VeldeNo.Common.Overclock.Memory.MemoryTimingConfigData();
-                tRDRD_RRDR.Channel = VeldeNo.Common.Overclock.Memory.MemoryChannel.OneOrTwo;
+                tRDRD_RRDR.Channel = VeldeNo.Common.Overclock.Memory.MemoryChannel.ChannelMutual;
                 tRDRD_RRDR.Register = VeldeNo.Common.Overclock.Memory.MemoryTimingParameters.tRDRD_DR;
                 tRDRD_RRDR.Hint = string.Format("{0} displayed for this element in the user interface",
                     tRDRD_RRDR.Register);
@@ -806,7 +806,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 pMemoryTimingConfigDatas.Add(tRDRD_RRDR);
 
                 VeldeNo.Common.Overclock.Memory.MemoryTimingConfigData tRDRD_RRDD = new VeldeNo.Common.Overclock.Memory.MemoryTimingConfigData();
-                tRDRD_RRDD.Channel = VeldeNo.Common.Overclock.Memory.MemoryChannel.OneOrTwo;
+                tRDRD_RRDD.Channel = VeldeNo.Common.Overclock.Memory.MemoryChannel.ChannelMutual;
                 tRDRD_RRDD.Register = VeldeNo.Common.Overclock.Memory.MemoryTimingParameters.tRDRD_DD;
                 tRDRD_RRDD.Hint = string.Format("{0} displayed for this element in the user interface",
                     tRDRD_RRDD.Register);
@@ -838,7 +838,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 pMemoryTimingConfigDatas.Add(tRDRD_RRDD);
 
                 VeldeNo.Common.Overclock.Memory.MemoryTimingConfigData tRDWR_RWSG = new VeldeNo.Common.Overclock.Memory.MemoryTimingConfigData();
-                tRDWR_RWSG.Channel = VeldeNo.Common.Overclock.Memory.MemoryChannel.OneOrTwo;
+                tRDWR_RWSG.Channel = VeldeNo.Common.Overclock.Memory.MemoryChannel.ChannelMutual;
                 tRDWR_RWSG.Register = VeldeNo.Common.Overclock.Memory.MemoryTimingParameters.tRDWR_S;
                 tRDWR_RWSG.Hint = string.Format("{0} displayed for this element in the user interface",
                     tRDWR_RWSG.Register);
@@ -870,7 +870,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 pMemoryTimingConfigDatas.Add(tRDWR_RWSG);
 
                 VeldeNo.Common.Overclock.Memory.MemoryTimingConfigData tRDWR_RWDG = new VeldeNo.Common.Overclock.Memory.MemoryTimingConfigData();
-                tRDWR_RWDG.Channel = VeldeNo.Common.Overclock.Memory.MemoryChannel.OneOrTwo;
+                tRDWR_RWDG.Channel = VeldeNo.Common.Overclock.Memory.MemoryChannel.ChannelMutual;
                 tRDWR_RWDG.Register = VeldeNo.Common.Overclock.Memory.MemoryTimingParameters.tRDWR_L;
                 tRDWR_RWDG.Hint = string.Format("{0} displayed for this element in the user interface",
                     tRDWR_RWDG.Register);
@@ -902,7 +902,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 pMemoryTimingConfigDatas.Add(tRDWR_RWDG);
 
                 VeldeNo.Common.Overclock.Memory.MemoryTimingConfigData tRDWR_RWDR = new VeldeNo.Common.Overclock.Memory.MemoryTimingConfigData();
-                tRDWR_RWDR.Channel = VeldeNo.Common.Overclock.Memory.MemoryChannel.OneOrTwo;
+                tRDWR_RWDR.Channel = VeldeNo.Common.Overclock.Memory.MemoryChannel.ChannelMutual;
                 tRDWR_RWDR.Register = VeldeNo.Common.Overclock.Memory.MemoryTimingParameters.tRDWR_DR;
                 tRDWR_RWDR.Hint = string.Format("{0} displayed for this element in the user interface",
                     tRDWR_RWDR.Register);
@@ -934,7 +934,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 pMemoryTimingConfigDatas.Add(tRDWR_RWDR);
 
                 VeldeNo.Common.Overclock.Memory.MemoryTimingConfigData tRDWR_RWDD = new VeldeNo.Common.Overclock.Memory.MemoryTimingConfigData();
-                tRDWR_RWDD.Channel = VeldeNo.Common.Overclock.Memory.MemoryChannel.OneOrTwo;
+                tRDWR_RWDD.Channel = VeldeNo.Common.Overclock.Memory.MemoryChannel.ChannelMutual;
                 tRDWR_RWDD.Register = VeldeNo.Common.Overclock.Memory.MemoryTimingParameters.tRDWR_DD;
                 tRDWR_RWDD.Hint = string.Format("{0} displayed for this element in the user interface",
                     tRDWR_RWDD.Register);
@@ -966,7 +966,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 pMemoryTimingConfigDatas.Add(tRDWR_RWDD);
 
                 VeldeNo.Common.Overclock.Memory.MemoryTimingConfigData tWRRD_WRSG = new VeldeNo.Common.Overclock.Memory.MemoryTimingConfigData();
-                tWRRD_WRSG.Channel = VeldeNo.Common.Overclock.Memory.MemoryChannel.OneOrTwo;
+                tWRRD_WRSG.Channel = VeldeNo.Common.Overclock.Memory.MemoryChannel.ChannelMutual;
                 tWRRD_WRSG.Register = VeldeNo.Common.Overclock.Memory.MemoryTimingParameters.tWRRD_S;
                 tWRRD_WRSG.Hint = string.Format("{0} displayed for this element in the user interface",
                     tWRRD_WRSG.Register);
@@ -998,7 +998,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 pMemoryTimingConfigDatas.Add(tWRRD_WRSG);
 
                 VeldeNo.Common.Overclock.Memory.MemoryTimingConfigData tWRRD_WRDG = new VeldeNo.Common.Overclock.Memory.MemoryTimingConfigData();
-                tWRRD_WRDG.Channel = VeldeNo.Common.Overclock.Memory.MemoryChannel.OneOrTwo;
+                tWRRD_WRDG.Channel = VeldeNo.Common.Overclock.Memory.MemoryChannel.ChannelMutual;
                 tWRRD_WRDG.Register = VeldeNo.Common.Overclock.Memory.MemoryTimingParameters.tWRRD_L;
                 tWRRD_WRDG.Hint = string.Format("{0} displayed for this element in the user interface",
                     tWRRD_WRDG.Register);
@@ -1030,7 +1030,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 pMemoryTimingConfigDatas.Add(tWRRD_WRDG);
 
                 VeldeNo.Common.Overclock.Memory.MemoryTimingConfigData tWRRD_WRDR = new VeldeNo.Common.Overclock.Memory.MemoryTimingConfigData();
-                tWRRD_WRDR.Channel = VeldeNo.Common.Overclock.Memory.MemoryChannel.OneOrTwo;
+                tWRRD_WRDR.Channel = VeldeNo.Common.Overclock.Memory.MemoryChannel.ChannelMutual;
                 tWRRD_WRDR.Register = VeldeNo.Common.Overclock.Memory.MemoryTimingParameters.tWRRD_DR;
                 tWRRD_WRDR.Hint = string.Format("{0} displayed for this element in the user interface",
                     tWRRD_WRDR.Register);
@@ -1062,7 +1062,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 pMemoryTimingConfigDatas.Add(tWRRD_WRDR);
 
                 VeldeNo.Common.Overclock.Memory.MemoryTimingConfigData tWRRD_WRDD = new VeldeNo.Common.Overclock.Memory.MemoryTimingConfigData();
-                tWRRD_WRDD.Channel = VeldeNo.Common.Overclock.Memory.MemoryChannel.OneOrTwo;
+                tWRRD_WRDD.Channel = VeldeNo.Common.Overclock.Memory.MemoryChannel.ChannelMutual;
                 tWRRD_WRDD.Register = VeldeNo.Common.Overclock.Memory.MemoryTimingParameters.tWRRD_DD;
                 tWRRD_WRDD.Hint = string.Format("{0} displayed for this element in the user interface",
                     tWRRD_WRDD.Register);
@@ -1094,7 +1094,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 pMemoryTimingConfigDatas.Add(tWRRD_WRDD);
 
                 VeldeNo.Common.Overclock.Memory.MemoryTimingConfigData tWRWR_WWSG = new VeldeNo.Common.Overclock.Memory.MemoryTimingConfigData();
-                tWRWR_WWSG.Channel = VeldeNo.Common.Overclock.Memory.MemoryChannel.OneOrTwo;
+                tWRWR_WWSG.Channel = VeldeNo.Common.Overclock.Memory.MemoryChannel.ChannelMutual;
                 tWRWR_WWSG.Register = VeldeNo.Common.Overclock.Memory.MemoryTimingParameters.tWRWR_S;
                 tWRWR_WWSG.Hint = string.Format("{0} displayed for this element in the user interface",
                     tWRWR_WWSG.Register);
@@ -1126,7 +1126,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 pMemoryTimingConfigDatas.Add(tWRWR_WWSG);
 
                 VeldeNo.Common.Overclock.Memory.MemoryTimingConfigData tWRWR_WWDG = new VeldeNo.Common.Overclock.Memory.MemoryTimingConfigData();
-                tWRWR_WWDG.Channel = VeldeNo.Common.Overclock.Memory.MemoryChannel.OneOrTwo;
+                tWRWR_WWDG.Channel = VeldeNo.Common.Overclock.Memory.MemoryChannel.ChannelMutual;
                 tWRWR_WWDG.Register = VeldeNo.Common.Overclock.Memory.MemoryTimingParameters.tWRWR_L;
                 tWRWR_WWDG.Hint = string.Format("{0} displayed for this element in the user interface",
                     tWRWR_WWDG.Register);
@@ -1158,7 +1158,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 pMemoryTimingConfigDatas.Add(tWRWR_WWDG);
 
                 VeldeNo.Common.Overclock.Memory.MemoryTimingConfigData tWRWR_WWDR = new VeldeNo.Common.Overclock.Memory.MemoryTimingConfigData();
-                tWRWR_WWDR.Channel = VeldeNo.Common.Overclock.Memory.MemoryChannel.OneOrTwo;
+                tWRWR_WWDR.Channel = VeldeNo.Common.Overclock.Memory.MemoryChannel.ChannelMutual;
                 tWRWR_WWDR.Register = VeldeNo.Common.Overclock.Memory.MemoryTimingParameters.tWRWR_DR;
                 tWRWR_WWDR.Hint = string.Format("{0} displayed for this element in the user interface",
                     tWRWR_WWDR.Register);
@@ -1190,7 +1190,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 pMemoryTimingConfigDatas.Add(tWRWR_WWDR);
 
                 VeldeNo.Common.Overclock.Memory.MemoryTimingConfigData tWRWR_WWDD = new VeldeNo.Common.Overclock.Memory.MemoryTimingConfigData();
-                tWRWR_WWDD.Channel = VeldeNo.Common.Overclock.Memory.MemoryChannel.OneOrTwo;
+                tWRWR_WWDD.Channel = VeldeNo.Common.Overclock.Memory.MemoryChannel.ChannelMutual;
                 tWRWR_WWDD.Register = VeldeNo.Common.Overclock.Memory.MemoryTimingParameters.tWRWR_DD;
                 tWRWR_WWDD.Hint = string.Format("{0} displayed for this element in the user interface",
                     tWRWR_WWDD.Register);
@@ -1222,7 +1222,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 pMemoryTimingConfigDatas.Add(tWRWR_WWDD);
 
                 VeldeNo.Common.Overclock.Memory.MemoryTimingConfigData tPWRDN_TCKE = new VeldeNo.Common.Overclock.Memory.MemoryTimingConfigData();
-                tPWRDN_TCKE.Channel = VeldeNo.Common.Overclock.Memory.MemoryChannel.OneOrTwo;
+                tPWRDN_TCKE.Channel = VeldeNo.Common.Overclock.Memory.MemoryChannel.ChannelMutual;
                 tPWRDN_TCKE.Register = VeldeNo.Common.Overclock.Memory.MemoryTimingParameters.tCKE;
                 tPWRDN_TCKE.Hint = string.Format("{0} displayed for this element in the user interface",
                     tPWRDN_TCKE.Register);
@@ -1256,7 +1256,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 pMemoryTimingConfigDatas.Add(tPWRDN_TCKE);
 
                 VeldeNo.Common.Overclock.Memory.MemoryTimingConfigData tODT_TCL_TWCL_TCWL = new VeldeNo.Common.Overclock.Memory.MemoryTimingConfigData();
-                tODT_TCL_TWCL_TCWL.Channel = VeldeNo.Common.Overclock.Memory.MemoryChannel.OneOrTwo;
+                tODT_TCL_TWCL_TCWL.Channel = VeldeNo.Common.Overclock.Memory.MemoryChannel.ChannelMutual;
                 tODT_TCL_TWCL_TCWL.Register = VeldeNo.Common.Overclock.Memory.MemoryTimingParameters.tCL;
                 tODT_TCL_TWCL_TCWL.Hint = string.Format("{0} displayed for this element in the user interface",
                     tODT_TCL_TWCL_TCWL.Register);
@@ -1288,7 +1288,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 pMemoryTimingConfigDatas.Add(tODT_TCL_TWCL_TCWL);
 
                 VeldeNo.Common.Overclock.Memory.MemoryTimingConfigData tPRE_H_TRCD = new VeldeNo.Common.Overclock.Memory.MemoryTimingConfigData();
-                tPRE_H_TRCD.Channel = VeldeNo.Common.Overclock.Memory.MemoryChannel.OneOrTwo;
+                tPRE_H_TRCD.Channel = VeldeNo.Common.Overclock.Memory.MemoryChannel.ChannelMutual;
                 tPRE_H_TRCD.Register = VeldeNo.Common.Overclock.Memory.MemoryTimingParameters.tRCD;
                 tPRE_H_TRCD.Hint = string.Format("{0} displayed for this element in the user interface",
                     tPRE_H_TRCD.Register);
@@ -1338,7 +1338,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
             }
 
             // These two values are the channel selectors passed to MRC_Write. Every editable
-            // timing is written once with each selector, so MemoryChannel.One, Two and OneOrTwo
+            // timing is written once with each selector, so MemoryChannel.ChannelA, Two and OneOrTwo
             // map onto one or both of the write calls.
             uint SRRFTP_TWO = 0x02;
             uint SRRFTP_RFTP_D4 = 0x04;
@@ -1364,14 +1364,14 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                         case VeldeNo.Common.Overclock.Memory.MemoryTimingParameters.tREFI:
                             {
                                 // Support for two channel-address
-                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.One ||
-                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.OneOrTwo)
+                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelA ||
+                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(RFTP, (uint)pMemoryTimingConfigData.CurrentValue, RFTP_REFI_OFFSET, RFTP_REFI_MASK, SRRFTP_TWO);
                                 }
 
-                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.Two ||
-                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.OneOrTwo)
+                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelB ||
+                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(RFTP, (uint)pMemoryTimingConfigData.CurrentValue, RFTP_REFI_OFFSET, RFTP_REFI_MASK, SRRFTP_RFTP_D4);
                                 }
@@ -1379,15 +1379,15 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                             break;
                         case VeldeNo.Common.Overclock.Memory.MemoryTimingParameters.tRFC:
                             {
-                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.One ||
-                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.OneOrTwo)
+                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelA ||
+                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(RFTP, (uint)pMemoryTimingConfigData.CurrentValue, RFTP_RFC_OFFSET, RFTP_RFC_MASK, SRRFTP_TWO);
 
                                 }
 
-                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.Two ||
-                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.OneOrTwo)
+                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelB ||
+                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(RFTP, (uint)pMemoryTimingConfigData.CurrentValue, RFTP_RFC_OFFSET, RFTP_RFC_MASK, SRRFTP_RFTP_D4);
                                 }
@@ -1395,14 +1395,14 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                             break;
                         case VeldeNo.Common.Overclock.Memory.MemoryTimingParameters.tRP:
                             {
-                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.One ||
-                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.OneOrTwo)
+                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelA ||
+                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(PRE_L, (uint)pMemoryTimingConfigData.CurrentValue, PRE_TRP_OFFSET, PRE_TRP_MASK, SRRFTP_TWO);
                                 }
 
-                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.Two ||
-                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.OneOrTwo)
+                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelB ||
+                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(PRE_L, (uint)pMemoryTimingConfigData.CurrentValue, PRE_TRP_OFFSET, PRE_TRP_MASK, SRRFTP_RFTP_D4);
                                 }
@@ -1410,14 +1410,14 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                             break;
                         case VeldeNo.Common.Overclock.Memory.MemoryTimingParameters.tMinRAS:
                             {
-                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.One ||
-                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.OneOrTwo)
+                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelA ||
+                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(PRE_H, (uint)pMemoryTimingConfigData.CurrentValue, PRE_H_TRAS_OFFSET, PRE_H_TRAS_MASK, SRRFTP_TWO);
                                 }
 
-                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.Two ||
-                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.OneOrTwo)
+                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelB ||
+                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(PRE_H, (uint)pMemoryTimingConfigData.CurrentValue, PRE_H_TRAS_OFFSET, PRE_H_TRAS_MASK, SRRFTP_RFTP_D4);
                                 }
@@ -1425,14 +1425,14 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                             break;
                         case VeldeNo.Common.Overclock.Memory.MemoryTimingParameters.tFAW:
                             {
-                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.One ||
-                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.OneOrTwo)
+                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelA ||
+                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(ACT, (uint)pMemoryTimingConfigData.CurrentValue, ACT_FAW_OFFSET, ACT_FAW_MASK, SRRFTP_TWO);
                                 }
 
-                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.Two ||
-                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.OneOrTwo)
+                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelB ||
+                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(ACT, (uint)pMemoryTimingConfigData.CurrentValue, ACT_FAW_OFFSET, ACT_FAW_MASK, SRRFTP_RFTP_D4);
                                 }
@@ -1440,14 +1440,14 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                             break;
                         case VeldeNo.Common.Overclock.Memory.MemoryTimingParameters.tTRRD_S:
                             {
-                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.One ||
-                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.OneOrTwo)
+                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelA ||
+                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(ACT, (uint)pMemoryTimingConfigData.CurrentValue, ACT_TRRD_SG_OFFSET, ACT_TRRD_SG_MASK, SRRFTP_TWO);
                                 }
 
-                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.Two ||
-                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.OneOrTwo)
+                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelB ||
+                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(ACT, (uint)pMemoryTimingConfigData.CurrentValue, ACT_TRRD_SG_OFFSET, ACT_TRRD_SG_MASK, SRRFTP_RFTP_D4);
                                 }
@@ -1455,14 +1455,14 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                             break;
                         case VeldeNo.Common.Overclock.Memory.MemoryTimingParameters.tTRRD_L:
                             {
-                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.One ||
-                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.OneOrTwo)
+                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelA ||
+                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(ACT, (uint)pMemoryTimingConfigData.CurrentValue, ACT_TRRD_DG_OFFSET, ACT_TRRD_DG_MASK, SRRFTP_TWO);
                                 }
 
-                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.Two ||
-                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.OneOrTwo)
+                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelB ||
+                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(ACT, (uint)pMemoryTimingConfigData.CurrentValue, ACT_TRRD_DG_OFFSET, ACT_TRRD_DG_MASK, SRRFTP_RFTP_D4);
                                 }
@@ -1470,14 +1470,14 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                             break;
                         case VeldeNo.Common.Overclock.Memory.MemoryTimingParameters.tRDRD_S:
                             {
-                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.One ||
-                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.OneOrTwo)
+                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelA ||
+                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(RDRD, (uint)pMemoryTimingConfigData.CurrentValue, RDRD_RRSG_OFFSET, RDRD_RRSG_MASK, SRRFTP_TWO);
                                 }
 
-                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.Two ||
-                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.OneOrTwo)
+                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelB ||
+                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(RDRD, (uint)pMemoryTimingConfigData.CurrentValue, RDRD_RRSG_OFFSET, RDRD_RRSG_MASK, SRRFTP_RFTP_D4);
                                 }
@@ -1485,14 +1485,14 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                             break;
                         case VeldeNo.Common.Overclock.Memory.MemoryTimingParameters.tRDRD_L:
                             {
-                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.One ||
-                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.OneOrTwo)
+                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelA ||
+                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(RDRD, (uint)pMemoryTimingConfigData.CurrentValue, RDRD_RRDG_OFFSET, RDRD_RRDG_MASK, SRRFTP_TWO);
                                 }
 
-                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.Two ||
-                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.OneOrTwo)
+                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelB ||
+                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(RDRD, (uint)pMemoryTimingConfigData.CurrentValue, RDRD_RRDG_OFFSET, RDRD_RRDG_MASK, SRRFTP_RFTP_D4);
                                 }
@@ -1500,14 +1500,14 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                             break;
                         case VeldeNo.Common.Overclock.Memory.MemoryTimingParameters.tRDRD_DD:
                             {
-                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.One ||
-                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.OneOrTwo)
+                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelA ||
+                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(RDRD, (uint)pMemoryTimingConfigData.CurrentValue, RDRD_RRDD_OFFSET, RDRD_RRDD_MASK, SRRFTP_TWO);
                                 }
 
-                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.Two ||
-                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.OneOrTwo)
+                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelB ||
+                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(RDRD, (uint)pMemoryTimingConfigData.CurrentValue, RDRD_RRDD_OFFSET, RDRD_RRDD_MASK, SRRFTP_RFTP_D4);
                                 }
@@ -1515,14 +1515,14 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                             break;
                         case VeldeNo.Common.Overclock.Memory.MemoryTimingParameters.tRDRD_DR:
                             {
-                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.One ||
-                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.OneOrTwo)
+                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelA ||
+                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(RDRD, (uint)pMemoryTimingConfigData.CurrentValue, RDRD_RRDR_OFFSET, RDRD_RRDR_MASK, SRRFTP_TWO);
                                 }
 
-                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.Two ||
-                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.OneOrTwo)
+                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelB ||
+                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(RDRD, (uint)pMemoryTimingConfigData.CurrentValue, RDRD_RRDR_OFFSET, RDRD_RRDR_MASK, SRRFTP_RFTP_D4);
                                 }
@@ -1530,15 +1530,15 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                             break;
                         case VeldeNo.Common.Overclock.Memory.MemoryTimingParameters.tRDWR_S:
                             {
-                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.One ||
-                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.OneOrTwo)
+                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelA ||
+                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(RDWR, (uint)pMemoryTimingConfigData.CurrentValue, RDWR_RWSG_OFFSET, RDWR_RWSG_MASK, SRRFTP_TWO);
 
                                 }
 
-                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.Two ||
-                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.OneOrTwo)
+                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelB ||
+                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(RDWR, (uint)pMemoryTimingConfigData.CurrentValue, RDWR_RWSG_OFFSET, RDWR_RWSG_MASK, SRRFTP_RFTP_D4);
                                 }
@@ -1546,14 +1546,14 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                             break;
                         case VeldeNo.Common.Overclock.Memory.MemoryTimingParameters.tRDWR_L:
                             {
-                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.One ||
-                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.OneOrTwo)
+                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelA ||
+                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(RDWR, (uint)pMemoryTimingConfigData.CurrentValue, RDWR_RWDG_OFFSET, RDWR_RWDG_MASK, SRRFTP_TWO);
                                 }
 
-                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.Two ||
-                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.OneOrTwo)
+                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelB ||
+                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(RDWR, (uint)pMemoryTimingConfigData.CurrentValue, RDWR_RWDG_OFFSET, RDWR_RWDG_MASK, SRRFTP_RFTP_D4);
                                 }
@@ -1561,14 +1561,14 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                             break;
                         case VeldeNo.Common.Overclock.Memory.MemoryTimingParameters.tRDWR_DD:
                             {
-                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.One ||
-                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.OneOrTwo)
+                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelA ||
+                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(RDWR, (uint)pMemoryTimingConfigData.CurrentValue, RDWR_RWDD_OFFSET, RDWR_RWDD_MASK, SRRFTP_TWO);
                                 }
 
-                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.Two ||
-                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.OneOrTwo)
+                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelB ||
+                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(RDWR, (uint)pMemoryTimingConfigData.CurrentValue, RDWR_RWDD_OFFSET, RDWR_RWDD_MASK, SRRFTP_RFTP_D4);
                                 }
@@ -1576,14 +1576,14 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                             break;
                         case VeldeNo.Common.Overclock.Memory.MemoryTimingParameters.tRDWR_DR:
                             {
-                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.One ||
-                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.OneOrTwo)
+                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelA ||
+                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(RDWR, (uint)pMemoryTimingConfigData.CurrentValue, RDWR_RWDR_OFFSET, RDWR_RWDR_MASK, SRRFTP_TWO);
                                 }
 
-                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.Two ||
-                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.OneOrTwo)
+                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelB ||
+                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(RDWR, (uint)pMemoryTimingConfigData.CurrentValue, RDWR_RWDR_OFFSET, RDWR_RWDR_MASK, SRRFTP_RFTP_D4);
                                 }
@@ -1591,14 +1591,14 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                             break;
                         case VeldeNo.Common.Overclock.Memory.MemoryTimingParameters.tWRRD_S:
                             {
-                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.One ||
-                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.OneOrTwo)
+                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelA ||
+                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(WRRD, (uint)pMemoryTimingConfigData.CurrentValue, WRRD_WRSG_OFFSET, WRRD_WRSG_MASK, SRRFTP_TWO);
                                 }
 
-                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.Two ||
-                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.OneOrTwo)
+                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelB ||
+                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(WRRD, (uint)pMemoryTimingConfigData.CurrentValue, WRRD_WRSG_OFFSET, WRRD_WRSG_MASK, SRRFTP_RFTP_D4);
                                 }
@@ -1606,14 +1606,14 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                             break;
                         case VeldeNo.Common.Overclock.Memory.MemoryTimingParameters.tWRRD_L:
                             {
-                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.One ||
-                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.OneOrTwo)
+                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelA ||
+                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(WRRD, (uint)pMemoryTimingConfigData.CurrentValue, WRRD_WRDG_OFFSET, WRRD_WRDG_MASK, SRRFTP_TWO);
                                 }
 
-                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.Two ||
-                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.OneOrTwo)
+                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelB ||
+                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(WRRD, (uint)pMemoryTimingConfigData.CurrentValue, WRRD_WRDG_OFFSET, WRRD_WRDG_MASK, SRRFTP_RFTP_D4);
                                 }
@@ -1621,14 +1621,14 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                             break;
                         case VeldeNo.Common.Overclock.Memory.MemoryTimingParameters.tWRRD_DD:
                             {
-                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.One ||
-                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.OneOrTwo)
+                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelA ||
+                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(WRRD, (uint)pMemoryTimingConfigData.CurrentValue, WRRD_WRDD_OFFSET, WRRD_WRDD_MASK, SRRFTP_TWO);
                                 }
 
-                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.Two ||
-                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.OneOrTwo)
+                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelB ||
+                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(WRRD, (uint)pMemoryTimingConfigData.CurrentValue, WRRD_WRDD_OFFSET, WRRD_WRDD_MASK, SRRFTP_RFTP_D4);
                                 }
@@ -1636,14 +1636,14 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                             break;
                         case VeldeNo.Common.Overclock.Memory.MemoryTimingParameters.tWRRD_DR:
                             {
-                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.One ||
-                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.OneOrTwo)
+                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelA ||
+                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(WRRD, (uint)pMemoryTimingConfigData.CurrentValue, WRRD_WRDR_OFFSET, WRRD_WRDR_MASK, SRRFTP_TWO);
                                 }
 
-                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.Two ||
-                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.OneOrTwo)
+                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelB ||
+                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(WRRD, (uint)pMemoryTimingConfigData.CurrentValue, WRRD_WRDR_OFFSET, WRRD_WRDR_MASK, SRRFTP_RFTP_D4);
                                 }
@@ -1651,14 +1651,14 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                             break;
                         case VeldeNo.Common.Overclock.Memory.MemoryTimingParameters.tWRWR_S:
                             {
-                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.One ||
-                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.OneOrTwo)
+                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelA ||
+                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(WRWR, (uint)pMemoryTimingConfigData.CurrentValue, WRWR_WWSG_OFFSET, WRWR_WWSG_MASK, SRRFTP_TWO);
                                 }
 
-                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.Two ||
-                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.OneOrTwo)
+                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelB ||
+                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(WRWR, (uint)pMemoryTimingConfigData.CurrentValue, WRWR_WWSG_OFFSET, WRWR_WWSG_MASK, SRRFTP_RFTP_D4);
                                 }
@@ -1666,14 +1666,14 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                             break;
                         case VeldeNo.Common.Overclock.Memory.MemoryTimingParameters.tWRWR_L:
                             {
-                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.One ||
-                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.OneOrTwo)
+                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelA ||
+                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(WRWR, (uint)pMemoryTimingConfigData.CurrentValue, WRWR_WWDG_OFFSET, WRWR_WWDG_MASK, SRRFTP_TWO);
                                 }
 
-                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.Two ||
-                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.OneOrTwo)
+                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelB ||
+                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(WRWR, (uint)pMemoryTimingConfigData.CurrentValue, WRWR_WWDG_OFFSET, WRWR_WWDG_MASK, SRRFTP_RFTP_D4);
                                 }
@@ -1681,14 +1681,14 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                             break;
                         case VeldeNo.Common.Overclock.Memory.MemoryTimingParameters.tWRWR_DD:
                             {
-                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.One ||
-                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.OneOrTwo)
+                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelA ||
+                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(WRWR, (uint)pMemoryTimingConfigData.CurrentValue, WRWR_WWDD_OFFSET, WRWR_WWDD_MASK, SRRFTP_TWO);
                                 }
 
-                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.Two ||
-                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.OneOrTwo)
+                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelB ||
+                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(WRWR, (uint)pMemoryTimingConfigData.CurrentValue, WRWR_WWDD_OFFSET, WRWR_WWDD_MASK, SRRFTP_RFTP_D4);
                                 }
@@ -1696,14 +1696,14 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                             break;
                         case VeldeNo.Common.Overclock.Memory.MemoryTimingParameters.tWRWR_DR:
                             {
-                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.One ||
-                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.OneOrTwo)
+                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelA ||
+                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(WRWR, (uint)pMemoryTimingConfigData.CurrentValue, WRWR_WWDR_OFFSET, WRWR_WWDR_MASK, SRRFTP_TWO);
                                 }
 
-                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.Two ||
-                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.OneOrTwo)
+                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelB ||
+                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(WRWR, (uint)pMemoryTimingConfigData.CurrentValue, WRWR_WWDR_OFFSET, WRWR_WWDR_MASK, SRRFTP_RFTP_D4);
                                 }
@@ -1711,14 +1711,14 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                             break;
                         case VeldeNo.Common.Overclock.Memory.MemoryTimingParameters.tCKE:
                             {
-                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.One ||
-                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.OneOrTwo)
+                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelA ||
+                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(PWRDN, (uint)pMemoryTimingConfigData.CurrentValue, PWRDN_TCKE_OFFSET, PWRDN_TCKE_MASK, SRRFTP_TWO);
                                 }
 
-                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.Two ||
-                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.OneOrTwo)
+                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelB ||
+                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(PWRDN, (uint)pMemoryTimingConfigData.CurrentValue, PWRDN_TCKE_OFFSET, PWRDN_TCKE_MASK, SRRFTP_RFTP_D4);
                                 }
@@ -1726,14 +1726,14 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                             break;
                         case VeldeNo.Common.Overclock.Memory.MemoryTimingParameters.tCL:
                             {
-                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.One ||
-                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.OneOrTwo)
+                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelA ||
+                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(ODT, (uint)pMemoryTimingConfigData.CurrentValue, ODT_TCL_OFFSET, ODT_TCL_MASK, SRRFTP_TWO);
                                 }
 
-                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.Two ||
-                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.OneOrTwo)
+                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelB ||
+                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(ODT, (uint)pMemoryTimingConfigData.CurrentValue, ODT_TCL_OFFSET, ODT_TCL_MASK, SRRFTP_RFTP_D4);
                                 }
@@ -1741,14 +1741,14 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                             break;
                         case VeldeNo.Common.Overclock.Memory.MemoryTimingParameters.tRCD:
                             {
-                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.One ||
-                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.OneOrTwo)
+                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelA ||
+                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(PRE_H, (uint)pMemoryTimingConfigData.CurrentValue, PRE_H_TRCD_OFFSET, PRE_H_TRCD_MASK, SRRFTP_TWO);
                                 }
 
-                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.Two ||
-                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.OneOrTwo)
+                                if (pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelB ||
+                                    pMemoryTimingConfigData.Channel == Common.Overclock.Memory.MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(PRE_H, (uint)pMemoryTimingConfigData.CurrentValue, PRE_H_TRCD_OFFSET, PRE_H_TRCD_MASK, SRRFTP_RFTP_D4);
                                 }

@@ -627,7 +627,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
         /// <summary>
         /// Builds the list of timing entries shown to the user. Nothing is added when real-time
         /// adjustment is unsupported, so the caller's list stays as it was. Every entry is reported
-        /// as DualChannel, because the read carries no channel selector.
+        /// as ChannelMutual, because the read carries no channel selector.
         /// </summary>
         void RetrieveTimingTable(ref List<MemoryTimingConfigData> pMemoryTimingConfigDatas)
         {
@@ -640,7 +640,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 //MemoryTimingParameters.Dram_RFC1
                 {
                     MemoryTimingConfigData newMemoryTimingConfigData = new MemoryTimingConfigData();
-                    newMemoryTimingConfigData.Channel = MemoryChannel.DualChannel;
+                    newMemoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     newMemoryTimingConfigData.Register = MemoryTimingParameters.Dram_RFC1;
                     // The hint is only the register enum name inside a fixed sentence.
                     newMemoryTimingConfigData.Hint = String.Format("{0} displayed for this element in the user interface", newMemoryTimingConfigData.Register);
@@ -671,7 +671,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 //MemoryTimingParameters.Dram_RFC1_Slr
                 {
                     MemoryTimingConfigData newMemoryTimingConfigData = new MemoryTimingConfigData();
-                    newMemoryTimingConfigData.Channel = MemoryChannel.DualChannel;
+                    newMemoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     newMemoryTimingConfigData.Register = MemoryTimingParameters.Dram_RFC1_Slr;
                     newMemoryTimingConfigData.Hint = String.Format("{0} displayed for this element in the user interface", newMemoryTimingConfigData.Register);
 
@@ -696,7 +696,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 //MemoryTimingParameters.Dram_Read_Preamble
                 {
                     MemoryTimingConfigData newMemoryTimingConfigData = new MemoryTimingConfigData();
-                    newMemoryTimingConfigData.Channel = MemoryChannel.DualChannel;
+                    newMemoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     newMemoryTimingConfigData.Register = MemoryTimingParameters.Dram_Read_Preamble;
                     newMemoryTimingConfigData.Hint = String.Format("{0} displayed for this element in the user interface", newMemoryTimingConfigData.Register);
 
@@ -720,7 +720,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 //MemoryTimingParameters.Dram_TCPDED1
                 {
                     MemoryTimingConfigData newMemoryTimingConfigData = new MemoryTimingConfigData();
-                    newMemoryTimingConfigData.Channel = MemoryChannel.DualChannel;
+                    newMemoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     newMemoryTimingConfigData.Register = MemoryTimingParameters.Dram_TCPDED1;
                     newMemoryTimingConfigData.Hint = String.Format("{0} displayed for this element in the user interface", newMemoryTimingConfigData.Register);
 
@@ -745,7 +745,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 //MemoryTimingParameters.Dram_TFAW1
                 {
                     MemoryTimingConfigData newMemoryTimingConfigData = new MemoryTimingConfigData();
-                    newMemoryTimingConfigData.Channel = MemoryChannel.DualChannel;
+                    newMemoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     newMemoryTimingConfigData.Register = MemoryTimingParameters.Dram_TFAW1;
                     newMemoryTimingConfigData.Hint = String.Format("{0} displayed for this element in the user interface", newMemoryTimingConfigData.Register);
 
@@ -769,7 +769,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 //MemoryTimingParameters.Dram_TRRD_S1
                 {
                     MemoryTimingConfigData newMemoryTimingConfigData = new MemoryTimingConfigData();
-                    newMemoryTimingConfigData.Channel = MemoryChannel.DualChannel;
+                    newMemoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     newMemoryTimingConfigData.Register = MemoryTimingParameters.Dram_TRRD_S1;
                     newMemoryTimingConfigData.Hint = String.Format("{0} displayed for this element in the user interface", newMemoryTimingConfigData.Register);
 
@@ -793,7 +793,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 //MemoryTimingParameters.Dram_TRRD_L1
                 {
                     MemoryTimingConfigData newMemoryTimingConfigData = new MemoryTimingConfigData();
-                    newMemoryTimingConfigData.Channel = MemoryChannel.DualChannel;
+                    newMemoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     newMemoryTimingConfigData.Register = MemoryTimingParameters.Dram_TRRD_L1;
                     newMemoryTimingConfigData.Hint = String.Format("{0} displayed for this element in the user interface", newMemoryTimingConfigData.Register);
 
@@ -817,7 +817,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 //MemoryTimingParameters.TRDRD_DG1
                 {
                     MemoryTimingConfigData newMemoryTimingConfigData = new MemoryTimingConfigData();
-                    newMemoryTimingConfigData.Channel = MemoryChannel.DualChannel;
+                    newMemoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     newMemoryTimingConfigData.Register = MemoryTimingParameters.TRDRD_DG1;
                     newMemoryTimingConfigData.Hint = String.Format("{0} displayed for this element in the user interface", newMemoryTimingConfigData.Register);
 
@@ -841,7 +841,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 //MemoryTimingParameters.TRDRD_dr1
                 {
                     MemoryTimingConfigData newMemoryTimingConfigData = new MemoryTimingConfigData();
-                    newMemoryTimingConfigData.Channel = MemoryChannel.DualChannel;
+                    newMemoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     newMemoryTimingConfigData.Register = MemoryTimingParameters.TRDRD_dr1;
                     newMemoryTimingConfigData.Hint = String.Format("{0} displayed for this element in the user interface", newMemoryTimingConfigData.Register);
 
@@ -864,7 +864,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 //MemoryTimingParameters.TRDRD_drr1
                 {
                     MemoryTimingConfigData newMemoryTimingConfigData = new MemoryTimingConfigData();
-                    newMemoryTimingConfigData.Channel = MemoryChannel.DualChannel;
+                    newMemoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     newMemoryTimingConfigData.Register = MemoryTimingParameters.TRDRD_drr1;
                     newMemoryTimingConfigData.Hint = String.Format("{0} displayed for this element in the user interface", newMemoryTimingConfigData.Register);
 
@@ -888,7 +888,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 //MemoryTimingParameters.TRDRD_dd1
                 {
                     MemoryTimingConfigData newMemoryTimingConfigData = new MemoryTimingConfigData();
-                    newMemoryTimingConfigData.Channel = MemoryChannel.DualChannel;
+                    newMemoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     newMemoryTimingConfigData.Register = MemoryTimingParameters.TRDRD_dd1;
                     newMemoryTimingConfigData.Hint = String.Format("{0} displayed for this element in the user interface", newMemoryTimingConfigData.Register);
 
@@ -911,7 +911,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 //MemoryTimingParameters.TRDWR_SG1
                 {
                     MemoryTimingConfigData newMemoryTimingConfigData = new MemoryTimingConfigData();
-                    newMemoryTimingConfigData.Channel = MemoryChannel.DualChannel;
+                    newMemoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     newMemoryTimingConfigData.Register = MemoryTimingParameters.TRDWR_SG1;
                     newMemoryTimingConfigData.Hint = String.Format("{0} displayed for this element in the user interface", newMemoryTimingConfigData.Register);
 
@@ -934,7 +934,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 //MemoryTimingParameters.TRDWR_DG1
                 {
                     MemoryTimingConfigData newMemoryTimingConfigData = new MemoryTimingConfigData();
-                    newMemoryTimingConfigData.Channel = MemoryChannel.DualChannel;
+                    newMemoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     newMemoryTimingConfigData.Register = MemoryTimingParameters.TRDWR_DG1;
                     newMemoryTimingConfigData.Hint = String.Format("{0} displayed for this element in the user interface", newMemoryTimingConfigData.Register);
                     
@@ -957,7 +957,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 //MemoryTimingParameters.TRDWR_dr1
                 {
                     MemoryTimingConfigData newMemoryTimingConfigData = new MemoryTimingConfigData();
-                    newMemoryTimingConfigData.Channel = MemoryChannel.DualChannel;
+                    newMemoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     newMemoryTimingConfigData.Register = MemoryTimingParameters.TRDWR_dr1;
                     newMemoryTimingConfigData.Hint = String.Format("{0} displayed for this element in the user interface", newMemoryTimingConfigData.Register);
 
@@ -980,7 +980,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 //MemoryTimingParameters.TRDWR_dd1
                 {
                     MemoryTimingConfigData newMemoryTimingConfigData = new MemoryTimingConfigData();
-                    newMemoryTimingConfigData.Channel = MemoryChannel.DualChannel;
+                    newMemoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     newMemoryTimingConfigData.Register = MemoryTimingParameters.TRDWR_dd1;
                     newMemoryTimingConfigData.Hint = String.Format("{0} displayed for this element in the user interface", newMemoryTimingConfigData.Register);
 
@@ -1003,7 +1003,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 //MemoryTimingParameters.TWRRD_SG1
                 {
                     MemoryTimingConfigData newMemoryTimingConfigData = new MemoryTimingConfigData();
-                    newMemoryTimingConfigData.Channel = MemoryChannel.DualChannel;
+                    newMemoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     newMemoryTimingConfigData.Register = MemoryTimingParameters.TWRRD_SG1;
                     newMemoryTimingConfigData.Hint = String.Format("{0} displayed for this element in the user interface", newMemoryTimingConfigData.Register);
 
@@ -1027,7 +1027,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 //MemoryTimingParameters.TWRRD_DG1
                 {
                     MemoryTimingConfigData newMemoryTimingConfigData = new MemoryTimingConfigData();
-                    newMemoryTimingConfigData.Channel = MemoryChannel.DualChannel;
+                    newMemoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     newMemoryTimingConfigData.Register = MemoryTimingParameters.TWRRD_DG1;
                     newMemoryTimingConfigData.Hint = String.Format("{0} displayed for this element in the user interface", newMemoryTimingConfigData.Register);
 
@@ -1050,7 +1050,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 //MemoryTimingParameters.TWRRD_dr1
                 {
                     MemoryTimingConfigData newMemoryTimingConfigData = new MemoryTimingConfigData();
-                    newMemoryTimingConfigData.Channel = MemoryChannel.DualChannel;
+                    newMemoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     newMemoryTimingConfigData.Register = MemoryTimingParameters.TWRRD_dr1;
                     newMemoryTimingConfigData.Hint = String.Format("{0} displayed for this element in the user interface", newMemoryTimingConfigData.Register);
 
@@ -1074,7 +1074,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 //MemoryTimingParameters.TWRRD_dd1
                 {
                     MemoryTimingConfigData newMemoryTimingConfigData = new MemoryTimingConfigData();
-                    newMemoryTimingConfigData.Channel = MemoryChannel.DualChannel;
+                    newMemoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     newMemoryTimingConfigData.Register = MemoryTimingParameters.TWRRD_dd1;
                     newMemoryTimingConfigData.Hint = String.Format("{0} displayed for this element in the user interface", newMemoryTimingConfigData.Register);
 
@@ -1097,7 +1097,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 //MemoryTimingParameters.T2WR1
                 {
                     MemoryTimingConfigData newMemoryTimingConfigData = new MemoryTimingConfigData();
-                    newMemoryTimingConfigData.Channel = MemoryChannel.DualChannel;
+                    newMemoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     newMemoryTimingConfigData.Register = MemoryTimingParameters.T2WR1;
                     newMemoryTimingConfigData.Hint = String.Format("{0} displayed for this element in the user interface", newMemoryTimingConfigData.Register);
 
@@ -1121,7 +1121,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 //MemoryTimingParameters.TWRWR_DG1
                 {
                     MemoryTimingConfigData newMemoryTimingConfigData = new MemoryTimingConfigData();
-                    newMemoryTimingConfigData.Channel = MemoryChannel.DualChannel;
+                    newMemoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     newMemoryTimingConfigData.Register = MemoryTimingParameters.TWRWR_DG1;
                     newMemoryTimingConfigData.Hint = String.Format("{0} displayed for this element in the user interface", newMemoryTimingConfigData.Register);
 
@@ -1144,7 +1144,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 //MemoryTimingParameters.TWRWR_dr1
                 {
                     MemoryTimingConfigData newMemoryTimingConfigData = new MemoryTimingConfigData();
-                    newMemoryTimingConfigData.Channel = MemoryChannel.DualChannel;
+                    newMemoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     newMemoryTimingConfigData.Register = MemoryTimingParameters.TWRWR_dr1;
                     newMemoryTimingConfigData.Hint = String.Format("{0} displayed for this element in the user interface", newMemoryTimingConfigData.Register);
 
@@ -1167,7 +1167,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 //MemoryTimingParameters.TWRWR_dd1
                 {
                     MemoryTimingConfigData newMemoryTimingConfigData = new MemoryTimingConfigData();
-                    newMemoryTimingConfigData.Channel = MemoryChannel.DualChannel;
+                    newMemoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     newMemoryTimingConfigData.Register = MemoryTimingParameters.TWRWR_dd1;
                     newMemoryTimingConfigData.Hint = String.Format("{0} displayed for this element in the user interface", newMemoryTimingConfigData.Register);
 
@@ -1190,7 +1190,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 //MemoryTimingParameters.Dram_Tcke
                 {
                     MemoryTimingConfigData newMemoryTimingConfigData = new MemoryTimingConfigData();
-                    newMemoryTimingConfigData.Channel = MemoryChannel.DualChannel;
+                    newMemoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     newMemoryTimingConfigData.Register = MemoryTimingParameters.Dram_Tcke;
                     newMemoryTimingConfigData.Hint = String.Format("{0} displayed for this element in the user interface", newMemoryTimingConfigData.Register);
 
@@ -1213,7 +1213,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 //MemoryTimingParameters.Dram_TCL
                 {
                     MemoryTimingConfigData newMemoryTimingConfigData = new MemoryTimingConfigData();
-                    newMemoryTimingConfigData.Channel = MemoryChannel.DualChannel;
+                    newMemoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     newMemoryTimingConfigData.Register = MemoryTimingParameters.Dram_TCL;
                     newMemoryTimingConfigData.Hint = String.Format("{0} displayed for this element in the user interface", newMemoryTimingConfigData.Register);
 
@@ -1237,7 +1237,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 //MemoryTimingParameters.Dram_TRCD
                 {
                     MemoryTimingConfigData newMemoryTimingConfigData = new MemoryTimingConfigData();
-                    newMemoryTimingConfigData.Channel = MemoryChannel.DualChannel;
+                    newMemoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     newMemoryTimingConfigData.Register = MemoryTimingParameters.Dram_TRCD;
                     newMemoryTimingConfigData.Hint = String.Format("{0} displayed for this element in the user interface", newMemoryTimingConfigData.Register);
 
@@ -1294,16 +1294,16 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                         //MemoryTimingParameters.Dram_RFC1
                         case MemoryTimingParameters.Dram_RFC1:
                             {
-                                // DualChannel matches both tests, so it is written to A and then
+                                // ChannelMutual matches both tests, so it is written to A and then
                                 // to B. A ChannelA or ChannelB entry touches only that channel.
-                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelA || MemoryTimingConfigDataTemp.Channel == MemoryChannel.DualChannel)
+                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelA || MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     // CurrentValue is an Int32 cast to UInt32. A negative value
                                     // would become a large unsigned number and spill past the
                                     // field.
                                     MRC_Write(RFTP, (UInt32)MemoryTimingConfigDataTemp.CurrentValue, RFTP_REFI_OFFSET, RFTP_REFI_MASK, MEMORY_INDEX_CHA);
                                 }
-                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelB || MemoryTimingConfigDataTemp.Channel == MemoryChannel.DualChannel)
+                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelB || MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(RFTP, (UInt32)MemoryTimingConfigDataTemp.CurrentValue, RFTP_REFI_OFFSET, RFTP_REFI_MASK, MEMORY_INDEX_CHB);
                                 }
@@ -1312,13 +1312,13 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                         //MemoryTimingParameters.Dram_RFC1_Slr
                         case MemoryTimingParameters.Dram_RFC1_Slr:
                             {
-                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelA || MemoryTimingConfigDataTemp.Channel == MemoryChannel.DualChannel)
+                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelA || MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     // RFC lives in the same RFTP register as REFI. The
                                     // read-modify-write keeps REFI intact while RFC changes.
                                     MRC_Write(RFTP, (UInt32)MemoryTimingConfigDataTemp.CurrentValue, RFTP_RFC_OFFSET, RFTP_RFC_MASK, MEMORY_INDEX_CHA);
                                 }
-                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelB || MemoryTimingConfigDataTemp.Channel == MemoryChannel.DualChannel)
+                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelB || MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(RFTP, (UInt32)MemoryTimingConfigDataTemp.CurrentValue, RFTP_RFC_OFFSET, RFTP_RFC_MASK, MEMORY_INDEX_CHB);
                                 }
@@ -1327,11 +1327,11 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                         //MemoryTimingParameters.Dram_Read_Preamble
                         case MemoryTimingParameters.Dram_Read_Preamble:
                             {
-                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelA || MemoryTimingConfigDataTemp.Channel == MemoryChannel.DualChannel)
+                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelA || MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(PRE_L, (UInt32)MemoryTimingConfigDataTemp.CurrentValue, PRE_TRP_OFFSET, PRE_TRP_MASK, MEMORY_INDEX_CHA);
                                 }
-                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelB || MemoryTimingConfigDataTemp.Channel == MemoryChannel.DualChannel)
+                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelB || MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(PRE_L, (UInt32)MemoryTimingConfigDataTemp.CurrentValue, PRE_TRP_OFFSET, PRE_TRP_MASK, MEMORY_INDEX_CHB);
                                 }
@@ -1340,11 +1340,11 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                         //MemoryTimingParameters.Dram_TCPDED1
                         case MemoryTimingParameters.Dram_TCPDED1:
                             {
-                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelA || MemoryTimingConfigDataTemp.Channel == MemoryChannel.DualChannel)
+                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelA || MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(PRE_H, (UInt32)MemoryTimingConfigDataTemp.CurrentValue, PRE_H_TRAS_OFFSET, PRE_H_TRAS_MASK, MEMORY_INDEX_CHA);
                                 }
-                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelB || MemoryTimingConfigDataTemp.Channel == MemoryChannel.DualChannel)
+                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelB || MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(PRE_H, (UInt32)MemoryTimingConfigDataTemp.CurrentValue, PRE_H_TRAS_OFFSET, PRE_H_TRAS_MASK, MEMORY_INDEX_CHB);
                                 }
@@ -1353,11 +1353,11 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                         //MemoryTimingParameters.Dram_Tcke
                         case MemoryTimingParameters.Dram_Tcke:
                             {
-                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelA || MemoryTimingConfigDataTemp.Channel == MemoryChannel.DualChannel)
+                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelA || MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(PWRDN, (UInt32)MemoryTimingConfigDataTemp.CurrentValue, PWRDN_TCKE_OFFSET, PWRDN_TCKE_MASK, MEMORY_INDEX_CHA);
                                 }
-                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelB || MemoryTimingConfigDataTemp.Channel == MemoryChannel.DualChannel)
+                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelB || MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(PWRDN, (UInt32)MemoryTimingConfigDataTemp.CurrentValue, PWRDN_TCKE_OFFSET, PWRDN_TCKE_MASK, MEMORY_INDEX_CHB);
                                 }
@@ -1366,14 +1366,14 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                         //MemoryTimingParameters.Dram_TFAW1
                         case MemoryTimingParameters.Dram_TFAW1:
                             {
-                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelA || MemoryTimingConfigDataTemp.Channel == MemoryChannel.DualChannel)
+                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelA || MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     // FAW, TRRD_SG and TRRD_DG all share the ACT register. Each
                                     // case rewrites only its own field, so entries can be applied
                                     // in any order.
                                     MRC_Write(ACT, (UInt32)MemoryTimingConfigDataTemp.CurrentValue, ACT_FAW_OFFSET, ACT_FAW_MASK, MEMORY_INDEX_CHA);
                                 }
-                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelB || MemoryTimingConfigDataTemp.Channel == MemoryChannel.DualChannel)
+                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelB || MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(ACT, (UInt32)MemoryTimingConfigDataTemp.CurrentValue, ACT_FAW_OFFSET, ACT_FAW_MASK, MEMORY_INDEX_CHB);
                                 }
@@ -1382,11 +1382,11 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                         //MemoryTimingParameters.Dram_TRRD_S1
                         case MemoryTimingParameters.Dram_TRRD_S1:
                             {
-                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelA || MemoryTimingConfigDataTemp.Channel == MemoryChannel.DualChannel)
+                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelA || MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(ACT, (UInt32)MemoryTimingConfigDataTemp.CurrentValue, ACT_TRRD_SG_OFFSET, ACT_TRRD_SG_MASK, MEMORY_INDEX_CHA);
                                 }
-                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelB || MemoryTimingConfigDataTemp.Channel == MemoryChannel.DualChannel)
+                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelB || MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(ACT, (UInt32)MemoryTimingConfigDataTemp.CurrentValue, ACT_TRRD_SG_OFFSET, ACT_TRRD_SG_MASK, MEMORY_INDEX_CHB);
                                 }
@@ -1395,11 +1395,11 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                         //MemoryTimingParameters.Dram_TRRD_L1
                         case MemoryTimingParameters.Dram_TRRD_L1:
                             {
-                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelA || MemoryTimingConfigDataTemp.Channel == MemoryChannel.DualChannel)
+                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelA || MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(ACT, (UInt32)MemoryTimingConfigDataTemp.CurrentValue, ACT_TRRD_DG_OFFSET, ACT_TRRD_DG_MASK, MEMORY_INDEX_CHA);
                                 }
-                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelB || MemoryTimingConfigDataTemp.Channel == MemoryChannel.DualChannel)
+                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelB || MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(ACT, (UInt32)MemoryTimingConfigDataTemp.CurrentValue, ACT_TRRD_DG_OFFSET, ACT_TRRD_DG_MASK, MEMORY_INDEX_CHB);
                                 }
@@ -1408,14 +1408,14 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                         //MemoryTimingParameters.TRDRD_DG1
                         case MemoryTimingParameters.TRDRD_DG1:
                             {
-                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelA || MemoryTimingConfigDataTemp.Channel == MemoryChannel.DualChannel)
+                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelA || MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     // The four RDRD fields share one register. Each write re-reads
                                     // the register first, so an earlier write in the same pass is
                                     // kept.
                                     MRC_Write(RDRD, (UInt32)MemoryTimingConfigDataTemp.CurrentValue, RDRD_RRSG_OFFSET, RDRD_RRSG_MASK, MEMORY_INDEX_CHA);
                                 }
-                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelB || MemoryTimingConfigDataTemp.Channel == MemoryChannel.DualChannel)
+                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelB || MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(RDRD, (UInt32)MemoryTimingConfigDataTemp.CurrentValue, RDRD_RRSG_OFFSET, RDRD_RRSG_MASK, MEMORY_INDEX_CHB);
                                 }
@@ -1424,11 +1424,11 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                         //MemoryTimingParameters.TRDRD_dr1
                         case MemoryTimingParameters.TRDRD_dr1:
                             {
-                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelA || MemoryTimingConfigDataTemp.Channel == MemoryChannel.DualChannel)
+                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelA || MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(RDRD, (UInt32)MemoryTimingConfigDataTemp.CurrentValue, RDRD_RRDG_OFFSET, RDRD_RRDG_MASK, MEMORY_INDEX_CHA);
                                 }
-                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelB || MemoryTimingConfigDataTemp.Channel == MemoryChannel.DualChannel)
+                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelB || MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(RDRD, (UInt32)MemoryTimingConfigDataTemp.CurrentValue, RDRD_RRDG_OFFSET, RDRD_RRDG_MASK, MEMORY_INDEX_CHB);
                                 }
@@ -1437,11 +1437,11 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                         //MemoryTimingParameters.TRDRD_dd1
                         case MemoryTimingParameters.TRDRD_dd1:
                             {
-                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelA || MemoryTimingConfigDataTemp.Channel == MemoryChannel.DualChannel)
+                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelA || MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(RDRD, (UInt32)MemoryTimingConfigDataTemp.CurrentValue, RDRD_RRDD_OFFSET, RDRD_RRDD_MASK, MEMORY_INDEX_CHA);
                                 }
-                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelB || MemoryTimingConfigDataTemp.Channel == MemoryChannel.DualChannel)
+                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelB || MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(RDRD, (UInt32)MemoryTimingConfigDataTemp.CurrentValue, RDRD_RRDD_OFFSET, RDRD_RRDD_MASK, MEMORY_INDEX_CHB);
                                 }
@@ -1450,11 +1450,11 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                         //MemoryTimingParameters.TRDRD_drr1
                         case MemoryTimingParameters.TRDRD_drr1:
                             {
-                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelA || MemoryTimingConfigDataTemp.Channel == MemoryChannel.DualChannel)
+                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelA || MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(RDRD, (UInt32)MemoryTimingConfigDataTemp.CurrentValue, RDRD_RRDR_OFFSET, RDRD_RRDR_MASK, MEMORY_INDEX_CHA);
                                 }
-                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelB || MemoryTimingConfigDataTemp.Channel == MemoryChannel.DualChannel)
+                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelB || MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(RDRD, (UInt32)MemoryTimingConfigDataTemp.CurrentValue, RDRD_RRDR_OFFSET, RDRD_RRDR_MASK, MEMORY_INDEX_CHB);
                                 }
@@ -1463,11 +1463,11 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                         //MemoryTimingParameters.TRDWR_SG1
                         case MemoryTimingParameters.TRDWR_SG1:
                             {
-                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelA || MemoryTimingConfigDataTemp.Channel == MemoryChannel.DualChannel)
+                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelA || MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(RDWR, (UInt32)MemoryTimingConfigDataTemp.CurrentValue, RDWR_RWSG_OFFSET, RDWR_RWSG_MASK, MEMORY_INDEX_CHA);
                                 }
-                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelB || MemoryTimingConfigDataTemp.Channel == MemoryChannel.DualChannel)
+                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelB || MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(RDWR, (UInt32)MemoryTimingConfigDataTemp.CurrentValue, RDWR_RWSG_OFFSET, RDWR_RWSG_MASK, MEMORY_INDEX_CHB);
                                 }
@@ -1476,11 +1476,11 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                         //MemoryTimingParameters.TRDWR_DG1
                         case MemoryTimingParameters.TRDWR_DG1:
                             {
-                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelA || MemoryTimingConfigDataTemp.Channel == MemoryChannel.DualChannel)
+                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelA || MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(RDWR, (UInt32)MemoryTimingConfigDataTemp.CurrentValue, RDWR_RWDG_OFFSET, RDWR_RWDG_MASK, MEMORY_INDEX_CHA);
                                 }
-                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelB || MemoryTimingConfigDataTemp.Channel == MemoryChannel.DualChannel)
+                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelB || MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(RDWR, (UInt32)MemoryTimingConfigDataTemp.CurrentValue, RDWR_RWDG_OFFSET, RDWR_RWDG_MASK, MEMORY_INDEX_CHB);
                                 }
@@ -1489,11 +1489,11 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                         //MemoryTimingParameters.TRDWR_dr1
                         case MemoryTimingParameters.TRDWR_dr1:
                             {
-                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelA || MemoryTimingConfigDataTemp.Channel == MemoryChannel.DualChannel)
+                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelA || MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(RDWR, (UInt32)MemoryTimingConfigDataTemp.CurrentValue, RDWR_RWDR_OFFSET, RDWR_RWDR_MASK, MEMORY_INDEX_CHA);
                                 }
-                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelB || MemoryTimingConfigDataTemp.Channel == MemoryChannel.DualChannel)
+                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelB || MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(RDWR, (UInt32)MemoryTimingConfigDataTemp.CurrentValue, RDWR_RWDR_OFFSET, RDWR_RWDR_MASK, MEMORY_INDEX_CHB);
                                 }
@@ -1502,11 +1502,11 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                         //MemoryTimingParameters.TRDWR_dd1
                         case MemoryTimingParameters.TRDWR_dd1:
                             {
-                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelA || MemoryTimingConfigDataTemp.Channel == MemoryChannel.DualChannel)
+                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelA || MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(RDWR, (UInt32)MemoryTimingConfigDataTemp.CurrentValue, RDWR_RWDD_OFFSET, RDWR_RWDD_MASK, MEMORY_INDEX_CHA);
                                 }
-                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelB || MemoryTimingConfigDataTemp.Channel == MemoryChannel.DualChannel)
+                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelB || MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(RDWR, (UInt32)MemoryTimingConfigDataTemp.CurrentValue, RDWR_RWDD_OFFSET, RDWR_RWDD_MASK, MEMORY_INDEX_CHB);
                                 }
@@ -1515,11 +1515,11 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                         //MemoryTimingParameters.TWRRD_SG1
                         case MemoryTimingParameters.TWRRD_SG1:
                             {
-                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelA || MemoryTimingConfigDataTemp.Channel == MemoryChannel.DualChannel)
+                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelA || MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(WRRD, (UInt32)MemoryTimingConfigDataTemp.CurrentValue, WRRD_WRSG_OFFSET, WRRD_WRSG_MASK, MEMORY_INDEX_CHA);
                                 }
-                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelB || MemoryTimingConfigDataTemp.Channel == MemoryChannel.DualChannel)
+                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelB || MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(WRRD, (UInt32)MemoryTimingConfigDataTemp.CurrentValue, WRRD_WRSG_OFFSET, WRRD_WRSG_MASK, MEMORY_INDEX_CHB);
                                 }
@@ -1528,11 +1528,11 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                         //MemoryTimingParameters.TWRRD_DG1
                         case MemoryTimingParameters.TWRRD_DG1:
                             {
-                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelA || MemoryTimingConfigDataTemp.Channel == MemoryChannel.DualChannel)
+                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelA || MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(WRRD, (UInt32)MemoryTimingConfigDataTemp.CurrentValue, WRRD_WRDG_OFFSET, WRRD_WRDG_MASK, MEMORY_INDEX_CHA);
                                 }
-                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelB || MemoryTimingConfigDataTemp.Channel == MemoryChannel.DualChannel)
+                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelB || MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(WRRD, (UInt32)MemoryTimingConfigDataTemp.CurrentValue, WRRD_WRDG_OFFSET, WRRD_WRDG_MASK, MEMORY_INDEX_CHB);
                                 }
@@ -1541,11 +1541,11 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                         //MemoryTimingParameters.TWRRD_dd1
                         case MemoryTimingParameters.TWRRD_dd1:
                             {
-                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelA || MemoryTimingConfigDataTemp.Channel == MemoryChannel.DualChannel)
+                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelA || MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(WRRD, (UInt32)MemoryTimingConfigDataTemp.CurrentValue, WRRD_WRDD_OFFSET, WRRD_WRDD_MASK, MEMORY_INDEX_CHA);
                                 }
-                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelB || MemoryTimingConfigDataTemp.Channel == MemoryChannel.DualChannel)
+                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelB || MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(WRRD, (UInt32)MemoryTimingConfigDataTemp.CurrentValue, WRRD_WRDD_OFFSET, WRRD_WRDD_MASK, MEMORY_INDEX_CHB);
                                 }
@@ -1554,11 +1554,11 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                         //MemoryTimingParameters.TWRRD_dr1
                         case MemoryTimingParameters.TWRRD_dr1:
                             {
-                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelA || MemoryTimingConfigDataTemp.Channel == MemoryChannel.DualChannel)
+                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelA || MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(WRRD, (UInt32)MemoryTimingConfigDataTemp.CurrentValue, WRRD_WRDR_OFFSET, WRRD_WRDR_MASK, MEMORY_INDEX_CHA);
                                 }
-                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelB || MemoryTimingConfigDataTemp.Channel == MemoryChannel.DualChannel)
+                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelB || MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(WRRD, (UInt32)MemoryTimingConfigDataTemp.CurrentValue, WRRD_WRDR_OFFSET, WRRD_WRDR_MASK, MEMORY_INDEX_CHB);
                                 }
@@ -1567,11 +1567,11 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                         //MemoryTimingParameters.T2WR1
                         case MemoryTimingParameters.T2WR1:
                             {
-                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelA || MemoryTimingConfigDataTemp.Channel == MemoryChannel.DualChannel)
+                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelA || MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(WRWR, (UInt32)MemoryTimingConfigDataTemp.CurrentValue, WRWR_WWSG_OFFSET, WRWR_WWSG_MASK, MEMORY_INDEX_CHA);
                                 }
-                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelB || MemoryTimingConfigDataTemp.Channel == MemoryChannel.DualChannel)
+                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelB || MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(WRWR, (UInt32)MemoryTimingConfigDataTemp.CurrentValue, WRWR_WWSG_OFFSET, WRWR_WWSG_MASK, MEMORY_INDEX_CHB);
                                 }
@@ -1580,11 +1580,11 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                         //MemoryTimingParameters.TWRWR_DG1
                         case MemoryTimingParameters.TWRWR_DG1:
                             {
-                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelA || MemoryTimingConfigDataTemp.Channel == MemoryChannel.DualChannel)
+                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelA || MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(WRWR, (UInt32)MemoryTimingConfigDataTemp.CurrentValue, WRWR_WWDG_OFFSET, WRWR_WWDG_MASK, MEMORY_INDEX_CHA);
                                 }
-                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelB || MemoryTimingConfigDataTemp.Channel == MemoryChannel.DualChannel)
+                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelB || MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(WRWR, (UInt32)MemoryTimingConfigDataTemp.CurrentValue, WRWR_WWDG_OFFSET, WRWR_WWDG_MASK, MEMORY_INDEX_CHB);
                                 }
@@ -1593,11 +1593,11 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                         //MemoryTimingParameters.TWRWR_dr1
                         case MemoryTimingParameters.TWRWR_dr1:
                             {
-                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelA || MemoryTimingConfigDataTemp.Channel == MemoryChannel.DualChannel)
+                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelA || MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(WRWR, (UInt32)MemoryTimingConfigDataTemp.CurrentValue, WRWR_WWDR_OFFSET, WRWR_WWDR_MASK, MEMORY_INDEX_CHA);
                                 }
-                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelB || MemoryTimingConfigDataTemp.Channel == MemoryChannel.DualChannel)
+                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelB || MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(WRWR, (UInt32)MemoryTimingConfigDataTemp.CurrentValue, WRWR_WWDR_OFFSET, WRWR_WWDR_MASK, MEMORY_INDEX_CHB);
                                 }
@@ -1606,11 +1606,11 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                         //MemoryTimingParameters.TWRWR_dd1
                         case MemoryTimingParameters.TWRWR_dd1:
                             {
-                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelA || MemoryTimingConfigDataTemp.Channel == MemoryChannel.DualChannel)
+                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelA || MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(WRWR, (UInt32)MemoryTimingConfigDataTemp.CurrentValue, WRWR_WWDD_OFFSET, WRWR_WWDD_MASK, MEMORY_INDEX_CHA);
                                 }
-                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelB || MemoryTimingConfigDataTemp.Channel == MemoryChannel.DualChannel)
+                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelB || MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(WRWR, (UInt32)MemoryTimingConfigDataTemp.CurrentValue, WRWR_WWDD_OFFSET, WRWR_WWDD_MASK, MEMORY_INDEX_CHB);
                                 }
@@ -1621,11 +1621,11 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                             {
                                 // TCL sits in the ODT register alongside the ODT timing fields.
                                 // Only bits 16-22 are changed.
-                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelA || MemoryTimingConfigDataTemp.Channel == MemoryChannel.DualChannel)
+                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelA || MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(ODT, (UInt32)MemoryTimingConfigDataTemp.CurrentValue, ODT_TCL_OFFSET, ODT_TCL_MASK, MEMORY_INDEX_CHA);
                                 }
-                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelB || MemoryTimingConfigDataTemp.Channel == MemoryChannel.DualChannel)
+                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelB || MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(ODT, (UInt32)MemoryTimingConfigDataTemp.CurrentValue, ODT_TCL_OFFSET, ODT_TCL_MASK, MEMORY_INDEX_CHB);
                                 }
@@ -1634,11 +1634,11 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                         //MemoryTimingParameters.Dram_TRCD
                         case MemoryTimingParameters.Dram_TRCD:
                             {
-                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelA || MemoryTimingConfigDataTemp.Channel == MemoryChannel.DualChannel)
+                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelA || MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(PRE_H, (UInt32)MemoryTimingConfigDataTemp.CurrentValue, PRE_H_TRCD_OFFSET, PRE_H_TRCD_MASK, MEMORY_INDEX_CHA);
                                 }
-                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelB || MemoryTimingConfigDataTemp.Channel == MemoryChannel.DualChannel)
+                                if (MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelB || MemoryTimingConfigDataTemp.Channel == MemoryChannel.ChannelMutual)
                                 {
                                     MRC_Write(PRE_H, (UInt32)MemoryTimingConfigDataTemp.CurrentValue, PRE_H_TRCD_OFFSET, PRE_H_TRCD_MASK, MEMORY_INDEX_CHB);
                                 }

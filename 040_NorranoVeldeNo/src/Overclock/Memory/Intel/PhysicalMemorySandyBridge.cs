@@ -264,7 +264,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
         /// <summary>
         /// Maps both channel windows and appends 22 entries: 11 for the window at ChannelAddress,
         /// then 11 for the window at ChannelAddress + 0x400, in the same register order. Every
-        /// entry is tagged Channel0, so only the position in the list tells the two channels apart.
+        /// entry is tagged ChannelMutual, so only the position in the list tells the two channels apart.
         /// Callers that match entries by Register alone see each timing twice.
         /// </summary>
         private unsafe void RetrieveTimingTableEx(ref System.Collections.Generic.List<MemoryTimingConfigData> pMemoryTimingConfigDatas)
@@ -315,7 +315,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     // statics: CASLatency [4..11]
                     currentData = new MemoryTimingConfigData();
-                    currentData.Channel = MemoryChannel.Channel0;
+                    currentData.Channel = MemoryChannel.ChannelMutual;
                     currentData.Register = MemoryTimingParameters.CASLatency;
                     // The hint only embeds the enum name of the register.
                     currentData.Hint = string.Format("{0} displayed for this element in the user interface", currentData.Register);
@@ -338,7 +338,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     // statics: tRCD [5..12]
                     currentData = new MemoryTimingConfigData();
-                    currentData.Channel = MemoryChannel.Channel0;
+                    currentData.Channel = MemoryChannel.ChannelMutual;
                     currentData.Register = MemoryTimingParameters.RASToCASDelay;
                     currentData.Hint = string.Format("{0} displayed for this element in the user interface", currentData.Register);
 
@@ -360,7 +360,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     // statics: tRP [5..12]
                     currentData = new MemoryTimingConfigData();
-                    currentData.Channel = MemoryChannel.Channel0;
+                    currentData.Channel = MemoryChannel.ChannelMutual;
                     currentData.Register = MemoryTimingParameters.RowPrecharge;
                     currentData.Hint = string.Format("{0} displayed for this element in the user interface", currentData.Register);
 
@@ -382,7 +382,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     // statics: tRAS [10..40]
                     currentData = new MemoryTimingConfigData();
-                    currentData.Channel = MemoryChannel.Channel0;
+                    currentData.Channel = MemoryChannel.ChannelMutual;
                     currentData.Register = MemoryTimingParameters.RowActiveDelay;
                     currentData.Hint = string.Format("{0} displayed for this element in the user interface", currentData.Register);
 
@@ -404,7 +404,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                      // statics: tWCL [5..12]     
                     currentData = new MemoryTimingConfigData();
-                    currentData.Channel = MemoryChannel.Channel0;
+                    currentData.Channel = MemoryChannel.ChannelMutual;
                     currentData.Register = MemoryTimingParameters.WriteCASLatency;
                     currentData.Hint = string.Format("{0} displayed for this element in the user interface", currentData.Register);
 
@@ -426,7 +426,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //RAS-CAS Delay (tRCDRD) [8..15]     
                     currentData = new MemoryTimingConfigData();
-                    currentData.Channel = MemoryChannel.Channel0;
+                    currentData.Channel = MemoryChannel.ChannelMutual;
                     currentData.Register = MemoryTimingParameters.tRCDRD;
                     currentData.Hint = string.Format("{0} displayed for this element in the user interface", currentData.Register);
 
@@ -448,7 +448,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     // statics: RefreshInterval [0..64]
                     currentData = new MemoryTimingConfigData();
-                    currentData.Channel = MemoryChannel.Channel0;
+                    currentData.Channel = MemoryChannel.ChannelMutual;
                     currentData.Register = MemoryTimingParameters.RefreshInterval;
                     currentData.Hint = string.Format("{0} displayed for this element in the user interface", currentData.Register);
 
@@ -470,7 +470,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //RAS-CAS Delay (tRCDWR) [11..18]     
                     currentData = new MemoryTimingConfigData();
-                    currentData.Channel = MemoryChannel.Channel0;
+                    currentData.Channel = MemoryChannel.ChannelMutual;
                     currentData.Register = MemoryTimingParameters.tRCDWR;
                     currentData.Hint = string.Format("{0} displayed for this element in the user interface", currentData.Register);
 
@@ -492,7 +492,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     // statics: tWTR [5..12]     
                     currentData = new MemoryTimingConfigData();
-                    currentData.Channel = MemoryChannel.Channel0;
+                    currentData.Channel = MemoryChannel.ChannelMutual;
                     currentData.Register = MemoryTimingParameters.WriteToReadDelay;
                     currentData.Hint = string.Format("{0} displayed for this element in the user interface", currentData.Register);
 
@@ -514,7 +514,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     // statics: tFAW [23..96]
                     currentData = new MemoryTimingConfigData();
-                    currentData.Channel = MemoryChannel.Channel0;
+                    currentData.Channel = MemoryChannel.ChannelMutual;
                     currentData.Register = MemoryTimingParameters.FourActivateWindowDelay;
                     currentData.Hint = string.Format("{0} displayed for this element in the user interface", currentData.Register);
 
@@ -536,7 +536,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     // statics: CMDRate [4]
                     currentData = new MemoryTimingConfigData();
-                    currentData.Channel = MemoryChannel.Channel0;
+                    currentData.Channel = MemoryChannel.ChannelMutual;
                     currentData.Register = MemoryTimingParameters.CommandRate;
                     currentData.Hint = string.Format("{0} displayed for this element in the user interface", currentData.Register);
 
@@ -558,7 +558,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     // statics: tRFC
                     currentData = new MemoryTimingConfigData();
-                    currentData.Channel = MemoryChannel.Channel0;
+                    currentData.Channel = MemoryChannel.ChannelMutual;
                     currentData.Register = MemoryTimingParameters.RowRefreshCycleTime;
                     currentData.Hint = string.Format("{0} displayed for this element in the user interface", currentData.Register);
 
@@ -580,7 +580,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     // statics: CASLatency [4..11]
                     currentData = new MemoryTimingConfigData();
-                    currentData.Channel = MemoryChannel.Channel0;
+                    currentData.Channel = MemoryChannel.ChannelMutual;
                     currentData.Register = MemoryTimingParameters.CASLatency;
                     currentData.Hint = string.Format("{0} displayed for this element in the user interface", currentData.Register);
 
@@ -602,7 +602,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     // statics: tRCD [5..12]
                     currentData = new MemoryTimingConfigData();
-                    currentData.Channel = MemoryChannel.Channel0;
+                    currentData.Channel = MemoryChannel.ChannelMutual;
                     currentData.Register = MemoryTimingParameters.RASToCASDelay;
                     currentData.Hint = string.Format("{0} displayed for this element in the user interface", currentData.Register);
 
@@ -624,7 +624,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     // statics: tRP [5..12]
                     currentData = new MemoryTimingConfigData();
-                    currentData.Channel = MemoryChannel.Channel0;
+                    currentData.Channel = MemoryChannel.ChannelMutual;
                     currentData.Register = MemoryTimingParameters.RowPrecharge;
                     currentData.Hint = string.Format("{0} displayed for this element in the user interface", currentData.Register);
 
@@ -646,7 +646,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     // statics: tRAS [10..40]
                     currentData = new MemoryTimingConfigData();
-                    currentData.Channel = MemoryChannel.Channel0;
+                    currentData.Channel = MemoryChannel.ChannelMutual;
                     currentData.Register = MemoryTimingParameters.RowActiveDelay;
                     currentData.Hint = string.Format("{0} displayed for this element in the user interface", currentData.Register);
 
@@ -669,7 +669,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     // statics: tWCL [5..12]     
                     currentData = new MemoryTimingConfigData();
-                    currentData.Channel = MemoryChannel.Channel0;
+                    currentData.Channel = MemoryChannel.ChannelMutual;
                     currentData.Register = MemoryTimingParameters.WriteCASLatency;
                     currentData.Hint = string.Format("{0} displayed for this element in the user interface", currentData.Register);
 
@@ -691,7 +691,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //RAS-CAS Delay (tRCDRD) [8..15]     
                     currentData = new MemoryTimingConfigData();
-                    currentData.Channel = MemoryChannel.Channel0;
+                    currentData.Channel = MemoryChannel.ChannelMutual;
                     currentData.Register = MemoryTimingParameters.tRCDRD;
                     currentData.Hint = string.Format("{0} displayed for this element in the user interface", currentData.Register);
 
@@ -713,7 +713,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     // statics: RefreshInterval [0..64]
                     currentData = new MemoryTimingConfigData();
-                    currentData.Channel = MemoryChannel.Channel0;
+                    currentData.Channel = MemoryChannel.ChannelMutual;
                     currentData.Register = MemoryTimingParameters.RefreshInterval;
                     currentData.Hint = string.Format("{0} displayed for this element in the user interface", currentData.Register);
 
@@ -735,7 +735,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //RAS-CAS Delay (tRCDWR) [11..18]     
                     currentData = new MemoryTimingConfigData();
-                    currentData.Channel = MemoryChannel.Channel0;
+                    currentData.Channel = MemoryChannel.ChannelMutual;
                     currentData.Register = MemoryTimingParameters.tRCDWR;
                     currentData.Hint = string.Format("{0} displayed for this element in the user interface", currentData.Register);
 
@@ -757,7 +757,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     // statics: tWTR [5..12]     
                     currentData = new MemoryTimingConfigData();
-                    currentData.Channel = MemoryChannel.Channel0;
+                    currentData.Channel = MemoryChannel.ChannelMutual;
                     currentData.Register = MemoryTimingParameters.WriteToReadDelay;
                     currentData.Hint = string.Format("{0} displayed for this element in the user interface", currentData.Register);
 
@@ -779,7 +779,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     // statics: tFAW [23..96]
                     currentData = new MemoryTimingConfigData();
-                    currentData.Channel = MemoryChannel.Channel0;
+                    currentData.Channel = MemoryChannel.ChannelMutual;
                     currentData.Register = MemoryTimingParameters.FourActivateWindowDelay;
                     currentData.Hint = string.Format("{0} displayed for this element in the user interface", currentData.Register);
 
@@ -801,7 +801,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     // statics: CMDRate [4]
                     currentData = new MemoryTimingConfigData();
-                    currentData.Channel = MemoryChannel.Channel0;
+                    currentData.Channel = MemoryChannel.ChannelMutual;
                     currentData.Register = MemoryTimingParameters.CommandRate;
                     currentData.Hint = string.Format("{0} displayed for this element in the user interface", currentData.Register);
 
@@ -823,7 +823,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     // statics: tRFC
                     currentData = new MemoryTimingConfigData();
-                    currentData.Channel = MemoryChannel.Channel0;
+                    currentData.Channel = MemoryChannel.ChannelMutual;
                     currentData.Register = MemoryTimingParameters.RowRefreshCycleTime;
                     currentData.Hint = string.Format("{0} displayed for this element in the user interface", currentData.Register);
 

@@ -1259,7 +1259,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
         private unsafe void RetrieveTimingTable(ref List<MemoryTimingConfigData> pMemoryTimingConfigDatas)
         {
             // Appends seven entries per channel to the caller's list: CL, tRP, tRAS, tWTP, CR,
-            // tRCD and tRFC, first for DIMM0 from channel A and then for DIMM1 from channel B.
+            // tRCD and tRFC, first for ChannelA and then for ChannelB.
             // Existing list entries are kept. Both channel blocks are mapped only for the duration
             // of the call.
             UInt32 dwChannelAddressA = 0;
@@ -1305,7 +1305,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     MemoryTimingConfigData memoryTimingConfigData;
 
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.DIMM0;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelA;
                     memoryTimingConfigData.Register = MemoryTimingParameters.CL;
                     memoryTimingConfigData.Hint = String.Format("{0} displayed for this element in the user interface",
                                                 memoryTimingConfigData.Register);
@@ -1318,7 +1318,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(memoryTimingConfigData);
 
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.DIMM0;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelA;
                     memoryTimingConfigData.Register = MemoryTimingParameters.tRP;
                     memoryTimingConfigData.Hint = String.Format("{0} displayed for this element in the user interface",
                                                 memoryTimingConfigData.Register);
@@ -1330,7 +1330,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(memoryTimingConfigData);
 
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.DIMM0;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelA;
                     memoryTimingConfigData.Register = MemoryTimingParameters.tRAS;
                     memoryTimingConfigData.Hint = String.Format("{0} displayed for this element in the user interface",
                                                 memoryTimingConfigData.Register);
@@ -1346,7 +1346,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(memoryTimingConfigData);
 
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.DIMM0;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelA;
                     memoryTimingConfigData.Register = MemoryTimingParameters.tWTP;
                     memoryTimingConfigData.Hint = String.Format("{0} displayed for this element in the user interface",
                                                 memoryTimingConfigData.Register);
@@ -1358,7 +1358,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(memoryTimingConfigData);
 
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.DIMM0;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelA;
                     memoryTimingConfigData.Register = MemoryTimingParameters.CR;
                     memoryTimingConfigData.Hint = String.Format("{0} displayed for this element in the user interface",
                                                 memoryTimingConfigData.Register);
@@ -1370,7 +1370,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(memoryTimingConfigData);
 
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.DIMM0;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelA;
                     memoryTimingConfigData.Register = MemoryTimingParameters.tRCD;
                     memoryTimingConfigData.Hint = String.Format("{0} displayed for this element in the user interface",
                                                 memoryTimingConfigData.Register);
@@ -1382,7 +1382,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(memoryTimingConfigData);
 
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.DIMM0;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelA;
                     memoryTimingConfigData.Register = MemoryTimingParameters.tRFC;
                     memoryTimingConfigData.Hint = String.Format("{0} displayed for this element in the user interface",
                                                 memoryTimingConfigData.Register);
@@ -1394,7 +1394,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(memoryTimingConfigData);
 
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.DIMM1;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelB;
                     memoryTimingConfigData.Register = MemoryTimingParameters.CL;
                     memoryTimingConfigData.Hint = String.Format("{0} displayed for this element in the user interface",
                                                 memoryTimingConfigData.Register);
@@ -1407,7 +1407,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(memoryTimingConfigData);
 
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.DIMM1;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelB;
                     memoryTimingConfigData.Register = MemoryTimingParameters.tRP;
                     memoryTimingConfigData.Hint = String.Format("{0} displayed for this element in the user interface",
                                                 memoryTimingConfigData.Register);
@@ -1418,7 +1418,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(memoryTimingConfigData);
 
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.DIMM1;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelB;
                     memoryTimingConfigData.Register = MemoryTimingParameters.tRAS;
                     memoryTimingConfigData.Hint = String.Format("{0} displayed for this element in the user interface",
                                                 memoryTimingConfigData.Register);
@@ -1431,7 +1431,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(memoryTimingConfigData);
 
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.DIMM1;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelB;
                     memoryTimingConfigData.Register = MemoryTimingParameters.tWTP;
                     memoryTimingConfigData.Hint = String.Format("{0} displayed for this element in the user interface",
                                                 memoryTimingConfigData.Register);
@@ -1442,7 +1442,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(memoryTimingConfigData);
 
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.DIMM1;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelB;
                     memoryTimingConfigData.Register = MemoryTimingParameters.CR;
                     memoryTimingConfigData.Hint = String.Format("{0} displayed for this element in the user interface",
                                                 memoryTimingConfigData.Register);
@@ -1453,7 +1453,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(memoryTimingConfigData);
 
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.DIMM1;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelB;
                     memoryTimingConfigData.Register = MemoryTimingParameters.tRCD;
                     memoryTimingConfigData.Hint = String.Format("{0} displayed for this element in the user interface",
                                                 memoryTimingConfigData.Register);
@@ -1464,7 +1464,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     pMemoryTimingConfigDatas.Add(memoryTimingConfigData);
 
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.DIMM1;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelB;
                     memoryTimingConfigData.Register = MemoryTimingParameters.tRFC;
                     memoryTimingConfigData.Hint = String.Format("{0} displayed for this element in the user interface",
                                                 memoryTimingConfigData.Register);

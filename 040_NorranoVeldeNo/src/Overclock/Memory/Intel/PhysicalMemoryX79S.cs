@@ -184,7 +184,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //tRCD
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.MemoryChannel_0;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tRCD;
                     memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", (MemoryTimingParameters)memoryTimingConfigData.Register);
                     // tRCD sits in bits 0 to 4 of word 0 (mask 0x1F). A raw word of 0x0000000B
@@ -196,7 +196,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //tRP
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.MemoryChannel_0;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tRP;
                     memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", (MemoryTimingParameters)memoryTimingConfigData.Register);
                     // tRP is 4 bits at offset 5 (mask 0x1E0). A raw word of 0x000000C0 gives 0xC0
@@ -208,7 +208,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //tCL
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.MemoryChannel_0;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tCL;
                     memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", (MemoryTimingParameters)memoryTimingConfigData.Register);
                     // tCL is 5 bits at offset 9 (mask 0x3E00 = 0x1F << 9).
@@ -219,7 +219,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //tWCL
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.MemoryChannel_0;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tWCL;
                     memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", (MemoryTimingParameters)memoryTimingConfigData.Register);
                     memoryTimingConfigData.CurrentValue = (int)UpdateMRC(*(UInt32*)tc_reg, TC_TWCL_OFFSET, TC_TWCL_MASK);
@@ -229,7 +229,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //tRAS
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.MemoryChannel_0;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tRAS;
                     memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", (MemoryTimingParameters)memoryTimingConfigData.Register);
                     // tRAS is 6 bits at offset 19 (mask 0x1F80000 = 0x3F << 19), so raw values run
@@ -241,7 +241,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //tRRD
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.MemoryChannel_0;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tRRD;
                     memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", (MemoryTimingParameters)memoryTimingConfigData.Register);
                     // tc_reg[1] is the word at byte offset 4 in the first controller's block. All
@@ -253,7 +253,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //tRTP
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.MemoryChannel_0;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tRTP;
                     memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", (MemoryTimingParameters)memoryTimingConfigData.Register);
                     memoryTimingConfigData.CurrentValue = (int)UpdateMRC(tc_reg[1], RANK_A_TRTP_OFFSET, RANK_A_TRTP_MASK);
@@ -263,7 +263,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //tCKE
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.MemoryChannel_0;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tCKE;
                     memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", (MemoryTimingParameters)memoryTimingConfigData.Register);
                     memoryTimingConfigData.CurrentValue = (int)UpdateMRC(tc_reg[1], RANK_A_TCKE_OFFSET, RANK_A_TCKE_MASK);
@@ -273,7 +273,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //tWTR
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.MemoryChannel_0;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tWTR;
                     memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", (MemoryTimingParameters)memoryTimingConfigData.Register);
                     memoryTimingConfigData.CurrentValue = (int)UpdateMRC(tc_reg[1], RANK_A_TWTR_OFFSET, RANK_A_TWTR_MASK);
@@ -283,7 +283,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //tFAW
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.MemoryChannel_0;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tFAW;
                     memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", (MemoryTimingParameters)memoryTimingConfigData.Register);
                     // tFAW is 6 bits at offset 16, so the register can hold at most 63 even though
@@ -295,7 +295,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //tWR
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.MemoryChannel_0;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tWR;
                     memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", (MemoryTimingParameters)memoryTimingConfigData.Register);
                     // tWR is not read from hardware here. It is always reported as 10.
@@ -306,7 +306,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //tCR
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.MemoryChannel_0;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tCR;
                     memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", (MemoryTimingParameters)memoryTimingConfigData.Register);
                     // The command-rate field is 2 bits wide (mask 0xC0000000, offset 30). Raw 0
@@ -335,7 +335,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //tRFC
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.MemoryChannel_0;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tRFC;
                     memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", (MemoryTimingParameters)memoryTimingConfigData.Register);
                     // Word index 5 is byte offset 20 from the mapped base. The tRFC field is 10
@@ -347,7 +347,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //tRCD - MC1
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.MemoryChannel_0;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tRCD;
                     memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", (MemoryTimingParameters)memoryTimingConfigData.Register);
                     // From here on the entries come from the second controller's mapping and use
@@ -359,7 +359,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //tRP - MC1
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.MemoryChannel_0;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tRP;
                     memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", (MemoryTimingParameters)memoryTimingConfigData.Register);
                     memoryTimingConfigData.CurrentValue = (int)UpdateMRC(*(UInt32*)rank_reg, TC_TRP_OFFSET, TC_TRP_MASK);
@@ -369,7 +369,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //tCL - MC1
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.MemoryChannel_0;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tCL;
                     memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", (MemoryTimingParameters)memoryTimingConfigData.Register);
                     memoryTimingConfigData.CurrentValue = (int)UpdateMRC(*(UInt32*)rank_reg, TC_TCL_OFFSET, TC_TCL_MASK);
@@ -379,7 +379,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //tWCL - MC1
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.MemoryChannel_0;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tWCL;
                     memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", (MemoryTimingParameters)memoryTimingConfigData.Register);
                     memoryTimingConfigData.CurrentValue = (int)UpdateMRC(*(UInt32*)rank_reg, TC_TWCL_OFFSET, TC_TWCL_MASK);
@@ -389,7 +389,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //tRAS - MC1
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.MemoryChannel_0;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tRAS;
                     memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", (MemoryTimingParameters)memoryTimingConfigData.Register);
                     memoryTimingConfigData.CurrentValue = (int)UpdateMRC(*(UInt32*)rank_reg, TC_TRAS_OFFSET, TC_TRAS_MASK);
@@ -399,7 +399,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //tRRD - MC1
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.MemoryChannel_0;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tRRD;
                     memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", (MemoryTimingParameters)memoryTimingConfigData.Register);
                     // rank_reg[1] is the word at byte offset 4 in the second controller's block,
@@ -411,7 +411,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //tRTP - MC1
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.MemoryChannel_0;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tRTP;
                     memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", (MemoryTimingParameters)memoryTimingConfigData.Register);
                     memoryTimingConfigData.CurrentValue = (int)UpdateMRC(rank_reg[1], RANK_A_TRTP_OFFSET, RANK_A_TRTP_MASK);
@@ -421,7 +421,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //tCKE - MC1
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.MemoryChannel_0;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tCKE;
                     memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", (MemoryTimingParameters)memoryTimingConfigData.Register);
                     memoryTimingConfigData.CurrentValue = (int)UpdateMRC(rank_reg[1], RANK_A_TCKE_OFFSET, RANK_A_TCKE_MASK);
@@ -431,7 +431,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //tWTR - MC1
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.MemoryChannel_0;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tWTR;
                     memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", (MemoryTimingParameters)memoryTimingConfigData.Register);
                     memoryTimingConfigData.CurrentValue = (int)UpdateMRC(rank_reg[1], RANK_A_TWTR_OFFSET, RANK_A_TWTR_MASK);
@@ -441,7 +441,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //tFAW - MC1
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.MemoryChannel_0;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tFAW;
                     memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", (MemoryTimingParameters)memoryTimingConfigData.Register);
                     memoryTimingConfigData.CurrentValue = (int)UpdateMRC(rank_reg[1], RANK_A_TFAW_OFFSET, RANK_A_TFAW_MASK);
@@ -451,7 +451,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //tWR - MC1
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.MemoryChannel_0;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tWR;
                     memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", (MemoryTimingParameters)memoryTimingConfigData.Register);
                     memoryTimingConfigData.CurrentValue = 10;
@@ -461,7 +461,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //tCR - MC1
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.MemoryChannel_0;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tCR;
                     memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", (MemoryTimingParameters)memoryTimingConfigData.Register);
                     tCR = UpdateMRC(rank_reg[1], RANK_A_CMD_OFFSET, RANK_A_CMD_MASK);
@@ -485,7 +485,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //tRFC - MC1
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.MemoryChannel_0;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tRFC;
                     memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", (MemoryTimingParameters)memoryTimingConfigData.Register);
                     // Same word and field as the first controller's tRFC, read through the second

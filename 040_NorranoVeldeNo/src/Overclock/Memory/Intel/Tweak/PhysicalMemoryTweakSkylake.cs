@@ -1412,11 +1412,11 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
 
                 if (value == 0) { return; }
 
-                if (indexChannel == MemoryChannel.ChannelOne)
+                if (indexChannel == MemoryChannel.ChannelA)
                 {
                     channelAddress = value + CBIT_BLOCK_RPQ_MASK;
                 }
-                else if (indexChannel == MemoryChannel.ChannelTwo)
+                else if (indexChannel == MemoryChannel.ChannelB)
                 {
                     // 0x4400 is 0x400 past channel one, the same spacing the constructor uses for
                     // ChannelAddressB.
@@ -1473,7 +1473,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
 
                     // tCL
                     MemoryTimingConfigData data_tCL_A = new MemoryTimingConfigData();
-                    data_tCL_A.Channel = MemoryChannel.ChannelOne;
+                    data_tCL_A.Channel = MemoryChannel.ChannelA;
                     data_tCL_A.Register = MemoryTimingParameters.tCL;
                     data_tCL_A.Hint = string.Format("{0} displayed for this element in the user interface",
                                                     data_tCL_A.Register);
@@ -1490,7 +1490,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
 
                     // tRP
                     MemoryTimingConfigData data_tRP_A = new MemoryTimingConfigData();
-                    data_tRP_A.Channel = MemoryChannel.ChannelOne;
+                    data_tRP_A.Channel = MemoryChannel.ChannelA;
                     data_tRP_A.Register = MemoryTimingParameters.tRP;
                     data_tRP_A.Hint = string.Format("{0} displayed for this element in the user interface",
                                                     data_tRP_A.Register);
@@ -1505,7 +1505,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
 
                     // tRAS
                     MemoryTimingConfigData data_tRAS_A = new MemoryTimingConfigData();
-                    data_tRAS_A.Channel = MemoryChannel.ChannelOne;
+                    data_tRAS_A.Channel = MemoryChannel.ChannelA;
                     data_tRAS_A.Register = MemoryTimingParameters.tRAS;
                     data_tRAS_A.Hint = string.Format("{0} displayed for this element in the user interface",
                                                      data_tRAS_A.Register);
@@ -1524,7 +1524,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
 
                     // tRTP
                     MemoryTimingConfigData data_tRTP_A = new MemoryTimingConfigData();
-                    data_tRTP_A.Channel = MemoryChannel.ChannelOne;
+                    data_tRTP_A.Channel = MemoryChannel.ChannelA;
                     data_tRTP_A.Register = MemoryTimingParameters.tRTP;
                     data_tRTP_A.Hint = string.Format("{0} displayed for this element in the user interface",
                                                      data_tRTP_A.Register);
@@ -1539,7 +1539,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
 
                     // tCKE
                     MemoryTimingConfigData data_tCKE_A = new MemoryTimingConfigData();
-                    data_tCKE_A.Channel = MemoryChannel.ChannelOne;
+                    data_tCKE_A.Channel = MemoryChannel.ChannelA;
                     data_tCKE_A.Register = MemoryTimingParameters.tCKE;
                     data_tCKE_A.Hint = string.Format("{0} displayed for this element in the user interface",
                                                      data_tCKE_A.Register);
@@ -1554,7 +1554,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
 
                     // tFAW
                     MemoryTimingConfigData data_tFAW_A = new MemoryTimingConfigData();
-                    data_tFAW_A.Channel = MemoryChannel.ChannelOne;
+                    data_tFAW_A.Channel = MemoryChannel.ChannelA;
                     data_tFAW_A.Register = MemoryTimingParameters.tFAW;
                     data_tFAW_A.Hint = string.Format("{0} displayed for this element in the user interface",
                                                      data_tFAW_A.Register);
@@ -1569,7 +1569,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
 
                     // tRFC
                     MemoryTimingConfigData data_tRFC_A = new MemoryTimingConfigData();
-                    data_tRFC_A.Channel = MemoryChannel.ChannelOne;
+                    data_tRFC_A.Channel = MemoryChannel.ChannelA;
                     data_tRFC_A.Register = MemoryTimingParameters.tRFC;
                     data_tRFC_A.Hint = string.Format("{0} displayed for this element in the user interface",
                                                      data_tRFC_A.Register);
@@ -1589,7 +1589,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
 
                     // tCL
                     MemoryTimingConfigData data_tCL_B = new MemoryTimingConfigData();
-                    data_tCL_B.Channel = MemoryChannel.ChannelTwo;
+                    data_tCL_B.Channel = MemoryChannel.ChannelB;
                     data_tCL_B.Register = MemoryTimingParameters.tCL;
                     data_tCL_B.Hint = string.Format("{0} displayed for this element in the user interface",
                                                     data_tCL_B.Register);
@@ -1604,7 +1604,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
 
                     // tRP
                     MemoryTimingConfigData data_tRP_B = new MemoryTimingConfigData();
-                    data_tRP_B.Channel = MemoryChannel.ChannelTwo;
+                    data_tRP_B.Channel = MemoryChannel.ChannelB;
                     data_tRP_B.Register = MemoryTimingParameters.tRP;
                     data_tRP_B.Hint = string.Format("{0} displayed for this element in the user interface",
                                                     data_tRP_B.Register);
@@ -1619,7 +1619,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
 
                     // tRAS
                     MemoryTimingConfigData data_tRAS_B = new MemoryTimingConfigData();
-                    data_tRAS_B.Channel = MemoryChannel.ChannelTwo;
+                    data_tRAS_B.Channel = MemoryChannel.ChannelB;
                     data_tRAS_B.Register = MemoryTimingParameters.tRAS;
                     data_tRAS_B.Hint = string.Format("{0} displayed for this element in the user interface",
                                                      data_tRAS_B.Register);
@@ -1636,7 +1636,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
 
                     // tRTP
                     MemoryTimingConfigData data_tRTP_B = new MemoryTimingConfigData();
-                    data_tRTP_B.Channel = MemoryChannel.ChannelTwo;
+                    data_tRTP_B.Channel = MemoryChannel.ChannelB;
                     data_tRTP_B.Register = MemoryTimingParameters.tRTP;
                     data_tRTP_B.Hint = string.Format("{0} displayed for this element in the user interface",
                                                      data_tRTP_B.Register);
@@ -1651,7 +1651,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
 
                     // tCKE
                     MemoryTimingConfigData data_tCKE_B = new MemoryTimingConfigData();
-                    data_tCKE_B.Channel = MemoryChannel.ChannelTwo;
+                    data_tCKE_B.Channel = MemoryChannel.ChannelB;
                     data_tCKE_B.Register = MemoryTimingParameters.tCKE;
                     data_tCKE_B.Hint = string.Format("{0} displayed for this element in the user interface",
                                                      data_tCKE_B.Register);
@@ -1666,7 +1666,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
 
                     // tFAW
                     MemoryTimingConfigData data_tFAW_B = new MemoryTimingConfigData();
-                    data_tFAW_B.Channel = MemoryChannel.ChannelTwo;
+                    data_tFAW_B.Channel = MemoryChannel.ChannelB;
                     data_tFAW_B.Register = MemoryTimingParameters.tFAW;
                     data_tFAW_B.Hint = string.Format("{0} displayed for this element in the user interface",
                                                      data_tFAW_B.Register);
@@ -1681,7 +1681,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
 
                     // tRFC
                     MemoryTimingConfigData data_tRFC_B = new MemoryTimingConfigData();
-                    data_tRFC_B.Channel = MemoryChannel.ChannelTwo;
+                    data_tRFC_B.Channel = MemoryChannel.ChannelB;
                     data_tRFC_B.Register = MemoryTimingParameters.tRFC;
                     data_tRFC_B.Hint = string.Format("{0} displayed for this element in the user interface",
                                                      data_tRFC_B.Register);
@@ -1904,19 +1904,19 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             // chooses both the pointer and the label.
                             if (ChannelAddressAExist)
                             {
-                                data0.Channel = MemoryChannel.ChannelOne;
-                                data1.Channel = MemoryChannel.ChannelOne;
-                                data2.Channel = MemoryChannel.ChannelOne;
-                                data3.Channel = MemoryChannel.ChannelOne;
-                                data4.Channel = MemoryChannel.ChannelOne;
+                                data0.Channel = MemoryChannel.ChannelA;
+                                data1.Channel = MemoryChannel.ChannelA;
+                                data2.Channel = MemoryChannel.ChannelA;
+                                data3.Channel = MemoryChannel.ChannelA;
+                                data4.Channel = MemoryChannel.ChannelA;
                             }
                             else
                             {
-                                data0.Channel = MemoryChannel.ChannelTwo;
-                                data1.Channel = MemoryChannel.ChannelTwo;
-                                data2.Channel = MemoryChannel.ChannelTwo;
-                                data3.Channel = MemoryChannel.ChannelTwo;
-                                data4.Channel = MemoryChannel.ChannelTwo;
+                                data0.Channel = MemoryChannel.ChannelB;
+                                data1.Channel = MemoryChannel.ChannelB;
+                                data2.Channel = MemoryChannel.ChannelB;
+                                data3.Channel = MemoryChannel.ChannelB;
+                                data4.Channel = MemoryChannel.ChannelB;
                             }
 
                             pMemoryTimingConfigDatas.Add(data0);
@@ -2073,27 +2073,27 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
 
                             if (ChannelAddressAExist)
                             {
-                                dataOne.Channel = MemoryChannel.ChannelOne;
-                                dataTwo.Channel = MemoryChannel.ChannelOne;
-                                dataThree.Channel = MemoryChannel.ChannelOne;
-                                dataFour.Channel = MemoryChannel.ChannelOne;
-                                dataFive.Channel = MemoryChannel.ChannelOne;
-                                dataSix.Channel = MemoryChannel.ChannelOne;
-                                dataSeven.Channel = MemoryChannel.ChannelOne;
-                                dataEight.Channel = MemoryChannel.ChannelOne;
-                                dataNine.Channel = MemoryChannel.ChannelOne;
+                                dataOne.Channel = MemoryChannel.ChannelA;
+                                dataTwo.Channel = MemoryChannel.ChannelA;
+                                dataThree.Channel = MemoryChannel.ChannelA;
+                                dataFour.Channel = MemoryChannel.ChannelA;
+                                dataFive.Channel = MemoryChannel.ChannelA;
+                                dataSix.Channel = MemoryChannel.ChannelA;
+                                dataSeven.Channel = MemoryChannel.ChannelA;
+                                dataEight.Channel = MemoryChannel.ChannelA;
+                                dataNine.Channel = MemoryChannel.ChannelA;
                             }
                             else
                             {
-                                dataOne.Channel = MemoryChannel.ChannelTwo;
-                                dataTwo.Channel = MemoryChannel.ChannelTwo;
-                                dataThree.Channel = MemoryChannel.ChannelTwo;
-                                dataFour.Channel = MemoryChannel.ChannelTwo;
-                                dataFive.Channel = MemoryChannel.ChannelTwo;
-                                dataSix.Channel = MemoryChannel.ChannelTwo;
-                                dataSeven.Channel = MemoryChannel.ChannelTwo;
-                                dataEight.Channel = MemoryChannel.ChannelTwo;
-                                dataNine.Channel = MemoryChannel.ChannelTwo;
+                                dataOne.Channel = MemoryChannel.ChannelB;
+                                dataTwo.Channel = MemoryChannel.ChannelB;
+                                dataThree.Channel = MemoryChannel.ChannelB;
+                                dataFour.Channel = MemoryChannel.ChannelB;
+                                dataFive.Channel = MemoryChannel.ChannelB;
+                                dataSix.Channel = MemoryChannel.ChannelB;
+                                dataSeven.Channel = MemoryChannel.ChannelB;
+                                dataEight.Channel = MemoryChannel.ChannelB;
+                                dataNine.Channel = MemoryChannel.ChannelB;
                             }
 
                             pMemoryTimingConfigDatas.Add(dataOne);
@@ -2333,45 +2333,45 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
 
                             if (ChannelAddressAExist)
                             {
-                                dataTen.Channel = MemoryChannel.ChannelOne;
-                                dataEleven.Channel = MemoryChannel.ChannelOne;
-                                dataTwelve.Channel = MemoryChannel.ChannelOne;
-                                dataThirteen.Channel = MemoryChannel.ChannelOne;
-                                dataFourteen.Channel = MemoryChannel.ChannelOne;
-                                dataFifteen.Channel = MemoryChannel.ChannelOne;
-                                dataSixteen.Channel = MemoryChannel.ChannelOne;
-                                dataSeventeen.Channel = MemoryChannel.ChannelOne;
-                                dataEighteen.Channel = MemoryChannel.ChannelOne;
-                                dataNineteen.Channel = MemoryChannel.ChannelOne;
-                                dataTwenty.Channel = MemoryChannel.ChannelOne;
-                                dataTwentyOne.Channel = MemoryChannel.ChannelOne;
-                                dataTwentyTwo.Channel = MemoryChannel.ChannelOne;
-                                dataTwentyThree.Channel = MemoryChannel.ChannelOne;
-                                dataTwentyFour.Channel = MemoryChannel.ChannelOne;
-                                dataTwentyFive.Channel = MemoryChannel.ChannelOne;
-                                dataTwentySix.Channel = MemoryChannel.ChannelOne;
-                                dataTwentySeven.Channel = MemoryChannel.ChannelOne;
+                                dataTen.Channel = MemoryChannel.ChannelA;
+                                dataEleven.Channel = MemoryChannel.ChannelA;
+                                dataTwelve.Channel = MemoryChannel.ChannelA;
+                                dataThirteen.Channel = MemoryChannel.ChannelA;
+                                dataFourteen.Channel = MemoryChannel.ChannelA;
+                                dataFifteen.Channel = MemoryChannel.ChannelA;
+                                dataSixteen.Channel = MemoryChannel.ChannelA;
+                                dataSeventeen.Channel = MemoryChannel.ChannelA;
+                                dataEighteen.Channel = MemoryChannel.ChannelA;
+                                dataNineteen.Channel = MemoryChannel.ChannelA;
+                                dataTwenty.Channel = MemoryChannel.ChannelA;
+                                dataTwentyOne.Channel = MemoryChannel.ChannelA;
+                                dataTwentyTwo.Channel = MemoryChannel.ChannelA;
+                                dataTwentyThree.Channel = MemoryChannel.ChannelA;
+                                dataTwentyFour.Channel = MemoryChannel.ChannelA;
+                                dataTwentyFive.Channel = MemoryChannel.ChannelA;
+                                dataTwentySix.Channel = MemoryChannel.ChannelA;
+                                dataTwentySeven.Channel = MemoryChannel.ChannelA;
                             }
                             else
                             {
-                                dataTen.Channel = MemoryChannel.ChannelTwo;
-                                dataEleven.Channel = MemoryChannel.ChannelTwo;
-                                dataTwelve.Channel = MemoryChannel.ChannelTwo;
-                                dataThirteen.Channel = MemoryChannel.ChannelTwo;
-                                dataFourteen.Channel = MemoryChannel.ChannelTwo;
-                                dataFifteen.Channel = MemoryChannel.ChannelTwo;
-                                dataSixteen.Channel = MemoryChannel.ChannelTwo;
-                                dataSeventeen.Channel = MemoryChannel.ChannelTwo;
-                                dataEighteen.Channel = MemoryChannel.ChannelTwo;
-                                dataNineteen.Channel = MemoryChannel.ChannelTwo;
-                                dataTwenty.Channel = MemoryChannel.ChannelTwo;
-                                dataTwentyOne.Channel = MemoryChannel.ChannelTwo;
-                                dataTwentyTwo.Channel = MemoryChannel.ChannelTwo;
-                                dataTwentyThree.Channel = MemoryChannel.ChannelTwo;
-                                dataTwentyFour.Channel = MemoryChannel.ChannelTwo;
-                                dataTwentyFive.Channel = MemoryChannel.ChannelTwo;
-                                dataTwentySix.Channel = MemoryChannel.ChannelTwo;
-                                dataTwentySeven.Channel = MemoryChannel.ChannelTwo;
+                                dataTen.Channel = MemoryChannel.ChannelB;
+                                dataEleven.Channel = MemoryChannel.ChannelB;
+                                dataTwelve.Channel = MemoryChannel.ChannelB;
+                                dataThirteen.Channel = MemoryChannel.ChannelB;
+                                dataFourteen.Channel = MemoryChannel.ChannelB;
+                                dataFifteen.Channel = MemoryChannel.ChannelB;
+                                dataSixteen.Channel = MemoryChannel.ChannelB;
+                                dataSeventeen.Channel = MemoryChannel.ChannelB;
+                                dataEighteen.Channel = MemoryChannel.ChannelB;
+                                dataNineteen.Channel = MemoryChannel.ChannelB;
+                                dataTwenty.Channel = MemoryChannel.ChannelB;
+                                dataTwentyOne.Channel = MemoryChannel.ChannelB;
+                                dataTwentyTwo.Channel = MemoryChannel.ChannelB;
+                                dataTwentyThree.Channel = MemoryChannel.ChannelB;
+                                dataTwentyFour.Channel = MemoryChannel.ChannelB;
+                                dataTwentyFive.Channel = MemoryChannel.ChannelB;
+                                dataTwentySix.Channel = MemoryChannel.ChannelB;
+                                dataTwentySeven.Channel = MemoryChannel.ChannelB;
                             }
 
                             pMemoryTimingConfigDatas.Add(dataTen);
@@ -2399,7 +2399,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                         // say.
                         case MemoryTimingTypes.Quaternary:
                             MemoryTimingConfigData dataThirtyTwo = new MemoryTimingConfigData();
-                            dataThirtyTwo.Channel = MemoryChannel.ChannelOne;
+                            dataThirtyTwo.Channel = MemoryChannel.ChannelA;
                             dataThirtyTwo.Register = MemoryTimingParameters.tRRD_R;
                             dataThirtyTwo.Hint = string.Format("{0} displayed for this element in the user interface",
                                                                dataThirtyTwo.Register);
@@ -2414,7 +2414,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             pMemoryTimingConfigDatas.Add(dataThirtyTwo);
 
                             MemoryTimingConfigData dataThirtyThree = new MemoryTimingConfigData();
-                            dataThirtyThree.Channel = MemoryChannel.ChannelOne;
+                            dataThirtyThree.Channel = MemoryChannel.ChannelA;
                             dataThirtyThree.Register = MemoryTimingParameters.tRRD_DLR;
                             dataThirtyThree.Hint = string.Format("{0} displayed for this element in the user interface",
                                                                  dataThirtyThree.Register);
@@ -2427,7 +2427,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             pMemoryTimingConfigDatas.Add(dataThirtyThree);
 
                             MemoryTimingConfigData dataThirtyFour = new MemoryTimingConfigData();
-                            dataThirtyFour.Channel = MemoryChannel.ChannelOne;
+                            dataThirtyFour.Channel = MemoryChannel.ChannelA;
                             dataThirtyFour.Register = MemoryTimingParameters.tRRD_DDR;
                             dataThirtyFour.Hint = string.Format("{0} displayed for this element in the user interface",
                                                                 dataThirtyFour.Register);
@@ -2440,7 +2440,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             pMemoryTimingConfigDatas.Add(dataThirtyFour);
 
                             MemoryTimingConfigData dataThirtyFive = new MemoryTimingConfigData();
-                            dataThirtyFive.Channel = MemoryChannel.ChannelOne;
+                            dataThirtyFive.Channel = MemoryChannel.ChannelA;
                             dataThirtyFive.Register = MemoryTimingParameters.tRRD_DDD;
                             dataThirtyFive.Hint = string.Format("{0} displayed for this element in the user interface",
                                                                 dataThirtyFive.Register);
@@ -2453,7 +2453,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             pMemoryTimingConfigDatas.Add(dataThirtyFive);
 
                             MemoryTimingConfigData dataThirtySix = new MemoryTimingConfigData();
-                            dataThirtySix.Channel = MemoryChannel.ChannelOne;
+                            dataThirtySix.Channel = MemoryChannel.ChannelA;
                             dataThirtySix.Register = MemoryTimingParameters.tRRD_WR;
                             dataThirtySix.Hint = string.Format("{0} displayed for this element in the user interface",
                                                                dataThirtySix.Register);
@@ -2468,7 +2468,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             pMemoryTimingConfigDatas.Add(dataThirtySix);
 
                             MemoryTimingConfigData dataThirtySeven = new MemoryTimingConfigData();
-                            dataThirtySeven.Channel = MemoryChannel.ChannelOne;
+                            dataThirtySeven.Channel = MemoryChannel.ChannelA;
                             dataThirtySeven.Register = MemoryTimingParameters.tRRD_DLWR;
                             dataThirtySeven.Hint = string.Format("{0} displayed for this element in the user interface",
                                                                  dataThirtySeven.Register);
@@ -2481,7 +2481,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             pMemoryTimingConfigDatas.Add(dataThirtySeven);
 
                             MemoryTimingConfigData dataThirtyEight = new MemoryTimingConfigData();
-                            dataThirtyEight.Channel = MemoryChannel.ChannelOne;
+                            dataThirtyEight.Channel = MemoryChannel.ChannelA;
                             dataThirtyEight.Register = MemoryTimingParameters.tRRD_DLRD;
                             dataThirtyEight.Hint = string.Format("{0} displayed for this element in the user interface",
                                                                  dataThirtyEight.Register);
@@ -2494,7 +2494,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             pMemoryTimingConfigDatas.Add(dataThirtyEight);
 
                             MemoryTimingConfigData dataThirtyNine = new MemoryTimingConfigData();
-                            dataThirtyNine.Channel = MemoryChannel.ChannelOne;
+                            dataThirtyNine.Channel = MemoryChannel.ChannelA;
                             dataThirtyNine.Register = MemoryTimingParameters.tRRD_DLWD;
                             dataThirtyNine.Hint = string.Format("{0} displayed for this element in the user interface",
                                                                 dataThirtyNine.Register);
@@ -2507,7 +2507,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             pMemoryTimingConfigDatas.Add(dataThirtyNine);
 
                             MemoryTimingConfigData dataForty = new MemoryTimingConfigData();
-                            dataForty.Channel = MemoryChannel.ChannelTwo;
+                            dataForty.Channel = MemoryChannel.ChannelB;
                             dataForty.Register = MemoryTimingParameters.tRRD_R;
                             dataForty.Hint = string.Format("{0} displayed for this element in the user interface",
                                                            dataForty.Register);
@@ -2520,7 +2520,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             pMemoryTimingConfigDatas.Add(dataForty);
 
                             MemoryTimingConfigData dataFortyOne = new MemoryTimingConfigData();
-                            dataFortyOne.Channel = MemoryChannel.ChannelTwo;
+                            dataFortyOne.Channel = MemoryChannel.ChannelB;
                             dataFortyOne.Register = MemoryTimingParameters.tRRD_DLR;
                             dataFortyOne.Hint = string.Format("{0} displayed for this element in the user interface",
                                                               dataFortyOne.Register);
@@ -2533,7 +2533,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             pMemoryTimingConfigDatas.Add(dataFortyOne);
 
                             MemoryTimingConfigData dataFortyTwo = new MemoryTimingConfigData();
-                            dataFortyTwo.Channel = MemoryChannel.ChannelTwo;
+                            dataFortyTwo.Channel = MemoryChannel.ChannelB;
                             dataFortyTwo.Register = MemoryTimingParameters.tRRD_DDR;
                             dataFortyTwo.Hint = string.Format("{0} displayed for this element in the user interface",
                                                               dataFortyTwo.Register);
@@ -2546,7 +2546,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             pMemoryTimingConfigDatas.Add(dataFortyTwo);
 
                             MemoryTimingConfigData dataFortyThree = new MemoryTimingConfigData();
-                            dataFortyThree.Channel = MemoryChannel.ChannelTwo;
+                            dataFortyThree.Channel = MemoryChannel.ChannelB;
                             dataFortyThree.Register = MemoryTimingParameters.tRRD_DDD;
                             dataFortyThree.Hint = string.Format("{0} displayed for this element in the user interface",
                                                                  dataFortyThree.Register);
@@ -2559,7 +2559,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             pMemoryTimingConfigDatas.Add(dataFortyThree);
 
                             MemoryTimingConfigData dataFortyFour = new MemoryTimingConfigData();
-                            dataFortyFour.Channel = MemoryChannel.ChannelTwo;
+                            dataFortyFour.Channel = MemoryChannel.ChannelB;
                             dataFortyFour.Register = MemoryTimingParameters.tRRD_WR;
                             dataFortyFour.Hint = string.Format("{0} displayed for this element in the user interface",
                                                                dataFortyFour.Register);
@@ -2572,7 +2572,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             pMemoryTimingConfigDatas.Add(dataFortyFour);
 
                             MemoryTimingConfigData dataFortyFive = new MemoryTimingConfigData();
-                            dataFortyFive.Channel = MemoryChannel.ChannelTwo;
+                            dataFortyFive.Channel = MemoryChannel.ChannelB;
                             dataFortyFive.Register = MemoryTimingParameters.tRRD_DLWR;
                             dataFortyFive.Hint = string.Format("{0} displayed for this element in the user interface",
                                                                dataFortyFive.Register);
@@ -2585,7 +2585,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             pMemoryTimingConfigDatas.Add(dataFortyFive);
 
                             MemoryTimingConfigData dataFortySix = new MemoryTimingConfigData();
-                            dataFortySix.Channel = MemoryChannel.ChannelTwo;
+                            dataFortySix.Channel = MemoryChannel.ChannelB;
                             dataFortySix.Register = MemoryTimingParameters.tRRD_DLRD;
                             dataFortySix.Hint = string.Format("{0} displayed for this element in the user interface",
                                                               dataFortySix.Register);
@@ -2598,7 +2598,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             pMemoryTimingConfigDatas.Add(dataFortySix);
 
                             MemoryTimingConfigData dataFortySeven = new MemoryTimingConfigData();
-                            dataFortySeven.Channel = MemoryChannel.ChannelTwo;
+                            dataFortySeven.Channel = MemoryChannel.ChannelB;
                             dataFortySeven.Register = MemoryTimingParameters.tRRD_DLWD;
                             dataFortySeven.Hint = string.Format("{0} displayed for this element in the user interface",
                                                                 dataFortySeven.Register);
@@ -2617,7 +2617,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
 
                             // One channel label serves every entry in this group, so the label can
                             // never disagree with the pointer choice above.
-                            MemoryChannel channel = ChannelAddressAExist ? MemoryChannel.ChannelOne : MemoryChannel.ChannelTwo;
+                            MemoryChannel channel = ChannelAddressAExist ? MemoryChannel.ChannelA : MemoryChannel.ChannelB;
 
                             MemoryTimingConfigData dataFortyEight = new MemoryTimingConfigData();
                             dataFortyEight.Channel = channel;
@@ -2789,7 +2789,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                         // channel one's entries come first.
                         case MemoryTimingTypes.Senary:
                             MemoryTimingConfigData dataSixty = new MemoryTimingConfigData();
-                            dataSixty.Channel = MemoryChannel.ChannelOne;
+                            dataSixty.Channel = MemoryChannel.ChannelA;
                             dataSixty.Register = MemoryTimingParameters.tDQSCK;
                             dataSixty.Hint = string.Format("{0} displayed for this element in the user interface",
                                                            dataSixty.Register);
@@ -2802,7 +2802,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             pMemoryTimingConfigDatas.Add(dataSixty);
 
                             MemoryTimingConfigData dataSixtyOne = new MemoryTimingConfigData();
-                            dataSixtyOne.Channel = MemoryChannel.ChannelOne;
+                            dataSixtyOne.Channel = MemoryChannel.ChannelA;
                             dataSixtyOne.Register = MemoryTimingParameters.tAL;
                             dataSixtyOne.Hint = string.Format("{0} displayed for this element in the user interface",
                                                               dataSixtyOne.Register);
@@ -2815,7 +2815,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             pMemoryTimingConfigDatas.Add(dataSixtyOne);
 
                             MemoryTimingConfigData dataSixtyTwo = new MemoryTimingConfigData();
-                            dataSixtyTwo.Channel = MemoryChannel.ChannelOne;
+                            dataSixtyTwo.Channel = MemoryChannel.ChannelA;
                             dataSixtyTwo.Register = MemoryTimingParameters.tRTW;
                             dataSixtyTwo.Hint = string.Format("{0} displayed for this element in the user interface",
                                                               dataSixtyTwo.Register);
@@ -2828,7 +2828,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             pMemoryTimingConfigDatas.Add(dataSixtyTwo);
 
                             MemoryTimingConfigData dataSixtyThree = new MemoryTimingConfigData();
-                            dataSixtyThree.Channel = MemoryChannel.ChannelOne;
+                            dataSixtyThree.Channel = MemoryChannel.ChannelA;
                             dataSixtyThree.Register = MemoryTimingParameters.tCAL;
                             dataSixtyThree.Hint = string.Format("{0} displayed for this element in the user interface",
                                                                 dataSixtyThree.Register);
@@ -2843,7 +2843,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             pMemoryTimingConfigDatas.Add(dataSixtyThree);
 
                             MemoryTimingConfigData dataSixtyFour = new MemoryTimingConfigData();
-                            dataSixtyFour.Channel = MemoryChannel.ChannelOne;
+                            dataSixtyFour.Channel = MemoryChannel.ChannelA;
                             dataSixtyFour.Register = MemoryTimingParameters.tRAL;
                             dataSixtyFour.Hint = string.Format("{0} displayed for this element in the user interface",
                                                                dataSixtyFour.Register);
@@ -2856,7 +2856,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             pMemoryTimingConfigDatas.Add(dataSixtyFour);
 
                             MemoryTimingConfigData dataSixtyFive = new MemoryTimingConfigData();
-                            dataSixtyFive.Channel = MemoryChannel.ChannelOne;
+                            dataSixtyFive.Channel = MemoryChannel.ChannelA;
                             dataSixtyFive.Register = MemoryTimingParameters.tCCD_L;
                             dataSixtyFive.Hint = string.Format("{0} displayed for this element in the user interface",
                                                                dataSixtyFive.Register);
@@ -2871,7 +2871,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             pMemoryTimingConfigDatas.Add(dataSixtyFive);
 
                             MemoryTimingConfigData dataSixtySix = new MemoryTimingConfigData();
-                            dataSixtySix.Channel = MemoryChannel.ChannelOne;
+                            dataSixtySix.Channel = MemoryChannel.ChannelA;
                             dataSixtySix.Register = MemoryTimingParameters.tRCD_DR;
                             dataSixtySix.Hint = string.Format("{0} displayed for this element in the user interface",
                                                               dataSixtySix.Register);
@@ -2885,7 +2885,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             pMemoryTimingConfigDatas.Add(dataSixtySix);
 
                             MemoryTimingConfigData dataSixtySeven = new MemoryTimingConfigData();
-                            dataSixtySeven.Channel = MemoryChannel.ChannelOne;
+                            dataSixtySeven.Channel = MemoryChannel.ChannelA;
                             dataSixtySeven.Register = MemoryTimingParameters.tWTR_DR;
                             dataSixtySeven.Hint = string.Format("{0} displayed for this element in the user interface",
                                                                 dataSixtySeven.Register);
@@ -2900,7 +2900,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             pMemoryTimingConfigDatas.Add(dataSixtySeven);
 
                             MemoryTimingConfigData dataSixtyEight = new MemoryTimingConfigData();
-                            dataSixtyEight.Channel = MemoryChannel.ChannelTwo;
+                            dataSixtyEight.Channel = MemoryChannel.ChannelB;
                             dataSixtyEight.Register = MemoryTimingParameters.tDQSCK;
                             dataSixtyEight.Hint = string.Format("{0} displayed for this element in the user interface",
                                                                 dataSixtyEight.Register);
@@ -2913,7 +2913,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             pMemoryTimingConfigDatas.Add(dataSixtyEight);
 
                             MemoryTimingConfigData dataSixtyNine = new MemoryTimingConfigData();
-                            dataSixtyNine.Channel = MemoryChannel.ChannelTwo;
+                            dataSixtyNine.Channel = MemoryChannel.ChannelB;
                             dataSixtyNine.Register = MemoryTimingParameters.tAL;
                             dataSixtyNine.Hint = string.Format("{0} displayed for this element in the user interface",
                                                                dataSixtyNine.Register);
@@ -2926,7 +2926,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             pMemoryTimingConfigDatas.Add(dataSixtyNine);
 
                             MemoryTimingConfigData dataSeventy = new MemoryTimingConfigData();
-                            dataSeventy.Channel = MemoryChannel.ChannelTwo;
+                            dataSeventy.Channel = MemoryChannel.ChannelB;
                             dataSeventy.Register = MemoryTimingParameters.tRTW;
                             dataSeventy.Hint = string.Format("{0} displayed for this element in the user interface",
                                                              dataSeventy.Register);
@@ -2939,7 +2939,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             pMemoryTimingConfigDatas.Add(dataSeventy);
 
                             MemoryTimingConfigData dataSeventyOne = new MemoryTimingConfigData();
-                            dataSeventyOne.Channel = MemoryChannel.ChannelTwo;
+                            dataSeventyOne.Channel = MemoryChannel.ChannelB;
                             dataSeventyOne.Register = MemoryTimingParameters.tCAL;
                             dataSeventyOne.Hint = string.Format("{0} displayed for this element in the user interface",
                                                                 dataSeventyOne.Register);
@@ -2952,7 +2952,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             pMemoryTimingConfigDatas.Add(dataSeventyOne);
 
                             MemoryTimingConfigData dataSeventyTwo = new MemoryTimingConfigData();
-                            dataSeventyTwo.Channel = MemoryChannel.ChannelTwo;
+                            dataSeventyTwo.Channel = MemoryChannel.ChannelB;
                             dataSeventyTwo.Register = MemoryTimingParameters.tRAL;
                             dataSeventyTwo.Hint = string.Format("{0} displayed for this element in the user interface",
                                                                 dataSeventyTwo.Register);
@@ -2965,7 +2965,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             pMemoryTimingConfigDatas.Add(dataSeventyTwo);
 
                             MemoryTimingConfigData dataSeventyThree = new MemoryTimingConfigData();
-                            dataSeventyThree.Channel = MemoryChannel.ChannelTwo;
+                            dataSeventyThree.Channel = MemoryChannel.ChannelB;
                             dataSeventyThree.Register = MemoryTimingParameters.tCCD_L;
                             dataSeventyThree.Hint = string.Format("{0} displayed for this element in the user interface",
                                                                   dataSeventyThree.Register);
@@ -2978,7 +2978,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             pMemoryTimingConfigDatas.Add(dataSeventyThree);
 
                             MemoryTimingConfigData dataSeventyFour = new MemoryTimingConfigData();
-                            dataSeventyFour.Channel = MemoryChannel.ChannelTwo;
+                            dataSeventyFour.Channel = MemoryChannel.ChannelB;
                             dataSeventyFour.Register = MemoryTimingParameters.tRCD_DR;
                             dataSeventyFour.Hint = string.Format("{0} displayed for this element in the user interface",
                                                                  dataSeventyFour.Register);
@@ -2991,7 +2991,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             pMemoryTimingConfigDatas.Add(dataSeventyFour);
 
                             MemoryTimingConfigData dataSeventyFive = new MemoryTimingConfigData();
-                            dataSeventyFive.Channel = MemoryChannel.ChannelTwo;
+                            dataSeventyFive.Channel = MemoryChannel.ChannelB;
                             dataSeventyFive.Register = MemoryTimingParameters.tWTR_DR;
                             dataSeventyFive.Hint = string.Format("{0} displayed for this element in the user interface",
                                                                  dataSeventyFive.Register);
