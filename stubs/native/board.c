@@ -17,6 +17,7 @@
  *   physical memory: one sparse 64 GiB space, all mappings alias it           [memory], [memory.*]
  *   MSRs of the CPU (absent ones fault)                                       [msr], [msr.*]
  *     - the Intel overclocking mailbox MSR, which answers commands             [ocmailbox]
+ *       and reaches the memory controller's timing registers (040)           [ocmailbox_mc]
  *   CPUID leaves                                                              [cpu], [cpuid.LEAF]
  *
  * A new device: parse its section in board_init() and claim its ports in io_read_byte() /
@@ -302,12 +303,45 @@ static void seed_msrs(const board_section *s)
 static const board_section *g_ocmailbox;
 static uint32_t g_ocmailbox_msr;
 
+/* ------------------------------------------------------------------ memory controller timings via the OC mailbox (040 memory)
+   [ocmailbox_mc]: read = CMD and write = CMD, the mailbox commands that read / write one memory controller
+   timing register (Intel's realtime timing commands), and 0xINDEX = 0xADDR: the register with that index
+   (bits 47:40 of the command) is the dword at that physical address, the MCHBAR register the controller
+   also maps, so MapMem sees what the mailbox wrote. A read answers the dword in bits 31:0, a write stores
+   bits 31:0 there; both with status 0. An index not listed answers status 1. */
+static const board_section *g_mcmailbox;
+
+static int mcmailbox_command(uint64_t command, uint64_t *value)
+{
+    const board_key *k;
+    uint64_t index, addr;
+    uint32_t dword;
+    if (!g_mcmailbox || !g_phys) return 0;
+    if (command != board_section_u64(g_mcmailbox, "read", 0x100) &&
+        command != board_section_u64(g_mcmailbox, "write", 0x100)) return 0;
+    for (k = g_mcmailbox->keys; k; k = k->next) {
+        if (!key_number(k->name, &index) || index != ((*value >> 40) & 0xFF)) continue;
+        addr = board_parse_u64(k->value, NULL);
+        if (addr + 4 > PHYS_SPACE) break;
+        if (command == board_section_u64(g_mcmailbox, "write", 0x100)) {
+            dword = (uint32_t)*value;
+            memcpy(g_phys + addr, &dword, 4);
+        }
+        memcpy(&dword, g_phys + addr, 4);
+        *value = dword;
+        return 1;
+    }
+    *value = 1ULL << 32;
+    return 1;
+}
+
 static int ocmailbox_write(uint32_t index, uint64_t *value)
 {
     const board_key *k;
     uint64_t command, cmd;
     if (!g_ocmailbox || index != g_ocmailbox_msr || !(*value >> 63)) return 0;
     command = (*value >> 32) & 0xFF;
+    if (mcmailbox_command(command, value)) return 1;
     for (k = g_ocmailbox->keys; k; k = k->next)
         if (key_number(k->name, &cmd) && cmd == command) {
             *value = board_parse_u64(k->value, NULL) & 0xFFFFFFFFULL;
@@ -815,6 +849,7 @@ static void board_init(void)
         else if (board_section_is(s, "pci.")) seed_pci(s);
         else if (named(s, "msr")) seed_msrs(s);
         else if (named(s, "ocmailbox")) seed_ocmailbox(s);
+        else if (named(s, "ocmailbox_mc")) g_mcmailbox = s;
         else if (named(s, "io")) seed_io(s);
         else if (board_section_is(s, "ioindex.")) seed_ioindex(s);
         else if (board_section_is(s, "smbus.")) seed_smbus_slave(s);
