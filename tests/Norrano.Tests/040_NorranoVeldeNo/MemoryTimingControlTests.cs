@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 
+using Norrano.ComputerSystemHardware.PCI.BusProtocol.SystemManagementBus;
 using Norrano.Diagnostics;
 using Norrano.VeldeNo.Common.Overclock.Memory;
 using Norrano.VeldeNo.Overclock.Memory;
@@ -80,6 +81,29 @@ namespace Norrano.Tests.VeldeNo
         }
 
         [Fact]
+        public void WithNoModuleInChannelAsSlots_ChannelBsRegisterBlockIsRead()
+        {
+            new HardwareAid().WriteProcessor("Intel", 0x000906ED);
+            Assert.True(SMBusBaseAddress.Instance.Read(out uint ioBase));
+            SMBusCommand smbus = new SMBusCommand(ioBase);
+            try
+            {
+                WritePhysical(0xFED14470, 0x01710000);                  // channel B's ODT: tCL 17
+                smbus.WriteByte(0x6C, 0x00, 0x00);                       // SPD page 0
+                smbus.WriteByte(0xA0, 0x00, 0x00);                       // slot 0 reads empty (slot 1 is)
+
+                Assert.Equal(17, Read(new MemoryTimingControl())[MemoryTimingParameters.tCL]);
+            }
+            finally
+            {
+                smbus.WriteByte(0x6C, 0x00, 0x00);
+                smbus.WriteByte(0xA0, 0x00, 0x23);
+                WritePhysical(0xFED14470, 0x016F0000);
+                new HardwareAid().WriteProcessor(string.Empty, 0);
+            }
+        }
+
+        [Fact]
         public void AProcessorWithoutARegisterLayoutIsNotSupported_AndGetAndSetLeaveEverythingAsItWas()
         {
             new HardwareAid().WriteProcessor("AMD", 0x00800F82);     // Zen+ on AM4: only FM2 has a layout
@@ -100,6 +124,19 @@ namespace Norrano.Tests.VeldeNo
             finally
             {
                 new HardwareAid().WriteProcessor(string.Empty, 0);
+            }
+        }
+
+        private static unsafe void WritePhysical(uint address, uint value)
+        {
+            System.IntPtr p = NativeYccMethodWrapper.MapMem(address, 4);
+            try
+            {
+                *(uint*)p.ToPointer() = value;
+            }
+            finally
+            {
+                NativeYccMethodWrapper.UnMapMem(p, 4);
             }
         }
 
