@@ -47,6 +47,11 @@ namespace Norrano.ComputerSystemHardware.Mainboard
         B150H110,
         Q150,
         Q170,
+        Haswell_Aylmer,
+        GeminiLakePCH,
+        GeminiLakePCH_C,
+        GeminiLakePCH_AV,
+        MannerValley_3A,
 
         /// <summary>
         /// The AMD numbers follow the Intel ones, so adding an Intel series above shifts them.
