@@ -2,7 +2,13 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Threading;
+using System.Collections.Generic;
+using System.Linq;
+using Microsoft.Win32;
+using Norrano.Diagnostics;
 using Norrano.Engine.ServiceProcess;
+using Norrano.Engine.VeldeNo.Overclock;
+using Norrano.VeldeNo.Common.Overclock.Memory;
 using Xunit;
 
 namespace Norrano.Tests.Engine
@@ -18,6 +24,10 @@ namespace Norrano.Tests.Engine
 
         public VeldeNoEngineServiceFixture()
         {
+            // The service reads the processor identity from the registry record (WMI is missing
+            // here) once, when it starts: record the stand-in board's Coffee Lake ([cpuid.0x1]) first.
+            new HardwareAid().WriteProcessor("Intel", 0x000906ED);
+            Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Norrano\ThermalConsole\HardwareAid").Flush();
             m_lockFile = Path.Combine(Path.GetTempPath(), "VeldeNoEngineService." + Guid.NewGuid().ToString("N") + ".lock");
             ProcessStartInfo start = new ProcessStartInfo("mono-service", string.Format("-l:{0} --no-daemon VeldeNoEngineService.exe", m_lockFile))
             {
@@ -51,6 +61,7 @@ namespace Norrano.Tests.Engine
             if (!m_service.WaitForExit(10000)) m_service.Kill();
             m_service.Dispose();
             File.Delete(m_lockFile);
+            new HardwareAid().WriteProcessor(string.Empty, 0);
         }
     }
 
@@ -65,6 +76,17 @@ namespace Norrano.Tests.Engine
 
             Assert.True(module.IsEngineSupported);
             Assert.Equal(new Version(8, 0), version);
+        }
+    
+        [Fact]
+        public void MemoryTiming_ReadsTheBoardsTimingsOverIpc()
+        {
+            MemoryTimingControlModule module = new MemoryTimingControlModule();
+            Assert.True(module.IsSupported);
+
+            List<MemoryTimingConfigData> list = new List<MemoryTimingConfigData>();
+            module.GetConfig(ref list);
+            Assert.Equal(15, list.Single(d => d.Register == MemoryTimingParameters.tCL).CurrentValue);
         }
     }
 }
