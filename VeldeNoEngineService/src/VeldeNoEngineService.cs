@@ -52,7 +52,7 @@ namespace VeldeNoEngineService
             //RemotingConfiguration.RegisterWellKnownServiceType(typeof(OverclockBasicControlWrapper), "VeldeNo/OverclockBasic", WellKnownObjectMode.Singleton);
             //RemotingConfiguration.RegisterWellKnownServiceType(typeof(OverclockAdvancedControlWrapper), "VeldeNo/OverclockAdvanced", WellKnownObjectMode.Singleton);
             RemotingConfiguration.RegisterWellKnownServiceType(typeof(MemoryTimingControlWrapper), "VeldeNo/MemoryTiming", WellKnownObjectMode.Singleton);
-            //RemotingConfiguration.RegisterWellKnownServiceType(typeof(PowerProtectionControlWrapper), "VeldeNo/PowerProtection", WellKnownObjectMode.Singleton);
+            RemotingConfiguration.RegisterWellKnownServiceType(typeof(PowerProtectionControlWrapper), "VeldeNo/PowerProtection", WellKnownObjectMode.Singleton);
             // The environment-control objects (048's), the list EnvironmentalControlService publishes:
             EnvironmentalControlService.EnvironmentControlServerObjects.Publish();
         }
