@@ -58,11 +58,11 @@ namespace Norrano.VeldeNo.Overclock
                 pTunningConfigData.ValueRanges.Add(tuningValueRange);
             }
             pTunningConfigData.IsEditable = deviceDescription.Attribute.bShowOnly == true ? false : true;
-            // Checks the value already held in the config data against the lowest base and the
-            // highest maximum of its ranges. At least one range must exist, or indexing [0] throws
+            // Checks the device's current reading against the lowest base and the highest maximum
+            // of its ranges. At least one range must exist, or indexing [0] throws
             // ArgumentOutOfRangeException.
-            if (pTunningConfigData.CurrentValue < pTunningConfigData.ValueRanges[0].BaseValue
-                || pTunningConfigData.CurrentValue > pTunningConfigData.ValueRanges[pTunningConfigData.ValueRanges.Count - 1].MaximumValue)
+            if (deviceDescription.CurrentValue < pTunningConfigData.ValueRanges[0].BaseValue
+                || deviceDescription.CurrentValue > pTunningConfigData.ValueRanges[pTunningConfigData.ValueRanges.Count - 1].MaximumValue)
             {
                 pTunningConfigData.CurrentValue = Convert.ToUInt32(deviceDescription.DefaultValue);
             }
