@@ -1424,8 +1424,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             bool retStatus = false;
             PowerPolicyManagement pPowerPolicy = null;
             PowerPlans newPowerPolicy;
-            // Only the automatic mode selects Balanced; every other value, including the 0 and 1
-            // passed by SetRatio, selects High Performance.
+            // The automatic mode (0) selects Balanced; every other value selects High Performance.
             if (mode == (int)PowerPolicyMode.Automatic)
                 newPowerPolicy = PowerPlans.Balanced;
             else

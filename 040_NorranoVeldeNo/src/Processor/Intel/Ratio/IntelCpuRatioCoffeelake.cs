@@ -154,8 +154,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 for (int ii = 0; ii < ThreadCount; ii++)
                 {
                     // Each write lands on one logical processor, so affinity is pinned to each
-                    // thread in turn. 1 << ii is an int shift, so it only addresses threads 0 to
-                    // 30. Affinity stays pinned to the last thread afterwards.
+                    // thread in turn. Affinity stays pinned to the last thread afterwards.
                     Process.GetCurrentProcess().ProcessorAffinity = ((IntPtr)(1L << ii));
                     NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref turboRatioMsrValue64);
                 }

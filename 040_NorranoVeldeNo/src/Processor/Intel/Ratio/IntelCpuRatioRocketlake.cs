@@ -986,8 +986,6 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
                 for (Int32 i = 0; i < (Int32)ThreadCount; i++)
                 {
-                    // 1 << i is an int shift, so the mask is only valid for fewer than 31 logical
-                    // processors.
                     Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                     NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref _value);
 
@@ -1471,7 +1469,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     ProcessorInterpretor.GetCoreThreadCountFromMsr(out _coreCount, out _threadCount);
                 }
 
-                _bRet = ComprehensiveManagement.ProcessorFrequencyPowerManagement.Instance.Setup(
+                _bRet = PowerManagement.ComprehensiveManagement.ProcessorFrequencyPowerManagement.Instance.Setup(
                     Convert.ToUInt32(_coreCount),
                     sourceMaxCoreRatio);
 

@@ -117,7 +117,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
             valueRangeData = new List<TuningConfigData>();
             // Try to obtain configurable value range
-            m_easySetupMgr.GetData(EasySetupControlTypes.EC4IA32X, ref valueRangeData);
+            m_easySetupMgr.GetData(EasySetupControlTypes.TurboRatio, ref valueRangeData);
             UpdateRangeValue(ref valueRangeData, ref pTunningConfigDatas);
 
             if (IsPerCoreSupported)
