@@ -266,9 +266,9 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             int defaultRatio = 0;
             uint TR_DefaultValue = 0;
 
-            if (ComputerSystemHardware.BIOS.EasyMethods.GroupNumber.Intel.EasyVoltageGroupIdentificationConverter.To(
+            if ((int)ComputerSystemHardware.BIOS.EasyMethods.GroupNumber.Intel.EasyVoltageGroupIdentificationConverter.To(
                         ComputerSystemHardware.BIOS.EasyMethods.EasyVoltageGroupNumberComWrapper.Instance.GroupNumber)
-                                == Common.IntelPlatform.X299_Comet_Lake_S_H_0)
+                                == (int)Common.IntelPlatform.X299_Comet_Lake_S_H_0)
             {
                 // On this platform the maximum comes from the first turbo entry's default, so
                 // GetRatio must have filled the list first, or indexing [0] throws.
@@ -1271,9 +1271,9 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             bool assignPlatFormId = false;
             uint TR_DefaultValue = 0;
 
-            if (ComputerSystemHardware.BIOS.EasyMethods.GroupNumber.Intel.EasyVoltageGroupIdentificationConverter.To(
+            if ((int)ComputerSystemHardware.BIOS.EasyMethods.GroupNumber.Intel.EasyVoltageGroupIdentificationConverter.To(
                         ComputerSystemHardware.BIOS.EasyMethods.EasyVoltageGroupNumberComWrapper.Instance.GroupNumber)
-                                == Common.IntelPlatform.X299_Comet_Lake_S_H_0)
+                                == (int)Common.IntelPlatform.X299_Comet_Lake_S_H_0)
             {
                 assignPlatFormId = true;
                 TR_DefaultValue = pSourceData[0].DefaultValue;
