@@ -14,7 +14,8 @@ namespace Norrano.Tests.CpuMsrCmd
 {
     /// <summary>
     /// CpuMsrCmd's Main, run in this process so that the stand-in board's MSR state it leaves can be
-    /// read back: the Coffee Lake processor (0x906ED) of stubs/board.ini, recorded as HardwareAid.
+    /// read back: the Coffee Lake processor (0x906ED) of stubs/board.ini, recorded as HardwareAid in the
+    /// program's domain.
     /// </summary>
     public class CpuMsrCmdTests
     {
@@ -22,10 +23,26 @@ namespace Norrano.Tests.CpuMsrCmd
         const uint MSR_IA32_PERF_CTL = 0x199;
         static readonly string Bin = Path.GetDirectoryName(typeof(ProcessorInterpretor).Assembly.Location);
 
-        /// <summary>Lets the program's domain write its console into the test's writer.</summary>
-        public class ConsoleRedirect : MarshalByRefObject
+        /// <summary>
+        /// Works in the program's domain: its console goes to the test's writer, and the processor
+        /// is recorded there (Mono keeps a domain's registry writes in memory for a while).
+        /// </summary>
+        public class ProgramDomain : MarshalByRefObject
         {
-            public void To(TextWriter writer) { Console.SetOut(writer); }
+            public void Prepare(TextWriter writer)
+            {
+                Console.SetOut(writer);
+                new HardwareAid().WriteProcessor("Intel", 0x000906ED);   // Coffee Lake, as the board
+            }
+
+            public void Clear()
+            {
+                new HardwareAid().WriteProcessor(string.Empty, 0);   // nothing recorded, saved before the domain goes
+                using (RegistryKey record = Registry.LocalMachine.OpenSubKey(RegistryNorranoKeyPath.Get("ThermalConsole", true, "HardwareAid")))
+                {
+                    record.Flush();
+                }
+            }
         }
 
         /// <summary>
@@ -38,8 +55,10 @@ namespace Norrano.Tests.CpuMsrCmd
             AppDomain program = AppDomain.CreateDomain("CpuMsrCmd", null, new AppDomainSetup { ApplicationBase = Bin });
             try
             {
-                ((ConsoleRedirect)program.CreateInstanceFromAndUnwrap(typeof(ConsoleRedirect).Assembly.Location, typeof(ConsoleRedirect).FullName)).To(text);
-                program.ExecuteAssembly(Path.Combine(Bin, "CpuMsrCmd.exe"), args);
+                ProgramDomain domain = (ProgramDomain)program.CreateInstanceFromAndUnwrap(typeof(ProgramDomain).Assembly.Location, typeof(ProgramDomain).FullName);
+                domain.Prepare(text);
+                try { program.ExecuteAssembly(Path.Combine(Bin, "CpuMsrCmd.exe"), args); }
+                finally { domain.Clear(); }
             }
             finally { AppDomain.Unload(program); }
             return text.ToString().Trim();
@@ -57,11 +76,6 @@ namespace Norrano.Tests.CpuMsrCmd
             ulong turbo = Msr(MSR_TURBO_RATIO_LIMIT), perfCtl = Msr(MSR_IA32_PERF_CTL);
             IntPtr affinity = Process.GetCurrentProcess().ProcessorAffinity;
             string cwd = Directory.GetCurrentDirectory();
-            new HardwareAid().WriteProcessor("Intel", 0x000906ED);
-            using (RegistryKey record = Registry.LocalMachine.OpenSubKey(RegistryNorranoKeyPath.Get("ThermalConsole", true, "HardwareAid")))
-            {
-                record.Flush();   // Mono saves a written key a few seconds later; the program's domain reads the file
-            }
             try { job(); }
             finally
             {
@@ -69,7 +83,6 @@ namespace Norrano.Tests.CpuMsrCmd
                 NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref perfCtl);
                 Process.GetCurrentProcess().ProcessorAffinity = affinity;   // the ratio class pins each thread in turn
                 Directory.SetCurrentDirectory(cwd);                         // Main changes to its exe's folder
-                new HardwareAid().WriteProcessor(string.Empty, 0);          // nothing recorded
             }
         }
 
