@@ -50,9 +50,9 @@ namespace VeldeNoEngineService
             // The VeldeNo objects wrap 040's controls; those not built yet are marked (see the csproj):
             //RemotingConfiguration.RegisterWellKnownServiceType(typeof(QuickBoostControlWrapper), "VeldeNo/QuickBoost", WellKnownObjectMode.Singleton);
             //RemotingConfiguration.RegisterWellKnownServiceType(typeof(OverclockBasicControlWrapper), "VeldeNo/OverclockBasic", WellKnownObjectMode.Singleton);
-            //RemotingConfiguration.RegisterWellKnownServiceType(typeof(OverclockAdvancedControlWrapper), "VeldeNo/OverclockAdvanced", WellKnownObjectMode.Singleton);
+            RemotingConfiguration.RegisterWellKnownServiceType(typeof(OverclockAdvancedControlWrapper), "VeldeNo/OverclockAdvanced", WellKnownObjectMode.Singleton);
             RemotingConfiguration.RegisterWellKnownServiceType(typeof(MemoryTimingControlWrapper), "VeldeNo/MemoryTiming", WellKnownObjectMode.Singleton);
-            //RemotingConfiguration.RegisterWellKnownServiceType(typeof(PowerProtectionControlWrapper), "VeldeNo/PowerProtection", WellKnownObjectMode.Singleton);
+            RemotingConfiguration.RegisterWellKnownServiceType(typeof(PowerProtectionControlWrapper), "VeldeNo/PowerProtection", WellKnownObjectMode.Singleton);
             // The environment-control objects (048's), the list EnvironmentalControlService publishes:
             EnvironmentalControlService.EnvironmentControlServerObjects.Publish();
         }

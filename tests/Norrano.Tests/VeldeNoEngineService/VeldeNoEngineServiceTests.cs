@@ -8,6 +8,8 @@ using Microsoft.Win32;
 using Norrano.Diagnostics;
 using Norrano.Engine.ServiceProcess;
 using Norrano.Engine.VeldeNo.Overclock;
+using Norrano.VeldeNo.Common;
+using Norrano.VeldeNo.Common.Overclock;
 using Norrano.VeldeNo.Common.Overclock.Memory;
 using Xunit;
 
@@ -87,6 +89,24 @@ namespace Norrano.Tests.Engine
             List<MemoryTimingConfigData> list = new List<MemoryTimingConfigData>();
             module.GetConfig(ref list);
             Assert.Equal(15, list.Single(d => d.Register == MemoryTimingParameters.tCL).CurrentValue);
+        }
+    
+        [Fact]
+        public void OverclockAdvanced_ReadsAndSetsACoreRatioOverIpc()
+        {
+            OverclockAdvancedControlModule module = new OverclockAdvancedControlModule();
+            List<TuningConfigData> cores = new List<TuningConfigData>();
+            module.GetData(OverClockControlTypes.Cores, ref cores);
+            Assert.Equal(49u, cores[0].CurrentValue);   // the board's turbo limit, one byte a core
+
+            List<SaveTunningConfigData> save = new List<SaveTunningConfigData>();
+            new TuningConfigDataConverter().ToSaveTunningConfigData(ref cores, ref save);   // the whole list, as CpuMsrCmd -i
+            save[0].CurrentValue = 45;
+            bool reboot;
+            module.SetData(OverClockControlTypes.Cores, ref save, out reboot);
+
+            module.GetData(OverClockControlTypes.Cores, ref cores);
+            Assert.Equal(45u, cores[0].CurrentValue);
         }
     }
 }
