@@ -705,6 +705,7 @@ namespace Norrano.VeldeNo.Overclock
 						IsSupported = true;
 						break;
 					case IntelCodeNames.Coffeelake:
+						m_cpuVoltageMgr = new IntelCpuVoltageCoffeelake();
 						m_cpuRatioMgr = new IntelCpuRatioCoffeelake(m_easySetupTableMgr);
 						m_voltageMgr = VoltageGeneralManagement.Instance;
 						m_internalGpuMgr = new IntelGPUCoffeelake();
