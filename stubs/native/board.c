@@ -18,6 +18,7 @@
  *   MSRs of the CPU (absent ones fault)                                       [msr], [msr.*]
  *     - the Intel overclocking mailbox MSR, which answers commands             [ocmailbox]
  *       and reaches the memory controller's timing registers (040)           [ocmailbox_mc]
+ *       and keeps the CPU voltage overrides per domain (040 volt)            [ocmailbox_vf]
  *   CPUID leaves                                                              [cpu], [cpuid.LEAF]
  *
  * A new device: parse its section in board_init() and claim its ports in io_read_byte() /
@@ -335,6 +336,44 @@ static int mcmailbox_command(uint64_t command, uint64_t *value)
     return 1;
 }
 
+/* ------------------------------------------------------------------ CPU voltage overrides via the OC mailbox (040 volt)
+   [ocmailbox_vf]: read = CMD and write = CMD, the voltage/frequency override commands, and 0xDOMAIN = that
+   domain's override dword (bits 18:8 target voltage in 1/1024 V, 20 the target mode, 31:21 the signed
+   offset), what a read answers in bits 31:0. A write stores bits 31:0 for the domain in bits 47:40; both
+   answer status 0. A domain not listed answers status 1. */
+#define VF_DOMAINS 16
+static const board_section *g_vfmailbox;
+static uint32_t g_vf[VF_DOMAINS];
+static int g_vf_listed[VF_DOMAINS];
+
+static void seed_vfmailbox(const board_section *s)
+{
+    const board_key *k;
+    uint64_t domain;
+    g_vfmailbox = s;
+    for (k = s->keys; k; k = k->next) {
+        if (!key_number(k->name, &domain) || domain >= VF_DOMAINS) continue;
+        g_vf[domain] = (uint32_t)board_parse_u64(k->value, NULL);
+        g_vf_listed[domain] = 1;
+    }
+}
+
+static int vfmailbox_command(uint64_t command, uint64_t *value)
+{
+    uint64_t domain;
+    if (!g_vfmailbox) return 0;
+    if (command != board_section_u64(g_vfmailbox, "read", 0x100) &&
+        command != board_section_u64(g_vfmailbox, "write", 0x100)) return 0;
+    domain = (*value >> 40) & 0xFF;
+    if (domain >= VF_DOMAINS || !g_vf_listed[domain]) {
+        *value = 1ULL << 32;
+        return 1;
+    }
+    if (command == board_section_u64(g_vfmailbox, "write", 0x100)) g_vf[domain] = (uint32_t)*value;
+    *value = g_vf[domain];
+    return 1;
+}
+
 static int ocmailbox_write(uint32_t index, uint64_t *value)
 {
     const board_key *k;
@@ -342,6 +381,7 @@ static int ocmailbox_write(uint32_t index, uint64_t *value)
     if (!g_ocmailbox || index != g_ocmailbox_msr || !(*value >> 63)) return 0;
     command = (*value >> 32) & 0xFF;
     if (mcmailbox_command(command, value)) return 1;
+    if (vfmailbox_command(command, value)) return 1;
     for (k = g_ocmailbox->keys; k; k = k->next)
         if (key_number(k->name, &cmd) && cmd == command) {
             *value = board_parse_u64(k->value, NULL) & 0xFFFFFFFFULL;
@@ -850,6 +890,7 @@ static void board_init(void)
         else if (named(s, "msr")) seed_msrs(s);
         else if (named(s, "ocmailbox")) seed_ocmailbox(s);
         else if (named(s, "ocmailbox_mc")) g_mcmailbox = s;
+        else if (named(s, "ocmailbox_vf")) seed_vfmailbox(s);
         else if (named(s, "io")) seed_io(s);
         else if (board_section_is(s, "ioindex.")) seed_ioindex(s);
         else if (board_section_is(s, "smbus.")) seed_smbus_slave(s);
