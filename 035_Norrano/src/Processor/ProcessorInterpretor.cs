@@ -20,7 +20,10 @@ namespace Norrano.Processor
         AuthenticAMD = AMD,
         AuthenticAmD = AMD,
         AuthenticAmd = AMD,
-        Any = Unknown
+        Any = Unknown,
+        // The spellings 040's QuickBoost presets start from.
+        PV_Intel = Intel,
+        NoVendor = Unknown
     }
     public static class ProcessorInterpretor
     {

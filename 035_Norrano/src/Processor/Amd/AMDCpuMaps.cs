@@ -86,7 +86,20 @@ namespace Norrano.Processor.Amd
         AM5_O1_Storm_Peak = StormPeak,
         AM5_SP5_Genoa = Genoa,
         ThreadRipper = Vermer_Threadripper,
-        Granite_Ridge = GraniteRidge
+        Granite_Ridge = GraniteRidge,
+        // Van Gogh, the last code name of 040's QuickBoostControl real-time range (RAVENRIDGE to
+        // VANGOGH); no parser rule gives it.
+        VanGogh = 51,
+        // The upper-case spellings 040's QuickBoostControl uses.
+        UNKNOWN = Unknown,
+        KAVERI = Kaveri,
+        KABINI = Kabini,
+        RAVENRIDGE = RavenRidge,
+        MATISSE = Matisse,
+        RENOIR = Renoir,
+        VERMEER = Vermeer,
+        CEZANNE = Cezanne,
+        VANGOGH = VanGogh
     }
 
     /// <summary>
@@ -113,6 +126,9 @@ namespace Norrano.Processor.Amd
         // Sockets 040's OverclockAdvancedControl picks managers by; no parser rule gives them.
         SocketFM1 = 13,
         SocketAM4Native = 14,
-        SocketSTRX50 = 15
+        SocketSTRX50 = 15,
+        // The spellings 040's QuickBoostControl uses: AM4_TYPE_2 picks the AM4 Type 2 presets.
+        UNKNOWN = Unknown,
+        AM4_TYPE_2 = AM4_Type2_B350
     }
 }

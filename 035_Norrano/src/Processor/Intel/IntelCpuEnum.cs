@@ -72,7 +72,39 @@ namespace Norrano.Processor.Intel
         SkyLake_X = SkylakeX,
         // 055 (FaultProtectionRegulator) gives it the X299 layout, as SkyLake_X elsewhere: the
         // Skylake server core (Skylake-SP/X), not the desktop Skylake-S.
-        SkyLake_S = SkylakeX
+        SkyLake_S = SkylakeX,
+        // The upper-case and other spellings 040's QuickBoost presets and the overclock template
+        // use. BROADWELL picks the Broadwell-E presets and falls in QuickBoostControl's real-time
+        // range starting at HASWELLE, so it stands for BroadwellE; BARTELEMO is the code name after
+        // ARROWLAKE that gets the Nova Lake ratio manager.
+        IS_Unknown = Unknown,
+        SANDYBRIDGE = SandyBridge,
+        IVYBRIDGE = IvyBridge,
+        Ivybridge = IvyBridge,
+        SANDYBRIDGE_E = SandyBridgeE,
+        IVYBRIDGE_E = IvyBridgeE,
+        IvyBridge_E = IvyBridgeE,
+        HASWELL = Haswell,
+        HASWELLE = HaswellE,
+        Haswell_E = HaswellE,
+        BROADWELL = BroadwellE,
+        Broadwell_E = BroadwellE,
+        Broadwell_H_CPU = Broadwell,
+        SKYLAKE = Skylake,
+        SKYLAKE_X = SkylakeX,
+        Skylake_X = SkylakeX,
+        KABYLAKE = KabyLake,
+        Kaby_Lake = KabyLake,
+        KABYLAKE_X = KabylakeX,
+        Kabylake_X = KabylakeX,
+        Kaby_Lake_X = KabylakeX,
+        COFFEELAKE = CoffeeLake,
+        COMETLAKE = CometLake,
+        ROCKETLAKE = RocketLake,
+        ALDERLAKE = Alderlake,
+        RAPTORLAKE = Raptorlake,
+        ARROWLAKE = Arrowlake,
+        BARTELEMO = Novalake
     }
 
 

@@ -5,6 +5,7 @@ using System.Security.Principal;
 using System.ServiceProcess;
 using Norrano.WinRegistry;
 using Microsoft.Win32;
+using Norrano.VeldeNo.Common.Overclock.QuickBoost;
 
 namespace Norrano.VeldeNo.Overclock.QuickBoost
 {

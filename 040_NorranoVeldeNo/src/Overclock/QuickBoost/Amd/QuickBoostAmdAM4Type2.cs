@@ -8,6 +8,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
   using Norrano.Processor;
   using Norrano.Processor.Amd;
   using Norrano.Utilities;
+  using StringToken = Norrano.Utilities.StringToken;
   using System;
   using System.Collections.Generic;
 

@@ -2,6 +2,7 @@ using System;
 using System.Threading;
 
 using Norrano.Utilities;
+using StringToken = Norrano.Utilities.StringToken;
 using Norrano.Processor;
 using Norrano.Processor.Amd;
 

@@ -13,6 +13,7 @@ using Norrano.Processor.Amd;
 using Norrano.SystemInformation;
 using Norrano.SystemInformation.Mainboard;
 using Norrano.Utilities;
+using StringToken = Norrano.Utilities.StringToken;
 
 namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
 {

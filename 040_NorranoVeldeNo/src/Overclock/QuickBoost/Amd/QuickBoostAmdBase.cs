@@ -4,6 +4,7 @@ using Norrano.VeldeNo.Common.Overclock.QuickBoost;
 using Norrano.VeldeNo.EasyFunctions;
 using Norrano.VeldeNo.Processor.Amd.Ratio;
 using Norrano.Utilities;
+using EasyUnsignedValueConvert = Norrano.Utilities.EasyUnsignedValueConvert;
 
 using System;
 using System.Collections.Generic;

@@ -13,6 +13,7 @@ using Norrano.VeldeNo.PowerManagement;
 using Norrano.Processor;
 using Norrano.Processor.Amd;
 using Norrano.Utilities;
+using StringToken = Norrano.Utilities.StringToken;
 
 namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
 {

@@ -9,6 +9,7 @@ using Norrano.Processor.Amd;
 using System.Collections.Generic;
 using System.Threading;
 using Norrano.Utilities;
+using StringToken = Norrano.Utilities.StringToken;
 using System;
 using Norrano.SystemInformation.Mainboard;
 

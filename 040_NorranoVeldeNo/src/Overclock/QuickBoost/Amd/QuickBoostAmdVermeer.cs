@@ -10,6 +10,7 @@ using Norrano.Processor;
 using Norrano.Processor.Amd;
 using Norrano.SystemInformation.Mainboard;
 using Norrano.Utilities;
+using StringToken = Norrano.Utilities.StringToken;
 
 
 namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd

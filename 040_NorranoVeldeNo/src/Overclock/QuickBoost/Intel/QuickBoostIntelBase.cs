@@ -7,6 +7,7 @@ using Norrano.VeldeNo.EasyFunctions;
 using Norrano.VeldeNo.Processor.Intel.Ratio;
 using Norrano.VeldeNo.Processor.Intel.Voltage;
 using Norrano.Utilities;
+using EasyUnsignedValueConvert = Norrano.Utilities.EasyUnsignedValueConvert;
 
 namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 {
@@ -103,7 +104,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
         /// </summary>
         public override void GetLevel(out QuickBoostLevels pLevel)
         {
-            pLevel = QuickBoostLevels.Disable; return;
+            pLevel = QuickBoostLevels.Unknow; return;
         }
 
         public override void GetCpuFrequencyEstermation(QuickBoostLevels level, out float pFrequency)
@@ -181,17 +182,17 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
             switch (level)
             {
-                case QuickBoostLevels.Graded_1:    //1: Graded_1
+                case QuickBoostLevels.One:    //1: Graded_1
                     {
                         iIndex = 1;
                     }
                     break;
-                case QuickBoostLevels.Graded_2: //2:Graded_2
+                case QuickBoostLevels.Two: //2:Graded_2
                     {
                         iIndex = 2;
                     }
                     break;
-                case QuickBoostLevels.Graded_3: //3: Graded_3
+                case QuickBoostLevels.Three: //3: Graded_3
                     {
                         iIndex = 3;
                     }
@@ -221,7 +222,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
             // Auto keeps the stock BCLK but takes the ratio from the base of the CPU_1C value
             // range, not from a preset.
-            if(level == QuickBoostLevels.Auto)
+            if(level == QuickBoostLevels.PowerSaving)
             {
                 pBclk = m_quickBoostConfigs[0].BCLK;
             }
@@ -244,7 +245,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 pGFX = m_quickBoostConfigs[0].GFX;
             }
 
-            if(level == QuickBoostLevels.Auto)
+            if(level == QuickBoostLevels.PowerSaving)
             {
                 pRatio = uiTempRatio;
             }
@@ -344,7 +345,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
         {
             uint uiLevel = 0;
 
-            pLevel = QuickBoostLevels.Disable;
+            pLevel = QuickBoostLevels.Unknow;
 
             // The stored DWORD is cast straight to the enum with no range check.
             m_registryKeyManager.ReadDwordValue(BaseKey, Subkey, REG_QB_CURRENT_LEVEL, out uiLevel);
@@ -608,10 +609,10 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             {
                 m_ezSetupTableMgr.GetData(EasySetupControlTypes.BCLK, ref pEasySetupDatas);
                 m_ezSetupTableMgr.GetData(EasySetupControlTypes.Ratio, ref pEasySetupDatas);
-                m_ezSetupTableMgr.GetData(EasySetupControlTypes.DDR, ref pEasySetupDatas);
+                m_ezSetupTableMgr.GetData(EasySetupControlTypes.Memory, ref pEasySetupDatas);
                 m_ezSetupTableMgr.GetData(EasySetupControlTypes.GFX, ref pEasySetupDatas);
-                m_ezSetupTableMgr.GetData(EasySetupControlTypes.BIOSSetting, ref pEasySetupDatas);
-                m_ezSetupTableMgr.GetData(EasySetupControlTypes.VCore, ref pEasySetupDatas);
+                m_ezSetupTableMgr.GetData(EasySetupControlTypes.TurboRatio, ref pEasySetupDatas);
+                m_ezSetupTableMgr.GetData(EasySetupControlTypes.Voltage, ref pEasySetupDatas);
             }
             catch
             {
@@ -638,9 +639,9 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
                 m_ezSetupTableMgr.SetData(EasySetupControlTypes.BCLK, ref saveDatas);
                 m_ezSetupTableMgr.SetData(EasySetupControlTypes.Ratio, ref saveDatas);
-                m_ezSetupTableMgr.SetData(EasySetupControlTypes.DDR, ref saveDatas);
+                m_ezSetupTableMgr.SetData(EasySetupControlTypes.Memory, ref saveDatas);
                 m_ezSetupTableMgr.SetData(EasySetupControlTypes.GFX, ref saveDatas);
-                m_ezSetupTableMgr.SetData(EasySetupControlTypes.VCore, ref saveDatas);
+                m_ezSetupTableMgr.SetData(EasySetupControlTypes.Voltage, ref saveDatas);
             }
             catch
             {

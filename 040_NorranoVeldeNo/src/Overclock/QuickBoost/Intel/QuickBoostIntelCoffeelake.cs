@@ -8,6 +8,7 @@ using Norrano.VeldeNo.Processor.Intel.Ratio;
 using Norrano.Processor;
 using Norrano.Processor.Intel;
 using Norrano.Utilities;
+using StringToken = Norrano.Utilities.StringToken;
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -118,10 +119,10 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
          uint cpuRatio                                 = 0;
          List<TuningConfigData> ratioTCDataCollections = null;
          List<TuningConfigData> vidTCDataCollections   = null;
-         QuickBoostLevels levelLoadLine                = QuickBoostLevels.Unknown;
-         QuickBoostLevels levelDVID                    = QuickBoostLevels.Unknown;
+         QuickBoostLevels levelLoadLine                = QuickBoostLevels.Unknow;
+         QuickBoostLevels levelDVID                    = QuickBoostLevels.Unknow;
 
-         pLevel = QuickBoostLevels.Unknown;
+         pLevel = QuickBoostLevels.Unknow;
 
          if (m_overclockAdvancedMgr == null)
          {
@@ -136,7 +137,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
          try
          {
             ratioTCDataCollections = new List<TuningConfigData>();
-            m_overclockAdvancedMgr.GetData(OverClockControlTypes.ProcessorRatioCollection, ref ratioTCDataCollections);
+            m_overclockAdvancedMgr.GetData(OverClockControlTypes.Cores, ref ratioTCDataCollections);
 
             if (ratioTCDataCollections.Count == 0)
             {
@@ -144,7 +145,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             }
 
             vidTCDataCollections = new List<TuningConfigData>();
-            m_overclockAdvancedMgr.GetData(OverClockControlTypes.ProcessorRatio, ref vidTCDataCollections);
+            m_overclockAdvancedMgr.GetData(OverClockControlTypes.Frequency, ref vidTCDataCollections);
 
             if (vidTCDataCollections.Count == 0)
             {
@@ -176,30 +177,30 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             }
             else if (ratioTCDataCollections[0].CurrentValue == ratioTCDataCollections[0].DefaultValue + cpuRatio / 3)
             {
-               pLevel = QuickBoostLevels.Moderate;
+               pLevel = QuickBoostLevels.One;
             }
             else if (ratioTCDataCollections[0].CurrentValue == ratioTCDataCollections[0].DefaultValue + ((cpuRatio * 2) / 3) &&
-                     levelDVID != QuickBoostLevels.ECO &&
+                     levelDVID != QuickBoostLevels.PowerSaving &&
                      vidTCDataCollections[0].CurrentValue == vidTCDataCollections[0].DefaultValue)
             {
-               pLevel = QuickBoostLevels.Aggressive;
+               pLevel = QuickBoostLevels.Two;
             }
             else if (ratioTCDataCollections[0].CurrentValue == (ratioTCDataCollections[0].DefaultValue + cpuRatio))
             {
-               pLevel = QuickBoostLevels.Extreme;
+               pLevel = QuickBoostLevels.Three;
             }
-            else if (levelLoadLine == QuickBoostLevels.ECO && levelDVID == QuickBoostLevels.ECO)
+            else if (levelLoadLine == QuickBoostLevels.PowerSaving && levelDVID == QuickBoostLevels.PowerSaving)
             {
-               pLevel = QuickBoostLevels.ECO;
+               pLevel = QuickBoostLevels.PowerSaving;
             }
             else
             {
-               pLevel = QuickBoostLevels.Unknown;
+               pLevel = QuickBoostLevels.Unknow;
             }
          }
          catch
          {
-            pLevel = QuickBoostLevels.Unknown;
+            pLevel = QuickBoostLevels.Unknow;
          }
 
          // Unknown is written as its numeric enum value, like every other level.
@@ -394,7 +395,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
             List<TuningConfigData> pRatios = new List<TuningConfigData>();
 
-            m_overclockAdvancedMgr.GetData(OverClockControlTypes.ProcessorRatioCollection, ref pRatios);
+            m_overclockAdvancedMgr.GetData(OverClockControlTypes.Cores, ref pRatios);
 
             foreach (TuningConfigData loopRatio in pRatios)
             {
@@ -413,7 +414,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
             m_tcdConverter.ToSaveTunningConfigData(ref pRatios, ref pSaveRatios);
 
-            m_overclockAdvancedMgr.SetData(OverClockControlTypes.ProcessorRatioCollection, ref pSaveRatios, out bRebootReq);
+            m_overclockAdvancedMgr.SetData(OverClockControlTypes.Cores, ref pSaveRatios, out bRebootReq);
          }
          catch
          {
@@ -440,19 +441,19 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
          try
          {
-            m_ezSetupTableMgr.GetData(EasySetupControlTypes.BIOSConfiguration, ref pEasySetupDatas);
+            m_ezSetupTableMgr.GetData(EasySetupControlTypes.BCLK, ref pEasySetupDatas);
 
-            m_ezSetupTableMgr.GetData(EasySetupControlTypes.GFXSetting, ref pEasySetupDatas);
+            m_ezSetupTableMgr.GetData(EasySetupControlTypes.GFX, ref pEasySetupDatas);
 
-            m_ezSetupTableMgr.GetData(EasySetupControlTypes.MemorySetting, ref pEasySetupDatas);
+            m_ezSetupTableMgr.GetData(EasySetupControlTypes.Memory, ref pEasySetupDatas);
 
-            m_ezSetupTableMgr.GetData(EasySetupControlTypes.PowerSetting, ref pEasySetupDatas);
+            m_ezSetupTableMgr.GetData(EasySetupControlTypes.Voltage, ref pEasySetupDatas);
 
-            m_ezSetupTableMgr.GetData(EasySetupControlTypes.ProcessorSetting, ref pEasySetupDatas);
+            m_ezSetupTableMgr.GetData(EasySetupControlTypes.Ratio, ref pEasySetupDatas);
 
-            m_ezSetupTableMgr.GetData(EasySetupControlTypes.TweakerSetting, ref pEasySetupDatas);
+            m_ezSetupTableMgr.GetData(EasySetupControlTypes.TurboRatio, ref pEasySetupDatas);
 
-            m_ezSetupTableMgr.GetData(EasySetupControlTypes.ECOSetting, ref pEasySetupDatas);
+            m_ezSetupTableMgr.GetData(EasySetupControlTypes.XMP, ref pEasySetupDatas);
 
          }
          catch
@@ -597,7 +598,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
       {
          int selectedIndex = 0;
 
-         if (newLevel == QuickBoostLevels.ECO)
+         if (newLevel == QuickBoostLevels.PowerSaving)
          {
             return;
          }
@@ -618,7 +619,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             ControlConfigDataCollection pVoltControlDatas = new ControlConfigDataCollection();
             List<SaveTunningConfigData> pVoltSaveTuningDatas = new List<SaveTunningConfigData>();
 
-            m_powerControl.GetData(PowerProtectionTypes.OCP, ref pVoltTuningDatas);
+            m_powerControl.GetData(PowerProtectionTypes.Voltage, ref pVoltTuningDatas);
 
             m_tcdConverter.ToControlConfigData(ref pVoltTuningDatas, ref pVoltControlDatas);
 
@@ -626,7 +627,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             {
                if (pTargetData.ApplicationId == (ushort)EasyBinary.BIOS.SETUP_ITEM_KEY.HYDRA_OCP_VALUE && pTargetData.ValueRanges.Count > 0)
                {
-                  if (newLevel == QuickBoostLevels.Aggressive)
+                  if (newLevel == QuickBoostLevels.Two)
                   {
                      // selectedIndex counts the items before the match, so it relies on the
                      // control list matching the tuning list item for item. The value written is
@@ -645,7 +646,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
             m_tcdConverter.ToSaveTunningConfigData(ref pVoltTuningDatas, ref pVoltControlDatas, ref pVoltSaveTuningDatas);
 
-            m_powerControl.SetData(PowerProtectionTypes.OCP, ref pVoltSaveTuningDatas);
+            m_powerControl.SetData(PowerProtectionTypes.Voltage, ref pVoltSaveTuningDatas);
 
          }
          catch
@@ -720,7 +721,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
          if (chipsetInfo == SeriesChipsets.Intel_Z300Series)
          {
-            m_ezSetupTableMgr.GetData(EasySetupControlTypes.ProcessorSetting, ref pEzSetupRatios);
+            m_ezSetupTableMgr.GetData(EasySetupControlTypes.Ratio, ref pEzSetupRatios);
             m_cpuRatioMgr.GetRatio(ref pCpuRatios);
             if (pCpuRatios[0].DefaultValue > pEzSetupRatios[0].DefaultValue || pCpuRatios[0].DefaultValue > 50)
             {
@@ -750,7 +751,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
          if (sourceCpuCodeName == IntelCodeNames.SKYLAKE_X)
          {
-            m_ezSetupTableMgr.GetData(EasySetupControlTypes.ProcessorSetting, ref pEzSetupRatios);
+            m_ezSetupTableMgr.GetData(EasySetupControlTypes.Ratio, ref pEzSetupRatios);
             m_cpuRatioMgr.GetRatio(ref pCpuRatios);
             if (pCpuRatios[0].DefaultValue > pEzSetupRatios[0].DefaultValue || pCpuRatios[0].DefaultValue > 50)
             {
@@ -871,13 +872,13 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
          switch (level)
          {
-            case QuickBoostLevels.Moderate:
+            case QuickBoostLevels.One:
                selectedIndex = 1;
                break;
-            case QuickBoostLevels.Aggressive:
+            case QuickBoostLevels.Two:
                selectedIndex = 2;
                break;
-            case QuickBoostLevels.Extreme:
+            case QuickBoostLevels.Three:
                selectedIndex = 3;
                break;
             default:
@@ -924,7 +925,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
          }
 
          // ECO returns ratio 0, which the real-time path treats as "restore defaults".
-         if (level == QuickBoostLevels.ECO)
+         if (level == QuickBoostLevels.PowerSaving)
          {
             pRatio = 0;
             return;
@@ -946,7 +947,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
          uint newMemory  = 0;
          uint newGFX     = 0;
          bool bRebootReq = false;
-         QuickBoostLevels currentLevel = QuickBoostLevels.Unknown;
+         QuickBoostLevels currentLevel = QuickBoostLevels.Unknow;
 
          if (m_overclockBasicMgr == null)
          {
@@ -965,7 +966,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
          try
          {
-            if (newlevel == QuickBoostLevels.Unknown)
+            if (newlevel == QuickBoostLevels.Unknow)
             {
                return;
             }
@@ -974,7 +975,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
             // Entering or leaving ECO first resets the processor ratio with 0, before the new
             // settings are applied.
-            if (currentLevel == QuickBoostLevels.ECO || newlevel == QuickBoostLevels.ECO)
+            if (currentLevel == QuickBoostLevels.PowerSaving || newlevel == QuickBoostLevels.PowerSaving)
             {
                m_overclockBasicMgr.SetProcessorRatio(0, out bRebootReq);
             }
@@ -992,7 +993,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
             // This block converts the ratio data into pSaveRatios, but nothing later uses
             // pSaveRatios.
-            m_overclockAdvancedMgr.GetData(OverClockControlTypes.ProcessorRatio, ref pRatios);
+            m_overclockAdvancedMgr.GetData(OverClockControlTypes.Frequency, ref pRatios);
             if (newBclk == 0)
             {
                pRatios[0].CurrentValue = pRatios[0].DefaultValue;
@@ -1030,7 +1031,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                List<TuningConfigData> pRatiosEx = new List<TuningConfigData>();
                List<SaveTunningConfigData> pSaveRatiosEx = new List<SaveTunningConfigData>();
 
-               m_overclockAdvancedMgr.GetData(OverClockControlTypes.ProcessorRatioCollection, ref pRatiosEx);
+               m_overclockAdvancedMgr.GetData(OverClockControlTypes.Cores, ref pRatiosEx);
 
                // Above Normal, each entry's active value is used; Normal and below restore the
                // default.
@@ -1050,14 +1051,14 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
                if (currentLevel < newlevel)
                {
-                  m_overclockAdvancedMgr.SetData(OverClockControlTypes.ProcessorRatioCollection, ref pSaveRatiosEx, out bRebootReq);
+                  m_overclockAdvancedMgr.SetData(OverClockControlTypes.Cores, ref pSaveRatiosEx, out bRebootReq);
                   AutoAdjustQuickBoost_Voltage(newlevel);
                   AutoAdjustQuickBoost_LoadLine(newlevel);
                }
                else {
                   AutoAdjustQuickBoost_LoadLine(newlevel);
                   AutoAdjustQuickBoost_Voltage(newlevel);
-                  m_overclockAdvancedMgr.SetData(OverClockControlTypes.ProcessorRatioCollection, ref pSaveRatiosEx, out bRebootReq);
+                  m_overclockAdvancedMgr.SetData(OverClockControlTypes.Cores, ref pSaveRatiosEx, out bRebootReq);
                }
 
             }
@@ -1097,7 +1098,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             }
 
             List<TuningConfigData> pTuningData        = new List<TuningConfigData>();
-            m_powerControl.GetData(PowerProtectionTypes.CPULoadLine, ref pTuningData);
+            m_powerControl.GetData(PowerProtectionTypes.Voltage, ref pTuningData);
             if (pTuningData.Count == 0) {
                return;
             }
@@ -1162,7 +1163,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
             List<SaveTunningConfigData> pSaveTuningData = new List<SaveTunningConfigData>();
             m_tcdConverter.ToSaveTunningConfigData(ref pTuningData, ref pControlData, ref pSaveTuningData);
-            m_powerControl.SetData(PowerProtectionTypes.CPULoadLine, ref pSaveTuningData);
+            m_powerControl.SetData(PowerProtectionTypes.Voltage, ref pSaveTuningData);
          }
          catch
          {
@@ -1205,7 +1206,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
             for (int i = 0; i < pControlData.Count; i++)
             {
-               if (pLevel == QuickBoostLevels.ECO)
+               if (pLevel == QuickBoostLevels.PowerSaving)
                {
                   if (pTuningData[i].ApplicationId == (ushort)EasyBinary.BIOS.SETUP_ITEM_KEY.VCORE_VOLT_VALUE)
                   {
@@ -1258,7 +1259,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
          int loadLineTCDataIndex                 = 0;
          int loadLineControlDataIndex            = 0;
 
-         pLevel = QuickBoostLevels.Unknown;
+         pLevel = QuickBoostLevels.Unknow;
 
          if (m_tcdConverter == null)
          {
@@ -1273,7 +1274,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             }
 
             pTuningData = new List<TuningConfigData>();
-            m_powerControl.GetData(PowerProtectionTypes.CPULoadLine, ref pTuningData);
+            m_powerControl.GetData(PowerProtectionTypes.Voltage, ref pTuningData);
             if (pTuningData.Count == 0)
             {
                return;
@@ -1316,13 +1317,13 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             else if ((pTuningData[loadLineTCDataIndex].ValueRanges.Count > 3 && pControlData[loadLineControlDataIndex].CurrentIndex == (pControlData[loadLineControlDataIndex].Parameters.Count - 3)) ||
                     (pTuningData[loadLineTCDataIndex].ValueRanges.Count <= 3 && pControlData[loadLineControlDataIndex].CurrentIndex == (pControlData[loadLineControlDataIndex].Parameters.Count - 2)))
             {
-               pLevel = QuickBoostLevels.ECO;
+               pLevel = QuickBoostLevels.PowerSaving;
                return;
             }
          }
          catch
          {
-            pLevel = QuickBoostLevels.Unknown;
+            pLevel = QuickBoostLevels.Unknow;
          }
       }
 
@@ -1334,7 +1335,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
       /// </summary>
       private void Check_DVID_Level(out QuickBoostLevels pLevel)
       {
-         pLevel = QuickBoostLevels.Unknown;
+         pLevel = QuickBoostLevels.Unknow;
 
          if (m_overclockBasicMgr == null)
          {
@@ -1376,12 +1377,12 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                   }
                   else if (pConfigData.CurrentValue == (pConfigData.DefaultValue - iIncNumber1))
                   {
-                     pLevel = QuickBoostLevels.ECO;
+                     pLevel = QuickBoostLevels.PowerSaving;
                      break;
                   }
                   else if (pConfigData.CurrentValue == (pConfigData.DefaultValue + iIncNumber2))
                   {
-                     pLevel = QuickBoostLevels.Aggressive;
+                     pLevel = QuickBoostLevels.Two;
                      break;
                   }
                   else
@@ -1394,7 +1395,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
          }
          catch
          {
-            pLevel = QuickBoostLevels.Unknown;
+            pLevel = QuickBoostLevels.Unknow;
          }
       }
 
@@ -1404,7 +1405,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
       /// </summary>
       private void Check_VAXGDVID_Level(out QuickBoostLevels pLevel)
       {
-         pLevel = QuickBoostLevels.Unknown;
+         pLevel = QuickBoostLevels.Unknow;
 
          if (m_overclockBasicMgr == null)
          {
@@ -1442,7 +1443,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                   }
                   else if (pConfigData.CurrentValue == (pConfigData.DefaultValue - iIncNumber1))
                   {
-                     pLevel = QuickBoostLevels.ECO;
+                     pLevel = QuickBoostLevels.PowerSaving;
                      break;
                   }
                   break;
@@ -1451,7 +1452,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
          }
          catch
          {
-            pLevel = QuickBoostLevels.Unknown;
+            pLevel = QuickBoostLevels.Unknow;
          }
       }
 
@@ -1496,7 +1497,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             {
                newIndex = targetControlConfig.DefaultIndex;
             }
-            else if (targetLevel == QuickBoostLevels.ECO)
+            else if (targetLevel == QuickBoostLevels.PowerSaving)
             {
                newIndex = targetControlConfig.DefaultIndex - (int)(percent / targetConfig.ValueRanges[0].Increment);
             }
@@ -1542,7 +1543,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
          try
          {
 
-            if (targetLevel == QuickBoostLevels.Aggressive)
+            if (targetLevel == QuickBoostLevels.Two)
             {
                percent = 0.1;
             }
@@ -1551,7 +1552,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             // dropped.
             number   = (int)Math.Round(percent * targetConfig.ValueRanges[0].Precision) / (int)targetConfig.ValueRanges[0].Increment;
 
-            if (targetLevel == QuickBoostLevels.ECO)
+            if (targetLevel == QuickBoostLevels.PowerSaving)
             {
                newIndex = targetControlConfig.DefaultIndex - number;
             }
@@ -1596,7 +1597,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
          {
             number = (int)Math.Round(percent * targetConfig.ValueRanges[0].Precision) / (int)targetConfig.ValueRanges[0].Increment;
 
-            if (targetLevel != QuickBoostLevels.ECO)
+            if (targetLevel != QuickBoostLevels.PowerSaving)
             {
                newIndex = targetControlConfig.DefaultIndex;
             }

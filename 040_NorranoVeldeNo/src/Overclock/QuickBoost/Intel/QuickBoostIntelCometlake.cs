@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Norrano.Utilities;
+using StringToken = Norrano.Utilities.StringToken;
 using Microsoft.Win32;
 using System.Threading;
 using Norrano.ComputerSystemHardware.BIOS.EasyMethods;

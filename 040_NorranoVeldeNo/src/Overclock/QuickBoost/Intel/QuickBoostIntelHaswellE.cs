@@ -107,7 +107,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             {
                 //Get the target cpu core Ratio;
                 List<TuningConfigData> sourceResults = new List<TuningConfigData>();
-                this.m_overclockAdvancedMgr.GetData(OverClockControlTypes.CPURatioCReal, ref sourceResults);
+                this.m_overclockAdvancedMgr.GetData(OverClockControlTypes.Cores, ref sourceResults);
                
                 uint cpuFlexRatio;
                 // FlexRatio 7 marks an unlocked processor; it is treated as a span of 3 so each
@@ -126,23 +126,23 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 // with span 4 they are +1, +2 and +4.
                 if (sourceResults[0].CurrentValue == sourceResults[0].DefaultValue)
                 {
-                    pLevel = QuickBoostLevels.Safe;
+                    pLevel = QuickBoostLevels.Default;
                 }
                 else if (sourceResults[0].CurrentValue == (sourceResults[0].DefaultValue + (cpuFlexRatio / 3)))
                 {
-                    pLevel = QuickBoostLevels.Fast;
+                    pLevel = QuickBoostLevels.One;
                 }
                 else if (sourceResults[0].CurrentValue == (sourceResults[0].DefaultValue + (2 * cpuFlexRatio / 3)))
                 {
-                    pLevel = QuickBoostLevels.Faster;
+                    pLevel = QuickBoostLevels.Two;
                 }
                 else if (sourceResults[0].CurrentValue == (sourceResults[0].DefaultValue + (cpuFlexRatio)))
                 {
-                    pLevel = QuickBoostLevels.Fastest;
+                    pLevel = QuickBoostLevels.Three;
                 }
                 else if (sourceResults[0].CurrentValue == sourceResults[0].ValueRanges[0].BaseValue)
                 {
-                    pLevel = QuickBoostLevels.MileStoner;
+                    pLevel = QuickBoostLevels.PowerSaving;
                 }
                 else
                 {
@@ -208,13 +208,13 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                     List<TuningConfigData> sourceResults = new List<TuningConfigData>();
                     List<SaveTunningConfigData> saveResults = new List<SaveTunningConfigData>();
                     TuningConfigDataConverter oTuningCofDataConverter = new TuningConfigDataConverter();
-                    this.m_overclockAdvancedMgr.GetData(Common.Overclock.OverClockControlTypes.CPURatioCReal, ref sourceResults);
+                    this.m_overclockAdvancedMgr.GetData(Common.Overclock.OverClockControlTypes.Cores, ref sourceResults);
                     foreach (TuningConfigData data in sourceResults)
                     {
                         data.CurrentValue = data.DefaultValue;
                     }
                    oTuningCofDataConverter.ToSaveTunningConfigData(ref sourceResults, ref saveResults);
-                    this.m_overclockAdvancedMgr.SetData(Common.Overclock.OverClockControlTypes.CPURatioCReal, ref saveResults, out isReboot);
+                    this.m_overclockAdvancedMgr.SetData(Common.Overclock.OverClockControlTypes.Cores, ref saveResults, out isReboot);
                 }
 
                 // The registry records the requested level, not one read back from hardware.
@@ -231,7 +231,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
         {
             int OverClockProtectionId = 0;
             // MileStoner leaves overclock protection as it is.
-            if (newLevel == QuickBoostLevels.MileStoner)
+            if (newLevel == QuickBoostLevels.PowerSaving)
             {
                 return;
             }
@@ -245,7 +245,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             ControlConfigDataCollection controlConfigData = new ControlConfigDataCollection();
             List<SaveTunningConfigData> saveTunningConfigDatas = new List<SaveTunningConfigData>();
             
-            m_powerControl.GetData(PowerProtectionTypes.Config, ref tempTunningDatas);
+            m_powerControl.GetData(PowerProtectionTypes.Voltage, ref tempTunningDatas);
             m_tcdConverter.ToControlConfigData(ref tempTunningDatas, ref controlConfigData);
 
             // OverClockProtectionId counts entries in step with tempTunningDatas, so it indexes
@@ -257,7 +257,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 {
                     // Faster selects the last protection range; every other level restores the
                     // default index.
-                    if (newLevel == QuickBoostLevels.Faster)
+                    if (newLevel == QuickBoostLevels.Two)
                     {
                         controlConfigData[OverClockProtectionId].CurrentIndex = vals.ValueRanges.Count - 1;
                     }
@@ -274,12 +274,12 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             // If no entry has id 34 with ranges, the unchanged configuration is still written
             // back.
             m_tcdConverter.ToSaveTunningConfigData(ref tempTunningDatas, ref controlConfigData, ref saveTunningConfigDatas);
-            this.m_powerControl.SetData(PowerProtectionTypes.Config, ref saveTunningConfigDatas);
+            this.m_powerControl.SetData(PowerProtectionTypes.Voltage, ref saveTunningConfigDatas);
         }
 
         protected virtual void AutoAdjustQuickBoost_Voltage(QuickBoostLevels pLevel)
         {
-            if (pLevel == QuickBoostLevels.MileStoner)
+            if (pLevel == QuickBoostLevels.PowerSaving)
             {
                 return;
             }
@@ -418,7 +418,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             }
 
             List<TuningConfigData> sourceResults = new List<TuningConfigData>();
-            this.m_overclockAdvancedMgr.GetData(Common.Overclock.OverClockControlTypes.CPURatioCReal, ref sourceResults);
+            this.m_overclockAdvancedMgr.GetData(Common.Overclock.OverClockControlTypes.Cores, ref sourceResults);
             // Each level above 2 adds 2 to the default ratio. The result, divided by 10, minus
             // 3.7, divided by 0.1, gives the step count. Example: default 33 at level 3 gives
             // ratio 35, (3.5 - 3.7) / 0.1 = -2 steps, so Vcore is 1.05 V and the index is 1075.
@@ -466,7 +466,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 this.RetrievePrimaryFrequency(newlevel, out MaximumRatio, out BCLK100frequency, out dramSpeed, out primaryFrequency, out dramRatio);
 
                 List<TuningConfigData> oResultsConfigData = new List<TuningConfigData>();
-                this.m_overclockAdvancedMgr.GetData(Common.Overclock.OverClockControlTypes.CPURatioCReal, ref oResultsConfigData);
+                this.m_overclockAdvancedMgr.GetData(Common.Overclock.OverClockControlTypes.Cores, ref oResultsConfigData);
                 foreach (TuningConfigData data in oResultsConfigData)
                 {
                     // Every ratio entry gets the same target; zero restores each entry's default.
@@ -482,7 +482,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 List<SaveTunningConfigData> oSaveDatas = new List<SaveTunningConfigData>();
                 TuningConfigDataConverter TunningDataConverter = new TuningConfigDataConverter();
                 TunningDataConverter.ToSaveTunningConfigData(ref oResultsConfigData, ref oSaveDatas);
-                this.m_overclockAdvancedMgr.SetData(Common.Overclock.OverClockControlTypes.CPURatioCReal, ref oSaveDatas, out isReboot);
+                this.m_overclockAdvancedMgr.SetData(Common.Overclock.OverClockControlTypes.Cores, ref oSaveDatas, out isReboot);
             }//try
             catch
             {

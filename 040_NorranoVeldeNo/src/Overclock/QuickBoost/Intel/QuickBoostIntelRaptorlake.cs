@@ -5,6 +5,7 @@ using System.Linq;
 using Norrano.Processor;
 using Norrano.Processor.Intel;
 using Norrano.Utilities;
+using StringToken = Norrano.Utilities.StringToken;
 using Norrano.ComputerSystemHardware;
 using Norrano.ComputerSystemHardware.Mainboard;
 using Norrano.ComputerSystemHardware.BIOS.EasyMethods;

@@ -10,6 +10,7 @@ using Norrano.VeldeNo.Processor.Intel.Ratio;
 using Norrano.Processor;
 using Norrano.Processor.Intel;
 using Norrano.Utilities;
+using StringToken = Norrano.Utilities.StringToken;
 using Norrano.VeldeNo.Common.Overclock.QuickBoost;
 using Norrano.VeldeNo.Common.Overclock.Voltage;
 

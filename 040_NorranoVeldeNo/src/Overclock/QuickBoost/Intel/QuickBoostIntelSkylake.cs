@@ -16,6 +16,7 @@ using Norrano.VeldeNo.Processor.Intel.Ratio;
 using Norrano.Processor;
 using Norrano.Processor.Intel;
 using Norrano.Utilities;
+using StringToken = Norrano.Utilities.StringToken;
 
 namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 {
