@@ -19,5 +19,44 @@ namespace Norrano.VeldeNo.EasyFunctions
         {
             get { return s_instance.Value; }
         }
+
+        /// <summary>
+        /// Application ids of the setup items the Skylake presets read (the ids SETUP_ITEM_KEY
+        /// names where the item is the same; nothing tells the others: they follow from 0x80 in
+        /// the order the presets list them).
+        /// </summary>
+        public enum EasySetupSettingIDs
+        {
+            BCLK = EasyBinary.BIOS.SETUP_ITEM_KEY.BCLK_ADJUST,
+            CPU_MIN_RATIO = EasyBinary.BIOS.SETUP_ITEM_KEY.CPU_RATIO,
+            CPU_MAX_RATIO = EasyBinary.BIOS.SETUP_ITEM_KEY.CORE1_RATIOS,
+            MEMORY = EasyBinary.BIOS.SETUP_ITEM_KEY.DRAM_RATIO,
+            XMP = EasyBinary.BIOS.SETUP_ITEM_KEY.XMP_PROFILE,
+            GRAPHIC = EasyBinary.BIOS.SETUP_ITEM_KEY.IGPU_FREQUENCY,
+            INITIAL_VCORE = EasyBinary.BIOS.SETUP_ITEM_KEY.VCORE_VOLT_VALUE,
+            INITIAL_LLC = EasyBinary.BIOS.SETUP_ITEM_KEY.HYDRA_CPU_LLC_VALUE,
+            DMI_SPEED = 0x80,
+            AI_TWEAK,
+            EXTREME_BCLK,
+            EXTREME_DRAM,
+            EXTREME_IA_CORE,
+            EXTREME_CPU_GFX,
+            EXTREME_RING,
+            EXTREME_RMT,
+            EXTREME_MRC_FT,
+            EXTREME_SERVER_FASTBOOT,
+            EXTREME_OLTPB_LLC1,
+            EXTREME_OLTPB_LLC2,
+            EXTREME_OLTPB_CORE1,
+            EXTREME_OLTPB_CORE2,
+            EXTREME_SPECINT_CORE1,
+            EXTREME_SPECINT_CORE2,
+            EXTREME_SPECINT_FT,
+            EXTREME_SPECINT_PRE,
+            EXTREME_SPECINT_HIT,
+            EXTREME_DECODER,
+            INITIAL_VCCSA,
+            INITIAL_VDRAM
+        }
     }
 }

@@ -486,7 +486,7 @@ namespace Norrano.VeldeNo.Overclock
 				}
 				saveDatas = new List<SaveTunningConfigData>();
 				saveDatas.Add(memoryConfigData);
-				m_easySetupTableMgr.SetData(EasySetupControlTypes.MemoryConfig, ref saveDatas);
+				m_easySetupTableMgr.SetData(EasySetupControlTypes.Memory, ref saveDatas);
 				bRebootSystem = true;
 			}
 			catch
@@ -759,7 +759,7 @@ namespace Norrano.VeldeNo.Overclock
 			ProcessorVendors manufacturer = ProcessorVendors.Amd;
 			uint signature = 0u;
 			AmdCodeNames codeName = AmdCodeNames.Unknown;
-			AmdSocketTypes socketType = AmdSocketTypes.UnknownSocket;
+			AmdSocketTypes socketType = AmdSocketTypes.Unknown;
 			try
 			{
 				if (processorSignature > 0)
@@ -773,8 +773,8 @@ namespace Norrano.VeldeNo.Overclock
 				AmdCPUParser.ToCodeName(signature, out codeName, out socketType);
 				switch (socketType)
 				{
-				case AmdSocketTypes.Am3:
-				case AmdSocketTypes.FM1:
+				case AmdSocketTypes.AM3:
+				case AmdSocketTypes.SocketFM1:
 					m_cpuRatioMgr = new AmdCpuRatio(m_easySetupTableMgr);
 					m_voltageMgr = VoltageGeneralManagement.Instance;
 					m_iccMgr = new AmdIcc(m_easySetupTableMgr);
@@ -794,7 +794,7 @@ namespace Norrano.VeldeNo.Overclock
 					// code names that are not listed.
 					switch (codeName)
 					{
-					case AmdCodeNames.AM1_Zen:
+					case AmdCodeNames.SummitRidge:
 						// AM1_Zen leaves no ratio or voltage controller and turns support off.
 						m_cpuRatioMgr = null;
 						m_voltageMgr = null;
@@ -807,27 +807,27 @@ namespace Norrano.VeldeNo.Overclock
 						m_iccMgr.GetBaseClock(out clockFrequency, out m_iccclkRanges);
 						IsSupported = true;
 						break;
-					case AmdCodeNames.AM4_Raven:
-					case AmdCodeNames.AM4_Raven_2:
-					case AmdCodeNames.AM4_Raven_2_Refresh:
-					case AmdCodeNames.AM4_Raven_Ridge:
-					case AmdCodeNames.AM4_Zen:
-					case AmdCodeNames.AM4_Zen_Plus:
-					case AmdCodeNames.AM4_Zen_2_MattisePreference:
-					case AmdCodeNames.AM4_Zen_2_RenoirPreference:
-						if (codeName == AmdCodeNames.AM4_Zen || codeName == AmdCodeNames.AM4_Zen_2_RenoirPreference)
+					case AmdCodeNames.RavenRidge:
+					case AmdCodeNames.RavenRidge2:
+					case AmdCodeNames.Picasso:
+					case AmdCodeNames.PinnacleRidge:
+					case AmdCodeNames.Renoir:
+					case AmdCodeNames.Matisse:
+					case AmdCodeNames.MatisseViaPcie:
+					case AmdCodeNames.MatisseGoldenPin:
+						if (codeName == AmdCodeNames.Renoir || codeName == AmdCodeNames.MatisseGoldenPin)
 						{
 							m_cpuRatioMgr = new AmdCpuRatioAM4Renoir(m_easySetupTableMgr);
 						}
-						else if (codeName == AmdCodeNames.AM4_Zen_Plus || codeName == AmdCodeNames.AM4_Zen_2_MattisePreference)
+						else if (codeName == AmdCodeNames.Matisse || codeName == AmdCodeNames.MatisseViaPcie)
 						{
 							m_cpuRatioMgr = new AmdCpuRatioAM4Matisse(m_easySetupTableMgr);
 						}
-						else if (codeName == AmdCodeNames.AM4_Raven_Ridge)
+						else if (codeName == AmdCodeNames.PinnacleRidge)
 						{
 							m_cpuRatioMgr = new AmdCpuRatioAM4ViaPcie(m_easySetupTableMgr);
 						}
-						else if (codeName == AmdCodeNames.AM4_Raven_2_Refresh || codeName == AmdCodeNames.AM4_Raven_2 || codeName == AmdCodeNames.AM4_Raven)
+						else if (codeName == AmdCodeNames.Picasso || codeName == AmdCodeNames.RavenRidge2 || codeName == AmdCodeNames.RavenRidge)
 						{
 							m_cpuRatioMgr = new AmdCpuRatioAM4Raven(m_easySetupTableMgr);
 						}
@@ -851,8 +851,8 @@ namespace Norrano.VeldeNo.Overclock
 					break;
 				// Mobile AM4 gets no ICC controller here. InitAmdIccObject creates one on first
 				// base clock access.
-				case AmdSocketTypes.AM4_Mobile:
-					if (codeName == AmdCodeNames.AM4_Zen_2_Vermeer)
+				case AmdSocketTypes.SocketAM4Native:
+					if (codeName == AmdCodeNames.VauxhallPfR)
 					{
 						m_cpuRatioMgr = new AmdCpuRatioAM4Matisse(m_easySetupTableMgr);
 					}
@@ -884,7 +884,7 @@ namespace Norrano.VeldeNo.Overclock
 		{
 			bool result = false;
 			AmdCodeNames codeName = AmdCodeNames.Unknown;
-			AmdSocketTypes socketType = AmdSocketTypes.UnknownSocket;
+			AmdSocketTypes socketType = AmdSocketTypes.Unknown;
 			if (m_iccMgr != null)
 			{
 				result = true;
@@ -896,7 +896,7 @@ namespace Norrano.VeldeNo.Overclock
 				switch (socketType)
 				{
 				case AmdSocketTypes.AM4:
-				case AmdSocketTypes.AM4_Mobile:
+				case AmdSocketTypes.SocketAM4Native:
 					m_iccMgr = new AmdIccAM4(m_easySetupTableMgr);
 					break;
 				}
@@ -1005,7 +1005,7 @@ namespace Norrano.VeldeNo.Overclock
 				// On AM4_Zen and AM4_Zen_2_RenoirPreference, the general controller receives
 				// SetData here, and again below.
 				AmdCPUParser.ToCodeName(ProcessorSignature, out amdCodeName);
-				if (amdCodeName == AmdCodeNames.AM4_Zen || amdCodeName == AmdCodeNames.AM4_Zen_2_RenoirPreference)
+				if (amdCodeName == AmdCodeNames.Renoir || amdCodeName == AmdCodeNames.MatisseGoldenPin)
 				{
 					m_voltageMgr?.SetData(ref pSaveTunningConfigDatas);
 				}

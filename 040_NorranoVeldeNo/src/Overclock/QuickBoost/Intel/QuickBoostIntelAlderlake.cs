@@ -100,7 +100,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             try
             {
                 listOCConfigInfo = new List<TuningConfigData>();
-                m_overclockAdvancedMgr.GetData(OverClockControlTypes.OC_CONFIG, ref listOCConfigInfo);
+                m_overclockAdvancedMgr.GetData(OverClockControlTypes.Cores, ref listOCConfigInfo);
 
                 if (listOCConfigInfo.Count == 0)
                 {
@@ -108,7 +108,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 }
 
                 listVcore = new List<TuningConfigData>();
-                m_overclockAdvancedMgr.GetData(OverClockControlTypes.CPU_BCLK, ref listVcore);
+                m_overclockAdvancedMgr.GetData(OverClockControlTypes.Frequency, ref listVcore);
 
                 if (listVcore.Count == 0)
                 {
@@ -139,35 +139,35 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 // comparisons below. With FlexRatio 0, every offset is 0, so a default ratio with
                 // a changed Vcore or DVID can still match EZOC.
                 if (listOCConfigInfo[0].CurrentValue == listOCConfigInfo[0].DefaultValue
-                    && qbLoadLine == QuickBoostLevels.Standard
+                    && qbLoadLine == QuickBoostLevels.Default
                     && listVcore[0].CurrentValue == listVcore[0].DefaultValue)
                 {
-                    pLevel = QuickBoostLevels.Standard;
+                    pLevel = QuickBoostLevels.Default;
                 }
                 else if (listOCConfigInfo[0].CurrentValue == listOCConfigInfo[0].DefaultValue + (uiCurrentRatio / 3))
                 {
-                    pLevel = QuickBoostLevels.EZOC;
+                    pLevel = QuickBoostLevels.One;
                 }
                 else if (listOCConfigInfo[0].CurrentValue == listOCConfigInfo[0].DefaultValue + (uiCurrentRatio * 2 / 3)
-                    && qbLoadLine != QuickBoostLevels.Extreme
+                    && qbLoadLine != QuickBoostLevels.PowerSaving
                     && listVcore[0].CurrentValue == listVcore[0].DefaultValue)
                 {
-                    pLevel = QuickBoostLevels.DalberoOC;
+                    pLevel = QuickBoostLevels.Two;
                 }
                 else if (listOCConfigInfo[0].CurrentValue == listOCConfigInfo[0].DefaultValue + uiCurrentRatio)
                 {
-                    pLevel = QuickBoostLevels.PerformanceOC;
+                    pLevel = QuickBoostLevels.Three;
                 }
-                else if (qbLoadLine == QuickBoostLevels.Extreme)
+                else if (qbLoadLine == QuickBoostLevels.PowerSaving)
                 {
-                    pLevel = QuickBoostLevels.Extreme;
+                    pLevel = QuickBoostLevels.PowerSaving;
                 }
                 else if (listOCConfigInfo[0].CurrentValue == listOCConfigInfo[0].DefaultValue + 1
                     && listOCConfigInfo[0].DefaultValue > 52
-                    && qbLoadLine != QuickBoostLevels.Extreme
+                    && qbLoadLine != QuickBoostLevels.PowerSaving
                     && listVcore[0].CurrentValue == listVcore[0].DefaultValue)
                 {
-                    pLevel = QuickBoostLevels.DalberoOC;
+                    pLevel = QuickBoostLevels.Two;
                 }
                 else
                 {
@@ -310,7 +310,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 RetrievePrimaryFrequency(newlevel, out uiBclk, out uiTargetRatio, out uiTargetSmallCoreRatio, out uiXMPStatus, out uiGFXRatio);
 
                 List<TuningConfigData> tcdSource = new List<TuningConfigData>();
-                this.m_overclockAdvancedMgr.GetData(OverClockControlTypes.OC_CONFIG, ref tcdSource);
+                this.m_overclockAdvancedMgr.GetData(OverClockControlTypes.Cores, ref tcdSource);
 
                 // A target of 0 restores the default ratio of every core entry, and otherwise
                 // every entry gets the same target ratio.
@@ -328,7 +328,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
                 List<SaveTunningConfigData> stcd = new List<SaveTunningConfigData>();
                 this.m_tcdConverter.ToSaveTunningConfigData(ref tcdSource, ref stcd);
-                this.m_overclockAdvancedMgr.SetData(OverClockControlTypes.OC_CONFIG, ref stcd, out bResult);
+                this.m_overclockAdvancedMgr.SetData(OverClockControlTypes.Cores, ref stcd, out bResult);
             }
             catch
             {
@@ -354,9 +354,9 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
             try
             {
-                this.m_ezSetupTableMgr.GetData(EasySetupControlTypes.BIGOC, ref pEasySetupDatas);
-                this.m_ezSetupTableMgr.GetData(EasySetupControlTypes.MEMOC, ref pEasySetupDatas);
-                this.m_ezSetupTableMgr.GetData(EasySetupControlTypes.GFXOC, ref pEasySetupDatas);
+                this.m_ezSetupTableMgr.GetData(EasySetupControlTypes.Ratio, ref pEasySetupDatas);
+                this.m_ezSetupTableMgr.GetData(EasySetupControlTypes.Memory, ref pEasySetupDatas);
+                this.m_ezSetupTableMgr.GetData(EasySetupControlTypes.GFX, ref pEasySetupDatas);
 
             }
             catch
@@ -466,7 +466,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             Int32 indexItem = 0;
 
             // Extreme returns before anything here, so OCP keeps whatever value it had.
-            if (newLevel == QuickBoostLevels.Extreme)
+            if (newLevel == QuickBoostLevels.PowerSaving)
             {
                 return;
             }
@@ -487,7 +487,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 ControlConfigDataCollection target = new ControlConfigDataCollection();
                 List<SaveTunningConfigData> save = new List<SaveTunningConfigData>();
 
-                this.m_powerControl.GetData(PowerProtectionTypes.PowerCTL, ref source);
+                this.m_powerControl.GetData(PowerProtectionTypes.Voltage, ref source);
                 this.m_tcdConverter.ToControlConfigData(ref source, ref target);
 
                 foreach (TuningConfigData tcd in source)
@@ -498,7 +498,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                     if (tcd.ApplicationId == 34
                         && tcd.ValueRanges.Count > 0)
                     {
-                        if (newLevel == QuickBoostLevels.DalberoOC)
+                        if (newLevel == QuickBoostLevels.Two)
                         {
                             target[indexItem].CurrentIndex = tcd.ValueRanges.Count - 1;
                         }
@@ -515,7 +515,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 }
                 
                 this.m_tcdConverter.ToSaveTunningConfigData(ref source, ref target, ref save);
-                this.m_powerControl.SetData(PowerProtectionTypes.PowerCTL, ref save);
+                this.m_powerControl.SetData(PowerProtectionTypes.Voltage, ref save);
             }
             catch
             {
@@ -561,7 +561,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
             #region Chipset support
 
-            ComputerSystemHardware.Mainboard.SeriesChipsets chipsetInfo = ComputerSystemHardware.Mainboard.SeriesChipsets.NONE;
+            ComputerSystemHardware.Mainboard.SeriesChipsets chipsetInfo = ComputerSystemHardware.Mainboard.SeriesChipsets.Unknow;
             Mainboard.Motherboard.GetSeriesChipsets(ref chipsetInfo);
             this.IsSupport = CheckSupportStatus(chipsetInfo);
             #endregion
@@ -582,7 +582,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 List<TuningConfigData> oRatioConfigs = new List<TuningConfigData>();
                 if (chipsetInfo == ComputerSystemHardware.Mainboard.SeriesChipsets.Intel_Z500Series)
                 {
-                    this.m_ezSetupTableMgr.GetData(EasySetupControlTypes.BASICOC, ref oConfigs);
+                    this.m_ezSetupTableMgr.GetData(EasySetupControlTypes.BCLK, ref oConfigs);
                     this.m_cpuRatioMgr.GetRatio(ref oRatioConfigs);
                     if ((oConfigs[0].ValueRanges[0].MaximumValue > (oConfigs[0].DefaultValue + 2)))
                     {
@@ -613,7 +613,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
             List<TuningConfigData> oConfigs = new List<TuningConfigData>();
             List<TuningConfigData> oRatioConfigs = new List<TuningConfigData>();
-            this.m_ezSetupTableMgr.GetData(EasySetupControlTypes.BASICOC, ref oConfigs);
+            this.m_ezSetupTableMgr.GetData(EasySetupControlTypes.BCLK, ref oConfigs);
             this.m_cpuRatioMgr.GetRatio(ref oRatioConfigs);
             if ((oConfigs[0].ValueRanges[0].MaximumValue > (oConfigs[0].DefaultValue + 2)))
             {
@@ -723,18 +723,18 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             // Standard BCLK with ratios of 0, which means firmware default.
             switch (level)
             {
-                case QuickBoostLevels.EZOC:
+                case QuickBoostLevels.One:
                     configIndex = 1;
                     break;
-                case QuickBoostLevels.DalberoOC:
+                case QuickBoostLevels.Two:
                     configIndex = 2;
                     break;
-                case QuickBoostLevels.PerformanceOC:
+                case QuickBoostLevels.Three:
                     configIndex = 3;
                     break;
             }
 
-            if (level <= QuickBoostLevels.Standard)
+            if (level <= QuickBoostLevels.Default)
             {
                 pBclk = m_quickBoostConfigs[0].BCLK;
                 pRatio = 0;
@@ -782,8 +782,8 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 // When Extreme is being entered or left, the processor ratio is first reset to 0
                 // (default), and the pause gives that reset time to settle before the other
                 // settings are applied.
-                if (current == QuickBoostLevels.Extreme
-                    || newlevel == QuickBoostLevels.Extreme)
+                if (current == QuickBoostLevels.PowerSaving
+                    || newlevel == QuickBoostLevels.PowerSaving)
                 {
                     m_overclockBasicMgr.SetProcessorRatio(0, out bResult);
                 }
@@ -804,7 +804,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                     //
                     // Missing BCLK Setting
                     // 
-                    this.m_overclockAdvancedMgr.GetData(OverClockControlTypes.CPU_BCLK, ref listBCLK);
+                    this.m_overclockAdvancedMgr.GetData(OverClockControlTypes.Frequency, ref listBCLK);
                     // A BCLK of 0 means the board default. Only a save list is built from this
                     // value and it is never passed to SetData, so BCLK is not written on this
                     // path.
@@ -845,12 +845,12 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                         var cpu = new List<TuningConfigData>();
                         var newCPU = new List<SaveTunningConfigData>();
 
-                        this.m_overclockAdvancedMgr.GetData(OverClockControlTypes.OC_CONFIG, ref cpu);
+                        this.m_overclockAdvancedMgr.GetData(OverClockControlTypes.Cores, ref cpu);
                         foreach (TuningConfigData tcd in cpu)
                         {
                             // With no target ratio, a non-Standard level restores each core
                             // ratio's ActiveValue and Standard restores DefaultValue.
-                            if (newlevel > QuickBoostLevels.Standard)
+                            if (newlevel > QuickBoostLevels.Default)
                             {
                                 tcd.CurrentValue = tcd.ActiveValue;
                             }
@@ -864,7 +864,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                         // lowering reverts voltage and load line before the ratio is written.
                         if (current < newlevel)
                         {
-                            this.m_overclockAdvancedMgr.SetData(OverClockControlTypes.OC_CONFIG, ref newCPU, out bResult);
+                            this.m_overclockAdvancedMgr.SetData(OverClockControlTypes.Cores, ref newCPU, out bResult);
                             AutoAdjustQuickBoost_Voltage(newlevel);
                             AutoAdjustQuickBoost_LoadLine(newlevel);
                         }
@@ -872,7 +872,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                         {
                             AutoAdjustQuickBoost_LoadLine(newlevel);
                             AutoAdjustQuickBoost_Voltage(newlevel);
-                            this.m_overclockAdvancedMgr.SetData(OverClockControlTypes.OC_CONFIG, ref newCPU, out bResult);
+                            this.m_overclockAdvancedMgr.SetData(OverClockControlTypes.Cores, ref newCPU, out bResult);
                         }                        
                     }
                 }
@@ -906,7 +906,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 }
 
                 List<TuningConfigData> source = new List<TuningConfigData>();
-                this.m_powerControl.GetData(PowerProtectionTypes.VCCIOPowerState, ref source);
+                this.m_powerControl.GetData(PowerProtectionTypes.Voltage, ref source);
 
                 if (source.Count == 0)
                 {
@@ -928,7 +928,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                     // indexItem keeps target aligned with its position in source.
                     if (tcd.ApplicationId == 27 && tcd.ValueRanges.Count > 0)
                     {
-                        if (newLevel > QuickBoostLevels.Standard)
+                        if (newLevel > QuickBoostLevels.Default)
                         {
                             // A non-Standard level prefers the parameter whose label contains
                             // "High". Without one, it falls back to the third-from-last index when
@@ -964,7 +964,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
                 List<SaveTunningConfigData> save = new List<SaveTunningConfigData>();
                 this.m_tcdConverter.ToSaveTunningConfigData(ref source, ref target, ref save);
-                this.m_powerControl.SetData(PowerProtectionTypes.VCCIOPowerState, ref save);
+                this.m_powerControl.SetData(PowerProtectionTypes.Voltage, ref save);
             }
             catch
             {
@@ -1006,7 +1006,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 // one target entry per source entry, in the same order.
                 for (int i = 0; i < target.Count; i++)
                 {
-                    if (pLevel == QuickBoostLevels.Extreme)
+                    if (pLevel == QuickBoostLevels.PowerSaving)
                     {
                         // For Extreme and DalberoOC, entry 33040 is forced to index 1. The loop
                         // then stops at the first 4353 entry, so any 33040 entry after it is not
@@ -1031,7 +1031,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                             break;
                         }
                     }
-                    else if (pLevel == QuickBoostLevels.DalberoOC)
+                    else if (pLevel == QuickBoostLevels.Two)
                     {
                         if (source[i].ApplicationId == 33040)
                         {
@@ -1105,7 +1105,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 }
 
                 source = new List<TuningConfigData>();
-                this.m_powerControl.GetData(PowerProtectionTypes.VCCIOPowerState, ref source);
+                this.m_powerControl.GetData(PowerProtectionTypes.Voltage, ref source);
 
                 if (source.Count == 0)
                 {
@@ -1151,12 +1151,12 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 // else leaves pLevel Undefined.
                 if (target[index2].CurrentIndex == target[index2].DefaultIndex)
                 {
-                    pLevel = QuickBoostLevels.Standard;
+                    pLevel = QuickBoostLevels.Default;
                 }
                 else if ((source[index1].ValueRanges.Count > 3 && target[index2].CurrentIndex == target[index2].Parameters.Count - 3) ||
                    (source[index1].ValueRanges.Count <= 3 && target[index2].CurrentIndex == target[index2].Parameters.Count - 2))
                 {
-                    pLevel = QuickBoostLevels.Extreme;
+                    pLevel = QuickBoostLevels.PowerSaving;
                 }
             }
             catch
@@ -1167,7 +1167,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
         private void Check_DVID_Level(out QuickBoostLevels pLevel)
         {         
-            pLevel = QuickBoostLevels.Standard;
+            pLevel = QuickBoostLevels.Default;
 
             if (m_overclockBasicMgr == null)
             {
@@ -1199,22 +1199,22 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
                         if (tcd.CurrentValue == tcd.DefaultValue)
                         {
-                            pLevel = QuickBoostLevels.Standard;
+                            pLevel = QuickBoostLevels.Default;
                             break;
                         }
                         else if (tcd.CurrentValue == 4294967225) // FFFFFFB9 - VIN next value down
                         {
-                            pLevel = QuickBoostLevels.Extreme;
+                            pLevel = QuickBoostLevels.PowerSaving;
                             break;
                         }
                         else if (tcd.CurrentValue == 102) // 0066 - VIN next value up
                         {
-                            pLevel = QuickBoostLevels.DalberoOC;
+                            pLevel = QuickBoostLevels.Two;
                             break;
                         }
                         else
                         {
-                            pLevel = QuickBoostLevels.Standard;
+                            pLevel = QuickBoostLevels.Default;
                             break;
                         }
                     }
@@ -1269,12 +1269,12 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
                         if (tcd.CurrentValue == tcd.DefaultValue)
                         {
-                            pLevel = QuickBoostLevels.Standard;
+                            pLevel = QuickBoostLevels.Default;
                             break;
                         }
                         else if (tcd.CurrentValue == tcd.DefaultValue - iNextLevelStep)
                         {
-                            pLevel = QuickBoostLevels.Extreme;
+                            pLevel = QuickBoostLevels.PowerSaving;
                             break;
                         }
                         else
@@ -1323,11 +1323,11 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 // Increment 10, 0.1 V becomes 100 raw units, which is 10 index steps.
                 vIncrementStep = vIncrementStep * targetConfig.ValueRanges[0].Precision;
 
-                if (targetLevel == QuickBoostLevels.Standard)
+                if (targetLevel == QuickBoostLevels.Default)
                 {
                     newIndex = targetControlConfig.DefaultIndex;
                 }
-                else if (targetLevel == QuickBoostLevels.Extreme)
+                else if (targetLevel == QuickBoostLevels.PowerSaving)
                 {
                     // Extreme lowers the index and any other non-Standard level raises it, with no
                     // clamping to the parameter range.
@@ -1370,7 +1370,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
             try
             {
-                if (targetLevel == QuickBoostLevels.DalberoOC)
+                if (targetLevel == QuickBoostLevels.Two)
                 {
                     vLevelStep = 0.1;
                 }
@@ -1381,13 +1381,13 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 // throws, which leaves newIndex at 0.
                 vOffsetStep = (int)Math.Round(vLevelStep * targetConfig.ValueRanges[0].Precision) / (int)targetConfig.ValueRanges[0].Increment;
 
-                if (targetLevel == QuickBoostLevels.Extreme)
+                if (targetLevel == QuickBoostLevels.PowerSaving)
                 {
                     // Extreme moves the index down and DalberoOC moves it up. The result is not
                     // clamped, so a DefaultIndex smaller than the step gives a negative index.
                     newIndex = targetControlConfig.DefaultIndex - vOffsetStep;
                 }
-                else if (targetLevel == QuickBoostLevels.DalberoOC)
+                else if (targetLevel == QuickBoostLevels.Two)
                 {
                     newIndex = targetControlConfig.DefaultIndex + vOffsetStep;
                 }
@@ -1430,7 +1430,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 // steps below the default.
                 vOffsetStep = (int)Math.Round(vLevelStep * targetConfig.ValueRanges[0].Precision) / (int)targetConfig.ValueRanges[0].Increment;
 
-                if (targetLevel != QuickBoostLevels.Extreme)
+                if (targetLevel != QuickBoostLevels.PowerSaving)
                 {
                     newIndex = targetControlConfig.DefaultIndex;
                 }

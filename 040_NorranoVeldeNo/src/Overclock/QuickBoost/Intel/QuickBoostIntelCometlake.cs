@@ -136,7 +136,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             try
             {
                 coreRatioList = new List<TuningConfigData>();
-                m_overclockAdvancedMgr.GetData(OverClockControlTypes.CPURatio, ref coreRatioList);
+                m_overclockAdvancedMgr.GetData(OverClockControlTypes.Cores, ref coreRatioList);
                 if (0 == coreRatioList.Count)
                     return;
                 cpuVIDList = new List<TuningConfigData>();
@@ -161,16 +161,16 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 // and default BCLK, and the Game/Silent/OC tests then compare the ratio against
                 // default + curRatio/3, *2/3 and *1. With FlexRatio 6 the steps are 2, 4 and 6
                 // above the default ratio.
-                if ((coreRatioList[0].CurrentValue == coreRatioList[0].DefaultValue) && (sVidBoostLevel == QuickBoostLevels.Booster) && (cpuVIDList[0].CurrentValue == cpuVIDList[0].DefaultValue))
-                    pLevel = QuickBoostLevels.Booster;
+                if ((coreRatioList[0].CurrentValue == coreRatioList[0].DefaultValue) && (sVidBoostLevel == QuickBoostLevels.Default) && (cpuVIDList[0].CurrentValue == cpuVIDList[0].DefaultValue))
+                    pLevel = QuickBoostLevels.Default;
                 else if (coreRatioList[0].CurrentValue == coreRatioList[0].DefaultValue + (curRatio / 3))
-                    pLevel = QuickBoostLevels.Game;
-                else if ((coreRatioList[0].CurrentValue == coreRatioList[0].DefaultValue + (curRatio * 2 / 3)) && (sVidBoostLevel != QuickBoostLevels.EZAuto && cpuVIDList[0].CurrentValue == cpuVIDList[0].DefaultValue))
-                    pLevel = QuickBoostLevels.Silent;
+                    pLevel = QuickBoostLevels.One;
+                else if ((coreRatioList[0].CurrentValue == coreRatioList[0].DefaultValue + (curRatio * 2 / 3)) && (sVidBoostLevel != QuickBoostLevels.PowerSaving && cpuVIDList[0].CurrentValue == cpuVIDList[0].DefaultValue))
+                    pLevel = QuickBoostLevels.Two;
                 else if (coreRatioList[0].CurrentValue == coreRatioList[0].DefaultValue + curRatio)
-                    pLevel = QuickBoostLevels.OC;
-                else if (sVidBoostLevel == QuickBoostLevels.EZAuto)
-                    pLevel = QuickBoostLevels.EZAuto;
+                    pLevel = QuickBoostLevels.Three;
+                else if (sVidBoostLevel == QuickBoostLevels.PowerSaving)
+                    pLevel = QuickBoostLevels.PowerSaving;
                 else
                     pLevel = QuickBoostLevels.Unknow;
             }
@@ -372,7 +372,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
                 List<TuningConfigData> allConfigs;
                 allConfigs = new List<TuningConfigData>();                
-                m_overclockAdvancedMgr.GetData(OverClockControlTypes.CPURatio, ref allConfigs);
+                m_overclockAdvancedMgr.GetData(OverClockControlTypes.Cores, ref allConfigs);
     		    foreach (TuningConfigData config in allConfigs)
                 {
                     // A ratio of 0 means the level wants the automatic ratio, so each core falls
@@ -389,7 +389,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 List<SaveTunningConfigData> tuningConfigs;
                 tuningConfigs = new List<SaveTunningConfigData>();
                 m_tcdConverter.ToSaveTunningConfigData(ref allConfigs, ref tuningConfigs);
-                m_overclockAdvancedMgr.SetData(OverClockControlTypes.CPURatio, ref tuningConfigs, out isShow);
+                m_overclockAdvancedMgr.SetData(OverClockControlTypes.Cores, ref tuningConfigs, out isShow);
             }
             catch
             {
@@ -413,13 +413,13 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
             try
             {
-                m_ezSetupTableMgr.GetData(EasySetupControlTypes.OverClock, ref pEasySetupDatas);                         //  Filter_OnlySupportClockDevices         
-                m_ezSetupTableMgr.GetData(EasySetupControlTypes.DRAMVoltage, ref pEasySetupDatas);                       //  Filter_OnlySupportVoltageDevices
-                m_ezSetupTableMgr.GetData(EasySetupControlTypes.PowerUtility, ref pEasySetupDatas);                      //  Filter_GraphicsCompatibleChipset
-                m_ezSetupTableMgr.GetData(EasySetupControlTypes.CoreRatio, ref pEasySetupDatas);                      //  Filter_EasySetupLoadV0017
-                m_ezSetupTableMgr.GetData(EasySetupControlTypes.CPUAdvancedSettingInformation, ref pEasySetupDatas);     //  Filter_OnlySupportMouatingBracket
-                m_ezSetupTableMgr.GetData(EasySetupControlTypes.GraphicsCore, ref pEasySetupDatas);                      //  Filter_GFX
-                m_ezSetupTableMgr.GetData(EasySetupControlTypes.DDRHD, ref pEasySetupDatas);
+                m_ezSetupTableMgr.GetData(EasySetupControlTypes.BCLK, ref pEasySetupDatas);                         //  Filter_OnlySupportClockDevices         
+                m_ezSetupTableMgr.GetData(EasySetupControlTypes.Voltage, ref pEasySetupDatas);                       //  Filter_OnlySupportVoltageDevices
+                m_ezSetupTableMgr.GetData(EasySetupControlTypes.CPBStatus, ref pEasySetupDatas);                      //  Filter_GraphicsCompatibleChipset
+                m_ezSetupTableMgr.GetData(EasySetupControlTypes.TurboRatio, ref pEasySetupDatas);                      //  Filter_EasySetupLoadV0017
+                m_ezSetupTableMgr.GetData(EasySetupControlTypes.Ratio, ref pEasySetupDatas);     //  Filter_OnlySupportMouatingBracket
+                m_ezSetupTableMgr.GetData(EasySetupControlTypes.GFX, ref pEasySetupDatas);                      //  Filter_GFX
+                m_ezSetupTableMgr.GetData(EasySetupControlTypes.Memory, ref pEasySetupDatas);
             }
             catch
             {
@@ -546,7 +546,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
         {
             int             indexOfOCPSetting = 0;
 
-            if (QuickBoostLevels.EZAuto == newLevel)
+            if (QuickBoostLevels.PowerSaving == newLevel)
             {
                 return;
             }
@@ -566,7 +566,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 ControlConfigDataCollection             eConfigCollection   = new ControlConfigDataCollection();
                 List<SaveTunningConfigData>             saveConfigList      = new List<SaveTunningConfigData>();
 
-                m_powerControl.GetData(PowerProtectionTypes.OCPSetting, ref eConfigDatas);
+                m_powerControl.GetData(PowerProtectionTypes.Voltage, ref eConfigDatas);
 
                 m_tcdConverter.ToControlConfigData(ref eConfigDatas, ref eConfigCollection);
 
@@ -577,7 +577,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                     // collection, on the assumption that both share the same order.
                     if (34 == configData.ApplicationId && configData.ValueRanges.Count > 0)
                     {
-                        if (newLevel != QuickBoostLevels.Silent)
+                        if (newLevel != QuickBoostLevels.Two)
                         {
                             eConfigCollection[indexOfOCPSetting].CurrentIndex = eConfigCollection[indexOfOCPSetting].DefaultIndex;
                         }
@@ -591,7 +591,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 }
 
                 m_tcdConverter.ToSaveTunningConfigData(ref eConfigDatas, ref eConfigCollection, ref saveConfigList);
-                m_powerControl.SetData(PowerProtectionTypes.OCPSetting, ref saveConfigList);
+                m_powerControl.SetData(PowerProtectionTypes.Voltage, ref saveConfigList);
 
             }
             catch
@@ -647,12 +647,12 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             List<TuningConfigData> ezSetupDatas;
             List<TuningConfigData> cpuRatios;
 
-            if (SeriesChipsets.Ellesmere == chipsetInfo || SeriesChipsets.Lewisburg == chipsetInfo)
+            if (SeriesChipsets.Intel_Z400Series == chipsetInfo || SeriesChipsets.Intel_Z500Series == chipsetInfo)
             {
                 ezSetupDatas = new List<TuningConfigData>();
                 cpuRatios = new List<TuningConfigData>();
 
-                m_ezSetupTableMgr.GetData(EasySetupControlTypes.CPUAdvancedSettingInformation, ref ezSetupDatas);
+                m_ezSetupTableMgr.GetData(EasySetupControlTypes.Ratio, ref ezSetupDatas);
                 m_cpuRatioMgr.GetRatio(ref cpuRatios);
 
                 // Support needs a maximum CPU setting more than 2 above its default value. With a
@@ -690,7 +690,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             ezSetupDatas = new List<TuningConfigData>();
             cpuRatios = new List<TuningConfigData>();
 
-            m_ezSetupTableMgr.GetData(EasySetupControlTypes.CPUAdvancedSettingInformation, ref ezSetupDatas);
+            m_ezSetupTableMgr.GetData(EasySetupControlTypes.Ratio, ref ezSetupDatas);
             m_cpuRatioMgr.GetRatio(ref cpuRatios);
 
             if (ezSetupDatas[0].ValueRanges[0].MaximumValue > (ezSetupDatas[0].DefaultValue + 2))
@@ -793,13 +793,13 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             // only differ from EZ Auto in the ratio chosen below.
             switch (level)
             {
-                case QuickBoostLevels.Game:
+                case QuickBoostLevels.One:
                     sLevel = 1;
                     break;
-                case QuickBoostLevels.Silent:
+                case QuickBoostLevels.Two:
                     sLevel = 2;
                     break;
-                case QuickBoostLevels.OC:
+                case QuickBoostLevels.Three:
                     sLevel = 3;
                     break;
                 default:
@@ -820,7 +820,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 }
             }
             
-            if (level == QuickBoostLevels.EZAuto)
+            if (level == QuickBoostLevels.PowerSaving)
             {
                 pBclk       = m_quickBoostConfigs[0].BCLK;
             }
@@ -845,7 +845,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                     pGFX    = m_quickBoostConfigs[0].GFX;
                 }
                 
-                if (level == QuickBoostLevels.EZAuto)
+                if (level == QuickBoostLevels.PowerSaving)
                 {
                     pRatio      = 0;
                 }
@@ -893,7 +893,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 RetrieveCurrentLevel(out oldLevel);
                 // The ratio is set back to automatic whenever EZ Auto is entered or left, so the
                 // next step starts from a known ratio.
-                if (QuickBoostLevels.EZAuto == oldLevel || QuickBoostLevels.EZAuto == newlevel)
+                if (QuickBoostLevels.PowerSaving == oldLevel || QuickBoostLevels.PowerSaving == newlevel)
                 {
                     // Set auto CPU ratio.
                     m_overclockBasicMgr.SetProcessorRatio(0, out isShow);
@@ -952,13 +952,13 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                         allConfigsOCP = new List<TuningConfigData>();
                         tuningConfigsOCP = new List<SaveTunningConfigData>();
 
-                        m_overclockAdvancedMgr.GetData(OverClockControlTypes.CPURatio, ref allConfigsOCP);
+                        m_overclockAdvancedMgr.GetData(OverClockControlTypes.Cores, ref allConfigsOCP);
                         foreach (TuningConfigData configOCP in allConfigsOCP)
                         {
                             // With a ratio of 0, levels whose enum value is above Booster restore
                             // each core's ActiveValue, and Booster and below restore the default
                             // value.
-                            if (newlevel > QuickBoostLevels.Booster)
+                            if (newlevel > QuickBoostLevels.Default)
                             {
                                 configOCP.CurrentValue = configOCP.ActiveValue;
                             }
@@ -974,7 +974,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                         // the ratio is applied last.
                         if (oldLevel < newlevel)
                         {
-                            m_overclockAdvancedMgr.SetData(OverClockControlTypes.CPURatio, ref tuningConfigsOCP, out isShow);
+                            m_overclockAdvancedMgr.SetData(OverClockControlTypes.Cores, ref tuningConfigsOCP, out isShow);
                             AutoAdjustQuickBoost_Voltage(newlevel);
                             AutoAdjustQuickBoost_LoadLine(newlevel);
                         }
@@ -982,7 +982,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                         {
                             AutoAdjustQuickBoost_LoadLine(newlevel);
                             AutoAdjustQuickBoost_Voltage(newlevel);
-                            m_overclockAdvancedMgr.SetData(OverClockControlTypes.CPURatio, ref tuningConfigsOCP, out isShow);
+                            m_overclockAdvancedMgr.SetData(OverClockControlTypes.Cores, ref tuningConfigsOCP, out isShow);
                         }
                     }
                 }
@@ -1027,7 +1027,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 }
 
                 List<TuningConfigData> lstP_CPULoadLineV      = new List<TuningConfigData>();
-                m_powerControl.GetData(PowerProtectionTypes.LoadLineCalibration, ref lstP_CPULoadLineV);
+                m_powerControl.GetData(PowerProtectionTypes.Voltage, ref lstP_CPULoadLineV);
                 if (lstP_CPULoadLineV.Count == 0)
                 {
                     return;
@@ -1050,7 +1050,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                         // line. Higher levels look for a "High" option in SpecialString first,
                         // then fall back to three entries from the end of the list, then to index
                         // 0.
-                        if (newLevel <= QuickBoostLevels.Booster)
+                        if (newLevel <= QuickBoostLevels.Default)
                         {
                             lstI_CPULoadLine[vccin_LoadLine_Index].CurrentIndex = lstI_CPULoadLine[vccin_LoadLine_Index].DefaultIndex;
                         }
@@ -1079,7 +1079,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
                 List<SaveTunningConfigData> saveConfigList = new List<SaveTunningConfigData>();
                 m_tcdConverter.ToSaveTunningConfigData(ref lstP_CPULoadLineV, ref lstI_CPULoadLine, ref saveConfigList);
-                m_powerControl.SetData(PowerProtectionTypes.LoadLineCalibration, ref saveConfigList);
+                m_powerControl.SetData(PowerProtectionTypes.Voltage, ref saveConfigList);
                 //  CPU & GFX LoadLine adjust.(end)
             }
             catch
@@ -1115,7 +1115,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 }
 
                 lstP_CPULoadLineV = new List<TuningConfigData>();
-                m_powerControl.GetData(PowerProtectionTypes.LoadLineCalibration, ref lstP_CPULoadLineV);
+                m_powerControl.GetData(PowerProtectionTypes.Voltage, ref lstP_CPULoadLineV);
                 if (lstP_CPULoadLineV.Count == 0)
                 {
                     return;
@@ -1145,14 +1145,14 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 // other index leaves the level as Unknow.
                 if (lstI_CPULoadLine[vccin_LoadLine_Index].CurrentIndex == lstI_CPULoadLine[vccin_LoadLine_Index].DefaultIndex)
                 {
-                    pLevel = QuickBoostLevels.Booster;
+                    pLevel = QuickBoostLevels.Default;
                 }
                 else if ((lstP_CPULoadLineV[sFoundIndex].ValueRanges.Count > 3
                        && lstI_CPULoadLine[vccin_LoadLine_Index].CurrentIndex == (lstI_CPULoadLine[vccin_LoadLine_Index].Parameters.Count - 3))
                        || (lstP_CPULoadLineV[sFoundIndex].ValueRanges.Count <= 3
                            && lstI_CPULoadLine[vccin_LoadLine_Index].CurrentIndex == (lstI_CPULoadLine[vccin_LoadLine_Index].Parameters.Count - 2)))
                     {
-                    pLevel = QuickBoostLevels.EZAuto;
+                    pLevel = QuickBoostLevels.PowerSaving;
                     }
 
                 //  CPU & GFX LoadLine adjust.(end)
@@ -1201,7 +1201,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                     // EZ Auto and Silent both set VCCSA to index 1 and move the core voltage
                     // through RetrieveCPUDVID. The break after the core-voltage entry means any
                     // VCCSA entry that comes after it is left unchanged.
-                    if (pLevel == QuickBoostLevels.EZAuto)
+                    if (pLevel == QuickBoostLevels.PowerSaving)
                     {
 
                         if (lstVoltages[item].ApplicationId == (int)EasySetupApplications.VCCSA)
@@ -1221,7 +1221,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                             break;
                         }
                     }
-                    else if (pLevel == QuickBoostLevels.Silent)
+                    else if (pLevel == QuickBoostLevels.Two)
                     {
                         if (lstVoltages[item].ApplicationId == (int)EasySetupApplications.VCCSA)
                         {
@@ -1280,7 +1280,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
         /// <param name="pLevel"></param>
         void Check_DVID_Level(out QuickBoostLevels pLevel)
         {
-            pLevel = QuickBoostLevels.Booster;
+            pLevel = QuickBoostLevels.Default;
             if (null == m_overclockBasicMgr)
                 return;
             try
@@ -1302,19 +1302,19 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
                         if (config.CurrentValue == config.DefaultValue)
                         {
-                            pLevel = QuickBoostLevels.Booster;
+                            pLevel = QuickBoostLevels.Default;
                         }
                         else if (config.CurrentValue == 0xFFFFFFB9)
                         {
-                            pLevel = QuickBoostLevels.EZAuto;
+                            pLevel = QuickBoostLevels.PowerSaving;
                         }
                         else if (config.CurrentValue == 102)
                         {
-                            pLevel = QuickBoostLevels.Silent;
+                            pLevel = QuickBoostLevels.Two;
                         }
                         else
                         {
-                            pLevel = QuickBoostLevels.Booster;
+                            pLevel = QuickBoostLevels.Default;
                         }
                         break;
                     }
@@ -1363,11 +1363,11 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
                         if (config.CurrentValue == config.DefaultValue)
                         {
-                            pLevel = QuickBoostLevels.Booster;
+                            pLevel = QuickBoostLevels.Default;
                         }
                         else if ((UInt32)config.CurrentValue == (UInt32)config.DefaultValue - offset)
                         {
-                            pLevel = QuickBoostLevels.EZAuto;
+                            pLevel = QuickBoostLevels.PowerSaving;
                         }
                         break;
                     }
@@ -1402,11 +1402,11 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 offset = 0.1;
                 offset *= targetConfig.ValueRanges[0].Precision;
 
-                if (targetLevel == QuickBoostLevels.Booster)
+                if (targetLevel == QuickBoostLevels.Default)
                 {
                     newIndex = targetControlConfig.DefaultIndex;
                 }
-                else if (targetLevel == QuickBoostLevels.EZAuto)
+                else if (targetLevel == QuickBoostLevels.PowerSaving)
                 {
                     // With Precision 1000 and Increment 10, offset is 100 raw units. That gives 10
                     // steps below the default for EZ Auto and 10 steps above it for every level
@@ -1442,7 +1442,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
             try
             {
-                if (targetLevel == QuickBoostLevels.Silent)
+                if (targetLevel == QuickBoostLevels.Two)
                 {
                     offset = 0.1;
                 }
@@ -1453,11 +1453,11 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 // Silent. The remainder of the integer division is dropped.
                 OffsetLevel = ((int)Math.Round(offset * targetConfig.ValueRanges[0].Precision)) / (int)targetConfig.ValueRanges[0].Increment;
 
-                if (targetLevel == QuickBoostLevels.EZAuto)
+                if (targetLevel == QuickBoostLevels.PowerSaving)
                 {
                     newIndex = targetControlConfig.DefaultIndex - OffsetLevel;
                 }
-                else if (targetLevel == QuickBoostLevels.Silent)
+                else if (targetLevel == QuickBoostLevels.Two)
                 {
                     newIndex = targetControlConfig.DefaultIndex + OffsetLevel;
                 }
@@ -1494,7 +1494,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                    // below the default for EZ Auto. Every other level uses the default index.
                    OffsetLevel = ((int)Math.Round(offset * targetConfig.ValueRanges[0].Precision)) / (int)targetConfig.ValueRanges[0].Increment;
 
-                if (targetLevel == QuickBoostLevels.EZAuto)
+                if (targetLevel == QuickBoostLevels.PowerSaving)
                 {
                     newIndex = targetControlConfig.DefaultIndex - OffsetLevel;
                 }

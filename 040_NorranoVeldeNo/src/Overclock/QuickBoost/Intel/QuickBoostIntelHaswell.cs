@@ -246,7 +246,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
         /// </summary>
         private void InitObjects(OverclockAdvancedControl OverclockAdvancedManager)
         {
-            Norrano.ComputerSystemHardware.Mainboard.SeriesChipsets chipsetInfo = Norrano.ComputerSystemHardware.Mainboard.SeriesChipsets.IntelZ;
+            Norrano.ComputerSystemHardware.Mainboard.SeriesChipsets chipsetInfo = Norrano.ComputerSystemHardware.Mainboard.SeriesChipsets.Unknow;
             int iXmpMode = 0;
             int iMemorySpeed = 0;
 
@@ -289,8 +289,8 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             {
                 case Norrano.ComputerSystemHardware.Mainboard.SeriesChipsets.Intel_Z87Series:
                 case Norrano.ComputerSystemHardware.Mainboard.SeriesChipsets.Intel_Z97Series:
-                case Norrano.ComputerSystemHardware.Mainboard.SeriesChipsets.IntelHM86:
-                case Norrano.ComputerSystemHardware.Mainboard.SeriesChipsets.Intel100Series:
+                case Norrano.ComputerSystemHardware.Mainboard.SeriesChipsets.Intel_H86Series:
+                case Norrano.ComputerSystemHardware.Mainboard.SeriesChipsets.Intel_Z100Series:
                     {
                         bResult = true;
                     }
@@ -353,8 +353,8 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
         {
             bool bResult = false;
             bool bIsZChipset = false;
-            uint uiCores = 0;
-            uint uiThreads = 0;
+            int uiCores = 0;
+            int uiThreads = 0;
             uint uiFlexRatio = 0;
 
             switch (chipsetInfo)

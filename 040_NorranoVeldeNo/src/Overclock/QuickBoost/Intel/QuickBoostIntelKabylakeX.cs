@@ -12,6 +12,7 @@ using Norrano.ComputerSystemHardware.BIOS.EasyMethods;
 using Norrano.VeldeNo.EasyFunctions;
 using Norrano.VeldeNo.Processor;
 using Norrano.VeldeNo.Processor.Intel.Ratio;
+using Norrano.VeldeNo.PowerManagement.InternationalRectifier.Security;
 
 
 namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
@@ -107,7 +108,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             try
             {
                 ezSetupConfigs_CpuRatio = new List<TuningConfigData>();
-                this.m_overclockAdvancedMgr.GetData(OverClockControlTypes.CPU_Ratio, ref ezSetupConfigs_CpuRatio);
+                this.m_overclockAdvancedMgr.GetData(OverClockControlTypes.Cores, ref ezSetupConfigs_CpuRatio);
 
                 // With no ratio or Vcore data the method returns before the registry write. The
                 // caller then gets 0 and the stored level is left as it was.
@@ -117,7 +118,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 }
 
                 ezSetupConfigs_CpuVcore = new List<TuningConfigData>();
-                this.m_overclockAdvancedMgr.GetData(OverClockControlTypes.CPU_Vcore, ref ezSetupConfigs_CpuVcore);
+                this.m_overclockAdvancedMgr.GetData(OverClockControlTypes.Voltage, ref ezSetupConfigs_CpuVcore);
 
                 if (ezSetupConfigs_CpuVcore.Count == 0)
                 {
@@ -144,35 +145,35 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 // the ratio matches none of the three steps. CheckSupportStatus requires FlexRatio
                 // above 2, so on supported boards the first step is at least one bin.
                 if (ezSetupConfigs_CpuRatio[0].CurrentValue == ezSetupConfigs_CpuRatio[0].DefaultValue &&
-                    nDVIDLevel == QuickBoostLevels.V_1)
+                    nDVIDLevel == QuickBoostLevels.Default)
                 {
-                    pLevel = QuickBoostLevels.V_1;
+                    pLevel = QuickBoostLevels.Default;
                 }
                 else if (ezSetupConfigs_CpuRatio[0].CurrentValue == ezSetupConfigs_CpuRatio[0].DefaultValue + (nCpuFlexRatio / 3))
                 {
-                    pLevel = QuickBoostLevels.R_100MHz;
+                    pLevel = QuickBoostLevels.One;
                 }
                 else if (ezSetupConfigs_CpuRatio[0].CurrentValue == ezSetupConfigs_CpuRatio[0].DefaultValue + (nCpuFlexRatio * 2 / 3))
                 {
-                    pLevel = QuickBoostLevels.R_200MHz;
+                    pLevel = QuickBoostLevels.Two;
                 }
                 else if (ezSetupConfigs_CpuRatio[0].CurrentValue == ezSetupConfigs_CpuRatio[0].DefaultValue + nCpuFlexRatio)
                 {
-                    pLevel = QuickBoostLevels.R_300MHz;
+                    pLevel = QuickBoostLevels.Three;
                 }
-                else if (nCpuLoadLinelLevel == QuickBoostLevels.Positive_33mV &&
-                    nDVIDLevel == QuickBoostLevels.Positive_33mV)
+                else if (nCpuLoadLinelLevel == QuickBoostLevels.PowerSaving &&
+                    nDVIDLevel == QuickBoostLevels.PowerSaving)
                 {
-                    pLevel = QuickBoostLevels.Positive_33mV;
+                    pLevel = QuickBoostLevels.PowerSaving;
                 }
                 else
                 {
-                    pLevel = QuickBoostLevels.Custom;
+                    pLevel = QuickBoostLevels.Unknow;
                 }
             }
             catch
             {
-                pLevel = QuickBoostLevels.Custom;
+                pLevel = QuickBoostLevels.Unknow;
             }
 
             // The detected level is written back on every path that gets this far, Custom
@@ -390,7 +391,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
         {
             bool bResult = false;
 
-            if (chipsetInfo == SeriesChipsets.Series200)
+            if (chipsetInfo == SeriesChipsets.Intel_Z200Series)
             {
                 bResult = true;
             }
@@ -427,7 +428,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             int iCpuLlcSettingIndex1 = 0;
             int iCpuLlcStateIndex2 = 0;
 
-            pLevel = QuickBoostLevels.Custom;
+            pLevel = QuickBoostLevels.Unknow;
 
             if (this.m_tcdConverter == null)
             {
@@ -442,7 +443,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 }
 
                 ezSetupDatas = new List<TuningConfigData>();
-                this.m_powerControl.GetData(PowerProtectionTypes.CPU_Load_Line, ref ezSetupDatas);
+                this.m_powerControl.GetData(PowerProtectionTypes.Voltage, ref ezSetupDatas);
                 if (ezSetupDatas.Count == 0)
                 {
                     return;
@@ -483,17 +484,17 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
                 if (eSetupState[iCpuLlcStateIndex2].CurrentIndex == eSetupState[iCpuLlcStateIndex2].DefaultIndex)
                 {
-                    pLevel = QuickBoostLevels.V_1;
+                    pLevel = QuickBoostLevels.Default;
                 }
                 else if ((ezSetupDatas[iCpuLlcSettingIndex1].ValueRanges.Count > 3 && eSetupState[iCpuLlcStateIndex2].CurrentIndex == eSetupState[iCpuLlcStateIndex2].Parameters.Count - 3) ||
                          (ezSetupDatas[iCpuLlcSettingIndex1].ValueRanges.Count <= 3 && eSetupState[iCpuLlcStateIndex2].CurrentIndex == eSetupState[iCpuLlcStateIndex2].Parameters.Count - 1))
                 {
-                    pLevel = QuickBoostLevels.Positive_33mV;
+                    pLevel = QuickBoostLevels.PowerSaving;
                 }
             }
             catch
             {
-                pLevel = QuickBoostLevels.Custom;
+                pLevel = QuickBoostLevels.Unknow;
             }
         }
 
@@ -503,7 +504,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
         /// </summary>
         private void Check_DVID_Level(out QuickBoostLevels pLevel)
         {
-            pLevel = QuickBoostLevels.Custom;
+            pLevel = QuickBoostLevels.Unknow;
 
             if (this.m_overclockBasicMgr == null)
             {
@@ -542,17 +543,17 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
                         if (tcData.CurrentValue == tcData.DefaultValue)
                         {
-                            pLevel = QuickBoostLevels.V_1;
+                            pLevel = QuickBoostLevels.Default;
                             break;
                         }
                         if (tcData.CurrentValue == tcData.DefaultValue - iTargetValue_1)
                         {
-                            pLevel = QuickBoostLevels.Positive_33mV;
+                            pLevel = QuickBoostLevels.PowerSaving;
                             break;
                         }
                         if (tcData.CurrentValue == tcData.DefaultValue + iTargetValue_2)
                         {
-                            pLevel = QuickBoostLevels.R_200MHz;
+                            pLevel = QuickBoostLevels.Two;
                             break;
                         }
                         // Only the first V_VID entry is examined. An unmatched value leaves the
@@ -563,15 +564,15 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
                 // No V_VID entry, or an unmatched offset, is reported as V_1. RetrieveCurrentLevel
                 // then relies on the CPU ratio alone to tell V_1 from the other presets.
-                if (pLevel == QuickBoostLevels.Custom)
+                if (pLevel == QuickBoostLevels.Unknow)
                 {
-                    pLevel = QuickBoostLevels.V_1;
+                    pLevel = QuickBoostLevels.Default;
                 }
 
             }
             catch
             {
-                pLevel = QuickBoostLevels.Custom;
+                pLevel = QuickBoostLevels.Unknow;
             }
         }
         #endregion  //  -   Private Methods   -

@@ -122,10 +122,10 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             uint uiRegValue = 0;
             uint uiBclk = 0;
             List<TuningConfigData> tcdList, dvidList;
-            QuickBoostLevels cpuLoadLineLevel = QuickBoostLevels.Auto;
-            QuickBoostLevels dvidLevel = QuickBoostLevels.Auto;
+            QuickBoostLevels cpuLoadLineLevel = QuickBoostLevels.Unknow;
+            QuickBoostLevels dvidLevel = QuickBoostLevels.Unknow;
 
-            pLevel = QuickBoostLevels.Auto;
+            pLevel = QuickBoostLevels.Unknow;
 
             if (m_overclockAdvancedMgr == null)
             {
@@ -139,14 +139,14 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
             if (!IsSupport)
             {
-                pLevel = QuickBoostLevels.Off;
+                pLevel = QuickBoostLevels.Default;
                 return;
             }
 
             try
             {
                 tcdList = new List<TuningConfigData>();
-                m_overclockAdvancedMgr.GetData(OverClockControlTypes.OCCT_FREQUENCY,
+                m_overclockAdvancedMgr.GetData(OverClockControlTypes.Cores,
                     ref tcdList);
                 if (tcdList.Count == 0)
                 {
@@ -154,7 +154,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 }
 
                 dvidList = new List<TuningConfigData>();
-                m_overclockAdvancedMgr.GetData(OverClockControlTypes.OCCT_PERFORMANCE_TURBO, ref dvidList);
+                m_overclockAdvancedMgr.GetData(OverClockControlTypes.Frequency, ref dvidList);
                 if (dvidList.Count == 0)
                 {
                     return;
@@ -180,44 +180,44 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 // looks only at the ratio. Level3 is tested before Normal, so a ratio at the full
                 // offset reads as Level3 even when the DVID reads Normal.
                 if ((tcdList[0].CurrentValue == tcdList[0].DefaultValue) &&
-                    (dvidLevel == QuickBoostLevels.Off) &&
+                    (dvidLevel == QuickBoostLevels.Default) &&
                     (dvidList[0].CurrentValue == dvidList[0].DefaultValue))
                 {
-                    pLevel = QuickBoostLevels.Off;
+                    pLevel = QuickBoostLevels.Default;
                 }
                 else if ((tcdList[0].CurrentValue == tcdList[0].DefaultValue + uiBclk / 3))
                 {
-                    pLevel = QuickBoostLevels.Level1;
+                    pLevel = QuickBoostLevels.One;
                 }
                 else if ((tcdList[0].CurrentValue == tcdList[0].DefaultValue + uiBclk * 2 / 3) &&
-                    (dvidLevel != QuickBoostLevels.Normal) &&
+                    (dvidLevel != QuickBoostLevels.PowerSaving) &&
                     (dvidList[0].CurrentValue == dvidList[0].DefaultValue))
                 {
-                    pLevel = QuickBoostLevels.Level2;
+                    pLevel = QuickBoostLevels.Two;
                 }
                 else if (tcdList[0].CurrentValue == tcdList[0].DefaultValue + uiBclk)
                 {
-                    pLevel = QuickBoostLevels.Level3;
+                    pLevel = QuickBoostLevels.Three;
                 }
-                else if (dvidLevel == QuickBoostLevels.Normal)
+                else if (dvidLevel == QuickBoostLevels.PowerSaving)
                 {
-                    pLevel = QuickBoostLevels.Normal;
+                    pLevel = QuickBoostLevels.PowerSaving;
                 }
                 else if ((tcdList[0].CurrentValue == tcdList[0].DefaultValue + 1) &&
                     (tcdList[0].DefaultValue > 52) &&
-                    (dvidLevel != QuickBoostLevels.Normal) &&
+                    (dvidLevel != QuickBoostLevels.PowerSaving) &&
                     (dvidList[0].CurrentValue == dvidList[0].DefaultValue))
                 {
-                    pLevel = QuickBoostLevels.Level2;
+                    pLevel = QuickBoostLevels.Two;
                 }
                 else
                 {
-                    pLevel = QuickBoostLevels.Auto;
+                    pLevel = QuickBoostLevels.Unknow;
                 }
             }
             catch
             {
-                pLevel = QuickBoostLevels.Auto;
+                pLevel = QuickBoostLevels.Unknow;
             }
 
             // The registry is written only when the method gets past the early returns. A missing
@@ -383,7 +383,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 #region Update VeldeNo Core 1 Ratio tuning config datas
 
                 List<TuningConfigData> frequencyDatas = new List<TuningConfigData>();
-                m_overclockAdvancedMgr.GetData(OverClockControlTypes.OCCT_FREQUENCY,ref frequencyDatas);
+                m_overclockAdvancedMgr.GetData(OverClockControlTypes.Cores,ref frequencyDatas);
                 foreach(var element in frequencyDatas)
                 {
                     // A ratio of 0 restores every frequency row to its default. Otherwise all rows
@@ -400,7 +400,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 }
                 List<SaveTunningConfigData> sttcdList = new List<SaveTunningConfigData>();
                 m_tcdConverter.ToSaveTunningConfigData(ref frequencyDatas, ref sttcdList);
-                m_overclockAdvancedMgr.SetData(OverClockControlTypes.OCCT_FREQUENCY, ref sttcdList, out operationStatus);
+                m_overclockAdvancedMgr.SetData(OverClockControlTypes.Cores, ref sttcdList, out operationStatus);
                 #endregion Update VeldeNo Core 1 Ratio tuning config datas
             }
             catch
@@ -424,10 +424,10 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
             try
             {
-                m_ezSetupTableMgr.GetData(EasySetupControlTypes.EZ_BCLK, ref pEasySetupDatas);
+                m_ezSetupTableMgr.GetData(EasySetupControlTypes.BCLK, ref pEasySetupDatas);
                 // Get GT_Frequency datas to convert to CPU ratio
-                m_ezSetupTableMgr.GetData(EasySetupControlTypes.EZ_GRAPHICS, ref pEasySetupDatas);
-                m_ezSetupTableMgr.GetData(EasySetupControlTypes.EZ_CPU_ADVANCED, ref pEasySetupDatas);
+                m_ezSetupTableMgr.GetData(EasySetupControlTypes.GFX, ref pEasySetupDatas);
+                m_ezSetupTableMgr.GetData(EasySetupControlTypes.Ratio, ref pEasySetupDatas);
             }
             catch
             {
@@ -558,7 +558,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             int iSpecialStringRowValue = 0;
 
             // A Normal request leaves the power limit unchanged.
-            if (newLevel == QuickBoostLevels.Normal)
+            if (newLevel == QuickBoostLevels.PowerSaving)
             {
                 return;
             }
@@ -578,7 +578,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 ControlConfigDataCollection ccdList = new ControlConfigDataCollection();
                 List<SaveTunningConfigData> sttcdList = new List<SaveTunningConfigData>();
 
-                m_powerControl.GetData(PowerProtectionTypes.PPT_03_POWER_LIMIT, ref tcdList);
+                m_powerControl.GetData(PowerProtectionTypes.Voltage, ref tcdList);
                 m_tcdConverter.ToControlConfigData(ref tcdList, ref ccdList);
 
                 // PP03
@@ -590,7 +590,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                     if (tcd.ApplicationId == 34 &&
                         tcd.ValueRanges.Count > 0)
                     {
-                        if (newLevel != QuickBoostLevels.Level2)
+                        if (newLevel != QuickBoostLevels.Two)
                         {
                             ccdList[iSpecialStringRowValue].CurrentIndex = ccdList[iSpecialStringRowValue].DefaultIndex;
                         }
@@ -606,7 +606,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 }
 
                 m_tcdConverter.ToSaveTunningConfigData(ref tcdList, ref ccdList, ref sttcdList);
-                m_powerControl.SetData(PowerProtectionTypes.PPT_03_POWER_LIMIT, ref sttcdList);
+                m_powerControl.SetData(PowerProtectionTypes.Voltage, ref sttcdList);
             }
             catch
             {
@@ -664,7 +664,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             this.Unlocked = (m_cpuRatioMgr.FlexRatio == 7) ? true : false;
             #region CheckSupportStatus
 
-            SeriesChipsets seriesChipsets = SeriesChipsets.SC_Other;
+            SeriesChipsets seriesChipsets = SeriesChipsets.Unknow;
             Motherboard.GetSeriesChipsets(ref seriesChipsets);
 
             this.IsSupport = CheckSupportStatus(seriesChipsets);
@@ -683,12 +683,12 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
             // Only Z690 and Z790 chipsets are considered, and every other chipset is reported as
             // unsupported.
-            if (chipsetInfo == SeriesChipsets.SC_Z690 ||
-                chipsetInfo == SeriesChipsets.SC_Z790)
+            if (chipsetInfo == SeriesChipsets.Intel_Z600Series ||
+                chipsetInfo == SeriesChipsets.Intel_Z700Series)
             {
                 #region Check performance turbo range
 
-                this.m_ezSetupTableMgr.GetData(EasySetupControlTypes.EZ_PERFORMANCE_TURBO_1, ref tcdGraphics);
+                this.m_ezSetupTableMgr.GetData(EasySetupControlTypes.TurboRatio, ref tcdGraphics);
                 this.m_cpuRatioMgr.GetRatio(ref tcdBigRatio);
                 // The board is supported only when the first turbo entry's maximum is more than 2
                 // above its default. For example, a default of 50 supports it with a maximum of 53
@@ -828,13 +828,13 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
             switch (level)
             {
-                case QuickBoostLevels.Level1:
+                case QuickBoostLevels.One:
                     iLevelIndex = 1;
                     break;
-                case QuickBoostLevels.Level2:
+                case QuickBoostLevels.Two:
                     iLevelIndex = 2;
                     break;
-                case QuickBoostLevels.Level3:
+                case QuickBoostLevels.Three:
                     iLevelIndex = 3;
                     break;
                 default:
@@ -844,7 +844,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             // Off, and any level ordered below it, uses the Auto entry at index 0 with a ratio of
             // 0, which callers treat as "restore default". Levels missing from the switch also
             // read index 0.
-            if (level <= QuickBoostLevels.Off)
+            if (level <= QuickBoostLevels.Default)
             {
                 pBclk = m_quickBoostConfigs[0].BCLK;
                 pRatio = 0;
@@ -863,7 +863,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             uint uiRatio = 0;
             uint uiSmallcoreRatio = 0;
             bool operationStatus = false;
-            QuickBoostLevels eQBLevel = QuickBoostLevels.Auto;
+            QuickBoostLevels eQBLevel = QuickBoostLevels.Unknow;
 
             if (m_overclockBasicMgr == null)
             {
@@ -883,7 +883,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             try
             {
                 // An Auto request makes no change and leaves the registry untouched.
-                if (newlevel == QuickBoostLevels.Auto)
+                if (newlevel == QuickBoostLevels.Unknow)
                 {
                     return;
                 }
@@ -892,7 +892,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
                 // When Normal is involved on either side of the change, the processor ratio is
                 // first reset to 0 before anything else is written.
-                if (eQBLevel == QuickBoostLevels.Normal || newlevel == QuickBoostLevels.Normal)
+                if (eQBLevel == QuickBoostLevels.PowerSaving || newlevel == QuickBoostLevels.PowerSaving)
                 {
                     m_overclockBasicMgr.SetProcessorRatio(0, out operationStatus);
                 }
@@ -909,7 +909,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
                 List<TuningConfigData> performanceTurbo1List = new List<TuningConfigData>();
                 List<SaveTunningConfigData> sttcdList = new List<SaveTunningConfigData>();
-                m_overclockAdvancedMgr.GetData(OverClockControlTypes.OCCT_PERFORMANCE_TURBO, ref performanceTurbo1List);
+                m_overclockAdvancedMgr.GetData(OverClockControlTypes.Frequency, ref performanceTurbo1List);
                 if (uiBclk == 0)
                 {
                     performanceTurbo1List[0].CurrentValue = performanceTurbo1List[0].DefaultValue;
@@ -947,13 +947,13 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                     uiBclk = 0;
                     List<TuningConfigData> ratioTuningConfigList = new List<TuningConfigData>();
                     List<SaveTunningConfigData> ratioSttcdList = new List<SaveTunningConfigData>();
-                    m_overclockAdvancedMgr.GetData(OverClockControlTypes.OCCT_FREQUENCY, ref ratioTuningConfigList);
+                    m_overclockAdvancedMgr.GetData(OverClockControlTypes.Cores, ref ratioTuningConfigList);
 
                     foreach (TuningConfigData tcd in ratioTuningConfigList)
                     {
                         // Levels above Off restore each frequency row to its active value, and Off
                         // or lower restores it to its default.
-                        if (newlevel > QuickBoostLevels.Off)
+                        if (newlevel > QuickBoostLevels.Default)
                         {
                             tcd.CurrentValue = tcd.ActiveValue;
                         }
@@ -969,7 +969,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                     // line and voltage first and the frequency data last.
                     if (eQBLevel < newlevel)
                     {
-                        m_overclockAdvancedMgr.SetData(OverClockControlTypes.OCCT_FREQUENCY, ref ratioSttcdList, out operationStatus);
+                        m_overclockAdvancedMgr.SetData(OverClockControlTypes.Cores, ref ratioSttcdList, out operationStatus);
                         AutoAdjustQuickBoost_Voltage(newlevel);
                         AutoAdjustQuickBoost_LoadLine(newlevel);
                     }
@@ -977,7 +977,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                     {
                         AutoAdjustQuickBoost_LoadLine(newlevel);
                         AutoAdjustQuickBoost_Voltage(newlevel);
-                        m_overclockAdvancedMgr.SetData(OverClockControlTypes.OCCT_FREQUENCY, ref ratioSttcdList, out operationStatus);
+                        m_overclockAdvancedMgr.SetData(OverClockControlTypes.Cores, ref ratioSttcdList, out operationStatus);
                     }
                 }
 
@@ -1011,7 +1011,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 }
                 List<TuningConfigData> ppconfigList = new List<TuningConfigData>();
 
-                m_powerControl.GetData(PowerProtectionTypes.PPT_02_LOADLINE, ref ppconfigList);
+                m_powerControl.GetData(PowerProtectionTypes.Voltage, ref ppconfigList);
                 // When there is no load-line data, or it converts to nothing, the method returns
                 // without writing.
                 if (ppconfigList.Count == 0)
@@ -1036,7 +1036,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                     if ((tcd.ApplicationId == 27) &&
                         (tcd.ValueRanges.Count > 0))
                     {
-                        if (newLevel <= QuickBoostLevels.Off)
+                        if (newLevel <= QuickBoostLevels.Default)
                         {
                             // Normal
                             ccdList[iSpecialStringRowValue].CurrentIndex =
@@ -1069,7 +1069,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
                 List<SaveTunningConfigData> sttcdList = new List<SaveTunningConfigData>();
                 m_tcdConverter.ToSaveTunningConfigData(ref ppconfigList, ref ccdList, ref sttcdList);
-                m_powerControl.SetData(PowerProtectionTypes.PPT_02_LOADLINE, ref sttcdList);
+                m_powerControl.SetData(PowerProtectionTypes.Voltage, ref sttcdList);
             }
             catch
             {
@@ -1121,7 +1121,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 // set. Other levels restore both rows to their defaults.
                 for (int index = 0; index < ccdList.Count; index++)
                 {
-                    if (pLevel == QuickBoostLevels.Normal)
+                    if (pLevel == QuickBoostLevels.PowerSaving)
                     {
                         if (voltageList[index].ApplicationId == 33040)
                         {
@@ -1141,7 +1141,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                             break;
                         }
                     }
-                    else if (pLevel == QuickBoostLevels.Level2)
+                    else if (pLevel == QuickBoostLevels.Two)
                     {
                         if (voltageList[index].ApplicationId == 33040)
                         {
@@ -1200,7 +1200,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             int specialStringRowValue = 0;
             int specialComboIndex = 0;
 
-            pLevel = QuickBoostLevels.Auto;
+            pLevel = QuickBoostLevels.Unknow;
 
             if (m_tcdConverter == null)
             {
@@ -1216,7 +1216,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                     m_powerControl = new PowerProtectionControl();
                 }
                 tempTcdList = new List<TuningConfigData>();
-                m_powerControl.GetData(PowerProtectionTypes.PPT_02_LOADLINE, ref tempTcdList);
+                m_powerControl.GetData(PowerProtectionTypes.Voltage, ref tempTcdList);
                 if (tempTcdList.Count == 0)
                 {
                     return;
@@ -1263,7 +1263,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 // Parameters.Count - 2 otherwise. Any other index leaves the result at Auto.
                 if (tempCcdList[specialComboIndex].CurrentIndex == tempCcdList[specialComboIndex].DefaultIndex)
                 {
-                    pLevel = QuickBoostLevels.Off;
+                    pLevel = QuickBoostLevels.Default;
                 }
                 #endregion Auto level
                 #region Extreme
@@ -1274,13 +1274,13 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                     (tempCcdList[specialComboIndex].CurrentIndex ==
                     tempCcdList[specialComboIndex].Parameters.Count - 2)))
                 {
-                    pLevel = QuickBoostLevels.Normal;
+                    pLevel = QuickBoostLevels.PowerSaving;
                 }
                 #endregion
             }
             catch
             {
-                pLevel = QuickBoostLevels.Auto;
+                pLevel = QuickBoostLevels.Unknow;
             }
         }
 
@@ -1288,7 +1288,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
         private void Check_DVID_Level(out QuickBoostLevels pLevel)
         {
             #region Default
-            pLevel = QuickBoostLevels.Off;
+            pLevel = QuickBoostLevels.Default;
             if (m_overclockBasicMgr == null)
             {
                 return;
@@ -1326,26 +1326,26 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                         // returned only when an exception occurs.
                         if (tcd.CurrentValue == tcd.DefaultValue)
                         {
-                            pLevel = QuickBoostLevels.Off;
+                            pLevel = QuickBoostLevels.Default;
                             break;
                         }
                         #endregion Auto level
                         #region Extreme
                         else if (tcd.CurrentValue == 4294967225)
                         {
-                            pLevel = QuickBoostLevels.Normal;
+                            pLevel = QuickBoostLevels.PowerSaving;
                             break;
                         }
                         #endregion Extreme
                         #region Normal
                         else if (tcd.CurrentValue == 102)
                         {
-                            pLevel = QuickBoostLevels.Level2;
+                            pLevel = QuickBoostLevels.Two;
                             break;
                         }
                         #endregion Normal
                         
-                        pLevel = QuickBoostLevels.Off;
+                        pLevel = QuickBoostLevels.Default;
                         break;
                     }
                 }
@@ -1353,14 +1353,14 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             }
             catch
             {
-                pLevel = QuickBoostLevels.Auto;
+                pLevel = QuickBoostLevels.Unknow;
             }
             #endregion DVID Level
         }
         private void Check_VAXGDVID_Level(out QuickBoostLevels pLevel)
         {
             #region Default
-            pLevel = QuickBoostLevels.Auto;
+            pLevel = QuickBoostLevels.Unknow;
             if (m_overclockBasicMgr == null)
             {
                 return;
@@ -1398,14 +1398,14 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                         #region Auto level
                         if (tcd.CurrentValue == tcd.DefaultValue)
                         {
-                            pLevel = QuickBoostLevels.Off;
+                            pLevel = QuickBoostLevels.Default;
                             break;
                         }
                         #endregion Auto level
                         #region Extreme
                         else if (tcd.CurrentValue == (long)tcd.DefaultValue - gaSteps)
                         {
-                            pLevel = QuickBoostLevels.Normal;
+                            pLevel = QuickBoostLevels.PowerSaving;
                             break;
                         }
                         #endregion Extreme
@@ -1416,7 +1416,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             }
             catch
             {
-                pLevel = QuickBoostLevels.Auto;
+                pLevel = QuickBoostLevels.Unknow;
             }
             #endregion VAXGDVID Level
         }
@@ -1455,11 +1455,11 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 vcoreStep = 0.100;
                 vcoreStep *= targetConfig.ValueRanges[0].Precision;
 
-                if (targetLevel == QuickBoostLevels.Off)
+                if (targetLevel == QuickBoostLevels.Default)
                 {
                     newIndex = targetControlConfig.DefaultIndex;
                 }
-                else if (targetLevel == QuickBoostLevels.Normal)
+                else if (targetLevel == QuickBoostLevels.PowerSaving)
                 {
                     // For example, with Precision 1000 and Increment 10, the step is 100/10 = 10
                     // indexes. Normal subtracts it, Off keeps the default index, and every other
@@ -1503,7 +1503,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             int cpuSteps = 0;
             try
             {
-                if (targetLevel == QuickBoostLevels.Level2)
+                if (targetLevel == QuickBoostLevels.Two)
                 {
                     CPUStep = 0.100;
                 }
@@ -1514,11 +1514,11 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 // other level keeps the default index.
                 cpuSteps = (int)Math.Round(CPUStep * targetConfig.ValueRanges[0].Precision) / (int)targetConfig.ValueRanges[0].Increment;
 
-                if (targetLevel == QuickBoostLevels.Normal)
+                if (targetLevel == QuickBoostLevels.PowerSaving)
                 {
                     newIndex = targetControlConfig.DefaultIndex - cpuSteps;
                 }
-                else if (targetLevel == QuickBoostLevels.Level2)
+                else if (targetLevel == QuickBoostLevels.Two)
                 {
                     newIndex = targetControlConfig.DefaultIndex + cpuSteps;
                 }
@@ -1564,7 +1564,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 // index.
                 gaSteps = (int)Math.Round(GAStep * targetConfig.ValueRanges[0].Precision) / (int)targetConfig.ValueRanges[0].Increment;
 
-                if (targetLevel != QuickBoostLevels.Normal)
+                if (targetLevel != QuickBoostLevels.PowerSaving)
                 {
                     newIndex = targetControlConfig.DefaultIndex;
                 }

@@ -113,9 +113,9 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             uint uiRatio = 0u;
             var checkDatas = new List<TuningConfigData>();
             var voltageConfigDatas = new List<TuningConfigData>();
-            var basicVoltLevel = QuickBoostLevels.level0;
-            var dvidLevel = QuickBoostLevels.level0;
-            pLevel = QuickBoostLevels.level0;
+            var basicVoltLevel = QuickBoostLevels.Unknow;
+            var dvidLevel = QuickBoostLevels.Unknow;
+            pLevel = QuickBoostLevels.Unknow;
 
             if (m_overclockAdvancedMgr == null)
             {
@@ -130,14 +130,14 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             try
             {
                 checkDatas = new List<TuningConfigData>();
-                m_overclockAdvancedMgr.GetData(OverClockControlTypes.CpuTweakPlus, ref checkDatas);
+                m_overclockAdvancedMgr.GetData(OverClockControlTypes.Cores, ref checkDatas);
                 if (checkDatas.Count == 0)
                 {
                     return;
                 }
 
                 voltageConfigDatas = new List<TuningConfigData>();
-                m_overclockAdvancedMgr.GetData(OverClockControlTypes.BasicSetting, ref voltageConfigDatas);
+                m_overclockAdvancedMgr.GetData(OverClockControlTypes.Frequency, ref voltageConfigDatas);
                 if (voltageConfigDatas.Count == 0)
                 {
                     return;
@@ -162,48 +162,48 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 // The order of these tests matters. Stock must be tested first, because with
                 // uiRatio below 3 the level3 test (default + 0) would also match an untouched
                 // multiplier.
-                if (checkDatas[0].CurrentValue == checkDatas[0].DefaultValue && dvidLevel == QuickBoostLevels.level2 &&
+                if (checkDatas[0].CurrentValue == checkDatas[0].DefaultValue && dvidLevel == QuickBoostLevels.Default &&
                     voltageConfigDatas[0].CurrentValue == voltageConfigDatas[0].DefaultValue)
                 {
-                    pLevel = QuickBoostLevels.level2;
+                    pLevel = QuickBoostLevels.Default;
                 }
                 else if (checkDatas[0].CurrentValue == checkDatas[0].DefaultValue + (uiRatio / 3))
                 {
-                    pLevel = QuickBoostLevels.level3;
+                    pLevel = QuickBoostLevels.One;
                 }
                 else if (checkDatas[0].CurrentValue == checkDatas[0].DefaultValue + (uiRatio * 2 / 3) &&
-                         dvidLevel != QuickBoostLevels.level1 &&
+                         dvidLevel != QuickBoostLevels.PowerSaving &&
                          voltageConfigDatas[0].CurrentValue == voltageConfigDatas[0].DefaultValue)
                 {
-                    pLevel = QuickBoostLevels.level4;
+                    pLevel = QuickBoostLevels.Two;
                 }
                 else if (checkDatas[0].CurrentValue == checkDatas[0].DefaultValue + uiRatio)
                 {
-                    pLevel = QuickBoostLevels.level5;
+                    pLevel = QuickBoostLevels.Three;
                 }
                 else
                 {
                     // A lowered core-voltage offset marks level1 whatever the multiplier is.
-                    if (dvidLevel == QuickBoostLevels.level1)
+                    if (dvidLevel == QuickBoostLevels.PowerSaving)
                     {
-                        pLevel = QuickBoostLevels.level1;
+                        pLevel = QuickBoostLevels.PowerSaving;
                     }
                     else if (checkDatas[0].CurrentValue == checkDatas[0].DefaultValue + 1 &&
                              checkDatas[0].DefaultValue > 0x34 &&
-                             dvidLevel != QuickBoostLevels.level1 &&
+                             dvidLevel != QuickBoostLevels.PowerSaving &&
                              voltageConfigDatas[0].CurrentValue == voltageConfigDatas[0].DefaultValue)
                     {
-                        pLevel = QuickBoostLevels.level4;
+                        pLevel = QuickBoostLevels.Two;
                     }
                     else
                     {
-                        pLevel = QuickBoostLevels.level0;
+                        pLevel = QuickBoostLevels.Unknow;
                     }
                 }
             }
             catch
             {
-                pLevel = QuickBoostLevels.level0;
+                pLevel = QuickBoostLevels.Unknow;
             }
 
             // The fallback level0 is also written, so the registry always reflects the last
@@ -438,7 +438,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 this.RetrievePrimaryFrequency(newlevel, out uiBclk, out uiRatio, out uiXMP, out uiMem, out uiGFX);
 
                 targetOverclockItems = new List<TuningConfigData>();
-                m_overclockAdvancedMgr.GetData(OverClockControlTypes.CpuTweakPlus, ref targetOverclockItems);
+                m_overclockAdvancedMgr.GetData(OverClockControlTypes.Cores, ref targetOverclockItems);
 
                 foreach (var targetData in targetOverclockItems)
                 {
@@ -455,7 +455,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 targetSaveOverclockItems = new List<SaveTunningConfigData>();
                 m_tcdConverter.ToSaveTunningConfigData(ref targetOverclockItems, ref targetSaveOverclockItems);
 
-                m_overclockAdvancedMgr.SetData(OverClockControlTypes.CpuTweakPlus, ref targetSaveOverclockItems,
+                m_overclockAdvancedMgr.SetData(OverClockControlTypes.Cores, ref targetSaveOverclockItems,
                     out bRebootRequired);
             }
             catch
@@ -482,13 +482,13 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
             try
             {
-                m_ezSetupTableMgr.GetData(EasySetupControlTypes.CPUTweakPlus, ref pEasySetupDatas);
-                m_ezSetupTableMgr.GetData(EasySetupControlTypes.FrequencyVoltageControl, ref pEasySetupDatas);
-                m_ezSetupTableMgr.GetData(EasySetupControlTypes.RegularMemoryLimits, ref pEasySetupDatas);
-                m_ezSetupTableMgr.GetData(EasySetupControlTypes.Tweaker, ref pEasySetupDatas);
-                m_ezSetupTableMgr.GetData(EasySetupControlTypes.OCTweaker, ref pEasySetupDatas);
-                m_ezSetupTableMgr.GetData(EasySetupControlTypes.IGPU, ref pEasySetupDatas);
-                m_ezSetupTableMgr.GetData(EasySetupControlTypes.RAMTweaker, ref pEasySetupDatas);
+                m_ezSetupTableMgr.GetData(EasySetupControlTypes.Ratio, ref pEasySetupDatas);
+                m_ezSetupTableMgr.GetData(EasySetupControlTypes.Voltage, ref pEasySetupDatas);
+                m_ezSetupTableMgr.GetData(EasySetupControlTypes.Memory, ref pEasySetupDatas);
+                m_ezSetupTableMgr.GetData(EasySetupControlTypes.TurboRatio, ref pEasySetupDatas);
+                m_ezSetupTableMgr.GetData(EasySetupControlTypes.BCLK, ref pEasySetupDatas);
+                m_ezSetupTableMgr.GetData(EasySetupControlTypes.GFX, ref pEasySetupDatas);
+                m_ezSetupTableMgr.GetData(EasySetupControlTypes.XMP, ref pEasySetupDatas);
             }
             catch
             {
@@ -629,7 +629,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             const int CURRENT_CAPABILITY = 34;
             var index = 0;
 
-            if (newLevel == QuickBoostLevels.level1)
+            if (newLevel == QuickBoostLevels.PowerSaving)
             {
                 return;
             }
@@ -650,7 +650,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 var controlDataCollection = new ControlConfigDataCollection();
                 var saveDatas = new List<SaveTunningConfigData>();
 
-                m_powerControl.GetData(PowerProtectionTypes.CPU_PowerProtection, ref powerProtectionDatas);
+                m_powerControl.GetData(PowerProtectionTypes.Voltage, ref powerProtectionDatas);
                 m_tcdConverter.ToControlConfigData(ref powerProtectionDatas, ref controlDataCollection);
 
                 foreach (var protectionData in powerProtectionDatas)
@@ -659,7 +659,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                     // lists must keep the same order.
                     if (protectionData.ApplicationId == CURRENT_CAPABILITY && protectionData.ValueRanges.Count > 0)
                     {
-                        if (newLevel != QuickBoostLevels.level4)
+                        if (newLevel != QuickBoostLevels.Two)
                         {
                             controlDataCollection[index].CurrentIndex = controlDataCollection[index].DefaultIndex;
                             break;
@@ -673,7 +673,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 }
 
                 m_tcdConverter.ToSaveTunningConfigData(ref powerProtectionDatas, ref controlDataCollection, ref saveDatas);
-                m_powerControl.SetData(PowerProtectionTypes.CPU_PowerProtection, ref saveDatas);
+                m_powerControl.SetData(PowerProtectionTypes.Voltage, ref saveDatas);
             }
             catch
             {
@@ -738,7 +738,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             List<TuningConfigData> targetDatas_Ratio = new List<TuningConfigData>();
             if ((chipsetInfo == SeriesChipsets.Intel_Z500Series) || (chipsetInfo == SeriesChipsets.Intel_Z600Series))
             {
-                m_ezSetupTableMgr.GetData(EasySetupControlTypes.OCTweaker, ref targetDatas);
+                m_ezSetupTableMgr.GetData(EasySetupControlTypes.BCLK, ref targetDatas);
                 m_cpuRatioMgr.GetRatio(ref targetDatas_Ratio);
                 if (targetDatas[0].ValueRanges[0].MaximumValue > (targetDatas[0].DefaultValue + 2))
                 {
@@ -766,7 +766,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             var result = false;
             var targetDatas = new List<TuningConfigData>();
             var targetDatas_Ratio = new List<TuningConfigData>();
-            m_ezSetupTableMgr.GetData(EasySetupControlTypes.OCTweaker, ref targetDatas);
+            m_ezSetupTableMgr.GetData(EasySetupControlTypes.BCLK, ref targetDatas);
             m_cpuRatioMgr.GetRatio(ref targetDatas_Ratio);
             if (targetDatas[0].ValueRanges[0].MaximumValue > (targetDatas[0].DefaultValue + 2))
             {
@@ -883,13 +883,13 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
             switch (level)
             {
-                case QuickBoostLevels.level3:
+                case QuickBoostLevels.One:
                     iLevel = 1;
                     break;
-                case QuickBoostLevels.level4:
+                case QuickBoostLevels.Two:
                     iLevel = 2;
                     break;
-                case QuickBoostLevels.level5:
+                case QuickBoostLevels.Three:
                     iLevel = 3;
                     break;
             }
@@ -922,7 +922,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 }
             }
 
-            if (level == QuickBoostLevels.level1)
+            if (level == QuickBoostLevels.PowerSaving)
             {
                 pBclk = m_quickBoostConfigs[0].BCLK;
             }
@@ -943,7 +943,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 pGFX = m_quickBoostConfigs[0].GFX;
             }
 
-            if (level == QuickBoostLevels.level1)
+            if (level == QuickBoostLevels.PowerSaving)
             {
                 pRatio = 0;
                 return;
@@ -966,7 +966,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             var uiMem = 0u;
             var uiGFX = 0u;
             var bRebootRequired = false;
-            var oldLevel = QuickBoostLevels.level0;
+            var oldLevel = QuickBoostLevels.Unknow;
 
             if (m_overclockBasicMgr == null)
             {
@@ -985,7 +985,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
             try
             {
-                if (newlevel == QuickBoostLevels.level0)
+                if (newlevel == QuickBoostLevels.Unknow)
                 {
                     return;
                 }
@@ -993,7 +993,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 // The old level must be read before anything changes, because it decides the order
                 // of the voltage and multiplier steps below.
                 RetrieveCurrentLevel(out oldLevel);
-                if (oldLevel == QuickBoostLevels.level1 || newlevel == QuickBoostLevels.level1)
+                if (oldLevel == QuickBoostLevels.PowerSaving || newlevel == QuickBoostLevels.PowerSaving)
                 {
                     // Entering or leaving level1 first puts the multiplier back to default, so the
                     // voltage offset is not changed while the old multiplier is still active.
@@ -1009,7 +1009,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
                 var checkDatas = new List<TuningConfigData>();
                 var checkSaveDatas = new List<SaveTunningConfigData>();
-                m_overclockAdvancedMgr.GetData(OverClockControlTypes.BasicSetting, ref checkDatas);
+                m_overclockAdvancedMgr.GetData(OverClockControlTypes.Frequency, ref checkDatas);
                 // A BCLK of 0 means default. checkSaveDatas is prepared here but not sent to any
                 // manager.
                 if (uiBclk == 0)
@@ -1047,10 +1047,10 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                     var targetOverclockItems = new List<TuningConfigData>();
                     var targetSaveOverclockItems = new List<SaveTunningConfigData>();
 
-                    m_overclockAdvancedMgr.GetData(OverClockControlTypes.CpuTweakPlus, ref targetOverclockItems);
+                    m_overclockAdvancedMgr.GetData(OverClockControlTypes.Cores, ref targetOverclockItems);
                     foreach (var targetData in targetOverclockItems)
                     {
-                        if (newlevel > QuickBoostLevels.level2)
+                        if (newlevel > QuickBoostLevels.Default)
                         {
                             // Levels above level2 take ActiveValue, while level1 and level2 go
                             // back to DefaultValue.
@@ -1067,7 +1067,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                     // Applies the same raise-versus-lower ordering to the multiplier table write.
                     if (oldLevel < newlevel)
                     {
-                        m_overclockAdvancedMgr.SetData(OverClockControlTypes.CpuTweakPlus,
+                        m_overclockAdvancedMgr.SetData(OverClockControlTypes.Cores,
                             ref targetSaveOverclockItems, out bRebootRequired);
                         AutoAdjustQuickBoost_Voltage(newlevel);
                         AutoAdjustQuickBoost_LoadLine(newlevel);
@@ -1076,7 +1076,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                     {
                         AutoAdjustQuickBoost_LoadLine(newlevel);
                         AutoAdjustQuickBoost_Voltage(newlevel);
-                        m_overclockAdvancedMgr.SetData(OverClockControlTypes.CpuTweakPlus,
+                        m_overclockAdvancedMgr.SetData(OverClockControlTypes.Cores,
                             ref targetSaveOverclockItems, out bRebootRequired);
                     }
                 }
@@ -1117,7 +1117,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 }
 
                 var powerProtectionDatas = new List<TuningConfigData>();
-                m_powerControl.GetData(PowerProtectionTypes.MotherboardDigitalPower, ref powerProtectionDatas);
+                m_powerControl.GetData(PowerProtectionTypes.Voltage, ref powerProtectionDatas);
                 if (powerProtectionDatas.Count == 0)
                 {
                     return;
@@ -1134,7 +1134,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 {
                     if (protectionData.ApplicationId == CPU_LOAD_LINE && protectionData.ValueRanges.Count > 0)
                     {
-                        if (newLevel <= QuickBoostLevels.level2)
+                        if (newLevel <= QuickBoostLevels.Default)
                         {
                             controlDataCollection[index].CurrentIndex = controlDataCollection[index].DefaultIndex;
                             break;
@@ -1163,7 +1163,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
                 var saveDatas = new List<SaveTunningConfigData>();
                 m_tcdConverter.ToSaveTunningConfigData(ref powerProtectionDatas, ref controlDataCollection, ref saveDatas);
-                m_powerControl.SetData(PowerProtectionTypes.MotherboardDigitalPower, ref saveDatas);
+                m_powerControl.SetData(PowerProtectionTypes.Voltage, ref saveDatas);
             }
             catch
             {
@@ -1207,7 +1207,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
                 for (var iIndex = 0; iIndex < targetControlDataCollection.Count; iIndex++)
                 {
-                    if (pLevel == QuickBoostLevels.level1)
+                    if (pLevel == QuickBoostLevels.PowerSaving)
                     {
                         if (targetDatas[iIndex].ApplicationId == (uint)VoltageInfoFunctionTypes.CPU_Vcore)
                         {
@@ -1228,7 +1228,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                             targetControlDataCollection[iIndex].CurrentIndex = dNewIndex;
                         }
                     }
-                    else if (pLevel == QuickBoostLevels.level4)
+                    else if (pLevel == QuickBoostLevels.Two)
                     {
                         if (targetDatas[iIndex].ApplicationId == (uint)VoltageInfoFunctionTypes.CPU_Vcore)
                         {
@@ -1290,7 +1290,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             var index_CPU_Load_Line = -1; //CPU Load Line control index in the data list
             var index = 0;
 
-            pLevel = QuickBoostLevels.level0;
+            pLevel = QuickBoostLevels.Unknow;
 
             if (m_tcdConverter == null)
             {
@@ -1305,7 +1305,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 }
 
                 targetDatas = new List<TuningConfigData>();
-                m_powerControl.GetData(PowerProtectionTypes.MotherboardDigitalPower, ref targetDatas);
+                m_powerControl.GetData(PowerProtectionTypes.Voltage, ref targetDatas);
                 if (targetDatas.Count == 0)
                 {
                     return;
@@ -1343,7 +1343,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 if (targetControlDataCollection[index].CurrentIndex ==
                     targetControlDataCollection[index].DefaultIndex)
                 {
-                    pLevel = QuickBoostLevels.level2;
+                    pLevel = QuickBoostLevels.Default;
                 }
                 else if (targetDatas[index_CPU_Load_Line].ValueRanges.Count > 3 &&
                          targetControlDataCollection[index].CurrentIndex ==
@@ -1352,12 +1352,12 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                          targetControlDataCollection[index].CurrentIndex ==
                          (targetControlDataCollection[index].Parameters.Count - 2))
                 {
-                    pLevel = QuickBoostLevels.level1;
+                    pLevel = QuickBoostLevels.PowerSaving;
                 }
             }
             catch
             {
-                pLevel = QuickBoostLevels.level0;
+                pLevel = QuickBoostLevels.Unknow;
             }
         }
 
@@ -1371,7 +1371,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             var tarbase = 0d;
             const int VID_ADJUST = 0x45;
 
-            pLevel = QuickBoostLevels.level2;
+            pLevel = QuickBoostLevels.Default;
 
             if (m_overclockBasicMgr == null)
             {
@@ -1405,7 +1405,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                         tar *= vinfo.ValueRanges[0].Precision;
                         if (vinfo.CurrentValue == vinfo.DefaultValue)
                         {
-                            pLevel = QuickBoostLevels.level2;
+                            pLevel = QuickBoostLevels.Default;
                             break;
                         }
 
@@ -1413,30 +1413,30 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                         // level1 and level4. If the step size changes, this test changes with it.
                         if (vinfo.CurrentValue == 0xFFFFFFB9)
                         {
-                            pLevel = QuickBoostLevels.level1;
+                            pLevel = QuickBoostLevels.PowerSaving;
                             break;
                         }
 
                         if (vinfo.CurrentValue == 0x66)
                         {
-                            pLevel = QuickBoostLevels.level4;
+                            pLevel = QuickBoostLevels.Two;
                             break;
                         }
 
-                        pLevel = QuickBoostLevels.level2;
+                        pLevel = QuickBoostLevels.Default;
                         break;
                     }
                 }
             }
             catch
             {
-                pLevel = QuickBoostLevels.level0;
+                pLevel = QuickBoostLevels.Unknow;
             }
         }
 
         private void Check_VAXGDVID_Level(out QuickBoostLevels pLevel)
         {
-            pLevel = QuickBoostLevels.level0;
+            pLevel = QuickBoostLevels.Unknow;
 
             if (m_overclockBasicMgr == null)
             {
@@ -1470,13 +1470,13 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                         gapfloor = (int)(Math.Round(tar * vinfo.ValueRanges[0].Precision));
                         if (vinfo.CurrentValue == vinfo.DefaultValue)
                         {
-                            pLevel = QuickBoostLevels.level2;
+                            pLevel = QuickBoostLevels.Default;
                             break;
                         }
 
                         if (vinfo.CurrentValue == vinfo.DefaultValue - gapfloor)
                         {
-                            pLevel = QuickBoostLevels.level1;
+                            pLevel = QuickBoostLevels.PowerSaving;
                             break;
                         }
 
@@ -1486,7 +1486,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             }
             catch
             {
-                pLevel = QuickBoostLevels.level0;
+                pLevel = QuickBoostLevels.Unknow;
             }
         }
 
@@ -1528,11 +1528,11 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             {
                 vcore = (100d) / 1000;
                 vcore *= targetConfig.ValueRanges[0].Precision;
-                if (targetLevel == QuickBoostLevels.level2)
+                if (targetLevel == QuickBoostLevels.Default)
                 {
                     newIndex = targetControlConfig.DefaultIndex;
                 }
-                else if (targetLevel == QuickBoostLevels.level1)
+                else if (targetLevel == QuickBoostLevels.PowerSaving)
                 {
                     newIndex = targetControlConfig.DefaultIndex - (int)(vcore / targetConfig.ValueRanges[0].Increment);
                 }
@@ -1577,7 +1577,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             var index = 0;
             try
             {
-                if (targetLevel == QuickBoostLevels.level4)
+                if (targetLevel == QuickBoostLevels.Two)
                 {
                     vcore = 0.1d;
                 }
@@ -1586,11 +1586,11 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 // gives 0 steps.
                 index = (int)(Math.Round(vcore * targetConfig.ValueRanges[0].Precision)) /
                         (int)targetConfig.ValueRanges[0].Increment;
-                if (targetLevel == QuickBoostLevels.level1)
+                if (targetLevel == QuickBoostLevels.PowerSaving)
                 {
                     newIndex = targetControlConfig.DefaultIndex - index;
                 }
-                else if (targetLevel == QuickBoostLevels.level4)
+                else if (targetLevel == QuickBoostLevels.Two)
                 {
                     newIndex = targetControlConfig.DefaultIndex + index;
                 }
@@ -1635,7 +1635,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             {
                 index = (int)(Math.Round(vaxgDvid * targetConfig.ValueRanges[0].Precision)) /
                         (int)targetConfig.ValueRanges[0].Increment;
-                if (targetLevel == QuickBoostLevels.level1)
+                if (targetLevel == QuickBoostLevels.PowerSaving)
                 {
                     newIndex = targetControlConfig.DefaultIndex - index;
                 }

@@ -120,10 +120,10 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
 			iCurrentLevel = 0;
 			iCurrentTargetRatio = 0;
-			cpuLoadLineLevel = QuickBoostLevels.None;
-			cpuDVIDLevel = QuickBoostLevels.None;
+			cpuLoadLineLevel = QuickBoostLevels.Unknow;
+			cpuDVIDLevel = QuickBoostLevels.Unknow;
 
-			pLevel = QuickBoostLevels.None;
+			pLevel = QuickBoostLevels.Unknow;
 
 			if (m_overclockAdvancedMgr == null)
 				return;
@@ -134,7 +134,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 			try
 			{
 				tdRatios = new List<TuningConfigData>();
-				m_overclockAdvancedMgr.GetData(OverClockControlTypes.CPURatio, ref tdRatios);
+				m_overclockAdvancedMgr.GetData(OverClockControlTypes.Cores, ref tdRatios);
 
 				if (tdRatios.Count == 0)
 					return;
@@ -167,38 +167,38 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 				// default plus a third, two thirds or all of the target ratio. Example: default 40
 				// and target 6 give Standard at 42, Turbo at 44 and Extreme at 46. Checks run in
 				// order, so the first match wins.
-				if ((tdRatios[0].CurrentValue == tdRatios[0].DefaultValue) && (cpuDVIDLevel == QuickBoostLevels.TweakEx))
+				if ((tdRatios[0].CurrentValue == tdRatios[0].DefaultValue) && (cpuDVIDLevel == QuickBoostLevels.Default))
 				{
-					pLevel = QuickBoostLevels.TweakEx;
+					pLevel = QuickBoostLevels.Default;
 				}
 				else if (tdRatios[0].CurrentValue == (tdRatios[0].DefaultValue + iCurrentTargetRatio/3) ||
 						(is9FGP310Mode && (tcdSourceBclks[0].CurrentValue == IDT310_BCLK)))
 				{
-					pLevel = QuickBoostLevels.Standard;
+					pLevel = QuickBoostLevels.One;
 				}
 				else if (tdRatios[0].CurrentValue == (tdRatios[0].DefaultValue + iCurrentTargetRatio*2/3) &&
-						(cpuDVIDLevel != QuickBoostLevels.LowerRange) ||
+						(cpuDVIDLevel != QuickBoostLevels.PowerSaving) ||
 						(is9FGP310Mode && (tcdSourceBclks[0].CurrentValue == IDT310_BCLK)))
 				{
-					pLevel = QuickBoostLevels.Turbo;
+					pLevel = QuickBoostLevels.Two;
 				}
 				else if (tdRatios[0].CurrentValue == (tdRatios[0].DefaultValue + iCurrentTargetRatio) ||
 						(is9FGP310Mode && (tcdSourceBclks[0].CurrentValue == IDT310_BCLK)))
 				{
-					pLevel = QuickBoostLevels.Extreme;
+					pLevel = QuickBoostLevels.Three;
 				}
-				else if ((cpuLoadLineLevel == QuickBoostLevels.LowerRange) && (cpuDVIDLevel == QuickBoostLevels.LowerRange))
+				else if ((cpuLoadLineLevel == QuickBoostLevels.PowerSaving) && (cpuDVIDLevel == QuickBoostLevels.PowerSaving))
 				{
-					pLevel = QuickBoostLevels.LowerRange;
+					pLevel = QuickBoostLevels.PowerSaving;
 				}
 				else
 				{
-					pLevel = QuickBoostLevels.None;
+					pLevel = QuickBoostLevels.Unknow;
 				}
 			}
 			catch
 			{
-				pLevel = QuickBoostLevels.None;
+				pLevel = QuickBoostLevels.Unknow;
 			}
 
 			// The detected level is always written to the registry, including None when detection
@@ -437,7 +437,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 					List<TuningConfigData> tdRatios;
 
 					tdRatios = new List<TuningConfigData>();
-					m_overclockAdvancedMgr.GetData(OverClockControlTypes.CPURatio, ref tdRatios);
+					m_overclockAdvancedMgr.GetData(OverClockControlTypes.Cores, ref tdRatios);
 
 					foreach (TuningConfigData item in tdRatios)
 					{
@@ -455,7 +455,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 					stcRatios = new List<SaveTunningConfigData>();
 					m_tcdConverter.ToSaveTunningConfigData(ref tdRatios, ref stcRatios);
 
-					m_overclockAdvancedMgr.SetData(OverClockControlTypes.CPURatio, ref stcRatios, out bSetRet);
+					m_overclockAdvancedMgr.SetData(OverClockControlTypes.Cores, ref stcRatios, out bSetRet);
 				}
 			}
 			catch
@@ -480,19 +480,19 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 			try
 			{
 				//bclk	Memory control/common clock options
-				m_ezSetupTableMgr.GetData(EasySetupControlTypes.Memory_CommonClockOptions, ref pEasySetupDatas);
+				m_ezSetupTableMgr.GetData(EasySetupControlTypes.BCLK, ref pEasySetupDatas);
 				//dmiSpeed	uncore/System agent control
-				m_ezSetupTableMgr.GetData(EasySetupControlTypes.Uncore_SAControl, ref pEasySetupDatas);
+				m_ezSetupTableMgr.GetData(EasySetupControlTypes.TurboRatio, ref pEasySetupDatas);
 				//CPU cache
-				m_ezSetupTableMgr.GetData(EasySetupControlTypes.CPUCache, ref pEasySetupDatas);
+				m_ezSetupTableMgr.GetData(EasySetupControlTypes.Ratio, ref pEasySetupDatas);
 				//gfxRatio  IGPU_GRAPHICS_CONTROL
-				m_ezSetupTableMgr.GetData(EasySetupControlTypes.IGPUGraphicsControl, ref pEasySetupDatas);
+				m_ezSetupTableMgr.GetData(EasySetupControlTypes.GFX, ref pEasySetupDatas);
 				//memoryRatio MEMORY_CONTROL
-				m_ezSetupTableMgr.GetData(EasySetupControlTypes.MemoryControl, ref pEasySetupDatas);
+				m_ezSetupTableMgr.GetData(EasySetupControlTypes.Memory, ref pEasySetupDatas);
 				//XMP data	"highest data rate" "Memory profile" "XMP support"
 				m_ezSetupTableMgr.GetData(EasySetupControlTypes.XMP, ref pEasySetupDatas);
 				//Other voltage and MCH features control
-				m_ezSetupTableMgr.GetData(EasySetupControlTypes.OtherVoltage_MCHFeatures, ref pEasySetupDatas);
+				m_ezSetupTableMgr.GetData(EasySetupControlTypes.Voltage, ref pEasySetupDatas);
 			}
 			catch
 			{
@@ -608,7 +608,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 		{
 			int iIndex		= 0;
 
-			if (newLevel == QuickBoostLevels.LowerRange)
+			if (newLevel == QuickBoostLevels.PowerSaving)
 				return;
 
 			if (m_tcdConverter == null)
@@ -623,14 +623,14 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 				ControlConfigDataCollection		ccdcVccIo	= new ControlConfigDataCollection();
 				List<SaveTunningConfigData>		stcVccIo	= new List<SaveTunningConfigData>();
 
-				m_powerControl.GetData(PowerProtectionTypes.VccIo ,ref tdVccios);
+				m_powerControl.GetData(PowerProtectionTypes.Voltage ,ref tdVccios);
 				m_tcdConverter.ToControlConfigData(ref tdVccios, ref ccdcVccIo);
 
 				foreach (TuningConfigData tdData in tdVccios)
 				{
 					if ((tdData.ApplicationId == (uint)PowerProtectionApplicationIDs.VccIo) && (tdData.ValueRanges.Count > 0))
 					{
-						if (newLevel != QuickBoostLevels.Turbo)
+						if (newLevel != QuickBoostLevels.Two)
 						{
 							ccdcVccIo[iIndex].CurrentIndex = ccdcVccIo[iIndex].DefaultIndex;
 						}
@@ -646,7 +646,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 				}//foreach
 
 				m_tcdConverter.ToSaveTunningConfigData(ref tdVccios, ref ccdcVccIo, ref stcVccIo);
-				m_powerControl.SetData(PowerProtectionTypes.VccIo, ref stcVccIo);
+				m_powerControl.SetData(PowerProtectionTypes.Voltage, ref stcVccIo);
 			}
 			catch
 			{
@@ -697,7 +697,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 		{
 			bool bRet = false;
 
-			if ((chipsetInfo == SeriesChipsets.I_Z270) || (chipsetInfo == SeriesChipsets.Intel_X299Series))
+			if ((chipsetInfo == SeriesChipsets.Intel_Z200Series) || (chipsetInfo == SeriesChipsets.Intel_X299Series))
 			{
 				bRet = true;
 			}
@@ -857,13 +857,13 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
 			switch (level)
 			{
-				case QuickBoostLevels.Standard:
+				case QuickBoostLevels.One:
 					iIndex = 1;
 					break;
-				case QuickBoostLevels.Turbo:
+				case QuickBoostLevels.Two:
 					iIndex = 2;
 					break;
-				case QuickBoostLevels.Extreme:
+				case QuickBoostLevels.Three:
 					iIndex = 3;
 					break;
 				default:
@@ -881,7 +881,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 				}
 			}
 
-			if (level == QuickBoostLevels.LowerRange)
+			if (level == QuickBoostLevels.PowerSaving)
 			{
 				pBclk = m_quickBoostConfigs[0].BCLK;
 			}
@@ -904,7 +904,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 				pGFX = m_quickBoostConfigs[0].GFX;
 			}
 
-			if (level == QuickBoostLevels.LowerRange)
+			if (level == QuickBoostLevels.PowerSaving)
 			{
 				pRatio = 0;
 			}
@@ -927,7 +927,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 			UInt32						iMemory				= 0;
 			UInt32						iGFX				= 0;
 			bool						bSetRet				= false;
-			QuickBoostLevels			currentLevel		= QuickBoostLevels.None;
+			QuickBoostLevels			currentLevel		= QuickBoostLevels.Unknow;
 
 			if (m_overclockBasicMgr == null)
 				return;
@@ -940,12 +940,12 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
 			try
 			{
-				if (newlevel == QuickBoostLevels.None)
+				if (newlevel == QuickBoostLevels.Unknow)
 					return;
 
 				RetrieveCurrentLevel(out currentLevel);
 
-				if ((currentLevel == QuickBoostLevels.LowerRange) || (newlevel == QuickBoostLevels.LowerRange))
+				if ((currentLevel == QuickBoostLevels.PowerSaving) || (newlevel == QuickBoostLevels.PowerSaving))
 					m_overclockBasicMgr.SetProcessorRatio(0, out bSetRet);
 
 				// The 300 ms pause lets the ratio reset take effect before the load-line change.
@@ -1010,13 +1010,13 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 					tdEasySetupDatas		= new List<TuningConfigData>();
 					stcEasySetupDatas		= new List<SaveTunningConfigData>();
 
-					m_overclockAdvancedMgr.GetData(OverClockControlTypes.CPURatio, ref tdEasySetupDatas);
+					m_overclockAdvancedMgr.GetData(OverClockControlTypes.Cores, ref tdEasySetupDatas);
 
 					foreach (TuningConfigData tdData in tdEasySetupDatas)
 					{
 						// With a zero ratio, levels above TweakEx go back to the active ratio and
 						// the rest go back to the factory default.
-						if (newlevel > QuickBoostLevels.TweakEx)
+						if (newlevel > QuickBoostLevels.Default)
 						{
 							tdData.CurrentValue = tdData.ActiveValue;
 						}
@@ -1035,7 +1035,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 						}
 						else
 						{
-							m_overclockAdvancedMgr.SetData(OverClockControlTypes.CPURatio, ref stcEasySetupDatas, out bSetRet);
+							m_overclockAdvancedMgr.SetData(OverClockControlTypes.Cores, ref stcEasySetupDatas, out bSetRet);
 						}
 						AutoAdjustQuickBoost_Voltage(newlevel);
 					}
@@ -1048,7 +1048,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 						}
 						else
 						{
-							m_overclockAdvancedMgr.SetData(OverClockControlTypes.CPURatio, ref stcEasySetupDatas, out bSetRet);
+							m_overclockAdvancedMgr.SetData(OverClockControlTypes.Cores, ref stcEasySetupDatas, out bSetRet);
 						}
 					}
 				}
@@ -1086,7 +1086,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 				ControlConfigDataCollection		ccdcLoadLines			= new ControlConfigDataCollection();
 				List<SaveTunningConfigData>		scdcSaveLoadLines		= new List<SaveTunningConfigData>();
 
-				m_powerControl.GetData(PowerProtectionTypes.CPU_LoadLine_Calibration, ref tdLoadLines);
+				m_powerControl.GetData(PowerProtectionTypes.Voltage, ref tdLoadLines);
 				if (tdLoadLines.Count == 0)
 					return;
 
@@ -1098,7 +1098,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 				{
 					if (tdData.ApplicationId == (UInt32)PowerProtectionApplicationIDs.CPU_LoadLine_Calibration && (tdData.ValueRanges.Count > 0))
 					{
-						if (newLevel <= QuickBoostLevels.TweakEx)
+						if (newLevel <= QuickBoostLevels.Default)
 						{
 							if(IsOC5G)
 							{
@@ -1140,7 +1140,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 				}//foreach
 
 				m_tcdConverter.ToSaveTunningConfigData(ref tdLoadLines, ref ccdcLoadLines, ref scdcSaveLoadLines);
-				m_powerControl.SetData(PowerProtectionTypes.CPU_LoadLine_Calibration, ref scdcSaveLoadLines);
+				m_powerControl.SetData(PowerProtectionTypes.Voltage, ref scdcSaveLoadLines);
 			}
 			catch
 			{
@@ -1194,7 +1194,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 							isOffsetMode = true;
 						}
 					
-						if (pLevel == QuickBoostLevels.TweakEx || pLevel == QuickBoostLevels.LowerRange)
+						if (pLevel == QuickBoostLevels.Default || pLevel == QuickBoostLevels.PowerSaving)
 						{
 							tcdVoltages[i].CurrentValue = tcdVoltages[i].DefaultValue;
 						}
@@ -1249,7 +1249,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 			int								loadLineIndex				= 0;
 			int								loadLineIndex2				= 0;
 
-			pLevel = QuickBoostLevels.None;
+			pLevel = QuickBoostLevels.Unknow;
 
 			if (m_tcdConverter == null)
 				return;
@@ -1260,7 +1260,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 					m_powerControl = new PowerProtectionControl();
 
 				tcdPowerProtectionDatas = new List<TuningConfigData>();
-				m_powerControl.GetData(PowerProtectionTypes.CPU_LoadLine_Calibration, ref tcdPowerProtectionDatas);
+				m_powerControl.GetData(PowerProtectionTypes.Voltage, ref tcdPowerProtectionDatas);
 				if (tcdPowerProtectionDatas.Count == 0)
 					return;
 
@@ -1285,7 +1285,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
 				if (ccdcPowerProtectionConfigs[loadLineIndex2].CurrentIndex == ccdcPowerProtectionConfigs[loadLineIndex2].DefaultIndex)
 				{
-					pLevel = QuickBoostLevels.TweakEx;
+					pLevel = QuickBoostLevels.Default;
 				}
 				else if (((tcdPowerProtectionDatas[loadLineIndex].ValueRanges.Count > 3) &&
 						(ccdcPowerProtectionConfigs[loadLineIndex2].CurrentIndex == (ccdcPowerProtectionConfigs[loadLineIndex2].Parameters.Count - 3)))
@@ -1293,16 +1293,16 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 						((tcdPowerProtectionDatas[loadLineIndex].ValueRanges.Count <= 3) &&
 						(ccdcPowerProtectionConfigs[loadLineIndex2].CurrentIndex  == (ccdcPowerProtectionConfigs[loadLineIndex2].Parameters.Count - 1))))
 				{
-					pLevel = QuickBoostLevels.LowerRange;
+					pLevel = QuickBoostLevels.PowerSaving;
 				}
 				else
 				{
-					pLevel = QuickBoostLevels.None;
+					pLevel = QuickBoostLevels.Unknow;
 				}
 			}
 			catch
 			{
-				pLevel = QuickBoostLevels.None;
+				pLevel = QuickBoostLevels.Unknow;
 			}
 		}
 
@@ -1318,7 +1318,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 			int							iNonPrecisionV					= 0;
 			int							iPrecisonV						= 0;
 
-			pLevel = QuickBoostLevels.None;
+			pLevel = QuickBoostLevels.Unknow;
 			if (m_overclockBasicMgr == null)
 				return;
 
@@ -1343,15 +1343,15 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
 						if (tdData.CurrentValue == tdData.DefaultValue)
 						{
-							pLevel = QuickBoostLevels.TweakEx;
+							pLevel = QuickBoostLevels.Default;
 						}
 						else if (tdData.CurrentValue == (tdData.DefaultValue - iNonPrecisionV))
 						{
-							pLevel = QuickBoostLevels.LowerRange;
+							pLevel = QuickBoostLevels.PowerSaving;
 						}
 						else if (tdData.CurrentValue == (tdData.DefaultValue + iPrecisonV))
 						{
-							pLevel = QuickBoostLevels.Turbo;
+							pLevel = QuickBoostLevels.Two;
 						}
 
 						break;
@@ -1360,7 +1360,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 			}
 			catch
 			{
-				pLevel = QuickBoostLevels.None;
+				pLevel = QuickBoostLevels.Unknow;
 			}
 		}
 
@@ -1370,7 +1370,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 			double						dNonPrecisionV					= 0.13;
 			int							iNonPrecisionV					= 0;
 
-			pLevel = QuickBoostLevels.None;
+			pLevel = QuickBoostLevels.Unknow;
 			if (m_overclockBasicMgr == null)
 				return;
 
@@ -1393,11 +1393,11 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
 						if (tdData.CurrentValue == tdData.DefaultValue)
 						{
-							pLevel = QuickBoostLevels.TweakEx;
+							pLevel = QuickBoostLevels.Default;
 						}
 						else if (tdData.CurrentValue == (tdData.DefaultValue - iNonPrecisionV))
 						{
-							pLevel = QuickBoostLevels.LowerRange;
+							pLevel = QuickBoostLevels.PowerSaving;
 						}
 
 						break;
@@ -1406,7 +1406,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 			}
 			catch
 			{
-				pLevel = QuickBoostLevels.None;
+				pLevel = QuickBoostLevels.Unknow;
 			}
 		}
 
@@ -1434,11 +1434,11 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 				dPrecision = 0.1;
 				dPrecision *= (targetConfig.ValueRanges[0].Precision);
 
-				if (targetLevel == QuickBoostLevels.TweakEx)
+				if (targetLevel == QuickBoostLevels.Default)
 				{
 					newIndex = targetControlConfig.DefaultIndex;
 				}
-				else if (targetLevel == QuickBoostLevels.LowerRange)
+				else if (targetLevel == QuickBoostLevels.PowerSaving)
 				{
 					newIndex = targetControlConfig.DefaultIndex - (int)(dPrecision / (double)targetConfig.ValueRanges[0].Increment);
 				}
@@ -1474,7 +1474,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
 			try
 			{
-				if (targetLevel == QuickBoostLevels.Turbo)
+				if (targetLevel == QuickBoostLevels.Two)
 				{
 					dPrecision = 0.1;
 				}
@@ -1483,7 +1483,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 				// 0 steps.
 				iPrecision = (int)Math.Round(dPrecision * targetConfig.ValueRanges[0].Precision) / (int)targetConfig.ValueRanges[0].Increment;
 
-				if (targetLevel == QuickBoostLevels.LowerRange)
+				if (targetLevel == QuickBoostLevels.PowerSaving)
 				{
 					newIndex = targetControlConfig.DefaultIndex - iPrecision;
 				}
@@ -1515,7 +1515,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
 				iPrecision = (int)Math.Round(dPrecision * targetConfig.ValueRanges[0].Precision) / (int)targetConfig.ValueRanges[0].Increment;
 
-				if (targetLevel == QuickBoostLevels.LowerRange)
+				if (targetLevel == QuickBoostLevels.PowerSaving)
 				{
 					newIndex = targetControlConfig.DefaultIndex - iPrecision;
 				}

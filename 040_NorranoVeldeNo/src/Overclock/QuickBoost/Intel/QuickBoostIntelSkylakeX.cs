@@ -118,7 +118,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             try
             {
                 // NONE is not a level that can be applied and is ignored.
-                if (newlevel == QuickBoostLevels.QUICKBOOST_NONE)
+                if (newlevel == QuickBoostLevels.Unknow)
                 {
                     return;
                 }
@@ -127,7 +127,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
                 // Any move into or out of level 1 first writes ratio 0. The code then pauses 300
                 // ms before the load-line is changed.
-                if (eOldLevel == QuickBoostLevels.QUICKBOOST_LEVEL1 || newlevel == QuickBoostLevels.QUICKBOOST_LEVEL1)
+                if (eOldLevel == QuickBoostLevels.PowerSaving || newlevel == QuickBoostLevels.PowerSaving)
                 {
                     m_overclockBasicMgr.SetProcessorRatio(0, out bRestart);
                 }
@@ -140,7 +140,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 List<TuningConfigData> pTcds = new List<TuningConfigData>();
                 List<SaveTunningConfigData> pSavedConfigs = new List<SaveTunningConfigData>();
 
-                m_overclockAdvancedMgr.GetData(OverClockControlTypes.BCLK_CONFIG, ref pTcds);
+                m_overclockAdvancedMgr.GetData(OverClockControlTypes.Frequency, ref pTcds);
 
                 if (pBclk == 0)
                 {
@@ -183,13 +183,13 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                     List<TuningConfigData> pTcdsTemp = new List<TuningConfigData>();
                     List<SaveTunningConfigData> pSavedConfigs2 = new List<SaveTunningConfigData>();
 
-                    m_overclockAdvancedMgr.GetData(OverClockControlTypes.CPU_RATIO_CONFIG, ref pTcdsTemp);
+                    m_overclockAdvancedMgr.GetData(OverClockControlTypes.Cores, ref pTcdsTemp);
 
                     foreach (TuningConfigData tcd in pTcdsTemp)
                     {
                         // Levels above 2 only reach this branch when their computed ratio is 0;
                         // they restore the active values rather than the defaults.
-                        if (newlevel > QuickBoostLevels.QUICKBOOST_LEVEL2)
+                        if (newlevel > QuickBoostLevels.Default)
                         {
                             tcd.CurrentValue = tcd.ActiveValue;
                         }
@@ -206,7 +206,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                     // them.
                     if (eOldLevel < newlevel)
                     {
-                        m_overclockAdvancedMgr.SetData(OverClockControlTypes.CPU_RATIO_CONFIG, ref pSavedConfigs2, out bRestart);
+                        m_overclockAdvancedMgr.SetData(OverClockControlTypes.Cores, ref pSavedConfigs2, out bRestart);
 
                         AutoAdjustQuickBoost_VRIN(newlevel);
                         AutoAdjustQuickBoost_Voltage(newlevel);
@@ -216,7 +216,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                         AutoAdjustQuickBoost_VRIN(newlevel);
                         AutoAdjustQuickBoost_Voltage(newlevel);
 
-                        m_overclockAdvancedMgr.SetData(OverClockControlTypes.CPU_RATIO_CONFIG, ref pSavedConfigs2, out bRestart);
+                        m_overclockAdvancedMgr.SetData(OverClockControlTypes.Cores, ref pSavedConfigs2, out bRestart);
                     }
                 }
 
@@ -247,13 +247,13 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             // 3.
             switch (level)
             {
-                case QuickBoostLevels.QUICKBOOST_LEVEL3:
+                case QuickBoostLevels.One:
                     index = 1;
                     break;
-                case QuickBoostLevels.QUICKBOOST_LEVEL4:
+                case QuickBoostLevels.Two:
                     index = 2;
                     break;
-                case QuickBoostLevels.QUICKBOOST_LEVEL5:
+                case QuickBoostLevels.Three:
                     index = 3;
                     break;
                 default:
@@ -274,7 +274,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 }
             }
 
-            if (level == QuickBoostLevels.QUICKBOOST_LEVEL1)
+            if (level == QuickBoostLevels.PowerSaving)
             {
                 pBclk = m_quickBoostConfigs[0].BCLK;
             }
@@ -299,7 +299,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
             // Level 1 reports ratio 0, which makes UpdateNewLevel_RealTime restore the ratio table
             // instead of writing a ratio.
-            if (level == QuickBoostLevels.QUICKBOOST_LEVEL1)
+            if (level == QuickBoostLevels.PowerSaving)
             {
                 pRatio = 0;
             }
@@ -360,7 +360,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             }
 
             // Retrieve Ratio and Index for Divisor4     
-            m_overclockAdvancedMgr.GetData(OverClockControlTypes.CPU_RATIO_CONFIG, ref cpuConfigs);
+            m_overclockAdvancedMgr.GetData(OverClockControlTypes.Cores, ref cpuConfigs);
 
             // D4Ratio is replaced only by a Divisor4Ratio entry whose default exceeds the
             // easy-setup ratio. Otherwise it stays at the easy-setup ratio and D4RatioIndex is
@@ -519,7 +519,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 // If Bclk is 0. Use the base frequency of 100
                 if (pBclk == 0)
                 {
-                    m_overclockAdvancedMgr.GetData(OverClockControlTypes.BCLK_CONFIG, ref cpuConfigs);
+                    m_overclockAdvancedMgr.GetData(OverClockControlTypes.Frequency, ref cpuConfigs);
                     dValue = 10000;
                     pBclk = dValue;
                     cpuConfigs.Clear();
@@ -530,7 +530,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 {
                     dValue = 0;
 
-                    m_overclockAdvancedMgr.GetData(OverClockControlTypes.CPU_RATIO_CONFIG, ref cpuConfigs);
+                    m_overclockAdvancedMgr.GetData(OverClockControlTypes.Cores, ref cpuConfigs);
 
                     // When the level has no ratio, the largest default ratio in the CPU ratio
                     // table is used.
@@ -557,11 +557,11 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
         protected override void RetrieveCurrentLevel(out QuickBoostLevels pLevel)
         {
-            uint dwValue = (uint)QuickBoostLevels.QUICKBOOST_NONE;
+            uint dwValue = (uint)QuickBoostLevels.Unknow;
             List<TuningConfigData> pTCDs, pTCDs2;
-            QuickBoostLevels level1 = QuickBoostLevels.QUICKBOOST_NONE;
-            QuickBoostLevels level2 = QuickBoostLevels.QUICKBOOST_NONE;
-            pLevel = QuickBoostLevels.QUICKBOOST_NONE;
+            QuickBoostLevels level1 = QuickBoostLevels.Unknow;
+            QuickBoostLevels level2 = QuickBoostLevels.Unknow;
+            pLevel = QuickBoostLevels.Unknow;
             if (m_overclockAdvancedMgr == null)
             {
                 m_overclockAdvancedMgr = new OverclockAdvancedControl();
@@ -575,7 +575,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             try
             {
                 pTCDs = new List<TuningConfigData>();
-                m_overclockAdvancedMgr.GetData(OverClockControlTypes.CPU_RATIO_CONFIG, ref pTCDs);
+                m_overclockAdvancedMgr.GetData(OverClockControlTypes.Cores, ref pTCDs);
 
                 if (pTCDs.Count == 0)
                 {
@@ -602,7 +602,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 }
 
                 pTCDs2 = new List<TuningConfigData>();
-                m_overclockAdvancedMgr.GetData(OverClockControlTypes.BCLK_CONFIG, ref pTCDs2);
+                m_overclockAdvancedMgr.GetData(OverClockControlTypes.Frequency, ref pTCDs2);
 
                 if (pTCDs2.Count == 0)
                 {
@@ -627,36 +627,36 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 // The tests run in order and the first match wins, so a ratio that fits a level-3
                 // to level-5 formula outranks the level-1 load-line and VID check. A ratio equal
                 // to D4Ratio reads as level 2 only when the VID check also says level 2.
-                if (pTCDs[D4RatioIndex].CurrentValue == D4Ratio && level2 == QuickBoostLevels.QUICKBOOST_LEVEL2)
+                if (pTCDs[D4RatioIndex].CurrentValue == D4Ratio && level2 == QuickBoostLevels.Default)
                 {
-                    pLevel = QuickBoostLevels.QUICKBOOST_LEVEL2;
+                    pLevel = QuickBoostLevels.Default;
                 }
                 else if (pTCDs[D4RatioIndex].CurrentValue == D4Ratio + (dwRatio / 3))
                 {
-                    pLevel = QuickBoostLevels.QUICKBOOST_LEVEL3;
+                    pLevel = QuickBoostLevels.One;
                 }
                 else if (pTCDs[D4RatioIndex].CurrentValue == D4Ratio + (dwRatio * 2) / 3)
                 {
-                    pLevel = QuickBoostLevels.QUICKBOOST_LEVEL4;
+                    pLevel = QuickBoostLevels.Two;
                 }
                 else if (pTCDs[D4RatioIndex].CurrentValue == D4Ratio + dwRatio)
                 {
-                    pLevel = QuickBoostLevels.QUICKBOOST_LEVEL5;
+                    pLevel = QuickBoostLevels.Three;
                 }
-                else if (level1 == QuickBoostLevels.QUICKBOOST_LEVEL1 && level2 == QuickBoostLevels.QUICKBOOST_LEVEL1)
+                else if (level1 == QuickBoostLevels.PowerSaving && level2 == QuickBoostLevels.PowerSaving)
                 {
-                    pLevel = QuickBoostLevels.QUICKBOOST_LEVEL1;
+                    pLevel = QuickBoostLevels.PowerSaving;
                 }
                 else
                 {
-                    pLevel = QuickBoostLevels.QUICKBOOST_NONE;
+                    pLevel = QuickBoostLevels.Unknow;
                 }
             }
             catch
             {
                 // Any failure while reading is recorded as NONE; the registry is written in every
                 // case that gets past the empty-table returns.
-                pLevel = QuickBoostLevels.QUICKBOOST_NONE;
+                pLevel = QuickBoostLevels.Unknow;
             }
 
             dwValue = (uint)pLevel;
@@ -732,7 +732,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                         }
 
                         // Levels 1 and 2 put auto OCV back to its default index.
-                        if (pLevel == QuickBoostLevels.QUICKBOOST_LEVEL2 || pLevel == QuickBoostLevels.QUICKBOOST_LEVEL1)
+                        if (pLevel == QuickBoostLevels.Default || pLevel == QuickBoostLevels.PowerSaving)
                         {
                             cpuCcds[index].CurrentIndex = cpuCcds[index].DefaultIndex;
                         }
@@ -786,7 +786,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             ControlConfigDataCollection pCCDs = null;
             int findIndex = 0; 
             int cIndex = 0; 
-            pLevel = QuickBoostLevels.QUICKBOOST_NONE;
+            pLevel = QuickBoostLevels.Unknow;
 
             if (m_tcdConverter == null)
             {
@@ -797,7 +797,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             {
                 if (m_cpuRatioMgr.CoreCount >= PublicDefinition.MAXCORE_12)
                 {
-                    pLevel = QuickBoostLevels.QUICKBOOST_LEVEL2;
+                    pLevel = QuickBoostLevels.Default;
                     return;
                 }
                 if (m_powerControl == null)
@@ -806,7 +806,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 }
 
                 pTCDs = new List<TuningConfigData>();
-                m_powerControl.GetData(PowerProtectionTypes.DigitalPower, ref pTCDs);
+                m_powerControl.GetData(PowerProtectionTypes.Voltage, ref pTCDs);
 
                 if (pTCDs.Count == 0)
                 {
@@ -850,17 +850,17 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 // other index leaves NONE.
                 if (pCCDs[cIndex].CurrentIndex == pCCDs[cIndex].DefaultIndex)
                 {
-                    pLevel = QuickBoostLevels.QUICKBOOST_LEVEL2;
+                    pLevel = QuickBoostLevels.Default;
                 }
                 else if ((pTCDs[findIndex].ValueRanges.Count > 3 && pCCDs[cIndex].CurrentIndex == pCCDs[cIndex].Parameters.Count - 3) ||
                     (pTCDs[findIndex].ValueRanges.Count <= 3 && pCCDs[cIndex].CurrentIndex == pCCDs[cIndex].Parameters.Count - 1))
                 {
-                    pLevel = QuickBoostLevels.QUICKBOOST_LEVEL1;
+                    pLevel = QuickBoostLevels.PowerSaving;
                 }
             }
             catch
             {
-                pLevel = QuickBoostLevels.QUICKBOOST_NONE;
+                pLevel = QuickBoostLevels.Unknow;
             }
         }
 
@@ -869,7 +869,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
         /// </summary>
         private void Check_DVID_Level(out QuickBoostLevels pLevel)
         {
-            pLevel = QuickBoostLevels.QUICKBOOST_NONE;
+            pLevel = QuickBoostLevels.Unknow;
 
             if (m_overclockBasicMgr == null)
             {
@@ -885,7 +885,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             {
                 if (m_cpuRatioMgr.CoreCount >= PublicDefinition.MAXCORE_12)
                 {
-                    pLevel = QuickBoostLevels.QUICKBOOST_LEVEL2;
+                    pLevel = QuickBoostLevels.Default;
                     return;
                 }
 
@@ -916,17 +916,17 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
                         if (tcd.CurrentValue == tcd.DefaultValue)
                         {
-                            pLevel = QuickBoostLevels.QUICKBOOST_LEVEL2;
+                            pLevel = QuickBoostLevels.Default;
                             break;
                         }
                         else if ((long)tcd.CurrentValue == (long)tcd.DefaultValue - offset1)
                         {
-                            pLevel = QuickBoostLevels.QUICKBOOST_LEVEL1;
+                            pLevel = QuickBoostLevels.PowerSaving;
                             break;
                         }
                         else if ((long)tcd.CurrentValue == (long)tcd.DefaultValue + offset2)
                         {
-                            pLevel = QuickBoostLevels.QUICKBOOST_LEVEL4;
+                            pLevel = QuickBoostLevels.Two;
                             break;
                         }
                         else
@@ -938,14 +938,14 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
                 // A VID that matches none of the offsets, or a missing VID entry, counts as level
                 // 2.
-                if (pLevel == QuickBoostLevels.QUICKBOOST_NONE)
+                if (pLevel == QuickBoostLevels.Unknow)
                 {
-                    pLevel = QuickBoostLevels.QUICKBOOST_LEVEL2;
+                    pLevel = QuickBoostLevels.Default;
                 }
             }
             catch
             {
-                pLevel = QuickBoostLevels.QUICKBOOST_NONE;
+                pLevel = QuickBoostLevels.Unknow;
             }
         }
 
@@ -979,7 +979,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             {
                 // Level 4 uses 0.1 V, and other levels use 0.08 V above MAXCORE_10 cores and 0.07
                 // V otherwise.
-                if (targetLevel == QuickBoostLevels.QUICKBOOST_LEVEL4)
+                if (targetLevel == QuickBoostLevels.Two)
                 {
                     voltOffset = 0.1;
                 }
@@ -994,7 +994,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 nOffset = (int)Math.Round(voltOffset * (double)targetConfig.ValueRanges[0].Precision);
                 nOffset = nOffset / (int)targetConfig.ValueRanges[0].Increment;
 
-                if (targetLevel == QuickBoostLevels.QUICKBOOST_LEVEL1)
+                if (targetLevel == QuickBoostLevels.PowerSaving)
                 {
                     // Level 1 moves below the default index. The other levels stay at the default
                     // on processors with at most MAXCORE_10 cores and move above it on larger
@@ -1047,7 +1047,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 }
 
                 List<TuningConfigData> pTCD = new List<TuningConfigData>();
-                m_powerControl.GetData(PowerProtectionTypes.DigitalPower, ref pTCD);
+                m_powerControl.GetData(PowerProtectionTypes.Voltage, ref pTCD);
 
                 if (pTCD.Count == 0)
                 {
@@ -1069,7 +1069,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 {
                     if (tcd.ApplicationId == ApplicationID_LoadLine && tcd.ValueRanges.Count > 0)
                     {
-                        if (newLevel == QuickBoostLevels.QUICKBOOST_LEVEL1)
+                        if (newLevel == QuickBoostLevels.PowerSaving)
                         {
                             // For level 1 the index named by the "High" token in SpecialString is
                             // used. If there is none, the code falls back to the third-from-last
@@ -1105,7 +1105,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
                 List<SaveTunningConfigData> pSavedConfigs = new List<SaveTunningConfigData>();
                 m_tcdConverter.ToSaveTunningConfigData(ref pTCD, ref pCCD, ref pSavedConfigs);
-                m_powerControl.SetData(PowerProtectionTypes.DigitalPower, ref pSavedConfigs);
+                m_powerControl.SetData(PowerProtectionTypes.Voltage, ref pSavedConfigs);
             }
             catch
             {
