@@ -131,15 +131,15 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost
         }
     }
 
-    /// <summary>Tuning items the FM2 preset reads and rewrites.</summary>
-    internal enum TuningConfigDataApplicationTypes
+    /// <summary>Tuning items the FM2 preset reads and rewrites (compared with the ids as numbers).</summary>
+    internal static class TuningConfigDataApplicationTypes
     {
-        BaseClock = SETUP_ITEM_KEY.BCLK_ADJUST,
-        PerformanceState0Ratio = SETUP_ITEM_KEY.CPU_RATIO,
-        CorePerformanceBoostRatio = 20,
-        ExtremeCpuFrequency = 0x80,
-        ExtremeGfxFrequency,
-        ExtremeXmpMode
+        public const int BaseClock = (int)SETUP_ITEM_KEY.BCLK_ADJUST;
+        public const int PerformanceState0Ratio = (int)SETUP_ITEM_KEY.CPU_RATIO;
+        public const int CorePerformanceBoostRatio = 20;
+        public const int ExtremeCpuFrequency = 0x80;
+        public const int ExtremeGfxFrequency = 0x81;
+        public const int ExtremeXmpMode = 0x82;
     }
 }
 
@@ -186,5 +186,32 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost
     internal enum PowerProtectionFunctionTypes
     {
         CPULoadLine = SETUP_ITEM_KEY.HYDRA_CPU_LLC_VALUE
+    }
+}
+
+namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
+{
+    using Norrano.VeldeNo.EasyBinary.BIOS;
+
+    /// <summary>Setup items the AM4 preset reads and rewrites (ids as in SETUP_ITEM_KEY where the item is the same).</summary>
+    internal static class Am4ApplicationIDs
+    {
+        public const int OC_BASE_CLOCK = (int)SETUP_ITEM_KEY.BCLK_ADJUST;
+        public const int OC_PtotaCPU = (int)SETUP_ITEM_KEY.CPU_RATIO;
+        public const int OC_MEMORY_SPEED = (int)SETUP_ITEM_KEY.DRAM_RATIO;
+        public const int OC_XMP = (int)SETUP_ITEM_KEY.XMP_PROFILE;
+        public const int OC_GFX = (int)SETUP_ITEM_KEY.IGPU_FREQUENCY;
+        public const int OC_CPU_VOLTAGE = (int)SETUP_ITEM_KEY.VCORE_VOLT_VALUE;
+        public const int OC_PtotaCPU_boost = 20;
+        public const int OC_CORE_TO_PLL_RATIO = 0x80;
+        public const int OC_DRAM_VOLTAGE = 0x81;
+        public const int OC_GFX_VOLTAGE = 0x82;
+    }
+
+    /// <summary>Power protection items the AM4 preset reads and rewrites.</summary>
+    internal static class Power
+    {
+        public const int CpuLoadLineCalibration = (int)SETUP_ITEM_KEY.HYDRA_CPU_LLC_VALUE;
+        public const int CpuOverCurrentProtection = (int)SETUP_ITEM_KEY.HYDRA_OCP_VALUE;
     }
 }

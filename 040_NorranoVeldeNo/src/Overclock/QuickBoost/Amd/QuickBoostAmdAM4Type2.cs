@@ -55,7 +55,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
     /// </summary>
     public override void GetLevel(out QuickBoostLevels pLevel)
     {
-      pLevel = QuickBoostLevels.None;
+      pLevel = QuickBoostLevels.Unknow;
       if (!this.IsSupport)
       {
         return;
@@ -67,7 +67,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
       }
       catch
       {
-        pLevel = QuickBoostLevels.None;
+        pLevel = QuickBoostLevels.Unknow;
       }
     }
     /// <summary>
@@ -97,7 +97,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
       // Memory frequency is never changed by this board type. Off also clears BCLK, XMP and ratio
       // so that the firmware defaults are restored.
       iMemory = 0;
-      if (newlevel == QuickBoostLevels.Off)
+      if (newlevel == QuickBoostLevels.Default)
       {
         iBclk = 0;
         iXMP = 0;
@@ -128,13 +128,13 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
       // Off and any unlisted level use index 0, the Off preset.
       switch (level)
       {
-        case QuickBoostLevels.High:
+        case QuickBoostLevels.One:
           iIndexOfLevel = 1;
           break;
-        case QuickBoostLevels.Ultra:
+        case QuickBoostLevels.Two:
           iIndexOfLevel = 2;
           break;
-        case QuickBoostLevels.Extreme:
+        case QuickBoostLevels.Three:
           iIndexOfLevel = 3;
           break;
       }
@@ -198,7 +198,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
       uint iCPBStatus = 0;
       uint iCPBRatio = 0;
       bool bAcceptBIOSChange = false;
-      QuickBoostLevels oldLevel = QuickBoostLevels.None;
+      QuickBoostLevels oldLevel = QuickBoostLevels.Unknow;
 
       if (this.m_overclockBasicMgr == null)
       {
@@ -219,7 +219,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
         this.RetrieveCurrentLevel(out oldLevel);
         // Auto is left to firmware control, so moving into or out of Auto first resets the ratio
         // to 0 (the firmware default).
-        if (oldLevel == QuickBoostLevels.Auto || newlevel == QuickBoostLevels.Auto)
+        if (oldLevel == QuickBoostLevels.PowerSaving || newlevel == QuickBoostLevels.PowerSaving)
         {
           this.m_overclockBasicMgr.SetProcessorRatio(0, out bAcceptBIOSChange);
         }
@@ -234,7 +234,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
       List<TuningConfigData> ezSetupDatas = new List<TuningConfigData>();
       List<SaveTunningConfigData> ezSetupDatasSave = new List<SaveTunningConfigData>();
 
-      m_overclockMgr.GetData(OverClockControlTypes.OverclockAdvancedCPU, ref ezSetupDatas);
+      m_overclockMgr.GetData(OverClockControlTypes.Frequency, ref ezSetupDatas);
 
       if (iBclk == 0)
       {
@@ -281,7 +281,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
         List<TuningConfigData> ezSetupDatas2 = new List<TuningConfigData>();
         List<SaveTunningConfigData> ezSetupDatasSave2 = new List<SaveTunningConfigData>();
 
-        this.m_overclockMgr.GetData(OverClockControlTypes.OverclockAdvancedRatio, ref ezSetupDatas2);
+        this.m_overclockMgr.GetData(OverClockControlTypes.Cores, ref ezSetupDatas2);
 
         foreach (TuningConfigData ezSetupData in ezSetupDatas2)
         {
@@ -303,7 +303,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
         if (oldLevel < newlevel)
         {
 
-          this.m_overclockMgr.SetData(OverClockControlTypes.OverclockAdvancedRatio, ref ezSetupDatasSave2, out bAcceptBIOSChange);
+          this.m_overclockMgr.SetData(OverClockControlTypes.Cores, ref ezSetupDatasSave2, out bAcceptBIOSChange);
           this.AutoAdjustQuickBoost_Voltage(newlevel);
 
         }
@@ -311,7 +311,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
         {
 
           this.AutoAdjustQuickBoost_Voltage(newlevel);
-          this.m_overclockMgr.SetData(OverClockControlTypes.OverclockAdvancedRatio, ref ezSetupDatasSave2, out bAcceptBIOSChange);
+          this.m_overclockMgr.SetData(OverClockControlTypes.Cores, ref ezSetupDatasSave2, out bAcceptBIOSChange);
         }
       }
 
@@ -333,9 +333,9 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
       List<TuningConfigData> ezSetupDatas;
       QuickBoostLevels ddrLevel, appleSafariLevel;
       uint coreMod = 0;
-      ddrLevel = QuickBoostLevels.None;
-      appleSafariLevel = QuickBoostLevels.None;
-      pLevel = QuickBoostLevels.None;
+      ddrLevel = QuickBoostLevels.Unknow;
+      appleSafariLevel = QuickBoostLevels.Unknow;
+      pLevel = QuickBoostLevels.Unknow;
 
       if (this.m_overclockMgr == null)
       {
@@ -349,7 +349,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
       try
       {
         ezSetupDatas = new List<TuningConfigData>();
-        this.m_overclockMgr.GetData(OverClockControlTypes.OverclockAdvancedRatio, ref ezSetupDatas);
+        this.m_overclockMgr.GetData(OverClockControlTypes.Cores, ref ezSetupDatas);
         if (ezSetupDatas.Count == 0)
         {
           return;
@@ -384,33 +384,33 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
 
         if (ezSetupDatas[0].CurrentValue == ezSetupDatas[0].DefaultValue)
         {
-          pLevel = QuickBoostLevels.Off;
+          pLevel = QuickBoostLevels.Default;
         }
         else if (ezSetupDatas[0].CurrentValue == (ezSetupDatas[0].DefaultValue + (iStep / 3)) + coreMod)
         {
-          pLevel = QuickBoostLevels.High;
+          pLevel = QuickBoostLevels.One;
         }
         else if (ezSetupDatas[0].CurrentValue == (ezSetupDatas[0].DefaultValue + (iStep * 2 / 3)) + coreMod &&
-            (appleSafariLevel != QuickBoostLevels.Auto))
+            (appleSafariLevel != QuickBoostLevels.PowerSaving))
         {
-          pLevel = QuickBoostLevels.Ultra;
+          pLevel = QuickBoostLevels.Two;
         }
         else if (ezSetupDatas[0].CurrentValue == (ezSetupDatas[0].DefaultValue + iStep) + coreMod)
         {
-          pLevel = QuickBoostLevels.Extreme;
+          pLevel = QuickBoostLevels.Three;
         }
-        else if (ddrLevel == QuickBoostLevels.Auto && appleSafariLevel == QuickBoostLevels.Auto)
+        else if (ddrLevel == QuickBoostLevels.PowerSaving && appleSafariLevel == QuickBoostLevels.PowerSaving)
         {
-          pLevel = QuickBoostLevels.Auto;
+          pLevel = QuickBoostLevels.PowerSaving;
         }
         else
         {
-          pLevel = QuickBoostLevels.None;
+          pLevel = QuickBoostLevels.Unknow;
         }
       }
       catch
       {
-        pLevel = QuickBoostLevels.None;
+        pLevel = QuickBoostLevels.Unknow;
       }
 
       // The detected level, None included, is always stored in the registry, even when detection
@@ -460,7 +460,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
         return;
       }
 
-      this.m_overclockMgr.GetData(OverClockControlTypes.OverclockAdvancedBCLK, ref ezSetupDatas);
+      this.m_overclockMgr.GetData(OverClockControlTypes.Memory, ref ezSetupDatas);
       tcdConverter.ToControlConfigData(ref ezSetupDatas, ref ezSetupControlData);
 
       if (m_ezSetupDatas.Count == 0)
@@ -702,10 +702,10 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
         }
         if (iRatio == 0)
         {
-          this.m_overclockMgr.GetData(OverClockControlTypes.OverclockAdvancedRatio, ref ezSetupDatas);
+          this.m_overclockMgr.GetData(OverClockControlTypes.Cores, ref ezSetupDatas);
           // Off estimates from the firmware default ratio, and other levels from the ratio
           // currently set.
-          if (level == QuickBoostLevels.Off)
+          if (level == QuickBoostLevels.Default)
           {
             iCount = ezSetupDatas[0].DefaultValue;
           }
@@ -733,15 +733,15 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
       // Retrieve cpu code name
       ProcessorVendors cpuVendor = ProcessorVendors.NoVendor;
       uint cpuSignature = 0;
-      AmdCodeNames cpuCodeName = AmdCodeNames.NoCodeName;
-      AmdSocketTypes cpuSocketType = AmdSocketTypes.NoSocket;
+      AmdCodeNames cpuCodeName = AmdCodeNames.Unknown;
+      AmdSocketTypes cpuSocketType = AmdSocketTypes.Unknown;
       ProcessorInterpretor.GetProcessorManufacturerByPreparation(out cpuVendor, out cpuSignature);
       AmdCPUParser.ToCodeName(cpuSignature, out cpuCodeName, out cpuSocketType);
 
       this.m_ezSetupTableMgr = Norrano.VeldeNo.EasyFunctions.EasySetupTableManagement.Instance;
       this.m_overclockMgr = ((oOverclockAdvancedManager != null) ? oOverclockAdvancedManager : new OverclockAdvancedControl(m_ezSetupTableMgr));
       // Matisse parts use their own ratio manager, and all others use the generic AM4 one.
-      if (cpuCodeName == AmdCodeNames.ZEN2_Matisse)
+      if (cpuCodeName == AmdCodeNames.Matisse)
       {
         this.m_cpuRatioMgr = new AmdCpuRatioAM4Matisse(this.m_ezSetupTableMgr);
       }
@@ -758,7 +758,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
       this.Unlocked = true;
       // The core count decides the per-level ratio step used by both preset building and level
       // detection.
-      ProcessorInterpretor.GetCoreThreadCount(out iCpuPhysicalCoreCount, out iCpuThreadCount);
+      ProcessorInterpretor.GetCoreThreadCount(out int coreCount, out int threadCount); iCpuPhysicalCoreCount = (uint)coreCount; iCpuThreadCount = (uint)threadCount;
 
       this.cpuCoreCount = iCpuPhysicalCoreCount;
       this.cpuThreadCount = iCpuThreadCount;
@@ -849,7 +849,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
     {
       int iLeverId = 0;
 
-      if (newLevel == QuickBoostLevels.Auto)
+      if (newLevel == QuickBoostLevels.PowerSaving)
       {
         return;
       }
@@ -872,7 +872,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
         ControlConfigDataCollection ezSetupControlData = new ControlConfigDataCollection();
         List<SaveTunningConfigData> ezSetupSaveData = new List<SaveTunningConfigData>();
 
-        m_powerControl.GetData(PowerProtectionTypes.RuntimePPT, ref ezSetupDatas);
+        m_powerControl.GetData(PowerProtectionTypes.Voltage, ref ezSetupDatas);
         this.m_tcdConverter.ToControlConfigData(ref ezSetupDatas, ref ezSetupControlData);
 
 
@@ -882,7 +882,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
           if (row.ApplicationId == (int)ApplicationIDs.CMOS_PPT_VOLTAGE && 
                 row.ValueRanges.Count >0)
           {
-            if (newLevel != QuickBoostLevels.Ultra)
+            if (newLevel != QuickBoostLevels.Two)
             {
               ezSetupControlData[iLeverId].CurrentIndex = ezSetupControlData[iLeverId].DefaultIndex;
             }
@@ -898,7 +898,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
         }
         // Save current configuration and rewrite to BIOS.
         this.m_tcdConverter.ToSaveTunningConfigData(ref ezSetupDatas, ref ezSetupControlData, ref ezSetupSaveData);
-        m_powerControl.SetData(PowerProtectionTypes.RuntimePPT, ref ezSetupSaveData);
+        m_powerControl.SetData(PowerProtectionTypes.Voltage, ref ezSetupSaveData);
 
       }
       catch
@@ -924,7 +924,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
         }
 
         List<TuningConfigData> ezSetupDatas = new List<TuningConfigData>();
-        this.m_powerControl.GetData(PowerProtectionTypes.CPULoadLine, ref ezSetupDatas);
+        this.m_powerControl.GetData(PowerProtectionTypes.Voltage, ref ezSetupDatas);
         if (ezSetupDatas.Count == 0)
         {
           return;
@@ -944,7 +944,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
           {
             // High and above pick the entry labelled "Extreme" if there is one. Otherwise they
             // pick the third from last when there are more than 3 ranges, or the first entry.
-            if (newLevel >= QuickBoostLevels.High)
+            if (newLevel >= QuickBoostLevels.One)
             {
               iIndexOfKeyword = this.FindIndexOfKeyword(row.SpecialString, "Extreme");
               if (iIndexOfKeyword >= 0)
@@ -966,7 +966,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 }
               }
             }
-            else if (newLevel == QuickBoostLevels.Auto)
+            else if (newLevel == QuickBoostLevels.PowerSaving)
             {
               iIndexOfKeyword = this.FindIndexOfKeyword(row.SpecialString, "High");
               if (iIndexOfKeyword >= 0)
@@ -1002,7 +1002,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
         List<SaveTunningConfigData> ezSetupSaveData = new List<SaveTunningConfigData>();
         this.m_tcdConverter.ToSaveTunningConfigData(ref ezSetupDatas, ref ezSetupControlData, ref ezSetupSaveData);
 
-        m_powerControl.SetData(PowerProtectionTypes.CPULoadLine, ref ezSetupSaveData);
+        m_powerControl.SetData(PowerProtectionTypes.Voltage, ref ezSetupSaveData);
 
       }
       catch
@@ -1054,7 +1054,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
         {
           if (ezSetupDatas[iIndex].ApplicationId == (ushort)ApplicationIDs.CMOS_CPU_LLC_LEVEL)
           {
-            if (newLevel > QuickBoostLevels.Off)
+            if (newLevel > QuickBoostLevels.Default)
             {
               // Any level above Off moves the LLC one index past the firmware default, and Off
               // restores the default.
@@ -1126,7 +1126,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
       int iIndexOfSetup = 0;
       int iIndexOfControl = 0;
 
-      pLevel = QuickBoostLevels.None;
+      pLevel = QuickBoostLevels.Unknow;
 
       if (this.m_tcdConverter == null)
       {
@@ -1141,7 +1141,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
         }
 
         ezSetupDatas = new List<TuningConfigData>();
-        this.m_powerControl.GetData(PowerProtectionTypes.CPULoadLine, ref ezSetupDatas);
+        this.m_powerControl.GetData(PowerProtectionTypes.Voltage, ref ezSetupDatas);
         if (ezSetupDatas.Count == 0)
         {
           return;
@@ -1180,22 +1180,22 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
         // last entry (3 or fewer) reads as Auto, and anything else stays None.
         if (ezSetupControlData[iIndexOfControl].CurrentIndex == ezSetupControlData[iIndexOfControl].DefaultIndex)
         {
-          pLevel = QuickBoostLevels.Off;
+          pLevel = QuickBoostLevels.Default;
         }
         else if (((ezSetupDatas[iIndexOfSetup].ValueRanges.Count > 3) && (ezSetupControlData[iIndexOfControl].CurrentIndex == ezSetupControlData[iIndexOfControl].Parameters.Count - 3)) ||
                  ((ezSetupDatas[iIndexOfSetup].ValueRanges.Count <= 3) && (ezSetupControlData[iIndexOfControl].CurrentIndex == ezSetupControlData[iIndexOfControl].Parameters.Count - 1)))
         {
-          pLevel = QuickBoostLevels.Auto;
+          pLevel = QuickBoostLevels.PowerSaving;
         }
       }
       catch
       {
-        pLevel = QuickBoostLevels.None;
+        pLevel = QuickBoostLevels.Unknow;
       }
     }
     private void Check_DVID_Level(out QuickBoostLevels pLevel)
     {
-      pLevel = QuickBoostLevels.None;
+      pLevel = QuickBoostLevels.Unknow;
 
       if (this.m_overclockBasicMgr == null)
       {
@@ -1232,15 +1232,15 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
             iMaxOffsetValue = (int)Math.Round(tmpMaxOffset * row.ValueRanges[0].Precision);
             if (row.CurrentValue == row.DefaultValue)
             {
-              pLevel = QuickBoostLevels.Off;
+              pLevel = QuickBoostLevels.Default;
             }
             else if (row.CurrentValue == row.DefaultValue - iMinOffsetValue)
             {
-              pLevel = QuickBoostLevels.Auto;
+              pLevel = QuickBoostLevels.PowerSaving;
             }
             else if (row.CurrentValue == row.DefaultValue + iMaxOffsetValue)
             {
-              pLevel = QuickBoostLevels.Ultra;
+              pLevel = QuickBoostLevels.Two;
             }
             break;
           }
@@ -1248,12 +1248,12 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
       }
       catch
       {
-        pLevel = QuickBoostLevels.None;
+        pLevel = QuickBoostLevels.Unknow;
       }
     }
     private void Check_VAXGDVID_Level(out QuickBoostLevels pLevel)
     {
-      pLevel = QuickBoostLevels.None;
+      pLevel = QuickBoostLevels.Unknow;
 
       if (this.m_overclockBasicMgr == null)
       {
@@ -1286,11 +1286,11 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
 
             if (row.CurrentValue == row.DefaultValue)
             {
-              pLevel = QuickBoostLevels.Off;
+              pLevel = QuickBoostLevels.Default;
             }
             else if (row.CurrentValue == row.DefaultValue - iMinOffsetValue)
             {
-              pLevel = QuickBoostLevels.Auto;
+              pLevel = QuickBoostLevels.PowerSaving;
             }
 
             break;
@@ -1299,7 +1299,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
       }
       catch
       {
-        pLevel = QuickBoostLevels.None;
+        pLevel = QuickBoostLevels.Unknow;
       }
     }
 
@@ -1333,11 +1333,11 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
         tmpMinOffset *= targetConfig.ValueRanges[0].Precision;
 
 
-        if (targetLevel == QuickBoostLevels.Off)
+        if (targetLevel == QuickBoostLevels.Default)
         {
           newIndex = targetControlConfig.DefaultIndex;
         }
-        else if (targetLevel == QuickBoostLevels.Auto)
+        else if (targetLevel == QuickBoostLevels.PowerSaving)
         {
           // The offset is 0.1 of the precision, converted to indexes and truncated. For example,
           // precision 1000 and increment 30 gives 100/30 = 3 indexes.
@@ -1377,7 +1377,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
       try
       {
         // Vdrop
-        if (targetLevel == QuickBoostLevels.Ultra)
+        if (targetLevel == QuickBoostLevels.Two)
         {
           tmpMinOffset = 0.1;
         }
@@ -1387,11 +1387,11 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
         // the result equals the default index.
         tmpMinOffsetValue = (int)Math.Round(tmpMinOffset * targetConfig.ValueRanges[0].Precision) / (int)targetConfig.ValueRanges[0].Increment;
 
-        if (targetLevel == QuickBoostLevels.Auto)
+        if (targetLevel == QuickBoostLevels.PowerSaving)
         {
           newIndex = targetControlConfig.DefaultIndex - tmpMinOffsetValue;
         }
-        else if (targetLevel == QuickBoostLevels.Ultra)
+        else if (targetLevel == QuickBoostLevels.Two)
         {
           newIndex = targetControlConfig.DefaultIndex + tmpMinOffsetValue;
         }
@@ -1432,7 +1432,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
         // indexes below the default for Auto.
         tmpMinOffsetValue = (int)Math.Round(tmpMinOffset * targetConfig.ValueRanges[0].Precision) / (int)targetConfig.ValueRanges[0].Increment;
 
-        if (targetLevel == QuickBoostLevels.Auto)
+        if (targetLevel == QuickBoostLevels.PowerSaving)
         {
           newIndex = targetControlConfig.DefaultIndex - tmpMinOffsetValue;
         }

@@ -62,10 +62,10 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
         {
             // NA is the result if reading the level throws. An unsupported processor reports OFF
             // instead.
-            pLevel = QuickBoostLevels.NA;
+            pLevel = QuickBoostLevels.Unknow;
             if (!this.IsSupport)
             {
-                pLevel = QuickBoostLevels.OFF;
+                pLevel = QuickBoostLevels.Default;
                 return;
             }
 
@@ -75,7 +75,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
             }
             catch
             {
-                pLevel = QuickBoostLevels.NA;
+                pLevel = QuickBoostLevels.Unknow;
             }
         }
 
@@ -107,7 +107,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 iMemory = 0;
 
                 // OFF clears BCLK, ratio and the ID-10 value, so the table entries fall back to 0.
-                if (newlevel == QuickBoostLevels.OFF)
+                if (newlevel == QuickBoostLevels.Default)
                 {
                     iBckl = 0;
                     iRatio = 0;
@@ -149,16 +149,16 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
             // LevelD4, 1 Level1, 2 Level2 and 3 Level3. OFF and unknown levels use 0.
             switch (level)
             {
-                case QuickBoostLevels.Turbo:
+                case QuickBoostLevels.One:
                     index = 1;
                     break;
-                case QuickBoostLevels.XTreme:
+                case QuickBoostLevels.Two:
                     index = 2;
                     break;
-                case QuickBoostLevels.Ultra:
+                case QuickBoostLevels.Three:
                     index = 3;
                     break;
-                case QuickBoostLevels.OFF:
+                case QuickBoostLevels.Default:
                 default:
                     break;
             }
@@ -225,7 +225,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
             uint iCPBStatus = 0;
             uint iDynamicAC = 0;
             bool bAssert = false;
-            QuickBoostLevels curLevel = QuickBoostLevels.NA;
+            QuickBoostLevels curLevel = QuickBoostLevels.Unknow;
 
             iXMP = 0;
             if (this.m_overclockBasicMgr == null)
@@ -246,7 +246,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 this.RetrieveCurrentLevel(out curLevel);
                 // Entering or leaving AI first sets the processor ratio to 0, before any level
                 // values are read.
-                if (curLevel == QuickBoostLevels.AI || newlevel == QuickBoostLevels.AI)
+                if (curLevel == QuickBoostLevels.PowerSaving || newlevel == QuickBoostLevels.PowerSaving)
                 {
                     this.m_overclockBasicMgr.SetProcessorRatio(0, out bAssert);
                 }
@@ -257,7 +257,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 List<TuningConfigData> CPUFamily = new List<TuningConfigData>();
                 List<SaveTunningConfigData> saveCPUFamily = new List<SaveTunningConfigData>();
 
-                this.m_overclockMgr.GetData(OverClockControlTypes.CPUFamily, ref CPUFamily);
+                this.m_overclockMgr.GetData(OverClockControlTypes.Frequency, ref CPUFamily);
                 // A zero BCLK means the table default. Only the first CPUFamily entry is written.
                 if (iBclk == 0)
                 {
@@ -296,12 +296,12 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                     List<TuningConfigData> overclockSources = new List<TuningConfigData>();
                     List<SaveTunningConfigData> saveoverclockSources = new List<SaveTunningConfigData>();
 
-                    this.m_overclockMgr.GetData(OverClockControlTypes.CPUOverclocking, ref overclockSources);
+                    this.m_overclockMgr.GetData(OverClockControlTypes.Cores, ref overclockSources);
                     foreach (TuningConfigData ezData in overclockSources)
                     {
                         // Any level above OFF restores the active values. OFF restores the
                         // defaults.
-                        if (newlevel > QuickBoostLevels.OFF)
+                        if (newlevel > QuickBoostLevels.Default)
                         {
                             ezData.CurrentValue = ezData.ActiveValue;
                         }
@@ -316,13 +316,13 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                     // overclock table standing in for the ratio.
                     if (curLevel < newlevel)
                     {
-                        this.m_overclockMgr.SetData(OverClockControlTypes.CPUOverclocking, ref saveoverclockSources, out bAssert);
+                        this.m_overclockMgr.SetData(OverClockControlTypes.Cores, ref saveoverclockSources, out bAssert);
                         this.AutoAdjustQuickBoost_Voltage(newlevel);
                     }
                     else
                     {
                         this.AutoAdjustQuickBoost_Voltage(newlevel);
-                        this.m_overclockMgr.SetData(OverClockControlTypes.CPUOverclocking, ref saveoverclockSources, out bAssert);
+                        this.m_overclockMgr.SetData(OverClockControlTypes.Cores, ref saveoverclockSources, out bAssert);
                     }
 
 
@@ -343,10 +343,10 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
         {
             uint iConstVIDOffset = 300;
             List<TuningConfigData> CPUOverclockSources;
-            QuickBoostLevels VidOffset_Level = QuickBoostLevels.NA;
-            QuickBoostLevels LoadLine_Level = QuickBoostLevels.NA;
+            QuickBoostLevels VidOffset_Level = QuickBoostLevels.Unknow;
+            QuickBoostLevels LoadLine_Level = QuickBoostLevels.Unknow;
 
-            pLevel = QuickBoostLevels.NA;
+            pLevel = QuickBoostLevels.Unknow;
             if (this.m_overclockMgr == null)
             {
                 return;
@@ -359,7 +359,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
             try
             {
                 CPUOverclockSources = new List<TuningConfigData>();
-                this.m_overclockMgr.GetData(OverClockControlTypes.CPUOverclocking, ref CPUOverclockSources);
+                this.m_overclockMgr.GetData(OverClockControlTypes.Cores, ref CPUOverclockSources);
 
                 if (CPUOverclockSources.Count == 0)
                 {
@@ -371,28 +371,28 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 if (CPUOverclockSources[0].CurrentValue == CPUOverclockSources[0].DefaultValue)
                 {
                     //Non OC
-                    pLevel = QuickBoostLevels.OFF;
+                    pLevel = QuickBoostLevels.Default;
                 }
-                else if (CPUOverclockSources[0].CurrentValue == Level2.PStateRatio && LoadLine_Level != QuickBoostLevels.AI)
+                else if (CPUOverclockSources[0].CurrentValue == Level2.PStateRatio && LoadLine_Level != QuickBoostLevels.PowerSaving)
                 {
-                    pLevel = QuickBoostLevels.XTreme;
+                    pLevel = QuickBoostLevels.Two;
                 }
                 else if (CPUOverclockSources[0].CurrentValue == (CPUOverclockSources[0].DefaultValue + iConstVIDOffset))
                 {
-                    pLevel = QuickBoostLevels.Ultra;
+                    pLevel = QuickBoostLevels.Three;
                 }
-                else if (VidOffset_Level == QuickBoostLevels.AI && LoadLine_Level == QuickBoostLevels.AI)
+                else if (VidOffset_Level == QuickBoostLevels.PowerSaving && LoadLine_Level == QuickBoostLevels.PowerSaving)
                 {
-                    pLevel = QuickBoostLevels.AI;
+                    pLevel = QuickBoostLevels.PowerSaving;
                 }
                 else
                 {
-                    pLevel = QuickBoostLevels.NA;
+                    pLevel = QuickBoostLevels.Unknow;
                 }
             }
             catch
             {
-                pLevel = QuickBoostLevels.NA;
+                pLevel = QuickBoostLevels.Unknow;
             }
             // The detected level is written to the registry even when it is NA.
             this.m_registryKeyManager.WriteDwordValue(base.BaseKey, base.Subkey, REG_QB_ENABLE_NAME, (uint)pLevel);
@@ -434,7 +434,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
             }
             #region Get EasySetup Data
 
-            this.m_overclockMgr.GetData(OverClockControlTypes.CPUFrequency, ref configDataAMD);
+            this.m_overclockMgr.GetData(OverClockControlTypes.Memory, ref configDataAMD);
 
             TCDataConverter.ToControlConfigData(ref configDataAMD, ref ccDataAMD);
 
@@ -616,11 +616,11 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 }
                 if (iRatio == 0)
                 {
-                    this.m_overclockMgr.GetData(OverClockControlTypes.CPUOverclocking,
+                    this.m_overclockMgr.GetData(OverClockControlTypes.Cores,
                         ref CPUOverclockSources);
                     // OFF estimates from the table default. Any other level estimates from the
                     // value the table currently holds.
-                    if (level == QuickBoostLevels.OFF)
+                    if (level == QuickBoostLevels.Default)
                     {
                         defaultValue = CPUOverclockSources[0].DefaultValue;
                     }
@@ -682,12 +682,12 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
             }
 
             ProcessorInterpretor.GetProcessorManufacturerByPreparation(out cpuVendor, out iTempCPUID);
-            ProcessorInterpretor.GetCoreThreadCount(out this.cpuCoreCount, out this.cpuThreadCount);
+            ProcessorInterpretor.GetCoreThreadCount(out int coreCount, out int threadCount); this.cpuCoreCount = (uint)coreCount; this.cpuThreadCount = (uint)threadCount;
             AmdCPUParser.ToCodeName(iTempCPUID, out cpuCodeName, out cpuSocketTypes);
             switch (cpuCodeName)
             {
                 #region AMD FX
-                case AmdCodeNames.ZambeziFX:
+                case AmdCodeNames.Zambezi:
                     // not support this code name cpu
                     this.m_cpuRatioMgr = null;
                     break;
@@ -697,11 +697,11 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 case AmdCodeNames.PinnacleRidge:
                 case AmdCodeNames.RavenRidge:
                 case AmdCodeNames.Picasso:
-                case AmdCodeNames.Dali:
+                case AmdCodeNames.MatisseGoldenPin:
                 case AmdCodeNames.Renoir:
                 case AmdCodeNames.Vermeer:
                 case AmdCodeNames.Matisse:
-                    if (cpuCodeName == AmdCodeNames.Renoir || cpuCodeName == AmdCodeNames.Dali)
+                    if (cpuCodeName == AmdCodeNames.Renoir || cpuCodeName == AmdCodeNames.MatisseGoldenPin)
                     {
                         this.m_cpuRatioMgr = new AmdCpuRatioAM4Renoir(this.m_ezSetupTableMgr);
                     }
@@ -839,7 +839,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
             int iIndex = 0;
 
             // AI leaves the OCP setting untouched.
-            if (newLevel == QuickBoostLevels.AI)
+            if (newLevel == QuickBoostLevels.PowerSaving)
             {
                 return;
             }
@@ -858,13 +858,13 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 ControlConfigDataCollection ccDataOCP = new ControlConfigDataCollection();
                 List<SaveTunningConfigData> savedataOCP = new List<SaveTunningConfigData>();
 
-                this.m_powerControl.GetData(PowerProtectionTypes.OCP, ref configDataOCP);
+                this.m_powerControl.GetData(PowerProtectionTypes.Voltage, ref configDataOCP);
                 this.m_tcdConverter.ToControlConfigData(ref configDataOCP, ref ccDataOCP);
                 foreach (TuningConfigData ezData in configDataOCP)
                 {
                     if (ezData.ApplicationId == 34 && (ezData.ValueRanges.Count > 0))
                     {
-                        if (newLevel == QuickBoostLevels.XTreme)
+                        if (newLevel == QuickBoostLevels.Two)
                         {
                             // XTreme selects the last range index. Other levels restore the
                             // default. Only the first ID-34 entry is changed.
@@ -881,7 +881,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                     iIndex++;
                 }
                 this.m_tcdConverter.ToSaveTunningConfigData(ref configDataOCP, ref ccDataOCP, ref savedataOCP);
-                this.m_powerControl.SetData(PowerProtectionTypes.OCP, ref savedataOCP);
+                this.m_powerControl.SetData(PowerProtectionTypes.Voltage, ref savedataOCP);
             }
             catch
             {
@@ -906,7 +906,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                     this.m_powerControl = new PowerProtectionControl();
                 }
                 List<TuningConfigData> configDataLoadLine = new List<TuningConfigData>();
-                this.m_powerControl.GetData(PowerProtectionTypes.LLC, ref configDataLoadLine);
+                this.m_powerControl.GetData(PowerProtectionTypes.Voltage, ref configDataLoadLine);
                 if (configDataLoadLine.Count == 0)
                 {
                     return;
@@ -925,7 +925,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                         // Turbo and above prefer the option labelled "Extreme". Without it, the
                         // third-from-last option is used when there are more than 3 ranges,
                         // otherwise option 0.
-                        if (newLevel >= QuickBoostLevels.Turbo)
+                        if (newLevel >= QuickBoostLevels.One)
                         {
                             iKeywordIndex = this.FindIndexOfKeyword(ezData.SpecialString, "Extreme");
                             if (iKeywordIndex >= 0)
@@ -948,7 +948,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                         {
                             // AI prefers the option labelled "High", with the same fallback. Other
                             // levels restore the default.
-                            if (newLevel == QuickBoostLevels.AI)
+                            if (newLevel == QuickBoostLevels.PowerSaving)
                             {
                                 iKeywordIndex = this.FindIndexOfKeyword(ezData.SpecialString, "High");
                                 if (iKeywordIndex >= 0)
@@ -978,7 +978,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 }
                 List<SaveTunningConfigData> savedataLoadLine = new List<SaveTunningConfigData>();
                 this.m_tcdConverter.ToSaveTunningConfigData(ref configDataLoadLine, ref ccDataLoadLine, ref savedataLoadLine);
-                this.m_powerControl.SetData(PowerProtectionTypes.LLC, ref savedataLoadLine);
+                this.m_powerControl.SetData(PowerProtectionTypes.Voltage, ref savedataLoadLine);
             }
             catch
             {
@@ -1016,14 +1016,14 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 // The config list and the control list are walked in parallel by position.
                 for (int iIndex = 0; iIndex < ccDataBasicVol.Count; iIndex++)
                 {
-                    if (newLevel == QuickBoostLevels.OFF)
+                    if (newLevel == QuickBoostLevels.Default)
                     {
                         if (configBasicVoltage[iIndex].ApplicationId == 32773)
                         {
                             ccDataBasicVol[iIndex].CurrentIndex = ccDataBasicVol[iIndex].DefaultIndex;
                         }
                     }
-                    if (newLevel == QuickBoostLevels.XTreme)
+                    if (newLevel == QuickBoostLevels.Two)
                     {
                         if (configBasicVoltage[iIndex].ApplicationId == 32773)
                         {
@@ -1079,7 +1079,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
             int iCfgIndex = 0;
             int iCtrlIndex = 0;
 
-            pLevel = QuickBoostLevels.NA;
+            pLevel = QuickBoostLevels.Unknow;
 
             if (this.m_tcdConverter == null)
             {
@@ -1094,7 +1094,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 }
 
                 configLoadLine = new List<TuningConfigData>();
-                this.m_powerControl.GetData(PowerProtectionTypes.LLC, ref configLoadLine);
+                this.m_powerControl.GetData(PowerProtectionTypes.Voltage, ref configLoadLine);
                 if (configLoadLine.Count == 0)
                 {
                     return;
@@ -1133,26 +1133,26 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 // leaves NA.
                 if (ccDataLoadLine[iCtrlIndex].CurrentIndex == ccDataLoadLine[iCtrlIndex].DefaultIndex)
                 {
-                    pLevel = QuickBoostLevels.OFF;
+                    pLevel = QuickBoostLevels.Default;
                 }
                 else
                 {
                     if ((configLoadLine[iCfgIndex].ValueRanges.Count > 3 && (ccDataLoadLine[iCtrlIndex].CurrentIndex == ccDataLoadLine[iCtrlIndex].Parameters.Count - 3)) ||
                         (configLoadLine[iCfgIndex].ValueRanges.Count <= 3 && (ccDataLoadLine[iCtrlIndex].CurrentIndex == ccDataLoadLine[iCtrlIndex].Parameters.Count - 1)))
                     {
-                        pLevel = QuickBoostLevels.AI;
+                        pLevel = QuickBoostLevels.PowerSaving;
                     }
                 }
             }
             catch
             {
-                pLevel = QuickBoostLevels.NA;
+                pLevel = QuickBoostLevels.Unknow;
             }
         }
 
         private void Check_DVID_Level(out QuickBoostLevels pLevel)
         {
-            pLevel = QuickBoostLevels.NA;
+            pLevel = QuickBoostLevels.Unknow;
             if (this.m_overclockBasicMgr == null)
             {
                 return;
@@ -1191,19 +1191,19 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
 
                         if (basicCfgData.CurrentValue == basicCfgData.DefaultValue)
                         {
-                            pLevel = QuickBoostLevels.OFF;
+                            pLevel = QuickBoostLevels.Default;
                             break;
                         }
 
                         if (basicCfgData.CurrentValue == (basicCfgData.DefaultValue - iAIOffset))
                         {
-                            pLevel = QuickBoostLevels.AI;
+                            pLevel = QuickBoostLevels.PowerSaving;
                             break;
                         }
 
                         if (basicCfgData.CurrentValue == (basicCfgData.DefaultValue + iTurboOffset))
                         {
-                            pLevel = QuickBoostLevels.XTreme;
+                            pLevel = QuickBoostLevels.Two;
                             break;
                         }
                     }
@@ -1211,13 +1211,13 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
             }
             catch
             {
-                pLevel = QuickBoostLevels.NA;
+                pLevel = QuickBoostLevels.Unknow;
             }
         }
 
         private void Check_VAXGDVID_Level(out QuickBoostLevels pLevel)
         {
-            pLevel = QuickBoostLevels.NA;
+            pLevel = QuickBoostLevels.Unknow;
             if (this.m_overclockBasicMgr == null)
             {
                 return;
@@ -1251,13 +1251,13 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
 
                         if (basicCfgData.CurrentValue == basicCfgData.DefaultValue)
                         {
-                            pLevel = QuickBoostLevels.OFF;
+                            pLevel = QuickBoostLevels.Default;
                             break;
                         }
 
                         if (basicCfgData.CurrentValue == (basicCfgData.DefaultValue - iAIOffset))
                         {
-                            pLevel = QuickBoostLevels.AI;
+                            pLevel = QuickBoostLevels.PowerSaving;
                             break;
                         }
                     }
@@ -1265,7 +1265,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
             }
             catch
             {
-                pLevel = QuickBoostLevels.NA;
+                pLevel = QuickBoostLevels.Unknow;
             }
         }
 
@@ -1298,13 +1298,13 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 // steps.
                 powerCorrect = powerCorrect * targetConfig.ValueRanges[0].Precision;
 
-                if (targetLevel == QuickBoostLevels.OFF)
+                if (targetLevel == QuickBoostLevels.Default)
                 {
                     newIndex = targetControlConfig.DefaultIndex;
                 }
                 else
                 {
-                    if (targetLevel == QuickBoostLevels.AI)
+                    if (targetLevel == QuickBoostLevels.PowerSaving)
                     {
                         newIndex = targetControlConfig.DefaultIndex - (int)(powerCorrect / targetConfig.ValueRanges[0].Increment);
                     }
@@ -1342,7 +1342,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
             #endregion
 
             // Levels at or below OFF get a zero correction, so modConfig is 0 for them.
-            if (targetLevel > QuickBoostLevels.OFF)
+            if (targetLevel > QuickBoostLevels.Default)
             {
                 powerCorrect = 0.1500;
             }
@@ -1353,7 +1353,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
 
             try
             {
-                if (targetLevel == QuickBoostLevels.XTreme)
+                if (targetLevel == QuickBoostLevels.Two)
                 {
                     powerCorrect = 0.150;
                 }
@@ -1362,14 +1362,14 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 // Example: Precision 1000 and Increment 5 give round(0.15 * 1000) = 150, and 150 /
                 // 5 = 30 steps above the default index.
                 modConfig = (int)Math.Round(powerCorrect * targetConfig.ValueRanges[0].Precision) / (int)targetConfig.ValueRanges[0].Increment;
-                if (targetLevel == QuickBoostLevels.AI)
+                if (targetLevel == QuickBoostLevels.PowerSaving)
                 {
                     newIndex = targetControlConfig.DefaultIndex - modConfig;
                 }
 
                 // Only XTreme ends up above the default index. Every other level leaves this
                 // branch with DefaultIndex.
-                if (targetLevel == QuickBoostLevels.XTreme)
+                if (targetLevel == QuickBoostLevels.Two)
                 {
                     newIndex = targetControlConfig.DefaultIndex + modConfig;
                 }
@@ -1410,7 +1410,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 // Example: Precision 1000 and Increment 10 give 130 / 10 = 13 steps below the
                 // default for AI. Other levels keep the default index.
                 modConfig = (int)Math.Round(powerCorrect * targetConfig.ValueRanges[0].Precision) / (int)targetConfig.ValueRanges[0].Increment;
-                if (targetLevel == QuickBoostLevels.AI)
+                if (targetLevel == QuickBoostLevels.PowerSaving)
                 {
                     newIndex = targetControlConfig.DefaultIndex - modConfig;
                 }

@@ -34,7 +34,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
         {
             // Disable is reported both when the processor is unsupported and when reading the
             // level fails.
-            pLevel = QuickBoostLevels.Disable;
+            pLevel = QuickBoostLevels.Unknow;
             if (!IsSupport) return;
 
             try
@@ -43,7 +43,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
             }
             catch
             {
-                pLevel = QuickBoostLevels.Disable;
+                pLevel = QuickBoostLevels.Unknow;
             }
         }
         #endregion
@@ -61,7 +61,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 // CPB status is always written as 0, whatever the preset holds.
                 iCPBStatus = 0u;
 
-                if (newlevel == QuickBoostLevels.Custom)
+                if (newlevel == QuickBoostLevels.Default)
                 {
                     // Custom zeroes clock, XMP and ratio, so UpdateEasySetupDatas resets them to 0
                     // through its default path.
@@ -98,9 +98,9 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
             switch (level)
             {
                 // Custom, Disable and any other level fall through to index 0, the default preset.
-                case QuickBoostLevels.Boost: qsIndex = 1; break;
-                case QuickBoostLevels.BoostPlus: qsIndex = 2; break;
-                case QuickBoostLevels.BoostMax: qsIndex = 3; break;
+                case QuickBoostLevels.One: qsIndex = 1; break;
+                case QuickBoostLevels.Two: qsIndex = 2; break;
+                case QuickBoostLevels.Three: qsIndex = 3; break;
             }
 
             //Retrieve XMP mode, GraphicsCoreFrequency from m_ezSetupDatas
@@ -149,7 +149,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
             uint iGivenCPBRatio = 0;
             int iLevel = 0;
 
-            pLevel = QuickBoostLevels.Disable;
+            pLevel = QuickBoostLevels.Unknow;
             // With an empty table the result is Disable and nothing is written.
             if (m_ezSetupDatas.Count == 0)
                 return;
@@ -197,18 +197,18 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
             // Boost, 2 BoostPlus, 3 BoostMax.
             switch (iLevel)
             {
-                case 0: pLevel = QuickBoostLevels.Custom; break;
-                case 1: pLevel = QuickBoostLevels.Boost; break;
-                case 2: pLevel = QuickBoostLevels.BoostPlus; break;
-                case 3: pLevel = QuickBoostLevels.BoostMax; break;
+                case 0: pLevel = QuickBoostLevels.Default; break;
+                case 1: pLevel = QuickBoostLevels.One; break;
+                case 2: pLevel = QuickBoostLevels.Two; break;
+                case 3: pLevel = QuickBoostLevels.Three; break;
             }
 
-            if ((QuickBoostLevels.Boost == pLevel) || (QuickBoostLevels.BoostPlus == pLevel) || (QuickBoostLevels.BoostMax == pLevel))
+            if ((QuickBoostLevels.One == pLevel) || (QuickBoostLevels.Two == pLevel) || (QuickBoostLevels.Three == pLevel))
             {
                 iQBEnableStatus = 0x1;
             }
 
-            if (QuickBoostLevels.Custom == pLevel)
+            if (QuickBoostLevels.Default == pLevel)
             {
                 iQBEnableStatus = 0x0;
             }
@@ -235,7 +235,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
             AmdQuickBoostDataConfig tmpBoostMax = new AmdQuickBoostDataConfig();
 
             //Retrieve datas
-            m_overclockMgr.GetData(OverClockControlTypes.Cpu, ref cpuDatas);
+            m_overclockMgr.GetData(OverClockControlTypes.Cores, ref cpuDatas);
             converter.ToControlConfigData(ref cpuDatas, ref controlData);
 
             foreach (TuningConfigData oneCfgData in m_ezSetupDatas)

@@ -14,6 +14,7 @@ using Norrano.SystemInformation;
 using Norrano.SystemInformation.Mainboard;
 using Norrano.Utilities;
 using StringToken = Norrano.Utilities.StringToken;
+using static Norrano.VeldeNo.Overclock.QuickBoost.Amd.Am4ApplicationIDs;
 
 namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
 {
@@ -51,7 +52,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
         public override void GetLevel(out QuickBoostLevels pLevel)
         {
 
-            pLevel = QuickBoostLevels.Disable;
+            pLevel = QuickBoostLevels.Unknow;
             if (this.IsSupport == false)
                 return;
 
@@ -61,7 +62,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
             }
             catch
             {
-                pLevel = QuickBoostLevels.Disable;
+                pLevel = QuickBoostLevels.Unknow;
             }
         }
 
@@ -97,7 +98,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 iCPBStatus = 0;
                 // Level2 is the stock level: base clock, XMP and ratio are cleared so the table
                 // reverts to defaults.
-                if (newlevel == QuickBoostLevels.Level2)
+                if (newlevel == QuickBoostLevels.Default)
                 {
                     iBclk   = 0;
                     iXMP    = 0;
@@ -144,13 +145,13 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
             // Levels other than Level3 to Level5 keep index 0, the Basic configuration.
             switch (level)
             {
-                case QuickBoostLevels.Level3:
+                case QuickBoostLevels.One:
                     index = 1;
                     break;
-                case QuickBoostLevels.Level4:
+                case QuickBoostLevels.Two:
                     index = 2;
                     break;
-                case QuickBoostLevels.Level5:
+                case QuickBoostLevels.Three:
                     index = 3;
                     break;
             }
@@ -224,7 +225,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
             uint    iCPBStatus          = 0;
             uint    iPStateRatio        = 0;
 
-            var     aCurrentAmdLevel    = QuickBoostLevels.Disable;
+            var     aCurrentAmdLevel    = QuickBoostLevels.Unknow;
 
             if (this.m_overclockBasicMgr == null)
             {
@@ -246,7 +247,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 RetrieveCurrentLevel(out aCurrentAmdLevel);
                 // Whenever Basic is involved on either side of the switch, the processor ratio is
                 // first reset to 0 before the new level is applied.
-                if (aCurrentAmdLevel==QuickBoostLevels.Basic || newlevel==QuickBoostLevels.Basic)
+                if (aCurrentAmdLevel==QuickBoostLevels.PowerSaving || newlevel==QuickBoostLevels.PowerSaving)
                 {
                     var bSuccess = false;
                     this.m_overclockBasicMgr.SetProcessorRatio(0, out bSuccess);
@@ -264,7 +265,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
 
 
                 // Collect base clock (FSB).
-                m_overclockMgr.GetData(OverClockControlTypes.BCLKEx, ref tcdInputFsbRegistryDatas);
+                m_overclockMgr.GetData(OverClockControlTypes.Frequency, ref tcdInputFsbRegistryDatas);
 
                 // A base clock of 0 means the level does not set one, so the firmware default is
                 // used instead.
@@ -302,11 +303,11 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                     List<TuningConfigData>       tcdInputPstateRegistryDatas = new List<TuningConfigData>();
                     List<SaveTunningConfigData>  stcdPstateRegistryDatas = new List<SaveTunningConfigData> ();
 
-                    this.m_overclockMgr.GetData(OverClockControlTypes.PStateControl, ref tcdInputPstateRegistryDatas);
+                    this.m_overclockMgr.GetData(OverClockControlTypes.Cores, ref tcdInputPstateRegistryDatas);
                     foreach (var item in tcdInputPstateRegistryDatas)
                     {
                         // Use the active pstate ratio for the higher levels.
-                        if (newlevel >= QuickBoostLevels.Level3)
+                        if (newlevel >= QuickBoostLevels.One)
                         {
                             item.CurrentValue = item.ActiveValue;
                         }
@@ -321,7 +322,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                     // Apply cpu ratio
                     if (aCurrentAmdLevel < newlevel)    // Apply pstate then voltage if switch level from low to high.
                     {
-                        this.m_overclockMgr.SetData(OverClockControlTypes.PStateControl, ref stcdPstateRegistryDatas, out bReboot);
+                        this.m_overclockMgr.SetData(OverClockControlTypes.Cores, ref stcdPstateRegistryDatas, out bReboot);
 
                         AutoAdjustQuickBoost_Voltage(newlevel);
                     }
@@ -329,13 +330,13 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                     {
                         AutoAdjustQuickBoost_Voltage(newlevel);
 
-                        this.m_overclockMgr.SetData(OverClockControlTypes.PStateControl, ref stcdPstateRegistryDatas, out bReboot);
+                        this.m_overclockMgr.SetData(OverClockControlTypes.Cores, ref stcdPstateRegistryDatas, out bReboot);
                     }
                 }
                 // Both the current and the requested level are recorded as the new level only
                 // after all settings were applied; an exception earlier skips these writes.
-                this.m_registryKeyManager.WriteDwordValue(QuickBoostAmdBase.BaseKey, QuickBoostAmdBase.Subkey, QuickBoostAmdBase.REG_QB_CURRENT_LEVEL, (uint) newlevel);
-                this.m_registryKeyManager.WriteDwordValue(QuickBoostAmdBase.BaseKey, QuickBoostAmdBase.Subkey, QuickBoostAmdBase.REG_QB_NEW_LEVEL, (uint) newlevel);
+                this.m_registryKeyManager.WriteDwordValue(base.BaseKey, base.Subkey, QuickBoostAmdBase.REG_QB_CURRENT_LEVEL, (uint) newlevel);
+                this.m_registryKeyManager.WriteDwordValue(base.BaseKey, base.Subkey, QuickBoostAmdBase.REG_QB_NEW_LEVEL, (uint) newlevel);
             }
             catch
             {
@@ -349,10 +350,10 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
 
             List<TuningConfigData>       currentSettings;
 
-            var nOriginalLevelStatus =  QuickBoostLevels.Disable;
-            var nPidStatus =            QuickBoostLevels.Disable;
+            var nOriginalLevelStatus =  QuickBoostLevels.Unknow;
+            var nPidStatus =            QuickBoostLevels.Unknow;
 
-            pLevel = QuickBoostLevels.Disable;
+            pLevel = QuickBoostLevels.Unknow;
 
             if (this.m_overclockMgr == null)
             {
@@ -368,7 +369,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
             {
                 currentSettings = new List<TuningConfigData>();
 
-                this.m_overclockMgr.GetData(OverClockControlTypes.PStateControl, ref currentSettings);
+                this.m_overclockMgr.GetData(OverClockControlTypes.Cores, ref currentSettings);
                
                 if (currentSettings.Count == 0)
                 {
@@ -381,36 +382,36 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 // at +100, Level4 at +200 and Level5 at +300.
                 if (currentSettings[0].CurrentValue == currentSettings[0].DefaultValue)
                 {
-                    pLevel = QuickBoostLevels.Level2;
+                    pLevel = QuickBoostLevels.Default;
                 }
                 else if (currentSettings[0].CurrentValue == currentSettings[0].DefaultValue + nPidRange / 3) 
                 {
-                    pLevel = QuickBoostLevels.Level3;
+                    pLevel = QuickBoostLevels.One;
                 }
-                else if (currentSettings[0].CurrentValue == currentSettings[0].DefaultValue + nPidRange * 2 / 3 && nPidStatus!=QuickBoostLevels.Basic)
+                else if (currentSettings[0].CurrentValue == currentSettings[0].DefaultValue + nPidRange * 2 / 3 && nPidStatus!=QuickBoostLevels.PowerSaving)
                 {
-                    pLevel = QuickBoostLevels.Level4;
+                    pLevel = QuickBoostLevels.Two;
                 }
                 else if (currentSettings[0].CurrentValue == currentSettings[0].DefaultValue + nPidRange)
                 {
-                    pLevel = QuickBoostLevels.Level5;
+                    pLevel = QuickBoostLevels.Three;
                 }
-                else if (nOriginalLevelStatus == QuickBoostLevels.Basic && nPidStatus == QuickBoostLevels.Basic)
+                else if (nOriginalLevelStatus == QuickBoostLevels.PowerSaving && nPidStatus == QuickBoostLevels.PowerSaving)
                 {
-                    pLevel = QuickBoostLevels.Basic;
+                    pLevel = QuickBoostLevels.PowerSaving;
                 }
                 else
                 {
-                    pLevel = QuickBoostLevels.Disable;
+                    pLevel = QuickBoostLevels.Unknow;
                 }
             }
             catch
             {
-                pLevel = QuickBoostLevels.Disable;
+                pLevel = QuickBoostLevels.Unknow;
             }
             // The detected level is written to the registry on every call, including the
             // early-exit Disable cases that get past the null checks.
-            this.m_registryKeyManager.WriteDwordValue(QuickBoostAmdBase.BaseKey, QuickBoostAmdBase.Subkey, QuickBoostAmdBase.REG_QB_ENABLE_NAME, (uint)pLevel);
+            this.m_registryKeyManager.WriteDwordValue(base.BaseKey, base.Subkey, QuickBoostAmdBase.REG_QB_ENABLE_NAME, (uint)pLevel);
         }
 
         protected override void PrepareQuickBoostDataConfigs()
@@ -435,7 +436,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 return;
             }
 
-            this.m_overclockMgr.GetData(OverClockControlTypes.FSB, ref tdcConfigValues);
+            this.m_overclockMgr.GetData(OverClockControlTypes.Memory, ref tdcConfigValues);
             tcdConverter.ToControlConfigData(ref tdcConfigValues, ref cdcConfigValues);
 
             if (this.m_ezSetupDatas.Count == 0)
@@ -658,8 +659,8 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 }
                 if (ratioValue == 0)
                 {
-                    this.m_overclockMgr.GetData(OverClockControlTypes.PStateControl, ref tdcConfigValues);
-                    if (level == QuickBoostLevels.Level2)
+                    this.m_overclockMgr.GetData(OverClockControlTypes.Cores, ref tdcConfigValues);
+                    if (level == QuickBoostLevels.Default)
                     {
                         // Level2 estimates with the firmware default P-state value; other levels
                         // use the value currently set.
@@ -721,11 +722,11 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                         this.m_cpuRatioMgr = null;
                     }
                     break;
-                case AmdCodeNames.Summit:
+                case AmdCodeNames.PinnacleRidge:
                 case AmdCodeNames.BristolRidge:
-                case AmdCodeNames.Raven:
-                case AmdCodeNames.Pinnacle:
-                case AmdCodeNames.Dali:
+                case AmdCodeNames.RavenRidge:
+                case AmdCodeNames.MatisseViaPcie:
+                case AmdCodeNames.RavenRidge2:
                 case AmdCodeNames.Picasso:
                 case AmdCodeNames.Renoir:
                 case AmdCodeNames.Matisse:
@@ -734,15 +735,15 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                     {
                         this.m_cpuRatioMgr = new AmdCpuRatioAM4Renoir(this.m_ezSetupTableMgr);
                     }
-                    else if (cachedCpuCodeName == AmdCodeNames.Matisse || cachedCpuCodeName == AmdCodeNames.Pinnacle)
+                    else if (cachedCpuCodeName == AmdCodeNames.Matisse || cachedCpuCodeName == AmdCodeNames.MatisseViaPcie)
                     {
                         this.m_cpuRatioMgr = new AmdCpuRatioAM4Matisse(this.m_ezSetupTableMgr);
                     }
-                    else if (cachedCpuCodeName == AmdCodeNames.Summit)
+                    else if (cachedCpuCodeName == AmdCodeNames.PinnacleRidge)
                     {
                         this.m_cpuRatioMgr = new AmdCpuRatioAM4ViaPcie(this.m_ezSetupTableMgr);
                     }
-                    else if (cachedCpuCodeName == AmdCodeNames.Raven || cachedCpuCodeName == AmdCodeNames.Dali || cachedCpuCodeName == AmdCodeNames.BristolRidge)
+                    else if (cachedCpuCodeName == AmdCodeNames.RavenRidge || cachedCpuCodeName == AmdCodeNames.RavenRidge2 || cachedCpuCodeName == AmdCodeNames.BristolRidge)
                     {
                         this.m_cpuRatioMgr = new AmdCpuRatioAM4Raven(this.m_ezSetupTableMgr);
                     }
@@ -872,7 +873,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
         private void AutoAdjustQuickBoost_OCP(QuickBoostLevels newLevel)
         {
             int i = 0;
-            if ( newLevel == QuickBoostLevels.Basic )
+            if ( newLevel == QuickBoostLevels.PowerSaving )
             {
                 return;
             }
@@ -892,7 +893,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 ControlConfigDataCollection pCdConfigValue = new ControlConfigDataCollection();
                 List<SaveTunningConfigData> pStdConfigValue = new List<SaveTunningConfigData>();
 
-                this.m_powerControl.GetData(PowerProtectionTypes.OverCurrentProtections, ref pTdConfigValues);
+                this.m_powerControl.GetData(PowerProtectionTypes.Voltage, ref pTdConfigValues);
                 this.m_tcdConverter.ToControlConfigData(ref pTdConfigValues, ref pCdConfigValue);
 
                 // The control list index i assumes the converted list has the same order and count
@@ -903,7 +904,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                     {
                         // Only Level4 selects the highest over-current protection index; every
                         // other level restores the default.
-                        if (newLevel != QuickBoostLevels.Level4)
+                        if (newLevel != QuickBoostLevels.Two)
                         {
                             pCdConfigValue[i].CurrentIndex = pCdConfigValue[i].DefaultIndex;
                             break;
@@ -914,7 +915,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                     i++;
                 }
                 this.m_tcdConverter.ToSaveTunningConfigData(ref pTdConfigValues, ref pCdConfigValue, ref pStdConfigValue);
-                this.m_powerControl.SetData(PowerProtectionTypes.OverCurrentProtections, ref pStdConfigValue);
+                this.m_powerControl.SetData(PowerProtectionTypes.Voltage, ref pStdConfigValue);
             }
             catch
             {
@@ -940,7 +941,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
 
                 }
                 List<TuningConfigData> pTdConfigValues = new List<TuningConfigData>();
-                this.m_powerControl.GetData(PowerProtectionTypes.CpuLoadLine, ref pTdConfigValues);
+                this.m_powerControl.GetData(PowerProtectionTypes.Voltage, ref pTdConfigValues);
                 if ( pTdConfigValues.Count == 0 )
                 {
                     return;
@@ -960,7 +961,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                         // Level3 and above select the entry whose label holds Extreme; Level1
                         // selects High; if no label matches, the third-last parameter is used when
                         // there are more than three ranges, else index 0.
-                        if (newLevel >= QuickBoostLevels.Level3)
+                        if (newLevel >= QuickBoostLevels.One)
                         {
                             axValueIndex = FindIndexOfKeyword(data.SpecialString, "Extreme"); //for Xtreme mode index
 
@@ -984,7 +985,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                             }
                         }
 
-                        if (newLevel == QuickBoostLevels.Level1)
+                        if (newLevel == QuickBoostLevels.PowerSaving)
                         {
                             axValueIndex = FindIndexOfKeyword(data.SpecialString, "High"); //for High mode index
                             if (axValueIndex >= 0)
@@ -1015,7 +1016,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
 
                 var tdcConfigValue = new List<SaveTunningConfigData>();
                 this.m_tcdConverter.ToSaveTunningConfigData(ref pTdConfigValues, ref pCdConfigValue, ref tdcConfigValue);
-                this.m_powerControl.SetData(PowerProtectionTypes.CpuLoadLine, ref tdcConfigValue);
+                this.m_powerControl.SetData(PowerProtectionTypes.Voltage, ref tdcConfigValue);
             }
             catch
             {
@@ -1123,7 +1124,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
             int index = 0;
             int addIndex = 0;
 
-            pLevel = QuickBoostLevels.Disable;
+            pLevel = QuickBoostLevels.Unknow;
 
             if (this.m_tcdConverter == null)
             {
@@ -1138,7 +1139,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 }
 
                 pTdConfigValues = new List<TuningConfigData>();
-                this.m_powerControl.GetData(PowerProtectionTypes.CpuLoadLine, ref pTdConfigValues);
+                this.m_powerControl.GetData(PowerProtectionTypes.Voltage, ref pTdConfigValues);
                 if (pTdConfigValues.Count == 0)
                 {
                     return;
@@ -1176,28 +1177,28 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 // than three ranges, or the last with three or fewer, reads as Basic.
                 if (pCdConfigValues[addIndex].CurrentIndex == pCdConfigValues[addIndex].DefaultIndex)
                 {
-                    pLevel = QuickBoostLevels.Level2;
+                    pLevel = QuickBoostLevels.Default;
                 }
                 else if (
                     (pTdConfigValues[index].ValueRanges.Count > 3 && pCdConfigValues[addIndex].CurrentIndex == pCdConfigValues[addIndex].Parameters.Count - 3) ||
                     (pTdConfigValues[index].ValueRanges.Count <= 3 && pCdConfigValues[addIndex].CurrentIndex == pCdConfigValues[addIndex].Parameters.Count - 1))
                 {
-                    pLevel = QuickBoostLevels.Basic;
+                    pLevel = QuickBoostLevels.PowerSaving;
                 }
                 else
                 {
-                    pLevel = QuickBoostLevels.Disable;
+                    pLevel = QuickBoostLevels.Unknow;
                 }
             }
             catch
             {
-                pLevel = QuickBoostLevels.Disable;
+                pLevel = QuickBoostLevels.Unknow;
             }
         }
 
         private void Check_DVID_Level(out QuickBoostLevels pLevel)
         {
-            pLevel = QuickBoostLevels.Disable;
+            pLevel = QuickBoostLevels.Unknow;
 
             if (this.m_overclockBasicMgr == null)
             {
@@ -1233,17 +1234,17 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                         
                         if (data.CurrentValue == data.DefaultValue)
                         {
-                            pLevel = QuickBoostLevels.Level2;
+                            pLevel = QuickBoostLevels.Default;
                             break;
                         }
                         else if (data.CurrentValue == data.DefaultValue - iVid)
                         {
-                            pLevel = QuickBoostLevels.Level1;
+                            pLevel = QuickBoostLevels.PowerSaving;
                             break;
                         }
                         else if (data.CurrentValue == data.DefaultValue + iVid2)
                         {
-                            pLevel = QuickBoostLevels.Level4;
+                            pLevel = QuickBoostLevels.Two;
                             break;
                         }
                         break;
@@ -1252,12 +1253,12 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
             }
             catch
             {
-                pLevel = QuickBoostLevels.Disable;
+                pLevel = QuickBoostLevels.Unknow;
             }
         }
         private void Check_VAXGDVID_Level(out QuickBoostLevels pLevel)
         {
-            pLevel = QuickBoostLevels.Disable;
+            pLevel = QuickBoostLevels.Unknow;
 
             if (this.m_overclockBasicMgr == null)
             {
@@ -1292,12 +1293,12 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
 
                         if (data.CurrentValue == data.DefaultValue)
                         {
-                            pLevel = QuickBoostLevels.Level2;
+                            pLevel = QuickBoostLevels.Default;
                             break;
                         }
                         else if (data.CurrentValue == data.DefaultValue - iXvMax)
                         {
-                            pLevel = QuickBoostLevels.Level1;
+                            pLevel = QuickBoostLevels.PowerSaving;
                             break;
                         }
                         break;
@@ -1306,7 +1307,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
             }
             catch
             {
-                pLevel = QuickBoostLevels.Disable;
+                pLevel = QuickBoostLevels.Unknow;
             }
         }
 
@@ -1336,11 +1337,11 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
 
                     dXvMax *= targetConfig.ValueRanges[0].Precision;
 
-                if (targetLevel == QuickBoostLevels.Level2)
+                if (targetLevel == QuickBoostLevels.Default)
                 {
                     newIndex = targetControlConfig.DefaultIndex;
                 }
-                else if (targetLevel == QuickBoostLevels.Level1)
+                else if (targetLevel == QuickBoostLevels.PowerSaving)
                 {
                     // The index shift is 0.1 V in steps: precision 1000 and increment 5 give 100 /
                     // 5 = 20 indexes.
@@ -1378,7 +1379,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
             int iXvMax = 0;
             try
             {
-                if (targetLevel == QuickBoostLevels.Level4)
+                if (targetLevel == QuickBoostLevels.Two)
                 {
                     dVid = 0.1; 
                 }
@@ -1391,7 +1392,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 // Only Level1 moves the voltage index, downward by the computed step count; every
                 // other level, Level4 included, keeps the default index, so the Level4 step count
                 // is computed but not applied.
-                if (targetLevel == QuickBoostLevels.Level1)
+                if (targetLevel == QuickBoostLevels.PowerSaving)
                 {
                     newIndex = targetControlConfig.DefaultIndex - iXvMax;
                 }
@@ -1430,7 +1431,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 iGaxMax = (int)Math.Round(dGaxMax * targetConfig.ValueRanges[0].Precision) / (int)targetConfig.ValueRanges[0].Increment;
                 // Only Basic lowers the graphics voltage index; every other level keeps the
                 // default.
-                if (targetLevel != QuickBoostLevels.Basic)
+                if (targetLevel != QuickBoostLevels.PowerSaving)
                 {
                     newIndex = targetControlConfig.DefaultIndex;
                 }

@@ -123,7 +123,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd {
             pFrequency = 0f;
 
             try {
-                RetrieveCpuFrequencyEstermation(QuickBoostLevels.Disable, out pFrequency);
+                RetrieveCpuFrequencyEstermation(QuickBoostLevels.Default, out pFrequency);
             }
             catch {
                 pFrequency = 0f;
@@ -147,7 +147,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd {
                 // XMP profile off.
                 uiXMP = 0;
 
-                if (newlevel == QuickBoostLevels.Disable) {
+                if (newlevel == QuickBoostLevels.Default) {
                     // A ratio of 0 is turned into a stored 0 by UpdateEasySetupDatas, which hands
                     // the CPU ratio and the per-core ratios back to their firmware defaults.
                     uiRatio = 0;
@@ -181,13 +181,13 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd {
             pCPBStatus = 0;
 
             switch (level) {
-                case QuickBoostLevels.Level1:
+                case QuickBoostLevels.One:
                     iQuickboostLevel = 1;
                     break;
-                case QuickBoostLevels.Level2:
+                case QuickBoostLevels.Two:
                     iQuickboostLevel = 2;
                     break;
-                case QuickBoostLevels.Level3:
+                case QuickBoostLevels.Three:
                     iQuickboostLevel = 3;
                     break;
                 default:
@@ -242,7 +242,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd {
                 List<TuningConfigData> dataStored = new List<TuningConfigData>();
 
                 if (0 == uiBclk) {
-                    m_overclockMgr.GetData(OverClockControlTypes.CpuFsb, ref dataStored);
+                    m_overclockMgr.GetData(OverClockControlTypes.Frequency, ref dataStored);
 
                     // The BCLK read above is not used. A missing BCLK always falls back to 10000.
                     uiTmp = 10000;
@@ -254,7 +254,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd {
                 if (0 == uiRatio) {
                     m_overclockMgr.GetData(OverClockControlTypes.Cores, ref dataStored);
 
-                    if (QuickBoostLevels.Disable == level) {
+                    if (QuickBoostLevels.Default == level) {
                         // Disable estimates from the firmware default ratio, and other levels from
                         // the ratio that is currently set.
                         uiTmp = dataStored[0].DefaultValue;
@@ -331,26 +331,26 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd {
 
             switch (iLevel) {
                 case 0:
-                    pLevel = QuickBoostLevels.Disable;
+                    pLevel = QuickBoostLevels.Default;
                     break;
 
                 case 1:
-                    pLevel = QuickBoostLevels.Level1;
+                    pLevel = QuickBoostLevels.One;
                     break;
 
                 case 2:
-                    pLevel = QuickBoostLevels.Level2;
+                    pLevel = QuickBoostLevels.Two;
                     break;
 
                 case 3:
-                    pLevel = QuickBoostLevels.Level3;
+                    pLevel = QuickBoostLevels.Three;
                     break;
             }
 
-            if (pLevel == QuickBoostLevels.Level1 || pLevel == QuickBoostLevels.Level2 || pLevel == QuickBoostLevels.Level3) {
+            if (pLevel == QuickBoostLevels.One || pLevel == QuickBoostLevels.Two || pLevel == QuickBoostLevels.Three) {
                 uiQBState = 1;
             }
-            else if (pLevel == QuickBoostLevels.Disable)  {
+            else if (pLevel == QuickBoostLevels.Default)  {
                 uiQBState = 0;
             }
             else {
@@ -377,7 +377,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd {
             }
 
             if (bOverclockMode) {
-                pLevel = QuickBoostLevels.Advanced;
+                pLevel = QuickBoostLevels.PowerSaving;
             }
         }
 
@@ -400,7 +400,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd {
             AmdQuickBoostDataConfig bootState_3 = new AmdQuickBoostDataConfig();
 
             // Get control config datas
-            m_overclockMgr.GetData(OverClockControlTypes.MemoryClock, ref cpuCoreRatios);
+            m_overclockMgr.GetData(OverClockControlTypes.Cores, ref cpuCoreRatios);
             tunningConfigsConverter.ToControlConfigData(ref cpuCoreRatios, ref tunningConfigs);
 
             // Retrieve default values
@@ -682,14 +682,14 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd {
             }
 
             try {
-                m_ezSetupTableMgr.GetData(EasySetupControlTypes.CPU, ref pEasySetupDatas);
-                m_ezSetupTableMgr.GetData(EasySetupControlTypes.PCH, ref pEasySetupDatas);
-                m_ezSetupTableMgr.GetData(EasySetupControlTypes.SYSTEM, ref pEasySetupDatas);
+                m_ezSetupTableMgr.GetData(EasySetupControlTypes.Ratio, ref pEasySetupDatas);
+                m_ezSetupTableMgr.GetData(EasySetupControlTypes.CPBStatus, ref pEasySetupDatas);
+                m_ezSetupTableMgr.GetData(EasySetupControlTypes.BCLK, ref pEasySetupDatas);
 
                 m_ezSetupTableMgr.GetData(EasySetupControlTypes.XMP, ref pEasySetupDatas);
-                m_ezSetupTableMgr.GetData(EasySetupControlTypes.MEMORY, ref pEasySetupDatas);
+                m_ezSetupTableMgr.GetData(EasySetupControlTypes.Memory, ref pEasySetupDatas);
 
-                m_ezSetupTableMgr.GetData(EasySetupControlTypes.IGU, ref pEasySetupDatas);
+                m_ezSetupTableMgr.GetData(EasySetupControlTypes.GFX, ref pEasySetupDatas);
             }
             catch {
                 // On any failure the list is emptied, so a partial read is never kept. Callers
@@ -714,13 +714,13 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd {
                 converter.ToSaveTunningConfigData(ref pEasySetupDatas, ref saveSetupData);
 
                 // Apply data to EZ Setup table
-                m_ezSetupTableMgr.SetData(EasySetupControlTypes.CPU, ref saveSetupData);
-                m_ezSetupTableMgr.SetData(EasySetupControlTypes.PCH, ref saveSetupData);
-                m_ezSetupTableMgr.SetData(EasySetupControlTypes.SYSTEM, ref saveSetupData);
+                m_ezSetupTableMgr.SetData(EasySetupControlTypes.Ratio, ref saveSetupData);
+                m_ezSetupTableMgr.SetData(EasySetupControlTypes.CPBStatus, ref saveSetupData);
+                m_ezSetupTableMgr.SetData(EasySetupControlTypes.BCLK, ref saveSetupData);
 
                 m_ezSetupTableMgr.SetData(EasySetupControlTypes.XMP, ref saveSetupData);
-                m_ezSetupTableMgr.SetData(EasySetupControlTypes.VOLTAGE, ref saveSetupData);
-                m_ezSetupTableMgr.SetData(EasySetupControlTypes.IGU, ref saveSetupData);
+                m_ezSetupTableMgr.SetData(EasySetupControlTypes.Voltage, ref saveSetupData);
+                m_ezSetupTableMgr.SetData(EasySetupControlTypes.GFX, ref saveSetupData);
             }
             catch {
                 throw;

@@ -63,7 +63,7 @@ internal class QuickBoostAmdFm2 : QuickBoostAmdBase
             extremeMemorySpeed = 0;
 
             // Level One forces base clock, ratio and XMP mode to 0 before they are written.
-            if (newlevel == QuickBoostLevels.One)
+            if (newlevel == QuickBoostLevels.Default)
             {
                 bclk = 0;
                 ratio = 0;
@@ -107,13 +107,13 @@ internal class QuickBoostAmdFm2 : QuickBoostAmdBase
         // Maps levels Two to Four onto table slots 1 to 3; One and any other level use slot 0.
         switch (level)
         {
-            case QuickBoostLevels.Two:
+            case QuickBoostLevels.One:
                 index = 1;
                 break;
-            case QuickBoostLevels.Three:
+            case QuickBoostLevels.Two:
                 index = 2;
                 break;
-            case QuickBoostLevels.Four:
+            case QuickBoostLevels.Three:
                 index = 3;
                 break;
             default:
@@ -183,7 +183,7 @@ internal class QuickBoostAmdFm2 : QuickBoostAmdBase
         uint pspRatio = 0;
         int match = 0;
 
-        pLevel = QuickBoostLevels.None;
+        pLevel = QuickBoostLevels.Unknow;
         
         // With no setup data the level stays None and nothing is written to the registry.
         if (m_ezSetupDatas.Count == 0)
@@ -237,28 +237,28 @@ internal class QuickBoostAmdFm2 : QuickBoostAmdBase
         switch (match)
         {
             case 0:
-                pLevel = QuickBoostLevels.One;
+                pLevel = QuickBoostLevels.Default;
                 break;
             case 1:
-                pLevel = QuickBoostLevels.Two;
+                pLevel = QuickBoostLevels.One;
                 break;
             case 2:
-                pLevel = QuickBoostLevels.Three;
+                pLevel = QuickBoostLevels.Two;
                 break;
             case 3:
-                pLevel = QuickBoostLevels.Four;
+                pLevel = QuickBoostLevels.Three;
                 break;
             default:
                 break;
         }
 
         // Stores 1 for Two to Four and 0 for One. With no match it also stores 0.
-        if (pLevel == QuickBoostLevels.Two || pLevel == QuickBoostLevels.Three || pLevel == QuickBoostLevels.Four)
+        if (pLevel == QuickBoostLevels.One || pLevel == QuickBoostLevels.Two || pLevel == QuickBoostLevels.Three)
         {
             index = 1;
         }
 
-        if (pLevel == QuickBoostLevels.One)
+        if (pLevel == QuickBoostLevels.Default)
         {
             index = 0;
         }
@@ -285,7 +285,7 @@ internal class QuickBoostAmdFm2 : QuickBoostAmdBase
         AmdQuickBoostDataConfig wingmanConfig = new AmdQuickBoostDataConfig();
         AmdQuickBoostDataConfig onefoldConfig = new AmdQuickBoostDataConfig();
 
-        m_overclockMgr.GetData(OverClockControlTypes.Factory, ref pConfigDatas);
+        m_overclockMgr.GetData(OverClockControlTypes.Memory, ref pConfigDatas);
         convert.ToControlConfigData(ref pConfigDatas, ref configCollection);
 
         // Only default values are used, so the table is built around the stock settings and not
@@ -375,8 +375,8 @@ internal class QuickBoostAmdFm2 : QuickBoostAmdBase
         int memSpeed = 0;
         ProcessorVendors vendor = ProcessorVendors.Amd;
         uint processorSignature = 0;
-        AmdCodeNames codeName = AmdCodeNames.K17_Zeppelin;
-        AmdSocketTypes socketType = AmdSocketTypes.Empty;
+        AmdCodeNames codeName = AmdCodeNames.SummitRidge;
+        AmdSocketTypes socketType = AmdSocketTypes.Unknown;
 
         ProcessorInterpretor.GetProcessorManufacturerByPreparation(out vendor, out processorSignature);
         AmdCPUParser.ToCodeName(processorSignature, out codeName, out socketType);
@@ -395,7 +395,7 @@ internal class QuickBoostAmdFm2 : QuickBoostAmdBase
         this.XmpMode = xmp;
         this.MemorySpeed = memSpeed;
 
-        SeriesChipsets chipsetInfo = SeriesChipsets.Invalid;
+        SeriesChipsets chipsetInfo = SeriesChipsets.Unknow;
         Motherboard.GetSeriesChipsets(ref chipsetInfo);
         IsSupport = this.CheckSupportStatus(chipsetInfo);
     }

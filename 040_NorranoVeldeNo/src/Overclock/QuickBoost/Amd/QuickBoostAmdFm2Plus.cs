@@ -28,14 +28,14 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
 
         public override void GetLevel(out QuickBoostLevels pLevel)
         {
-            pLevel = QuickBoostLevels.None;
+            pLevel = QuickBoostLevels.Unknow;
             try
             {
                 RetrieveCurrentLevel(out pLevel);
             }
             catch
             {
-                pLevel = QuickBoostLevels.None;
+                pLevel = QuickBoostLevels.Unknow;
             }
         }
         #endregion
@@ -50,7 +50,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
             uint iCpbStatus = 0;
 
             int iIndex = 0;
-            pLevel = QuickBoostLevels.None;
+            pLevel = QuickBoostLevels.Unknow;
 
             // Without setup rows the level stays None and the registry flag is left untouched.
             if (m_ezSetupDatas.Count == 0)
@@ -114,28 +114,28 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
             switch (iIndex)
             {
                 case 0:
-                    pLevel = QuickBoostLevels.Disabled;
+                    pLevel = QuickBoostLevels.Default;
                     break;
                 case 1:
-                    pLevel = QuickBoostLevels.Boost;
+                    pLevel = QuickBoostLevels.One;
                     break;
                 case 2:
-                    pLevel = QuickBoostLevels.Xtreme;
+                    pLevel = QuickBoostLevels.Two;
                     break;
                 case 3:
-                    pLevel = QuickBoostLevels.Insane;
+                    pLevel = QuickBoostLevels.Three;
                     break;
             }
 
 
-            if (pLevel == QuickBoostLevels.Boost || 
-                pLevel == QuickBoostLevels.Xtreme || 
-                pLevel == QuickBoostLevels.Insane)
+            if (pLevel == QuickBoostLevels.One || 
+                pLevel == QuickBoostLevels.Two || 
+                pLevel == QuickBoostLevels.Three)
             {
                 iEnable = 1;
             }
 
-            if (pLevel == QuickBoostLevels.Disabled)
+            if (pLevel == QuickBoostLevels.Default)
             {
                 iEnable = 0;
             }
@@ -186,7 +186,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
 
 
             //For current status
-            m_overclockMgr.GetData(OverClockControlTypes.None, ref tempDatas);
+            m_overclockMgr.GetData(OverClockControlTypes.Memory, ref tempDatas);
             tcdConverter.ToControlConfigData(ref tempDatas, ref ccdcData);
 
             foreach (TuningConfigData tcd in m_ezSetupDatas)

@@ -64,7 +64,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
 
         public override void GetLevel(out QuickBoostLevels pLevel)
         {
-            pLevel = QuickBoostLevels.None;
+            pLevel = QuickBoostLevels.Unknow;
 
             // An unsupported instance always reports None and does not touch firmware or the
             // registry.
@@ -78,7 +78,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
             }
             catch
             {
-                pLevel = QuickBoostLevels.None;
+                pLevel = QuickBoostLevels.Unknow;
             }
         }
 
@@ -118,7 +118,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 // Memory frequency is always forced to 0 here, which means the EZ-Setup default,
                 // so no quick-boost level changes DRAM speed through this path.
                 iMemory = 0; 
-                if (newlevel == QuickBoostLevels.Disabled)
+                if (newlevel == QuickBoostLevels.Default)
                 {
                     //Re-apply default setting for Base Clock and Processor Ratio for "Disabled" level
                     // so skip configurations for Base Clock and CPU Ratio
@@ -165,13 +165,13 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
 
             switch (level)
             {
-                case QuickBoostLevels.Normal:
+                case QuickBoostLevels.One:
                     currentLevel = 1;
                     break;
-                case QuickBoostLevels.Booster:
+                case QuickBoostLevels.Two:
                     currentLevel = 2;
                     break;
-                case QuickBoostLevels.Ultra:
+                case QuickBoostLevels.Three:
                     currentLevel = 3;
                     break;
             }
@@ -236,7 +236,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
             uint iGear = 0;
 
             bool result = false;
-            QuickBoostLevels pCurrentLevel = QuickBoostLevels.None;
+            QuickBoostLevels pCurrentLevel = QuickBoostLevels.Unknow;
 
             if (m_overclockBasicMgr == null)
             {
@@ -257,7 +257,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 // When Customized is involved on either side, the processor ratio is first reset
                 // to 0 (default) before the new level is applied. The pause that follows gives
                 // that write time to settle before the new values are read back.
-                if (pCurrentLevel == QuickBoostLevels.Customized || newlevel == QuickBoostLevels.Customized)
+                if (pCurrentLevel == QuickBoostLevels.PowerSaving || newlevel == QuickBoostLevels.PowerSaving)
                 {                    
                     m_overclockBasicMgr.SetProcessorRatio(0, out result);
                 }
@@ -266,7 +266,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 this.RetrievePrimaryFrequency(newlevel, out iBclk, out iRatio, out iXMP, out iMemory, out iGFX, out iCPBStatus, out iGear);
                 List<TuningConfigData> currentDatas = new List<TuningConfigData>();
                 List<SaveTunningConfigData> newDatas = new List<SaveTunningConfigData>();
-                m_overclockMgr.GetData(OverClockControlTypes.ClockOverclocking, ref currentDatas);
+                m_overclockMgr.GetData(OverClockControlTypes.Frequency, ref currentDatas);
                 // Only the first ClockOverclocking entry is changed here. A base clock of 0 falls
                 // back to that entry's DefaultValue.
                 if (iBclk == 0)
@@ -304,13 +304,13 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                     List<TuningConfigData> currentGearDatas = new List<TuningConfigData>();
                     List<SaveTunningConfigData> newGearDatas = new List<SaveTunningConfigData>();
 
-                    m_overclockMgr.GetData(OverClockControlTypes.Overclocking, ref currentGearDatas);
+                    m_overclockMgr.GetData(OverClockControlTypes.Cores, ref currentGearDatas);
                     foreach (TuningConfigData data in currentGearDatas)
                     {
                         // This relies on the level enum ordering: every level above Disabled
                         // restores the stored active value, while Disabled and below restore the
                         // firmware default.
-                        if (newlevel > QuickBoostLevels.Disabled)
+                        if (newlevel > QuickBoostLevels.Default)
                         {
                             data.CurrentValue = data.ActiveValue;
                         }
@@ -324,13 +324,13 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                     // down, the voltage is reset first and the values are written after.
                     if ((int)pCurrentLevel < (int)newlevel)
                     {
-                        m_overclockMgr.SetData(OverClockControlTypes.Overclocking, ref newGearDatas, out result);
+                        m_overclockMgr.SetData(OverClockControlTypes.Cores, ref newGearDatas, out result);
                         this.AutoAdjustQuickBoost_Voltage(newlevel);
                     }
                     else
                     {
                         this.AutoAdjustQuickBoost_Voltage(newlevel);
-                        m_overclockMgr.SetData(OverClockControlTypes.Overclocking, ref newGearDatas, out result);
+                        m_overclockMgr.SetData(OverClockControlTypes.Cores, ref newGearDatas, out result);
                     }
                 }
 
@@ -353,10 +353,10 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
             uint setExtremeLevelA = 300;
 
             List<TuningConfigData> tuningDatas;
-            QuickBoostLevels pLoadLineLevel = QuickBoostLevels.None;
-            QuickBoostLevels pDVID_Level = QuickBoostLevels.None;
+            QuickBoostLevels pLoadLineLevel = QuickBoostLevels.Unknow;
+            QuickBoostLevels pDVID_Level = QuickBoostLevels.Unknow;
 
-            pLevel = QuickBoostLevels.None;
+            pLevel = QuickBoostLevels.Unknow;
 
             if (m_overclockMgr == null)
             {
@@ -369,7 +369,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
             try
             {
                 tuningDatas = new List<TuningConfigData>();
-                m_overclockMgr.GetData(OverClockControlTypes.Overclocking, ref tuningDatas);
+                m_overclockMgr.GetData(OverClockControlTypes.Cores, ref tuningDatas);
                 if (tuningDatas.Count == 0)
                 {
                     return;
@@ -382,29 +382,29 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 // the shared level ratio means Booster, and default plus 300 means Ultra.
                 if (tuningDatas[0].CurrentValue == tuningDatas[0].DefaultValue)
                 {
-                    pLevel = QuickBoostLevels.Disabled;
+                    pLevel = QuickBoostLevels.Default;
                 }
-                else if (tuningDatas[0].CurrentValue == Level2.PStateRatio && pDVID_Level != QuickBoostLevels.Customized)
+                else if (tuningDatas[0].CurrentValue == Level2.PStateRatio && pDVID_Level != QuickBoostLevels.PowerSaving)
                 {                    
-                    pLevel = QuickBoostLevels.Booster;
+                    pLevel = QuickBoostLevels.Two;
                 }
                 else if (tuningDatas[0].CurrentValue == tuningDatas[0].DefaultValue + setExtremeLevelA)
                 {
-                    pLevel = QuickBoostLevels.Ultra;
+                    pLevel = QuickBoostLevels.Three;
                 }
-                else if (pLoadLineLevel == QuickBoostLevels.Customized && pDVID_Level == QuickBoostLevels.Customized)
+                else if (pLoadLineLevel == QuickBoostLevels.PowerSaving && pDVID_Level == QuickBoostLevels.PowerSaving)
                 {                    
-                    pLevel = QuickBoostLevels.Customized;
+                    pLevel = QuickBoostLevels.PowerSaving;
                 }
                 else
                 {
-                    pLevel = QuickBoostLevels.None;
+                    pLevel = QuickBoostLevels.Unknow;
                 }
 
             }
             catch
             {
-                pLevel = QuickBoostLevels.None;
+                pLevel = QuickBoostLevels.Unknow;
             }
             // The detected level, including None, is written to the registry on every call, even
             // after the early catch path.
@@ -433,7 +433,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
             {
                 return;
             }
-            m_overclockMgr.GetData(OverClockControlTypes.AdvancedClockCalibration, ref recordAll);
+            m_overclockMgr.GetData(OverClockControlTypes.Memory, ref recordAll);
             converter.ToControlConfigData(ref recordAll, ref collectionAll);
             
             if (m_ezSetupDatas.Count == 0)
@@ -581,8 +581,8 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 }
                 if (ratio == 0)
                 {
-                    m_overclockMgr.GetData(OverClockControlTypes.Overclocking, ref currentGearDatas);
-                    if (level == QuickBoostLevels.Disabled)
+                    m_overclockMgr.GetData(OverClockControlTypes.Cores, ref currentGearDatas);
+                    if (level == QuickBoostLevels.Default)
                     {
                         // At Disabled the estimate uses the firmware default ratio, and at any
                         // other level the ratio currently set. This indexes the first Overclocking
@@ -640,7 +640,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 this.m_overclockBasicMgr = new OverclockBasicControl(this.m_ezSetupTableMgr);
             }
             ProcessorInterpretor.GetProcessorManufacturerByPreparation(out oProcessorVendor, out oDisplayModel);
-            ProcessorInterpretor.GetCoreThreadCount(out cpuCoreCount, out cpuThreadCount);
+            ProcessorInterpretor.GetCoreThreadCount(out int coreCount, out int threadCount); cpuCoreCount = (uint)coreCount; cpuThreadCount = (uint)threadCount;
             
 
             AmdCPUParser.ToCodeName(oDisplayModel, out codeName, out socket);
@@ -650,24 +650,24 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
             // manager.
             switch (codeName)
             {
-                case AmdCodeNames.Zen3:
+                case AmdCodeNames.SummitRidge:
                     this.m_cpuRatioMgr = null;
                     break;
-                case AmdCodeNames.Zen2_Matisse:
-                case AmdCodeNames.Zen2_MatisseR:
-                case AmdCodeNames.Next_Zen2_Zen:
-                case AmdCodeNames.Next_Zen2_Zenplus:
-                case AmdCodeNames.Next_Zen2_Zen2:
-                case AmdCodeNames.Next_Zen2_Zen2R:
-                case AmdCodeNames.Zen2_Renoir:
-                case AmdCodeNames.Zen2_RenoirR:
-                    if (codeName == AmdCodeNames.Zen2_Renoir || codeName == AmdCodeNames.Zen2_RenoirR)
+                case AmdCodeNames.Matisse:
+                case AmdCodeNames.MatisseViaPcie:
+                case AmdCodeNames.Picasso:
+                case AmdCodeNames.PinnacleRidge:
+                case AmdCodeNames.RavenRidge2:
+                case AmdCodeNames.RavenRidge:
+                case AmdCodeNames.Renoir:
+                case AmdCodeNames.MatisseGoldenPin:
+                    if (codeName == AmdCodeNames.Renoir || codeName == AmdCodeNames.MatisseGoldenPin)
                         this.m_cpuRatioMgr = new Processor.Amd.Ratio.AmdCpuRatioAM4Renoir(this.m_ezSetupTableMgr);
-                    else if (codeName == AmdCodeNames.Zen2_Matisse || codeName == AmdCodeNames.Zen2_MatisseR)
+                    else if (codeName == AmdCodeNames.Matisse || codeName == AmdCodeNames.MatisseViaPcie)
                         this.m_cpuRatioMgr = new Processor.Amd.Ratio.AmdCpuRatioAM4Matisse(this.m_ezSetupTableMgr);
-                    else if (codeName == AmdCodeNames.Next_Zen2_Zenplus)
+                    else if (codeName == AmdCodeNames.PinnacleRidge)
                         this.m_cpuRatioMgr = new Processor.Amd.Ratio.AmdCpuRatioAM4ViaPcie(this.m_ezSetupTableMgr);
-                    else if (codeName == AmdCodeNames.Next_Zen2_Zen || codeName == AmdCodeNames.Next_Zen2_Zen2 || codeName == AmdCodeNames.Next_Zen2_Zen2R)
+                    else if (codeName == AmdCodeNames.Picasso || codeName == AmdCodeNames.RavenRidge2 || codeName == AmdCodeNames.RavenRidge)
                         this.m_cpuRatioMgr = new Processor.Amd.Ratio.AmdCpuRatioAM4Raven(this.m_ezSetupTableMgr);
                     else
                         this.m_cpuRatioMgr = new Processor.Amd.Ratio.AmdCpuRatioAM4(this.m_ezSetupTableMgr);
@@ -807,7 +807,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
         private void AutoAdjustQuickBoost_OCP(QuickBoostLevels newLevel)
         {
             int protectionIndex = 0;
-            if (newLevel == QuickBoostLevels.Customized)
+            if (newLevel == QuickBoostLevels.PowerSaving)
             {
                 return;
             }
@@ -827,7 +827,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 ControlConfigDataCollection collection = new ControlConfigDataCollection();
                 List<SaveTunningConfigData> saveDatas = new List<SaveTunningConfigData>();
 
-                m_powerControl.GetData(PowerProtectionTypes.ProtectionSetting, ref retrieveDatas);
+                m_powerControl.GetData(PowerProtectionTypes.Voltage, ref retrieveDatas);
                 m_tcdConverter.ToControlConfigData(ref retrieveDatas, ref collection);
 
                 // protectionIndex only stays aligned with collection if the converter produces one
@@ -837,7 +837,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                     if ( tcd.ApplicationId == 34 &&
                          tcd.ValueRanges.Count > 0 )
                     {
-                        if ( newLevel == QuickBoostLevels.Booster )
+                        if ( newLevel == QuickBoostLevels.Two )
                         {
                             // Booster selects the last option. Every other level except Customized
                             // returns to the default option.
@@ -854,7 +854,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
 
                 // Even when no id 34 entry is found, the unchanged collection is still saved back.
                 m_tcdConverter.ToSaveTunningConfigData(ref retrieveDatas, ref collection ,ref saveDatas);
-                m_powerControl.SetData(PowerProtectionTypes.ProtectionSetting, ref saveDatas);
+                m_powerControl.SetData(PowerProtectionTypes.Voltage, ref saveDatas);
 
             }
             catch 
@@ -880,7 +880,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 }
 
                 List<TuningConfigData> retrieveDatas = new List<TuningConfigData>();
-                m_powerControl.GetData(PowerProtectionTypes.VrmMode, ref retrieveDatas);
+                m_powerControl.GetData(PowerProtectionTypes.Voltage, ref retrieveDatas);
                 if (retrieveDatas.Count == 0)
                 {
                     return;
@@ -898,7 +898,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 {
                     if (tcd.ApplicationId == 27 && tcd.ValueRanges.Count > 0)
                     {
-                        if (newLevel >= QuickBoostLevels.Normal)
+                        if (newLevel >= QuickBoostLevels.One)
                         {
                             // The option index is read from the firmware label text
                             // ("index=label"). Counting back from the end is only used when no
@@ -919,7 +919,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                                 }
                             }
                         }
-                        else if (newLevel == QuickBoostLevels.Customized)
+                        else if (newLevel == QuickBoostLevels.PowerSaving)
                         {
                             selectedIndex = this.FindIndexOfKeyword(tcd.SpecialString, "High");
                             if (selectedIndex >= 0)
@@ -949,7 +949,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
 
                 saveDatas = new List<SaveTunningConfigData>();
                 m_tcdConverter.ToSaveTunningConfigData(ref retrieveDatas, ref collection, ref saveDatas);
-                m_powerControl.SetData(PowerProtectionTypes.VrmMode, ref saveDatas);
+                m_powerControl.SetData(PowerProtectionTypes.Voltage, ref saveDatas);
             }
             catch 
             {
@@ -991,11 +991,11 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 {
                     // At Disabled this resets id 0x8005, and the else branch below resets it again
                     // together with id 6.
-                    if (newLevel == QuickBoostLevels.Disabled && retrieveDatas[index].ApplicationId == 0x8005)
+                    if (newLevel == QuickBoostLevels.Default && retrieveDatas[index].ApplicationId == 0x8005)
                     {
                         collection[index].CurrentIndex = collection[index].DefaultIndex;
                     }
-                    if (newLevel == QuickBoostLevels.Booster)
+                    if (newLevel == QuickBoostLevels.Two)
                     {
                         if (retrieveDatas[index].ApplicationId == 0x8005)
                         {
@@ -1048,7 +1048,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
             int loadLineIndex = 0;
             int currentIndexValue = 0;
 
-            pLevel = QuickBoostLevels.None;
+            pLevel = QuickBoostLevels.Unknow;
             if (m_tcdConverter == null)
             {
                 return;
@@ -1063,7 +1063,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 }
 
                 retrieveDatas = new List<TuningConfigData>();
-                m_powerControl.GetData(PowerProtectionTypes.VrmMode, ref retrieveDatas);
+                m_powerControl.GetData(PowerProtectionTypes.Voltage, ref retrieveDatas);
                 if (retrieveDatas.Count == 0)
                 {
                     return;
@@ -1104,24 +1104,24 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 // from last; otherwise it is the last parameter.
                 if (collection[currentIndexValue].CurrentIndex == collection[currentIndexValue].DefaultIndex)
                 {
-                    pLevel = QuickBoostLevels.Disabled;
+                    pLevel = QuickBoostLevels.Default;
                 }
                 else if ((retrieveDatas[loadLineIndex].ValueRanges.Count > 3 && collection[currentIndexValue].CurrentIndex == collection[currentIndexValue].Parameters.Count - 3) ||
                          (retrieveDatas[loadLineIndex].ValueRanges.Count <= 3  && collection[currentIndexValue].CurrentIndex == collection[currentIndexValue].Parameters.Count - 1))
                 {
-                    pLevel = QuickBoostLevels.Customized;
+                    pLevel = QuickBoostLevels.PowerSaving;
                 }
 
             }
             catch 
             {
-                pLevel = QuickBoostLevels.None;
+                pLevel = QuickBoostLevels.Unknow;
             }
         }
 
         private void Check_DVID_Level(out QuickBoostLevels pLevel)
         {
-            pLevel = QuickBoostLevels.None;
+            pLevel = QuickBoostLevels.Unknow;
             if (m_overclockBasicMgr == null)
             {
                 return;
@@ -1159,17 +1159,17 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
 
                         if (data.CurrentValue == data.DefaultValue)
                         {
-                            pLevel = QuickBoostLevels.Disabled;
+                            pLevel = QuickBoostLevels.Default;
                             break;
                         }
                         else if (data.CurrentValue == (data.DefaultValue - cpuDvidShift))
                         {
-                            pLevel = QuickBoostLevels.Customized;
+                            pLevel = QuickBoostLevels.PowerSaving;
                             break;
                         }
                         else if (data.CurrentValue == (data.DefaultValue + offsetCpuDvidShift))
                         {
-                            pLevel = QuickBoostLevels.Booster;
+                            pLevel = QuickBoostLevels.Two;
                             break;
                         }
                         break;
@@ -1178,13 +1178,13 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
             }
             catch 
             {
-                pLevel = QuickBoostLevels.None;
+                pLevel = QuickBoostLevels.Unknow;
             }
         }
 
         private void Check_VAXGDVID_Level(out QuickBoostLevels pLevel)
         {
-            pLevel = QuickBoostLevels.None;
+            pLevel = QuickBoostLevels.Unknow;
             if (m_overclockBasicMgr == null)
             {
                 return;
@@ -1216,12 +1216,12 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
 
                         if (data.CurrentValue == data.DefaultValue)
                         {
-                            pLevel = QuickBoostLevels.Disabled;
+                            pLevel = QuickBoostLevels.Default;
                             break;
                         }
                         else if (data.CurrentValue == (data.DefaultValue - gaxgDVidShift))
                         {
-                            pLevel = QuickBoostLevels.Customized;
+                            pLevel = QuickBoostLevels.PowerSaving;
                             break;
                         }
                         break;
@@ -1230,7 +1230,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
             }
             catch 
             {
-                pLevel = QuickBoostLevels.None;
+                pLevel = QuickBoostLevels.Unknow;
             }
         }
 
@@ -1261,11 +1261,11 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 cpuVcorePreciseVoltageOffset = 0.10;
                 cpuVcorePreciseVoltageOffset = cpuVcorePreciseVoltageOffset * targetConfig.ValueRanges[0].Precision;
 
-                if (targetLevel == QuickBoostLevels.Disabled)
+                if (targetLevel == QuickBoostLevels.Default)
                 {
                     newIndex = targetControlConfig.DefaultIndex;
                 }
-                else if (targetLevel == QuickBoostLevels.Customized)
+                else if (targetLevel == QuickBoostLevels.PowerSaving)
                 {
                     // The shift is the float result of offset*Precision/Increment, cast to int, so
                     // it is truncated and not rounded. With Precision 1000 and Increment 6, 100/6
@@ -1299,7 +1299,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 return;
             }
             double preciseVoltageOffset;
-            if (targetLevel == QuickBoostLevels.Booster)
+            if (targetLevel == QuickBoostLevels.Two)
             {
                 preciseVoltageOffset = 0.10;
             }
@@ -1312,7 +1312,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
 
             try
             {
-                if (targetLevel == QuickBoostLevels.Booster)
+                if (targetLevel == QuickBoostLevels.Two)
                 {
                     // This overrides the 0.10 picked above, so Booster always ends up with 0.15.
                     // Every other level keeps 0.08.
@@ -1322,14 +1322,14 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 // Increment, so the shift is a whole number of steps. With Precision 1000,
                 // Increment 5 and the Booster offset 0.15, that is 150/5 = 30 steps.
                 cpuDvidShift = (int)Math.Round(preciseVoltageOffset * targetConfig.ValueRanges[0].Precision) / (int)targetConfig.ValueRanges[0].Increment;
-                if (targetLevel == QuickBoostLevels.Customized)
+                if (targetLevel == QuickBoostLevels.PowerSaving)
                 {
                     newIndex = targetControlConfig.DefaultIndex - cpuDvidShift;
                 }
                 // This is an if/else, not part of the chain above. When the level is Customized,
                 // the else branch resets the index to DefaultIndex and discards the value just
                 // computed. Only Booster keeps a shifted index.
-                if (targetLevel == QuickBoostLevels.Booster)
+                if (targetLevel == QuickBoostLevels.Two)
                 {
                     newIndex = targetControlConfig.DefaultIndex + cpuDvidShift;
                 }
@@ -1367,7 +1367,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 // With Precision 1000 and Increment 5, 0.13 gives 130/5 = 26 steps below the
                 // default index. Only Customized applies that shift.
                 gaxgDVidShift = (int)Math.Round(preciseVoltageOperation * targetConfig.ValueRanges[0].Precision) / (int)targetConfig.ValueRanges[0].Increment;
-                if (targetLevel != QuickBoostLevels.Customized)
+                if (targetLevel != QuickBoostLevels.PowerSaving)
                 {
                     newIndex = targetControlConfig.DefaultIndex;
                 }

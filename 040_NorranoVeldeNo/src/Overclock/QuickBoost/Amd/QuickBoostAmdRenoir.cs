@@ -109,7 +109,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
         public override void GetLevel(out QuickBoostLevels pLevel)
         {
             // Callers always get a defined level: None when detection fails or throws.
-            pLevel = QuickBoostLevels.None;
+            pLevel = QuickBoostLevels.Unknow;
 
             try
             {                
@@ -117,7 +117,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
             }
             catch
             {
-                pLevel = QuickBoostLevels.None;
+                pLevel = QuickBoostLevels.Unknow;
             }
 		}
 
@@ -166,7 +166,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
 
                 // Level 2 leaves clock, XMP and ratio on auto, so zero is written for all three
                 // regardless of what the level table holds.
-                if (newlevel == QuickBoostLevels.Level2) 
+                if (newlevel == QuickBoostLevels.Default) 
                 {
                     // Level 2
                     // Y-Clock & X-Clock is auto. do not setting value
@@ -223,13 +223,13 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
 
             switch (level)
             {
-                case QuickBoostLevels.Level3:
+                case QuickBoostLevels.One:
                     index = 1;
                     break;
-                case QuickBoostLevels.Level4:
+                case QuickBoostLevels.Two:
                     index = 2;
                     break;
-                case QuickBoostLevels.Level5:
+                case QuickBoostLevels.Three:
                     index = 3;
                     break;
             }
@@ -312,7 +312,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
             uint uCPBStatus = 0;
 
             bool bRestart = false;
-            QuickBoostLevels QBCurrentLevel = QuickBoostLevels.None;
+            QuickBoostLevels QBCurrentLevel = QuickBoostLevels.Unknow;
 
             // Without these helpers the call returns silently, and neither the hardware nor the
             // registry is changed.
@@ -337,7 +337,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 RetrieveCurrentLevel(out QBCurrentLevel);
 
                 // if current level is level 1 and switch to the other level, reset CPU ratio to default
-                if (QBCurrentLevel == QuickBoostLevels.Level1 || newlevel == QuickBoostLevels.Level1)
+                if (QBCurrentLevel == QuickBoostLevels.PowerSaving || newlevel == QuickBoostLevels.PowerSaving)
                 {
                     // The processor ratio goes back to default whenever Level 1 is left or
                     // entered, so the new level starts from a clean ratio.
@@ -352,7 +352,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 // Update bclk
                 List<TuningConfigData> BCLK_Data = new List<TuningConfigData>();
                 List<SaveTunningConfigData> SaveBCLK_Data = new List<SaveTunningConfigData>();
-                m_overclockMgr.GetData(OverClockControlTypes.BaseClock, ref BCLK_Data);
+                m_overclockMgr.GetData(OverClockControlTypes.Frequency, ref BCLK_Data);
 
                 // restore back to default base clock if result is zero
                 if (uBclk == 0 )
@@ -393,13 +393,13 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                     // Update CPB 
                     List<TuningConfigData> CPB_Data = new List<TuningConfigData>();
                     List<SaveTunningConfigData> SaveCPB_Data = new List<SaveTunningConfigData>();
-                    m_overclockMgr.GetData(OverClockControlTypes.Boost, ref CPB_Data);
+                    m_overclockMgr.GetData(OverClockControlTypes.Cores, ref CPB_Data);
 
                     foreach (TuningConfigData conf in CPB_Data)
                     {
                         // Levels above Level 2 take each boost entry's active value, and Level 2
                         // or lower take the default value.
-                        if ((int)newlevel > (int)QuickBoostLevels.Level2)
+                        if ((int)newlevel > (int)QuickBoostLevels.Default)
                         {
                             conf.CurrentValue = conf.ActiveValue;
                         }
@@ -415,13 +415,13 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                     // going down sets voltage before boost.
                     if ((int)QBCurrentLevel < (int)newlevel)
                     {
-                        m_overclockMgr.SetData(OverClockControlTypes.Boost, ref SaveCPB_Data, out bRestart);
+                        m_overclockMgr.SetData(OverClockControlTypes.Cores, ref SaveCPB_Data, out bRestart);
                         AutoAdjustQuickBoost_Voltage(newlevel);                       
                     }
                     else
 					{
 						AutoAdjustQuickBoost_Voltage(newlevel);
-						m_overclockMgr.SetData(OverClockControlTypes.Boost, ref SaveCPB_Data, out bRestart);
+						m_overclockMgr.SetData(OverClockControlTypes.Cores, ref SaveCPB_Data, out bRestart);
 					}
 				}		
 
@@ -447,10 +447,10 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
             // default. For example, a default of 3600 gives 3900.
             uint uStepping = 300;
             List<TuningConfigData> data;
-			QuickBoostLevels LoadLock_Status = QuickBoostLevels.None;
-			QuickBoostLevels VCore_Status = QuickBoostLevels.None;
+			QuickBoostLevels LoadLock_Status = QuickBoostLevels.Unknow;
+			QuickBoostLevels VCore_Status = QuickBoostLevels.Unknow;
 
-			pLevel = QuickBoostLevels.None;
+			pLevel = QuickBoostLevels.Unknow;
 
 			if (m_overclockMgr == null)
             {
@@ -468,7 +468,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
 
                 // Detection relies only on the first boost entry. An empty list leaves the level
                 // as None, and the registry is not written on that path.
-                m_overclockMgr.GetData(OverClockControlTypes.Boost, ref data);
+                m_overclockMgr.GetData(OverClockControlTypes.Cores, ref data);
 
                 if (data.Count == 0)
                 {
@@ -479,28 +479,28 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 // always reads as Level 2, even if it would also match a later rule.
                 if (data[0].CurrentValue == data[0].DefaultValue)
 				{
-					pLevel = QuickBoostLevels.Level2;
+					pLevel = QuickBoostLevels.Default;
 				}
-                else if (data[0].CurrentValue == Level2.PStateRatio && VCore_Status != QuickBoostLevels.Level1)
+                else if (data[0].CurrentValue == Level2.PStateRatio && VCore_Status != QuickBoostLevels.PowerSaving)
 				{
-					pLevel = QuickBoostLevels.Level4;
+					pLevel = QuickBoostLevels.Two;
 				}
                 else if (data[0].CurrentValue == data[0].DefaultValue + uStepping)
                 {
-                    pLevel = QuickBoostLevels.Level5;
+                    pLevel = QuickBoostLevels.Three;
                 }
-                else if (LoadLock_Status == QuickBoostLevels.Level1 && VCore_Status == QuickBoostLevels.Level1)
+                else if (LoadLock_Status == QuickBoostLevels.PowerSaving && VCore_Status == QuickBoostLevels.PowerSaving)
                 {
-                    pLevel = QuickBoostLevels.Level1;
+                    pLevel = QuickBoostLevels.PowerSaving;
                 }
                 else
 				{
-					pLevel = QuickBoostLevels.None;
+					pLevel = QuickBoostLevels.Unknow;
 				}
 			}
 			catch
 			{
-				pLevel = QuickBoostLevels.None;
+				pLevel = QuickBoostLevels.Unknow;
 			}
 
             // The detected level is stored every time detection reaches this point, including None
@@ -535,7 +535,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 return;
             }
 
-            m_overclockMgr.GetData(OverClockControlTypes.CPU, ref m_config_Collection);
+            m_overclockMgr.GetData(OverClockControlTypes.Memory, ref m_config_Collection);
 
             // convert to control data
             Converter.ToControlConfigData(ref m_config_Collection, ref m_control_Collection);
@@ -808,10 +808,10 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
 
                 if (uRatio == 0)
                 {
-                    m_overclockMgr.GetData(OverClockControlTypes.Boost, ref CPU_Data);
+                    m_overclockMgr.GetData(OverClockControlTypes.Cores, ref CPU_Data);
 
                     // special handling
-                    if (level == QuickBoostLevels.Level2)
+                    if (level == QuickBoostLevels.Default)
                     {
                         // This index access throws if the boost list is empty, and the exception
                         // propagates to the caller.
@@ -853,8 +853,8 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
 
         private void InitObjects(OverclockBasicControl oOverclockBasicManager, OverclockAdvancedControl oOverclockAdvancedManager)
         {
-            AmdCodeNames codeName = AmdCodeNames.NA;
-            AmdSocketTypes socketType = AmdSocketTypes.NA;
+            AmdCodeNames codeName = AmdCodeNames.Unknown;
+            AmdSocketTypes socketType = AmdSocketTypes.Unknown;
 
             ProcessorVendors vendor = ProcessorVendors.AMD;
 
@@ -896,27 +896,27 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 case AmdCodeNames.SummitRidge:
                     m_cpuRatioMgr = null;
                     break;
-				case AmdCodeNames.Renior:
-				case AmdCodeNames.RenoirSupport:
-				case AmdCodeNames.ViaPcie:
-				case AmdCodeNames.Raven:
-				case AmdCodeNames.Pinnacle:
-				case AmdCodeNames.RavenSupport:
-				case AmdCodeNames.MatisseSupport:
+				case AmdCodeNames.Renoir:
+				case AmdCodeNames.MatisseGoldenPin:
+				case AmdCodeNames.PinnacleRidge:
+				case AmdCodeNames.RavenRidge:
+				case AmdCodeNames.Picasso:
+				case AmdCodeNames.RavenRidge2:
+				case AmdCodeNames.MatisseViaPcie:
 				case AmdCodeNames.Matisse:
-                    if (codeName == AmdCodeNames.Renior || codeName == AmdCodeNames.RenoirSupport)
+                    if (codeName == AmdCodeNames.Renoir || codeName == AmdCodeNames.MatisseGoldenPin)
                     {
                         m_cpuRatioMgr = new AmdCpuRatioAM4Renoir(m_ezSetupTableMgr);
                     }
-                    else if (codeName == AmdCodeNames.Matisse || codeName == AmdCodeNames.MatisseSupport)
+                    else if (codeName == AmdCodeNames.Matisse || codeName == AmdCodeNames.MatisseViaPcie)
                     {
                         m_cpuRatioMgr = new AmdCpuRatioAM4Matisse(m_ezSetupTableMgr);
                     }
-                    else if (codeName == AmdCodeNames.ViaPcie)
+                    else if (codeName == AmdCodeNames.PinnacleRidge)
                     {
                         m_cpuRatioMgr = new AmdCpuRatioAM4ViaPcie(m_ezSetupTableMgr);
                     }
-                    else if (codeName == AmdCodeNames.Raven || codeName == AmdCodeNames.RavenSupport || codeName == AmdCodeNames.Pinnacle)
+                    else if (codeName == AmdCodeNames.RavenRidge || codeName == AmdCodeNames.RavenRidge2 || codeName == AmdCodeNames.Picasso)
                     {
                         m_cpuRatioMgr = new AmdCpuRatioAM4Raven(m_ezSetupTableMgr);
                     }
@@ -1131,7 +1131,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
             int iIndex = 0;
 
             // Level 1 leaves this setting untouched.
-            if (newLevel == QuickBoostLevels.Level1)
+            if (newLevel == QuickBoostLevels.PowerSaving)
             {
                 return;
             }
@@ -1152,7 +1152,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 ControlConfigDataCollection control = new ControlConfigDataCollection();
                 List<SaveTunningConfigData> save = new List<SaveTunningConfigData>();
 
-                m_powerControl.GetData(PowerProtectionTypes.CpuLLC, ref conf);
+                m_powerControl.GetData(PowerProtectionTypes.Voltage, ref conf);
 
                 this.m_tcdConverter.ToControlConfigData(ref conf, ref control);
 
@@ -1162,7 +1162,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                     if (data.ApplicationId == 34 && data.ValueRanges.Count > 0)
                     {
                         // define the Option ROM for "Turbo" (initialize to default setting)
-                        if (newLevel == QuickBoostLevels.Level4)
+                        if (newLevel == QuickBoostLevels.Two)
                         {
                             // auto select highest value
                             control[iIndex].CurrentIndex = data.ValueRanges.Count - 1;
@@ -1183,7 +1183,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 // The data is written back even when no entry 34 was found, in which case nothing
                 // has been changed.
                 this.m_tcdConverter.ToSaveTunningConfigData(ref conf, ref control, ref save);
-                this.m_powerControl.SetData(PowerProtectionTypes.CpuLLC, ref save);
+                this.m_powerControl.SetData(PowerProtectionTypes.Voltage, ref save);
             }
 			catch
 			{
@@ -1215,7 +1215,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 List<TuningConfigData> conf = new List<TuningConfigData>();
 
 
-                m_powerControl.GetData(PowerProtectionTypes.CpuOCP, ref conf);
+                m_powerControl.GetData(PowerProtectionTypes.Voltage, ref conf);
 
                 if (conf.Count == 0)
                 {
@@ -1240,7 +1240,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                         // looks for "High". When the label is missing, the third-from-last
                         // parameter is used if there are more than three ranges, or index 0
                         // otherwise.
-                        if (newLevel >= QuickBoostLevels.Level3)
+                        if (newLevel >= QuickBoostLevels.One)
                         {
                             iIndex = FindIndexOfKeyword(data.SpecialString, "Extreme");
 
@@ -1264,7 +1264,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                         }
                         else
                         {
-                            if (newLevel == QuickBoostLevels.Level1)
+                            if (newLevel == QuickBoostLevels.PowerSaving)
                             {
                                 iIndex = FindIndexOfKeyword(data.SpecialString, "High");
 
@@ -1300,7 +1300,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 List<SaveTunningConfigData> save = new List<SaveTunningConfigData>();
 
                 this.m_tcdConverter.ToSaveTunningConfigData(ref conf, ref control, ref save);
-                this.m_powerControl.SetData(PowerProtectionTypes.CpuOCP, ref save);
+                this.m_powerControl.SetData(PowerProtectionTypes.Voltage, ref save);
             }
             catch
             {
@@ -1340,13 +1340,13 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
 				for (int i = 0; i < controlConfigDataCollection.Count; i++)
 				{
 					// LLC
-					if (newLevel == QuickBoostLevels.Level2 && list[i].ApplicationId == 32773)
+					if (newLevel == QuickBoostLevels.Default && list[i].ApplicationId == 32773)
 					{
 						controlConfigDataCollection[i].CurrentIndex = controlConfigDataCollection[i].DefaultIndex;
 					}
 					// Level 4 sets the LLC entry to index 1 and raises the DVID entry. The loop
 					// stops at the DVID entry, so any later entries keep their values.
-					if (newLevel == QuickBoostLevels.Level4)
+					if (newLevel == QuickBoostLevels.Two)
 					{
 						if (list[i].ApplicationId == 32773)
 						{
@@ -1400,7 +1400,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
 
             int iOCPIdx = 0, iOCPNewIdx = 0;
 
-            pLevel = QuickBoostLevels.None;
+            pLevel = QuickBoostLevels.Unknow;
 
             if (m_tcdConverter == null)
             {
@@ -1416,7 +1416,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
 
                 data = new List<TuningConfigData>();
 
-                m_powerControl.GetData(PowerProtectionTypes.CpuOCP, ref data);
+                m_powerControl.GetData(PowerProtectionTypes.Voltage, ref data);
 
                 if (data.Count == 0)
                 {
@@ -1460,20 +1460,20 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 if (control[iOCPNewIdx].CurrentIndex == control[iOCPNewIdx].DefaultIndex)
                 {
                     // normal load-line calibration mode
-                    pLevel = QuickBoostLevels.Level2;
+                    pLevel = QuickBoostLevels.Default;
                 }
                 else if ((data[iOCPIdx].ValueRanges.Count > 3 && control[iOCPNewIdx].CurrentIndex == (control[iOCPNewIdx].Parameters.Count - 3)) ||
                     (data[iOCPIdx].ValueRanges.Count <= 3 && control[iOCPNewIdx].CurrentIndex == (control[iOCPNewIdx].Parameters.Count - 1)))
                 {
                     // high load-line calibration mode
-                    pLevel = QuickBoostLevels.Level1;
+                    pLevel = QuickBoostLevels.PowerSaving;
                 }
 
                 // unknown mode, return none
             }
             catch
             {
-                pLevel = QuickBoostLevels.None;
+                pLevel = QuickBoostLevels.Unknow;
             }
         }
 
@@ -1483,7 +1483,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
         /// <param name="pLevel">Out value holding the detected possible quickboost level.</param>
         private void Check_DVID_Level(out QuickBoostLevels pLevel)
         {
-            pLevel = QuickBoostLevels.None;
+            pLevel = QuickBoostLevels.Unknow;
 
             if (m_overclockBasicMgr == null)
             {
@@ -1525,19 +1525,19 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
 
                         if (data.CurrentValue == data.DefaultValue)
                         {
-                            pLevel = QuickBoostLevels.Level2;
+                            pLevel = QuickBoostLevels.Default;
                             break;
                         }
 
                         if (data.CurrentValue == data.DefaultValue - iLevel_1_Offset)
                         {
-                            pLevel = QuickBoostLevels.Level1;
+                            pLevel = QuickBoostLevels.PowerSaving;
                             break;
                         }
 
                         if (data.CurrentValue == data.DefaultValue + iLevel_4_Offset)
                         {
-                            pLevel = QuickBoostLevels.Level4;
+                            pLevel = QuickBoostLevels.Two;
                             break;
                         }
 
@@ -1548,7 +1548,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
             }
             catch
             {
-                pLevel = QuickBoostLevels.None;
+                pLevel = QuickBoostLevels.Unknow;
             }
         }
 
@@ -1558,7 +1558,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
         /// <param name="pLevel">Out value holding the detected possible quickboost level.</param>
         private void Check_VAXGDVID_Level(out QuickBoostLevels pLevel)
         {
-            pLevel = QuickBoostLevels.None;
+            pLevel = QuickBoostLevels.Unknow;
 
             if (m_overclockBasicMgr == null)
             {
@@ -1595,13 +1595,13 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
 
                         if (data.CurrentValue == data.DefaultValue)
                         {
-                            pLevel = QuickBoostLevels.Level2;
+                            pLevel = QuickBoostLevels.Default;
                             break;
                         }
 
                         if (data.CurrentValue == data.DefaultValue - iLevel_1_Offset)
                         {
-                            pLevel = QuickBoostLevels.Level1;
+                            pLevel = QuickBoostLevels.PowerSaving;
                             break;
                         }
 
@@ -1612,7 +1612,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
             }
             catch
             {
-                pLevel = QuickBoostLevels.None;
+                pLevel = QuickBoostLevels.Unknow;
             }
         }
 
@@ -1660,11 +1660,11 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 // With a precision of 1000 and an increment of 5, the 0.1 buffer becomes 100,
                 // which is 20 index steps. Level 1 moves down by that amount, and any level other
                 // than 1 or 2 moves up.
-                if (targetLevel == QuickBoostLevels.Level2)
+                if (targetLevel == QuickBoostLevels.Default)
                 {
                     newIndex = targetControlConfig.DefaultIndex;
                 }
-                else if (targetLevel == QuickBoostLevels.Level1)
+                else if (targetLevel == QuickBoostLevels.PowerSaving)
                 {
                     // Subtract 100mV as low voltage
                     newIndex = targetControlConfig.DefaultIndex - (int)(buffer / targetConfig.ValueRanges[0].Increment);
@@ -1712,7 +1712,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
 
             try
             {
-                if (targetLevel == QuickBoostLevels.Level4)
+                if (targetLevel == QuickBoostLevels.Two)
                 {
                     buffer = 0.15;
                 }
@@ -1722,7 +1722,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 // index for Level 4.
                 iSteping = (int)Math.Round(buffer * targetConfig.ValueRanges[0].Precision) / (int)targetConfig.ValueRanges[0].Increment;
 
-                if (targetLevel == QuickBoostLevels.Level4)
+                if (targetLevel == QuickBoostLevels.Two)
                 {
                     // Add 150mV as Turbo voltage
                     newIndex = targetControlConfig.DefaultIndex + iSteping;
@@ -1773,7 +1773,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 // the default for Level 1. Every other level keeps the default index.
                 iSteping = (int)Math.Round(buffer * targetConfig.ValueRanges[0].Precision) / (int)targetConfig.ValueRanges[0].Increment;
 
-                if (targetLevel == QuickBoostLevels.Level1)
+                if (targetLevel == QuickBoostLevels.PowerSaving)
                 {
                     newIndex = targetControlConfig.DefaultIndex - iSteping;
                 }

@@ -77,7 +77,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
         /// <param name="pLevel">The retrieved result.</param>
         public override void GetLevel(out QuickBoostLevels pLevel)
         {
-            pLevel = QuickBoostLevels.None;
+            pLevel = QuickBoostLevels.Unknow;
 
             try
             {
@@ -85,7 +85,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
             }
             catch
             {
-                pLevel = QuickBoostLevels.None;
+                pLevel = QuickBoostLevels.Unknow;
             }
         }
 
@@ -131,7 +131,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
 
                 // Level2 clears the base clock, ratio and XMP so that UpdateEasySetupDatas writes
                 // zeros for them, which return those entries to their defaults.
-                if (newlevel == QuickBoostLevels.Level2)
+                if (newlevel == QuickBoostLevels.Default)
                 {
                     uBCLK = 0;
                     uRatio = 0;
@@ -183,13 +183,13 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
             // D4 config. Index 3 is used by Level5.
             switch (level)
             {
-                case QuickBoostLevels.Level3:
+                case QuickBoostLevels.One:
                     iLevel = 1;
                     break;
-                case QuickBoostLevels.Level4:
+                case QuickBoostLevels.Two:
                     iLevel = 2;
                     break;
-                case QuickBoostLevels.Level5:
+                case QuickBoostLevels.Three:
                     iLevel = 3;
                     break;
                 default:
@@ -268,7 +268,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
             uGFX = 0;
             uint iStateRatio = 0;
 
-            QuickBoostLevels curLevel = QuickBoostLevels.None;
+            QuickBoostLevels curLevel = QuickBoostLevels.Unknow;
 
             if (m_overclockBasicMgr == null)
             {
@@ -293,7 +293,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 // Entering or leaving Level1 first resets the basic processor ratio to 0. The
                 // pause that follows gives that change time to settle before the new frequencies
                 // are read.
-                if (curLevel == QuickBoostLevels.Level1 || newlevel == QuickBoostLevels.Level1)
+                if (curLevel == QuickBoostLevels.PowerSaving || newlevel == QuickBoostLevels.PowerSaving)
                 {
                     m_overclockBasicMgr.SetProcessorRatio(0, out bBoolRet);                 
                 }
@@ -325,7 +325,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 m_tcdConverter.ToSaveTunningConfigData(ref listSourceBCLK, ref listSaveBCLK);
 
                 //-- Ratio/CPB/XMP
-                m_overclockMgr.GetData(OverClockControlTypes.Ratio, ref listSourceRatio);
+                m_overclockMgr.GetData(OverClockControlTypes.Cores, ref listSourceRatio);
 
                 if (uRatio == 0)
                 {
@@ -347,12 +347,12 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                     if (curLevel < newlevel)
                     {
                         this.AutoAdjustQuickBoost_Voltage(newlevel);
-                        m_overclockMgr.SetData(OverClockControlTypes.Ratio, ref listSaveRatio, out bBoolRet);
+                        m_overclockMgr.SetData(OverClockControlTypes.Cores, ref listSaveRatio, out bBoolRet);
                         
                     }
                     else
                     {
-                        m_overclockMgr.SetData(OverClockControlTypes.Ratio, ref listSaveRatio, out bBoolRet);
+                        m_overclockMgr.SetData(OverClockControlTypes.Cores, ref listSaveRatio, out bBoolRet);
                         this.AutoAdjustQuickBoost_Voltage(newlevel);
                     }
                 }
@@ -364,13 +364,13 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                     listSourceRatio = new List<TuningConfigData>();
                     listSaveRatio = new List<SaveTunningConfigData>();
 
-                    m_overclockMgr.GetData(OverClockControlTypes.Ratio, ref listSourceRatio);
+                    m_overclockMgr.GetData(OverClockControlTypes.Cores, ref listSourceRatio);
 
                     foreach (TuningConfigData source in listSourceRatio)
                     {
                         // Above Level2 the ratio entries take the active values; at Level2 and
                         // below they return to the firmware defaults.
-                        if (newlevel > QuickBoostLevels.Level2)
+                        if (newlevel > QuickBoostLevels.Default)
                         {
                             source.CurrentValue = source.ActiveValue;
                         }
@@ -385,13 +385,13 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                     // is applied first, and when moving down, the voltage is adjusted first.
                     if (curLevel < newlevel)
                     {
-                        m_overclockMgr.SetData(OverClockControlTypes.Ratio, ref listSaveRatio, out bBoolRet);
+                        m_overclockMgr.SetData(OverClockControlTypes.Cores, ref listSaveRatio, out bBoolRet);
                         this.AutoAdjustQuickBoost_Voltage(newlevel);
                     }
                     else
                     {
                         this.AutoAdjustQuickBoost_Voltage(newlevel);
-                        m_overclockMgr.SetData(OverClockControlTypes.Ratio, ref listSaveRatio, out bBoolRet);
+                        m_overclockMgr.SetData(OverClockControlTypes.Cores, ref listSaveRatio, out bBoolRet);
                     }
                 }
 
@@ -415,10 +415,10 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
         {
             List<TuningConfigData> listSourceRatio;
             QuickBoostLevels cpuVLlevel, cpuDVIDLevel;
-            cpuVLlevel = QuickBoostLevels.None;
-            cpuDVIDLevel = QuickBoostLevels.None;
+            cpuVLlevel = QuickBoostLevels.Unknow;
+            cpuDVIDLevel = QuickBoostLevels.Unknow;
 
-            pLevel = QuickBoostLevels.None;
+            pLevel = QuickBoostLevels.Unknow;
 
             if (m_overclockMgr == null)
             {
@@ -435,7 +435,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
               
 
                 listSourceRatio = new List<TuningConfigData>();
-                m_overclockMgr.GetData(OverClockControlTypes.Ratio, ref listSourceRatio);
+                m_overclockMgr.GetData(OverClockControlTypes.Cores, ref listSourceRatio);
 
                 if (listSourceRatio.Count == 0)
                 {
@@ -449,30 +449,30 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 if (listSourceRatio[0].CurrentValue == listSourceRatio[0].DefaultValue)
                 {
                     // Base For CPU
-                    pLevel = QuickBoostLevels.Level2;
+                    pLevel = QuickBoostLevels.Default;
                 }
-                else if (listSourceRatio[0].CurrentValue == Level2.PStateRatio && cpuDVIDLevel != QuickBoostLevels.Level1)
+                else if (listSourceRatio[0].CurrentValue == Level2.PStateRatio && cpuDVIDLevel != QuickBoostLevels.PowerSaving)
                 {
                     //OC For CPU
-                    pLevel = QuickBoostLevels.Level4;
+                    pLevel = QuickBoostLevels.Two;
                 }
                 else if (listSourceRatio[0].CurrentValue == m_quickBoostConfigs[3].CPBRatio)
                 {
                     //OC Turbo mode For CPU
-                    pLevel = QuickBoostLevels.Level5;
+                    pLevel = QuickBoostLevels.Three;
                 }
-                else if(cpuVLlevel == QuickBoostLevels.Level1 && cpuDVIDLevel == QuickBoostLevels.Level1)
+                else if(cpuVLlevel == QuickBoostLevels.PowerSaving && cpuDVIDLevel == QuickBoostLevels.PowerSaving)
                 {
-                    pLevel = QuickBoostLevels.Level1;
+                    pLevel = QuickBoostLevels.PowerSaving;
                 }
                 else
                 {
-                    pLevel = QuickBoostLevels.None;
+                    pLevel = QuickBoostLevels.Unknow;
                 }
             }
             catch
             {
-                pLevel = QuickBoostLevels.None;
+                pLevel = QuickBoostLevels.Unknow;
             }
 
             // The detected level, including None, is written to the registry every time this runs,
@@ -506,7 +506,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
             {
                 return;
             }
-            m_overclockMgr.GetData(OverClockControlTypes.None, ref listSourceBCLK);
+            m_overclockMgr.GetData(OverClockControlTypes.Frequency, ref listSourceBCLK);
             converter.ToControlConfigData(ref listSourceBCLK, ref dataControls);
 
             if (this.m_ezSetupDatas.Count == 0)
@@ -775,10 +775,10 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
 
                 if (ratio == 0)
                 {
-                    this.m_overclockMgr.GetData(OverClockControlTypes.Ratio, ref listSources);
+                    this.m_overclockMgr.GetData(OverClockControlTypes.Cores, ref listSources);
                     // Level2 is estimated from the default ratio, and every other level from the
                     // ratio currently in force.
-                    if (level == QuickBoostLevels.Level2)
+                    if (level == QuickBoostLevels.Default)
                     {
                         value = listSources[0].DefaultValue;
                     }
@@ -818,8 +818,8 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
             AmdSocketTypes amdSocketCpu;
             ProcessorVendors amdVendor;
             uint cupFamily;
-            amdCodeName = AmdCodeNames.None;
-            amdSocketCpu = AmdSocketTypes.Socket_FP1;
+            amdCodeName = AmdCodeNames.Unknown;
+            amdSocketCpu = AmdSocketTypes.Unknown;
             amdVendor = ProcessorVendors.Amd;
             cupFamily = 0;
 
@@ -847,27 +847,27 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
             // falls back to the generic AM4 manager.
             switch (amdCodeName)
             {
-                case AmdCodeNames.Llano:
+                case AmdCodeNames.SummitRidge:
                     this.m_cpuRatioMgr = null;
                     break;
-                case AmdCodeNames.Pinnacle:
+                case AmdCodeNames.Picasso:
                 case AmdCodeNames.RavenRidge:
                 case AmdCodeNames.PinnacleRidge:
                 case AmdCodeNames.Matisse:
                 case AmdCodeNames.RavenRidge2:
                 case AmdCodeNames.Renoir:
-                case AmdCodeNames.Vermeec:
-                case AmdCodeNames.VermeerStorm:
+                case AmdCodeNames.MatisseViaPcie:
+                case AmdCodeNames.MatisseGoldenPin:
                   
-                    if (amdCodeName == AmdCodeNames.Renoir || amdCodeName == AmdCodeNames.VermeerStorm)
+                    if (amdCodeName == AmdCodeNames.Renoir || amdCodeName == AmdCodeNames.MatisseGoldenPin)
                     {
                         this.m_cpuRatioMgr = new Norrano.VeldeNo.Processor.Amd.Ratio.AmdCpuRatioAM4Renoir(m_ezSetupTableMgr);
                     }
-                    else if (amdCodeName == AmdCodeNames.Matisse || amdCodeName == AmdCodeNames.Vermeec)
+                    else if (amdCodeName == AmdCodeNames.Matisse || amdCodeName == AmdCodeNames.MatisseViaPcie)
                     {
                         this.m_cpuRatioMgr = new Norrano.VeldeNo.Processor.Amd.Ratio.AmdCpuRatioAM4Matisse(m_ezSetupTableMgr);
                     }
-                    else if (amdCodeName == AmdCodeNames.Pinnacle)
+                    else if (amdCodeName == AmdCodeNames.Picasso)
                     {
                         this.m_cpuRatioMgr = new Norrano.VeldeNo.Processor.Amd.Ratio.AmdCpuRatioAM4ViaPcie(m_ezSetupTableMgr);
                     }
@@ -1034,7 +1034,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
             int oItem;
             oItem = 0;
 
-            if (newLevel == QuickBoostLevels.Level1)
+            if (newLevel == QuickBoostLevels.PowerSaving)
             {
                 return;
             }
@@ -1056,14 +1056,14 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 ControlConfigDataCollection dataControls = new ControlConfigDataCollection();
                 List<SaveTunningConfigData> listSave = new List<SaveTunningConfigData>();
 
-                m_powerControl.GetData(PowerProtectionTypes.OC_Protection, ref listSource);
+                m_powerControl.GetData(PowerProtectionTypes.Voltage, ref listSource);
                 m_tcdConverter.ToControlConfigData(ref listSource, ref dataControls);
 
                 foreach (TuningConfigData configData in listSource)
                 {
                     if (configData.ApplicationId == 34 && configData.ValueRanges.Count > 0)
                     {
-                        if (newLevel == QuickBoostLevels.Level4)
+                        if (newLevel == QuickBoostLevels.Two)
                         {
                             // oItem counts the entries in listSource, so this only lines up when
                             // dataControls is built in the same order as listSource. Level4
@@ -1080,7 +1080,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
 
                 m_tcdConverter.ToSaveTunningConfigData(ref listSource, ref dataControls, ref listSave);
 
-                m_powerControl.SetData(PowerProtectionTypes.OC_Protection, ref listSave);
+                m_powerControl.SetData(PowerProtectionTypes.Voltage, ref listSave);
             }
             catch
             {
@@ -1110,7 +1110,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
 
                 List<TuningConfigData> listSource = new List<TuningConfigData>();
 
-                m_powerControl.GetData(PowerProtectionTypes.CPU_LoadLine_Protection, ref listSource);
+                m_powerControl.GetData(PowerProtectionTypes.Voltage, ref listSource);
 
                 if (listSource.Count == 0)
                 {
@@ -1133,7 +1133,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                         // Level3 and above prefer the entry labelled "Extreme". If there is none,
                         // they fall back to the third entry from the end when there are more than
                         // three ranges, and otherwise to index 0.
-                        if (newLevel >= QuickBoostLevels.Level3)
+                        if (newLevel >= QuickBoostLevels.One)
                         {
                             int iExtremeIndex = this.FindIndexOfKeyword(configData.SpecialString, "Extreme");
                             if (iExtremeIndex >= 0)
@@ -1153,7 +1153,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
 
 
                         }
-                        else if (newLevel == QuickBoostLevels.Level1)
+                        else if (newLevel == QuickBoostLevels.PowerSaving)
                         {
                             int iHighIndex = this.FindIndexOfKeyword(configData.SpecialString, "High");
                             if (iHighIndex >= 0)
@@ -1184,7 +1184,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 List<SaveTunningConfigData> listSave = new List<SaveTunningConfigData>();
                 m_tcdConverter.ToSaveTunningConfigData(ref listSource, ref dataControls, ref listSave);
 
-                m_powerControl.SetData(PowerProtectionTypes.CPU_LoadLine_Protection, ref listSave);
+                m_powerControl.SetData(PowerProtectionTypes.Voltage, ref listSave);
             }
             catch
             {
@@ -1231,7 +1231,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 // For Level2, the DVID entry (id 6) is reset to its default before entry 32773.
                 // For other levels, 32773 is set to index 1 first, and then the DVID is calculated
                 // for the level.
-                if (newLevel == QuickBoostLevels.Level2)
+                if (newLevel == QuickBoostLevels.Default)
                 {
                     //V15C BIOS FIX, DVID base on quick boost performance high mode
                     for (int itemIndex = 0; itemIndex < dataControls.Count; itemIndex++)
@@ -1342,7 +1342,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
             int oSourceOCPIndex, oControlOCPIndex;
             oSourceOCPIndex = oControlOCPIndex = 0;
 
-            pLevel = QuickBoostLevels.None;
+            pLevel = QuickBoostLevels.Unknow;
 
             if (this.m_tcdConverter == null)
             {
@@ -1358,7 +1358,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 }
 
                 listSources = new List<TuningConfigData>();
-                this.m_powerControl.GetData(PowerProtectionTypes.CPU_LoadLine_Protection, ref listSources);
+                this.m_powerControl.GetData(PowerProtectionTypes.Voltage, ref listSources);
                 if (listSources.Count == 0)
                 {
                     return;
@@ -1401,16 +1401,16 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 // or fewer, matching the choices in AutoAdjustQuickBoost_LoadLine.
                 if (dataControls[oControlOCPIndex].CurrentIndex == dataControls[oControlOCPIndex].DefaultIndex)
                 {
-                    pLevel = QuickBoostLevels.Level2;
+                    pLevel = QuickBoostLevels.Default;
                 }
                 else if (listSources[oSourceOCPIndex].ValueRanges.Count > 3 && dataControls[oControlOCPIndex].CurrentIndex == dataControls[oControlOCPIndex].Parameters.Count - 3 || ((listSources[oSourceOCPIndex].ValueRanges.Count <= 3 && dataControls[oControlOCPIndex].CurrentIndex == dataControls[oControlOCPIndex].Parameters.Count - 1)))
                 {
-                    pLevel = QuickBoostLevels.Level1;
+                    pLevel = QuickBoostLevels.PowerSaving;
                 }
             }
             catch
             {
-                pLevel = QuickBoostLevels.None;
+                pLevel = QuickBoostLevels.Unknow;
             }
         }
 
@@ -1420,7 +1420,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
         /// <param name="pLevel">The current level.</param>
         private void Check_DVID_Level(out QuickBoostLevels pLevel)
         {
-            pLevel = QuickBoostLevels.None;
+            pLevel = QuickBoostLevels.Unknow;
             if (m_overclockBasicMgr == null)
             {
                 return;
@@ -1460,15 +1460,15 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
 
                         if (item.CurrentValue == item.DefaultValue)
                         {
-                            pLevel = QuickBoostLevels.Level2;
+                            pLevel = QuickBoostLevels.Default;
                         }
                         else if (((long)item.CurrentValue) == ((long)item.DefaultValue - iCPULLBaseOffset))
                         {
-                            pLevel = QuickBoostLevels.Level1;
+                            pLevel = QuickBoostLevels.PowerSaving;
                         }
                         else if (((long)item.CurrentValue) == ((long)item.DefaultValue + iCPULLBaseMinusOffset))
                         {
-                            pLevel = QuickBoostLevels.Level4;
+                            pLevel = QuickBoostLevels.Two;
                         }
 
                         break;
@@ -1477,7 +1477,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
             }
             catch
             {
-                pLevel = QuickBoostLevels.None;
+                pLevel = QuickBoostLevels.Unknow;
             }
 
         }
@@ -1519,7 +1519,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
 
         private void Check_VAXGDVID_Level(out QuickBoostLevels pLevel)
         {
-            pLevel = QuickBoostLevels.None;
+            pLevel = QuickBoostLevels.Unknow;
             if (m_overclockBasicMgr == null)
             {
                 return;
@@ -1552,11 +1552,11 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
 
                         if (item.CurrentValue == item.DefaultValue)
                         {
-                            pLevel = QuickBoostLevels.Level2;
+                            pLevel = QuickBoostLevels.Default;
                         }
                         else if (((long)item.CurrentValue) == ((long)item.DefaultValue - iGLLBaseOffset))
                         {
-                            pLevel = QuickBoostLevels.Level1;
+                            pLevel = QuickBoostLevels.PowerSaving;
                         }
 
                         break;
@@ -1565,7 +1565,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
             }
             catch
             {
-                pLevel = QuickBoostLevels.None;
+                pLevel = QuickBoostLevels.Unknow;
             }
         }
 
@@ -1610,7 +1610,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 // Convert.ToInt16 throws, which the catch turns into index 0.
                 CPUOCPMaxIndex = Convert.ToInt16(((uint)Math.Round(1.4 * targetConfig.ValueRanges[0].Precision) - targetConfig.DefaultValue) / targetConfig.ValueRanges[0].Increment);
 
-                if (targetLevel == QuickBoostLevels.Level4)
+                if (targetLevel == QuickBoostLevels.Two)
                 {
                     newIndex = targetControlConfig.DefaultIndex + CPUOCPMaxIndex;
                 }
@@ -1652,7 +1652,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
             }
 
             double ddM = 0;
-            if (targetLevel == QuickBoostLevels.Level4)
+            if (targetLevel == QuickBoostLevels.Two)
             {
                 ddM = 0.15;   //150mV
             }
@@ -1665,14 +1665,14 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 // offset is zero.
                 iM = (int)System.Math.Round(ddM * targetConfig.ValueRanges[0].Precision) / (int)targetConfig.ValueRanges[0].Increment;
 
-                if (targetLevel == QuickBoostLevels.Level1)
+                if (targetLevel == QuickBoostLevels.PowerSaving)
                 {
                     newIndex = targetControlConfig.DefaultIndex - iM;
                 }
 
                 // This check is not chained with the Level1 branch above, so for Level1 the else
                 // branch here overwrites the earlier result with the default index.
-                if (targetLevel == QuickBoostLevels.Level4)
+                if (targetLevel == QuickBoostLevels.Two)
                 {
                     newIndex = targetControlConfig.DefaultIndex + iM;
                 }
@@ -1722,7 +1722,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 // / 10 = 13 steps below the default index, applied for Level1 only.
                 iM = (int)System.Math.Round(ddM * targetConfig.ValueRanges[0].Precision) / (int)targetConfig.ValueRanges[0].Increment;
 
-                if (targetLevel == QuickBoostLevels.Level1)
+                if (targetLevel == QuickBoostLevels.PowerSaving)
                 {
                     newIndex = targetControlConfig.DefaultIndex - iM;
                 }
