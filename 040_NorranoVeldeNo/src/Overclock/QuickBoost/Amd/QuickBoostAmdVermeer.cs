@@ -309,7 +309,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 //-- BCLK / DDR
                 listSourceBCLK = new List<TuningConfigData>();
                 listSaveBCLK = new List<SaveTunningConfigData>();
-                m_overclockMgr.GetData(OverClockControlTypes.BCLK, ref listSourceBCLK);
+                m_overclockMgr.GetData(OverClockControlTypes.Frequency, ref listSourceBCLK);
 
                 // A zero base clock from the level config means the entry is restored to its
                 // default value rather than written as zero.

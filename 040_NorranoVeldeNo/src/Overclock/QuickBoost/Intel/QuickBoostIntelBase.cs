@@ -305,7 +305,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 if (uiBclk == 0)
                 {
                     // The BCLK data is fetched but not used; the fallback is always 10000.
-                    m_overclockAdvancedMgr.GetData(OverClockControlTypes.BCLK, ref dataList);
+                    m_overclockAdvancedMgr.GetData(OverClockControlTypes.Frequency, ref dataList);
                     uiValue = 10000;
                     uiBclk = uiValue;
                     dataList.Clear();

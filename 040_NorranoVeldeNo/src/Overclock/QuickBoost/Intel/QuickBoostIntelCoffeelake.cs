@@ -749,7 +749,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
          List<TuningConfigData> pCpuRatios = new List<TuningConfigData>();
          List<TuningConfigData> pEzSetupRatios = new List<TuningConfigData>();
 
-         if (sourceCpuCodeName == IntelCodeNames.SKYLAKE_X)
+         if (sourceCpuCodeName == IntelCodeNames.COFFEELAKE)
          {
             m_ezSetupTableMgr.GetData(EasySetupControlTypes.Ratio, ref pEzSetupRatios);
             m_cpuRatioMgr.GetRatio(ref pCpuRatios);

@@ -140,7 +140,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 if (0 == coreRatioList.Count)
                     return;
                 cpuVIDList = new List<TuningConfigData>();
-                m_overclockAdvancedMgr.GetData(OverClockControlTypes.BCLK, ref cpuVIDList);
+                m_overclockAdvancedMgr.GetData(OverClockControlTypes.Frequency, ref cpuVIDList);
                 if (0 == cpuVIDList.Count)
                     return;
                 
@@ -910,7 +910,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 saveConfigList = new List<SaveTunningConfigData>();
 
                 // Read BCLK config.
-                m_overclockAdvancedMgr.GetData(OverClockControlTypes.BCLK, ref tunningConfigDatas);
+                m_overclockAdvancedMgr.GetData(OverClockControlTypes.Frequency, ref tunningConfigDatas);
                 if (dwBclk == 0)
                 {
                     // A BCLK of 0 means the default clock. The converted BCLK list is built here,

@@ -145,7 +145,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 				}				
 				
 				tcdSourceBclks = new List<TuningConfigData>();
-				m_overclockAdvancedMgr.GetData(OverClockControlTypes.BCLK, ref tcdSourceBclks);
+				m_overclockAdvancedMgr.GetData(OverClockControlTypes.Frequency, ref tcdSourceBclks);
 				if (tcdSourceBclks.Count == 0)
 					return;
 
@@ -409,7 +409,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 					List<TuningConfigData> tdBclks;
 
 					tdBclks = new List<TuningConfigData>();
-					m_overclockAdvancedMgr.GetData(OverClockControlTypes.BCLK, ref tdBclks);
+					m_overclockAdvancedMgr.GetData(OverClockControlTypes.Frequency, ref tdBclks);
 					foreach(var item in tdBclks)
 					{
 						// A zero from the level table means default, so the entry's default value
@@ -428,7 +428,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
 					stcBclks = new List<SaveTunningConfigData>();
 					m_tcdConverter.ToSaveTunningConfigData(ref tdBclks, ref stcBclks);
-					m_overclockAdvancedMgr.SetData(OverClockControlTypes.BCLK, ref stcBclks, out bSetRet);
+					m_overclockAdvancedMgr.SetData(OverClockControlTypes.Frequency, ref stcBclks, out bSetRet);
 					
 
 				}
@@ -958,7 +958,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 				List<TuningConfigData> pEasySetupDatas;
 				List<SaveTunningConfigData>		tcsEasySetupDatas	= new List<SaveTunningConfigData>();
 				pEasySetupDatas	= new List<TuningConfigData>();
-				m_overclockAdvancedMgr.GetData(OverClockControlTypes.BCLK, ref pEasySetupDatas);
+				m_overclockAdvancedMgr.GetData(OverClockControlTypes.Frequency, ref pEasySetupDatas);
 				
 				if(iBclk == 0)
 				{
@@ -981,7 +981,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 					{
 						if(IsIDT9FGP310)
 						{
-							m_overclockAdvancedMgr.SetData(OverClockControlTypes.BCLK, ref tcsEasySetupDatas, out bSetRet);
+							m_overclockAdvancedMgr.SetData(OverClockControlTypes.Frequency, ref tcsEasySetupDatas, out bSetRet);
 						}
 						else
 						{
@@ -993,7 +993,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 					{
 						if(IsIDT9FGP310)
 						{
-							m_overclockAdvancedMgr.SetData(OverClockControlTypes.BCLK, ref tcsEasySetupDatas, out bSetRet);
+							m_overclockAdvancedMgr.SetData(OverClockControlTypes.Frequency, ref tcsEasySetupDatas, out bSetRet);
 						}
 						else
 						{
@@ -1031,7 +1031,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 					{
 						if(IsIDT9FGP310)
 						{
-							m_overclockAdvancedMgr.SetData(OverClockControlTypes.BCLK, ref tcsEasySetupDatas, out bSetRet);
+							m_overclockAdvancedMgr.SetData(OverClockControlTypes.Frequency, ref tcsEasySetupDatas, out bSetRet);
 						}
 						else
 						{
@@ -1044,7 +1044,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 						AutoAdjustQuickBoost_Voltage(newlevel);
 						if(IsIDT9FGP310)
 						{
-							m_overclockAdvancedMgr.SetData(OverClockControlTypes.BCLK, ref tcsEasySetupDatas, out bSetRet);
+							m_overclockAdvancedMgr.SetData(OverClockControlTypes.Frequency, ref tcsEasySetupDatas, out bSetRet);
 						}
 						else
 						{
