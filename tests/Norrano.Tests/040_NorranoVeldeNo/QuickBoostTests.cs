@@ -1,0 +1,127 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Microsoft.Win32;
+using Norrano.Diagnostics;
+using Norrano.VeldeNo.Common;
+using Norrano.VeldeNo.Common.Overclock;
+using Norrano.VeldeNo.Common.Overclock.QuickBoost;
+using Norrano.VeldeNo.Overclock;
+using Norrano.VeldeNo.Overclock.QuickBoost;
+using Xunit;
+using QuickBoostEstermation = Norrano.VeldeNo.Overclock.QuickBoost.QuickBoostEstermation;
+
+namespace Norrano.Tests.VeldeNo
+{
+    /// <summary>
+    /// 040's QuickBoost on the stand-in board's Coffee Lake (0x906ED, Z390): QuickBoostControl picks
+    /// the Coffee Lake preset, whose levels go to the per-core turbo ratios and to the SmartBoost
+    /// values under HKLM\SOFTWARE\NORRANO\VeldeNo\SmartBoost.
+    /// </summary>
+    [Collection("Stand-in board")]
+    public class QuickBoostTests
+    {
+        private static RegistryKey SmartBoostKey()
+        {
+            RegistryHive hive;
+            string path;
+            QuickBoostEstermation.GetKeyNode(out hive, out path);
+            return RegistryKey.OpenBaseKey(hive, RegistryView.Default).CreateSubKey(path);
+        }
+
+        private static uint[] CoreRatios()
+        {
+            List<TuningConfigData> ratios = new List<TuningConfigData>();
+            new OverclockAdvancedControl().GetData(OverClockControlTypes.Cores, ref ratios);
+            return ratios.Select(d => d.CurrentValue).ToArray();
+        }
+
+        private static void SetCoreRatios(uint[] values)
+        {
+            OverclockAdvancedControl control = new OverclockAdvancedControl();
+            List<TuningConfigData> ratios = new List<TuningConfigData>();
+            control.GetData(OverClockControlTypes.Cores, ref ratios);
+            List<SaveTunningConfigData> save = new List<SaveTunningConfigData>();
+            for (int i = 0; i < ratios.Count; i++)
+            {
+                save.Add(new SaveTunningConfigData() { ApplicationId = ratios[i].ApplicationId, CurrentValue = values[i] });
+            }
+            bool reboot;
+            control.SetData(OverClockControlTypes.Cores, ref save, out reboot);
+        }
+
+        [Fact]
+        public void ALevelIsSetOnTheCoffeeLakePreset_AndItsEstimatesAndLevelAreRecordedUnderSmartBoost()
+        {
+            new HardwareAid().WriteProcessor("Intel", 0x000906ED);   // Coffee Lake, as [cpuid.0x1]
+            uint[] defaults = CoreRatios();
+            try
+            {
+                QuickBoostControl control = new QuickBoostControl();
+                Assert.True(control.RealTimeOverclock);
+                Assert.True(control.IsTurboModeSupported);
+                // The setup table offers no CPU ratio item for Coffee Lake, so the preset is not
+                // offered and its levels keep each core's default turbo ratio.
+                Assert.False(control.IsSupported);
+                Assert.Equal(new uint[] { 49, 48, 47, 47, 46, 46, 46, 46 }, defaults);
+
+                control.SetLevel(QuickBoostLevels.Three);
+                Assert.Equal(QuickBoostLevels.Three, control.CurrentLevel);
+                Assert.Equal(defaults, CoreRatios());
+
+                float frequency;
+                control.GetOriginalCpuFrequency(out frequency);
+                Assert.Equal(4.9f, frequency);                                  // one-core turbo 49 x 100 MHz
+
+                Assert.True(new QuickBoostEstermation(control).EstermateFrequency());
+                using (RegistryKey key = SmartBoostKey())
+                {
+                    Assert.Equal(string.Format("{0:0.00} GHz", 4.9f), key.GetValue("OriginalCPUFreq"));
+                    Assert.Equal(string.Format("{0:0.00} GHz", 4.9f), key.GetValue("QBLevel3Freq"));
+                    Assert.Equal(0, key.GetValue("QuickBoostEnable"));              // not supported
+                    Assert.Equal(5, key.GetValue("QBCurrentLevel"));                // Three
+                }
+            }
+            finally
+            {
+                SetCoreRatios(defaults);
+                new HardwareAid().WriteProcessor(string.Empty, 0);
+            }
+        }
+
+        [Theory]
+        // (Processors that get no preset, so no other preset touches the process's one setup table.)
+        [InlineData("Intel", 0x00030673u, false)]     // Silvermont: below Haswell-E
+        [InlineData("Intel", 0x000906EDu, true)]      // Coffee Lake
+        [InlineData("AMD", 0x00000000u, false)]       // an AMD part no code name is known for
+        public void RealTimeOverclockingGoesByTheCodeNameRange(string vendor, uint signature, bool realTime)
+        {
+            new HardwareAid().WriteProcessor(vendor, signature);
+            try
+            {
+                Assert.Equal(realTime, new QuickBoostControl().RealTimeOverclock);
+            }
+            finally
+            {
+                new HardwareAid().WriteProcessor(string.Empty, 0);
+            }
+        }
+
+        [Fact]
+        public void WithoutAPresetForTheProcessor_SettingALevelFails_AndTheLevelIsKept()
+        {
+            new HardwareAid().WriteProcessor("Other", 0);   // neither Intel nor AMD: no preset
+            try
+            {
+                QuickBoostControl control = new QuickBoostControl();
+                Assert.False(control.IsSupported);
+                Assert.Throws<NullReferenceException>(() => control.SetLevel(QuickBoostLevels.Two));
+                Assert.Equal(QuickBoostLevels.Normal, control.CurrentLevel);
+            }
+            finally
+            {
+                new HardwareAid().WriteProcessor(string.Empty, 0);
+            }
+        }
+    }
+}
