@@ -29,14 +29,14 @@ namespace Norrano.Tests.VeldeNo
             return RegistryKey.OpenBaseKey(hive, RegistryView.Default).CreateSubKey(path);
         }
 
-        private static uint[] CoreRatios()
+        internal static uint[] CoreRatios()
         {
             List<TuningConfigData> ratios = new List<TuningConfigData>();
             new OverclockAdvancedControl().GetData(OverClockControlTypes.Cores, ref ratios);
             return ratios.Select(d => d.CurrentValue).ToArray();
         }
 
-        private static void SetCoreRatios(uint[] values)
+        internal static void SetCoreRatios(uint[] values)
         {
             OverclockAdvancedControl control = new OverclockAdvancedControl();
             List<TuningConfigData> ratios = new List<TuningConfigData>();
