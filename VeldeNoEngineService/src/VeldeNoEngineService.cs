@@ -47,9 +47,9 @@ namespace VeldeNoEngineService
             ChannelServices.RegisterChannel(m_channel, false);
 
             RemotingConfiguration.RegisterWellKnownServiceType(typeof(EngineServiceProcess), "ServiceProcess/EngineServiceProcess", WellKnownObjectMode.Singleton);
-            // The VeldeNo objects wrap 040's controls; those not built yet are marked (see the csproj):
-            //RemotingConfiguration.RegisterWellKnownServiceType(typeof(QuickBoostControlWrapper), "VeldeNo/QuickBoost", WellKnownObjectMode.Singleton);
-            //RemotingConfiguration.RegisterWellKnownServiceType(typeof(OverclockBasicControlWrapper), "VeldeNo/OverclockBasic", WellKnownObjectMode.Singleton);
+            // The VeldeNo objects wrap 040's controls:
+            RemotingConfiguration.RegisterWellKnownServiceType(typeof(QuickBoostControlWrapper), "VeldeNo/QuickBoost", WellKnownObjectMode.Singleton);
+            RemotingConfiguration.RegisterWellKnownServiceType(typeof(OverclockBasicControlWrapper), "VeldeNo/OverclockBasic", WellKnownObjectMode.Singleton);
             RemotingConfiguration.RegisterWellKnownServiceType(typeof(OverclockAdvancedControlWrapper), "VeldeNo/OverclockAdvanced", WellKnownObjectMode.Singleton);
             RemotingConfiguration.RegisterWellKnownServiceType(typeof(MemoryTimingControlWrapper), "VeldeNo/MemoryTiming", WellKnownObjectMode.Singleton);
             RemotingConfiguration.RegisterWellKnownServiceType(typeof(PowerProtectionControlWrapper), "VeldeNo/PowerProtection", WellKnownObjectMode.Singleton);
