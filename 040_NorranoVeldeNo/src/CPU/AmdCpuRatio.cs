@@ -1,3 +1,7 @@
+using EASY_SETUP_CONTROL_TYPE = Norrano.VeldeNo.EasyFunctions.EasySetupControlTypes;
+using TuningConfigDataType = Norrano.VeldeNo.Common.TuningConfigDataType;
+using Norrano.VeldeNo.Processor;
+using Norrano.VeldeNo.Common;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -337,7 +341,7 @@ namespace Norrano.VeldeNo.CPU
 
             try
             {
-                AmdCPU amdCpu = new AmdCPU();
+                Norrano.ComputerSystemHardware.Processor.Amd.AmdCPU amdCpu = new Norrano.ComputerSystemHardware.Processor.Amd.AmdCPU();
 
                 if (oEasySetupTableManager == null)
                     m_easySetupMgr = new EasySetupTable();
@@ -352,8 +356,8 @@ namespace Norrano.VeldeNo.CPU
                 CorePerformanceBoostCount = cpbCount;
                 PstateCount = pstateCount;
 
-                CoreCount = Convert.ToInt32(amdCpu.CoreCount);
-                ThreadCount = Convert.ToInt32(amdCpu.ThreadCount);
+                CoreCount = Convert.ToUInt32(amdCpu.CoreCount);
+                ThreadCount = Convert.ToUInt32(amdCpu.ThreadCount);
             }
             catch (Exception) { throw; }
         }

@@ -1,3 +1,6 @@
+using EASY_SETUP_CONTROL_TYPE = Norrano.VeldeNo.EasyFunctions.EasySetupControlTypes;
+using Norrano.ComputerSystemHardware.PCI.BusProtocol.SystemManagementBus;
+using Norrano.VeldeNo.Common;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -263,14 +266,14 @@ namespace Norrano.VeldeNo.CPU
 
             try
             {
-                BclkIndex = SMBusObj.ReadByte(0xD2, 0x99);
+                SMBusObj.ReadByte(0xD2, 0x99, out BclkIndex);
                 BclkIndex &= 0x07;
                 // The low three bits of register 0x99 choose a divisor from RS4850_DIV.
                 di = Convert.ToByte(RS4850_DIV[BclkIndex]);
 
-                highValue = SMBusObj.ReadByte(0xD2, 0x98);
+                SMBusObj.ReadByte(0xD2, 0x98, out highValue);
 
-                lowValue = SMBusObj.ReadByte(0xD2, 0x97);
+                SMBusObj.ReadByte(0xD2, 0x97, out lowValue);
                 bclk = (highValue << 8) + lowValue;
 
                 curBclk = Convert.ToUInt32(bclk);
@@ -378,7 +381,7 @@ namespace Norrano.VeldeNo.CPU
 
             SMBusCommand SMBusObj = new SMBusCommand(SMBusIoPort);
 
-            BclkIndex = SMBusObj.ReadByte(0xD2, 0x99);
+            SMBusObj.ReadByte(0xD2, 0x99, out BclkIndex);
             BclkIndex &= 0x07;
             di = Convert.ToByte(RS4850_DIV[BclkIndex]);
 

@@ -1,3 +1,7 @@
+using EASY_SETUP_CONTROL_TYPE = Norrano.VeldeNo.EasyFunctions.EasySetupControlTypes;
+using TuningConfigDataType = Norrano.VeldeNo.Common.TuningConfigDataType;
+using Norrano.VeldeNo.Processor;
+using Norrano.VeldeNo.Common;
 using System;
 using System.Diagnostics;
 using System.Management;
@@ -715,12 +719,12 @@ namespace Norrano.VeldeNo.CPU
                 FlexRatio = uiFlexRatio;
                 MaxNonTurboRatio = uiMaxNonTurboRatio;
                 // The value is stored both as this class's uint property and as the base-class
-                // int. The write paths compare against the int.
-                MaximumNonTurboRatio = (int)uiMaxNonTurboRatio;
+                // property. The write paths compare against the base-class one.
+                MaximumNonTurboRatio = uiMaxNonTurboRatio;
                 // The counts come from the MSR; RetrieveCoreThreadCountApi is not called here.
                 RetrieveCoreThreadCount(out IntcoreCount, out IntthreadCount);
-                CoreCount = IntcoreCount;
-                ThreadCount =  IntthreadCount;
+                CoreCount = (uint)IntcoreCount;
+                ThreadCount =  (uint)IntthreadCount;
             }
             catch (Exception)
             {

@@ -1,3 +1,7 @@
+using EASY_SETUP_CONTROL_TYPE = Norrano.VeldeNo.EasyFunctions.EasySetupControlTypes;
+using TuningConfigDataType = Norrano.VeldeNo.Common.TuningConfigDataType;
+using Norrano.VeldeNo.Processor;
+using Norrano.VeldeNo.Common;
 using Norrano.ComputerSystemHardware.Mainboard;
 using System;
 using System.Collections.Generic;

@@ -1,3 +1,5 @@
+using EASY_SETUP_CONTROL_TYPE = Norrano.VeldeNo.EasyFunctions.EasySetupControlTypes;
+using Norrano.VeldeNo.Common;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,3 +1,5 @@
+using TuningConfigDataType = Norrano.VeldeNo.Common.TuningConfigDataType;
+using Norrano.VeldeNo.Common;
 using System;
 using System.Collections.Generic;
 using Norrano.NativeAPI;

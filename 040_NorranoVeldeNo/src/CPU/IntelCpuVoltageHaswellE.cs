@@ -1,3 +1,4 @@
+using Norrano.VeldeNo.Common;
 using Norrano.ComputerSystemHardware.Mainboard;
 using System;
 using System.Collections.Generic;

@@ -1,3 +1,4 @@
+using Norrano.VeldeNo.Common;
 using Norrano.Processor;
 using Norrano.ComputerSystemHardware.Mainboard;
 using Norrano.ComputerSystemHardware.Processor;

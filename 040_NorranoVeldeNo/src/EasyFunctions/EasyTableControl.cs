@@ -1,6 +1,7 @@
 using System.Threading;
 
 using Norrano.ComputerSystemHardware.BIOS;
+using Norrano.ComputerSystemHardware.BIOS.EasyMethods;
 
 namespace Norrano.VeldeNo.EasyFunctions
 {

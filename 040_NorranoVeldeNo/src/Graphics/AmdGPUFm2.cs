@@ -1,3 +1,6 @@
+using Norrano.NativeAPI;
+using TuningConfigDataType = Norrano.VeldeNo.Common.TuningConfigDataType;
+using Norrano.VeldeNo.Common;
 using System;
 using System.Collections.Generic;
 using Norrano.VeldeNo.DataStructure;

@@ -1,3 +1,6 @@
+using Norrano.NativeAPI;
+using TuningConfigDataType = Norrano.VeldeNo.Common.TuningConfigDataType;
+using Norrano.VeldeNo.Common;
 using Norrano.EasyFunctions.NativeAPI;
 using Norrano.VeldeNo.DataStructure;
 using System;

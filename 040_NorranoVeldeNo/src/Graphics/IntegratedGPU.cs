@@ -1,3 +1,4 @@
+using Norrano.VeldeNo.Common;
 using Norrano.VeldeNo.DataStructure;
 using System;
 using System.Collections.Generic;

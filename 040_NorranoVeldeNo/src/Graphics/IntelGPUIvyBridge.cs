@@ -1,3 +1,5 @@
+using Norrano.NativeAPI;
+using Norrano.VeldeNo.Common;
 using Norrano.EasyFunctions.NativeAPI;
 using Norrano.VeldeNo.DataStructure;
 using System;

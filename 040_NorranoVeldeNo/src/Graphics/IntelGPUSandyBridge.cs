@@ -1,3 +1,4 @@
+using Norrano.VeldeNo.Common;
 using System;
 using System.Collections.Generic;
 
@@ -13,7 +14,7 @@ namespace Norrano.VeldeNo.Graphics
         {
         }
 
-        public override void GetData(ref System.Collections.Generic.List<DataStructure.TuningConfigData> pTunningConfigDatas)
+        public override void GetData(ref System.Collections.Generic.List<TuningConfigData> pTunningConfigDatas)
         {
             throw new NotSupportedException();
         }

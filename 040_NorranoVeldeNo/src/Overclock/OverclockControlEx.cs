@@ -1,3 +1,5 @@
+using EASY_SETUP_CONTROL_TYPE = Norrano.VeldeNo.EasyFunctions.EasySetupControlTypes;
+using Norrano.VeldeNo.Common;
 using Norrano.Processor;
 using System;
 using System.Collections.Generic;
@@ -18,7 +20,7 @@ namespace Norrano.VeldeNo.Overclock
         private EasySetupTable m_easySetupMgr;
         private VoltageControl m_voltageMgr;
         private IntelCpuVoltageHaswell m_cpuVoltageMgr;
-        private CpuRatio m_cpuRatioMgr;
+        private Processor.CpuRatio m_cpuRatioMgr;
         private IccBase m_iccMgr;
         private IXTELIO_ICC_BASE_CLOCK_RANGES m_iccclkRanges;
 
@@ -60,7 +62,7 @@ namespace Norrano.VeldeNo.Overclock
         /// Outputs are zeroed first, so callers get 0 and an all-zero range when no ratio handler
         /// exists or the processor is not Haswell.
         /// </summary>
-        public void GetUncoreRatio(ref int pRatioValue, ref CpuRatioRange pRatioRange)
+        public void GetUncoreRatio(ref int pRatioValue, ref Processor.CpuRatioRange pRatioRange)
         {
             UInt32 ulValue = 0;
 
@@ -104,7 +106,7 @@ namespace Norrano.VeldeNo.Overclock
         /// Outputs are zeroed first; without a ratio handler the caller gets 0 and an all-zero
         /// range.
         /// </summary>
-        public void GetProcessorRatio(ref UInt32 pRatioValue, ref CpuRatioRange pRatioRange)
+        public void GetProcessorRatio(ref UInt32 pRatioValue, ref Processor.CpuRatioRange pRatioRange)
         {
             UInt32 ulValue = 0;
 

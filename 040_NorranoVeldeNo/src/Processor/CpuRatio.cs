@@ -20,8 +20,6 @@ namespace Norrano.VeldeNo.Processor
         public abstract void SetRatio(uint ratioValue, int threadcount, out bool bRebootSystem);
         public abstract void SetSavingMode(int iMode, int threadcount);
         public abstract void SetSavingMode(int iMode);
-        public abstract void GetUncoreRatio(ref List<TuningConfigData> pTunningConfigDatas);
-        public abstract void SetUncoreRatio(ref List<SaveTunningConfigData> pSaveTunningConfigDatas);
 
         /// <summary>
         /// Ratio with a second (small-core or boost) ratio; a manager without one changes nothing.
@@ -29,6 +27,18 @@ namespace Norrano.VeldeNo.Processor
         public virtual void SetRatio(uint ratioValue, uint secondRatioValue, out bool bRebootSystem)
         {
             bRebootSystem = false;
+        }
+
+        /// <summary>
+        /// The uncore ratio list; a manager without uncore control (CPU/'s older managers) adds no
+        /// entries and changes nothing.
+        /// </summary>
+        public virtual void GetUncoreRatio(ref List<TuningConfigData> pTunningConfigDatas)
+        {
+        }
+
+        public virtual void SetUncoreRatio(ref List<SaveTunningConfigData> pSaveTunningConfigDatas)
+        {
         }
 
         /// <summary>

@@ -1,3 +1,5 @@
+using TuningConfigDataType = Norrano.VeldeNo.Common.TuningConfigDataType;
+using Norrano.VeldeNo.Common;
 using Norrano.VeldeNo.DataStructure;
 using System;
 using System.Collections.Generic;

@@ -1,3 +1,7 @@
+using IntelCpuMailbox = Norrano.VeldeNo.Processor.Intel.IntelCpuMailbox;
+using VolFreqOverrideParameter = Norrano.VeldeNo.Processor.Intel.VolFreqOverrideParameter;
+using OC_MAILBOX_COMMAND = Norrano.VeldeNo.Processor.Intel.OC_MAILBOX_COMMAND;
+using Norrano.VeldeNo.Common;
 using Norrano.VeldeNo.CPU;
 using Norrano.VeldeNo.DataStructure;
 using System;

@@ -1,3 +1,4 @@
+using Norrano.VeldeNo.Common;
 using SENSOR_TYPE = Norrano.EnvironmentControl.Common.HardwareMonitor.SensorTypes;
 using System;
 using System.Linq;
