@@ -1,3 +1,4 @@
+using TuningConfigDataType = Norrano.VeldeNo.Common.TuningConfigDataType;
 using Norrano.VeldeNo.Common;
 using Norrano.ComputerSystemHardware.Mainboard;
 using System;
@@ -52,7 +53,7 @@ namespace Norrano.VeldeNo.CPU
             IsH8Series = !(st == SeriesChipsets.Intel_Z87Series || st == SeriesChipsets.Intel_H87Series);
 
             m_voltageMgr = new VoltageControl();
-            m_voltageMgr.GetData(VoltageControlTypes.Voltage, ref pTunningConfigDatas);
+            m_voltageMgr.GetData(ref pTunningConfigDatas);
 
             foreach(TuningConfigData oData in pTunningConfigDatas)
             {

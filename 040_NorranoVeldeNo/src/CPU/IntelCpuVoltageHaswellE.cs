@@ -1,3 +1,4 @@
+using TuningConfigDataType = Norrano.VeldeNo.Common.TuningConfigDataType;
 using Norrano.VeldeNo.Common;
 using Norrano.ComputerSystemHardware.Mainboard;
 using System;
@@ -58,7 +59,7 @@ namespace Norrano.VeldeNo.CPU
             Norrano.ComputerSystemHardware.Mainboard.Motherboard.GetSeriesChipsets(ref scInfo);
             // Initialize VoltageControl instance.
             m_voltageMgr = new VoltageControl();
-            m_voltageMgr.GetData(VoltageControlTypes.Voltage, ref lstTunningConfigDatas);
+            m_voltageMgr.GetData(ref lstTunningConfigDatas);
 
             // Retrive current CPU ratio.
             NativeYccMethods.ReadMSR(MSR_FLEX_RATIO, out qwValueRead);

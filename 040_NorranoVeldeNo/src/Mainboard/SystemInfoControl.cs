@@ -31,7 +31,7 @@ namespace Norrano.VeldeNo.Mainboard
             this.InitObject(oOverclockManager);
         }
 
-        public void GetProcessorInfo(ref Norrano.EnvironmentControl.Common.Mainboard.ProcessorInfo pProcessorInfo)
+        public void GetProcessorInfo(ref Norrano.VeldeNo.CPU.ProcessorInfo pProcessorInfo)
         {
             try
             {

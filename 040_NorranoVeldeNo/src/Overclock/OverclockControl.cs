@@ -1,10 +1,6 @@
 namespace Norrano.VeldeNo.Overclock
 {
     using Norrano.Processor;
-    using Norrano.VeldeNo.Common;
-    using OverclockProfileData = Norrano.VeldeNo.DataStructure.OverclockProfileData;
-    using EASY_SETUP_CONTROL_TYPE = Norrano.VeldeNo.EasyFunctions.EasySetupControlTypes;
-    using GBT_ICC_BASE_CLOCK_RANGES = Norrano.VeldeNo.CPU.IXTELIO_ICC_BASE_CLOCK_RANGES;
     using System;
     using System.Collections.Generic;
     using System.IO;
@@ -95,7 +91,7 @@ namespace Norrano.VeldeNo.Overclock
         private HardwareAssistance m_hardwareHelper;
         private VoltageControl m_voltageMgr;
         private EasySetupTable m_easySetupMgr;
-        private Processor.CpuRatio m_cpuRatioMgr;
+        private CpuRatio m_cpuRatioMgr;
         private IccBase m_iccMgr;
         private GBT_ICC_BASE_CLOCK_RANGES m_iccclkRanges;
         private IntegratedGPU m_gpuMgr;

@@ -1,5 +1,3 @@
-using EASY_SETUP_CONTROL_TYPE = Norrano.VeldeNo.EasyFunctions.EasySetupControlTypes;
-using Norrano.VeldeNo.Common;
 using Norrano.Processor;
 using System;
 using System.Collections.Generic;
@@ -20,7 +18,7 @@ namespace Norrano.VeldeNo.Overclock
         private EasySetupTable m_easySetupMgr;
         private VoltageControl m_voltageMgr;
         private IntelCpuVoltageHaswell m_cpuVoltageMgr;
-        private Processor.CpuRatio m_cpuRatioMgr;
+        private CpuRatio m_cpuRatioMgr;
         private IccBase m_iccMgr;
         private IXTELIO_ICC_BASE_CLOCK_RANGES m_iccclkRanges;
 
@@ -62,7 +60,7 @@ namespace Norrano.VeldeNo.Overclock
         /// Outputs are zeroed first, so callers get 0 and an all-zero range when no ratio handler
         /// exists or the processor is not Haswell.
         /// </summary>
-        public void GetUncoreRatio(ref int pRatioValue, ref Processor.CpuRatioRange pRatioRange)
+        public void GetUncoreRatio(ref int pRatioValue, ref CpuRatioRange pRatioRange)
         {
             UInt32 ulValue = 0;
 
@@ -106,7 +104,7 @@ namespace Norrano.VeldeNo.Overclock
         /// Outputs are zeroed first; without a ratio handler the caller gets 0 and an all-zero
         /// range.
         /// </summary>
-        public void GetProcessorRatio(ref UInt32 pRatioValue, ref Processor.CpuRatioRange pRatioRange)
+        public void GetProcessorRatio(ref UInt32 pRatioValue, ref CpuRatioRange pRatioRange)
         {
             UInt32 ulValue = 0;
 
