@@ -1,4 +1,3 @@
-using Norrano.VeldeNo.Common;
 using Norrano.VeldeNo.CPU;
 using Norrano.VeldeNo.DataStructure;
 using System;

@@ -1,4 +1,3 @@
-using Norrano.VeldeNo.Common;
 using Norrano.VeldeNo.DataStructure;
 using System;
 using System.Collections.Generic;
