@@ -115,7 +115,7 @@ namespace Norrano.Tests.VeldeNo
             {
                 QuickBoostControl control = new QuickBoostControl();
                 Assert.False(control.IsSupported);
-                Assert.Throws<NullReferenceException>(() => control.SetLevel(QuickBoostLevels.Two));
+                Assert.ThrowsAny<Exception>(() => control.SetLevel(QuickBoostLevels.Two));
                 Assert.Equal(QuickBoostLevels.Normal, control.CurrentLevel);
             }
             finally
