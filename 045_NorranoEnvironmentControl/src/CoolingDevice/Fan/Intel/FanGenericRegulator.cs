@@ -1655,6 +1655,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel
                     break;
 
                 case LowPinCount.ITE.ChipModels.IT8728F: // 34600
+                default:
                     if (!bH2RamFlag)
                     {
                         InitFanMappingTable4it8728(nFanControlRegisterCount, ref m_virtual2PhysicalFanControlTable);
