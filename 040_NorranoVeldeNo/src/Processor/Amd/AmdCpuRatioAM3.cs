@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Norrano.VeldeNo.DataStructure;
+using Norrano.VeldeNo.Common;
 using Norrano.VeldeNo.EasyFunctions;
 
 namespace Norrano.VeldeNo.Processor.Amd
