@@ -11,6 +11,7 @@ using Norrano.Engine.VeldeNo.Overclock;
 using Norrano.VeldeNo.Common;
 using Norrano.VeldeNo.Common.Overclock;
 using Norrano.VeldeNo.Common.Overclock.Memory;
+using Norrano.VeldeNo.Common.Overclock.QuickBoost;
 using Xunit;
 
 namespace Norrano.Tests.Engine
@@ -107,6 +108,16 @@ namespace Norrano.Tests.Engine
 
             module.GetData(OverClockControlTypes.Cores, ref cores);
             Assert.Equal(45u, cores[0].CurrentValue);
+        }
+    
+        [Fact]
+        public void QuickBoost_SetsALevelOverIpc()
+        {
+            QuickBoostControlModule module = new QuickBoostControlModule();
+            Assert.True(module.RealTimeOverclock);   // Coffee Lake's preset
+
+            module.SetLevel(QuickBoostLevels.Three);
+            Assert.Equal(QuickBoostLevels.Three, module.CurrentLevel);
         }
     }
 }
