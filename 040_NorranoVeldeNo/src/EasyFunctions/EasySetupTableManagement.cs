@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using Norrano.ComputerSystemHardware.BIOS.EasyMethods;
+using Norrano.VeldeNo.Common;
 
 namespace Norrano.VeldeNo.EasyFunctions
 {
@@ -18,6 +21,37 @@ namespace Norrano.VeldeNo.EasyFunctions
         public static EasySetupTableManagement Instance
         {
             get { return s_instance.Value; }
+        }
+
+        /// <summary>
+        /// As the older table, but the Ratio group gives the table's CPU ratio item on every
+        /// processor: the older table gives it on Intel only for Nehalem/Sandy Bridge, while the
+        /// newer managers read it on their own processors (the Coffee Lake preset steps from it).
+        /// </summary>
+        public override void GetData(EasySetupControlTypes controlType, ref List<TuningConfigData> pTunningConfigDatas)
+        {
+            int count = pTunningConfigDatas.Count;
+            base.GetData(controlType, ref pTunningConfigDatas);
+            if (controlType != EasySetupControlTypes.Ratio || pTunningConfigDatas.Count > count)
+            {
+                return;
+            }
+
+            List<EasySetupDeviceDescription> items = new List<EasySetupDeviceDescription>();
+            m_easySetupMgr.GetCurrentValue(ref items);
+            foreach (EasySetupDeviceDescription item in items)
+            {
+                if (item.Attribute.cApplicationId == (byte)EasyBinary.BIOS.SETUP_ITEM_KEY.CPU_RATIO)
+                {
+                    EasySetupDeviceDescription description = item;
+                    TuningConfigData data = new TuningConfigData();
+                    RetrieveConfiguration(ref description, ref data);
+                    data.Type = TuningConfigDataType.CpuCoreRatio;
+                    data.Hint = string.Format("{0} displayed for this element in the user interface", data.Title);
+                    pTunningConfigDatas.Add(data);
+                    break;
+                }
+            }
         }
 
         /// <summary>

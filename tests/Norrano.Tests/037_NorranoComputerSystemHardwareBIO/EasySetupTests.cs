@@ -15,13 +15,13 @@ namespace Norrano.Tests.ComputerSystemHardware.BIOS
 
     /// <summary>
     /// 037's EasySetup functions over the stand-in board's firmware (stubs/board.ini: SMI function 101 on
-    /// port 0xB2, its $EZSETUP table of five items in [memory.easy]). The board's state lasts as long as the
+    /// port 0xB2, its $EZSETUP table of six items in [memory.easy] and [memory.easy_quickboost]). The board's state lasts as long as the
     /// process, so each test puts back what it changed.
     /// </summary>
     [Collection("BIOS Easy tables")]
     public class EasySetupTests
     {
-        private const ulong CpuRatioItem = 3;    // the fourth item: application 2, default 36, 8..83
+        private const ulong CpuRatioItem = 3;    // the fourth item: application 2, default 49, 8..83
 
         [Fact]
         public void TheSetupTableHeaderAndAnItemAreReadThroughTheSmi()
@@ -31,13 +31,13 @@ namespace Norrano.Tests.ComputerSystemHardware.BIOS
             Assert.True(setup.Supported);
             Assert.Equal("$EZSETUP", setup.Signature);
             Assert.Equal(0x20, setup.Revision);
-            Assert.Equal(312, setup.Length);
-            Assert.Equal(5u, setup.DeviceCount);
+            Assert.Equal(368, setup.Length);
+            Assert.Equal(6u, setup.DeviceCount);
 
             EasySetupDeviceDescription item = new EasySetupDeviceDescription();
             setup.GetCurrentValue(CpuRatioItem, ref item);
             Assert.Equal(2, item.Attribute.cApplicationId);
-            Assert.Equal(36ul, item.DefaultValue);
+            Assert.Equal(49ul, item.DefaultValue);
             Assert.Equal(0ul, item.CurrentValue);
             EasyValueRange range = Assert.Single(item.ValueRanges);
             Assert.Equal(8ul, range.BaseValue);
@@ -45,7 +45,7 @@ namespace Norrano.Tests.ComputerSystemHardware.BIOS
 
             List<EasySetupDeviceDescription> all = new List<EasySetupDeviceDescription>();
             setup.GetCurrentValue(ref all);
-            Assert.Equal(new byte[] { 0x16, 0x17, 0x18, 0x02, 0x09 }, all.ConvertAll(d => d.Attribute.cApplicationId).ToArray());
+            Assert.Equal(new byte[] { 0x16, 0x17, 0x18, 0x02, 0x09, 0x01 }, all.ConvertAll(d => d.Attribute.cApplicationId).ToArray());
         }
 
         [Fact]
@@ -74,7 +74,7 @@ namespace Norrano.Tests.ComputerSystemHardware.BIOS
                 setup.SetCurrentValue(CpuRatioItem, 0);
             }
 
-            Assert.Throws<System.IndexOutOfRangeException>(() => setup.SetCurrentValue(5, 1));
+            Assert.Throws<System.IndexOutOfRangeException>(() => setup.SetCurrentValue(6, 1));
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using Norrano.ComputerSystemHardware.BIOS.EasyMethods;
 using Norrano.ComputerSystemHardware.Mainboard;
 using Norrano.Diagnostics;
 using Norrano.VeldeNo.Processor;
@@ -16,6 +17,7 @@ namespace Norrano.Tests.VeldeNo
     {
         const string Heci = "Norrano.VeldeNo.Processor.Intel.IntegratedClockController.HECI.IntelIccHeci";
         const string IccProxy = "Norrano.VeldeNo.Processor.Intel.IntegratedClockController.ICCProxy.IntelIcc";
+        const ulong BclkItem = 5;   // the $EZSETUP table's sixth item, application 1 ([memory.easy_quickboost])
 
         // The managers are internal to 040; OverclockAdvancedControl builds them by name as here.
         static IccBase Create(string typeName)
@@ -44,7 +46,7 @@ namespace Norrano.Tests.VeldeNo
         }
 
         [Fact]
-        public void TheCoffeeLakeManagerReadsTheBaseClockFromTheClockGenerator_ButSetsNothingWithoutTheFirmwareBclkItem()
+        public void TheCoffeeLakeManagerReadsTheBaseClockFromTheClockGenerator_AndAChangeGoesToTheFirmwareBclkItemForARestart()
         {
             try
             {
@@ -59,14 +61,18 @@ namespace Norrano.Tests.VeldeNo
                 Assert.Equal(170.00f, range.FrequencyMax);
                 Assert.Equal(0.01f, range.StepSize);
 
-                // The firmware setup table has no BCLK item: the change would need it (and a restart).
+                // 3 MHz is more than a live step: the firmware setup table's BCLK item takes it, for a restart.
                 icc.SetBaseClock(103.00f, out bool reboot);
-                Assert.False(reboot);
+                Assert.True(reboot);
+                EasySetupDeviceDescription item = new EasySetupDeviceDescription();
+                new EasySetupComWrapper().GetCurrentValue(BclkItem, ref item);
+                Assert.Equal(10301ul, item.CurrentValue);   // hundredths of MHz, plus the code's 1
                 icc.GetBaseClock(out clock, out range);
                 Assert.Equal(100.00f, clock);
             }
             finally
             {
+                new EasySetupComWrapper().SetCurrentValue(BclkItem, 0);
                 new HardwareAid().WriteProcessor(string.Empty, 0);
             }
         }

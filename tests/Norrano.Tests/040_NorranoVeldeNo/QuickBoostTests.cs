@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Linq;
 using Microsoft.Win32;
 using Norrano.Diagnostics;
@@ -8,6 +9,7 @@ using Norrano.VeldeNo.Common.Overclock;
 using Norrano.VeldeNo.Common.Overclock.QuickBoost;
 using Norrano.VeldeNo.Overclock;
 using Norrano.VeldeNo.Overclock.QuickBoost;
+using Norrano.Win32.YCC;
 using Xunit;
 using QuickBoostEstermation = Norrano.VeldeNo.Overclock.QuickBoost.QuickBoostEstermation;
 
@@ -15,12 +17,16 @@ namespace Norrano.Tests.VeldeNo
 {
     /// <summary>
     /// 040's QuickBoost on the stand-in board's Coffee Lake (0x906ED, Z390): QuickBoostControl picks
-    /// the Coffee Lake preset, whose levels go to the per-core turbo ratios and to the SmartBoost
-    /// values under HKLM\SOFTWARE\NORRANO\VeldeNo\SmartBoost.
+    /// the Coffee Lake preset, which steps from the setup table's CPU ratio item; its levels go to the
+    /// per-core turbo ratios (read back from MSR 0x1AD) and to the SmartBoost values under
+    /// HKLM\SOFTWARE\NORRANO\VeldeNo\SmartBoost.
     /// </summary>
     [Collection("Stand-in board")]
     public class QuickBoostTests
     {
+        const uint MSR_TURBO_RATIO_LIMIT = 0x1AD;
+        const uint MSR_IA32_PERF_CTL = 0x199;
+
         private static RegistryKey SmartBoostKey()
         {
             RegistryHive hive;
@@ -50,24 +56,33 @@ namespace Norrano.Tests.VeldeNo
             control.SetData(OverClockControlTypes.Cores, ref save, out reboot);
         }
 
+        static ulong Msr(uint index)
+        {
+            ulong value;
+            Assert.Equal(0u, NativeYccMethodWrapper.ReadMSR(index, out value));
+            return value;
+        }
+
         [Fact]
-        public void ALevelIsSetOnTheCoffeeLakePreset_AndItsEstimatesAndLevelAreRecordedUnderSmartBoost()
+        public void ALevelIsSetOnTheCoffeeLakePreset_EveryCoreTakesThePresetRatio_AndItsEstimatesAndLevelAreRecordedUnderSmartBoost()
         {
             new HardwareAid().WriteProcessor("Intel", 0x000906ED);   // Coffee Lake, as [cpuid.0x1]
-            uint[] defaults = CoreRatios();
+            ulong turbo = Msr(MSR_TURBO_RATIO_LIMIT), perfCtl = Msr(MSR_IA32_PERF_CTL);
+            IntPtr affinity = Process.GetCurrentProcess().ProcessorAffinity;
             try
             {
                 QuickBoostControl control = new QuickBoostControl();
                 Assert.True(control.RealTimeOverclock);
                 Assert.True(control.IsTurboModeSupported);
-                // The setup table offers no CPU ratio item for Coffee Lake, so the preset is not
-                // offered and its levels keep each core's default turbo ratio.
-                Assert.False(control.IsSupported);
-                Assert.Equal(new uint[] { 49, 48, 47, 47, 46, 46, 46, 46 }, defaults);
+                // Z390, and the one-core turbo ratio 49 is within the setup table's CPU ratio 49.
+                Assert.True(control.IsSupported);
+                Assert.Equal(new uint[] { 49, 48, 47, 47, 46, 46, 46, 46 }, CoreRatios());
 
+                // Extreme: the table's CPU ratio plus the board's flex ratio steps (none: no
+                // MSR 0x194), on every core of the turbo limit.
                 control.SetLevel(QuickBoostLevels.Three);
                 Assert.Equal(QuickBoostLevels.Three, control.CurrentLevel);
-                Assert.Equal(defaults, CoreRatios());
+                Assert.Equal(0x3131313131313131UL, Msr(MSR_TURBO_RATIO_LIMIT));
 
                 float frequency;
                 control.GetOriginalCpuFrequency(out frequency);
@@ -78,13 +93,21 @@ namespace Norrano.Tests.VeldeNo
                 {
                     Assert.Equal(string.Format("{0:0.00} GHz", 4.9f), key.GetValue("OriginalCPUFreq"));
                     Assert.Equal(string.Format("{0:0.00} GHz", 4.9f), key.GetValue("QBLevel3Freq"));
-                    Assert.Equal(0, key.GetValue("QuickBoostEnable"));              // not supported
+                    Assert.Equal(1, key.GetValue("QuickBoostEnable"));
                     Assert.Equal(5, key.GetValue("QBCurrentLevel"));                // Three
                 }
+
+                // Without a reboot: the preset's ratio goes to the processor through the basic control.
+                NativeYccMethodWrapper.WriteMSR(MSR_TURBO_RATIO_LIMIT, ref turbo);
+                control.SetLevel_RealTime(QuickBoostLevels.Two);
+                Assert.Equal(QuickBoostLevels.Two, control.CurrentLevel);
+                Assert.Equal(0x3131313131313131UL, Msr(MSR_TURBO_RATIO_LIMIT));
             }
             finally
             {
-                SetCoreRatios(defaults);
+                NativeYccMethodWrapper.WriteMSR(MSR_TURBO_RATIO_LIMIT, ref turbo);
+                NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref perfCtl);
+                Process.GetCurrentProcess().ProcessorAffinity = affinity;
                 new HardwareAid().WriteProcessor(string.Empty, 0);
             }
         }

@@ -56,6 +56,8 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
         const byte APPID_CPU_20C                                    = 0x32;
         const byte APPID_CPU_21C                                    = 0x33;
         const byte APPID_CPU_22C                                    = 0x34;
+        // The per-core "Active Core i" entries: 0x40 + core index, above every turbo id (as Comet Lake numbers them).
+        const byte APPID_MULTI_CORE_RATIO                           = 0x40;
 
         #endregion
 
@@ -152,10 +154,10 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
                 foreach (SaveTunningConfigData item in pSaveTunningConfigDatas)
                 {
-                    // Ids below APPID_CPU_1C are the "N Active Core" turbo entries and
+                    // Ids below APPID_MULTI_CORE_RATIO are the "N Active Core" turbo entries and
                     // ids at or above it are the per-core "Active Core i" entries; only one of the
                     // two groups is written, depending on IsPerCoreSupported.
-                    if (item.ApplicationId < APPID_CPU_1C)
+                    if (item.ApplicationId < APPID_MULTI_CORE_RATIO)
                     {
                         normalRatios.Add(item);
                     }
@@ -168,7 +170,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 if (IsPerCoreSupported)
                 {
                     // Max throws InvalidOperationException when no item has an ApplicationId at or
-                    // above APPID_CPU_1C. The catch below rethrows it, so the power plan
+                    // above APPID_MULTI_CORE_RATIO. The catch below rethrows it, so the power plan
                     // change already made stays in place.
                     maximumRatio = perCoreRatios.Max(r => r.CurrentValue);
                     OptimizePowerSetting(maximumRatio);
@@ -283,9 +285,9 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                         iCoreRatio = iCoreD4Ratio;
                     }
 
-                    // Per-core ids start at APPID_CPU_1C plus the zero-based core index;
+                    // Per-core ids start at APPID_MULTI_CORE_RATIO plus the zero-based core index;
                     // the per-core update methods subtract it again to find the core.
-                    item.ApplicationId = coreIndex + APPID_CPU_1C;
+                    item.ApplicationId = coreIndex + APPID_MULTI_CORE_RATIO;
                     item.Type = TuningConfigDataType.CpuCoreRatio;
                     item.Title = string.Format("Active Core {0}", coreIndex);
                     item.DefaultValue = Convert.ToUInt32(iCoreD4Ratio);
@@ -436,12 +438,12 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
                 foreach (SaveTunningConfigData item in pSaveTunningConfigDatas)
                 {
-                    if (item.ApplicationId >= APPID_CPU_1C)
+                    if (item.ApplicationId >= APPID_MULTI_CORE_RATIO)
                     {
                         // The core index comes from the ApplicationId. affinityStep isn't reset
                         // between items, so for core 0 the step from the previous item is kept and
                         // only the first item falls through to mask 0x01.
-                        coreNumber = item.ApplicationId - APPID_CPU_1C;
+                        coreNumber = item.ApplicationId - APPID_MULTI_CORE_RATIO;
                         if (coreNumber > 0)
                         {
                             affinityStep = coreNumber * threadStep;
