@@ -112,6 +112,30 @@ namespace Norrano.Tests.VeldeNo
             }
         }
 
+        [Fact]
+        public void OnSkylakeXWithoutPerCoreControl_ARealTimeLevelWritesTheTurboGroup()
+        {
+            // The board's mailbox answers no per-core command, so the ratio class writes the
+            // "N active cores" turbo items (ids from 3), not the per-core ones (ids from 0x40);
+            // Extreme restores each item's active ratio through OverclockAdvancedControl.
+            new HardwareAid().WriteProcessor("Intel", 0x00050654);   // Skylake-X
+            ulong turbo = Msr(MSR_TURBO_RATIO_LIMIT), perfCtl = Msr(MSR_IA32_PERF_CTL);
+            IntPtr affinity = Process.GetCurrentProcess().ProcessorAffinity;
+            try
+            {
+                QuickBoostControl control = new QuickBoostControl();
+                control.SetLevel_RealTime(QuickBoostLevels.Three);
+                Assert.Equal(QuickBoostLevels.Three, control.CurrentLevel);
+            }
+            finally
+            {
+                NativeYccMethodWrapper.WriteMSR(MSR_TURBO_RATIO_LIMIT, ref turbo);
+                NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref perfCtl);
+                Process.GetCurrentProcess().ProcessorAffinity = affinity;
+                new HardwareAid().WriteProcessor(string.Empty, 0);
+            }
+        }
+
         [Theory]
         // (Processors that get no preset, so no other preset touches the process's one setup table.)
         [InlineData("Intel", 0x00030673u, false)]     // Silvermont: below Haswell-E
