@@ -21,6 +21,7 @@ namespace Norrano.VeldeNo.PowerManagement
         {
             ProcessorVendors vendor = ProcessorVendors.Intel;
             uint signature = 0;
+            IntelCodeNames codeName = IntelCodeNames.Unknown;
 
             ProcessorInterpretor.GetProcessorManufacturerByPreparation(out vendor, out signature);
             if (vendor == ProcessorVendors.Intel)
@@ -30,11 +31,7 @@ namespace Norrano.VeldeNo.PowerManagement
                 {
                     return;
                 }
-            }
 
-            IntelCodeNames codeName = IntelCodeNames.Unknown;
-            if (vendor == ProcessorVendors.Intel)
-            {
                 IntelCPUParser.ToCodeName(signature, out codeName);
             }
 
