@@ -40,14 +40,14 @@ namespace Norrano.Tests.DriverLib
             IWebProxy oldProxy = WebRequest.DefaultWebProxy;
             var files = new Dictionary<string, byte[]>
             {
-                { "/FileList/Swhttp/DriverUpd/LAN/TEST/SETUP.EXE", new byte[3 * 1024 * 1024 + 10] },
+                { "/FileList/Swhttp/DriverUpd/LAN/INTEL/SETUP.EXE", new byte[3 * 1024 * 1024 + 10] },
                 { "/FileList/Swhttp/DriverUpd/UTIL/UTIL.EXE", new byte[2048 + 1] },
             };
             using (var server = new LoopbackHttpServer(files))
             {
                 try
                 {
-                    Environment.SetEnvironmentVariable("NORRANO_BOARD", Path.Combine(DataDir(), "board.ini"));
+                    Environment.SetEnvironmentVariable("NORRANO_BOARD", Path.Combine(DataDir(), "..", "..", "..", "stubs", "board.ini"));
                     WebRequest.DefaultWebProxy = new WebProxy("127.0.0.1", server.Port);
                     Directory.SetCurrentDirectory(work);
 
@@ -61,13 +61,13 @@ namespace Norrano.Tests.DriverLib
 
                     var drivers = Load(Path.Combine(work, "Update.xml")).SelectNodes("Update/Driver").Cast<XmlElement>().ToList();
                     XmlElement lan = Assert.Single(drivers);
-                    Assert.Equal("Test LAN Driver", lan.GetAttribute("Desp"));
+                    Assert.Equal("Intel LAN Driver", lan.GetAttribute("Desp"));
                     Assert.Equal("10.1", lan.GetAttribute("WebVer"));
                     Assert.Equal("9.12", lan.GetAttribute("I_Ver"));
                     Assert.Equal((3 * 1024 * 1024 + 10).ToString(), lan.GetAttribute("FSize_byte"));
                     Assert.Equal("3 MB", lan.GetAttribute("FSize"));
-                    Assert.Equal("LAN, wired", lan.GetAttribute("Tip"));
-                    Assert.Equal("http://downloads.example/FileList/Swhttp/DriverUpd/LAN/TEST/SETUP.EXE", lan.GetAttribute("Web_Address"));
+                    Assert.Equal("LAN, Intel I219-V", lan.GetAttribute("Tip"));
+                    Assert.Equal("http://downloads.example/FileList/Swhttp/DriverUpd/LAN/INTEL/SETUP.EXE", lan.GetAttribute("Web_Address"));
 
                     var aps = Load(Path.Combine(work, "APUpdate.xml")).SelectNodes("Update/AP").Cast<XmlElement>().ToList();
                     Assert.Equal("613", Assert.Single(aps).GetAttribute("num"));
