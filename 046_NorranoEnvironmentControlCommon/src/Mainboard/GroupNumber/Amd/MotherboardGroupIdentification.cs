@@ -864,6 +864,13 @@ namespace Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Amd
         UNDEFINED = MGID_Unknown,
         Unknown = MGID_Unknown,
 
+        // The OLED display boards of 045's OLEDDisplay, whose group number the source gives nowhere: these
+        // 32-bit numbers were chosen (the group's H number in hex digits, platform digit 0, which no other
+        // member has), so that a board's firmware can report them.
+        GroupH84 = 0x00000084,
+        GroupH227 = 0x00000227,
+        GroupH232 = 0x00000232,
+
         // Board names the environment-control library (045) tests for, whose group number is given nowhere in the project:
         // numbered above 32 bits, where no BIOS group number lies, so that none of them matches a board.
         A320AM = 0x100000000,
@@ -1097,8 +1104,6 @@ namespace Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Amd
         GroupH217 = 0x1000000E4,
         GroupH218 = 0x1000000E5,
         GroupH222 = 0x1000000E6,
-        GroupH227 = 0x1000000E7,
-        GroupH232 = 0x1000000E8,
         GroupH246 = 0x1000000E9,
         GroupH261 = 0x1000000EA,
         GroupH268 = 0x1000000EB,
@@ -1132,7 +1137,6 @@ namespace Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Amd
         GroupH483 = 0x100000107,
         GroupH488 = 0x100000108,
         GroupH493 = 0x100000109,
-        GroupH84 = 0x10000010A,
         GroupID_X399_Aorus_Xtreme = 0x10000010B,
         Health_AMD_USBC_717D11FE = 0x10000010C,
         Health_AMD_USBC_7788127E = 0x10000010D,

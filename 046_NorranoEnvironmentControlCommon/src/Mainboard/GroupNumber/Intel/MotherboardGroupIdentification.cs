@@ -811,6 +811,16 @@ namespace Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel
         Unknown = MGID_Unknown,
         _UNKNOWN = MGID_Unknown,
 
+        // The OLED display boards of 045's OLEDDisplay, whose group number the source gives nowhere: these
+        // 32-bit numbers were chosen (the group's H number in hex digits, platform digit 0, which no other
+        // member has), so that a board's firmware can report them.
+        GroupH02 = 0x00000002,
+        GroupH48 = 0x00000048,
+        GroupH78 = 0x00000078,
+        GroupH317 = 0x00000317,
+        GroupH200 = 0x00000200,
+        GroupH201 = 0x00000201,
+
         // Board names the environment-control library (045) tests for, whose group number is given nowhere in the project:
         // numbered above 32 bits, where no BIOS group number lies, so that none of them matches a board.
         A15S_3600_M1HP = 0x100000000,
@@ -882,12 +892,6 @@ namespace Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel
         GA_WCD_AMD_Asus = 0x100000042,
         GA_WCD_AMD_Comparable = 0x100000043,
         GA_WCD_AMD_LowCost = 0x100000044,
-        GroupH02 = 0x100000045,
-        GroupH200 = 0x100000046,
-        GroupH201 = 0x100000047,
-        GroupH317 = 0x100000048,
-        GroupH48 = 0x100000049,
-        GroupH78 = 0x10000004A,
         GroupID_A1X_Z299X_Gaming_7 = 0x10000004B,
         GroupID_A1X_Z299_Aorus_Gaming_7 = 0x10000004C,
         GroupID_GA_X299G_Aorus_Waterforce = 0x10000004D,

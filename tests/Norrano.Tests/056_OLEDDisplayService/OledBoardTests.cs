@@ -1,0 +1,85 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Timers;
+using Norrano.Win32.YCC;
+using Xunit;
+using Service = OLEDDisplayService.OLEDDisplayService;
+
+namespace Norrano.Tests.OLEDService
+{
+    /// <summary>
+    /// The OLED display service on the OLED stand-in board (stubs/board-oled.ini: group GroupH02, the display's
+    /// EC at 0x4E/0x4F with its V1.0 block at 0xFC130C90), in a domain of its own over a copy of bin/ whose
+    /// stand-ins (and the libboard.so beside them) first load with NORRANO_BOARD naming that board.
+    /// </summary>
+    public class OledBoardTests
+    {
+        public class ServiceSteps : MarshalByRefObject
+        {
+            const BindingFlags Instance = BindingFlags.Instance | BindingFlags.NonPublic;
+            readonly Service service = new Service();
+
+            Timer RefreshTimer { get { return (Timer)typeof(Service).GetField("m_reFreshTimer", Instance).GetValue(service); } }
+
+            /// <summary>Starts the service; whether its refresh timer runs.</summary>
+            public bool Start()
+            {
+                typeof(Service).GetMethod("OnStart", Instance).Invoke(service, new object[] { new string[0] });
+                return RefreshTimer != null && RefreshTimer.Enabled;
+            }
+
+            /// <summary>One tick of the refresh timer; whether the timer runs again after it (then stops it).</summary>
+            public bool Tick()
+            {
+                Timer timer = RefreshTimer;
+                typeof(Service).GetMethod("ReFreshTimer_Elapsed", Instance).Invoke(service, new object[] { timer, null });
+                bool running = timer.Enabled;
+                timer.Stop();
+                return running;
+            }
+
+            public byte[] ReadMemory(uint address, int length)
+            {
+                byte[] bytes = new byte[length];
+                IntPtr mapped = NativeYccMethodWrapper.MapMem(address, (uint)length);
+                Marshal.Copy(mapped, bytes, 0, length);
+                NativeYccMethodWrapper.UnMapMem(mapped, (uint)length);
+                return bytes;
+            }
+        }
+
+        [Fact]
+        public void OnTheOledBoard_TheServiceKeepsRunning_AndATickWritesTheBaseClockAndRatioIntoTheDisplaysBlock()
+        {
+            string bin = Path.GetDirectoryName(typeof(Service).Assembly.Location);
+            string copy = Path.Combine(Path.GetTempPath(), "oled_board_" + Guid.NewGuid().ToString("N"));
+            string previous = Environment.GetEnvironmentVariable("NORRANO_BOARD");
+            Directory.CreateDirectory(copy);
+            foreach (string name in Directory.GetFiles(bin).Where(f => f.EndsWith(".dll") || f.EndsWith(".exe") || f.EndsWith(".config") || f.EndsWith(".so")))
+                File.Copy(name, Path.Combine(copy, Path.GetFileName(name)));
+            AppDomain domain = AppDomain.CreateDomain("OLEDDisplayService", null, new AppDomainSetup { ApplicationBase = copy });
+            byte[] block;
+            try
+            {
+                Environment.SetEnvironmentVariable("NORRANO_BOARD", Path.Combine(bin, "..", "stubs", "board-oled.ini"));
+                ServiceSteps steps = (ServiceSteps)domain.CreateInstanceFromAndUnwrap(Path.Combine(copy, "Norrano.Tests.dll"), typeof(ServiceSteps).FullName);
+                Assert.True(steps.Start());      // the display is supported: enabled, and the timer runs
+                Assert.True(steps.Tick());       // the tick wrote the display and restarted the timer
+                block = steps.ReadMemory(0xFC130C90, 8);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("NORRANO_BOARD", previous);
+                AppDomain.Unload(domain);
+                Directory.Delete(copy, true);
+            }
+
+            // +0 base clock 10000 (100000 kHz from the mailbox, in 1/100 MHz), +2 ratio 45 (MSR 0x198),
+            // +4 DDR ratio not written, +6 display enabled by the start
+            Assert.Equal(new byte[] { 0x10, 0x27, 45, 0, 0, 0, 0x01, 0 }, block);
+        }
+    }
+}
