@@ -87,13 +87,16 @@ namespace Norrano.Tests.CpuMsrCmd
         }
 
         [Fact]
-        public void AllCoresAt40_EveryCoreRatioOfTheTurboLimitAndThePerformanceRequestBecome40()
+        public void AllCoresAt40_EveryCoreRatioOfTheTurboLimitAndThePerformanceRequestBecome40_And0GivesTheDefaultsBack()
         {
             OnCoffeeLake(() =>
             {
                 Assert.Equal("status: Ok", Run("-a", "40"));
                 Assert.Equal(0x2828282828282828UL, Msr(MSR_TURBO_RATIO_LIMIT));   // 8 cores, one byte each
                 Assert.Equal(0x28UL, (Msr(MSR_IA32_PERF_CTL) >> 8) & 0xFF);
+
+                Assert.Equal("status: Ok", Run("-a", "0"));   // the firmware's per-core defaults: 49 48 47 47 46 46 46 46
+                Assert.Equal(0x2E2E2E2E2F2F3031UL, Msr(MSR_TURBO_RATIO_LIMIT));
             });
         }
 

@@ -15,7 +15,7 @@ namespace Norrano.Tests.ComputerSystemHardware.BIOS
 
     /// <summary>
     /// 037's EasySetup functions over the stand-in board's firmware (stubs/board.ini: SMI function 101 on
-    /// port 0xB2, its $EZSETUP table of six items in [memory.easy] and [memory.easy_quickboost]). The board's state lasts as long as the
+    /// port 0xB2, its $EZSETUP table of fourteen items in [memory.easy] and [memory.easy_quickboost]). The board's state lasts as long as the
     /// process, so each test puts back what it changed.
     /// </summary>
     [Collection("BIOS Easy tables")]
@@ -31,8 +31,8 @@ namespace Norrano.Tests.ComputerSystemHardware.BIOS
             Assert.True(setup.Supported);
             Assert.Equal("$EZSETUP", setup.Signature);
             Assert.Equal(0x20, setup.Revision);
-            Assert.Equal(368, setup.Length);
-            Assert.Equal(6u, setup.DeviceCount);
+            Assert.Equal(816, setup.Length);
+            Assert.Equal(14u, setup.DeviceCount);
 
             EasySetupDeviceDescription item = new EasySetupDeviceDescription();
             setup.GetCurrentValue(CpuRatioItem, ref item);
@@ -45,7 +45,7 @@ namespace Norrano.Tests.ComputerSystemHardware.BIOS
 
             List<EasySetupDeviceDescription> all = new List<EasySetupDeviceDescription>();
             setup.GetCurrentValue(ref all);
-            Assert.Equal(new byte[] { 0x16, 0x17, 0x18, 0x02, 0x09, 0x01 }, all.ConvertAll(d => d.Attribute.cApplicationId).ToArray());
+            Assert.Equal(new byte[] { 0x16, 0x17, 0x18, 0x02, 0x09, 0x01, 3, 4, 5, 6, 7, 8, 0x1C, 0x1D }, all.ConvertAll(d => d.Attribute.cApplicationId).ToArray());
         }
 
         [Fact]
@@ -74,7 +74,7 @@ namespace Norrano.Tests.ComputerSystemHardware.BIOS
                 setup.SetCurrentValue(CpuRatioItem, 0);
             }
 
-            Assert.Throws<System.IndexOutOfRangeException>(() => setup.SetCurrentValue(6, 1));
+            Assert.Throws<System.IndexOutOfRangeException>(() => setup.SetCurrentValue(14, 1));
         }
     }
 }

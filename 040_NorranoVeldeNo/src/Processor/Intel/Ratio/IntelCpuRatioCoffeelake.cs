@@ -544,6 +544,21 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
             return bResult;
         }
+        /// <summary>
+        /// Coffee Lake sets its ratios live in the MSRs, never in the setup table: the table's items give
+        /// each entry its default and range (the base merge), and the current and active values stay the
+        /// ones just read from the MSR.
+        /// </summary>
+        protected override void UpdateDefaultValue(ref List<TuningConfigData> pSourceData, ref List<TuningConfigData> pDestinationData)
+        {
+            List<uint> live = pDestinationData.ConvertAll(d => d.CurrentValue);
+            base.UpdateDefaultValue(ref pSourceData, ref pDestinationData);
+            for (int ii = 0; ii < live.Count; ii++)
+            {
+                pDestinationData[ii].CurrentValue = live[ii];
+                pDestinationData[ii].ActiveValue = live[ii];
+            }
+        }
         protected override void UpdateDefaultValue(uint baseValue, ref List<TuningConfigData> pSourceData, ref List<TuningConfigData> pDestinationData)
         {
             if (pSourceData.Count == 0)
