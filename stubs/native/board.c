@@ -14,6 +14,7 @@
  *     - nothing: reads give 0xFF (an idle bus), writes vanish
  *   the software SMI port (a write of AL with the register set of SMICmd)     [smi], [smi.N]
  *   PCI configuration space, also memory-mapped at the ECAM base              [pci], [pci.B.D.F]
+ *     - base address registers answer sizing through 0xCF8/0xCFC (ECAM is memory) bar_size.0xOFFSET
  *   physical memory: one sparse 64 GiB space, all mappings alias it           [memory], [memory.*]
  *   MSRs of the CPU (absent ones fault)                                       [msr], [msr.*]
  *     - the Intel overclocking mailbox MSR, which answers commands             [ocmailbox]
@@ -205,6 +206,24 @@ static uint32_t pci_read(uint32_t bus, uint32_t dev, uint32_t fn, uint32_t offse
     return v;
 }
 
+/* Base address registers with a size ([pci.B.D.F] bar_size.0xOFFSET): as a device decodes them, the
+ * address bits below the size and the type bits (I/O 1:0, memory 3:0) are fixed, so all ones written
+ * read back as the size mask with the type bits; a later write of the address restores it. */
+typedef struct pci_bar { uint32_t function, offset, size; } pci_bar;
+static pci_bar *g_bars;
+static size_t g_bar_count;
+
+/* The bits of the dword register holding offset o that a write changes. */
+static uint32_t pci_writable(uint32_t bus, uint32_t dev, uint32_t fn, uint32_t o)
+{
+    uint32_t function = bus << 8 | dev << 3 | fn;
+    size_t i;
+    for (i = g_bar_count; i-- > 0; )      /* a key given twice: the last wins */
+        if (g_bars[i].function == function && g_bars[i].offset == (o & ~3u))
+            return ~(g_bars[i].size - 1) & ((pci_space(bus, dev, fn)[o & ~3u] & 1) ? ~0x3u : ~0xFu);
+    return 0xFFFFFFFF;
+}
+
 /* Vendor/device id (0x00-0x03) and revision/class code (0x08-0x0B) are read-only. */
 static void pci_write(uint32_t bus, uint32_t dev, uint32_t fn, uint32_t offset, uint32_t value, int size)
 {
@@ -214,8 +233,10 @@ static void pci_write(uint32_t bus, uint32_t dev, uint32_t fn, uint32_t offset, 
     pthread_mutex_lock(&lock);
     for (i = 0; i < size; i++) {
         uint32_t o = offset + i;
+        uint8_t *reg = &pci_space(bus, dev, fn)[o];
+        uint8_t w = (uint8_t)(pci_writable(bus, dev, fn, o) >> (8 * (o & 3)));
         if (o <= 0x03 || (o >= 0x08 && o <= 0x0B)) continue;
-        pci_space(bus, dev, fn)[o] = (uint8_t)(value >> (8 * i));
+        *reg = (uint8_t)((*reg & ~w) | ((uint8_t)(value >> (8 * i)) & w));
     }
     pthread_mutex_unlock(&lock);
 }
@@ -238,6 +259,18 @@ static void seed_pci(const board_section *s)
     }
     for (k = s->keys; k; k = k->next) {
         uint64_t off;
+        if (strncasecmp(k->name, "bar_size.", 9) == 0) {
+            uint64_t size = board_parse_u64(k->value, NULL);
+            if (!key_number(k->name + 9, &off) || off < 0x10 || off > 0x24 || (off & 3) || size < 4 || size > 0x80000000u || (size & (size - 1))) {
+                warn("[%s] %s: not a BAR offset (0x10-0x24) with a power-of-two size", s->name, k->name);
+                continue;
+            }
+            g_bars = (pci_bar *)realloc(g_bars, (g_bar_count + 1) * sizeof *g_bars);
+            g_bars[g_bar_count].function = bus << 8 | dev << 3 | fn;
+            g_bars[g_bar_count].offset = (uint32_t)off;
+            g_bars[g_bar_count++].size = (uint32_t)size;
+            continue;
+        }
         if (!key_number(k->name, &off) || off >= 4096) { warn("[%s] %s: not an offset", s->name, k->name); continue; }
         put_value(cfg + off, 4096 - off, k->value);
     }

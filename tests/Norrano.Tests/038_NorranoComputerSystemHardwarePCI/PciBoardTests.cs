@@ -63,6 +63,18 @@ namespace Norrano.Tests.ComputerSystemHardware.PCI
         }
 
         [Fact]
+        public void ABarsSizeIsTheBoards_AndTheBarKeepsItsAddress()
+        {
+            PCIDevice card = new PCIDevice(1, 0, 0);   // the graphics card behind the PCI Express port
+
+            Assert.Equal(0x01000000u, card.GetSize(0));   // registers, 16 MiB
+            Assert.Equal(0x10000000u, card.GetSize(1));   // frame buffer, 256 MiB (64-bit, prefetchable)
+            Assert.Equal(0x80u, card.GetSize(5));         // I/O, 128 bytes
+            Assert.Equal(0xF5000000u, card.ReadRegister32(0x10));
+            Assert.Equal(0x0000E001u, card.ReadRegister32(0x24));
+        }
+
+        [Fact]
         public void ThePciExpressBaseComesFromTheMcfgTableFoundThroughTheRsdp()
         {
             PciDeviceAddressParser parser = new PciDeviceAddressParser();
