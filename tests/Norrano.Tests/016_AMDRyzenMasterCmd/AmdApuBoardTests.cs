@@ -1,23 +1,18 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Xml.Linq;
-using Norrano.Processor;
 using Xunit;
 
 namespace Norrano.Tests.AmdRyzenMasterCmd
 {
     /// <summary>
-    /// AMDRyzenMasterCmd's program, in a domain of its own over a copy of bin/ whose Ryzen Master stand-in
-    /// (and the libboard.so beside it) first loads with NORRANO_BOARD naming the AMD APU board. Mono
-    /// binds each native entry once per process, so there is one such domain per test run.
+    /// AMDRyzenMasterCmd's program, in a domain of its own whose Ryzen Master stand-in first loads on the AMD
+    /// APU board (one such domain per test run).
     /// </summary>
     public sealed class AmdApuBoard : IDisposable
     {
-        static readonly string Bin = Path.GetDirectoryName(typeof(ProcessorInterpretor).Assembly.Location);
-        readonly string copy = Path.Combine(Path.GetTempPath(), "amd_apu_board_" + Guid.NewGuid().ToString("N"));
-        readonly AppDomain domain;
+        readonly BoardDomain domain = new BoardDomain("board-amd-apu.ini");
         public readonly ProgramSteps Program;
 
         public class ProgramSteps : MarshalByRefObject
@@ -31,25 +26,16 @@ namespace Norrano.Tests.AmdRyzenMasterCmd
 
         public AmdApuBoard()
         {
-            Directory.CreateDirectory(copy);
-            foreach (string name in Directory.GetFiles(Bin).Where(f => f.EndsWith(".dll") || f.EndsWith(".exe") || f.EndsWith(".config"))
-                .Concat(new[] { "libIxtelioAmdRyzenMasterLib64.so", "libboard.so" }.Select(f => Path.Combine(Bin, f))))
-                File.Copy(name, Path.Combine(copy, Path.GetFileName(name)));
-            domain = AppDomain.CreateDomain("AMDRyzenMasterCmd", null, new AppDomainSetup { ApplicationBase = copy });
-            Program = (ProgramSteps)domain.CreateInstanceFromAndUnwrap(Path.Combine(copy, "Norrano.Tests.dll"), typeof(ProgramSteps).FullName);
-            Program.Load(Path.Combine(copy, "AMDRyzenMasterCmd.exe"));
-            string previous = Environment.GetEnvironmentVariable("NORRANO_BOARD");
-            Environment.SetEnvironmentVariable("NORRANO_BOARD", Path.Combine(Bin, "..", "stubs", "board-amd-apu.ini"));
-            try { Program.Export(InCopy("loaded.xml")); }   // the stand-ins load here, on the AMD board
-            finally { Environment.SetEnvironmentVariable("NORRANO_BOARD", previous); }
+            Program = domain.Create<ProgramSteps>();
+            Program.Load(InCopy("AMDRyzenMasterCmd.exe"));
+            domain.OnBoard(() => Program.Export(InCopy("loaded.xml")));   // the stand-ins load here, on the AMD board
         }
 
-        public string InCopy(string name) { return Path.Combine(copy, name); }
+        public string InCopy(string name) { return domain.InCopy(name); }
 
         public void Dispose()
         {
-            AppDomain.Unload(domain);
-            Directory.Delete(copy, true);
+            domain.Dispose();
         }
     }
 

@@ -1,6 +1,4 @@
 using System;
-using System.IO;
-using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Timers;
@@ -12,8 +10,7 @@ namespace Norrano.Tests.OLEDService
 {
     /// <summary>
     /// The OLED display service on the OLED stand-in board (stubs/board-oled.ini: group GroupH02, the display's
-    /// EC at 0x4E/0x4F with its V1.0 block at 0xFC130C90), in a domain of its own over a copy of bin/ whose
-    /// stand-ins (and the libboard.so beside them) first load with NORRANO_BOARD naming that board.
+    /// EC at 0x4E/0x4F with its V1.0 block at 0xFC130C90), in a domain of its own (BoardDomain) on that board.
     /// </summary>
     public class OledBoardTests
     {
@@ -54,27 +51,16 @@ namespace Norrano.Tests.OLEDService
         [Fact]
         public void OnTheOledBoard_TheServiceKeepsRunning_AndATickWritesTheBaseClockAndRatioIntoTheDisplaysBlock()
         {
-            string bin = Path.GetDirectoryName(typeof(Service).Assembly.Location);
-            string copy = Path.Combine(Path.GetTempPath(), "oled_board_" + Guid.NewGuid().ToString("N"));
-            string previous = Environment.GetEnvironmentVariable("NORRANO_BOARD");
-            Directory.CreateDirectory(copy);
-            foreach (string name in Directory.GetFiles(bin).Where(f => f.EndsWith(".dll") || f.EndsWith(".exe") || f.EndsWith(".config") || f.EndsWith(".so")))
-                File.Copy(name, Path.Combine(copy, Path.GetFileName(name)));
-            AppDomain domain = AppDomain.CreateDomain("OLEDDisplayService", null, new AppDomainSetup { ApplicationBase = copy });
-            byte[] block;
-            try
+            byte[] block = null;
+            using (BoardDomain board = new BoardDomain("board-oled.ini"))
             {
-                Environment.SetEnvironmentVariable("NORRANO_BOARD", Path.Combine(bin, "..", "stubs", "board-oled.ini"));
-                ServiceSteps steps = (ServiceSteps)domain.CreateInstanceFromAndUnwrap(Path.Combine(copy, "Norrano.Tests.dll"), typeof(ServiceSteps).FullName);
-                Assert.True(steps.Start());      // the display is supported: enabled, and the timer runs
-                Assert.True(steps.Tick());       // the tick wrote the display and restarted the timer
-                block = steps.ReadMemory(0xFC130C90, 8);
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("NORRANO_BOARD", previous);
-                AppDomain.Unload(domain);
-                Directory.Delete(copy, true);
+                ServiceSteps steps = board.Create<ServiceSteps>();
+                board.OnBoard(() =>
+                {
+                    Assert.True(steps.Start());      // the display is supported: enabled, and the timer runs
+                    Assert.True(steps.Tick());       // the tick wrote the display and restarted the timer
+                    block = steps.ReadMemory(0xFC130C90, 8);
+                });
             }
 
             // +0 base clock 10000 (100000 kHz from the mailbox, in 1/100 MHz), +2 ratio 45 (MSR 0x198),
