@@ -82,7 +82,14 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
             {
                 // IT879X
                 tempVoltageInputPlacements.Clear();
-                Init4VoltageInput4IT879X(ref tempVoltageInputPlacements);
+                if (HealthNumber == MotherboardGroupIdentification.Z390_AORUS_XTREME_WATERFORCE_GROUP)
+                {
+                    Init3VoltageInput4IT879X(ref tempVoltageInputPlacements);
+                }
+                else
+                {
+                    Init4VoltageInput4IT879X(ref tempVoltageInputPlacements);
+                }
                 // sensor count for second Super IO.
                 SecondSuperIOVoltageInputCount = tempVoltageInputPlacements.Count;
             }
@@ -454,6 +461,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
                         destinationValues.Add(fDest);
 
                     }
+                    bUpdate = true;
                     break;
 
                 default:
