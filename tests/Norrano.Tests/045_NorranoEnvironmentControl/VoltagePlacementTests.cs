@@ -42,6 +42,7 @@ namespace Norrano.Tests.EnvironmentControlLibrary
 
         [Theory]
         [InlineData("Intel390", MotherboardGroupIdentification.Z390_AORUS_MASTER_GROUP)]
+        [InlineData("Intel490", MotherboardGroupIdentification.Z590_AORUS_MASTER)]
         public void SecondChipReadings_GiveOneValuePerPlacementAndSucceed(string series, MotherboardGroupIdentification group)
         {
             object manager = Manager(series, group);

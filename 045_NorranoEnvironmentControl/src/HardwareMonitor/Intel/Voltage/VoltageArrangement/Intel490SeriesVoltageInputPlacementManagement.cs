@@ -404,6 +404,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
                             }
                         }
                     }
+                    retval = true;
                     break;
             }
             return retval;
