@@ -43,6 +43,7 @@ namespace Norrano.Tests.EnvironmentControlLibrary
         [Theory]
         [InlineData("Intel390", MotherboardGroupIdentification.Z390_AORUS_MASTER_GROUP)]
         [InlineData("Intel490", MotherboardGroupIdentification.Z590_AORUS_MASTER)]
+        [InlineData("Intel590", MotherboardGroupIdentification.Health1177_16)]
         public void SecondChipReadings_GiveOneValuePerPlacementAndSucceed(string series, MotherboardGroupIdentification group)
         {
             object manager = Manager(series, group);

@@ -682,6 +682,8 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
 
                         destinationValues.Add( tTmpDestinationTrunc );
                     }
+
+                    bIsOk = true;
                 }
                 break;
             }
