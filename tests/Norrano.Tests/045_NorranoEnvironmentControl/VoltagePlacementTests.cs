@@ -44,6 +44,7 @@ namespace Norrano.Tests.EnvironmentControlLibrary
         [InlineData("Intel390", MotherboardGroupIdentification.Z390_AORUS_MASTER_GROUP)]
         [InlineData("Intel490", MotherboardGroupIdentification.Z590_AORUS_MASTER)]
         [InlineData("Intel590", MotherboardGroupIdentification.Health1177_16)]
+        [InlineData("Intel690", (MotherboardGroupIdentification)0x8008090A)]
         public void SecondChipReadings_GiveOneValuePerPlacementAndSucceed(string series, MotherboardGroupIdentification group)
         {
             object manager = Manager(series, group);

@@ -534,6 +534,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
                         result              = Convert.ToSingle(Math.Round(value, 5, MidpointRounding.AwayFromZero));
                     destinationValues.Add(result);
                 }
+                bReturn                     = true;
                 break;
             default:
                 break;
