@@ -29,6 +29,7 @@ namespace Norrano.Tests.EnvironmentControlLibrary
 
         [Theory]
         [InlineData("Intel390", MotherboardGroupIdentification.Z390_AORUS_XTREME_WATERFORCE_GROUP, 10)]
+        [InlineData("Intel790", MotherboardGroupIdentification.Z790_X2365_1868_1511, 6)]
         public void CountsPerChip_MatchTheListGetGives(string series, MotherboardGroupIdentification group, int inputs)
         {
             object manager = Manager(series, group);
@@ -45,6 +46,7 @@ namespace Norrano.Tests.EnvironmentControlLibrary
         [InlineData("Intel490", MotherboardGroupIdentification.Z590_AORUS_MASTER)]
         [InlineData("Intel590", MotherboardGroupIdentification.Health1177_16)]
         [InlineData("Intel690", (MotherboardGroupIdentification)0x8008090A)]
+        [InlineData("Intel790", MotherboardGroupIdentification.Z790_X1926_1863_1507)]
         public void SecondChipReadings_GiveOneValuePerPlacementAndSucceed(string series, MotherboardGroupIdentification group)
         {
             object manager = Manager(series, group);

@@ -208,6 +208,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
                 case MotherboardGroupIdentification.Z790_X2366_1870_1512:
                 case MotherboardGroupIdentification.Z790_X2367_1871_1513:
                 case MotherboardGroupIdentification.Z790_X2368_1872_1514:
+                case MotherboardGroupIdentification.Z790_X2365_1868_1511:
                     #region Z790_X2360_1860_1505,Z790_X1933_1859_1504,Z790_X2363_1865_1509,Z790_X2364_1866_1510,Z790_X2366_1870_1512,Z790_X2367_1871_1513,Z790_X2368_1872_1514
                     RetrieveDDRVoltageInput(healthNumber, out ddrVoltageInput, out ddrVTTVoltageInput);
 
@@ -833,6 +834,8 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
 
                         destinationValues.Add(destinationValue);
                     }//for(int i = 0; 
+
+                    status = true;
                     #endregion
                     break;
 
@@ -841,8 +844,8 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
             }//switch (sourceHealthNumber)
 
 
-            // status is never set to true here, so callers get false even when destinationValues
-            // was filled.
+            // status is true once a board with the second chip has been converted, and stays
+            // false for other boards.
             return status;
         }
 
