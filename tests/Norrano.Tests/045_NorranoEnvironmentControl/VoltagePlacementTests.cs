@@ -30,6 +30,7 @@ namespace Norrano.Tests.EnvironmentControlLibrary
         [Theory]
         [InlineData("Intel390", MotherboardGroupIdentification.Z390_AORUS_XTREME_WATERFORCE_GROUP, 10)]
         [InlineData("Intel790", MotherboardGroupIdentification.Z790_X2365_1868_1511, 6)]
+        [InlineData("Intel990", MotherboardGroupIdentification.Norrano_Intel_990_Series_ITE8688E_AX_V2, 7)]
         public void CountsPerChip_MatchTheListGetGives(string series, MotherboardGroupIdentification group, int inputs)
         {
             object manager = Manager(series, group);
@@ -47,6 +48,8 @@ namespace Norrano.Tests.EnvironmentControlLibrary
         [InlineData("Intel590", MotherboardGroupIdentification.Health1177_16)]
         [InlineData("Intel690", (MotherboardGroupIdentification)0x8008090A)]
         [InlineData("Intel790", MotherboardGroupIdentification.Z790_X1926_1863_1507)]
+        [InlineData("Intel890", MotherboardGroupIdentification.MSI_Z87_DDR3_v0100)]
+        [InlineData("Intel990", MotherboardGroupIdentification.Norrano_Intel_990_Series_ITE8687E_XA)]
         public void SecondChipReadings_GiveOneValuePerPlacementAndSucceed(string series, MotherboardGroupIdentification group)
         {
             object manager = Manager(series, group);

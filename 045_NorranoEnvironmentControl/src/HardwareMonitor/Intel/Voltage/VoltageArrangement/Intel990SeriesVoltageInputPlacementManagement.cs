@@ -338,6 +338,9 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
                 case MotherboardGroupIdentification.Norrano_Intel_990_Series_ITE8688E_AXCE_V2:
                 case MotherboardGroupIdentification.Norrano_Intel_990_Series_ITE8688E_S_V2:
                 case MotherboardGroupIdentification.Norrano_Intel_990_Series_ITE8688E_AXP_V2:
+                    bResult = false;
+                    break;
+
                 case MotherboardGroupIdentification.Norrano_Intel_990_Series_ITE8688E_AX_V2_ITE8879E_XE_V2:
                 case MotherboardGroupIdentification.Norrano_Intel_990_Series_ITE8688E_S_V2_ITE8879E_XE_V3_eSPI:
                 case MotherboardGroupIdentification.Norrano_Intel_990_Series_ITE8687E_XA:
