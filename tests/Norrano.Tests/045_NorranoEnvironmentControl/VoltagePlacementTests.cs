@@ -31,6 +31,7 @@ namespace Norrano.Tests.EnvironmentControlLibrary
         [InlineData("Intel390", MotherboardGroupIdentification.Z390_AORUS_XTREME_WATERFORCE_GROUP, 10)]
         [InlineData("Intel790", MotherboardGroupIdentification.Z790_X2365_1868_1511, 6)]
         [InlineData("Intel990", MotherboardGroupIdentification.Norrano_Intel_990_Series_ITE8688E_AX_V2, 7)]
+        [InlineData("IntelX299", MotherboardGroupIdentification.MGID_20090009_09, 9)]
         public void CountsPerChip_MatchTheListGetGives(string series, MotherboardGroupIdentification group, int inputs)
         {
             object manager = Manager(series, group);

@@ -81,9 +81,12 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
 
             // Initialize voltage inputs of controller for first one.
             pVoltageInputPlacementDescs = new List<VoltageInputPlacement>();
-            // The list is filled only to count the first chip's inputs; for Skylake-X the count is
-            // 7, otherwise 6.
-            this.InitVoltageInput4IT8686(ref pVoltageInputPlacementDescs, bSkylakeX);
+            // The list is filled only to count the first chip's inputs, with the same layout that
+            // Get uses for this group.
+            if (this.HealthNumber == MotherboardGroupIdentification.MGID_20090009_09)
+                this.InitVoltageInput4IT8686MGID20xxxx09(ref pVoltageInputPlacementDescs);
+            else
+                this.InitVoltageInput4IT8686(ref pVoltageInputPlacementDescs, bSkylakeX);
 
             this.FirstSuperIOVoltageInputCount = pVoltageInputPlacementDescs.Count;
 
@@ -94,10 +97,12 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
                 pVoltageInputPlacementDescs.Clear();
 
                 // Initialize voltage inputs of controller for second one.
-                this.InitVoltageInput4IT879X(ref pVoltageInputPlacementDescs, bSkylakeX);
+                if (this.HealthNumber == MotherboardGroupIdentification.MGID_20090009_09)
+                    this.InitVoltageInput4IT879XMGID20xxxx09(ref pVoltageInputPlacementDescs);
+                else
+                    this.InitVoltageInput4IT879X(ref pVoltageInputPlacementDescs, bSkylakeX);
 
-                // Skylake-X gives 4 entries here (indices 1, 2, 4, 5); any other processor gives 2
-                // (indices 2 and 4).
+                // The count follows the same layout that Get uses for this group.
                 this.SecondSuperIOVoltageInputCount = pVoltageInputPlacementDescs.Count;
             }
         }
@@ -127,9 +132,8 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
                 return;
             }
 
-            // The constructor counts inputs with the generic layouts for every group, but
-            // MGID_20090009_09 is listed here with its own layout, so the counts and this list can
-            // differ for that group.
+            // MGID_20090009_09 is listed here with its own layout, which the constructor also
+            // uses when counting inputs for that group.
             switch (this.HealthNumber)
             {
                 case MotherboardGroupIdentification.MGID_20090109_09:
