@@ -51,6 +51,8 @@ namespace Norrano.Tests.EnvironmentControlLibrary
         [InlineData("Intel790", MotherboardGroupIdentification.Z790_X1926_1863_1507)]
         [InlineData("Intel890", MotherboardGroupIdentification.MSI_Z87_DDR3_v0100)]
         [InlineData("Intel990", MotherboardGroupIdentification.Norrano_Intel_990_Series_ITE8687E_XA)]
+        [InlineData("Intel200", MotherboardGroupIdentification._98C_8688_2)]
+        [InlineData("Intel300", MotherboardGroupIdentification._302_8688_2)]
         public void SecondChipReadings_GiveOneValuePerPlacementAndSucceed(string series, MotherboardGroupIdentification group)
         {
             object manager = Manager(series, group);

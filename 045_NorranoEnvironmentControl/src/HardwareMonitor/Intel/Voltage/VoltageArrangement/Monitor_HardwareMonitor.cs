@@ -303,6 +303,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
                 (healthNumber == MotherboardGroupIdentification._98C_8693_1) ||
                 (healthNumber == MotherboardGroupIdentification._98C_8693_2))
             {
+                flag = true;
                 for (index = 0; index < sourceValues.Count; index++)
                 {
                     // Raw inputs 0 and 3 are skipped, so with six readings the output holds four
@@ -664,6 +665,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
             if ((healthNumber == MotherboardGroupIdentification._302_8688_2) ||
                 (healthNumber == MotherboardGroupIdentification._310_8688_2))
             {
+                flag = true;
                 // Only the groups that carry the second chip produce any values here. Any other
                 // group leaves destinationValues empty, so this list has to stay in step with
                 // CheckSupportStatus4SecondController and with the two-chip case in Get.
