@@ -996,7 +996,8 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage
                 case MotherboardHealthIdentification.MHID_A003:
                 case MotherboardHealthIdentification.MHID_A006:
                 case MotherboardHealthIdentification.MHID_A007:
-                    pVoltageCount = pEnvironmentController.VoltageCount;
+                    // VIN2 and VIN3 are skipped when the readings are appended, so they are not counted.
+                    pVoltageCount = Math.Max(pEnvironmentController.VoltageCount - 2, Math.Min(pEnvironmentController.VoltageCount, 2));
                     break;
 
                 case MotherboardHealthIdentification.MHID_E008:
