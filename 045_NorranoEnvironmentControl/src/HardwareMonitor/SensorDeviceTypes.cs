@@ -20,7 +20,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor
         Frequency = 0x00000002,
         Temperature = 0x00000004,
         Fan = 0x00000008,
-        Control = 0x0000000A,
+        Control = 0x00000010,
         Power = 0x00000020,
         Current = 0x00000040,
         Flow = 0x00000080,
