@@ -101,16 +101,16 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.SystemAlert
                     controlOne.Unit = TemperatureConvert.CelsiusUnit;
 
                     controlOne.CurrentLimitValue =
-                        Convert.ToSingle(System.Math.Round(TemperatureConvert.
-                        ToCelsius(controlOne.CurrentLimitValue)));
+                        Convert.ToSingle(System.Math.Round(
+                        controlOne.CurrentLimitValue));
 
                     controlOne.MinimumValue =
-                        Convert.ToSingle(System.Math.Round(TemperatureConvert.
-                        ToCelsius(controlOne.MinimumValue)));
+                        Convert.ToSingle(System.Math.Round(
+                        controlOne.MinimumValue));
 
                     controlOne.MaximumValue =
-                        Convert.ToSingle(System.Math.Round(TemperatureConvert.
-                        ToCelsius(controlOne.MaximumValue)));
+                        Convert.ToSingle(System.Math.Round(
+                        controlOne.MaximumValue));
                 }
                 else
                 {
