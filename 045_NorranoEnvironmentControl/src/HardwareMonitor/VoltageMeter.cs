@@ -54,18 +54,27 @@ namespace Norrano.EnvironmentControl.HardwareMonitor
             {
                 if( m_it879XSynchronizationManager.IsSupported )
                 {
-                    if( !m_it879XSynchronizationManager.Lock( out pCurrentMutualExclusion ) )
+                    bool bLocked = m_it879XSynchronizationManager.Lock( out pCurrentMutualExclusion );
+                    if( !bLocked )
                     {
                         // transient protection,
                         // we will try again
                         for( int tryCount = 0; tryCount < 3; ++tryCount )
                         {
                             if( m_it879XSynchronizationManager.Lock( out pCurrentMutualExclusion ) )
-                            { break; }
+                            { bLocked = true; break; }
                         }
+                    }
+                    if( !bLocked )
+                    {
+                        pCurrentMutualExclusion = null;
+                        return bResult;
                     }
                 }
             }
+            // The disable call got no lock and programmed nothing, so neither does the enable call.
+            else if( bUsingMutex && pCurrentMutualExclusion == null && m_it879XSynchronizationManager.IsSupported )
+            { return bResult; }
 
             try
             {
