@@ -130,6 +130,8 @@ namespace Norrano.EnvironmentControl.LightingControl
 
             // The hardware receives the caller's list, not the copy in Colors.
             bResult = m_iteH2RamManager.InitializeTable(newStaticColor, newCyclingColors, newColorChangeInterval, out pNewMode);
+            if (bResult)
+                StaticColor = newStaticColor;
 
             return bResult;
         }
