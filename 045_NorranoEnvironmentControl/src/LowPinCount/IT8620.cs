@@ -86,7 +86,7 @@ namespace Norrano.EnvironmentControl.LowPinCount
 		}
 
 		/// <summary>
-		/// Counts the control outputs in use. Outputs 2 to 4 count when their output mode is PWM,
+		/// Counts the control outputs in use. Outputs 2 to 4 count when their output mode is Smart Guardian,
 		/// and outputs 4 and 5 count when their Smart Guardian slot is activated.
 		/// </summary>
 		protected override int RetrieveFanControlAmount()
@@ -100,15 +100,15 @@ namespace Norrano.EnvironmentControl.LowPinCount
 			FanControlOutputModeSelection modeSelection3 = 0;
 			FanControlOutputModeSelection modeSelection4 = 0;
 			GetFanControlOutputModeSelection(out modeSelection2, out modeSelection3, out modeSelection4);
-			if(modeSelection2 == FanControlOutputModeSelection.PWM)
+			if(modeSelection2 == FanControlOutputModeSelection.SmartGuardianMode)
 			{
 				count++;
 			}
-			if(modeSelection3 == FanControlOutputModeSelection.PWM)
+			if(modeSelection3 == FanControlOutputModeSelection.SmartGuardianMode)
 			{
 				count++;
 			}
-			if(modeSelection4 == FanControlOutputModeSelection.PWM)
+			if(modeSelection4 == FanControlOutputModeSelection.SmartGuardianMode)
 			{
 				count++;
 			}
@@ -220,7 +220,7 @@ namespace Norrano.EnvironmentControl.LowPinCount
 				else
 				{
 					val |= 0x84;
-					val &= 0x40;
+					val &= 0xBF;
 					isSuccess = WriteByte(register, val);
 				}
 			}
