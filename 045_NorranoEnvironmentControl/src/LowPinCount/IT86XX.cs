@@ -1076,8 +1076,8 @@ namespace Norrano.EnvironmentControl.LowPinCount
         }
 
         /// <summary>
-        /// Writes one config per register in the group. The caller's list must have at least as
-        /// many entries as there are points (three), otherwise indexing it throws.
+        /// Writes one config per register in the group, up to the number of configs given. Points
+        /// beyond the end of the caller's list are left as they are.
         /// </summary>
         protected void Write2FanExtraVector(int fanControlIndex, List<FanExtraVectorConfig> fanExtraVectorConfigs)
         {
@@ -1104,7 +1104,7 @@ namespace Norrano.EnvironmentControl.LowPinCount
                     return;
                 }
 
-                for (int i = 0; i < fanControlExtraVectorRegister.Registers.Count; i++)
+                for (int i = 0; i < fanControlExtraVectorRegister.Registers.Count && i < fanExtraVectorConfigs.Count; i++)
                 {
                     fanExtraVectorRegister = fanControlExtraVectorRegister.Registers[i];
                     fanExtraVectorConfig = fanExtraVectorConfigs[i];
@@ -1210,7 +1210,7 @@ namespace Norrano.EnvironmentControl.LowPinCount
         }
 
         /// <summary>
-        /// Reads bits 6..7 of register 0x06 as the current bank and reports it through
+        /// Reads bits 6..5 of register 0x06 as the current bank and reports it through
         /// pPreviousBankIndex even when the read or write fails. Returns false both when the bank
         /// was already selected and when the write fails, so callers compare indices rather than
         /// trust the return value.
@@ -1228,7 +1228,7 @@ namespace Norrano.EnvironmentControl.LowPinCount
             {
                 return succeeded;
             }
-            // Example: tempData 0x80 gives bits 7..6 = 10, so temp is 2.
+            // Example: tempData 0x40 gives bits 6..5 = 10, so temp is 2.
             temp = BitHelper.GetBits(tempData, 6, 2);
             pPreviousBankIndex = temp;
             if (temp == newBankIndex)
@@ -1236,10 +1236,9 @@ namespace Norrano.EnvironmentControl.LowPinCount
                 BankIndex = temp;
                 return succeeded;
             }
-            // The new index is ORed in at bit 5, while the current bank is read from bits 6..7,
-            // and old bits are never cleared. Selecting 0x02 sets bit 6 (0x02 << 5 = 0x40), which
-            // the read side sees as bank 1.
-            calibratedBank = Convert.ToByte(tempData | newBankIndex << 0x05);
+            // The old bank bits 6..5 are cleared and the new index is placed there, matching the
+            // read side. Selecting 0x02 sets bit 6 (0x02 << 5 = 0x40).
+            calibratedBank = Convert.ToByte((tempData & 0x9F) | newBankIndex << 0x05);
             succeeded = WriteByte(SMI_MASK_REGISTER3, calibratedBank);
             if (!succeeded)
             {
