@@ -284,10 +284,10 @@ namespace Norrano.EnvironmentControl.LowPinCount {
             }
             switch(targetIndex) {
                 case 0:
-                    bPlugin = (targetTemperature != VAL_SUBZERO1_NO_PLUGIN);
+                    bPlugin = ((UInt16)targetTemperature != VAL_SUBZERO1_NO_PLUGIN);
                     break;
                 case 1:
-                    bPlugin = (targetTemperature != VAL_SUBZERO1_NO_PLUGIN);
+                    bPlugin = ((UInt16)targetTemperature != VAL_SUBZERO2_NO_PLUGIN);
                     break;
             }
             return bPlugin;
