@@ -424,9 +424,15 @@ namespace Norrano.EnvironmentControl.LowPinCount
             {
                 nTsirValue = (tsir & 0x0C) >> 2;
             }
-            // The two-bit field is passed where a fan index is expected, so the result is the
-            // selection held in the PWM register at that index, not a direct decode of the field.
-            RetrieveTemperatureInputSelection(nTsirValue, bIgnoreActualFanControlRegisterCount, ref pTemperatureInputSelection);
+            // The two-bit field is decoded with the same encoding as the PWM control register.
+            if (nTsirValue == 1)
+            {
+                pTemperatureInputSelection = FanTemperatureInput.PWM1TEMP3;
+            }
+            else if (nTsirValue == 2)
+            {
+                pTemperatureInputSelection = FanTemperatureInput.PWM1TEMP2;
+            }
             return;
         }
         /// <summary>
@@ -709,7 +715,7 @@ namespace Norrano.EnvironmentControl.LowPinCount
                     return;
                 }
                 //converting slope Control value to real slope value.
-                smartGuardianFanConfig.Slope = ConvertSlopePwmToSlope(averageFlagAndSlope);
+                smartGuardianFanConfig.Slope = ConvertSlopePwmToSlope((byte)(averageFlagAndSlope & 0x7F));
                 smartGuardianFanConfig.DeltaTemperature = ReadByte(sgamr.DeltaTemperature, out bResult);
                 if (!bResult)
                 {
