@@ -107,6 +107,10 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.Converters
             if (bEnableFanSmoothing == true)
             {
                 bSlopPwmWithoutFanSmoothing = bSlopPwm;
+                if (bSlopPwmWithoutFanSmoothing > 127)
+                {
+                    bSlopPwmWithoutFanSmoothing = 127;
+                }//if
                 // Convert.ToByte cannot overflow here, because OR-ing 0x80 into a byte stays
                 // within 255.
                 bSlopPwm = System.Convert.ToByte(bSlopPwmWithoutFanSmoothing | 0x80);
