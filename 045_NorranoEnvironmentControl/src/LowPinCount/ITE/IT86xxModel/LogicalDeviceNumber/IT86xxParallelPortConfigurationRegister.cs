@@ -65,7 +65,12 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.LogicalDeviceNu
                 mutexMBPnPMode = new System.Threading.Mutex(true, this.MutexName4MBPnPMode, out bNewTmpExistAndCreated);
                 if (!bNewTmpExistAndCreated)
                 {
-                    mutexMBPnPMode.WaitOne(this.MutexTimeout4MBPnPMode);
+                    if (!mutexMBPnPMode.WaitOne(this.MutexTimeout4MBPnPMode))
+                    {
+                        mutexMBPnPMode = null;
+                        bOperationSucc = false;
+                        return bOperationSucc;
+                    }
                 }
 
                 bChipIdTestSucc = this.TestCode(registerPort, valuePort, 
