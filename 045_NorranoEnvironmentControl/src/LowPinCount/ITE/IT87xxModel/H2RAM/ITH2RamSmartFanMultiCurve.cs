@@ -1536,6 +1536,11 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM
                     newFanSign = true;
                     absValue = newFanSlope;
                 }
+                else
+                {
+                    newFanSign = true;
+                    absValue = 0;
+                }
 
                 regValue = SlopeRegisterConverter.ToRegisterValue4ExtraVector(newFanSign, absValue);
 
