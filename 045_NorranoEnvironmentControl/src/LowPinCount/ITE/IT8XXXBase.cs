@@ -485,6 +485,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
 
             if (m_pwmControlRegisters == null || m_pwmControlRegisters.Count == 0) { return; }
             if (fanControlIndex >= m_pwmControlRegisters.Count) { return; }
+            if (m_controlValues == null || fanControlIndex >= m_controlValues.Count) { return; }
 
             // 讀取硬體緩衝資料區
             readValue = m_controlValues[fanControlIndex];
