@@ -586,7 +586,10 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                     // to MutexTimeout4MBPnPMode, but it goes on even if the wait times out.
                     pMutex = new Mutex(true, MutexName4MBPnPMode, out bCreateFirst);
                     if (!bCreateFirst)
-                    { pMutex.WaitOne(MutexTimeout4MBPnPMode); }
+                    {
+                        try { bCreateFirst = pMutex.WaitOne(MutexTimeout4MBPnPMode); }
+                        catch (AbandonedMutexException) { bCreateFirst = true; }
+                    }
 
                     // TestCode decides whether the configuration sequence is needed. When it
                     // returns false, the chip is taken to be already in configuration mode, so no
@@ -661,10 +664,9 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                     IT87Exit(registerPort, valuePort);
                     bEnterStatus = false;
                 }
-                // The mutex is released even when the wait timed out without acquiring it.
-                // ReleaseMutex then throws from the finally block, and the caller's catch turns
-                // that into a failed lookup.
-                if (pMutex != null)
+                // The mutex is released only when this call owns it, either by creating it or
+                // by a wait that did not time out.
+                if (pMutex != null && bCreateFirst)
                 {
                     pMutex.ReleaseMutex();
                 }
@@ -794,7 +796,10 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                     // keep using this same name.
                     pMutex = new Mutex(true, mutexName, out bCreateFirst);
                     if (!bCreateFirst)
-                    { pMutex.WaitOne(MutexTimeout4MBPnPMode); }
+                    {
+                        try { bCreateFirst = pMutex.WaitOne(MutexTimeout4MBPnPMode); }
+                        catch (AbandonedMutexException) { bCreateFirst = true; }
+                    }
 
                     bActivate = TestCode(registerPort, valuePort, CHIP_ID_REGISTER, "Chip ID");
                     if (bActivate == false)
@@ -880,7 +885,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                     IT87Exit(registerPort, valuePort);
                     bEnterStatus = false;
                 }
-                if (pMutex != null)
+                if (pMutex != null && bCreateFirst)
                 {
                     pMutex.ReleaseMutex();
                 }
@@ -1088,7 +1093,10 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                 // mutex and probes the hardware again.
                 pMutex = new Mutex(true, mutexName, out bCreateFirst);
                 if (!bCreateFirst)
-                { pMutex.WaitOne(MutexTimeout4MBPnPMode); }
+                {
+                    try { bCreateFirst = pMutex.WaitOne(MutexTimeout4MBPnPMode); }
+                    catch (AbandonedMutexException) { bCreateFirst = true; }
+                }
 
                 // Read Chip No.
                 bActivate = TestCode(registerPort, valuePort, CHIP_ID_REGISTER, "Chip ID");
@@ -1146,7 +1154,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                     IT87Exit(registerPort, valuePort);
                     bEnterStatus = false;
                 }
-                if (pMutex != null)
+                if (pMutex != null && bCreateFirst)
                 {
                     pMutex.ReleaseMutex();
                 }
