@@ -37,6 +37,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.LogicalDeviceNumber
             bool bChipIdValidate = false;
             bool bEnterForSwitchMode = false;
             bool isNewMutexCreated = false;
+            bool isMutexOwned = false;
 
             Mutex bmExit = null;
 			try
@@ -47,11 +48,19 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.LogicalDeviceNumber
 				// The mutex name is shared across processes, so config-mode access is serialized
 				// machine-wide.
 				bmExit = new Mutex(true, this.MutexName4MBPnPMode, out isNewMutexCreated);
-				if (!isNewMutexCreated)
+				// If the wait times out the mutex is not owned, so the method returns without
+				// touching the hardware.
+				try
 				{
-					// The wait result is ignored: after the 800 ms timeout the code goes on
-					// without the mutex.
-					bmExit.WaitOne(this.MutexTimeout4MBPnPMode);
+					isMutexOwned = isNewMutexCreated || bmExit.WaitOne(this.MutexTimeout4MBPnPMode);
+				}
+				catch (AbandonedMutexException)
+				{
+					isMutexOwned = true;
+				}
+				if (!isMutexOwned)
+				{
+					return bRet;
 				}
 
 				// the chip id checking procedure is equivalent of the 
@@ -106,7 +115,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.LogicalDeviceNumber
 					IT87Exit(portIndex, valuePort);
 					bEnterForSwitchMode = false;
 				}
-				if (bmExit != null)
+				if (bmExit != null && isMutexOwned)
 				{
 					bmExit.ReleaseMutex();
 				}
@@ -133,6 +142,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.LogicalDeviceNumber
             bool bChipIdValidate = false;
             bool bEnterForSwitchMode = false;
 			bool isNewMutexCreated = false;
+			bool isMutexOwned = false;
 
             Mutex bmExit = null;
 			try
@@ -143,9 +153,17 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.LogicalDeviceNumber
 				valuePort = Convert.ToUInt16(this.ValuePort);
 
 				bmExit = new Mutex(true, this.MutexName4MBPnPMode, out isNewMutexCreated);
-				if (!isNewMutexCreated)
+				try
 				{
-					bmExit.WaitOne(this.MutexTimeout4MBPnPMode);
+					isMutexOwned = isNewMutexCreated || bmExit.WaitOne(this.MutexTimeout4MBPnPMode);
+				}
+				catch (AbandonedMutexException)
+				{
+					isMutexOwned = true;
+				}
+				if (!isMutexOwned)
+				{
+					return bRet;
 				}
 
 				// the chip id checking procedure is equivalent of the 
@@ -176,7 +194,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.LogicalDeviceNumber
 					IT87Exit(portIndex, valuePort);
 					bEnterForSwitchMode = false;
 				}
-				if (bmExit != null)
+				if (bmExit != null && isMutexOwned)
 				{
 					bmExit.ReleaseMutex();
 				}
