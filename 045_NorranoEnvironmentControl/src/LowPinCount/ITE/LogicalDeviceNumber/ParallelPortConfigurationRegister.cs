@@ -210,7 +210,12 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.LogicalDeviceNumber
                 mutexMBPnPMode = new System.Threading.Mutex(true, this.MutexName4MBPnPMode, out bNewTmpExistAndCreated);
                 if (!bNewTmpExistAndCreated)
                 {
-                    mutexMBPnPMode.WaitOne(this.MutexTimeout4MBPnPMode);
+                    if (!mutexMBPnPMode.WaitOne(this.MutexTimeout4MBPnPMode))
+                    {
+                        mutexMBPnPMode.Close();
+                        mutexMBPnPMode = null;
+                        return false;
+                    }
                 }
 
                 // A 0xFFFF chip ID word is taken as the sign that the enter sequence is needed.
@@ -310,7 +315,12 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.LogicalDeviceNumber
                 mutexMBPnPMode = new System.Threading.Mutex(true, this.MutexName4MBPnPMode, out bNewTmpExistAndCreated);
                 if (!bNewTmpExistAndCreated)
                 {
-                    mutexMBPnPMode.WaitOne(this.MutexTimeout4MBPnPMode);
+                    if (!mutexMBPnPMode.WaitOne(this.MutexTimeout4MBPnPMode))
+                    {
+                        mutexMBPnPMode.Close();
+                        mutexMBPnPMode = null;
+                        return false;
+                    }
                 }
 
                 bChipIdTestSucc = this.TestCode(registerPort, valuePort, 
