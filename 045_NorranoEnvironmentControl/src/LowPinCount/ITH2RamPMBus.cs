@@ -356,6 +356,7 @@ namespace Norrano.EnvironmentControl.LowPinCount
 
                 #region 實行動作
                 this.RetrievePMBusStatus(out individualStatus, out bCurrentEnable, out bIsSupport);
+                bCurrentEnable = bIsSupport && !bCurrentEnable;
                 if (!bIsSupport)
                 {
                     return bCurrentEnable;
@@ -937,7 +938,7 @@ namespace Norrano.EnvironmentControl.LowPinCount
                 else                      // 小於等於0x20
                 { hexV2 = (int)(part2); }
 
-                result = Math.Pow(hexV1, hexV2);
+                result = hexV1 * Math.Pow(2, hexV2);
                 #endregion
 
                 pNewHardwareMonitoredData = new HardwareMonitoredData();
@@ -1046,7 +1047,7 @@ namespace Norrano.EnvironmentControl.LowPinCount
                     return;
                 }
 
-                result = Math.Pow(resultValue, currentParameter);
+                result = resultValue * Math.Pow(2, currentParameter);
 
                 pNewHardwareMonitoredData = new HardwareMonitoredData();
                 // The type is fixed to Voltage through an int cast, because two enums named
@@ -1426,7 +1427,7 @@ namespace Norrano.EnvironmentControl.LowPinCount
                 for (int i = 0; i < offsetTable.Count; i++)
                 {
                     byteValue = this.ReadByte(offsetTable[i], out dataresult);
-                    if (dataresult || byteValue == 0)
+                    if (!dataresult || byteValue == 0)
                     {
                         break;
                     }
@@ -1471,7 +1472,7 @@ namespace Norrano.EnvironmentControl.LowPinCount
                 for (int i = 0; i < offsetTable.Count; i++)
                 {
                     byteValue = this.ReadByte(offsetTable[i], out dataresult);
-                    if (dataresult || byteValue == 0)
+                    if (!dataresult)
                     {
                         break;
                     }
