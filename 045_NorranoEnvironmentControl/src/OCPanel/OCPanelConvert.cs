@@ -120,22 +120,19 @@ namespace Norrano.EnvironmentControl.OCPanel
         {
             UInt32 tempResult = 0;
             int moveBits = 0;
-            // The control type is written as one bit, 1 << (type + 1), not as a 3-bit number.
-            // Frequency gives 0x2, Voltage 0x4, Others 0x8. ToType reads these back as 1, 2 and 4,
-            // so only Voltage round-trips unchanged.
+            // The control type is written as a 3-bit number in bits 1 to 3, as ToType reads it.
             UInt32 lowBit = 1;
             
             pNewAttribute = 0;
 
             // bit-1 ~ 3
-            moveBits = (int)controlType;
-            moveBits++;
-            tempResult = lowBit << moveBits;
+            moveBits = 1;
+            tempResult = ((UInt32)controlType & 0x07) << moveBits;
 
             pNewAttribute = tempResult;
 
             // Append other bits flag
-            pNewAttribute = pNewAttribute | sourceAttribute;
+            pNewAttribute = pNewAttribute | (sourceAttribute & ~((UInt32)0x07 << 1));
 
             // bit-0
             if (bReadOnly)

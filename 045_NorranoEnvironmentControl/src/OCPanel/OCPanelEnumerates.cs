@@ -109,8 +109,8 @@ namespace Norrano.EnvironmentControl.OCPanel
     public enum OCPanelControlType
     { 
         /// <summary>
-        /// These numbers are the 3-bit field that ToType decodes; ToAttribute uses them as a shift
-        /// amount instead.
+        /// These numbers are the 3-bit field (bits 1 to 3) that ToType decodes and ToAttribute
+        /// writes.
         /// </summary>
         Frequency = 0,
         Voltage = 1,
