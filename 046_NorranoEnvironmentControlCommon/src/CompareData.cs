@@ -148,8 +148,8 @@ namespace Norrano.EnvironmentControl.Common
 			
 			if (isEqual == false) return isEqual;
 			
-            // If the vector counts differ, this returns the false left over from the check above.
-            if (dataConfigA.ExtraVectorConfigs.Count != dataConfigB.ExtraVectorConfigs.Count) return isEqual;
+            // If the vector counts differ, this returns false.
+            if (dataConfigA.ExtraVectorConfigs.Count != dataConfigB.ExtraVectorConfigs.Count) return false;
 			
             for (int idx = 0; idx < dataConfigA.ExtraVectorConfigs.Count; idx++)
             {
