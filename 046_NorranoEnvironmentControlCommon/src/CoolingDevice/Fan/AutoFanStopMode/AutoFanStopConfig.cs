@@ -84,6 +84,8 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan.AutoFanStopMode
             if (!bEquals)
                 return bEquals;
 
+            bEquals = false;
+
             // Mode
             if (this.Mode != other.Mode)
                 return bEquals;
