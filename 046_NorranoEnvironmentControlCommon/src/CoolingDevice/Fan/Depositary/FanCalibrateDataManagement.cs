@@ -106,8 +106,8 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan.Depositary
             }
         }
         /// <summary>
-        /// As with Read, failures are swallowed underneath, so an out-of-range index or an empty
-        /// collection writes nothing without an error.
+        /// Unlike Read, failures underneath are passed on to the caller, so an out-of-range index
+        /// or an empty collection writes nothing and raises an error.
         /// </summary>
         public void Write(int fanControlIndex, ref FanSpeedDataCollection pFanSpeedDatas)
         {
@@ -480,6 +480,7 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan.Depositary
             }
             catch
             {
+                throw;
             }
         }
         private void WriteCalibrateData4WinRegistry(
