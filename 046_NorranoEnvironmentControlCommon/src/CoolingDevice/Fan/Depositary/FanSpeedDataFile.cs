@@ -103,17 +103,9 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan.Depositary
             }
             #endregion
 
+            string tempFilePath = FilePath + ".tmp";
             try
             {
-                #region ## Delete file ##
-                // The old file is removed before serializing, so a failure below leaves no file
-                // and returns false.
-                if (File.Exists(FilePath))
-                {
-                    File.Delete(FilePath);
-                }
-                #endregion
-
                 #region ## Root element ##
                 XElement xProfileArray = new XElement(STR_ROOT_NAME);
                 #endregion
@@ -128,13 +120,33 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan.Depositary
                 #endregion
 
                 #region ## Write File ##
-                xProfileArray.Save(FilePath);
+                xProfileArray.Save(tempFilePath);
                 #endregion
+
+                #region ## Delete file ##
+                // The old file is removed only after the new content has been saved,
+                // so a failure before this point leaves the old file in place.
+                if (File.Exists(FilePath))
+                {
+                    File.Delete(FilePath);
+                }
+                #endregion
+                File.Move(tempFilePath, FilePath);
                 bIsOK = true;
             }
             catch
             {
                 bIsOK = false;
+                try
+                {
+                    if (File.Exists(tempFilePath))
+                    {
+                        File.Delete(tempFilePath);
+                    }
+                }
+                catch
+                {
+                }
             }
 
             return bIsOK;
