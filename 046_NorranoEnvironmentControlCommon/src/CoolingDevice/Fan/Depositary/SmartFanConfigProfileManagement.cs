@@ -217,8 +217,8 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan.Depositary
                 pFanConfig.FixedModeConfig.Slope = (pSmartGuardianFanConfigTemp.Slope == 0) ? 0 : 1;
                 pFanConfig.FixedModeConfig.DeltaTemperature = pSmartGuardianFanConfigTemp.DeltaTemperature;
                 pFanConfig.FixedModeConfig.TargetZoneBoundary = pSmartGuardianFanConfigTemp.TargetZoneBoundary;
-                // Write goes through WriteFanConfig, which swallows every error, so CreateNew
-                // gives no sign of a failed save.
+                // Write goes through WriteFanConfig, which passes backend errors on, so a failed
+                // save throws from CreateNew.
                 this.Write(fanControlIndex, ref pFanConfig);
 
             }
@@ -229,8 +229,7 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan.Depositary
         }
 
         /// <summary>
-        /// Errors from the storage layer are swallowed in WriteFanConfig, so a failed save returns
-        /// normally.
+        /// Errors from the storage layer are passed on by WriteFanConfig, so a failed save throws.
         /// </summary>
         public void Write(int fanControlIndex, ref SmartFanConfig pFanConfig)
         {
@@ -567,8 +566,7 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan.Depositary
         }
 
         /// <summary>
-        /// Exceptions from either backend are swallowed here, so the rethrows in the helpers only
-        /// reach this catch.
+        /// Exceptions from either backend are passed on to the caller.
         /// </summary>
         private void WriteFanConfig(int fanControlIndex, ref SmartFanConfig pFanConfig)
         {
@@ -586,6 +584,7 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan.Depositary
             }
             catch
             {
+                throw;
             }
         }
 
