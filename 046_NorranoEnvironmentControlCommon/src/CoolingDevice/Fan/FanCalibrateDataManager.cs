@@ -123,8 +123,8 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan
         }
 
         /// <summary>
-        /// ReadCalibrateData and WriteCalibrateData swallow all exceptions, including the range and
-        /// empty-collection checks, so a failed write is silent.
+        /// WriteCalibrateData passes on all exceptions, including the range and empty-collection
+        /// checks, so a failed write reaches the caller.
         /// </summary>
         public void Write(int fanControlIndex,
                             ref FanSpeedDataCollection pFanSpeedDatas)
@@ -518,7 +518,7 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan
             }
             catch
             {
-
+                throw;
             }
         }
 
