@@ -574,8 +574,8 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan
                 FanSpeedDataFile fanProfile = m_profileCreater as FanSpeedDataFile;
                 fanProfile.FilePath = strFilePath;
 
-                // The accessor deletes the old file before it saves. If the save fails after that,
-                // the previous calibration is lost.
+                // The accessor saves to a temporary file first and replaces the old file only
+                // after that save succeeded, so a failed save keeps the previous calibration.
                 fanProfile.Write(ref pFanSpeedDatas);
 
                 // The file is marked hidden again after every write, because the delete and

@@ -78,16 +78,13 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan
 			}
 		}
 		/// <summary>
-		/// An empty FilePath returns without doing anything. The old file is removed before the new
-		/// one is written, so the rewrite is not atomic.
+		/// An empty FilePath returns without doing anything. The new contents are written to a
+		/// temporary file first, and the old file is only replaced once that write has succeeded.
 		/// </summary>
 		public override void Write(ref FanSpeedDataCollection pFanSpeedDatas)
 		{
 			if (string.IsNullOrEmpty(this.FilePath))
 				return;
-
-			if (File.Exists(this.FilePath))
-				File.Delete(this.FilePath);
 
 			try
 			{
@@ -100,7 +97,13 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan
 					xmlContents.Add(profileItem);
 				}
 
-				xmlContents.Save(this.FilePath);
+				string tempPath = this.FilePath + ".tmp";
+				xmlContents.Save(tempPath);
+
+				if (File.Exists(this.FilePath))
+					File.Delete(this.FilePath);
+
+				File.Move(tempPath, this.FilePath);
 			}
 			catch
 			{
