@@ -215,7 +215,7 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan
                 else
                 {
                     // 之後的曲線起始點 = 前一條後面延伸算出來PWM值
-                    prevNo = i - 1;
+                    prevNo = i;
                     // destinationData[prevNo] is the entry added for segment prevNo-1 (or the base
                     // curve when prevNo is 0). This is correct only if the list was empty on
                     // entry.
