@@ -20,5 +20,18 @@ namespace Norrano.Tests.EnvironmentControlCommon
 
             Assert.False(CompareData.CompareDataConfig(a, b));
         }
+
+        // A base curve of 200 + 5 per degree from 40 degrees asks for 400 at 80 degrees; the duty is
+        // capped at 255.
+        [Fact]
+        public void MultiCurveDutyIsCappedAt255()
+        {
+            var config = new SmartFanMultiCurveConfig { Mode = FanConfigMode.SmartFanMode };
+            config.SmartModeConfig.FanConfig.TemperatureLimitValueOfFanStart = 40;
+            config.SmartModeConfig.FanConfig.StartPWM = 200;
+            config.SmartModeConfig.FanConfig.Slope = 5.0f;
+
+            Assert.Equal(255.0f, SmartFanMultiCurveConfigConverter.ToPwm(80, config));
+        }
     }
 }

@@ -292,7 +292,7 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan
                                             temperature,
                                             out rePWM);
 
-                    return rePWM;
+                    return Math.Min(rePWM, 255.0f);
                 }
 
                 // Calcul the extra vector curve PWM
