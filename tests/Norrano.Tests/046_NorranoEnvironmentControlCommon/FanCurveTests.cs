@@ -33,5 +33,17 @@ namespace Norrano.Tests.EnvironmentControlCommon
 
             Assert.Equal(255.0f, SmartFanMultiCurveConfigConverter.ToPwm(80, config));
         }
+
+        // With no measured minimum the start duty falls back to 51; the last segment then runs from
+        // 51 + 2 * 30 = 111 at 50 degrees to 255 at 65 degrees.
+        [Fact]
+        public void SilentProfileWithoutMinimumDutyReaches255AtFullSpeed()
+        {
+            SmartFanControlConfig profile;
+            Assert.True(new SmartFanMultiCurveConfigProfileModulator().GetProfile(SmartFanLevels.Silent, true, 0, out profile));
+
+            Assert.Equal(51, (int)profile.FanConfig.StartPWM);
+            Assert.Equal(9.6f, profile.ExtraVectorConfigs[2].Slope);
+        }
     }
 }

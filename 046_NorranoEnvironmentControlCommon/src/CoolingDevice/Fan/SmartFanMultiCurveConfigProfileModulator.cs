@@ -301,7 +301,7 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan
             // Gives the PWM at 50°C after rising from the start PWM at 20°C with the given slope.
             // For example, 51 + 3.5×30 = 156, assuming ToPwm is linear. It is capped at 255 before
             // the last segment is fitted.
-            SlopeConvertor.ToPwm(curveSlope, pNewSmartFanControlConfig.FanConfig.TemperatureLimitValueOfFanStart, minimumDutyCycle, 50, out curveSlope_1);
+            SlopeConvertor.ToPwm(curveSlope, pNewSmartFanControlConfig.FanConfig.TemperatureLimitValueOfFanStart, pNewSmartFanControlConfig.FanConfig.StartPWM, 50, out curveSlope_1);
 
             if (curveSlope_1 > 255)
             {
