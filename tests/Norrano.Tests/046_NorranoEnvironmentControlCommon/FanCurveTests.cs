@@ -45,5 +45,25 @@ namespace Norrano.Tests.EnvironmentControlCommon
             Assert.Equal(51, (int)profile.FanConfig.StartPWM);
             Assert.Equal(9.6f, profile.ExtraVectorConfigs[2].Slope);
         }
+
+        // Points appended after the three main points: each segment starts where the previous
+        // segment's line reaches it, (20,50) slope 1 gives (30,60), then slope 2 gives (40,80).
+        [Fact]
+        public void AppendedSegmentPointsFollowThePreviousSegment()
+        {
+            var set = new SmartFanDataPointSet();
+            set.DataPoints.Add(new SmartFanDataPoint(0, 50));
+            set.DataPoints.Add(new SmartFanDataPoint(20, 50));
+            set.DataPoints.Add(new SmartFanDataPoint(70, 255));
+            var extras = new List<FanExtraVectorConfigEx>
+            {
+                new FanExtraVectorConfigEx { IsEnabled = true, StartLimit = 30, Slope = 2.0f },
+                new FanExtraVectorConfigEx { IsEnabled = true, StartLimit = 40, Slope = 3.0f },
+            };
+
+            SmartGuardianFanConfigConverter.To(set.DataPoints[1], 1.0f, extras, FanConfigMode.SmartFanMode, false, ref set);
+
+            Assert.Equal(new[] { 60.0, 80.0 }, set.DataPoints.Skip(3).Select(p => p.Y).ToArray());
+        }
     }
 }

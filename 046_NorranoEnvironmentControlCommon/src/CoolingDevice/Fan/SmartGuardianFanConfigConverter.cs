@@ -276,8 +276,8 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan
                 {
                     preIndex = (x - 1);
                     preSlope = sourceFanExtraVectorConfigs[preIndex].Slope;
-                    preX = ((float)(destinationSmartFanDataPointSet.DataPoints[preIndex].X));
-                    preY = ((float)(destinationSmartFanDataPointSet.DataPoints[preIndex].Y));
+                    preX = ((float)(destinationSmartFanDataPointSet.DataPoints[destinationSmartFanDataPointSet.DataPoints.Count - 1].X));
+                    preY = ((float)(destinationSmartFanDataPointSet.DataPoints[destinationSmartFanDataPointSet.DataPoints.Count - 1].Y));
                     if ((preSlope == 0.0f))
                     {
                         currentX = sourceFanExtraVectorConfigs[x].StartLimit;
