@@ -92,6 +92,8 @@ namespace Norrano.EnvironmentControl.Common.HardwareMonitor.SystemAlert
                     destConfig.HardwareMonitorValue = Convert.ToSingle(Math.Round(TemperatureUnitConverter.CelsiusToFahrenheit(destConfig.HardwareMonitorValue)));
                     destConfig.ValueRange.MinimumValue = Convert.ToSingle(Math.Round(TemperatureUnitConverter.CelsiusToFahrenheit(destConfig.ValueRange.MinimumValue)));
                     destConfig.ValueRange.MaximumValue = Convert.ToSingle(Math.Round(TemperatureUnitConverter.CelsiusToFahrenheit(destConfig.ValueRange.MaximumValue)));
+                    destConfig.SelectionRange.MinimumValue = Convert.ToSingle(Math.Round(TemperatureUnitConverter.CelsiusToFahrenheit(destConfig.SelectionRange.MinimumValue)));
+                    destConfig.SelectionRange.MaximumValue = Convert.ToSingle(Math.Round(TemperatureUnitConverter.CelsiusToFahrenheit(destConfig.SelectionRange.MaximumValue)));
                 }
                 destConfigs.Add(destConfig);
             }
