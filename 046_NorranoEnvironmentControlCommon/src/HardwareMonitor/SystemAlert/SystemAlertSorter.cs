@@ -88,7 +88,7 @@ namespace Norrano.EnvironmentControl.Common.HardwareMonitor.SystemAlert
                 {
                     var tempConfig = targetSystemAlertDataConfigs[dataConfigsIdx];
                     targetSystemAlertDataConfigs.RemoveAt(dataConfigsIdx);
-                    targetSystemAlertDataConfigs.Insert(replaceIdx, tempConfig);
+                    targetSystemAlertDataConfigs.Insert(dataConfigsIdx < replaceIdx ? replaceIdx - 1 : replaceIdx, tempConfig);
                 }
                 SystemAlertSorter.Sort4Generic(ref targetSystemAlertDataConfigs, startSequenceNumber, out pNextStartSequenceNumber);
             }
@@ -176,9 +176,9 @@ namespace Norrano.EnvironmentControl.Common.HardwareMonitor.SystemAlert
                     }
                 }
             }
-            // The middle block starts one past firstTitle's slot. If there is no first match, that
-            // slot stays empty and every number shifts up by one.
-            temp2SequenceNumber = startSequenceNumber + 1;
+            // The middle block starts one past firstTitle's slot. If there is no first match, it
+            // starts at startSequenceNumber instead.
+            temp2SequenceNumber = firstItemIdx >= 0 ? startSequenceNumber + 1 : startSequenceNumber;
             for (int i = 0; i < targetSystemAlertDataConfigs.Count; i++)
             {
                 if (i != firstItemIdx && targetSystemAlertDataConfigs[i].Title.IndexOf(secondTitle, StringComparison.InvariantCultureIgnoreCase) < 0)
