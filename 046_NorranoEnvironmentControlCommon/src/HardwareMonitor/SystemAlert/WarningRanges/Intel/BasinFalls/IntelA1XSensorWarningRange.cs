@@ -275,7 +275,7 @@ namespace Norrano.EnvironmentControl.Common.HardwareMonitor.SystemAlert.WarningR
                     {
                         pWarningRangeParameter = new WarningRangeParameter();
 
-                        pWarningRangeParameter.DeviceUUID = Convert.ToUInt16(IntelSkylakeXVoltageTypes.CPU_VCCIO);
+                        pWarningRangeParameter.DeviceUUID = Convert.ToUInt16(IntelA1XVoltageTypes.CPU_VCCIO);
                         pWarningRangeParameter.SelectingRangeType = TuningSelectingRangeTypes.Both;
 
                         pWarningRangeParameter.ValueRange.Precision = 1000;
@@ -297,7 +297,7 @@ namespace Norrano.EnvironmentControl.Common.HardwareMonitor.SystemAlert.WarningR
                     {
                         pWarningRangeParameter = new WarningRangeParameter();
 
-                        pWarningRangeParameter.DeviceUUID = Convert.ToUInt16(IntelA1XVoltageTypes.DDRVPPChannelABC);
+                        pWarningRangeParameter.DeviceUUID = Convert.ToUInt16(voltageType);
                         pWarningRangeParameter.SelectingRangeType = TuningSelectingRangeTypes.Both;
 
                         pWarningRangeParameter.ValueRange.Precision = 1000;
