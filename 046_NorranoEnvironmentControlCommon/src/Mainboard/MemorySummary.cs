@@ -93,6 +93,11 @@ namespace Norrano.EnvironmentControl.Common.Mainboard
             // order only affects which field is compared first.
             bool result = false;
 
+            if (other == null)
+            {
+                return result;
+            }
+
             // Type names match ignoring case under the invariant culture, so "ddr4" equals "DDR4"
             // on any machine locale. A null type sorts before any non-null one and equals another
             // null.

@@ -16,5 +16,11 @@ namespace Norrano.Tests.EnvironmentControlCommon
             Assert.False(off.Equals(on));
             Assert.True(off.Equals((AutoFanStopConfig)off.Clone()));
         }
+
+        [Fact]
+        public void MemorySummaryIsNotEqualToNull()
+        {
+            Assert.False(new MemorySummary { MemoryType = "DDR4", Capacity = 1UL << 34, Speed = 3200 }.Equals(null));
+        }
     }
 }
