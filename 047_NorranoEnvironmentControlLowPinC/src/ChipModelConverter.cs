@@ -28,7 +28,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                 // Each display name is written out per case; the text need not match the enum
                 // member name, so a new model needs its own case here.
                 case ChipModels.IT8686E: chipName = "ITE IT8686E/AX"; break;
-                case ChipModels.IT8688E: chipName = "ITE IT8686E"; break;
+                case ChipModels.IT8688E: chipName = "ITE IT8688E"; break;
                 case ChipModels.IT8689E: chipName = "ITE IT8689E"; break;
                 case ChipModels.IT8696E: chipName = "ITE IT8696E"; break;
                 case ChipModels.IT8698E: chipName = "ITE IT8698E"; break;

@@ -1,0 +1,23 @@
+using System.Collections.Generic;
+using Norrano.EnvironmentControl.LowPinCount.ITE;
+using Norrano.EnvironmentControl.LowPinCount.ITE.Data;
+using Norrano.EnvironmentControl.LowPinCount.ITE.Data.Fan;
+using Norrano.EnvironmentControl.LowPinCount.ITE.Data.H2RAM;
+using Norrano.EnvironmentControl.LowPinCount.ITE.Data.PMBus;
+using Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.MultiCurves;
+using Xunit;
+
+namespace Norrano.Tests.EnvironmentControlLowPinCount
+{
+    /// <summary>
+    /// The ITE data holders and converters, on plain values (no chip).
+    /// </summary>
+    public class ITEDataTests
+    {
+        [Fact]
+        public void ChipModelConverter_IT8688E_IsNamedIT8688E()
+        {
+            Assert.Equal("ITE IT8688E", ChipModelConverter.Get(ChipModels.IT8688E));
+        }
+    }
+}
