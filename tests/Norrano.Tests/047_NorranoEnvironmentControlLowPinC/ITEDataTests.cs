@@ -19,5 +19,11 @@ namespace Norrano.Tests.EnvironmentControlLowPinCount
         {
             Assert.Equal("ITE IT8688E", ChipModelConverter.Get(ChipModels.IT8688E));
         }
+
+        [Fact]
+        public void FanControlPlacement_Equals_ComparesTheHeaderByValue()
+        {
+            Assert.True(new FanControlPlacement().Equals(new FanControlPlacement()));
+        }
     }
 }

@@ -541,7 +541,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.Data.Fan
                 return match;
             }
 
-            if (this.HighAmpFanHeaderInfo != other.HighAmpFanHeaderInfo)
+            if (!EqualityComparer<HighAmpFanHeader>.Default.Equals(this.HighAmpFanHeaderInfo, other.HighAmpFanHeaderInfo))
             {
                 return match;
             }
