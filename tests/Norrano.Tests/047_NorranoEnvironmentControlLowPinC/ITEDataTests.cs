@@ -25,5 +25,17 @@ namespace Norrano.Tests.EnvironmentControlLowPinCount
         {
             Assert.True(new FanControlPlacement().Equals(new FanControlPlacement()));
         }
+
+        [Fact]
+        public void SmartGuardianFanConfigOffsetV0100_Clone_IsAV0100Copy()
+        {
+            var config = new ITH2RamSmartGuardianFanConfigOffsetV0100 { StartPWM = 0x12 };
+            config.ExtraVectors.Add(new ITH2RamFanExtraVectorUnionOffset { StartPWM = 0x34 });
+
+            var copy = (ITH2RamSmartGuardianFanConfigOffsetV0100)config.Clone();
+
+            Assert.Equal(0x12, copy.StartPWM);
+            Assert.Equal(0x34, copy.ExtraVectors[0].StartPWM);
+        }
     }
 }

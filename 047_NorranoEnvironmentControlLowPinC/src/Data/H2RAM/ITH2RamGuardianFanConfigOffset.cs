@@ -115,9 +115,9 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.Data.H2RAM
         /// <returns></returns>
         public object Clone()
         {
-            // The copy is built as the non-versioned config type, so the returned object is not a
+            // The copy is built as the V0100 config type, so the returned object is a
             // V0100 instance.
-            ITH2RamSmartGuardianFanConfigOffset newCfg = new ITH2RamSmartGuardianFanConfigOffset()
+            ITH2RamSmartGuardianFanConfigOffsetV0100 newCfg = new ITH2RamSmartGuardianFanConfigOffsetV0100()
             {
                 TemperatureInputSelection = this.TemperatureInputSelection,
 
@@ -132,7 +132,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.Data.H2RAM
             // from this instance's list.
             foreach (var item in ExtraVectors)
             {
-                newCfg.ExtraVectors.Add((ITH2RamFanExtraVectorOffset)(ITH2RamFanExtraVectorUnionOffset)item.Clone());
+                newCfg.ExtraVectors.Add((ITH2RamFanExtraVectorUnionOffset)item.Clone());
             }
 
             return newCfg;
