@@ -25,6 +25,11 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.Data
                 return;
             }
 
+            if (ReferenceEquals(sourceValue, destinationValue))
+            {
+                return;
+            }
+
             if (destinationValue.Count > 0)
             {
                 // Old contents are removed first. An empty source therefore leaves the destination
@@ -59,6 +64,11 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.Data
             int numOfValues = 0;
 
             if (destinationValue == null)
+            {
+                return;
+            }
+
+            if (ReferenceEquals(sourceValue, destinationValue))
             {
                 return;
             }

@@ -37,5 +37,21 @@ namespace Norrano.Tests.EnvironmentControlLowPinCount
             Assert.Equal(0x12, copy.StartPWM);
             Assert.Equal(0x34, copy.ExtraVectors[0].StartPWM);
         }
+
+        [Fact]
+        public void HardwareMonitorContainer_AssigningItsOwnList_KeepsTheValues()
+        {
+            var container = new ITEHardwareMonitorContainer
+            {
+                Fan = new List<int> { 1000, 625 },
+                Temperature = new List<float> { 40f, 35f },
+            };
+
+            container.Fan = container.Fan;
+            container.Temperature = container.Temperature;
+
+            Assert.Equal(new[] { 1000, 625 }, container.Fan);
+            Assert.Equal(new[] { 40f, 35f }, container.Temperature);
+        }
     }
 }
