@@ -53,5 +53,18 @@ namespace Norrano.Tests.EnvironmentControlLowPinCount
             Assert.Equal(new[] { 1000, 625 }, container.Fan);
             Assert.Equal(new[] { 40f, 35f }, container.Temperature);
         }
+
+        [Fact]
+        public void PMBusDataMemorySpace_CloneAndEquals_UseTheOffsetBytes()
+        {
+            var entry = new ITEPMBusDataMemorySpace { Offsets = new List<byte> { 0x10, 0x11 } };
+            var other = new ITEPMBusDataMemorySpace { Offsets = new List<byte> { 0x20, 0x21 } };
+
+            var copy = (ITEPMBusDataMemorySpace)entry.Clone();
+            copy.Offsets[0] = 0x30;
+
+            Assert.Equal(new byte[] { 0x10, 0x11 }, entry.Offsets);
+            Assert.False(entry.Equals(other));
+        }
     }
 }

@@ -52,7 +52,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.Data.PMBus
                 {
                     Title = Title,
                     Unit = Unit,
-                    Offsets = Offsets,
+                    Offsets = Offsets == null ? null : new List<Byte>(Offsets),
                     CommandCode = CommandCode
                 };
         }
@@ -82,11 +82,18 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.Data.PMBus
                 return isEqual;
             }
 
-            // Offsets are compared by count only, so lists with different byte values but the same
-            // length count as equal.
+            // Offsets are compared by count and then byte by byte.
             if (this.Offsets.Count != other.Offsets.Count)
             {
                 return isEqual;
+            }
+
+            for (int i = 0; i < this.Offsets.Count; i++)
+            {
+                if (this.Offsets[i] != other.Offsets[i])
+                {
+                    return isEqual;
+                }
             }
 
             isEqual = true;
