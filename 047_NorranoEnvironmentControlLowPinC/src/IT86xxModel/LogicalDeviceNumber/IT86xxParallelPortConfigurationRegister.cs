@@ -34,6 +34,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.LogicalDeviceNu
             Mutex mtxForMBPnPMode = null;
             bool bInitialOwner = false;
 
+            bool bOwned = false;
             pOriginalEnableStatus = false;
             pCurrentPort80OutputType = Port80OutputTypes.None;
 
@@ -50,12 +51,22 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.LogicalDeviceNu
                 // Open mutex for MBPnPMode, lock it with timeout
                 mtxForMBPnPMode = new Mutex(bInitialOwner, MutexName4MBPnPMode, out bMBPnPModeExistAndLocked);
                 // bInitialOwner is always false here, so this condition is always true and the
-                // wait always runs. The result of WaitOne is not checked, so when the timeout runs
-                // out the method goes on without the lock. ReleaseMutex in finally will then
-                // throw, because this thread does not own the mutex.
+                // wait always runs. When the timeout runs out the method returns false without
+                // touching the ports, and finally releases the mutex only if this thread owns it.
                 if (!(bInitialOwner && bMBPnPModeExistAndLocked))
                 {
-                    mtxForMBPnPMode.WaitOne(MutexTimeout4MBPnPMode);
+                    try
+                    {
+                        bOwned = mtxForMBPnPMode.WaitOne(MutexTimeout4MBPnPMode);
+                    }
+                    catch (AbandonedMutexException)
+                    {
+                        bOwned = true;
+                    }
+                }
+                if (!bOwned)
+                {
+                    return bResult;
                 }
 
                 // Enter MB PnP Mode
@@ -118,7 +129,8 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.LogicalDeviceNu
                 // CLose mutex for MBPnPMode, and release it
                 if (mtxForMBPnPMode != null)
                 {
-                    mtxForMBPnPMode.ReleaseMutex();
+                    if (bOwned)
+                        mtxForMBPnPMode.ReleaseMutex();
                     mtxForMBPnPMode.Close();
                     mtxForMBPnPMode = null;
                 }
@@ -150,6 +162,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.LogicalDeviceNu
 
             pCurrentEnableStatus = false;
             pCurrentPort80OutputType = Port80OutputTypes.None;
+            bool bOwned = false;
 
             try
             {
@@ -160,7 +173,14 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.LogicalDeviceNu
                 mtxForMBPnPMode = new Mutex(bInitialOwner, MutexName4MBPnPMode, out bMBPnPModeExistAndLocked);
                 if (!(bInitialOwner && bMBPnPModeExistAndLocked))
                 {
-                    mtxForMBPnPMode.WaitOne(MutexTimeout4MBPnPMode);
+                    try
+                    {
+                        bOwned = mtxForMBPnPMode.WaitOne(MutexTimeout4MBPnPMode);
+                    }
+                    catch (AbandonedMutexException)
+                    {
+                        bOwned = true;
+                    }
                 }
 
                 // Enter MB PnP Mode
@@ -196,7 +216,8 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.LogicalDeviceNu
                 // CLose mutex for MBPnPMode, and release it
                 if (mtxForMBPnPMode != null)
                 {
-                    mtxForMBPnPMode.ReleaseMutex();
+                    if (bOwned)
+                        mtxForMBPnPMode.ReleaseMutex();
                     mtxForMBPnPMode.Close();
                     mtxForMBPnPMode = null;
                 }
@@ -223,6 +244,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.LogicalDeviceNu
             bool bLocked = false;
             Mutex mtxForMBPnPMode = null;
             bool bInitialOwner = false;
+            bool bOwned = false;
 
             try
             {
@@ -233,7 +255,14 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.LogicalDeviceNu
                 mtxForMBPnPMode = new Mutex(bInitialOwner, MutexName4MBPnPMode, out bMBPnPModeExistAndLocked);
                 if (!(bInitialOwner && bMBPnPModeExistAndLocked))
                 {
-                    mtxForMBPnPMode.WaitOne(MutexTimeout4MBPnPMode);
+                    try
+                    {
+                        bOwned = mtxForMBPnPMode.WaitOne(MutexTimeout4MBPnPMode);
+                    }
+                    catch (AbandonedMutexException)
+                    {
+                        bOwned = true;
+                    }
                 }
 
                 // Enter MB PnP Mode
@@ -268,7 +297,8 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.LogicalDeviceNu
                 // CLose mutex for MBPnPMode, and release it
                 if (mtxForMBPnPMode != null)
                 {
-                    mtxForMBPnPMode.ReleaseMutex();
+                    if (bOwned)
+                        mtxForMBPnPMode.ReleaseMutex();
                     mtxForMBPnPMode.Close();
                     mtxForMBPnPMode = null;
                 }
@@ -304,6 +334,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.LogicalDeviceNu
             bool bInitialOwner = false;
 
             pbOriginalEnableTwoBytePort80 = false;
+            bool bOwned = false;
 
             try
             {
@@ -314,7 +345,14 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.LogicalDeviceNu
                 mtxForMBPnPMode = new Mutex(bInitialOwner, MutexName4MBPnPMode, out bMBPnPModeExistAndLocked);
                 if (!(bInitialOwner && bMBPnPModeExistAndLocked))
                 {
-                    mtxForMBPnPMode.WaitOne(MutexTimeout4MBPnPMode);
+                    try
+                    {
+                        bOwned = mtxForMBPnPMode.WaitOne(MutexTimeout4MBPnPMode);
+                    }
+                    catch (AbandonedMutexException)
+                    {
+                        bOwned = true;
+                    }
                 }
 
                 // Enter MB PnP Mode
@@ -381,7 +419,8 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.LogicalDeviceNu
                 // CLose mutex for MBPnPMode, and release it
                 if (mtxForMBPnPMode != null)
                 {
-                    mtxForMBPnPMode.ReleaseMutex();
+                    if (bOwned)
+                        mtxForMBPnPMode.ReleaseMutex();
                     mtxForMBPnPMode.Close();
                     mtxForMBPnPMode = null;
                 }
