@@ -1569,7 +1569,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
             if (newPWMModeOperationSelection == ITE.Data.Fan.FanControlPWMModeOperationSelection.Automatic)
             {
                 if (((currentRawByteValue & 128) != 128)) // bit 7 checking
-                    newValue ^= 128;
+                    newValue = Convert.ToByte(currentRawByteValue ^ 128);
             }
             else
             {
@@ -1630,7 +1630,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
             {
                 // 001 Tachometer mode and Temperature Closed Loop
                 if (((currentRawByteValue & 4) != 4))
-                    newValue ^= 4;
+                    newValue = Convert.ToByte(currentRawByteValue ^ 4);
             }
             else
             {
