@@ -40,6 +40,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
             // Every mount in this method maps the same fixed size, VAL_SHARE_MEMORY_SIZE, starting
             // from the chosen bank base.
             uint maxMemorySize = VAL_SHARE_MEMORY_SIZE;
+            IT8XXXBankTypes oldActiveBankIndex = IT8XXXBankTypes.Bank0;
             NativeYccUnmanagedMemoryStream yccStream = null;
             ISABridgeSwitchManagement eSpiSwitch = null;
 
@@ -93,6 +94,8 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                 RetrieveFanSmartGuardianConfig(yccStream, fanControlIndex, ref pFanConfig, out fanControlRegisterCountCurrent);
                 // Bank0 has to be unmounted before the same stream is mounted again at the Bank2
                 // base address, because one stream maps one window at a time.
+                IT868xECMMIOBankSwitch.Select(yccStream, 0x06, IT8XXXBankTypes.Bank2, out oldActiveBankIndex);
+                BankIndex = (int)oldActiveBankIndex;
                 yccStream.Unmount();
 
                 mmioBaseAddress = eCMMIORegisterValueImpl.ToBaseAddressByBankSelection(IT8XXXBankTypes.Bank2);
@@ -109,7 +112,13 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                 // The window is unmounted before the bridge decode is disabled and before the lock
                 // is released, so no other process can reach the chip while the mapping still
                 // exists.
-                if (yccStream != null) yccStream.Unmount();
+                if (yccStream != null)
+                {
+                    IT868xECMMIOBankSwitch.Select(yccStream, 0x06,
+                                                  IT8XXXBankTypes.Bank0, out oldActiveBankIndex);
+                    BankIndex = (int)oldActiveBankIndex;
+                    yccStream.Unmount();
+                }
                 if (eSpiSwitch != null) eSpiSwitch.Activate(DecodeAddressActionTypes.Normal);
 
                 if (mutex != null)
