@@ -57,5 +57,16 @@ namespace Norrano.Tests.EnvironmentControlLowPinCount
             Assert.Equal(0x85, ReadBank0(0xFA100000, 0x15));
             Assert.Equal(0x85, ReadBank0(0xFA100000, 0x16));
         }
+
+        [Fact]
+        public void IT8689ECMMIOeSPI_AutomaticMode_KeepsTheOtherPwmControlBits()
+        {
+            WriteBank0(0xFB100000, 0x15, 0x05);    // PWMC_Fan1: manual, closed loop, sensor 1
+            var controller = new IT8689ECMMIOeSPI(ChipModels.IT8689E, 0, 0x6B);
+
+            Assert.True(controller.SetFanControlPWMModeOperationSelection(0, FanControlPWMModeOperationSelection.Automatic));
+
+            Assert.Equal(0x85, ReadBank0(0xFB100000, 0x15));
+        }
     }
 }

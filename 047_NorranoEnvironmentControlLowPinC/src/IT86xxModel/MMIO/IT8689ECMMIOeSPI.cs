@@ -2700,7 +2700,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                 {
                     if ((pwmControlRegisterValue & 0x80) != 0x80)
                     {
-                        updatedPwmControlRegisterValue ^= 0x80;
+                        updatedPwmControlRegisterValue = Convert.ToByte(pwmControlRegisterValue | 0x80);
                     }
                 }
                 else
