@@ -347,8 +347,8 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
         /// <returns>True> Plugin. False> No Plugin.</returns>
         private bool CheckTemperatureProbePlugIn(Int32 targetIndex, Int32 targetTemperature)
         {
-            // Returns true unless the reading equals the no-plugin value. Both probes are compared
-            // with the first probe's value.
+            // Returns true unless the reading equals the no-plugin value. Each probe is compared
+            // with its own no-plugin value.
             bool bRetVal = false;
 
             if (targetIndex >= IT879XSubzero.VAL_MAX_SUBZERO_COUNT)
@@ -358,12 +358,12 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
             {
                 // Subzero1 temperature probe.
                 case 0:
-                    bRetVal = (targetTemperature == IT879XSubzero.VAL_SUBZERO1_NO_PLUGIN) ? false : true;
+                    bRetVal = ((targetTemperature & 0xFFFF) == IT879XSubzero.VAL_SUBZERO1_NO_PLUGIN) ? false : true;
                     break;
 
                 // Subzero2 temperature probe.
                 case 1:
-                    bRetVal = (targetTemperature == IT879XSubzero.VAL_SUBZERO1_NO_PLUGIN) ? false : true;
+                    bRetVal = ((targetTemperature & 0xFFFF) == IT879XSubzero.VAL_SUBZERO2_NO_PLUGIN) ? false : true;
                     break;
 
                 default:
