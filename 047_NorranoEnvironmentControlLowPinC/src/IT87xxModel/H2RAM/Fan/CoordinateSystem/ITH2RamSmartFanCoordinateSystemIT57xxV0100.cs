@@ -392,9 +392,8 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Coord
                     return;
                 }
 
-                // Temperatures are not refreshed here because false is passed. After Update the
-                // Temperature list is empty and only fan speeds and PWM duties are filled.
-                RefreshHardwareMonitor(false, fanControlCount, temperatureInCount);
+                // Temperatures, fan speeds and PWM duties are all refreshed here.
+                RefreshHardwareMonitor(true, fanControlCount, temperatureInCount);
             }
             catch
             {
