@@ -66,5 +66,18 @@ namespace Norrano.Tests.EnvironmentControlLowPinCount
             Assert.Equal(new byte[] { 0x10, 0x11 }, entry.Offsets);
             Assert.False(entry.Equals(other));
         }
+
+        [Fact]
+        public void FanStopValueConverter_ToEnableFlags_ReadsIT5711AndIT8795E()
+        {
+            var flags = new List<bool>();
+
+            Assert.True(FanStopValueConverter.ToEnableFlags(ChipModels.IT5711, 0x02, 4, ref flags));
+            Assert.Equal(new[] { false, true, false, false }, flags);
+
+            // IT8795E: the mask comes already un-swapped from the chip read (bit n = fan n, bit 8 = pump).
+            Assert.True(FanStopValueConverter.ToEnableFlags(ChipModels.IT8795E, 0x103, 9, ref flags));
+            Assert.Equal(new[] { true, true, false, false, false, false, false, false, true }, flags);
+        }
     }
 }

@@ -169,6 +169,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Multi
                     break;
 
                 case ChipModels.IT5701:
+                case ChipModels.IT5711:
                     bResult = ToEnableFlagsIT5701(sourceMask, sourceFanControlCount, ref destinationFlags);
                     break;
             }
