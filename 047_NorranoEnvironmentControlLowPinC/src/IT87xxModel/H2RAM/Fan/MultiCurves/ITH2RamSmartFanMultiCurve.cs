@@ -1291,13 +1291,13 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Multi
 
                 slopeRegisterValue = slopeRegisterValues[xIndex];
                 // A negative difference is written as a reversed direction with its magnitude; a
-                // zero difference keeps the direction and range from the previous segment.
+                // zero difference is written as a forward direction with a range of zero.
                 if (slopeRegisterValue < 0)
                 {
                     forwardDirection = false;
                     slopeRange = slopeRegisterValue * (-1);
                 }
-                else if(slopeRegisterValue > 0)
+                else
                 {
                     forwardDirection = true;
                     slopeRange = slopeRegisterValue;
