@@ -298,6 +298,11 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Multi
 
             pCurrentEnableFlagsMask = 0x00;
 
+            if (this.IsSupported == false)
+            {
+                return isSuccess;
+            }
+
             Mutex mutex = null;
             bool isOwn = false;
 
