@@ -149,6 +149,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Multi
                     return bIsSuccess;
                 }
 
+                bIsSuccess = false;
                 // All values are written inside one mount; UpdateGPUTemperature does no locking or
                 // mounting of its own.
                 for (Int32 gpuIndex = 0; gpuIndex < newGPUTemperatures.Count; gpuIndex++)
