@@ -114,9 +114,11 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM
             {
                 if (success == true)
                 { this.UnmountShareMemory(); }
-                // Disable always runs, in the same order as the enable-based retrieval in
+                // Disable runs only when this call enabled the window (it was not enabled
+                // before), in the same order as the enable-based retrieval in
                 // ITH2RamBinFirmwareVersion.
-                this.EnableShareMemory(false);  
+                if (needEnableShareMemory == false)
+                { this.EnableShareMemory(false); }
 
                 /* Return mutex */
                 if (mtx != null)
