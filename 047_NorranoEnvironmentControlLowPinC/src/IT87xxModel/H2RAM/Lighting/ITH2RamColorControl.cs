@@ -477,7 +477,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Lighting
 
                 #region -   Write Data   -
                 // Set new color
-                this.WriteColor2ShareMemory(newColor, out pNewMode);
+                bResult = this.WriteColor2ShareMemory(newColor, out pNewMode);
                 #endregion
 
 
@@ -1721,10 +1721,9 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Lighting
                     bResult = this.Write2ShareMemory(nEcOffset, newColors[i]);
                     if (bResult == false)
                     {
-                        // A failed colour write only leaves the loop; execution still reaches the
-                        // interval and mode writes below, and bResult is overwritten there when
-                        // the interval is positive.
-                        break;
+                        // A failed colour write returns at once; the interval and mode writes
+                        // below are skipped.
+                        return bResult;
                     }
                 }
 
