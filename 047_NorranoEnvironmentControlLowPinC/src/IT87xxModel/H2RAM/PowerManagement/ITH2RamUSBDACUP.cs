@@ -162,7 +162,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.PowerMana
                 bMountResult = MountShareMemory(255u);
                 if (!bMountResult)
                 {
-                    return bResult;
+                    return false;
                 }
 
                 // The controller is notified only after the new values are in place, so it never
@@ -283,7 +283,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.PowerMana
                 bMountResult = MountShareMemory(255u);
                 if (!bMountResult)
                 {
-                    return bResult;
+                    return false;
                 }
 
                 bResult = RetrieveVoltage(ref pCurrentIndexVoltageValueList);
