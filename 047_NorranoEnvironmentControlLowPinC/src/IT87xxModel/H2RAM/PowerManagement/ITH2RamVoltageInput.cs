@@ -164,7 +164,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.PowerMana
                 bMountResult = MountShareMemory(MAX_EC_SPACE_BUFFER_SIZE);
                 if (!bMountResult)
                 {
-                    return bResult;
+                    return bMountResult;
                 }
 
                 bResult = RetrieveVoltage(VAL_VIN_COUNT, ref pCurrentIndexVoltageValues);
