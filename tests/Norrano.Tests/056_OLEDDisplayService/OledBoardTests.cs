@@ -1,7 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Timers;
+using Norrano.EnvironmentControl.LowPinCount.ITE;
+using Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Screen;
 using Norrano.Win32.YCC;
 using Xunit;
 using Service = OLEDDisplayService.OLEDDisplayService;
@@ -46,6 +49,40 @@ namespace Norrano.Tests.OLEDService
                 NativeYccMethodWrapper.UnMapMem(mapped, (uint)length);
                 return bytes;
             }
+        }
+
+        /// <summary>The board's V1.0 display driven directly (047's ITH2RamOLedIT57xxV0100, H2RAM register 0x3000).</summary>
+        public class DisplaySteps : ServiceSteps
+        {
+            ITH2RamOLedIT57xxV0100 Display { get { return new ITH2RamOLedIT57xxV0100(ChipModels.IT8795E, 0x0A20, 0x3000, 1); } }
+
+            public bool Enable(bool enable) { return Display.Enable(enable); }
+
+            public bool WriteRatioThenBaseClock(float ratio, float baseClock)
+            {
+                return Display.Write(new List<ITH2RamOLedSensorData> {
+                    new ITH2RamOLedSensorData(ITH2RamOLedSensorTypes.CPURatio, ratio),
+                    new ITH2RamOLedSensorData(ITH2RamOLedSensorTypes.CPUBaseClock, baseClock) });
+            }
+        }
+
+        [Fact]
+        public void TheDisplay_DisabledWhileOff_StaysOff_AndAZeroBaseClockAfterARatioIsWrittenAsZero()
+        {
+            byte[] block = null;
+            using (BoardDomain board = new BoardDomain("board-oled.ini"))
+            {
+                DisplaySteps steps = board.Create<DisplaySteps>();
+                board.OnBoard(() =>
+                {
+                    Assert.True(steps.Enable(false));       // the enable byte is 0 on the fresh board
+                    Assert.True(steps.WriteRatioThenBaseClock(45, 0));
+                    block = steps.ReadMemory(0xFC130C90, 8);
+                });
+            }
+
+            // +0 base clock 0 (not the ratio written before it), +2 ratio 45, +6 display still off
+            Assert.Equal(new byte[] { 0, 0, 45, 0, 0, 0, 0, 0 }, block);
         }
 
         [Fact]

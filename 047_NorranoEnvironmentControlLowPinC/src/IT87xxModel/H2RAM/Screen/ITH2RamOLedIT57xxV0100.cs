@@ -128,16 +128,19 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Screen
                 bIsSuccess = MountShareMemory(MAX_EC_SPACE_BUFFER_SIZE);
                 if (bIsSuccess == false)
                 {
-                    // When the mount fails this returns the requested state, not a failure flag.
-                    return bEnable;
+                    // When the mount fails this returns false.
+                    return bRetValue;
                 }
 
                 rawData = ReadByteEx(nEnableOffset, out bReadVar);
-                // A zero byte always becomes 1, even when disabling, so disabling from 0 turns the
-                // display on.
+                if (bReadVar == false)
+                {
+                    return bRetValue;
+                }
+                // A zero byte becomes 1 when enabling and stays 0 when disabling.
                 if (rawData == 0x00)
                 {
-                    newRawData = 0x01;
+                    newRawData = bEnable ? 0x01u : 0x00u;
                 }
                 else
                 {
@@ -149,10 +152,8 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Screen
                     }
                 }
                 
-                // The write result is ignored, and success is reported once the write call
-                // returns.
-                WriteByteEx(nEnableOffset, (byte)newRawData);
-                bRetValue = true;
+                // Success is reported from the write result.
+                bRetValue = WriteByteEx(nEnableOffset, (byte)newRawData);
             }
             catch (Exception) { bRetValue = false; }
             finally
@@ -389,8 +390,8 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Screen
                     //EC space [0x90:0x00] With 2 bytes
                     if (((ITH2RamOLedSensorTypes)currentOLedSensorData.Selection).HasFlag(ITH2RamOLedSensorTypes.CPUBaseClock))
                     {
-                        // ConvertedRawdata carries over between entries. If this value is 0 or
-                        // less, the previous entry's converted value is written instead.
+                        // If this value is 0 or less, 0 is written.
+                        ConvertedRawdata = 0;
                         if (currentOLedSensorData.Value > 0.0f)
                         {
                             // The value is divided by 1000 and scaled by 100, so 100000 becomes
