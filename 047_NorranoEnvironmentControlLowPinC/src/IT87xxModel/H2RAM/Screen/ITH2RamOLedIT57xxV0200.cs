@@ -192,9 +192,9 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Screen
                         WriteByteEx(EC_SPACE_OFFSET_PD_WATT, tempValue);
                     }                    
                 }
-                // Reaching this point reports success even if the list had no power-delivery
+                // Reaching this point keeps the base result even if the list had no power-delivery
                 // entry.
-                bRetValue = true;
+                bRetValue &= bIsSuccess;
             }
             catch (Exception) { bRetValue = false; }
             finally
