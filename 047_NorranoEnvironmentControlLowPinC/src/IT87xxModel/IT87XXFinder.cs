@@ -49,9 +49,8 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel
         public IT87XXFinder()
         {
             this.MutexName4MBPnPMode = "MBPnPModeMutex";
-            // This is how long each probe waits for the named cross-process mutex before it
-            // touches the ports anyway. WaitOne's result is not checked, so a timeout does not
-            // stop the probe.
+            // This is how long each probe waits for the named cross-process mutex. A probe that
+            // times out returns without touching the ports.
             this.MutexTimeout4MBPnPMode = TimeSpan.FromMilliseconds(800);
 
             // Setup Environment Controller 
@@ -494,7 +493,11 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel
                     mbpnpModeMutex = new Mutex(mbpnpEntry, MutexName4MBPnPMode, out mbpnpModeMutexCreatedNew);
                     if (!(mbpnpEntry & mbpnpModeMutexCreatedNew))
                     {
-                        mbpnpModeMutex.WaitOne(MutexTimeout4MBPnPMode);
+                        try { mbpnpEntry = mbpnpModeMutex.WaitOne(MutexTimeout4MBPnPMode); } catch (AbandonedMutexException) { mbpnpEntry = true; }
+                    }
+                    if (!mbpnpEntry)
+                    {
+                        return ret;
                     }
 
                     //ChipID
@@ -560,11 +563,13 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel
                     this.IT87Exit(registerPort, valuePort);
                     ite87Enter = false;
                 }
-                // ReleaseMutex runs even when WaitOne timed out and the mutex is not owned. In
-                // that case it throws out of finally, past the catch.
+                // ReleaseMutex runs only when the mutex was acquired. The handle is always closed.
                 if (mbpnpModeMutex != null)
                 {
-                    mbpnpModeMutex.ReleaseMutex();
+                    if (mbpnpEntry)
+                    {
+                        mbpnpModeMutex.ReleaseMutex();
+                    }
                     mbpnpModeMutex.Close();
                     mbpnpModeMutex = null;
                 }
@@ -695,7 +700,11 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel
                     mbpnpModeMutex = new Mutex(mbpnpEntry, mbpnpModeMutexName, out mbpnpModeMutexCreatedNew);
                     if (!(mbpnpEntry & mbpnpModeMutexCreatedNew))
                     {
-                        mbpnpModeMutex.WaitOne(this.MutexTimeout4MBPnPMode);
+                        try { mbpnpEntry = mbpnpModeMutex.WaitOne(this.MutexTimeout4MBPnPMode); } catch (AbandonedMutexException) { mbpnpEntry = true; }
+                    }
+                    if (!mbpnpEntry)
+                    {
+                        return ret;
                     }
 
                     //ChipID
@@ -770,7 +779,10 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel
                 }
                 if (mbpnpModeMutex != null)
                 {
-                    mbpnpModeMutex.ReleaseMutex();
+                    if (mbpnpEntry)
+                    {
+                        mbpnpModeMutex.ReleaseMutex();
+                    }
                     mbpnpModeMutex.Close();
                     mbpnpModeMutex = null;
                 }
@@ -987,7 +999,11 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel
                 mbpnpModeMutex = new Mutex(mbpnpEntry, mbpnpModeMutexName, out mbpnpModeMutexCreatedNew);
                 if (!(mbpnpEntry & mbpnpModeMutexCreatedNew))
                 {
-                    mbpnpModeMutex.WaitOne(this.MutexTimeout4MBPnPMode);
+                    try { mbpnpEntry = mbpnpModeMutex.WaitOne(this.MutexTimeout4MBPnPMode); } catch (AbandonedMutexException) { mbpnpEntry = true; }
+                }
+                if (!mbpnpEntry)
+                {
+                    return ret;
                 }
 
                 //IT87Enter(registerPort) if necessary
@@ -1053,7 +1069,10 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel
                 }
                 if (mbpnpModeMutex != null)
                 {
-                    mbpnpModeMutex.ReleaseMutex();
+                    if (mbpnpEntry)
+                    {
+                        mbpnpModeMutex.ReleaseMutex();
+                    }
                     mbpnpModeMutex.Close();
                     mbpnpModeMutex = null;
                 }
