@@ -60,6 +60,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.LogicalDeviceNu
             bool mbpnpEntry = false;
             Mutex mbpnpModeMutex = null;
             bool mbpnpModeMutexCreatedNew = false;
+            bool mbpnpModeMutexOwned = false;
 
             pbCurrentFSPIEnable = false;
             pCurrentVin3FunctionSelection = VinXFunctionTypes.InternalVoltageDivider;
@@ -72,8 +73,13 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.LogicalDeviceNu
                 mbpnpModeMutex = new Mutex(mbpnpEntry, MutexName4MBPnPMode, out mbpnpModeMutexCreatedNew);
                 if (!(mbpnpEntry & mbpnpModeMutexCreatedNew))
                 {
-                    mbpnpModeMutex.WaitOne(MutexTimeout4MBPnPMode);
+                    try { mbpnpModeMutexOwned = mbpnpModeMutex.WaitOne(MutexTimeout4MBPnPMode); } catch (AbandonedMutexException) { mbpnpModeMutexOwned = true; }
+                    if (!mbpnpModeMutexOwned)
+                    {
+                        return ret;
+                    }
                 }
+                mbpnpModeMutexOwned = true;
 
                 //IT87Enter(registerPort) if necessary
                 if (this.TestCode(targetRegisterPort, targetValuePort, CHIP_ID_REGISTER, "Chip ID"))
@@ -104,7 +110,10 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.LogicalDeviceNu
                 }
                 if (mbpnpModeMutex != null)
                 {
-                    mbpnpModeMutex.ReleaseMutex();
+                    if (mbpnpModeMutexOwned)
+                    {
+                        mbpnpModeMutex.ReleaseMutex();
+                    }
                     mbpnpModeMutex.Close();
                     mbpnpModeMutex = null;
                 }
