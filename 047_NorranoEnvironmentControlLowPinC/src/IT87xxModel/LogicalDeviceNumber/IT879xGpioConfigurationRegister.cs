@@ -66,6 +66,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.LogicalDeviceNu
             bool created = false;
             Mutex mtx = null;
             bool stainlessMutex = false;
+            bool owned = false;
 
             try
             {
@@ -73,11 +74,12 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.LogicalDeviceNu
                 valuePort = Convert.ToUInt16(this.ValuePort);
 
                 // The named mutex is shared with other users of the PnP configuration ports. The
-                // wait can time out, and the code then proceeds without checking whether it holds
-                // the mutex.
+                // wait can time out, and the method then returns false without touching the ports.
                 mtx = new Mutex(stainlessMutex, MutexName4MBPnPMode, out created);
                 if (stainlessMutex == false)
-                { mtx.WaitOne(MutexTimeout4MBPnPMode); }
+                { try { owned = mtx.WaitOne(MutexTimeout4MBPnPMode); } catch (AbandonedMutexException) { owned = true; } }
+                if (owned == false)
+                { return success; }
 
                 // Configuration mode is entered only when the chip ID check passes. needExit
                 // records this so that finally leaves configuration mode only if it was entered.
@@ -140,7 +142,8 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.LogicalDeviceNu
                 /* Return mutex */
                 if (mtx != null)
                 {
-                    mtx.ReleaseMutex();
+                    if (owned == true)
+                    { mtx.ReleaseMutex(); }
                     mtx.Close();
                     mtx = null;
                 }
