@@ -46,6 +46,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.LogicalDeviceNu
             bool mbpnpEntry = false;
             Mutex mbpnpModeMutex = null;
             bool mbpnpModeMutexCreatedNew = false;
+            bool mbpnpModeMutexOwned = false;
 
             try
             {
@@ -55,9 +56,14 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.LogicalDeviceNu
                 // This uses the inherited MutexName4MBPnPMode. Going by the finder, that is the
                 // 0x2E name, not the 0x4E name, even though the default ports here are 0x4E/0x4F.
                 mbpnpModeMutex = new Mutex(mbpnpEntry, MutexName4MBPnPMode, out mbpnpModeMutexCreatedNew);
+                mbpnpModeMutexOwned = mbpnpEntry & mbpnpModeMutexCreatedNew;
                 if (!(mbpnpEntry & mbpnpModeMutexCreatedNew))
                 {
-                    mbpnpModeMutex.WaitOne(MutexTimeout4MBPnPMode);
+                    try { mbpnpModeMutexOwned = mbpnpModeMutex.WaitOne(MutexTimeout4MBPnPMode); } catch (AbandonedMutexException) { mbpnpModeMutexOwned = true; }
+                    if (!mbpnpModeMutexOwned)
+                    {
+                        return ret;
+                    }
                 }
 
                 //IT87Enter(registerPort) if necessary
@@ -103,7 +109,10 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.LogicalDeviceNu
                 }
                 if (mbpnpModeMutex != null)
                 {
-                    mbpnpModeMutex.ReleaseMutex();
+                    if (mbpnpModeMutexOwned)
+                    {
+                        mbpnpModeMutex.ReleaseMutex();
+                    }
                     mbpnpModeMutex.Close();
                     mbpnpModeMutex = null;
                 }
@@ -127,6 +136,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.LogicalDeviceNu
             bool mbpnpEntry = false;
             Mutex mbpnpModeMutex = null;
             bool mbpnpModeMutexCreatedNew = false;
+            bool mbpnpModeMutexOwned = false;
             pCurrentBaseAddress = 0;
             try
             {
@@ -134,9 +144,14 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.LogicalDeviceNu
                 targetValuePort = Convert.ToUInt16(this.ValuePort);
 
                 mbpnpModeMutex = new Mutex(mbpnpEntry, MutexName4MBPnPMode, out mbpnpModeMutexCreatedNew);
+                mbpnpModeMutexOwned = mbpnpEntry & mbpnpModeMutexCreatedNew;
                 if (!(mbpnpEntry & mbpnpModeMutexCreatedNew))
                 {
-                    mbpnpModeMutex.WaitOne(MutexTimeout4MBPnPMode);
+                    try { mbpnpModeMutexOwned = mbpnpModeMutex.WaitOne(MutexTimeout4MBPnPMode); } catch (AbandonedMutexException) { mbpnpModeMutexOwned = true; }
+                    if (!mbpnpModeMutexOwned)
+                    {
+                        return ret;
+                    }
                 }
 
                 //IT87Enter(registerPort) if necessary
@@ -174,7 +189,10 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.LogicalDeviceNu
                 }
                 if (mbpnpModeMutex != null)
                 {
-                    mbpnpModeMutex.ReleaseMutex();
+                    if (mbpnpModeMutexOwned)
+                    {
+                        mbpnpModeMutex.ReleaseMutex();
+                    }
                     mbpnpModeMutex.Close();
                     mbpnpModeMutex = null;
                 }
