@@ -466,6 +466,11 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
 				return;
 			}
 			
+			if (m_controlValues == null || fanControlIndex >= m_controlValues.Count)
+			{
+				return;
+			}
+			
 			// The value comes from the cached m_controlValues, not the chip, so it is only as
 			// fresh as the last UpdateBufferData4PWMControl call. That cache has the same count as
 			// m_pwmControlRegisters only after a refresh.
