@@ -1015,6 +1015,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
             bool bFirst = false;
             Mutex mutex = null;
             bool bInitialOwner = false;
+            bool bOwned = false;
 
             pNewConfigurationRegister = null;
 
@@ -1040,9 +1041,21 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                     // never requested, the condition below is always true and the wait always
                     // runs, for at most MutexTimeout4MBPnPMode.
                     mutex = new Mutex(bInitialOwner, this.MutexName4MBPnPMode, out bComplete);
+                    bOwned = (bInitialOwner && bComplete);
                     if (!((bInitialOwner) && (bComplete)))
                     {
-                        mutex.WaitOne(this.MutexTimeout4MBPnPMode);
+                        try
+                        {
+                            bOwned = mutex.WaitOne(this.MutexTimeout4MBPnPMode);
+                        }
+                        catch (AbandonedMutexException)
+                        {
+                            bOwned = true;
+                        }
+                        if (!bOwned)
+                        {
+                            return retVal;
+                        }
                     }
 
                     // Configuration mode is entered only when TestCode reports it is needed.
@@ -1117,7 +1130,10 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
 
                 if (mutex != null)
                 {
-                    mutex.ReleaseMutex();
+                    if (bOwned)
+                    {
+                        mutex.ReleaseMutex();
+                    }
                     mutex.Close();
                     mutex = null;
                 }
@@ -1144,6 +1160,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
             Mutex mutex = null;
             string strMutexName = "MBPnPMode4EMutex";
             bool bInitialOwner = false;
+            bool bOwned = false;
 
             bool bramActivate = false;
             UInt16 bramBank0BaseAddress = 0;
@@ -1173,9 +1190,21 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                     // sequence. Any other code touching 4E/4F configuration mode must use this
                     // same name.
                     mutex = new Mutex(bInitialOwner, strMutexName, out bComplete);
+                    bOwned = (bInitialOwner && bComplete);
                     if (!((bInitialOwner) && (bComplete)))
                     {
-                        mutex.WaitOne(this.MutexTimeout4MBPnPMode);
+                        try
+                        {
+                            bOwned = mutex.WaitOne(this.MutexTimeout4MBPnPMode);
+                        }
+                        catch (AbandonedMutexException)
+                        {
+                            bOwned = true;
+                        }
+                        if (!bOwned)
+                        {
+                            return retVal;
+                        }
                     }
 
                     // The same enter/exit pairing as the 2E/2F path applies. bFirst is what lets
@@ -1275,7 +1304,10 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
 
                 if (mutex != null)
                 {
-                    mutex.ReleaseMutex();
+                    if (bOwned)
+                    {
+                        mutex.ReleaseMutex();
+                    }
                     mutex.Close();
                     mutex = null;
                 }
@@ -2218,6 +2250,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
             Mutex mutex = null;
             string strMutexName = "MBPnPMode4EMutex";
             bool bInitialOwner = false;
+            bool bOwned = false;
 
             pChipset = ChipModels.Unknown;
             pBramActivate = false;
@@ -2241,9 +2274,21 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                 // drive the 4E/4F configuration sequence. Unlike that method, nothing is cached
                 // here, so every call takes the mutex and touches the hardware.
                 mutex = new Mutex(bInitialOwner, strMutexName, out bComplete);
+                bOwned = (bInitialOwner && bComplete);
                 if (!((bInitialOwner) && (bComplete)))
                 {
-                    mutex.WaitOne(this.MutexTimeout4MBPnPMode);
+                    try
+                    {
+                        bOwned = mutex.WaitOne(this.MutexTimeout4MBPnPMode);
+                    }
+                    catch (AbandonedMutexException)
+                    {
+                        bOwned = true;
+                    }
+                    if (!bOwned)
+                    {
+                        return retVal;
+                    }
                 }
 
                 // Configuration mode is entered here only when TestCode asks for it. The exit in
@@ -2314,7 +2359,10 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
 
                 if (mutex != null)
                 {
-                    mutex.ReleaseMutex();
+                    if (bOwned)
+                    {
+                        mutex.ReleaseMutex();
+                    }
                     mutex.Close();
                     mutex = null;
                 }
