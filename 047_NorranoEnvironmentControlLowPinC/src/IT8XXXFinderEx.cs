@@ -431,10 +431,9 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                 // A zero chip number or one of all bits set passes on even when the decode gives
                 // no model, so an absent or floating chip still reaches the switch below, where no
                 // case matches, and the method returns false. Only a nonzero, non-all-ones number
-                // that decodes to no model returns early, still carrying the true result of the
-                // configuration read.
+                // that decodes to no model returns early, also reporting false.
                 if ((ushort)index == (ushort)0 && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
-                    return environmentController1;
+                    return false;
                 switch (index)
                 {
                     case ChipModels.IT8728F:
