@@ -53,6 +53,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.LogicalDeviceNumber
             bool bSmbusSlave0OriginalEnable = false;
             bool bNeedExit = false;
             bool bCreatedNew = false;
+            bool bOwnsMutex = false;
             Mutex mtxMBPnPMode = null;
             bool bInitiallyOwned = false;
 
@@ -61,12 +62,24 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.LogicalDeviceNumber
                 targetRegisterPort = Convert.ToUInt16(this.RegisterPort);
                 targetValuePort = Convert.ToUInt16(this.ValuePort);
 
-                // The mutex is never created owned, so this always waits. The WaitOne result is
-                // ignored: after 800 ms the code goes on without the lock.
+                // The mutex is never created owned, so this always waits. If the wait times out,
+                // the method returns false without touching the chip.
                 mtxMBPnPMode = new Mutex(bInitiallyOwned, this.MutexName4MBPnPMode, out bCreatedNew);
+                bOwnsMutex = bInitiallyOwned && bCreatedNew;
                 if (!(bInitiallyOwned && bCreatedNew))
                 {
-                    mtxMBPnPMode.WaitOne(this.MutexTimeout4MBPnPMode);
+                    try
+                    {
+                        bOwnsMutex = mtxMBPnPMode.WaitOne(this.MutexTimeout4MBPnPMode);
+                    }
+                    catch (AbandonedMutexException)
+                    {
+                        bOwnsMutex = true;
+                    }
+                }
+                if (!bOwnsMutex)
+                {
+                    return bResult;
                 }
 
                 // Config mode is entered, and later exited, only when the chip-ID probe succeeds.
@@ -122,9 +135,12 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.LogicalDeviceNumber
 
                 if (mtxMBPnPMode != null)
                 {
-                    // ReleaseMutex throws when the wait timed out and this thread does not own the
-                    // mutex. That exception comes out of finally and reaches the caller.
-                    mtxMBPnPMode.ReleaseMutex();
+                    // The mutex is released only when this thread owns it; the handle is always
+                    // closed.
+                    if (bOwnsMutex)
+                    {
+                        mtxMBPnPMode.ReleaseMutex();
+                    }
                     mtxMBPnPMode.Close();
                     mtxMBPnPMode = null;
                 }
@@ -144,6 +160,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.LogicalDeviceNumber
             bool bNeedExit = false;
 
             bool bCreatedNew = false;
+            bool bOwnsMutex = false;
             Mutex mtxMBPnPMode = null;
             bool bInitiallyOwned = false;
 
@@ -153,9 +170,17 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.LogicalDeviceNumber
                 targetValuePort = Convert.ToUInt16(this.ValuePort);
 
                 mtxMBPnPMode = new Mutex(bInitiallyOwned, this.MutexName4MBPnPMode, out bCreatedNew);
+                bOwnsMutex = bInitiallyOwned && bCreatedNew;
                 if (!(bInitiallyOwned && bCreatedNew))
                 {
-                    mtxMBPnPMode.WaitOne(this.MutexTimeout4MBPnPMode);
+                    try
+                    {
+                        bOwnsMutex = mtxMBPnPMode.WaitOne(this.MutexTimeout4MBPnPMode);
+                    }
+                    catch (AbandonedMutexException)
+                    {
+                        bOwnsMutex = true;
+                    }
                 }
 
                 if (TestCode(targetRegisterPort, targetValuePort, CHIP_ID_REGISTER, @"Chip ID"))
@@ -181,7 +206,10 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.LogicalDeviceNumber
 
                 if (mtxMBPnPMode != null)
                 {
-                    mtxMBPnPMode.ReleaseMutex();
+                    if (bOwnsMutex)
+                    {
+                        mtxMBPnPMode.ReleaseMutex();
+                    }
                     mtxMBPnPMode.Close();
                     mtxMBPnPMode = null;
                 }
