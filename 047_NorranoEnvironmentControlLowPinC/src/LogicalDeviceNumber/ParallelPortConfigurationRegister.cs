@@ -115,6 +115,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.LogicalDeviceNumber
             bool bCreatedNew = false;
             Mutex mtxMBPnPMode = null;
             bool bInitiallyOwned = false;
+            bool bMutexOwned = false;
 
             pOriginalEnableStatus = false;
             pCurrentPort80OutputType = Port80OutputTypes.None;
@@ -130,9 +131,21 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.LogicalDeviceNumber
                 targetValuePort = Convert.ToUInt16(this.ValuePort);
 
                 mtxMBPnPMode = new Mutex(bInitiallyOwned, this.MutexName4MBPnPMode, out bCreatedNew);
+                bMutexOwned = bInitiallyOwned && bCreatedNew;
                 if (!(bInitiallyOwned && bCreatedNew))
                 {
-                    mtxMBPnPMode.WaitOne(this.MutexTimeout4MBPnPMode);
+                    try
+                    {
+                        bMutexOwned = mtxMBPnPMode.WaitOne(this.MutexTimeout4MBPnPMode);
+                    }
+                    catch (AbandonedMutexException)
+                    {
+                        bMutexOwned = true;
+                    }
+                    if (bMutexOwned == false)
+                    {
+                        return bResult;
+                    }
                 }
 
                 if (TestCode(targetRegisterPort, targetValuePort, CHIP_ID_REGISTER, @"Chip ID"))
@@ -172,7 +185,10 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.LogicalDeviceNumber
 
                 if (mtxMBPnPMode != null)
                 {
-                    mtxMBPnPMode.ReleaseMutex();
+                    if (bMutexOwned)
+                    {
+                        mtxMBPnPMode.ReleaseMutex();
+                    }
                     mtxMBPnPMode.Close();
                     mtxMBPnPMode = null;
                 }
@@ -190,7 +206,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.LogicalDeviceNumber
 
         /// <summary>
         /// Reads the enable bit and source from register 0xF0. The outs stay false/None only if
-        /// reading throws.
+        /// reading throws or the shared mutex is not acquired.
         /// </summary>
         public virtual bool ReadPort80OutputSelection(out bool pCurrentEnableStatus, out Port80OutputTypes pCurrentPort80OutputType)
         {
@@ -202,6 +218,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.LogicalDeviceNumber
             bool bCreatedNew = false;
             Mutex mtxMBPnPMode = null;
             bool bInitiallyOwned = false;
+            bool bMutexOwned = false;
 
             pCurrentEnableStatus = false;
             pCurrentPort80OutputType = Port80OutputTypes.None;
@@ -212,9 +229,21 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.LogicalDeviceNumber
                 targetValuePort = Convert.ToUInt16(this.ValuePort);
 
                 mtxMBPnPMode = new Mutex(bInitiallyOwned, this.MutexName4MBPnPMode, out bCreatedNew);
+                bMutexOwned = bInitiallyOwned && bCreatedNew;
                 if (!(bInitiallyOwned && bCreatedNew))
                 {
-                    mtxMBPnPMode.WaitOne(this.MutexTimeout4MBPnPMode);
+                    try
+                    {
+                        bMutexOwned = mtxMBPnPMode.WaitOne(this.MutexTimeout4MBPnPMode);
+                    }
+                    catch (AbandonedMutexException)
+                    {
+                        bMutexOwned = true;
+                    }
+                    if (bMutexOwned == false)
+                    {
+                        return bResult;
+                    }
                 }
 
                 if (TestCode(targetRegisterPort, targetValuePort, CHIP_ID_REGISTER, @"Chip ID"))
@@ -242,7 +271,10 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.LogicalDeviceNumber
 
                 if (mtxMBPnPMode != null)
                 {
-                    mtxMBPnPMode.ReleaseMutex();
+                    if (bMutexOwned)
+                    {
+                        mtxMBPnPMode.ReleaseMutex();
+                    }
                     mtxMBPnPMode.Close();
                     mtxMBPnPMode = null;
                 }
