@@ -228,6 +228,8 @@ namespace Norrano.HardwareMonitor.Hardware
             /// <param name="bDisposing"></param>
             protected virtual void Dispose(bool bDisposing)
             {
+                lock (m_resourceReadLocker)
+                {
                 if (IsDisposed == true)
                     return;
                 if (bDisposing)
@@ -244,7 +246,9 @@ namespace Norrano.HardwareMonitor.Hardware
                     m_graphicsCardManager.Dispose();
                     m_graphicsCardManager = null;
                 }
+                Status = HardwareMonitorTimerStatus.Stopped;
                 IsDisposed = true;
+                }
             }
             /// <summary>
             /// get the latest sensor data
