@@ -68,9 +68,9 @@ namespace Norrano.HardwareMonitor.Hardware
                 {
                     m_videoControllerInspector = new WmiVideoControllerInspection();
                 }
-                // No timer is created or started when no video controller is found, and false is
+                // No timer is created or started when a video controller is already found, and false is
                 // returned.
-                if(!m_videoControllerInspector.IsAnyExist())
+                if(m_videoControllerInspector.IsAnyExist())
                 {
                     return bSucceed;
                 }
