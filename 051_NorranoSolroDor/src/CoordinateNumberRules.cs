@@ -4,5 +4,5 @@ namespace Norrano.SolroDor
     /// With Flags, members combine by bitwise OR and None means no bits set.
     /// </summary>
     [System.Flags]
-    public enum CoordinateNumberRules { None = 0x00, XAxisEvent = 0x01, YAxisEvent = 0x01, }
+    public enum CoordinateNumberRules { None = 0x00, XAxisEvent = 0x01, YAxisEvent = 0x02, }
 }
