@@ -45,7 +45,7 @@ namespace Norrano.SolroDor.Fan
         /// <summary>
         /// An alpha of 51 is 51/255, which gives the band 20% opacity.
         /// </summary>
-        public static readonly DependencyProperty RectangleAnnotationColorProperty = DependencyProperty.Register("RectangleAnnotationColor", typeof(Color), typeof(FanConstantSpeedPlotModel), new PropertyMetadata(Color.FromArgb(51, 0, 110, 255)));
+        public static readonly DependencyProperty RectangleAnnotationColorProperty = DependencyProperty.Register("RectangleAnnotationColor", typeof(Color), typeof(FanConstantSpeedPlotModel), new PropertyMetadata(Color.FromArgb(51, 0, 110, 255), FanConstantSpeedPlotModel.OnRectangleAnnotationColorChanged));
 
         [Category("slider"), Description("最小的數值。")]
         public double Minimum
@@ -1254,9 +1254,8 @@ namespace Norrano.SolroDor.Fan
             double tempUpperLimit = 0.0;
 
             newRectangleAnnotation = new RectangleAnnotation();
-            // The fill is copied from RectangleAnnotationColor only here, and that property has no
-            // change callback. The model is built in the constructor, before any property setter
-            // or binding can run, so the band always gets the registered default colour.
+            // The fill is first copied from RectangleAnnotationColor here. Later changes to that
+            // property reach the band through OnRectangleAnnotationColorChanged.
             newRectangleAnnotation.Fill = OxyColor.FromArgb(this.RectangleAnnotationColor.A,
                                                             this.RectangleAnnotationColor.R,
                                                             this.RectangleAnnotationColor.G,
@@ -1864,6 +1863,28 @@ namespace Norrano.SolroDor.Fan
             catch (Exception)
             {
             }
+        }
+        private static void OnRectangleAnnotationColorChanged(DependencyObject obj,
+                                                              DependencyPropertyChangedEventArgs args
+                                                              )
+        {
+            FanConstantSpeedPlotModel myControl = obj as FanConstantSpeedPlotModel;
+            if (myControl == null ||
+                myControl.PlotModel == null ||
+                myControl.PlotModel.Annotations.Count == 0)
+            {
+                return;
+            }
+
+            RectangleAnnotation pRectangleAnnotation = myControl.PlotModel.Annotations[0] as RectangleAnnotation;
+            if (pRectangleAnnotation == null)
+            {
+                return;
+            }
+
+            Color newColor = (Color)args.NewValue;
+            pRectangleAnnotation.Fill = OxyColor.FromArgb(newColor.A, newColor.R, newColor.G, newColor.B);
+            myControl.PlotModel.InvalidatePlot(true);
         }
     }
 }
