@@ -174,7 +174,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.CoordinateSystemDepositary
 					// as GetProfile.
 					FanSpeedDataParser.IsVoltageMode(fanSpeedDatas.ToList<FanSpeedData>());
 				}
-				this.GetProfile(fanLevel, bProcessor, out pNewSmartFanControlConfig);
+				this.GetProfile(fanLevel, bProcessor, fanSpeedDatas, out pNewSmartFanControlConfig);
 				break;
 			}
 			}
