@@ -634,6 +634,10 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.CoordinateSystemDepositary
 
                 for (int i = 0; i < pCurrentSmartFanMultiCurveConfig4BIOS.Count; i++)
                 { 
+                    if (pCurrentSmartFanMultiCurveConfig4BIOS[i] == null)
+                    {
+                        continue;
+                    }
                     // Config selection can override the Auto mode per fan index within the system
                     // group; group 0 is used when there is no interface.
                     FanConfigModeSelection.GetFanConfigMode(systemGroupNumber, i, out newModeFromConfig);
@@ -655,8 +659,8 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.CoordinateSystemDepositary
         }
         /// <summary>
         /// Clears the list, then adds one profile per fan holding its hardware curve, a stair-step
-        /// curve derived from it, and the shared fixed-RPM profile. Fans with a blank title are
-        /// left out, which shifts later indexes in the list.
+        /// curve derived from it, and the shared fixed-RPM profile. Fans with no generated profile
+        /// get a null entry, so list indexes stay equal to fan indexes.
         /// </summary>
         bool RetrieveCustomProfilesFromSIO(ref List<SmartFanDataPointConfig> pCurrentSmartFanMultiCurveConfig4BIOS) // for occupation mode profile.
         {
@@ -752,8 +756,12 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.CoordinateSystemDepositary
                     {
                         pCurrentSmartFanMultiCurveConfig4BIOS.Add(newInternalProfile);
                     }
+                    else
+                    {
+                        pCurrentSmartFanMultiCurveConfig4BIOS.Add(null);
+                    }
                 }
-                isSuccess = pCurrentSmartFanMultiCurveConfig4BIOS.Count > 0;
+                isSuccess = pCurrentSmartFanMultiCurveConfig4BIOS.Any(p => p != null);
             }
             catch { isSuccess = false; }
 
