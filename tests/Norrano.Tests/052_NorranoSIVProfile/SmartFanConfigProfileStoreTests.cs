@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using Norrano.EnvironmentControl.Common.CoolingDevice.Fan;
 using Norrano.EnvironmentControl.Common.CoolingDevice.Fan.CoordinateSystem;
 using Norrano.SIV.Profile;
@@ -49,6 +51,39 @@ namespace Norrano.Tests.SIVProfile
                     profiles.Delete(fanIndex);
                 }
                 Assert.False(profiles.IsExist(fanIndex));
+            }
+        }
+
+        // Importing a saved profile that equals the live settings changes nothing and says so.
+        [Fact]
+        public void ImportingAnUnchangedDataPointProfileReportsNoChange()
+        {
+            Func<SmartFanDataPointConfig> live = () =>
+            {
+                var curve = new SmartFanDataPointSet();
+                curve.DataPoints.Add(new SmartFanDataPoint(40, 90));
+                curve.DataPoints.Add(new SmartFanDataPoint(75, 255));
+                var config = new SmartFanDataPointConfig { Title = "CPU_FAN" };
+                config.ModeSettings.Add(curve);
+                return config;
+            };
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xml");
+            var io = new SmartFanDataPointConfigProfileImportExportManagement();
+            try
+            {
+                io.WriteFile(path, new List<SmartFanDataPointConfig> { live() });
+                var current = new List<SmartFanDataPointConfig> { live() };
+
+                Assert.False(io.ReadFile(path, false, ref current, out bool sameBoard));
+                Assert.True(sameBoard);
+
+                current[0].ModeSettings[0].DataPoints[1].Y = 200;
+                Assert.True(io.ReadFile(path, false, ref current, out sameBoard));
+                Assert.Equal(255, current[0].ModeSettings[0].DataPoints[1].Y);
+            }
+            finally
+            {
+                File.Delete(path);
             }
         }
     }

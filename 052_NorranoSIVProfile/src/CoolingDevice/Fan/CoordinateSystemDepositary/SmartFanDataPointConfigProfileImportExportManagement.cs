@@ -1,6 +1,7 @@
 using Norrano.EnvironmentControl.Common.CoolingDevice.Fan;
 using Norrano.EnvironmentControl.Common.CoolingDevice.Fan.CoordinateSystem;
 using System.Collections.Generic;
+using System.Linq;
 using System.Globalization;
 
 namespace Norrano.SIV.Profile.CoolingDevice.Fan.CoordinateSystemDepositary
@@ -170,12 +171,11 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.CoordinateSystemDepositary
         }
 
         /// <summary>
-        /// Copies one data-point set. bRet starts as true, so this overload returns true whatever
-        /// it finds, and every shared mode counts as a change for the caller.
+        /// Copies one data-point set, and returns true only if anything differed.
         /// </summary>
         private bool CopyDifferentConfig(SmartFanDataPointSet sourceData, SmartFanDataPointSet destinationData)
         {
-            bool bRet = true;
+            bool bRet = false;
 
             if (destinationData.Mode != sourceData.Mode)
             {
@@ -234,9 +234,8 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.CoordinateSystemDepositary
             }
             else
             {
-                // Equals is called on the list objects themselves, and the points are rebuilt
-                // whenever it reports them unequal.
-                if (destinationData.DataPoints.Equals(sourceData.DataPoints) == false)
+                // The points are compared pairwise, and rebuilt only when any of them differs.
+                if (destinationData.DataPoints.SequenceEqual(sourceData.DataPoints) == false)
                 {
                     if (destinationData.DataPoints.Count > 0)
                     {
