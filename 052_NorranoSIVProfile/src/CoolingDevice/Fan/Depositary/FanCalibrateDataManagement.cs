@@ -129,8 +129,8 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.Depositary
         }
 
         /// <summary>
-        /// Errors inside WriteCalibrateData are swallowed there, including the zero-count and
-        /// out-of-range checks, so a rejected write returns silently.
+        /// Errors inside WriteCalibrateData, including the zero-count and out-of-range checks,
+        /// are passed on to the caller, so a rejected write throws.
         /// </summary>
         public void Write(int fanControlIndex, ref DSC.FanSpeedDataCollection pFanSpeedDatas)
         {
@@ -514,7 +514,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.Depositary
         }
 
         /// <summary>
-        /// Any exception, including the argument checks below, is swallowed here.
+        /// Any exception, including the argument checks below, is rethrown here.
         /// </summary>
         private void WriteCalibrateData(int fanControlIndex, ref DSC.FanSpeedDataCollection pFanSpeedDatas)
         {
@@ -534,6 +534,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.Depositary
             }
             catch
             {
+                throw;
             }
         }
 
