@@ -101,12 +101,6 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.Depositary
 
             try
             {
-                // Remove previous file
-                if (File.Exists(this.FilePath))
-                {
-                    File.Delete(this.FilePath);
-                }
-
                 XElement root = new XElement("FanSpeedDatas");
                 foreach (DSC.FanSpeedData fanSpeedData in newFanSpeedDatas)
                 {
@@ -114,7 +108,16 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.Depositary
                     root.Add(rr);
                 }
 
-                root.Save(this.FilePath);
+                string tempPath = this.FilePath + ".tmp";
+                root.Save(tempPath);
+
+                // Remove previous file only after the new one is saved
+                if (File.Exists(this.FilePath))
+                {
+                    File.Delete(this.FilePath);
+                }
+
+                File.Move(tempPath, this.FilePath);
 
                 isSucceed = true;
             }
