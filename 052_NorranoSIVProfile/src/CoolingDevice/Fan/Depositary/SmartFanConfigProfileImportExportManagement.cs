@@ -369,8 +369,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.Depositary
                 return bDifferent;
             }
 
-            // Fields are checked in order and the check stops at the first mismatch. FanSpeed is
-            // not part of this comparison.
+            // Fields are checked in order and the check stops at the first mismatch.
             bDifferent = sourceData.TemperatureLimitValueOfFanOff != destinationData.TemperatureLimitValueOfFanOff;
             if (bDifferent) { return bDifferent; }
             bDifferent = sourceData.TemperatureLimitValueOfFanStart != destinationData.TemperatureLimitValueOfFanStart;
@@ -384,6 +383,8 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.Depositary
             bDifferent = sourceData.DeltaTemperature != destinationData.DeltaTemperature;
             if (bDifferent) { return bDifferent; }
             bDifferent = sourceData.TargetZoneBoundary != destinationData.TargetZoneBoundary;
+            if (bDifferent) { return bDifferent; }
+            bDifferent = sourceData.FanSpeed != destinationData.FanSpeed;
 
             return bDifferent;
         }
