@@ -189,8 +189,8 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.Depositary
                 throw new ArgumentOutOfRangeException();
             }
 
-            // An index equal to FanControlCount passes this check.
-            if ( fanControlIndex > FanControlCount )
+            // Indexes below StartIndex or at or above FanControlCount are rejected.
+            if ( fanControlIndex < StartIndex || fanControlIndex >= FanControlCount )
             {
                 // Out of Range
                 throw new ArgumentOutOfRangeException();
@@ -585,8 +585,8 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.Depositary
         }
 
         /// <summary>
-        /// Exceptions from either store are caught and dropped here, so Write and CreateNew return
-        /// normally even when nothing was saved.
+        /// Exceptions from either store are passed on, so Write and CreateNew report a failed save
+        /// to their caller.
         /// </summary>
         private void WriteFanConfig(int fanControlIndex, ref SmartFanConfig pFanConfig)
         {
@@ -605,6 +605,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.Depositary
             }
             catch
             {
+                throw;
             }
         }
 
