@@ -65,5 +65,21 @@ namespace Norrano.Tests.EnvironmentControlCommon
 
             Assert.Equal(new[] { 60.0, 80.0 }, set.DataPoints.Skip(3).Select(p => p.Y).ToArray());
         }
+
+        // A calibration without a 40% step: the stop point is still found, at the 30% step.
+        [Fact]
+        public void StopPointIsFoundWhenA40PercentStepIsMissing()
+        {
+            var speeds = new FanSpeedDataCollection();
+            foreach (var step in new[] { 100, 90, 80, 70, 60, 50, 30, 20, 10, 0 })
+            {
+                speeds.Add(new FanSpeedData { PwmPercetage = step, RPM = step >= 50 ? step * 20 : 0 });
+            }
+
+            int index;
+            FanSpeedDataParser.FindClosestFanSpeedFromDecendant(speeds, 0, out index);
+
+            Assert.Equal(6, index);
+        }
     }
 }

@@ -942,7 +942,8 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan
                     pFanSpeedDataIndex = IndexOfByPwmPercetage(
                                             sourceFanSpeedDatas.ToList(),
                                             lPercetage);
-                    if (sourceFanSpeedDatas[pFanSpeedDataIndex].RPM == 0)
+                    if ((pFanSpeedDataIndex >= 0) &&
+                        (sourceFanSpeedDatas[pFanSpeedDataIndex].RPM == 0))
                     {
                         break;
                     }
