@@ -369,8 +369,8 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan
         }
 
         /// <summary>
-        /// All exceptions are swallowed, and Unknown writes nothing. The caller gets no sign that a
-        /// write failed.
+        /// Exceptions are passed on to the caller, and Unknown writes nothing. The caller sees an
+        /// exception when a write failed.
         /// </summary>
         private void WriteFanConfig(int fanControlIndex, T newSmartFanConfig)
         {
@@ -388,6 +388,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan
             }
             catch
             {
+                throw;
             }
         }
 
