@@ -82,6 +82,8 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert
 					destConfig.HardwareMonitorValue      = Convert.ToSingle(Math.Round(Globalization.Temperature.TemperatureUnitConverter.CelsiusToFahrenheit(destConfig.HardwareMonitorValue)));
 					destConfig.ValueRange.MinimumValue   = Convert.ToSingle(Math.Round(Globalization.Temperature.TemperatureUnitConverter.CelsiusToFahrenheit(destConfig.ValueRange.MinimumValue)));
 					destConfig.ValueRange.MaximumValue   = Convert.ToSingle(Math.Round(Globalization.Temperature.TemperatureUnitConverter.CelsiusToFahrenheit(destConfig.ValueRange.MaximumValue)));
+					destConfig.SelectionRange.MinimumValue = Convert.ToSingle(Math.Round(Globalization.Temperature.TemperatureUnitConverter.CelsiusToFahrenheit(destConfig.SelectionRange.MinimumValue)));
+					destConfig.SelectionRange.MaximumValue = Convert.ToSingle(Math.Round(Globalization.Temperature.TemperatureUnitConverter.CelsiusToFahrenheit(destConfig.SelectionRange.MaximumValue)));
 				}
                 destConfigs.Add(destConfig);
 			}
