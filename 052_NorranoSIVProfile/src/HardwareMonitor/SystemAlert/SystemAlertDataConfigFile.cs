@@ -300,7 +300,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert
 						continue;
 					}
 
-					if (sysAlertCfg.Type == SensorTypes.Power)
+					if (sysAlertCfg.Type == SensorTypes.Power && pPowerAlertConfigs != null)
 					{
 						pPowerAlertConfigs.Add(sysAlertCfg);
 					}
