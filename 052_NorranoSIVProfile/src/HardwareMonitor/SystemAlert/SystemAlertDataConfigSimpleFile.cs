@@ -125,14 +125,6 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert
                 throw new ArgumentException();
             }
 
-            // File exists.
-            if (File.Exists(this.FilePath))
-            {
-                // The old file is deleted before the new one is built, so a failure during
-                // serializing or saving leaves no file at all.
-                File.Delete(this.FilePath);
-            }
-
             try
             {
                 XElement root = new XElement(STR_XML_ROOT_ELEMENT_NAME);
@@ -144,7 +136,19 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert
                     root.Add(xElement);
                 }
 
-                root.Save(FilePath);
+                string tempPath = this.FilePath + ".tmp";
+                root.Save(tempPath);
+
+                // File exists.
+                if (File.Exists(this.FilePath))
+                {
+                    // The old file is deleted only after the new one has been saved. The new one is
+                    // copied, not moved, into place, so the alert file watcher sees a write.
+                    File.Delete(this.FilePath);
+                }
+
+                File.Copy(tempPath, this.FilePath);
+                File.Delete(tempPath);
                 // Only hidden is added; the other attributes are kept.
                 if ((File.GetAttributes(this.FilePath) & FileAttributes.Hidden) != FileAttributes.Hidden)
                 {
