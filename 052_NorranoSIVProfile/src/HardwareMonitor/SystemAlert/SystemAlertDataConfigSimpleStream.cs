@@ -206,12 +206,22 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert
             {
                 case ProfileSaveTypes.WindowsRegistry:
                     {
-                        tmpSAlertCfgInfoOperator = this.m_profileCreater as SystemAlertDataConfigSimpleRegistry;
+                        var pAccess4Registry = this.m_profileCreater as SystemAlertDataConfigSimpleRegistry;
+                        if (pAccess4Registry != null)
+                        {
+                            pAccess4Registry.ProfileName = Path.GetFileNameWithoutExtension(this.ProfileFilePath);
+                        }
+                        tmpSAlertCfgInfoOperator = pAccess4Registry;
                         break;
                     }
                 case ProfileSaveTypes.File:
                     {
-                        tmpSAlertCfgInfoOperator = this.m_profileCreater as SystemAlertDataConfigSimpleFile;
+                        var pAccess4File = this.m_profileCreater as SystemAlertDataConfigSimpleFile;
+                        if (pAccess4File != null)
+                        {
+                            pAccess4File.FilePath = this.ProfileFilePath;
+                        }
+                        tmpSAlertCfgInfoOperator = pAccess4File;
                         break;
                     }
             }
