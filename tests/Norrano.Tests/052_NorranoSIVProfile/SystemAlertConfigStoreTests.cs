@@ -68,5 +68,35 @@ namespace Norrano.Tests.SIVProfile
                 Assert.False(alerts.IsExist());
             }
         }
+
+        // Without a temperature titled exactly "CPU", the ordinary titles start the numbering and the
+        // "EC_TEMP" titles take the last numbers, so no two alerts share a place.
+        [Fact]
+        public void TemperatureAlertsWithoutACpuEntryGetDistinctSequenceNumbers()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "Norrano.Tests.SystemAlertOrder");
+            Directory.CreateDirectory(folder);
+            using (var alerts = new SystemAlertDataConfigSimpleStream(ProfileSaveTypes.File, folder))
+            {
+                try
+                {
+                    var sensors = new HardwareMonitoredDataCollection
+                    {
+                        new HardwareMonitoredData { Type = SensorTypes.Temperature, Title = "EC_TEMP1", DeviceUUID = 0x0201, Unit = "C" },
+                        new HardwareMonitoredData { Type = SensorTypes.Temperature, Title = "System", DeviceUUID = 0x0202, Unit = "C" },
+                    };
+                    int cycle = 3;
+                    List<SystemAlertDataConfig> frequency = New(), voltage = New(), fan = New(), temperature = New(), power = New(), sound = New();
+                    alerts.CreateNew(0, sensors, ref cycle, ref frequency, ref voltage, ref fan, ref temperature, ref power, ref sound);
+
+                    Assert.Equal(new[] { "System", "EC_TEMP1" }, temperature.ConvertAll(t => t.Title).ToArray());
+                    Assert.Equal(new[] { 0, 1 }, temperature.ConvertAll(t => (int)t.SequenceNumber).ToArray());
+                }
+                finally
+                {
+                    alerts.Delete();
+                }
+            }
+        }
     }
 }

@@ -93,7 +93,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert
                 {
                     var autoSetupSystemAlertTreeModels = targetSystemAlertDataConfigs[secondTitleIndex];
                     targetSystemAlertDataConfigs.RemoveAt(secondTitleIndex);
-                    targetSystemAlertDataConfigs.Insert(lastIndex, autoSetupSystemAlertTreeModels);
+                    targetSystemAlertDataConfigs.Insert(secondTitleIndex < lastIndex ? lastIndex - 1 : lastIndex, autoSetupSystemAlertTreeModels);
                 }
                 Sort4Generic(ref targetSystemAlertDataConfigs, startSequenceNumber, out pNextStartSequenceNumber);
             }
@@ -183,9 +183,8 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert
                 }
             }
             //Do others
-            firstTitleSequenceNumber = startSequenceNumber + 1;
-            // Others start at start + 1. The slot at start is left to the first title even when no
-            // item matched it.
+            firstTitleSequenceNumber = firstTitleIndex >= 0 ? startSequenceNumber + 1 : startSequenceNumber;
+            // Others start at start + 1 when the first title was found, otherwise at start.
             for (int i = 0; i < targetSystemAlertDataConfigs.Count; i++)
             {
                 // An item is skipped here only when it is at firstTitleIndex or its title contains
