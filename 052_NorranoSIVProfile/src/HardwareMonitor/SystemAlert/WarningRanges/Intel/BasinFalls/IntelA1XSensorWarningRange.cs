@@ -251,7 +251,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Intel.Ba
                 case IntelA1XVoltageTypes.CPU_VCCIO:
                     {
                         pWarningRangeParameter = new WarningRangeParameter();
-                        pWarningRangeParameter.DeviceUUID = Convert.ToUInt16(IntelSkylakeXVoltageTypes.CPU_VCCIO);
+                        pWarningRangeParameter.DeviceUUID = Convert.ToUInt16(IntelA1XVoltageTypes.CPU_VCCIO);
                         pWarningRangeParameter.SelectingRangeType = TuningSelectingRangeTypes.Both;
                         pWarningRangeParameter.ValueRange.Precision = 1000;
                         pWarningRangeParameter.ValueRange.Increment = 100;
@@ -270,7 +270,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Intel.Ba
                         pWarningRangeParameter = new WarningRangeParameter();
                         // Convert.ToUInt16 on an enum converts its numeric value and throws
                         // OverflowException if that value lies outside 0..65535.
-                        pWarningRangeParameter.DeviceUUID = Convert.ToUInt16(IntelA1XVoltageTypes.DDRVPPChannelABC);
+                        pWarningRangeParameter.DeviceUUID = Convert.ToUInt16(voltageType);
                         pWarningRangeParameter.SelectingRangeType = TuningSelectingRangeTypes.Both;
                         pWarningRangeParameter.ValueRange.Precision = 1000;
                         pWarningRangeParameter.ValueRange.Increment = 100;
