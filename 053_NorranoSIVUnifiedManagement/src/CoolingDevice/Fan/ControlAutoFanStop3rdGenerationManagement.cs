@@ -486,10 +486,10 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
             if ((currentProfileMode == SmartFans.FanConfigMode.RpmFixedMode) || (currentProfileMode == SmartFans.FanConfigMode.SmartFanMode) || (currentProfileMode == SmartFans.FanConfigMode.ManualMode))
             {
                 indexOfModeSettings = targetSmartFanConfig.IndexOfModeSettings(targetSmartFanConfig.Mode);
-                if (indexOfModeSettings >= 0)
+                if ((indexOfModeSettings >= 0) && (targetSmartFanConfig.ModeSettings[indexOfModeSettings].DataPoints.Count > 0))
                 {
-                    // DataPoints[0] is read without checking the count, so a selected mode setting
-                    // with no data points throws here instead of returning false.
+                    // DataPoints[0] is read only when the selected mode setting has data points;
+                    // otherwise nothing is written and the method returns false.
                     minimumValue = Convert.ToInt32(targetSmartFanConfig.ModeSettings[indexOfModeSettings].DataPoints[0].X);
                     // For these modes the debounce comes from the mode setting's DeltaTemperature,
                     // which replaces the per-title default read above; other modes keep the
