@@ -41,6 +41,11 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
         protected BackgroundWorker m_bulkEnableAutoFanStopBackgroundWorker;
 
         /// <summary>
+        /// Serializes the single-fan and bulk worker bodies so their profile and driver updates do not interleave.
+        /// </summary>
+        private readonly object m_autoFanStopWorkerLock = new object();
+
+        /// <summary>
         /// Number of sleeps after a disable write; 8 × VAL_DISABLE_WAIT_AMOUT_OF_TIME_MS = 4000 ms.
         /// Also the number of busy polls in StartEnableAutoFanStopBackgroundWorker.
         /// </summary>
@@ -1283,7 +1288,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
 
                 m_enableAutoFanStopBackgroundWorker.WorkerReportsProgress = true;
                 m_enableAutoFanStopBackgroundWorker.WorkerSupportsCancellation = false;
-                m_enableAutoFanStopBackgroundWorker.DoWork += new DoWorkEventHandler(EnableAutoFanStopBackgroundWorker_DoWork);
+                m_enableAutoFanStopBackgroundWorker.DoWork += new DoWorkEventHandler((sender, args) => { lock (m_autoFanStopWorkerLock) { EnableAutoFanStopBackgroundWorker_DoWork(sender, args); } });
                 m_enableAutoFanStopBackgroundWorker.ProgressChanged += new ProgressChangedEventHandler(EnableAutoFanStopBackgroundWorker_ProgressChanged);
                 m_enableAutoFanStopBackgroundWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(EnableAutoFanStopBackgroundWorker_RunWorkerCompleted);
             }
@@ -1343,7 +1348,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
 
                     m_bulkEnableAutoFanStopBackgroundWorker.WorkerReportsProgress = true;
                     m_bulkEnableAutoFanStopBackgroundWorker.WorkerSupportsCancellation = false;
-                    m_bulkEnableAutoFanStopBackgroundWorker.DoWork += new DoWorkEventHandler(BulkEnableAutoFanStopBackgroundWorker_DoWork);
+                    m_bulkEnableAutoFanStopBackgroundWorker.DoWork += new DoWorkEventHandler((sender, args) => { lock (m_autoFanStopWorkerLock) { BulkEnableAutoFanStopBackgroundWorker_DoWork(sender, args); } });
                     m_bulkEnableAutoFanStopBackgroundWorker.ProgressChanged += new ProgressChangedEventHandler(EnableAutoFanStopBackgroundWorker_ProgressChanged);
                     m_bulkEnableAutoFanStopBackgroundWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(EnableAutoFanStopBackgroundWorker_RunWorkerCompleted);
                 }
