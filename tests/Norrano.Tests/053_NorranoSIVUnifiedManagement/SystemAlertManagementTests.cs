@@ -106,6 +106,7 @@ namespace Norrano.Tests.SIVUnifiedManagement
                 using (ControlSystemAlertManagement alerts = new ControlSystemAlertManagement())
                 {
                     Assert.True(alerts.Initialize());
+                    Assert.True(alerts.IsSupported);
                 }
 
                 // The record now names another processor (Comet Lake) than the board's.

@@ -129,6 +129,7 @@ namespace Norrano.SIV.UnifiedManagement.HardwareMonitor.Alert
                 // Seconds from the file, so 5 becomes 00:00:05. ScanTime is not touched on any
                 // failure path above.
                 this.ScanTime = TimeSpan.FromSeconds(iScanInterval);
+                this.IsSupported = true;
 
                 // [20190730][ADD] Add code for update scan interval dynamically. - End }
 
