@@ -132,9 +132,9 @@ namespace Norrano.WmiAcpi.PowerManagement.Data
 				// 0 means the switch capability bit was not set, so the entry is skipped.
 				if (applicationID == 0) { continue; }
 
-				// confirmmVoltageConfigurations is only cleared in this method. Nothing is ever
-				// added to it.
+				// confirmmVoltageConfigurations receives each description that supports the switch.
 				switchApplicationIDtAble.Add(applicationID);
+				confirmmVoltageConfigurations.Add(description);
 			}
 		}
 	}

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Norrano.WmiAcpi.PowerManagement;
 using Norrano.WmiAcpi.PowerManagement.Data;
 using Xunit;
@@ -52,5 +53,22 @@ namespace Norrano.Tests.WmiAcpi.PowerManagement
             Assert.False(GAS1PowerConverter.GetSwitchSupportApplicationID(new VoltageDeviceDescription { ApplicationID = 9 }, out switchID));
             Assert.Equal(0u, switchID);
         }
+
+        // Parsing a rail table lists each switchable rail's switch id and the rail itself.
+        [Fact]
+        public void Parse4SwitchSupportApplicationID_ListsSwitchableRailsWithTheirIDs()
+        {
+            var dependent = new List<VoltageDeviceDependentDescription> { new VoltageDeviceDependentDescription() };
+            var switchable = new VoltageDeviceDescription { ApplicationID = 5, Capability = 1, DependentItems = dependent };
+            var plain = new VoltageDeviceDescription { ApplicationID = 9, DependentItems = dependent };
+            var ids = new List<uint>();
+            var rails = new List<VoltageDeviceDescription>();
+
+            GAS1PowerConverter.Parse4SwitchSupportApplicationID(new List<VoltageDeviceDescription> { switchable, plain }, ref ids, ref rails);
+
+            Assert.Equal(new[] { 0x80000005u }, ids);
+            Assert.Same(switchable, Assert.Single(rails));
+        }
+
     }
 }
