@@ -207,9 +207,14 @@ namespace Norrano.WmiAcpi.PowerManagement
                 return result;
             }
 
-            // Only the counts of the two Range lists are compared, not their items, and Unit and
-            // OperationMode are not compared either.
+            // The Range lists are compared item by item, in order; Unit and OperationMode are
+            // not compared.
             if (this.Range.Count != other.Range.Count)
+            {
+                return result;
+            }
+
+            if (!this.Range.SequenceEqual(other.Range))
             {
                 return result;
             }

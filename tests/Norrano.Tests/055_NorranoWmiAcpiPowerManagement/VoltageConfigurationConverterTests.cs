@@ -70,5 +70,17 @@ namespace Norrano.Tests.WmiAcpi.PowerManagement
             Assert.Same(switchable, Assert.Single(rails));
         }
 
+        // Two numerical rails that differ only in a range bound are not equal.
+        [Fact]
+        public void NumericalParameter_Equals_ComparesRangeItems()
+        {
+            var first = new VoltageNumericalSegmentParameter { Current = 0x4B0, Default = 0x4B0 };
+            first.Range.Add(new VoltageNumericalSegmentItem { Minimum = 0x320, Maximum = 0x5DC, Step = 5 });
+            var second = (VoltageNumericalSegmentParameter)first.Clone();
+            Assert.True(first.Equals(second));
+
+            second.Range[0].Maximum = 0x600;
+            Assert.False(first.Equals(second));
+        }
     }
 }
