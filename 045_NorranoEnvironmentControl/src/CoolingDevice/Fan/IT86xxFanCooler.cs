@@ -250,18 +250,30 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan
             // Block Probe task until FSPI re-select Main SPI.
             if ((bUsingMutex) && (bEnable == false) && (m_it879XSynchronizationManager.IsSupported))
             {
-                if (m_it879XSynchronizationManager.Lock(out pCurrentMutualExclusion) == false)
+                bool bLocked = m_it879XSynchronizationManager.Lock(out pCurrentMutualExclusion);
+                if (bLocked == false)
                 {
                     // After a failed first lock there are up to three more attempts; if all fail
-                    // the setup still goes ahead without the lock.
+                    // nothing is programmed.
                     for (int i = 0; i < 3; i++)
                     {
                         if (this.m_it879XSynchronizationManager.Lock(out pCurrentMutualExclusion))
                         {
+                            bLocked = true;
                             break;
                         }
                     }
                 }
+                if (bLocked == false)
+                {
+                    pCurrentMutualExclusion = null;
+                    return bSuccess;
+                }
+            }
+            // The disable call got no lock and programmed nothing, so neither does the enable call.
+            else if ((bUsingMutex) && (pCurrentMutualExclusion == null) && (m_it879XSynchronizationManager.IsSupported))
+            {
+                return bSuccess;
             }
 
             try
