@@ -98,8 +98,8 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan
 
       if (bUsingMutex == true)
       {
-        // One failed lock attempt is followed by up to three more; if all fail, the setup still
-        // runs without the lock.
+        // One failed lock attempt is followed by up to three more; if all fail, nothing is
+        // programmed, and the matching enable call programs nothing either.
         if (
             (bEnable == false) &&
             (m_it879XSynchronizationManager.IsSupported == true) &&
@@ -113,6 +113,15 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan
               break;
             }
           }
+          if (nIndex == 3)
+          {
+            pCurrentMutualExclusion = null;
+            return bResult;
+          }
+        }
+        else if ((bEnable == true) && (pCurrentMutualExclusion == null) && (m_it879XSynchronizationManager.IsSupported == true))
+        {
+          return bResult;
         }
       }
 
