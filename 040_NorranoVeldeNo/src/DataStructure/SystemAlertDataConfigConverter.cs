@@ -98,9 +98,9 @@ namespace Norrano.VeldeNo.DataStructure
                 if (bToCelsius == true)
                 {
                     destData.Unit = TemperatureConvert.CelsiusUnit;
-                    destData.CurrentLimitValue = Convert.ToSingle(Math.Round(TemperatureConvert.ToCelsius(destData.CurrentLimitValue)));
-                    destData.MinimumValue = Convert.ToSingle(Math.Round(TemperatureConvert.ToCelsius(destData.MinimumValue)));
-                    destData.MaximumValue = Convert.ToSingle(Math.Round(TemperatureConvert.ToCelsius(destData.MaximumValue)));
+                    destData.CurrentLimitValue = Convert.ToSingle(Math.Round(destData.CurrentLimitValue));
+                    destData.MinimumValue = Convert.ToSingle(Math.Round(destData.MinimumValue));
+                    destData.MaximumValue = Convert.ToSingle(Math.Round(destData.MaximumValue));
                 }
                 else
                 {
