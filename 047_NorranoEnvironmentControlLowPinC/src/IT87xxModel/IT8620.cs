@@ -244,9 +244,8 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel
                 else // Set PWM output mode default.
                 {
                     cRetVal |= 0x84;
-                    // The AND runs after the OR, so only bit 6 of the original value survives.
-                    // Example: 0x00 gives 0x00 and 0xFF gives 0x40.
-                    cRetVal &= 0x40;
+                    // Sets bits 7 and 2 and clears bit 6. Example: 0x40 gives 0x84.
+                    cRetVal &= 0xBF;
                     bReadStatus = this.WriteByte(fanControl, cRetVal);
                 }
             }
