@@ -143,16 +143,16 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.Converters
             // later clamp only covers 16 to just under 32.
             result = (byte)Math.Floor(tempIntPart + tempFractionPart);
 
-            // With smoothing on, bit 7 is ORed in, so a result that already reached bit 7 is not
-            // clamped.
-            if (bEnableFanSmoothing)
-            {
-                result = Convert.ToByte(result | 0x80);
-            }
-            else if (result > 0x7F)
+            if (result > 0x7F)
             {
                 // Over range
                 result = 0x7F;
+            }
+
+            // With smoothing on, bit 7 is ORed in after the clamp.
+            if (bEnableFanSmoothing)
+            {
+                result = Convert.ToByte(result | 0x80);
             }
 
             return result;
