@@ -146,6 +146,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Multi
                 bAccessSuccess = this.MountShareMemory(0xFF);
                 if (!bAccessSuccess)
                 {
+                    bIsSuccess = false;
                     return bIsSuccess;
                 }
 
@@ -252,6 +253,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Multi
                 bAccessSuccess = this.MountShareMemory(0xFF);
                 if (!bAccessSuccess)
                 {
+                    bIsSuccess = false;
                     return bIsSuccess;
                 }
 
