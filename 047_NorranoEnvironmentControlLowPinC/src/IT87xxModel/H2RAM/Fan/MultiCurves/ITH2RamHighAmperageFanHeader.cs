@@ -146,7 +146,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Multi
 
                 bMounted = MountShareMemory(0xff);
                 if (bMounted == false)
-                    return bResult;
+                    return false;
 
                 bResult = RetrieveStatus(out pCurrentChannelSelection, out bEnableFanPwm2VoltageControl);
 
@@ -221,7 +221,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Multi
 
                 bMounted = MountShareMemory(0xff);
                 if (bMounted == false)
-                    return bResult;
+                    return false;
 
                 RetrieveStatus(out channelSelection, out enableFanPwm2VoltageControl);
 
@@ -294,7 +294,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Multi
 
                 bMounted = MountShareMemory(0xff); //公用部分
                 if (bMounted == false)
-                    return bResult;
+                    return false;
 
                 RetrievePwm2VoltageSettingControlTable(ref pCurrentPwm2VoltageSettings);
 
@@ -496,7 +496,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Multi
 
                 bMounted = MountShareMemory(0xff); //公用部分
                 if (bMounted == false)
-                    return bResult;
+                    return false;
 
                 bResult = RetrieveSMBusInfoInner(out pCurrentSMBusSlaveaddress, out pCurrentSMBusVoltageControlIndex);
             }
