@@ -162,12 +162,13 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM
             }
             finally
             {
-                // Unmount runs only after a successful mount. The window is disabled
-                // unconditionally, even when enabling failed.
+                // Unmount runs only after a successful mount. The window is disabled only
+                // when it was not enabled before this call.
                 if (success == true)
                     UnmountShareMemory();
 
-                EnableShareMemory(false);
+                if (needEnableShareMemory == false)
+                    EnableShareMemory(false);
 
                 /* Return mutex */
                 if (mtx != null)
