@@ -261,7 +261,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Lighting
                 // The full 128-byte window is mounted, which covers the mode, the static colour,
                 // the interval and all twelve colour slots.
                 bMountResult = this.MountShareMemory(MAX_EC_SPACE_BUFFER_SIZE);// 强制挂载128字节
-                if (bMountResult == false) return bResult;
+                if (bMountResult == false) return false;
                 #endregion
 
 
@@ -370,7 +370,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Lighting
                 if (bResult == false) return bResult;
 
                 bMountResult = this.MountShareMemory(MAX_EC_SPACE_BUFFER_SIZE);// 强制挂载128字节
-                if (bMountResult == false) return bResult;
+                if (bMountResult == false) return false;
                 #endregion
 
 
@@ -471,7 +471,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Lighting
                 if (bResult == false) return bResult;
 
                 bMountResult = this.MountShareMemory(MAX_EC_SPACE_BUFFER_SIZE);// 强制挂载128字节
-                if (bMountResult == false) return bResult;
+                if (bMountResult == false) return false;
                 #endregion
 
 
@@ -574,7 +574,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Lighting
                 if (bResult == false) return bResult;
 
                 bMountResult = this.MountShareMemory(MAX_EC_SPACE_BUFFER_SIZE);// 强制挂载128字节
-                if (bMountResult == false) return bResult;
+                if (bMountResult == false) return false;
                 #endregion
 
 
@@ -678,7 +678,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Lighting
                 if (bResult == false) return bResult;
 
                 bMountResult = this.MountShareMemory(MAX_EC_SPACE_BUFFER_SIZE);// 强制挂载128字节
-                if (bMountResult == false) return bResult;
+                if (bMountResult == false) return false;
                 #endregion
 
 
@@ -801,7 +801,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Lighting
                 if (bResult == false) return bResult;
 
                 bMountResult = this.MountShareMemory(MAX_EC_SPACE_BUFFER_SIZE);// 强制挂载128字节
-                if (bMountResult == false) return bResult;
+                if (bMountResult == false) return false;
                 #endregion
 
 
@@ -992,7 +992,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Lighting
                 if (bResult == false) return bResult;
 
                 bMountResult = this.MountShareMemory(MAX_EC_SPACE_BUFFER_SIZE);// 强制挂载128字节
-                if (bMountResult == false) return bResult;
+                if (bMountResult == false) return false;
                 #endregion
 
 
@@ -1134,7 +1134,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Lighting
                 if (bResult == false) return bResult;
 
                 bMountResult = this.MountShareMemory(MAX_EC_SPACE_BUFFER_SIZE);// 强制挂载128字节
-                if (bMountResult == false) return bResult;
+                if (bMountResult == false) return false;
                 #endregion
 
 
