@@ -172,10 +172,8 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan.Depositary
                 throw new ArgumentOutOfRangeException();
             }
 
-            // Lets fanControlIndex equal FanControlCount, so one index past the last fan is
-            // accepted here although Delete and DeleteFile reject it. A negative index is not
-            // checked.
-            if (fanControlIndex > FanControlCount)
+            // Indexes below StartIndex or at or above FanControlCount are rejected.
+            if (fanControlIndex < StartIndex || fanControlIndex >= FanControlCount)
             {
                 throw new ArgumentOutOfRangeException();
             }
