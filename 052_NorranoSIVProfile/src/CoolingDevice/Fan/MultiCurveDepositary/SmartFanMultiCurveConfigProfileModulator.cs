@@ -292,12 +292,11 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.MultiCurveDepositary
             extra2.Slope = curveSlope;                                                          //  This is M2
             extra2.RangeSelection = 0;                                                          //  Max range 10, 50, 100 (tick/°C)
             pNewSmartFanControlConfig.ExtraVectorConfigs.Add(extra2);
-            // The duty at L3 is projected from the raw minimumDutyCycle, not the adjusted
-            // StartPWM, so the 51 fallback does not carry into it. Example with slope 3.5 and P0
-            // 51: 51 + 3.5 * 30 = 156.
+            // The duty at L3 is projected from the adjusted StartPWM, so the 51 fallback carries
+            // into it. Example with slope 3.5 and P0 51: 51 + 3.5 * 30 = 156.
             SlopeConvertor.ToPwm(curveSlope,                                                    //  This is M0
                                     (float)pNewSmartFanControlConfig.FanConfig.TemperatureLimitValueOfFanStart, //  This is L0(q0)
-                                    (float)minimumDutyCycle,                                    //  This is P0
+                                    (float)pNewSmartFanControlConfig.FanConfig.StartPWM,        //  This is P0
                                     50.0f,                                                      //  This is L3
                                     out startPWMofExtra3);
 
