@@ -99,19 +99,14 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan
         }
 
         /// <summary>
-        /// The existing file is deleted before serializing, so a failure during serialization or
-        /// saving leaves no file at all.
+        /// The new contents are saved to a temporary file first, and the existing file is replaced
+        /// only after that save succeeded.
         /// </summary>
         public void Write(ref FanSpeedDataCollection pFanSpeedDatas)
         {
             if (FilePath.Length == 0)
             {
                 throw new FileNotFoundException();
-            }
-
-            if (File.Exists(FilePath))
-            {
-                File.Delete(FilePath);
             }
 
             try
@@ -125,7 +120,15 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan
                     rootFanSpeedData.Add(elment);
                 }
 
-                rootFanSpeedData.Save(FilePath);
+                string tempPath = FilePath + ".tmp";
+                rootFanSpeedData.Save(tempPath);
+
+                if (File.Exists(FilePath))
+                {
+                    File.Delete(FilePath);
+                }
+
+                File.Move(tempPath, FilePath);
             }
             catch
             {
