@@ -90,11 +90,6 @@ namespace Norrano.VeldeNo.Fan
             if (this.FilePath.Length == 0)
                 throw new FileNotFoundException();
 
-            // The old file is deleted before the new content is built, so an exception during
-            // serialization or Save leaves no file at all.
-            if (File.Exists(FilePath))
-                File.Delete(FilePath);
-
             try
             {
                 XElement FanSpeedElements = new XElement("FanSpeedDatas");
@@ -103,7 +98,13 @@ namespace Norrano.VeldeNo.Fan
                     XElement xElement = fanSpeedData.ToXElement<FanSpeedData>();
                     FanSpeedElements.Add(xElement);
                 }
-                FanSpeedElements.Save(FilePath);
+                // The old file is replaced only after the new content was saved, so an exception
+                // during serialization or Save leaves it in place.
+                string tempPath = FilePath + ".tmp";
+                FanSpeedElements.Save(tempPath);
+                if (File.Exists(FilePath))
+                    File.Delete(FilePath);
+                File.Move(tempPath, FilePath);
             }
             catch (Exception) { throw; }
         }
