@@ -97,17 +97,18 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan.Depositary
                 return;
             }
 
-            // The old file is deleted before serializing. If serialization then fails, the earlier
-            // profile is lost and no file is left. Deleting also gets past a Hidden attribute,
-            // which can block overwriting in place.
-            if (File.Exists(FilePath))
-            {
-                File.Delete(FilePath);
-            }
-
             try
             {
-                XmlGenerater.SerializeObjectToXML<SmartFanConfig>(pFanConfig, this.FilePath);
+                // The profile is serialized to a temporary file first; the old file is deleted
+                // only after that succeeded, which also gets past a Hidden attribute that can
+                // block overwriting in place.
+                string tempPath = this.FilePath + ".tmp";
+                XmlGenerater.SerializeObjectToXML<SmartFanConfig>(pFanConfig, tempPath);
+                if (File.Exists(FilePath))
+                {
+                    File.Delete(FilePath);
+                }
+                File.Move(tempPath, this.FilePath);
 
                 // Every saved profile is marked Hidden. This check only avoids setting the
                 // attribute again when it is already there.
