@@ -71,9 +71,9 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan
         }
 
         /// <summary>
-        /// The existing file is deleted before serializing, so if serializing fails the previous
-        /// config is lost. ProfilesChanged is raised only after the write succeeds and the file is
-        /// hidden.
+        /// The config is serialized to a temporary file that replaces the existing file only after
+        /// serializing succeeded. ProfilesChanged is raised only after the write succeeds and the
+        /// file is hidden.
         /// </summary>
         public override void Write(ref SmartFanConfig pFanConfig)
         {
@@ -83,12 +83,13 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan
             if (string.IsNullOrWhiteSpace(this.FilePath))
                 return;
 
-            if (File.Exists(this.FilePath))
-                File.Delete(this.FilePath);
-
             try
             {
-                XmlGenerater.SerializeObjectToXML<SmartFanConfig>(pFanConfig, this.FilePath);
+                string tempPath = this.FilePath + ".tmp";
+                XmlGenerater.SerializeObjectToXML<SmartFanConfig>(pFanConfig, tempPath);
+                if (File.Exists(this.FilePath))
+                    File.Delete(this.FilePath);
+                File.Move(tempPath, this.FilePath);
 
                 // The hidden attribute is set again, because the file was just re-created without
                 // it.
