@@ -209,6 +209,8 @@ namespace Norrano.HardwareMonitor.Hardware
             /// <param name="bDisposing"></param>
             protected virtual void Dispose(bool bDisposing)
             {
+                lock (m_resourceReadLocker)
+                {
                 if (IsDisposed == true)
                     return;
                 if (bDisposing)
@@ -220,7 +222,9 @@ namespace Norrano.HardwareMonitor.Hardware
                         m_hardwareMonitorTimer = null;
                     }
                 }
+                Status = HardwareMonitorTimerStatus.Stopped;
                 IsDisposed = true;
+                }
             }
             /// <summary>
             /// init necessary objects
