@@ -477,6 +477,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.MultiCurveDepositary
 
                  for (int lIndex = 0; lIndex < lCurrentSmartFanMultiCurveConfig.Count; lIndex++)
                  {
+                     if (lCurrentSmartFanMultiCurveConfig[lIndex] == null) continue;
                      // Only a mode other than silent overrides the generated one.
                      FanConfigModeSelection.GetFanConfigMode(lMBGroupNumber, lIndex, out lFanConfigMode);
                      if (lFanConfigMode != FanConfigMode.SilentMode)
@@ -515,8 +516,8 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.MultiCurveDepositary
             if (m_fanControlManager == null) return blnRet;
             if (m_fanControlManager.FanControlCount == 0) return blnRet;
             // The caller's list is cleared first, so it holds only this call's results. Headers
-            // whose profile comes back null are left out, so later positions can shift against
-            // header indexes.
+            // whose profile comes back null get a null entry, so positions stay equal to header
+            // indexes.
             if (pCurrentSmartFanMultiCurveConfig4BIOS.Count > 0) pCurrentSmartFanMultiCurveConfig4BIOS.Clear();
 
             try
@@ -542,10 +543,10 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.MultiCurveDepositary
                     m_fanControlManager.Get(lIndex, ref lCurrentSmartFanControlConfig);
 
                     SmartFanMultiCurveConfigProfileManagement.Generate(lIndex, blnHasExtTemperatureData, localCurrentFanControlTitle, lCurrentFanSpeedControlMode, localFanConfigMode, lCurrentTemperatureInputSelection, lCurrentSmartFanControlConfig, lCurrentFixedModeConfig, out lCurrentSmartFanMultiCurveConfig);
-                    if (lCurrentSmartFanMultiCurveConfig != null) pCurrentSmartFanMultiCurveConfig4BIOS.Add(lCurrentSmartFanMultiCurveConfig);
+                    pCurrentSmartFanMultiCurveConfig4BIOS.Add(lCurrentSmartFanMultiCurveConfig);
                 }
 
-                blnRet = (pCurrentSmartFanMultiCurveConfig4BIOS.Count > 0);
+                blnRet = pCurrentSmartFanMultiCurveConfig4BIOS.Any(p => p != null);
             }
             catch
             {
