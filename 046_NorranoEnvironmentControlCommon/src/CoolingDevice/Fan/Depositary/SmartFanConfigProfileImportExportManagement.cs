@@ -191,8 +191,6 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan.Depositary
                         }
                         #endregion
                     }
-                    // CheckDifferent does not compare FanSpeed, yet FanSpeed is copied here, so it
-                    // is updated only when another field differs.
                     if (CheckDifferent(
                             pSmartFanConfigs[j].FixedModeConfig,
                             SmartFanConfigLst[j].FixedModeConfig))
@@ -429,7 +427,7 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan.Depositary
         }
         /// <summary>
         /// Returns true on the first field that differs. A null on either side counts as not
-        /// different. FanSpeed is not part of the comparison.
+        /// different.
         /// </summary>
         protected bool CheckDifferent(
             SmartGuardianFanConfig sourceData,
@@ -477,6 +475,11 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan.Depositary
                 return bIsOK;
             }
             bIsOK = (sourceData.TargetZoneBoundary != destinationData.TargetZoneBoundary);
+            if (bIsOK)
+            {
+                return bIsOK;
+            }
+            bIsOK = (sourceData.FanSpeed != destinationData.FanSpeed);
 
             return bIsOK;
         }
