@@ -361,8 +361,7 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan
         }
 
         /// <summary>
-        /// Null entries are treated as not different. FanSpeed is not compared, but
-        /// SyncSmartModeConfig does copy it.
+        /// Null entries are treated as not different.
         /// </summary>
         protected bool CheckDifferent(SmartGuardianFanConfig sourceData, SmartGuardianFanConfig destinationData)
         {
@@ -419,6 +418,7 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan
             {
                 return bDifferent;
             }
+            bDifferent = (sourceData.FanSpeed != destinationData.FanSpeed);
 
             return bDifferent;
         }
