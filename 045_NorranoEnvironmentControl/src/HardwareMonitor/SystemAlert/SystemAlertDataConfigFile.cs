@@ -294,7 +294,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.SystemAlert
                         pTemperatureAlertConfigs.Add( config );
                     }
 
-                    if ( config.Type == SensorTypes.Power )
+                    if ( config.Type == SensorTypes.Power && pPowerAlertConfigs != null )
                     {
                         pPowerAlertConfigs.Add( config );
                     }
