@@ -143,10 +143,16 @@ namespace Norrano.EnvironmentControl.Common.HardwareMonitor.SystemAlert
 			switch (this.ProfileSaveType)
 			{
 				case ProfileSaveTypes.WindowsRegistry:
-					dataCreater = this.m_profileCreater as SystemAlertDataConfigSimpleRegistry;
+					var winRegDriect = this.m_profileCreater as SystemAlertDataConfigSimpleRegistry;
+					if (winRegDriect != null)
+						winRegDriect.ProfileName = Path.GetFileNameWithoutExtension(this.ProfileFilePath);
+					dataCreater = winRegDriect;
 					break;
 				case ProfileSaveTypes.File:
-					dataCreater = this.m_profileCreater as SystemAlertDataConfigSimpleFile;
+					var fileDriect = this.m_profileCreater as SystemAlertDataConfigSimpleFile;
+					if (fileDriect != null)
+						fileDriect.FilePath = this.ProfileFilePath;
+					dataCreater = fileDriect;
 					break;
 			}
 
