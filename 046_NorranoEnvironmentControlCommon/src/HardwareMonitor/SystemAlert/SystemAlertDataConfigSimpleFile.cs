@@ -122,13 +122,6 @@ namespace Norrano.EnvironmentControl.Common.HardwareMonitor.SystemAlert
                 throw new ArgumentException();
             }
 
-            if (File.Exists(path: this.FilePath))
-            {
-                // The old file is deleted before the new one is built, so a failure below leaves
-                // no file at all.
-                File.Delete(path: this.FilePath);
-            }
-
             try
             {
                 XElement element = new XElement(
@@ -141,7 +134,18 @@ namespace Norrano.EnvironmentControl.Common.HardwareMonitor.SystemAlert
                     element.Add(content: childElement);
                 }
 
-                element.Save(fileName: this.FilePath);
+                String tempPath = this.FilePath + ".tmp";
+                element.Save(fileName: tempPath);
+
+                if (File.Exists(path: this.FilePath))
+                {
+                    // The old file is deleted only after the new one has been saved. The new one is
+                    // copied, not moved, into place, so the alert file watcher sees a write.
+                    File.Delete(path: this.FilePath);
+                }
+
+                File.Copy(tempPath, this.FilePath);
+                File.Delete(tempPath);
 
                 //hidden
                 var currentFlags = File.GetAttributes(path: FilePath);
