@@ -406,7 +406,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Multi
                 isMounted = this.MountShareMemory(255);
                 if (!isMounted)
                 {
-                    return (result);
+                    return false;
                 }
                 result = this.UpdateSmartFanControlConfig(fanControlIndex, fanConfig, fanExtraVectorConfigs);
 
@@ -470,7 +470,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Multi
                 isMounted = this.MountShareMemory(255);
                 if (!isMounted)
                 {
-                    return (result);
+                    return false;
                 }
                 value = dutyCycleValue;
                 // A duty of 0 is written as 1, because writing 0 to the calibration byte is what
@@ -538,7 +538,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Multi
                 isMounted = this.MountShareMemory(255);
                 if (!isMounted)
                 {
-                    return (result);
+                    return false;
                 }
                 // Writing 0 clears the fixed calibration duty.
                 this.UpdateFanCalibrationPwm(0);
@@ -796,7 +796,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Multi
                 isMounted = this.MountShareMemory(255);
                 if (!isMounted)
                 {
-                    return (result);
+                    return false;
                 }
                 result = this.UpdateTemperatureInputSelection(fanControlIndex, newTemperatureInputSelection);
 
