@@ -333,13 +333,6 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert
 				throw new ArgumentException();
 			}
 
-			// The existing file is removed before the new content is built. An exception in the
-			// try block therefore leaves no file at all.
-			if (File.Exists(this.FilePath))
-			{
-				File.Delete(this.FilePath);
-			}
-
 			try
 			{
 				// The scan time is written as a root attribute. The Read overloads parse it back
@@ -358,7 +351,18 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert
 					root.Add(versionElement);
 				}
 
-				root.Save(this.FilePath);
+				// The old file is replaced only after the new one has been saved. The new one is
+				// copied, not moved, into place, so the alert file watcher sees a write.
+				string tempPath = this.FilePath + ".tmp";
+				root.Save(tempPath);
+
+				if (File.Exists(this.FilePath))
+				{
+					File.Delete(this.FilePath);
+				}
+
+				File.Copy(tempPath, this.FilePath);
+				File.Delete(tempPath);
 
 				// The saved file is marked hidden. Since the old file was deleted, the new one
 				// does not inherit the attribute and must be marked again on every write.
@@ -389,11 +393,6 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert
 				throw new ArgumentException();
 			}
 
-			if (File.Exists(this.FilePath))
-			{
-				File.Delete(this.FilePath);
-			}
-
 			try
 			{
 				XElement root = new XElement(STR_XML_ROOT_ELEMENT_NAME, new XAttribute(STR_XML_ATRRIBYTE_SCANTIME, cycleDetection));
@@ -422,7 +421,16 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert
 					root.Add(versionElement);
 				}
 
-				root.Save(this.FilePath);
+				string tempPath = this.FilePath + ".tmp";
+				root.Save(tempPath);
+
+				if (File.Exists(this.FilePath))
+				{
+					File.Delete(this.FilePath);
+				}
+
+				File.Copy(tempPath, this.FilePath);
+				File.Delete(tempPath);
 
 				if (!File.GetAttributes(this.FilePath).HasFlag(System.IO.FileAttributes.Hidden))
 				{
@@ -449,11 +457,6 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert
 			if (pFrequencyAlertConfigs.Count == 0 || pVoltageAlertConfigs.Count == 0 || pFanAlertConfigs.Count == 0 || pTemperatureAlertConfigs.Count == 0)
 			{
 				throw new ArgumentException();
-			}
-
-			if (File.Exists(this.FilePath))
-			{
-				File.Delete(this.FilePath);
 			}
 
 			try
@@ -490,7 +493,16 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert
 					root.Add(versionElement);
 				}
 
-				root.Save(this.FilePath);
+				string tempPath = this.FilePath + ".tmp";
+				root.Save(tempPath);
+
+				if (File.Exists(this.FilePath))
+				{
+					File.Delete(this.FilePath);
+				}
+
+				File.Copy(tempPath, this.FilePath);
+				File.Delete(tempPath);
 
 				if (!File.GetAttributes(this.FilePath).HasFlag(System.IO.FileAttributes.Hidden))
 				{
