@@ -307,8 +307,8 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.SystemAlert
         }
 
         /// <summary>
-        /// Both lists must be non-empty, else ArgumentException. Validation runs before the old
-        /// file is deleted, so a rejected call leaves the existing file in place.
+        /// Both lists must be non-empty, else ArgumentException. A rejected call, or a failure while
+        /// building or saving, leaves the existing file in place.
         /// </summary>
         public void Write( int cycleDetection, ref List< SystemAlertDataConfig > pFanAlertConfigs, ref List< SystemAlertDataConfig > pTemperatureAlertConfigs )
         {
@@ -327,15 +327,6 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.SystemAlert
                 throw new ArgumentException();
             }
 
-            // Try to delete the old profile.
-            if ( File.Exists( this.FilePath ) )
-            {
-                // Windows refuses to overwrite a hidden file with a create-always open, which Save
-                // uses, so the old hidden file is removed first. From here on, an exception while
-                // building or saving leaves no file on disk.
-                File.Delete( this.FilePath );
-            }
-        
             try
             {
                 // The interval is written as the int's plain text, which Read parses back with
@@ -357,8 +348,19 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.SystemAlert
                         document.Add( element );
                     }}
 
-                // Save to disk.
-                document.Save( this.FilePath );
+                // Save to disk. Windows refuses to overwrite a hidden file with a create-always
+                // open, which Save uses, so the new content goes to a temporary file and the old
+                // hidden file is removed only after that save succeeded.
+                string tempPath = this.FilePath + ".tmp";
+                document.Save( tempPath );
+
+                // Try to delete the old profile.
+                if ( File.Exists( this.FilePath ) )
+                {
+                    File.Delete( this.FilePath );
+                }
+
+                File.Move( tempPath, this.FilePath );
 
                 // Make the file hidden.
                 {FileAttributes attribute = File.GetAttributes( this.FilePath );
@@ -394,12 +396,6 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.SystemAlert
                 throw new ArgumentException();
             }
 
-            // Try to delete the old profile.
-            if ( File.Exists( this.FilePath ) )
-            {
-                File.Delete( this.FilePath );
-            }
-        
             try
             {
                 XElement document       = new XElement( STR_XML_ROOT_ELEMENT_NAME
@@ -434,7 +430,16 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.SystemAlert
                     }}
 
                 // Save to disk.
-                document.Save( this.FilePath );
+                string tempPath = this.FilePath + ".tmp";
+                document.Save( tempPath );
+
+                // Try to delete the old profile.
+                if ( File.Exists( this.FilePath ) )
+                {
+                    File.Delete( this.FilePath );
+                }
+
+                File.Move( tempPath, this.FilePath );
 
                 // Make the file hidden.
                 {FileAttributes attribute = File.GetAttributes( this.FilePath );
@@ -468,12 +473,6 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.SystemAlert
                 throw new ArgumentException();
             }
 
-            // Try to delete the old profile.
-            if ( File.Exists( this.FilePath ) )
-            {
-                File.Delete( this.FilePath );
-            }
-        
             try
             {
                 XElement document       = new XElement( STR_XML_ROOT_ELEMENT_NAME
@@ -515,7 +514,16 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.SystemAlert
                     }}
 
                 // Save to disk.
-                document.Save( this.FilePath );
+                string tempPath = this.FilePath + ".tmp";
+                document.Save( tempPath );
+
+                // Try to delete the old profile.
+                if ( File.Exists( this.FilePath ) )
+                {
+                    File.Delete( this.FilePath );
+                }
+
+                File.Move( tempPath, this.FilePath );
 
                 // Make the file hidden.
                 {FileAttributes attribute = File.GetAttributes( this.FilePath );
