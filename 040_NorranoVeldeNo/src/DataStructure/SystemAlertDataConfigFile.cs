@@ -294,13 +294,6 @@ namespace Norrano.VeldeNo.DataStructure
             {
                 throw new System.ArgumentException();
             }
-            // The old file is deleted before the new content is built. If the build or the save
-            // fails, no settings file remains.
-            if (System.IO.File.Exists(this.FilePath) == true)
-            {
-                System.IO.File.Delete(this.FilePath);
-            }
-
             try
             {
                 XElement root = new XElement(STR_XML_ROOT_ELEMENT_NAME, new XAttribute(STR_XML_ATRRIBYTE_SCANTIME, cycleDetection));
@@ -320,9 +313,15 @@ namespace Norrano.VeldeNo.DataStructure
                     root.Add(element);
                 }
                 
-                // The file is hidden only after it has been saved. Because the old file is deleted
-                // first, every write starts from a new file.
-                root.Save(this.FilePath);
+                // The file is hidden only after it has been saved. The old file is deleted only
+                // after the new content was saved to a temporary file, which then takes its place.
+                string tempPath = this.FilePath + ".tmp";
+                root.Save(tempPath);
+                if (System.IO.File.Exists(this.FilePath) == true)
+                {
+                    System.IO.File.Delete(this.FilePath);
+                }
+                System.IO.File.Move(tempPath, this.FilePath);
                 // hide file
                 System.IO.FileAttributes fileAttribute;
                 fileAttribute = System.IO.File.GetAttributes(this.FilePath);
@@ -363,11 +362,6 @@ namespace Norrano.VeldeNo.DataStructure
             {
                 throw new System.ArgumentException();
             }
-            if (System.IO.File.Exists(this.FilePath) == true)
-            {
-                System.IO.File.Delete(this.FilePath);
-            }
-
             try
             {
                 XElement root = new XElement(STR_XML_ROOT_ELEMENT_NAME, new XAttribute(STR_XML_ATRRIBYTE_SCANTIME, cycleDetection));
@@ -399,7 +393,13 @@ namespace Norrano.VeldeNo.DataStructure
                     root.Add(element);
                 }
 
-                root.Save(this.FilePath);
+                string tempPath = this.FilePath + ".tmp";
+                root.Save(tempPath);
+                if (System.IO.File.Exists(this.FilePath) == true)
+                {
+                    System.IO.File.Delete(this.FilePath);
+                }
+                System.IO.File.Move(tempPath, this.FilePath);
                 // hide file
                 System.IO.FileAttributes fileAttribute;
                 fileAttribute = System.IO.File.GetAttributes(this.FilePath);
