@@ -63,12 +63,6 @@ namespace Norrano.EnvironmentControl.HardwareMonitor
 			{
 				throw new ArgumentException();
 			}
-			// The old file is deleted before the new one is built, so a failure while building or
-			// saving leaves no file at all.
-			if (File.Exists(base.FilePath))
-			{
-				File.Delete(base.FilePath);
-			}
 			try
 			{
 				XElement xElement = new XElement("HardwareMonitoredDatas");
@@ -80,7 +74,14 @@ namespace Norrano.EnvironmentControl.HardwareMonitor
 					XElement xElement2 = new XElement("HardwareMonitoredData", new XElement("Type", pHwMonitoredData.Type), new XElement("Title", pHwMonitoredData.Title), new XElement("Value", pHwMonitoredData.Value), new XElement("Unit", pHwMonitoredData.Unit), new XElement("DetectionTime", pHwMonitoredData.DetectionTime), new XElement("DeviceUUID", pHwMonitoredData.DeviceUUID), new XElement("DisplayItem", pHwMonitoredData.DisplayItem));
 					xElement.Add(xElement2);
 				}
-				xElement.Save(base.FilePath);
+				// The old file is deleted only after the new one was saved to a temporary file.
+				string tempPath = base.FilePath + ".tmp";
+				xElement.Save(tempPath);
+				if (File.Exists(base.FilePath))
+				{
+					File.Delete(base.FilePath);
+				}
+				File.Move(tempPath, base.FilePath);
 				// The file is marked hidden after every save, since the OR only adds the Hidden
 				// flag and keeps any other attributes.
 				if ((File.GetAttributes(base.FilePath) & FileAttributes.Hidden) != FileAttributes.Hidden)
