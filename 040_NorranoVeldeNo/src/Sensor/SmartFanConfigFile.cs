@@ -51,14 +51,14 @@ namespace Norrano.VeldeNo.Sensor
             if (this.FilePath.Length == 0)
                 throw new System.IO.FileNotFoundException();
 
-            // The old file is removed before serializing, so a failed write leaves no file at all.
-            if (System.IO.File.Exists(this.FilePath))
-                System.IO.File.Delete(this.FilePath);
-
-
             try
             {
-                XmlGenerater.SerializeObjectToXML<SmartFanConfig>(pFanConfig, FilePath);
+                // The old file is removed only after the new one was serialized to a temporary file.
+                string tempPath = FilePath + ".tmp";
+                XmlGenerater.SerializeObjectToXML<SmartFanConfig>(pFanConfig, tempPath);
+                if (System.IO.File.Exists(this.FilePath))
+                    System.IO.File.Delete(this.FilePath);
+                System.IO.File.Move(tempPath, FilePath);
 
                 FileAttributes attributes = System.IO.File.GetAttributes(FilePath);
 
