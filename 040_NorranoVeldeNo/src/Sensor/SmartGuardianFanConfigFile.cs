@@ -76,10 +76,6 @@ namespace Norrano.VeldeNo.Sensor
             if (pSmartGuardianFanConfigs.Count == 0)
                 throw new System.ArgumentException();
 
-            // Deleting first means that a failure while building or saving the XML leaves no file.
-            if (System.IO.File.Exists(this.FilePath))
-                System.IO.File.Delete(this.FilePath);            
-
             try
             {
                 XElement root = new XElement("SmartGuardianFanConfigs");
@@ -97,7 +93,12 @@ namespace Norrano.VeldeNo.Sensor
                     , new XElement("TargetZoneBoundary", fanConfig.TargetZoneBoundary));
                     root.Add(elem);
                 }
-                root.Save(this.FilePath);
+                // The old file is deleted only after the XML was saved to a temporary file.
+                string tempPath = this.FilePath + ".tmp";
+                root.Save(tempPath);
+                if (System.IO.File.Exists(this.FilePath))
+                    System.IO.File.Delete(this.FilePath);
+                System.IO.File.Move(tempPath, this.FilePath);
 
                 {
                     // file is hidden?
