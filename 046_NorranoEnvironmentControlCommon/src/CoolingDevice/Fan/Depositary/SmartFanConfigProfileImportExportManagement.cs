@@ -46,15 +46,6 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan.Depositary
             }
             #endregion
 
-            #region ## Delete File ##
-            // Any existing file is removed before the new content is built, so an exception
-            // further on leaves no file at this path.
-            if (File.Exists(xmlFilePath))
-            {
-                File.Delete(xmlFilePath);
-            }
-            #endregion
-
             try
             {
                 #region ## Root element ##
@@ -77,7 +68,15 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan.Depositary
                 #endregion
 
                 #region ## Write File ##
-                xSmartFanConfigs.Save(xmlFilePath);
+                // Any existing file is removed only after the new content was saved to a
+                // temporary file, which then takes its place.
+                string tempPath = xmlFilePath + ".tmp";
+                xSmartFanConfigs.Save(tempPath);
+                if (File.Exists(xmlFilePath))
+                {
+                    File.Delete(xmlFilePath);
+                }
+                File.Move(tempPath, xmlFilePath);
                 #endregion
             }
             catch
