@@ -23,8 +23,8 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan
         }
 
         /// <summary>
-        /// Any existing file is deleted before the new content is built. If building or saving then
-        /// fails, the old file is gone and the exception reaches the caller.
+        /// Any existing file is replaced only after the new content was saved to a temporary file. If
+        /// building or saving fails, the old file stays and the exception reaches the caller.
         /// </summary>
         public void WriteFile(string xmlFilePath, List<SmartFanConfig> newSmartFanConfigs)
         {
@@ -44,11 +44,6 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan
                 return;
             }
 
-            if (File.Exists(xmlFilePath))
-            {
-                File.Delete(xmlFilePath);
-            }
-
             try 
             {
                 this.RetrieveProduct(out product);
@@ -64,7 +59,13 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan
                     rootElement.Add(xElement);
                 }
 
-                rootElement.Save(xmlFilePath);
+                string tempPath = xmlFilePath + ".tmp";
+                rootElement.Save(tempPath);
+                if (File.Exists(xmlFilePath))
+                {
+                    File.Delete(xmlFilePath);
+                }
+                File.Move(tempPath, xmlFilePath);
             }
             catch
             {
