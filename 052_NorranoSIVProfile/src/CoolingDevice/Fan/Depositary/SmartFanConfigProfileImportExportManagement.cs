@@ -45,13 +45,6 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.Depositary
                 return;
             }
 
-            // Any existing file at this path is removed before the new profile is built. If a
-            // later step throws, no profile remains at this path.
-            if (File.Exists(xmlFilePath))
-            {
-                File.Delete(xmlFilePath);
-            }
-
             try
             {
                 this.RetrieveProduct(out product);
@@ -69,7 +62,15 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.Depositary
                     elementRoot.Add(temp);
                 }
 
-                elementRoot.Save(xmlFilePath);
+                // Any existing file at this path is removed only after the new profile was saved
+                // to a temporary file, which then takes its place.
+                String tempPath = xmlFilePath + ".tmp";
+                elementRoot.Save(tempPath);
+                if (File.Exists(xmlFilePath))
+                {
+                    File.Delete(xmlFilePath);
+                }
+                File.Move(tempPath, xmlFilePath);
             }
             catch
             {
