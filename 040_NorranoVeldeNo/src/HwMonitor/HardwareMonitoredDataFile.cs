@@ -59,8 +59,6 @@ namespace Norrano.VeldeNo.HwMonitor
             // An empty collection is rejected rather than written out as an empty file.
             if (pHwMonitoredDatas.Count == 0) throw new ArgumentException();
 
-            if (File.Exists(this.FilePath)) File.Delete(this.FilePath);
-
             try
             {
                 XElement HardwareMonitoredDatas = new XElement("HardwareMonitoredDatas");
@@ -81,10 +79,14 @@ namespace Norrano.VeldeNo.HwMonitor
 
                     HardwareMonitoredDatas.Add(xElement);
                 }
-                HardwareMonitoredDatas.Save(this.FilePath);
+                // The old file is deleted only after the new one was saved to a temporary file.
+                string tempPath = this.FilePath + ".tmp";
+                HardwareMonitoredDatas.Save(tempPath);
+                if (File.Exists(this.FilePath)) File.Delete(this.FilePath);
+                File.Move(tempPath, this.FilePath);
 
 
-                // The file is marked hidden after each save; the file is deleted before saving, so
+                // The file is marked hidden after each save; the old file is replaced by a new one, so
                 // the attribute is set again every time.
                 FileAttributes fileAttributes = File.GetAttributes(this.FilePath);
                 if ((fileAttributes & FileAttributes.Hidden) != FileAttributes.Hidden)
