@@ -83,17 +83,17 @@ namespace Norrano.EnvironmentControl.LowPinCount
                 throw new System.IO.FileNotFoundException();
             }
 
-            // The old file is deleted before writing. If serialization then fails, neither the old
-            // nor the new config is left on disk.
-            if (System.IO.File.Exists(FilePath))
-            {
-                System.IO.File.Delete(FilePath);
-            }
-
-
             try
             {
-                XmlGenerater.SerializeObjectToXML<SmartFanConfig>(pFanConfig, FilePath);
+                // The old file is deleted only after the new config was serialized to a temporary
+                // file. If serialization fails, the old config stays on disk.
+                string tempPath = FilePath + ".tmp";
+                XmlGenerater.SerializeObjectToXML<SmartFanConfig>(pFanConfig, tempPath);
+                if (System.IO.File.Exists(FilePath))
+                {
+                    System.IO.File.Delete(FilePath);
+                }
+                System.IO.File.Move(tempPath, FilePath);
 
                 // Set this file to be hidden file.
                 System.IO.FileAttributes attributes = System.IO.File.GetAttributes(FilePath);
