@@ -120,11 +120,6 @@ namespace Norrano.EnvironmentControl.LowPinCount
                 throw new System.ArgumentException();
             }
 
-            if (System.IO.File.Exists(FilePath))
-            {
-                System.IO.File.Delete(FilePath);
-            }
-
             try
             {
                 XElement rootElement = new XElement("SmartGuardianFanConfigs");
@@ -145,7 +140,14 @@ namespace Norrano.EnvironmentControl.LowPinCount
                     rootElement.Add(newElement);
                 }
 
-                rootElement.Save(FilePath);
+                // The old file is deleted only after the new one was saved to a temporary file.
+                string tempPath = FilePath + ".tmp";
+                rootElement.Save(tempPath);
+                if (System.IO.File.Exists(FilePath))
+                {
+                    System.IO.File.Delete(FilePath);
+                }
+                System.IO.File.Move(tempPath, FilePath);
 
                 // Set this file to be hidden file.
                 System.IO.FileAttributes attributes = System.IO.File.GetAttributes(FilePath);
