@@ -72,20 +72,22 @@ namespace Norrano.VeldeNo.Sensor
                 throw new FileNotFoundException();
             }
 
-            // StreamWriter throws UnauthorizedAccessException when creating over a hidden file, so
-            // the old file is deleted first; if serializing then fails, no file remains.
-            if (File.Exists(FilePath)==true)
-            {
-                File.Delete(FilePath);
-            }
-
             //write smart guardian fan config file.
             try
             {
+                // StreamWriter throws UnauthorizedAccessException when creating over a hidden file, so
+                // the new content goes to a temporary file and the old file is deleted only after
+                // serializing succeeded.
+                string tempPath = FilePath + ".tmp";
                 XmlSerializer serializer = new XmlSerializer(typeof(SmartGuardianFanConfig));
-                System.IO.TextWriter w = new System.IO.StreamWriter(FilePath);
+                System.IO.TextWriter w = new System.IO.StreamWriter(tempPath);
                 serializer.Serialize(w, pSmartGuardianFanConfig);
                 w.Close();
+                if (File.Exists(FilePath)==true)
+                {
+                    File.Delete(FilePath);
+                }
+                File.Move(tempPath, FilePath);
 
                 // Set file attributes - Add "Hidden" attribute to the file.
                 FileAttributes attrs = File.GetAttributes(FilePath);
