@@ -121,8 +121,6 @@ namespace Norrano.EnvironmentControl.OCPanel
             UInt32 tempResult = 0;
             int moveBits = 0;
             // The control type is written as a 3-bit number in bits 1 to 3, as ToType reads it.
-            UInt32 lowBit = 1;
-            
             pNewAttribute = 0;
 
             // bit-1 ~ 3

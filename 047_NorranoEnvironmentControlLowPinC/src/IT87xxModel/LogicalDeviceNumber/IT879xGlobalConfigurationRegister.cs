@@ -71,6 +71,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.LogicalDeviceNu
                 targetValuePort = Convert.ToUInt16(this.ValuePort);
 
                 mbpnpModeMutex = new Mutex(mbpnpEntry, MutexName4MBPnPMode, out mbpnpModeMutexCreatedNew);
+                mbpnpModeMutexOwned = mbpnpEntry & mbpnpModeMutexCreatedNew;
                 if (!(mbpnpEntry & mbpnpModeMutexCreatedNew))
                 {
                     try { mbpnpModeMutexOwned = mbpnpModeMutex.WaitOne(MutexTimeout4MBPnPMode); } catch (AbandonedMutexException) { mbpnpModeMutexOwned = true; }
@@ -79,7 +80,6 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.LogicalDeviceNu
                         return ret;
                     }
                 }
-                mbpnpModeMutexOwned = true;
 
                 //IT87Enter(registerPort) if necessary
                 if (this.TestCode(targetRegisterPort, targetValuePort, CHIP_ID_REGISTER, "Chip ID"))
