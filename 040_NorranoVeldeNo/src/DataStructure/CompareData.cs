@@ -233,7 +233,7 @@ namespace Norrano.VeldeNo.DataStructure
                     }
 
                     // Fix issue: Smart Fan IV Fan speed bumps.
-                    if (configDataA.TemperatureLimitValueOfFanFullSpeed != configDataB.TemperatureLimitValueOfFanStart)
+                    if (configDataA.TemperatureLimitValueOfFanFullSpeed != configDataB.TemperatureLimitValueOfFanFullSpeed)
                     {
                         return result;
                     }
