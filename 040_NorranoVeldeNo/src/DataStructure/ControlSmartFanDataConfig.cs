@@ -9,7 +9,7 @@ namespace Norrano.VeldeNo.DataStructure
         /// <summary>
         /// Copies field by field into the existing destination objects, so references already held
         /// to them stay valid. The call returns without copying anything if either side is null,
-        /// the smart-mode counts differ, or the destination has no fixed-mode config.
+        /// the smart-mode counts differ, or either side has no fixed-mode config.
         /// </summary>
         public static void Copy(SmartFanConfig destinationData, SmartFanConfig sourceData)
         {
@@ -23,7 +23,7 @@ namespace Norrano.VeldeNo.DataStructure
                 return;
             }
 
-            if (destinationData.FixedModeConfig == null)
+            if (destinationData.FixedModeConfig == null || sourceData.FixedModeConfig == null)
             {
                 return;
             }
