@@ -146,10 +146,13 @@ namespace Norrano.VeldeNo.DataStructure
                 if (i != VAR_DATANOTFOUND)
                 {
                     MemoryTimingConfigData dest = pDestDatas[i];
-                    // RetrieveCurrentValue resets the value to 0 first, so an index of -1 or past
-                    // the last entry stores 0.
-                    RetrieveCurrentValue(dest, src.CurrentIndex, ref iCurrentValue);
-                    dest.CurrentValue = iCurrentValue;
+                    // RetrieveCurrentValue resets the value to 0 first, so an index past the last
+                    // entry stores 0. An index of -1 keeps the raw value as it is.
+                    if (src.CurrentIndex != VAR_DATANOTFOUND)
+                    {
+                        RetrieveCurrentValue(dest, src.CurrentIndex, ref iCurrentValue);
+                        dest.CurrentValue = iCurrentValue;
+                    }
 
                     //Save active index.
                     src.ActiveIndex = src.CurrentIndex;
