@@ -735,10 +735,10 @@ namespace Norrano.VeldeNo.DataStructure
 					{
 						dynamicConvertValue = pSrcData.CurrentValue;
 						// The uint subtraction wraps when the raw value is below the base, so the
-						// cast to float gives a large positive number rather than a negative one.
-						// Only the stepped branch below uses long arithmetic to keep the sign.
+						// result is read back as int to keep the sign before the cast to float.
+						// The stepped branch below uses long arithmetic for the same purpose.
 						dynamicTempValue = dynamicConvertValue - dvidBaseValue4UInt;
-						singleValue = (float)dynamicTempValue;
+						singleValue = (float)(int)dynamicTempValue;
 						valueConvert = singleValue / converter;
 						
 						autoOptionSearched = true;
@@ -747,7 +747,7 @@ namespace Norrano.VeldeNo.DataStructure
 					{
 						dynamicConvertValue = pSrcData.ActiveValue;
 						dynamicTempValue = dynamicConvertValue - dvidBaseValue4UInt;
-						singleValue = (float)dynamicTempValue;
+						singleValue = (float)(int)dynamicTempValue;
 						valueActiveConvert = singleValue / converter;
 						
 						activeValueSearched = true;
@@ -768,7 +768,7 @@ namespace Norrano.VeldeNo.DataStructure
 						dynamicConvertValue = item.BaseValue;
 						dynamicTempValue = dynamicConvertValue - dvidBaseValue4UInt;
 
-						singleValue = (float)dynamicTempValue;
+						singleValue = (float)(int)dynamicTempValue;
 						value = singleValue / converter;
 
 						if (pSrcData.Unit != null && pSrcData.Unit.Length > 0)
@@ -1118,10 +1118,10 @@ namespace Norrano.VeldeNo.DataStructure
 						{
 							for (uint i = item.BaseValue; i <= item.MaximumValue; i += item.Increment)
 							{
-								// Raw values ending in 2 or 9 are moved up by one before
+								// Raw values ending in 2, 6 or 9 are moved up by one before
 								// conversion. For example, with increment 10, base 32 gives 33,
 								// then 43, 53 and so on, because the loop variable itself changes.
-								if (i % 10 == 2 || i % 10 == 9)
+								if (i % 10 == 2 || i % 10 == 6 || i % 10 == 9)
 								{
 									i++;
 								}
