@@ -115,11 +115,11 @@ namespace Norrano.VeldeNo.Fan
                     fanConfigS2.TargetZoneBoundary = fanConfig.TargetZoneBoundary;
 
                     // S2's PWM is the level S1 reaches at full speed. Example: slope 2, start 40,
-                    // full speed 70, StartPWM 60 gives 2*(70-40)+60 = 120. The byte cast does not
-                    // limit the value to 0..255.
+                    // full speed 70, StartPWM 60 gives 2*(70-40)+60 = 120. Values above 255 are
+                    // held at 255 before the byte cast.
                     startPwmInS2 = (fanConfig.Slope) * (fanConfig.TemperatureLimitValueOfFanFullSpeed - fanConfig.TemperatureLimitValueOfFanStart)
                                 	+ fanConfig.StartPWM;
-                    fanConfigS2.StartPWM = (byte)Math.Round(startPwmInS2);
+                    fanConfigS2.StartPWM = (byte)Math.Round(Math.Min(startPwmInS2, byte.MaxValue));
 
                     WriteFanConfig(i, ref fanConfigS1, ref fanConfigS2);
                     ++i;
