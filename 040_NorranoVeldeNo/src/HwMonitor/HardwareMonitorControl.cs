@@ -809,11 +809,9 @@ namespace Norrano.VeldeNo.HwMonitor
                 cycleDetection = 0;
             }
             
-            // All four lists must be non-empty for anything to be written. A system with no
-            // voltage sensors, for example, never gets its changes saved through this overload.
-            if (!((pFrequencyAlertConfigs.Count > 0) &&
-                  (pVoltageAlertConfigs.Count > 0) &&
-                  (pFanAlertConfigs.Count > 0) &&
+            // The fan and temperature lists must be non-empty for anything to be written. The
+            // frequency and voltage lists may be empty, as on a system without such sensors.
+            if (!((pFanAlertConfigs.Count > 0) &&
                   (pTemperatureAlertConfigs.Count > 0)))
             {
                 return;
