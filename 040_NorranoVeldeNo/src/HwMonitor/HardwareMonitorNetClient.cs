@@ -98,9 +98,10 @@ namespace Norrano.VeldeNo.HwMonitor
                 {
                     do
                     {
-                        if (clientStream.DataAvailable)
+                        if (clientStream.DataAvailable || m_tcpClient.Client.Poll(0, SelectMode.SelectRead))
                         {
                             readByteSize = clientStream.Read(readBuffer, 0, readBuffer.Length);
+                            if (readByteSize == 0) return;
                             responseData = Encoding.ASCII.GetString(readBuffer, 0, readByteSize);
                             recievedStringBuilder.Append(responseData);
                         }
@@ -111,7 +112,7 @@ namespace Norrano.VeldeNo.HwMonitor
                             responseData = string.Empty;
                         }
 
-                    } while (responseData.IndexOf(STR_EOF) == -1);
+                    } while (recievedStringBuilder.ToString().IndexOf(STR_EOF) == -1);
                 }
 
                 // convert StringBuilder to string
@@ -148,11 +149,11 @@ namespace Norrano.VeldeNo.HwMonitor
                     m_dataBuffer = new byte[MAX_BUFFER_SIZE];
 
                 m_networkStream = m_tcpClient.GetStream();
+                m_currentCmd = CMD_HW_MONITOR_ALL;
+                m_procedureStatus = PROCEDURE_STATE.SendCommand;
                 m_networkStream.BeginRead(m_dataBuffer, 0, MAX_BUFFER_SIZE, NetworkStreamCallBack, null);
 
                 SendCommand(CMD_HW_MONITOR_ALL);
-                m_currentCmd = CMD_HW_MONITOR_ALL;
-                m_procedureStatus = PROCEDURE_STATE.SendCommand;
             }
             catch (Exception) { throw; }
         }
@@ -194,6 +195,7 @@ namespace Norrano.VeldeNo.HwMonitor
             try
             {
                 readByteCount = m_tcpClient.GetStream().EndRead(ar);
+                if (readByteCount == 0) { CloseConnection(); return; }
 
                 string recString = Encoding.ASCII.GetString(m_dataBuffer, 0, readByteCount);
 
@@ -210,7 +212,7 @@ namespace Norrano.VeldeNo.HwMonitor
                         break;
                     case PROCEDURE_STATE.DataReceived:
                         m_stringBuffer += recString;
-                        if (recString.IndexOf(STR_EOF) != -1)
+                        if (m_stringBuffer.IndexOf(STR_EOF) != -1)
                         {
                             // data recevied over, send length of datas, cut 'EOF' first.
                             string cutString = m_stringBuffer.Substring(0, m_stringBuffer.Length-STR_EOF.Length);
