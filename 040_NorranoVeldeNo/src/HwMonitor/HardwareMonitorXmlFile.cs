@@ -40,7 +40,7 @@ namespace Norrano.VeldeNo.HwMonitor
                 RetrieveCurrentMonitoredData(ref pHwMonitoredDataCollection);
 
                 // If Sensor Data is updated after an application is actuated.
-                if (m_allDataCollection.Count > 0 && FanCount == 0)
+                if (pHwMonitoredDataCollection.Count > 0 && FanCount == 0)
                 {
                     InitMemberVariables();
                 }
@@ -60,7 +60,7 @@ namespace Norrano.VeldeNo.HwMonitor
                 RetrieveCurrentMonitoredData(ref pHwMonitoredDataCollection);
 
                 // If Sensor Data is updated after an application is actuated.
-                if (m_allDataCollection.Count > 0 && FanCount == 0)
+                if (pHwMonitoredDataCollection.Count > 0 && FanCount == 0)
                 {
                     InitMemberVariables();
                 }
