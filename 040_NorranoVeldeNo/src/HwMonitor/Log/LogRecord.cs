@@ -196,6 +196,8 @@ namespace Norrano.VeldeNo.HwMonitor.Log
             catch (Exception e)
             {
                 System.Console.WriteLine(e.Message);
+                // A file that exists but cannot be read now is kept and appended to, not rewritten.
+                isOk = true;
             }
 
             return isOk;
