@@ -79,6 +79,11 @@ namespace Norrano.VeldeNo.HwMonitor.Log
         /// </summary>
         void FileWatcher_Error(object sender, ErrorEventArgs e)
         {
+            if (m_fileWatcher != null)
+            {
+                m_fileWatcher.EnableRaisingEvents = false;
+                m_fileWatcher.Dispose();
+            }
             InitFileSystemWatcher();
         }
         void FileWatcher_OnChanged(Object source, FileSystemEventArgs e)
