@@ -506,6 +506,14 @@ out bool bRebootSystem
 
                 // Per core ratio D4
                 iPerCoreD4Ratio = iPerCoreD4Ratio = Convert.ToInt32((UInt64)(u64RegValue >> (byte_Shift * 8) & 0xff));
+
+                // Current per core ratio of the processor this thread runs on
+                u64RegValue = 0;
+                u64RegValue |= OVERCLOCKING_PERCORE_COMMAND_READ << 32;
+                u64RegValue |= (UInt64)0x1 << 63;
+                m_overclockingMailboxManager.Write(u64RegValue);
+                m_overclockingMailboxManager.Read(out u64RegValue);
+                iPerCoreRatio = Convert.ToInt32((UInt64)(u64RegValue & 0xff));
                 return;
             }
             catch
@@ -620,9 +628,7 @@ out bool bRebootSystem
             UInt64 u64ReadCommand = 0;
             UInt64 ulCore = 1;
             Process procShed = null;
-            bool bCpuThreadCountGreatThanCoreCount = false;
 
-            uint cpuBigCoreCount = 0;
             uint threadCount = 0;
             int iParseIndex = 0;
             uint SetRatioValue = 0;
@@ -663,13 +669,15 @@ out bool bRebootSystem
 
                 threadCount = ThreadCount;
 
-                this.RetrieveBigCoreCount(
-                    out cpuBigCoreCount,
-                    out bCpuThreadCountGreatThanCoreCount
-                    );
-
                 for (int i = 0; i < threadCount; i++)
                 {
+                    // CoreType holds one entry per core, so only the first thread of each core is
+                    // visited when multithreading.
+                    if (Layout.IsMultiThread && (i % 2) != 0)
+                    {
+                        continue;
+                    }
+                    int iCoreIndex = Layout.IsMultiThread ? i / 2 : i;
                     // Every processor will retrieve the OC MSR in its own mode.
                     if (i < 31)
                     {
@@ -685,16 +693,14 @@ out bool bRebootSystem
                     SetRatioValue = 0;
 
                     // CoreType comes from SortingPCore and has one entry per core, or per thread
-                    // pair when multithreading is on. It is indexed here by logical processor, and
-                    // an index past its end throws.
-                    switch (CoreType[i])
+                    // pair when multithreading is on. It is indexed here by core.
+                    switch (CoreType[iCoreIndex])
                     {
                         case 0x1:
                             // Every type-1 processor takes its value from the entry at position
-                            // cpuBigCoreCount, which is the single small-core entry after the
-                            // big-core list (twice the big-core count when multithreading). Type-2
-                            // processors take the per-core entries in order.
-                            SetRatioValue = pSaveTunningConfigDatas[(int)cpuBigCoreCount].CurrentValue;
+                            // Layout.BigCoreCount, which is the single small-core entry after the
+                            // big-core list. Type-2 processors take the per-core entries in order.
+                            SetRatioValue = pSaveTunningConfigDatas[(int)Layout.BigCoreCount].CurrentValue;
                             break;
                         case 0x2:
                             SetRatioValue = pSaveTunningConfigDatas[(int)iParseIndex].CurrentValue;
@@ -705,7 +711,7 @@ out bool bRebootSystem
 
                     // A type of 0 means the processor was not classified, so no mailbox access is
                     // made for it.
-                    if(CoreType[i] != 0)
+                    if(CoreType[iCoreIndex] != 0)
                     {
                         u64MsrValue = u64ReadCommand;
                         m_overclockingMailboxManager.Write(u64MsrValue);
@@ -1116,9 +1122,8 @@ WriteMsrTurboRatioLimit(
 
                         if (ThreadCount > CoreCount)    // HT support
                         {
-                            // This is (1 << 2i) + 1, not 1 << (2i+1). For i > 0 the mask also
-                            // includes processor 0, so the thread may run on either processor.
-                            ulCore = ((UInt64)1 << (i * 2)) + 1;
+                            // This is 1 << (2i+1), the second thread of core i.
+                            ulCore = (UInt64)1 << ((i * 2) + 1);
                             procShed.ProcessorAffinity = (IntPtr)ulCore;
 
                             ulPowerManager &= ~(UInt64)0xFFFF;
@@ -1131,7 +1136,14 @@ WriteMsrTurboRatioLimit(
 
                             ulPowerManager &= ~(UInt64)0xFFFF;
 
-                            ulPowerManager |= ratioValue << (1 * 8) | ratioValue << (0 * 8);
+                            if (ratioValue == 0)
+                            {
+                                ulPowerManager |= u64TrlMsrValue << (1 * 8) | u64TrlMsrValue << (0 * 8);
+                            }
+                            else
+                            {
+                                ulPowerManager |= ratioValue << (1 * 8) | ratioValue << (0 * 8);
+                            }
 
                             WriteMSR(HWP, ref ulPowerManager);
                         }
@@ -1180,28 +1192,6 @@ WriteMsrTurboRatioLimit(
             finally
             {
                 this.m_overclockingMailboxManager.Unlock();
-            }
-        }
-
-        private void
-        RetrieveBigCoreCount(
-            out UInt32 cpuBigCoreCount,
-            out bool bCpuThreadCountGreatThanCoreCount
-        )
-        {
-            bCpuThreadCountGreatThanCoreCount = false;
-            cpuBigCoreCount = 0;
-            if (ThreadCount > CoreCount)
-            {
-                bCpuThreadCountGreatThanCoreCount = true;
-                // When multithreading, the count is doubled so it can serve as an index into the
-                // save list (see WriteOcMailBoxPerCoreRatio).
-                cpuBigCoreCount = Layout.BigCoreCount * 2;
-            }
-            else
-            {
-                bCpuThreadCountGreatThanCoreCount = false;
-                cpuBigCoreCount = Layout.BigCoreCount;
             }
         }
 
@@ -1364,9 +1354,10 @@ UpdateTurboRatioLimitMsr(
 
                 for (int i = 0; i < CoreCount; i++)
                 {
-                    // Only the eight register bytes exist. With more than 8 cores, the rest are
-                    // skipped, and the save list must hold at least min(CoreCount, 8) entries.
+                    // Only the eight register bytes exist. With more than 8 cores, or more cores
+                    // than save entries, the rest are skipped.
                     if (i == 8) break;   //max 8 BIG core support when TB3 OC feature.
+                    if (i >= pSaveTunningConfigDatas.Count) break;
                     ulCpuRatio = (UInt64)0xff << (i * Convert.ToInt32(8));
                     ulEventTrig &= ~((UInt64)ulCpuRatio);
                     ulCpuRatio = ((pSaveTunningConfigDatas[i].CurrentValue & (UInt64)0xff) << (8 * i));
@@ -1442,7 +1433,7 @@ UpdateTurboRatioLimitMsr(
                         // CoreCount.
                         if (ThreadCount != CoreCount)    // HT support
                         {
-                            ulCore = ((UInt64)1 << (i * 2)) + 1;
+                            ulCore = (UInt64)1 << ((i * 2) + 1);
                             procShed.ProcessorAffinity = (IntPtr)ulCore;
 
                             u64MsrValue &= ~(UInt64)0xFFFF;
@@ -1578,11 +1569,9 @@ UpdateTurboRatioLimitMsr(
 
                         WriteMSR(HWP, ref ulPowerManager);
 
-                        // The test is i <= BigCoreCount, so one core past the big-core count also
-                        // gets its second thread written.
-                        if (hTCount == 2 && i <= Layout.BigCoreCount)    // HT support
+                        if (hTCount == 2 && i < Layout.BigCoreCount)    // HT support
                         {
-                            ulCore = ((UInt64)1 << (i * hTCount)) + 1;
+                            ulCore = (UInt64)1 << ((i * hTCount) + 1);
                             procShed.ProcessorAffinity = (IntPtr)ulCore;
 
                             ulPowerManager &= ~(UInt64)0xFFFF;
@@ -2063,10 +2052,10 @@ UpdateTurboRatio(
                 else
                 {
                     u64MsrValue = ratioValue;
+                    ulPowerManager = 0;
                     for (int i = 0; i < (uint)CoreCount; i++)
                     {
-                        // These bytes are ORed onto the performance-control value read earlier,
-                        // which was not cleared first.
+                        // One ratio byte per core.
                         ulPowerManager |= u64MsrValue << (i * 8);
                     }
                 }
@@ -2110,9 +2099,9 @@ UpdateTurboRatio(
 
                         WriteMSR(HWP, ref ulPowerManager);
 
-                        if (hTCount == 2)    // HT support
+                        if (hTCount == 2 && i < Layout.BigCoreCount)    // HT support
                         {
-                            ulCore = ((UInt64)1 << (i * hTCount)) + 1;
+                            ulCore = (UInt64)1 << ((i * hTCount) + 1);
                             procShed.ProcessorAffinity = (IntPtr)ulCore;
 
                             ulPowerManager &= ~(UInt64)0xFFFF;
