@@ -92,7 +92,15 @@ internal class ExtremeMemoryProfile
         }
         finally
         {
-            ExtremeMemoryProfile.NativeMethods.GBFunc1((uint)MemoryApiCommand.Release, (uint)0, bufferHex, IntPtr.Zero, bufferResult);
+            try
+            {
+                ExtremeMemoryProfile.NativeMethods.GBFunc1((uint)MemoryApiCommand.Release, (uint)0, bufferHex, IntPtr.Zero, bufferResult);
+            }
+            catch
+            {
+                pXmpMode = 0;
+                pMemorySpeed = 0;
+            }
         }
     }
 
