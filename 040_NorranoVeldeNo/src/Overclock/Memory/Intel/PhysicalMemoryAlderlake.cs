@@ -962,16 +962,16 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 ItemObject.Channel = MemoryChannel.ChannelMutual;
                 ItemObject.Register = MemoryTimingParameters.tCWL;
                 ItemObject.Hint = string.Format("{0} displayed for this element in the user interface", ItemObject.Register);
-                // This entry is filled from the PWRDN register's TCKE field at bits 0-6, and
+                // This entry is filled from the ODT register's TCWL field at bits 24-31, and
                 // UpdateTimingTable writes tCWL back to the same field.
-                MRC_Read(PWRDN, PWRDN_TCKE_OFFSET, PWRDN_TCKE_MASK, out u32Reg);
+                MRC_Read(ODT, ODT_TCWL_OFFSET, ODT_TCWL_MASK, out u32Reg);
                 if (u32Reg > 0)
                 {
                     ItemObject.CurrentValue = (int)u32Reg; ItemObject.IsEditable = bRealTimeAdjust;
                 }
                 else
                 {
-                    u32Reg = PWRDN_TCKE_D4;
+                    u32Reg = ODT_TCWL_D4;
                     ItemObject.CurrentValue = (int)u32Reg;
                 }
                 ItemObject.ValueRanges.Add(new MemoryTimingValueRange() { Increment = 1, MaximumValue = 127, BaseValue = 4, Precision = 1 });
@@ -1359,13 +1359,13 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                                 if (ItemObject.Channel == MemoryChannel.ChannelB ||
                                   ItemObject.Channel == MemoryChannel.ChannelMutual)
                                 {
-                                    MRC_Write(PWRDN, (uint)ItemObject.CurrentValue, PWRDN_TCKE_OFFSET, PWRDN_TCKE_MASK, u32channel0);
+                                    MRC_Write(ODT, (uint)ItemObject.CurrentValue, ODT_TCWL_OFFSET, ODT_TCWL_MASK, u32channel0);
                                 }
 
                                 if (ItemObject.Channel == MemoryChannel.ChannelA ||
                                  ItemObject.Channel == MemoryChannel.ChannelMutual)
                                 {
-                                    MRC_Write(PWRDN, (uint)ItemObject.CurrentValue, PWRDN_TCKE_OFFSET, PWRDN_TCKE_MASK, u32channel1);
+                                    MRC_Write(ODT, (uint)ItemObject.CurrentValue, ODT_TCWL_OFFSET, ODT_TCWL_MASK, u32channel1);
                                 }
                                 break;
                             case MemoryTimingParameters.tCL:
@@ -1495,6 +1495,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
             u64Cmd = 0;
             u64Cmd |= (OVERCLOCKING_REALTIME_TIMING_READ << 32);
             u64Cmd |= ((UInt64)index << 40);
+            u64Cmd |= ((UInt64)channel << 48);
             u64Cmd |= (1UL << 63);
 
             m_overclockingMailboxManager.Write(u64Cmd);
@@ -1518,8 +1519,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
             u64Cmd |= u32VenDevID;
             u64Cmd |= (OVERCLOCKING_REALTIME_TIMING_WRITE << 32);
             u64Cmd |= ((UInt64)index << 40); 
-            // The channel selector goes in bits 48 and up. Only the write carries it, so the
-            // preceding read has no channel field in its command.
+            // The channel selector goes in bits 48 and up, as in the preceding read.
             u64Cmd |= ((UInt64)channel << 48); 
             // Bit 63 is set on every command this class sends, both reads and writes.
             u64Cmd |= (1UL << 63);
