@@ -2539,8 +2539,8 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 {
                     continue;
                 }
-                // CurrentValue is cast to uint without a range check. It is placed unmasked into
-                // the register value by MRC_Write.
+                // CurrentValue is cast to uint without a range check. MRC_Write keeps only the
+                // bits that fit the field mask.
                 uint value = (uint)configData.CurrentValue;
                 switch (configData.Register)
                 {
@@ -2611,7 +2611,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
             m_overclockingMailboxManager.Read(out command);
             // Only the low 32 bits of the reply are register data. The bits in mask are cleared
             // before the new value is shifted into place.
-            uint value = ((uint)(command & 0xFFFFFFFFUL) & ~mask) | (reg << (int)offset);
+            uint value = ((uint)(command & 0xFFFFFFFFUL) & ~mask) | ((reg << (int)offset) & mask);
             // The write reuses the same index and ready bit, with command 0x1F in place of 0x1E.
             // Its reply is not read, so a rejected write is not detected here.
             command = value | (OVERCLOCKING_REALTIME_TIMING_WRITE << 32) | ((ulong)index << 40) | 0x8000000000000000UL;
