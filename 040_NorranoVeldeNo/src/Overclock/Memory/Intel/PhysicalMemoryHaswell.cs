@@ -151,7 +151,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
         private const uint RANKC_RWDR_D4 = 5;
         private const uint RANKC_RWDD_OFFSET = 24;
         private const uint RANKC_RWDD_WIDTH = 5;
-        private const uint RANKC_RWDD_MASK = 0x1F0000;
+        private const uint RANKC_RWDD_MASK = 0x1F000000;
         private const uint RANKC_RWDD_D4 = 5;
 
         #endregion
