@@ -1740,6 +1740,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
             nValue = 0;
             nValue |= OVERCLOCKING_REALTIME_TIMING_READ << 0x20;
             nValue |= ((UInt64)index) << 0x28;
+            nValue |= ((UInt64)channel) << 0x30;
             nValue |= 0x8000000000000000;
             m_overclockingMailboxManager.Write(nValue);
             Thread.Sleep(10);
