@@ -497,7 +497,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     currentData.Hint = string.Format("{0} displayed for this element in the user interface", currentData.Register);
 
                     // Populate the current value and map the index
-                    currentData.CurrentValue = (int)UpdateMRC(*(pZeroAddress + 0x1), RAP_TRTP_OFFSET, RAP_TRTP_MASK);
+                    currentData.CurrentValue = (int)UpdateMRC(*(pZeroAddress + 0x1), RAP_TWTR_OFFSET, RAP_TWTR_MASK);
                     // this element is editable [0|1]
                     currentData.IsEditable = true;
                     // available value ranges.
@@ -570,7 +570,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     currentData.ValueRanges.Add(new MemoryTimingValueRange()
                     {
                         Increment = 1,
-                        MaximumValue = 512,
+                        MaximumValue = 511,
                         BaseValue = 50,
                         Precision = 1
                     });
@@ -762,7 +762,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     currentData.Hint = string.Format("{0} displayed for this element in the user interface", currentData.Register);
 
                     // Populate the current value and map the index
-                    currentData.CurrentValue = (int)UpdateMRC(*(pOneAddress + 0x1), RAP_TRTP_OFFSET, RAP_TRTP_MASK);
+                    currentData.CurrentValue = (int)UpdateMRC(*(pOneAddress + 0x1), RAP_TWTR_OFFSET, RAP_TWTR_MASK);
                     // this element is editable [0|1]
                     currentData.IsEditable = true;
                     // available value ranges.
@@ -835,7 +835,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     currentData.ValueRanges.Add(new MemoryTimingValueRange()
                     {
                         Increment = 1,
-                        MaximumValue = 512,
+                        MaximumValue = 511,
                         BaseValue = 50,
                         Precision = 1
                     });
@@ -964,9 +964,9 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                             break;
                         case MemoryTimingParameters.WriteToReadDelay:
                             // write MRC timing settings : TC_RAP + 4, Channel 0
-                            this.WriteMRC(a + 0x4, (uint)item.CurrentValue, RAP_TRTP_OFFSET, RAP_TRTP_MASK);
+                            this.WriteMRC(a + 0x4, (uint)item.CurrentValue, RAP_TWTR_OFFSET, RAP_TWTR_MASK);
                             // write MRC timing settings : TC_RAP + 4, Channel 1
-                            this.WriteMRC(b + 0x4, (uint)item.CurrentValue, RAP_TRTP_OFFSET, RAP_TRTP_MASK);
+                            this.WriteMRC(b + 0x4, (uint)item.CurrentValue, RAP_TWTR_OFFSET, RAP_TWTR_MASK);
                             break;
                         // The value must stay within 0..3. Larger values would shift past bit 31
                         // and be lost or corrupt other bits.
