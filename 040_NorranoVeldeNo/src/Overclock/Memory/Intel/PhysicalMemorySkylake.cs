@@ -1350,11 +1350,11 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     memoryTimingConfigData.Register = MemoryTimingParameters.tWTP;
                     memoryTimingConfigData.Hint = String.Format("{0} displayed for this element in the user interface",
                                                 memoryTimingConfigData.Register);
-                    // Reads the four bits at 16 to 19 of the PRE word, so the range stops at 15.
-                    memoryTimingConfigData.CurrentValue = (Int32)UpdateMRC(lpTiming[0], 16, 0xF0000);
+                    // Reads the seven bits at 24 to 30 of the PRE word, so the range stops at 127.
+                    memoryTimingConfigData.CurrentValue = (Int32)UpdateMRC(lpTiming[0], 24, PRE_TWTP_MASK);
                     memoryTimingConfigData.IsEditable = false;
                     memoryTimingConfigData.ValueRanges.Add(
-                        new MemoryTimingValueRange() { Increment = 1, MaximumValue = 15, BaseValue= 0, Precision=1 });
+                        new MemoryTimingValueRange() { Increment = 1, MaximumValue = 127, BaseValue= 0, Precision=1 });
                     pMemoryTimingConfigDatas.Add(memoryTimingConfigData);
 
                     memoryTimingConfigData = new MemoryTimingConfigData();
@@ -1390,7 +1390,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     memoryTimingConfigData.CurrentValue = (Int32)UpdateMRC(lpTiming[0x8F], 0x10, RFTP_RFC_MASK);
                     memoryTimingConfigData.IsEditable = ChannelAddressAExist;
                     memoryTimingConfigData.ValueRanges.Add(
-                        new MemoryTimingValueRange() { Increment = 1, MaximumValue = 0x3FF, BaseValue= 0, Precision=1 });
+                        new MemoryTimingValueRange() { Increment = 1, MaximumValue = 0x1FF, BaseValue= 0, Precision=1 });
                     pMemoryTimingConfigDatas.Add(memoryTimingConfigData);
 
                     memoryTimingConfigData = new MemoryTimingConfigData();
@@ -1435,10 +1435,10 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     memoryTimingConfigData.Register = MemoryTimingParameters.tWTP;
                     memoryTimingConfigData.Hint = String.Format("{0} displayed for this element in the user interface",
                                                 memoryTimingConfigData.Register);
-                    memoryTimingConfigData.CurrentValue = (Int32)UpdateMRC(lpTimingLast[0], 16, 0xF0000);
+                    memoryTimingConfigData.CurrentValue = (Int32)UpdateMRC(lpTimingLast[0], 24, PRE_TWTP_MASK);
                     memoryTimingConfigData.IsEditable = false;
                     memoryTimingConfigData.ValueRanges.Add(
-                        new MemoryTimingValueRange() { Increment = 1, MaximumValue = 15, BaseValue= 0, Precision=1 });
+                        new MemoryTimingValueRange() { Increment = 1, MaximumValue = 127, BaseValue= 0, Precision=1 });
                     pMemoryTimingConfigDatas.Add(memoryTimingConfigData);
 
                     memoryTimingConfigData = new MemoryTimingConfigData();
@@ -1472,7 +1472,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     // Unlike channel A's tRFC entry, this one is always read-only.
                     memoryTimingConfigData.IsEditable = false;
                     memoryTimingConfigData.ValueRanges.Add(
-                        new MemoryTimingValueRange() { Increment = 1, MaximumValue = 0x3FF, BaseValue= 0, Precision=1 });
+                        new MemoryTimingValueRange() { Increment = 1, MaximumValue = 0x1FF, BaseValue= 0, Precision=1 });
                     pMemoryTimingConfigDatas.Add(memoryTimingConfigData);
                 }
 
@@ -1499,8 +1499,9 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
         /// </summary>
         private void UpdateTimingTable(ref List<MemoryTimingConfigData> pMemoryTimingConfigDatas)
         {
-            // Writes each editable entry to the same field in both channels. An entry therefore
-            // sets one value for both channels, even when it was read from only one of them.
+            // Writes each editable entry, except tRAS, to the same field in both channels. An
+            // entry therefore sets one value for both channels, even when it was read from only
+            // one of them.
             UInt32 dwChannelAddressA = 0;
             UInt32 dwChannelAddressB = 0;
 
@@ -1532,9 +1533,9 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     case MemoryTimingParameters.tRTW:
                         break;
                     case MemoryTimingParameters.CL:
-                        // Writes the CL field, bits 16 to 20, at byte offset 0x1C of each channel.
-                        this.WriteMRC((UInt32)(dwChannelAddressA + (0x1C)), (uint)memoryTimingConfigData.CurrentValue, 16, ODT_TCL_MASK);
-                        this.WriteMRC((UInt32)(dwChannelAddressB + (0x1C)), (uint)memoryTimingConfigData.CurrentValue, 16, ODT_TCL_MASK);
+                        // Writes the CL field, bits 16 to 20, at byte offset 0x70 of each channel.
+                        this.WriteMRC((UInt32)(dwChannelAddressA + (0x70)), (uint)memoryTimingConfigData.CurrentValue, 16, ODT_TCL_MASK);
+                        this.WriteMRC((UInt32)(dwChannelAddressB + (0x70)), (uint)memoryTimingConfigData.CurrentValue, 16, ODT_TCL_MASK);
                         break;
                     case MemoryTimingParameters.tRP:
                         // Byte offset 0x0 is the PRE word. tRP, tRAS and tWTP share this word, and
@@ -1543,13 +1544,15 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                         this.WriteMRC((UInt32)(dwChannelAddressB + (0x0)), (uint)memoryTimingConfigData.CurrentValue, 0, 0x3F);
                         break;
                     case MemoryTimingParameters.tRAS:
-                        // The same value goes to both channels, with shift 8 and mask 0x7F00.
-                        this.WriteMRC((UInt32)(dwChannelAddressA + (0x0)), (uint)memoryTimingConfigData.CurrentValue, 8, PRE_TRAS_MASK);
-                        this.WriteMRC((UInt32)(dwChannelAddressB + (0x0)), (uint)memoryTimingConfigData.CurrentValue, 8, PRE_TRAS_MASK);
+                        // The value goes to the channel of its entry, with shift 8 and mask 0x7F00.
+                        if (memoryTimingConfigData.Channel != MemoryChannel.ChannelB)
+                            this.WriteMRC((UInt32)(dwChannelAddressA + (0x0)), (uint)memoryTimingConfigData.CurrentValue, 8, PRE_TRAS_MASK);
+                        if (memoryTimingConfigData.Channel != MemoryChannel.ChannelA)
+                            this.WriteMRC((UInt32)(dwChannelAddressB + (0x0)), (uint)memoryTimingConfigData.CurrentValue, 8, PRE_TRAS_MASK);
                         break;
                     case MemoryTimingParameters.tWTP:
-                        this.WriteMRC((UInt32)(dwChannelAddressA + (0x0)), (uint)memoryTimingConfigData.CurrentValue, 16, 0xF0000);
-                        this.WriteMRC((UInt32)(dwChannelAddressB + (0x0)), (uint)memoryTimingConfigData.CurrentValue, 16, 0xF0000);
+                        this.WriteMRC((UInt32)(dwChannelAddressA + (0x0)), (uint)memoryTimingConfigData.CurrentValue, 24, PRE_TWTP_MASK);
+                        this.WriteMRC((UInt32)(dwChannelAddressB + (0x0)), (uint)memoryTimingConfigData.CurrentValue, 24, PRE_TWTP_MASK);
                         break;
                     case MemoryTimingParameters.CR:
                         // Byte offset 0x8 is word 2 (PWRDN), the same word the read path uses for
