@@ -1573,13 +1573,13 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                     data_tRFC_A.Register = MemoryTimingParameters.tRFC;
                     data_tRFC_A.Hint = string.Format("{0} displayed for this element in the user interface",
                                                      data_tRFC_A.Register);
-                    // tRFC is nine bits at 16-24 of register 143, so it can read 0-511. The
-                    // display range allows up to 1023.
+                    // tRFC is nine bits at 16-24 of register 143, so it can read 0-511, and the
+                    // display range stops there too.
                     data_tRFC_A.CurrentValue = (int)UpdateMRC(*(pAddressASecond + 143), 16, RFTP_RFC_MASK);
                     data_tRFC_A.IsEditable = ChannelAddressAExist;
                     data_tRFC_A.ValueRanges.Add(new MemoryTimingValueRange()
                     {
-                        Increment = 1, MaximumValue = 1023, BaseValue = 0, Precision = 1
+                        Increment = 1, MaximumValue = 511, BaseValue = 0, Precision = 1
                     });
 
                     pMemoryTimingConfigDatas.Add(data_tRFC_A);
@@ -1690,7 +1690,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                     data_tRFC_B.IsEditable = false;
                     data_tRFC_B.ValueRanges.Add(new MemoryTimingValueRange()
                     {
-                        Increment = 1, MaximumValue = 1023, BaseValue = 0, Precision = 1
+                        Increment = 1, MaximumValue = 511, BaseValue = 0, Precision = 1
                     });
 
                     pMemoryTimingConfigDatas.Add(data_tRFC_B);
@@ -1708,10 +1708,11 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
         }
 
         /// <summary>
-        /// Writes edited values back to both channels at once, with the same value for each.
-        /// Entries that are not editable, or registers without a case, are skipped. The field
-        /// offsets and masks match the ones used when reading, so a value read and written
-        /// unchanged leaves the register bits as they were.
+        /// Writes edited values back to both channels at once, with the same value for each,
+        /// except that a channel B tRAS entry is written to channel B only. Entries that are not
+        /// editable, or registers without a case, are skipped. The field offsets and masks match
+        /// the ones used when reading, so a value read and written unchanged leaves the register
+        /// bits as they were.
         /// </summary>
         private void UpdateTimingTable(ref List<MemoryTimingConfigData> pMemoryTimingConfigDatas)
         {
@@ -1754,7 +1755,9 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             break;
 
                         case MemoryTimingParameters.tRAS:
-                            WriteMRC(channelAddressA, (uint)data.CurrentValue, 8, PRE_TRAS_MASK);
+                            // A channel B entry leaves channel A as it is.
+                            if (data.Channel != MemoryChannel.ChannelB)
+                                WriteMRC(channelAddressA, (uint)data.CurrentValue, 8, PRE_TRAS_MASK);
                             WriteMRC(channelAddressB, (uint)data.CurrentValue, 8, PRE_TRAS_MASK);
                             break;
 
@@ -1800,7 +1803,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                                                 ref List<MemoryTimingConfigData> pMemoryTimingConfigDatas)
         {
             uint channelAddressA = 0, channelAddressB = 0;
-            uint uMemory = 767;
+            uint uMemory = (MR4MR5 + 1) * 4;
             IntPtr pMemoryA = IntPtr.Zero;
             IntPtr pMemoryB = IntPtr.Zero;
 
@@ -2044,7 +2047,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             dataSeven.IsEditable = ChannelAddressAExist;
                             dataSeven.ValueRanges.Add(new MemoryTimingValueRange()
                             {
-                                Increment = 1, MaximumValue = 1023, BaseValue = 0, Precision = 1
+                                Increment = 1, MaximumValue = 511, BaseValue = 0, Precision = 1
                             });
 
                             // tRTP
@@ -2889,9 +2892,9 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             dataSixtySeven.Register = MemoryTimingParameters.tWTR_DR;
                             dataSixtySeven.Hint = string.Format("{0} displayed for this element in the user interface",
                                                                 dataSixtySeven.Register);
-                            // 3072 is 0xC00, whose lowest bit is 10. Because the shift is only 9,
-                            // the results come out as even numbers 0-6 rather than 0-3.
-                            dataSixtySeven.CurrentValue = (int)UpdateMRC(*(pAddressA + 233), 9, 3072);
+                            // 3072 is 0xC00, whose lowest bit is 10, so the shift is 10 and
+                            // the results come out as 0-3.
+                            dataSixtySeven.CurrentValue = (int)UpdateMRC(*(pAddressA + 233), 10, 3072);
                             dataSixtySeven.IsEditable = false;
                             dataSixtySeven.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -2995,7 +2998,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             dataSeventyFive.Register = MemoryTimingParameters.tWTR_DR;
                             dataSeventyFive.Hint = string.Format("{0} displayed for this element in the user interface",
                                                                  dataSeventyFive.Register);
-                            dataSeventyFive.CurrentValue = (int)UpdateMRC(*(pAddressB + 233), 9, 3072);
+                            dataSeventyFive.CurrentValue = (int)UpdateMRC(*(pAddressB + 233), 10, 3072);
                             dataSeventyFive.IsEditable = false;
                             dataSeventyFive.ValueRanges.Add(new MemoryTimingValueRange()
                             {
