@@ -222,7 +222,7 @@ namespace Norrano.VeldeNo.Overclock.Memory
 
         private const UInt32 RANKC_RWDD_OFFSET = 24;
         private const UInt32 RANKC_RWDD_WIDTH = 5;
-        private const UInt32 RANKC_RWDD_MASK = 0x001F0000;
+        private const UInt32 RANKC_RWDD_MASK = 0x1F000000;
         private const UInt32 RANKC_RWDD_D4 = 5;
         #endregion
         #region "Command Rate"
