@@ -331,8 +331,8 @@ namespace Norrano.VeldeNo.Overclock.Memory
                                                                  memoryTimingConfigTfaw.Register);
                     memoryTimingConfigTfaw.CurrentValue = (Int32)UpdateMRC(*(channelARegister + 1), RANK_A_TFAW_OFFSET, RANK_A_TFAW_MASK);
                     memoryTimingConfigTfaw.IsEditable = true;
-                    // The 6-bit field can hold at most 63, but the range offered goes up to 128.
-                    memoryTimingConfigTfaw.ValueRanges.Add(new MemoryTimingValueRange{Increment = 1, MaximumValue = 128, BaseValue = 5, Precision = 1,});
+                    // The maximum of 63 is the largest value the 6-bit tFAW field can hold.
+                    memoryTimingConfigTfaw.ValueRanges.Add(new MemoryTimingValueRange{Increment = 1, MaximumValue = 63, BaseValue = 5, Precision = 1,});
                     pMemoryTimingConfigDatas.Add(memoryTimingConfigTfaw);
 
                     var memoryTimingConfigTwr = new MemoryTimingConfigData();
@@ -486,7 +486,7 @@ namespace Norrano.VeldeNo.Overclock.Memory
                                                                           memoryTimingConfigTfawSecondary.Register);
                     memoryTimingConfigTfawSecondary.CurrentValue = (Int32)UpdateMRC(*(channelBRegister + 1), RANK_A_TFAW_OFFSET, RANK_A_TFAW_MASK);
                     memoryTimingConfigTfawSecondary.IsEditable = true;
-                    memoryTimingConfigTfawSecondary.ValueRanges.Add(new MemoryTimingValueRange{Increment = 1, MaximumValue = 128, BaseValue = 5, Precision = 1,});
+                    memoryTimingConfigTfawSecondary.ValueRanges.Add(new MemoryTimingValueRange{Increment = 1, MaximumValue = 63, BaseValue = 5, Precision = 1,});
                     pMemoryTimingConfigDatas.Add(memoryTimingConfigTfawSecondary);
 
                     var memoryTimingConfigTwrSecondary = new MemoryTimingConfigData();
@@ -596,7 +596,7 @@ namespace Norrano.VeldeNo.Overclock.Memory
                             WriteMRC(channelAddress, (uint)entry.CurrentValue, TC_TCL_OFFSET, TC_TCL_MASK);
                             break;
                         case MemoryRegister.tWL_A:
-                            WriteMRC((channelAddress + TC_TRAS_D4), (uint)entry.CurrentValue, TC_TWCL_OFFSET, TC_TWCL_MASK);
+                            WriteMRC(channelAddress, (uint)entry.CurrentValue, TC_TWCL_OFFSET, TC_TWCL_MASK);
                             break;
                         case MemoryRegister.tRAS_A:
                             WriteMRC(channelAddress, (uint)entry.CurrentValue, TC_TRAS_OFFSET, TC_TRAS_MASK);
@@ -637,7 +637,7 @@ namespace Norrano.VeldeNo.Overclock.Memory
                             WriteMRC(channelSecondAddress, (uint)entry.CurrentValue, TC_TCL_OFFSET, TC_TCL_MASK);
                             break;
                         case MemoryRegister.tWL_B:
-                            WriteMRC((channelSecondAddress + TC_TRAS_D4), (uint)entry.CurrentValue, TC_TWCL_OFFSET, TC_TWCL_MASK);
+                            WriteMRC(channelSecondAddress, (uint)entry.CurrentValue, TC_TWCL_OFFSET, TC_TWCL_MASK);
                             break;
                         case MemoryRegister.tRAS_B:
                             WriteMRC(channelSecondAddress, (uint)entry.CurrentValue, TC_TRAS_OFFSET, TC_TRAS_MASK);
