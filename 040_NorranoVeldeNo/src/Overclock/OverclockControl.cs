@@ -2084,8 +2084,8 @@ namespace Norrano.VeldeNo.Overclock
                     bRebootSystem = bulRebootSystem;
                 }
 
-                // This is called even when the graphics list is empty. The IvyBridge branch reads
-                // the first entry, so an empty list there throws and is swallowed below.
+                // This is called even when the graphics list is empty. The IvyBridge branch then
+                // writes nothing.
                 UpdateGraphicRatioData(ref graphicSaveData);
                 UpdateVoltageData(ref voltageSaveData);
                 UpdatePowerData(ref powerSaveData);
@@ -2095,13 +2095,13 @@ namespace Norrano.VeldeNo.Overclock
                 file_Name = Path.GetFileName(filePath);
 
                 // The registry is updated only after every step succeeded. Any failure is
-                // swallowed, leaving the registry on the old profile while some settings may
-                // already have been written.
+                // rethrown to the caller, leaving the registry on the old profile while some
+                // settings may already have been written.
                 reg.SetProfileIndexForOverclock(profileIndex, file_Name);
             }
             catch
             {
-                // Do nothing.
+                throw;
             }
         }
 
@@ -2993,13 +2993,13 @@ namespace Norrano.VeldeNo.Overclock
                         // the GPU directly.
                         m_easySetupMgr.SetData(EASY_SETUP_CONTROL_TYPE.GFX, ref pSaveTunningConfigDatas);
                     }
-                    else if (cpu.DieCodeName == IntelCodeName.IvyBridge)
+                    else if ((cpu.DieCodeName == IntelCodeName.IvyBridge) && (pSaveTunningConfigDatas.Count > 0))
                     {
                         SaveTunningConfigData data = pSaveTunningConfigDatas[0];
 
                         // On IvyBridge only the first entry is used, and its value is divided back
                         // by 50. For example, 1100 gives ratio 22, and integer division drops any
-                        // remainder. The caller must supply at least one entry.
+                        // remainder. An empty list writes nothing.
                         requestFrequency = data.CurrentValue / 50;
 
                         m_gpuMgr.SetFrequency(requestFrequency);
