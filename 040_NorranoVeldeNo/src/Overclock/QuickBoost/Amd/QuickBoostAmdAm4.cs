@@ -487,10 +487,9 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
             else
                 dataConfigLevel2.CPBRatio = nRatioSpecificIndex;
 
-            // With increment 25 this writes the CPB ratio instead of the P-state ratio for this
-            // entry.
+            // With increment 25 the P-state ratio adds 4 steps, as for the other levels.
             if (nRatioStepIncrement == 25)
-                dataConfigLevel2.CPBRatio = (nRatioFromVeldeNoTable) + (4 * nRatioStepIncrement);
+                dataConfigLevel2.PStateRatio = (nRatioFromVeldeNoTable) + (4 * nRatioStepIncrement);
             else
                 dataConfigLevel2.PStateRatio = nRatioFromVeldeNoTable + nRatioStepIncrement;
 
