@@ -475,6 +475,12 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                     return;
                 }
 
+                // retrieve configs from quickbost
+                if (m_quickBoostConfigs.Count == 0)
+                {
+                    PrepareQuickBoostDataConfigs();
+                }
+
                 // The checks are ordered, and the first match wins. A value equal to its default
                 // always reads as Level 2, even if it would also match a later rule.
                 if (data[0].CurrentValue == data[0].DefaultValue)
