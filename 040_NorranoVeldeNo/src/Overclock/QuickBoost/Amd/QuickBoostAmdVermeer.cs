@@ -442,10 +442,14 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                     return;
                 }
 
+                if (m_quickBoostConfigs.Count == 0)
+                {
+                    this.PrepareQuickBoostDataConfigs();
+                }
+
                 // Level checks run in order, and the first match wins. A ratio equal to the
                 // default always reads as Level2, even when it also matches a level's P-state
-                // ratio. Level2 and the configs list must already be filled in before this runs,
-                // otherwise the catch reports None.
+                // ratio. The configs list is prepared first when it is still empty.
                 if (listSourceRatio[0].CurrentValue == listSourceRatio[0].DefaultValue)
                 {
                     // Base For CPU
@@ -456,7 +460,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                     //OC For CPU
                     pLevel = QuickBoostLevels.Two;
                 }
-                else if (listSourceRatio[0].CurrentValue == m_quickBoostConfigs[3].CPBRatio)
+                else if (listSourceRatio[0].CurrentValue == m_quickBoostConfigs[3].PStateRatio)
                 {
                     //OC Turbo mode For CPU
                     pLevel = QuickBoostLevels.Three;
