@@ -232,7 +232,8 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             // EzOC
             idc_EzOC.DDR = 0;
             idc_EzOC.XMPStatus = false;
-            // When FlexRatio is 7, all three OC levels use default+1 for both core types.
+            // When FlexRatio is 7, EzOC uses default+1 for both core types, and the DalberoOC and
+            // PerformanceOC levels use default+2 and default+3.
             // Otherwise the ratio is the default plus FlexRatio/3; for example, a default of 50
             // with FlexRatio 6 gives 52. The small-core ratio stays 0, which here means the
             // default.
@@ -254,12 +255,12 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             idc_DalberoOC.XMPStatus = false;
             if (uiCurrentFlexRatio == 7)
             {
-                idc_DalberoOC.Ratio = uiCurrentBigRatio + 1;
-                idc_DalberoOC.SmallCoreRatio = uiCurrentSmallRatio + 1;
+                idc_DalberoOC.Ratio = uiCurrentBigRatio + 2;
+                idc_DalberoOC.SmallCoreRatio = uiCurrentSmallRatio + 2;
             }
             else
             {
-                idc_DalberoOC.Ratio = uiCurrentRatio + (uiCurrentFlexRatio / 3);
+                idc_DalberoOC.Ratio = uiCurrentRatio + (uiCurrentFlexRatio * 2 / 3);
             }
             idc_DalberoOC.GFX = 0;
             this.m_quickBoostConfigs.Add(idc_DalberoOC);
@@ -270,12 +271,12 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             idc_PerformanceOC.XMPStatus = false;
             if (uiCurrentFlexRatio == 7)
             {
-                idc_PerformanceOC.Ratio = uiCurrentBigRatio + 1;
-                idc_PerformanceOC.SmallCoreRatio = uiCurrentSmallRatio + 1;
+                idc_PerformanceOC.Ratio = uiCurrentBigRatio + 3;
+                idc_PerformanceOC.SmallCoreRatio = uiCurrentSmallRatio + 3;
             }
             else
             {
-                idc_PerformanceOC.Ratio = uiCurrentRatio + (uiCurrentFlexRatio / 3);
+                idc_PerformanceOC.Ratio = uiCurrentRatio + uiCurrentFlexRatio;
             }
             idc_PerformanceOC.GFX = 0;
             this.m_quickBoostConfigs.Add(idc_PerformanceOC);
