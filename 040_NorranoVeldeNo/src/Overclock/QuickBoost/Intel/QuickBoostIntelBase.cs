@@ -235,10 +235,10 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             pMemory = m_quickBoostConfigs[0].DDR;
             pXMP = uiTempXmp;
 
-            // Every graded level uses config 1's graphics target, not the target of its own index.
+            // Every graded level uses the graphics target of its own index.
             if (iIndex > 0)
             {
-                pGFX = m_quickBoostConfigs[1].GFX;
+                pGFX = m_quickBoostConfigs[iIndex].GFX;
             }
             else
             {
