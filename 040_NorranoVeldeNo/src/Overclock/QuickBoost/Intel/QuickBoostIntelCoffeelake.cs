@@ -913,11 +913,10 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
          // user's XMP choice.
          pXMP    = esXMP;
 
-         // Every boosted level takes its graphics frequency from preset 1, the Moderate one, not
-         // its own.
+         // Every boosted level takes its graphics frequency from its own preset.
          if (selectedIndex > 0)
          {
-            pGFX = m_quickBoostConfigs[1].GFX;
+            pGFX = m_quickBoostConfigs[selectedIndex].GFX;
          }
          else
          {
@@ -1329,7 +1328,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
       /// <summary>
       /// Reads the level from the absolute core voltage. Default gives Normal. Default minus
-      /// round(0.12 × precision) gives ECO; for example, a precision of 1000 gives 120 below the
+      /// round(0.07 × precision) gives ECO; for example, a precision of 1000 gives 70 below the
       /// default. Default plus round(0.10 × precision) gives Aggressive. Any other value counts as
       /// Normal. If there is no range or the precision is 0, the level stays Unknown.
       /// </summary>
@@ -1342,7 +1341,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             return;
          }
 
-         double percent1         = 0.12;
+         double percent1         = 0.07;
          double percent2         = 0.10;
          int iIncNumber1         = 0;
          int iIncNumber2         = 0;
