@@ -337,9 +337,9 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                         int newIndex = 0;
                         RetrieveVCore(pLevel, out newIndex);
                         // If any of ids 0x1000, 4354 or 4356 is already at or above the level's
-                        // Vcore index, the whole adjustment stops and nothing is written. For
-                        // levels at or below 2 the index is 0, so this always stops.
-                        if (controlConfigData[i].CurrentIndex >= newIndex)
+                        // nonzero Vcore index, the whole adjustment stops and nothing is written.
+                        // For levels at or below 2 the index is 0, so the defaults are restored.
+                        if (newIndex != 0 && controlConfigData[i].CurrentIndex >= newIndex)
                         {
                             return;
                         }
