@@ -316,12 +316,12 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             
             if (uiRatioCount == 7)
             {
-                quickBoostDataConfigL2.Ratio = uiRatioDefaultValue + 1;
+                quickBoostDataConfigL2.Ratio = uiRatioDefaultValue + 2;
                 quickBoostDataConfigL2.SmallCoreRatio = uiSmallcoreRatioDefaultValue + 1;
             }
             else
             {
-                quickBoostDataConfigL2.Ratio = uiBclkDefaultValue + uiRatioCount / 3;
+                quickBoostDataConfigL2.Ratio = uiBclkDefaultValue + uiRatioCount * 2 / 3;
             }
 
             quickBoostDataConfigL2.GFX = 0;
@@ -336,12 +336,12 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             
             if (uiRatioCount == 7)
             {
-                quickBoostDataConfigL3.Ratio = uiRatioDefaultValue + 1;
+                quickBoostDataConfigL3.Ratio = uiRatioDefaultValue + 3;
                 quickBoostDataConfigL3.SmallCoreRatio = uiSmallcoreRatioDefaultValue + 1;
             }
             else
             {
-                quickBoostDataConfigL3.Ratio = uiBclkDefaultValue + uiRatioCount / 3;
+                quickBoostDataConfigL3.Ratio = uiBclkDefaultValue + uiRatioCount;
             }
 
             quickBoostDataConfigL3.GFX = 0;
