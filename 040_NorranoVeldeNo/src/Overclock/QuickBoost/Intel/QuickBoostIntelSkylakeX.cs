@@ -80,6 +80,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                     this.RetrieveEasySetupTable(ref m_ezSetupDatas);
                 }
 
+                RetrievePrimaryFrequency(newLevel, out pBclk, out pRatio, out pXmp, out pMemory, out pGFX);
                 UpdateEasySetupDatas(pBclk, pRatio, pXmp, pMemory, pGFX, ref m_ezSetupDatas);
                 this.UpdateEasySetupTable(ref m_ezSetupDatas);
             }
@@ -286,10 +287,10 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             pMemory = m_quickBoostConfigs[0].DDR;
             pXMP = dwXMP;
 
-            // Levels 3, 4 and 5 all take the graphics clock of entry 1.
+            // Levels 3, 4 and 5 each take the graphics clock of their own entry.
             if (index > 0)
             {
-                pGFX = m_quickBoostConfigs[1].GFX;
+                pGFX = m_quickBoostConfigs[index].GFX;
             }
             else
             {
