@@ -190,9 +190,9 @@ namespace Norrano.VeldeNo.Overclock.Verification.Intel
             if (chip == ComputerSystemHardware.Mainboard.SeriesChipsets.Intel_Z87Series)
                 return;
 
-            // Only the first entry of the core list is read, so this assumes it holds core 1 and
-            // that the list is not empty; an empty list throws here.
-            if (!CheckCoreOneRatioOverDefaultValue(pCoreConfigDatas[0].CurrentValue))
+            // Only the first entry of the core list is read, so this assumes it holds core 1;
+            // an empty list leaves Vcore as it is.
+            if (pCoreConfigDatas.Count == 0 || !CheckCoreOneRatioOverDefaultValue(pCoreConfigDatas[0].CurrentValue))
             {
                 return;
             }
