@@ -107,9 +107,9 @@ namespace Norrano.VeldeNo.Preferences
             }
             else
             {
-                // A 64-bit process gets the non-WOW path here, while the writers in this class use
+                // A 64-bit process gets the WOW path here too, since the writers in this class use
                 // RegistryView.Registry32.
-                pWqlSyntax = string.Format("SELECT * FROM RegistryValueChangeEvent WHERE Hive='{0}' AND KeyPath='{1}' AND ValueName='{2}'", REG_WQL_HIV, REG_WQL_VELDENO_KEY, sValueName);
+                pWqlSyntax = string.Format("SELECT * FROM RegistryValueChangeEvent WHERE Hive='{0}' AND KeyPath='{1}' AND ValueName='{2}'", REG_WQL_HIV, REG_WQL_VELDENO_KEY_WOW64, sValueName);
             }
         }
 
