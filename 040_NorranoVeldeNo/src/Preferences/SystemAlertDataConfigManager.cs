@@ -88,7 +88,7 @@ namespace Norrano.VeldeNo.Preferences
 
         /// <summary>
         /// Writes all four lists and the cycle time to the profile. The write is skipped without
-        /// error when any list is empty; see UpdateAlertConfigFile.
+        /// error when the fan or temperature list is empty; see UpdateAlertConfigFile.
         /// </summary>
         public void SaveAlertConfig(int cycleDetectionTime, ref List<SystemAlertDataConfig> pFrequencyAlertConfigs,
                                                             ref List<SystemAlertDataConfig> pVoltageAlertConfigs,
@@ -576,12 +576,10 @@ namespace Norrano.VeldeNo.Preferences
                 cycleDetection = 0;
             }
 
-            // Nothing is written unless all four categories have at least one entry. A machine
-            // that reports no voltage sensors, for example, never saves its changes, and no error
-            // is raised.
-            if (pFrequencyAlertConfigs.Count == 0 ||
-                pVoltageAlertConfigs.Count == 0 ||
-                pFanAlertConfigs.Count == 0 ||
+            // Nothing is written, and no error is raised, when the fan or temperature list is
+            // empty. The frequency and voltage lists may be empty, as on a system without such
+            // sensors.
+            if (pFanAlertConfigs.Count == 0 ||
                 pTemperatureAlertConfigs.Count == 0)
             {
                 return;
