@@ -144,7 +144,7 @@ namespace Norrano.VeldeNo.Processor.Amd
                 // conver to int for next
                 integer2 = Convert.ToInt32(divisor);
 
-                divisor2 = 2 << integer2;
+                divisor2 = 1 << integer2;
             }
 
             pRatioValue = CalcDivision(Convert.ToInt32(integer), divisor2);
