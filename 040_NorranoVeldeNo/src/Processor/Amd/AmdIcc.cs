@@ -494,9 +494,9 @@ namespace Norrano.VeldeNo.Processor.Amd
                 InernalClockGen = bInternalClockGen;
                 SMBusIoPort = uiSMBusIoPort;
                 
-                // The class always reports support and one clock, even when detection fell back to
-                // defaults.
-                Support = true;
+                // Support is reported only when detection found an internal generator or an SMBus
+                // port for the external one; the class always reports one clock.
+                Support = bInternalClockGen || uiSMBusIoPort != 0;
                 IsClockDisabled = false;
                 ClockCount = 1;
             }
