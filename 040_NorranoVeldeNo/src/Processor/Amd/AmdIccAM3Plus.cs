@@ -99,8 +99,8 @@ namespace Norrano.VeldeNo.Processor.Amd
             byte byHigherValue;
             byte byLowerValue;
             Int32 iWordValue;
-            Byte byNDiv;
-            Byte byMValue;
+            UInt32 byNDiv;
+            UInt16 byMValue;
             UInt32 uiValue;
             bool bSpreadSpectrum = false;
             SMBusCommand oSMBusMgr = new SMBusCommand(SMBusIoPort);
@@ -131,15 +131,15 @@ namespace Norrano.VeldeNo.Processor.Amd
                     oSMBusMgr.ReadByte(0xD2, 0x90, out byHigherValue);
                     oSMBusMgr.ReadByte(0xD2, 0x91, out byLowerValue);
 
-                    // Register 0x90 is the high byte and 0x91 is the low byte. This is the reverse
-                    // of the write, which sends the low byte to 0x90.
-                    iWordValue = (Int32)((Int32)byHigherValue << 8 | (Int32)byLowerValue);
+                    // Register 0x90 holds the low byte and 0x91 the high byte, matching the write,
+                    // which sends the low byte to 0x90.
+                    iWordValue = (Int32)((Int32)byLowerValue << 8 | (Int32)byHigherValue);
 
                     uiValue = System.Convert.ToUInt32(iWordValue);
                     byNDiv = System.Convert.ToByte(byHigherValue & 0x3F);
-                    byNDiv = (Byte)(byNDiv * 100000);
-                    byMValue = System.Convert.ToByte((iWordValue & 0x3F) >> 5 | (byHigherValue & 0x80));
-                    uiValue = System.Convert.ToUInt32(byMValue * 5000000 / byNDiv / bySmbAddr);
+                    byNDiv = (UInt32)(byNDiv * 100000);
+                    byMValue = System.Convert.ToUInt16((iWordValue >> 5) & 0x7FF);
+                    uiValue = System.Convert.ToUInt32((UInt64)byMValue * 5000000 / byNDiv / bySmbAddr);
                 }
 
                 //Update Base Clock
@@ -159,7 +159,7 @@ namespace Norrano.VeldeNo.Processor.Amd
         {
             byte bySmbAddr;
             byte byValue;
-            byte byMValue;
+            UInt16 byMValue;
             Byte byNDiv;
             UInt16 uiValue;
             SMBusCommand oSMBusMgr = new SMBusCommand(SMBusIoPort);
@@ -174,7 +174,7 @@ namespace Norrano.VeldeNo.Processor.Amd
 
             // N is fixed at 50, so only M varies with the requested frequency.
             byNDiv = 50; //100MHz / 2MHz
-            byMValue = (byte)(nBclkFrequency * bySmbAddr * byNDiv * 100000 / 5000000);
+            byMValue = (UInt16)((UInt64)nBclkFrequency * bySmbAddr * byNDiv * 100000 / 5000000);
 
             // M goes in bits 15:5 and N in bits 4:0. N = 50 is wider than five bits and overlaps
             // bit 5.
