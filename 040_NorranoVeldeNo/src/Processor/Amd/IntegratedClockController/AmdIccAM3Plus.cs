@@ -75,11 +75,13 @@ namespace Norrano.VeldeNo.Processor.Amd.IntegratedClockController
 
 			try
 			{
-				UpdateBaseClock4ExternalClockGen(Convert.ToUInt32(clockValue));
+				if (!UpdateBaseClock4ExternalClockGen(Convert.ToUInt32(clockValue)))
+					throw new InvalidOperationException("Failed to update the base clock.");
 			}
 			catch
 			{
 				bRebootSystem = false;
+				throw;
 			}
 		}
 
@@ -225,7 +227,7 @@ namespace Norrano.VeldeNo.Processor.Amd.IntegratedClockController
 			buffer1 = 50;
 			// The frequency word is built with 50 in its low bits and the computed value shifted
 			// left by five above them.
-			nValue = Convert.ToUInt16((Convert.ToByte(((nBclkFrequency * nClockDiv * buffer1) * 100000) / 5000000) << 5) | buffer1);
+			nValue = Convert.ToUInt16((Convert.ToUInt16(((UInt64)nBclkFrequency * nClockDiv * buffer1 * 100000) / 5000000) << 5) | buffer1);
 			//Command code: 0x90
 			bResult = smBusCommand.WriteWord(0xD2
 											, 0x90
