@@ -100,7 +100,11 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
             int threadCount = Convert.ToInt32(ThreadCount);
             try
             {
-                UpdateCPURatioMsr(ratioValue, threadCount);
+                UpdateCpbRatioLimit(cpbratioValue);
+                if (PstateCount > 0x00)
+                {
+                    UpdatePstateRatioLimit(ratioValue);
+                }
             }
             catch
             {
@@ -322,9 +326,9 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
             else
             {
                 nRatioValue = Convert.ToInt32(ulDivisorIDValue);
-                // A divisor ID of 0 divides by 1 and ID n divides by 2 << n, so ID 1 gives 4 and a
-                // field of 0x14 reads as 9.
-                nDivisorValue = 0x02 << nRatioValue;
+                // A divisor ID of 0 divides by 1 and ID n divides by 1 << n, so ID 1 gives 2 and a
+                // field of 0x14 reads as 18.
+                nDivisorValue = 0x01 << nRatioValue;
             }
             // CalcDivision returns 0 on a zero operand, but the dividend here is always at least
             // 16.
