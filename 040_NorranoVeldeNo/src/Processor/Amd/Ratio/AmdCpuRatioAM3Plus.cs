@@ -124,7 +124,7 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
             else
             {
                 nRatioValue = Convert.ToInt32(ulDivisorIDValue);
-                nDivisorValue = 0x02 << nRatioValue;
+                nDivisorValue = 0x01 << nRatioValue;
             }
             pRatioValue = CalcDivision(Convert.ToInt32(ulRatioValue), nDivisorValue);
             // On this platform values are kept in units of 1/50 of the multiplier, so a reading of
