@@ -47,7 +47,7 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
         }
         /// <summary>
         /// Encoding: ratios of 16 or more are stored as value - 16 with flag 0; smaller ones are
-        /// doubled first and written with flag 0x40, so 8.5 rounds to 8, giving 8*2-16 = 0.
+        /// doubled first and written with flag 0x40, so 8.5 gives 8.5*2-16 = 1.
         /// </summary>
         protected override void UpdateCpbRatio(int nRatioIndex, float nRatioValue)
         {
@@ -81,8 +81,12 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
                 return;
             }
 
-            // Values below 8 give a negative result that wraps around as uint.
-            Ratio = Convert.ToUInt32(nRatioValue) * 2;
+            // Values below 8 cannot be encoded.
+            if (nRatioValue < 8)
+            {
+                throw new ArgumentException();
+            }
+            Ratio = Convert.ToUInt32(nRatioValue * 2);
             Ratio -= 16;
             for (int index = 0; index < CorePerformanceBoostCount; index++)
             {
@@ -118,7 +122,11 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
             }
             else
             {
-                Ratio = Convert.ToUInt32(nRatioValue) * 2;
+                if (nRatioValue < 8)
+                {
+                    throw new ArgumentException();
+                }
+                Ratio = Convert.ToUInt32(nRatioValue * 2);
                 Ratio -= 16;
                 for (uint p = 0; p < (ulong)this.PstateCount; p++)
                 {
