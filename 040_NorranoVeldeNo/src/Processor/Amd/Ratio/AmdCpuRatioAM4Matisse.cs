@@ -161,7 +161,7 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
                         *pSmb1 = (uint)ENABLEOVERCLOCKING;
                     }
                     // The 50 ms waits put time between mailbox writes; UpdatePstateRatio sends the
-                    // same sequence without them.
+                    // same sequence, waiting only after the enable step.
                     Thread.Sleep(50);
                     *pSmb = (uint)0x0;
                     *pSmb1 = (uint)0x0;
@@ -263,6 +263,7 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
                         *pSmb = (uint)MP1_COMMAND_ADDRESS;
                         *pSmb1 = (uint)ENABLEOVERCLOCKING;
                     }
+                    Thread.Sleep(50);
                     *pSmb = (uint)0x0;
                     *pSmb1 = (uint)0x0;
 
