@@ -182,6 +182,8 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
                         *ptr1 = 0;
                         *ptr2 = 0;
 
+                        System.Threading.Thread.Sleep(50);
+
                         *ptr1 = MP1_COMMAND_ADDRESS_RENO;
                         *ptr2 = DISABLEOVERCLOCKING_RENO;
                     }
