@@ -104,7 +104,10 @@ namespace Norrano.VeldeNo.Processor.Intel.IntegratedClockController.CCT
 
             //step.1 : retrieve clock commander tool(CCT) base clock settings
             currentClockSettings = new IccClockSettings();
-            this.RetrieveClockSettings(ref currentClockSettings);
+            if (!this.RetrieveClockSettings(ref currentClockSettings))
+            {
+                return;
+            }
 
             //step.2 : update to module capabilities data
             if (m_clockSettings == null)
@@ -138,12 +141,20 @@ namespace Norrano.VeldeNo.Processor.Intel.IntegratedClockController.CCT
             // Settings are read from the tool only when no Get has cached them yet.
             if (this.m_clockSettings == null)
             {
-                this.m_clockSettings = new IccClockSettings();
-                setCommandResult = this.RetrieveClockSettings(ref this.m_clockSettings);
+                IccClockSettings clockSettings = new IccClockSettings();
+                try
+                {
+                    setCommandResult = this.RetrieveClockSettings(ref clockSettings);
+                }
+                catch
+                {
+                    setCommandResult = false;
+                }
                 if (!setCommandResult)
                 {
                     return setCommandResult;
                 }
+                this.m_clockSettings = clockSettings;
             }
             setCommandResult = this.Set(clockValue, m_clockSettings.ssc.Percent);
             return setCommandResult;
@@ -209,12 +220,13 @@ namespace Norrano.VeldeNo.Processor.Intel.IntegratedClockController.CCT
             destinationData = sourceData;
             if (this.m_clockSettings == null)
             {
-                this.m_clockSettings = new IccClockSettings();
+                IccClockSettings clockSettings = new IccClockSettings();
                 // If the settings cannot be read, the percent passes through unchanged.
-                if (!this.RetrieveClockSettings(ref this.m_clockSettings))
+                if (!this.RetrieveClockSettings(ref clockSettings))
                 {
                     return;
                 }
+                this.m_clockSettings = clockSettings;
             }
             // A MaxPercent of 0 caps every request to 0.
             if (sourceData > this.m_clockSettings.ssc.MaxPercent)
