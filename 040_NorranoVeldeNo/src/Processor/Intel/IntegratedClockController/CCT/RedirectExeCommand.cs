@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Diagnostics;
 using System.Text;
 using Norrano.VeldeNo.Common;
@@ -114,12 +115,13 @@ namespace Norrano.VeldeNo.Processor.Intel.IntegratedClockController.CCT
                 {
                     pStandardOutputReader = pProcess.StandardOutput;
                     pStandardErrorReader = pProcess.StandardError;
-                    // Both streams are read only after exit; a tool writing more than the pipe
-                    // buffer holds can block and this wait never returns.
-                    pProcess.WaitForExit();
-
+                    // Both streams are drained before waiting for exit, so a tool writing more
+                    // than the pipe buffer holds cannot block.
+                    Task<string> pErrorReadTask = pStandardErrorReader.ReadToEndAsync();
                     pStandardOutputText = pStandardOutputReader.ReadToEnd();
-                    pStandardErrorText = pStandardErrorReader.ReadToEnd();
+                    pStandardErrorText = pErrorReadTask.Result;
+
+                    pProcess.WaitForExit();
                 }
             }
             catch
