@@ -401,7 +401,7 @@ namespace Norrano.VeldeNo.Processor.Intel.IntegratedClockController.ICCProxy
         #endregion
 
         /// <summary>
-        /// Any error, including a missing setup manager, reads as no instability, so the live path
+        /// Any error reads as no instability, so the live path
         /// is used.
         /// </summary>
         private bool CheckBclkFrequencyWithEasySetupTabele(float clockValue)
@@ -466,6 +466,8 @@ namespace Norrano.VeldeNo.Processor.Intel.IntegratedClockController.ICCProxy
 
             try
             {
+                if (m_easySetupMgr == null)
+                    m_easySetupMgr = EasySetupTableManagement.Instance;
                 m_easySetupMgr.GetBaseClock(out ConfigData);
 
                 // Falls back to the default when the current value is 0. Precision acts as a
