@@ -38,8 +38,8 @@ namespace Norrano.VeldeNo.Processor.Intel.IntegratedClockController.ICCProxy
         /// <param name="oEasySetupTableManager">An ez setup table management.</param>
         public IntelIccHaswellE(EasySetupTableManagement oEasySetupTableManager)
         {
-            // The manager may stay null; UpdateBaseClockInEasySetupTable falls back to the shared
-            // instance, but RetrieveBaseClockInEasySetupTable does not.
+            // The manager may stay null; UpdateBaseClockInEasySetupTable and
+            // RetrieveBaseClockInEasySetupTable fall back to the shared instance.
             if (oEasySetupTableManager != null)
             {
                 m_easySetupMgr = oEasySetupTableManager;
@@ -312,6 +312,11 @@ namespace Norrano.VeldeNo.Processor.Intel.IntegratedClockController.ICCProxy
             Single _fPrecision = 0;
 
             clockValue = 0;
+
+            if (m_easySetupMgr == null)
+            {
+                m_easySetupMgr = EasySetupTableManagement.Instance;
+            }
 
             try
             {
