@@ -572,6 +572,11 @@ namespace Norrano.VeldeNo.Processor.Intel.IntegratedClockController.ICCProxy
 
             try
             {
+                if (m_easySetupMgr == null)
+                {
+                    m_easySetupMgr = EasySetupTableManagement.Instance;
+                }
+
                 // Get the configure table of BCLK.
                 m_easySetupMgr.GetBaseClock(out oStruct);
 
