@@ -202,9 +202,12 @@ namespace Norrano.VeldeNo.Processor.Intel
                         {
                             //enable unlimited mode
                             lowmem = NativeYccMethods.MapMemEx(0xFED15990L, 1);
-                            memmap = (uint*)lowmem;
-                            *memmap = 0xff;
-                            NativeYccMethods.UnMapMemEx(lowmem);
+                            if (0 != lowmem)
+                            {
+                                memmap = (uint*)lowmem;
+                                *memmap = 0xff;
+                                NativeYccMethods.UnMapMemEx(lowmem);
+                            }
                             NativeYccMethods.ReadMSR(MSR_IA32_PERF_CTL, out StatusValue);
                             // Bits 15:8 of PERF_CTL hold the requested ratio. Here the first-entry
                             // ratio replaces them and every other bit is kept.
@@ -260,9 +263,12 @@ namespace Norrano.VeldeNo.Processor.Intel
                         {
                             //disable unlimited mode
                             lowmem = NativeYccMethods.MapMemEx(0xFED15990L, 1);
-                            memmap = (uint*)lowmem;
-                            *memmap = (uint)ldValue;
-                            NativeYccMethods.UnMapMemEx(lowmem);
+                            if (0 != lowmem)
+                            {
+                                memmap = (uint*)lowmem;
+                                *memmap = (uint)ldValue;
+                                NativeYccMethods.UnMapMemEx(lowmem);
+                            }
                             NativeYccMethods.ReadMSR(MSR_IA32_PERF_CTL, out StatusValue);
                             StatusValue &= 0xFFFFFFFFFFFF00FF;
                             StatusValue |= (ldValue << 8);
@@ -432,6 +438,10 @@ namespace Norrano.VeldeNo.Processor.Intel
                 {
                     NativeYccMethods.ReadMSR(MSR_TURBO_RATIO_LIMIT, out value);
                     lowmem = NativeYccMethods.MapMemEx(0xFED15990L, 1);
+                    if (0 == lowmem)
+                    {
+                        return;
+                    }
                     memmap = (uint*)lowmem;
                     if (iMode > 0)
                     {
