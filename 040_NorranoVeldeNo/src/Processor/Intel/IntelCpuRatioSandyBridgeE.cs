@@ -163,15 +163,17 @@ namespace Norrano.VeldeNo.Processor.Intel
 
             // Map memory-mapped I/O address space
             mappedAddeessBase = NativeYccMethods.MapMemEx(0xFED15990, 1);
-            // Unlike RetrieveTurboRatioLimitMsr, the mapped address is not checked for zero before
-            // it is written.
-            tempEvaModeAddress = (uint*)mappedAddeessBase;
-            if (iMode > 0)
-               *tempEvaModeAddress = 8;
-            else
-               *tempEvaModeAddress = 0xff;
+            // As in RetrieveTurboRatioLimitMsr, a zero mapping skips the write.
+            if (mappedAddeessBase > 0)
+            {
+               tempEvaModeAddress = (uint*)mappedAddeessBase;
+               if (iMode > 0)
+                  *tempEvaModeAddress = 8;
+               else
+                  *tempEvaModeAddress = 0xff;
 
-            NativeYccMethods.UnMapMemEx(mappedAddeessBase);
+               NativeYccMethods.UnMapMemEx(mappedAddeessBase);
+            }
          }
          catch
          {
