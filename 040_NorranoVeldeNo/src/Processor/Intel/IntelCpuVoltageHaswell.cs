@@ -577,16 +577,17 @@ namespace Norrano.VeldeNo.Processor.Intel
           }
           else
           {
-            // Negative H8 offset: the low 10 bits are inverted and then subtracted from 102. For
-            // example, raw 2000 gives 976, which inverts to 47, and 102 - 47 = 55, an index that
-            // maps to -47. The result is capped at 102 so it never becomes positive.
+            // Negative H8 offset: the two's complement magnitude of the low 10 bits is
+            // subtracted from 102. For example, raw 2000 gives 976, whose magnitude is 48, and
+            // 102 - 48 = 54, an index that maps to -48. An offset past the bottom of the range is
+            // held at index 0.
             voltageValue = (voltageValue & 1023);
 
-            voltageValue = (~voltageValue) & 1023; //1's complement
+            voltageValue = ((~voltageValue) & 1023) + 1; //2's complement
             voltageValue = 102 - voltageValue; //Reverse
             if (voltageValue > 102)
             {
-              voltageValue = 102;
+              voltageValue = 0;
             }
           }
         }//end of H8 series
@@ -618,7 +619,9 @@ namespace Norrano.VeldeNo.Processor.Intel
       // The index is turned into a value inside the range and then clamped to it. An index past
       // the end of the range leaves the value at 0, which is then raised to the base.
       RetrieveCurrentValueFromValueRange((int)voltageValue, ref pTuningValueRange, out uintTargetValue);
-      if (uintTargetValue > pTuningValueRange.MaximumValue)
+      if (mode == IntelOverclockMainboxVoltageTargetModes.Override
+        ? (int)uintTargetValue > (int)pTuningValueRange.MaximumValue
+        : uintTargetValue > pTuningValueRange.MaximumValue)
       {
         uintTargetValue = pTuningValueRange.MaximumValue;
       }
