@@ -610,7 +610,8 @@ namespace Norrano.VeldeNo.Processor.Intel
             {
                 // The offset is an 11-bit field at bits 21-31. Values under 0x400 are positive and
                 // shifted up by 0x133 so that zero offset sits at step 0x133 from the range base.
-                // Values at or above 0x400 keep only their low 10 bits.
+                // Values at or above 0x400 are negative in 11-bit two's complement and get the same
+                // shift, held at the range base when below it.
                 targetValue = (mailboxValue >> 21) & 0x07FF;
 
                 if (targetValue == 0)
@@ -623,7 +624,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                 }
                 else
                 {
-                    targetValue = targetValue & 0x3FF; // negative voltage
+                    targetValue = targetValue >= (0x800 - 0x133) ? targetValue + 0x133 - 0x800 : 0; // negative voltage
                 }
             }
 
