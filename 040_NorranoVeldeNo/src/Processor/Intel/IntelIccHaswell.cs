@@ -53,8 +53,7 @@ namespace Norrano.VeldeNo.Processor.Intel
         #region Fields.
         /// <summary>
         /// Stays null when the parameterless constructor is used. UpdateBaseClockInEasySetupTable
-        /// creates one on demand, but RetrieveBaseClockInEasySetupTable does not, so a read before
-        /// any update throws and is caught by the checker.
+        /// and RetrieveBaseClockInEasySetupTable create one on demand.
         /// </summary>
         private EasySetupTable m_easySetupMgr;
         #endregion
@@ -484,9 +483,7 @@ namespace Norrano.VeldeNo.Processor.Intel
 
         /// <summary>
         /// Reverse of the MHz-to-Hz overload, but rounding happens before the mode scaling, so the
-        /// result can have more than 2 decimals. For example, 75.19 / 1.33 is about 56.53. The
-        /// scaling divides again instead of multiplying, so a round trip through both overloads
-        /// does not return the original value in the scaled modes.
+        /// result can have more than 2 decimals. For example, 75.19 × 1.33 is about 100.0027.
         /// </summary>
         private float TranslateClockSetting(uint sourceClockValue)
         {
@@ -515,9 +512,9 @@ namespace Norrano.VeldeNo.Processor.Intel
                 switch (this.ClockBufferMode)
                 {
                     case ClockBufferModeStatusReference_HaswellDtoS.ModeDramaticallyDecreaseBaseClock:
-                        dTemp3 = dTemp2 / 1.33d; break;
+                        dTemp3 = dTemp2 * 1.33d; break;
                     case ClockBufferModeStatusReference_HaswellDtoS.ModeDramaticallyIncreaseBaseClock:
-                        dTemp3 = dTemp2 / 0.80d; break;
+                        dTemp3 = dTemp2 * 0.80d; break;
                     case ClockBufferModeStatusReference_HaswellDtoS.ModeDecreaseBaseClock:
                     default:
                         dTemp3 = dTemp2; break;
@@ -604,8 +601,8 @@ namespace Norrano.VeldeNo.Processor.Intel
             }
             catch
             {
-                // Any failure, including a null table manager or an empty ValueRanges, means "no
-                // warning", so SetBaseClock then takes the live ICC path.
+                // Any failure, including an empty ValueRanges, means "no warning", so
+                // SetBaseClock then takes the live ICC path.
                 bWarning = false;
             }
 
@@ -671,6 +668,9 @@ namespace Norrano.VeldeNo.Processor.Intel
 
             // Assign temporary data.
             clockValue = 0f;
+
+            // Check control properties.
+            if (this.m_easySetupMgr == null) { this.m_easySetupMgr = new EasySetupTable(); }
 
             try
             {
