@@ -192,9 +192,12 @@ namespace Norrano.VeldeNo.Processor.Intel
 
             try
             {
-                // Throws when no setup-table manager exists yet, because that is only created by
-                // UpdateBaseClockInEasySetupTable. The throw is caught below and gives false,
-                // which means a live update.
+                // Creates the setup-table manager when none exists yet. A throw from the setup
+                // table is caught below and gives false, which means a live update.
+                if (m_easySetupMgr == null)
+                {
+                    m_easySetupMgr = new EasySetupTable();
+                }
                 RetrieveBaseClockInEasySetupTable(out fOldBclk);
 
                 fDelta = Math.Abs(fOldBclk - clockValue);
