@@ -46,7 +46,7 @@ namespace Norrano.VeldeNo.Processor.Intel
      {
           #region Fields.
           /// <summary>
-          /// Stays null when constructed without a manager. Only the update path creates one.
+          /// Stays null when constructed without a manager. The table read and update paths create one.
           /// </summary>
           private EasySetupTable m_easySetupMgr;
           /// <summary>
@@ -526,6 +526,9 @@ namespace Norrano.VeldeNo.Processor.Intel
 
                // Assign temporary data.
                clockValue = 0f;
+
+               // Check control properties.
+               if (this.m_easySetupMgr == null) { this.m_easySetupMgr = new EasySetupTable(); }
 
                try
                {
