@@ -45,8 +45,8 @@ namespace Norrano.VeldeNo.Processor.Intel
     {
         #region Fields.
         /// <summary>
-        /// Stays null when constructed without a manager. The update path creates one, but the read
-        /// path does not.
+        /// Stays null when constructed without a manager until first use. The update path and the read
+        /// path both create one.
         /// </summary>
         private EasySetupTable m_easySetupMgr;
         /// <summary>
@@ -444,7 +444,7 @@ namespace Norrano.VeldeNo.Processor.Intel
             }
             catch
             {
-                // A failure, such as a null manager, means "no warning", so the live path is
+                // A failure means "no warning", so the live path is
                 // taken.
                 bWarning = false;
             }
@@ -512,6 +512,9 @@ namespace Norrano.VeldeNo.Processor.Intel
 
             // Assign temporary data.
             clockValue = 0f;
+
+            // Check control properties.
+            if (this.m_easySetupMgr == null) { this.m_easySetupMgr = new EasySetupTable(); }
 
             try
             {
