@@ -181,10 +181,9 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             }
             catch
             {
-                // Any failure here is swallowed, so callers of this overload never see an
-                // exception and never get a reboot request.
+                // Failures are passed on to the caller, which gets no reboot request.
                 bRebootSystem = false;
-                return;
+                throw;
             }
         }
         public override void SetRatio(UInt32 ratioValue, UInt32 SCratioValue, out bool bRebootSystem)
@@ -205,7 +204,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             catch
             {
                 bRebootSystem = false;
-                return;
+                throw;
             }
         }
         public override void GetUncoreRatio(ref List<TuningConfigData> pTunningConfigDatas)
@@ -357,11 +356,11 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 {
                     NativeYccMethodWrapper.ReadMSR(MSR_TURBO_RATIO_LIMIT, out reg);
 
-                    // Only the last byte (byte 7) survives this loop, so iPerCoreRatio ends up as
-                    // the 8-core turbo ratio.
+                    // Only the byte of this core is kept; cores beyond byte 7 stay 0.
                     for (int i = 0; i < 8; i++)
                     {
-                        iPerCoreRatio = Convert.ToInt32((reg >> (8 * i)) & 0xFF);
+                        if (i == CoreNumber)
+                            iPerCoreRatio = Convert.ToInt32((reg >> (8 * i)) & 0xFF);
                     }
 
                     // Each mailbox read returns four per-core ratios, one per byte: core 5 uses
@@ -737,6 +736,15 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             }
         }
 
+        private ulong FirstThreadAffinity(int core)
+        {
+            // With Hyper-Threading P-core c runs on logical processors 2c and 2c+1, and the
+            // E-cores follow all P-core threads.
+            if (ThreadCount > CoreCount)
+                return ((ulong)1) << (core < Layout.BigCoreCount ? core * 2 : core + (int)Layout.BigCoreCount);
+            return ((ulong)1) << core;
+        }
+
         private void UpdatePercoreRatio(uint ratioValue, int threadcount)
         {
             UInt64 pluginInfo = 0;
@@ -766,10 +774,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 for (int iCore = 0; iCore < CoreCount; iCore++)
                 {
                     // Set the affinity
-                    if (iCore > 0)
-                        affinity = ((ulong)1) << (iCore);
-                    else
-                        affinity = ((ulong)1);
+                    affinity = FirstThreadAffinity(iCore);
 
                     pProcess.ProcessorAffinity = (IntPtr)(long)affinity;
 
@@ -786,7 +791,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     m_overclockingMailboxManager.Write(ratioData);
 
                     // Hyper-Thread turnning on
-                    if (ThreadCount > CoreCount)
+                    if (ThreadCount > CoreCount && iCore < Layout.BigCoreCount)
                     {
                         // With hyper-threading, each core's sibling is taken as logical processor
                         // 2*core+1.
@@ -855,7 +860,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     for (int CurCore = 0; CurCore < CoreCount; CurCore++)
                     {
                         // Set the affinity
-                        affinity = ((ulong)1) << (CurCore);
+                        affinity = FirstThreadAffinity(CurCore);
                         pProcess.ProcessorAffinity = (IntPtr)(long)affinity;
 
                         // P core...
@@ -871,10 +876,10 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                         NativeYccMethodWrapper.WriteMSR(HWP, ref ratioData);
 
                         // Hyper-Thread turning on
-                        if (ThreadCount > CoreCount)
+                        if (ThreadCount > CoreCount && CurCore < Layout.BigCoreCount)
                         {
                             // Set the affinity
-                            affinity = (((ulong)1 << (CurCore * (int)(2))) + (ulong)1);
+                            affinity = ((ulong)1) << (CurCore * 2 + 1);
                             pProcess.ProcessorAffinity = (IntPtr)(long)affinity;
 
                             ratioData &= ~(ulong)0xFFFF;
@@ -882,9 +887,11 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                             NativeYccMethodWrapper.WriteMSR(HWP, ref ratioData);
 
                             ratioData &= ~(ulong)0xFFFF;
-                            // This always uses ratioValue, so the sibling gets 0 when ratioValue
-                            // is 0, unlike the main core, which gets 48.
-                            ratioData |= ((ratioValue << 8) | ratioValue);
+                            // As for the main core, a ratioValue of 0 gives the sibling 48.
+                            if (ratioValue == 0)
+                                ratioData |= ((cpuRatio << 8) | cpuRatio);
+                            else
+                                ratioData |= ((ratioValue << 8) | ratioValue);
                             NativeYccMethodWrapper.WriteMSR(HWP, ref ratioData);
                         }
                     }
@@ -1055,12 +1062,12 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 //do not apply the E-Core Ratio by MSR_TURBO_RATIO_LIMIT....
                 for (int iCpu = 0; iCpu < CoreCount; iCpu++)
                 {
-                    // Stops after eight cores because the register has only eight ratio bytes;
-                    // entries are read from the list by core index, so it must hold that many.
-                    if (iCpu == 8)
+                    // Stops after eight cores because the register has only eight ratio bytes,
+                    // or at the end of the list, since entries are read by core index.
+                    if (iCpu == 8 || iCpu >= pSaveTunningConfigDatas.Count)
                         break;
-                    // Each byte is cleared before its new ratio is merged in, so cores beyond the
-                    // list length are never read.
+                    // Each byte is cleared before its new ratio is merged in; bytes of cores
+                    // beyond the list length keep their current value.
                     reg &= ~((UInt64)(((UInt64)0xFF) << (8 * iCpu)));
                     affinity |= ((ulong)(pSaveTunningConfigDatas[iCpu].CurrentValue & 0xFF)) << (8 * iCpu);
                 }
@@ -1093,7 +1100,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     NativeYccMethodWrapper.ReadMSR(HWP, out reg);
                     for (int CurCore = 0; CurCore < CoreCount; CurCore++)
                     {
-                        affinity = ((ulong)1) << CurCore;
+                        affinity = FirstThreadAffinity(CurCore);
                         pProcess.ProcessorAffinity = (IntPtr)(long)affinity;
                         reg &= ~(ulong)0xFFFF;
                         reg |= 0x232B; // default value...
@@ -1106,11 +1113,10 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                         // Hyper-Thread turning on
                         if (CoreCount != ThreadCount)
                         {
-                            // <= lets one more core than BigCoreCount through this branch.
-                            if (CurCore <= Layout.BigCoreCount)
+                            if (CurCore < Layout.BigCoreCount)
                             {
                                 // Set the affinity
-                                affinity = (((ulong)1 << (CurCore * (int)(2))) + (ulong)1);
+                                affinity = ((ulong)1) << (CurCore * 2 + 1);
                                 pProcess.ProcessorAffinity = (IntPtr)(long)affinity;
 
                                 reg &= ~(ulong)0xFFFF;
@@ -1213,7 +1219,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     {
                         // set 0x824
                         // Set the affinity
-                        affinity = ((ulong)1) << CurCore;
+                        affinity = FirstThreadAffinity(CurCore);
                         pProcess.ProcessorAffinity = (IntPtr)(long)affinity;
 
                         ratioData &= ~(ulong)0xFFFF;
@@ -1225,11 +1231,11 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                         ratioData |= ((ratioValue << 8) | ratioValue);
                         NativeYccMethodWrapper.WriteMSR(HWP, ref ratioData);
 
-                        if (hyperCnt == 2)
+                        if (hyperCnt == 2 && CurCore < Layout.BigCoreCount)
                         {
                             // set 0x824
                             // Set the affinity
-                            affinity = (((ulong)1 << (CurCore * (int)(hyperCnt))) + (ulong)1);
+                            affinity = ((ulong)1) << (CurCore * hyperCnt + 1);
                             pProcess.ProcessorAffinity = (IntPtr)(long)affinity;
 
                             ratioData &= ~(ulong)0xFFFF;
@@ -1597,7 +1603,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     for (int CurCore = 0; CurCore < CoreCount; CurCore++)
                     {
                         // Set the affinity
-                        affinity = ((ulong)1) << CurCore;
+                        affinity = FirstThreadAffinity(CurCore);
                         pProcess.ProcessorAffinity = (IntPtr)(long)affinity;
                         ratioData &= ~(ulong)0xFFFF;
                         ratioData |= 0x232B; // default value...
@@ -1608,10 +1614,10 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                         NativeYccMethodWrapper.WriteMSR(HWP, ref ratioData);
 
                         // Hyper-Thread turning on
-                        if (hyperCnt == 2)
+                        if (hyperCnt == 2 && CurCore < Layout.BigCoreCount)
                         {
                             // Set the affinity
-                            ulong per_core_affinity = (((ulong)1 << (CurCore * (int)(hyperCnt))) + (ulong)1);
+                            ulong per_core_affinity = ((ulong)1) << (CurCore * hyperCnt + 1);
                             pProcess.ProcessorAffinity = (IntPtr)(long)per_core_affinity;
 
                             ratioData &= ~(ulong)0xFFFF;
