@@ -127,7 +127,8 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
         /// <summary>
         /// Splits the request by application id. Ids below 64 are active-core turbo limits and ids
         /// of 64 (0x40) and above are per-core entries. Only one group is applied, depending on
-        /// IsPerCoreSupported. bRebootSystem is always false.
+        /// IsPerCoreSupported and on whether any per-core entries were sent. bRebootSystem is
+        /// always false.
         /// </summary>
         public override void SetRatio(ref List<Common.SaveTunningConfigData> pSaveTunningConfigDatas, out bool bRebootSystem)
         {
@@ -164,10 +165,8 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     }
                 }
 
-                if (this.IsPerCoreSupported)
+                if (this.IsPerCoreSupported && list2.Count > 0)
                 {
-                    // Max throws InvalidOperationException when no per-core entries (id >= 64)
-                    // were sent. The catch rethrows it to the caller.
                     perCore_MaxRatio = list2.Max(r => r.CurrentValue);
                     this.OptimizePowerSetting(perCore_MaxRatio);
                     this.UpdatePerCoreRatioLimitMsr(ref list2);
@@ -695,9 +694,8 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 {
                     if (i > 0)
                     {
-                        // Affinity uses bit i, not 2i, so with Hyper-Threading the "first thread"
-                        // write can land on a sibling of another core.
-                        affinity = (ulong)1 << i;
+                        // With Hyper-Threading the first thread of core i is logical processor 2i.
+                        affinity = (ulong)1 << ((ThreadCount > CoreCount) ? (i * 2) : i);
                     }
                     else
                     {
@@ -809,7 +807,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     Norrano.Win32.YCC.NativeYccMethodWrapper.ReadMSR(HWP, out result);
                     for (int i = 0; i < CoreCount; i++)
                     {
-                        affinity = (ulong)1 << i;
+                        affinity = (ulong)1 << ((ThreadCount > CoreCount) ? (i * 2) : i);
                         currentProcess.ProcessorAffinity = new IntPtr((long)affinity);
                         result = result & 0xFFFFFFFFFFFF0000;
                         result = result | 0x2323;
@@ -837,9 +835,16 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                             Norrano.Win32.YCC.NativeYccMethodWrapper.WriteMSR(HWP, ref result);
 
                             result = result & 0xFFFFFFFFFFFF0000;
-                            // The sibling thread gets ratioValue even when it is 0. Only the first
-                            // thread uses the 0x30 default.
-                            result = result | (ratioValue << 8) | ratioValue;
+                            // The sibling thread gets the same ratio as the first thread, including
+                            // the 0x30 default.
+                            if (ratioValue == 0)
+                            {
+                                result = result | (defaultratio << 8) | defaultratio;
+                            }
+                            else
+                            {
+                                result = result | (ratioValue << 8) | ratioValue;
+                            }
                             Norrano.Win32.YCC.NativeYccMethodWrapper.WriteMSR(HWP, ref result);
                         }
                     }
@@ -884,8 +889,8 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
         /// <summary>
         /// Builds one "N Active Core" entry per core. The ratio comes from byte i of
-        /// TURBO_RATIO_LIMIT. Cores beyond 8 read bytes shifted past the register (the shift count
-        /// masks to 6 bits), and a zero byte repeats the last non-zero ratio. DefaultValue is 0
+        /// TURBO_RATIO_LIMIT. Cores beyond 8 have no byte in the register, so they, like a zero
+        /// byte, repeat the last non-zero ratio. DefaultValue is 0
         /// until UpdateRangeValue fills it.
         /// </summary>
         protected override void RetrieveTurboRatioLimitMsr(ref List<Common.TuningConfigData> pTunningConfigDatas)
@@ -903,7 +908,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 Norrano.Win32.YCC.NativeYccMethodWrapper.ReadMSR(MSR_TURBO_RATIO_LIMIT, out r2);
                 for (int i = 0; i < tmp; i++)
                 {
-                    currentratio = (uint)((r2 >> 8 * (i)) & 0xFF);
+                    currentratio = (i < 8) ? (uint)((r2 >> 8 * (i)) & 0xFF) : 0;
                     if (currentratio > 0)
                     {
                         r = currentratio;
@@ -1072,7 +1077,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     Norrano.Win32.YCC.NativeYccMethodWrapper.ReadMSR(HWP, out result);
                     for (int i = 0; i < CoreCount; i++)
                     {
-                        affinity2 = (ulong)1 << i;
+                        affinity2 = (ulong)1 << ((CoreCount != ThreadCount) ? (i * 2) : i);
                         currentProcess.ProcessorAffinity = new IntPtr((long)affinity2);
                         result = result &  ~(ulong)0xFFFF;
                         result |= 0x2323;
@@ -1198,7 +1203,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     Norrano.Win32.YCC.NativeYccMethodWrapper.ReadMSR(HWP, out result);
                     for (int i = 0; i < CoreCount; i++)
                     {
-                        affinity = (ulong)1 << i;
+                        affinity = (ulong)1 << (i * count);
                         currentProcess.ProcessorAffinity = new IntPtr((long)affinity);
                         result = result & 0xFFFFFFFFFFFF0000;
                         result = result | 0x2323;
