@@ -194,7 +194,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
                 YCC.NativeYccMethodWrapper.ReadMSR(MSR_TURBO_RATIO_LIMIT, out uValue);
 
-                for (int idx = 0; idx < pTunningConfigDatas.Count; idx++)
+                for (int idx = 0; idx < pTunningConfigDatas.Count && idx < sizeof(UInt64); idx++)
                 {
                     uValue &= 0xFFFFFFFFFFFFFF00 << (8 * idx);
                     uturboRatioLimit |= (UInt64)pTunningConfigDatas[idx].CurrentValue << (8 * idx);
