@@ -308,12 +308,12 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     return;
                 }
                 
-                // Each core is pinned in turn so that the mailbox write lands on that core. Bit i
-                // of the affinity mask selects logical processor i.
+                // Each core is pinned in turn so that the mailbox write lands on that core. With
+                // hyper-threading the first thread of core i is logical processor 2i.
                 for (Int32 i = 0; i < CoreCount; i++)
                 {
                     if (i > 0)
-                        mask = ((UInt64)1) << i;
+                        mask = ((UInt64)1) << ((ThreadCount > CoreCount) ? i * 2 : i);
                     else
                         mask = 1;
 
@@ -435,7 +435,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     NativeYccMethodWrapper.ReadMSR(HWP, out value);
                     for (Int32 i = 0; i < CoreCount; i++)
                     {
-                        mask = ((UInt64)1) << i;
+                        mask = ((UInt64)1) << ((ThreadCount > CoreCount) ? i * 2 : i);
                         process.ProcessorAffinity = (IntPtr)(mask);
                         // 0x2323 is written first and the target is written second. The minimum
                         // and maximum fields in bits 15:0 are therefore always stepped through
@@ -459,10 +459,10 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
                         if (ThreadCount > CoreCount)
                         {
-                            // The precedence here is 1 << (i*2), then + 1. For i=0 this gives
-                            // 0b10, and for i=2 it gives 0b10001, so this mask can hold two set
-                            // bits.
-                            mask = (((UInt64)1) << i * 2) + 1;
+                            // The sibling of core i is logical processor 2i+1. For i=0 this gives
+                            // 0b10, and for i=2 it gives 0b100000, so this mask holds one set
+                            // bit.
+                            mask = ((UInt64)1) << ((i * 2) + 1);
 
                             process.ProcessorAffinity = (IntPtr)mask; ;
 
@@ -471,9 +471,16 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                             NativeYccMethodWrapper.WriteMSR(HWP, ref value);
 
                             value &= ~((UInt64)0xffff);
-                            // This sibling write uses ratioValue directly. With ratioValue zero it
-                            // writes 0x0000, not the 0x30 substitute used above.
-                            value |= (ratioValue << 8) | ratioValue;
+                            // The sibling write uses the same 0x30 substitute when ratioValue is
+                            // zero.
+                            if (ratioValue == 0x00)
+                            {
+                                value |= (turboValue << 8) | turboValue;
+                            }
+                            else
+                            {
+                                value |= (ratioValue << 8) | ratioValue;
+                            }
                             NativeYccMethodWrapper.WriteMSR(HWP, ref value);
                         }
                     }
@@ -603,11 +610,14 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 if (CoreCount <= 8)
                 {
                     NativeYccMethodWrapper.ReadMSR(MSR_TURBO_RATIO_LIMIT, out value);
-                    // Only the final pass counts, so this always returns the top byte, bits 63:56,
-                    // whatever core was asked for.
+                    // Byte k holds the ratio for core k, so only the pass that matches the
+                    // requested core is kept.
                     for (Int32 count = 0; count < 8; count++)
                     {
-                        iPerCoreRatio = Convert.ToInt32(value >> 8 * count & 0xFF);
+                        if (count == CoreNumber)
+                        {
+                            iPerCoreRatio = Convert.ToInt32(value >> 8 * count & 0xFF);
+                        }
                     }
                     // Each mailbox reply holds four cores, one byte each. For example, core 6
                     // selects group 1 (bits 47:40 of the command) and byte 2 of the reply.
@@ -1044,7 +1054,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     NativeYccMethodWrapper.ReadMSR(HWP, out _value);
                     for (Int32 i = 0; i < (Int32)CoreCount; i++)
                     {
-                        mask = ((UInt64)1) << i;
+                        mask = ((UInt64)1) << ((CoreCount != ThreadCount) ? i * 2 : i);
                         process.ProcessorAffinity = (IntPtr)(mask);
                         _value &= ~((UInt64)0xffff);
                         _value |= 0x2323;
@@ -1054,12 +1064,12 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                         _value |= (turboValue << 8) | turboValue;
                         NativeYccMethodWrapper.WriteMSR(HWP, ref _value);
 
-                        // The sibling mask is (1 << 2i) + 1, so core 0 gives 0b10 and core 1 gives
-                        // 0b101.
+                        // The sibling mask is 1 << (2i + 1), so core 0 gives 0b10 and core 1 gives
+                        // 0b1000.
                         if (CoreCount != ThreadCount)
                         {
                             mask = ((UInt64)1) << i * 2;
-                            mask = mask + 1;
+                            mask = mask << 1;
                             process.ProcessorAffinity = (IntPtr)mask;
                             _value &= ~((UInt64)0xffff);
                             _value |= 0x2323;
@@ -1170,7 +1180,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     NativeYccMethodWrapper.ReadMSR(HWP, out buffer);
                     for (Int32 i = 0; i < (Int32)CoreCount; i++)
                     {
-                        _mask = ((UInt64)1) << i;
+                        _mask = ((UInt64)1) << i * HTFlag;
                         _currentProcess.ProcessorAffinity = (IntPtr)_mask;
                         buffer &= ~((UInt64)0xffff);
                         buffer |= 0x2323;
@@ -1183,7 +1193,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                         if (HTFlag == 2)
                         {
                             _mask = ((UInt64)1) << i * HTFlag;
-                            _mask = _mask + 1;
+                            _mask = _mask << 1;
 
                             _currentProcess.ProcessorAffinity = (IntPtr)_mask;
 
