@@ -133,6 +133,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             List<SaveTunningConfigData> normalRatios = null;
             List<SaveTunningConfigData> perCoreRatios = null;
             uint maximumRatio = 0;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
             bRebootSystem = false;
 
@@ -156,7 +157,8 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 {
                     // Ids below APPID_MULTI_CORE_RATIO are the "N Active Core" turbo entries and
                     // ids at or above it are the per-core "Active Core i" entries; only one of the
-                    // two groups is written, depending on IsPerCoreSupported.
+                    // two groups is written, depending on IsPerCoreSupported and on whether any
+                    // per-core entries were given.
                     if (item.ApplicationId < APPID_MULTI_CORE_RATIO)
                     {
                         normalRatios.Add(item);
@@ -167,11 +169,10 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     }
                 }
 
-                if (IsPerCoreSupported)
+                if (IsPerCoreSupported && perCoreRatios.Count > 0)
                 {
-                    // Max throws InvalidOperationException when no item has an ApplicationId at or
-                    // above APPID_MULTI_CORE_RATIO. The catch below rethrows it, so the power plan
-                    // change already made stays in place.
+                    // At least one item has an ApplicationId at or above APPID_MULTI_CORE_RATIO
+                    // here, so Max has values to compare.
                     maximumRatio = perCoreRatios.Max(r => r.CurrentValue);
                     OptimizePowerSetting(maximumRatio);
                     UpdatePerCoreRatioLimitMsr(ref perCoreRatios);
@@ -185,11 +186,16 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             {
                 throw;
             }
+            finally
+            {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
+            }
         }
 
         public override void SetRatio(uint ratioValue, int threadcount, out bool bRebootSystem)
         {
             bRebootSystem = false;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
             try
             {
@@ -213,6 +219,10 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 // Any exception is swallowed here, so a failed write leaves whatever MSRs and
                 // mailbox values had already changed.
                 bRebootSystem = false;
+            }
+            finally
+            {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
             }
         }
 
@@ -269,6 +279,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
         {
             int iCoreRatio = 0;
             int iCoreD4Ratio = 0;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
             try
             {
@@ -302,6 +313,10 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             {
                 throw;
             }
+            finally
+            {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
+            }
         }
 
         protected override void RetrievePerCoreRatioLimitMsr(int CoreNumber, out int iPerCoreRatio, out int iPerCoreD4Ratio)
@@ -313,14 +328,17 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             iPerCoreD4Ratio = 35;
             ulong D4Value = 0UL;
             int threadStep = 1;
+            bool bLocked = false;
 
             ulong affinityMask = 0;
 
             try
             {
                 // The shared mailbox is locked for the whole command sequence; if the lock fails
-                // the method returns with the defaults, and every exit unlocks it in finally.
-                if (!m_overclockingMailboxManager.Lock(false))
+                // the method returns with the defaults, and every exit after a successful lock
+                // unlocks it in finally.
+                bLocked = m_overclockingMailboxManager.Lock(false);
+                if (!bLocked)
                 {
                     return;
                 }
@@ -343,8 +361,8 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 {
                     affinityMask = 0x01;
                 }
-                // The process affinity is changed here and not restored in this method, so the
-                // process stays pinned to the last core chosen.
+                // The process affinity is changed here and not restored in this method;
+                // RetrievePerCoreRatioLimit restores it once every core has been read.
                 process.ProcessorAffinity = (IntPtr)((long)affinityMask);
 
                 // Bit 63 is the run/busy flag that starts a mailbox command and the command number
@@ -381,7 +399,10 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             }
             finally
             {
-                m_overclockingMailboxManager.Unlock();
+                if (bLocked)
+                {
+                    m_overclockingMailboxManager.Unlock();
+                }
             }
         }
 
@@ -391,6 +412,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             ulong mailboxValue = 0UL;
             int threadStep = 1;
             ulong maximumRatio = 00;
+            bool bLocked = false;
 
             bool bHWP = false;
             bool bHWPPkgControl = false;
@@ -409,7 +431,8 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
             try
             {
-                if (!m_overclockingMailboxManager.Lock(false))
+                bLocked = m_overclockingMailboxManager.Lock(false);
+                if (!bLocked)
                 {
                     return;
                 }
@@ -597,7 +620,10 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             }
             finally
             {
-                m_overclockingMailboxManager.Unlock();
+                if (bLocked)
+                {
+                    m_overclockingMailboxManager.Unlock();
+                }
             }
         }
 
@@ -606,6 +632,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             ulong value = 0UL;
             ulong ratio = 0UL;
             ulong targetRatio = 0UL;
+            bool bLocked = false;
             bool bHWP = false;
             bool bHWPPkgControl = false;
 
@@ -614,7 +641,8 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
             try
             {
-                if (!m_overclockingMailboxManager.Lock(false))
+                bLocked = m_overclockingMailboxManager.Lock(false);
+                if (!bLocked)
                 {
                     return;
                 }
@@ -629,7 +657,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 {
                     if (coreIndex > 0)
                     {
-                        affinityMask = 1UL << coreIndex;
+                        affinityMask = 1UL << ((ThreadCount > CoreCount) ? coreIndex * 2 : coreIndex);
                     }
                     else
                     {
@@ -650,7 +678,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
                     // Update
                     value &= 0xFFFFFF00;
-                    value = 0x8000000000000000;
+                    value |= 0x8000000000000000;
                     value |= 0x1DUL << 32;
                     if (ratioValue == 0)
                     {
@@ -664,10 +692,9 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
                     if (ThreadCount > CoreCount)
                     {
-                        // The sibling mask here is a shift plus one: for core 2 it is 0x11,
-                        // which allows both processors 4 and 0, so the thread may not run on the
-                        // sibling alone.
-                        process.ProcessorAffinity = (IntPtr)((1L << (coreIndex * 2)) + 1);
+                        // The sibling of core i is logical processor 2i+1: for core 2 the mask is
+                        // 0x20.
+                        process.ProcessorAffinity = (IntPtr)(1L << (coreIndex * 2 + 1));
 
                         // Read
                         value = 0UL;
@@ -740,7 +767,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     NativeYccMethodWrapper.ReadMSR(HWP, out targetRatio);
                     for (int coreIndex = 0; coreIndex < CoreCount; coreIndex++)
                     {
-                        affinityMask = 1UL << coreIndex;
+                        affinityMask = 1UL << ((ThreadCount > CoreCount) ? coreIndex * 2 : coreIndex);
                         process.ProcessorAffinity = (IntPtr)((long)affinityMask);
                         targetRatio &= 0xFFFFFFFFFFFF0000;
                         targetRatio |= 0x2323;
@@ -751,9 +778,8 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
                         if (ThreadCount > CoreCount)
                         {
-                            // (1 << 2*core) + 1 sets bit 0 as well, so for any core above 0 the
-                            // process may run on processor 0 or on that core's first thread.
-                            affinityMask = (1UL << coreIndex * 2) + 1;
+                            // The sibling of core i is logical processor 2i+1.
+                            affinityMask = 1UL << (coreIndex * 2 + 1);
                             process.ProcessorAffinity = (IntPtr)((long)affinityMask);
                             targetRatio &= 0xFFFFFFFFFFFF0000;
                             targetRatio |= 0x2323;
@@ -783,7 +809,10 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             }
             finally
             {
-                m_overclockingMailboxManager.Unlock();
+                if (bLocked)
+                {
+                    m_overclockingMailboxManager.Unlock();
+                }
             }
         }
 
@@ -798,8 +827,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             uint iPerCoreRatio = 0;
             uint iD4Ratio = 0;
             // The 8 is overwritten with CoreCount. The MSR has only eight ratio bytes, so from
-            // index 8 up the shift is 64 or more; C# masks a ulong shift count to 6 bits, so index
-            // 8 reads byte 0 again.
+            // index 8 up no byte is read and the previous ratio is kept.
             uint iMaxCoreNumber = 8;
             ulong value = 0;
             uint coreRatio = 0;
@@ -811,7 +839,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 NativeYccMethodWrapper.ReadMSR(MSR_TURBO_RATIO_LIMIT, out value);
                 for (int coreIndex = 0; coreIndex < iMaxCoreNumber; coreIndex++)
                 {
-                    coreRatio = Convert.ToUInt32((value >> (coreIndex * 0x08)) & 0x00000000000000FF);
+                    coreRatio = coreIndex < 8 ? Convert.ToUInt32((value >> (coreIndex * 0x08)) & 0x00000000000000FF) : 0;
                     // A zero byte keeps the ratio from the previous index, so an unused group
                     // shows the last non-zero ratio. The default value is always 0 here and is
                     // expected to come from UpdateRangeValue.
@@ -871,6 +899,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
             uint coreRatio = 0;
             byte threadIndex = 0;
+            bool bLocked = false;
 
             Process process = null;
 
@@ -878,7 +907,8 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
             try
             {
-                if (!m_overclockingMailboxManager.Lock(false))
+                bLocked = m_overclockingMailboxManager.Lock(false);
+                if (!bLocked)
                 {
                     return;
                 }
@@ -954,7 +984,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     NativeYccMethodWrapper.ReadMSR(HWP, out value);
                     for (int coreIndex = 0; coreIndex < CoreCount; coreIndex++)
                     {
-                        affinityMask = 1UL << coreIndex;
+                        affinityMask = 1UL << (coreIndex * threadStep);
                         process.ProcessorAffinity = (IntPtr)((long)affinityMask);
                         value &= 0xFFFFFFFFFFFF0000;
                         value |= 0x2323;
@@ -965,7 +995,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
                         if (threadStep == 2)
                         {
-                            affinityMask = Convert.ToUInt64((1L << (coreIndex * threadStep)) + 1);
+                            affinityMask = Convert.ToUInt64(1L << (coreIndex * threadStep + 1));
                             process.ProcessorAffinity = (IntPtr)((long)affinityMask);
                             value &= 0xFFFFFFFFFFFF0000;
                             value |= 0x2323;
@@ -997,7 +1027,10 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             }
             finally
             {
-                m_overclockingMailboxManager.Unlock();
+                if (bLocked)
+                {
+                    m_overclockingMailboxManager.Unlock();
+                }
             }
         }
 
@@ -1016,10 +1049,13 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
             int bitShift = 0;
             ulong andMask = 0xFFFFFFFFFFFFFF00;
+            bool bLocked = false;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
             try
             {
-                if (!m_overclockingMailboxManager.Lock(false))
+                bLocked = m_overclockingMailboxManager.Lock(false);
+                if (!bLocked)
                 {
                     return;
                 }
@@ -1031,17 +1067,16 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
                 NativeYccMethodWrapper.ReadMSR(MSR_TURBO_RATIO_LIMIT, out value);
 
-                // Keeps the turbo bytes above CoreCount and replaces the lower ones. The mask
-                // built from andMask also keeps byte CoreCount. When CoreCount is 8 or more, the
-                // shift count wraps, since C# masks ulong shifts to 6 bits.
+                // Keeps the turbo bytes at and above CoreCount and replaces the lower ones. With
+                // eight or more cores every byte is replaced.
                 bitShift = 0;
                 if (CoreCount > 0)
                 {
-                    bitShift = Convert.ToInt32(CoreCount * 8);
+                    bitShift = Convert.ToInt32(Math.Min(CoreCount, 8) * 8);
                 }
                 if (bitShift > 0)
                 {
-                    value &= (andMask << bitShift);
+                    value &= (andMask << (bitShift - 8));
                 }
                 else
                 {
@@ -1075,7 +1110,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     NativeYccMethodWrapper.ReadMSR(HWP, out value);
                     for (int coreIndex = 0; coreIndex < CoreCount; coreIndex++)
                     {
-                        affinityMask = Convert.ToUInt64(1L << coreIndex);
+                        affinityMask = Convert.ToUInt64(1L << (coreIndex * threadStep));
                         process.ProcessorAffinity = (IntPtr)((long)affinityMask);
                         value &= 0xFFFFFFFFFFFF0000;
                         value |= 0x2323;
@@ -1086,7 +1121,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                         
                         if (threadStep == 2)
                         {
-                            affinityMask = Convert.ToUInt64((1L << (coreIndex * threadStep)) + 1);
+                            affinityMask = Convert.ToUInt64(1L << (coreIndex * threadStep + 1));
                             process.ProcessorAffinity = (IntPtr)((long)affinityMask);
                             value &= 0xFFFFFFFFFFFF0000;
                             value |= 0x2323;
@@ -1120,7 +1155,11 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             }
             finally
             {
-                m_overclockingMailboxManager.Unlock();
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
+                if (bLocked)
+                {
+                    m_overclockingMailboxManager.Unlock();
+                }
             }
         }
 
