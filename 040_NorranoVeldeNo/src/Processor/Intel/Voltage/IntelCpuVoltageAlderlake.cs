@@ -292,6 +292,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
         private void RetrieveVoltageData(ref List<TuningConfigData> pTunningConfigDatas)
         {
             UInt32 currentMode = 0x80000000;
+            bool isLocked = false;
             if (pTunningConfigDatas == null)
             {
                 return;
@@ -313,6 +314,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                 {
                     return;
                 }
+                isLocked = true;
 
                 foreach (IntelOverclockMainboxDomainIDsSkylakeX voltageDomainCommand in Enum.GetValues(typeof(IntelOverclockMainboxDomainIDsSkylakeX)))
                 {
@@ -397,9 +399,11 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
             }
             finally
             {
-                // The mailbox lock taken above is released on every exit, including an early
-                // return when Lock fails.
-                this.m_overclockingMailboxManager.Unlock();
+                // The mailbox lock taken above is released on every exit once it was acquired.
+                if (isLocked)
+                {
+                    this.m_overclockingMailboxManager.Unlock();
+                }
             }
         }
 
@@ -446,7 +450,8 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                             targetOffset = (UInt64)((mailboxValue >> 8) & 0x7FF);
                             if (targetOffset == 0)
                             {
-                                targetOffset = 1300;
+                                // 1331 in 1/1024 V units reads back as 1300 mV.
+                                targetOffset = 1331;
                             }
 
                             pTunningConfigData.ApplicationId4Relative = 0x8110;
@@ -484,16 +489,14 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                 }
                 else if (targetOffset < 1024)
                 {
-                    // The 11-bit offset field is signed. Raw values below 1024 are shifted up by
-                    // 1024 and values at or above 1024 keep only their low 10 bits, so both halves
-                    // of the signed range map into one non-negative index range.
-                    targetOffset += 1024;   // To avoid the vcc offset is the type of negative value.
+                    // The 11-bit offset field is signed. Raw values below 1024 are positive
+                    // offsets and are kept as they are.
 
                 }
                 else
                 {
-                    // Rounds down the result where the mask is "1111111111"
-                    targetOffset &= 0x3FF;
+                    // Values at or above 1024 are negative; the sign is extended to 64 bits.
+                    targetOffset |= 0xFFFFFFFFFFFFF800;
                 }
             }
 
@@ -503,11 +506,19 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
             if (targetOffset != 0)
             {
                 // Converts 1/1024 V mailbox units to millivolts, rounding up by one. Example: a
-                // raw 1331 gives 1331 * 1000 / 1024 + 1 = 1300.
-                targetOffset = ((UInt64)(targetOffset * 1000) / 1024) + 1;
+                // raw 1331 gives 1331 * 1000 / 1024 + 1 = 1300. A negative offset is converted by
+                // its magnitude and the sign restored.
+                if ((Int64)targetOffset < 0)
+                {
+                    targetOffset = (UInt64)(-((-(Int64)targetOffset * 1000 / 1024) + 1));
+                }
+                else
+                {
+                    targetOffset = ((UInt64)(targetOffset * 1000) / 1024) + 1;
+                }
             }
 
-            this.RetrieveCurrentValueFromValueRange(Convert.ToInt32(targetOffset), ref tuningValueRange, ref targetValue);
+            this.RetrieveCurrentValueFromValueRange(Convert.ToInt32((Int64)targetOffset), ref tuningValueRange, ref targetValue);
 
             // Values at or above 0x80000000 are left alone so the marker values used for mode
             // entries pass through unclamped.
@@ -580,6 +591,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
             UInt64 targetOffset = 0;
             UInt64 targetValue = 0;
             Int32 applicationIdOffset = -1;
+            bool isLocked = false;
 
             try
             {
@@ -594,6 +606,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                 {
                     return;
                 }
+                isLocked = true;
 
                 foreach (SaveTunningConfigData saveCfgData in pSaveTunningConfigDatas)
                 {
@@ -645,9 +658,9 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                         {
                             // The UI offset is in millivolts; the mailbox field is in 1/1024 V
                             // units, so the value is scaled by 1024/1000. Example: 50 mV gives 50
-                            // * 1024 / 1000 = 51. Only the low 11 bits of the entered value are
-                            // kept before scaling.
-                            targetOffset = ((UInt64)(saveCfgData.CurrentValue & 0x7FF) * 1024 / 1000);
+                            // * 1024 / 1000 = 51. The signed scaled value is then kept to the low
+                            // 11 bits of the field.
+                            targetOffset = ((UInt64)((Int64)(Int32)saveCfgData.CurrentValue * 1024 / 1000) & 0x7FF);
 
                             voltageMailboxWriteParameter |= (UInt64)0x11 << 32;
                             voltageMailboxWriteParameter |= (UInt64)command << 40;
@@ -745,7 +758,10 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
             }
             finally
             {
-                this.m_overclockingMailboxManager.Unlock();
+                if (isLocked)
+                {
+                    this.m_overclockingMailboxManager.Unlock();
+                }
             }
         }
     }
