@@ -381,7 +381,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
             TuningValueRange pTuningValueRange = pTunningConfigData.ValueRanges[0];
             uint currentValue = 0;
 
-            RetrieveCurrentValueFromValueRange(Convert.ToInt32(reverseValue), ref pTuningValueRange, ref currentValue);
+            RetrieveCurrentValueFromValueRange(Convert.ToInt32(reverseValue) - (mode == IntelOverclockMainboxVoltageTargetModes.Override ? 0x400 + (int) pTuningValueRange.BaseValue : 0), ref pTuningValueRange, ref currentValue);
 
             // Values at or above 0x8000_0000 are excluded from the clamp so that a wrapped
             // negative offset is not pulled up to the maximum.
