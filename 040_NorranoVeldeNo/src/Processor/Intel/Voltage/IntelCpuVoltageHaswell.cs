@@ -194,6 +194,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                         if ((setting.ValueRanges[0].BaseValue == 170000) && (setting.ValueRanges[setting.ValueRanges.Count - 1].MaximumValue == 190000))
                         {
                             this.IsH8Series = true;
+                            break;
                         }
                     }
                     else
@@ -364,13 +365,13 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                 return;
             }
 
+            if (m_overclockingMailboxManager.Lock(false) == false)
+            {
+                return;
+            }
+
             try
             {
-                if (m_overclockingMailboxManager.Lock(false) == false)
-                {
-                    return;
-                }
-
                 //
                 // Six domains' information will be retrieved.
                 // 1) CPU core.
@@ -716,15 +717,16 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                     else
                     {
                         // This branch converts a negative H8 offset into an index at or below
-                        // 0x66. For example, 0x7FE gives index 101, which is -1. The clamp keeps
-                        // the result from rising above the zero point.
+                        // 0x66. For example, 0x7FE gives index 100, which is -2. The clamp keeps
+                        // an offset past the bottom of the range at index 0.
                         currentValue &= 0x3FF;
                         currentValue = ~currentValue;
                         currentValue &= 0x3FF;
+                        currentValue += 1;
                         currentValue = 0x66 - currentValue;
                         if (currentValue > 0x66)
                         {
-                            currentValue = 0x66;
+                            currentValue = 0;
                         }
                     }
                 }
@@ -822,6 +824,10 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
             ulong writeMailboxData = 0;
             ulong voltageValue = 0;
             ulong voltageFlag = 0;
+            if (m_overclockingMailboxManager.Lock(false) == false)
+            {
+                return;
+            }
             try
             {
                 foreach (SaveTunningConfigData setting in pSaveTunningConfigDatas)
