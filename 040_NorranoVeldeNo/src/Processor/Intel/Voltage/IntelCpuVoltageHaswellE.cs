@@ -529,9 +529,9 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                 }
                 else
                 {
-                    // An offset of 1024 or more keeps only its low ten bits; for example a raw
-                    // 1034 gives index 10, which is the value -297.
-                    overclockingVoltageVal = (overclockingVoltageVal & 0x3FF);
+                    // An offset of 1024 or more is negative as an 11-bit two's-complement value;
+                    // for example a raw 1751 is the value -297, which gives index 10.
+                    overclockingVoltageVal = (overclockingVoltageVal + 307) - 0x800;
                 }
             }
 
