@@ -425,7 +425,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                         pTunningConfigData.IsAutoOption = true;
                         // The PcuAdaptive voltage sits in the 11 bits starting at bit 8 of the
                         // reply. A zero reading is shown as the 1300 default.
-                        voltage = ((mailboxValue >> 0x08) & 0x07FF);
+                        voltage = ((((mailboxValue >> 0x08) & 0x07FF) * 1000) + 1023) / 1024;
                         if (voltage == 0)
                         {
                             voltage = 1300;
@@ -454,9 +454,9 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
 
             if (mode == IntelOverclockMainboxVoltageTargetModes.Override)
             {
-                // The offset sits in the 11 bits starting at bit 21 of the mailbox reply. A raw
-                // value below 1024 gets 1024 added, and one at or above 1024 keeps only its low 10
-                // bits. For example, raw 5 becomes 1029 and raw 1030 becomes 6. Zero stays zero.
+                // The offset sits in the 11 bits starting at bit 21 of the mailbox reply, as a
+                // two's complement count of 1/1024 V steps. It is turned into signed millivolts,
+                // held as a wrapped unsigned value when negative. Zero stays zero.
                 voltage = ((mailboxValue >> 0x15) & 0x07FF);
 
                 if (voltage == 0)
@@ -465,11 +465,11 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                 }
                 else if (voltage < 1024)
                 {
-                    voltage = voltage + 1024;
+                    voltage = (voltage * 1000 + 1023) / 1024;
                 }
                 else
                 {
-                    voltage = voltage & 0x03FF;
+                    voltage = unchecked((UInt64)(-(Int64)(((2048 - voltage) * 1000 + 1023) / 1024)));
                 }
             }
 
@@ -478,7 +478,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
             // This turns the decoded millivolt value into an index counted from BaseValue. For
             // PcuAdaptive (base 1100, step 1), a reading of 1250 gives index 150, and CurrentValue
             // becomes 150 + 1100 = 1250. If the value lies outside the range, the index stays 0.
-            this.RetrieveCurrentValueFromValueRange(Convert.ToInt32(voltage), ref pivRValue, out IndexValue);
+            this.RetrieveCurrentValueFromValueRange(unchecked((Int32)voltage), ref pivRValue, out IndexValue);
 
             // Indexes at or above 0x80000000 are left unclamped. Below that, an index past
             // MaximumValue is capped to it.
@@ -586,7 +586,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                             if (pGtMode == IntelOverclockMainboxVoltageTargetModes.Override)
                             {
                                 //Get the command section
-                                tempValue3 = ((configData.CurrentValue & 0x07FF) * 1024 / 1000);
+                                tempValue3 = (UInt64)((unchecked((Int32)configData.CurrentValue) * 1024 / 1000) & 0x07FF);
                                 mailboxCommand |= (UInt64)OVERCLOCKING_VOLTAGE_COMMAND_WRITE << 32;
                                 mailboxCommand |= (UInt64)command << 40;
                                 mailboxCommand |= 0x8000000000000000;
@@ -717,6 +717,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                 return;
             }
             command = IntelOverclockMainboxDomainIDsSkylakeX.IA_CORE;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
             //Start lock OC Mailbox Manager
             try
             {
@@ -757,6 +758,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
             }
             finally
             {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
                 m_overclockingMailboxManager.Unlock();
             }
         }
@@ -777,6 +779,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
             {
                 skip = 1;
             }
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
             try
             {
                 if (m_overclockingMailboxManager == null)
@@ -800,7 +803,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                         mailboxValue = 0x0000000000000000;
                         mailboxCommand = 0x0000000000000000;
                         
-                        tempValue3 = ((tConfigData.CurrentValue & 0x07FF) * 1024 / 1000);
+                        tempValue3 = (UInt64)((unchecked((Int32)tConfigData.CurrentValue) * 1024 / 1000) & 0x07FF);
 
                         mailboxCommand |= (UInt64)OVERCLOCKING_VOLTAGE_COMMAND_WRITE << 32;
                         mailboxCommand |= (UInt64)command << 40;
@@ -843,6 +846,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
             }
             finally
             {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
                 m_overclockingMailboxManager.Unlock();
             }
         }
