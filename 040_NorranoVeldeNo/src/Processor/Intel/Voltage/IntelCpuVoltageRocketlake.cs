@@ -355,7 +355,14 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
             }
             TuningValueRange valueRange = pTunningConfigData.ValueRanges[0];
             uint value = 0;
-            RetrieveCurrentValueFromValueRange(Convert.ToInt32(mailboxMilliVoltValue), ref valueRange, ref value);
+            int targetIndex = Convert.ToInt32(mailboxMilliVoltValue);
+            if (mode == IntelOverclockMainboxVoltageTargetModes.Override)
+            {
+                // The index around 0x400 is turned into a signed offset, then into a position
+                // counted from the signed base of the range.
+                targetIndex = targetIndex - 0x400 - (int)valueRange.BaseValue;
+            }
+            RetrieveCurrentValueFromValueRange(targetIndex, ref valueRange, ref value);
             // Values at or above 0x80000000 are negative offsets stored as uint, so this clamp
             // skips them and only clips large positive results.
             if ((value > valueRange.MaximumValue) && (value < 0x80000000))
