@@ -161,11 +161,12 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
 				return;
 			}
 
+			bool isLocked = false;
 			try
 			{
-				// If the mailbox lock cannot be taken, the method returns. The finally block still
-				// calls Unlock on that route.
-				if (!m_overclockingMailboxManager.Lock(false))
+				// If the mailbox lock cannot be taken, the method returns. The finally block only
+				// calls Unlock when the lock was taken.
+				if (!(isLocked = m_overclockingMailboxManager.Lock(false)))
 				{
 					return;
 				}
@@ -280,7 +281,8 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
 			}
 			finally
 			{
-				m_overclockingMailboxManager.Unlock();
+				if (isLocked)
+					m_overclockingMailboxManager.Unlock();
 			}
 		}
 
@@ -456,6 +458,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
 			UInt64 value = 0;
 			UInt64 rawVoltageValue = 0;
 			UInt64 powerDeliveryAdaptiveOffset = 0;
+			bool isLocked = false;
 
 			try
 			{
@@ -464,7 +467,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
 					m_overclockingMailboxManager = new Processor.Intel.Mailbox.OverclockingMailbox();
 				}
 
-				if (!m_overclockingMailboxManager.Lock(false))
+				if (!(isLocked = m_overclockingMailboxManager.Lock(false)))
 				{
 					return;
 				}
@@ -593,7 +596,8 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
 			}
 			finally
 			{
-				m_overclockingMailboxManager.Unlock();
+				if (isLocked)
+					m_overclockingMailboxManager.Unlock();
 			}
 		}
 
