@@ -50,11 +50,13 @@ namespace Norrano.VeldeNo.Sensor
             {
                 XmlSerializer serializer = new XmlSerializer(typeof(SmartGuardianFanConfig));
 
-                FileStream fileStream = new FileStream(FilePath, FileMode.Open);
-                // The caller's reference is replaced by a new object; if deserializing throws, it
-                // keeps its old value.
-                pSmartGuardianFanConfig = (SmartGuardianFanConfig)serializer.Deserialize(fileStream);
-                fileStream.Close();
+                using (FileStream fileStream = new FileStream(FilePath, FileMode.Open))
+                {
+                    // The caller's reference is replaced by a new object; if deserializing throws, it
+                    // keeps its old value.
+                    pSmartGuardianFanConfig = (SmartGuardianFanConfig)serializer.Deserialize(fileStream);
+                    fileStream.Close();
+                }
             }
             catch (Exception)
             {
