@@ -360,9 +360,10 @@ namespace Norrano.WinRegistry
                 }
 
                 // Goes through the text form, so a string value "12" reads as 12 and a non-numeric
-                // string throws FormatException. A DWORD above int.MaxValue comes back as a
-                // negative int, for example 4294967295 as -1, and Parse throws OverflowException.
-                pDwordValue = UInt32.Parse(destinationSubKey.GetValue(valueName, 0).ToString());
+                // string throws FormatException. A DWORD comes back as a signed int and its bits
+                // are taken as unsigned, so -1 reads as 4294967295.
+                object rawValue = destinationSubKey.GetValue(valueName, 0);
+                pDwordValue = (rawValue is int) ? unchecked((uint)(int)rawValue) : UInt32.Parse(rawValue.ToString());
             }
             catch (Exception)
             {
@@ -395,7 +396,7 @@ namespace Norrano.WinRegistry
                 RegistryKey destinationSubKey = baseKey.CreateSubKey(subKey);
 
                 // Stored as REG_DWORD, replacing an existing value of any kind.
-                destinationSubKey.SetValue(valueName, dwordValue, RegistryValueKind.DWord);
+                destinationSubKey.SetValue(valueName, unchecked((int)dwordValue), RegistryValueKind.DWord);
             }
             catch (Exception)
             {
