@@ -46,8 +46,7 @@ namespace Norrano.VeldeNo.XML
         }
 
         /// <summary>
-        /// Only the index is written; the file name passed in is not stored, so the stored name
-        /// keeps its earlier value.
+        /// Writes both the index and the file name passed in.
         /// </summary>
         public void SetProfileIndexForOverclock(int newProfileIndex, string newProfileFileName) {
 
@@ -112,6 +111,9 @@ namespace Norrano.VeldeNo.XML
                 keyName = STR_KEYNAME_OVERCLOCK_PROFILE_INDEX;
                 val_profileIndex = profileIndex;
                 target_subKey.SetValue(keyName, val_profileIndex, RegistryValueKind.DWord);
+
+                keyName = STR_KEYNAME_OVERCLOCK_PROFILE_NAME;
+                target_subKey.SetValue(keyName, profileFileName, RegistryValueKind.String);
 
             }
             catch (Exception) {
