@@ -177,9 +177,9 @@ namespace Norrano.VeldeNo.Common.Profiles
         }
 
         /// <summary>
-        /// Reads only ProfileIndex and CpuVendor, despite the code name and socket parameters.
-        /// Those two always come back as string.Empty, so CheckRootAttribute(XDocument) always
-        /// takes the signature branch.
+        /// Reads ProfileIndex, CpuVendor, CpuCodeName and CpuSocket. A missing code name or socket
+        /// comes back as string.Empty, so CheckRootAttribute(XDocument) then takes the signature
+        /// branch.
         /// </summary>
         protected void RetriveRootAttribute(XDocument xDocumentObject, out int pProfileIndex, out string pProcessorVendor, out string pProcessorCodeName, out string pProcessorSocket)
         {
@@ -212,6 +212,20 @@ namespace Norrano.VeldeNo.Common.Profiles
                 if (!string.IsNullOrEmpty(attributeValue) && !string.IsNullOrWhiteSpace(attributeValue))
                 {
                     pProcessorVendor = attributeValue;
+                }
+
+                attributeValue = string.Empty;
+                attributeValue = xDocumentObject.Root.Attribute(XML_ATTRIBUTE_PROCESSOR_CODENAME).Value;
+                if (!string.IsNullOrEmpty(attributeValue) && !string.IsNullOrWhiteSpace(attributeValue))
+                {
+                    pProcessorCodeName = attributeValue;
+                }
+
+                attributeValue = string.Empty;
+                attributeValue = xDocumentObject.Root.Attribute(XML_ATTRIBUTE_PROCESSOR_SOCKET).Value;
+                if (!string.IsNullOrEmpty(attributeValue) && !string.IsNullOrWhiteSpace(attributeValue))
+                {
+                    pProcessorSocket = attributeValue;
                 }
             }
             catch (Exception)
