@@ -795,6 +795,11 @@ namespace Norrano.VeldeNo.Common.Profiles
                 pPowerLimitDatas.Clear();
             }
 
+            if (pUncoreDatas.Count > 0)
+            {
+                pUncoreDatas.Clear();
+            }
+
             try
             {
                 m_registryKeyManager.ReadStringValue(BaseKey, Subkey, ProfileName, out tempProfileStream);
