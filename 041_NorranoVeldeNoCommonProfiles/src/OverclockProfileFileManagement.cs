@@ -305,6 +305,7 @@ namespace Norrano.VeldeNo.Common.Profiles
             List<OverclockProfileData> frequencyDatas;
             List<OverclockProfileData> graphicDatas;
             List<OverclockProfileData> voltageDatas;
+            List<OverclockProfileData> powerLimitDatas;
 
             OverclockProfileDataFile ocDataCtrl = new OverclockProfileDataFile();
 
@@ -319,10 +320,10 @@ namespace Norrano.VeldeNo.Common.Profiles
                 frequencyDatas = new List<OverclockProfileData>();
                 graphicDatas = new List<OverclockProfileData>();
                 voltageDatas = new List<OverclockProfileData>();
+                powerLimitDatas = new List<OverclockProfileData>();
 
-                // This overload reads only four groups; the power-limit list passed in is never
-                // filled or cleared here.
-                ocDataCtrl.Read(ref cpuDatas, ref frequencyDatas, ref graphicDatas, ref voltageDatas, bIgnoreCompatibleCheck, out pbCompatibleProfile );
+                // This overload reads all five groups, including the power-limit settings.
+                ocDataCtrl.Read(ref cpuDatas, ref frequencyDatas, ref graphicDatas, ref voltageDatas, ref powerLimitDatas, bIgnoreCompatibleCheck, out pbCompatibleProfile );
 
                 //profileFile -> not correct versionn, return NOK status
                 if (!bIgnoreCompatibleCheck && !pbCompatibleProfile)
@@ -337,6 +338,7 @@ namespace Norrano.VeldeNo.Common.Profiles
                 convertMgr.ToConfigData(ref frequencyDatas, ref pFrequencyDatas, bUpdateCurrentValue);
                 convertMgr.ToConfigData(ref graphicDatas, ref pGraphicDatas, bUpdateCurrentValue);
                 convertMgr.ToConfigData(ref voltageDatas, ref pVoltageDatas, bUpdateCurrentValue);
+                convertMgr.ToConfigData(ref powerLimitDatas, ref pPowerLimitDatas, bUpdateCurrentValue);
             }
             catch
             {
