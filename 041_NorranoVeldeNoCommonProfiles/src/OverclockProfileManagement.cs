@@ -1256,7 +1256,7 @@ namespace Norrano.VeldeNo.Common.Profiles
                 if (m_profileCreater == null) { return; }                             // Invalid format
 
                 OverclockProfileDataRegistry profileCreater;
-                profileCreater = (OverclockProfileDataRegistry)m_profileCreater;
+                profileCreater = (m_profileCreater as OverclockProfileDataRegistry) ?? new OverclockProfileDataRegistry();
                 profileCreater.ProfileName = strProfileName;
                 // A missing power profile returns with the caller's SaveTunningConfigData lists
                 // unchanged.
@@ -1949,7 +1949,7 @@ namespace Norrano.VeldeNo.Common.Profiles
                 string strProfileName = "Powerfile";
 
                 OverclockProfileDataRegistry profileCreater;
-                profileCreater = (OverclockProfileDataRegistry)m_profileCreater;
+                profileCreater = (m_profileCreater as OverclockProfileDataRegistry) ?? new OverclockProfileDataRegistry();
                 profileCreater.ProfileName = strProfileName;
 
                 profileCreater.WritePower(ref frequencyDatas, ref phaseDatas, ref voltageDatas);
