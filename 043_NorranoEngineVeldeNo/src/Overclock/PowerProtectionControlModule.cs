@@ -205,7 +205,7 @@ namespace Norrano.Engine.VeldeNo.Overclock
 
                         Hashtable ipcProperties = new Hashtable();
 
-                        NTAccount identity = new SecurityIdentifier(WellKnownSidType.WorldSid, null).Translate(typeof(NTAccount)) as NTAccount;
+                        NTAccount identity = new SecurityIdentifier(WellKnownSidType.BuiltinAdministratorsSid, null).Translate(typeof(NTAccount)) as NTAccount;
                         ipcProperties.Add("authorizedGroup", identity.Value);
                         ipcProperties.Add("portName", strPortName);
                         ipcProperties.Add("exclusiveAddressUse", "false");
