@@ -377,7 +377,7 @@ namespace Norrano.Engine.EnvironmentControl.CoolingDevice.Fan.AutoFanStopMode
                         BinaryClientFormatterSinkProvider formatterClientProvider = new BinaryClientFormatterSinkProvider();
 
                         System.Collections.Generic.Dictionary<string, string> objIPCChannelProperties = new System.Collections.Generic.Dictionary<string, string>();
-                        NTAccount account = new SecurityIdentifier(WellKnownSidType.WorldSid, null).Translate(typeof(NTAccount)) as NTAccount;
+                        NTAccount account = new SecurityIdentifier(WellKnownSidType.BuiltinAdministratorsSid, null).Translate(typeof(NTAccount)) as NTAccount;
                         objIPCChannelProperties.Add("authorizedGroup", account.Value);
                         objIPCChannelProperties.Add("portName", strPortName);
                         objIPCChannelProperties.Add("exclusiveAddressUse", "false");
