@@ -890,7 +890,7 @@ namespace Norrano.Engine.EnvironmentControl.CoolingDevice.Fan {
                         Dictionary<string, string> channelProperties = new Dictionary<string, string>();
                         NTAccount ntAccountGroup;
 
-                        SecurityIdentifier securityIdentifierGroup = new SecurityIdentifier(WellKnownSidType.WorldSid, null);
+                        SecurityIdentifier securityIdentifierGroup = new SecurityIdentifier(WellKnownSidType.BuiltinAdministratorsSid, null);
 
                         ntAccountGroup = securityIdentifierGroup.Translate(typeof (NTAccount)) as NTAccount;
 
