@@ -34,6 +34,8 @@ namespace Norrano.Engine.EnvironmentControl.CoolingDevice.Fan
 
         private IHighAmperageFanHeaderManagementWrapper m_controlWrapper;
         private GeneralManagementWrapperEventProxy m_eventProxyHandler;
+        private static int s_channelRefCount = 0;
+        private static readonly object s_channelLock = new object();
 
         #endregion
 
@@ -549,6 +551,7 @@ namespace Norrano.Engine.EnvironmentControl.CoolingDevice.Fan
                     // Register a new client IPC channel to talk to the COM server host 
                     m_ipcClientChannel = new IpcChannel(properties, clientSinkProvider, sinkProvider);
                     ChannelServices.RegisterChannel(m_ipcClientChannel, false);
+                    lock (s_channelLock) { s_channelRefCount++; }
 
                     // Register we're a client of the wrapper object with the remoting infrastructure
                     // this only needs to be done once and repeated calls Are ignored
@@ -558,6 +561,10 @@ namespace Norrano.Engine.EnvironmentControl.CoolingDevice.Fan
                         RemotingConfiguration.RegisterWellKnownClientType (
                                                     new WellKnownClientTypeEntry(typeof(IHighAmperageFanHeaderManagementWrapper), strProxyURL));
                     }
+                }
+                else
+                {
+                    lock (s_channelLock) { s_channelRefCount++; }
                 }
 
                 // Get a proxy to the COM Server host
@@ -591,7 +598,15 @@ namespace Norrano.Engine.EnvironmentControl.CoolingDevice.Fan
                 // Remove the proxy from the registry
                 if (m_ipcClientChannel != null)
                 {
-                    ChannelServices.UnregisterChannel(m_ipcClientChannel);
+                    lock (s_channelLock)
+                    {
+                        s_channelRefCount--;
+                        if (s_channelRefCount <= 0)
+                        {
+                            s_channelRefCount = 0;
+                            ChannelServices.UnregisterChannel(m_ipcClientChannel);
+                        }
+                    }
                     m_ipcClientChannel = null;
                 }
             }
