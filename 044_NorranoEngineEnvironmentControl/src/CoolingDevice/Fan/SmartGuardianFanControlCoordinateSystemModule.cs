@@ -47,7 +47,7 @@ namespace Norrano.Engine.EnvironmentControl.CoolingDevice.Fan
         // Destructors
         ~SmartGuardianFanControlCoordinateSystemModule()
         {
-            this.Dispose(true);
+            this.Dispose(false);
         } // Destructors
 
         // Public Methods
