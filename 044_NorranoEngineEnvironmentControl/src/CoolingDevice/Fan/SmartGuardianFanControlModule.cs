@@ -439,7 +439,7 @@ namespace Norrano.Engine.EnvironmentControl.CoolingDevice.Fan
 					bSetlock.WaitOne();
 				}
 
-				m_controlWrapper.SetFanSpeedControlMode(fanControlIndex, newMode);
+				bSuccess = m_controlWrapper.SetFanSpeedControlMode(fanControlIndex, newMode);
 			}
 			catch
 			{
