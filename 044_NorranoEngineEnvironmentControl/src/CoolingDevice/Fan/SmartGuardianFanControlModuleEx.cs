@@ -24,7 +24,7 @@ namespace Norrano.Engine.EnvironmentControl.CoolingDevice.Fan
        
         ~SmartGuardianFanControlModuleEx()
         {
-            Dispose(true);
+            Dispose(false);
         }
 
         public bool IsSupported 
