@@ -132,12 +132,13 @@ namespace Norrano.Engine.EnvironmentControl.HardwareMonitor.Log
             }
 
             m_serviceMgr.Continue();
-            // Polls every second with no timeout, so a service that never leaves Paused blocks the
-            // caller.
-            while (m_serviceMgr.Status == ServiceControllerStatus.Paused)
+            // Polls every second, up to the status wait timeout, while the service stays Paused.
+            int waited = 0;
+            while (m_serviceMgr.Status == ServiceControllerStatus.Paused && waited < VAL_TIMEOUT_WAIT_FOR_STATUS)
             {
                 Thread.Sleep(1000);
                 m_serviceMgr.Refresh();
+                waited++;
             }
             Console.WriteLine("Status = " + m_serviceMgr.Status.ToString());
         }
@@ -158,12 +159,13 @@ namespace Norrano.Engine.EnvironmentControl.HardwareMonitor.Log
             }
 
             m_serviceMgr.Pause();
-            // Polls with no timeout until Paused; a service that fails to pause keeps this loop
-            // running.
-            while (m_serviceMgr.Status != ServiceControllerStatus.Paused)
+            // Polls every second until Paused, giving up after the status wait timeout.
+            int waited = 0;
+            while (m_serviceMgr.Status != ServiceControllerStatus.Paused && waited < VAL_TIMEOUT_WAIT_FOR_STATUS)
             {
                 Thread.Sleep(1000);
                 m_serviceMgr.Refresh();
+                waited++;
             }
             Console.WriteLine("Status = " + m_serviceMgr.Status.ToString());
         }
