@@ -316,10 +316,8 @@ namespace Norrano.Engine.EnvironmentControl.HardwareMonitor.Log
                     return bRet;
                 }
 
-                // The return values are ignored and bRet stays false, so the finally block raises
-                // the completed event even when both timers start.
-                StartHardwareMonitorTimer();
-                StartRecordDurationTimer(remainTime);
+                // The completed event is raised by the finally block only if a timer fails to start.
+                bRet = StartHardwareMonitorTimer() && StartRecordDurationTimer(remainTime);
             }
             catch
             {
@@ -708,11 +706,13 @@ namespace Norrano.Engine.EnvironmentControl.HardwareMonitor.Log
                 m_hwMonitorTimer = null;
             }
 
-            // Disposes the time range on every stop, while the field keeps its reference for later
-            // use.
+            // Disposes the time range on every stop and creates a fresh one for later use.
             if (m_logTimeRange != null)
             {
+                m_logTimeRange.IntervalChanged -= LogTimeRange_IntervalChanged;
                 m_logTimeRange.Dispose();
+                m_logTimeRange = null;
+                InitObjects(null);
             }
         }
 
