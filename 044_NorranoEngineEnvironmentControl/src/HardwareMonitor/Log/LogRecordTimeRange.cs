@@ -96,11 +96,11 @@ namespace Norrano.Engine.EnvironmentControl.HardwareMonitor.Log
                 if (m_intervalChanged.GetInvocationList().Length <= 0)
                     return;
 
-                // Stopping happens before the handler is removed and does not depend on which
-                // handler is passed, so removing any delegate stops notification for the current
-                // listener too.
-                TerminateEventNotification();
+                // The handler is removed first; notification stops only when no listener remains,
+                // so removing a delegate that was never attached leaves the current listener notified.
                 m_intervalChanged -= value;
+                if (null == m_intervalChanged)
+                    TerminateEventNotification();
             }
         }
         private event IntervalChangedEventHandler m_intervalChanged;
