@@ -138,8 +138,16 @@ namespace Norrano.Engine.EnvironmentControl.HardwareMonitor.Log
 
         private void FileWatcher_Error(object sender, ErrorEventArgs e)
         {
-            // After a watcher error a new watcher replaces the reference without disposing the old
-            // one, and the old watcher keeps its handlers.
+            // After a watcher error the old watcher is released and a new watcher replaces it.
+            if (null != m_fileWatcher)
+            {
+                m_fileWatcher.EnableRaisingEvents = false;
+                m_fileWatcher.Changed   -= new FileSystemEventHandler(FileWatcher_OnChanged);
+                m_fileWatcher.Created   -= new FileSystemEventHandler(FileWatcher_OnChanged);
+                m_fileWatcher.Error     -= new ErrorEventHandler(FileWatcher_Error);
+                m_fileWatcher.Dispose();
+                m_fileWatcher = null;
+            }
             InitFileSystemWatcher();
             return;
         }
