@@ -17,6 +17,7 @@ namespace Norrano.Engine.EnvironmentControl.Mainboard
         private const string STR_SUB_FEATURE_NAME = "SystemInfo";
 
         private ISystemInfoControlWrapper m_controlWrapper = null;
+        private static int s_channelRefCount = 0;
         public SystemInfoControlModule()
         {
             string mutexName = string.Empty;
@@ -449,6 +450,7 @@ namespace Norrano.Engine.EnvironmentControl.Mainboard
                                                 new WellKnownClientTypeEntry(typeof(ISystemInfoControlWrapper), strURL));
                         }
                     }
+                    Interlocked.Increment(ref s_channelRefCount);
                     this.m_controlWrapper = (ISystemInfoControlWrapper)Activator.GetObject(typeof(ISystemInfoControlWrapper), strURL);
                     this.IsEngineSupported = true;
 
@@ -476,7 +478,8 @@ namespace Norrano.Engine.EnvironmentControl.Mainboard
             {
                 if (this.m_ipcClientChannel != null)
                 {
-                    ChannelServices.UnregisterChannel(this.m_ipcClientChannel);
+                    if (Interlocked.Decrement(ref s_channelRefCount) == 0)
+                        ChannelServices.UnregisterChannel(this.m_ipcClientChannel);
                     this.m_ipcClientChannel = null;
                 }
             }
