@@ -34,6 +34,7 @@ namespace Norrano.Engine.EnvironmentControl.PowerManagementProtocol
         #region Private Fields
 
         private IPowerSupplyManagementWrapper m_controlWrapper;
+        private static int s_channelUserCount;
         private PowerSupplyManagementWrapperEventProxy m_eventProxyHandler;
 
         #endregion Private Fields
@@ -607,7 +608,7 @@ namespace Norrano.Engine.EnvironmentControl.PowerManagementProtocol
                                     ipcURL));
                         }
                     }
-                    
+                    Interlocked.Increment(ref s_channelUserCount);
                     m_controlWrapper =  
                         (IPowerSupplyManagementWrapper)
                             Activator.GetObject(
@@ -639,7 +640,10 @@ namespace Norrano.Engine.EnvironmentControl.PowerManagementProtocol
             {
                 if (m_ipcClientChannel != null)
                 {
-                    ChannelServices.UnregisterChannel(m_ipcClientChannel);
+                    if (Interlocked.Decrement(ref s_channelUserCount) <= 0)
+                    {
+                        ChannelServices.UnregisterChannel(m_ipcClientChannel);
+                    }
                     m_ipcClientChannel = null;
                 }
             }
