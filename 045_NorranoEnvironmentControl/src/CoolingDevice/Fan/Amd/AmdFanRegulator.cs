@@ -426,9 +426,9 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd
 
             try
             {
-                // This method does not use the virtual-to-physical table, so the virtual index is
-                // passed straight to the chip.
-                physicalFanControlIndex = fanControlIndex;
+                // The virtual index is mapped to the chip register index through the
+                // virtual-to-physical table.
+                physicalFanControlIndex = m_virtual2PhysicalFanControlTable.Virtual2PhysicalIndex(fanControlIndex);
                 m_iteMgr.GetTemperatureInputSelection(physicalFanControlIndex, false, out temperatureSelection);
                 RetrieveFanTemperatureInputFromTable(temperatureSelection, out pTemperatureInputSelection);
             }
@@ -450,7 +450,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd
 
             try
             {
-                physicalFanControlIndex = fanControlIndex;
+                physicalFanControlIndex = m_virtual2PhysicalFanControlTable.Virtual2PhysicalIndex(fanControlIndex);
                 m_iteMgr.GetTemperatureInputSelection(physicalFanControlIndex, false, out temperatureSelection);
                 pTemperatureInputSelection = temperatureSelection;
             }
