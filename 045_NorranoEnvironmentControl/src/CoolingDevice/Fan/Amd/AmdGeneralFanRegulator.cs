@@ -373,8 +373,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd
                     case ChipModels.IT8620E:
                     case ChipModels.IT8628E:
                         {
-                            // Whatever index was mapped above, the IT8620/IT8628 reader maps its
-                            // argument again through the control-index table.
+                            // The IT8620/IT8628 reader uses the index mapped above as given.
                             this.RetrieveFanSpeed4it8620(
                                 physicalFanControlIndex,
                                 out fanSpeed);
@@ -711,9 +710,10 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd
 
             try
             {
-                // This overload passes the logical index straight to the chip, without going
-                // through the mapping table.
-                this.m_iteMgr.GetTemperatureInputSelection(fanControlIndex, false, out tempInput1);
+                // This overload converts the logical index through the mapping table before
+                // reading the chip.
+                this.m_iteMgr.GetTemperatureInputSelection(
+                    this.m_virtual2PhysicalFanControlTable.Virtual2PhysicalIndex(fanControlIndex), false, out tempInput1);
                 pTemperatureInputSelection = tempInput1;
             }
             catch
@@ -1467,7 +1467,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd
 
                 // A negative mapped index means no physical channel, and it leaves the speed at 0.
                 physicalFanControlIndex =
-                        this.m_virtual2PhysicalFanControlTable.Virtual2PhysicalIndex(fanIndex);
+                        fanIndex;
 
                 if (physicalFanControlIndex < 0)
                 {
