@@ -209,7 +209,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX
 
                         // The read returns physical temperature indexes; they are turned into
                         // logical ones before the caller sees them.
-                        ChangeTemperatureInputLogicalIndex4ExtraVector(tmpFanControlItem.Index, ref tmpFanExtraVectorConfigs);
+                        ChangeTemperatureInputLogicalIndex4ExtraVector(fanControlIndex, ref tmpFanExtraVectorConfigs);
 
                         bRet = true;
                     }
@@ -1794,16 +1794,16 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX
                     m_ite879xMgr.Update(false, false, true, false);
                     m_ite879xMgr.GetFanHardwareMonitorDatas(ref vLPCHardwareMonitorData);
 
-                    foreach (TemperatureInputPlacement item in m_temperatureInputPlacements)
+                    foreach (FanControlPlacement item in m_fanControlPlacements)
                     {
                         switch (item.ChipModel)
                         {
                             case ChipModels.Ith2R1:
-                                // The same offset of 6 applies to H2Ram fan speeds: a placement
-                                // Index of 7 reads element 1 of the 879X fan list. The entries
-                                // come from walking the temperature placements, so their order and
-                                // number follow that list.
-                                physicalIndex = item.Index - 6;
+                                // Unlike the temperature placements, H2Ram fan placements index
+                                // the 879X fan list directly: a placement Index of 1 reads element
+                                // 1. The entries come from walking the fan control placements, so
+                                // their order and number follow that list.
+                                physicalIndex = item.Index;
                                 pHardwareMonitorDatas.Add(vLPCHardwareMonitorData[physicalIndex]);
                                 break;
                             default:
@@ -2261,7 +2261,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX
                 tmpIT8686.GetFanSmartGuardianConfig(tmpFanControlItem.Index, ref tmpFanConfig, ref tmpFanExtraVectorConfigs);
 
                 
-                ChangeTemperatureInputLogicalIndex4ExtraVector(tmpFanControlItem.Index, ref tmpFanExtraVectorConfigs);
+                ChangeTemperatureInputLogicalIndex4ExtraVector(fanControlIndex, ref tmpFanExtraVectorConfigs);
 
                 
                 bRet = true;
@@ -2347,7 +2347,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX
 
                 tmpIT87XX.GetFanSmartGuardianConfig(tmpFanControlItem.Index, ref tmpFanConfig, ref tmpFanExtraVectorConfigs);
 
-                ChangeTemperatureInputLogicalIndex4ExtraVector(tmpFanControlItem.Index, ref tmpFanExtraVectorConfigs);
+                ChangeTemperatureInputLogicalIndex4ExtraVector(fanControlIndex, ref tmpFanExtraVectorConfigs);
 
                 
                 bRet = true;
