@@ -546,6 +546,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
                 rFanControl4 = new FanControlPlacement
                 {
                     Index = 4,
+                    FanTachometerInputIndex = 4,
                     Title = AmdFanNameGenerator.ToTitle(FanPositions.CPUOPT),
                     ChipModel = sChipModel,
                     Mode = FanSpeedControlModes.ManualMode,
