@@ -1425,6 +1425,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
                 case AmdMotherboardGroupIdentification.AM5_X840_IT8696x1_IT8536x1_IT5702x1:
                 case AmdMotherboardGroupIdentification.AM5_X840_IT8696x1_IT8536x1_IT5704x1:
                 case AmdMotherboardGroupIdentification.AM5_B840_IT8696x1_IT8536x1_IT5792x1:
+                case AmdMotherboardGroupIdentification.AM5_B840_IT8696x1_IT8536x1_IT5706x1:
 
                 // AM4
                 case AmdMotherboardGroupIdentification.AM4_A620_IT8689x1_IT8628x2:
