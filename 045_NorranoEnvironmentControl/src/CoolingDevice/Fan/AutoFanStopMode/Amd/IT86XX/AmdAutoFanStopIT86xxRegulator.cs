@@ -155,6 +155,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.AutoFanStopMode.Amd.IT86X
 
             // A null description fails the range check below and so counts as unsupported.
             MotherboardGroupBasicParser.ToDescription(groupNumber, out pCurrentGroupNumberDescription);
+            bRet = false;
 
             if ((pCurrentGroupNumberDescription != null) && (pCurrentGroupNumberDescription.PlatformNumber >= 1)
                 && (pCurrentGroupNumberDescription.PlatformNumber < 8))
