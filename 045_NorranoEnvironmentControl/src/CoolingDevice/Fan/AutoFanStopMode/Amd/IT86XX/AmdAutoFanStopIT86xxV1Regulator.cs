@@ -103,8 +103,9 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.AutoFanStopMode.Amd.IT86X
 
 
             MotherboardGroupBasicParser.ToDescription(groupNumber, out pCurrentGroupNumberDescription);
-            // bGroupNumberSupported is already true at this point, so a null description or failed
-            // limits does not clear it.
+            // bGroupNumberSupported is reset here, so a null description or failed limits leaves
+            // it false.
+            bGroupNumberSupported = false;
             if (pCurrentGroupNumberDescription != null && pCurrentGroupNumberDescription.PlatformNumber >= 8 && pCurrentGroupNumberDescription.FanControlCount > 6)
             {
                 bGroupNumberSupported = true;
