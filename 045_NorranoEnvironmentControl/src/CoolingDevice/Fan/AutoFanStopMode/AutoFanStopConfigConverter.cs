@@ -40,9 +40,9 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.AutoFanStopMode
             int liChipFansIndex = 0;
             int liChipFansCount = 0;
 
-            // This flag is never set to true, so the external lookup branch below never runs and
-            // the raw selection is always used.
-            bool lbTemperatureInPlacementList4ExternalExist = false;
+            // This flag is set when an external sensor table is supplied, so the external lookup
+            // branch below can run.
+            bool lbTemperatureInPlacementList4ExternalExist = sourceTemperatureInPlacementList4External != null;
 
             if (destinationConfigs == null)
             {
@@ -158,7 +158,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.AutoFanStopMode
         {
             bool lbRet = false;
 
-            bool lbIsParsingOK = false;
+            bool lbIsParsingOK = true;
             int liChipFansIndex = 0, liGroupAssuredFanIndex = 0;
             ProductDeviceTypes enTemperatureInputType = default(ProductDeviceTypes);
             int liChipFansCount = 0;
@@ -173,7 +173,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.AutoFanStopMode
                 return lbRet;
             }
 
-            if ((destinationBiosFanControlModeList == null && destinationBiosFanControlModeList.Count > 0) && destinationIsBiosFanControlStopEnabledList.Count != destinationBiosFanControlModeList.Count)
+            if (destinationBiosFanControlModeList == null)
             {
                 return lbRet;
             }
@@ -343,7 +343,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.AutoFanStopMode
                 }
 
                 // This is true unless a UI index was out of range.
-                lbRet = lbIsParsingOK == false;
+                lbRet = lbIsParsingOK;
             }
             catch
             {
