@@ -366,13 +366,13 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.AutoFanStopMode
             }
             if (pCurrentEnableFlagList.Count == 0)
             {
-                return lbRet;
+                return false;
             }
             // Each fan placement needs a physical slot in the list, so a shorter list than the
             // placements fails.
             if (m_fanControlPlacements.Count > pCurrentEnableFlagList.Count)
             {
-                return lbRet;
+                return false;
             }
 
             lbRet = m_lowTemperatureTriggerManager.ReadBiosFanControlMode(ref pCurrentBiosFanControlModeList);
@@ -382,11 +382,11 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.AutoFanStopMode
             }
             if (pCurrentBiosFanControlModeList.Count == 0)
             {
-                return lbRet;
+                return false;
             }
             if (m_fanControlPlacements.Count > pCurrentBiosFanControlModeList.Count)
             {
-                return lbRet;
+                return false;
             }
 
             lbRet = m_lowTemperatureTriggerManager.ReadTemperatureConfigs(ref pCurrentMinimumValueList, ref pCurrentDebounceValueList, ref pCurrentTemperatureInputSelectionList);
