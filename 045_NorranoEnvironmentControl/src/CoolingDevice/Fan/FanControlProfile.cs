@@ -107,8 +107,8 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan
                     // full-speed temperature, e.g. slope 2.55, start 20, full 50, StartPWM 77
                     // gives 2.55*30+77 = 153.5, rounded to 154.
                     double d = fanConfig.Slope * (fanConfig.TemperatureLimitValueOfFanFullSpeed - fanConfig.TemperatureLimitValueOfFanStart) + fanConfig.StartPWM;
-                    // The cast to byte wraps rather than clamps if the computed value exceeds 255.
-                    fanConfigS2.StartPWM = (byte)Math.Round(d);
+                    // A computed value above 255 is clamped to 255 before the cast to byte.
+                    fanConfigS2.StartPWM = (byte)Math.Min(255.0, Math.Round(d));
 
 
                     WriteFanConfig(fanControlIndex, ref fanConfigS1, ref fanConfigS2);
