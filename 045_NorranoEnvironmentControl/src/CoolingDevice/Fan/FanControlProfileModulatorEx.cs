@@ -362,8 +362,8 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan
         }
 
         /// <summary>
-        /// Silent uses the calibrated minimum plus 6% steps. Unlike the other modes, these duties
-        /// are not clamped at 100.
+        /// Silent uses the calibrated minimum plus 6% steps, clamped at 100 like the other
+        /// modes.
         /// </summary>
         protected void RetrieveSilentModeProfile(ref FanSpeedDataCollection fanSpeedDatas, ref SmartGuardianFanConfig fanConfigS1, ref SmartGuardianFanConfig fanConfigS2, ref SmartGuardianFanConfig fanConfigS3)
         {
@@ -387,7 +387,18 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan
                 interval_percetage = 6;
                 dutyPowerPercetage_s1 = min4_dutyPowerPercetage;
                 dutyPowerPercetage_s2 = dutyPowerPercetage_s1 + interval_percetage;
+
+                if (dutyPowerPercetage_s2 > 100)
+                {
+                    dutyPowerPercetage_s2 = 100;
+                }
+
                 dutyPowerPercetage_s3 = dutyPowerPercetage_s2 + interval_percetage;
+
+                if (dutyPowerPercetage_s3 > 100)
+                {
+                    dutyPowerPercetage_s3 = 100;
+                }
             }
 
             #region Guardian Setting1
