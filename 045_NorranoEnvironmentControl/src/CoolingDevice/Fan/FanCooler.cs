@@ -794,7 +794,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan {
 
             // Indices 0 to 2 are answered from the output mode bits. Higher indices are answered
             // from the smart guardian config of that control.
-            if (fanControlIndex > 4) {
+            if (fanControlIndex > 5) {
                 return bOutcome;
             }
 
