@@ -211,16 +211,15 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel
                         // on the ITE chip.
                         nVirtualIndex = fanControlIndex - m_iteH2RamManager.FanControlRegisterCount;
                         nPhysicalIndex = m_virtual2PhysicalFanControlTable.Virtual2PhysicalIndex(nVirtualIndex);
-                        // This always uses the 8728 writer whatever the chip model, so physical
-                        // indexes above 3 are silently ignored.
-                        WriteProtectValue2it8728(nPhysicalIndex, slopeIndex, ref smartGuardianFanConfigs);
+                        // This goes to the writer that matches the chip model.
+                        WriteProtectValue(nPhysicalIndex, slopeIndex, ref smartGuardianFanConfigs);
                     }
                 }
                 else
                 {
                     nPhysicalIndex = m_virtual2PhysicalFanControlTable.Virtual2PhysicalIndex(fanControlIndex);
-                    // This also goes to the 8728 writer regardless of chip model.
-                    WriteProtectValue2it8728(nPhysicalIndex, slopeIndex, ref smartGuardianFanConfigs);
+                    // This goes to the writer that matches the chip model.
+                    WriteProtectValue(nPhysicalIndex, slopeIndex, ref smartGuardianFanConfigs);
                 }
             }
             catch
@@ -280,13 +279,13 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel
                         nVirtualIndex = fanControlIndex - m_iteH2RamManager.FanControlRegisterCount;
                         nPhysicalIndex = m_virtual2PhysicalFanControlTable.Virtual2PhysicalIndex(nVirtualIndex);
                         // bCalibrateMode has no effect on ITE ports; the curve is always written.
-                        WriteProtectValue2it8728(nPhysicalIndex, slopeIndex, ref smartGuardianFanConfigs);
+                        WriteProtectValue(nPhysicalIndex, slopeIndex, ref smartGuardianFanConfigs);
                     }
                 }
                 else
                 {
                     nPhysicalIndex = m_virtual2PhysicalFanControlTable.Virtual2PhysicalIndex(fanControlIndex);
-                    WriteProtectValue2it8728(nPhysicalIndex, slopeIndex, ref smartGuardianFanConfigs);
+                    WriteProtectValue(nPhysicalIndex, slopeIndex, ref smartGuardianFanConfigs);
                 }
             }
             catch
