@@ -159,15 +159,15 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel
                     {
                         temp = fanControlIndex - this.m_h2ramMgr.FanControlRegisterCount;
                         nFanControlOutputIndex = this.m_virtual2PhysicalFanControlTable.Virtual2PhysicalIndex(temp);
-                        // This path always uses the IT8728 writer, whatever the chip, so only
-                        // outputs 0-3 are written here.
-                        this.WriteProtectValue2it8728(nFanControlOutputIndex, slopeIndex, ref smartGuardianFanConfigs);
+                        // The writer is picked by chip, so the accepted outputs follow the chip's
+                        // limit.
+                        this.WriteProtectValue(nFanControlOutputIndex, slopeIndex, ref smartGuardianFanConfigs);
                     }
                 }
                 else
                 {
                     nFanControlOutputIndex = this.m_virtual2PhysicalFanControlTable.Virtual2PhysicalIndex(fanControlIndex);
-                    this.WriteProtectValue2it8728(nFanControlOutputIndex, slopeIndex, ref smartGuardianFanConfigs);
+                    this.WriteProtectValue(nFanControlOutputIndex, slopeIndex, ref smartGuardianFanConfigs);
                 }
 
             }
@@ -219,13 +219,13 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel
                     {
                         temp = fanControlIndex - this.m_h2ramMgr.FanControlRegisterCount;
                         nFanControlOutputIndex = this.m_virtual2PhysicalFanControlTable.Virtual2PhysicalIndex(temp);
-                        this.WriteProtectValue2it8728(nFanControlOutputIndex, slopeIndex, ref smartGuardianFanConfigs);
+                        this.WriteProtectValue(nFanControlOutputIndex, slopeIndex, ref smartGuardianFanConfigs);
                     }
                 }
                 else
                 {
                     nFanControlOutputIndex = this.m_virtual2PhysicalFanControlTable.Virtual2PhysicalIndex(fanControlIndex);
-                    this.WriteProtectValue2it8728(nFanControlOutputIndex, slopeIndex, ref smartGuardianFanConfigs);
+                    this.WriteProtectValue(nFanControlOutputIndex, slopeIndex, ref smartGuardianFanConfigs);
                 }
             }
             catch
