@@ -176,6 +176,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel
                     this.FanCount = fanCount;
                     this.TemperatureInputCount = temperatureInputCount;
                     this.FanControlCount = fanCount;
+                    fanControlCount = fanCount;
                     if (this.m_iteMgr == null)
                     {
                         return;
