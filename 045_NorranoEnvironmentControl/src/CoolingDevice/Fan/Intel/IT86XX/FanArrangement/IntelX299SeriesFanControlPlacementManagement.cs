@@ -520,7 +520,10 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
             // is tried again on the next call.
             if (this.m_biosFanControlModeList.Count == 0)
             {
-                RetrieveBiosFanControlConfigs(ref this.m_biosFanControlModeList, ref this.m_biosFanControlStopEnableList);
+                if (false == RetrieveBiosFanControlConfigs(ref this.m_biosFanControlModeList, ref this.m_biosFanControlStopEnableList))
+                {
+                    this.m_biosFanControlModeList.Clear();
+                }
             }
 
             if (this.m_biosFanControlModeList.Count == 0)
