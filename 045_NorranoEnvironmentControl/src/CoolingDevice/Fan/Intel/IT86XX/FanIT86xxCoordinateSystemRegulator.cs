@@ -1386,11 +1386,11 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
                         // The first chip is written only while the shared bus is claimed, and it
                         // is released in finally.
                         this.SetupSmbusSlave0(false, true, ref ptMutex);
+                        syncFlag = true;
 
                         temperatureInputIndex = newThermalSensingElementInfo.Index;
 
                         onSting = this.m_iteManager.SetTemperatureInputSelection(targetFanControlPlacement.Index, false, temperatureInputIndex);
-                        syncFlag = true;
                         break;
                 }
 
@@ -1452,7 +1452,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
                 return onSting;
             }
 
-            onSting = true;
+            onSting = false;
 
             // Convert multi-curve configuration to temperature input selection
             temperatureInputIndex = SmartFanMultiCurveConfigConverter.ToTemperatureInputSelection4EC(newTemperatureInputSelection);
