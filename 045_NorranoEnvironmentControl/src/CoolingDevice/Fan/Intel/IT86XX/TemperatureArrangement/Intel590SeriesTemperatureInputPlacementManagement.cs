@@ -323,12 +323,15 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.TemperatureA
             insTemperatureIn7.Index = 6;
             insTemperatureIn7.ChipModel = enuTemperatureInChipModel;
 
-            // Only PCIEX16_2 keeps its own label; every other value, including PCIEX4 as passed
-            // from Get, is shown as PCIEX8.
+            // PCIEX16_2 and PCIEX4 keep their own labels; every other value is shown as PCIEX8.
             switch (temperatureIn7Type)
             {
                 case TemperatureInputTypes.PCIEX16_2:
                     insTemperatureIn7.Title = IntelTemperatureInNameGenerator.ToTitle(TemperatureInputTypes.PCIEX16_2);
+                    break;
+
+                case TemperatureInputTypes.PCIEX4:
+                    insTemperatureIn7.Title = IntelTemperatureInNameGenerator.ToTitle(TemperatureInputTypes.PCIEX4);
                     break;
 
                 case TemperatureInputTypes.PCIEX8:
