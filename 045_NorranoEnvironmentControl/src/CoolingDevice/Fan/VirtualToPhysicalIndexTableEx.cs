@@ -231,6 +231,13 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan
             }
 
 
+            if (virtualControlIndex >= 0 &&
+                m_virtual2physicalTable.ContainsKey(physicalControlIndex) &&
+                this.Physical2VirtualIndex(physicalControlIndex) != virtualControlIndex)
+            {
+                throw new ArgumentException("The physical control index is already used by another fan.", "physicalControlIndex");
+            }
+
             Dictionary<int, FanSpeedControlModes> newTable = new Dictionary<int, FanSpeedControlModes>();
 
             foreach (KeyValuePair<int, FanSpeedControlModes> item in this.m_virtual2physicalTable)
@@ -246,8 +253,8 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan
             {
                 if (x == virtualControlIndex)
                 {
-                    // Throws if physicalControlIndex already appears under another position. By
-                    // then the table has already been cleared and is left partly rebuilt.
+                    // A physicalControlIndex used under another position was rejected before the
+                    // table was cleared.
                     m_virtual2physicalTable.Add(physicalControlIndex, newMode);
                 }
                 else
