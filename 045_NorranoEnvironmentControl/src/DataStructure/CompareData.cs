@@ -229,7 +229,7 @@ namespace Norrano.EnvironmentControl.DataStructure
                     {
                         return bResult;
                     }
-                    if (configDataA.TemperatureLimitValueOfFanFullSpeed != configDataB.TemperatureLimitValueOfFanStart)
+                    if (configDataA.TemperatureLimitValueOfFanFullSpeed != configDataB.TemperatureLimitValueOfFanFullSpeed)
                     {
                         return bResult;
                     }
