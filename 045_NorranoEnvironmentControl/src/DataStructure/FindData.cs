@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 using Norrano.EnvironmentControl.HardwareMonitor;
@@ -218,11 +219,11 @@ namespace Norrano.EnvironmentControl.DataStructure
             {
                 foreach (string item in pStringArray)
                 {
-                    // Without units this is a prefix test, so a target of 6 also matches "60". The
-                    // first such entry wins, so entry order matters.
+                    // Without units this is a prefix test on the whole leading number, so a target
+                    // of 6 matches "6%" but not "60". The first such entry wins, so entry order matters.
                     nLoc = item.IndexOf(targetValue.ToString());
 
-                    if (0 != nLoc)
+                    if ((0 != nLoc) || (false == IsWholeLeadingValue(item, targetValue.ToString().Length)))
                     {
                         retVal++;
 
@@ -305,7 +306,7 @@ namespace Norrano.EnvironmentControl.DataStructure
                 {
                     nLoc = item.IndexOf(strTargetValue);
 
-                    if (0 != nLoc)
+                    if ((0 != nLoc) || (false == IsWholeLeadingValue(item, strTargetValue.Length)))
                     {
                         retVal++;
 
@@ -567,6 +568,23 @@ namespace Norrano.EnvironmentControl.DataStructure
             bRetVal = (0 == string.Compare(strArray[0], strB)) ? true : false;
 
             return bRetVal;
+        }
+
+        /// <summary>
+        /// True when the first nLength characters of item form a whole number, that is, the next
+        /// character neither continues the digits nor starts a decimal part.
+        /// </summary>
+        static bool IsWholeLeadingValue(string item, int nLength)
+        {
+            if (item.Length <= nLength)
+            {
+                return true;
+            }
+
+            string strRest = item.Substring(nLength);
+
+            return (false == char.IsDigit(strRest[0]))
+                && (false == strRest.StartsWith(NumberFormatInfo.CurrentInfo.NumberDecimalSeparator));
         }
     }
 }
