@@ -254,11 +254,11 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Amd.Voltage
             }
             finally
             {
-                // Supported records only whether an exception was thrown, not bRet. An unknown
-                // group, an empty layout or a controller the finder cannot find all return false
-                // here but still set Supported to true, because the earlier returns sit inside the
-                // try and this finally runs for them too.
-                Supported = !bIsExceptionHappened;
+                // Supported needs no exception and a first controller. An unknown group, an
+                // empty layout or a first controller the finder cannot find all leave
+                // Supported false, because the earlier returns sit inside the try and this
+                // finally runs for them too; a missing second controller keeps the first.
+                Supported = !bIsExceptionHappened && m_iteMgr != null;
             }
 
             #endregion
