@@ -52,9 +52,8 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Amd.Voltage
         {
             pDisplayName = string.Empty;
 
-            // This reads m_iteMgr without a null check, so it relies on InitObjects having found a
-            // controller.
-            if(0 == this.m_iteMgr.VoltageCount)
+            // A missing controller or one with no inputs leaves the name empty.
+            if(null == this.m_iteMgr || 0 == this.m_iteMgr.VoltageCount)
             {
                 return;
             }
