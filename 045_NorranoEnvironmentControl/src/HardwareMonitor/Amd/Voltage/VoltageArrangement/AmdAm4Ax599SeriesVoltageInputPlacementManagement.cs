@@ -46,11 +46,10 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Amd.Voltage.VoltageArrangem
             FirstSuperIOVoltageInputCount = voltageInputs.Count;
             if (true == IsSecondSuperIOExist)
             {
-                // After Clear the count is always 0, so the comparison with 10 is never true and
-                // CPU_VDD18 is always passed here; the second chip count therefore always includes
-                // the index-4 input, even for XEC0_BSD.
+                // XEC0_BSD has no CPU_VDD18 input, so the second chip count leaves out the index-4
+                // input for that group, matching Get and the gain conversion.
                 voltageInputs.Clear();
-                voltageInput = 10 == voltageInputs.Count ? VoltageInputTypes.None : VoltageInputTypes.CPU_VDD18;
+                voltageInput = AmdMotherboardGroupIdentification.Health_G8_XEC0_BSD == HealthNumber ? VoltageInputTypes.None : VoltageInputTypes.CPU_VDD18;
                 InitVoltageInput4IT879X(voltageInput, ref voltageInputs);
                 SecondSuperIOVoltageInputCount = voltageInputs.Count;
             }
