@@ -54,10 +54,18 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Amd.Voltage.VoltageArrangem
 
             if (IsSecondSuperIOExist == true)
             {
-                Init3VoltageInput4IT879X(secondSuperIOModel, ref firstSuperIOVoltageInputPlacements);
-                // The same list receives both chips' placements, so this count is the running
-                // total of first plus second inputs, not the second chip's count alone.
-                SecondSuperIOVoltageInputCount = firstSuperIOVoltageInputPlacements.Count;
+                List<VoltageInputPlacement> secondSuperIOVoltageInputPlacements = new List<VoltageInputPlacement>();
+                // The 0x....0908 group numbers place one second-chip input in Get; the others place three.
+                if (((ulong)HealthNumber & 0xFFFF) == 0x0908)
+                {
+                    Init1VoltageInput4IT879X(secondSuperIOModel, ref secondSuperIOVoltageInputPlacements);
+                }
+                else
+                {
+                    Init3VoltageInput4IT879X(secondSuperIOModel, ref secondSuperIOVoltageInputPlacements);
+                }
+                // A separate list holds the second chip's placements, so this is its count alone.
+                SecondSuperIOVoltageInputCount = secondSuperIOVoltageInputPlacements.Count;
             }
 
             #endregion
