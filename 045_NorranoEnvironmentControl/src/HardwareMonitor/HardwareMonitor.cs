@@ -523,6 +523,11 @@ namespace Norrano.EnvironmentControl.HardwareMonitor
             // in.
             this.InitCpuObject(ref this.m_processorInfo);
 
+            if (this.m_processorInfo == null)
+            {
+                return;
+            }
+
             switch (this.m_processorInfo.Vendor)
             {
                 case ProcessorVendors.Intel:
