@@ -306,10 +306,9 @@ namespace Norrano.EnvironmentControl.HardwareMonitor
 
 
             // ==> frequency ?
-            if( bFrequencyDatas == false ) { return; }
-
             // A frequency read failure is swallowed, and the readings gathered so far are still
             // returned.
+            if( bFrequencyDatas )
             try
             {
                 CommonDef.HardwareMonitor.HardwareMonitoredDataCollection hwMonitoredDatas
@@ -326,8 +325,8 @@ namespace Norrano.EnvironmentControl.HardwareMonitor
 
             // ==> processor energy ?
             if( bProcessorEnergyDatas == false ) { return; }
-            // This point is reached only when frequency was requested. Energy data therefore needs
-            // both flags set to true.
+            // This point is reached whether or not frequency was requested. Energy data depends
+            // only on its own flag.
             try
             {
                 CommonDef.HardwareMonitor.HardwareMonitoredDataCollection hwMonitoredDatas
