@@ -130,6 +130,9 @@ namespace Norrano.EnvironmentControl.HardwareMonitor
 			XElement[] array = xElement.Elements().ToArray();
 			foreach (XElement pElement in array)
 			{
+				// Items may carry the root name (see ConvertToXmlFormat), so they are given the
+				// item name that the serializer expects.
+				pElement.Name = "HardwareMonitoredData";
 				HardwareMonitoredData item = DeSerializer(pElement);
 				pHwMonitoredDatas.Add(item);
 			}
