@@ -268,11 +268,11 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage
             }
             finally
             {
-                // Supported ends up false only when an exception escapes the try block. Early
-                // returns with false, such as an unknown board group or a missing chip, still set
-                // Supported to true. A return through the m_iteMgr guard above skips this block,
+                // Supported ends up false when an exception escapes the try block or when no
+                // first-chip controller exists, such as for an unknown board group or a missing
+                // first chip. A return through the m_iteMgr guard above skips this block,
                 // so Supported keeps the false set in the constructor.
-                this.Supported = (false == bIsSuppored) ? true : false;
+                this.Supported = ((false == bIsSuppored) && (null != m_iteMgr)) ? true : false;
             }
 
             return retValue;
