@@ -66,10 +66,10 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Amd.Voltage.VoltageArrangem
 
             if (IsSecondSuperIOExist)
             {
-                Init3VoltageInput4IT879x(ChipModels.IT8791E, ref placements);
-                // This count includes the first controller's entries, since the same list is
-                // appended to. For example, 6 + 3 = 9, or 7 + 3 = 10 on the _924 ids.
-                SecondSuperIOVoltageInputCount = placements.Count;
+                // Get places two second-controller inputs for every id that has one, and the same
+                // list is appended to, so only the entries added here are counted.
+                Init2VoltageInput4IT879x(ChipModels.IT8791E, ref placements);
+                SecondSuperIOVoltageInputCount = placements.Count - FirstSuperIOVoltageInputCount;
             }
         }
 
