@@ -264,9 +264,9 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage
             }
             finally
             {
-                // Supported only records whether initialisation threw. A board where Find returns
-                // no chip still ends up with Supported true and VoltageCount 0.
-                Supported = (bHasException == false);
+                // Supported needs initialisation without an exception and a first chip; a board
+                // where Find returns no chip ends up unsupported with VoltageCount 0.
+                Supported = (bHasException == false) && (m_iteMgr != null);
             }
 
         }
