@@ -141,9 +141,8 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Amd.Voltage
             }
             finally
             {
-                // Supported is false only when an exception was thrown; a controller that was
-                // simply not found still leaves it true.
-                this.Supported = !bEx;
+                // Supported is false when an exception was thrown or no controller was found.
+                this.Supported = !bEx && null != this.m_iteMgr;
             }
         }
 
