@@ -528,8 +528,8 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
 
             // The firmware lists are read from shared memory only once per instance and cached; an
             // empty list is taken as "not read yet", so a failed read is retried on the next call.
-            if (m_biosFanControlModeList.Count == 0)
-                RetrieveBiosFanControlConfigs(ref m_biosFanControlModeList, ref m_biosFanControlStopEnableList);
+            if (m_biosFanControlModeList.Count == 0 && !RetrieveBiosFanControlConfigs(ref m_biosFanControlModeList, ref m_biosFanControlStopEnableList))
+                m_biosFanControlModeList.Clear();
 
             // If either firmware list is still empty after reading, the caller keeps
             // Manual_Control and stop disabled, and true is still returned because the
