@@ -400,7 +400,10 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
             {
                 // This overload fills both lists in place. A failed read leaves them empty, which
                 // the count checks below turn into a false return.
-                RetrieveBiosFanControlConfigs(ref m_biosFanControlModeList, ref m_biosFanControlStopEnableList);
+                if (false == RetrieveBiosFanControlConfigs(ref m_biosFanControlModeList, ref m_biosFanControlStopEnableList))
+                {
+                    m_biosFanControlModeList.Clear();
+                }
             }
 
             if (m_biosFanControlModeList.Count == 0)
