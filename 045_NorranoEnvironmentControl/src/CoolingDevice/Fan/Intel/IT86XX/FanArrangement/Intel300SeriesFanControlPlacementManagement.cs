@@ -596,8 +596,8 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
 
 			// The firmware lists are read once and cached for every header. An empty result is not
 			// cached, so the next lookup tries the read again.
-			if(m_biosFanControlModeList.Count == 0)
-				RetrieveBiosFanControlConfigs(ref m_biosFanControlModeList, ref m_biosFanControlStopEnableList);
+			if(m_biosFanControlModeList.Count == 0 && !RetrieveBiosFanControlConfigs(ref m_biosFanControlModeList, ref m_biosFanControlStopEnableList))
+				m_biosFanControlModeList.Clear();
 			if(m_biosFanControlModeList.Count == 0)
 				return bResult;
 			if(m_biosFanControlStopEnableList.Count == 0)
