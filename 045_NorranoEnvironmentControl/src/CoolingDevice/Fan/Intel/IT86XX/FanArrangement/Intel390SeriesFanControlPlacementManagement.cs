@@ -995,7 +995,10 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
             // leaves the mode list empty, it is tried again on the next header.
             if (m_biosFanControlModeList.Count == 0)
             {
-                RetrieveBiosFanControlConfigs(ref m_biosFanControlModeList, ref m_biosFanControlStopEnableList);
+                if (false == RetrieveBiosFanControlConfigs(ref m_biosFanControlModeList, ref m_biosFanControlStopEnableList))
+                {
+                    m_biosFanControlModeList.Clear();
+                }
             }
 
             // -- FanControlMode
