@@ -751,14 +751,15 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
             // empty, the next header tries again.
             if (m_biosFanControlModeList.Count == 0)
             {
-                RetrieveBiosFanControlConfigs(ref m_biosFanControlModeList, ref m_biosFanControlStopEnableList);
+                if (false == RetrieveBiosFanControlConfigs(ref m_biosFanControlModeList, ref m_biosFanControlStopEnableList))
+                {
+                    m_biosFanControlModeList.Clear();
+                }
             }
             if (m_biosFanControlModeList.Count == 0)
             {
                 return bRet;
             }
-            // A failed stop-flag read can leave the mode list filled but this one empty. The
-            // defaults are then returned even though modes exist.
             if (m_biosFanControlStopEnableList.Count == 0)
             {
                 return bRet;
