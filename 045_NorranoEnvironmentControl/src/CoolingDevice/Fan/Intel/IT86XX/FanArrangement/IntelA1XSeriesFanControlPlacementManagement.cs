@@ -556,7 +556,10 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
             // default mode.
             if (m_biosFanControlModeList.Count == 0)
             {
-                RetrieveBiosFanControlConfigs(ref m_biosFanControlModeList, ref m_biosFanControlStopEnableList);
+                if (false == RetrieveBiosFanControlConfigs(ref m_biosFanControlModeList, ref m_biosFanControlStopEnableList))
+                {
+                    m_biosFanControlModeList.Clear();
+                }
             }
             if (m_biosFanControlModeList.Count == 0)
             {
