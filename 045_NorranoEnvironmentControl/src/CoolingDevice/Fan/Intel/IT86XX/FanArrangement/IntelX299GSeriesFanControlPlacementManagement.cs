@@ -430,7 +430,10 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
             // again.
             if (m_biosFanControlModeList.Count == 0)
             {
-                RetrieveBiosFanControlConfigs(ref m_biosFanControlModeList, ref m_biosFanControlStopEnableList);
+                if (false == RetrieveBiosFanControlConfigs(ref m_biosFanControlModeList, ref m_biosFanControlStopEnableList))
+                {
+                    m_biosFanControlModeList.Clear();
+                }
             }
 
             // bResult is still true from the setup step here, so a caller sees success with
