@@ -1375,15 +1375,13 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX
                             this.SetupSmbusSlave0(false,
                                                   true,
                                                   ref mutex);
+                            itemReleased = true;
                             mappingIndex = currentNewTemperatureInputMapping.Index;
                             // The chip is given the placement's physical index, not the logical
                             // selection.
                             returnData = this.m_iteManager.SetTemperatureInputSelection(fanMapping.Index,
                                                                                         false,
                                                                                         mappingIndex);
-                            // This is set after the write, so if the write throws, finally does
-                            // not release the slave that was acquired.
-                            itemReleased = true;
                         }
 
                         break;
@@ -1483,9 +1481,9 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX
                 return returnData;
             }
 
-            returnData = true;
+            returnData = false;
             // The external table is indexed by the EC form of the selection. When the selection
-            // has no EC form, or no external mapping exists, the method returns true without
+            // has no EC form, or no external mapping exists, the method returns false without
             // writing anything and without updating the cache.
             converted = SmartFanMultiCurveConfigConverter.ToTemperatureInputSelection4EC(newTemperatureInputSelection);
             if (converted == -1)
