@@ -225,7 +225,7 @@ namespace Norrano.VeldeNo.Common
 			{
 				foreach (var strValue in pStringArray)
 				{
-					if ( strValue.IndexOf(targetValue.ToString(), System.StringComparison.InvariantCultureIgnoreCase) != 0 )
+					if ( strValue.IndexOf(targetValue.ToString(), System.StringComparison.InvariantCultureIgnoreCase) != 0 || !IsWholeLeadingValue(strValue, targetValue.ToString().Length) )
 					{
 						nResult++;
 					}
@@ -345,7 +345,7 @@ namespace Norrano.VeldeNo.Common
 
 				foreach (var strValue in pStringArray)
 				{					
-					if ( strValue.IndexOf(strTargetValue, System.StringComparison.InvariantCultureIgnoreCase) != 0 )
+					if ( strValue.IndexOf(strTargetValue, System.StringComparison.InvariantCultureIgnoreCase) != 0 || !IsWholeLeadingValue(strValue, strTargetValue.Length) )
 					{
 						nResult++;
 					}
@@ -404,6 +404,20 @@ namespace Norrano.VeldeNo.Common
 			bResult = (string.Compare(arrStrings[0], strB) == 0 ) ? true : false;
 
 			return bResult;
+		}
+
+		/// <summary>
+		/// True when the first nLength characters of strValue form a whole number, that is, the
+		/// next character neither continues the digits nor starts a decimal part.
+		/// </summary>
+		private static bool IsWholeLeadingValue(string strValue, int nLength)
+		{
+			if (strValue.Length <= nLength)
+				return true;
+
+			var strRest = strValue.Substring(nLength);
+
+			return !char.IsDigit(strRest[0]) && !strRest.StartsWith(System.Globalization.NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
 		}
 
 		/// <summary>
