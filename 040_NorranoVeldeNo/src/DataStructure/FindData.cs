@@ -216,10 +216,10 @@ namespace Norrano.VeldeNo.DataStructure
             {
                 foreach (string s in pStringArray)
                 {
-                    // An entry matches when it starts with the target text, so the earliest entry
-                    // with that prefix is returned.
+                    // An entry matches when it starts with the target as a whole number ("6%" for
+                    // 6, not "60"), so the earliest such entry is returned.
                     iRangeCount = s.IndexOf(targetValue.ToString());
-                    if (iRangeCount != 0)
+                    if (iRangeCount != 0 || !IsWholeLeadingValue(s, targetValue.ToString().Length))
                     {
                         iRangeResult++;
                     }
@@ -344,7 +344,7 @@ namespace Norrano.VeldeNo.DataStructure
                 foreach (string s in pStringArray)
                 {
                     iRangeCount = s.IndexOf(strTargetString);
-                    if (iRangeCount != 0)
+                    if (iRangeCount != 0 || !IsWholeLeadingValue(s, strTargetString.Length))
                     {
                         iRangeResult++;
                     }
@@ -490,6 +490,20 @@ namespace Norrano.VeldeNo.DataStructure
                 return true;
 
             return false;
+        }
+
+        /// <summary>
+        /// True when the first nLength characters of s form a whole number, that is, the next
+        /// character neither continues the digits nor starts a decimal part.
+        /// </summary>
+        private static bool IsWholeLeadingValue(string s, int nLength)
+        {
+            if (s.Length <= nLength)
+                return true;
+
+            string strRest = s.Substring(nLength);
+
+            return !char.IsDigit(strRest[0]) && !strRest.StartsWith(System.Globalization.NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
         }
 
     }
