@@ -149,9 +149,9 @@ namespace Norrano.EnvironmentControl.Common
 			{
 				foreach (string textString in pStringArray)
 				{
-					// This is a prefix match, not an exact one: a target of 1 matches "10" if "10"
-					// comes before "1".
-					if (textString.IndexOf(targetValue.ToString(), StringComparison.InvariantCulture) != 0)
+					// This is a prefix match on the whole leading number: a target of 1 matches
+					// "1%" but not "10".
+					if (textString.IndexOf(targetValue.ToString(), StringComparison.InvariantCulture) != 0 || !IsWholeLeadingValue(textString, targetValue.ToString().Length))
 					{
 						indexCount++;
 					}
@@ -234,7 +234,7 @@ namespace Norrano.EnvironmentControl.Common
 			{
 				foreach (string text in pStringArray)
 				{
-					if (text.IndexOf(targetString, StringComparison.InvariantCulture) != 0)
+					if (text.IndexOf(targetString, StringComparison.InvariantCulture) != 0 || !IsWholeLeadingValue(text, targetString.Length))
 					{
 						indexCount++;
 					}
@@ -534,5 +534,18 @@ namespace Norrano.EnvironmentControl.Common
 			
 			return isSame;
 		}	
+
+		/// <summary>
+		/// True when the first nLength characters of text form a whole number, that is, the next
+		/// character neither continues the digits nor starts a decimal part.
+		/// </summary>
+		static bool IsWholeLeadingValue(string text, int nLength)
+		{
+			if (text.Length <= nLength) return true;
+
+			string rest = text.Substring(nLength);
+
+			return !char.IsDigit(rest[0]) && !rest.StartsWith(NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+		}
 	}
 }
