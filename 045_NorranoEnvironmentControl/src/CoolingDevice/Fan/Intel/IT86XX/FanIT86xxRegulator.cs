@@ -165,7 +165,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
 					smartGuardianFanConfig = pCurrentConfig.FanConfig;
 					extraVectorConfigs = pCurrentConfig.ExtraVectorConfigs;
 					m_iteH2RamManager.Get(fanControlPlacement.Index, ref smartGuardianFanConfig, ref extraVectorConfigs);
-					ChangeTemperatureInputLogicalIndex4ExtraVector(fanControlPlacement.Index, ref extraVectorConfigs);
+					ChangeTemperatureInputLogicalIndex4ExtraVector(fanControlIndex, ref extraVectorConfigs);
 					result = true;
 				}
 				break;
@@ -1401,13 +1401,13 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
 				{
 					m_ite879xMgr.Update(bUpdatePWMControl: false, bUpdateTemperature: false, bUpdateFanSpeed: true, bUpdateVoltage: false);
 					m_ite879xMgr.GetFanHardwareMonitorDatas(ref rawDatas);
-					foreach (TemperatureInputPlacement temperatureInputPlacement in m_temperatureInputPlacements)
+					foreach (FanControlPlacement fanControlPlacement in m_fanControlPlacements)
 					{
-						if (temperatureInputPlacement.ChipModel == ChipModels.IT8792)
+						if (fanControlPlacement.ChipModel == ChipModels.IT8792)
 						{
-							// Same offset as in the temperature readout: placement Index 6 reads
+							// IT8792 fan placements carry the EC's own fan index: Index 0 reads
 							// the EC's rawDatas[0].
-							ecIndex = temperatureInputPlacement.Index - 6;
+							ecIndex = fanControlPlacement.Index;
 							pHardwareMonitorDatas.Add(rawDatas[ecIndex]);
 						}
 					}
@@ -1734,7 +1734,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
 				pSmartFanConfig = pCurrentConfig.FanConfig;
 				extraVectorConfigs = pCurrentConfig.ExtraVectorConfigs;
 				it8686.GetFanSmartGuardianConfig(fanControlPlacement.Index, ref pSmartFanConfig, ref extraVectorConfigs);
-				ChangeTemperatureInputLogicalIndex4ExtraVector(fanControlPlacement.Index, ref extraVectorConfigs);
+				ChangeTemperatureInputLogicalIndex4ExtraVector(fanControlIndex, ref extraVectorConfigs);
 				result = true;
 			}
 			catch
@@ -1796,7 +1796,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
 				pSmartFanConfig = pCurrentConfig.FanConfig;
 				extraVectorConfigs = pCurrentConfig.ExtraVectorConfigs;
 				it86xx.GetFanSmartGuardianConfig(fanControlPlacement.Index, ref pSmartFanConfig, ref extraVectorConfigs);
-				ChangeTemperatureInputLogicalIndex4ExtraVector(fanControlPlacement.Index, ref extraVectorConfigs);
+				ChangeTemperatureInputLogicalIndex4ExtraVector(fanControlIndex, ref extraVectorConfigs);
 				result = true;
 			}
 			catch
