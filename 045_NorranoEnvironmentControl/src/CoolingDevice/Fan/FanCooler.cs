@@ -549,9 +549,8 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan {
             thirdSmartGuardianFanConfig.TargetZoneBoundary = originalFanConfig.TargetZoneBoundary;
             seed = originalFanConfig.Slope * (originalFanConfig.TemperatureLimitValueOfFanFullSpeed - originalFanConfig.TemperatureLimitValueOfFanStart) +
                         originalFanConfig.StartPWM;
-            // Rounded and cast to byte without a clamp. A ramp ending above 255 wraps instead of
-            // saturating.
-            thirdSmartGuardianFanConfig.StartPWM = (byte) Math.Round(seed);
+            // A ramp ending above 255 is clamped to 255 before the cast to byte.
+            thirdSmartGuardianFanConfig.StartPWM = (byte) Math.Min(255.0, Math.Round(seed));
 
             pSmartGuardianFanConfigs.Add(secondSmartGuardianFanConfig);
             pSmartGuardianFanConfigs.Add(thirdSmartGuardianFanConfig);
@@ -615,6 +614,9 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan {
                 smartGuardianFanConfig2.TargetZoneBoundary = originalFanConfig.TargetZoneBoundary;
                 pwm2 = originalFanConfig.Slope * (originalFanConfig.TemperatureLimitValueOfFanFullSpeed - originalFanConfig.TemperatureLimitValueOfFanStart) +
                             originalFanConfig.StartPWM;
+                if (pwm2 > 255) {
+                    pwm2 = 255;
+                }
                 smartGuardianFanConfig2.StartPWM = (byte) Math.Round(pwm2);
                 pwm3 = pwm2 + (float) EXTENDED_TEMPERATURE_SLOPE;
                 if (pwm3 > 255) {
