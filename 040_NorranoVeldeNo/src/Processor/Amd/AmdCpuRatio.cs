@@ -357,9 +357,9 @@ namespace Norrano.VeldeNo.Processor.Amd
                 // conver to int for next
                 integer2 = Convert.ToInt32(divisor);
 
-                // A non-zero field n gives a divisor of 2 << n. For example, field 1 gives 4, so
-                // 0x48 decodes to 24 / 4 = 6.0.
-                divisor2 = 2 << integer2;
+                // A non-zero field n gives a divisor of 1 << n. For example, field 1 gives 2, so
+                // 0x48 decodes to 24 / 2 = 12.0.
+                divisor2 = 1 << integer2;
             }
 
             // CalcDivision returns 0 for a zero dividend, but the dividend here is always at least
