@@ -186,7 +186,7 @@ namespace Norrano.VeldeNo.CPU
             NativeYccMethods.ReadMSR(msrAddress, out eax);
 
             // The low six bits plus 16 give the numerator, and bits 6..8 pick the divisor: 0 gives
-            // 1, otherwise 2 << did, so did = 1 divides by 4.
+            // 1, otherwise 1 << did, so did = 1 divides by 2.
             cpuFid = (eax & 0x3f) + 0x10;
             cpuDid = (eax & 0x1c0) >> 6;
             if (cpuDid == 0)
@@ -196,7 +196,7 @@ namespace Norrano.VeldeNo.CPU
             else
             {
                 nCpuDid = Convert.ToInt32(cpuDid);
-                nCpuDidDivisor = 2 << nCpuDid;
+                nCpuDidDivisor = 1 << nCpuDid;
             }
             // Example: a low byte of 0x0C gives fid 0x1C = 28 and did 0, so the ratio is 28 / 1 =
             // 28.
