@@ -105,7 +105,7 @@ namespace Norrano.VeldeNo.Processor.Amd.IntegratedClockController
 			byte sRegisterValue = 0;
 			byte buffer0 = 0;
 			byte buffer1 = 0;
-			byte nTmpValue = 0;
+			uint nTmpValue = 0;
 			uint nFrequency = 0;
 			SMBusCommand smBusCommand = new SMBusCommand(this.SMBusIoPort);
 
@@ -156,12 +156,12 @@ namespace Norrano.VeldeNo.Processor.Amd.IntegratedClockController
 				if (!bResult)
 					return bResult;
 
-				int nTmpBytes01 = ((buffer0 << 8) | buffer1);
+				int nTmpBytes01 = ((buffer1 << 8) | buffer0);
 				nFrequency = Convert.ToUInt32(nTmpBytes01);
 
 				nTmpValue = Convert.ToByte((buffer0 & 0x3F));
-				nTmpValue = Convert.ToByte(nTmpValue * 100000);
-				nFrequency = Convert.ToUInt32((Convert.ToByte(((nTmpBytes01 & 0x3F) >> 5) | (buffer0 & 0x80)) * 5000000) / nTmpValue / nClockDiv);
+				nTmpValue = nTmpValue * 100000;
+				nFrequency = Convert.ToUInt32(((UInt64)((nTmpBytes01 >> 5) & 0x7FF) * 5000000) / nTmpValue / nClockDiv);
 				pBclkFrequency = nFrequency;
 				//
 				bResult = true;
