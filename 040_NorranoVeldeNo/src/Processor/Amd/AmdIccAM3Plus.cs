@@ -72,9 +72,10 @@ namespace Norrano.VeldeNo.Processor.Amd
             }
             catch
             {
-                // Failures here are swallowed, and bRebootSystem stays false because this path
+                // Failures are passed on, and bRebootSystem stays false because this path
                 // never needs a reboot.
                 bRebootSystem = false;
+                throw;
             }
         }
 
