@@ -475,7 +475,7 @@ namespace Norrano.VeldeNo.Processor.Intel.IntegratedClockController.ICCProxy
                 return _fRetVal;
             }
 
-            // The value is rounded to 0.01 MHz before the mode divisor is applied, so a scaled
+            // The value is rounded to 0.01 MHz before the mode factor is applied, so a scaled
             // result can carry more decimals.
             _fMidVal_1 = (Single)Math.Round(Convert.ToSingle(sourceClockValue) / 1000000.0, 2, MidpointRounding.AwayFromZero);
 
@@ -489,12 +489,12 @@ namespace Norrano.VeldeNo.Processor.Intel.IntegratedClockController.ICCProxy
                         break;
 
                     case GB_CLOCKBUFFER_MODE.GB_CLOCKBUFFER_1:
-                        // This overload divides by the same factor as the one that converts to
-                        // hertz.
-                        _fMidVal_2 = _fMidVal_1 / 1.33;
+                        // This overload multiplies by the factor the one that converts to hertz
+                        // divides by.
+                        _fMidVal_2 = _fMidVal_1 * 1.33;
                         break;
                     case GB_CLOCKBUFFER_MODE.GB_CLOCKBUFFER_2:
-                        _fMidVal_2 = _fMidVal_1 / 0.8;
+                        _fMidVal_2 = _fMidVal_1 * 0.8;
                         break;
                     default:
                         _fMidVal_2 = _fMidVal_1;
