@@ -71,7 +71,7 @@ namespace Norrano.VeldeNo.Processor.Intel.IntegratedClockController.ICCProxy
                 }
                 
                 // A null manager is replaced by EasySetupTableManagement.Instance when the table
-                // is first written.
+                // is first read or written.
                 if (oEasySetupTableManager != null)
                 {
                     m_easySetupMgr = oEasySetupTableManager;
@@ -677,6 +677,11 @@ namespace Norrano.VeldeNo.Processor.Intel.IntegratedClockController.ICCProxy
             Single _fPrecision = 0;
 
             clockValue = 0;
+
+            if (m_easySetupMgr == null)
+            {
+                m_easySetupMgr = EasySetupTableManagement.Instance;
+            }
 
             try
             {
