@@ -366,8 +366,12 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
             else
             {
                 // Below 16 the value is doubled and 0x40 selects divisor ID 1. A ratio of 10 gives
-                // 20 - 16 = 4 with ID 1; a ratio under 8 makes the unsigned subtraction wrap.
-                nRegValue = Convert.ToUInt32(nRatioValue) * 0x02;
+                // 20 - 16 = 4 with ID 1; a ratio under 8 cannot be encoded.
+                if (nRatioValue < 8)
+                {
+                    throw new ArgumentException();
+                }
+                nRegValue = Convert.ToUInt32(nRatioValue * 0x02);
                 nRegValue -= 0x10;
                 for (int i = 0; i < CorePerformanceBoostCount; i++)
                 {
@@ -398,7 +402,11 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
             }
             else
             {
-                nRegValue = Convert.ToUInt32(nRatioValue) * 0x02;
+                if (nRatioValue < 8)
+                {
+                    throw new ArgumentException();
+                }
+                nRegValue = Convert.ToUInt32(nRatioValue * 0x02);
                 nRegValue -= 0x10;
                 UpdateRatio(nRatioMsrAddress, nRegValue, 0x40);
             }
