@@ -165,8 +165,12 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
             else
             {
                 // Below 16 this doubles the value and uses divisor ID 1, as in the base class;
-                // under 8 the unsigned subtraction wraps.
-                nRegValue = Convert.ToUInt32(nRatioValue) * 0x02;
+                // under 8 cannot be encoded.
+                if (nRatioValue < 8)
+                {
+                    throw new ArgumentException();
+                }
+                nRegValue = Convert.ToUInt32(nRatioValue * 0x02);
                 nRegValue -= 0x10;
                 for (int i = 0; i < CorePerformanceBoostCount; i++)
                 {
@@ -199,7 +203,11 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
             }
             else
             {
-                nRegValue = Convert.ToUInt32(nRatioValue) * 0x02;
+                if (nRatioValue < 8)
+                {
+                    throw new ArgumentException();
+                }
+                nRegValue = Convert.ToUInt32(nRatioValue * 0x02);
                 nRegValue -= 0x10;
                 UpdateRatio(nRatioMsrAddress, nRegValue, 0x40);
             }
