@@ -413,7 +413,11 @@ namespace Norrano.VeldeNo.Processor.Amd
             {
                 // Below 16, the value is stored doubled and minus 16, and 64 sets the divisor
                 // field to 1. For example, 12 is stored as 8 + 64 = 72.
-                temp = (Convert.ToUInt32(nRatioValue) * 2);
+                if (nRatioValue < 8)
+                {
+                    throw new ArgumentException();
+                }
+                temp = Convert.ToUInt32(nRatioValue * 2);
                 temp -= 0x10;
 
                 for (int i = 0; i < CorePerformanceBoostCount; i++)
@@ -459,7 +463,11 @@ namespace Norrano.VeldeNo.Processor.Amd
             }
             else
             {
-                temp = (Convert.ToUInt32(nRatioValue) * 2);
+                if (nRatioValue < 8)
+                {
+                    throw new ArgumentException();
+                }
+                temp = Convert.ToUInt32(nRatioValue * 2);
                 temp -= 0x10;
 
                 UpdateRatio(current_pstate_base_address, temp, 64);
