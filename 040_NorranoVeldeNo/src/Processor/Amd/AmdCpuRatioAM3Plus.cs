@@ -196,7 +196,11 @@ namespace Norrano.VeldeNo.Processor.Amd
             }
             else
             {
-                temp = (Convert.ToUInt32(nRatioValue) * 2);
+                if (nRatioValue < 8)
+                {
+                    throw new ArgumentException();
+                }
+                temp = Convert.ToUInt32(nRatioValue * 2);
                 temp -= 0x10;
 
                 for (int i = 0; i < CorePerformanceBoostCount; i++)
@@ -242,7 +246,11 @@ namespace Norrano.VeldeNo.Processor.Amd
             }
             else
             {
-                temp = (Convert.ToUInt32(nRatioValue) * 2);
+                if (nRatioValue < 8)
+                {
+                    throw new ArgumentException();
+                }
+                temp = Convert.ToUInt32(nRatioValue * 2);
                 temp -= 0x10;
 
                 UpdateRatio(current_pstate_base_address, temp, 64);
