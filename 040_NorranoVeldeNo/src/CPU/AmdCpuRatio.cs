@@ -224,8 +224,7 @@ namespace Norrano.VeldeNo.CPU
             // bits; below 16 the value is doubled and 0x40 sets divisor bit 6.
             if (nRatioValue >= 16)
             {
-                // Convert.ToUInt32 rounds the float, so fractional ratios are lost; a value under
-                // 8 makes the doubled value less than 16, and the unsigned subtraction wraps.
+                // Convert.ToUInt32 rounds the float, so fractional ratios are lost.
                 cpuFid = Convert.ToUInt32(nRatioValue);
                 cpuFid -= 0x10;
                 // Every boost state gets the same ratio whatever nRatioIndex is, so callers that
@@ -239,7 +238,9 @@ namespace Norrano.VeldeNo.CPU
             else
             {
                 // Example: 12 becomes 12 * 2 - 16 = 8, written with 0x40.
-                cpuFid = Convert.ToUInt32(nRatioValue) * 2;
+                if (nRatioValue < 8)
+                    throw new ArgumentException();
+                cpuFid = Convert.ToUInt32(nRatioValue * 2);
                 cpuFid -= 0x10;
                 for (int count = 0; count < CorePerformanceBoostCount; count++)
                 {
@@ -272,7 +273,9 @@ namespace Norrano.VeldeNo.CPU
             }
             else
             {
-                cpuFid = Convert.ToUInt32(nRatioValue) * 2;
+                if (nRatioValue < 8)
+                    throw new ArgumentException();
+                cpuFid = Convert.ToUInt32(nRatioValue * 2);
                 cpuFid -= 0x10;
 
                 UpdateRatio(msrAddress, cpuFid, 0x40);
