@@ -161,7 +161,7 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
                         *pSmb1 = (uint)ENABLEOVERCLOCKING;
                     }
                     // The 50 ms waits put time between mailbox writes; UpdatePstateRatio sends the
-                    // same sequence, waiting only after the enable step.
+                    // same sequence, waiting only after the enable and per-core steps.
                     Thread.Sleep(50);
                     *pSmb = (uint)0x0;
                     *pSmb1 = (uint)0x0;
@@ -187,6 +187,7 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
                         *pSmb = (uint)0x0;
                         *pSmb1 = (uint)0x0;
 
+                        Thread.Sleep(50);
                         *pSmb = (uint)MP1_COMMAND_ADDRESS;
                         *pSmb1 = (uint)DISABLEOVERCLOCKING;
                     }
@@ -286,6 +287,7 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
                         *pSmb = (uint)0x0;
                         *pSmb1 = (uint)0x0;
 
+                        Thread.Sleep(50);
                         *pSmb = (uint)MP1_COMMAND_ADDRESS;
                         *pSmb1 = (uint)DISABLEOVERCLOCKING;
                     }
