@@ -208,8 +208,9 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
             }
         }
         /// <summary>
-        /// The same mailbox sequence, without the pauses. Values under 100 are treated as GHz and
-        /// multiplied by 100, so 3.7 becomes 370. Larger values are sent unchanged.
+        /// The same mailbox sequence, pausing only after the enable and per-core steps. Values under
+        /// 100 are treated as GHz and multiplied by 100, so 3.7 becomes 370. Larger values are sent
+        /// unchanged.
         /// </summary>
         protected override void UpdatePstateRatio(int nRatioIndex, Single nRatioValue)
         {
@@ -273,6 +274,8 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
                         *ptr2 = ENABLEOVERCLOCKING_RENO;
                     }
 
+                    System.Threading.Thread.Sleep(50);
+
                     *ptr1 = 0;
                     *ptr2 = 0;
 
@@ -298,6 +301,8 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
 
                         *ptr1 = 0;
                         *ptr2 = 0;
+
+                        System.Threading.Thread.Sleep(50);
 
                         *ptr1 = MP1_COMMAND_ADDRESS_RENO;
                         *ptr2 = DISABLEOVERCLOCKING_RENO;
