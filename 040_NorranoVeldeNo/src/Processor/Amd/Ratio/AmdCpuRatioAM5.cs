@@ -314,12 +314,14 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
 
                 *pMemoryIndexAddress = 0;
                 *pMemoryDataAddress = 0;
-                // Unlike UpdatePstateRatioLimit, this sequence has no pauses between commands.
+                // Unlike UpdatePstateRatioLimit, this sequence pauses only after the enable and
+                // per-core commands.
                 if (pRatioValue != DefaultRatio)
                 {
                     *pMemoryIndexAddress = MP1_COMMAND_ADDRESS; // Command
                     *pMemoryDataAddress = ENABLEOVERCLOCKING;  // Enable OC
                 }
+                System.Threading.Thread.Sleep(50);
                 *pMemoryIndexAddress = 0;
                 *pMemoryDataAddress = 0;
                 *pMemoryIndexAddress = MP1_ARGUMENT0;
@@ -336,6 +338,7 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
                     //OverclockPerCore
                     *pMemoryIndexAddress = MP1_COMMAND_ADDRESS; // Command
                     *pMemoryDataAddress = SETOVERCLOCKPERCORE;  // OverclockPerCore
+                    System.Threading.Thread.Sleep(50);
                     *pMemoryIndexAddress = 0;
                     *pMemoryDataAddress = 0;
                     *pMemoryIndexAddress = MP1_COMMAND_ADDRESS; // Command
