@@ -407,13 +407,15 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
                 *idxSmn = 0;
                 *dataSmn = 0;
 
-                // Same sequence as UpdatePstateRatioLimit, without the 50 ms pauses.
+                // Same sequence as UpdatePstateRatioLimit, with the 50 ms pauses only after the
+                // enable and per-core steps.
                 if (newValue != DefaultRatio)
                 {
                     *idxSmn = MP1_COMMAND_ADDRESS;
                     *dataSmn = ENABLEOVERCLOCKING;
                 }
 
+                System.Threading.Thread.Sleep(50);
                 *idxSmn = 0;
                 *dataSmn = 0;
 
@@ -434,6 +436,7 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
                     *idxSmn = MP1_COMMAND_ADDRESS;
                     *dataSmn = SETOVERCLOCKPERCORE;
 
+                    System.Threading.Thread.Sleep(50);
                     *idxSmn = 0;
                     *dataSmn = 0;
 
