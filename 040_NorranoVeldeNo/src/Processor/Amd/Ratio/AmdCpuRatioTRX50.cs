@@ -232,14 +232,15 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
                 *idxSmn = 0;
                 *dataSmn = 0;
 
-                // Back to the default: per-core mode, then disable. There is no pause before the
-                // disable command here.
+                // Back to the default: per-core mode, then disable, with a pause before the
+                // disable command.
                 if (nFrequencyValue == DefaultRatio)
                 {
                     System.Threading.Thread.Sleep(50);
                     *idxSmn = MP1_COMMAND_ADDRESS;
                     *dataSmn = SETOVERCLOCKPERCORE;
 
+                    System.Threading.Thread.Sleep(50);
                     *idxSmn = 0;
                     *dataSmn = 0;
 
@@ -331,13 +332,15 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
                 *idxSmn = 0;
                 *dataSmn = 0;
 
-                // Same sequence as UpdatePstateRatioLimit, without pauses.
+                // Same sequence as UpdatePstateRatioLimit, pausing only after the enable and
+                // per-core steps.
                 if (newValue != DefaultRatio)
                 {
                     *idxSmn = MP1_COMMAND_ADDRESS;
                     *dataSmn = ENABLEOVERCLOCKING;
                 }
 
+                System.Threading.Thread.Sleep(50);
                 *idxSmn = 0;
                 *dataSmn = 0;
 
@@ -358,6 +361,7 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
                     *idxSmn = MP1_COMMAND_ADDRESS;
                     *dataSmn = SETOVERCLOCKPERCORE;
 
+                    System.Threading.Thread.Sleep(50);
                     *idxSmn = 0;
                     *dataSmn = 0;
 
