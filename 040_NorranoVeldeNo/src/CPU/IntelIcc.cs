@@ -317,8 +317,8 @@ namespace Norrano.VeldeNo.CPU
 
                 // Convert the item to 2 decimal places.
                 clockValue = (Single)clockFrequency / VAL_MEGA;
-                // Rounding to two places happens before the Z87 division, so a scaled value can
-                // carry more digits. For example, 100.00 / 1.33 = 75.1879...
+                // Rounding to two places happens before the Z87 scaling, so a scaled value can
+                // carry more digits. For example, 75.19 * 1.33 = 100.0027.
                 pClockValue = (Single)(Math.Round(clockValue, 2, MidpointRounding.AwayFromZero));
 
                 if (scInfo == SeriesChipsets.Intel_Z87Series)
@@ -328,11 +328,11 @@ namespace Norrano.VeldeNo.CPU
                     switch (ClockBuffer_Mode)
                     {
                         case 1:
-                            pClockValue = pClockValue / 1.33F;
+                            pClockValue = pClockValue * 1.33F;
                             break;
 
                         case 2:
-                            pClockValue = pClockValue / 0.8F;
+                            pClockValue = pClockValue * 0.8F;
                             break;
                     }
                 }
