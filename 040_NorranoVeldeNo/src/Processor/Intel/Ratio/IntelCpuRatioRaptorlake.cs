@@ -768,6 +768,17 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             }
         }
 
+        ulong FirstThreadAffinity(int core)
+        {
+            // With Hyper-Threading P-core c runs on logical processors 2c and 2c+1, and the
+            // E-cores follow all P-core threads.
+            if (ThreadCount > CoreCount)
+            {
+                return 1UL << (core < this.Layout.BigCoreCount ? core * 2 : core + (int)this.Layout.BigCoreCount);
+            }
+            return 1UL << core;
+        }
+
         void UpdatePercoreRatio(uint ratioValue, int threadcount)
         {
             UInt64 regValue = 0;
@@ -798,14 +809,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 //for p-core updating
                 for (int i = 0; i < CoreCount; i++)
                 {
-                    if (i > 0)
-                    {
-                        affinity = 1UL << i;
-                    }
-                    else
-                    {
-                        affinity = 0x01;
-                    }
+                    affinity = FirstThreadAffinity(i);
                     currentProcess.ProcessorAffinity = (IntPtr)(long)affinity;
 
                     regValue = 0;
@@ -822,7 +826,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
                     this.m_overclockingMailboxManager.Write((regValue));
 
-                    if (ThreadCount > CoreCount)
+                    if (ThreadCount > CoreCount && i < this.Layout.BigCoreCount)
                     {
                         // The second hardware thread of core i is taken as processor 2i+1.
                         cpuIndex = (i * 2) + 1;
@@ -889,7 +893,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     NativeYccMethodWrapper.ReadMSR(HWP, out ulCpuRatio);
                     for (int i = 0; i < CoreCount; i++)
                     {
-                        affinity = 1UL << i;
+                        affinity = FirstThreadAffinity(i);
                         currentProcess.ProcessorAffinity = (IntPtr)(long)affinity;
 
                         ulCpuRatio &= 0xFFFFFFFFFFFF0000;
@@ -907,11 +911,9 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                         }
                         NativeYccMethodWrapper.WriteMSR(HWP, ref ulCpuRatio);
 
-                        if (ThreadCount > CoreCount)
+                        if (ThreadCount > CoreCount && i < this.Layout.BigCoreCount)
                         {
-                            // The mask here is 2^(2i) plus 1, so it always includes processor 0 as
-                            // well.
-                            affinity = (1UL << (i * 2)) + 1;
+                            affinity = 1UL << (i * 2 + 1);
                             currentProcess.ProcessorAffinity = (IntPtr)(long)affinity;
 
                             ulCpuRatio &= 0xFFFFFFFFFFFF0000;
@@ -919,9 +921,14 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                             NativeYccMethodWrapper.WriteMSR(HWP, ref ulCpuRatio);
 
                             ulCpuRatio &= 0xFFFFFFFFFFFF0000;
-                            // This second write uses ratioValue directly, without the 0-to-default
-                            // substitution used just above.
-                            ulCpuRatio |= ratioValue << 8 | ratioValue;
+                            if (ratioValue == 0)
+                            {
+                                ulCpuRatio |= (defaultRatioValue << 8 | defaultRatioValue);
+                            }
+                            else
+                            {
+                                ulCpuRatio |= (ratioValue << 8 | ratioValue);
+                            }
                             NativeYccMethodWrapper.WriteMSR(HWP, ref ulCpuRatio);
                         }
                     }
@@ -1111,7 +1118,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
                 for (int i = 0; i < CoreCount; i++)
                 {
-                    if (i == 8)
+                    if (i == 8 || i >= pSaveTunningConfigDatas.Count)
                     {
                         break;
                     }
@@ -1162,7 +1169,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     NativeYccMethodWrapper.ReadMSR(HWP, out regValue);
                     for (int i = 0; i < CoreCount; i++)
                     {
-                        affinity = 1UL << i;
+                        affinity = FirstThreadAffinity(i);
                         currentProcess.ProcessorAffinity = (IntPtr)(long)affinity;
 
                         regValue &= 0xFFFFFFFFFFFF0000;
@@ -1173,11 +1180,11 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                         regValue |= start_MultiCoreRatio << 8 | start_MultiCoreRatio;
                         NativeYccMethodWrapper.WriteMSR(HWP, ref regValue);
 
-                        if (CoreCount != ThreadCount)
+                        if (CoreCount != ThreadCount && i < this.Layout.BigCoreCount)
                         {
                             // Taken whenever ThreadCount differs from CoreCount, unlike the other
                             // methods, which compare with "greater than".
-                            affinity = (1UL << (i * 2)) + 1;
+                            affinity = 1UL << (i * 2 + 1);
                             currentProcess.ProcessorAffinity = (IntPtr)(long)affinity;
 
                             regValue &= 0xFFFFFFFFFFFF0000;
@@ -1271,7 +1278,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     NativeYccMethodWrapper.ReadMSR(HWP, out regPerfCtrl);
                     for (int i = 0; i < CoreCount; i++)
                     {
-                        affinity = 1UL << i;
+                        affinity = FirstThreadAffinity(i);
                         currentProcess.ProcessorAffinity = (IntPtr)(long)affinity;
 
                         regPerfCtrl &= 0xFFFFFFFFFFFF0000;
@@ -1285,11 +1292,9 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                         if (d_threadCount == 2)
                         {
 
-                            // The bound is inclusive, so a core index equal to BigCoreCount also
-                            // gets its sibling written.
-                            if (i <= this.Layout.BigCoreCount)
+                            if (i < this.Layout.BigCoreCount)
                             {
-                                affinity = (1UL << (i * d_threadCount)) + 1;
+                                affinity = 1UL << (i * d_threadCount + 1);
                                 currentProcess.ProcessorAffinity = (IntPtr)(long)affinity;
 
                                 regPerfCtrl &= 0xFFFFFFFFFFFF0000;
@@ -1728,7 +1733,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     NativeYccMethodWrapper.ReadMSR(HWP, out regPerfCtrl);
                     for (int i = 0; i < CoreCount; i++)
                     {
-                        affinity = 1UL << i;
+                        affinity = FirstThreadAffinity(i);
                         currentProcess.ProcessorAffinity = (IntPtr)(long)affinity;
 
                         regPerfCtrl &= 0xFFFFFFFFFFFF0000;
@@ -1739,9 +1744,9 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                         regPerfCtrl |= ratioValue << 8 | ratioValue;
                         NativeYccMethodWrapper.WriteMSR(HWP, ref regPerfCtrl);
 
-                        if (d_threadCount == 2)
+                        if (d_threadCount == 2 && i < this.Layout.BigCoreCount)
                         {
-                            affinity = (1UL << (i * d_threadCount)) + 1;
+                            affinity = 1UL << (i * d_threadCount + 1);
                             currentProcess.ProcessorAffinity = (IntPtr)(long)affinity;
 
                             regPerfCtrl &= 0xFFFFFFFFFFFF0000;
