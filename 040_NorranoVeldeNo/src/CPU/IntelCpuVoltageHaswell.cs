@@ -529,13 +529,13 @@ namespace Norrano.VeldeNo.CPU
                     else
                     {
                         // A negative offset is taken as its two's complement magnitude and
-                        // subtracted from 102. If the subtraction wraps, the result is capped at
-                        // 102.
+                        // subtracted from 102. If the subtraction wraps, the offset is past the
+                        // bottom of the range and is held at index 0.
                         llValue &= 1023;
-                        llValue = (~llValue) & 0x3FF;
+                        llValue = ((~llValue) & 0x3FF) + 1;
                         llValue = 102 - llValue;
                         if (llValue > 102)
-                            llValue = 102;
+                            llValue = 0;
                     }
                 }
                 else
