@@ -585,8 +585,9 @@ namespace Norrano.VeldeNo.CPU
                 valueIndex = (mailboxValue >> 21) & 0x7ff;
 
                 // A raw zero maps to index 307, which is an offset of 0 with Base -307. Raw values
-                // 1..1023 add 307, so raw 50 gives index 357, an offset of +50. From 1024 up, only
-                // the low 10 bits are kept and used directly as the index.
+                // 1..1023 add 307, so raw 50 gives index 357, an offset of +50. From 1024 up the
+                // value is a negative 11-bit two's-complement offset and gets the same shift, so
+                // raw 1751 (-297) gives index 10.
                 if (valueIndex == 0)
                 {
                     valueIndex = 307; // the base after Convert is 0.5v 307
@@ -597,7 +598,7 @@ namespace Norrano.VeldeNo.CPU
                 }
                 else if (valueIndex >= 1024)
                 {
-                    valueIndex = (valueIndex & 0x3ff);
+                    valueIndex = (valueIndex + 307) - 0x800;
                 }
             }
 
