@@ -182,11 +182,14 @@ namespace Norrano.VeldeNo.CPU
                     if (ullRatioValue >= ullMaxRatio)
                     {
                         ullVirtualAddress = NativeYccMethods.MapMemEx(0xFED15990, 1);
-                        puiBuffer = (uint*)ullVirtualAddress;
-                        // Writing 0xFF here makes RetrieveTurboRatioLimitMsr report the per-core
-                        // "Active Core" entries instead of a single real-time ratio.
-                        puiBuffer[0] = 0xFF;
-                        NativeYccMethods.UnMapMemEx(ullVirtualAddress);
+                        if (ullVirtualAddress != 0)
+                        {
+                            puiBuffer = (uint*)ullVirtualAddress;
+                            // Writing 0xFF here makes RetrieveTurboRatioLimitMsr report the per-core
+                            // "Active Core" entries instead of a single real-time ratio.
+                            puiBuffer[0] = 0xFF;
+                            NativeYccMethods.UnMapMemEx(ullVirtualAddress);
+                        }
 
                         NativeYccMethods.ReadMSR(MSR_IA32_PERF_CTL, out ullValue);
                         // Clears only bits 15:8, the target ratio field, and keeps the rest of the
@@ -252,11 +255,14 @@ namespace Norrano.VeldeNo.CPU
                     else
                     {
                         ullVirtualAddress = NativeYccMethods.MapMemEx(0xFED15990, 1);
-                        puiBuffer = (uint*)ullVirtualAddress;
-                        // Below the threshold, the single chosen ratio is stored here in place of
-                        // 0xFF, which switches the reported mode to "Real Time Ratio".
-                        puiBuffer[0] = (uint)ullRatioValue;
-                        NativeYccMethods.UnMapMemEx(ullVirtualAddress);
+                        if (ullVirtualAddress != 0)
+                        {
+                            puiBuffer = (uint*)ullVirtualAddress;
+                            // Below the threshold, the single chosen ratio is stored here in place of
+                            // 0xFF, which switches the reported mode to "Real Time Ratio".
+                            puiBuffer[0] = (uint)ullRatioValue;
+                            NativeYccMethods.UnMapMemEx(ullVirtualAddress);
+                        }
 
                         NativeYccMethods.ReadMSR(MSR_IA32_PERF_CTL, out ullValue);
                         ullValue &= 0xFFFFFFFFFFFF00FF;
@@ -424,6 +430,10 @@ namespace Norrano.VeldeNo.CPU
                 NativeYccMethods.ReadMSR(MSR_TURBO_RATIO_LIMIT, out ullValue64);
 
                 ullVirtualAddress = NativeYccMethods.MapMemEx(0xFED15990, 1);
+                if (ullVirtualAddress == 0)
+                {
+                    return;
+                }
                 puiBuffer = (uint*)ullVirtualAddress;
 
                 // Any positive mode stores ratio 8. Zero or a negative mode restores 0xFF, which
