@@ -171,16 +171,18 @@ namespace Norrano.VeldeNo.CPU
                     NativeYccMethods.ReadMSR(MSR_TURBO_RATIO_LIMIT, out llMsrValue);
                     llPhyAddr = NativeYccMethods.MapMemEx(0xFED15990, 1);
 
-                    // The mapped address is used without the zero check that the read path makes.
-                    pV = (uint*)(UIntPtr)llPhyAddr;
-                    if (iMode > 0) {
-                        *pV = 8;
-                    }
-                    else {
-                        *pV = 0xff;
-                    }
+                    // As on the read path, a zero mapping skips the write.
+                    if (llPhyAddr > 0) {
+                        pV = (uint*)(UIntPtr)llPhyAddr;
+                        if (iMode > 0) {
+                            *pV = 8;
+                        }
+                        else {
+                            *pV = 0xff;
+                        }
 
-                    NativeYccMethods.UnMapMemEx(llPhyAddr);
+                        NativeYccMethods.UnMapMemEx(llPhyAddr);
+                    }
                 }
                 catch (Exception)
                 {
