@@ -392,9 +392,12 @@ namespace Norrano.VeldeNo.Processor.Intel
                         uConfigMsrValue |= pSaveTunningConfigDatas.Count > 5 ? ((UInt64)pSaveTunningConfigDatas[5].CurrentValue << 40) : (UInt64)(uConfigMsrValue & 0x0000FF00000000FF);
 
                         // Enable multiple core control
-                        pMemAddress = (uint*)(UIntPtr)uMemAddress;
-                        *pMemAddress = 0xff;
-                        NativeYccMethods.UnMapMemEx(uMemAddress);
+                        if (uMemAddress > 0)
+                        {
+                            pMemAddress = (uint*)(UIntPtr)uMemAddress;
+                            *pMemAddress = 0xff;
+                            NativeYccMethods.UnMapMemEx(uMemAddress);
+                        }
 
                         NativeYccMethods.ReadMSR(MSR_TURBO_RATIO_LIMIT, out uCurrMsrValue);
 
@@ -411,9 +414,12 @@ namespace Norrano.VeldeNo.Processor.Intel
                     else
                     {
                         // Enable All Core control
-                        pMemAddress = (uint*)(UIntPtr)uMemAddress;
-                        *pMemAddress = (uint)uMaxRatio;
-                        NativeYccMethods.UnMapMemEx(uMemAddress);
+                        if (uMemAddress > 0)
+                        {
+                            pMemAddress = (uint*)(UIntPtr)uMemAddress;
+                            *pMemAddress = (uint)uMaxRatio;
+                            NativeYccMethods.UnMapMemEx(uMemAddress);
+                        }
                     }
                 }
             }
