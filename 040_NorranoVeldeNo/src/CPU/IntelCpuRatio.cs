@@ -364,9 +364,12 @@ namespace Norrano.VeldeNo.CPU
                                 ullRatioLimit1 |= (ulong)pSaveTunningConfigDatas[4].CurrentValue << 32;
                             if (pSaveTunningConfigDatas.Count > 5)
                                 ullRatioLimit1 |= (ulong)pSaveTunningConfigDatas[5].CurrentValue << 40;
-                            uint* pbuffer = (uint*)RealTime_Address;
-                            *pbuffer = 0xff;
-                            NativeYccMethods.UnMapMemEx(RealTime_Address);
+                            if (RealTime_Address > 0)
+                            {
+                                uint* pbuffer = (uint*)RealTime_Address;
+                                *pbuffer = 0xff;
+                                NativeYccMethods.UnMapMemEx(RealTime_Address);
+                            }
                             NativeYccMethods.ReadMSR( IntelCpuRatio.MSR_TURBO_RATIO_LIMIT, out ullRatioLimit);
                             // Only the bytes being replaced are cleared from the current register
                             // value. Bytes above the supplied entries keep their current limits.
@@ -378,9 +381,12 @@ namespace Norrano.VeldeNo.CPU
                         else
                         {
                             
-                            uint* pbuffer = (uint*)RealTime_Address;
-                            *pbuffer =(uint)Ratio;
-                            NativeYccMethods.UnMapMemEx(RealTime_Address);
+                            if (RealTime_Address > 0)
+                            {
+                                uint* pbuffer = (uint*)RealTime_Address;
+                                *pbuffer =(uint)Ratio;
+                                NativeYccMethods.UnMapMemEx(RealTime_Address);
+                            }
                         }
                     }
                 }
