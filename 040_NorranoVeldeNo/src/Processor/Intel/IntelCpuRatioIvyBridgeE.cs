@@ -155,7 +155,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                     NativeYccMethods.WriteMSR(MSR_IA32_PERF_CTL, ref CpuRatioPerfCtrl);
                 }
                 NativeYccMethods.ReadMSR(MSR_TURBO_RATIO_LIMIT, out value);
-                for (int j = 0; j < pTunningConfigDatas.Count; j++)
+                for (int j = 0; j < pTunningConfigDatas.Count && j < sizeof(UInt64); j++)
                 {
                     // ldValue builds up over the loop and is ORed back in each pass, so the
                     // earlier bytes are kept.
