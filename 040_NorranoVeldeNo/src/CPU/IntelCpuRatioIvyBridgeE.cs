@@ -217,7 +217,7 @@ namespace Norrano.VeldeNo.CPU
 
                 //Set each core turbo ratio limit to MSR                
                 NativeYccMethods.ReadMSR(MSR_TURBO_RATIO_LIMIT, out ulValue);
-                for (int i = 0; i < pTunningConfigDatas.Count; i++)
+                for (int i = 0; i < pTunningConfigDatas.Count && i < sizeof(UInt64); i++)
                 {                   
                     //clear old value for check bit and write data into value
                     ulValue = ulValue & ~((ulong)0xFF << i*8);
