@@ -1,0 +1,117 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using Norrano.Diagnostics;
+using Norrano.VeldeNo.Common;
+using Norrano.VeldeNo.Common.Overclock;
+using Norrano.VeldeNo.Overclock;
+using Norrano.Win32.YCC;
+using Xunit;
+
+namespace Norrano.Tests.VeldeNo
+{
+    /// <summary>
+    /// The CPU core voltage offset through OverclockAdvancedControl, over the stand-in board's
+    /// overclocking mailbox (stubs/board.ini [ocmailbox_vf]): an offset saved as the UI gives it
+    /// (signed, in the 11-bit field at bit 21) reads back as the same offset.
+    /// </summary>
+    [Collection("Stand-in board")]
+    public class CpuVoltageOffsetMendTests
+    {
+        const uint MSR_OC_MAILBOX = 0x150;
+        const int VcoreOffset = 0x1101;
+
+        static TuningConfigData Read(OverclockAdvancedControl control, int applicationId)
+        {
+            List<TuningConfigData> voltages = new List<TuningConfigData>();
+            control.GetData(OverClockControlTypes.Voltage, ref voltages);
+            return voltages.Single(d => d.ApplicationId == applicationId);
+        }
+
+        static void Save(OverclockAdvancedControl control, int offset)
+        {
+            List<SaveTunningConfigData> save = new List<SaveTunningConfigData>()
+            {
+                new SaveTunningConfigData() { ApplicationId = VcoreOffset, Type = TuningConfigDataType.Voltage, CurrentValue = unchecked((uint)offset), IsEditable = true }
+            };
+            bool reboot;
+            control.SetData(OverClockControlTypes.Voltage, ref save, out reboot);
+        }
+
+        [Fact]
+        public void OnCometLake_APositiveAndANegativeCoreOffsetReadBackAsSaved()
+        {
+            IntPtr affinity = Process.GetCurrentProcess().ProcessorAffinity;
+            new HardwareAid().WriteProcessor("Intel", 0x000A0655);   // family 6 model 0xA5: Comet Lake
+            try
+            {
+                OverclockAdvancedControl control = new OverclockAdvancedControl();
+
+                Save(control, 50);                                   // +50/1024 V
+                Assert.Equal(50u, Read(control, VcoreOffset).CurrentValue);
+                Assert.Equal(0x80000001u, Read(control, 0x8110).CurrentValue);   // the mode item: dynamic offset
+
+                Save(control, -10);
+                Assert.Equal(unchecked((uint)-10), Read(control, VcoreOffset).CurrentValue);
+            }
+            finally
+            {
+                ulong initial = 0x0004CD00UL | (0x11UL << 32) | (1UL << 63);
+                NativeYccMethodWrapper.WriteMSR(MSR_OC_MAILBOX, ref initial);
+                Process.GetCurrentProcess().ProcessorAffinity = affinity;
+                new HardwareAid().WriteProcessor(string.Empty, 0);   // nothing recorded
+            }
+        }
+
+        [Fact]
+        public void OnAlderLake_ASavedMillivoltOffsetReadsBackAsSaved()
+        {
+            IntPtr affinity = Process.GetCurrentProcess().ProcessorAffinity;
+            new HardwareAid().WriteProcessor("Intel", 0x00090672);   // family 6 model 0x97: Alder Lake
+            try
+            {
+                OverclockAdvancedControl control = new OverclockAdvancedControl();
+
+                Save(control, -50);                                  // -50 mV
+                Assert.Equal(unchecked((uint)-50), Read(control, VcoreOffset).CurrentValue);
+            }
+            finally
+            {
+                ulong initial = 0x0004CD00UL | (0x11UL << 32) | (1UL << 63);
+                NativeYccMethodWrapper.WriteMSR(MSR_OC_MAILBOX, ref initial);
+                Process.GetCurrentProcess().ProcessorAffinity = affinity;
+                new HardwareAid().WriteProcessor(string.Empty, 0);   // nothing recorded
+            }
+        }
+
+        [Fact]
+        public void OnRaptorLake_AStaticCoreVoltageAndAPositiveOffsetReadBackAsSaved()
+        {
+            IntPtr affinity = Process.GetCurrentProcess().ProcessorAffinity;
+            new HardwareAid().WriteProcessor("Intel", 0x000B0671);   // family 6 model 0xB7: Raptor Lake
+            try
+            {
+                OverclockAdvancedControl control = new OverclockAdvancedControl();
+
+                List<SaveTunningConfigData> save = new List<SaveTunningConfigData>()
+                {
+                    new SaveTunningConfigData() { ApplicationId = 0x1100, Type = TuningConfigDataType.Voltage, CurrentValue = 1250, IsEditable = true }   // 1.250 V
+                };
+                bool reboot;
+                control.SetData(OverClockControlTypes.Voltage, ref save, out reboot);
+                Assert.Equal(1250u, Read(control, 0x1100).CurrentValue);
+
+                Save(control, 50);                                   // +50 mV
+                Assert.Equal(50u, Read(control, VcoreOffset).CurrentValue);
+            }
+            finally
+            {
+                ulong initial = 0x0004CD00UL | (0x11UL << 32) | (1UL << 63);
+                NativeYccMethodWrapper.WriteMSR(MSR_OC_MAILBOX, ref initial);
+                Process.GetCurrentProcess().ProcessorAffinity = affinity;
+                new HardwareAid().WriteProcessor(string.Empty, 0);   // nothing recorded
+            }
+        }
+    }
+}
