@@ -113,5 +113,26 @@ namespace Norrano.Tests.VeldeNo
                 new HardwareAid().WriteProcessor(string.Empty, 0);   // nothing recorded
             }
         }
+
+        [Fact]
+        public void OnHaswellE_ANegativeCoreOffsetReadsBackAsSaved()
+        {
+            IntPtr affinity = Process.GetCurrentProcess().ProcessorAffinity;
+            new HardwareAid().WriteProcessor("Intel", 0x000306F2);   // family 6 model 0x3F: Haswell-E
+            try
+            {
+                OverclockAdvancedControl control = new OverclockAdvancedControl();
+
+                Save(control, -10);                                  // -10/1024 V
+                Assert.Equal(unchecked((uint)-10), Read(control, VcoreOffset).CurrentValue);
+            }
+            finally
+            {
+                ulong initial = 0x0004CD00UL | (0x11UL << 32) | (1UL << 63);
+                NativeYccMethodWrapper.WriteMSR(MSR_OC_MAILBOX, ref initial);
+                Process.GetCurrentProcess().ProcessorAffinity = affinity;
+                new HardwareAid().WriteProcessor(string.Empty, 0);   // nothing recorded
+            }
+        }
     }
 }
