@@ -1351,11 +1351,11 @@ namespace Norrano.Engine.EnvironmentControl.CoolingDevice.Fan
 
                         Hashtable ipcClientChannelProperties = new Hashtable();
 
-                        // WellKnownSidType.WorldSid = Everyone
-                        SecurityIdentifier mySID = new SecurityIdentifier(WellKnownSidType.WorldSid, null);
+                        // WellKnownSidType.BuiltinAdministratorsSid = Administrators
+                        SecurityIdentifier mySID = new SecurityIdentifier(WellKnownSidType.BuiltinAdministratorsSid, null);
                         NTAccount everyone = mySID.Translate(typeof(NTAccount)) as NTAccount;
 
-                        // Allow everyone can access service.
+                        // Allow the service (LocalSystem, an administrator) to call back.
                         ipcClientChannelProperties.Add("authorizedGroup", everyone.Value);
 
                         ipcClientChannelProperties.Add("portName", ipcClientPortName);
