@@ -823,7 +823,7 @@ namespace Norrano.Engine.EnvironmentControl.CoolingDevice.Fan
                         Dictionary<string, string> props = new Dictionary<string, string>();
 
                         //
-                        // Setup the dictionary object to provide rights for authenticated users. 
+                        // Setup the dictionary object to provide rights for the Built-in Administrators group. 
                         //
                         // ---- Local SYSTEM ----
                         // S-1-5-18
@@ -837,7 +837,7 @@ namespace Norrano.Engine.EnvironmentControl.CoolingDevice.Fan
                         // ---- Everyone ----
                         // S-1-1-0
                         //
-                        SecurityIdentifier si = new SecurityIdentifier(WellKnownSidType.WorldSid, null);
+                        SecurityIdentifier si = new SecurityIdentifier(WellKnownSidType.BuiltinAdministratorsSid, null);
                         NTAccount account = (si.Translate(typeof(NTAccount)) as NTAccount);
 
                         // Add the authorization properties needed for the Ipc channel
