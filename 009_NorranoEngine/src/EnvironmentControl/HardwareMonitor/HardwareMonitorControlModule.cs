@@ -430,7 +430,7 @@ namespace Norrano.Engine.EnvironmentControl.HardwareMonitor
                         serverCustinkProvider.TypeFilterLevel = System.Runtime.Serialization.Formatters.TypeFilterLevel.Full;
                         BinaryClientFormatterSinkProvider clientCustSinkProvider = new BinaryClientFormatterSinkProvider ( );
                         IDictionary propCustDictionary = new Dictionary<string, string> ( );
-                        SecurityIdentifier sid = new SecurityIdentifier(WellKnownSidType.WorldSid, null);
+                        SecurityIdentifier sid = new SecurityIdentifier(WellKnownSidType.BuiltinAdministratorsSid, null);
                         NTAccount account = sid.Translate(typeof(NTAccount)) as NTAccount;
 
                         propCustDictionary.Add ( "authorizedGroup", account.Value );
