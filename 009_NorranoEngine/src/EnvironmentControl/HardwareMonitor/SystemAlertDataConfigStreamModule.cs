@@ -600,7 +600,7 @@ namespace Norrano.Engine.EnvironmentControl.HardwareMonitor
 
 						//Properties.
 						System.Collections.Generic.Dictionary<string, string> dicPropertiesValue = new System.Collections.Generic.Dictionary<string, string>();
-						SecurityIdentifier worldSid = new SecurityIdentifier(WellKnownSidType.WorldSid, null);
+						SecurityIdentifier worldSid = new SecurityIdentifier(WellKnownSidType.BuiltinAdministratorsSid, null);
 						NTAccount worldAccount = worldSid.Translate(typeof(NTAccount)) as NTAccount;
 
 						dicPropertiesValue.Add("authorizedGroup", worldAccount.Value);
