@@ -534,7 +534,7 @@ namespace Norrano.Engine.EnvironmentControl.PowerManagementProtocol
                         BinaryClientFormatterSinkProvider clientSinkProvider = new BinaryClientFormatterSinkProvider();
 
                         Dictionary<string, string> propertyData = new Dictionary<string, string>();
-                        SecurityIdentifier sid = new SecurityIdentifier(WellKnownSidType.WorldSid, null);
+                        SecurityIdentifier sid = new SecurityIdentifier(WellKnownSidType.BuiltinAdministratorsSid, null);
                         NTAccount acc = sid.Translate(typeof(NTAccount)) as NTAccount;
 
                         propertyData.Add("authorizedGroup", acc.Value);
