@@ -412,7 +412,7 @@ namespace Norrano.Engine.VeldeNo.Overclock
 
 						Dictionary<string, string> hDictionary = new Dictionary<string, string>();
 
-						SecurityIdentifier hSecurityIdentifier = new SecurityIdentifier(WellKnownSidType.WorldSid, null);
+						SecurityIdentifier hSecurityIdentifier = new SecurityIdentifier(WellKnownSidType.BuiltinAdministratorsSid, null);
 						NTAccount hNTAccount = hSecurityIdentifier.Translate(typeof(NTAccount)) as NTAccount;
 
 						hDictionary.Add("authorizedGroup", hNTAccount.Value);
