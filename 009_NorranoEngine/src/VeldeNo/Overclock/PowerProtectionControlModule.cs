@@ -167,7 +167,7 @@ namespace Norrano.Engine.VeldeNo.Overclock
                         };
                         BinaryClientFormatterSinkProvider clientSinkProvider = new BinaryClientFormatterSinkProvider();
                         Dictionary<string, string> properties = new Dictionary<string, string>();
-                        NTAccount account = new SecurityIdentifier(WellKnownSidType.WorldSid, null).Translate(typeof(NTAccount)) as NTAccount;
+                        NTAccount account = new SecurityIdentifier(WellKnownSidType.BuiltinAdministratorsSid, null).Translate(typeof(NTAccount)) as NTAccount;
                         properties.Add("authorizedGroup", account.Value);
                         properties.Add("portName", portName);
                         properties.Add("exclusiveAddressUse", "false");
