@@ -432,7 +432,7 @@ namespace Norrano.Engine.VeldeNo.Overclock
                         //*** Setup the IPC on this proxy.
                         BinaryServerFormatterSinkProvider binServerProv = new BinaryServerFormatterSinkProvider();
                         Dictionary<string, string> dictProp = new Dictionary<string, string>();
-                        NTAccount everyone = (new System.Security.Principal.SecurityIdentifier(System.Security.Principal.WellKnownSidType.WorldSid, null).Translate(typeof(NTAccount))) as NTAccount;
+                        NTAccount everyone = (new System.Security.Principal.SecurityIdentifier(System.Security.Principal.WellKnownSidType.BuiltinAdministratorsSid, null).Translate(typeof(NTAccount))) as NTAccount;
 
                         binServerProv.TypeFilterLevel = System.Runtime.Serialization.Formatters.TypeFilterLevel.Full;
                         
