@@ -538,7 +538,7 @@ namespace Norrano.Engine.EnvironmentControl.CoolingDevice.Fan
                     // IPC channel the SDK uses from this user's processes to the COM server host
                     IDictionary properties = new Dictionary<string, string>();
 
-                    SecurityIdentifier objWorldAcct = new SecurityIdentifier (WellKnownSidType.WorldSid, null);
+                    SecurityIdentifier objWorldAcct = new SecurityIdentifier (WellKnownSidType.BuiltinAdministratorsSid, null);
                     NTAccount objWorldNTAcct = objWorldAcct.Translate (typeof(NTAccount)) as NTAccount;
                     properties.Add ("authorizedGroup", objWorldNTAcct.Value); 
 
