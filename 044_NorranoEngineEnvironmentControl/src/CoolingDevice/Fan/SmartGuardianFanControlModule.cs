@@ -909,7 +909,7 @@ namespace Norrano.Engine.EnvironmentControl.CoolingDevice.Fan
 						BinaryClientFormatterSinkProvider pBinaryClientFormatterSinkProvider = new BinaryClientFormatterSinkProvider();
 						System.Collections.Generic.Dictionary<string, string> channelProps = new System.Collections.Generic.Dictionary<string, string>();
 
-						NTAccount pntAccount = (new SecurityIdentifier(WellKnownSidType.WorldSid, null)).Translate(typeof(NTAccount)) as NTAccount;
+						NTAccount pntAccount = (new SecurityIdentifier(WellKnownSidType.BuiltinAdministratorsSid, null)).Translate(typeof(NTAccount)) as NTAccount;
 						channelProps.Add("authorizedGroup", pntAccount.Value);
 						channelProps.Add("portName", sPortName);
 						channelProps.Add("exclusiveAddressUse", "false");
