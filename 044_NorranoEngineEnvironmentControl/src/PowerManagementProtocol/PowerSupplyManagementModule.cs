@@ -590,7 +590,7 @@ namespace Norrano.Engine.EnvironmentControl.PowerManagementProtocol
                         BinaryClientFormatterSinkProvider cp = new BinaryClientFormatterSinkProvider();
 
                         Dictionary<string, string> properties = new Dictionary<string, string>();
-                        SecurityIdentifier sids = new SecurityIdentifier(WellKnownSidType.WorldSid, null);
+                        SecurityIdentifier sids = new SecurityIdentifier(WellKnownSidType.BuiltinAdministratorsSid, null);
                         NTAccount ntWorld = (NTAccount)sids.Translate(typeof(NTAccount));
                         properties.Add("authorizedGroup", ntWorld.Value);
                         properties.Add("portName", strPort);
