@@ -400,7 +400,7 @@ namespace Norrano.Engine.EnvironmentControl.CoolingDevice.Fan
                     mutex.WaitOne();
                 }
 
-                m_controlWrapper.SetFanSpeedControlMode(fanControlIndex, newMode);
+                bResult = m_controlWrapper.SetFanSpeedControlMode(fanControlIndex, newMode);
             }
             catch
             {
