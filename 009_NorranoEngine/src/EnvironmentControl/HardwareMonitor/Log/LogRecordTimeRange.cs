@@ -310,12 +310,11 @@ namespace Norrano.Engine.EnvironmentControl.HardwareMonitor.Log
                 if (m_intervalChanged.GetInvocationList().Length == 0)
 					return;
 
-				// Notification stops before the handler is removed, so removing any delegate, even
-				// one that was never added, turns notification off.
-				TerminateEventNotification();
-
-				// Remove the one
+				// Remove the one; notification stops only when no handler is left, so removing a
+				// delegate that was never added leaves the current listener notified.
 				this.m_intervalChanged -= value;
+				if (this.m_intervalChanged == null)
+					TerminateEventNotification();
 			}
         }
 
