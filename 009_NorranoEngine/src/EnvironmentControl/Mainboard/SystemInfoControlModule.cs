@@ -21,6 +21,7 @@ namespace Norrano.Engine.EnvironmentControl.Mainboard
         private const string STR_SUB_FEATURE_NAME = "SystemInfo";
 
         private ISystemInfoControlWrapper m_controlWrapper;
+        private static int s_channelRefCount = 0;
         #endregion
 
         #region Constructor/Destructor/Event
@@ -525,6 +526,7 @@ namespace Norrano.Engine.EnvironmentControl.Mainboard
                         }
                     }
 
+                    Interlocked.Increment(ref s_channelRefCount);
                     m_controlWrapper = (ISystemInfoControlWrapper)Activator.GetObject(typeof(ISystemInfoControlWrapper), proxyUrl);
 
                     IsEngineSupported = true;
@@ -552,7 +554,8 @@ namespace Norrano.Engine.EnvironmentControl.Mainboard
             {
                 if (m_ipcClientChannel != null)
                 {
-                    ChannelServices.UnregisterChannel(m_ipcClientChannel);
+                    if (Interlocked.Decrement(ref s_channelRefCount) == 0)
+                        ChannelServices.UnregisterChannel(m_ipcClientChannel);
                     m_ipcClientChannel = null;
                 }
             }
