@@ -22,6 +22,7 @@ namespace Norrano.Engine.EnvironmentControl.PowerManagementProtocol
         private const string STR_SUB_FEATURE_NAME = "PowerSupplyManagement";
 
         private IPowerSupplyManagementWrapper m_controlWrapper;
+        private static int s_channelRefCount = 0;
 
         private PowerSupplyManagementWrapperEventProxy m_eventProxyHandler;
         #endregion
@@ -556,6 +557,7 @@ namespace Norrano.Engine.EnvironmentControl.PowerManagementProtocol
                         }
                     }
 
+                    Interlocked.Increment(ref s_channelRefCount);
                     m_controlWrapper = (IPowerSupplyManagementWrapper)Activator.GetObject(typeof(IPowerSupplyManagementWrapper), proxyUrl);
 
                     IsEngineSupported = true;
@@ -583,7 +585,8 @@ namespace Norrano.Engine.EnvironmentControl.PowerManagementProtocol
             {
                 if (m_ipcClientChannel != null)
                 {
-                    ChannelServices.UnregisterChannel(m_ipcClientChannel);
+                    if (Interlocked.Decrement(ref s_channelRefCount) == 0)
+                        ChannelServices.UnregisterChannel(m_ipcClientChannel);
                     m_ipcClientChannel = null;
                 }
             }
