@@ -19,6 +19,7 @@ namespace Norrano.Engine.EnvironmentControl.CoolingDevice.Fan
         private const string STR_SUB_FEATURE_NAME = "HighAmperageFanHeaderManagement";
 
         private IHighAmperageFanHeaderManagementWrapper m_controlWrapper;
+        private static int s_channelRefCount = 0;
 
         private GeneralManagementWrapperEventProxy m_eventProxyHandler;
         private EventHandler m_wrapperChanged;
@@ -462,6 +463,7 @@ namespace Norrano.Engine.EnvironmentControl.CoolingDevice.Fan
                             RemotingConfiguration.RegisterWellKnownClientType(new WellKnownClientTypeEntry(typeof(IHighAmperageFanHeaderManagementWrapper), strURL));
                         }
                     }
+                    Interlocked.Increment(ref s_channelRefCount);
                     this.m_controlWrapper = (IHighAmperageFanHeaderManagementWrapper)Activator.GetObject(typeof(IHighAmperageFanHeaderManagementWrapper), strURL);
                     this.IsEngineSupported = true;
 
@@ -489,7 +491,8 @@ namespace Norrano.Engine.EnvironmentControl.CoolingDevice.Fan
             {
                 if (null != m_ipcClientChannel)
                 {
-                    ChannelServices.UnregisterChannel(this.m_ipcClientChannel);
+                    if (Interlocked.Decrement(ref s_channelRefCount) == 0)
+                        ChannelServices.UnregisterChannel(this.m_ipcClientChannel);
                     this.m_ipcClientChannel = null;
                 }
             }
