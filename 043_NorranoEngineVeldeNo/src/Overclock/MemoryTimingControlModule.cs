@@ -60,7 +60,7 @@ namespace Norrano.Engine.VeldeNo.Overclock
 
         ~MemoryTimingControlModule()
         {
-            this.Dispose(true);
+            this.Dispose(false);
         }
 
         #endregion Constructor & Destructor
