@@ -46,7 +46,7 @@ namespace Norrano.Engine.VeldeNo.Overclock
 
         ~PowerProtectionControlModule()
         {
-            this.Dispose(true);
+            this.Dispose(false);
         }
 
         public void Refresh()
