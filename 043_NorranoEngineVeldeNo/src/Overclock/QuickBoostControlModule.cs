@@ -47,7 +47,7 @@ namespace Norrano.Engine.VeldeNo.Overclock
 
         ~QuickBoostControlModule()
         {
-            Dispose(true);
+            Dispose(false);
         }
 
         #region Implemenet of the IQuickBoostControl
