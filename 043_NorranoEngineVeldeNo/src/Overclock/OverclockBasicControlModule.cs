@@ -47,7 +47,7 @@ namespace Norrano.Engine.VeldeNo.Overclock
 
         ~OverclockBasicControlModule()
         {
-            this.Dispose(true);
+            this.Dispose(false);
         }
 
         public void Refresh()
