@@ -61,7 +61,7 @@ namespace Norrano.Engine.VeldeNo.Overclock
 
         ~OverclockAdvancedControlModule()
         {
-            this.Dispose(true);
+            this.Dispose(false);
         }
 
         #endregion Constructor & Destructor
