@@ -90,7 +90,7 @@ namespace Norrano.Engine.EnvironmentControl.CoolingDevice.Fan
         // Destructor
         ~FanSwitchControlModule()
         {
-            Dispose(true);
+            Dispose(false);
         }
 
         #endregion
