@@ -38,7 +38,7 @@ namespace Norrano.Engine.EnvironmentControl.CoolingDevice.Fan {
             }
         }
         ~FanControlModule() {
-            Dispose(true);
+            Dispose(false);
         }
         public event EventHandler Changed;
         public event CalibrateStatusChangedEventHandler CalibrateStatusChanged;
