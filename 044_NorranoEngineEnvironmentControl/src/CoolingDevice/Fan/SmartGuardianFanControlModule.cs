@@ -60,7 +60,7 @@ namespace Norrano.Engine.EnvironmentControl.CoolingDevice.Fan
 		/// </summary>
 		~SmartGuardianFanControlModule() 
 		{
-			Dispose(true);
+			Dispose(false);
 		}
 
 		#endregion
