@@ -53,7 +53,7 @@ namespace Norrano.Engine.EnvironmentControl.CoolingDevice.Fan
 		// Destructor
 		~SmartFanEmbeddedControlSwitchModule()
 		{
-			this.Dispose(true);
+			this.Dispose(false);
 		}
 
 		/// <summary>Enable / Disable EDI - Embedded Control Switch</summary>
