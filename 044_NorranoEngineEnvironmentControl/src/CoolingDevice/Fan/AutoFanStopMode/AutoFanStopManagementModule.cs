@@ -53,7 +53,7 @@ namespace Norrano.Engine.EnvironmentControl.CoolingDevice.Fan.AutoFanStopMode
 
         ~AutoFanStopManagementModule()
         {
-            this.Dispose(true);
+            this.Dispose(false);
         }
 
         public int FanControlCount
