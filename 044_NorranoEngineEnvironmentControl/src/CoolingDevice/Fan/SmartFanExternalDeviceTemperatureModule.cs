@@ -59,7 +59,7 @@ namespace Norrano.Engine.EnvironmentControl.CoolingDevice.Fan
 		/// </summary>
 		~SmartFanExternalDeviceTemperatureModule() 
 		{
-			Dispose(true);
+			Dispose(false);
 		}
 
 		#endregion
