@@ -43,7 +43,7 @@ namespace Norrano.Engine.EnvironmentControl.HardwareMonitor
 
         ~HardwareMonitorControlModule()
         {
-            Dispose(true);
+            Dispose(false);
         }
 
         /// <summary>
