@@ -58,7 +58,7 @@ namespace Norrano.Engine.VeldeNo.Overclock
 
 		~MemoryTimingControlModule()
 		{
-			this.Dispose(true);
+			this.Dispose(false);
 		}
 
 		#endregion
