@@ -55,7 +55,7 @@ namespace Norrano.Engine.VeldeNo.Overclock
         }
         ~QuickBoostControlModule()
         {
-            Dispose(true);
+            Dispose(false);
         }
 
         #endregion
