@@ -43,7 +43,7 @@ namespace Norrano.Engine.VeldeNo.Overclock
 
         ~OverclockBasicControlModule()
         {
-            this.Dispose(true);
+            this.Dispose(false);
         }
 
         private void ReleaseObjectResources()
