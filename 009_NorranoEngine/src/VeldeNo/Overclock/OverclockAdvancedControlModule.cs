@@ -60,7 +60,7 @@ namespace Norrano.Engine.VeldeNo.Overclock
 
 		~OverclockAdvancedControlModule()
 		{
-			this.Dispose(true);
+			this.Dispose(false);
 		}
 
 		#endregion
