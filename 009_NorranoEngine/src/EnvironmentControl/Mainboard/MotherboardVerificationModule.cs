@@ -53,7 +53,7 @@ namespace Norrano.Engine.EnvironmentControl.Mainboard
 
         ~MotherboardVerificationModule()
         {
-            Dispose(true);
+            Dispose(false);
         }
 
         #endregion
