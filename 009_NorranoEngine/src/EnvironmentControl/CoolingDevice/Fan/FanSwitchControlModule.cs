@@ -45,7 +45,7 @@ namespace Norrano.Engine.EnvironmentControl.CoolingDevice.Fan
 
         ~FanSwitchControlModule()
         {
-            Dispose(true);
+            Dispose(false);
         }
 
         #region Properties
