@@ -51,8 +51,8 @@ namespace Norrano.Engine.EnvironmentControl.CoolingDevice.Fan
 
         ~FanControlModule()
         {
-            // Destruct all objects.
-            Dispose(true);
+            // Managed objects (the shared channel) are released only by Dispose.
+            Dispose(false);
         }
 
         #endregion
