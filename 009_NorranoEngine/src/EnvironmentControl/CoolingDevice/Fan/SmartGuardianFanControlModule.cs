@@ -57,7 +57,7 @@ namespace Norrano.Engine.EnvironmentControl.CoolingDevice.Fan
 
         ~SmartGuardianFanControlModule()
         {
-            Dispose(true);
+            Dispose(false);
         }
 
         #region Event
