@@ -48,7 +48,7 @@ namespace Norrano.Engine.EnvironmentControl.CoolingDevice.Fan
 
         ~SmartFanEmbeddedControlSwitchModule()
         {
-            Dispose(true);
+            Dispose(false);
         }
 
         #region ISmartFanEmbeddedControl Members
