@@ -46,7 +46,7 @@ namespace Norrano.Engine.EnvironmentControl.HardwareMonitor
 
 		~SystemAlertDataConfigStreamModule()
 		{
-			this.Dispose(true);
+			this.Dispose(false);
 		}
 
         public event SystemAlertEventHandler Changed;
