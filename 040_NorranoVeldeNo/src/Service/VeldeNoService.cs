@@ -117,12 +117,13 @@ namespace Norrano.VeldeNo.Service
 
             m_serviceMgr.Continue();
 
-            // No timeout: this polls every second until the state leaves Paused, and would wait
-            // forever if it stayed there.
-            while (m_serviceMgr.Status == ServiceControllerStatus.Paused)
+            // Polls every second, up to the status wait timeout, while the state stays Paused.
+            int waited = 0;
+            while (m_serviceMgr.Status == ServiceControllerStatus.Paused && waited < VAL_TIMEOUT_WAIT_FOR_STATUS)
             {
                 Thread.Sleep(1000);
                 m_serviceMgr.Refresh();
+                waited++;
             }
             Console.WriteLine("Status = " + m_serviceMgr.Status);
         }
@@ -138,12 +139,13 @@ namespace Norrano.VeldeNo.Service
 
             m_serviceMgr.Pause();
 
-            // No timeout: this loops until Paused is reached, so a service stuck in another state
-            // blocks the caller.
-            while (m_serviceMgr.Status != ServiceControllerStatus.Paused)
+            // Polls every second until Paused, giving up after the status wait timeout.
+            int waited = 0;
+            while (m_serviceMgr.Status != ServiceControllerStatus.Paused && waited < VAL_TIMEOUT_WAIT_FOR_STATUS)
             {
                 Thread.Sleep(1000);
                 m_serviceMgr.Refresh();
+                waited++;
             }
             Console.WriteLine("Status = " + m_serviceMgr.Status);
         }
