@@ -132,10 +132,12 @@ namespace Norrano.Engine.ServiceProcess
 			if (!this.m_serviceManager.CanPauseAndContinue) return;
 
 			this.m_serviceManager.Continue();
-			while (this.m_serviceManager.Status == ServiceControllerStatus.Paused)
+			int waited = 0;
+			while (this.m_serviceManager.Status == ServiceControllerStatus.Paused && waited < VAL_TIMEOUT_WAIT_FOR_STATUS)
 			{
 				Thread.Sleep(1000);
 				this.m_serviceManager.Refresh();
+				waited++;
 			}
 
 			Console.WriteLine("Status = " + this.m_serviceManager.Status.ToString());
@@ -154,10 +156,12 @@ namespace Norrano.Engine.ServiceProcess
 			if (!this.m_serviceManager.CanPauseAndContinue) return;
 
 			this.m_serviceManager.Pause();
-			while (this.m_serviceManager.Status != ServiceControllerStatus.Paused)
+			int waited = 0;
+			while (this.m_serviceManager.Status != ServiceControllerStatus.Paused && waited < VAL_TIMEOUT_WAIT_FOR_STATUS)
 			{
 				Thread.Sleep(1000);
 				this.m_serviceManager.Refresh();
+				waited++;
 			}
 
 			Console.WriteLine("Status = " + this.m_serviceManager.Status.ToString());
