@@ -136,10 +136,12 @@ namespace Norrano.Engine.Utilities
 
 
             m_serviceMgr.Continue();
-            while (m_serviceMgr.Status == ServiceControllerStatus.Paused)
+            int waited = 0;
+            while (m_serviceMgr.Status == ServiceControllerStatus.Paused && waited < VAL_TIMEOUT_WAIT_FOR_STATUS)
             {
                 System.Threading.Thread.Sleep(1000);
                 m_serviceMgr.Refresh();
+                waited++;
             }
             Console.WriteLine("Status = " + m_serviceMgr.Status);
         }
@@ -158,10 +160,12 @@ namespace Norrano.Engine.Utilities
             }
 
             m_serviceMgr.Pause();
-            while (m_serviceMgr.Status != ServiceControllerStatus.Paused)
+            int waited = 0;
+            while (m_serviceMgr.Status != ServiceControllerStatus.Paused && waited < VAL_TIMEOUT_WAIT_FOR_STATUS)
             {
                 System.Threading.Thread.Sleep(1000);
                 m_serviceMgr.Refresh();
+                waited++;
             }
             Console.WriteLine("Status = " + m_serviceMgr.Status);
         }
