@@ -286,11 +286,11 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tFAW;
                     memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", (MemoryTimingParameters)memoryTimingConfigData.Register);
-                    // tFAW is 6 bits at offset 16, so the register can hold at most 63 even though
-                    // the range offered goes up to 128.
+                    // tFAW is 6 bits at offset 16, so the register and the range offered hold at
+                    // most 63.
                     memoryTimingConfigData.CurrentValue = (int)UpdateMRC(tc_reg[1], RANK_A_TFAW_OFFSET, RANK_A_TFAW_MASK);
                     memoryTimingConfigData.IsEditable = true;
-                    memoryTimingConfigData.ValueRanges.Add(new MemoryTimingValueRange { Increment = 1, MaximumValue = 128, BaseValue = 5, Precision = 1 });
+                    memoryTimingConfigData.ValueRanges.Add(new MemoryTimingValueRange { Increment = 1, MaximumValue = 63, BaseValue = 5, Precision = 1 });
                     pMemoryTimingConfigDatas.Add(memoryTimingConfigData);
 
                     //tWR
@@ -446,7 +446,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", (MemoryTimingParameters)memoryTimingConfigData.Register);
                     memoryTimingConfigData.CurrentValue = (int)UpdateMRC(rank_reg[1], RANK_A_TFAW_OFFSET, RANK_A_TFAW_MASK);
                     memoryTimingConfigData.IsEditable = true;
-                    memoryTimingConfigData.ValueRanges.Add(new MemoryTimingValueRange { Increment = 1, MaximumValue = 128, BaseValue = 5, Precision = 1 });
+                    memoryTimingConfigData.ValueRanges.Add(new MemoryTimingValueRange { Increment = 1, MaximumValue = 63, BaseValue = 5, Precision = 1 });
                     pMemoryTimingConfigDatas.Add(memoryTimingConfigData);
 
                     //tWR - MC1
@@ -557,8 +557,8 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                         WriteMRC(MC1_Ch0, (uint)memoryTimingConfigData.CurrentValue, TC_TCL_OFFSET, TC_TCL_MASK);
                         break;
                     case MemoryTimingParameters.MemoryTimingParameters_tWCL:
-                        WriteMRC(MC0_Ch0 + TC_TRAS_D4, (uint)memoryTimingConfigData.CurrentValue, TC_TWCL_OFFSET, TC_TWCL_MASK);
-                        WriteMRC(MC1_Ch0 + TC_TRAS_D4, (uint)memoryTimingConfigData.CurrentValue, TC_TWCL_OFFSET, TC_TWCL_MASK);
+                        WriteMRC(MC0_Ch0, (uint)memoryTimingConfigData.CurrentValue, TC_TWCL_OFFSET, TC_TWCL_MASK);
+                        WriteMRC(MC1_Ch0, (uint)memoryTimingConfigData.CurrentValue, TC_TWCL_OFFSET, TC_TWCL_MASK);
                         break;
                     case MemoryTimingParameters.MemoryTimingParameters_tRAS:
                         WriteMRC(MC0_Ch0, (uint)memoryTimingConfigData.CurrentValue, TC_TRAS_OFFSET, TC_TRAS_MASK);
