@@ -2308,9 +2308,10 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
             c = 0;
             c |= OVERCLOCKING_REALTIME_TIMING_READ << 32;  //command = read
             c |= (ulong)index << 40;  //index
+            c |= (ulong)channel << 48;  //param1
             c |= 1UL << 63;
-            // The read side of the read-modify-write carries no channel. The preserved bits
-            // therefore come from the default read, whichever channel is then written.
+            // The read side carries the same channel as the write, so the preserved bits come
+            // from the channel that is then written.
             m_overclockingMailboxManager.Write(c);              //TL: Read Request MC_SRAM/MC_REG
             Thread.Sleep(10);
             m_overclockingMailboxManager.Read(out c);           //TL: Read Result data from Read Data Register (See Read Data Register Table)
