@@ -1886,6 +1886,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
             mailboxValue = 0;
             mailboxValue |= OVERCLOCKING_REALTIME_TIMING_READ << 32;
             mailboxValue |= (ulong)index << 40;
+            mailboxValue |= (ulong)channel << 48;
             mailboxValue |= 0x8000000000000000;
 
             m_overclockingMailboxManager.Write(mailboxValue);
@@ -1908,8 +1909,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
             mailboxValue |= tempValue;
             mailboxValue |= OVERCLOCKING_REALTIME_TIMING_WRITE << 32;
             mailboxValue |= (ulong)index << 40;
-            // The channel selector goes into bits 55:48. The read-back above carries no channel,
-            // so the other fields written to both channels come from the same single read image.
+            // The channel selector goes into bits 55:48, as in the read-back above.
             mailboxValue |= (ulong)channel << 48;
             mailboxValue |= 0x8000000000000000;
 
