@@ -366,6 +366,11 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                     return;
                 }
 
+                if (this.m_quickBoostConfigs.Count == 0)
+                {
+                    this.PrepareQuickBoostDataConfigs();
+                }
+
                 // The level is judged from the first CPUOverclocking entry alone. OFF is tested
                 // first, so a default value never reads as any other level.
                 if (CPUOverclockSources[0].CurrentValue == CPUOverclockSources[0].DefaultValue)
