@@ -843,8 +843,8 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 		}
 
 		/// <summary>
-		/// Level indexes follow the order built in PrepareQuickBoostDataConfigs. Graphics always
-		/// comes from the Standard entry whenever a boosted level is picked. LowerRange and unknown
+		/// Level indexes follow the order built in PrepareQuickBoostDataConfigs. Graphics comes
+		/// from the entry of the boosted level that is picked. LowerRange and unknown
 		/// levels use index 0 with ratio 0.
 		/// </summary>
 		protected override void RetrievePrimaryFrequency(QuickBoostLevels level, out uint pBclk, out uint pRatio, out uint pXMP, out uint pMemory, out uint pGFX)
@@ -897,7 +897,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
 			if (iIndex > 0)
 			{
-				pGFX	=	m_quickBoostConfigs[1].GFX;
+				pGFX	=	m_quickBoostConfigs[iIndex].GFX;
 			}
 			else
 			{
