@@ -836,9 +836,8 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
                 if (sLevel > 0)
                 {
-                    // Every level above slot 0 takes the GFX value of slot 1, not the GFX value of
-                    // its own slot.
-                    pGFX    = m_quickBoostConfigs[1].GFX;
+                    // Every level above slot 0 takes the GFX value of its own slot.
+                    pGFX    = m_quickBoostConfigs[sLevel].GFX;
                 }
                 else
                 {
