@@ -933,10 +933,10 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             // Memory is always taken from entry 0.
             pMemory = m_quickBoostConfigs[0].DDR;
             pXMP = dXMP;
-            // Every boosted level takes its graphics target from entry 1 (the Level2 values).
+            // Every boosted level takes its graphics target from its own entry.
             if (iLevel > 0)
             {
-                pGFX = m_quickBoostConfigs[1].GFX;
+                pGFX = m_quickBoostConfigs[iLevel].GFX;
             }
             else
             {
