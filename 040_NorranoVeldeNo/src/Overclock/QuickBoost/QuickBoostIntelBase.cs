@@ -342,10 +342,9 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost
             pBclk = IntelQuickBoost[0].BCLK;
             pMemory = IntelQuickBoost[0].DDR;
             pXMP = iXMP;
-            // Any level from One to Three takes graphics from entry 1 (QB1), not from its own
-            // entry.
+            // Any level from One to Three takes graphics from its own entry.
             if (iLevel > 0)
-                pGFX = IntelQuickBoost[1].GFX;
+                pGFX = IntelQuickBoost[iLevel].GFX;
             else
                 pGFX = IntelQuickBoost[0].GFX;
 
