@@ -189,8 +189,10 @@ namespace Norrano.VeldeNo.Overclock.Verification
             if (chipset == ComputerSystemHardware.Mainboard.SeriesChipsets.Haswell_Aylmer)
                 return;
 
-            // Assumes pCoreConfigDatas is not empty; an empty list throws here and the exception
-            // reaches AnalyzeConfig's caller.
+            // An empty core list leaves Vcore as it is.
+            if (pCoreConfigDatas.Count == 0)
+                return;
+
             chkRequire = CheckCoreOneRatioOverDefaultValue(pCoreConfigDatas[0].CurrentValue);
             if (chkRequire == false)
                 return;
