@@ -158,7 +158,10 @@ namespace Norrano.VeldeNo.Overclock.Verification
             if ( chipset == ComputerSystemHardware.Mainboard.SeriesChipsets.Haswell_Aylmer )
                 return;
 
-            // Assumes pCoreConfigDatas is not empty; an empty list throws here.
+            // An empty core list leaves Vcore as it is.
+            if (pCoreConfigDatas.Count == 0)
+                return;
+
             chkRequire = CheckCoreOneRatioOverDefaultValue(pCoreConfigDatas[0].CurrentValue);
             if (chkRequire == false)
                 return;
