@@ -1,0 +1,58 @@
+using System.Collections.Generic;
+
+using Norrano.Diagnostics;
+using Norrano.VeldeNo.Common.Overclock.Memory;
+using Norrano.VeldeNo.Overclock.Memory;
+using Norrano.Win32.YCC;
+using Xunit;
+
+namespace Norrano.Tests.VeldeNo
+{
+    /// <summary>
+    /// 040's DRAM timing writes on the stand-in board's Coffee Lake (stubs/board.ini): a value the
+    /// table offers but its register field cannot hold stays inside that field.
+    /// </summary>
+    [Collection("Stand-in board")]
+    public class MemoryTimingMendTests
+    {
+        [Fact]
+        public void ATRFCAboveTheNineBitField_LeavesTheRefreshFieldsBesideItAsTheyWere()
+        {
+            new HardwareAid().WriteProcessor("Intel", 0x000906ED);   // Coffee Lake, as [cpuid.0x1]
+            MemoryTimingControl control = new MemoryTimingControl();
+            List<MemoryTimingConfigData> restore = new List<MemoryTimingConfigData>();
+            control.GetConfig(ref restore);
+            uint before = ReadPhysical(0xFED1423C);                      // RFTP: tREFI, tRFC, tREFIx9
+            try
+            {
+                // The table offers tRFC up to 1023; the field holds 9 bits.
+                List<MemoryTimingConfigData> set = new List<MemoryTimingConfigData>()
+                {
+                    new MemoryTimingConfigData() { Register = MemoryTimingParameters.tRFC, CurrentValue = 600, IsEditable = true },
+                };
+                control.SetConfig(ref set);
+
+                uint after = ReadPhysical(0xFED1423C);
+                Assert.Equal(before & 0xFE00FFFFu, after & 0xFE00FFFFu);    // tREFI and tREFIx9 kept
+            }
+            finally
+            {
+                control.SetConfig(ref restore);
+                new HardwareAid().WriteProcessor(string.Empty, 0);
+            }
+        }
+
+        private static unsafe uint ReadPhysical(uint address)
+        {
+            System.IntPtr p = NativeYccMethodWrapper.MapMem(address, 4);
+            try
+            {
+                return *(uint*)p.ToPointer();
+            }
+            finally
+            {
+                NativeYccMethodWrapper.UnMapMem(p, 4);
+            }
+        }
+    }
+}
