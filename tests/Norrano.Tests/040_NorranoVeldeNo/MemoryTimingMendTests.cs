@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 
 using Norrano.Diagnostics;
 using Norrano.VeldeNo.Common.Overclock.Memory;
@@ -9,8 +10,9 @@ using Xunit;
 namespace Norrano.Tests.VeldeNo
 {
     /// <summary>
-    /// 040's DRAM timing writes on the stand-in board's Coffee Lake (stubs/board.ini): a value the
-    /// table offers but its register field cannot hold stays inside that field.
+    /// 040's DRAM timing writes on the stand-in board (stubs/board.ini): a value the table offers
+    /// but its register field cannot hold stays inside that field, and a per-channel entry is
+    /// written to its own channel.
     /// </summary>
     [Collection("Stand-in board")]
     public class MemoryTimingMendTests
@@ -37,6 +39,41 @@ namespace Norrano.Tests.VeldeNo
             }
             finally
             {
+                control.SetConfig(ref restore);
+                new HardwareAid().WriteProcessor(string.Empty, 0);
+            }
+        }
+
+        [Fact]
+        public void OnSkylake_ATRASEditedForChannelA_IsNotUndoneByChannelBsUnchangedEntry()
+        {
+            new HardwareAid().WriteProcessor("Intel", 0x000506E3);   // Skylake
+            MemoryTimingControl control = new MemoryTimingControl();
+            List<MemoryTimingConfigData> read = new List<MemoryTimingConfigData>();
+            control.GetConfig(ref read);
+            int tRasA = read.First(d => d.Register == MemoryTimingParameters.tRAS && d.Channel == MemoryChannel.ChannelA).CurrentValue;
+            int tRasB = read.First(d => d.Register == MemoryTimingParameters.tRAS && d.Channel == MemoryChannel.ChannelB).CurrentValue;
+            try
+            {
+                List<MemoryTimingConfigData> set = new List<MemoryTimingConfigData>()
+                {
+                    new MemoryTimingConfigData() { Register = MemoryTimingParameters.tRAS, Channel = MemoryChannel.ChannelA, CurrentValue = tRasA + 2, IsEditable = true },
+                    new MemoryTimingConfigData() { Register = MemoryTimingParameters.tRAS, Channel = MemoryChannel.ChannelB, CurrentValue = tRasB, IsEditable = true },
+                };
+                control.SetConfig(ref set);
+
+                read.Clear();
+                control.GetConfig(ref read);
+                Assert.Equal(tRasA + 2, read.First(d => d.Register == MemoryTimingParameters.tRAS && d.Channel == MemoryChannel.ChannelA).CurrentValue);
+                Assert.Equal(tRasB, read.First(d => d.Register == MemoryTimingParameters.tRAS && d.Channel == MemoryChannel.ChannelB).CurrentValue);
+            }
+            finally
+            {
+                List<MemoryTimingConfigData> restore = new List<MemoryTimingConfigData>()
+                {
+                    new MemoryTimingConfigData() { Register = MemoryTimingParameters.tRAS, Channel = MemoryChannel.ChannelA, CurrentValue = tRasA, IsEditable = true },
+                    new MemoryTimingConfigData() { Register = MemoryTimingParameters.tRAS, Channel = MemoryChannel.ChannelB, CurrentValue = tRasB, IsEditable = true },
+                };
                 control.SetConfig(ref restore);
                 new HardwareAid().WriteProcessor(string.Empty, 0);
             }
