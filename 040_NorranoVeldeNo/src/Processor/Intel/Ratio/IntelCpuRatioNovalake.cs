@@ -383,8 +383,8 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
         /// <summary>
         /// Reads the default per-core ratio for one P-core through the mailbox read command 0x02.
         /// The core index is split into a group of four (bits 40 and up) and a byte within the
-        /// returned value: core 6 gives group 1, byte 2, which is bits 16–23. iPerCoreRatio is
-        /// never set from hardware here and stays 0, so callers fall back to the default value.
+        /// returned value: core 6 gives group 1, byte 2, which is bits 16–23. iPerCoreRatio is the
+        /// low byte of the per-core read command 0x1C on that core.
         /// When the lock cannot be taken, the method returns with the starting value of 35. When
         /// the read throws, both outputs are 0.
         /// </summary>
@@ -436,6 +436,13 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 m_overclockingMailboxManager.Read(out ullMsrValue);
 
                 iPerCoreD4Ratio = iPerCoreD4Ratio = Convert.ToInt32((ullMsrValue >> (BankSelection * 8)) & 0xff);
+
+                // Current per core ratio of the processor this thread runs on
+                ullMsrValue = 0x8000000000000000;
+                ullMsrValue |= (OVERCLOCKING_PERCORE_COMMAND_READ << 32);
+                m_overclockingMailboxManager.Write(ullMsrValue);
+                m_overclockingMailboxManager.Read(out ullMsrValue);
+                iPerCoreRatio = Convert.ToInt32(ullMsrValue & 0xff);
             }
             catch
             {
@@ -557,9 +564,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             UInt64 mask = 0;
             UInt64 threadSelection = 0;
             Process process = null;
-            Boolean bCpuThreadCountGreatThanCoreCount = false;
             UInt32 i;
-            UInt32 bigCores;
             var pValue = 0;
             UInt32 currentRatio = 0;
 
@@ -596,12 +601,17 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 mask |= 0x8000000000000000;
 
                 i = ThreadCount;
-                RetrieveBigCoreCount(out bigCores, out bCpuThreadCountGreatThanCoreCount);
-                // Loops over ThreadCount logical processors and reads CoreType[j] for each one.
-                // The affinity is moved before every mailbox access because the mailbox answers
-                // for whichever processor the thread runs on.
+                // Loops over ThreadCount logical processors. CoreType holds one entry per core, so
+                // only the first thread of each core is visited when multithreading. The affinity
+                // is moved before every mailbox access because the mailbox answers for whichever
+                // processor the thread runs on.
                 for (int j = 0; j < i; j++)
                 {
+                    if (Layout.IsMultiThread && (j % 2) != 0)
+                    {
+                        continue;
+                    }
+                    int coreIndex = Layout.IsMultiThread ? j / 2 : j;
                     // A managed affinity mask is held in an IntPtr. Processors from index 31 on
                     // are all pinned to processor 30 (mask 0x40000000), so the top bit of a 32-bit
                     // mask is never set.
@@ -616,17 +626,16 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                         process.ProcessorAffinity = (IntPtr)threadSelection;
                     }
                     currentRatio = 0;
-                    UInt32 threadType = CoreType[j];
+                    UInt32 threadType = CoreType[coreIndex];
                     switch (threadType)
                     {
-                        // A PCORE_LOW thread takes the entry at index bigCores. That is the P-core
-                        // count, or twice that count when threads outnumber cores, as
-                        // RetrieveBigCoreCount works it out. A PCORE_HIGH thread takes the next
+                        // A PCORE_LOW thread takes the entry at index Layout.BigCoreCount, the single
+                        // entry after the P-core list. A PCORE_HIGH thread takes the next
                         // unused entry, counting up from index 0 through pValue. The order of
                         // entries in the save list therefore has to follow the order in which
                         // PCORE_HIGH threads appear.
                         case (UInt32)THREAD_TYPE.PCORE_LOW:
-                            currentRatio = pSaveTunningConfigDatas[(int)bigCores].CurrentValue;
+                            currentRatio = pSaveTunningConfigDatas[(int)Layout.BigCoreCount].CurrentValue;
                             break;
                         case (UInt32)THREAD_TYPE.PCORE_HIGH:
                             currentRatio = pSaveTunningConfigDatas[pValue].CurrentValue;
@@ -638,7 +647,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
                     // E-core threads are skipped, so their ratio is left unchanged here. They are
                     // handled through MSR_ATOM_RATIO_LIMIT in WriteMsrTurboRatioLimit.
-                    if (THREAD_TYPE.ATOM != (THREAD_TYPE)CoreType[j])
+                    if (THREAD_TYPE.ATOM != (THREAD_TYPE)CoreType[coreIndex])
                     {
                         msrValue = mask;
                         m_overclockingMailboxManager.Write(msrValue);
@@ -987,7 +996,14 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                             YCC.NativeYccMethodWrapper.WriteMSR(HWP, ref msrValue);
 
                             msrValue &= 0xFFFFFFFFFFFF0000;
-                            msrValue |= (ratioValue << 8 | ratioValue);
+                            if (ratioValue == 0)
+                            {
+                                msrValue |= (cpuRatio << 8) | cpuRatio;
+                            }
+                            else
+                            {
+                                msrValue |= (ratioValue << 8 | ratioValue);
+                            }
                             YCC.NativeYccMethodWrapper.WriteMSR(HWP, ref msrValue);
                         }
                     }
@@ -1023,27 +1039,6 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             finally
             {
                 m_overclockingMailboxManager.Unlock();
-            }
-        }
-
-        /// <summary>
-        /// Returns the P-core count, doubled when threads outnumber cores.
-        /// WriteOcMailBoxPerCoreRatio uses it as the list index for PCORE_LOW threads.
-        /// </summary>
-        private void RetrieveBigCoreCount(out UInt32 cpuBigCoreCount, out Boolean bCpuThreadCountGreatThanCoreCount)
-        {
-            bCpuThreadCountGreatThanCoreCount = false;
-            cpuBigCoreCount = 0;
-
-            if (ThreadCount > CoreCount)
-            {
-                bCpuThreadCountGreatThanCoreCount = true;
-                cpuBigCoreCount = Layout.BigCoreCount * 2;
-            }
-            else
-            {
-                bCpuThreadCountGreatThanCoreCount = false;
-                cpuBigCoreCount = Layout.BigCoreCount;
             }
         }
 
@@ -1946,8 +1941,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
         /// hyper-threading it steps two logical processors at a time, so entry k describes the core
         /// whose first thread is logical processor 2k. For example, with 8 two-thread P-cores
         /// followed by 16 E-cores and ThreadCount 32, it probes processors 0, 2, 4 … 30 and adds 16
-        /// entries. WriteOcMailBoxPerCoreRatio indexes this list by logical-processor number, so
-        /// that caller relies on the list being at least as long as the loop there runs.
+        /// entries. WriteOcMailBoxPerCoreRatio indexes this list by core.
         /// </summary>
         private void SortingPCore(Boolean bMultiThread)
         {
