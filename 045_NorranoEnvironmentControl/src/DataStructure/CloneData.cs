@@ -12,7 +12,7 @@ namespace Norrano.EnvironmentControl.DataStructure
     {
         /// <summary>
         /// Returns with nothing written when either side is null, the smart-mode entry counts
-        /// differ, or the destination has no fixed-mode config. All of these checks run before the
+        /// differ, or either side has no fixed-mode config. All of these checks run before the
         /// first write.
         /// </summary>
         public static void Copy(SmartFanConfig destinationData, SmartFanConfig sourceData)
@@ -28,7 +28,7 @@ namespace Norrano.EnvironmentControl.DataStructure
                 return;
             }
 
-            if (destinationData.FixedModeConfig == null)
+            if (destinationData.FixedModeConfig == null || sourceData.FixedModeConfig == null)
             {
                 return;
             }
