@@ -24,9 +24,8 @@ namespace Norrano.EnvironmentControl.Common
 			// of items; a count mismatch copies nothing, not even Mode.
 			if (sourceData.SmartModeConfig.Count != destinationData.SmartModeConfig.Count) return;
 
-			// FixedModeConfig on the source is read without a null check, so callers must supply a
-			// source whose FixedModeConfig is set.
-			if (destinationData.FixedModeConfig == null) return;
+			// Either side without a FixedModeConfig copies nothing.
+			if (destinationData.FixedModeConfig == null || sourceData.FixedModeConfig == null) return;
 						
 			destinationData.Mode = sourceData.Mode;
 
