@@ -207,9 +207,10 @@ namespace Norrano.EasyFunctions.Utilities
 				{
 					return;
 				}
-				// Parsing the text form accepts DWORD or numeric strings; a negative DWORD reads
-				// back as a negative int and fails uint.Parse.
-				pDwordValue = uint.Parse(registryKey2.GetValue(valueName, 0).ToString());
+				// Parsing the text form accepts DWORD or numeric strings; a DWORD comes back as a
+				// signed int and its bits are taken as unsigned, so -1 reads as 4294967295.
+				object rawValue = registryKey2.GetValue(valueName, 0);
+				pDwordValue = (rawValue is int) ? unchecked((uint)(int)rawValue) : uint.Parse(rawValue.ToString());
 			}
 			catch (Exception)
 			{
@@ -231,9 +232,8 @@ namespace Norrano.EasyFunctions.Utilities
 			{
 				RegistryKey registryKey = RegistryKey.OpenBaseKey(hKey, RegistryView.Default);
 				RegistryKey registryKey2 = registryKey.CreateSubKey(subKey);
-				// The registry stores DWORD as int, so values above int.MaxValue may be rejected
-				// here.
-				registryKey2.SetValue(valueName, dwordValue, RegistryValueKind.DWord);
+				// The registry stores DWORD as int, so the value's bits are passed as int.
+				registryKey2.SetValue(valueName, unchecked((int)dwordValue), RegistryValueKind.DWord);
 			}
 			catch (Exception)
 			{
