@@ -198,9 +198,13 @@ namespace Norrano.VeldeNo.Common
                     destData = pDestDatas[iFindIndex];
 
                     //translate datas
-                    RetrieveCurrentValue(destData, data.CurrentIndex, out iRetVal);
-                    // An index past the end of all ranges stores 0.
-                    destData.CurrentValue = iRetVal;
+                    // An index past the end of all ranges stores 0; an index of -1 keeps the raw
+                    // value.
+                    if (data.CurrentIndex != -1)
+                    {
+                        RetrieveCurrentValue(destData, data.CurrentIndex, out iRetVal);
+                        destData.CurrentValue = iRetVal;
+                    }
 
                     // Brings ActiveIndex in line with the selection just stored.
                     data.ActiveIndex = data.CurrentIndex;
