@@ -137,8 +137,12 @@ namespace Norrano.VeldeNo.Common.Overclock.Memory
                 if (_foundIndex != -1)
                 {
                     MemoryTimingConfigData single = pDestDatas[_foundIndex];
-                    this.RetrieveCurrentValue(single, data.CurrentIndex, out _value);
-                    single.CurrentValue = _value;
+                    // An index of -1 (raw value in no option) keeps the raw value.
+                    if (data.CurrentIndex != -1)
+                    {
+                        this.RetrieveCurrentValue(single, data.CurrentIndex, out _value);
+                        single.CurrentValue = _value;
+                    }
 					// Marks the selection as applied, so IsChanged reads false afterwards.
 					data.ActiveIndex = data.CurrentIndex;
                 }
@@ -168,8 +172,11 @@ namespace Norrano.VeldeNo.Common.Overclock.Memory
                 {
                     // Working on a clone keeps the caller's list unchanged.
                     MemoryTimingConfigData single = (MemoryTimingConfigData)sourceData[_foundIndex].Clone();
-                    this.RetrieveCurrentValue(single, data.CurrentIndex, out _value);
-                    single.CurrentValue = _value;
+                    if (data.CurrentIndex != -1)
+                    {
+                        this.RetrieveCurrentValue(single, data.CurrentIndex, out _value);
+                        single.CurrentValue = _value;
+                    }
                     destniationData.Add(single);
                 }
             }
