@@ -353,11 +353,10 @@ namespace Norrano.VeldeNo.DataStructure
             {
                 throw new System.IO.FileNotFoundException();
             }
-            // All four lists must be non-empty. A write made with this overload is read back in
-            // full only by the five-list Read.
-            if (pFrequencyAlertConfigs.Count == 0
-                || pVoltageAlertConfigs.Count == 0
-                || pFanAlertConfigs.Count == 0
+            // The fan and temperature lists must be non-empty; the frequency and voltage lists may
+            // be empty, as on a system without such sensors. A write made with this overload is
+            // read back in full only by the five-list Read.
+            if (pFanAlertConfigs.Count == 0
                 || pTemperatureAlertConfigs.Count == 0)
             {
                 throw new System.ArgumentException();
