@@ -132,11 +132,15 @@ namespace Norrano.Engine.EnvironmentControl.HardwareMonitor.Log
         }
 
         /// <summary>
-        /// The old watcher is replaced without being disposed, and it stays subscribed to these
-        /// handlers.
+        /// The old watcher is stopped and disposed before a new one replaces it.
         /// </summary>
         private void FileWatcher_Error(object sender, ErrorEventArgs e)
         {
+            if (m_fileWatcher != null)
+            {
+                m_fileWatcher.EnableRaisingEvents = false;
+                m_fileWatcher.Dispose();
+            }
             InitFileSystemWatcher();
         }
 
