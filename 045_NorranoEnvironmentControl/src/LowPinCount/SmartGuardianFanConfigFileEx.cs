@@ -53,11 +53,11 @@ namespace Norrano.EnvironmentControl.LowPinCount
             try
             {
                 XmlSerializer xmlSerializer = new XmlSerializer(typeof(SmartGuardianFanConfig));
-                // The stream is only closed on success; if Deserialize throws, the file handle
-                // stays open until it is finalized.
-                System.IO.Stream reader = new System.IO.FileStream(FilePath, System.IO.FileMode.Open);
-                pSmartGuardianFanConfig = (SmartGuardianFanConfig)xmlSerializer.Deserialize(reader);
-                reader.Close();
+                // The stream is closed also when Deserialize throws.
+                using (System.IO.Stream reader = new System.IO.FileStream(FilePath, System.IO.FileMode.Open))
+                {
+                    pSmartGuardianFanConfig = (SmartGuardianFanConfig)xmlSerializer.Deserialize(reader);
+                }
             }
             catch
             {
