@@ -120,9 +120,8 @@ namespace Norrano.EnvironmentControl.Common
 					if (slopeDiffVal > 0.1) return isEqual;
 
 					// When slopes differ but fall within tolerance, the entry still matches only
-					// if A's full-speed limit equals B's start limit, a cross-field test that
-					// applies only in this branch.
-					if (configA.TemperatureLimitValueOfFanFullSpeed != configB.TemperatureLimitValueOfFanStart) return isEqual;
+					// if both full-speed limits are equal.
+					if (configA.TemperatureLimitValueOfFanFullSpeed != configB.TemperatureLimitValueOfFanFullSpeed) return isEqual;
 				}
 			}
 
