@@ -223,7 +223,8 @@ namespace Norrano.Engine.EnvironmentControl.HardwareMonitor.Log
             }
             catch
             {
-                isOpened = false;
+                // A file that exists but cannot be read now is kept and appended to, not rewritten.
+                isOpened = true;
             }
 
             return isOpened;
