@@ -143,8 +143,8 @@ namespace Norrano.Engine.EnvironmentControl.HardwareMonitor.Log
         }
 
         /// <summary>
-        /// Returns true only when the file exists and its first line has text; a read error counts
-        /// as not usable and leads to the file being overwritten.
+        /// Returns true when the file exists and its first line has text, or when it cannot be read
+        /// now (then it is kept and appended to, not overwritten).
         /// </summary>
         protected virtual bool OpenExistingLogFile()
         {
@@ -170,7 +170,8 @@ namespace Norrano.Engine.EnvironmentControl.HardwareMonitor.Log
             }
             catch
             {
-                bRet = false;
+                // A file that exists but cannot be read now is kept and appended to, not rewritten.
+                bRet = true;
             }
 
             return bRet;
