@@ -23,7 +23,7 @@ namespace Norrano.Tests.Engine
     /// process (WindowsIdentity.User, not implemented under Mono), unless a channel of its name is
     /// registered already, as the first module of a process leaves it for the next: the fixture
     /// registers that channel as the first module would, less the account, and keeps a module
-    /// holding it (a module unregisters its channel when it is disposed or finalized).
+    /// holding it (a module unregisters its channel when it is disposed).
     /// </summary>
     public sealed class EnvironmentControlEngineFixture : IDisposable
     {
