@@ -818,7 +818,10 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
             // share one read. If a read leaves the mode list empty, the next call tries again.
             if (m_biosFanControlModeList.Count == 0)
             {
-                RetrieveBiosFanControlConfigs(ref m_biosFanControlModeList, ref m_biosFanControlStopEnableList);
+                if (false == RetrieveBiosFanControlConfigs(ref m_biosFanControlModeList, ref m_biosFanControlStopEnableList))
+                {
+                    m_biosFanControlModeList.Clear();
+                }
             }
 
             // The mode list and the stop list are checked separately. If either is empty, the
