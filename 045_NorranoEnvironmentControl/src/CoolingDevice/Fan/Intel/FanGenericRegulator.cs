@@ -1070,9 +1070,15 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel
             try
             {
                 nVirtualIndex = fanControlIndex;
-                // No virtual-to-physical mapping or H2RAM offset is applied here, so the index
-                // goes to the ITE chip as given.
-                m_iteMgr.GetTemperatureInputSelection(nVirtualIndex, false, out nTemperatureInputIndex);
+                // As in the other overload, the index is shifted past the H2RAM controls and
+                // mapped to its ITE port before the chip is read (an H2RAM control has no ITE
+                // port and reads 0).
+                if (H2RamFlag)
+                {
+                    nVirtualIndex = fanControlIndex - m_iteH2RamManager.FanControlRegisterCount;
+                }
+
+                m_iteMgr.GetTemperatureInputSelection(m_virtual2PhysicalFanControlTable.Virtual2PhysicalIndex(nVirtualIndex), false, out nTemperatureInputIndex);
                 pTemperatureInputSelection = nTemperatureInputIndex;
             }
             catch
