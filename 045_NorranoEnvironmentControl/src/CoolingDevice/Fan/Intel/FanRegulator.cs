@@ -905,9 +905,15 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel
 
             try
             {
-                // This overload passes the control index to the chip unmapped, always with the
-                // flag false, and returns the raw index.
+                // As in the other overload, the index is shifted past the H2RAM controls and
+                // mapped to its ITE port (an H2RAM control has none and reads 0); the chip is
+                // read always with the flag false, and the raw index is returned.
                 physicalIndex = fanControlIndex;
+                if (true == H2RamFlag)
+                {
+                    physicalIndex = fanControlIndex - this.m_iteH2RamManager.FanControlRegisterCount;
+                }
+                physicalIndex = this.m_virtual2PhysicalFanControlTable.Virtual2PhysicalIndex(physicalIndex);
                 this.m_iteMgr.GetTemperatureInputSelection(physicalIndex, false, out temperatureInputIndex);
                 pTemperatureInputSelection = temperatureInputIndex;
             }
