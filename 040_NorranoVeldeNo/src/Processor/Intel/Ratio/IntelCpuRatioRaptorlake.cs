@@ -397,9 +397,13 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 this.m_overclockingMailboxManager.Write((regValue));
                 this.m_overclockingMailboxManager.Read(out regValue);
 
-                // Only the default ratio is filled in from the reply, so iPerCoreRatio stays 0 on
-                // success and the caller falls back to this value.
                 iPerCoreD4Ratio = iPerCoreD4Ratio = Convert.ToInt32((regValue >> (8 * offset)) & 0xFF);
+
+                // Current per core ratio of the processor this thread runs on
+                regValue = (0x01UL << 63) | (OVERCLOCKING_PERCORE_COMMAND_READ << 32);
+                this.m_overclockingMailboxManager.Write((regValue));
+                this.m_overclockingMailboxManager.Read(out regValue);
+                iPerCoreRatio = Convert.ToInt32(regValue & 0xFF);
                 return;
             }
             catch
