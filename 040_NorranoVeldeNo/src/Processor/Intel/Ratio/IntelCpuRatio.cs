@@ -574,6 +574,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
         {
             UInt64 ulValue = 0;
             UInt64 ulRatioValue = 0;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
             try
             {
@@ -614,7 +615,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 {
                     // The performance control register is per logical processor. The process is
                     // pinned to each thread in turn so that the write reaches every thread. The
-                    // affinity is left on the last thread afterwards.
+                    // affinity is restored afterwards.
                     Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                     NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref ulValue);
                 }
@@ -624,6 +625,10 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             catch
             {
                 throw;
+            }
+            finally
+            {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
             }
         }
 
@@ -854,6 +859,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
         {
             UInt64 msrPerfCtl = 0;
             UInt64 msrTurboRatio = 0;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
             NativeYccMethodWrapper.ReadMSR(MSR_IA32_PERF_CTL, out msrPerfCtl);
             // This mask also clears bits 32 to 63 of the performance control value, not only the
@@ -880,11 +886,13 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                 NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref msrPerfCtl);
             }
+            Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
         }
         protected virtual void EnableSavingMode(int iMode)
         {
             UInt64 msrPerfCtl = 0;
             UInt64 msrTurboRatio = 0;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
             NativeYccMethodWrapper.ReadMSR(MSR_IA32_PERF_CTL, out msrPerfCtl);
             msrPerfCtl &= 0xFFFF00FF;
@@ -908,6 +916,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                 NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref msrPerfCtl);
             }
+            Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
         }
         protected virtual void RetrieveUncorRatioMsr(out uint pCurrentUncoreRatio)
         {
