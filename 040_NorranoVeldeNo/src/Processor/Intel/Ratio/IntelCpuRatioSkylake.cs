@@ -91,6 +91,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 			ulong num2 = 0UL;
 			ulong num3 = 0UL;
 			ulong num4 = 0UL;
+			IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 			if (pSaveTunningConfigDatas.Count == 0)
 			{
 				return;
@@ -165,6 +166,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 			}
 			finally
 			{
+				Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
 				m_overclockingMailboxManager.Unlock();
 			}
 		}
@@ -280,6 +282,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 		{
 			ulong num = 0UL;
 			ulong num2 = 0UL;
+			IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 			try
 			{
 				NativeYccMethodWrapper.ReadMSR(MSR_IA32_PERF_CTL, out num);
@@ -305,6 +308,10 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 			catch
 			{
 				throw;
+			}
+			finally
+			{
+				Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
 			}
 		}
 
@@ -356,6 +363,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 			ulong num3 = 0UL;
 			ulong num4 = 0UL;
 			ulong num5 = 0UL;
+			IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 			if (m_overclockingMailboxManager == null)
 			{
 				return;
@@ -412,6 +420,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 			}
 			finally
 			{
+				Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
 				m_overclockingMailboxManager.Unlock();
 			}
 		}
