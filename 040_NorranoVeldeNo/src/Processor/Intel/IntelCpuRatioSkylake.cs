@@ -159,6 +159,7 @@ namespace Norrano.VeldeNo.Processor.Intel
          UInt64 turboRadioValue = 0;
          UInt64 ratioLimitValue = 0;
          UInt64 multiCoreRatio = 0;
+         IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
          if (pSaveTunningConfigDatas.Count == 0)
             return;
@@ -184,7 +185,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                MSRValue |= (turboRadioValue << 8);
 
             // PERF_CTL is per logical processor, so the thread is pinned to each CPU in turn
-            // before writing. Affinity is not restored afterward, and the shift limits this to 32
+            // before writing. Affinity is restored afterward, and the shift limits this to 32
             // CPUs.
             for (Int32 count = 0; count < ThreadCount; count++)
             {
@@ -234,6 +235,10 @@ namespace Norrano.VeldeNo.Processor.Intel
          catch
          {
             throw;
+         }
+         finally
+         {
+            Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
          }
       }
 
@@ -354,6 +359,7 @@ namespace Norrano.VeldeNo.Processor.Intel
       {
          UInt64 turboRadioValue = 0;
          UInt64 powerCtlValue = 0;
+         IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
          try
          {
             // Saving mode sets a target ratio of 0xC (12). Off restores the one-core turbo limit.
@@ -380,6 +386,10 @@ namespace Norrano.VeldeNo.Processor.Intel
          catch
          {
             throw;
+         }
+         finally
+         {
+            Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
          }
 
       }
@@ -490,6 +500,7 @@ namespace Norrano.VeldeNo.Processor.Intel
          UInt64 cpuRatioValue = 0;
          UInt64 uncorRatioValue = 0;
          UInt64 powerCtlValue = 0;
+         IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
          try
          {
             NativeYccMethods.ReadMSR(0xce, out uncorRatioValue);			// Max limit ratio
@@ -541,6 +552,10 @@ namespace Norrano.VeldeNo.Processor.Intel
          catch
          {
             throw;
+         }
+         finally
+         {
+            Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
          }
       }
 
