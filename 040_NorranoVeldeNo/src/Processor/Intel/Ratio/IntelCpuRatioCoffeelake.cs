@@ -117,6 +117,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             ulong freq = 0;
             ulong turboLimit = 0;
             ulong coreratios = 0;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
             if (pSaveTunningConfigDatas.Count == 0)
                 return;
@@ -154,7 +155,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 for (int ii = 0; ii < ThreadCount; ii++)
                 {
                     // Each write lands on one logical processor, so affinity is pinned to each
-                    // thread in turn. Affinity stays pinned to the last thread afterwards.
+                    // thread in turn. Affinity is restored afterwards.
                     Process.GetCurrentProcess().ProcessorAffinity = ((IntPtr)(1L << ii));
                     NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref turboRatioMsrValue64);
                 }
@@ -197,6 +198,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             }
             finally
             {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
                 m_overclockingMailboxManager.Unlock();
             }
         }
@@ -332,6 +334,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
         {
             ulong turboLimitValue = 0;
             ulong turboRatioMsrValue64 = 0;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
             try
             {
@@ -359,6 +362,10 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             catch
             {
                 throw;
+            }
+            finally
+            {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
             }
         }
 
@@ -409,6 +416,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             ulong maxTurboRatio = 0;
             ulong pTurboLimitValue = 0;
             ulong perfCtrlValue = 0;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
             if (m_overclockingMailboxManager == null)
                 return;
@@ -472,6 +480,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             }
             finally
             {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
                 m_overclockingMailboxManager.Unlock();
             }
         }
