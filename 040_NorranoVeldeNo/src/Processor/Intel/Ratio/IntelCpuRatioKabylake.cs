@@ -60,6 +60,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             ulong ratio = 0;
             ulong msrData2 = 0;
             ulong ratioLimit = 0;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
             if (pSaveTunningConfigDatas.Count == 0)
             {
                 return;
@@ -95,8 +96,8 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
                 }                
                 // Each write is pinned to one logical processor through process affinity, because
-                // an MSR write lands on the thread it runs on. The affinity is left on the
-                // last thread afterwards.
+                // an MSR write lands on the thread it runs on. The affinity is restored
+                // in finally.
                 for (int i = 0; i < (int)ThreadCount; i++)
                 {
                     Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
@@ -184,6 +185,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             }
             finally
             {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
                 m_overclockingMailboxManager.Unlock();
             }
         }
@@ -198,6 +200,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             ulong ratioLimit = 0;
             ulong temp = 0;
             ulong defaultratioValue = 0;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
             if (m_overclockingMailboxManager == null)
             {
@@ -309,6 +312,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             }
             finally
             {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
                 m_overclockingMailboxManager.Unlock();
             }
         }
