@@ -91,6 +91,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             ulong ratio = 0;
             ulong msrData2 = 0;
             ulong ratioLimit = 0;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
             if (pSaveTunningConfigDatas.Count == 0)
             {
                 return;
@@ -121,7 +122,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
                 }  
               
-                // The process stays pinned to the last thread afterwards.
+                // The affinity is restored in finally.
                 for (int i = 0; i < (int)ThreadCount; i++)
                 {
                     Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
@@ -203,6 +204,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             }
             finally
             {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
                 m_overclockingMailboxManager.Unlock();
             }
         }
@@ -217,6 +219,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             ulong ratioLimit = 0;
             ulong temp = 0;
             ulong defaultratioValue = 0;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
             if (m_overclockingMailboxManager == null)
             {
@@ -323,6 +326,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             }
             finally
             {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
                 m_overclockingMailboxManager.Unlock();
             }
         }
