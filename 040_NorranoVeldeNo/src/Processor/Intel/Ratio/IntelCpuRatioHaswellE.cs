@@ -120,6 +120,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
              UInt64 uTurboRatioLimit2 = 0;    // MSR 0x1AF
              UInt64 uValue = 0;
              UInt64 uPerfStatus = 0;
+             IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
         
              if (pSaveTunningConfigDatas.Count == 0)
              {
@@ -192,7 +193,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
 
                  // Writing once per logical processor requires pinning this process to each one in
-                 // turn; the affinity is left on the last processor afterwards.
+                 // turn; the affinity is restored in finally.
                  for (int iIdx = 0; iIdx < ThreadCount; iIdx++)
                  {
                      Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << iIdx);
@@ -293,6 +294,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
              }
              finally
              {
+                 Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
                  m_overclockingMailboxManager.Unlock();
              }
 
@@ -586,6 +588,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
         {
             ulong ullValue = 0;
             ulong ullTurboRatio = 0;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
             try
             {
@@ -613,6 +616,10 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             {
                 throw;
             }
+            finally
+            {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
+            }
         }
 
         /// <summary>
@@ -625,6 +632,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 UInt64 uMailboxCommand = 0;
                 UInt64 uTurboRatioLimit = 0;
                 UInt64 uValue = 0;
+                IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
 
 
@@ -787,6 +795,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             }
             finally
             {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
                 m_overclockingMailboxManager.Unlock();
             }
 
