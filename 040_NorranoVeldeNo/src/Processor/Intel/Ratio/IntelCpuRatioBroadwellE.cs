@@ -455,6 +455,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             UInt64 uPerfCTlValue = 0;
             UInt64 ratios = 0;
             UInt64 max_raio = 0;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
             if (pSaveTunningConfigDatas.Count == 0)
             {
@@ -643,6 +644,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             }
             finally
             {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
                 m_overclockingMailboxManager.Unlock();
             }
         }
@@ -659,6 +661,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             UInt64 uRatioLimitValue = 0;
             UInt64 uEIST_value = 0;
             UInt64 uPerfCTlValue = 0;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
             if (pSaveTunningConfigDatas.Count == 0)
             {
                 return;
@@ -828,6 +831,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             }
             finally
             {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
                 m_overclockingMailboxManager.Unlock();
             }
         }
@@ -917,6 +921,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             int iResult = 0;
             int iIncrement = 0;
             UInt64 lpWriteBuffer = 0;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
             try
             {
@@ -1004,6 +1009,10 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             {
                 throw;
             }
+            finally
+            {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
+            }
         }
 
         /// <summary>
@@ -1028,6 +1037,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             UInt64 bit = 0;
             UInt64 lps = 0;
             UInt64 lpRead = 0;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
             if (m_overclockingMailboxManager == null)
             {
@@ -1247,6 +1257,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             }
             finally
             {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
                 m_overclockingMailboxManager.Unlock();
             }
         }
@@ -1257,6 +1268,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             UInt64 bit = 0;
             UInt64 lps = 0;
             UInt64 lpRead = 0;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
             if (m_overclockingMailboxManager == null)
             {
@@ -1401,6 +1413,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             }
             finally
             {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
                 m_overclockingMailboxManager.Unlock();
             }
         }
