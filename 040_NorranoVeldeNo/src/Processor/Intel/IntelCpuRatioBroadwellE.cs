@@ -103,7 +103,7 @@ namespace Norrano.VeldeNo.Processor.Intel
         /// <summary>
         /// Writes each entry's CurrentValue into the per-core overclocking mailbox of the core
         /// chosen by its ApplicationId. The process affinity changes as a side effect and is not
-        /// restored here.
+        /// restored here; UpdateTurboRatioLimitMsr restores it.
         /// </summary>
         protected void UpdatePerCoreRatioLimitMsr(ref List<SaveTunningConfigData> pSaveTunningConfigDatas)
         {
@@ -395,6 +395,7 @@ namespace Norrano.VeldeNo.Processor.Intel
 
             ulong ulMsrDataSetting = 0;
             ulong ultmp = 0;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
             if (pSaveTunningConfigDatas.Count == 0)
             {
@@ -568,6 +569,10 @@ namespace Norrano.VeldeNo.Processor.Intel
             catch (System.ComponentModel.Win32Exception)
             {
                 throw;
+            }
+            finally
+            {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
             }
             #endregion
 
@@ -836,6 +841,7 @@ namespace Norrano.VeldeNo.Processor.Intel
             int iPerCoreData = 0;
             int iValidCoreByte = 0;
             ulong mailboxData = 0;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
             try
             {
@@ -849,7 +855,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                     iPerCoreRatio = 0;
                     
                     // This changes the process affinity to the core being read. The affinity is
-                    // not restored afterwards.
+                    // restored in finally.
                     RetrievePerCoreRatioLimitMsr(iCoreIndex, out iPerCoreRatio, out iPerCoreD4Ratio);
 
                     // Indexes 0-7 read MSR_TURBO_RATIO_LIMIT, 8-15 read LIMIT1 and 16-23 read
@@ -937,6 +943,10 @@ namespace Norrano.VeldeNo.Processor.Intel
             {
                 throw;
             }
+            finally
+            {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
+            }
             #endregion
         }
 
@@ -953,6 +963,7 @@ namespace Norrano.VeldeNo.Processor.Intel
             ulong ulMsrDataSetting = 0;
             ulong ultmp = 0;
             ulong ulCoreratio = 0;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
             try
             {
@@ -1087,6 +1098,10 @@ namespace Norrano.VeldeNo.Processor.Intel
             catch (System.ComponentModel.Win32Exception)
             {
                 throw;
+            }
+            finally
+            {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
             }
         }
 
