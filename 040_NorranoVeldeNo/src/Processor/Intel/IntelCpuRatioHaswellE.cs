@@ -127,6 +127,7 @@ namespace Norrano.VeldeNo.Processor.Intel
             ulong currentFlexRatio = 0;
             ulong perff = 0;
             ulong ratiovalue = 0;
+            IntPtr originalAffinity = System.Diagnostics.Process.GetCurrentProcess().ProcessorAffinity;
 
             if (pSaveTunningConfigDatas.Count == 0)
                 return;
@@ -174,7 +175,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                 for (int i = 0; i < ThreadCount; i++)
                 {
                     // 1 << i is a 32-bit int shift, so the mask is only correct for thread indexes
-                    // below 31. Affinity is left set to the last thread when the loop ends.
+                    // below 31. Affinity is restored in finally.
                     System.Diagnostics.Process.GetCurrentProcess().ProcessorAffinity =
                             (IntPtr)(1L << i);
                     NativeYccMethods.WriteMSR(MSR_IA32_PERF_CTL, ref perff);
@@ -245,6 +246,10 @@ namespace Norrano.VeldeNo.Processor.Intel
             catch
             {
                 throw;
+            }
+            finally
+            {
+                System.Diagnostics.Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
             }
         }
 
@@ -458,6 +463,7 @@ namespace Norrano.VeldeNo.Processor.Intel
         protected override void EnableSavingMode(int iMode, int threadcount)
         {
             ulong perff = 0, uMaximumNonTurboRatio;
+            IntPtr originalAffinity = System.Diagnostics.Process.GetCurrentProcess().ProcessorAffinity;
             try
             {
                 //- Read IA32_PERF_CTL
@@ -488,6 +494,10 @@ namespace Norrano.VeldeNo.Processor.Intel
             {
                 throw;
             }
+            finally
+            {
+                System.Diagnostics.Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
+            }
         }
         protected override void UpdateTurboRatioLimitMsr(uint ratioValue, int threadcount)
         {
@@ -495,6 +505,7 @@ namespace Norrano.VeldeNo.Processor.Intel
             ulong MSR_Ratiovalue = 0;
             ulong cacheratio = 0;
             ulong currentFlexRatio;
+            IntPtr originalAffinity = System.Diagnostics.Process.GetCurrentProcess().ProcessorAffinity;
 
             try
             {
@@ -611,6 +622,10 @@ namespace Norrano.VeldeNo.Processor.Intel
             catch 
             {
                 throw;
+            }
+            finally
+            {
+                System.Diagnostics.Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
             }
 
         }
