@@ -142,6 +142,7 @@ namespace Norrano.VeldeNo.CPU
             ulong ulMSR_IA32_PERF_CTL = 0;
             ulong ulMSR_OffsetMailbox = 0;
             ulong ulTurboValue = 0;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
             // Without this check the index of the last entry below would be -1 and throw.
             if (pSaveTunningConfigDatas.Count == 0)
@@ -293,6 +294,10 @@ namespace Norrano.VeldeNo.CPU
             catch (Exception)
             {
                 throw;
+            }
+            finally
+            {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
             }
         }
 
@@ -559,6 +564,7 @@ namespace Norrano.VeldeNo.CPU
         {
             ulong ulValue = 0;
             ulong ulDesiredValue = 0;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
             try
             {
@@ -597,6 +603,10 @@ namespace Norrano.VeldeNo.CPU
             {
                 throw;
             }            
+            finally
+            {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
+            }
         }
 
         protected void RetrieveUncorRatioMsr(ref UInt32 UncoreRatio)
@@ -656,6 +666,7 @@ namespace Norrano.VeldeNo.CPU
             ulong ulTurboValue = 0;
             ulong ulMSR_IA32_PERF_CTL = 0;
             ulong ulMSR_OffsetMailbox = 0;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
             try
             {
@@ -791,6 +802,10 @@ namespace Norrano.VeldeNo.CPU
             {
                 throw;
             }            
+            finally
+            {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
+            }
         }
 
 
