@@ -223,6 +223,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             ulong Read_MSR_1AD_Value = 0;
 
             ulong MaxCoreCount = 0;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
             // An empty list returns with nothing written. Later steps index entry 0 and the last
             // entry, so they need at least one.
@@ -496,6 +497,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             }
             finally
             {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
                 if (pVirtualAddress != IntPtr.Zero)
                 {
                     NativeYccMethodWrapper.UnMapMem(pVirtualAddress, mSize);
