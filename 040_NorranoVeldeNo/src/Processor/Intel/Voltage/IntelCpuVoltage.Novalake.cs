@@ -753,6 +753,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
             }
 
             TuningConfigData newRangeData = new TuningConfigData();
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
             try
             {
@@ -771,7 +772,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                 {
                     // Pins the process to one logical processor so the mailbox read goes to that
                     // core.
-                    // Affinity is not restored here.
+                    // Affinity is restored in finally.
                     Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
 
                     MailboxValue = 0x0000000000000000;
@@ -819,6 +820,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
             }
             finally
             {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
                 m_overclockingMailboxManager.Unlock();
             }
         }
@@ -844,6 +846,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
             {
                 core_interval = 2;
             }
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
             try
             {
@@ -912,6 +915,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
             }
             finally
             {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
                 m_overclockingMailboxManager.Unlock();
             }
         }
