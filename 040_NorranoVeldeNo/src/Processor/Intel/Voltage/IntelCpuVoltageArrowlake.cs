@@ -696,6 +696,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                 return;
             }
             TuningConfigData cpuNewModeData = new TuningConfigData();
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 #if !DEBUG
             try
             {
@@ -768,6 +769,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
             finally
             {
 #endif
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
                 m_overclockingMailboxManager.Unlock();
 #if !DEBUG
             }
@@ -789,6 +791,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
             if (bMultiThread == true)
                 Increment = 2;
             else Increment = 1;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 #if !DEBUG
             try
             {
@@ -862,6 +865,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
             {
 #endif
 
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
                 m_overclockingMailboxManager.Unlock();
 #if !DEBUG
             }
