@@ -164,6 +164,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                 int iIndex = 0;
                 UInt64 ldValue = 0;
                 UInt64 CpuTdp = 0;
+                IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
                 if (0 == pSaveTunningConfigDatas.Count)
                 {
                     return;
@@ -321,6 +322,10 @@ namespace Norrano.VeldeNo.Processor.Intel
                 catch
                 {
                     throw;
+                }
+                finally
+                {
+                    Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
                 }
             }
         }
