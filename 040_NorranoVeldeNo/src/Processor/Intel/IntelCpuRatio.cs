@@ -430,6 +430,7 @@ namespace Norrano.VeldeNo.Processor.Intel
         {
             UInt64 uConfigMsrValue = 0;
             UInt64 uCurrMsrValue = 0;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
             try
             {
@@ -468,14 +469,14 @@ namespace Norrano.VeldeNo.Processor.Intel
                 {
                     // PERF_CTL is written only on the processor the thread runs on. Pinning the
                     // process to each bit in turn writes it on every logical processor. 1 << tc is
-                    // an int shift, so it only reaches bit 31. The affinity is left on the last
-                    // processor afterwards.
+                    // an int shift, so it only reaches bit 31. The affinity is restored afterwards.
                     Process.GetCurrentProcess().ProcessorAffinity = new IntPtr(1L << tc);
                     NativeYccMethods.WriteMSR(MSR_IA32_PERF_CTL, ref uCurrMsrValue);
                 }
                 
             }
             catch { throw; }
+            finally { Process.GetCurrentProcess().ProcessorAffinity = originalAffinity; }
         }
 
         protected virtual void UpdateDefaultValue(ref List<TuningConfigData> pSourceData, ref List<TuningConfigData> pDestinationData)
@@ -646,6 +647,7 @@ namespace Norrano.VeldeNo.Processor.Intel
         {
             UInt64 uRegValue = 0;
             UInt64 uCurrValue = 0;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
             try
             {
@@ -677,12 +679,14 @@ namespace Norrano.VeldeNo.Processor.Intel
 
             }
             catch { throw; }
+            finally { Process.GetCurrentProcess().ProcessorAffinity = originalAffinity; }
         }
 
         protected virtual void EnableSavingMode(int iMode)
         {
             UInt64 uRegValue = 0;
             UInt64 uCurrValue = 0;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
             try
             {
@@ -710,6 +714,7 @@ namespace Norrano.VeldeNo.Processor.Intel
 
             }
             catch { throw; }
+            finally { Process.GetCurrentProcess().ProcessorAffinity = originalAffinity; }
         }
 
         /////////////////////////////////////////////////////////////////////////////////////////////////////
