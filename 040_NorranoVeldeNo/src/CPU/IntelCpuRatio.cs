@@ -402,6 +402,7 @@ namespace Norrano.VeldeNo.CPU
             ulong ullValue = 0x000000000;
             ulong ullRatioLimit = 0x000000000;
             ulong ullPerfCtlValue= 0x000000000;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
             try
             {
@@ -435,8 +436,7 @@ namespace Norrano.VeldeNo.CPU
                 for (int i = 0; i < threadcount; i++)
                 {
                     // Pinning the process to one logical processor at a time sends each MSR write
-                    // to that processor. Afterwards the affinity stays on the last processor in
-                    // the loop.
+                    // to that processor. Afterwards the affinity is restored.
                     Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                     NativeYccMethods.WriteMSR(MSR_IA32_PERF_CTL, ref ullPerfCtlValue);
                 }
@@ -446,6 +446,10 @@ namespace Norrano.VeldeNo.CPU
             catch (Exception)
             {
                 throw;
+            }
+            finally
+            {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
             }
         }
         protected virtual void UpdateDefaultValue(ref List<TuningConfigData> pSourceData, ref List<TuningConfigData> pDestinationData)
@@ -613,6 +617,7 @@ namespace Norrano.VeldeNo.CPU
             ulong ullTempValue = 0x000000000;
       
             ulong ullRatioLimit = 0x000000000;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
             try
             {
                 NativeYccMethods.ReadMSR( IntelCpuRatio.MSR_IA32_PERF_CTL, out ullValue);
@@ -650,6 +655,10 @@ namespace Norrano.VeldeNo.CPU
             {
                 throw;
             }
+            finally
+            {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
+            }
         }
         protected virtual void EnableSavingMode(int iMode)
         {
@@ -657,6 +666,7 @@ namespace Norrano.VeldeNo.CPU
             ulong ullPerfCtlValue = 0x000000000;
             ulong ullTempValue = 0x000000000;
             ulong ullRatioLimit = 0x000000000;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
             try
             {
                 NativeYccMethods.ReadMSR( IntelCpuRatio.MSR_IA32_PERF_CTL, out ullValue);
@@ -691,6 +701,10 @@ namespace Norrano.VeldeNo.CPU
             catch (Exception)
             {
                 throw;
+            }
+            finally
+            {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
             }
         }
         #endregion
