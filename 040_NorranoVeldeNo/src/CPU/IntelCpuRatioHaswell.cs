@@ -119,6 +119,7 @@ namespace Norrano.VeldeNo.CPU
             ulong ullMaxRatio = 0;
             ulong ullRatioValue2 = 0;
             ulong ullValue = 0;
+            IntPtr originalAffinity = System.Diagnostics.Process.GetCurrentProcess().ProcessorAffinity;
 
             // An empty list is a no-op. Every later step indexes entry 0.
             if (pSaveTunningConfigDatas.Count == 0)
@@ -324,6 +325,10 @@ namespace Norrano.VeldeNo.CPU
             catch (System.Exception)
             {
                 throw;
+            }
+            finally
+            {
+                System.Diagnostics.Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
             }
         }
 
