@@ -123,6 +123,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
         {
             UInt64 uValue=0;
             UInt64 uRatio=0;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
             try
             {
 
@@ -149,6 +150,10 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             {
                 throw;
             }
+            finally
+            {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
+            }
 
         }
 
@@ -166,6 +171,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             UInt64 uturboRatioLimit = 0;
             UInt64 uValue = 0;
             UInt64 uPerfCtl = 0;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
 
             try
@@ -206,6 +212,10 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             catch
             {
                 throw;
+            }
+            finally
+            {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
             }
         }
 
