@@ -101,6 +101,7 @@ namespace Norrano.VeldeNo.Processor.Intel
         {
             UInt64 value = 0;
             UInt64 ldValue = 0;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
             try
             {
                 NativeYccMethods.ReadMSR(MSR_IA32_PERF_CTL, out value);
@@ -130,6 +131,10 @@ namespace Norrano.VeldeNo.Processor.Intel
             {
                 throw;
             }
+            finally
+            {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
+            }
         }
 
         protected void UpdateTurboRatioLimitMsr(ref List<TuningConfigData> pTunningConfigDatas)
@@ -137,6 +142,7 @@ namespace Norrano.VeldeNo.Processor.Intel
             UInt64 value = 0;
             UInt64 ldValue = 0;
             UInt64 CpuRatioPerfCtrl = 0;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
             try
             {
                 if (0 == pTunningConfigDatas.Count)
@@ -168,6 +174,10 @@ namespace Norrano.VeldeNo.Processor.Intel
             catch
             {
                 throw;
+            }
+            finally
+            {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
             }
         }
 
