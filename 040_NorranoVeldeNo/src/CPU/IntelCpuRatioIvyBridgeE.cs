@@ -137,6 +137,7 @@ namespace Norrano.VeldeNo.CPU
         {
             ulong ulValue = 0;
             ulong ulDesiredValue = 0;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
             try
             {
@@ -175,6 +176,10 @@ namespace Norrano.VeldeNo.CPU
                 
                 throw;
             }
+            finally
+            {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
+            }
         }
        
 
@@ -188,6 +193,7 @@ namespace Norrano.VeldeNo.CPU
             ulong ulValue = 0;
             ulong ulValue2 = 0;
             ulong ulVv = 0;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
             try
             {
 
@@ -236,6 +242,10 @@ namespace Norrano.VeldeNo.CPU
             {
 
                 throw;
+            }
+            finally
+            {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
             }
             
 
