@@ -497,6 +497,7 @@ namespace Norrano.VeldeNo.Processor.Amd
             ulong value = 0;
             ulong tempShare = 0;
             bool bShare = false;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
             // Testing if the MSR address is within PState/Core Performance Boost address
             if ((msrAddress > MSR_PSTATE_CURRENT_BASE_ADDRESS) && (msrAddress < (MSR_PSTATE_CURRENT_BASE_ADDRESS + CorePerformanceBoostCount)))
@@ -531,14 +532,14 @@ namespace Norrano.VeldeNo.Processor.Amd
             }
 
             // Each logical processor has its own copy of the register, so the process is pinned to
-            // each one in turn and the same value is written. Afterwards, affinity stays on the
-            // last processor.
+            // each one in turn and the same value is written. Afterwards, affinity is restored.
             for (int i = 0; i < ThreadCount; i++)
             {
                 // 1 << i is an int shift, so this only reaches processors 0 to 30.
                 Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (int)i);
                 NativeYccMethods.WriteMSR(msrAddress, ref value);
             }
+            Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
         }
 
         /// <summary>
