@@ -444,6 +444,7 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
             ulong ulMSRValue = 0x00;
             ulong ulRatioValue = 0x00;
             bool  bBoostState = false;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
             // The comparisons are strict, so the first register of each group keeps its own bits 8
             // to 15.
@@ -474,7 +475,7 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
             }
             
             // Each thread in turn is pinned so every logical processor gets its own copy of the
-            // register. The affinity is not restored afterwards, and 0x01 << threadid is a 32-bit
+            // register. The affinity is restored afterwards, and 0x01 << threadid is a 32-bit
             // int, so thread 31 and above would give a wrong mask.
             for (int threadid = 0x00; threadid < ThreadCount; threadid++)
             {
@@ -482,6 +483,7 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
                 Process.GetCurrentProcess().ProcessorAffinity = new IntPtr(0x01L << threadid);
                 NativeYccMethodWrapper.WriteMSR(msrAddress, ref ulMSRValue);
             }
+            Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
 
         }
 
