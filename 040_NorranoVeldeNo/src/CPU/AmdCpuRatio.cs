@@ -300,9 +300,10 @@ namespace Norrano.VeldeNo.CPU
         protected void UpdateRatio(UInt32 msrAddress, UInt32 nRatioValue, UInt32 nExtraValue)
         {
             UInt64 msrValue = 0;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
             // The MSR is written once on each logical processor by pinning the process to that
-            // processor first; the affinity is not restored afterwards, and ThreadCount above 31
+            // processor first; the affinity is restored afterwards, and ThreadCount above 31
             // overflows the int shift.
             for (int i = 0; i < ThreadCount; i++)
             {
@@ -315,6 +316,7 @@ namespace Norrano.VeldeNo.CPU
                 msrValue += nRatioValue + nExtraValue;
                 NativeYccMethods.WriteMSR(msrAddress, ref msrValue);
             }
+            Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
         }
         #endregion
 
