@@ -299,6 +299,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             Int32 AtomD4Ratio = 0;
             UInt32 maxRatio = 8;
             Boolean isolationEnabled;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
             try
             {
@@ -377,6 +378,10 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             catch (Exception)
             {
                 throw;
+            }
+            finally
+            {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
             }
         }
 
@@ -515,6 +520,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
         {
             Process currentProcess = null;
             UInt64 maxCpuRatio = 48;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
             if (null == pSaveTunningConfigDatas || 0 == pSaveTunningConfigDatas.Count)
             {
@@ -547,6 +553,10 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             catch
             {
                 throw;
+            }
+            finally
+            {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
             }
         }
 
@@ -856,6 +866,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             Process currentProcess = null;
             UInt64 threadSelection = 0;
             Int32 maxThreadCount;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
             try
             {
@@ -1038,6 +1049,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             }
             finally
             {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
                 m_overclockingMailboxManager.Unlock();
             }
         }
@@ -1138,6 +1150,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             bool bHwpEnable = false;
             Process process = null;
             UInt64 threadSelection = 0;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
             if (pSaveTunningConfigDatas.Count == 0)
             {
@@ -1274,6 +1287,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             }
             finally
             {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
                 m_overclockingMailboxManager.Unlock();
             }
         }
@@ -1291,6 +1305,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             Boolean hwpEnable = false;
             Process process = null;
             UInt64 threadSelection = 0;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
             try
             {
@@ -1402,6 +1417,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             }
             finally
             {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
                 m_overclockingMailboxManager.Unlock();
             }
         }
@@ -1750,6 +1766,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             Boolean hwpEnable = false;
             Process process = null;
             UInt64 threadSelection = 0;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
             try
             {
@@ -1900,6 +1917,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             }
             finally
             {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
                 m_overclockingMailboxManager.Unlock();
             }
         }
