@@ -274,6 +274,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
             uint cores = 8;
             bool bHasETCore = false;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
             try
             {
@@ -346,6 +347,10 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             catch (Exception ex)
             {
                 throw;
+            }
+            finally
+            {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
             }
         }
 
@@ -473,6 +478,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
         {
             Process currentProcess = null;
             UInt64 finalCpuRatio = 0x30;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
             if (pSaveTunningConfigDatas == null || pSaveTunningConfigDatas.Count == 0)
             {
@@ -499,6 +505,10 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             catch (Exception ex)
             {
                 throw;
+            }
+            finally
+            {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
             }
         }
 
@@ -792,6 +802,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             Process currentProcess = null;
             ulong affinity = 0;
             int cpuIndex = 0;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
             try
             {
@@ -972,6 +983,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             }
             finally
             {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
                 this.m_overclockingMailboxManager.Unlock();
             }
         }
@@ -1075,6 +1087,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             bool isHwpEnabled = false;
             Process currentProcess = null;
             ulong affinity = 0;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
             if (pSaveTunningConfigDatas.Count == 0)
             {
@@ -1210,6 +1223,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             }
             finally
             {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
                 this.m_overclockingMailboxManager.Unlock();
             }
         }
@@ -1222,6 +1236,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             bool isHwpEnabled = false;
             Process currentProcess = null;
             ulong affinity = 0;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
             try
             {
@@ -1337,6 +1352,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             }
             finally
             {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
                 this.m_overclockingMailboxManager.Unlock();
             }
         }
@@ -1640,6 +1656,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             bool isHwpEnabled = false;
             Process currentProcess = null;
             ulong affinity = 0;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
             try
             {
@@ -1788,6 +1805,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             }
             finally
             {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
                 this.m_overclockingMailboxManager.Unlock();
             }
         }
