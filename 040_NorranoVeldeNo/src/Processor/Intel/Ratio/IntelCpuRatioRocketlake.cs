@@ -294,6 +294,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             Process                         process     = null;
             UInt64                          mask           = 0;
             Int32                           _maskIndex     = 0;
+            IntPtr                          originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
             try
             {
@@ -516,6 +517,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             }
             finally
             {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
                 m_overclockingMailboxManager.Unlock();
             }
         }
@@ -532,6 +534,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
         {
             Int32                           _ratio      = 0;
             Int32                           _d4Ratio    = 0;
+            IntPtr                          originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
             try
             {
@@ -563,6 +566,10 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             catch
             {
                 throw;
+            }
+            finally
+            {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
             }
         }
 
@@ -684,6 +691,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             Int32                           newcorenocal        = 0;
             UInt64                          newCoreRatio        = 0x0;
             Process                         _currentProcess      = null;
+            IntPtr                          originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
             if( pSaveTunningConfigDatas.Count == 0 )
             {
@@ -860,6 +868,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             }
             finally
             {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
                 m_overclockingMailboxManager.Unlock();
             }
         }
@@ -958,6 +967,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             bool                            is_hardware_p_state_enabled = false;
             Process                         process     = null;
             UInt64                          mask           = 0;
+            IntPtr                          originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
             if (pSaveTunningConfigDatas.Count == 0)
             {
@@ -1088,6 +1098,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             }
             finally
             {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
                 m_overclockingMailboxManager.Unlock();
             }
         }
@@ -1104,6 +1115,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             bool                            _isHwpEnable = false;
             Process                         _currentProcess = null;
             UInt64                          _mask           = 0;
+            IntPtr                          originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
             try
             {
@@ -1228,6 +1240,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             }
             finally
             {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
                 m_overclockingMailboxManager.Unlock();
             }
         }
