@@ -264,6 +264,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             int msrRatio = 0;
             int defaultRatio = 0;
             uint TR_DefaultValue = 0;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
             if ((int)ComputerSystemHardware.BIOS.EasyMethods.GroupNumber.Intel.EasyVoltageGroupIdentificationConverter.To(
                         ComputerSystemHardware.BIOS.EasyMethods.EasyVoltageGroupNumberComWrapper.Instance.GroupNumber)
@@ -311,6 +312,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
                 pTunningConfigDatas.Add(r);
             }
+            Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
         }
 
         /// <summary>
@@ -431,6 +433,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             int msrIndexByLogicalProcessor = 0;
             ulong affinity = 0;
             Process currentProcess = null;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
             int GetRatioBlockCount = 0;
             int	GetRatioCoreCount = 0;
@@ -657,6 +660,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             }
             finally
             {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
                 m_overclockingMailboxManager.Unlock();
             }
         }
@@ -674,6 +678,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
             Process currentProcess = null;
             ulong affinity = 0;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
             int index = 0;
 
@@ -878,6 +883,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             }
             finally
             {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
                 this.m_overclockingMailboxManager.Unlock();
             }
         }
@@ -975,6 +981,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
             System.Diagnostics.Process currentProcess = null;
             ulong affinity = 0;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
             if (pSaveTunningConfigDatas.Count == 0)
             {
@@ -1109,6 +1116,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             }
             finally
             {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
                 this.m_overclockingMailboxManager.Unlock();
             }
         }
@@ -1127,6 +1135,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
             System.Diagnostics.Process currentProcess = null;
             ulong affinity = 0;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
             try
             {
@@ -1249,6 +1258,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             }
             finally
             {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
                 m_overclockingMailboxManager.Unlock();
             }
         }
