@@ -246,6 +246,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
             UInt32 cpu_big_core_cnt = 8;
             bool isCoreIsolation = false;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
             try
             {
@@ -317,6 +318,10 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             catch (Exception)
             {
                 throw;
+            }
+            finally
+            {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
             }
         }
         protected override void RetrievePerCoreRatioLimitMsr(int CoreNumber, out int iPerCoreRatio, out int iPerCoreD4Ratio)
@@ -450,6 +455,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
         {
             Process currentProcess = null;
             UInt64 pcoreCpuRatio = 48;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
             if ((null == pSaveTunningConfigDatas) || (pSaveTunningConfigDatas.Count == 0))
                 return;
@@ -473,6 +479,10 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             catch (Exception)
             {
                 throw;
+            }
+            finally
+            {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
             }
         }
 
@@ -755,6 +765,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             bool hwpEnableStatus = false;
             Process pProcess = null;
             int iApid = 0;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
             try
             {
                 if (!m_overclockingMailboxManager.Lock(false))
@@ -922,6 +933,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             }
             finally
             {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
                 m_overclockingMailboxManager.Unlock();
             }
         }
@@ -1007,6 +1019,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             bool hwpEnableStatus = false;
             Process pProcess = null;
             UInt64 fusedCpuRatio;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
             // A null list throws here because only Count is checked.
             if (pSaveTunningConfigDatas.Count == 0)
                 return;
@@ -1138,6 +1151,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             }
             finally
             {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
                 m_overclockingMailboxManager.Unlock();
             }
         }
@@ -1149,6 +1163,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             UInt64 ratioData = 0;
             Process pProcess = null;
             UInt64 affinity = 0;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
             try
             {
                 if (!m_overclockingMailboxManager.Lock(false))
@@ -1272,6 +1287,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             }
             finally
             {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
                 m_overclockingMailboxManager.Unlock();
             }
         }
@@ -1538,6 +1554,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             UInt64 ratioData = 0;
             Process pProcess = null;
             UInt64 affinity = 0;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
             try
             {
                 if (!m_overclockingMailboxManager.Lock(false))
@@ -1651,6 +1668,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             }
             finally
             {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
                 m_overclockingMailboxManager.Unlock();
             }
         }
