@@ -362,6 +362,7 @@ out bool bRebootSystem
             uint CpuCoreCount = 8;
 
             bool bInCoreIsolation = false;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
             try
             {
                 CpuCoreCount = Layout.BigCoreCount;
@@ -438,6 +439,10 @@ out bool bRebootSystem
             {
                 throw;
             }
+            finally
+            {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
+            }
             return;
         }
 
@@ -484,8 +489,8 @@ out bool bRebootSystem
                 {
                     ulCore = 1;
                 }
-                // The affinity set here is never restored, so the process stays pinned to this
-                // processor after the method returns.
+                // The affinity set here is not restored in this method; RetrievePerCoreRatioLimit
+                // restores it once every core has been read.
                 currentProcess.ProcessorAffinity = (IntPtr)ulCore;
 
                 // Each mailbox read returns four one-byte ratios, so byte_index picks the group of
@@ -589,6 +594,7 @@ out bool bRebootSystem
         {
             System.Diagnostics.Process currentProcess = null;
             UInt64 maxCpuRatio = 0x30;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
             if(pSaveTunningConfigDatas == null || pSaveTunningConfigDatas.Count == 0) 
             {
                 return;
@@ -615,6 +621,10 @@ out bool bRebootSystem
             catch (Exception)
             {
                 throw;
+            }
+            finally
+            {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
             }
         }
 
@@ -954,6 +964,7 @@ WriteMsrTurboRatioLimit(
 
             bool hwp_enable = false;
             System.Diagnostics.Process procShed = null;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
             try
             {
@@ -1191,6 +1202,7 @@ WriteMsrTurboRatioLimit(
             }
             finally
             {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
                 this.m_overclockingMailboxManager.Unlock();
             }
         }
@@ -1303,6 +1315,7 @@ UpdateTurboRatioLimitMsr(
             bool hwp_enable = false;
             System.Diagnostics.Process procShed = null;
             UInt64 ulCore = 1;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
             if (pSaveTunningConfigDatas.Count == 0)
             {
                 return;
@@ -1459,6 +1472,7 @@ UpdateTurboRatioLimitMsr(
             }
             finally
             {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
                 this.m_overclockingMailboxManager.Unlock();
             }
         }
@@ -1478,6 +1492,7 @@ UpdateTurboRatioLimitMsr(
 
             bool hwp_enable = false;
             System.Diagnostics.Process procShed = null;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
             try
             {
@@ -1619,6 +1634,7 @@ UpdateTurboRatioLimitMsr(
             }
             finally
             {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
                 this.m_overclockingMailboxManager.Unlock();
 
             }
@@ -1983,6 +1999,7 @@ UpdateTurboRatio(
 
             bool hwp_enable = false;
             System.Diagnostics.Process procShed = null;
+            IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 
             try
             {
@@ -2149,6 +2166,7 @@ UpdateTurboRatio(
             }
             finally
             {
+                Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;
                 this.m_overclockingMailboxManager.Unlock();
             }
         }
