@@ -255,9 +255,9 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     m_overclockingMailboxManager.Write(uLowValue);
 
                     #region [ ===== 更新多线程 ===== ]
-                    // The same request is written again from a mask that adds bit 0 to the core's
-                    // bit. For example, ApplicationId 5 gives (1 << 4) + 1 = 0x11, which is
-                    // logical processors 0 and 4.
+                    // The same request is written again on the core's second thread, the bit after
+                    // the core's. For example, ApplicationId 5 gives 1 << 5 = 0x20, which is
+                    // logical processor 5.
                     if (iIncrement == 2)
                     {
                         switch (dataItem.ApplicationId)
@@ -266,67 +266,67 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                                 Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 + 1));
                                 break;
                             case 4:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << iIncrement) + 1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (iIncrement + 1));
                                 break;
                             case 5:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (2 * iIncrement)) + 1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (2 * iIncrement + 1));
                                 break;
                             case 6:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (3 * iIncrement)) + 1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (3 * iIncrement + 1));
                                 break;
                             case 7:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (4 * iIncrement)) + 1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (4 * iIncrement + 1));
                                 break;
                             case 8:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (5 * iIncrement)) + 1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (5 * iIncrement + 1));
                                 break;
                             case 28:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (6 * iIncrement)) + 1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (6 * iIncrement + 1));
                                 break;
                             case 29:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (7 * iIncrement)) + 1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (7 * iIncrement + 1));
                                 break;
                             case 39:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (8 * iIncrement)) + 1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (8 * iIncrement + 1));
                                 break;
                             case 40:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (9 * iIncrement)) + 1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (9 * iIncrement + 1));
                                 break;
                             case 41:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (10 * iIncrement)) + 1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (10 * iIncrement + 1));
                                 break;
                             case 42:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (11 * iIncrement)) + 1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (11 * iIncrement + 1));
                                 break;
                             case 43:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (12 * iIncrement)) + 1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (12 * iIncrement + 1));
                                 break;
                             case 44:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (13 * iIncrement)) + 1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (13 * iIncrement + 1));
                                 break;
                             case 45:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (14 * iIncrement)) + 1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (14 * iIncrement + 1));
                                 break;
                             case 46:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (15 * iIncrement)) + 1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (15 * iIncrement + 1));
                                 break;
                             case 47:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (16 * iIncrement)) + 1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (16 * iIncrement + 1));
                                 break;
                             case 48:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (17 * iIncrement)) + 1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (17 * iIncrement + 1));
                                 break;
                             case 49:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (18 * iIncrement)) + 1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (18 * iIncrement + 1));
                                 break;
                             case 50:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (19 * iIncrement)) + 1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (19 * iIncrement + 1));
                                 break;
                             case 51:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (20 * iIncrement)) + 1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (20 * iIncrement + 1));
                                 break;
                             case 52:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (21 * iIncrement)) + 1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (21 * iIncrement + 1));
                                 break;
                             case 30:
                                 break;
