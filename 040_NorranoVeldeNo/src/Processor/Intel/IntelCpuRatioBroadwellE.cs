@@ -231,8 +231,8 @@ namespace Norrano.VeldeNo.Processor.Intel
 
                     
                     // With more threads than cores, the request is written a second time from
-                    // another affinity mask. Each mask is the core's bit plus bit 0. For example,
-                    // the 3-core entry gives (1 << 4) + 1 = 0x11.
+                    // another affinity mask: the core's second thread, the bit after the core's.
+                    // For example, the 3-core entry gives 1 << 5 = 0x20.
                     if (iIncrement == 2)
                     {
                         switch (item.ApplicationId)
@@ -241,67 +241,67 @@ namespace Norrano.VeldeNo.Processor.Intel
                                 Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << 0) + 1);
                                 break;
                             case APPID_CPU_2C:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << 1 * iIncrement) + 1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (1 * iIncrement + 1));
                                 break;
                             case APPID_CPU_3C:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << 2 * iIncrement) + 1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (2 * iIncrement + 1));
                                 break;
                             case APPID_CPU_4C:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << 3 * iIncrement)+1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (3 * iIncrement + 1));
                                 break;
                             case APPID_CPU_5C:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << 4 * iIncrement)+1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (4 * iIncrement + 1));
                                 break;
                             case APPID_CPU_6C:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << 5 * iIncrement)+1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (5 * iIncrement + 1));
                                 break;
                             case APPID_CPU_7C:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << 6 * iIncrement)+1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (6 * iIncrement + 1));
                                 break;
                             case APPID_CPU_8C:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << 7 * iIncrement)+1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (7 * iIncrement + 1));
                                 break;
                             case APPID_CPU_9C:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << 8 * iIncrement)+1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (8 * iIncrement + 1));
                                 break;
                             case APPID_CPU_10C:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << 9 * iIncrement)+1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (9 * iIncrement + 1));
                                 break;
                             case APPID_CPU_11C:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << 10 * iIncrement)+1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (10 * iIncrement + 1));
                                 break;
                             case APPID_CPU_12C:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << 11 * iIncrement)+1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (11 * iIncrement + 1));
                                 break;
                             case APPID_CPU_13C:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << 12 * iIncrement)+1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (12 * iIncrement + 1));
                                 break;
                             case APPID_CPU_14C:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << 13 * iIncrement)+1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (13 * iIncrement + 1));
                                 break;
                             case APPID_CPU_15C:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << 14 * iIncrement)+1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (14 * iIncrement + 1));
                                 break;
                             case APPID_CPU_16C:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << 15 * iIncrement)+1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (15 * iIncrement + 1));
                                 break;
                             case APPID_CPU_17C:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << 16 * iIncrement)+1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (16 * iIncrement + 1));
                                 break;
                             case APPID_CPU_18C:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << 17 * iIncrement)+1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (17 * iIncrement + 1));
                                 break;
                             case APPID_CPU_19C:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << 18 * iIncrement)+1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (18 * iIncrement + 1));
                                 break;
                             case APPID_CPU_20C:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << 19 * iIncrement)+1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (19 * iIncrement + 1));
                                 break;
                             case APPID_CPU_21C:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << 20 * iIncrement)+1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (20 * iIncrement + 1));
                                 break;
                             case APPID_CPU_22C:
-                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << 21 * iIncrement)+1);
+                                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (21 * iIncrement + 1));
                                 break;
                             default:
                                 break;
@@ -1284,9 +1284,9 @@ namespace Norrano.VeldeNo.Processor.Intel
                     NativeYccMethods.WriteMSR(MSR_OVERCLOCKING_MAILBOX, ref mailboxData);
                     if (ThreadCount > CoreCount)
                     {
-                        // The second pass uses the doubled index plus bit 0. For example, core 2
-                        // gives (1 << 4) + 1 = 0x11.
-                        Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << iIndex * 2) + 1);
+                        // The second pass uses the bit after the doubled index. For example, core 2
+                        // gives 1 << 5 = 0x20.
+                        Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (iIndex * 2 + 1));
 
                         mailboxData = ((ulong)1 << 63) | (OVERCLOCKING_PERCORE_COMMAND_READ << 32);
 
