@@ -362,11 +362,8 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     NativeYccMethodWrapper.ReadMSR(MSR_TURBO_RATIO_LIMIT, out reg);
 
                     // Only the byte of this core is kept; cores beyond byte 7 stay 0.
-                    for (int i = 0; i < 8; i++)
-                    {
-                        if (i == CoreNumber)
-                            iPerCoreRatio = Convert.ToInt32((reg >> (8 * i)) & 0xFF);
-                    }
+                    if (CoreNumber < 8)
+                        iPerCoreRatio = Convert.ToInt32((reg >> (8 * CoreNumber)) & 0xFF);
 
                     // Each mailbox read returns four per-core ratios, one per byte: core 5 uses
                     // mailbox index 1 and byte 1 (bits 8 to 15).
