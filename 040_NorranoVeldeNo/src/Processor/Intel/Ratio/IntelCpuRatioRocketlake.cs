@@ -617,14 +617,11 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 if (CoreCount <= 8)
                 {
                     NativeYccMethodWrapper.ReadMSR(MSR_TURBO_RATIO_LIMIT, out value);
-                    // Byte k holds the ratio for core k, so only the pass that matches the
-                    // requested core is kept.
-                    for (Int32 count = 0; count < 8; count++)
+                    // Byte k holds the ratio for core k, so only the byte of the requested core
+                    // is kept.
+                    if (CoreNumber < 8)
                     {
-                        if (count == CoreNumber)
-                        {
-                            iPerCoreRatio = Convert.ToInt32(value >> 8 * count & 0xFF);
-                        }
+                        iPerCoreRatio = Convert.ToInt32(value >> 8 * CoreNumber & 0xFF);
                     }
                     // Each mailbox reply holds four cores, one byte each. For example, core 6
                     // selects group 1 (bits 47:40 of the command) and byte 2 of the reply.
