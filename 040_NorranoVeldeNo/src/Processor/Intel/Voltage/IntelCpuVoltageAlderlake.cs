@@ -483,19 +483,11 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
             if (mode == IntelOverclockMainboxVoltageTargetModes.Override)
             {
                 targetOffset = (UInt64)((mailboxValue >> 21) & 0x7FF);
-                if (targetOffset == 0)
+                // The 11-bit offset field is signed. Raw values below 1024 are positive offsets
+                // and are kept as they are; values at or above 1024 are negative and the sign is
+                // extended to 64 bits.
+                if (targetOffset >= 1024)
                 {
-                    targetOffset = 0;
-                }
-                else if (targetOffset < 1024)
-                {
-                    // The 11-bit offset field is signed. Raw values below 1024 are positive
-                    // offsets and are kept as they are.
-
-                }
-                else
-                {
-                    // Values at or above 1024 are negative; the sign is extended to 64 bits.
                     targetOffset |= 0xFFFFFFFFFFFFF800;
                 }
             }
