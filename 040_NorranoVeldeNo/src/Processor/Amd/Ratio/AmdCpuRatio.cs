@@ -97,7 +97,6 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
         public override void SetRatio(uint ratioValue, uint cpbratioValue, out bool bRebootSystem)
         {
             bRebootSystem = false;
-            int threadCount = Convert.ToInt32(ThreadCount);
             try
             {
                 UpdateCpbRatioLimit(cpbratioValue);
