@@ -343,10 +343,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost
             pMemory = IntelQuickBoost[0].DDR;
             pXMP = iXMP;
             // Any level from One to Three takes graphics from its own entry.
-            if (iLevel > 0)
-                pGFX = IntelQuickBoost[iLevel].GFX;
-            else
-                pGFX = IntelQuickBoost[0].GFX;
+            pGFX = IntelQuickBoost[iLevel].GFX;
 
             // Power saving keeps the base value of the first 1C range, so the core ratio is left
             // at its stock value instead of using the table.

@@ -236,14 +236,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             pXMP = uiTempXmp;
 
             // Every graded level uses the graphics target of its own index.
-            if (iIndex > 0)
-            {
-                pGFX = m_quickBoostConfigs[iIndex].GFX;
-            }
-            else
-            {
-                pGFX = m_quickBoostConfigs[0].GFX;
-            }
+            pGFX = m_quickBoostConfigs[iIndex].GFX;
 
             if(level == QuickBoostLevels.PowerSaving)
             {

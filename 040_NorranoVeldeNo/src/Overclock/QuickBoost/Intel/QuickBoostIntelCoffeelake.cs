@@ -914,14 +914,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
          pXMP    = esXMP;
 
          // Every boosted level takes its graphics frequency from its own preset.
-         if (selectedIndex > 0)
-         {
-            pGFX = m_quickBoostConfigs[selectedIndex].GFX;
-         }
-         else
-         {
-            pGFX = m_quickBoostConfigs[0].GFX;
-         }
+         pGFX = m_quickBoostConfigs[selectedIndex].GFX;
 
          // ECO returns ratio 0, which the real-time path treats as "restore defaults".
          if (level == QuickBoostLevels.PowerSaving)

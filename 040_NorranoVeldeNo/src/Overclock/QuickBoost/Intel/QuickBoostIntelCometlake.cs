@@ -834,15 +834,8 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 pMemory     = m_quickBoostConfigs[0].DDR;
                 pXMP        = dwXMP;
 
-                if (sLevel > 0)
-                {
-                    // Every level above slot 0 takes the GFX value of its own slot.
-                    pGFX    = m_quickBoostConfigs[sLevel].GFX;
-                }
-                else
-                {
-                    pGFX    = m_quickBoostConfigs[0].GFX;
-                }
+                // Every level above slot 0 takes the GFX value of its own slot.
+                pGFX    = m_quickBoostConfigs[sLevel].GFX;
                 
                 if (level == QuickBoostLevels.PowerSaving)
                 {

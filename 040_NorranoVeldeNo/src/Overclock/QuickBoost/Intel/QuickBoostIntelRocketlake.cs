@@ -934,14 +934,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             pMemory = m_quickBoostConfigs[0].DDR;
             pXMP = dXMP;
             // Every boosted level takes its graphics target from its own entry.
-            if (iLevel > 0)
-            {
-                pGFX = m_quickBoostConfigs[iLevel].GFX;
-            }
-            else
-            {
-                pGFX = m_quickBoostConfigs[0].GFX;
-            }
+            pGFX = m_quickBoostConfigs[iLevel].GFX;
 
             if (level == QuickBoostLevels.PowerSaving)
             {

@@ -895,14 +895,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 			pMemory =  m_quickBoostConfigs[0].DDR;
 			pXMP	= ddrSource;
 
-			if (iIndex > 0)
-			{
-				pGFX	=	m_quickBoostConfigs[iIndex].GFX;
-			}
-			else
-			{
-				pGFX = m_quickBoostConfigs[0].GFX;
-			}
+			pGFX	=	m_quickBoostConfigs[iIndex].GFX;
 
 			if (level == QuickBoostLevels.PowerSaving)
 			{

@@ -288,14 +288,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             pXMP = dwXMP;
 
             // Levels 3, 4 and 5 each take the graphics clock of their own entry.
-            if (index > 0)
-            {
-                pGFX = m_quickBoostConfigs[index].GFX;
-            }
-            else
-            {
-                pGFX = m_quickBoostConfigs[0].GFX;
-            }
+            pGFX = m_quickBoostConfigs[index].GFX;
 
 
             // Level 1 reports ratio 0, which makes UpdateNewLevel_RealTime restore the ratio table
