@@ -6,25 +6,13 @@ using Norrano.Processor.Intel;
 using Norrano.VeldeNo.Common;
 using Norrano.VeldeNo.Common.Profiles;
 using Xunit;
+using static Norrano.Tests.VeldeNo.Common.Profiles.OverclockProfileTests;
 
 namespace Norrano.Tests.VeldeNo.Common.Profiles
 {
     [Collection("VeldeNo machine state")]
     public class OverclockProfileMendTests
     {
-        static List<OverclockProfileData> One(TuningConfigDataType type, int id, uint value)
-        {
-            return new List<OverclockProfileData> { new OverclockProfileData { Type = type, ApplicationId = id, CurrentValue = value } };
-        }
-
-        static OverclockProfileManagement Manager(ProfileSaveTypes saveType, string folder)
-        {
-            OverclockProfileManagement manager = new OverclockProfileManagement();
-            manager.Initial(saveType);
-            manager.ProfileDirectory = folder;
-            return manager;
-        }
-
         // The power profile always lives in the registry, also when the overclock profiles are files.
         [Fact]
         public void InFileModeThePowerProfileIsWrittenAndReadBack()
@@ -63,8 +51,8 @@ namespace Norrano.Tests.VeldeNo.Common.Profiles
                 document.Root.Add(new XAttribute("CpuCodeName", codeName.ToString()), new XAttribute("CpuSocket", socket.ToString()));
                 document.Save(file);
 
-                List<OverclockProfileData>[] read = { new List<OverclockProfileData>(), new List<OverclockProfileData>(), new List<OverclockProfileData>(), new List<OverclockProfileData>(), new List<OverclockProfileData>() };
-                manager.ReadConfig(1, ref read[0], ref read[1], ref read[2], ref read[3], ref read[4], false, out bool compatible);
+                List<OverclockProfileData>[] read = Empty();
+                Read(manager, 1, read, out bool compatible);
 
                 Assert.True(compatible);
                 Assert.Equal(45u, Assert.Single(read[0]).CurrentValue);

@@ -17,12 +17,12 @@ namespace Norrano.Tests.VeldeNo.Common.Profiles
     [Collection("VeldeNo machine state")]
     public class OverclockProfileTests
     {
-        static List<OverclockProfileData> One(TuningConfigDataType type, int id, uint value)
+        internal static List<OverclockProfileData> One(TuningConfigDataType type, int id, uint value)
         {
             return new List<OverclockProfileData> { new OverclockProfileData { Type = type, ApplicationId = id, CurrentValue = value } };
         }
 
-        static OverclockProfileManagement Manager(ProfileSaveTypes saveType, string folder)
+        internal static OverclockProfileManagement Manager(ProfileSaveTypes saveType, string folder)
         {
             OverclockProfileManagement manager = new OverclockProfileManagement();
             manager.Initial(saveType);
@@ -30,12 +30,12 @@ namespace Norrano.Tests.VeldeNo.Common.Profiles
             return manager;
         }
 
-        static void Read(OverclockProfileManagement manager, int index, List<OverclockProfileData>[] lists, out bool compatible)
+        internal static void Read(OverclockProfileManagement manager, int index, List<OverclockProfileData>[] lists, out bool compatible)
         {
             manager.ReadConfig(index, ref lists[0], ref lists[1], ref lists[2], ref lists[3], ref lists[4], false, out compatible);
         }
 
-        static List<OverclockProfileData>[] Empty()
+        internal static List<OverclockProfileData>[] Empty()
         {
             return new[] { new List<OverclockProfileData>(), new List<OverclockProfileData>(), new List<OverclockProfileData>(), new List<OverclockProfileData>(), new List<OverclockProfileData>() };
         }
