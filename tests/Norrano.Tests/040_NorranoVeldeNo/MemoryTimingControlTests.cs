@@ -140,7 +140,7 @@ namespace Norrano.Tests.VeldeNo
             }
         }
 
-        private static unsafe uint ReadPhysical(uint address)
+        internal static unsafe uint ReadPhysical(uint address)
         {
             System.IntPtr p = NativeYccMethodWrapper.MapMem(address, 4);
             try

@@ -4,8 +4,8 @@ using System.Linq;
 using Norrano.Diagnostics;
 using Norrano.VeldeNo.Common.Overclock.Memory;
 using Norrano.VeldeNo.Overclock.Memory;
-using Norrano.Win32.YCC;
 using Xunit;
+using static Norrano.Tests.VeldeNo.MemoryTimingControlTests;
 
 namespace Norrano.Tests.VeldeNo
 {
@@ -76,19 +76,6 @@ namespace Norrano.Tests.VeldeNo
                 };
                 control.SetConfig(ref restore);
                 new HardwareAid().WriteProcessor(string.Empty, 0);
-            }
-        }
-
-        private static unsafe uint ReadPhysical(uint address)
-        {
-            System.IntPtr p = NativeYccMethodWrapper.MapMem(address, 4);
-            try
-            {
-                return *(uint*)p.ToPointer();
-            }
-            finally
-            {
-                NativeYccMethodWrapper.UnMapMem(p, 4);
             }
         }
     }
