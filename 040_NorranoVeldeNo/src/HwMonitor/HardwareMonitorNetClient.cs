@@ -109,7 +109,6 @@ namespace Norrano.VeldeNo.HwMonitor
                         {
                             // if no data available, sleep for a while and retrieve again.
                             Thread.Sleep(500);
-                            responseData = string.Empty;
                         }
 
                     } while (recievedStringBuilder.ToString().IndexOf(STR_EOF) == -1);
