@@ -1,7 +1,6 @@
-using System;
 using Norrano.Diagnostics;
-using Norrano.VeldeNo.Processor;
 using Xunit;
+using static Norrano.Tests.VeldeNo.BaseClockTests;
 
 namespace Norrano.Tests.VeldeNo
 {
@@ -14,11 +13,6 @@ namespace Norrano.Tests.VeldeNo
     [Collection("VeldeNo machine state")]
     public class BaseClockMendTests
     {
-        static IccBase Create(string typeName)
-        {
-            return (IccBase)Activator.CreateInstance(typeof(IccBase).Assembly.GetType(typeName, true), true);
-        }
-
         [Fact]
         public void WithoutATableManager_AClockFarFromTheSetupTableCallsForTheSetupTable()
         {

@@ -20,7 +20,7 @@ namespace Norrano.Tests.VeldeNo
         const ulong BclkItem = 5;   // the $EZSETUP table's sixth item, application 1 ([memory.easy_quickboost])
 
         // The managers are internal to 040; OverclockAdvancedControl builds them by name as here.
-        static IccBase Create(string typeName)
+        internal static IccBase Create(string typeName)
         {
             return (IccBase)Activator.CreateInstance(typeof(IccBase).Assembly.GetType(typeName, true), true);
         }
