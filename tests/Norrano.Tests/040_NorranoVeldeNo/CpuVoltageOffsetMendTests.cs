@@ -1,13 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using System.Linq;
 using Norrano.Diagnostics;
 using Norrano.VeldeNo.Common;
 using Norrano.VeldeNo.Common.Overclock;
 using Norrano.VeldeNo.Overclock;
 using Norrano.Win32.YCC;
 using Xunit;
+using static Norrano.Tests.VeldeNo.OverclockAdvancedControlVoltageTests;
 
 namespace Norrano.Tests.VeldeNo
 {
@@ -21,13 +21,6 @@ namespace Norrano.Tests.VeldeNo
     {
         const uint MSR_OC_MAILBOX = 0x150;
         const int VcoreOffset = 0x1101;
-
-        static TuningConfigData Read(OverclockAdvancedControl control, int applicationId)
-        {
-            List<TuningConfigData> voltages = new List<TuningConfigData>();
-            control.GetData(OverClockControlTypes.Voltage, ref voltages);
-            return voltages.Single(d => d.ApplicationId == applicationId);
-        }
 
         static void Save(OverclockAdvancedControl control, int offset)
         {

@@ -22,7 +22,7 @@ namespace Norrano.Tests.VeldeNo
         const uint MSR_OC_MAILBOX = 0x150;
         const int Vcore = 0x1100;
 
-        static TuningConfigData Read(OverclockAdvancedControl control, int applicationId)
+        internal static TuningConfigData Read(OverclockAdvancedControl control, int applicationId)
         {
             List<TuningConfigData> voltages = new List<TuningConfigData>();
             control.GetData(OverClockControlTypes.Voltage, ref voltages);
