@@ -194,7 +194,6 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Screen
                 }
                 // Reaching this point keeps the base result even if the list had no power-delivery
                 // entry.
-                bRetValue &= bIsSuccess;
             }
             catch (Exception) { bRetValue = false; }
             finally
