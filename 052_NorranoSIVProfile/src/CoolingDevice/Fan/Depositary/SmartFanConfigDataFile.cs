@@ -75,16 +75,17 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.Depositary
 			{
 				return;
 			}
-			// The old file is deleted first. If serialization then fails, the previous profile is
-			// already gone.
-			if (File.Exists(FilePath))
-			{
-				File.Delete(FilePath);
-			}
-
 			try
 			{
-				XmlGenerater.SerializeObjectToXML<SmartFanConfig>(pFanConfig, FilePath);
+				// The profile is serialized to a temporary file first; the old file is deleted
+				// only after that succeeded.
+				string tempPath = FilePath + ".tmp";
+				XmlGenerater.SerializeObjectToXML<SmartFanConfig>(pFanConfig, tempPath);
+				if (File.Exists(FilePath))
+				{
+					File.Delete(FilePath);
+				}
+				File.Move(tempPath, FilePath);
 				// The file is marked hidden on every write, because the old file and its
 				// attributes were deleted above.
 				if ((File.GetAttributes(FilePath) & FileAttributes.Hidden) != FileAttributes.Hidden)
