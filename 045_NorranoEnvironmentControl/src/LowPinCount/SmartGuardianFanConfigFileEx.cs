@@ -84,20 +84,21 @@ namespace Norrano.EnvironmentControl.LowPinCount
                 throw new System.IO.FileNotFoundException();
             }
 
-            if (System.IO.File.Exists(FilePath))
-            {
-                System.IO.File.Delete(FilePath);
-            }
-
-
             try
             {
                 XmlSerializer xmlSerializer = new XmlSerializer(typeof(SmartGuardianFanConfig));
                 // If Serialize throws, the writer is not closed and the partly written file stays
                 // locked.
-                System.IO.TextWriter writer = new System.IO.StreamWriter(FilePath);
+                // The old file is deleted only after the new one was written to a temporary file.
+                string tempPath = FilePath + ".tmp";
+                System.IO.TextWriter writer = new System.IO.StreamWriter(tempPath);
                 xmlSerializer.Serialize(writer, pSmartGuardianFanConfig);
                 writer.Close();
+                if (System.IO.File.Exists(FilePath))
+                {
+                    System.IO.File.Delete(FilePath);
+                }
+                System.IO.File.Move(tempPath, FilePath);
 
                 // Set this file to be hidden file.
                 System.IO.FileAttributes attributes = System.IO.File.GetAttributes(FilePath);
