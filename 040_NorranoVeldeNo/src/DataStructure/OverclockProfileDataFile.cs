@@ -174,10 +174,6 @@ namespace Norrano.VeldeNo.DataStructure
 			if (coresDatas.Count == 0 || frequencyDatas.Count == 0 || voltageDatas.Count == 0)
 				throw new ArgumentException();
 
-			//	Remove the file about the latest save and save the new one.
-			if (File.Exists(this.FilePath))
-				File.Delete(this.FilePath);
-
 			try
 			{
 				processor = new GenericCPU();
@@ -211,7 +207,11 @@ namespace Norrano.VeldeNo.DataStructure
 					xElementRoot.Add(xElement);
 				}
 
-				xElementRoot.Save(this.FilePath);
+				//	Save the new one first, then remove the file about the latest save.
+				xElementRoot.Save(this.FilePath + ".tmp");
+				if (File.Exists(this.FilePath))
+					File.Delete(this.FilePath);
+				File.Move(this.FilePath + ".tmp", this.FilePath);
 			}
 			catch
 			{
@@ -237,10 +237,6 @@ namespace Norrano.VeldeNo.DataStructure
 				throw new FileNotFoundException();
 			if (coresDatas.Count == 0 || frequencyDatas.Count == 0 || voltageDatas.Count == 0)
 				throw new ArgumentException();
-
-			//	Remove the file about the latest save and save the new one.
-			if (File.Exists(this.FilePath))
-				File.Delete(this.FilePath);
 
 			try
 			{
@@ -278,7 +274,11 @@ namespace Norrano.VeldeNo.DataStructure
 					xElementRoot.Add(xElement);
 				}
 
-				xElementRoot.Save(this.FilePath);
+				//	Save the new one first, then remove the file about the latest save.
+				xElementRoot.Save(this.FilePath + ".tmp");
+				if (File.Exists(this.FilePath))
+					File.Delete(this.FilePath);
+				File.Move(this.FilePath + ".tmp", this.FilePath);
 			}
 			catch
 			{
