@@ -232,14 +232,14 @@ namespace Norrano.VeldeNo.Common.Profiles
                     return;
                 }
 
-                // The existing file is deleted before saving. If Save then throws, no profile is
-                // left at this path.
+                // The profile is saved to a temporary file first; the existing file is deleted
+                // only after that succeeded.
+                profile.Save(this.FilePath + ".tmp");
                 if (File.Exists(this.FilePath))
                 {
                     File.Delete(this.FilePath);
                 }
-
-                profile.Save(this.FilePath);
+                File.Move(this.FilePath + ".tmp", this.FilePath);
             }
             catch
             {
