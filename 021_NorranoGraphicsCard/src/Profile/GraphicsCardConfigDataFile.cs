@@ -70,14 +70,14 @@ namespace Norrano.GraphicsCard.Profile
             if (FilePath.Length == 0)
                 throw new FileNotFoundException();
 
-            // The old file is removed first, so a failed serialize leaves no profile behind rather
-            // than the previous one.
-            if (File.Exists(FilePath))
-                File.Delete(FilePath);
-
             try
             {
-                XmlGenerater.SerializeObjectToXML<GraphicsCardConfigData>(newProfileData, FilePath);
+                // The profile is serialized to a temporary file first, and the old file is removed
+                // only after that succeeded, so a failed serialize leaves the previous profile.
+                XmlGenerater.SerializeObjectToXML<GraphicsCardConfigData>(newProfileData, FilePath + ".tmp");
+                if (File.Exists(FilePath))
+                    File.Delete(FilePath);
+                File.Move(FilePath + ".tmp", FilePath);
 
                 // The file is marked hidden after every write, because deleting and recreating it
                 // drops the earlier attribute.
