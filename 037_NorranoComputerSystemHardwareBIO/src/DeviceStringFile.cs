@@ -95,14 +95,6 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods {
                 throw new ArgumentException();
             }
 
-            //delete the exisited one before refreshing here
-            //create a new one for writing device string of the specified device when it doesn't exist
-            if (File.Exists(this.FilePath)) {
-                // The old file is deleted before the new one is built. If serialising fails after
-                // this point, the file is gone and nothing takes its place.
-                File.Delete(this.FilePath);
-            }
-
             try {
                 // The root element name is not checked by Read, which accepts any root element.
                 XElement strings = new XElement("DeviceStrings");
@@ -110,7 +102,12 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods {
                     XElement ele = XmlGenerater.ToXElement<DeviceString>(newstr);
                     strings.Add(ele);
                 }
-                strings.Save(this.FilePath);
+                strings.Save(this.FilePath + ".tmp");
+                //delete the exisited one only after the new one was saved
+                if (File.Exists(this.FilePath)) {
+                    File.Delete(this.FilePath);
+                }
+                File.Move(this.FilePath + ".tmp", this.FilePath);
             } catch {
                 throw;
             }
