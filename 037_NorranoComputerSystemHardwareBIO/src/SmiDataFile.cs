@@ -105,12 +105,6 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods
                 throw new System.ArgumentException();
             }
 
-            Boolean bFileExists = System.IO.File.Exists(FilePath);
-            if (bFileExists)      //重新建一个新的
-            {
-                System.IO.File.Delete(FilePath);
-            }
-
             try
             {
                 XElement xSmiDatas = new XElement("SmiDatas");
@@ -122,7 +116,13 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods
                     xSmiDatas.Add(xSmiData);
                 }
 
-                xSmiDatas.Save(FilePath);
+                xSmiDatas.Save(FilePath + ".tmp");
+                Boolean bFileExists = System.IO.File.Exists(FilePath);
+                if (bFileExists)      //重新建一个新的
+                {
+                    System.IO.File.Delete(FilePath);
+                }
+                System.IO.File.Move(FilePath + ".tmp", FilePath);
 
                 // The written file is marked hidden. The hidden bit is added to the existing
                 // attributes, not replacing them.
