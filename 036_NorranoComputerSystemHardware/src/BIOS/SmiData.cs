@@ -112,13 +112,6 @@ namespace Norrano.ComputerSystemHardware.BIOS
                 throw new System.ArgumentException();
             }
 
-            // Deleting first also removes the hidden attribute from a stale copy, and Save cannot
-            // overwrite a hidden file.
-            if (System.IO.File.Exists(FilePath))
-            {
-                System.IO.File.Delete(FilePath);
-            }
-
             try
             {
                 System.Xml.Linq.XElement root = new System.Xml.Linq.XElement("SmiDatas");
@@ -127,7 +120,15 @@ namespace Norrano.ComputerSystemHardware.BIOS
                     System.Xml.Linq.XElement element = Norrano.Xml.XmlGenerater.ToXElement<SmiData>(data);
                     root.Add(element);
                 }
-                root.Save(FilePath);
+                root.Save(FilePath + ".tmp");
+
+                // The old file is deleted only after the new one was saved. Deleting also removes
+                // the hidden attribute from a stale copy, and Save cannot overwrite a hidden file.
+                if (System.IO.File.Exists(FilePath))
+                {
+                    System.IO.File.Delete(FilePath);
+                }
+                System.IO.File.Move(FilePath + ".tmp", FilePath);
 
                 //hide.
                 System.IO.FileAttributes attr = System.IO.File.GetAttributes(FilePath);
