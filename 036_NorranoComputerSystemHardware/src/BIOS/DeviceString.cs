@@ -98,13 +98,6 @@ namespace Norrano.ComputerSystemHardware.BIOS
                 throw new System.ArgumentException();
             }
 
-            // The old file is deleted before the new one is built; if serialization then throws,
-            // no file remains.
-            if (File.Exists(FilePath))
-            {
-                File.Delete(FilePath);
-            }
-
             try
             {
                 XElement root = new XElement("DeviceStrings");
@@ -113,7 +106,13 @@ namespace Norrano.ComputerSystemHardware.BIOS
                     XElement element = XmlGenerater.ToXElement<DeviceString>(data);
                     root.Add(element);
                 }
-                root.Save(FilePath);
+                // The old file is deleted only after the new one was saved to a temporary file.
+                root.Save(FilePath + ".tmp");
+                if (File.Exists(FilePath))
+                {
+                    File.Delete(FilePath);
+                }
+                File.Move(FilePath + ".tmp", FilePath);
             }
             catch
             {
