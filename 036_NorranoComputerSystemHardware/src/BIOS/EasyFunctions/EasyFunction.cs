@@ -249,8 +249,8 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyFunctions
             }
         }
         /// <summary>
-        /// Requires at least one entry. The existing file is deleted before the new one is built,
-        /// so a failure while writing leaves no file at all.
+        /// Requires at least one entry. The existing file is deleted only after the new one was
+        /// saved to a temporary file, so a failure while writing leaves the old file.
         /// </summary>
         public void Write(DeviceStringCollection newDeviceStrings)
         {
@@ -259,9 +259,6 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyFunctions
                 throw new FileNotFoundException();
             if (newDeviceStrings.Count == 0)
                 throw new ArgumentException();
-            // Overwrite.
-            if (File.Exists(FilePath))
-                File.Delete(FilePath);
             // Write.
             try
             {
@@ -273,7 +270,11 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyFunctions
                     ParentElment.Add(element);
                 }
 
-                ParentElment.Save(FilePath);
+                ParentElment.Save(FilePath + ".tmp");
+                // Overwrite.
+                if (File.Exists(FilePath))
+                    File.Delete(FilePath);
+                File.Move(FilePath + ".tmp", FilePath);
             }
             catch
             {
@@ -397,8 +398,9 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyFunctions
             }
         }
         /// <summary>
-        /// Requires at least one entry. The old file is deleted before saving because creating a
-        /// file over an existing hidden one fails with an access error. The new file is then marked
+        /// Requires at least one entry. The old file is deleted after saving to a temporary file,
+        /// because creating a file over an existing hidden one fails with an access error, and the
+        /// temporary file is moved into its place. The new file is then marked
         /// hidden again.
         /// </summary>
         public void Write(ref SmiDataCollection pSmiDatas)
@@ -408,9 +410,6 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyFunctions
                 throw new FileNotFoundException();
             if (pSmiDatas.Count == 0)
                 throw new ArgumentException();
-            // Overwrite.
-            if (File.Exists(FilePath))
-                File.Delete(FilePath);
             // Write.
             try
             {
@@ -422,7 +421,11 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyFunctions
                     ParentElment.Add(element);
                 }
 
-                ParentElment.Save(FilePath);
+                ParentElment.Save(FilePath + ".tmp");
+                // Overwrite.
+                if (File.Exists(FilePath))
+                    File.Delete(FilePath);
+                File.Move(FilePath + ".tmp", FilePath);
 
                 //Hide
                 if ((File.GetAttributes(FilePath) & FileAttributes.Hidden) != FileAttributes.Hidden)
