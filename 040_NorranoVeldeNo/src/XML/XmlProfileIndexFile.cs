@@ -234,8 +234,8 @@ namespace Norrano.VeldeNo.XML
         }
 
         /// <summary>
-        /// Deletes and re-saves the file, because saving over a hidden file can fail on Windows. If
-        /// the save throws after the delete, the index file is lost.
+        /// Saves to a temporary file, then deletes the old file and moves the new one in, because
+        /// saving over a hidden file can fail on Windows. If the save throws, the old index stays.
         /// </summary>
         private void UpdateIndexFile(string filePath, ref List<XmlProfileIndex> newXmlProfileIndexs) {
 
@@ -247,11 +247,12 @@ namespace Norrano.VeldeNo.XML
                 prototype.Add(member);
             }
 
+            prototype.Save(filePath + ".tmp");
+
             if(File.Exists(filePath) == true) {
                 File.Delete(filePath);
             }
-
-            prototype.Save(filePath);
+            File.Move(filePath + ".tmp", filePath);
 
             FileAttributes fileAttr = File.GetAttributes(FilePath);
             if ((fileAttr & FileAttributes.Hidden) != FileAttributes.Hidden) {
