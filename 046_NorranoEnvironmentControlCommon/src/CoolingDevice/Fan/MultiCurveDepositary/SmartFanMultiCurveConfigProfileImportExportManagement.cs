@@ -54,16 +54,6 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan.MultiCurveDeposita
             #endregion
 
 
-            #region Despose Repeat Profile
-            // Any existing file is deleted before serializing. If a later step throws, the old
-            // profile is gone and no new one replaces it.
-            if (File.Exists(xmlFilePath))
-            {
-                File.Delete(xmlFilePath);
-            }
-            #endregion
-
-
             try
             {
                 RetrieveProduct(out strPropduct);
@@ -77,7 +67,17 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan.MultiCurveDeposita
                     newDocument.Add(newSmartFanConfigElement);
                 }
 
-                newDocument.Save(xmlFilePath);
+                #region Despose Repeat Profile
+                // Any existing file is deleted only after the new profile was saved to a
+                // temporary file, which then takes its place.
+                string tempPath = xmlFilePath + ".tmp";
+                newDocument.Save(tempPath);
+                if (File.Exists(xmlFilePath))
+                {
+                    File.Delete(xmlFilePath);
+                }
+                File.Move(tempPath, xmlFilePath);
+                #endregion
             }
             catch
             {
