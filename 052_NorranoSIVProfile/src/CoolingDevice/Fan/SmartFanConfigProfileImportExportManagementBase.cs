@@ -60,14 +60,6 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan
             }
 
             //
-            if (File.Exists(xmlFilePath) == true)
-            {
-                // The old file is removed before the new content is built; if serialization or
-                // Save later throws, the exception propagates and the old profile is already gone.
-                File.Delete(xmlFilePath);
-            }
-
-            //
             this.RetrieveProduct(out lstrProduct);
             // Root carries the board product name, e.g. <SmartFanConfigs Product="GA-B85-HD3-A">,
             // so a reader can reject a profile made on another board.
@@ -85,7 +77,16 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan
             }
 
 			//
-			xmlElementRoot.Save(xmlFilePath);
+			xmlElementRoot.Save(xmlFilePath + ".tmp");
+
+            //
+            if (File.Exists(xmlFilePath) == true)
+            {
+                // The old file is removed only after the new content was saved to a temporary
+                // file; if serialization or Save throws, the old profile stays.
+                File.Delete(xmlFilePath);
+            }
+            File.Move(xmlFilePath + ".tmp", xmlFilePath);
         }
 
         /// <summary>
