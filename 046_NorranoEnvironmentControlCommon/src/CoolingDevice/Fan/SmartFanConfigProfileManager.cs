@@ -314,7 +314,7 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan
         /// <param name="pFanConfig">目標設定資料</param>
         public void Write(int fanControlIndex, ref SmartFanConfig pFanConfig)
         {
-            // WriteFanConfig swallows every exception, so a failed write is silent here.
+            // WriteFanConfig passes every exception on, so a failed write throws here.
             try
             {
                 WriteFanConfig(fanControlIndex, ref pFanConfig);
@@ -665,8 +665,8 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan
         /// <param name="pFanConfig">暫存設定值</param>
         private void WriteFanConfig(int fanControlIndex, ref SmartFanConfig pFanConfig)
         {
-            // All exceptions from the store-specific writers are swallowed here, so Write never
-            // throws for storage errors.
+            // All exceptions from the store-specific writers are passed on, so Write throws for
+            // storage errors.
             try
             {
                 switch (ProfileSaveType)
@@ -685,6 +685,7 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan
             }
             catch
             {
+                throw;
             }
 
             return;
