@@ -131,8 +131,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.MultiCurveDepositary
 
         /// <summary>
         /// Replaces the profile at this index. The mode is always Manual, and every extra vector in
-        /// both curves takes temperatureInputSelection. Write failures are swallowed, so success is
-        /// not reported.
+        /// both curves takes temperatureInputSelection. Write failures are passed on to the caller.
         /// </summary>
         public void Create(int fanControlIndex, Boolean bSoftwareOperationMode, String fanControlTitle, FanSpeedControlModes fanSpeedControlMode, int temperatureInputSelection, SmartFanControlConfig newSmartModeConfig, SmartFanControlConfig newFixedModeConfig)
         {
@@ -630,7 +629,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.MultiCurveDepositary
         }
         
         /// <summary>
-        /// All write errors are swallowed, so a failed save is not reported to the caller.
+        /// All write errors are passed on, so a failed save is reported to the caller.
         /// </summary>
         private void WriteFanConfig(int fanControlIndex, SmartFanMultiCurveConfig newSmartFanMultiCurveConfig)
         {
@@ -649,6 +648,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.MultiCurveDepositary
             }
             catch
             {
+                throw;
             }
         }
 
