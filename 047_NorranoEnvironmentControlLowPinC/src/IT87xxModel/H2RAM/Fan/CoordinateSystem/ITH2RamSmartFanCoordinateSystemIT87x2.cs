@@ -535,6 +535,11 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Coord
 
             pCurrentEnableFlagsMask = 0;
 
+            if (!this.IsSupported)
+            {
+                return bSuccess;
+            }
+
             try
             {
                 if (!string.IsNullOrEmpty(this.H2RAMBaseAddressSet.MutexName) || !string.IsNullOrWhiteSpace(this.H2RAMBaseAddressSet.MutexName))
