@@ -810,7 +810,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Lighting
                 bCurrentValue = this.ReadByteEx(EC_SPACE_OFFSET_INTERVAL_HIGH, out bReadOKed);
                 if (bReadOKed == false)
                 {
-                    return bResult;
+                    return false;
                 }
 
                 // The high byte is shifted into bits 8 to 15 and the low byte added: high 0x01 and
@@ -819,7 +819,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Lighting
                 bCurrentValue = this.ReadByteEx(EC_SPACE_OFFSET_INTERVAL_LOW, out bReadOKed);
                 if (bReadOKed == false)
                 {
-                    return bResult;
+                    return false;
                 }
                 pIntervalValue += bCurrentValue;
 
@@ -830,7 +830,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Lighting
                 bCurrentValue = this.ReadByteEx(EC_SPACE_OFFSET_MODE, out bReadOKed);
                 if (bReadOKed == false)
                 {
-                    return bResult;
+                    return false;
                 }
 
                 // The mode byte carries both the mode and the colour count; GetInfo splits them
@@ -1002,14 +1002,14 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Lighting
                 bCurrentValue = this.ReadByteEx(EC_SPACE_OFFSET_INTERVAL_HIGH, out bReadOKed);
                 if (bReadOKed == false)
                 {
-                    return bResult;
+                    return false;
                 }
                 pIntervalValue = bCurrentValue << 8;
 
                 bCurrentValue = this.ReadByteEx(EC_SPACE_OFFSET_INTERVAL_LOW, out bReadOKed);
                 if (bReadOKed == false)
                 {
-                    return bResult;
+                    return false;
                 }
                 pIntervalValue += bCurrentValue;
 
