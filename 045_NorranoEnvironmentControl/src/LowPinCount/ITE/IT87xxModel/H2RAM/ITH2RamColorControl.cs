@@ -206,7 +206,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM
                 bIsMountSuccess = MountShareMemory(MAX_EC_SPACE_BUFFER_SIZE);
                 if (bIsMountSuccess == false)
                 {
-                    return bSuccess;
+                    return false;
                 }
 
                 // The static colour is written first and sets the mode to static; the cycling
@@ -290,7 +290,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM
                 bIsMountSuccess = MountShareMemory(MAX_EC_SPACE_BUFFER_SIZE);
                 if (bIsMountSuccess == false)
                 {
-                    return bSuccess;
+                    return false;
                 }
 
                 bSuccess = WriteColor2ShareMemory(newCyclingColors, newColorChangeInterval, false, out pNewMode);
@@ -361,12 +361,10 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM
                 bIsMountSuccess = MountShareMemory(MAX_EC_SPACE_BUFFER_SIZE);
                 if (bIsMountSuccess == false)
                 {
-                    return bSuccess;
+                    return false;
                 }
 
-                // The result of the write is ignored, so once mounting succeeds this method
-                // returns true even if the colour write failed.
-                WriteColor2ShareMemory(newColor, out dummyMode);
+                bSuccess = WriteColor2ShareMemory(newColor, out dummyMode);
             }
             catch
             {
@@ -446,7 +444,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM
                 bIsMountSuccess = MountShareMemory(MAX_EC_SPACE_BUFFER_SIZE);
                 if (bIsMountSuccess == false)
                 {
-                    return bSuccess;
+                    return false;
                 }
 
                 bSuccess = WriteColor2ShareMemory(newColors, colorChangeInterval, true, out dummyMode);
@@ -517,7 +515,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM
                 bIsMountSuccess = MountShareMemory(MAX_EC_SPACE_BUFFER_SIZE);
                 if (bIsMountSuccess == false)
                 {
-                    return bSuccess;
+                    return false;
                 }
 
                 // The static colour is stored B, R, G at offsets 1..3; Read2ShareMemory
@@ -608,7 +606,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM
                 bIsMountSuccess = MountShareMemory(MAX_EC_SPACE_BUFFER_SIZE);
                 if (bIsMountSuccess == false)
                 {
-                    return bSuccess;
+                    return false;
                 }
 
                 //
@@ -618,7 +616,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM
                 rawData = ReadByteEx(EC_SPACE_OFFSET_INTERVAL_HIGH, out bRead);
                 if (bRead == false)
                 {
-                    return bSuccess;
+                    return false;
                 }
                 // The interval is a 16-bit seconds count: high byte 0x01 and low byte 0x2C give
                 // 256 + 44 = 300 seconds.
@@ -627,7 +625,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM
                 rawData = ReadByteEx(EC_SPACE_OFFSET_INTERVAL_LOW, out bRead);
                 if (bRead == false)
                 {
-                    return bSuccess;
+                    return false;
                 }
                 nSecond = rawData;
                 nSecond += nMinute;
@@ -641,7 +639,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM
                 rawData = ReadByteEx(EC_SPACE_OFFSET_MODE, out bRead);
                 if (bRead == false)
                 {
-                    return bSuccess;
+                    return false;
                 }
 
                 ITH2RamColorControlModeGenerator.GetInfo(rawData, out curMode, out totalColorItem);
@@ -775,7 +773,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM
                 bIsMountSuccess = MountShareMemory(MAX_EC_SPACE_BUFFER_SIZE);
                 if (bIsMountSuccess == false)
                 {
-                    return bSuccess;
+                    return false;
                 }
 
                 //
@@ -785,14 +783,14 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM
                 rawData = ReadByteEx(EC_SPACE_OFFSET_INTERVAL_HIGH, out bRead);
                 if (bRead == false)
                 {
-                    return bSuccess;
+                    return false;
                 }
                 nMinute = rawData << 8;     // shift 8bits
 
                 rawData = ReadByteEx(EC_SPACE_OFFSET_INTERVAL_LOW, out bRead);
                 if (bRead == false)
                 {
-                    return bSuccess;
+                    return false;
                 }
                 nSecond = rawData;
                 nSecond += nMinute;
@@ -886,7 +884,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM
                 bIsMountSuccess = MountShareMemory(MAX_EC_SPACE_BUFFER_SIZE);
                 if (bIsMountSuccess == false)
                 {
-                    return bSuccess;
+                    return false;
                 }
 
                 rawData = ITH2RamColorControlModeGenerator.ToMode(newMode, newCyclingColorCount);
@@ -1301,8 +1299,6 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM
 
             try
             {
-                // A failed entry write only breaks the loop; the interval writes below can still
-                // overwrite bSuccess with true.
                 for (int idx = 0; idx < nAdjColorCount; idx++)
                 {
                     if (idx == 0)
@@ -1317,7 +1313,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM
                     bSuccess = Write2ShareMemory(nOffset, newColors[idx]);
                     if (bSuccess == false)
                     {
-                        break;
+                        return bSuccess;
                     }
                 }
 
