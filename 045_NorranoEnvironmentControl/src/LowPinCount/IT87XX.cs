@@ -1617,6 +1617,11 @@ namespace Norrano.EnvironmentControl.LowPinCount
                 FraPwmValue = SlopeValue * 8;
             }
             convertedValue = (byte)Math.Floor(PwmValue + FraPwmValue);
+            // Capped at 127, so the slope never reaches bit 7, the smoothing flag.
+            if (convertedValue > 127)
+            {
+                convertedValue = 127;
+            }
             if (bEnableFanSmoothing)
             {
                 tempValue = convertedValue;
