@@ -46,9 +46,9 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
             float fSlope = 0.0f;
             pbEnableFanSmoothing = false;
 
-            // The register is a fixed-point value with 5 integer bits and 3 fraction bits. For
-            // example, 0x2B = 43 gives 5 + 3/8 = 5.375.
-            iIntegerPart = (float)(srcValue >> 3);                // get the first 5 bit
+            // The register is a fixed-point value with 4 integer bits and 3 fraction bits; bit 7 is
+            // the smoothing flag. For example, 0x2B = 43 gives 5 + 3/8 = 5.375.
+            iIntegerPart = (float)((srcValue & 0x78) >> 3);       // get bits 6-3
             iFractionalPart = (float)(srcValue & 7);         // get LSB 3 bit
 
             if (iFractionalPart != 0)
@@ -97,13 +97,12 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
             if (srcValue == 0)
                 return bResultValue;
 
-            // This encodes the value back to 5.3 fixed point. For example, 5.375 gives 5<<3 = 40,
+            // This encodes the value back to 4.3 fixed point. For example, 5.375 gives 5<<3 = 40,
             // plus 0.375*8 = 3, which is 43. Fractions finer than 1/8 are truncated.
             iIntegerPart = (int)Math.Floor(srcValue);
             if (iIntegerPart > 0)
             {
-                // An integer part above 31 overflows the 5-bit field. The cast to byte then wraps
-                // it.
+                // An integer part above 31 overflows the byte. The cast to byte then wraps it.
                 fSlopeValue = (iIntegerPart << 3);
             }
 
@@ -114,6 +113,11 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
             }
 
             bResultValue = (byte)(Math.Floor((fSlopeValue + fSlopeFractionalValue)));
+            // Capped at 127, so the slope never reaches bit 7, the smoothing flag.
+            if (bResultValue > 127)
+            {
+                bResultValue = 127;
+            }
             if (bEnableFanSmoothing)
             {
                 bTempSlopeValue = bResultValue;
