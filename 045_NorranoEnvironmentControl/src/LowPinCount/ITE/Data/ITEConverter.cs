@@ -16,8 +16,8 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.Data
         }
 
         /// <summary>
-        /// The upper five bits give the integer part and the lower three bits give eighths; for
-        /// example 0x1B gives 3 + 3/8 = 3.375.
+        /// Bits 6-3 give the integer part and the lower three bits give eighths; bit 7 is the
+        /// smoothing flag. For example 0x1B gives 3 + 3/8 = 3.375.
         /// </summary>
         public static float SlopePwm2Slope(byte srcValue, out bool pbEnableFanSmoothing)
         {
@@ -27,7 +27,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.Data
 
             pbEnableFanSmoothing = false;
 
-            a = srcValue >> 3;
+            a = (srcValue & 0x78) >> 3;
             b = srcValue & 0x07;
 
             if (b != 0.0f)
@@ -81,6 +81,12 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.Data
 
             // The cast to byte wraps around for slopes of 32 or more.
             o1 = (byte)Math.Floor(a + o);
+
+            // Capped at 127, so the slope never reaches bit 7, the smoothing flag.
+            if (o1 > 127)
+            {
+                o1 = 127;
+            }
 
             if (bEnableFanSmoothing)
             {
