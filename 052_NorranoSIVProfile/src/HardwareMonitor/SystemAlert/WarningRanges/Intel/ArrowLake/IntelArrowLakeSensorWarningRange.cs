@@ -241,7 +241,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Intel.Ar
                 // Scale 0.1 to 2.0; default limits 0.8 and 1.6.
                 case IntelArrowLakeVoltageTypes.CPU_VDD2:
                     pWarningRangeParameter = new WarningRangeParameter();
-                    pWarningRangeParameter.DeviceUUID = Convert.ToUInt16(IntelAlderLakeWithDdr5VoltageTypes.CPU_VDD2);
+                    pWarningRangeParameter.DeviceUUID = Convert.ToUInt16(IntelArrowLakeVoltageTypes.CPU_VDD2);
                     pWarningRangeParameter.SelectingRangeType = TuningSelectingRangeTypes.Both;
                     pWarningRangeParameter.ValueRange.Precision = 1000;
                     pWarningRangeParameter.ValueRange.Increment = 100;
