@@ -215,7 +215,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Intel.No
                     break;
                 case IntelNovaLakeVoltageTypes.CPU_VDD2:
                     pWarningRangeParameter = new WarningRangeParameter();
-                    pWarningRangeParameter.DeviceUUID = Convert.ToUInt16(IntelAlderLakeWithDdr5VoltageTypes.CPU_VDD2);
+                    pWarningRangeParameter.DeviceUUID = Convert.ToUInt16(IntelNovaLakeVoltageTypes.CPU_VDD2);
                     pWarningRangeParameter.SelectingRangeType = TuningSelectingRangeTypes.Both;
                     pWarningRangeParameter.ValueRange.Precision = 1000;
                     pWarningRangeParameter.ValueRange.Increment = 100;
