@@ -262,9 +262,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Intel.Ar
 
                 case IntelXeonVoltageTypes.PCH_0d82V:
                     pWarningRangeParameter = new WarningRangeParameter();
-                    // The UUID here comes from IntelArrowLakeVoltageTypes, not from this class's
-                    // enum, so the value stored is that enum's member value.
-                    pWarningRangeParameter.DeviceUUID = Convert.ToUInt16(IntelArrowLakeVoltageTypes.PCH_0d82V);
+                    pWarningRangeParameter.DeviceUUID = Convert.ToUInt16(IntelXeonVoltageTypes.PCH_0d82V);
                     pWarningRangeParameter.SelectingRangeType = TuningSelectingRangeTypes.Both;
 
                     //For warning range
@@ -281,9 +279,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Intel.Ar
 
                 case IntelXeonVoltageTypes.PCH_1d8V:
                     pWarningRangeParameter = new WarningRangeParameter();
-                    // The UUID here also comes from IntelArrowLakeVoltageTypes rather than this
-                    // class's enum.
-                    pWarningRangeParameter.DeviceUUID = Convert.ToUInt16(IntelArrowLakeVoltageTypes.PCH_1d8V);
+                    pWarningRangeParameter.DeviceUUID = Convert.ToUInt16(IntelXeonVoltageTypes.PCH_1d8V);
                     pWarningRangeParameter.SelectingRangeType = TuningSelectingRangeTypes.Both;
 
                     //For warning range
