@@ -74,9 +74,8 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan
             if (FanControlCount == 0) 
             { throw new ArgumentOutOfRangeException(); }
 
-            // This allows fanControlIndex equal to FanControlCount, one past the range
-            // IsProfileExist accepts.
-            if (fanControlIndex > FanControlCount)
+            // Indexes below 0 or at or above FanControlCount are rejected.
+            if (fanControlIndex < 0 || fanControlIndex >= FanControlCount)
             { throw new ArgumentOutOfRangeException(); }
 
             if (smartGuardianFanConfigs.Count == 0) 
