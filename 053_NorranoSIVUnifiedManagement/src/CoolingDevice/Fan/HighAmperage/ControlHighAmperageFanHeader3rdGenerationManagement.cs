@@ -91,8 +91,9 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan.HighAmperage
                     // Only the first data point of the active mode's curve is compared, so it is
                     // treated as the curve's starting PWM.
                     index = targetSmartFanConfig.IndexOfModeSettings(targetSmartFanConfig.Mode);
-                    // A config whose active mode has no stored settings stays non-compliant.
-                    if (index >= 0)
+                    // A config whose active mode has no stored settings or no data points stays
+                    // non-compliant.
+                    if ((index >= 0) && (targetSmartFanConfig.ModeSettings[index].DataPoints.Count > 0))
                         result = targetSmartFanConfig.ModeSettings[index].DataPoints[0].Y >= startPwmValue;
                     break;
 
