@@ -248,8 +248,8 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan
             if( 0 == FanControlCount )
                 throw new ArgumentOutOfRangeException();
 
-            // An index equal to FanControlCount passes this check.
-            if (fanControlIndex > FanControlCount)
+            // Indexes below StartIndex or at or above FanControlCount are rejected.
+            if (fanControlIndex < StartIndex || fanControlIndex >= FanControlCount)
                 throw new ArgumentOutOfRangeException();
 
             // At least one entry is needed, because the fixed-mode defaults are copied from
