@@ -182,6 +182,10 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.LogicalDeviceNu
                         bOwned = true;
                     }
                 }
+                if (!bOwned)
+                {
+                    return bResult;
+                }
 
                 // Enter MB PnP Mode
                 if (this.TestCode(usRegisterPort, usValuePort, (byte)0x20, "Chip ID"))
@@ -263,6 +267,10 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.LogicalDeviceNu
                     {
                         bOwned = true;
                     }
+                }
+                if (!bOwned)
+                {
+                    return bIsEnabled;
                 }
 
                 // Enter MB PnP Mode
@@ -353,6 +361,10 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.LogicalDeviceNu
                     {
                         bOwned = true;
                     }
+                }
+                if (!bOwned)
+                {
+                    return bResult;
                 }
 
                 // Enter MB PnP Mode
