@@ -155,7 +155,11 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.LogicalDeviceNu
                 mutexMBPnPMode = new System.Threading.Mutex(true, this.MutexName4MBPnPMode, out bNewTmpExistAndCreated);
                 if (!bNewTmpExistAndCreated)
                 {
-                    mutexMBPnPMode.WaitOne(this.MutexTimeout4MBPnPMode);
+                    if (!mutexMBPnPMode.WaitOne(this.MutexTimeout4MBPnPMode))
+                    {
+                        mutexMBPnPMode = null;
+                        return bOperationSucc;
+                    }
                 }
 
                 bChipIdTestSucc = this.TestCode(registerPort, valuePort, 
@@ -227,7 +231,11 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.LogicalDeviceNu
                 mutexMBPnPMode = new System.Threading.Mutex(true, this.MutexName4MBPnPMode, out bNewTmpExistAndCreated);
                 if (!bNewTmpExistAndCreated)
                 {
-                    mutexMBPnPMode.WaitOne(this.MutexTimeout4MBPnPMode);
+                    if (!mutexMBPnPMode.WaitOne(this.MutexTimeout4MBPnPMode))
+                    {
+                        mutexMBPnPMode = null;
+                        return bSourceEnableTwoBytePort80;
+                    }
                 }
 
                 bChipIdTestSucc = this.TestCode(registerPort, valuePort, 
@@ -317,7 +325,11 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.LogicalDeviceNu
                 mutexMBPnPMode = new System.Threading.Mutex(true, this.MutexName4MBPnPMode, out bNewTmpExistAndCreated);
                 if (!bNewTmpExistAndCreated)
                 {
-                    mutexMBPnPMode.WaitOne(this.MutexTimeout4MBPnPMode);
+                    if (!mutexMBPnPMode.WaitOne(this.MutexTimeout4MBPnPMode))
+                    {
+                        mutexMBPnPMode = null;
+                        return bOperationSucc;
+                    }
                 }
 
                 bChipIdTestSucc = this.TestCode(registerPort, valuePort,
