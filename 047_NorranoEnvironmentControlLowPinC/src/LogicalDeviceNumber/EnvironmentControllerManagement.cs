@@ -182,6 +182,10 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.LogicalDeviceNumber
                         bOwnsMutex = true;
                     }
                 }
+                if (!bOwnsMutex)
+                {
+                    return bResult;
+                }
 
                 if (TestCode(targetRegisterPort, targetValuePort, CHIP_ID_REGISTER, @"Chip ID"))
                 {
