@@ -583,13 +583,15 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                     // The named mutex is shared by every process that touches the configuration
                     // ports at 0x2E, so only one of them sequences enter, select and exit at a
                     // time. When this thread creates it, it already owns it. Otherwise it waits up
-                    // to MutexTimeout4MBPnPMode, but it goes on even if the wait times out.
+                    // to MutexTimeout4MBPnPMode, and the probe fails if the wait times out.
                     pMutex = new Mutex(true, MutexName4MBPnPMode, out bCreateFirst);
                     if (!bCreateFirst)
                     {
                         try { bCreateFirst = pMutex.WaitOne(MutexTimeout4MBPnPMode); }
                         catch (AbandonedMutexException) { bCreateFirst = true; }
                     }
+                    if (!bCreateFirst)
+                    { return result; }
 
                     // TestCode decides whether the configuration sequence is needed. When it
                     // returns false, the chip is taken to be already in configuration mode, so no
@@ -800,6 +802,8 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                         try { bCreateFirst = pMutex.WaitOne(MutexTimeout4MBPnPMode); }
                         catch (AbandonedMutexException) { bCreateFirst = true; }
                     }
+                    if (!bCreateFirst)
+                    { return result; }
 
                     bActivate = TestCode(registerPort, valuePort, CHIP_ID_REGISTER, "Chip ID");
                     if (bActivate == false)
@@ -1097,6 +1101,8 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                     try { bCreateFirst = pMutex.WaitOne(MutexTimeout4MBPnPMode); }
                     catch (AbandonedMutexException) { bCreateFirst = true; }
                 }
+                if (!bCreateFirst)
+                { return false; }
 
                 // Read Chip No.
                 bActivate = TestCode(registerPort, valuePort, CHIP_ID_REGISTER, "Chip ID");
