@@ -50,7 +50,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.LogicalDeviceNumber
 			this.ValuePort = newValuePort;
 			this.LDN = IT87_ENVIRONMENT_CONTROLLER_CONFIGURATION_REGISTER_LDN;
 			this.MutexName4MBPnPMode = "MBPnPModeMutex";
-			// Waits longer than this go ahead without the mutex in the SMBus methods.
+			// Waits longer than this make the SMBus methods fail without touching the chip.
 			this.MutexTimeout4MBPnPMode = TimeSpan.FromMilliseconds(800);
 		}
 		
