@@ -10,8 +10,9 @@ namespace Norrano.Tests.StressTest
     public class ProcessorStressTestTests
     {
         // Runs a test on the stand-in board (package at 45 °C: TjMax 100, 55 below) and says which
-        // event ended it.
-        static string Run(double maximumTemperature, TimeSpan duration, out double packageTemperature)
+        // event ended it. A lowered maximum is set once the workers run, as a user lowers it during a
+        // test: Mono can crash when it aborts a worker thread that is still starting.
+        static string Run(double maximumTemperature, TimeSpan duration, out double packageTemperature, double? loweredMaximum = null)
         {
             string ended = null;
             SynchronizationContext.SetSynchronizationContext(null);
@@ -27,6 +28,11 @@ namespace Norrano.Tests.StressTest
                 test.Overheat += (s, e) => { ended = "overheat"; done.Set(); };
 
                 test.RunWorkerAsync();
+                if (loweredMaximum.HasValue)
+                {
+                    Thread.Sleep(500);
+                    test.MaximumTemperature = loweredMaximum.Value;
+                }
                 Assert.True(done.WaitOne(TimeSpan.FromSeconds(20)));
                 test.GetPackageTemperature(out packageTemperature);
             }
@@ -46,7 +52,7 @@ namespace Norrano.Tests.StressTest
         public void APackageAboveTheMaximumTemperatureEndsTheTestAsOverheat()
         {
             DateTime start = DateTime.Now;
-            Assert.Equal("overheat", Run(40.0, TimeSpan.FromSeconds(30), out double temperature));
+            Assert.Equal("overheat", Run(80.0, TimeSpan.FromSeconds(30), out double temperature, 40.0));
             Assert.True(DateTime.Now - start < TimeSpan.FromSeconds(10));
         }
     }
