@@ -17,32 +17,13 @@ namespace Norrano.Tests.VeldeNo
     [Collection("Stand-in board")]
     public class CpuRatioMendTests
     {
-        [Fact]
-        public void OnAlderLake_EachPerformanceCoreShowsItsOwnTurboRatio()
+        [Theory]
+        [InlineData(0x00090672u)]   // family 6 model 0x97: Alder Lake
+        [InlineData(0x000A0671u)]   // family 6 model 0xA7: Rocket Lake
+        public void EachCoreShowsItsOwnTurboRatio(uint signature)
         {
             IntPtr affinity = Process.GetCurrentProcess().ProcessorAffinity;
-            new HardwareAid().WriteProcessor("Intel", 0x00090672);   // family 6 model 0x97: Alder Lake
-            try
-            {
-                OverclockAdvancedControl control = new OverclockAdvancedControl();
-                List<TuningConfigData> ratios = new List<TuningConfigData>();
-                control.GetData(OverClockControlTypes.Cores, ref ratios);
-
-                Assert.Equal(49u, ratios.Single(d => d.ApplicationId == 64).CurrentValue);   // core 0: byte 0
-                Assert.Equal(48u, ratios.Single(d => d.ApplicationId == 65).CurrentValue);   // core 1: byte 1
-            }
-            finally
-            {
-                Process.GetCurrentProcess().ProcessorAffinity = affinity;
-                new HardwareAid().WriteProcessor(string.Empty, 0);   // nothing recorded
-            }
-        }
-
-        [Fact]
-        public void OnRocketLake_EachCoreShowsItsOwnTurboRatio()
-        {
-            IntPtr affinity = Process.GetCurrentProcess().ProcessorAffinity;
-            new HardwareAid().WriteProcessor("Intel", 0x000A0671);   // family 6 model 0xA7: Rocket Lake
+            new HardwareAid().WriteProcessor("Intel", signature);
             try
             {
                 OverclockAdvancedControl control = new OverclockAdvancedControl();

@@ -5,7 +5,6 @@ using Norrano.Diagnostics;
 using Norrano.VeldeNo.Common;
 using Norrano.VeldeNo.Common.Overclock;
 using Norrano.VeldeNo.Overclock;
-using Norrano.Win32.YCC;
 using Xunit;
 using static Norrano.Tests.VeldeNo.OverclockAdvancedControlVoltageTests;
 
@@ -19,7 +18,6 @@ namespace Norrano.Tests.VeldeNo
     [Collection("Stand-in board")]
     public class CpuVoltageOffsetMendTests
     {
-        const uint MSR_OC_MAILBOX = 0x150;
         const int VcoreOffset = 0x1101;
 
         static void Save(OverclockAdvancedControl control, int offset)
@@ -50,10 +48,7 @@ namespace Norrano.Tests.VeldeNo
             }
             finally
             {
-                ulong initial = 0x0004CD00UL | (0x11UL << 32) | (1UL << 63);
-                NativeYccMethodWrapper.WriteMSR(MSR_OC_MAILBOX, ref initial);
-                Process.GetCurrentProcess().ProcessorAffinity = affinity;
-                new HardwareAid().WriteProcessor(string.Empty, 0);   // nothing recorded
+                Restore(affinity);
             }
         }
 
@@ -71,10 +66,7 @@ namespace Norrano.Tests.VeldeNo
             }
             finally
             {
-                ulong initial = 0x0004CD00UL | (0x11UL << 32) | (1UL << 63);
-                NativeYccMethodWrapper.WriteMSR(MSR_OC_MAILBOX, ref initial);
-                Process.GetCurrentProcess().ProcessorAffinity = affinity;
-                new HardwareAid().WriteProcessor(string.Empty, 0);   // nothing recorded
+                Restore(affinity);
             }
         }
 
@@ -100,10 +92,7 @@ namespace Norrano.Tests.VeldeNo
             }
             finally
             {
-                ulong initial = 0x0004CD00UL | (0x11UL << 32) | (1UL << 63);
-                NativeYccMethodWrapper.WriteMSR(MSR_OC_MAILBOX, ref initial);
-                Process.GetCurrentProcess().ProcessorAffinity = affinity;
-                new HardwareAid().WriteProcessor(string.Empty, 0);   // nothing recorded
+                Restore(affinity);
             }
         }
 
@@ -121,10 +110,7 @@ namespace Norrano.Tests.VeldeNo
             }
             finally
             {
-                ulong initial = 0x0004CD00UL | (0x11UL << 32) | (1UL << 63);
-                NativeYccMethodWrapper.WriteMSR(MSR_OC_MAILBOX, ref initial);
-                Process.GetCurrentProcess().ProcessorAffinity = affinity;
-                new HardwareAid().WriteProcessor(string.Empty, 0);   // nothing recorded
+                Restore(affinity);
             }
         }
     }

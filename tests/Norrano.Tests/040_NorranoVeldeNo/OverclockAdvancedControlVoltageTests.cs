@@ -29,6 +29,16 @@ namespace Norrano.Tests.VeldeNo
             return voltages.Single(d => d.ApplicationId == applicationId);
         }
 
+        // Puts the IA core's override dword back to the board's target, the process back on its
+        // processors, and records no processor.
+        internal static void Restore(IntPtr affinity)
+        {
+            ulong initial = 0x0004CD00UL | (0x11UL << 32) | (1UL << 63);
+            NativeYccMethodWrapper.WriteMSR(MSR_OC_MAILBOX, ref initial);
+            Process.GetCurrentProcess().ProcessorAffinity = affinity;
+            new HardwareAid().WriteProcessor(string.Empty, 0);   // nothing recorded
+        }
+
         [Fact]
         public void TheCoreVoltageTargetIsReadFromTheMailbox_AndWrittenBackAsATargetInItsField()
         {
@@ -55,10 +65,7 @@ namespace Norrano.Tests.VeldeNo
             }
             finally
             {
-                ulong initial = 0x0004CD00UL | (0x11UL << 32) | (1UL << 63);
-                NativeYccMethodWrapper.WriteMSR(MSR_OC_MAILBOX, ref initial);
-                Process.GetCurrentProcess().ProcessorAffinity = affinity;
-                new HardwareAid().WriteProcessor(string.Empty, 0);   // nothing recorded
+                Restore(affinity);
             }
         }
     }
