@@ -357,10 +357,6 @@ namespace Norrano.EnvironmentControl.LowPinCount
                 #region 實行動作
                 this.RetrievePMBusStatus(out individualStatus, out bCurrentEnable, out bIsSupport);
                 bCurrentEnable = bIsSupport && !bCurrentEnable;
-                if (!bIsSupport)
-                {
-                    return bCurrentEnable;
-                }
                 #endregion
             }
             catch
