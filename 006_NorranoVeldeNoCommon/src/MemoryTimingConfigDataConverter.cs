@@ -198,13 +198,10 @@ namespace Norrano.VeldeNo.Common
                     destData = pDestDatas[iFindIndex];
 
                     //translate datas
+                    RetrieveCurrentValue(destData, data.CurrentIndex, out iRetVal);
                     // An index past the end of all ranges stores 0; an index of -1 keeps the raw
                     // value.
-                    if (data.CurrentIndex != -1)
-                    {
-                        RetrieveCurrentValue(destData, data.CurrentIndex, out iRetVal);
-                        destData.CurrentValue = iRetVal;
-                    }
+                    destData.CurrentValue = iRetVal;
 
                     // Brings ActiveIndex in line with the selection just stored.
                     data.ActiveIndex = data.CurrentIndex;
@@ -273,12 +270,14 @@ namespace Norrano.VeldeNo.Common
         /// <summary>
         /// Walks the same ranges in the same order as Translate2ConfigData, counting entries, and
         /// returns the raw value at currentValueIndex. Both walks must change together or saved
-        /// indexes map to wrong values. An index past the last entry leaves 0.
+        /// indexes map to wrong values. An index past the last entry leaves 0, and an index of -1
+        /// (a raw value in no option) gives the data's own value.
         /// </summary>
         private void RetrieveCurrentValue(MemoryTimingConfigData dataSource, int currentValueIndex, out int pCurrentValue)
         {
             int iCurIndex = 0;
             pCurrentValue = 0;
+            if (currentValueIndex == -1) { pCurrentValue = dataSource.CurrentValue; return; }
             foreach (MemoryTimingValueRange data in dataSource.ValueRanges)
             {
                 if (data.Increment == 0 || (data.BaseValue == data.MaximumValue))

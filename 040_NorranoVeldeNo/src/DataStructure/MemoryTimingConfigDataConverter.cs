@@ -148,11 +148,8 @@ namespace Norrano.VeldeNo.DataStructure
                     MemoryTimingConfigData dest = pDestDatas[i];
                     // RetrieveCurrentValue resets the value to 0 first, so an index past the last
                     // entry stores 0. An index of -1 keeps the raw value as it is.
-                    if (src.CurrentIndex != VAR_DATANOTFOUND)
-                    {
-                        RetrieveCurrentValue(dest, src.CurrentIndex, ref iCurrentValue);
-                        dest.CurrentValue = iCurrentValue;
-                    }
+                    RetrieveCurrentValue(dest, src.CurrentIndex, ref iCurrentValue);
+                    dest.CurrentValue = iCurrentValue;
 
                     //Save active index.
                     src.ActiveIndex = src.CurrentIndex;
@@ -229,6 +226,7 @@ namespace Norrano.VeldeNo.DataStructure
             int itemCount = 0;
             bool bFind = false;
             pCurrentValue = 0;
+            if (currentValueIndex == VAR_DATANOTFOUND) { pCurrentValue = dataSource.CurrentValue; return; }
             foreach (MemoryTimingValueRange tvr in dataSource.ValueRanges)
             {
                 // Fixed ranges count as one entry, matching the single text Translate2ConfigData

@@ -137,12 +137,8 @@ namespace Norrano.VeldeNo.Common.Overclock.Memory
                 if (_foundIndex != -1)
                 {
                     MemoryTimingConfigData single = pDestDatas[_foundIndex];
-                    // An index of -1 (raw value in no option) keeps the raw value.
-                    if (data.CurrentIndex != -1)
-                    {
-                        this.RetrieveCurrentValue(single, data.CurrentIndex, out _value);
-                        single.CurrentValue = _value;
-                    }
+                    this.RetrieveCurrentValue(single, data.CurrentIndex, out _value);
+                    single.CurrentValue = _value;
 					// Marks the selection as applied, so IsChanged reads false afterwards.
 					data.ActiveIndex = data.CurrentIndex;
                 }
@@ -172,11 +168,8 @@ namespace Norrano.VeldeNo.Common.Overclock.Memory
                 {
                     // Working on a clone keeps the caller's list unchanged.
                     MemoryTimingConfigData single = (MemoryTimingConfigData)sourceData[_foundIndex].Clone();
-                    if (data.CurrentIndex != -1)
-                    {
-                        this.RetrieveCurrentValue(single, data.CurrentIndex, out _value);
-                        single.CurrentValue = _value;
-                    }
+                    this.RetrieveCurrentValue(single, data.CurrentIndex, out _value);
+                    single.CurrentValue = _value;
                     destniationData.Add(single);
                 }
             }
@@ -238,13 +231,15 @@ namespace Norrano.VeldeNo.Common.Overclock.Memory
 
         /// <summary>
         /// Walks the ranges in the same order as Translate2ConfigData to turn a list index back
-        /// into a raw value; an index past the end gives 0.
+        /// into a raw value; an index past the end gives 0, and an index of -1 (a raw value in no
+        /// option) gives the data's own value.
         /// </summary>
         private void RetrieveCurrentValue(MemoryTimingConfigData dataSource, int currentValueIndex, out int pCurrentValue)
         {
             int _index = 0;
 
             pCurrentValue = 0;
+            if (currentValueIndex == -1) { pCurrentValue = dataSource.CurrentValue; return; }
 
             foreach (MemoryTimingValueRange var in dataSource.ValueRanges)
             {
