@@ -743,15 +743,6 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             }
         }
 
-        private ulong FirstThreadAffinity(int core)
-        {
-            // With Hyper-Threading P-core c runs on logical processors 2c and 2c+1, and the
-            // E-cores follow all P-core threads.
-            if (ThreadCount > CoreCount)
-                return ((ulong)1) << (core < Layout.BigCoreCount ? core * 2 : core + (int)Layout.BigCoreCount);
-            return ((ulong)1) << core;
-        }
-
         private void UpdatePercoreRatio(uint ratioValue, int threadcount)
         {
             UInt64 pluginInfo = 0;
@@ -782,7 +773,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 for (int iCore = 0; iCore < CoreCount; iCore++)
                 {
                     // Set the affinity
-                    affinity = FirstThreadAffinity(iCore);
+                    affinity = FirstThreadAffinity(iCore, Layout.BigCoreCount);
 
                     pProcess.ProcessorAffinity = (IntPtr)(long)affinity;
 
@@ -868,7 +859,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     for (int CurCore = 0; CurCore < CoreCount; CurCore++)
                     {
                         // Set the affinity
-                        affinity = FirstThreadAffinity(CurCore);
+                        affinity = FirstThreadAffinity(CurCore, Layout.BigCoreCount);
                         pProcess.ProcessorAffinity = (IntPtr)(long)affinity;
 
                         // P core...
@@ -1110,7 +1101,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     NativeYccMethodWrapper.ReadMSR(HWP, out reg);
                     for (int CurCore = 0; CurCore < CoreCount; CurCore++)
                     {
-                        affinity = FirstThreadAffinity(CurCore);
+                        affinity = FirstThreadAffinity(CurCore, Layout.BigCoreCount);
                         pProcess.ProcessorAffinity = (IntPtr)(long)affinity;
                         reg &= ~(ulong)0xFFFF;
                         reg |= 0x232B; // default value...
@@ -1231,7 +1222,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     {
                         // set 0x824
                         // Set the affinity
-                        affinity = FirstThreadAffinity(CurCore);
+                        affinity = FirstThreadAffinity(CurCore, Layout.BigCoreCount);
                         pProcess.ProcessorAffinity = (IntPtr)(long)affinity;
 
                         ratioData &= ~(ulong)0xFFFF;
@@ -1617,7 +1608,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     for (int CurCore = 0; CurCore < CoreCount; CurCore++)
                     {
                         // Set the affinity
-                        affinity = FirstThreadAffinity(CurCore);
+                        affinity = FirstThreadAffinity(CurCore, Layout.BigCoreCount);
                         pProcess.ProcessorAffinity = (IntPtr)(long)affinity;
                         ratioData &= ~(ulong)0xFFFF;
                         ratioData |= 0x232B; // default value...

@@ -782,17 +782,6 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             }
         }
 
-        ulong FirstThreadAffinity(int core)
-        {
-            // With Hyper-Threading P-core c runs on logical processors 2c and 2c+1, and the
-            // E-cores follow all P-core threads.
-            if (ThreadCount > CoreCount)
-            {
-                return 1UL << (core < this.Layout.BigCoreCount ? core * 2 : core + (int)this.Layout.BigCoreCount);
-            }
-            return 1UL << core;
-        }
-
         void UpdatePercoreRatio(uint ratioValue, int threadcount)
         {
             UInt64 regValue = 0;
@@ -824,7 +813,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 //for p-core updating
                 for (int i = 0; i < CoreCount; i++)
                 {
-                    affinity = FirstThreadAffinity(i);
+                    affinity = FirstThreadAffinity(i, this.Layout.BigCoreCount);
                     currentProcess.ProcessorAffinity = (IntPtr)(long)affinity;
 
                     regValue = 0;
@@ -908,7 +897,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     NativeYccMethodWrapper.ReadMSR(HWP, out ulCpuRatio);
                     for (int i = 0; i < CoreCount; i++)
                     {
-                        affinity = FirstThreadAffinity(i);
+                        affinity = FirstThreadAffinity(i, this.Layout.BigCoreCount);
                         currentProcess.ProcessorAffinity = (IntPtr)(long)affinity;
 
                         ulCpuRatio &= 0xFFFFFFFFFFFF0000;
@@ -1186,7 +1175,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     NativeYccMethodWrapper.ReadMSR(HWP, out regValue);
                     for (int i = 0; i < CoreCount; i++)
                     {
-                        affinity = FirstThreadAffinity(i);
+                        affinity = FirstThreadAffinity(i, this.Layout.BigCoreCount);
                         currentProcess.ProcessorAffinity = (IntPtr)(long)affinity;
 
                         regValue &= 0xFFFFFFFFFFFF0000;
@@ -1297,7 +1286,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     NativeYccMethodWrapper.ReadMSR(HWP, out regPerfCtrl);
                     for (int i = 0; i < CoreCount; i++)
                     {
-                        affinity = FirstThreadAffinity(i);
+                        affinity = FirstThreadAffinity(i, this.Layout.BigCoreCount);
                         currentProcess.ProcessorAffinity = (IntPtr)(long)affinity;
 
                         regPerfCtrl &= 0xFFFFFFFFFFFF0000;
@@ -1754,7 +1743,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     NativeYccMethodWrapper.ReadMSR(HWP, out regPerfCtrl);
                     for (int i = 0; i < CoreCount; i++)
                     {
-                        affinity = FirstThreadAffinity(i);
+                        affinity = FirstThreadAffinity(i, this.Layout.BigCoreCount);
                         currentProcess.ProcessorAffinity = (IntPtr)(long)affinity;
 
                         regPerfCtrl &= 0xFFFFFFFFFFFF0000;

@@ -627,6 +627,17 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             }
         }
 
+        /// <summary>
+        /// The first logical processor of a core. With Hyper-Threading P-core c runs on logical
+        /// processors 2c and 2c+1, and the E-cores (from bigCoreCount on) follow all P-core threads.
+        /// </summary>
+        protected ulong FirstThreadAffinity(int core, uint bigCoreCount)
+        {
+            if (ThreadCount > CoreCount)
+                return ((ulong)1) << (core < bigCoreCount ? core * 2 : core + (int)bigCoreCount);
+            return ((ulong)1) << core;
+        }
+
         private void UpdatePercoreRatio(uint ratioValue, int threadcount)
         {
             ulong value = 0UL;
