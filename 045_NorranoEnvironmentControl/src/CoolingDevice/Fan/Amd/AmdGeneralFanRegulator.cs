@@ -1456,7 +1456,6 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd
 
         private void RetrieveFanSpeed4it8620(int fanIndex, out float fanSpeed)
         {
-            int physicalFanControlIndex = 0;
             List<float> fanSpeeds = new List<float>();
             fanSpeed = 0;
 
@@ -1465,18 +1464,16 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd
                 this.m_iteMgr.Update();
                 this.m_iteMgr.GetFanHardwareMonitorDatas(ref fanSpeeds);
 
-                // A negative mapped index means no physical channel, and it leaves the speed at 0.
-                physicalFanControlIndex =
-                        fanIndex;
-
-                if (physicalFanControlIndex < 0)
+                // fanIndex is already mapped by the caller: a negative index means no physical
+                // channel, and it leaves the speed at 0.
+                if (fanIndex < 0)
                 {
                     return;
                 }
 
-                if (physicalFanControlIndex < fanSpeeds.Count)
+                if (fanIndex < fanSpeeds.Count)
                 {
-                    fanSpeed = fanSpeeds[physicalFanControlIndex];
+                    fanSpeed = fanSpeeds[fanIndex];
                 }
             }
             catch
