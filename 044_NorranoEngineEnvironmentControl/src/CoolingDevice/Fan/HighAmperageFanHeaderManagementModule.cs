@@ -551,7 +551,6 @@ namespace Norrano.Engine.EnvironmentControl.CoolingDevice.Fan
                     // Register a new client IPC channel to talk to the COM server host 
                     m_ipcClientChannel = new IpcChannel(properties, clientSinkProvider, sinkProvider);
                     ChannelServices.RegisterChannel(m_ipcClientChannel, false);
-                    lock (s_channelLock) { s_channelRefCount++; }
 
                     // Register we're a client of the wrapper object with the remoting infrastructure
                     // this only needs to be done once and repeated calls Are ignored
@@ -562,10 +561,7 @@ namespace Norrano.Engine.EnvironmentControl.CoolingDevice.Fan
                                                     new WellKnownClientTypeEntry(typeof(IHighAmperageFanHeaderManagementWrapper), strProxyURL));
                     }
                 }
-                else
-                {
-                    lock (s_channelLock) { s_channelRefCount++; }
-                }
+                lock (s_channelLock) { s_channelRefCount++; }
 
                 // Get a proxy to the COM Server host
                 this.m_controlWrapper = (IHighAmperageFanHeaderManagementWrapper) Activator.GetObject(typeof(IHighAmperageFanHeaderManagementWrapper), strProxyURL);
