@@ -472,13 +472,13 @@ namespace ApCent
             int checkInetConn_RetryCount = 20;
 
             App.eLog.wrLog("[msg007]: Start UpdApCentThd() thread.", false);
-            if (Directory.Exists(AppCent))
+            if (Directory.Exists(App.tempFolder + @"AppCenter"))
             {
-                SetAttriNormal(AppCent);
+                SetAttriNormal(App.tempFolder + @"AppCenter");
 
                 try
                 {
-                    App.expFunc.EmptyFolder(AppCent);
+                    App.expFunc.EmptyFolder(App.tempFolder + @"AppCenter");
                 }
                 catch (Exception ex)
                 {
@@ -1788,6 +1788,7 @@ namespace ApCent
             {
                 // --- Save current time to LastUpdTime ---
                 WinAPI.WritePrivateProfileString("Setting", "lcut", curDate.ToShortDateString(), App.SettingIni);
+                LastUpdTime = curDate;
 
                 // -- Launch Gcupd.exe ---
                 int iRt = WinExec(gcupdExe, SW_HIDE);
