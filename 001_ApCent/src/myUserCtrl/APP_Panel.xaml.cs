@@ -984,8 +984,14 @@ namespace ApCent.myUserCtrl
             //copy fList.xml
             try
             {
-                File.Copy(App.XmlApList, this.fListXml_copy1, true);
-                App.bfListXml_InUse = false;
+                try
+                {
+                    File.Copy(App.XmlApList, this.fListXml_copy1, true);
+                }
+                finally
+                {
+                    App.bfListXml_InUse = false;
+                }
                 App.eLog.wrLog("[msg_279]: Release fListXml.xml token", false);
 
                 XmlDocument doc = new XmlDocument();
@@ -1996,14 +2002,15 @@ namespace ApCent.myUserCtrl
                 return;
             }
 
+            uninst_num = _ab.ap_index;
+            uninst_item = _ab.ApNum;
+
             if (_ab.bDisable == true)
             {
                 return;
             }
 
             this.Cursor = System.Windows.Input.Cursors.Hand;
-            uninst_num = _ab.ap_index;
-            uninst_item = _ab.ApNum;
         }
 
         private void apbtn_MouseLeave(object sender, MouseEventArgs e)
