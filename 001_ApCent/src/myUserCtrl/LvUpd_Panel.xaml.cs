@@ -618,6 +618,8 @@ namespace ApCent.myUserCtrl
 			{
 				lstAvaApInfo.Clear();
 			}
+			try
+			{
 			while (xm.Read())
 			{
 				XmlNodeType nType = xm.NodeType;
@@ -638,7 +640,15 @@ namespace ApCent.myUserCtrl
 					}
 				}
 			}
-			xm.Close();
+			}
+			catch (Exception ex)
+			{
+				App.eLog.wrLog("GetAllowInstallList() - Read ApUpdate.xml fail, " + ex.Message, true);
+			}
+			finally
+			{
+				xm.Close();
+			}
 			return lstAvaApInfo.Count;
 		}
 
@@ -1163,6 +1173,7 @@ namespace ApCent.myUserCtrl
 		private void StartUpdate()
 		{
 			bUpdDriver = false;
+			bUpdFail = false;
 			App.NumOfUpd = 0;
 			updateFlag = 0;
 
@@ -2139,8 +2150,14 @@ namespace ApCent.myUserCtrl
 				}
 				try
 				{
-					File.Copy(App.XmlApList, fListXml_copy2, true); // overwrite == true
-					App.bfListXml_InUse = false; // release fListXml.xml token
+					try
+					{
+						File.Copy(App.XmlApList, fListXml_copy2, true); // overwrite == true
+					}
+					finally
+					{
+						App.bfListXml_InUse = false; // release fListXml.xml token
+					}
 					App.eLog.wrLog("[msg_922]: Release fListXml.xml token");
 					XmlDocument xd;
 					xd = new XmlDocument();
@@ -2341,6 +2358,7 @@ namespace ApCent.myUserCtrl
 			catch (Exception ex)
 			{
 				App.eLog.wrLog("[ex245]: ShellRun " + Exe + " fail, " + ex.Message);
+				ret = 1;
 			}
 			p.Close();
 			return ret;
