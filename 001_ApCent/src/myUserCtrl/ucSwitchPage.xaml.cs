@@ -77,6 +77,7 @@ namespace ApCent.myUserCtrl
                 if (this.CurPage - 1 >= 0)
                 {
                     this.CurPage--;
+                    this.btnRight.Visibility = System.Windows.Visibility.Visible;
                     ary1.iPage = -1;//向前翻一頁
                     this.OnPageSwitchNotify(ary1);
                 }
@@ -99,12 +100,12 @@ namespace ApCent.myUserCtrl
                 if (this.CurPage + 1 < this.PageCount)
                 {
                     this.CurPage++;
+                    this.btnLeft.Visibility = System.Windows.Visibility.Visible;
                     ary1.iPage = 1;//向後翻一頁
                     this.OnPageSwitchNotify(ary1);
                 }
 
-                // Moving back from the last page does not show the forward arrow again until page
-                // 0 is reached.
+                // Moving back from the last page shows the forward arrow again.
                 if (this.CurPage == this.PageCount - 1 && this.btnRight.Visibility == System.Windows.Visibility.Visible)
                 {
 
