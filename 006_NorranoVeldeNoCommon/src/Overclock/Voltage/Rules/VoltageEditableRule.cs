@@ -82,6 +82,7 @@ namespace Norrano.VeldeNo.Common.Overclock.Voltage.Rules
             // CurrentIndex is past the list.
             if (fExistApplicationID >= 0
                 && fExistApplicationID < targetControlConfigDatas.Count
+                && targetControlConfigDatas[fExistApplicationID].CurrentIndex >= 0
                 && targetControlConfigDatas[fExistApplicationID].CurrentIndex < targetControlConfigDatas[fExistApplicationID].Parameters.Count)
             {
                 fVoltageModeSelection = targetControlConfigDatas[fExistApplicationID].Parameters[targetControlConfigDatas[fExistApplicationID].CurrentIndex];
@@ -96,6 +97,7 @@ namespace Norrano.VeldeNo.Common.Overclock.Voltage.Rules
             fExistApplicationID = FindData.IndexOf(32774, ref targetControlConfigDatas);
             if (fExistApplicationID >= 0
                 && fExistApplicationID < targetControlConfigDatas.Count
+                && targetControlConfigDatas[fExistApplicationID].CurrentIndex >= 0
                 && targetControlConfigDatas[fExistApplicationID].CurrentIndex < targetControlConfigDatas[fExistApplicationID].Parameters.Count)
             {
                 fVoltageModeSelection = targetControlConfigDatas[fExistApplicationID].Parameters[targetControlConfigDatas[fExistApplicationID].CurrentIndex];
@@ -107,6 +109,7 @@ namespace Norrano.VeldeNo.Common.Overclock.Voltage.Rules
             fExistApplicationID = FindData.IndexOf(33040, ref targetControlConfigDatas);
             if (fExistApplicationID >= 0
                 && fExistApplicationID < targetControlConfigDatas.Count
+                && targetControlConfigDatas[fExistApplicationID].CurrentIndex >= 0
                 && targetControlConfigDatas[fExistApplicationID].CurrentIndex < targetControlConfigDatas[fExistApplicationID].Parameters.Count)
             {
                 fVoltageModeSelection = targetControlConfigDatas[fExistApplicationID].Parameters[targetControlConfigDatas[fExistApplicationID].CurrentIndex];
@@ -118,6 +121,7 @@ namespace Norrano.VeldeNo.Common.Overclock.Voltage.Rules
             fExistApplicationID = FindData.IndexOf(33044, ref targetControlConfigDatas);
             if (fExistApplicationID >= 0
                 && fExistApplicationID < targetControlConfigDatas.Count
+                && targetControlConfigDatas[fExistApplicationID].CurrentIndex >= 0
                 && targetControlConfigDatas[fExistApplicationID].CurrentIndex < targetControlConfigDatas[fExistApplicationID].Parameters.Count)
             {
                 fVoltageModeSelection = targetControlConfigDatas[fExistApplicationID].Parameters[targetControlConfigDatas[fExistApplicationID].CurrentIndex];
@@ -314,6 +318,7 @@ namespace Norrano.VeldeNo.Common.Overclock.Voltage.Rules
                         }
 
                         fRelativeID1 = fApplicationIds4Relatives[0];
+                        fRelativeID2 = 0;
                         if (fApplicationIds4Relatives.Count > 1)
                         {
                             fRelativeID2 = fApplicationIds4Relatives[1];
@@ -493,6 +498,7 @@ namespace Norrano.VeldeNo.Common.Overclock.Voltage.Rules
                         }
 
                         fRelativeID1 = fApplicationIds4Relatives[0];
+                        fRelativeID2 = 0;
                         if (fApplicationIds4Relatives.Count > 1)
                         {
                             fRelativeID2 = fApplicationIds4Relatives[1];
