@@ -1700,17 +1700,16 @@ namespace Norrano.VeldeNo.Common
                 if (current.MaximumValue != 0u)
                 {
                     // A range with an increment of zero repeats the same value forever; the break
-                    // below stops it after the first add, but only when that value was not already
-                    // in the list.
+                    // below stops it after the first pass.
                     for (UInt32 i = current.BaseValue; i <= current.MaximumValue; i = i + current.Increment)
                     {
                         if (bSpecialIndexBase33MHZ)
                         {
-                            // Values ending in 2, 6 or 9 are bumped by one before being listed, so
+                            // Values ending in 2 or 9 are bumped by one before being listed, so
                             // for example 332 becomes 333; this must match the option list built
                             // by TranslateNumeric2ConfigData4SpecialIndex or the saved value will
                             // differ from the one shown.
-                            if (i % 10 == 2 || i % 10 == 6 || i % 10 == 9)
+                            if (i % 10 == 2 || i % 10 == 9)
                             {
                                 i = i + 1;
                             }
@@ -1719,13 +1718,13 @@ namespace Norrano.VeldeNo.Common
                         if (valus.Count <= 0 || valus.IndexOf(i) == -1)
                         {
                             valus.Add(i);
+                        }
 
-                            // Only reached for a newly added value; a zero-increment range whose
-                            // base value is already listed keeps looping.
-                            if (current.Increment == 0)
-                            {
-                                break;
-                            }
+                        // A zero-increment range gives a single value, whether or not it was
+                        // already listed.
+                        if (current.Increment == 0)
+                        {
+                            break;
                         }
                     }
                 }
