@@ -3,6 +3,7 @@ namespace Norrano.VeldeNo.Common
     // Using
     using System;
     using System.Globalization;
+    using System.Linq;
 
     /// <summary>
     /// This class defines the tuning recommended config data.
@@ -75,10 +76,11 @@ namespace Norrano.VeldeNo.Common
             }
 
             // Value range
-            if (ValueRanges != other.ValueRanges)
+            if (!ReferenceEquals(ValueRanges, other.ValueRanges) &&
+                (ValueRanges == null || other.ValueRanges == null || !ValueRanges.SequenceEqual(other.ValueRanges)))
             {
-                // ValueRanges is compared with != rather than Equals, so two ranges with identical
-                // fields still count as different unless the type overloads that operator.
+                // ValueRanges is compared element by element, so two lists holding equal ranges
+                // in the same order count as the same.
                 return result;
             }
 
