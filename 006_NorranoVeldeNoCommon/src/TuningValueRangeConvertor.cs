@@ -97,24 +97,30 @@ namespace Norrano.VeldeNo.Common
 
             // Zero and negative inputs stay 0 because a uint cannot hold a negative product; with
             // precision 100000, -0.5 becomes 0 rather than throwing.
-            if (newMinimumValue > 0)
+            try
             {
-                // Convert.ToUInt32 rounds half to even and throws OverflowException above
-                // uint.MaxValue; with precision 100000 that happens past about 42949.67. The
-                // exception escapes this method, since the only try/catch is in the overload it
-                // calls.
-                convert_minimum_value = Convert.ToUInt32(newMinimumValue * newPrecision);
-            }
+                if (newMinimumValue > 0)
+                {
+                    // Convert.ToUInt32 rounds half to even and throws OverflowException above
+                    // uint.MaxValue; with precision 100000 that happens past about 42949.67. The
+                    // exception is caught below and the method then returns false.
+                    convert_minimum_value = Convert.ToUInt32(newMinimumValue * newPrecision);
+                }
 
-            if (newMaximumValue > 0)
-            {
-                convert_maximum_value = Convert.ToUInt32(newMaximumValue * newPrecision);
-            }
+                if (newMaximumValue > 0)
+                {
+                    convert_maximum_value = Convert.ToUInt32(newMaximumValue * newPrecision);
+                }
 
-            if (newIncrement > 0)
+                if (newIncrement > 0)
+                {
+                    // An increment of 0.005 with precision 100000 becomes 500.
+                    convert_increment = Convert.ToUInt32(newIncrement * newPrecision);
+                }
+            }
+            catch (OverflowException)
             {
-                // An increment of 0.005 with precision 100000 becomes 500.
-                convert_increment = Convert.ToUInt32(newIncrement * newPrecision);
+                return false;
             }
 
             // The range is built without checking that the minimum lies below the maximum or that
