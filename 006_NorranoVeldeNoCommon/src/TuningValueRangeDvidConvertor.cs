@@ -120,16 +120,18 @@ namespace Norrano.VeldeNo.Common
             uint plus_value = 0;
             destinationValue = 0;
 
-            // A zero step, or a negative index below, leaves 0 and still returns true, so the
-            // caller cannot tell it apart from a real result of 0.
+            // A zero step, or a negative index below, leaves 0 and returns false, so the
+            // caller can tell it apart from a real result of 0.
             if (sourceIncreaseValue == 0)
             {
+                result = false;
                 return result;
             }
 
             // Check the index values
             if (sourceDefaultValueIndex < 0 || targetValueIndex < 0)
             {
+                result = false;
                 return result;
             }
 
@@ -157,10 +159,10 @@ namespace Norrano.VeldeNo.Common
                 else
                 {
                     multiple_value = sourceDefaultValueIndex - targetValueIndex;
-                    plus_value = sourceIncreaseValue * Convert.ToUInt32(multiple_value);
-                    // uint arithmetic is unchecked here, so an offset larger than the default
-                    // value wraps to a large number instead of throwing.
-                    destinationValue = sourceDefaultValue - plus_value;
+                    plus_value = checked(sourceIncreaseValue * Convert.ToUInt32(multiple_value));
+                    // uint arithmetic is checked here, so an offset larger than the default
+                    // value throws and the method returns false.
+                    destinationValue = checked(sourceDefaultValue - plus_value);
                 }
 
                 result = true;
