@@ -20,6 +20,10 @@ namespace Norrano.Engine.EnvironmentControl.CoolingDevice.Fan
 
         private ISmartFanEmbeddedControlSwitch m_controlWrapper = null;
 
+        private static readonly object s_channelLock = new object();
+        private static int s_channelUserCount = 0;
+        private bool m_bChannelCounted = false;
+
         public SmartFanEmbeddedControlSwitchModule()
         {
             string strMutexName = string.Empty;
@@ -197,6 +201,12 @@ namespace Norrano.Engine.EnvironmentControl.CoolingDevice.Fan
                     }
 
 
+                    lock (s_channelLock)
+                    {
+                        s_channelUserCount++;
+                        m_bChannelCounted = true;
+                    }
+
                     //Connect remote server and get remote server instance
                     m_controlWrapper = (ISmartFanEmbeddedControlSwitch)Activator.GetObject(typeof(ISmartFanEmbeddedControlSwitch), strProxyURL);
                     this.IsEngineSupported = true;
@@ -230,7 +240,18 @@ namespace Norrano.Engine.EnvironmentControl.CoolingDevice.Fan
                 //Release all IPC channel
                 if (m_ipcClientChannel != null)
                 {
-                    ChannelServices.UnregisterChannel(m_ipcClientChannel);
+                    lock (s_channelLock)
+                    {
+                        if (m_bChannelCounted)
+                        {
+                            s_channelUserCount--;
+                            m_bChannelCounted = false;
+                        }
+                        if (s_channelUserCount == 0)
+                        {
+                            ChannelServices.UnregisterChannel(m_ipcClientChannel);
+                        }
+                    }
                     m_ipcClientChannel = null;
                 }
             }
