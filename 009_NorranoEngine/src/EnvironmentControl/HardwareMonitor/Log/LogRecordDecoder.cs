@@ -255,10 +255,14 @@ namespace Norrano.Engine.EnvironmentControl.HardwareMonitor.Log
 
                 foreach( string varString in splitStrings )
                 {
-                    // Blank value cells are skipped instead of counted, so one empty reading
-                    // shifts every later value into the wrong sensor column.
+                    // Blank value cells add no entry but are still counted, so later values
+                    // stay in their own sensor columns.
                     if( varString.Trim() == "" )
                     {
+                        if( !first )
+                        {
+                            count++;
+                        }
                         continue;
                     }
 
