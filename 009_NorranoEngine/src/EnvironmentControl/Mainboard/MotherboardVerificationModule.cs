@@ -217,7 +217,7 @@ namespace Norrano.Engine.EnvironmentControl.Mainboard
 
                         BinaryClientFormatterSinkProvider formatterProvider = new BinaryClientFormatterSinkProvider();
                         IDictionary props = new Dictionary<string, string>();
-                        SecurityIdentifier identity = new SecurityIdentifier(WellKnownSidType.WorldSid, null);
+                        SecurityIdentifier identity = new SecurityIdentifier(WellKnownSidType.BuiltinAdministratorsSid, null);
                         NTAccount account = identity.Translate(typeof(NTAccount)) as NTAccount;
                         props.Add("authorizedGroup", account.Value);
                         props.Add("portName", portName);
