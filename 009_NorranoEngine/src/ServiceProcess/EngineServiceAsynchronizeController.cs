@@ -305,6 +305,9 @@ namespace Norrano.Engine.ServiceProcess
 								worker.ReportProgress(0, targetState);
 								nextState = ServiceControllerStatus.Stopped;
 								break;
+							case ServiceControllerStatus.Paused:
+								nextState = ServiceControllerStatus.Running;
+								break;
 						}
 					}
 				}
@@ -340,6 +343,7 @@ namespace Norrano.Engine.ServiceProcess
 			{
 				var timer = new System.Timers.Timer(500.0);
 				timer.Elapsed += new ElapsedEventHandler(this.StartSmbTimer_Elapsed);
+				timer.Start();
 			}
 		}
 
@@ -351,6 +355,7 @@ namespace Norrano.Engine.ServiceProcess
 			timer = sender as System.Timers.Timer;
 			if (timer == null) return;
 			timer.Stop();
+			timer.Dispose();
 
 			try
 			{
