@@ -144,9 +144,9 @@ namespace Norrano.Engine.ServiceProcess
 		{
 			pPath4ProgramFilesx86 = String.Empty;
 
-			if (!String.IsNullOrEmpty(Environment.GetEnvironmentVariable("PROCESSOR_ARCHITEW6432")))
+			if (IntPtr.Size == 8 || !String.IsNullOrEmpty(Environment.GetEnvironmentVariable("PROCESSOR_ARCHITEW6432")))
 			{
-				// Get the value from a 32-bit WOW client.
+				// Get the value from a 64-bit process or a 32-bit WOW client.
 				pPath4ProgramFilesx86 = Environment.GetEnvironmentVariable("ProgramFiles(x86)");
 			}
 			else
