@@ -95,12 +95,12 @@ namespace Norrano.Engine.ServiceProcess
 						var clientProvider = new BinaryClientFormatterSinkProvider();
 						var properties = new Dictionary<string, string>();
 
-						var authorizedGroup = new SecurityIdentifier(WellKnownSidType.WorldSid, null)
+						var authorizedGroup = new SecurityIdentifier(WellKnownSidType.BuiltinAdministratorsSid, null)
 							.Translate(typeof (NTAccount)) as NTAccount;
 
 						/*
 						 Use this property to authorize limited access to identities in the indicated security group.
-						 The S-1-1-0 SID means WorldSid that represents a group that includes all users.
+						 The S-1-5-32-544 SID means BuiltinAdministratorsSid, the local Administrators group.
 						*/
 						properties.Add("authorizedGroup", authorizedGroup.Value);
 
