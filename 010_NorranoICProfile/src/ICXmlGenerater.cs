@@ -26,11 +26,11 @@ namespace Norrano.IC.Profile
             XmlSerializer cu = new XmlSerializer(typeof(T));
 
             // FileShare.ReadWrite allows the read while another handle has the file open for
-            // writing. The file is decoded with Encoding.Default unless the XML declaration or a
-            // byte order mark says otherwise.
+            // writing. The file is decoded as UTF-8, as SerializeObjectToXML writes it, unless the
+            // XML declaration or a byte order mark says otherwise.
             using (FileStream fs = new FileStream(FilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             {
-                using (StreamReader streamReader = new StreamReader(fs, Encoding.Default))
+                using (StreamReader streamReader = new StreamReader(fs, Encoding.UTF8))
                 {
                     return (T)cu.Deserialize(streamReader);
                 }
