@@ -103,9 +103,16 @@ namespace CpuMsrCmd
 
             // Any existing file is deleted before the hardware is queried, so an unsupported
             // platform or a failed read leaves no file behind.
-            if (File.Exists(sourceOutputFilePath))
+            try
             {
-                File.Delete(sourceOutputFilePath);
+                if (File.Exists(sourceOutputFilePath))
+                {
+                    File.Delete(sourceOutputFilePath);
+                }
+            }
+            catch
+            {
+                return bChk;
             }
 
             try
