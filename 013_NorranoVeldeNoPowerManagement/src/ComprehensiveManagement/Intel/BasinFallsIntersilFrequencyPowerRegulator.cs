@@ -351,7 +351,7 @@ namespace Norrano.VeldeNo.PowerManagement.ComprehensiveManagement.Intel
 
     /// <summary>
     /// Loop2 selects page 1 and every other location selects page 0. None is refused without
-    /// touching the bus. The 50 ms settle delay is applied only after a write that did not throw.
+    /// touching the bus. The 50 ms settle delay is applied only after a write that succeeded.
     /// </summary>
     private bool SwitchPage(PowerPageCommandLocations newPowerPageCommandLocation)
     {
@@ -366,8 +366,7 @@ namespace Norrano.VeldeNo.PowerManagement.ComprehensiveManagement.Intel
         // The page register is command 0x00. The limit writes that follow go to whichever page was
         // last selected here.
         newPageNumber = (byte)(newPowerPageCommandLocation == PowerPageCommandLocations.Loop2 ? 1 : 0);
-        this.m_smbusCommandManager.WriteByte(0x80, 0x00, newPageNumber);
-        retVal = true;
+        retVal = this.m_smbusCommandManager.WriteByte(0x80, 0x00, newPageNumber);
       }
       catch
       {
