@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 using Norrano.VeldeNo.PowerManagement.PowerRegisterFomular;
 
@@ -139,11 +140,9 @@ namespace Norrano.VeldeNo.PowerManagement
             }
 
             //Lookup items
-            if (!Lookupitems.Equals(other.Lookupitems))
+            if (!Lookupitems.SequenceEqual(other.Lookupitems))
             {
-                // List<T>.Equals does not override object.Equals, so this compares list
-                // references, not their items; two separately built lists with the same entries
-                // differ here.
+                // Lists are compared item by item, in order, using each item's Equals.
                 return result;
             }
 
@@ -160,14 +159,14 @@ namespace Norrano.VeldeNo.PowerManagement
             }
 
             //Setting address
-            if (!SettingAddress.Equals(other.SettingAddress))
+            if (!SettingAddress.SequenceEqual(other.SettingAddress))
             {
-                // Reference comparison of the lists, as with Lookupitems.
+                // Item-by-item comparison of the lists, as with Lookupitems.
                 return result;
             }
 
             //GPIO location
-            if (!GPIOAddrss.Equals(other.GPIOAddrss))
+            if (!GPIOAddrss.SequenceEqual(other.GPIOAddrss))
             {
                 return result;
             }
