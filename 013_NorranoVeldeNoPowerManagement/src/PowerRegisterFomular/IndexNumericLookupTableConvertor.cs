@@ -577,10 +577,10 @@ namespace Norrano.VeldeNo.PowerManagement.PowerRegisterFomular
                     _stepping = i * sourceRegisterSteppingValue;
                 }
 
-                // Unlike the step-by-1 variant there is no +1 here: with stepping 5 on a byte
-                // register, step 1 gives 255 - 5 = 250 rather than 251.
+                // As in the step-by-1 variant, +1 completes the two's complement: with stepping 5
+                // on a byte register, step 1 gives 255 - 5 + 1 = 251.
                 if (bUsingTwoComplement)
-                    _newIndex = Convert.ToUInt32(_maxValue - _stepping);
+                    _newIndex = Convert.ToUInt32(_maxValue - _stepping + 1);
                 else
                     _newIndex = Convert.ToUInt32(_stepping);
 
@@ -632,9 +632,9 @@ namespace Norrano.VeldeNo.PowerManagement.PowerRegisterFomular
                 }
 
                 // Same mapping as the increment direction. Example for a word register with
-                // stepping 5: step 2 gives 65525.
+                // stepping 5: step 2 gives 65526.
                 if (bUsingTwoComplement)
-                    _newIndex = Convert.ToUInt32(_maxValue - _stepping);
+                    _newIndex = Convert.ToUInt32(_maxValue - _stepping + 1);
                 else
                     _newIndex = Convert.ToUInt32(_stepping);                
 
