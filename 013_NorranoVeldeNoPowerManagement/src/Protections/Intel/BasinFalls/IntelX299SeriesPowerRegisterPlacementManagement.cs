@@ -330,7 +330,7 @@ namespace Norrano.VeldeNo.PowerManagement.Protections.Intel.BasinFalls
             oPowerRegisterCpuVccinFrequency.Title = "CPU Phase Control";
 
             oPowerRegisterCpuVccinFrequency.IsReadOnly = false;
-            oPowerRegisterCpuVccinFrequency.DefaultValue = 1;
+            oPowerRegisterCpuVccinFrequency.DefaultValue = 3;
             oPowerRegisterCpuVccinFrequency.MinimumValue = 1;
             oPowerRegisterCpuVccinFrequency.MaximumValue = 6;
             oPowerRegisterCpuVccinFrequency.FormulaType = PowerRegisterFormulaTypes.LookupTable;
