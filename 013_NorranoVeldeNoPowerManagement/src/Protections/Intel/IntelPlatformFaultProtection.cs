@@ -175,7 +175,7 @@ namespace Norrano.VeldeNo.PowerManagement.Protections.Intel
                             break;
                         }
 
-                        if (!m_IRPPasswordKeeper.IsSupport(item.SlaveAddress))
+                        if (m_IRPPasswordKeeper.IsSupport(item.SlaveAddress))
                         {
                             m_IRPPasswordKeeper.ReLock(item.SlaveAddress);
                             Thread.Sleep(100);
@@ -204,6 +204,7 @@ namespace Norrano.VeldeNo.PowerManagement.Protections.Intel
             uint valueToIndex = 0;
             System.Collections.Generic.List<byte> vOutput = null;
             bool bPasswordProcessing = false;
+            bool bWriteFailed = false;
 
             if (newSaveTuningConfigDatas.Count == 0)
             {
@@ -288,6 +289,10 @@ namespace Norrano.VeldeNo.PowerManagement.Protections.Intel
                                                 vOutput.Add(Convert.ToByte(dimenstion));
                                             }
                                         }
+                                        else
+                                        {
+                                            bWriteFailed = true;
+                                        }
 
                                         break;
                                     }
@@ -305,6 +310,10 @@ namespace Norrano.VeldeNo.PowerManagement.Protections.Intel
                                 if (vOutput.Count != 0)
                                 {
                                     bRet = Write2PowerRegister(m_powerRegisters[idx], vOutput);
+                                    if (!bRet)
+                                    {
+                                        bWriteFailed = true;
+                                    }
                                 }
                             }
                         }
@@ -321,7 +330,7 @@ namespace Norrano.VeldeNo.PowerManagement.Protections.Intel
                             break;
                         }
 
-                        if (!m_IRPPasswordKeeper.IsSupport(item.SlaveAddress))
+                        if (m_IRPPasswordKeeper.IsSupport(item.SlaveAddress))
                         {
                             m_IRPPasswordKeeper.ReLock(item.SlaveAddress);
                             Thread.Sleep(100);
@@ -329,7 +338,7 @@ namespace Norrano.VeldeNo.PowerManagement.Protections.Intel
                     }
                 }
 
-                bRet = true;
+                bRet = !bWriteFailed;
             }
             catch
             {
