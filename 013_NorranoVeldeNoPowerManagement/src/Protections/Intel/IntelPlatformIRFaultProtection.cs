@@ -133,15 +133,15 @@ namespace Norrano.VeldeNo.PowerManagement.Protections.Intel
                 {
                     values.Clear();
                     // One byte is read for each setting address, in list order. A failed read
-                    // still adds its byte (zero unless the call set it), so the value list stays
-                    // aligned with the addresses.
+                    // stops the loop, and the register is then skipped, so no value is built
+                    // from an incomplete list.
                     foreach (PowerRegisterAddressDescription address in powerRegister.SettingAddress)
                     {
                         element = 0;
                         isSuccessful = this.m_smbusCommandManager.ReadByte(powerRegister.SlaveAddress, address.Address, out element);
                         if (!isSuccessful)
                         {
-                            values.Add(element);
+                            break;
                         }
                         else 
                         {
@@ -149,6 +149,10 @@ namespace Norrano.VeldeNo.PowerManagement.Protections.Intel
                         }
                     }
 
+                    if (values.Count != powerRegister.SettingAddress.Count)
+                    {
+                        continue;
+                    }
                     TuningConfigData tuningConfigData = null;
                     isSuccessful = this.GenerateVoltageProtectionTuningConfigData(powerRegister, values, out tuningConfigData);
                     if (isSuccessful & (tuningConfigData != null))
