@@ -63,9 +63,8 @@ namespace Norrano.VeldeNo.PowerManagement.Protections.WMI
                 // Reset per item so a failed type lookup falls into the UNIT path.
                 eMethodVoltageParameterType = VoltageParameterTypes.Numerical;
 
-                // This result is overwritten by the write below, or kept as is when no write
-                // happens.
-                blnRet = RetrieveVoltageParameterType(uintApplicationId, out eMethodVoltageParameterType);
+                // The lookup result does not affect the return value; only a write sets it.
+                RetrieveVoltageParameterType(uintApplicationId, out eMethodVoltageParameterType);
                 if (eMethodVoltageParameterType == VoltageParameterTypes.Numerical)
                 {
                     // Settings whose range includes negatives store values in unsigned form. They
