@@ -445,6 +445,7 @@ namespace Norrano.VeldeNo.PowerManagement.Voltage.Intel
             // The scaled value must match an entry in the table exactly enough for
             // IndexNumericLookupItemFinder to find it. If it does not, the method fails and
             // nothing is written.
+            result = false;
             currentValue = Convert.ToDouble(sourceSaveTunningConfigData.CurrentValue) / TuningValueRangeConvertor.DefaultPrecision;
             foundIndexNumericLookupItem = IndexNumericLookupItemFinder.IndexOf(indexNumericLookupTable, currentValue);
             if (foundIndexNumericLookupItem < 0)
@@ -520,6 +521,8 @@ namespace Norrano.VeldeNo.PowerManagement.Voltage.Intel
             {
                 return result;
             }
+
+            result = false;
 
             // The table position of the register's own default value is the anchor from which the
             // user's step offset is counted up or down.
