@@ -819,6 +819,7 @@ namespace Norrano.VeldeNo.PowerManagement.Voltage.Intel
             // The setting value is the stored integer scaled down by the default precision. The
             // finder has to return a position within the generated table, and the bounds checks
             // below reject anything else.
+            result = false;
             tmpIndex = IndexNumericLookupItemFinder.IndexOf(tmpIndexNumericLookupItems, settingValue);
             if (tmpIndex < 0) { return result; }
             if (tmpIndex >= tmpIndexNumericLookupItems.Count) { return result; }
@@ -873,7 +874,7 @@ namespace Norrano.VeldeNo.PowerManagement.Voltage.Intel
             // The starting point is the register's own default value, not the value passed in. The
             // new index is found by moving a number of table steps away from this entry.
             tmpIndex = IndexNumericLookupItemFinder.IndexOf(tmpIndexNumericLookupItems, sourcePowerRegister.ValueRange.DefaultValue);
-            if (tmpIndex < 0) { return result; }
+            if (tmpIndex < 0) { return false; }
 
             // A value above the default moves the index up the table and a value below moves it
             // down. The subtraction is always done larger minus smaller, so the unsigned step
