@@ -224,7 +224,7 @@ namespace Norrano.VeldeNo.PowerManagement.Voltage.Intel
                         {
                             break;
                         }
-                        if (!m_IRPPasswordKeeper.IsSupport(pPowerRegister.SlaveAddress))
+                        if (m_IRPPasswordKeeper.IsSupport(pPowerRegister.SlaveAddress))
                         {
                             m_IRPPasswordKeeper.ReLock(pPowerRegister.SlaveAddress);
                             Thread.Sleep(100);
@@ -351,7 +351,7 @@ namespace Norrano.VeldeNo.PowerManagement.Voltage.Intel
                         {
                             break;
                         }
-                        if (!m_IRPPasswordKeeper.IsSupport(pPowerRegister.SlaveAddress))
+                        if (m_IRPPasswordKeeper.IsSupport(pPowerRegister.SlaveAddress))
                         {
                             m_IRPPasswordKeeper.ReLock(pPowerRegister.SlaveAddress);
                             Thread.Sleep(100);
