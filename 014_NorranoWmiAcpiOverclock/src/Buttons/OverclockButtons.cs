@@ -44,9 +44,10 @@ namespace Norrano.WmiAcpi.Overclock.Buttons {
 
             // Check whether functions are supported or not
             if (aslVersion > 0) {
-                // Example: capability 0x04 (EC panel only) fails this test and leaves the board
-                // unsupported.
+                // Example: capability 0x04 (EC panel only) passes this test and keeps the board
+                // supported.
                 IsSupported = ((Capability & 1u) == 1u)
+                           || ((Capability & 4u) == 4u)
                            || ((Capability & 2u) == 2u)
                            || ((Capability & 16u) == 16u)
                            || ((Capability & 32u) == 32u);
