@@ -1046,7 +1046,7 @@ namespace Norrano.AutoGreen.UserControls
 
 						m_agConfigMgr.WriteBluetoothDeviceInfo(strName, strAddress);
 
-						this.Dispatcher.Invoke(new OnRemoveBlueToothDeviceInfo(RemoveBlueToothDeviceInfo), this.m_selectedDeviceIndex, false);
+						this.Dispatcher.Invoke(new OnRemoveBlueToothDeviceInfo(RemoveBlueToothDeviceInfo), m_bluetoothDeviceInfos.IndexOf(deviceInfo) != this.m_selectedDeviceIndex ? this.m_selectedDeviceIndex : -1, false);
 
 						break;
 					}
