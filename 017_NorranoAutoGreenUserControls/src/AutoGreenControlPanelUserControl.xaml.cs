@@ -690,7 +690,7 @@ namespace Norrano.AutoGreen.UserControls
             this.EnableButtons(this.m_autogreenCfgMgr.Mode);
 
             // Loaded fires again each time the control re-enters the visual tree. One-time setup,
-            // USB registration and the first process start run only on the first time.
+            // USB detector creation and the first process start run only on the first time.
             if (!this.HasLoaded)
             {
                 this.HasLoaded = true;
@@ -757,6 +757,10 @@ namespace Norrano.AutoGreen.UserControls
 
                 this.IsEnabled = this.m_bluetoothMgr.IsDongleExist();
 
+                if (this.m_usbDetector != null)
+                {
+                    this.m_usbDetector.Register();
+                }
             }
         }
 
@@ -1465,9 +1469,8 @@ namespace Norrano.AutoGreen.UserControls
                 // polls up to 10 times, 2000 ms apart, so it gives up after about 20 s.
                 Dispatcher dispatcher = Application.Current.Dispatcher;
                 DispatcherPriority priority = DispatcherPriority.Normal;
-                dispatcher.BeginInvoke(priority
-                                     , new Action(() =>
-                                       {
+                ThreadPool.QueueUserWorkItem(state =>
+                {
                                             bool bRetryUntilSuccess = false;
                                             for (int retry = 0; retry < VAL_DEFAULT_RETRY_USB_ATTACHED; ++retry)
                                             {
@@ -1479,6 +1482,9 @@ namespace Norrano.AutoGreen.UserControls
                                                 }
                                             }
 
+                dispatcher.BeginInvoke(priority
+                                     , new Action(() =>
+                                       {
                                             // The attached event is raised only when the dongle
                                             // was found. IsEnabled follows the result only when
                                             // AutoEnableUserControl is true.
@@ -1498,10 +1504,25 @@ namespace Norrano.AutoGreen.UserControls
                                             return;
                                        })
                                        );
+                });
             }
             else
             {
+                bool bWasDongleExist = this.BluetoothDongleExist;
                 this.BluetoothDongleExist = true;
+
+                if (!bWasDongleExist)
+                {
+                    if (this.AutoEnableUserControl)
+                    {
+                        this.IsEnabled = true;
+                    }
+
+                    if (this.UsbBluetoothDongleAttached != null)
+                    {
+                        this.UsbBluetoothDongleAttached(sender, e);
+                    }
+                }
             }
             #endregion
         }
@@ -1604,11 +1625,13 @@ namespace Norrano.AutoGreen.UserControls
 
             if (e.Error == null)
             {//pair succeeded
-                // Pairing succeeded: the first selected row is marked as paired and active, and
-                // its name and address are stored.
+                // Pairing succeeded: the first selected row other than the one selected before
+                // the click is marked as paired and active, and its name and address are stored.
+                int nIndex = -1;
                 foreach (BluetoothDeviceInfo btDeviceInfo in this.m_bluetoothDeviceInfos)
                 {
-                    if (!btDeviceInfo.IsSelected)
+                    ++nIndex;
+                    if (!btDeviceInfo.IsSelected || nIndex == this.m_selectedDeviceIndex)
                     {
                         continue;
                     }
@@ -1642,9 +1665,11 @@ namespace Norrano.AutoGreen.UserControls
                 #region Unchecked old BluetoothDevice and Checked the first device which is paired with user.
                 // Pairing failed: the row that was tried is unselected. Its name and address are
                 // kept for the error message, e.g. "<message> (Name - Address)".
+                int nIndex = -1;
                 foreach (BluetoothDeviceInfo btDeviceInfo in this.m_bluetoothDeviceInfos)
                 {
-                    if (!btDeviceInfo.IsSelected)
+                    ++nIndex;
+                    if (!btDeviceInfo.IsSelected || nIndex == this.m_selectedDeviceIndex)
                     {
                         continue;
                     }
@@ -1658,8 +1683,10 @@ namespace Norrano.AutoGreen.UserControls
 
                 // Falls back to the first already paired row in list order and stores it, so a
                 // device stays chosen when one is available.
+                nIndex = -1;
                 foreach (BluetoothDeviceInfo btDeviceInfo in this.m_bluetoothDeviceInfos)
                 {
+                    ++nIndex;
                     if (!btDeviceInfo.Authenticated)
                     {
                         continue;
@@ -1673,7 +1700,7 @@ namespace Norrano.AutoGreen.UserControls
 
                     /* Clean up (Start)*/
                     this.Dispatcher.Invoke((OnRemoveBlueToothDeviceInfo)this.RemoveBlueToothDeviceInfo
-                                          , this.m_selectedDeviceIndex
+                                          , nIndex != this.m_selectedDeviceIndex ? this.m_selectedDeviceIndex : -1
                                           , false
                                           );
                     /* Clean up (End)*/
