@@ -1373,7 +1373,8 @@ namespace Norrano.AutoGreen.UserControls
         /// <summary>
         /// Runs on every USB arrival. If the dongle is not yet visible, the check is repeated every
         /// VAL_DEFAULT_SLEEP ms up to VAL_DEFAULT_RETRY_USB_ATTACHED times: 10 × 2000 ms, at most
-        /// about 20 s, on the application dispatcher. UsbBluetoothDongleAttached is raised only if
+        /// about 20 s, on a pool thread; the result is applied on the application dispatcher.
+        /// UsbBluetoothDongleAttached is raised only if
         /// the dongle shows up within that time.
         /// </summary>
         private void USB_DeviceAttached(object sender, EventArgs e)
@@ -1382,7 +1383,7 @@ namespace Norrano.AutoGreen.UserControls
             if (m_bluetoothMgr.IsDongleExist() == false)
             {
                 this.BluetoothDongleExist = false;
-                Application.Current.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new System.Action(() =>
+                ThreadPool.QueueUserWorkItem(state =>
                 {
                     bool bStatus = false;
 
@@ -1396,19 +1397,22 @@ namespace Norrano.AutoGreen.UserControls
                         }
                     }
 
-                    this.BluetoothDongleExist = bStatus;
-                    // IsEnabled follows the dongle only while AutoEnableUserControl is true;
-                    // removal follows the same rule.
-                    if (this.AutoEnableUserControl == true)
+                    Application.Current.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new System.Action(() =>
                     {
-                        this.IsEnabled = bStatus;
-                    }
+                        this.BluetoothDongleExist = bStatus;
+                        // IsEnabled follows the dongle only while AutoEnableUserControl is true;
+                        // removal follows the same rule.
+                        if (this.AutoEnableUserControl == true)
+                        {
+                            this.IsEnabled = bStatus;
+                        }
 
-                    if ((bStatus == true) && (this.UsbBluetoothDongleAttached != null))
-                    {
-                        this.UsbBluetoothDongleAttached(sender, e);
-                    }
-                }));
+                        if ((bStatus == true) && (this.UsbBluetoothDongleAttached != null))
+                        {
+                            this.UsbBluetoothDongleAttached(sender, e);
+                        }
+                    }));
+                });
             }
             else
             {
@@ -1488,7 +1492,8 @@ namespace Norrano.AutoGreen.UserControls
 
         /// <summary>
         /// Runs when a pairing started from the list ends. On success, the first selected row
-        /// becomes the recorded device. On failure, that row is unticked, the first already
+        /// other than the earlier selection becomes the recorded device. On failure, that row is
+        /// unticked, the first already
         /// authenticated row (if any) is restored, and then the error is shown.
         /// </summary>
         public void OnBluetoothAuthenticateCompleted(object sender, RunWorkerCompletedEventArgs e)
@@ -1510,9 +1515,11 @@ namespace Norrano.AutoGreen.UserControls
             this._busyIndicator.IsBusy = false;
             if (e.Error == null)
             {
+                int devIdx = -1;
                 foreach (BluetoothDeviceInfo info in m_bluetoothDeviceInfos)
                 {
-                    if (info.IsSelected == false)
+                    devIdx++;
+                    if (info.IsSelected == false || devIdx == this.m_selectedDeviceIndex)
                     {
                         continue;
                     }
@@ -1543,9 +1550,11 @@ namespace Norrano.AutoGreen.UserControls
             {
                 // Failure path. The failed row's name and address are kept for the message, then
                 // the row is unticked.
+                int devIdx = -1;
                 foreach (BluetoothDeviceInfo info in this.m_bluetoothDeviceInfos)
                 {
-                    if (info.IsSelected == false)
+                    devIdx++;
+                    if (info.IsSelected == false || devIdx == this.m_selectedDeviceIndex)
                     {
                         continue;
                     }
@@ -1572,8 +1581,10 @@ namespace Norrano.AutoGreen.UserControls
                 // The first authenticated row is ticked again and written back as the recorded
                 // device. Example: B was recorded and pairing C fails. C is unticked, B is ticked
                 // and stored again, and the message names C.
+                int restoreIdx = -1;
                 foreach (BluetoothDeviceInfo info in this.m_bluetoothDeviceInfos)
                 {
+                    restoreIdx++;
                     if (info.Authenticated == false)
                     {
                         continue;
@@ -1589,7 +1600,10 @@ namespace Norrano.AutoGreen.UserControls
 
                     this.Dispatcher.BeginInvoke((System.Action)(() =>
                     {
-                        RemoveBlueToothDeviceInfo(this.m_selectedDeviceIndex, false);
+                        if (restoreIdx != this.m_selectedDeviceIndex)
+                        {
+                            RemoveBlueToothDeviceInfo(this.m_selectedDeviceIndex, false);
+                        }
                     }));
 
                     // The mode is raised to Standby only when it is off. Here Mode is set
@@ -1980,7 +1994,7 @@ namespace Norrano.AutoGreen.UserControls
                     string szAssemblyPath;
                     string szAssemblyWorkingDirectory;
 
-                    szAssemblyPath = new Uri(Assembly.GetExecutingAssembly().CodeBase).AbsolutePath;
+                    szAssemblyPath = new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath;
                     szAssemblyWorkingDirectory = Path.GetDirectoryName(szAssemblyPath);
 
                     this.m_multiLanguageResourceMgr = new Norrano.MultiLanguage.MultiLanguageResource(this,
