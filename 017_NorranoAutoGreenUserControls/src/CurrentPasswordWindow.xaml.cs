@@ -577,15 +577,15 @@ namespace Norrano.AutoGreen.UserControls
         }
 
         /// <summary>
-        /// This runs on a WMI thread for each registry change under the language key and reloads
-        /// the whole language resource. LoadLanguageResource catches its own exceptions, so this
+        /// This runs on a WMI thread for each registry change under the language key and queues a
+        /// reload of the whole language resource on the UI thread. LoadLanguageResource catches its own exceptions, so this
         /// outer catch only sees failures that happen outside its try block.
         /// </summary>
         private void HandleCultureChangeEvent(object sender, EventArrivedEventArgs e)
         {
             try
             {
-                LoadLanguageResource();
+                this.Dispatcher.BeginInvoke(new Action(LoadLanguageResource));
             }
             catch (System.Exception ex)
             {
