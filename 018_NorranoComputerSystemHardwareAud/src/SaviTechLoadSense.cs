@@ -66,6 +66,8 @@ namespace Norrano.ComputerSystemHardware.Audio.Amplifiers.Savitech
             if (!IsResult) return;
 
             IsResult = CreateDefaultValue();
+
+            IsResult = InitJackImpedanceWatcher();
         }
         #endregion Constructor and Destructor section
 
