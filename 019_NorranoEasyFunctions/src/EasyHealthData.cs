@@ -478,7 +478,7 @@ namespace Norrano.EasyFunctions
                 if (strSignature.CompareTo(strEasyHealthSingature) != 0)
                     return;
                 // 8 signature bytes plus these 24 make up the 32-byte header.
-                oBinaryReader.ReadChars(24);  // skip the rest of the header
+                oBinaryReader.ReadBytes(24);  // skip the rest of the header
 
                 for (UInt64 index = 0; index < ulDeviceDescriptorCount; index++)
                 {
@@ -559,7 +559,7 @@ namespace Norrano.EasyFunctions
                 strSignature = new String(oBinaryReader.ReadChars(MAX_LEN_EZHEALTH_SIGNATURE)).TrimEnd('\0');
                 if (strSignature.CompareTo(strEasyHealthSingature) != 0)
                     return;
-                oBinaryReader.ReadChars(24);  // skip the rest of the header
+                oBinaryReader.ReadBytes(24);  // skip the rest of the header
 
                 for (UInt64 index = 0; index < ulDeviceDescriptorCount; index++)
                 {
