@@ -426,7 +426,7 @@ namespace Norrano.EasyFunctions
                     return;
                 }
                 // skip 24 reserved bytes
-                br.ReadChars(24);
+                br.ReadBytes(24);
 
                 ulong attribute = 0;
                 ushort application_classification = 0;
@@ -518,7 +518,7 @@ namespace Norrano.EasyFunctions
                             string pVal = string.Empty;
                             stringBuffer = br.ReadBytes(textSize);
                             RetrieveUnitString(ref stringBuffer, out pVal);
-                            oEasySetupDeviceDescription.SpecialString = pVal;
+                            oEasySetupDeviceDescription.UnitString = pVal;
                             // Leaves the block loop, since the requested block is the last one
                             // needed.
                             break;
@@ -533,7 +533,7 @@ namespace Norrano.EasyFunctions
                             string pVal = string.Empty;
                             stringBuffer = br.ReadBytes(textSize);
                             RetrieveSpecialString(ref stringBuffer, out pVal);
-                            oEasySetupDeviceDescription.UnitString = pVal;
+                            oEasySetupDeviceDescription.SpecialString = pVal;
                             break;
                         }
                         else
