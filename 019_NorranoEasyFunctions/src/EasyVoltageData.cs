@@ -522,7 +522,7 @@ namespace Norrano.EasyFunctions
 
                 // This skips the rest of the 32-byte header. The record data begins right after
                 // it.
-                binReader.ReadChars(24);
+                binReader.ReadBytes(24);
 
                 attribute = 0;
                 clssValue = 0;
@@ -559,8 +559,8 @@ namespace Norrano.EasyFunctions
                     oEasyVoltageDeviceDescription.Attribute.Classification = (byte)(clssValue);
                     oEasyVoltageDeviceDescription.Attribute.bByPassSupport = ((attribute & 0x00010000) > 1) ? true : false;
                     oEasyVoltageDeviceDescription.Attribute.bByPassState = ((attribute & 0x00020000) > 1) ? true : false;
-                    // Masks bits 18-20 and shifts by 17. Example: 0x00040000 gives 2.
-                    oEasyVoltageDeviceDescription.Attribute.NumberofI2CDevice = (byte)((attribute & 0x001C0000) >> 17);
+                    // Masks bits 18-20 and shifts by 18. Example: 0x00040000 gives 1.
+                    oEasyVoltageDeviceDescription.Attribute.NumberofI2CDevice = (byte)((attribute & 0x001C0000) >> 18);
                     oEasyVoltageDeviceDescription.Attribute.bDVIDBaseValueExists = ((attribute & 0x00200000) > 1) ? true : false;
                     oEasyVoltageDeviceDescription.Attribute.bOptionStringAttached = ((attribute & 0x00400000) > 1) ? true : false;
                     oEasyVoltageDeviceDescription.Attribute.bModified = ((attribute & 0x00800000) > 1) ? true : false;
@@ -689,7 +689,7 @@ namespace Norrano.EasyFunctions
                 if (strTemp.CompareTo(strSignature) != 0)
                     return;
 
-                binReader.ReadChars(24);
+                binReader.ReadBytes(24);
 
                 attribute = 0;
                 clssValue = 0;
@@ -713,7 +713,7 @@ namespace Norrano.EasyFunctions
                     oEasyVoltageDeviceDescription.Attribute.Classification = (byte)(clssValue);
                     oEasyVoltageDeviceDescription.Attribute.bByPassSupport = ((attribute & 0x00010000) > 1) ? true : false;
                     oEasyVoltageDeviceDescription.Attribute.bByPassState = ((attribute & 0x00020000) > 1) ? true : false;
-                    oEasyVoltageDeviceDescription.Attribute.NumberofI2CDevice = (byte)((attribute & 0x001C0000) >> 17);
+                    oEasyVoltageDeviceDescription.Attribute.NumberofI2CDevice = (byte)((attribute & 0x001C0000) >> 18);
                     oEasyVoltageDeviceDescription.Attribute.bDVIDBaseValueExists = ((attribute & 0x00200000) > 1) ? true : false;
                     oEasyVoltageDeviceDescription.Attribute.bOptionStringAttached = ((attribute & 0x00400000) > 1) ? true : false;
                     oEasyVoltageDeviceDescription.Attribute.bModified = ((attribute & 0x00800000) > 1) ? true : false;
