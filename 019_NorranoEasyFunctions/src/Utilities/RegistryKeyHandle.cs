@@ -120,6 +120,10 @@ namespace Norrano.EasyFunctions.Utilities
 			{
 				RegistryKey registryKey = RegistryKey.OpenBaseKey(hKey, RegistryView.Default);
 				RegistryKey registryKey2 = registryKey.OpenSubKey(subKey);
+				if (registryKey2 == null)
+				{
+					return;
+				}
 				bool flag = false;
 				string[] valueNames = registryKey2.GetValueNames();
 				if (valueNames.Count<string>() != 0)
@@ -189,6 +193,10 @@ namespace Norrano.EasyFunctions.Utilities
 			{
 				RegistryKey registryKey = RegistryKey.OpenBaseKey(hKey, RegistryView.Default);
 				RegistryKey registryKey2 = registryKey.OpenSubKey(subKey);
+				if (registryKey2 == null)
+				{
+					return;
+				}
 				bool flag = false;
 				string[] valueNames = registryKey2.GetValueNames();
 				if (valueNames.Count<string>() != 0)
