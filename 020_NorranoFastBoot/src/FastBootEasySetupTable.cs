@@ -347,17 +347,17 @@ namespace Norrano.FastBoot
                                 {
                                     newValue = data.CurrentValue;
                                     // Values 0 and 1 pass through unchanged. From 2 upward, one
-                                    // step is added for each Auto or Normal option present.
-                                    // Example: 5 with both options becomes 7.
+                                    // step is removed for each Auto or Normal option present.
+                                    // Example: 5 with both options becomes 3.
                                     if (newValue >= 2L)
                                     {
                                         if (description.Attribute.bAutoOption)
                                         {
-                                            newValue += 1L;
+                                            newValue -= 1L;
                                         }
                                         if (description.Attribute.bNormalOptionExistence)
                                         {
-                                            newValue += 1L;
+                                            newValue -= 1L;
                                         }
                                     }
                                     // ID 1 values above 0x1f40 are sent relative to the first
