@@ -141,7 +141,7 @@ namespace Norrano.GraphicsCard.Profile
                                                                             adapterIndex);
                 if (resultFromWrapper != 0)
                 {
-                    return bResult;
+                    return false;
                 }
 
                 // The current values are read first so that only the changed fields are selected.
@@ -161,7 +161,7 @@ namespace Norrano.GraphicsCard.Profile
                                                                             adapterIndex);
                 if (resultFromWrapper != 0)
                 {
-                    return bResult;
+                    return false;
                 }
         
                 bResult = true;
@@ -225,7 +225,7 @@ namespace Norrano.GraphicsCard.Profile
                                                                             adapterIndex);
                 if (resultFromWrapper != 0)
                 {
-                    return bResult;
+                    return false;
                 }
 
                 this.PrepareVgaPerformance(vgaPerformance, 
