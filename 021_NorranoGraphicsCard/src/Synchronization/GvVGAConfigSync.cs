@@ -209,6 +209,7 @@ namespace Norrano.GraphicsCard.Synchronization
             GVCONFIG_VGA_PERFORMANCE newVgaPerformance;
             bResult = PrepareVgaPerformance(engineClockOffset, memoryClockOffset, minimumCoreVoltageOffset, powerTargetOffset, temperatureTargetOffset, bFanAutoMode, out newVgaPerformance);
             if (!bResult) return bResult;
+            bResult = false;
 
             try
             {
@@ -274,6 +275,7 @@ namespace Norrano.GraphicsCard.Synchronization
             GVCONFIG_VGA_ID newVgaId;
             bResult = this.PrepareVgaID(deviceVendorId, subSystemId, out newVgaId);
             if (!bResult) return bResult;
+            bResult = false;
 
             try
             {
