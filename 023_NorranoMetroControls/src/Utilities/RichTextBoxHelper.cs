@@ -48,8 +48,15 @@ namespace Norrano.MetroControls.Utilities
             // For "a #b c# d", the match is "#b c#".
             var regex = new Regex("#[\\w ]*#");
             var matches = regex.Matches(input);
-            // With no marked words, the document stays empty after the clear above.
-            if (matches.Count == 0) return;
+            // With no marked words, the whole input is shown as plain grey text.
+            if (matches.Count == 0)
+            {
+                richTextBox.Document.Blocks.Add(new Paragraph(new Run(input)
+                {
+                    Foreground = new SolidColorBrush(Color.FromArgb(255, 125, 125, 125))
+                }));
+                return;
+            }
 
 
             var para = new Paragraph();
