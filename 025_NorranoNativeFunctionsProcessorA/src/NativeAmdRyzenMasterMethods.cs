@@ -231,9 +231,13 @@ namespace Norrano.NativeFunctions.Processor.Amd
             }
             catch (Exception ex)
             {
-                // Exceptions are written to the console and swallowed, so the caller sees only the
-                // last return code.
+                // Exceptions are written to the console and swallowed; the caller sees a nonzero
+                // return code instead of success.
                 Console.WriteLine(ex);
+                if (iRet == 0)
+                {
+                    iRet = 1;
+                }
             }
             finally
             {
