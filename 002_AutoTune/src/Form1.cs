@@ -76,8 +76,8 @@ namespace AutoTune
 
         private void StressTest_TestCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            // A test stopped by closing the window ends nothing.
-            if (e.Cancelled || this.IsDisposed)
+            // A test stopped by closing the window, or one that failed, ends nothing.
+            if (e.Cancelled || e.Error != null || this.IsDisposed)
             {
                 return;
             }

@@ -359,6 +359,8 @@ namespace Norrano.StressTest.Processor
             // Set the Maximum temperature.
             maximumTemperature = this.MaximumTemperature;
 
+            try
+            {
             while (!isDone)
             {
                 // Check To see if we have an cancellation pending.
@@ -414,12 +416,15 @@ namespace Norrano.StressTest.Processor
                 Console.WriteLine("measure time: {0}", DateTime.Now);
 #endif // DEBUG
             }
-
-            this.AbortWorkerThread();
-
-            if (overheatTimer != null)
+            }
+            finally
             {
-                overheatTimer.Stop();
+                this.AbortWorkerThread();
+
+                if (overheatTimer != null)
+                {
+                    overheatTimer.Stop();
+                }
             }
 
             e.Result = workResult;
@@ -446,9 +451,9 @@ namespace Norrano.StressTest.Processor
             bool workResult = false;
 
             // e->Cancelled true but result is false.
-            if (e.Cancelled)
+            if (e.Cancelled || e.Error != null)
             {
-                // Pressed "Button_Stop".
+                // Pressed "Button_Stop", or the work failed.
                 workResult = false;
             }
             else
