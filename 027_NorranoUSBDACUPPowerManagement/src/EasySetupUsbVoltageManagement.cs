@@ -153,17 +153,17 @@ namespace Norrano.USBDACUP.PowerManagement
           foreach (SaveTunningConfigData SaveTunningConfigData in pSaveTunningConfigDatas) {
             if (SaveTunningConfigData.ApplicationId == description.Attribute.cApplicationId) {
               // Index-based settings reverse the option offset added in ToTuningConfigData: values
-              // 0 and 1 pass through, and from 2 up each of the auto and normal options adds one.
-              // For example, tuning value 4 with both options becomes raw 5... no, 6.
+              // 0 and 1 pass through, and from 2 up each of the auto and normal options removes one.
+              // For example, tuning value 4 with both options becomes raw 2.
               if (description.Attribute.bIndexBaseValue) {
                 value = SaveTunningConfigData.CurrentValue;
                 if (value >= 2) {
                   if (description.Attribute.bAutoOption) {
-                    value++;
+                    value--;
                   }
 
                   if (description.Attribute.bNormalOptionExistence) {
-                    value++;
+                    value--;
                   }
                 }
 
@@ -236,12 +236,12 @@ namespace Norrano.USBDACUP.PowerManagement
       //Initial value
       if ((sourceData.CurrentValue > 0) || ((sourceData.ValueRanges.Count > 0) && (sourceData.ValueRanges[0].BaseValue == 0))) {
         if (sourceData.Attribute.bIndexBaseValue) {
-          EasyValueRange range = sourceData.ValueRanges[0];
+          EasyValueRange range = (sourceData.ValueRanges.Count > 0) ? sourceData.ValueRanges[0] : default(EasyValueRange);
           // For application id 1, raw values below 8000 are relative to the first range; a small
           // nonzero value below the increment is treated as a step count after removing the option
           // offset. For example, raw 3 with both options, increment 5 and base 100 gives
           // (3-2)*5+100 = 105.
-          if ((destinationData.ApplicationId == 1) && (sourceData.CurrentValue < 8000)) {
+          if ((destinationData.ApplicationId == 1) && (sourceData.CurrentValue < 8000) && (sourceData.ValueRanges.Count > 0)) {
             if ((sourceData.CurrentValue < range.Increment) && (sourceData.CurrentValue != 0)) {
               UInt64 optionOffset = 0;
 
