@@ -253,6 +253,10 @@ namespace Norrano.UserControls
                 ext = Path.GetExtension(filterGroup[filterIndex]);
             }
 
+            // A wildcard extension such as .* names no real type, so none is added.
+            if (ext.IndexOf('*') != -1)
+                ext = null;
+
             // ChangeExtension would also replace an existing extension, but the caller only calls
             // this when there is none.
             newFileName = Path.ChangeExtension(fileName, ext);
