@@ -67,18 +67,22 @@ namespace Norrano.Diagnostics
         /// </summary>
         public void Write(string message)
         {
-            EventLog eventLog = new EventLog();
-            eventLog.Source = SourceName;
-            eventLog.EnableRaisingEvents = true;
-            eventLog.WriteEntry(message);
+            using (EventLog eventLog = new EventLog())
+            {
+                eventLog.Source = SourceName;
+                eventLog.EnableRaisingEvents = true;
+                eventLog.WriteEntry(message);
+            }
         }
 
         public void Write(string message, EventLogEntryType type)
         {
-            EventLog eventLog = new EventLog();
-            eventLog.Source = SourceName;
-            eventLog.EnableRaisingEvents = true;
-            eventLog.WriteEntry(message, type);
+            using (EventLog eventLog = new EventLog())
+            {
+                eventLog.Source = SourceName;
+                eventLog.EnableRaisingEvents = true;
+                eventLog.WriteEntry(message, type);
+            }
         }
     }
 }
