@@ -87,7 +87,7 @@ namespace Norrano.WmiAcpi.Overclock {
             this.Capability = pCapablity;
             // capability check
             if (pAslVersion > 0) {
-                this.IsSupport = (this.Capability & 1) == 1 || (this.Capability & 2) == 2 || (this.Capability & 16) == 16 || (this.Capability & 32) == 32;
+                this.IsSupport = (this.Capability & 1) == 1 || (this.Capability & 2) == 2 || (this.Capability & 4) == 4 || (this.Capability & 16) == 16 || (this.Capability & 32) == 32;
             }
         }
 
