@@ -144,10 +144,9 @@ namespace Norrano.WmiAcpi.RAID
                 return tmpReturn;
             }
 
-            // This compares references, because PCIeSlotLocation does not overload the operator.
-            // Two infos whose addresses hold the same numbers in different objects compare
-            // unequal, and a clone never equals its source.
-            if (PcieBusAddress != other.PcieBusAddress)
+            // Compares the bus number and the device and function lists by value, so a clone
+            // equals its source.
+            if (!Object.ReferenceEquals(PcieBusAddress, other.PcieBusAddress) && (PcieBusAddress == null || other.PcieBusAddress == null || !PcieBusAddress.Equals(other.PcieBusAddress)))
             {
                 return tmpReturn;
             }
@@ -264,8 +263,8 @@ namespace Norrano.WmiAcpi.RAID
         }
 
         /// <summary>
-        /// Returns true as soon as one entry has Share Unspecified, which is the value given to
-        /// slots that share with nothing. An empty list returns false.
+        /// Returns true as soon as one entry has a Share other than Unspecified, which is the value
+        /// given to slots that share with nothing. An empty list returns false.
         /// </summary>
         public static Boolean IsAnyShareSlot(List<PCIeDeviceDetectingInfo> pcieDeviceInfos)
         {
@@ -278,7 +277,7 @@ namespace Norrano.WmiAcpi.RAID
 
             foreach(PCIeDeviceDetectingInfo pcieDeviceInfoItem in pcieDeviceInfos)
             {
-               if(pcieDeviceInfoItem.Share == PCIeShareTypes.Unspecified)
+               if(pcieDeviceInfoItem.Share != PCIeShareTypes.Unspecified)
                 {
                     bIsAnyShareSlot = true;
                     break;
@@ -965,14 +964,19 @@ namespace Norrano.WmiAcpi.RAID
         }
 
         /// <summary>
-        /// Walks only this instance's lists, so extra entries in other are ignored. Throws when
-        /// other's lists are shorter than this instance's.
+        /// Compares the bus number and both lists entry by entry; lists of different length
+        /// compare unequal.
         /// </summary>
         public bool Equals(PCIeSlotLocation other)
         {
             Boolean tmpReturn = false;
 
             if (BusNumber != other.BusNumber)
+            {
+                return tmpReturn;
+            }
+
+            if (DeviceNumber.Count != other.DeviceNumber.Count || FunctionNumber.Count != other.FunctionNumber.Count)
             {
                 return tmpReturn;
             }
@@ -1006,8 +1010,7 @@ namespace Norrano.WmiAcpi.RAID
 
         /// <summary>
         /// Expands the location into one PCIAddress per device or per function. The destination is
-        /// left empty when either list is empty, when both hold one entry, or when both hold
-        /// several.
+        /// left empty when either list is empty, or when both hold several.
         /// </summary>
         public static void To(PCIeSlotLocation sourcePosition, ref List<PCIAddress> destinationPosition)
         {
@@ -1031,8 +1034,8 @@ namespace Norrano.WmiAcpi.RAID
                 return;
             }
 
-            // Several devices share one function number.
-            if (sourcePosition.DeviceNumber.Count > 1 && sourcePosition.FunctionNumber.Count == 1)
+            // One or several devices share one function number.
+            if (sourcePosition.DeviceNumber.Count >= 1 && sourcePosition.FunctionNumber.Count == 1)
             {
                 for(int i = 0; i < sourcePosition.DeviceNumber.Count; i++)
                 {
