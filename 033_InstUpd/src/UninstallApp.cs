@@ -248,9 +248,12 @@ namespace InstUpd
                 return;
             }
 
-            // If "-runfromtemp" is absent, IndexOf returns -1 and Substring throws
-            // ArgumentOutOfRangeException.
+            // If "-runfromtemp" is absent or at the start, nothing runs.
             keywordPosition = m_uninstallString.IndexOf("-runfromtemp", StringComparison.InvariantCultureIgnoreCase);
+            if (keywordPosition < 1)
+            {
+                return;
+            }
             strCommand = m_uninstallString.Substring(0, keywordPosition - 1);
             strArgument = m_uninstallString.Substring(keywordPosition);
 
