@@ -874,10 +874,7 @@ namespace MB.CPNT.EZTune.Fan
 
         private void FanGroupPlotModel_Loaded(object sender, RoutedEventArgs e)
         {
-            if (SlopeModeRadioButton.IsChecked != true)
-            {
-                SlopeModeRadioButton.IsChecked = true;
-            }
+            HandleOnModePropertyChanged(this.Mode);
         }
 
         private void FanGroupPlotModel_Unloaded(object sender, RoutedEventArgs e)
