@@ -505,10 +505,11 @@ namespace MB.CPNT.EZTune.Fan
             RetrieveTemperatureTitle(index, out temperatureTitle);
             system2ToggleButton.TemperatureTitle = temperatureTitle;
             system2ToggleButton.TemperatureInputIndex = index++;
-            // Unlike the other bound buttons, this block sets no Visibility.
+            // Like the other bound buttons, this block sets Visibility.
             system2ToggleButton.TemperatureInputPosition = TemperatureInputPositions.VSOC;
             system2ToggleButton.ECControlStatus = false;
             system2ToggleButton.IsEnabled = true;
+            system2ToggleButton.Visibility = Visibility.Visible;
             system2ToggleButton.ComponentPosition = MotherboardLayoutComponentPositions.BottomLeftCornerOfPCH;
 
             ec1ToggleButton.ECControlStatus = false;
