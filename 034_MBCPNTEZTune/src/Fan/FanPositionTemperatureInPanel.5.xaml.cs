@@ -114,6 +114,7 @@ namespace MB.CPNT.EZTune.Fan
 
                     case 6:
                         ChangePosition4AmdTemperatureInputCount6ATX4MGID9XXX06XX(newFormFactor, placeHolderValue, rightSideOfCpuPosition, frontSideOfCpuPosition);
+                        returnValue = true;
                         break;
 
                     case 5:
