@@ -25,7 +25,7 @@ namespace MB.CPNT.EZTune.Fan
 																							typeof(FanPreviewPanel), new PropertyMetadata(2));
 		/// <summary>
 		/// The callback doesn't run for the 0 default, so the readouts stay empty until this value
-		/// first changes; the +1/-1 nudges in this class rely on this callback.
+		/// first changes; InvalidatePlot and HandleOnConfigurationChanged also call this callback directly.
 		/// </summary>
 		public static readonly DependencyProperty TemperatureInValueProperty = DependencyProperty.Register("TemperatureInValue", typeof(float),
 																							typeof(FanPreviewPanel), new PropertyMetadata(0.0F, new PropertyChangedCallback(OnTemperatureInValueChanged)));
@@ -186,11 +186,9 @@ namespace MB.CPNT.EZTune.Fan
 		/// </param>
 		public void InvalidatePlot(bool updateData = true)
 		{
-            // Raising the value and lowering it again makes two real changes, each running
-            // OnTemperatureInValueChanged, so the temperature text and duty are recomputed while
-            // the value ends where it started.
-            TemperatureInValue += 1;
-            TemperatureInValue -= 1;
+            // OnTemperatureInValueChanged runs with the current value, so the temperature text and
+            // duty are recomputed while the value stays as it is.
+            OnTemperatureInValueChanged(this, new DependencyPropertyChangedEventArgs(TemperatureInValueProperty, TemperatureInValue, TemperatureInValue));
 		}
 
         #region Temperature Hardware Monitoring
@@ -300,9 +298,8 @@ namespace MB.CPNT.EZTune.Fan
             UcFanLinePlotModel.TemperatureValue -= 1;
 
             // Information need to be updated
-            TemperatureInValue += 1;
             // Runs after Setup, so ShowFanPwmValue reads the duty from the new curve.
-            TemperatureInValue -= 1;
+            OnTemperatureInValueChanged(this, new DependencyPropertyChangedEventArgs(TemperatureInValueProperty, TemperatureInValue, TemperatureInValue));
 
 		}
         #endregion
