@@ -921,12 +921,13 @@ namespace MB.CPNT.EZTune.Fan
             switch (sourceFanConfigMode)
             {
                 case FanConfigMode.RpmFixedMode:
-                    // Every point except the last takes the first point's duty, and the last is
-                    // forced to 100. This matches ToRpmFixedMode, which sets the final Y to the
+                    // Every point except the last takes the start duty, read from the first point or,
+                    // when that is a zero-workload lead point, from the second (the lead point keeps
+                    // 0), and the last is forced to 100. This matches ToRpmFixedMode, which sets the final Y to the
                     // PWM maximum and drops only the tail. Adding (100, 100) restores the count.
                     iLast = (iCount - 1);
 
-                    dWorkload = Math.Floor(SmartFanDutyCycleConverter.ToPercetage(fMaxPwm, (float)sourceDatas.DataPoints[0].Y));
+                    dWorkload = Math.Floor(SmartFanDutyCycleConverter.ToPercetage(fMaxPwm, (float)sourceDatas.DataPoints[((0 == sourceDatas.DataPoints[0].Y) && (iCount > 2)) ? 1 : 0].Y));
 
                     for (int i = 0; i < iCount; i++)
                     {
@@ -934,7 +935,7 @@ namespace MB.CPNT.EZTune.Fan
 
                         if (i != iLast)
                         {
-                            destinationDatas.Add(new WorkloadTemperaturePair(dTemperature, dWorkload));
+                            destinationDatas.Add(new WorkloadTemperaturePair(dTemperature, ((0 == i) && (0 == sourceDatas.DataPoints[0].Y)) ? 0.0 : dWorkload));
                         }
                         else
                         {
