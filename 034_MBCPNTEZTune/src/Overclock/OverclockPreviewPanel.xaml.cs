@@ -193,7 +193,8 @@ namespace MB.CPNT.EZTune.Overclock
             // Only readings above zero are written, so a zero or negative sample keeps the last
             // value on screen instead of blanking it. Each of the three lookups sets its own
             // property, so their order does not affect the result.
-            if (newHardwareMonitoredDatas[indexOfCPUVoltageData].Value > 0)
+            if (indexOfCPUVoltageData >= 0 && indexOfCPUVoltageData < newHardwareMonitoredDatas.Count &&
+                newHardwareMonitoredDatas[indexOfCPUVoltageData].Value > 0)
             {
                 this.UcOverclockStatusPanel.CPUVoltage = newHardwareMonitoredDatas[indexOfCPUVoltageData].Value;
             }
@@ -202,7 +203,8 @@ namespace MB.CPNT.EZTune.Overclock
             indexOfCPUClockData = FindData.IndexOf(SensorTypes.Frequency,
                         (int)ClockSource.CPU_CORE,
                         newHardwareMonitoredDatas);
-            if (newHardwareMonitoredDatas[indexOfCPUClockData].Value > 0)
+            if (indexOfCPUClockData >= 0 && indexOfCPUClockData < newHardwareMonitoredDatas.Count &&
+                newHardwareMonitoredDatas[indexOfCPUClockData].Value > 0)
             {
                 this.UcOverclockStatusPanel.CPUFrequency = newHardwareMonitoredDatas[indexOfCPUClockData].Value;
             }
@@ -211,7 +213,8 @@ namespace MB.CPNT.EZTune.Overclock
             indexOfDDRClockData = FindData.IndexOf(SensorTypes.Frequency,
                         (int)ClockSource.DDR,
                         newHardwareMonitoredDatas);
-            if (newHardwareMonitoredDatas[indexOfDDRClockData].Value > 0)
+            if (indexOfDDRClockData >= 0 && indexOfDDRClockData < newHardwareMonitoredDatas.Count &&
+                newHardwareMonitoredDatas[indexOfDDRClockData].Value > 0)
             {
                 this.UcOverclockStatusPanel.DDRFrequency = newHardwareMonitoredDatas[indexOfDDRClockData].Value;
             }
