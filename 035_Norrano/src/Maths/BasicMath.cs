@@ -212,10 +212,9 @@ namespace Norrano.Maths
             bool isWithUnit = false;
             isWithUnit = String.IsNullOrEmpty(unitPart) ? false : true;
 
-            // This first parse uses the current culture and default styles only as a gate. The
-            // value itself is parsed again with en-US by the overload below, so the number must be
-            // accepted under both cultures.
-            if (!float.TryParse(numberPart, out value))
+            // This first parse uses en-US and NumberStyles.Number only as a gate. The
+            // value itself is parsed again with en-US by the overload below.
+            if (!float.TryParse(numberPart, NumberStyles.Number, invariantCulture, out value))
             {
                 return result;
             } // end if
