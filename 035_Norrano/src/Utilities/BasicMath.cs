@@ -242,9 +242,9 @@ namespace Norrano.Utilities
             //If there are result with unit text, flag it.
             bWithUnit = !string.IsNullOrEmpty(resultUnit);
 
-            // This check uses the current culture, while the overload below parses with en-US.
-            // Input goes on only if the current culture also accepts the number part.
-            if (false == Single.TryParse(resultNumber, out results))
+            // This check uses en-US, as the overload below does.
+            // Input goes on only if the number part parses.
+            if (false == Single.TryParse(resultNumber, System.Globalization.NumberStyles.Number, cultureInfo, out results))
             {
                 return convertFloat;
             }
