@@ -43,6 +43,7 @@ namespace Norrano.ComputerSystemHardware.BIOS.BDR
                 BiosPartNumber = BiosPartNumber,
                 BiosVersion = BiosVersion,
                 BiosDate = BiosDate,
+                ProjectID = ProjectID,
                 SwSmiPort = SwSmiPort,
                 BDRSwSmi = BDRSwSmi,
                 ModelName = ModelName
