@@ -514,7 +514,7 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyFunctions
                     if (!RetrieveSmiPort(out viaSmiPort))
                         return;
                     SwSmiPort = viaSmiPort;
-                    Supported = true;
+                    Supported = false;
 
                     // Indicate where the buffer is.
                     if (!RetrieceAttribute(CMD_INDEX_EZVOLT, SwSmiPort, out viaPhysicalAddress))
@@ -593,7 +593,7 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyFunctions
                 if (!bSmiDataFile || (bSmiDataFile && !m_smiDataParser.FileExists))
                 {
                     SwSmiPort = smiPort;
-                    Supported = true;
+                    Supported = false;
 
                     // Indicate where the buffer is.
                     UInt32 viaPhysicalAddress = 0;
