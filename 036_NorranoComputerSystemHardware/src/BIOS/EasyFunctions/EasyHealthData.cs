@@ -504,7 +504,7 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyFunctions
                 if (strValBuffer.CompareTo(strEasyHealthSignature) != 0) return;
 
                 /* read reserved, base address, length and checksum in advance */
-                binaryReader.ReadChars(24);
+                binaryReader.ReadBytes(24);
 
                 // The rest of the 32-byte header is skipped, so the reader sits on the first
                 // 32-byte record.
@@ -631,7 +631,7 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyFunctions
                 if (strValBuffer.CompareTo(strEasyHealthSignature) != 0) return;
 
                 /* skip reserved, base address, length and checksum */
-                binaryReader.ReadChars(24);
+                binaryReader.ReadBytes(24);
 
                 UInt64 ulTmpDeviceName = 0;
                 UInt64 ulDeviceInformation = 0;
