@@ -633,9 +633,9 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyFunctions
                 if (str.CompareTo(signature) != 0)
                     return;
 
-                // This skips the rest of the 32-byte header. The remaining 24 bytes are ASCII, so
-                // 24 chars consume 24 bytes.
-                br.ReadChars(24);
+                // This skips the rest of the 32-byte header. The remaining 24 bytes are read as
+                // raw bytes, so exactly 24 bytes are consumed.
+                br.ReadBytes(24);
 
                 ulong attribute = 0;
                 ushort buffer = 0;
@@ -800,7 +800,7 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyFunctions
                 if (str.CompareTo(signature) != 0)
                     return;
 
-                br.ReadChars(24);
+                br.ReadBytes(24);
 
                 ulong attribute = 0;
                 ushort buffer = 0;
@@ -997,7 +997,7 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyFunctions
         {
             bool bRetVal = false;
 
-            pVal = stringBuffer.ToString();
+            pVal = System.Text.Encoding.Unicode.GetString(stringBuffer).TrimEnd('\0');
 
             return bRetVal;
         }
