@@ -589,9 +589,9 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyFunctions
                     // Every tested mask is greater than 1, so "> 0x1" acts as a nonzero test.
                     oEasyVoltageDeviceDescription.Attribute.bByPassSupport = ((attrValue & 0x10000) > 0x1) ? true : false;
                     oEasyVoltageDeviceDescription.Attribute.bByPassState = ((attrValue & 0x20000) > 0x1) ? true : false;
-                    // 0x38 * 0x8000 = 0x1C0000, so the mask covers bits 18-20 and the shift is 17.
-                    // For example, all three set gives 0x1C0000 >> 17 = 14.
-                    oEasyVoltageDeviceDescription.Attribute.NumberofI2CDevice = (Byte)((attrValue & Convert.ToUInt32(0x38) * 0x8000) >> 17);
+                    // 0x38 * 0x8000 = 0x1C0000, so the mask covers bits 18-20 and the shift is 18.
+                    // For example, all three set gives 0x1C0000 >> 18 = 7.
+                    oEasyVoltageDeviceDescription.Attribute.NumberofI2CDevice = (Byte)((attrValue & Convert.ToUInt32(0x38) * 0x8000) >> 18);
                     oEasyVoltageDeviceDescription.Attribute.bDVIDBaseValueExists = ((attrValue & 0x200000) > 0x1) ? true : false;
                     oEasyVoltageDeviceDescription.Attribute.bOptionStringAttached = ((attrValue & 0x400000) > 0x1) ? true : false;
                     oEasyVoltageDeviceDescription.Attribute.bModified = ((attrValue & 0x800000) > 0x1) ? true : false;
@@ -716,7 +716,7 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyFunctions
                     oEasyVoltageDeviceDescription.Attribute.Classification = (Byte)(classification >> 8);
                     oEasyVoltageDeviceDescription.Attribute.bByPassSupport = ((attrValue & 0x10000) > 0x1) ? true : false;
                     oEasyVoltageDeviceDescription.Attribute.bByPassState = ((attrValue & 0x20000) > 0x1) ? true : false;
-                    oEasyVoltageDeviceDescription.Attribute.NumberofI2CDevice = (Byte)((attrValue & Convert.ToUInt32(0x38) * 0x8000) >> 17);
+                    oEasyVoltageDeviceDescription.Attribute.NumberofI2CDevice = (Byte)((attrValue & Convert.ToUInt32(0x38) * 0x8000) >> 18);
                     oEasyVoltageDeviceDescription.Attribute.bDVIDBaseValueExists = ((attrValue & 0x200000) > 0x1) ? true : false;
                     oEasyVoltageDeviceDescription.Attribute.bOptionStringAttached = ((attrValue & 0x400000) > 0x1) ? true : false;
                     oEasyVoltageDeviceDescription.Attribute.bModified = ((attrValue & 0x800000) > 0x1) ? true : false;
