@@ -473,7 +473,7 @@ namespace Norrano.ComputerSystemHardware.BIOS
                     return;
                 // The buffer starts with a 32-byte header: 8 signature bytes read above plus 24
                 // skipped here, so the first device descriptor begins at offset 32.
-                br.ReadChars(24);
+                br.ReadBytes(24);
 
                 UInt64 attribute = 0;
                 UInt16 classification = 0;
@@ -608,7 +608,7 @@ namespace Norrano.ComputerSystemHardware.BIOS
                 result = new String(br.ReadChars(8)).TrimEnd(new char[1]);
                 if (result.CompareTo(signature) != 0)
                     return;
-                br.ReadChars(24);
+                br.ReadBytes(24);
 
                 EasySetupDeviceDescription tempEasySetupDeviceDescription;
                 UInt64 attribute = 0;
@@ -766,7 +766,7 @@ namespace Norrano.ComputerSystemHardware.BIOS
         {
             bool done = false;
 
-            pVal = stringBuffer.ToString();
+            pVal = System.Text.Encoding.Unicode.GetString(stringBuffer).TrimEnd('\0');
 
             return done;
         }
