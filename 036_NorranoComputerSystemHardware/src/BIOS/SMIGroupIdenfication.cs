@@ -168,7 +168,7 @@ namespace Norrano.ComputerSystemHardware.BIOS
 
                 if(eax != 0)
                 {
-                    return result;
+                    return false;
                 }
 
                 pGroupNumber = ebx;
