@@ -591,6 +591,11 @@ namespace Norrano.ComputerSystemHardware.BusProtocol.I2C
                 // The final completion status is recorded here, and the finally block uses it to
                 // decide on the deep clear.
                 oStatus = CheckStatus4SMBusInterruptCompletion(200, true);
+                if (SMBusStatus.Ready != oStatus)
+                {
+                    CommandStatus = oStatus;
+                    return bResult;
+                }
 
                 pCurrentValue = dwValue;
                 bResult = true;
@@ -848,10 +853,8 @@ namespace Norrano.ComputerSystemHardware.BusProtocol.I2C
                 NativeYccMethods.gb_outp(IoPort + (UInt32)HostOffset.DATA_0, 0xFF);
                 NativeYccMethods.gb_outp(IoPort + (UInt32)HostOffset.HST_CNT, (Byte)(HstCntFlag.START | HstCntFlag.I2C | HstCntFlag.DIR));
 
-                // Waits for the first byte-done status before the loop starts. Each pass then
-                // reads a byte, clears the status, and waits for the next byte.
-                CheckStatus4ByteDoneSts(200);
-
+                // Each pass waits for the byte-done status of its byte, reads the byte, and
+                // clears the status so the host moves on to the next byte.
                 for (Int32 i = 0; i < (Int32)maximumNumberOfBytesToRead; i++)
                 {
                     // Sets LAST before the final byte's data is read, so the host stops after the
@@ -861,13 +864,13 @@ namespace Norrano.ComputerSystemHardware.BusProtocol.I2C
                         NativeYccMethods.gb_outp(IoPort + (UInt32)HostOffset.HST_CNT, (Byte)(HstCntFlag.DIR | HstCntFlag.LAST));
                     }
 
+                    CheckStatus4ByteDoneSts(200);
+
                     bValue = NativeYccMethods.gb_inp(IoPort + (UInt32)HostOffset.HOST_DATA0);
 
                     pCurrentValues.Add(bValue);
 
                     ClearHostStatusRegister(true);
-
-                    CheckStatus4ByteDoneSts(200);
                 }
 
                 oStatus = CheckStatus4SMBusInterruptCompletion(200, true);
@@ -996,6 +999,13 @@ namespace Norrano.ComputerSystemHardware.BusProtocol.I2C
                     ClearHostStatusRegister(true);
 
                     CheckStatus4ByteDoneSts(200);
+                }
+
+                oStatus = CheckStatus4SMBusInterruptCompletion(200, true);
+                if (SMBusStatus.Ready != oStatus)
+                {
+                    CommandStatus = oStatus;
+                    return bResult;
                 }
 
                 bResult = true;
