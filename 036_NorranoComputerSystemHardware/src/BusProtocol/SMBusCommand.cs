@@ -198,6 +198,8 @@ namespace Norrano.ComputerSystemHardware.BusProtocol
             ushort result = 0;
             byte byteAddress = 0;
             byte bytedeviceIndex = 0;
+            bool isCreatedNew = false;
+            Mutex mutexSemaphore = null;
 
             // add ioport not set check
             if (IoPort == 0)
@@ -211,32 +213,48 @@ namespace Norrano.ComputerSystemHardware.BusProtocol
                 return result;
             }
 
-            // update paramters
-            byteAddress = System.Convert.ToByte(address);
-            byteAddress++;
-            bytedeviceIndex = System.Convert.ToByte(deviceIndex);
-
-            // send read command to device 
-            // update data
-            NativeYccMethods.gb_outp(this.IoPort + HostAddressOffset, byteAddress);
-            NativeYccMethods.gb_outp(this.IoPort + HostCommandOffset, bytedeviceIndex);
-
-            // start command , update command 
-            NativeYccMethods.gb_outp(this.IoPort + HostStatusOffset, 0xff);
-            NativeYccMethods.gb_outp(this.IoPort + HostData0Offset, 0xff);
-            NativeYccMethods.gb_outp(this.IoPort + HostControlOffset, 0x4C);
-
-            // command will be done when less than 5ms
-            Thread.Sleep(10);
-
-            // check busy 
-            if (CheckBusy())
+            try
             {
-                return result;
-            }
+                mutexSemaphore = new Mutex(true, this.MutexName, out isCreatedNew);
 
-            // get result     
-            result = NativeYccMethods.gb_inpw(this.IoPort + HostData0Offset);
+                if (isCreatedNew == false)
+                {
+                    mutexSemaphore.WaitOne();
+                }
+                // update paramters
+                byteAddress = System.Convert.ToByte(address);
+                byteAddress++;
+                bytedeviceIndex = System.Convert.ToByte(deviceIndex);
+
+                // send read command to device 
+                // update data
+                NativeYccMethods.gb_outp(this.IoPort + HostAddressOffset, byteAddress);
+                NativeYccMethods.gb_outp(this.IoPort + HostCommandOffset, bytedeviceIndex);
+
+                // start command , update command 
+                NativeYccMethods.gb_outp(this.IoPort + HostStatusOffset, 0xff);
+                NativeYccMethods.gb_outp(this.IoPort + HostData0Offset, 0xff);
+                NativeYccMethods.gb_outp(this.IoPort + HostControlOffset, 0x4C);
+
+                // command will be done when less than 5ms
+                Thread.Sleep(10);
+
+                // check busy 
+                if (CheckBusy())
+                {
+                    return result;
+                }
+
+                // get result     
+                result = NativeYccMethods.gb_inpw(this.IoPort + HostData0Offset);
+            }
+            finally
+            {
+                if (mutexSemaphore != null)
+                {
+                    mutexSemaphore.ReleaseMutex(); // release semaphore
+                }
+            }
             return result;
         }
 
