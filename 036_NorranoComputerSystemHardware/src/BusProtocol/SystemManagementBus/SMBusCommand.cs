@@ -549,6 +549,7 @@ namespace Norrano.ComputerSystemHardware.BusProtocol.SystemManagementBus
                     return result;
                 }
                 bEnableAux = true;
+                result = false;
                 NativeYccMethods.gb_outp(IoPort + SMBUS_OFFSET_HCTL, 0x54);
 
                 commandStatus = CheckStatus4SMBusInterruptCompletion(VAL_RETRY_MAX_INTERRUPT_COUNT);
@@ -668,6 +669,7 @@ namespace Norrano.ComputerSystemHardware.BusProtocol.SystemManagementBus
                     return result;
                 }
                 bEnableAux = true;
+                result = false;
 
                 // The count in HD0 and every data byte in HBD must be loaded before HCTL starts
                 // the transfer.
