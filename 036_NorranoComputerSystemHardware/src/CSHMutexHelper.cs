@@ -24,7 +24,8 @@ namespace Norrano.ComputerSystemHardware
 
         /// <summary>
         /// Returns true when the caller may proceed, including when no name is given, so no locking
-        /// is done. Returns false only when InvalidOperationException is caught. Also returns true
+        /// is done. Returns false when InvalidOperationException is caught or the mutex cannot be
+        /// created or opened. Also returns true
         /// when the wait times out, so true does not prove that ownMutex is held.
         /// </summary>
         public static bool MutexWaitOne(CSHMutexParameters mutexParameter, out Mutex ownMutex)
@@ -44,6 +45,10 @@ namespace Norrano.ComputerSystemHardware
             try
             {
                 ownMutex = CreateOrOpenExistingMutex(mutexParameter.InitiallyOwned, mutexParameter.Name, out createdNew);
+                if (ownMutex == null)
+                {
+                    return false;
+                }
                 // A mutex that already existed is not owned even when InitiallyOwned is true.
                 // Likewise, false means nobody owns it yet. In both cases ownership comes only
                 // from WaitOne.
