@@ -70,7 +70,7 @@ namespace Norrano.ComputerSystemHardware.Memory.Amd
 
             try
             {
-                currentConfigAddress = m_pcieAddressParser.ToConfigAddress4Pci(busIndex, deviceIndex, functionIndex, offset);
+                currentConfigAddress = m_pcieAddressParser.ToConfigAddressUInt32(busIndex, deviceIndex, functionIndex, offset);
                 if (currentConfigAddress == 0)
                 {
                     return;
