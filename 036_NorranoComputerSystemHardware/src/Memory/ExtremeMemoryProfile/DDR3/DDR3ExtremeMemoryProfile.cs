@@ -239,9 +239,9 @@ namespace Norrano.ComputerSystemHardware.Memory.ExtremeMemoryProfile.DDR3
                     return bReadback;
                 }
 
-                // This signature pair returns success with both flags still false, so such a
-                // module reports no XMP.
-                if (activeByte == 0x0C && activeByte1 == 0x4A)
+                // Without this signature pair the method returns success with both flags still
+                // false, so such a module reports no XMP.
+                if (activeByte != 0x0C || activeByte1 != 0x4A)
                 {
                     bReadback = true;
                     return bReadback;
