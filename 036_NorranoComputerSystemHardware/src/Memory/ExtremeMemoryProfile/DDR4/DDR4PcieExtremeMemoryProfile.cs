@@ -315,9 +315,9 @@ namespace Norrano.ComputerSystemHardware.Memory.ExtremeMemoryProfile.DDR4
                     case 1:
                     case 5:
                         if (baseOffset > 0)
-                            *saddr_p = 0x80400000 | (baseOffset << 16);
+                            *saddr_p = 0x81000000 | (baseOffset << 16);
                         else
-                            *saddr_p = 0x80400000;
+                            *saddr_p = 0x81000000;
                         break;
                     case 2:
                     case 6:
@@ -422,16 +422,15 @@ namespace Norrano.ComputerSystemHardware.Memory.ExtremeMemoryProfile.DDR4
                 bResult = RetrieveValue(dimmIndex, configOffSet, out value, out state);
                 if (false == bResult)
                     return bResult;
-                // With &&, a byte is rejected only when both the value and the status are wrong,
-                // so a status of 0xC alone passes.
-                if (0xC != value && 0xC != state)
+                // A byte is rejected when either the value or the status is wrong.
+                if (0xC != value || 0xC != state)
                     return bResult;
 
                 configOffSet = configOffSet + 1;
                 bResult = RetrieveValue(dimmIndex, configOffSet, out value, out state);
                 if (false == bResult)
                     return bResult;
-                if (0x4a != value && 0xC != state)
+                if (0x4a != value || 0xC != state)
                     return bResult;
 
                 configOffSet = configOffSet + 1;
