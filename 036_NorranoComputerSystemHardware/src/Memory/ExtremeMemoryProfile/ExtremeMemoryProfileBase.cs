@@ -68,16 +68,14 @@ namespace Norrano.ComputerSystemHardware.Memory.ExtremeMemoryProfile
         {
             pCurrentExtremeMemoryProfileOption = ExtremeMemoryProfileOptions.Unknown;
 
-            // Even with bWithLookupField false, a known ProfileSelection still returns early and
-            // leaves the result Unknown.
+            // With bWithLookupField true, a known ProfileSelection is returned as the result.
             if (bWithLookupField && this.ProfileSelection != ExtremeMemoryProfileOptions.Unknown)
             {
                 pCurrentExtremeMemoryProfileOption = this.ProfileSelection;
             }
 
-            // Any earlier result other than Unknown is cached, so the bus is read only until one
-            // detection has finished.
-            if (this.ProfileSelection != ExtremeMemoryProfileOptions.Unknown)
+            // A cached result ends the call here; otherwise detection runs again on the bus.
+            if (pCurrentExtremeMemoryProfileOption != ExtremeMemoryProfileOptions.Unknown)
             {
                 return;
             }
