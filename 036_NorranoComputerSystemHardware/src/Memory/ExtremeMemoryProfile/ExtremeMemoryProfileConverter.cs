@@ -89,8 +89,15 @@ namespace Norrano.ComputerSystemHardware.Memory.ExtremeMemoryProfile
                 return bResult;
             }
 
-            // The first entry is taken as representative; entries are not compared with each
-            // other.
+            // The first entry is taken as representative once every entry matches it.
+            foreach (ExtremeMemoryProfileOptions option in sameOptions)
+            {
+                if (option != sameOptions[0])
+                {
+                    return bResult;
+                }
+            }
+
             pSupportExtremeMemoryProfileOption = sameOptions[0];
             return bResult;
         }
