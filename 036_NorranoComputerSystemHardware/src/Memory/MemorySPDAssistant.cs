@@ -197,9 +197,9 @@ namespace Norrano.ComputerSystemHardware.Memory
         /// </summary>
         public void Find(ref List<ushort> existSpdSlaveAdressTable)
         {
-            // The Find call below does nothing when given a null table, so this list always comes
-            // back empty. The cached probe results never reach the caller through this overload.
-            Dictionary<ushort, bool> exitSpdSlaveAddressTableDirectory = null;
+            // The Find call below does nothing when given a null table, so an empty table is
+            // passed in. The cached probe results reach the caller through it.
+            Dictionary<ushort, bool> exitSpdSlaveAddressTableDirectory = new Dictionary<ushort, bool>();
 
             this.Find(ref exitSpdSlaveAddressTableDirectory);
             MemorySPDAssistant.ToExistAddress(exitSpdSlaveAddressTableDirectory,
