@@ -170,9 +170,8 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods
 
             try
             {
-                // The data manager's result is ignored, so this always returns 0 whether or not
-                // the write worked.
-                m_easyHealthDataMgr.WriteAllBytes(filePath);
+                // The data manager's result is returned so callers can tell whether the write worked.
+                bSucceeded = Convert.ToInt32(m_easyHealthDataMgr.WriteAllBytes(filePath));
             }
             catch
             {
