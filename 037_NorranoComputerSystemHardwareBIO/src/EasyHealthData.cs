@@ -425,7 +425,7 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods
                 if (headerSignature.CompareTo(strEasyHealthSignature) != 0) return;
                 // Skips the remaining 24 bytes of the 32-byte header. For example, 32 - 8 = 24, so
                 // device entries start at offset 32.
-                mBReader.ReadChars(32 - MAX_LEN_EZHEALTH_SIGNATURE); // skip 24 bytes
+                mBReader.ReadBytes(32 - MAX_LEN_EZHEALTH_SIGNATURE); // skip 24 bytes
 
                 UInt64 tempDeviceName = 0;
                 UInt64 tempAttributeValue = 0;
@@ -512,7 +512,7 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods
 
                 headerSignature = new string(mBReader.ReadChars(MAX_LEN_EZHEALTH_SIGNATURE)).TrimEnd('\0');
                 if (headerSignature.CompareTo(strEasyHealthSignature) != 0) return;
-                mBReader.ReadChars(32 - MAX_LEN_EZHEALTH_SIGNATURE); // skip 24 bytes
+                mBReader.ReadBytes(32 - MAX_LEN_EZHEALTH_SIGNATURE); // skip 24 bytes
 
                 EasyHealthDeviceDescription oEasyHealthDeviceDescription;
                 UInt64 tempDeviceName = 0;
