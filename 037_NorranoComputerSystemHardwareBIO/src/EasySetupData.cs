@@ -927,7 +927,7 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods
             // This returns false in every case, and the caller ignores the result.
             bool bRet = false;
 
-            pVal = stringBuffer.ToString();
+            pVal = System.Text.Encoding.Unicode.GetString(stringBuffer).TrimEnd('\0');
 
             return bRet;
         }
