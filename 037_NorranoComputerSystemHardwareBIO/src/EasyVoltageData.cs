@@ -446,9 +446,9 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods
 
                 if (signature.CompareTo(headerSig) != 0) { return; }
 
-                // Skips the remainder of the 32-byte header, reading 24 chars after the 8-char
+                // Skips the remainder of the 32-byte header, reading 24 bytes after the 8-char
                 // signature.
-                reader.ReadChars(24);
+                reader.ReadBytes(24);
 
                 ulong ulAttributeValue = 0;
                 ushort usClassificationValue = 0;
@@ -484,7 +484,7 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods
                         // Each mask is at least 0x10000, so "> 1" is just a nonzero test.
                         oEasyVoltageDeviceDescription.Attribute.bByPassSupport = (ulAttributeValue & 0x00010000) > 1;
                         oEasyVoltageDeviceDescription.Attribute.bByPassState = (ulAttributeValue & 0x00020000) > 1;
-                        oEasyVoltageDeviceDescription.Attribute.NumberofI2CDevice = Convert.ToByte((ulAttributeValue & 0x001C0000) >> 17);
+                        oEasyVoltageDeviceDescription.Attribute.NumberofI2CDevice = Convert.ToByte((ulAttributeValue & 0x001C0000) >> 18);
                         oEasyVoltageDeviceDescription.Attribute.bDVIDBaseValueExists = (ulAttributeValue & 0x00200000) > 1;
                         oEasyVoltageDeviceDescription.Attribute.bOptionStringAttached = (ulAttributeValue & 0x00400000) > 1;
                         oEasyVoltageDeviceDescription.Attribute.bModified = (ulAttributeValue & 0x00800000) > 1;
@@ -584,7 +584,7 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods
 
                 if (signature.CompareTo(headerSig) != 0) { return; }
 
-                reader.ReadChars(24);
+                reader.ReadBytes(24);
 
                 ulong ulAttributeValue = 0;
                 ushort usClassificationValue = 0;
@@ -605,7 +605,7 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods
                     oEasyVoltageDeviceDescription.Attribute.Classification = Convert.ToByte(usClassificationValue = Convert.ToUInt16(usClassificationValue >> 8));
                     oEasyVoltageDeviceDescription.Attribute.bByPassSupport = (ulAttributeValue & 0x00010000) > 1;
                     oEasyVoltageDeviceDescription.Attribute.bByPassState = (ulAttributeValue & 0x00020000) > 1;
-                    oEasyVoltageDeviceDescription.Attribute.NumberofI2CDevice = Convert.ToByte((ulAttributeValue & 0x001C0000) >> 17);
+                    oEasyVoltageDeviceDescription.Attribute.NumberofI2CDevice = Convert.ToByte((ulAttributeValue & 0x001C0000) >> 18);
                     oEasyVoltageDeviceDescription.Attribute.bDVIDBaseValueExists = (ulAttributeValue & 0x00200000) > 1;
                     oEasyVoltageDeviceDescription.Attribute.bOptionStringAttached = (ulAttributeValue & 0x00400000) > 1;
                     oEasyVoltageDeviceDescription.Attribute.bModified = (ulAttributeValue & 0x00800000) > 1;
