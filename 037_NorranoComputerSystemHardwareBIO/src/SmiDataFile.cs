@@ -76,9 +76,9 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods
 
                     smiData.Supported = Boolean.Parse(supported[i].InnerText);
                     smiData.Port = Int32.Parse(port[i].InnerText);
-                    // This is parsed as 32-bit, so a stored address above UInt32.MaxValue fails to
-                    // parse even though the property is 64-bit.
-                    smiData.BufferPhysicalAddress = UInt32.Parse( bufferPhysicalAddress[i].InnerText);
+                    // This is parsed as 64-bit, matching the property, so a stored address above
+                    // UInt32.MaxValue reads back.
+                    smiData.BufferPhysicalAddress = UInt64.Parse( bufferPhysicalAddress[i].InnerText);
 
                     pSmiDatas.Add(smiData);
                 }
