@@ -696,6 +696,7 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C.Amd {
       byte l_newData = 0; ;
       bool l_status = false;
       int l_i = 0x0;
+      int l_received = 0x0;
 
       uint l_needToSentBytes = 0x0;
 
@@ -733,10 +734,20 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C.Amd {
         l_transferStatus = this.RetrieveStatus(sourceMemoryStreamer, out l_i2cStatus);
         if (l_i2cStatus == null) { break; }
 
-        // Phase one only queues read commands, as many as the receive FIFO lets through; the bytes
-        // themselves are drained in the second loop. The command at l_end_index carries STOP, so
-        // the controller ends the transaction after the last byte.
-        if (!l_i2cStatus.ReceiveFIFOCompletelyFull) {
+        // Phase one queues read commands, as many as the transmit FIFO has room for, and drains
+        // bytes that already arrived, so a full receive FIFO cannot stall it; the second loop
+        // drains the rest. The command at l_end_index carries STOP, so the controller ends the
+        // transaction after the last byte.
+        if (l_i2cStatus.ReceiveFIFONotEmpty && (l_received < sourceBulkDataParameter.ByteCount)) {
+          l_newData = (byte)(sourceMemoryStreamer.ReadUInt32(l_command_Memory_Address, out l_status) & 0x00FF);
+          if (l_needToSentBytes == 0x1) {
+            l_needToSentBytes = 0x0;
+          } else {
+            destinationBufArray.Add(l_newData);
+            l_received++;
+          }
+        }
+        if (l_i2cStatus.TransmitFIFONotFull) {
           l_command = VAL_I2C_DATA_READ;
           if (l_i == l_end_index) {
             l_command |= VAL_I2C_STOP_EN;
@@ -751,14 +762,14 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C.Amd {
         }
       }
 
-      // A failed or timed-out command phase returns before anything is drained, so the list stays
-      // empty.
+      // A failed or timed-out command phase returns before the rest is drained, so the list holds
+      // only the bytes that arrived during it.
       if (l_transferStatus != I2CTransferStatus.Success) { return l_transferStatus; }
 
       this.RetrieveReceiveFIFOLevel(sourceMemoryStreamer, out l_i2cReceiveFIFOLevel);
 
       int l_read_loops = 0;
-      l_i = 0;
+      l_i = l_received;
       l_command_Memory_Address = VAL_R_I2C_DATA_CMD;
       l_stopWatch.Restart();
       while (l_i < sourceBulkDataParameter.ByteCount) {
@@ -830,7 +841,8 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C.Amd {
       // In SendByteCount mode the count goes out right after the command and ahead of the data.
       // Only the low 8 bits of ByteCount are sent.
       if (sourceBulkDataParameter.DeviceWithByteCount == I2CDeviceByteCountTypes.SendByteCount) {
-        this.I2cSentFifo(sourceMemoryStreamer, sourceBulkDataParameter.ByteCount, VAL_NOT_LAST_BYTE);
+        l_transferStatus = this.I2cSentFifo(sourceMemoryStreamer, sourceBulkDataParameter.ByteCount, VAL_NOT_LAST_BYTE);
+        if (l_transferStatus != I2CTransferStatus.Success) { return l_transferStatus; }
       }
 
       // newBufArray must hold at least ByteCount bytes. Only the first ByteCount bytes are sent,
@@ -843,7 +855,8 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C.Amd {
         } else {
           l_sentByteType = VAL_NOT_LAST_BYTE;
         }
-        this.I2cSentFifo(sourceMemoryStreamer, (uint)newBufArray[i], l_sentByteType);
+        l_transferStatus = this.I2cSentFifo(sourceMemoryStreamer, (uint)newBufArray[i], l_sentByteType);
+        if (l_transferStatus != I2CTransferStatus.Success) { return l_transferStatus; }
       }
 
       // After everything is queued, this waits for the FIFO to drain. An abort seen at any point
@@ -886,18 +899,20 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C.Amd {
 
       uint l_memoryAddress = VAL_R_I2C_DATA_CMD;
       uint l_data = 0x0;
+      Stopwatch l_stopWatch = Stopwatch.StartNew();
 
       while (true) {
         I2CRawInterruptStatus l_i2cRawInterruptStatus = null;
         this.RetrieveRawInterruptStatus(sourceMemoryStreamer, out l_i2cRawInterruptStatus);
         if ((l_i2cRawInterruptStatus == null) || (l_i2cRawInterruptStatus.TX_ABRT)) {
           this.ClearAbort(sourceMemoryStreamer, true);
-          break;
+          return I2CTransferStatus.DeviceError;
         }
 
         this.RetrieveStatus(sourceMemoryStreamer, out l_i2cStatus);
         if (l_i2cStatus != null) {
           if (l_i2cStatus.TransmitFIFONotFull) { break; }
+          if (l_stopWatch.ElapsedMilliseconds > VAL_COMMON_TIMEOUT) { return I2CTransferStatus.BusBusyTimeout; }
           this.DelayWait(VAL_FIFO_WRITE_DELAY);
         }
       }
