@@ -530,7 +530,8 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C {
 
         /// <summary>
         /// Takes the last backslash-separated token of the DeviceID as a decimal number and casts
-        /// it to a location; a DeviceID ending in "\2" gives location 2.
+        /// it to a location; a DeviceID ending in "\2" gives location 2, one whose last token holds
+        /// '&amp;' (a generated instance ID, as in the comments below) gives I2C0.
         /// </summary>
         private bool TryParseLocation(PnPEntityInfo sourcePnPEntityInfo, out I2CControllerLocation destinationLocation) {
             bool result = false;
@@ -557,8 +558,11 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C {
             //Check index of Location 
             lastTokenID = (deviceIDToken.Count() - 1);
             int id;
-            // A last token that is not a plain integer leaves the location at I2C0 and returns
-            // false.
+            if (deviceIDToken[lastTokenID].IndexOf('&') >= 0) {
+                return true;
+            }
+            // Any other last token that is not a plain integer leaves the location at I2C0 and
+            // returns false.
             if (!int.TryParse(deviceIDToken[lastTokenID], out id)) {
                 return result;
             }
