@@ -978,7 +978,8 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C.Intel
         }
 
         /// <summary>
-        /// Read path used by Read. Phase 1 queues all read requests and phase 2 collects the bytes.
+        /// Read path used by Read. Phase 1 queues all read requests, collecting bytes that have
+        /// already arrived, and phase 2 collects the rest.
         /// Each phase has its own VAL_COMMON_TIMEOUT window, so one call can wait up to about 16 s
         /// before reporting BusBusyTimeout.
         /// </summary>
@@ -1044,9 +1045,26 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C.Intel
                 {
                     break;
                 }
-                // Pacing is on the receive FIFO: a new read request is queued only while that FIFO
-                // is not completely full.
-                if (sourceStatus.ReceiveFIFOCompletelyFull == false)
+                // Bytes that have already arrived are collected here, so the receive FIFO keeps
+                // draining while requests are still being queued.
+                if ((sourceStatus.ReceiveFIFONotEmpty == true) && (idxByte < sourceBulkDataParameter.ByteCount))
+                {
+                    uiValue = sourceMemoryStreamer.ReadUInt32(uiAddress, out bResult);
+                    ucReadValue = (byte)(uiValue & 0xff);
+                    destinationBufArray.Add(ucReadValue);
+                    if ((idxByte == 0) && (uiReMoveFirstFarbend == 1))
+                    {
+                        uiReMoveFirstFarbend = 0;
+                        destinationBufArray.RemoveAt(0);
+                    }
+                    else
+                    {
+                        idxByte++;
+                    }
+                }
+                // A new read request is queued only while the receive FIFO is not completely full
+                // and the transmit FIFO has room.
+                if ((sourceStatus.ReceiveFIFOCompletelyFull == false) && (sourceStatus.TransmitFIFONotFull == true))
                 {
                     uiValue = VAL_I2C_DATA_READ;
                     if (idxRetry == uiStopByteIndex)
@@ -1172,7 +1190,11 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C.Intel
 
             if (sourceBulkDataParameter.DeviceWithByteCount == I2CDeviceByteCountTypes.SendByteCount)
             {
-                this.I2cSentFifo(sourceMemoryStreamer, sourceBulkDataParameter.ByteCount, VAL_NOT_LAST_BYTE);
+                result = this.I2cSentFifo(sourceMemoryStreamer, sourceBulkDataParameter.ByteCount, VAL_NOT_LAST_BYTE);
+                if (result != I2CTransferStatus.Success)
+                {
+                    return (result);
+                }
             }
 
             // ByteCount 0 gives iNum -1, which no index matches, and the loop body does not run.
@@ -1181,7 +1203,11 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C.Intel
             {
                 // Only the final data byte carries STOP; the command and count bytes never do.
                 uiStop = (uint)((idxByte == iNum) ? VAL_LAST_BYTE : VAL_NOT_LAST_BYTE);
-                this.I2cSentFifo(sourceMemoryStreamer, newBufArray[idxByte], uiStop);
+                result = this.I2cSentFifo(sourceMemoryStreamer, newBufArray[idxByte], uiStop);
+                if (result != I2CTransferStatus.Success)
+                {
+                    return (result);
+                }
             }
 
             stopWatch = System.Diagnostics.Stopwatch.StartNew();
@@ -1221,8 +1247,8 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C.Intel
         /// <summary>
         /// Waits for room in the transmit FIFO, then queues one byte, with STOP when
         /// sourceNeedStopBit is VAL_LAST_BYTE. The wait has no timeout: it ends only when the FIFO
-        /// has room or an abort is seen. After an abort the abort is cleared and the byte is still
-        /// written.
+        /// has room or an abort is seen. After an abort the abort is cleared and DeviceError is
+        /// returned without writing the byte.
         /// </summary>
         protected I2CTransferStatus I2cSentFifo(UnsafeMemoryStream sourceMemoryStreamer, uint sourceData, uint sourceNeedStopBit)
         {
@@ -1238,7 +1264,7 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C.Intel
                 if (sourceRawInterruptStatus == null || sourceRawInterruptStatus.TX_ABRT == true)
                 {
                     this.ClearAbort(sourceMemoryStreamer, true);
-                    break;
+                    return (I2CTransferStatus.DeviceError);
                 }
 
                 this.RetrieveStatus(sourceMemoryStreamer, out status);
