@@ -154,6 +154,7 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C.Intel
                 {
                     case I2CPowerState.D0:
                         cbShouldSetRegister = true;
+                        dwordValueToWrite = statusBits;
                         break;
                     case I2CPowerState.D3HOT:
                         cbShouldSetRegister = true;
