@@ -130,6 +130,7 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.SystemManagementBus.Amd
                 if (statusResult != SMBusStatus.Ready)
                 {
                     this.CommandStatus = statusResult;
+                    ret = false;
                     return ret;
                 }
 
@@ -152,10 +153,10 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.SystemManagementBus.Amd
             }
             finally
             {
-                // When the bus was reported in use, the status register belongs to the other
-                // owner, so it is left untouched; every other exit, including exceptions,
-                // deep-clears it.
-                if (statusResult != SMBusStatus.InUse)
+                // When the bus was reported in use or the mutex was not obtained, the status
+                // register belongs to the other owner, so it is left untouched; every other exit,
+                // including exceptions, deep-clears it.
+                if (accessingMutex != null && statusResult != SMBusStatus.InUse)
                 {
                     this.DeepClearHostStatusRegister(200);
                 }
@@ -274,6 +275,7 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.SystemManagementBus.Amd
                 if (statusResult != SMBusStatus.Ready)
                 {
                     this.CommandStatus = statusResult;
+                    ret = false;
                     return ret;
                 }
 
@@ -285,7 +287,7 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.SystemManagementBus.Amd
             }
             finally
             {
-                if (statusResult != SMBusStatus.InUse)
+                if (accessingMutex != null && statusResult != SMBusStatus.InUse)
                 {
                     this.DeepClearHostStatusRegister(200);
                 }
