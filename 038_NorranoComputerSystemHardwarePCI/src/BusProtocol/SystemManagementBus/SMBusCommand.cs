@@ -406,7 +406,6 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.SystemManagementBus
                 if (smbStatus != SMBusStatus.Ready)
                 {
                     this.CommandStatus = smbStatus;
-                    bResult = true;
                     return bResult;
                 }
 
