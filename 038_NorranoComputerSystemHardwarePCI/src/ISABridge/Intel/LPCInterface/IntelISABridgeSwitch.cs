@@ -241,8 +241,8 @@ namespace Norrano.ComputerSystemHardware.PCI.ISABridge.Intel.LPCInterface
 
                     case DecodeAddressActionTypes.Restore: // Restore
                         if( this.BackupConfigurationRegisterParameter.KeepFlag == true ) {
-                            // Restore writes the backed-up 0xD8 value as is, without the masking
-                            // in ToBIOSDecodeValue.
+                            // Restore writes the backed-up low 16 bits of 0xD8 as is, keeping the
+                            // current upper bits, without the masking in ToBIOSDecodeValue.
                             this.UpdateRegisterValue4MemoryDecode(this.DeviceAddress, setupSelection, this.BackupConfigurationRegisterParameter.Parameter);
                             this.BackupConfigurationRegisterParameter.Reset();
                         }
@@ -344,7 +344,9 @@ namespace Norrano.ComputerSystemHardware.PCI.ISABridge.Intel.LPCInterface
                     break;
 
                 case DecodeAddressActionTypes.Restore:
-                    newConfigRegister = currentConfigRegisterParameter.BIOSDecodeEnable.Value;
+                    registerOffset1 = 0xD8;
+                    registerOffset2 = PCIConfigurationSpaceAccess.ReadUInt32(targetPCIAddress, registerOffset1);
+                    newConfigRegister = (registerOffset2 & 0xFFFF0000u) | currentConfigRegisterParameter.BIOSDecodeEnable.Value;
                     IsUpdate = true;
                     break;
 
@@ -394,10 +396,9 @@ namespace Norrano.ComputerSystemHardware.PCI.ISABridge.Intel.LPCInterface
                     tempBIOSDecodeValue = originalBIOSDecodeValue;
                     newBIOSDecodeValue = tempBIOSDecodeValue | currentConfigRegisterParameter.BIOSDecodeEnable.Value;
                 } else {
-                    // The mask is inverted to 16 bits and then widened, so this AND also clears
-                    // bits 16 to 31 of the register.
+                    // The mask is inverted to 16 bits; bits 16 to 31 of the register are kept.
                     reverseBIOSDecodeValue = (ushort)~currentConfigRegisterParameter.BIOSDecodeEnable.Value;
-                    tempBIOSDecodeValue = originalBIOSDecodeValue & reverseBIOSDecodeValue;
+                    tempBIOSDecodeValue = originalBIOSDecodeValue & (0xFFFF0000u | reverseBIOSDecodeValue);
 
                     newBIOSDecodeValue = tempBIOSDecodeValue;
                 }
@@ -407,9 +408,9 @@ namespace Norrano.ComputerSystemHardware.PCI.ISABridge.Intel.LPCInterface
             else if(decodeAddressSelection == DecodeAddressActionTypes.MMIO)
             {
                 // Example with mask 0x0001 and register 0x00010003: MMIO with ReverseBit gives
-                // 0x0002; otherwise 0x0003. In both cases the upper 16 bits are lost.
+                // 0x00010002; otherwise 0x00010003. In both cases the upper 16 bits are kept.
                 reverseBIOSDecodeValue = (ushort)~currentConfigRegisterParameter.BIOSDecodeEnable.Value;
-                tempBIOSDecodeValue = originalBIOSDecodeValue & reverseBIOSDecodeValue;
+                tempBIOSDecodeValue = originalBIOSDecodeValue & (0xFFFF0000u | reverseBIOSDecodeValue);
 
                 if(currentConfigRegisterParameter.BIOSDecodeEnable.ValueType == DecodeBitmaskValueTypes.ReverseBit) {
                     newBIOSDecodeValue = tempBIOSDecodeValue;
@@ -493,9 +494,9 @@ namespace Norrano.ComputerSystemHardware.PCI.ISABridge.Intel.LPCInterface
                     (uint)currentConfigRegisterParameter.BIOSDecodeEnable.Value & (uint)ioMemPortConfig.BIOSDecodeEnable.Value
                 );
             }
-            // Compares the masked result with 1, so only a mask whose bit 0 is set counts as
-            // enabled; for mask 0x0002 this is always false.
-            enable_bit_2e_or_4e = ( bios_decode_bits == 1 ) ? (true) : (false);
+            // Compares the masked result with the configured mask, so all mask bits must be set
+            // to count as enabled.
+            enable_bit_2e_or_4e = ( bios_decode_bits == (uint)ioMemPortConfig.BIOSDecodeEnable.Value ) ? (true) : (false);
 
             switch( decodeAddressSelection )
             {
@@ -631,6 +632,7 @@ namespace Norrano.ComputerSystemHardware.PCI.ISABridge.Intel.LPCInterface
             uint updBase = 0;
             uint hwmBase = 0;
             bool bReset80 = false;
+            byte formerIndexPortValue = 0xFF;
             UnsafeMemoryStream configurationSpaceMemoryAccess = null;
 
             pConfigurationBaseAddress = 0;
@@ -655,9 +657,9 @@ namespace Norrano.ComputerSystemHardware.PCI.ISABridge.Intel.LPCInterface
                 // Retrieve Reset 80h Port value
                 registerOffset = 0xE1;
                 // If register 0xE1 is not 0x10 it is set to 0x10 before the read and set back to
-                // 0xFF in finally; the earlier value is not kept, so any other value is not
-                // restored.
-                if( configurationSpaceMemoryAccess.ReadByte(registerOffset, out bReset80) != 0x10 ) {
+                // its earlier value in finally.
+                formerIndexPortValue = (byte)configurationSpaceMemoryAccess.ReadByte(registerOffset, out bReset80);
+                if( formerIndexPortValue != 0x10 ) {
                     bResetIndexPort = true;
                     // Change to Enable 80h index port
                     registerOffset = 0xE1;
@@ -692,7 +694,7 @@ namespace Norrano.ComputerSystemHardware.PCI.ISABridge.Intel.LPCInterface
                     // Restore to Disable I/Pxxx index port
                     registerOffset = 0xE1;
                     configurationSpaceMemoryAccess.WriteByte( registerOffset,
-                                                              (byte)0xFF );
+                                                              formerIndexPortValue );
                     Thread.Sleep( Timeout );
                 }
 
