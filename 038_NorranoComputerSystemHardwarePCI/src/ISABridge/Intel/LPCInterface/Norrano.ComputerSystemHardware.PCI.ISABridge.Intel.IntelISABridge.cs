@@ -272,7 +272,7 @@ namespace Norrano.ComputerSystemHardware.PCI.ISABridge.Intel.LPCInterface
             pLPCBiosDecodeEnable = 0;
             pLPCMemoryRange = 0;
             // A read failure leaves both outputs zero. Zero means D8h bit 0 is clear, so b1 is
-            // true. Callers cannot tell this case apart from a real read.
+            // true. The exception is passed on so callers can tell this case apart from a real read.
             try
             {
                 // Reg: BIOSDecodeEnable
@@ -294,6 +294,7 @@ namespace Norrano.ComputerSystemHardware.PCI.ISABridge.Intel.LPCInterface
             {
                 pLPCBiosDecodeEnable = 0;
                 pLPCMemoryRange = 0;
+                throw;
             }
         }
 
