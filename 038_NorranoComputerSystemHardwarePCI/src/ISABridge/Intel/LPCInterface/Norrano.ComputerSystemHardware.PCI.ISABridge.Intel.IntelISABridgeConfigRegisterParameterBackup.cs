@@ -34,13 +34,17 @@ namespace Norrano.ComputerSystemHardware.PCI.ISABridge.Intel.LPCInterface
         public object Clone()
         {
             // Parameter here is filled in on the new instance's own Parameter. BIOSDecodeEnable is
-            // assigned by reference, so the clone shares that object with the source.
+            // copied into the new instance's own object, so the clone does not share it with the source.
             return new IntelISABridgeConfigRegisterParameterBackup()
                     {
                         KeepFlag = this.KeepFlag,
                         Parameter = 
                         { 
-                            BIOSDecodeEnable = this.Parameter.BIOSDecodeEnable, 
+                            BIOSDecodeEnable =
+                            {
+                                ValueType = this.Parameter.BIOSDecodeEnable.ValueType,
+                                Value = this.Parameter.BIOSDecodeEnable.Value
+                            },
                             LPCGenericMemoryRange = this.Parameter.LPCGenericMemoryRange,
                             BIOSControl = this.Parameter.BIOSControl
                         },
@@ -54,8 +58,8 @@ namespace Norrano.ComputerSystemHardware.PCI.ISABridge.Intel.LPCInterface
         {
             // BIOSControl is not cleared here and keeps its previous value.
             this.KeepFlag = false;
-            // Reset changes the existing BIOSDecodeEnable object in place, so a clone that shares
-            // it sees the reset too.
+            // Reset changes the existing BIOSDecodeEnable object in place; a clone holds its own
+            // copy and is not affected.
             this.Parameter.BIOSDecodeEnable.ValueType = DecodeBitmaskValueTypes.Normal;
             this.Parameter.BIOSDecodeEnable.Value = 0;
             this.Parameter.LPCGenericMemoryRange = 0;
