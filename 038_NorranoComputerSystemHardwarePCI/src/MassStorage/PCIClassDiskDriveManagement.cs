@@ -436,7 +436,7 @@ namespace Norrano.ComputerSystemHardware.PCI.MassStorage
 
                     // This GUID is the device setup class passed with the parent adapter for
                     // reading its properties.
-                    bRet = RetrieveDeviceProperty(ioParentDevInst, new Guid("4D36E978-E325-11CE-BFC1-08002BE10318"),
+                    bRet = RetrieveDeviceProperty(ioParentDevInst, new Guid("4D36E97B-E325-11CE-BFC1-08002BE10318"),
                                                  out destinationDeviceProperty);
                     break;
                 }
