@@ -29,13 +29,13 @@ namespace Norrano.ComputerSystemHardware.PCI
             {
                 type = (byte)((raw >> 1) & 3); ;
                 prefetchable = (UInt16)((raw >> 3) & 1);
-                // Type codes 0 and 1 set the base. Any other code leaves it null.
+                // Type codes 0 and 2 set the base. Any other code leaves it null.
                 switch (type)
                 {
                     case 0:
                         baseAddress = (byte*)(raw & ~0xF);
                         break;
-                    case 1:
+                    case 2:
                         baseAddress = (byte*)(raw & ~0xF);
                         break;
                 }
