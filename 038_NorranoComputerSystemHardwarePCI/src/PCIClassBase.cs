@@ -449,6 +449,7 @@ namespace Norrano.ComputerSystemHardware.PCI
             const uint CM_DRP_FRIENDLYNAME = 0x0D;
             const uint CM_DRP_LOCATION_INFORMATION = 0x0E;
             const uint CM_DRP_PHYSICAL_DEVICE_OBJECT_NAME = 0x0F;
+            const uint CM_DRP_LOCATION_PATHS = (uint)DeviceInterfaceWrapper.eSPDRP.SPDRP_LOCATION_PATHS + 1;
         #endregion
         #region local variables
             bool bResult = false;
@@ -485,6 +486,7 @@ namespace Norrano.ComputerSystemHardware.PCI
                 }
 
                 // In this overload the device instance ID serves as both InstanceID and DeviceID.
+                nBufferSize = BUFFER_SIZE;
                 if ( DeviceInterfaceWrapper.CM_Get_Device_ID(
                                                 targetDevInst,
                                                 pBuffer, 
@@ -497,6 +499,7 @@ namespace Norrano.ComputerSystemHardware.PCI
 
                 //Friendly Name
                 targetProperty = CM_DRP_FRIENDLYNAME;
+                nBufferSize = BUFFER_SIZE;
                 if ( DeviceInterfaceWrapper.CM_Get_DevNode_Registry_Property(
                                                                    targetDevInst,
                                                                    targetProperty,
@@ -511,6 +514,7 @@ namespace Norrano.ComputerSystemHardware.PCI
 
                 //Device Description
                 targetProperty = CM_DRP_DEVICEDESC;
+                nBufferSize = BUFFER_SIZE;
                 if ( DeviceInterfaceWrapper.CM_Get_DevNode_Registry_Property(
                                                                     targetDevInst,
                                                                     targetProperty,
@@ -522,8 +526,9 @@ namespace Norrano.ComputerSystemHardware.PCI
                     pCurrentDeviceProperty.DeviceDescription = Marshal.PtrToStringAuto(pBuffer);
                 }
 
-                //Device Class
+                //Manufacturer
                 targetProperty = CM_DRP_MFG;
+                nBufferSize = BUFFER_SIZE;
                 if ( DeviceInterfaceWrapper.CM_Get_DevNode_Registry_Property(
                                                                        targetDevInst,
                                                                        targetProperty,
@@ -532,11 +537,12 @@ namespace Norrano.ComputerSystemHardware.PCI
                                                                        ref nBufferSize,
                                                                        0) == 0)
                 {
-                    pCurrentDeviceProperty.DeviceClass = Marshal.PtrToStringAuto(pBuffer);
+                    pCurrentDeviceProperty.DeviceManufacturer = Marshal.PtrToStringAuto(pBuffer);
                 }
 
 
                 targetProperty = CM_DRP_CLASS;
+                nBufferSize = BUFFER_SIZE;
                 if ( DeviceInterfaceWrapper.CM_Get_DevNode_Registry_Property(
                                                                        targetDevInst,
                                                                        targetProperty,
@@ -551,6 +557,7 @@ namespace Norrano.ComputerSystemHardware.PCI
                 // Location Information
   
                 targetProperty = CM_DRP_LOCATION_INFORMATION;
+                nBufferSize = BUFFER_SIZE;
                 if ( DeviceInterfaceWrapper.CM_Get_DevNode_Registry_Property(
                                                                         targetDevInst,
                                                                         targetProperty,
@@ -562,6 +569,8 @@ namespace Norrano.ComputerSystemHardware.PCI
                     pCurrentDeviceProperty.DeviceLocation = Marshal.PtrToStringAuto(pBuffer);
                 }
 
+                targetProperty = CM_DRP_LOCATION_PATHS;
+                nBufferSize = BUFFER_SIZE;
                 if ( DeviceInterfaceWrapper.CM_Get_DevNode_Registry_Property(
                                                                        targetDevInst,
                                                                        targetProperty,
@@ -576,6 +585,7 @@ namespace Norrano.ComputerSystemHardware.PCI
           
   
                  targetProperty = CM_DRP_PHYSICAL_DEVICE_OBJECT_NAME;
+                nBufferSize = BUFFER_SIZE;
                 if ( DeviceInterfaceWrapper.CM_Get_DevNode_Registry_Property(
                                                                       targetDevInst,
                                                                       targetProperty,
@@ -584,7 +594,7 @@ namespace Norrano.ComputerSystemHardware.PCI
                                                                       ref nBufferSize,
                                                                       0) == 0)
                 {
-                    pCurrentDeviceProperty.DeviceClass = Marshal.PtrToStringAuto(pBuffer);
+                    pCurrentDeviceProperty.DevicePhysicalObjectName = Marshal.PtrToStringAuto(pBuffer);
                 }
 
                 if ( DeviceInterfaceWrapper.CM_Get_DevNode_Status(
