@@ -75,7 +75,7 @@ namespace Norrano.ComputerSystemHardware.PCI
             uint address = 0;
             address = ToAddress(pciAddress, registerOffset);
             NativeYccMethodWrapper.gb_outpd(PCI_CONFIG_INDEX_PORT, address);
-            return NativeYccMethodWrapper.gb_inpw(PCI_CONFIG_DATA_PORT);
+            return NativeYccMethodWrapper.gb_inpw(PCI_CONFIG_DATA_PORT + (registerOffset & 2));
         }
 
         public static void WriteUInt16(
@@ -86,7 +86,7 @@ namespace Norrano.ComputerSystemHardware.PCI
             uint address = 0;
             address = ToAddress(pciAddress, registerOffset);
             NativeYccMethodWrapper.gb_outpd(PCI_CONFIG_INDEX_PORT, address);
-            NativeYccMethodWrapper.gb_outpw(PCI_CONFIG_DATA_PORT, newValue);
+            NativeYccMethodWrapper.gb_outpw(PCI_CONFIG_DATA_PORT + (registerOffset & 2), newValue);
         }
 
         public static byte ReadByte(
@@ -96,7 +96,7 @@ namespace Norrano.ComputerSystemHardware.PCI
             uint address = 0;
             address = ToAddress(pciAddress, registerOffset);
             NativeYccMethodWrapper.gb_outpd(PCI_CONFIG_INDEX_PORT, address);
-            return NativeYccMethodWrapper.gb_inp(PCI_CONFIG_DATA_PORT);
+            return NativeYccMethodWrapper.gb_inp(PCI_CONFIG_DATA_PORT + (registerOffset & 3));
         }
 
         public static void WriteByte(
@@ -107,7 +107,7 @@ namespace Norrano.ComputerSystemHardware.PCI
             uint address = 0;
             address = ToAddress(pciAddress, registerOffset);
             NativeYccMethodWrapper.gb_outpd(PCI_CONFIG_INDEX_PORT, address);
-            NativeYccMethodWrapper.gb_outp(PCI_CONFIG_DATA_PORT, newValue);
+            NativeYccMethodWrapper.gb_outp(PCI_CONFIG_DATA_PORT + (registerOffset & 3), newValue);
         } 
         #endregion
     }
