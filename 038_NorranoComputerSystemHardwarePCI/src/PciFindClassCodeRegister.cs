@@ -90,9 +90,9 @@ namespace Norrano.ComputerSystemHardware.PCI
             bool bRt = false;
             pTargetClassCodeValue = 0;
             readClassCodeRegisterValue = PCIConfigurationSpaceAccess.ReadUInt32(new PCIAddress(busNumber, deviceNumber, functionNumber), 0x8);
-            // Compares the whole dword with 0xFF, not just the low byte, so only that exact value
+            // Compares the whole dword with all ones (0xFFFFFFFF), so only that exact value
             // is treated as absent.
-            if (readClassCodeRegisterValue == 0x000000FF)
+            if (readClassCodeRegisterValue == 0xFFFFFFFF)
             {
                 // 0xFF 不存在
                 return bRt;
