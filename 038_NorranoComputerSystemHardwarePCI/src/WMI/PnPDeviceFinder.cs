@@ -76,8 +76,8 @@ namespace Norrano.ComputerSystemHardware.PCI.WMI
 				return;
 			}
 
-			// The presence of a bus location is judged from the first summary only.
-			if (summaryInfos[0].SignedDriver.Location != null)
+			// Sorting by bus location happens only when every summary has one.
+			if (summaryInfos.All(t => t.SignedDriver.Location != null))
 			{
 				// Sorts by bus, then device, then function. For example, 0:2.1 comes before 0:3.0,
 				// and both come before 1:0.0. OrderBy is stable, so equal addresses keep their WMI
@@ -135,7 +135,7 @@ namespace Norrano.ComputerSystemHardware.PCI.WMI
 				useLike = true;
 			}
 
-			if (string.IsNullOrEmpty(captionKeyword) || string.IsNullOrWhiteSpace(captionKeyword))
+			if (useLike && !string.IsNullOrWhiteSpace(captionKeyword))
 			{
 				queryString += string.Format(" AND Description like '%{0}%'", captionKeyword);
 			}
@@ -159,7 +159,7 @@ namespace Norrano.ComputerSystemHardware.PCI.WMI
 							// IndexOf with a plain string argument is case-sensitive and
 							// culture-sensitive, so a keyword that differs only in letter case
 							// does not match.
-							if (newItem.Caption.IndexOf(captionKeyword) == -1)
+							if (captionKeyword != null && newItem.Caption.IndexOf(captionKeyword) == -1)
 							{
 								continue;
 							}
