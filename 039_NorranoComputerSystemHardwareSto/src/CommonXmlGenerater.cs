@@ -38,9 +38,9 @@ namespace Norrano.ComputerSystemHardware.Storage
             // file open for writing.
             using (FileStream fileStream = new FileStream(FilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             {
-                // Reads with the system ANSI code page unless the file begins with a byte-order
+                // Reads as UTF-8 unless the file begins with a byte-order
                 // mark.
-                using (StreamReader streamReader = new StreamReader(fileStream, System.Text.Encoding.Default))
+                using (StreamReader streamReader = new StreamReader(fileStream, System.Text.Encoding.UTF8))
                 {
                     return (T)xmlSerializer.Deserialize(streamReader);
                 }
