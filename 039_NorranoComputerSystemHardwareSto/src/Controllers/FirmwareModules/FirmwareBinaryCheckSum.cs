@@ -21,7 +21,7 @@ namespace Norrano.ComputerSystemHardware.Storage.Controllers.FirmwareModules
 
             try
             {
-                using (System.IO.BinaryReader binaryReader = new System.IO.BinaryReader(System.IO.File.Open(sourceFileName, System.IO.FileMode.Open)))
+                using (System.IO.BinaryReader binaryReader = new System.IO.BinaryReader(System.IO.File.Open(sourceFileName, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite)))
                 {
                     // The loop ends only when ReadByte throws at end of file; the catch below
                     // turns that into the normal exit with the sum so far.
@@ -56,7 +56,7 @@ namespace Norrano.ComputerSystemHardware.Storage.Controllers.FirmwareModules
 
             try
             {
-                using (System.IO.BinaryReader binaryReader = new System.IO.BinaryReader(System.IO.File.Open(sourceFileName, System.IO.FileMode.Open)))
+                using (System.IO.BinaryReader binaryReader = new System.IO.BinaryReader(System.IO.File.Open(sourceFileName, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite)))
                 {
                     // Ends when ReadUInt32 throws; up to three trailing bytes that do not fill a
                     // word are left out of the sum.
@@ -101,14 +101,14 @@ namespace Norrano.ComputerSystemHardware.Storage.Controllers.FirmwareModules
 
             try
             {
-                using (System.IO.BinaryReader binaryReader = new System.IO.BinaryReader(System.IO.File.Open(sourceFileName, System.IO.FileMode.Open)))
+                using (System.IO.BinaryReader binaryReader = new System.IO.BinaryReader(System.IO.File.Open(sourceFileName, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite)))
                 {
                     while (true)
                     {
                         // catch all bytes data from source file, 'UInt32'.
                         unitData = (uint)binaryReader.ReadUInt32();
 
-                        if (System.BitConverter.IsLittleEndian)
+                        if (!System.BitConverter.IsLittleEndian)
                         {
                             // reverse bytes order
                             byte[] temporaryData = System.BitConverter.GetBytes(unitData);
