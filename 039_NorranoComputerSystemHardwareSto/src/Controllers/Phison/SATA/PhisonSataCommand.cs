@@ -531,7 +531,7 @@ namespace Norrano.ComputerSystemHardware.Storage.Controllers.Phison.SATA
                 destinationData.ControllerID = (int)controllerChip;
                 // Firmware update is offered only for a recognised chip on a Standard board. Other
                 // drives get just Summary and Smart, whatever flags were detected.
-                if (controllerChip != PhisonControllerChipModels.Unknown && sourceDiskDriveInterfaceType == StorageCircuitBoardTypes.Standard)
+                if (controllerChip != PhisonControllerChipModels.Unknown && CircuitBoardType == StorageCircuitBoardTypes.Standard)
                 {
                     destinationData.FeatureFlag = flags;
                     destinationData.FeatureFlag |= StorageControllerFeatureTypes.FirmwareUpdate;
