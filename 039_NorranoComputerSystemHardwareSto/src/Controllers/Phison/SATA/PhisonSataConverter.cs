@@ -162,9 +162,9 @@ namespace Norrano.ComputerSystemHardware.Storage.Controllers.Phison.SATA
             || sourceFirmwareRevision.IndexOf("S8R", vIgnoreCase) == 0 || sourceFirmwareRevision.IndexOf("S8B", vIgnoreCase) == 0 || sourceFirmwareRevision.IndexOf("S8F", vIgnoreCase) == 0 /*#S8F0430400-2.4*/
             || sourceFirmwareRevision.IndexOf("SBF", vIgnoreCase) == 0 || sourceFirmwareRevision.IndexOf("SBR", vIgnoreCase) == 0 || sourceFirmwareRevision.IndexOf("SBB", vIgnoreCase) == 0 /*#SBR060900-5.1.1、#SBB090100-3.1.0、-.#*/) /*SSD, 2511-B43-NGF1-N7133-R*/
                 destinationModel = PhisonControllerChipModels.PS3110;
-            else if (sourceFirmwareRevision.IndexOf("Ver", 0, 3, vIgnoreCase) == 0 /*Ver 3.9*/)
+            else if (sourceFirmwareRevision.IndexOf("Ver", 0, Math.Min(3, sourceFirmwareRevision.Length), vIgnoreCase) == 0 /*Ver 3.9*/)
                 destinationModel = PhisonControllerChipModels.PS3107;
-            else if (sourceFirmwareRevision.IndexOf("S8", 0, 2, vIgnoreCase) == 0 /*S8，開發中的 Firmware Revision，沒有標準的格式。』*/)
+            else if (sourceFirmwareRevision.IndexOf("S8", 0, Math.Min(2, sourceFirmwareRevision.Length), vIgnoreCase) == 0 /*S8，開發中的 Firmware Revision，沒有標準的格式。』*/)
                 destinationModel = PhisonControllerChipModels.PS3108;
 
             return destinationModel;
