@@ -108,7 +108,7 @@ namespace Norrano.ComputerSystemHardware.Storage.Controllers.RealTek.FirmwareMod
 				return;
 			}
 
-			using (var binaryRader = new BinaryReader(File.Open(sourceBinaryFilePath, FileMode.Open)))
+			using (var binaryRader = new BinaryReader(File.Open(sourceBinaryFilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
 			{
 				// 如果檔案存在，但是檔案內容是空的，則回傳
 				if (binaryRader.BaseStream.Length <= 0)
