@@ -115,9 +115,9 @@ namespace Norrano.ComputerSystemHardware.Storage.Controllers.RealTek.FirmwareMod
 				return;
 			}
 
-			// FileMode.Open with no FileAccess argument asks for read/write access, so a read-only
-			// file or a file locked by another process throws.
-			using (var binaryRader = new BinaryReader(File.Open(sourceBinaryFilePath, FileMode.Open)))
+			// The file is opened for reading only and shared, so a read-only file or a file held
+			// open by another process can still be read.
+			using (var binaryRader = new BinaryReader(File.Open(sourceBinaryFilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
 			{
 				// 如果檔案存在，但是檔案內容是空的，則回傳
 				if (binaryRader.BaseStream.Length <= 0)
