@@ -715,8 +715,8 @@ namespace Norrano.ComputerSystemHardware.Storage.Controllers.RealTek
 
         /// <summary>
         /// Sends the image in 16384-byte blocks at increasing offsets, then activates it only if
-        /// every block succeeded. Only whole blocks are sent: with a 40000-byte image, 2 blocks
-        /// (32768 bytes) go out and 7232 bytes are not sent.
+        /// every block succeeded. The last block carries whatever remains: with a 40000-byte image,
+        /// 2 full blocks (32768 bytes) and one block of 7232 bytes go out.
         /// </summary>
         public static int WriteFirmware(int sourcePhysicalAddress, byte[] firmwareRawDataBuffer)
         {
@@ -758,11 +758,10 @@ namespace Norrano.ComputerSystemHardware.Storage.Controllers.RealTek
                     firmwareRawDataBufferSize);
 
                 eachBlockBufferSize = 16384;
-                quotient = (firmwareRawDataBufferSize) / eachBlockBufferSize;
+                quotient = (firmwareRawDataBufferSize + eachBlockBufferSize - 1) / eachBlockBufferSize;
                 bufferOffset = 0;
 
-                // When the image is smaller than one block the loop never runs, isSucceeded stays
-                // false, and activation is skipped.
+                // When the image is smaller than one block it is sent as a single shorter block.
                 for (int countNumber = 0; countNumber < quotient; countNumber++)
                 {
                     if (countNumber > 0)
@@ -772,10 +771,12 @@ namespace Norrano.ComputerSystemHardware.Storage.Controllers.RealTek
 
                     IntPtr ptrOffset = IntPtr.Add(ptrFirmwareRawDataBufferMemoryBuffer, bufferOffset);
 
+                    int currentBlockBufferSize = Math.Min(eachBlockBufferSize, firmwareRawDataBufferSize - bufferOffset);
+
                     isSucceeded = RealTekPCIeNativeMethods.RtNvmeFwDownload(targetPhysicalAddress,
                         bufferOffset,
                         ptrOffset,
-                        eachBlockBufferSize);
+                        currentBlockBufferSize);
 
                     if (!isSucceeded)
                     {
