@@ -454,12 +454,12 @@ namespace Norrano.ComputerSystemHardware.Storage.Controllers.RealTek.SATA
                 MAX_CHUNK_SIZE = 16384;
 
                 // 重複寫入 16 KB。
-                loopCount = (int)(dataLen / MAX_CHUNK_SIZE);
+                loopCount = (int)((dataLen + MAX_CHUNK_SIZE - 1) / MAX_CHUNK_SIZE);
                 for(int index = 0; index < loopCount; index++)
                 {
                     if(index == 0)
                     {
-                        loopCount = (int)(dataLen / MAX_CHUNK_SIZE);
+                        loopCount = (int)((dataLen + MAX_CHUNK_SIZE - 1) / MAX_CHUNK_SIZE);
                     }
 
                     // 設定指標位址裡的偏移值。
@@ -468,7 +468,7 @@ namespace Norrano.ComputerSystemHardware.Storage.Controllers.RealTek.SATA
                     IntPtr ptr = IntPtr.Add(pData, offset);
                     // Each chunk is read from the unmanaged copy at its offset, so the full image
                     // stays allocated until the loop ends.
-                    operationStatus = RealTekSataNativeMethods.RtAtaFwDownload(diskNumber, offset, ptr, MAX_CHUNK_SIZE);
+                    operationStatus = RealTekSataNativeMethods.RtAtaFwDownload(diskNumber, offset, ptr, Math.Min(MAX_CHUNK_SIZE, dataLen - offset));
 
                     // 寫入不成功則跳出迴圈。
                     if(!operationStatus)
