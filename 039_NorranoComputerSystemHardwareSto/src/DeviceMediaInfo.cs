@@ -76,7 +76,8 @@ namespace Norrano.ComputerSystemHardware.Storage
 			else if (string.Compare(mediaTypeText, @"Removable media", StringComparison.InvariantCultureIgnoreCase) == 0) {
 				enum_media_type = DeviceMediaTypes.RemovableMedia;
 			}
-			else if (string.Compare(mediaTypeText, @"Fixed hard disk", StringComparison.InvariantCultureIgnoreCase) == 0) {
+			else if (string.Compare(mediaTypeText, @"Fixed hard disk media", StringComparison.InvariantCultureIgnoreCase) == 0
+				|| string.Compare(mediaTypeText, @"Fixed hard disk", StringComparison.InvariantCultureIgnoreCase) == 0) {
 				enum_media_type = DeviceMediaTypes.FixedHardDisk;
 			}
 
