@@ -160,9 +160,8 @@ namespace Norrano.ComputerSystemHardware.Storage
                 return result;
             }
 
-            // Byte 4 is combined with no shift, so it is ORed into the low byte together with byte
-            // 0.
-            result = sourceRawValue[4] | (sourceRawValue[3] << 24) | (sourceRawValue[2] << 16) | (sourceRawValue[1] << 8) | (sourceRawValue[0]);
+            // Byte 4 is shifted by 32, so it fills bits 32 to 39 above byte 3.
+            result = ((long)sourceRawValue[4] << 32) | ((long)sourceRawValue[3] << 24) | (sourceRawValue[2] << 16) | (sourceRawValue[1] << 8) | (sourceRawValue[0]);
 
             return result;
         }
@@ -176,9 +175,8 @@ namespace Norrano.ComputerSystemHardware.Storage
                 return result;
             }
 
-            // Byte 5 shifts by 8 and byte 4 by none, so they overlap bytes 1 and 0 instead of
-            // filling bits 32 to 47.
-            result = (sourceRawValue[5] << 8) | sourceRawValue[4] | (sourceRawValue[3] << 24) | (sourceRawValue[2] << 16) | (sourceRawValue[1] << 8) | (sourceRawValue[0]);
+            // Byte 5 shifts by 40 and byte 4 by 32, so they fill bits 32 to 47.
+            result = ((long)sourceRawValue[5] << 40) | ((long)sourceRawValue[4] << 32) | ((long)sourceRawValue[3] << 24) | (sourceRawValue[2] << 16) | (sourceRawValue[1] << 8) | (sourceRawValue[0]);
 
             return result;
         }
