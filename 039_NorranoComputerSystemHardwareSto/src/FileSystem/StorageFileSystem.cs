@@ -268,6 +268,7 @@ namespace Norrano.ComputerSystemHardware.Storage.FileSystem
     {
         CreateDummyFileBackgroundWorker m_createFileBackgroundWorker;
         DeleteDummyFileBackgroundWorker m_deleteFileBackgroundWorker;
+        private readonly object m_statusLock = new object();
 
         public OptimizationBackgroundWorker() : base()
         {
@@ -400,8 +401,11 @@ namespace Norrano.ComputerSystemHardware.Storage.FileSystem
         {
             int percentage = 0;
 
-            if (e.ProgressPercentage < 100)
-                this.DoWorkStatus = OptimizeWorkStates.CreateFileDoWork;
+            lock (m_statusLock)
+            {
+                if (e.ProgressPercentage < 100 && this.DoWorkStatus != OptimizeWorkStates.CreateFileDoWorkCompleted)
+                    this.DoWorkStatus = OptimizeWorkStates.CreateFileDoWork;
+            }
 
             if (e.ProgressPercentage == 0)
                 percentage = 1;
@@ -420,7 +424,8 @@ namespace Norrano.ComputerSystemHardware.Storage.FileSystem
 
         private void CreateDummyFileBackgroundWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            this.DoWorkStatus = OptimizeWorkStates.CreateFileDoWorkCompleted;
+            lock (m_statusLock)
+                this.DoWorkStatus = OptimizeWorkStates.CreateFileDoWorkCompleted;
         }
 
         private void DeleteDummyFileBackgroundWorker_ProgressChanged(object sender, ProgressChangedEventArgs e)
@@ -428,8 +433,11 @@ namespace Norrano.ComputerSystemHardware.Storage.FileSystem
             int percentage = 0;
             int percentage2 = 0;
 
-            if (e.ProgressPercentage < 100)
-                this.DoWorkStatus = OptimizeWorkStates.DeleteFileDoWork;
+            lock (m_statusLock)
+            {
+                if (e.ProgressPercentage < 100 && this.DoWorkStatus != OptimizeWorkStates.DeleteFileDoWorkCompleted)
+                    this.DoWorkStatus = OptimizeWorkStates.DeleteFileDoWork;
+            }
 
             if (e.ProgressPercentage == 0)
                 percentage = 1;
@@ -450,7 +458,8 @@ namespace Norrano.ComputerSystemHardware.Storage.FileSystem
 
         private void DeleteDummyFileBackgroundWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            this.DoWorkStatus = OptimizeWorkStates.DeleteFileDoWorkCompleted;
+            lock (m_statusLock)
+                this.DoWorkStatus = OptimizeWorkStates.DeleteFileDoWorkCompleted;
         }
     }
 
