@@ -587,6 +587,9 @@ namespace Norrano.ComputerSystemHardware.Storage
                 case PhisonControllerChipModels.PS5012:
                     result = PhisonPCIeCommandE12.WriteFirmware(identifyDeviceData, newFirmwareBinaryFilePath);
                     break;
+                default:
+                    result = 50;
+                    break;
             }
 
             return result == 0;
