@@ -524,6 +524,10 @@ namespace Norrano.ComputerSystemHardware.Storage
 			{
 				operationResult = PhisonPCIeCommandE12.WriteFirmware(identifyDeviceData, newFirmwareBinaryFilePath);
 			}
+			else
+			{
+				operationResult = 50;
+			}
 
 			return (operationResult == 0);
 		}
