@@ -198,9 +198,10 @@ namespace Norrano.ComputerSystemHardware.Storage.USBControllers.RealTek
             scsiPassThroughWithBuffers.Spt.Cdb[0] = 0xE4;
             scsiPassThroughWithBuffers.Spt.Cdb[1] = (byte)(logPageSize & 0xFF);
             scsiPassThroughWithBuffers.Spt.Cdb[2] = (byte)((logPageSize >> 8) & 0xFF);
-            // Unlike identify, this request leaves CDB bytes 4 to 15 at zero as allocated, so only
-            // bytes 0 to 3 carry content.
+            // Unlike identify, this request leaves CDB bytes 5 to 15 at zero as allocated, so only
+            // bytes 0 to 4 carry content.
             scsiPassThroughWithBuffers.Spt.Cdb[3] = 0x02; //Read Smart Attribute
+            scsiPassThroughWithBuffers.Spt.Cdb[4] = 0x02; //SMART / Health Information log page
 
             // The length is the DataBuf offset plus 512. DeviceIoControl is told about this size,
             // not the full 4096-byte buffer.
