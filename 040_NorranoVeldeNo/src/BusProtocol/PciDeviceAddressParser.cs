@@ -46,14 +46,14 @@ namespace Norrano.VeldeNo.BusProtocol
         
         /// <summary>
         /// Each function gets a 4 KB slice of the window. Example: bus 1, device 0, function 0,
-        /// offset 0 gives 0xF8000000 | 0x200000 = 0xF8200000.
+        /// offset 0 gives 0xF8000000 | 0x100000 = 0xF8100000.
         /// </summary>
         public uint ToConfigAddress4PciE(uint indexBus, uint indexDevice, uint indexFunction, uint offset)
         {
             uint pciECfg = 0;
 
             pciECfg = BaseAddress4PciE;
-            pciECfg |= ((indexBus << 21) | (indexDevice << 15) | (indexFunction << 12) | (offset));
+            pciECfg |= ((indexBus << 20) | (indexDevice << 15) | (indexFunction << 12) | (offset));
 
             return pciECfg;
         }
