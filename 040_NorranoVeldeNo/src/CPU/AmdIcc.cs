@@ -76,7 +76,7 @@ namespace Norrano.VeldeNo.CPU
                     strMsg = "External BCLK = " + Convert.ToString(bclkFrequency);
                 }
 
-                System.Windows.MessageBox.Show(strMsg);
+                System.Diagnostics.Debug.WriteLine(strMsg);
 
                 pClockValue = ((Single)bclkFrequency);
             }
@@ -439,8 +439,8 @@ namespace Norrano.VeldeNo.CPU
                 InernalClockGen = isInternalClockGen;
                 SMBusIoPort = smbusIoPort;
 
-                // Support is always set here, even when no known controller was found.
-                Support = true;
+                // Support is set only when a known controller was found.
+                Support = isInternalClockGen || (smbusIoPort != 0);
                 IsClockDisabled = false;
                 ClockCount = 1;
             }
