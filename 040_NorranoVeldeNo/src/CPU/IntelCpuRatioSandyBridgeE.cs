@@ -134,9 +134,9 @@ namespace Norrano.VeldeNo.CPU
                         oTuningConfigData.ApplicationId = (i + 3);
                         oTuningConfigData.Type = TuningConfigDataType.OC_Cores;
                         oTuningConfigData.Title = string.Format("{0} Active Core", i + 1);
-                        // DefaultValue and CurrentValue take the mode byte, not iRatio.
-                        oTuningConfigData.DefaultValue = uiMode;
-                        oTuningConfigData.CurrentValue = uiMode;
+                        // DefaultValue and CurrentValue take the core's ratio byte, iRatio.
+                        oTuningConfigData.DefaultValue = (uint)iRatio;
+                        oTuningConfigData.CurrentValue = (uint)iRatio;
                         oTuningConfigData.IsEditable = true;
                         pTunningConfigDatas.Add(oTuningConfigData);
                     }
