@@ -28,6 +28,7 @@ namespace Norrano.VeldeNo.CPU
             }
             catch (System.Exception)
             {
+                affinityMgr.RestoreProcessAffinityMask();
                 throw;
             }
         }
@@ -50,6 +51,7 @@ namespace Norrano.VeldeNo.CPU
             }
             catch (System.Exception)
             {
+                affinityMgr.RestoreProcessAffinityMask();
                 throw;
             }
         }
