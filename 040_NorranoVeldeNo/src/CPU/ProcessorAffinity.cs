@@ -30,12 +30,18 @@ namespace Norrano.VeldeNo.CPU
         }
 
         /// <summary>
-        /// The finalizer restores the mask, and an exception thrown here propagates out of the
-        /// finalizer thread.
+        /// The finalizer restores the mask; an exception thrown while restoring is not allowed
+        /// to leave the finalizer thread.
         /// </summary>
         ~ProcessorAffinity()
         {
-            RestoreProcessAffinityMask();
+            try
+            {
+                RestoreProcessAffinityMask();
+            }
+            catch (Exception)
+            {
+            }
         }
 
         public void SetProcessToOneOfProcessors(int processorIndex)
