@@ -47,9 +47,9 @@ namespace Norrano.VeldeNo.ClockGenerators
                break;
 
             case Norrano.Processor.ProcessorVendors.AMD:
-               // AMD uses I2C for platform IDs of 8 or more, and uses SMBus for every lower ID,
+               // AMD uses I2C for platform IDs of 9 or more, and uses SMBus for every lower ID,
                // including 0.
-               if (motherboardIdentity.PlatformID >= 8)
+               if (motherboardIdentity.PlatformID >= 9)
                {
                   m_clockDeviceFinder = new FindProgrammableClockDeviceViaI2C();
                   break;
