@@ -350,6 +350,7 @@ namespace Norrano.VeldeNo.ClockGenerators
             {
                 // The controller I/O port decides the layout: port 0x0B00 uses the single register
                 // 0x87 at 0xD6; anything else uses the chain of reads in ReadDeviceNumber4F010.
+                if (m_smbusCommander == null)   return IsExecute;
                 if (m_smbusCommander.IoPort == 0x0b00)
                 {
                     IsExecute = ReadDeviceNumber4B00(out pCurrentDeviceNumber);
@@ -424,9 +425,8 @@ namespace Norrano.VeldeNo.ClockGenerators
                     IsExecute = m_smbusCommander.ReadByte(slaveAddress, DataOffset, out DataHigh);
                     if (IsExecute == false)     return IsExecute;
                 }
-                // 0xFF/0xFF is read as no device responding, so this returns the false flag left
-                // over from the checks above.
-                if (DataLow == 0xFF && DataHigh == 0xFF)    return IsExecute;
+                // 0xFF/0xFF is read as no device responding, so this returns false.
+                if (DataLow == 0xFF && DataHigh == 0xFF)    return false;
                 IsExecute = true;
                 // 0x00/0x00 counts as a successful read, but the device number stays 0.
                 if (DataLow == 0x00 && DataHigh == 0x00)    return IsExecute;
