@@ -135,7 +135,9 @@ namespace Norrano.VeldeNo.ClockGenerators
             {
                 RetrieveObjectByIntelPlatformID(this.MotherboardID.PlatformID, out pNewProgrammableClock);
                 // RetrieveObjectByIntelPlatformID leaves the clock object null for IDs above 13 or
-                // for a non-I2C bus, and this line then throws a NullReferenceException.
+                // for a non-I2C bus, and then no clock object is returned.
+                if (pNewProgrammableClock == null)
+                { return; }
                 switch (pNewProgrammableClock.Vendor)
                 {
                     case ClockGeneratorVendors.IDT:
