@@ -365,6 +365,7 @@ namespace Norrano.VeldeNo.ClockGenerators.IDT
 
 
             if (newClockValue == 0) return bRC;
+            if (this.VCO == 0) return bRC;
             if (this.m_smbMgr == null) return bRC;
 
 
