@@ -347,10 +347,10 @@ namespace Norrano.VeldeNo.ClockGenerators.IDT
                 mutex = new Mutex(mutexInitiallyOwned, this.MutexName, out mutexCreateNew);
                 if (!(mutexInitiallyOwned && mutexCreateNew)) mutex.WaitOne();
                 
-                // The fraction is the remainder mod 312 of the value's low four digits, over
-                // 1.2207: 10000 gives 16/1.2207, about 13. Values of 312 or more would overflow
-                // the byte and throw.
-                writeBitValue = System.Convert.ToByte(System.Convert.ToDouble((newClockValue % 10000) % 312) / 1.2207);
+                // The fraction is the remainder after the 312.5-unit integer steps, over
+                // 1.2207: 10000 gives 0. A remainder of 312 would round past the byte, so it is
+                // held at 255.
+                writeBitValue = System.Convert.ToByte(System.Math.Min(255.0, (System.Convert.ToDouble(newClockValue) % 312.5) / 1.2207));
                 // Only the low byte of the integer field is written; register 0x10 stays
                 // unchanged, and values over 255 throw and return false.
                 writeValue = System.Convert.ToByte(newClockValue * 8 / 25 / 100);
