@@ -132,15 +132,17 @@ namespace Norrano.VeldeNo.ClockGenerators.IDT
                 bRC = this.m_smbMgr.ReadByte(this.SlaveAddress, (uint)offsetValue, out byteValue);
                 if (!bRC) return bRC;
                 byteValue = 0xF3;
-                // The results of the writes to 0x84, 0x95 and 0x96 are not checked before moving
-                // on; only the last one sets the return value.
+                // The results of the writes to 0x84 and 0x95 are checked before moving on; the
+                // last one sets the return value.
                 bRC = this.m_smbMgr.WriteByte(this.SlaveAddress, (uint)offsetValue, byteValue);
+                if (!bRC) return bRC;
 
                 offsetValue = 0x95;
                 bRC = this.m_smbMgr.ReadByte(this.SlaveAddress, (uint)offsetValue, out byteValue);
                 if (!bRC) return bRC;
                 byteValue = 0x2D;
                 bRC = this.m_smbMgr.WriteByte(this.SlaveAddress, (uint)offsetValue, byteValue);
+                if (!bRC) return bRC;
 
                 offsetValue = 0x96;
                 bRC = this.m_smbMgr.ReadByte(this.SlaveAddress, (uint)offsetValue, out byteValue);
@@ -239,7 +241,7 @@ namespace Norrano.VeldeNo.ClockGenerators.IDT
             {
                 // IDT41742 clock base单位为0.01MHz，所以有如下的式子
                 newClockValue = System.Convert.ToUInt32(newClockFrequency * 100);
-                this.UpdateClock(newClockValue);
+                if (!this.UpdateClock(newClockValue)) return bRC;
                 bRC = true;
             }
             catch
@@ -266,13 +268,13 @@ namespace Norrano.VeldeNo.ClockGenerators.IDT
             if (!this.IsExist()) return;
             try
             {
-                this.RetrieveClock(out pClockValue);
+                if (!this.RetrieveClock(out pClockValue)) return;
                 if (pClockValue == 0) return;
 
 
-                // Integer division comes before the cast, so the fraction is dropped: 10050 gives
-                // 100, not 100.5.
-                pClockFrequency = (float)(pClockValue / 100);
+                // The cast comes before the division, so the fraction is kept: 10050 gives
+                // 100.5.
+                pClockFrequency = (float)pClockValue / 100;
             }
             catch
             {
@@ -366,15 +368,15 @@ namespace Norrano.VeldeNo.ClockGenerators.IDT
                 // false.
                 dwReqRegValue = newClockValue / 10;
                 bRC = this.m_smbMgr.WriteWord(this.SlaveAddress, this.ClockOffset, System.Convert.ToUInt16(dwReqRegValue));
+                if (!bRC) return bRC;
 
 
-                // The result of the clock write is overwritten here, so a failed clock write goes
-                // unreported.
+                // A failed clock write has already returned false above.
                 bRC = this.m_smbMgr.ReadByte(this.SlaveAddress, IDT41742ClockBuffer.VAL_REGISTER_OFFSET_SOD, out readValue);
                 if (!bRC) return bRC;
-                // Clears bit 6 of register 0x84 and writes it back as a word.
+                // Clears bit 6 of register 0x84 and writes it back as a byte.
                 ioValue = System.Convert.ToUInt32(readValue & 0xBF);
-                bRC = this.m_smbMgr.WriteWord(this.SlaveAddress, IDT41742ClockBuffer.VAL_REGISTER_OFFSET_SOD, System.Convert.ToUInt16(ioValue));
+                bRC = this.m_smbMgr.WriteByte(this.SlaveAddress, IDT41742ClockBuffer.VAL_REGISTER_OFFSET_SOD, System.Convert.ToByte(ioValue));
             }
             catch
             {
