@@ -168,8 +168,7 @@ namespace Norrano.VeldeNo.ClockGenerators.IDT
             {
                 // IDT41821 clock base单位为0.01MHz，所以有如下的式子
                 newClockValue = System.Convert.ToUInt32(newClockFrequency * 100);
-                this.UpdateClock(newClockValue);
-                bRC = true;
+                bRC = this.UpdateClock(newClockValue);
             }
             catch
             {
