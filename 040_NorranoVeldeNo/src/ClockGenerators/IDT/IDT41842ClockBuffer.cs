@@ -293,10 +293,9 @@ namespace Norrano.VeldeNo.ClockGenerators.IDT
                 // convert to VeldeNo code
                 newClockValue = Convert.ToUInt32(newClockFrequency * 100);
 
-                // The bool returned by UpdateClock is not used here, so this method reports true
-                // once the call completes without throwing.
-                this.UpdateClock(newClockValue);
-                isSuccess = true;
+                // The bool returned by UpdateClock is passed on, so this method reports true
+                // only when the clock word was written.
+                isSuccess = this.UpdateClock(newClockValue);
             }
             catch
             {
