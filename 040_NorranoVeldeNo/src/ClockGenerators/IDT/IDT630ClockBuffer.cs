@@ -304,10 +304,8 @@ namespace Norrano.VeldeNo.ClockGenerators.IDT
                 // convert to VeldeNo code
                 newClockValue = Convert.ToUInt32(newClockFrequency * 100);
 
-                // The bool returned by UpdateClock is not used here, so this method reports true
-                // once the call completes without throwing.
-                this.UpdateClock(newClockValue);
-                isSuccess = true;
+                // The bool returned by UpdateClock is reported by this method.
+                isSuccess = this.UpdateClock(newClockValue);
             }
             catch
             {
@@ -484,9 +482,8 @@ namespace Norrano.VeldeNo.ClockGenerators.IDT
                 // 0xbf keeps every bit except bit 6.
                 calcValue = Convert.ToUInt32(byteReadWriter & 0xbf);
 
-                // The byte read is written back through WriteWord, so the high byte of the word is
-                // zero.
-                isSuccess = this.m_smbMgr.WriteWord(this.SlaveAddress, VAL_REGISTER_OFFSET_SOD, Convert.ToUInt16(calcValue));
+                // The byte read is written back as a single byte.
+                isSuccess = this.m_smbMgr.WriteByte(this.SlaveAddress, VAL_REGISTER_OFFSET_SOD, Convert.ToByte(calcValue));
                 if (!(isSuccess))
                 {
                     return (isSuccess);
