@@ -292,7 +292,7 @@ namespace Norrano.VeldeNo.ClockGenerators.Renesas
             RetrieveClock(out pClockValue);
             if (pClockValue > 0)
             {
-                pClockFrequency = (float)(pClockValue / 100);
+                pClockFrequency = (float)(pClockValue / 100f);
             }
         }
 
@@ -784,7 +784,7 @@ namespace Norrano.VeldeNo.ClockGenerators.Renesas
             RetrieveClock(out pClockValue);
             if (pClockValue > 0)
             {
-                pClockFrequency = (float)(pClockValue / 100);
+                pClockFrequency = (float)(pClockValue / 100f);
             }
         }
 
