@@ -169,10 +169,14 @@ namespace Norrano.Engine.EnvironmentControl.HardwareMonitor.Log
 
             foreach (string textToken in lineText.Split(','))
             {
-                // A blank value cell is skipped rather than read as zero, so later values shift
-                // one column left.
+                // A blank value cell adds no reading but is still counted, so later values
+                // stay in their own sensor columns.
                 if (textToken.Trim() == "")
+                {
+                    if (!bFirstElement)
+                        index++;
                     continue;
+                }
 
                 // This check runs before the timestamp cell is consumed, so index counts only
                 // value cells.
