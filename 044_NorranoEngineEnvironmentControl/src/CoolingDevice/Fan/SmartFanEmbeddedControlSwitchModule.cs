@@ -25,6 +25,7 @@ namespace Norrano.Engine.EnvironmentControl.CoolingDevice.Fan
 		#endregion
 
 		ISmartFanEmbeddedControlSwitch m_controlWrapper = null;
+		static int s_channelRefCount = 0;
 
 		// Constructor
 		public SmartFanEmbeddedControlSwitchModule()
@@ -194,6 +195,7 @@ namespace Norrano.Engine.EnvironmentControl.CoolingDevice.Fan
 							RemotingConfiguration.RegisterWellKnownClientType(new WellKnownClientTypeEntry(typeof(ISmartFanEmbeddedControlSwitch), strURL));
 						}
 					}
+					Interlocked.Increment(ref s_channelRefCount);
 
 					m_controlWrapper = (ISmartFanEmbeddedControlSwitch)Activator.GetObject(typeof(ISmartFanEmbeddedControlSwitch), strURL);
 
@@ -228,7 +230,8 @@ namespace Norrano.Engine.EnvironmentControl.CoolingDevice.Fan
 			{
 				if (m_ipcClientChannel != null)
 				{
-					ChannelServices.UnregisterChannel(this.m_ipcClientChannel);
+					if (Interlocked.Decrement(ref s_channelRefCount) == 0)
+						ChannelServices.UnregisterChannel(this.m_ipcClientChannel);
 					m_ipcClientChannel = null;
 				}
 			}
