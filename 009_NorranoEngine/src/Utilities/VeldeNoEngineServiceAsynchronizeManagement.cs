@@ -399,6 +399,10 @@ namespace Norrano.Engine.Utilities
                                 }
 
                                 continue;
+                            case ServiceControllerStatus.Paused:
+                                targetState = ServiceControllerStatus.Running;
+
+                                continue;
                             default:
                                 continue;
                         }
