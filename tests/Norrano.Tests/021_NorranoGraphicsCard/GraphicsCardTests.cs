@@ -52,5 +52,22 @@ namespace Norrano.Tests.GraphicsCard
                 Assert.False(fanAuto);
             }
         }
+
+        [Fact]
+        public void GvVGAConfigSync_CardTheStoreRefuses_ReadAndWriteFail()
+        {
+            string topPath, vgaPath;
+            RegistryNorranoKeyPath.Get("VGA", true, out topPath, out vgaPath);
+            Registry.LocalMachine.CreateSubKey(vgaPath).Dispose();
+            const uint deviceVendorId = 0x24840000, subSystemId = 0x404F1458;   // no vendor ID: the store answers an error
+
+            using (GvVGAConfigSync sync = new GvVGAConfigSync())
+            {
+                int engine, memory, voltage, power, temperature;
+                bool fanAuto;
+                Assert.False(sync.Read(deviceVendorId, subSystemId, 7, out engine, out memory, out voltage, out power, out temperature, out fanAuto));
+                Assert.False(sync.Write(deviceVendorId, subSystemId, 7, 100, 200, 10, 5, 2, false));
+            }
+        }
     }
 }
