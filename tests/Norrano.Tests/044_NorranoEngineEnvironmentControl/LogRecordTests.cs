@@ -34,5 +34,30 @@ namespace Norrano.Tests.Engine.EnvironmentControl
             Assert.Equal(46.25f, read[2].Value);
             Assert.Equal(1234f, read[3].Value);
         }
+
+        [Fact]
+        public void HistoryLog_ARowWithAnEmptyCellKeepsTheOtherValuesInTheirColumns()
+        {
+            HardwareMonitoredDataCollection titles = new HardwareMonitoredDataCollection
+            {
+                new HardwareMonitoredData { Type = SensorTypes.Temperature, Unit = "C", Title = "CPU" },
+                new HardwareMonitoredData { Type = SensorTypes.Fan, Unit = "RPM", Title = "CPU Fan" },
+            };
+            HardwareMonitoredDataCollection read = new RowDecoder().Row("01/02/2024 13:05:07,,1234", titles);
+
+            HardwareMonitoredData fan = Assert.Single(read);
+            Assert.Equal("CPU Fan", fan.Title);
+            Assert.Equal(1234f, fan.Value);
+        }
+
+        private class RowDecoder : LogRecordDecoder
+        {
+            public HardwareMonitoredDataCollection Row(string line, HardwareMonitoredDataCollection titles)
+            {
+                HardwareMonitoredDataCollection read = new HardwareMonitoredDataCollection();
+                SplitString4Data(line, ref titles, ref read);
+                return read;
+            }
+        }
     }
 }
