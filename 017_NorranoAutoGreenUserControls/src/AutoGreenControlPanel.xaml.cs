@@ -318,6 +318,10 @@ namespace Norrano.AutoGreen.UserControls
 				this.m_usbDetector.DeviceAttached += new EventHandler(this.USB_DeviceAttached);
 				this.m_usbDetector.DeviceRemoved += new EventHandler(this.USB_DeviceRemoved);
 			}
+			else
+			{
+				this.m_usbDetector.Register();
+			}
 
             try
             {
@@ -1001,7 +1005,7 @@ namespace Norrano.AutoGreen.UserControls
 			{
 				foreach (BluetoothDeviceInfo deviceInfo in m_bluetoothDeviceInfos)
 				{
-					if (deviceInfo.IsSelected == true)
+					if (deviceInfo.IsSelected == true && m_bluetoothDeviceInfos.IndexOf(deviceInfo) != this.m_selectedDeviceIndex)
 					{
 						deviceInfo.IsActive = true;
 						deviceInfo.Authenticated = true;
@@ -1022,7 +1026,7 @@ namespace Norrano.AutoGreen.UserControls
 				// Retrieve the information of bluetooth device while Bluetooth paring is fails.
 				foreach (BluetoothDeviceInfo deviceInfo in m_bluetoothDeviceInfos)
 				{
-					if (deviceInfo.IsSelected == true)
+					if (deviceInfo.IsSelected == true && m_bluetoothDeviceInfos.IndexOf(deviceInfo) != this.m_selectedDeviceIndex)
 					{
 						strLastDeviceName = deviceInfo.Name;
 						strLastDeviceAddress = deviceInfo.Address;
