@@ -2077,7 +2077,7 @@ namespace Norrano.AutoGreen.UserControls
                 if (this.m_multiLanguageResourceMgr == null)
                 {
                     string strExecutingPath, strCurrentPath;
-                    strExecutingPath = new Uri(Assembly.GetExecutingAssembly().CodeBase).AbsolutePath;
+                    strExecutingPath = new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath;
                     strCurrentPath = Path.GetDirectoryName(strExecutingPath);
                     this.m_multiLanguageResourceMgr
                         = new MultiLanguageResource(this
