@@ -1416,7 +1416,21 @@ namespace Norrano.AutoGreen.UserControls
             }
             else
             {
+                bool bWasDongleExist = this.BluetoothDongleExist;
                 this.BluetoothDongleExist = true;
+
+                if (bWasDongleExist == false)
+                {
+                    if (this.AutoEnableUserControl == true)
+                    {
+                        this.IsEnabled = true;
+                    }
+
+                    if (this.UsbBluetoothDongleAttached != null)
+                    {
+                        this.UsbBluetoothDongleAttached(sender, e);
+                    }
+                }
             }
         }
 
