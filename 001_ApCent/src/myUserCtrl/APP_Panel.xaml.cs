@@ -646,7 +646,7 @@ namespace ApCent.myUserCtrl
                 if (bExist == false)
                     return;
 
-                System.Windows.Media.ImageSource imgSrc = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,/Images/third_party/nis.png"));
+                System.Windows.Media.ImageSource imgSrc = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,/Images/third_party/nis.png"));
                 ThrPartData tp = new ThrPartData();
                 tp.bOpenFolder = false;
                 tp.Name = "Norton Security";
@@ -674,7 +674,7 @@ namespace ApCent.myUserCtrl
             if (File.Exists(dest_path) == false)
                 return;
 
-            System.Windows.Media.ImageSource imgSrc = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,/Images/third_party/gchrome.png"));
+            System.Windows.Media.ImageSource imgSrc = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,/Images/third_party/gchrome.png"));
             ThrPartData tp = new ThrPartData();
             tp.bOpenFolder = false;
             tp.Name = "Google Chrome";
@@ -698,7 +698,7 @@ namespace ApCent.myUserCtrl
             if (File.Exists(dest_path) == false)
                 return;
 
-            System.Windows.Media.ImageSource imgSrc = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,/Images/third_party/gdrive.png"));
+            System.Windows.Media.ImageSource imgSrc = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,/Images/third_party/gdrive.png"));
             ThrPartData tp = new ThrPartData();
             tp.bOpenFolder = true;
             tp.Name = "Google Drive";
@@ -717,7 +717,7 @@ namespace ApCent.myUserCtrl
             if (File.Exists(tmp_path) == false)
                 return;
 
-            System.Windows.Media.ImageSource imgSrc = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,/Images/third_party/xtu.png"));
+            System.Windows.Media.ImageSource imgSrc = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,/Images/third_party/xtu.png"));
             ThrPartData tp = new ThrPartData();
             tp.bOpenFolder = false;
             tp.Name = "Intel(R) Extreme Tuning Utility";
@@ -736,7 +736,7 @@ namespace ApCent.myUserCtrl
             if (File.Exists(tmp_path) == false)
                 return;
 
-            System.Windows.Media.ImageSource imgSrc = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,/Images/third_party/xsplit.png"));
+            System.Windows.Media.ImageSource imgSrc = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,/Images/third_party/xsplit.png"));
             ThrPartData tp = new ThrPartData();
             tp.bOpenFolder = false;
             tp.Name = "XSplit";
