@@ -4,6 +4,7 @@ using MB.CPNT.EZTune.Fan;
 using Norrano.EnvironmentControl.Common.CoolingDevice.Fan;
 using Norrano.SolroDor.Fan;
 using Xunit;
+using CoordinateSystem = Norrano.EnvironmentControl.Common.CoolingDevice.Fan.CoordinateSystem;
 
 namespace Norrano.Tests.EZTune
 {
@@ -37,6 +38,24 @@ namespace Norrano.Tests.EZTune
             Assert.Equal(new byte[] { 60, 80 }, back.Select(c => c.TemperatureLimitValueOfFanFullSpeed));
             // PWM rise over the segment's temperature span, to two decimals.
             Assert.Equal(new[] { 3.85f, 6.35f }, back.Select(c => c.Slope));
+        }
+
+        [Fact]
+        public void AFixedSpeedChartWithAZeroLeadPointKeepsItsStartDutyOnRoundTrip()
+        {
+            List<WorkloadTemperaturePair> chart = new List<WorkloadTemperaturePair>
+            {
+                new WorkloadTemperaturePair(0, 0), new WorkloadTemperaturePair(30, 100), new WorkloadTemperaturePair(50, 100),
+                new WorkloadTemperaturePair(70, 100), new WorkloadTemperaturePair(90, 100), new WorkloadTemperaturePair(100, 100),
+            };
+            CoordinateSystem.SmartFanDataPointSet set = new CoordinateSystem.SmartFanDataPointSet();
+            WorkloadTemperaturePairConverter.To(FanConfigMode.RpmFixedMode, chart, ref set);
+
+            List<WorkloadTemperaturePair> back = new List<WorkloadTemperaturePair>();
+            WorkloadTemperaturePairConverter.To(FanConfigMode.RpmFixedMode, set, true, ref back);
+
+            Assert.Equal(chart.Select(p => p.Temperature), back.Select(p => p.Temperature));
+            Assert.Equal(chart.Select(p => p.Workload), back.Select(p => p.Workload));
         }
 
         [Fact]
