@@ -587,7 +587,7 @@ namespace Norrano.VeldeNo.CPU
                 // A raw zero maps to index 307, which is an offset of 0 with Base -307. Raw values
                 // 1..1023 add 307, so raw 50 gives index 357, an offset of +50. From 1024 up the
                 // value is a negative 11-bit two's-complement offset and gets the same shift, so
-                // raw 1751 (-297) gives index 10.
+                // raw 1751 (-297) gives index 10; one below the range is held at index 0.
                 if (valueIndex == 0)
                 {
                     valueIndex = 307; // the base after Convert is 0.5v 307
@@ -598,7 +598,7 @@ namespace Norrano.VeldeNo.CPU
                 }
                 else if (valueIndex >= 1024)
                 {
-                    valueIndex = (valueIndex + 307) - 0x800;
+                    valueIndex = (valueIndex + 307 >= 0x800) ? (valueIndex + 307) - 0x800 : 0;
                 }
             }
 
