@@ -530,8 +530,9 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                 else
                 {
                     // An offset of 1024 or more is negative as an 11-bit two's-complement value;
-                    // for example a raw 1751 is the value -297, which gives index 10.
-                    overclockingVoltageVal = (overclockingVoltageVal + 307) - 0x800;
+                    // for example a raw 1751 is the value -297, which gives index 10. One below the
+                    // range is held at index 0.
+                    overclockingVoltageVal = (overclockingVoltageVal + 307 >= 0x800) ? (overclockingVoltageVal + 307) - 0x800 : 0;
                 }
             }
 
