@@ -200,8 +200,8 @@ namespace Norrano.VeldeNo.ClockGenerators.IDT
                 if (pClockValue == 0) return;
 
 
-                // Integer division comes before the cast, so 10050 gives 100.
-                pClockFrequency = (float)(pClockValue / 100);
+                // The cast comes before the division, so 10050 gives 100.5.
+                pClockFrequency = (float)pClockValue / 100;
             }
             catch
             {
