@@ -210,8 +210,7 @@ namespace Norrano.VeldeNo.ClockGenerators.IDT
             {
                 // IDT310 clock base单位为0.01MHz，所以有如下的式子
                 newClockValue = System.Convert.ToUInt32(newClockFrequency * 100);
-                this.UpdateClock(newClockValue);
-                bRC = true;
+                bRC = this.UpdateClock(newClockValue);
             }
             catch
             {
