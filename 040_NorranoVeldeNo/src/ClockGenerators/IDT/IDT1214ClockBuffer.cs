@@ -255,8 +255,7 @@ namespace Norrano.VeldeNo.ClockGenerators.IDT
             {
                 // IDT1214 clock base单位为0.1MHz，所以有如下的式子
                 newClockValue = System.Convert.ToUInt32(newClockFrequency * 10);
-                this.UpdateClock(newClockValue);
-                bRC = true;
+                bRC = this.UpdateClock(newClockValue);
             }
             catch
             {
@@ -380,9 +379,7 @@ namespace Norrano.VeldeNo.ClockGenerators.IDT
                 // Values above 0xFFFF are cut by the ushort cast.
                 newClockValue *= this.VCO;
                 dwReqRegValue =  newClockValue / 10;
-                // bRC is never set to true, so this method always returns false; SetClock does not
-                // look at it.
-                this.m_smbMgr.WriteWord(this.SlaveAddress, this.ClockOffset, (ushort)dwReqRegValue);
+                bRC = this.m_smbMgr.WriteWord(this.SlaveAddress, this.ClockOffset, (ushort)dwReqRegValue);
             }
             catch
             {
