@@ -495,6 +495,12 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                         {
                             arrIndex.Add(iIndex);
                         }
+
+                        // A zero-increment range gives a single value.
+                        if (tvrRange.Increment == 0)
+                        {
+                            break;
+                        }
                     }
                 }
             }
