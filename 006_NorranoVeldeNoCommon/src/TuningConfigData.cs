@@ -3,6 +3,7 @@ namespace Norrano.VeldeNo.Common
 	using System;
 	using System.Collections.Generic;
 	using System.Globalization;
+	using System.Linq;
 
 	/// <summary>
 	/// Serializable setting that stores raw values checked against ValueRanges, instead of indexes
@@ -102,8 +103,8 @@ namespace Norrano.VeldeNo.Common
 		}
 
 		/// <summary>
-		/// Text fields compare without case. ValueRanges compares by list reference, so even a
-		/// clone of the same object is not equal. other must not be null.
+		/// Text fields compare without case. ValueRanges compares range by range, so a clone is
+		/// equal. other must not be null.
 		/// </summary>
 		public virtual bool Equals(TuningConfigData other)
 		{
@@ -124,7 +125,7 @@ namespace Norrano.VeldeNo.Common
 			if ( Type != other.Type )
 				return bResult;
 
-			if (!ValueRanges.Equals(other.ValueRanges))
+			if (!ValueRanges.SequenceEqual(other.ValueRanges))
 				return bResult;
 
 			if ( CurrentValue != other.CurrentValue )
