@@ -3,6 +3,7 @@ namespace Norrano.VeldeNo.Common.Overclock.Memory
     using System;
     using System.Collections.Generic;
     using System.Globalization;
+    using System.Linq;
 
     /// <summary>
     /// One stretch of allowed raw values, BaseValue through MaximumValue in steps of Increment; the
@@ -108,9 +109,8 @@ namespace Norrano.VeldeNo.Common.Overclock.Memory
             if (this.Channel != other.Channel) { return _result; }
             if (this.Register != other.Register) { return _result; }
             if (String.Compare(this.Hint, other.Hint, true, CultureInfo.InvariantCulture) != 0) { return _result; }
-            // The range lists are compared by reference, so a Clone result never equals its
-            // source.
-            if (this.ValueRanges != other.ValueRanges) { return _result; }
+            // The range lists are compared range by range, so a Clone result equals its source.
+            if (!this.ValueRanges.SequenceEqual(other.ValueRanges)) { return _result; }
             if (this.CurrentValue != other.CurrentValue) { return _result; }
             if (this.ChannelIndex != other.ChannelIndex) { return _result; }
             if (this.IsEditable != other.IsEditable) { return _result; }
