@@ -57,10 +57,11 @@ namespace Norrano.WmiAcpi.Overclock.Buttons
             // consulted and IsSupported stays true.
             if (pValue > 0)
             {
-                // Bit 0 is OC buttons, bit 1/4/5 eco-turbo. Any one of them keeps the panel
-                // supported, e.g. Capability 0x10 is supported and 0x04 alone is not.
+                // Bit 0 is OC buttons, bit 2 the EC panel, bit 1/4/5 eco-turbo. Any one of them
+                // keeps the panel supported, e.g. Capability 0x04 alone is supported.
                 IsSupported = ((Capability & (1 << 0)) == (1 << 0)) ||
                               ((Capability & (1 << 1)) == (1 << 1)) ||
+                              ((Capability & (1 << 2)) == (1 << 2)) ||
                               ((Capability & (1 << 4)) == (1 << 4)) ||
                               ((Capability & (1 << 5)) == (1 << 5));
             }
