@@ -341,10 +341,14 @@ namespace Norrano.Win32.Processor.Amd
             }
             catch (Exception e)
             {
-                // Exceptions are written to the console and swallowed, so the returned status may
-                // still be 0 after a failed copy. The finally block frees the unmanaged block
-                // either way.
+                // Exceptions are written to the console and swallowed; the caller gets a nonzero
+                // status instead of success. The finally block frees the unmanaged block either
+                // way.
                 Console.WriteLine(e);
+                if (status == 0)
+                {
+                    status = 1;
+                }
             }
             finally
             {
