@@ -97,9 +97,8 @@ namespace Norrano.VeldeNo.PowerManagement.Voltage.USB.WMI
                 uiApplicationID = Convert.ToUInt32(item.ApplicationId);
 
                 newVoltageParameterTypes = VoltageParameterTypes.Unknown;
-                // The returned success is overwritten by later writes; only the parameter type
-                // decides what happens.
-                bResult = RetrieveVoltageParameterType(uiApplicationID, out newVoltageParameterTypes);
+                // The lookup result does not affect the return value; only a write sets it.
+                RetrieveVoltageParameterType(uiApplicationID, out newVoltageParameterTypes);
 
                 switch (newVoltageParameterTypes)
                 {
