@@ -224,10 +224,10 @@ namespace Norrano.FastBoot
             }
             else if (deviceDescription.Attribute.bIndexBaseValue)
             {
-                EasyValueRange valueRange = deviceDescription.ValueRanges[0];
+                EasyValueRange valueRange = (deviceDescription.ValueRanges.Count > 0) ? deviceDescription.ValueRanges[0] : null;
                 // Only ID 1 below 0x1f40 is rescaled. Every other index-based ID keeps its raw
                 // index.
-                if ((pTunningConfigData.ApplicationId == 1) && (deviceDescription.CurrentValue < 0x1f40L))
+                if ((pTunningConfigData.ApplicationId == 1) && (deviceDescription.CurrentValue < 0x1f40L) && (valueRange != null))
                 {
                     // A value below the step size is taken as an option index. The Auto and Normal
                     // option slots are removed first, then the result is scaled into the first
