@@ -142,8 +142,8 @@ namespace Norrano.VeldeNo.PowerManagement.Protections.Intel
                     foreach (PowerRegisterAddressDescription subItem in item.SettingAddress)
                     {
                         vInput = 0;
-                        // A failed read still adds a byte, keeping the buffer the same length as
-                        // SettingAddress so each byte stays matched to its address.
+                        // A failed read stops the loop, and the register is then skipped, so no
+                        // value is built from an incomplete list.
                         bRet = m_smbusCommandManager.ReadByte(item.SlaveAddress, subItem.Address, out vInput);
                         if (bRet)
                         {
@@ -151,10 +151,14 @@ namespace Norrano.VeldeNo.PowerManagement.Protections.Intel
                         }
                         else
                         {
-                            readVoltageValues.Add(vInput);
+                            break;
                         }
                     }
 
+                    if (readVoltageValues.Count != item.SettingAddress.Count)
+                    {
+                        continue;
+                    }
                     TuningConfigData ttrretret = null;
                     bRet = GenerateVoltageProtectionTuningConfigData(item, readVoltageValues, out ttrretret);
                     if ((bRet) && (ttrretret != null))
