@@ -187,8 +187,8 @@ namespace Norrano.VeldeNo.PowerManagement.Protections.Intel
         }
 
         /// <summary>
-        /// Returns true once the loop finishes, even if some entries were skipped or their writes
-        /// failed. Only entries of a supported type whose ApplicationId matches a register are
+        /// Returns false when a lookup or a register write of an entry failed; skipped entries do
+        /// not count. Only entries of a supported type whose ApplicationId matches a register are
         /// written.
         /// </summary>
         public override bool Write(List<SaveTunningConfigData> newSaveTuningConfigDatas)
@@ -201,6 +201,7 @@ namespace Norrano.VeldeNo.PowerManagement.Protections.Intel
             Boolean notExist = false;
             Mutex mutex = null;
             Boolean initiallyOwned = false;
+            Boolean writeFailed = false;
 
             if ((newSaveTuningConfigDatas == null) || (newSaveTuningConfigDatas.Count == 0))
             {
@@ -264,6 +265,10 @@ namespace Norrano.VeldeNo.PowerManagement.Protections.Intel
                                         values.Add(Convert.ToByte(calculatedValueElement));
                                     }
                                 }
+                                else
+                                {
+                                    writeFailed = true;
+                                }
                             }
 
                             // isSuccessful can still hold the result of an earlier entry. The
@@ -274,6 +279,10 @@ namespace Norrano.VeldeNo.PowerManagement.Protections.Intel
                                 if (values.Count != 0)
                                 {
                                     isSuccessful = this.Write2PowerRegister(this.m_powerRegisters[indexOf], values);
+                                    if (!isSuccessful)
+                                    {
+                                        writeFailed = true;
+                                    }
                                 }
                             }
                         }
@@ -284,7 +293,7 @@ namespace Norrano.VeldeNo.PowerManagement.Protections.Intel
                 {
                     this.LockPassword(this.m_powerRegisters);
                 }
-                isSuccessful = true;
+                isSuccessful = !writeFailed;
             }
             catch
             {
