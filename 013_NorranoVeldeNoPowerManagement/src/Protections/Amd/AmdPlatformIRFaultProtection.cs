@@ -163,19 +163,20 @@ namespace Norrano.VeldeNo.PowerManagement.Protections.Amd
 						{
 
 							default:
-								// A failed read still adds a byte, so the byte count always
-								// matches SettingAddress and the conversion keeps its shape.
+								// A failed read adds no byte, and the register is then
+								// skipped, so no value is built from an incomplete list.
 								isOK = m_smbusCommandManager.ReadByte(ctmpWrapperPhaseSetting.SlaveAddress, ctmpWrapperPhaseRegister.Address, out byteValue);
-								if (isOK == false)
-								{
-									pCurrentPowerRegisterValues.Add(byteValue);
-								}
-								else
+								if (isOK == true)
 								{
 									pCurrentPowerRegisterValues.Add(byteValue);
 								}
 								break;
 						}
+					}
+
+					if (pCurrentPowerRegisterValues.Count != ctmpWrapperPhaseSetting.SettingAddress.Count)
+					{
+						continue;
 					}
 
 					TuningConfigData tmpTuningConfigData = null;
@@ -236,6 +237,7 @@ namespace Norrano.VeldeNo.PowerManagement.Protections.Amd
 			bool createdNew = false;
 			Mutex mutex = null;
 			bool initialOwner = false;
+			bool writeFailed = false;
 
 			if (newSaveTuningConfigDatas == null || newSaveTuningConfigDatas.Count == 0)
 			{
@@ -317,6 +319,10 @@ namespace Norrano.VeldeNo.PowerManagement.Protections.Amd
 								pNewDataAryBytes.Add(Convert.ToByte(tmpByteValue));
 							}
 						}
+						else
+						{
+							writeFailed = true;
+						}
 					}
 
 					// isOK may carry over from an earlier entry, so the empty-buffer check is what
@@ -329,6 +335,10 @@ namespace Norrano.VeldeNo.PowerManagement.Protections.Amd
 					// 寫入實體設定值到目標晶片中
 					// Write Tirgger
 					isOK = Write2PowerRegister(m_powerRegisters[targetIndex], pNewDataAryBytes);
+					if (isOK == false)
+					{
+						writeFailed = true;
+					}
 				}
 
 				if(isRegisterLocked == true)
@@ -337,8 +347,8 @@ namespace Norrano.VeldeNo.PowerManagement.Protections.Amd
                 }
 
 
-				// True means the loop completed, not that every entry was written.
-				isOK = true;
+				// False when a lookup or a register write of an entry failed.
+				isOK = !writeFailed;
 			}
 			catch { isOK = false; }
 			finally
