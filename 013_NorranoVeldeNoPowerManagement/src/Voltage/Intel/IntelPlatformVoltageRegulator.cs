@@ -157,18 +157,22 @@ namespace Norrano.VeldeNo.PowerManagement.Voltage.Intel
                     rawDataList.Clear();
                     foreach (PowerRegisterAddressDescription pAddressDescription in pPowerRegister.SettingAddress)
                     {
-                        // Reset so a failed read still contributes a byte and keeps later bytes at
-                        // their expected positions.
+                        // A failed read stops the loop, and the register is then skipped, so no
+                        // value is built from an incomplete list.
                         rawData = 0;
                         isOK = m_smbusCommandManager.ReadByte(pPowerRegister.SlaveAddress, pAddressDescription.Address, out rawData);
                         if (!isOK)
                         {
-                            rawDataList.Add(rawData);
+                            break;
                         }
                         else
                         {
                             rawDataList.Add(rawData);
                         }
+                    }
+                    if (rawDataList.Count != pPowerRegister.SettingAddress.Count)
+                    {
+                        continue;
                     }
                     #endregion
                     #region Generate TuningConfigData for one power register
@@ -246,14 +250,14 @@ namespace Norrano.VeldeNo.PowerManagement.Voltage.Intel
         }
         /// <summary>
         /// Only entries of type Voltage whose ApplicationId matches a placed register are written,
-        /// and the rest are ignored. The per-entry results are overwritten by the final assignment.
-        /// True therefore means only that the sequence completed without an exception.
+        /// and the rest are ignored. False when the write of a matched entry failed.
         /// </summary>
         public override bool Write(List<SaveTunningConfigData> newSaveTuningConfigDatas)
         {
             bool isOK = false;
             int idx = -1;
             bool isIRPSupport = false;
+            bool isWriteFailed = false;
             if (newSaveTuningConfigDatas.Count == 0)
             {
                 return isOK;
@@ -313,6 +317,8 @@ namespace Norrano.VeldeNo.PowerManagement.Voltage.Intel
                         idx = PowerRegisterFinder.IndexOf(m_powerRegisters, pSaveTuningConfigData.ApplicationId);
                         if (idx != -1)
                         {
+                            // Formula types that are not written below leave the entry as done.
+                            isOK = true;
                             switch (m_powerRegisters[idx].FormulaType)
                             {
                                 case PowerRegisterFormulaTypes.IndexNumericLookupTable:
@@ -332,6 +338,10 @@ namespace Norrano.VeldeNo.PowerManagement.Voltage.Intel
                                     }
                                 default:
                                     break;
+                            }
+                            if (!isOK)
+                            {
+                                isWriteFailed = true;
                             }
                         }
                     }
@@ -359,7 +369,7 @@ namespace Norrano.VeldeNo.PowerManagement.Voltage.Intel
                     }
                 }
                 #endregion
-                isOK = true;
+                isOK = !isWriteFailed;
             }
             catch
             {
