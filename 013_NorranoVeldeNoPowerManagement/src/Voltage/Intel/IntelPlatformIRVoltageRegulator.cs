@@ -135,19 +135,22 @@ namespace Norrano.VeldeNo.PowerManagement.Voltage.Intel
                     {
                         value = 0;
                         result = m_smbusCommandManager.ReadByte(powerRegister.SlaveAddress, addrItem.Address, out value);
-                        // The byte is appended whether or not ReadByte succeeded, so position N in
-                        // powerRegisterPartValues always matches the Nth SettingAddress entry. On
-                        // a failed read the slot holds whatever ReadByte left in value.
+                        // A failed read stops the loop, and the register is then skipped, so no
+                        // value is built from an incomplete list.
                         if (result)
                         {
                             powerRegisterPartValues.Add(value);
                         }
                         else
                         {
-                            powerRegisterPartValues.Add(value);
+                            break;
                         }
                     }
 
+                    if (powerRegisterPartValues.Count != powerRegister.SettingAddress.Count)
+                    {
+                        continue;
+                    }
                     TuningConfigData tuningConfigData = null;
                     switch (powerRegister.FormulaType)
                     {
@@ -212,6 +215,7 @@ namespace Norrano.VeldeNo.PowerManagement.Voltage.Intel
         {
             bool result = false;
             int powerRegisterIndex = -1;
+            bool writeFailed = false;
 
             bool previousUnlock = false;
 
@@ -274,10 +278,12 @@ namespace Norrano.VeldeNo.PowerManagement.Voltage.Intel
                         case PowerRegisterFormulaTypes.MultiplyBySteping:
                         case PowerRegisterFormulaTypes.LeftShift1bitFirstArrayAndAddTogether:
                             result = Write2PowerRegister(m_powerRegisters[powerRegisterIndex], saveTunningConfigData);
+                            writeFailed |= !result;
                             break;
                         case PowerRegisterFormulaTypes.IndexNumericLookupTable:
                         case PowerRegisterFormulaTypes.IndexNumericLookupTableBySteping5:
                             result = Write2PowerRegister4IndexNumericLookupTable(m_powerRegisters[powerRegisterIndex], saveTunningConfigData);
+                            writeFailed |= !result;
                             break;
                     }
                 }
@@ -287,9 +293,8 @@ namespace Norrano.VeldeNo.PowerManagement.Voltage.Intel
                     LockPassword(m_powerRegisters);
                 }
 
-                // Per-item results are overwritten here. Write returns true whenever no exception
-                // occurred, even if some items could not be written.
-                result = true;
+                // False when the write of a matched item failed.
+                result = !writeFailed;
             }
             catch
             {
