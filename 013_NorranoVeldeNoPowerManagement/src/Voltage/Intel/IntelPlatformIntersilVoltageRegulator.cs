@@ -151,15 +151,15 @@ namespace Norrano.VeldeNo.PowerManagement.Voltage.Intel
                             {
                                 tmpByte = 0;
                                 result = this.m_smbusCommandManager.ReadByte(powerRegisterItem.SlaveAddress, addressDescriptionItem.Address, out tmpByte);
-                                // A failed read still adds the value, so each list keeps one entry
-                                // per address.
+                                // A failed read stops the loop, and the register is then skipped,
+                                // so no value is built from an incomplete list.
                                 if (result)
                                 {
                                     byteValues.Add(tmpByte);
                                 }
                                 else
                                 {
-                                    byteValues.Add(tmpByte);
+                                    break;
                                 }
                             }
                             break;
@@ -176,11 +176,13 @@ namespace Norrano.VeldeNo.PowerManagement.Voltage.Intel
                                 }
                                 else
                                 {
-                                    wordValues.Add(tmpWord);
+                                    break;
                                 }
                             }
                             break;
                     }
+
+                    if ((powerRegisterItem.AccessMode == PowerRegisterAccessModes.Byte ? byteValues.Count : wordValues.Count) != powerRegisterItem.SettingAddress.Count) { continue; }
 
                     TuningConfigData voltageData = null;
 
@@ -274,6 +276,7 @@ namespace Norrano.VeldeNo.PowerManagement.Voltage.Intel
         public override bool Write(List<SaveTunningConfigData> newSaveTuningConfigDatas)
         {
             bool result = false;
+            bool writeFailed = false;
             int tmpFindPowerRegisterObjectIndex = -1;
             bool newCreate = false;
             Mutex storageAccessMutexObject = null;
@@ -312,7 +315,7 @@ namespace Norrano.VeldeNo.PowerManagement.Voltage.Intel
                         case PowerRegisterFomular.PowerRegisterFormulaTypes.MultiplyBySteping5:
                         case PowerRegisterFomular.PowerRegisterFormulaTypes.MultiplyBySteping10:
                             result = this.Write2PowerRegister(this.m_powerRegisters[tmpFindPowerRegisterObjectIndex], saveTuningConfigDataItem);
-                            if (!result) { continue; }
+                            if (!result) { writeFailed = true; continue; }
                             break;
 
                         // Index-table formulas write a table index rather than a calculated
@@ -320,6 +323,7 @@ namespace Norrano.VeldeNo.PowerManagement.Voltage.Intel
                         case PowerRegisterFomular.PowerRegisterFormulaTypes.IndexNumericLookupTable:
                         case PowerRegisterFomular.PowerRegisterFormulaTypes.IndexNumericLookupTableBySteping5:
                             result = this.Write2PowerRegister4IndexNumericLookupTable(this.m_powerRegisters[tmpFindPowerRegisterObjectIndex], saveTuningConfigDataItem);
+                            if (!result) { writeFailed = true; }
                             break;
 
                         case PowerRegisterFomular.PowerRegisterFormulaTypes.LookupTable:
@@ -328,9 +332,8 @@ namespace Norrano.VeldeNo.PowerManagement.Voltage.Intel
                     }
                 }
 
-                // The method returns true after the loop unless an exception was thrown, whatever
-                // the individual writes returned.
-                result = true;
+                // False when the write of a matched entry failed.
+                result = !writeFailed;
             }
             catch
             {
