@@ -145,6 +145,7 @@ namespace Norrano.VeldeNo.PowerManagement.Voltage.USB.Intel
             double dSourceValue = 0.0;
             List<IndexNumericLookupItem> listIndexLookupTable = null;
             int iIndex = 0;
+            bool bWriteFailed = false;
 
             if (newSaveTuningConfigDatas.Count == 0)
             { return bResult; }
@@ -193,6 +194,8 @@ namespace Norrano.VeldeNo.PowerManagement.Voltage.USB.Intel
                         bResult = Write2PowerRegister(m_powerRegisters[iIndexFound], Convert.ToByte(listIndexLookupTable[iIndex].Index));
                         if (bResult)
                         { EnableUsbPower(item.ApplicationId, true); }
+                        else
+                        { bWriteFailed = true; }
                     }
                     else
                     {
@@ -205,8 +208,8 @@ namespace Norrano.VeldeNo.PowerManagement.Voltage.USB.Intel
                     }
                 }
 
-                // Per-item failures are not reported; only an exception gives false.
-                bResult = true;
+                // False when the register write of a matched item failed.
+                bResult = !bWriteFailed;
             }
             catch
             {
