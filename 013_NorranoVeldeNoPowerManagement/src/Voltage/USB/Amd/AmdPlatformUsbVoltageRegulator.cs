@@ -203,6 +203,7 @@ namespace Norrano.VeldeNo.PowerManagement.Voltage.USB.Amd
             double dConvertedValue = 0.0;
             List<IndexNumericLookupItem> pTable = null;
             int iFind = 0;
+            bool bWriteFailed = false;
 
             // newSaveTuningConfigDatas must not be null; no null check comes before Count.
             if (newSaveTuningConfigDatas.Count == 0)
@@ -270,6 +271,10 @@ namespace Norrano.VeldeNo.PowerManagement.Voltage.USB.Amd
                                             // GPIO state unchanged.
                                             EnableUsbPower(pNewData.ApplicationId, true);
                                         }
+                                        else
+                                        {
+                                            bWriteFailed = true;
+                                        }
                                     }
                                     else
                                     {
@@ -285,9 +290,8 @@ namespace Norrano.VeldeNo.PowerManagement.Voltage.USB.Amd
                         }
                     }
                 }
-                // Like Read, this reports success even if individual entries were skipped or their
-                // writes failed.
-                bRet = true;
+                // Skipped entries do not count; a failed register write gives false.
+                bRet = !bWriteFailed;
             }
             catch
             {
