@@ -588,7 +588,7 @@ namespace Norrano.EasyFunctions
                     return;
                 }
                 // skip 24 reserved bytes
-                br.ReadChars(24);
+                br.ReadBytes(24);
 
                 ulong attribute = 0;
                 ushort application_classification = 0;
@@ -748,7 +748,7 @@ namespace Norrano.EasyFunctions
         private bool RetrieveUnitString(ref byte[] stringBuffer, out string pVal)
         {
             bool bSuccessor = false;
-            pVal = stringBuffer.ToString();
+            pVal = System.Text.Encoding.Unicode.GetString(stringBuffer).TrimEnd('\0');
 
             return bSuccessor;
         }
