@@ -27,8 +27,10 @@ namespace Norrano.EasyFunctions.Utilities
 				// bitness, so a 32-bit process on 64-bit Windows sees the redirected 32-bit view.
 				RegistryKey registryKey = RegistryKey.OpenBaseKey(hKey, RegistryView.Default);
 				RegistryKey registryKey2 = registryKey.OpenSubKey(subKey);
-				// OpenSubKey returns null for a missing subkey, so this call then throws
-				// NullReferenceException instead of returning false.
+				if (registryKey2 == null)
+				{
+					return result;
+				}
 				string[] valueNames = registryKey2.GetValueNames();
 				if (valueNames.Count<string>() != 0)
 				{
