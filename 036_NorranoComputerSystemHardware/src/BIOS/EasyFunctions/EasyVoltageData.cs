@@ -558,7 +558,7 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyFunctions
                 }
                 // 8 signature chars plus 24 skipped bytes make up the 32-byte header, so the first
                 // descriptor starts at offset 32.
-                pBinaryReader.ReadChars(24);
+                pBinaryReader.ReadBytes(24);
                 UInt64 attrValue = 0;
                 UInt16 classification = 0;
                 UInt32 rangeCount = 0;
@@ -699,7 +699,7 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyFunctions
                 }
                 // Skips the rest of the 32-byte header. The checksum is not verified against the
                 // data.
-                pBinaryReader.ReadChars(24);
+                pBinaryReader.ReadBytes(24);
                 UInt64 attrValue = 0;
                 UInt16 classification = 0;
                 UInt32 rangeCount = 0;
