@@ -611,7 +611,7 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods
 
                 // Together with the 8 signature characters, this skips the rest of the 32-byte
                 // header.
-                pBinaryReader.ReadChars(24);
+                pBinaryReader.ReadBytes(24);
 
                 UInt64	val                     = 0;
                 UInt16	uClassification         = 0x0000;
@@ -770,7 +770,7 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods
                 {
                     return ;
                 }
-                pBinaryReader.ReadChars(24);
+                pBinaryReader.ReadBytes(24);
 
 				UInt64	val                     = 0x0000000000000000;
                 UInt16	uClassification         = 0x0000;
