@@ -28,7 +28,7 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods
                         return;
                     }
                     this.SwSmiPort = iPort;
-                    this.Supported = true;
+                    this.Supported = false;
 
                     if (!RetrieceAttribute(CMD_INDEX_EZVOLT, this.SwSmiPort, out ulAddr))
                     {
