@@ -301,9 +301,7 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods
                 {
                     SwSmiPort = smiPort;
 
-                    // This is set early so that Supported already stands if RetrieceAttribute
-                    // fails and the constructor returns.
-                    Supported = true;
+                    Supported = false;
 
                     if (!RetrieceAttribute(
                                 CMD_INDEX_EZVOLT,       // cmdIndex
