@@ -247,8 +247,7 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods
         }
 
         /// <summary>
-        /// Always returns 0, even after the manager writes the file. A missing manager or a blank
-        /// path skips the write.
+        /// A missing manager or a blank path skips the write and returns 0.
         /// </summary>
         public int WriteAllBytes(string filePath)
         {
@@ -261,7 +260,7 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods
 
             try
             {
-                m_easyVoltageDataMgr.WriteAllBytes(filePath);
+                writeBytes = m_easyVoltageDataMgr.WriteAllBytes(filePath);
             }
             catch
             {
