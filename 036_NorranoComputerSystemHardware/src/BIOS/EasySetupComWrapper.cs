@@ -236,11 +236,9 @@ namespace Norrano.ComputerSystemHardware.BIOS
         /// File write
         /// </summary>
         /// <param name="filePath">File path</param>
-        /// <returns>Always 0</returns>
+        /// <returns>The data manager's result, or 0 when nothing is written</returns>
         public int WriteAllBytes(string filePath)
         {
-            // Nothing ever assigns this, so the return value is 0 on every path, including success
-            // and each early exit.
             int uiFileSize = 0;
             if(null == m_easySetupDataMgr)
                 return uiFileSize;
@@ -250,7 +248,7 @@ namespace Norrano.ComputerSystemHardware.BIOS
                 return uiFileSize;
             try
             {
-                m_easySetupDataMgr.WriteAllBytes(filePath);
+                uiFileSize = m_easySetupDataMgr.WriteAllBytes(filePath);
             }
             catch(Exception)
             {
