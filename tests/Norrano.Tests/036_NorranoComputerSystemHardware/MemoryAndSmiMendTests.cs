@@ -1,0 +1,51 @@
+using System.Collections.Generic;
+using Norrano.ComputerSystemHardware.BIOS;
+using Norrano.ComputerSystemHardware.Memory;
+using Norrano.ComputerSystemHardware.Memory.ExtremeMemoryProfile;
+using Norrano.ComputerSystemHardware.Memory.ExtremeMemoryProfile.DDR4;
+using Xunit;
+
+namespace Norrano.Tests.ComputerSystemHardware
+{
+    /// <summary>
+    /// 036 over the stand-in board (stubs/board.ini): DDR4 modules whose SPD carries XMP profile 1, and
+    /// the firmware's SMI function 100 (fan group) but no LED group.
+    /// </summary>
+    [Collection("Stand-in board")]
+    public class MemoryAndSmiMendTests
+    {
+        [Fact]
+        public void WithoutTheLookup_ADetectedProfileIsDetectedAgain()
+        {
+            DDR4ExtremeMemoryProfile profile = new DDR4ExtremeMemoryProfile();
+            profile.GetSupportStatus(out ExtremeMemoryProfileOptions first);
+
+            profile.GetSupportStatus(false, out ExtremeMemoryProfileOptions again);
+
+            Assert.Equal(ExtremeMemoryProfileOptions.XMP1, again);
+        }
+
+        [Fact]
+        public void ModulesWithDifferentSingleProfilesHaveNoCommonProfile()
+        {
+            List<MemorySPDInfo> modules = new List<MemorySPDInfo>
+            {
+                new MemorySPDInfo { XMP_Count = 1, XMP1_Support = 1 },
+                new MemorySPDInfo { XMP_Count = 1, XMP2_Support = 1 },
+            };
+
+            Assert.True(ExtremeMemoryProfileConverter.FindExtremeMemoryProfileOption(modules, out ExtremeMemoryProfileOptions common));
+            Assert.Equal(ExtremeMemoryProfileOptions.None, common);
+        }
+
+        [Fact]
+        public void AGroupTheFirmwareDoesNotServeIsReportedAsFailed()
+        {
+            Assert.True(SMIGroupIdentification.Instance.GetSmartFanGroupNumber(out ulong fanGroup));
+            Assert.Equal(0x40050607ul, fanGroup);
+
+            Assert.False(SMIGroupIdentification.Instance.GetLedGroupNumber(out ulong ledGroup));
+            Assert.Equal(0ul, ledGroup);
+        }
+    }
+}
