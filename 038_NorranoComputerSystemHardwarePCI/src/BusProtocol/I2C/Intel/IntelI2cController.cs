@@ -1246,15 +1246,16 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C.Intel
 
         /// <summary>
         /// Waits for room in the transmit FIFO, then queues one byte, with STOP when
-        /// sourceNeedStopBit is VAL_LAST_BYTE. The wait has no timeout: it ends only when the FIFO
-        /// has room or an abort is seen. After an abort the abort is cleared and DeviceError is
-        /// returned without writing the byte.
+        /// sourceNeedStopBit is VAL_LAST_BYTE. The wait ends when the FIFO has room, an abort is
+        /// seen, or after VAL_COMMON_TIMEOUT ms with BusBusyTimeout. After an abort the abort is
+        /// cleared and DeviceError is returned without writing the byte.
         /// </summary>
         protected I2CTransferStatus I2cSentFifo(UnsafeMemoryStream sourceMemoryStreamer, uint sourceData, uint sourceNeedStopBit)
         {
             I2CStatus status = null;
             uint uiAddress = VAL_R_I2C_DATA_CMD;
             uint uiValue = 0;
+            System.Diagnostics.Stopwatch stopWatch = System.Diagnostics.Stopwatch.StartNew();
             for (; ; )
             {
 
@@ -1273,6 +1274,10 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C.Intel
                     if (status.TransmitFIFONotFull == true)
                     {
                         break;
+                    }
+                    if (stopWatch.ElapsedMilliseconds > VAL_COMMON_TIMEOUT)
+                    {
+                        return (I2CTransferStatus.BusBusyTimeout);
                     }
                     this.DelayWait(VAL_FIFO_WRITE_DELAY);
                 }
