@@ -290,11 +290,11 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.SystemManagementBus
                 //
 
                 // <DEVIL HACK>
-                if (smbStatus != SMBusStatus.InUse)
+                if (busMutex != null && smbStatus != SMBusStatus.InUse)
                 {
-                    // Skipped only when the last status is InUse, so another user's in-progress
-                    // transaction is not cleared. Every other outcome, including early returns,
-                    // clears the status before the mutex is released.
+                    // Skipped when no mutex is held or the last status is InUse, so another
+                    // user's in-progress transaction is not cleared. Every other outcome, including
+                    // early returns, clears the status before the mutex is released.
                     DeepClearHostStatusRegister(VAL_RETRY_MAX_DEEP_CLEAR_HOST_STATUS_REGISTER_COUNT);
                 }
 
@@ -325,8 +325,8 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.SystemManagementBus
             Byte byteHD0 = 0;
             Byte byteTsa = 0;
             Byte byteHcmd = 0;
-            // Starts as HostBusy rather than Ready. If the mutex wait fails, finally still runs
-            // the deep clear, because HostBusy is not InUse.
+            // Starts as HostBusy rather than Ready, so an exit before the status checks still gets
+            // the deep clear once the mutex is held, because HostBusy is not InUse.
             SMBusStatus smbStatus = SMBusStatus.HostBusy;
             Mutex busMutex = null;
 
@@ -421,7 +421,7 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.SystemManagementBus
             finally
             {
                 // <DEVIL HACK>
-                if (smbStatus != SMBusStatus.InUse)
+                if (busMutex != null && smbStatus != SMBusStatus.InUse)
                 {
                     DeepClearHostStatusRegister(VAL_RETRY_MAX_DEEP_CLEAR_HOST_STATUS_REGISTER_COUNT);
                 }
@@ -570,7 +570,7 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.SystemManagementBus
                 //
 
                 // <DEVIL HACK>
-                if (smbStatus != SMBusStatus.InUse)
+                if (busMutex != null && smbStatus != SMBusStatus.InUse)
                 {
                     DeepClearHostStatusRegister(VAL_RETRY_MAX_DEEP_CLEAR_HOST_STATUS_REGISTER_COUNT);
                 }
@@ -688,7 +688,7 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.SystemManagementBus
             finally
             {
                 // <DEVIL HACK>
-                if (smbStatus != SMBusStatus.InUse)
+                if (busMutex != null && smbStatus != SMBusStatus.InUse)
                 {
                     DeepClearHostStatusRegister(VAL_RETRY_MAX_DEEP_CLEAR_HOST_STATUS_REGISTER_COUNT);
                 }
@@ -874,7 +874,7 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.SystemManagementBus
             finally
             {
                 // <DEVIL HACK>
-                if (smbStatus != SMBusStatus.InUse)
+                if (busMutex != null && smbStatus != SMBusStatus.InUse)
                 {
                     DeepClearHostStatusRegister(VAL_RETRY_MAX_DEEP_CLEAR_HOST_STATUS_REGISTER_COUNT);
                 }
@@ -1048,7 +1048,7 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.SystemManagementBus
             finally
             {
                 // <DEVIL HACK>
-                if (smbStatus != SMBusStatus.InUse)
+                if (busMutex != null && smbStatus != SMBusStatus.InUse)
                 {
                     DeepClearHostStatusRegister(VAL_RETRY_MAX_DEEP_CLEAR_HOST_STATUS_REGISTER_COUNT);
                 }
@@ -1181,7 +1181,7 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.SystemManagementBus
             finally
             {
                 // <DEVIL HACK>
-                if (smbStatus != SMBusStatus.InUse)
+                if (busMutex != null && smbStatus != SMBusStatus.InUse)
                 {
                     DeepClearHostStatusRegister(VAL_RETRY_MAX_DEEP_CLEAR_HOST_STATUS_REGISTER_COUNT);
                 }
