@@ -252,10 +252,10 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C
                 //
                 // Clear HOST_STAT register if not found InUse during Final Stage of Transmission
                 //
-                if (smbusStatus != SMBusStatus.InUse)
+                if (systemMutex != null && smbusStatus != SMBusStatus.InUse)
                 {
-                    // Skipped only when the last check saw InUse, so a host status owned by
-                    // another user of the bus is not cleared.
+                    // Skipped when no mutex is held or the last check saw InUse, so a host status
+                    // owned by another user of the bus is not cleared.
                     DeepClearHostStatusRegister(200);
                 }
 
@@ -430,7 +430,7 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C
                 //
                 // Clear HOST_STAT register if not found InUse during Final Stage of Transmission
                 //
-                if (smbusStatus != SMBusStatus.InUse)
+                if (systemMutex != null && smbusStatus != SMBusStatus.InUse)
                 {
                     DeepClearHostStatusRegister(200);
                 }
@@ -601,9 +601,9 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C
                 //
                 // Clear HOST_STAT register if not found InUse during Final Stage of Transmission
                 //
-                if (smbusStatus != SMBusStatus.InUse)
+                if (systemMutex != null && smbusStatus != SMBusStatus.InUse)
                 {
-                    // Skipped only when the last check saw InUse.
+                    // Skipped when no mutex is held or the last check saw InUse.
                     DeepClearHostStatusRegister(200);
                 }
 
@@ -769,9 +769,9 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C
                 //
                 // Clear HOST_STAT register if not found InUse during Final Stage of Transmission
                 //
-                if (smbusStatus != SMBusStatus.InUse)
+                if (systemMutex != null && smbusStatus != SMBusStatus.InUse)
                 {
-                    // Skipped only when the last check saw InUse.
+                    // Skipped when no mutex is held or the last check saw InUse.
                     DeepClearHostStatusRegister(200);
                 }
 
@@ -998,9 +998,9 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C
                     //
                     // Clear HOST_STAT register if not found InUse during Final Stage of Transmission
                     //
-                    if (smbusStatus != SMBusStatus.InUse)
+                    if (systemMutex != null && smbusStatus != SMBusStatus.InUse)
                     {
-                        // Skipped only when the completion check saw InUse.
+                        // Skipped when no mutex is held or the completion check saw InUse.
                         DeepClearHostStatusRegister(200);
                     }
 
@@ -1213,9 +1213,9 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C
                     //
                     // Clear HOST_STAT register if not found InUse during Final Stage of Transmission
                     //
-                    if (smbusStatus != SMBusStatus.InUse)
+                    if (systemMutex != null && smbusStatus != SMBusStatus.InUse)
                     {
-                        // Skipped only when the InUse check reported InUse.
+                        // Skipped when no mutex is held or the InUse check reported InUse.
                         DeepClearHostStatusRegister(200);
                     }
 
@@ -1479,9 +1479,9 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C
                     //
                     // Clear HOST_STAT register if not found InUse during Final Stage of Transmission
                     //
-                    if (smbusStatus != SMBusStatus.InUse)
+                    if (systemMutex != null && smbusStatus != SMBusStatus.InUse)
                     {
-                        // Skipped only when the last check saw InUse.
+                        // Skipped when no mutex is held or the last check saw InUse.
                         DeepClearHostStatusRegister(200);
                     }
 
@@ -1676,9 +1676,9 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C
                     //
                     // Clear HOST_STAT register if not found InUse during Final Stage of Transmission
                     //
-                    if (smbusStatus != SMBusStatus.InUse)
+                    if (systemMutex != null && smbusStatus != SMBusStatus.InUse)
                     {
-                        // Skipped only when the InUse check reported InUse.
+                        // Skipped when no mutex is held or the InUse check reported InUse.
                         DeepClearHostStatusRegister(200);
                     }
 
