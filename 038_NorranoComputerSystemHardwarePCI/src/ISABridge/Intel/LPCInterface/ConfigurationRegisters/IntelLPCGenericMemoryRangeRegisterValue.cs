@@ -61,7 +61,7 @@ namespace Norrano.ComputerSystemHardware.PCI.ISABridge.Intel.LPCInterface.Config
             int whichBit = 0;
             ushort enable = 0x0001;    // default : the first bit
 
-            if (Value == 0) return retValue;
+            if (Value == 0 && !bEnable) return retValue;
             if (targetField != IntelBIOSDecodeEnableFieldTypes.Disable_FWH)
                 whichBit = (int)targetField;
 
