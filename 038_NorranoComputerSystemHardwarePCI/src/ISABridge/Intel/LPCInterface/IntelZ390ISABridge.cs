@@ -126,6 +126,7 @@ namespace Norrano.ComputerSystemHardware.PCI.ISABridge.Intel.LPCInterface
             uint updBase = 0;
             uint hwmBase = 0;
             bool bReset80 = false;
+            byte formerIndexPortValue = 0xFF;
             UnsafeMemoryStream configurationSpaceMemoryAccess = null;
 
             pConfigurationBaseAddress = 0;
@@ -149,7 +150,8 @@ namespace Norrano.ComputerSystemHardware.PCI.ISABridge.Intel.LPCInterface
 
                 // Retrieve Reset 80h Port value
                 registerOffset = 0xE1;
-                if( configurationSpaceMemoryAccess.ReadByte(registerOffset, out bReset80) != 0x10 ) {
+                formerIndexPortValue = (byte)configurationSpaceMemoryAccess.ReadByte(registerOffset, out bReset80);
+                if( formerIndexPortValue != 0x10 ) {
                     bResetIndexPort = true;
                     // Change to Enable 80h index port
                     registerOffset = 0xE1;
@@ -182,7 +184,7 @@ namespace Norrano.ComputerSystemHardware.PCI.ISABridge.Intel.LPCInterface
                     // Restore to Disable I/Pxxx index port
                     registerOffset = 0xE1;
                     configurationSpaceMemoryAccess.WriteByte( registerOffset,
-                                                              (byte)0xFF );
+                                                              formerIndexPortValue );
                     Thread.Sleep( Timeout );
                 }
 
