@@ -309,8 +309,8 @@ namespace Norrano.ComputerSystemHardware.PCI.ISABridge.Amd.LPCInterface
          return bEnabled;
       }
       /// <summary>
-      /// A read failure yields 0 for both registers, which CheckEnableShareMemory treats as
-      /// disabled.
+      /// A read failure sets both outputs to 0 and is passed on to the caller, so no value is
+      /// written back from it.
       /// </summary>
       protected void RetrieveRegisterValue4ShareMemory( out uint pLPCBiosDecodeEnable,
                                                         out uint pLPCMemoryRange )
@@ -335,6 +335,7 @@ namespace Norrano.ComputerSystemHardware.PCI.ISABridge.Amd.LPCInterface
          {
             pLPCBiosDecodeEnable = 0;
             pLPCMemoryRange      = 0;
+            throw;
          }
       }
       /// <summary>
@@ -372,6 +373,7 @@ namespace Norrano.ComputerSystemHardware.PCI.ISABridge.Amd.LPCInterface
          catch
          {
             pPCIMemoryAddress4LPCTargetCycles = 0;
+            throw;
          }
       }
 
