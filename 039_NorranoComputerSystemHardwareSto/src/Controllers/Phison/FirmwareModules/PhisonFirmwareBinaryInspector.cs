@@ -200,7 +200,7 @@ namespace Norrano.ComputerSystemHardware.Storage.Controllers.Phison.FirmwareModu
                 return functionResult;
             }
             
-            using (var reader = new BinaryReader(File.Open(sourceBinaryFilePath, FileMode.Open, FileAccess.Read)))
+            using (var reader = new BinaryReader(File.Open(sourceBinaryFilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
             {
                 if (reader.BaseStream.Length > 0)
                 {
