@@ -1,0 +1,38 @@
+using Norrano.ComputerSystemHardware.PCI;
+using Norrano.ComputerSystemHardware.PCI.BusProtocol.SystemManagementBus;
+using Xunit;
+
+namespace Norrano.Tests.ComputerSystemHardware.PCI
+{
+    /// <summary>
+    /// Mends of 038 over the stand-in board (stubs/board.ini); see PciBoardTests.
+    /// </summary>
+    [Collection("Stand-in board")]
+    public class PciMendTests
+    {
+        [Fact]
+        public void AWordOrByteRegisterIsReadAtItsOwnPlaceInTheDword()
+        {
+            PCIAddress smbus = new PCIAddress(0, 31, 4);
+
+            Assert.Equal(0xA323, PCIConfigurationSpaceAccess.ReadUInt16(smbus, 0x02));   // device ID
+            Assert.Equal(0x0C, PCIConfigurationSpaceAccess.ReadByte(smbus, 0x0B));       // base class: serial bus
+        }
+
+        [Fact]
+        public void AnAbsentFunctionHasNoClassCode()
+        {
+            Assert.False(PciFindClassCodeRegister.GetClassCode(0, 5, 0, out uint _));
+        }
+
+        [Fact]
+        public void AByteWrittenToAnEmptySlotIsAFailedWrite()
+        {
+            Assert.True(SMBusBaseAddress.Instance.Read(out uint ioBase));
+            SMBusCommand smbus = new SMBusCommand(ioBase);
+
+            Assert.False(smbus.WriteByte(0xA2, 0x00, 0x00));
+            Assert.Equal(SMBusStatus.DeviceError, smbus.CommandStatus);
+        }
+    }
+}
