@@ -403,8 +403,6 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C
                 {
                     CommandStatus = smbusStatus;
 
-                        isSuccess = true;
-
                         return isSuccess;
                 }
                 #endregion
