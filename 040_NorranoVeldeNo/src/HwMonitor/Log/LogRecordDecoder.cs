@@ -206,7 +206,7 @@ namespace Norrano.VeldeNo.HwMonitor.Log
                 String[] tokens = lineText.Split(',');
                 foreach (String token in tokens)
                 {
-                    if ((token.Trim() == "")) { continue; }
+                    if ((token.Trim() == "")) { if (!isTimeField) { measuredValueIndex++; } continue; }
 
                     // Extra values beyond the header's column count are ignored, and a short row
                     // simply yields fewer items.
