@@ -558,8 +558,8 @@ namespace Norrano.VeldeNo.EasyFunctions
                     }
 
                     // Index-based settings shift by one for each extra leading option, so the
-                    // value the UI shows lines up with its option list. UpdateSettingData adds the
-                    // same shift when it writes values back.
+                    // value the UI shows lines up with its option list. UpdateSettingData removes
+                    // the same shift when it writes values back.
                     if (deviceDescription.Attribute.bAutoOption == true)
                     {
                         uCurrentValue += 1;
@@ -683,18 +683,18 @@ namespace Norrano.VeldeNo.EasyFunctions
                             {
                                 uCurrentValue = lSaveTunningConfigData.CurrentValue;
                                 // Saved values 0 and 1 stay as they are. From 2 upward the Auto
-                                // and Normal slots are added, the same shift RetrieveConfiguration
-                                // applies when reading.
+                                // and Normal slots are removed, undoing the shift
+                                // RetrieveConfiguration applies when reading.
                                 if (uCurrentValue >= 2)
                                 {
                                     if (lEasySetupDeviceDescription.Attribute.bAutoOption == true)
                                     {
-                                        uCurrentValue += 1;
+                                        uCurrentValue -= 1;
                                     }
 
                                     if (lEasySetupDeviceDescription.Attribute.bNormalOptionExistence == true)
                                     {
-                                        uCurrentValue += 1;
+                                        uCurrentValue -= 1;
                                     }
                                 }
 
