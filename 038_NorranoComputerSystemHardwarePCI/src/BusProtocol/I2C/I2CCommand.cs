@@ -966,9 +966,14 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C
                     // Wait SMBus Host Busy Flag is low
                     //
                     smbusStatus = CheckStatus4SMBusInterruptCompletion(200, true);
+                    // A non-Ready completion leaves pCurrentValue at 0.
+                    if (smbusStatus != SMBusStatus.Ready)
+                    {
+                        CommandStatus                          = smbusStatus;
 
-                    // The completion status from the line above is not checked before this
-                    // assignment or before the true return.
+                        return isSuccess;
+                    }
+
                     pCurrentValue                              = temporarilyValue;
                     #endregion
 
@@ -1405,13 +1410,8 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C
                     //
                     NativeYccMethodWrapper.gb_outp((IoPort + 0x02), (byte)0x58);
                     
-                    //
-                    // Wait DONE_STS Flag is set
-                    //
-                    CheckStatus4ByteDoneSts(200);
-
-                    // Each iteration reads Data1, clears DONE_STS and then waits for the next
-                    // byte. The order matters: clearing before reading would release the host
+                    // Each iteration waits for its byte's DONE_STS, reads Data1 and then clears
+                    // DONE_STS. The order matters: clearing before reading would release the host
                     // before the byte has been taken.
                     for(int ithLoopForRead = 0; ithLoopForRead < maximumNumberOfBytesToRead; ithLoopForRead++)
                     {
@@ -1422,6 +1422,11 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C
                         {
                             NativeYccMethodWrapper.gb_outp((IoPort + 0x02), (byte)0x38);
                         }
+
+                        //
+                        // Wait DONE_STS Flag is set
+                        //
+                        CheckStatus4ByteDoneSts(200);
 
                         //
                         // Load Data1 register
@@ -1435,11 +1440,6 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C
                         // Clear DONE_STS Flag
                         //
                         ClearHostStatusRegister(true);
-
-                        //
-                        // Wait DONE_STS Flag is set
-                        //
-                        CheckStatus4ByteDoneSts(200);
                     }
 
                     //
@@ -1649,10 +1649,16 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C
                         //
                         CheckStatus4ByteDoneSts(200);
                     }
+
+                    smbusStatus                                                 = CheckStatus4SMBusInterruptCompletion(200, true);
+                    if (smbusStatus != SMBusStatus.Ready)
+                    {
+                        CommandStatus                                           = smbusStatus;
+
+                        return isSuccess;
+                    }
                     #endregion
 
-                    // Success is set without a completion-status check. Only the per-byte DONE_STS
-                    // waits come before it.
                     isSuccess                                                   = true;
                 }
                 catch
