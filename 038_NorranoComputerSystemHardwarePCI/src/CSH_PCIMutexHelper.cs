@@ -17,7 +17,8 @@ namespace Norrano.ComputerSystemHardware.PCI
 
         /// <summary>
         /// Returns true when the wait succeeds, times out, or no name is set, so true does not
-        /// prove the lock is held. It returns false only on InvalidOperationException.
+        /// prove the lock is held. It returns false on InvalidOperationException or when the
+        /// mutex cannot be created or opened.
         /// </summary>
         public static bool MutexWaitOne(CSHPciMutexParameters mutexParameter,
                         out System.Threading.Mutex ownMutex)
@@ -37,6 +38,10 @@ namespace Norrano.ComputerSystemHardware.PCI
             try
             {
                 ownMutex = CreateOrOpenExistingMutex(mutexParameter.InitiallyOwned, mutexParameter.Name);
+                if (ownMutex == null)
+                {
+                    return false;
+                }
 
                 ownMutex.WaitOne(mutexParameter.TimeoutToWait, false);
             }
