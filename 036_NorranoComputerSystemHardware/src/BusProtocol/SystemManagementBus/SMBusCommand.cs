@@ -186,9 +186,10 @@ namespace Norrano.ComputerSystemHardware.BusProtocol.SystemManagementBus
             }
             finally
             {
-                // When the in-use check itself failed, the controller was never claimed by this
-                // call, so its status is left alone for whoever holds it.
-                if (commandStatus != SMBusStatus.InUse)
+                // When the mutex was not obtained or the in-use check itself failed, the
+                // controller was never claimed by this call, so its status is left alone for
+                // whoever holds it.
+                if (mutex != null && commandStatus != SMBusStatus.InUse)
                 {
                     // Always runs after a claimed attempt, successful or not, so the next caller
                     // starts with clear error bits.
@@ -211,8 +212,8 @@ namespace Norrano.ComputerSystemHardware.BusProtocol.SystemManagementBus
             byte hcmdValue = 0;
             byte hctlValue = 0;
             byte newValueTemp = 0;
-            // Starts at HostBusy rather than Ready, so an exception before the in-use check still
-            // leads to a deep clear in finally.
+            // Starts at HostBusy rather than Ready, so an exception after the mutex is taken and
+            // before the in-use check still leads to a deep clear in finally.
             SMBusStatus commandStatus = SMBusStatus.HostBusy;
             bool bCreateNewMutex = false;
             Mutex mutex = null;
@@ -260,12 +261,9 @@ namespace Norrano.ComputerSystemHardware.BusProtocol.SystemManagementBus
                 NativeYccMethods.gb_outp(IoPort + SMBUS_OFFSET_HCTL, 0x48);
 
                 commandStatus = CheckStatus4SMBusInterruptCompletion(VAL_RETRY_MAX_INTERRUPT_COUNT);
-                // On a completion error, CommandStatus records the failure but the method still
-                // returns true, so callers must check CommandStatus as well as the return value.
                 if (commandStatus != SMBusStatus.Ready)
                 {
                     this.CommandStatus = commandStatus;
-                    result = true;
                     return result;
                 }
 
@@ -277,7 +275,7 @@ namespace Norrano.ComputerSystemHardware.BusProtocol.SystemManagementBus
             }
             finally
             {
-                if (commandStatus != SMBusStatus.InUse)
+                if (mutex != null && commandStatus != SMBusStatus.InUse)
                 {
                     DeepClearHostStatusRegister(VAL_RETRY_MAX_DEEP_CLEAR_HOST_STATUS_REGISTER_COUNT);
                 }
@@ -372,7 +370,7 @@ namespace Norrano.ComputerSystemHardware.BusProtocol.SystemManagementBus
             }
             finally
             {
-                if (commandStatus != SMBusStatus.InUse)
+                if (mutex != null && commandStatus != SMBusStatus.InUse)
                 {
                     DeepClearHostStatusRegister(VAL_RETRY_MAX_DEEP_CLEAR_HOST_STATUS_REGISTER_COUNT);
                 }
@@ -455,7 +453,7 @@ namespace Norrano.ComputerSystemHardware.BusProtocol.SystemManagementBus
             }
             finally
             {
-                if (commandStatus != SMBusStatus.InUse)
+                if (mutex != null && commandStatus != SMBusStatus.InUse)
                 {
                     DeepClearHostStatusRegister(VAL_RETRY_MAX_DEEP_CLEAR_HOST_STATUS_REGISTER_COUNT);
                 }
@@ -580,7 +578,7 @@ namespace Norrano.ComputerSystemHardware.BusProtocol.SystemManagementBus
             }
             finally
             {
-                if (commandStatus != SMBusStatus.InUse)
+                if (mutex != null && commandStatus != SMBusStatus.InUse)
                 {
                     DeepClearHostStatusRegister(VAL_RETRY_MAX_DEEP_CLEAR_HOST_STATUS_REGISTER_COUNT);
                 }
@@ -699,7 +697,7 @@ namespace Norrano.ComputerSystemHardware.BusProtocol.SystemManagementBus
             }
             finally
             {
-                if (commandStatus != SMBusStatus.InUse)
+                if (mutex != null && commandStatus != SMBusStatus.InUse)
                 {
                     DeepClearHostStatusRegister(VAL_RETRY_MAX_DEEP_CLEAR_HOST_STATUS_REGISTER_COUNT);
                 }
