@@ -163,9 +163,10 @@ namespace Norrano.ComputerSystemHardware.BusProtocol.I2C
                     m_hostConfigurationManager.EnableI2C(false);
                 }
 
-                // Skipped when the host was found in use, so another owner's status is not wiped.
-                // Every other outcome, including success, resets the host for the next caller.
-                if (SMBusStatus.InUse != oStatus)
+                // Skipped when the mutex was not obtained or the host was found in use, so another
+                // owner's status is not wiped. Every other outcome, including success, resets the
+                // host for the next caller.
+                if ((null != oMutexControl) && (SMBusStatus.InUse != oStatus))
                 {
                     DeepClearHostStatusRegister(200);
                 }
@@ -180,8 +181,9 @@ namespace Norrano.ComputerSystemHardware.BusProtocol.I2C
         }
 
         /// <summary>
-        /// Single-byte write. Its status starts at HostBusy, not Ready, so an exception before the
-        /// first status check still gets the deep clear in the finally block.
+        /// Single-byte write. Its status starts at HostBusy, not Ready, so an exception after the
+        /// mutex is taken and before the first status check still gets the deep clear in the
+        /// finally block.
         /// </summary>
         public override Boolean WriteByte(UInt32 address, UInt32 deviceIndex, Byte newValue)
         {
@@ -271,7 +273,7 @@ namespace Norrano.ComputerSystemHardware.BusProtocol.I2C
                     m_hostConfigurationManager.EnableI2C(false);
                 }
 
-                if (SMBusStatus.InUse != oStatus)
+                if ((null != oMutexControl) && (SMBusStatus.InUse != oStatus))
                 {
                     DeepClearHostStatusRegister(200);
                 }
@@ -380,7 +382,7 @@ namespace Norrano.ComputerSystemHardware.BusProtocol.I2C
                     m_hostConfigurationManager.EnableI2C(false);
                 }
 
-                if (SMBusStatus.InUse != oStatus)
+                if ((null != oMutexControl) && (SMBusStatus.InUse != oStatus))
                 {
                     DeepClearHostStatusRegister(200);
                 }
@@ -482,7 +484,7 @@ namespace Norrano.ComputerSystemHardware.BusProtocol.I2C
                     m_hostConfigurationManager.EnableI2C(false);
                 }
 
-                if (SMBusStatus.InUse != oStatus)
+                if ((null != oMutexControl) && (SMBusStatus.InUse != oStatus))
                 {
                     DeepClearHostStatusRegister(200);
                 }
@@ -611,7 +613,7 @@ namespace Norrano.ComputerSystemHardware.BusProtocol.I2C
                     m_hostConfigurationManager.EnableI2C(false);
                 }
 
-                if (SMBusStatus.InUse != oStatus)
+                if ((null != oMutexControl) && (SMBusStatus.InUse != oStatus))
                 {
                     DeepClearHostStatusRegister(200);
                 }
@@ -733,7 +735,7 @@ namespace Norrano.ComputerSystemHardware.BusProtocol.I2C
                     m_hostConfigurationManager.EnableI2C(false);
                 }
 
-                if (SMBusStatus.InUse != oStatus)
+                if ((null != oMutexControl) && (SMBusStatus.InUse != oStatus))
                 {
                     DeepClearHostStatusRegister(200);
                 }
@@ -893,7 +895,7 @@ namespace Norrano.ComputerSystemHardware.BusProtocol.I2C
                     m_hostConfigurationManager.EnableI2C(false);
                 }
 
-                if (SMBusStatus.InUse != oStatus)
+                if ((null != oMutexControl) && (SMBusStatus.InUse != oStatus))
                 {
                     DeepClearHostStatusRegister(200);
                 }
@@ -1021,7 +1023,7 @@ namespace Norrano.ComputerSystemHardware.BusProtocol.I2C
                     m_hostConfigurationManager.EnableI2C(false);
                 }
 
-                if (SMBusStatus.InUse != oStatus)
+                if ((null != oMutexControl) && (SMBusStatus.InUse != oStatus))
                 {
                     DeepClearHostStatusRegister(200);
                 }
