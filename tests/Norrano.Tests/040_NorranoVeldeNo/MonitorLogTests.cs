@@ -1,4 +1,6 @@
 using System;
+using System.Globalization;
+using System.IO;
 using Norrano.EnvironmentControl.Common.HardwareMonitor;
 using VeldeNoHw = global::Norrano.VeldeNo.HwMonitor;
 using VeldeNoLog = global::Norrano.VeldeNo.HwMonitor.Log;
@@ -39,6 +41,35 @@ namespace Norrano.Tests.VeldeNo
                 Assert.Equal(45.5f, read[0].Value);
                 Assert.Equal(46.25f, read[2].Value);
                 Assert.Equal(1234f, read[3].Value);
+            }
+            finally
+            {
+                record.DeleteFile(DateTime.Now);
+            }
+        }
+
+        [Fact]
+        public void ARowWithAnEmptyCellKeepsTheOtherValuesInTheirColumns()
+        {
+            VeldeNoHw.HardwareMonitoredDataCollection monitored = new VeldeNoHw.HardwareMonitoredDataCollection
+            {
+                new VeldeNoHw.HardwareMonitoredData { Type = SensorTypes.Temperature, Unit = "C", Title = "CPU", Value = 45.5f },
+                new VeldeNoHw.HardwareMonitoredData { Type = SensorTypes.Fan, Unit = "RPM", Title = "CPU Fan", Value = 1234f },
+            };
+            VeldeNoLog.LogRecord record = new VeldeNoLog.LogRecord();
+            record.DeleteFile(DateTime.Now);
+            try
+            {
+                record.Log(ref monitored);   // the three header rows and one full row
+                File.AppendAllText(record.FileName, DateTime.Now.ToString("G", CultureInfo.InvariantCulture) + ",,1250" + Environment.NewLine);
+
+                VeldeNoHw.HardwareMonitoredDataCollection read = new VeldeNoHw.HardwareMonitoredDataCollection();
+                new VeldeNoLog.LogRecordDecoder().GetHardwareMonitorDatas(DateTime.Now, ref read);
+
+                Assert.Equal(3, read.Count);                       // the blank CPU cell adds no reading
+                Assert.Equal("CPU Fan", read[2].Title);
+                Assert.Equal("RPM", read[2].Unit);
+                Assert.Equal(1250f, read[2].Value);
             }
             finally
             {
