@@ -37,32 +37,53 @@ namespace Norrano.Tests.AutoTune
             using (Process x = Start("Xvfb", "-displayfd 1 -nolisten tcp", s => { }))
             {
                 string display = ":" + x.StandardOutput.ReadLine();
-                using (Process autoTune = Start("mono", "\"" + Path.Combine(Bin, "AutoTune.exe") + "\"", s =>
+                try
                 {
-                    s.EnvironmentVariables["DISPLAY"] = display;
-                    s.EnvironmentVariables["MONO_IOMAP"] = "all";
-                    s.EnvironmentVariables["NORRANO_BOARD"] = Path.Combine(DataDir(), "hot-board.ini");
-                }))
-                {
-                    try
+                    // Mono 6.8 sometimes ends the whole runtime (an assertion on ThreadAbortException) when
+                    // the overheat aborts worker threads that are still starting; such a run is started
+                    // again, twice at most.
+                    for (int attempt = 0; ; attempt++)
                     {
-                        for (int i = 0; i < 300 && record.IsEnableRunFlag() && !autoTune.HasExited; i++)
+                        using (Process autoTune = Start("mono", "\"" + Path.Combine(Bin, "AutoTune.exe") + "\"", s =>
                         {
-                            Thread.Sleep(100);
-                        }
+                            s.EnvironmentVariables["DISPLAY"] = display;
+                            s.EnvironmentVariables["MONO_IOMAP"] = "all";
+                            s.EnvironmentVariables["NORRANO_BOARD"] = Path.Combine(DataDir(), "hot-board.ini");
+                        }))
+                        {
+                            try
+                            {
+                                for (int i = 0; i < 300 && record.IsEnableRunFlag() && !autoTune.HasExited; i++)
+                                {
+                                    Thread.Sleep(100);
+                                }
 
-                        Assert.False(autoTune.HasExited);
-                        // Reset clears the run flag, then writes the ratio: let it finish.
-                        Thread.Sleep(1000);
-                        Assert.False(record.IsEnableRunFlag());
-                        Assert.True(record.IsEnableVoltageResetFlag());
+                                if (autoTune.HasExited && attempt < 2)
+                                {
+                                    continue;
+                                }
+
+                                Assert.False(autoTune.HasExited);
+                                // Reset clears the run flag, then writes the ratio: let it finish.
+                                Thread.Sleep(1000);
+                                Assert.False(record.IsEnableRunFlag());
+                                Assert.True(record.IsEnableVoltageResetFlag());
+                                return;
+                            }
+                            finally
+                            {
+                                if (!autoTune.HasExited)
+                                {
+                                    autoTune.Kill();
+                                }
+                            }
+                        }
                     }
-                    finally
-                    {
-                        autoTune.Kill();
-                        x.Kill();
-                        Directory.Delete(Path.Combine(Bin, "AutoTune"), true);
-                    }
+                }
+                finally
+                {
+                    x.Kill();
+                    Directory.Delete(Path.Combine(Bin, "AutoTune"), true);
                 }
             }
         }
