@@ -15,7 +15,7 @@ namespace Norrano.Tests.VeldeNo
     /// limit (stubs/board.ini [msr] 0x1AD: 49 48 47 47 46 46 46 46).
     /// </summary>
     [Collection("Stand-in board")]
-    public class CpuRatioMendTests
+    public class CpuRatioPerCoreTests
     {
         [Theory]
         [InlineData(0x00090672u)]   // family 6 model 0x97: Alder Lake

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Norrano.Tests.Engine.EnvironmentControl
 {
-    public class EngineModuleMendTests
+    public class HardwareMonitorRecorderTests
     {
         [Fact]
         public void HardwareMonitorRecorder_ContinuesAStoppedRunWithTimeLeft()

@@ -11,7 +11,7 @@ using static Norrano.Tests.VeldeNo.Common.Profiles.OverclockProfileTests;
 namespace Norrano.Tests.VeldeNo.Common.Profiles
 {
     [Collection("VeldeNo machine state")]
-    public class OverclockProfileMendTests
+    public class OverclockProfileReadWriteTests
     {
         // The power profile always lives in the registry, also when the overclock profiles are files.
         [Fact]

@@ -11,7 +11,7 @@ namespace Norrano.Tests.VeldeNo
     /// reported as a cause of instability.
     /// </summary>
     [Collection("VeldeNo machine state")]
-    public class BaseClockMendTests
+    public class BaseClockSetupTableTests
     {
         [Fact]
         public void WithoutATableManager_AClockFarFromTheSetupTableCallsForTheSetupTable()

@@ -9,7 +9,7 @@ namespace Norrano.Tests.EnvironmentControlLibrary
     /// <summary>
     /// 045's three-stage fan profiles built from a fan's calibration sweep (duty % against RPM).
     /// </summary>
-    public class FanProfileMendTests
+    public class FanProfileTests
     {
         [Fact]
         public void GetProfile_SilentOnAFanThatNeedsAHighDuty_RunsTheUpperStagesAtFullSpeed()

@@ -17,7 +17,7 @@ namespace Norrano.Tests.EnvironmentControlLibrary
     /// chip add up to the list Get gives.
     /// </summary>
     [Collection("Stand-in board")]
-    public class HardwareMonitorMendTests
+    public class HardwareMonitorTests
     {
         [Fact]
         public void Smi_EnergyWithoutFrequency_GivesTheProcessorEnergy()

@@ -8,7 +8,7 @@ namespace Norrano.Tests.ComputerSystemHardware.BIOS
     /// 037's EasyHealth wrapper over the stand-in board's $HEALTH$ table (SMI function 99).
     /// </summary>
     [Collection("BIOS Easy tables")]
-    public class EasyHealthMendTests
+    public class EasyHealthTests
     {
         [Fact]
         public void WriteAllBytesGivesTheNumberOfBytesWritten()

@@ -15,7 +15,7 @@ namespace Norrano.Tests.VeldeNo
     /// written to its own channel.
     /// </summary>
     [Collection("Stand-in board")]
-    public class MemoryTimingMendTests
+    public class MemoryTimingWriteTests
     {
         [Fact]
         public void ATRFCAboveTheNineBitField_LeavesTheRefreshFieldsBesideItAsTheyWere()

@@ -5,10 +5,11 @@ using Xunit;
 namespace Norrano.Tests.ComputerSystemHardware.PCI
 {
     /// <summary>
-    /// Mends of 038 over the stand-in board (stubs/board.ini); see PciBoardTests.
+    /// 038's PCI configuration reads and writes over the stand-in board (stubs/board.ini); see
+    /// PciBoardTests.
     /// </summary>
     [Collection("Stand-in board")]
-    public class PciMendTests
+    public class PciRegisterTests
     {
         [Fact]
         public void AWordOrByteRegisterIsReadAtItsOwnPlaceInTheDword()

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Norrano.Tests.EnvironmentControlCommon
 {
-    public class CompareDataMendTests
+    public class CompareDataTests
     {
         static SmartGuardianFanConfigCollection Curve(float slope)
         {

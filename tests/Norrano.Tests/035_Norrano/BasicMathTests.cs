@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Norrano.Tests.Norrano
 {
-    public class BasicMathMendTests
+    public class BasicMathTests
     {
         // An en-US number with its unit is read whatever the process culture.
         [Fact]

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Norrano.Tests.WmiAcpi.RAID
 {
-    public class PCIeBusDetectionMendTests
+    public class PCIeBusDetectionTests
     {
         [Fact]
         public void ALocationWithOneDeviceAndOneFunction_GivesItsAddress()

@@ -4,13 +4,13 @@ using Xunit;
 
 namespace Norrano.Tests.Norrano
 {
-    public class RegistryKeyHandleMendTests
+    public class RegistryKeyHandleTests
     {
         // A DWORD above int.MaxValue is stored and read back whole.
         [Fact]
         public void ADwordAboveIntMaxValueIsWrittenAndReadBack()
         {
-            const string subKey = @"SOFTWARE\Norrano\Tests\RegistryKeyHandleMend";
+            const string subKey = @"SOFTWARE\Norrano\Tests\RegistryKeyHandle";
             RegistryKeyHandle handle = new RegistryKeyHandle();
             try
             {

@@ -12,7 +12,7 @@ namespace Norrano.Tests.ComputerSystemHardware
     /// the firmware's SMI function 100 (fan group) but no LED group.
     /// </summary>
     [Collection("Stand-in board")]
-    public class MemoryAndSmiMendTests
+    public class MemoryProfileAndSmiGroupTests
     {
         [Fact]
         public void WithoutTheLookup_ADetectedProfileIsDetectedAgain()

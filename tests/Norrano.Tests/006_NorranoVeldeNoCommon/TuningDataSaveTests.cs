@@ -10,7 +10,7 @@ namespace Norrano.Tests.VeldeNo.Common
     /// Saving a chosen frequency option back to its raw value, and the voltage rules over a list
     /// whose entries have no selection yet.
     /// </summary>
-    public class TuningDataMendTests
+    public class TuningDataSaveTests
     {
         private static uint SaveOption(TuningConfigData setting, int chosenIndex)
         {

@@ -7,7 +7,7 @@ namespace Norrano.Tests.VeldeNo.Common
     /// FindData's lookups over unitless option lists, laid out as TuningConfigDataConverter builds
     /// them (ascending, from a negative base).
     /// </summary>
-    public class FindDataMendTests
+    public class FindDataLookupTests
     {
         [Fact]
         public void AValueIsFoundAtItsOwnEntryNotAtALongerOneThatStartsWithIt()

@@ -16,7 +16,7 @@ namespace Norrano.Tests.VeldeNo
     /// (signed, in the 11-bit field at bit 21) reads back as the same offset.
     /// </summary>
     [Collection("Stand-in board")]
-    public class CpuVoltageOffsetMendTests
+    public class CpuVoltageOffsetTests
     {
         const int VcoreOffset = 0x1101;
 

@@ -10,7 +10,7 @@ using Xunit;
 namespace Norrano.Tests.VeldeNo.PowerManagement
 {
     [Collection("Stand-in board")]
-    public class PowerManagementMendTests
+    public class PowerRegisterWriteTests
     {
         [Fact]
         public void AStepBelowTheBaseOfAStepping5Register_IsItsTwosComplement()

@@ -9,10 +9,10 @@ using Xunit;
 namespace Norrano.Tests.Storage
 {
     /// <summary>
-    /// Mends of 039 over the drives of stubs/board.ini (see StorageDriveTests): 0 Phison PS5012
-    /// NVMe, 1 Phison PS3111 SATA.
+    /// 039's SMART raw values and firmware updates over the drives of stubs/board.ini (see
+    /// StorageDriveTests): 0 Phison PS5012 NVMe, 1 Phison PS3111 SATA.
     /// </summary>
-    public class StorageMendTests
+    public class StorageSmartAndFirmwareTests
     {
         private static List<CommonIdentifyData> Scan(StorageBusInterfaceTypes bus)
         {

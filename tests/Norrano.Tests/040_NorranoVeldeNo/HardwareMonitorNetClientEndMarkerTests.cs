@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Norrano.Tests.VeldeNo
 {
-    public class HardwareMonitorNetClientMendTests
+    public class HardwareMonitorNetClientEndMarkerTests
     {
         const string Data = "CPU Temperature=55\r\nCPU Fan=1200\r\n";
 
