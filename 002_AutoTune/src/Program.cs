@@ -43,7 +43,7 @@ namespace AutoTune
             Application.EnableVisualStyles();
             // Must run before any window is created, which is why it precedes Application.Run.
             Application.SetCompatibleTextRenderingDefault(false);
-            Application.Run(new Form1());
+            Application.Run(new AutoTuneForm());
         }
     }
 }

@@ -11,14 +11,14 @@ namespace AutoTune
     /// flags) and runs the processor stress test when it opens. A test that runs its time ends the
     /// tuning step (Completed); an overheat resets the record (Reset).
     /// </summary>
-    public class Form1 : Form
+    public class AutoTuneForm : Form
     {
         private readonly ProcessorSettingRecord m_settingRecord;
         private readonly ProcessorStressTest m_stressTest;
         private Label m_recordLabel;
         private Label m_testLabel;
 
-        public Form1()
+        public AutoTuneForm()
         {
             this.InitializeComponent();
 
@@ -37,8 +37,8 @@ namespace AutoTune
             this.ClientSize = new System.Drawing.Size(420, 72);
             this.Controls.Add(this.m_recordLabel);
             this.Controls.Add(this.m_testLabel);
-            this.Shown += this.Form1_Shown;
-            this.FormClosing += this.Form1_FormClosing;
+            this.Shown += this.AutoTuneForm_Shown;
+            this.FormClosing += this.AutoTuneForm_FormClosing;
         }
 
         private void ShowRecord()
@@ -59,14 +59,14 @@ namespace AutoTune
             this.ShowRecord();
         }
 
-        private void Form1_Shown(object sender, EventArgs e)
+        private void AutoTuneForm_Shown(object sender, EventArgs e)
         {
             this.ShowRecord();
             this.m_testLabel.Text = "Stress test running ...";
             this.m_stressTest.RunWorkerAsync();
         }
 
-        private void Form1_FormClosing(object sender, FormClosingEventArgs e)
+        private void AutoTuneForm_FormClosing(object sender, FormClosingEventArgs e)
         {
             if (this.m_stressTest.IsBusy)
             {
