@@ -1418,7 +1418,7 @@ namespace ApCent
                 4:  Show specificed app button. Lv1 app
              */
             string RecData, iMsg ;
-            int num = 0;
+            int msgNumber = 0;
 
             App.eLog.wrLog("Received mailslot msg: " + e.Msg, false);
             
@@ -1429,16 +1429,16 @@ namespace ApCent
                 case "0":
                     #region *** New updates are available ***
                     iMsg = e.Msg.Substring(2);
-                    bool bCnt = int.TryParse(iMsg, out num);
+                    bool bCnt = int.TryParse(iMsg, out msgNumber);
                     if (!bCnt)
                     {
                         return;
                     }
 
-                    App.iNou = num;
+                    App.iNou = msgNumber;
 
                     string _strTrip = "";
-                    if (num > 0)
+                    if (msgNumber > 0)
                     {
                         SetTrayIcon(true);
                         m_notifyIcon.ShowBalloonTip(1000, "Fabrikam Updates", strInfo1, ToolTipIcon.Info);
@@ -1475,12 +1475,12 @@ namespace ApCent
                      #region *** Hide specific Lv1 button ***
 
                      iMsg = e.Msg.Substring(2);
-                     bool bRes = int.TryParse(iMsg, out num);
+                     bool bRes = int.TryParse(iMsg, out msgNumber);
                      if (!bRes)
                      {
                          return;
                      }
-                     app_panel.HideApBtn(num, true);
+                     app_panel.HideApBtn(msgNumber, true);
                     break;
                      #endregion
 
@@ -1488,12 +1488,12 @@ namespace ApCent
                      #region *** Show specific Lv1 button ***
 
                      iMsg = e.Msg.Substring(2);
-                     bool bTemp = int.TryParse(iMsg, out num);
+                     bool bTemp = int.TryParse(iMsg, out msgNumber);
                      if (!bTemp)
                      {
                          return;
                      }
-                     app_panel.HideApBtn(num, false);
+                     app_panel.HideApBtn(msgNumber, false);
                     break;
                      #endregion              
 
