@@ -238,8 +238,7 @@ namespace ApCent.myUserCtrl
 			}
 			else
 			{
-				int num = GetAllowInstallList();
-				if (num > 0)
+				if (GetAllowInstallList() > 0)
 				{
 					foreach (VerInfo vi in lstSrvUpdInfo)
 					{
