@@ -1342,7 +1342,7 @@ namespace ApCent.myUserCtrl
         //string like "Bxx.1037.2"
         private bool CheckBuildDate(string installedVer, string verStart, string verEnd)
         {
-            bool flag = false;
+            bool bInRange = false;
             BuildDate installedDate = new BuildDate();
             BuildDate startDate = new BuildDate();
             BuildDate endDate = new BuildDate();
@@ -1414,10 +1414,10 @@ namespace ApCent.myUserCtrl
 
             if ((bChkStart == true) && (bChkEnd == true))
             {
-                flag = true;
+                bInRange = true;
             }
 
-            return flag;
+            return bInRange;
         }
 
         private bool InvaildString(string str)
@@ -1431,7 +1431,7 @@ namespace ApCent.myUserCtrl
 
         private DateTime GetBuildDate(string strDate, ref int minor)
         {
-            string year;
+            string datePart;
             int y = 0;
             int m = 0;
             int d = 0;
@@ -1439,15 +1439,15 @@ namespace ApCent.myUserCtrl
 
             try
             {
-                year = strDate.Substring(1, 2);
-                y = Int32.Parse(year);
+                datePart = strDate.Substring(1, 2);
+                y = Int32.Parse(datePart);
                 y = y + 2000;
-                year = strDate.Substring(4, 2);
-                m = Int32.Parse(year);
-                year = strDate.Substring(6, 2);
-                d = Int32.Parse(year);
-                year = strDate.Substring(9);
-                minor = Int32.Parse(year);
+                datePart = strDate.Substring(4, 2);
+                m = Int32.Parse(datePart);
+                datePart = strDate.Substring(6, 2);
+                d = Int32.Parse(datePart);
+                datePart = strDate.Substring(9);
+                minor = Int32.Parse(datePart);
                 dt = new DateTime(y, m, d);
             }
             catch (Exception e)
