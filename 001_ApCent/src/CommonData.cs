@@ -60,9 +60,9 @@ namespace ApCent {
         public int iApNum;
         public string sTip;
 
-        public FUParam(bool bDis, int num, string tip) {
+        public FUParam(bool bDis, int apNum, string tip) {
             this.bDisBtn = bDis;
-            this.iApNum = num;
+            this.iApNum = apNum;
             this.sTip = tip;
         }
     }
