@@ -922,9 +922,9 @@ namespace ApCent.myUserCtrl
 
             foreach (Process p in running_process)
             {
-                string a = p.MainModule.FileName.ToLower();
-                string b = fName.ToLower();
-                if (a == b)
+                string runningPath = p.MainModule.FileName.ToLower();
+                string wantedPath = fName.ToLower();
+                if (runningPath == wantedPath)
                 {
                     bisRunning = true;
                     break;
