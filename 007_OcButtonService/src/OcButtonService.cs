@@ -77,7 +77,7 @@ namespace OcButtonService
             UInt64 motherboardGroupNumber = 0UL;
 
             bool bStopService = false;
-            bool bFlagResult = false;
+            bool bStopForEngine = false;
 
             try
             {
@@ -100,8 +100,8 @@ namespace OcButtonService
                 }
                 // The out value is the stop flag, not the success result; the return value is not
                 // used here.
-                InitVeldeNoEngineServiceAsynchronizeManagementObject(out bFlagResult);
-                if (bFlagResult)
+                InitVeldeNoEngineServiceAsynchronizeManagementObject(out bStopForEngine);
+                if (bStopForEngine)
                 {
                     bStopService = true;
                     return;
@@ -348,8 +348,8 @@ namespace OcButtonService
 
             Norrano.WmiAcpi.ACPIMethodTypes currentSmartPerformanceVersion = Norrano.WmiAcpi.ACPIMethodTypes.Undefined;
 
-            bool bFlag1 = false;
-            bool bFlag2 = false;
+            bool bStopForButtons = false;
+            bool bStopForPanel = false;
 
             pbStopService = false;
 
@@ -364,11 +364,11 @@ namespace OcButtonService
                 return bResult;
             }
 
-            InitButtonObjects(currentSmartPerformanceVersion, out bFlag1);
-            InitOverclockPanelObjects(currentSmartPerformanceVersion, out bFlag2);
-            // bFlag1 false means the buttons are usable, so the panel result is ignored; otherwise
+            InitButtonObjects(currentSmartPerformanceVersion, out bStopForButtons);
+            InitOverclockPanelObjects(currentSmartPerformanceVersion, out bStopForPanel);
+            // bStopForButtons false means the buttons are usable, so the panel result is ignored; otherwise
             // the panel's flag decides.
-            pbStopService = (bFlag1 == false) ? false : bFlag2;
+            pbStopService = (bStopForButtons == false) ? false : bStopForPanel;
 
             bResult = true;
 
@@ -385,7 +385,7 @@ namespace OcButtonService
 
             Norrano.WmiAcpi.ACPIMethodTypes currentSmartPerformanceVersion = Norrano.WmiAcpi.ACPIMethodTypes.Undefined;
 
-            bool bFlag1 = false;
+            bool bStopForButtons = false;
 
             Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.MotherboardGroupIdentificationBasicDescription pDescriptor = null;
             Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Amd.AmdMotherboardPlatformSeries platformSeries = Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Amd.AmdMotherboardPlatformSeries.Unknown;
@@ -411,8 +411,8 @@ namespace OcButtonService
                         {
                             currentSmartPerformanceVersion = Norrano.WmiAcpi.ACPIMethodTypes.Type1;
 
-                            bResult = InitButtonObjects(currentSmartPerformanceVersion, out bFlag1);
-                            pbStopService = bFlag1;
+                            bResult = InitButtonObjects(currentSmartPerformanceVersion, out bStopForButtons);
+                            pbStopService = bStopForButtons;
                         }
                         else
                         {
@@ -426,8 +426,8 @@ namespace OcButtonService
                         {
                             currentSmartPerformanceVersion = Norrano.WmiAcpi.ACPIMethodTypes.Type1;
 
-                            bResult = InitButtonObjects(currentSmartPerformanceVersion, out bFlag1);
-                            pbStopService = bFlag1;
+                            bResult = InitButtonObjects(currentSmartPerformanceVersion, out bStopForButtons);
+                            pbStopService = bStopForButtons;
                         }
                         else
                         {
