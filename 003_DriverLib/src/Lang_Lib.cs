@@ -51,12 +51,12 @@ namespace Driver_Lib
             List<Lang_Str> All = new List<Lang_Str>();
             Lang_Str Lang1;
             Desp_Str Desp;
-            foreach (Lang_Str _ in All_Lang_Desp)
+            foreach (Lang_Str Ls in All_Lang_Desp)
             {
                 Lang1 = new Lang_Str();
-                Lang1.Lang_name = _.Lang_name;
+                Lang1.Lang_name = Ls.Lang_name;
                 Lang1.Desps = new List<Desp_Str>();
-                foreach (Desp_Str d in _.Desps)
+                foreach (Desp_Str d in Ls.Desps)
                 {
                     if (d.Num == mNum)
                     {
@@ -91,16 +91,16 @@ namespace Driver_Lib
 
             All_Lang_Desp.Clear();
             Lang_Str Lang1;
-            foreach (string _ in Langs)                         // For all language names
+            foreach (string LangName in Langs)                  // For all language names
             {
-                Xml_path = Cur_Dir + "lang\\" + _ + ".xml" ;    // GUI.exe directory/lang/include all langauge numbers
+                Xml_path = Cur_Dir + "lang\\" + LangName + ".xml" ;    // GUI.exe directory/lang/include all langauge numbers
 
                 if (!File.Exists(Xml_path))
                 {
                     Xml_path = Cur_Dir + "lang\\eng.xml";
                 }
                 Lang1 = new Lang_Str();
-                Lang1.Lang_name = _;
+                Lang1.Lang_name = LangName;
                 Get_Lang_Desp(Xml_path, out Lang1.Desps);     // Get all langauges
                 All_Lang_Desp.Add(Lang1);                     // Save to All_Lang_Desp
             }
