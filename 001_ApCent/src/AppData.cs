@@ -124,7 +124,7 @@ namespace ApCent.HelperClass
     }
 }
 
-// LvUpd_Panel names this namespace; none of the types it uses is known to stand in it.
+// LvUpd_Panel has a using directive for this namespace, which holds no types.
 namespace ucMainWnd
 {
 }
