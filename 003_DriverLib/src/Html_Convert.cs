@@ -12,15 +12,12 @@ namespace Driver_Lib
          
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            object x = new object();
-            
-            return x;
+            return new object();
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            object x = new object();
-            return x;
+            return new object();
         }
     }
 }
