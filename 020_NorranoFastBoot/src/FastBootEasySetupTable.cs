@@ -64,7 +64,7 @@ namespace Norrano.FastBoot
             }
             if (this.m_easySetupManager.Supported)
             {
-                this.RetrieveData(0x17, out pACModeConfigData);
+                this.RetrieveData(APPID_ACMODE, out pACModeConfigData);
             }
         }
 
@@ -77,7 +77,7 @@ namespace Norrano.FastBoot
             }
             if (this.m_easySetupManager.Supported)
             {
-                this.RetrieveData(0x18, out pEnterBIOSConfigData);
+                this.RetrieveData(APPID_ENTER_BIOS, out pEnterBIOSConfigData);
             }
         }
 
@@ -90,7 +90,7 @@ namespace Norrano.FastBoot
             }
             if (this.m_easySetupManager.Supported)
             {
-                this.RetrieveData(0x16, out pFastBootConfigData);
+                this.RetrieveData(APPID_FASTBOOT, out pFastBootConfigData);
             }
         }
 
@@ -107,7 +107,7 @@ namespace Norrano.FastBoot
             {
                 this.m_easySetupManager = new EasySetupComWrapper();
             }
-            if (this.m_easySetupManager.Supported && (newSaveTunningConfigData.ApplicationId == 0x17))
+            if (this.m_easySetupManager.Supported && (newSaveTunningConfigData.ApplicationId == APPID_ACMODE))
             {
                 newSaveTunningConfigDatas = new List<SaveTunningConfigData>();
                 newSaveTunningConfigDatas.Add(newSaveTunningConfigData);
@@ -124,7 +124,7 @@ namespace Norrano.FastBoot
             {
                 this.m_easySetupManager = new EasySetupComWrapper();
             }
-            if (this.m_easySetupManager.Supported && (newSaveTunningConfigData.ApplicationId == 0x18))
+            if (this.m_easySetupManager.Supported && (newSaveTunningConfigData.ApplicationId == APPID_ENTER_BIOS))
             {
                 newSaveTunningConfigDatas = new List<SaveTunningConfigData>();
                 newSaveTunningConfigDatas.Add(newSaveTunningConfigData);
@@ -141,7 +141,7 @@ namespace Norrano.FastBoot
             {
                 this.m_easySetupManager = new EasySetupComWrapper();
             }
-            if (this.m_easySetupManager.Supported && (newSaveTunningConfigData.ApplicationId == 0x16))
+            if (this.m_easySetupManager.Supported && (newSaveTunningConfigData.ApplicationId == APPID_FASTBOOT))
             {
                 newSaveTunningConfigDatas = new List<SaveTunningConfigData>();
                 newSaveTunningConfigDatas.Add(newSaveTunningConfigData);
@@ -172,21 +172,21 @@ namespace Norrano.FastBoot
                         description = currentDescription;
                         switch (currentDescription.Attribute.cApplicationId)
                         {
-                            case 0x16:
+                            case APPID_FASTBOOT:
                                 pTunningConfigData = new TuningConfigData();
                                 this.RetrieveConfiguration(description, ref pTunningConfigData);
                                 pTunningConfigData.Type = TuningConfigDataType.ttINTEGER;
                                 pTunningConfigData.Hint = string.Format("{0} displayed for this element in the user interface", pTunningConfigData.Title);
                                 continue;
 
-                            case 0x17:
+                            case APPID_ACMODE:
                                 pTunningConfigData = new TuningConfigData();
                                 this.RetrieveConfiguration(description, ref pTunningConfigData);
                                 pTunningConfigData.Type = TuningConfigDataType.ttINTEGER;
                                 pTunningConfigData.Hint = string.Format("{0} displayed for this element in the user interface", pTunningConfigData.Title);
                                 continue;
 
-                            case 0x18:
+                            case APPID_ENTER_BIOS:
                                 break;
 
                             default:
