@@ -279,7 +279,7 @@ namespace Norrano.Engine.GraphicsCard
 		{
 			try{
 				
-				string	xmlAppPath	= this.ProxyURL;
+				string	proxyUrl	= this.ProxyURL;
 				string	portName	= this.PortName;
 				string	channelName	= this.ChannelName;
 				
@@ -317,12 +317,12 @@ namespace Norrano.Engine.GraphicsCard
 						//	For multi-thread use.
 						if(RemotingConfiguration.IsWellKnownClientType(typeof(IGraphicsCardControlWrapper)) == null){
 							
-							RemotingConfiguration.RegisterWellKnownClientType(new WellKnownClientTypeEntry(typeof(IGraphicsCardControlWrapper), xmlAppPath));
+							RemotingConfiguration.RegisterWellKnownClientType(new WellKnownClientTypeEntry(typeof(IGraphicsCardControlWrapper), proxyUrl));
 						}
 					}
 					
 					//	For multi-thread use.
-					m_controlWrapper			= (IGraphicsCardControlWrapper)Activator.GetObject(typeof(IGraphicsCardControlWrapper), xmlAppPath);
+					m_controlWrapper			= (IGraphicsCardControlWrapper)Activator.GetObject(typeof(IGraphicsCardControlWrapper), proxyUrl);
 					
 					this.IsEngineSupported		= true;
 					
