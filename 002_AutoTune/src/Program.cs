@@ -24,8 +24,8 @@ namespace AutoTune
             //==========================================================
             //VeldeNo이 이미 실행중이면, 종료시킨다.
             //==========================================================
-            Process[] processes_ET_trans_tsel = Process.GetProcessesByName("VeldeNo");
-            foreach (Process process in processes_ET_trans_tsel)
+            Process[] runningProcesses = Process.GetProcessesByName("VeldeNo");
+            foreach (Process process in runningProcesses)
             {
                 // Kill ends the process without letting it clean up, and throws if it has already
                 // exited or access is denied.
@@ -34,8 +34,8 @@ namespace AutoTune
             //==========================================================
             //ThermalConsole이 이미 실행중이면, 종료시킨다.
             //==========================================================
-            processes_ET_trans_tsel = Process.GetProcessesByName("ThermalConsole");
-            foreach (Process process in processes_ET_trans_tsel)
+            runningProcesses = Process.GetProcessesByName("ThermalConsole");
+            foreach (Process process in runningProcesses)
             {
                 process.Kill();
             }
