@@ -343,17 +343,17 @@ namespace Norrano.VeldeNo.Common
             }
             foreach (OverclockProfileData current in pSrcDatas)
             {
-                foreach (TuningConfigData current2 in pDestDatas)
+                foreach (TuningConfigData configData in pDestDatas)
                 {
-                    if (current.ApplicationId == current2.ApplicationId)
+                    if (current.ApplicationId == configData.ApplicationId)
                     {
                         if (bUpdateCurrentValue)
                         {
-                            current2.CurrentValue = current.CurrentValue;
+                            configData.CurrentValue = current.CurrentValue;
                         }
                         else
                         {
-                            current2.ActiveValue = current.CurrentValue;
+                            configData.ActiveValue = current.CurrentValue;
                         }
                         break;
                     }
@@ -383,23 +383,23 @@ namespace Norrano.VeldeNo.Common
             }
             foreach (OverclockProfileData current in pSrcDatas)
             {
-                foreach (TuningConfigData current2 in pDestDatas)
+                foreach (TuningConfigData configData in pDestDatas)
                 {
-                    if (current.ApplicationId == current2.ApplicationId)
+                    if (current.ApplicationId == configData.ApplicationId)
                     {
                         if (bUpdateCurrentValue)
                         {
-                            current2.CurrentValue = current.CurrentValue;
+                            configData.CurrentValue = current.CurrentValue;
                         }
                         else
                         {
-                            current2.ActiveValue = current.CurrentValue;
+                            configData.ActiveValue = current.CurrentValue;
                         }
                         if (!bUpdateIsEditable)
                         {
                             break;
                         }
-                        current2.IsEditable = current.IsEditable;
+                        configData.IsEditable = current.IsEditable;
                         break;
                     }
                 }
@@ -411,11 +411,11 @@ namespace Norrano.VeldeNo.Common
         /// </summary>
         public void ToParameters(ref TuningConfigData sourceConfigData, float sourceMultiple, ref ParameterStringCollection pNewParameters)
         {
-            float num = 0f;
-            string text = string.Empty;
-            float single = 0f;
-            float single2 = 0f;
-            float single3 = 0f;
+            float multiple = 0f;
+            string parameterText = string.Empty;
+            float optionValue = 0f;
+            float precision = 0f;
+            float maximumValue = 0f;
             if (sourceConfigData == null)
             {
                 return;
@@ -432,55 +432,55 @@ namespace Norrano.VeldeNo.Common
             {
                 pNewParameters.Clear();
             }
-            num = sourceMultiple;
-            if (num == 0f)
+            multiple = sourceMultiple;
+            if (multiple == 0f)
             {
-                num = 1f;
+                multiple = 1f;
             }
             foreach (TuningValueRange current in sourceConfigData.ValueRanges)
             {
                 if (current.BaseValue != current.MaximumValue || current.BaseValue != 0u)
                 {
-                    single2 = (float)((current.Precision == 0u) ? 1u : current.Precision);
+                    precision = (float)((current.Precision == 0u) ? 1u : current.Precision);
                     if (current.Increment == 0u || current.BaseValue == current.MaximumValue)
                     {
-                        single = 0f;
+                        optionValue = 0f;
                         if (current.BaseValue > 0u)
                         {
-                            single = EasyUnsignedValueConvert.ToSingle(current.BaseValue) / single2;
-                            single *= num;
+                            optionValue = EasyUnsignedValueConvert.ToSingle(current.BaseValue) / precision;
+                            optionValue *= multiple;
                         }
                         if (sourceConfigData.Unit != null && sourceConfigData.Unit.Length > 0)
                         {
-                            text = string.Format("{0} {1}", single, sourceConfigData.Unit);
+                            parameterText = string.Format("{0} {1}", optionValue, sourceConfigData.Unit);
                         }
                         else
                         {
-                            text = single.ToString();
+                            parameterText = optionValue.ToString();
                         }
-                        pNewParameters.Add(text);
+                        pNewParameters.Add(parameterText);
                     }
                     else
                     {
-                        float num2 = EasyUnsignedValueConvert.ToSingle(current.BaseValue);
-                        single3 = EasyUnsignedValueConvert.ToSingle(current.MaximumValue);
-                        for (float num3 = num2; num3 <= single3; num3 += current.Increment)
+                        float baseValue = EasyUnsignedValueConvert.ToSingle(current.BaseValue);
+                        maximumValue = EasyUnsignedValueConvert.ToSingle(current.MaximumValue);
+                        for (float rawValue = baseValue; rawValue <= maximumValue; rawValue += current.Increment)
                         {
-                            single = 0f;
-                            if (num3 != 0f)
+                            optionValue = 0f;
+                            if (rawValue != 0f)
                             {
-                                single = num3 / single2;
-                                single *= num;
+                                optionValue = rawValue / precision;
+                                optionValue *= multiple;
                             }
                             if (sourceConfigData.Unit != null && sourceConfigData.Unit.Length > 0)
                             {
-                                text = string.Format("{0} {1}", single, sourceConfigData.Unit);
+                                parameterText = string.Format("{0} {1}", optionValue, sourceConfigData.Unit);
                             }
                             else
                             {
-                                text = single.ToString();
+                                parameterText = optionValue.ToString();
                             }
-                            pNewParameters.Add(text);
+                            pNewParameters.Add(parameterText);
                         }
                     }
                 }
@@ -492,8 +492,8 @@ namespace Norrano.VeldeNo.Common
         /// </summary>
         public void RenewControlConfigData(ref List<SaveTunningConfigData> pSrcDatas, ref List<TuningConfigData> pTunningConfigDatas, ref ControlConfigDataCollection pControlConfigDatas)
         {
-            int num = 0;
-            int num2 = 0;
+            int tuningIndex = 0;
+            int controlIndex = 0;
             if (pSrcDatas == null)
             {
                 return;
@@ -520,29 +520,29 @@ namespace Norrano.VeldeNo.Common
             {
                 throw new ArgumentException();
             }
-            num = 0;
+            tuningIndex = 0;
             for (int i = 0; i < pSrcDatas.Count; i++)
             {
-                num = FindData.IndexOf(pSrcDatas[i].ApplicationId, ref pTunningConfigDatas);
+                tuningIndex = FindData.IndexOf(pSrcDatas[i].ApplicationId, ref pTunningConfigDatas);
                 // Both current and active are set to the saved value, so the setting then reads as
                 // unchanged.
-                if (num != -1 && (pSrcDatas[i].CurrentValue != pTunningConfigDatas[num].CurrentValue || pSrcDatas[i].CurrentValue != pTunningConfigDatas[num].ActiveValue))
+                if (tuningIndex != -1 && (pSrcDatas[i].CurrentValue != pTunningConfigDatas[tuningIndex].CurrentValue || pSrcDatas[i].CurrentValue != pTunningConfigDatas[tuningIndex].ActiveValue))
                 {
-                    pTunningConfigDatas[num].CurrentValue = pSrcDatas[i].CurrentValue;
-                    pTunningConfigDatas[num].ActiveValue = pSrcDatas[i].CurrentValue;
+                    pTunningConfigDatas[tuningIndex].CurrentValue = pSrcDatas[i].CurrentValue;
+                    pTunningConfigDatas[tuningIndex].ActiveValue = pSrcDatas[i].CurrentValue;
                 }
             }
-            num2 = 0;
+            controlIndex = 0;
             ControlConfigDataCollection controlConfigDataCollection = new ControlConfigDataCollection();
             // The options are rebuilt from scratch, and only their positions are copied onto the
             // on-screen entries; their option lists are left as they were.
             this.ToControlConfigData(ref pTunningConfigDatas, ref controlConfigDataCollection);
             foreach (ControlConfigData current in pControlConfigDatas)
             {
-                num2 = FindData.IndexOf(current.ApplicationId, ref controlConfigDataCollection);
-                if (num2 != -1)
+                controlIndex = FindData.IndexOf(current.ApplicationId, ref controlConfigDataCollection);
+                if (controlIndex != -1)
                 {
-                    ControlConfigData controlConfigData = controlConfigDataCollection[num2];
+                    ControlConfigData controlConfigData = controlConfigDataCollection[controlIndex];
                     if (current.CurrentIndex != controlConfigData.CurrentIndex || current.ActiveIndex != controlConfigData.ActiveIndex)
                     {
                         current.CurrentIndex = controlConfigData.CurrentIndex;
@@ -559,14 +559,14 @@ namespace Norrano.VeldeNo.Common
         {
             foreach (ControlConfigData current in pSrcDatas)
             {
-                foreach (ControlConfigData current2 in pDestDatas)
+                foreach (ControlConfigData destData in pDestDatas)
                 {
-                    if (current2.ApplicationId == current.ApplicationId)
+                    if (destData.ApplicationId == current.ApplicationId)
                     {
-                        current2.CurrentIndex = (bSwapIndex ? current.ActiveIndex : current.CurrentIndex);
+                        destData.CurrentIndex = (bSwapIndex ? current.ActiveIndex : current.CurrentIndex);
                         // Reads from the source entry, so the swap still works after the
                         // destination's current position was set on the line above.
-                        current2.ActiveIndex = (bSwapIndex ? current.CurrentIndex : current.ActiveIndex);
+                        destData.ActiveIndex = (bSwapIndex ? current.CurrentIndex : current.ActiveIndex);
                         break;
                     }
                 }
@@ -643,9 +643,9 @@ namespace Norrano.VeldeNo.Common
         /// </summary>
         protected virtual void TranslateSpecialString2ConfigData(ref TuningConfigData pSrcData, ref ControlConfigData pDestData)
         {
-            int num = 0;
-            int num2 = 0;
-            int num3 = 0;
+            int currentIndex = 0;
+            int defaultIndex = 0;
+            int activeIndex = 0;
             List<TuningValueRange> valueRanges = null;
             ControlConfigData controlConfigData = null;
             controlConfigData = pDestData;
@@ -655,57 +655,56 @@ namespace Norrano.VeldeNo.Common
             controlConfigData.ApplicationId4Relative = pSrcData.ApplicationId4Relative;
             controlConfigData.Type = pSrcData.Type;
             controlConfigData.IsEditable = pSrcData.IsEditable;
-            string[] array = pSrcData.SpecialString.Split(new char[]
+            string[] optionEntries = pSrcData.SpecialString.Split(new char[]
 			{
 				','
 			});
-            string[] array2 = array;
-            for (int i = 0; i < array2.Length; i++)
+            for (int i = 0; i < optionEntries.Length; i++)
             {
-                string text = array2[i];
-                string[] array3 = text.Split(new char[]
+                string optionEntry = optionEntries[i];
+                string[] nameAndText = optionEntry.Split(new char[]
 				{
 					'='
 				});
-                if (array3.Count<string>() >= 2)
+                if (nameAndText.Count<string>() >= 2)
                 {
-                    pDestData.Parameters.Add(array3[1]);
+                    pDestData.Parameters.Add(nameAndText[1]);
                 }
             }
             valueRanges = pSrcData.ValueRanges;
             // Positions are found by matching the raw value against the ranges, not against the
             // option text.
-            num = FindValueRange.IndexOf(pSrcData.CurrentValue, ref valueRanges);
-            num2 = FindValueRange.IndexOf(pSrcData.DefaultValue, ref valueRanges);
-            num3 = FindValueRange.IndexOf(pSrcData.ActiveValue, ref valueRanges);
+            currentIndex = FindValueRange.IndexOf(pSrcData.CurrentValue, ref valueRanges);
+            defaultIndex = FindValueRange.IndexOf(pSrcData.DefaultValue, ref valueRanges);
+            activeIndex = FindValueRange.IndexOf(pSrcData.ActiveValue, ref valueRanges);
             try
             {
-                if (num == -1)
+                if (currentIndex == -1)
                 {
                     throw new IndexOutOfRangeException();
                 }
-                if (num2 == -1)
+                if (defaultIndex == -1)
                 {
                     throw new IndexOutOfRangeException();
                 }
-                if (num3 == -1)
+                if (activeIndex == -1)
                 {
                     throw new IndexOutOfRangeException();
                 }
             }
             catch
             {
-                if (num < 0)
+                if (currentIndex < 0)
                 {
-                    num = ((num2 >= 0) ? num2 : 0);
+                    currentIndex = ((defaultIndex >= 0) ? defaultIndex : 0);
                 }
-                if (num3 < 0)
+                if (activeIndex < 0)
                 {
-                    num3 = ((num2 >= 0) ? num2 : 0);
+                    activeIndex = ((defaultIndex >= 0) ? defaultIndex : 0);
                 }
-                if (num2 < 0)
+                if (defaultIndex < 0)
                 {
-                    num2 = 0;
+                    defaultIndex = 0;
                 }
                 // A value that is not among the options makes the setting read-only.
                 if (controlConfigData.IsEditable)
@@ -713,9 +712,9 @@ namespace Norrano.VeldeNo.Common
                     controlConfigData.IsEditable = false;
                 }
             }
-            pDestData.DefaultIndex = ((num2 >= 0) ? num2 : 0);
-            pDestData.CurrentIndex = ((num >= 0) ? num : pDestData.DefaultIndex);
-            pDestData.ActiveIndex = ((num3 >= 0) ? num3 : pDestData.DefaultIndex);
+            pDestData.DefaultIndex = ((defaultIndex >= 0) ? defaultIndex : 0);
+            pDestData.CurrentIndex = ((currentIndex >= 0) ? currentIndex : pDestData.DefaultIndex);
+            pDestData.ActiveIndex = ((activeIndex >= 0) ? activeIndex : pDestData.DefaultIndex);
         }
         /// <summary>
         /// Picks how options are built: the special 33 MHz frequency list first, then the formula
@@ -743,16 +742,16 @@ namespace Norrano.VeldeNo.Common
         protected virtual void TranslateNumeric2ConfigData4General(ref TuningConfigData pSrcData, ref ControlConfigData pDestData)
         {
             string pNewParameterElement = string.Empty;
-            float single = 0f;
-            float single2 = 0f;
-            float num = 0f;
-            float single3 = 0f;
-            float single4 = 0f;
-            float single5 = 0f;
-            float single6 = 0f;
-            bool flag = false;
-            bool flag2 = false;
-            bool flag3 = false;
+            float maximumValue = 0f;
+            float optionValue = 0f;
+            float precision = 0f;
+            float rawValue = 0f;
+            float currentValue = 0f;
+            float defaultValue = 0f;
+            float activeValue = 0f;
+            bool isCurrentValueConverted = false;
+            bool isDefaultValueConverted = false;
+            bool isActiveValueConverted = false;
             ControlConfigData controlConfigData = pDestData;
             controlConfigData.Title = pSrcData.Title;
             controlConfigData.Hint = pSrcData.Hint;
@@ -760,9 +759,9 @@ namespace Norrano.VeldeNo.Common
             controlConfigData.ApplicationId4Relative = pSrcData.ApplicationId4Relative;
             controlConfigData.Type = pSrcData.Type;
             controlConfigData.IsEditable = pSrcData.IsEditable;
-            flag = false;
-            flag2 = false;
-            flag3 = false;
+            isCurrentValueConverted = false;
+            isDefaultValueConverted = false;
+            isActiveValueConverted = false;
             // Only for setting 1 with a step above 1, the values are rounded down to a multiple of
             // the step, so 1234 with step 100 becomes 1200; this writes back into the source data,
             // so the caller's object changes too.
@@ -779,120 +778,120 @@ namespace Norrano.VeldeNo.Common
                 {
                     // A precision of zero is treated as 1 to avoid dividing by zero; a precision
                     // of 10 turns a raw 1234 into 123.4.
-                    num = (float)((current.Precision == 0u) ? 1u : current.Precision);
+                    precision = (float)((current.Precision == 0u) ? 1u : current.Precision);
                     // The flags make current, active and default convert only once, using the
                     // precision of the first range that is not skipped.
-                    if (!flag)
+                    if (!isCurrentValueConverted)
                     {
-                        single4 = 0f;
+                        currentValue = 0f;
                         if (pSrcData.CurrentValue > 0u)
                         {
-                            single3 = EasyUnsignedValueConvert.ToSingle(pSrcData.CurrentValue);
-                            single4 = single3 / num;
+                            rawValue = EasyUnsignedValueConvert.ToSingle(pSrcData.CurrentValue);
+                            currentValue = rawValue / precision;
                         }
-                        flag = true;
+                        isCurrentValueConverted = true;
                     }
-                    if (!flag3)
+                    if (!isActiveValueConverted)
                     {
-                        single6 = 0f;
+                        activeValue = 0f;
                         if (pSrcData.ActiveValue > 0u)
                         {
-                            single3 = EasyUnsignedValueConvert.ToSingle(pSrcData.ActiveValue);
-                            single6 = single3 / num;
+                            rawValue = EasyUnsignedValueConvert.ToSingle(pSrcData.ActiveValue);
+                            activeValue = rawValue / precision;
                         }
-                        flag3 = true;
+                        isActiveValueConverted = true;
                     }
-                    if (!flag2)
+                    if (!isDefaultValueConverted)
                     {
-                        single5 = 0f;
+                        defaultValue = 0f;
                         if (pSrcData.DefaultValue > 0u)
                         {
                             // A default below the range base is clamped up to the base, so the
                             // default always points at an existing option.
                             if (pSrcData.DefaultValue < current.BaseValue)
                             {
-                                single3 = EasyUnsignedValueConvert.ToSingle(current.BaseValue);
+                                rawValue = EasyUnsignedValueConvert.ToSingle(current.BaseValue);
                             }
                             else
                             {
-                                single3 = EasyUnsignedValueConvert.ToSingle(pSrcData.DefaultValue);
+                                rawValue = EasyUnsignedValueConvert.ToSingle(pSrcData.DefaultValue);
                             }
-                            single5 = single3 / num;
+                            defaultValue = rawValue / precision;
                         }
-                        flag2 = true;
+                        isDefaultValueConverted = true;
                     }
                     // A range with no step, or a single value, adds exactly one option.
                     if (current.Increment == 0u || current.BaseValue == current.MaximumValue)
                     {
-                        single2 = 0f;
+                        optionValue = 0f;
                         if (current.BaseValue > 0u)
                         {
-                            single3 = EasyUnsignedValueConvert.ToSingle(current.BaseValue);
-                            single2 = single3 / num;
+                            rawValue = EasyUnsignedValueConvert.ToSingle(current.BaseValue);
+                            optionValue = rawValue / precision;
                         }
                         if (pSrcData.Unit != null && pSrcData.Unit.Length > 0)
                         {
-                            pNewParameterElement = string.Format("{0} {1}", single2, pSrcData.Unit);
+                            pNewParameterElement = string.Format("{0} {1}", optionValue, pSrcData.Unit);
                         }
                         else
                         {
-                            pNewParameterElement = single2.ToString();
+                            pNewParameterElement = optionValue.ToString();
                         }
                         controlConfigData.Parameters.Add(pNewParameterElement);
                     }
                     else
                     {
-                        single3 = EasyUnsignedValueConvert.ToSingle(current.BaseValue);
-                        single = EasyUnsignedValueConvert.ToSingle(current.MaximumValue);
+                        rawValue = EasyUnsignedValueConvert.ToSingle(current.BaseValue);
+                        maximumValue = EasyUnsignedValueConvert.ToSingle(current.MaximumValue);
                         // Float steps can lose precision on large values, so the last option may
                         // be missed or produced with rounding.
-                        for (float num2 = single3; num2 <= single; num2 += current.Increment)
+                        for (float stepValue = rawValue; stepValue <= maximumValue; stepValue += current.Increment)
                         {
-                            single2 = 0f;
-                            if (num2 != 0f)
+                            optionValue = 0f;
+                            if (stepValue != 0f)
                             {
-                                single3 = num2;
-                                single2 = single3 / num;
+                                rawValue = stepValue;
+                                optionValue = rawValue / precision;
                             }
                             if (pSrcData.Unit != null && pSrcData.Unit.Length > 0)
                             {
-                                pNewParameterElement = string.Format("{0} {1}", single2, pSrcData.Unit);
+                                pNewParameterElement = string.Format("{0} {1}", optionValue, pSrcData.Unit);
                             }
                             else
                             {
-                                pNewParameterElement = single2.ToString();
+                                pNewParameterElement = optionValue.ToString();
                             }
                             controlConfigData.Parameters.Add(pNewParameterElement);
                         }
                     }
                 }
             }
-            int num3 = 0;
-            int num4 = 0;
-            int num5 = 0;
+            int currentIndex = 0;
+            int defaultIndex = 0;
+            int activeIndex = 0;
             ParameterStringCollection parameters = controlConfigData.Parameters;
             // Indexes are found by matching the converted number against the option text, so the
             // text format here must match what FindData.IndexOf expects.
-            num3 = FindData.IndexOf(single4, ref parameters);
-            num4 = FindData.IndexOf(single5, ref parameters);
-            num5 = FindData.IndexOf(single6, ref parameters);
+            currentIndex = FindData.IndexOf(currentValue, ref parameters);
+            defaultIndex = FindData.IndexOf(defaultValue, ref parameters);
+            activeIndex = FindData.IndexOf(activeValue, ref parameters);
             // Any value with no matching option is sent to the fallback below, rather than a
             // normal branch.
             try
             {
-                if (num3 < 0 && num4 < 0 && num5 < 0)
+                if (currentIndex < 0 && defaultIndex < 0 && activeIndex < 0)
                 {
                     throw new IndexOutOfRangeException();
                 }
-                if (num4 < 0)
+                if (defaultIndex < 0)
                 {
                     throw new IndexOutOfRangeException();
                 }
-                if (num3 < 0)
+                if (currentIndex < 0)
                 {
                     throw new IndexOutOfRangeException();
                 }
-                if (num5 < 0)
+                if (activeIndex < 0)
                 {
                     throw new IndexOutOfRangeException();
                 }
@@ -901,17 +900,17 @@ namespace Norrano.VeldeNo.Common
             {
                 // A missing current or active index falls back to the default index, or to 0 when
                 // that is missing too.
-                if (num3 < 0)
+                if (currentIndex < 0)
                 {
-                    num3 = ((num4 >= 0) ? num4 : 0);
+                    currentIndex = ((defaultIndex >= 0) ? defaultIndex : 0);
                 }
-                if (num5 < 0)
+                if (activeIndex < 0)
                 {
-                    num5 = ((num4 >= 0) ? num4 : 0);
+                    activeIndex = ((defaultIndex >= 0) ? defaultIndex : 0);
                 }
-                if (num4 < 0)
+                if (defaultIndex < 0)
                 {
-                    num4 = 0;
+                    defaultIndex = 0;
                 }
                 // Settings 5 and 10 stay editable even when one of their values is missing from
                 // the options; all others become read-only.
@@ -922,12 +921,12 @@ namespace Norrano.VeldeNo.Common
                 }
             }
             // After the fallback no index is negative, so the on-screen list never gets -1.
-            num3 = ((num3 < 0) ? 0 : num3);
-            num4 = ((num4 < 0) ? 0 : num4);
-            num5 = ((num5 < 0) ? 0 : num5);
-            controlConfigData.CurrentIndex = num3;
-            controlConfigData.DefaultIndex = num4;
-            controlConfigData.ActiveIndex = num5;
+            currentIndex = ((currentIndex < 0) ? 0 : currentIndex);
+            defaultIndex = ((defaultIndex < 0) ? 0 : defaultIndex);
+            activeIndex = ((activeIndex < 0) ? 0 : activeIndex);
+            controlConfigData.CurrentIndex = currentIndex;
+            controlConfigData.DefaultIndex = defaultIndex;
+            controlConfigData.ActiveIndex = activeIndex;
         }
         /// <summary>
         /// Translate value by IsDVIDBaseValueExists.
@@ -942,15 +941,15 @@ namespace Norrano.VeldeNo.Common
         {
             string pNewParameterElement = string.Empty;
             uint baseValue = 2147483647u;
-            uint num = 0u;
-            float num2 = 0f;
-            float single = 0f;
-            float num3 = 0f;
-            float num4 = 0f;
-            float num5 = 0f;
-            bool flag = false;
-            bool flag2 = false;
-            bool flag3 = false;
+            uint offset = 0u;
+            float optionValue = 0f;
+            float precision = 0f;
+            float defaultValue = 0f;
+            float currentValue = 0f;
+            float activeValue = 0f;
+            bool isCurrentValueConverted = false;
+            bool isDefaultValueConverted = false;
+            bool isActiveValueConverted = false;
             ControlConfigData controlConfigData = pDestData;
             controlConfigData.Title = pSrcData.Title;
             controlConfigData.Hint = pSrcData.Hint;
@@ -964,87 +963,87 @@ namespace Norrano.VeldeNo.Common
                 baseValue = pSrcData.DefaultValue;
             }
             controlConfigData.IsEditable = pSrcData.IsEditable;
-            flag = false;
-            flag2 = false;
-            flag3 = false;
+            isCurrentValueConverted = false;
+            isDefaultValueConverted = false;
+            isActiveValueConverted = false;
             foreach (TuningValueRange current in pSrcData.ValueRanges)
             {
                 if (current.BaseValue != current.MaximumValue || current.BaseValue != 0u)
                 {
-                    single = (float)((current.Precision == 0u) ? 1u : current.Precision);
-                    if (!flag)
+                    precision = (float)((current.Precision == 0u) ? 1u : current.Precision);
+                    if (!isCurrentValueConverted)
                     {
                         // The subtraction is unsigned, so a value below the base wraps to a large
                         // number; values at or above 2^31 are read as signed to give the negative
                         // offset, for example 95 minus 100 gives -5.
-                        num = pSrcData.CurrentValue - baseValue;
+                        offset = pSrcData.CurrentValue - baseValue;
 
-                        if (num >= 2147483648u)
+                        if (offset >= 2147483648u)
                         {
-                            num4 = (int)num / single;
+                            currentValue = (int)offset / precision;
                         }
                         else
                         {
-                            num4 = num / single;
+                            currentValue = offset / precision;
                         }
-                        flag = true;
+                        isCurrentValueConverted = true;
                     }
-                    if (!flag3)
+                    if (!isActiveValueConverted)
                     {
                         // Same signed reading as the current value, so an active value below the
                         // base gives a negative offset.
-                        num = pSrcData.ActiveValue - baseValue;
-                        if (num >= 2147483648u)
+                        offset = pSrcData.ActiveValue - baseValue;
+                        if (offset >= 2147483648u)
                         {
-                            num5 = (int)num / single;
+                            activeValue = (int)offset / precision;
                         }
                         else
                         {
-                            num5 = num / single;
+                            activeValue = offset / precision;
                         }
-                        flag3 = true;
+                        isActiveValueConverted = true;
                     }
-                    if (!flag2)
+                    if (!isDefaultValueConverted)
                     {
                         // Unlike current and active, this offset is not read as signed, but when
                         // DefaultValue is not 2147483647 it is itself the base, so the offset is
                         // zero.
-                        num = pSrcData.DefaultValue - baseValue;
-                        num3 = num / single;
-                        flag2 = true;
+                        offset = pSrcData.DefaultValue - baseValue;
+                        defaultValue = offset / precision;
+                        isDefaultValueConverted = true;
                     }
                     if (current.Increment == 0u || current.BaseValue == current.MaximumValue)
                     {
-                        num = current.BaseValue - baseValue;
-                        num2 = num / single;
+                        offset = current.BaseValue - baseValue;
+                        optionValue = offset / precision;
                         if (pSrcData.Unit != null && pSrcData.Unit.Length > 0)
                         {
-                            this.CombineString(num2, "V", pSrcData.IsSignSymbol, ref pNewParameterElement);
+                            this.CombineString(optionValue, "V", pSrcData.IsSignSymbol, ref pNewParameterElement);
                         }
                         else
                         {
-                            pNewParameterElement = num2.ToString();
+                            pNewParameterElement = optionValue.ToString();
                         }
                         controlConfigData.Parameters.Add(pNewParameterElement);
                     }
                     else if (baseValue != 2147483647u)
                     {
-                        uint num6 = current.BaseValue - baseValue;
+                        uint baseOffset = current.BaseValue - baseValue;
                         // Offsets are cast to int so that a range starting below the base counts
                         // up from a negative number, for example from -50 to +50.
-                        int num7 = (int)(current.MaximumValue - baseValue);
-                        for (int i = (int)num6; i <= num7; i += (int)current.Increment)
+                        int maximumOffset = (int)(current.MaximumValue - baseValue);
+                        for (int i = (int)baseOffset; i <= maximumOffset; i += (int)current.Increment)
                         {
-                            num2 = 0f;
+                            optionValue = 0f;
                             if (i != 0)
                             {
-                                num2 = i / single;
+                                optionValue = i / precision;
                             }
-                            this.CombineString(num2, "V", pSrcData.IsSignSymbol, ref pNewParameterElement);
+                            this.CombineString(optionValue, "V", pSrcData.IsSignSymbol, ref pNewParameterElement);
                             // A zero offset is shown as the Auto option when the setting allows
                             // it; the lookups below pass IsAutoOption so that an offset of zero
                             // still finds this entry.
-                            if (pSrcData.IsAutoOption && num2 == 0f)
+                            if (pSrcData.IsAutoOption && optionValue == 0f)
                             {
                                 pNewParameterElement = STR_OPTION_AUTO;
                             }
@@ -1053,17 +1052,17 @@ namespace Norrano.VeldeNo.Common
                     }
                     else
                     {
-                        uint num6 = current.BaseValue - baseValue;
-                        int num7 = (int)(current.MaximumValue - baseValue);
-                        for (int i = (int)num6; i <= num7; i += (int)current.Increment)
+                        uint baseOffset = current.BaseValue - baseValue;
+                        int maximumOffset = (int)(current.MaximumValue - baseValue);
+                        for (int i = (int)baseOffset; i <= maximumOffset; i += (int)current.Increment)
                         {
-                            num2 = 0f;
+                            optionValue = 0f;
                             if (i != 0)
                             {
-                                num2 = i / single;
+                                optionValue = i / precision;
                             }
-                            this.CombineString(num2, pSrcData.Unit, pSrcData.IsSignSymbol, ref pNewParameterElement);
-                            if (pSrcData.IsAutoOption && num2 == 0f)
+                            this.CombineString(optionValue, pSrcData.Unit, pSrcData.IsSignSymbol, ref pNewParameterElement);
+                            if (pSrcData.IsAutoOption && optionValue == 0f)
                             {
                                 pNewParameterElement = STR_OPTION_AUTO;
                             }
@@ -1072,57 +1071,57 @@ namespace Norrano.VeldeNo.Common
                     }
                 }
             }
-            int num8 = 0;
-            int num9 = 0;
-            int num10 = 0;
+            int currentIndex = 0;
+            int defaultIndex = 0;
+            int activeIndex = 0;
             ParameterStringCollection parameters = controlConfigData.Parameters;
-            num8 = FindData.IndexOf(num4, ref parameters, pSrcData.IsAutoOption, pSrcData.IsSignSymbol);
-            num9 = FindData.IndexOf(num3, ref parameters, pSrcData.IsAutoOption, pSrcData.IsSignSymbol);
-            num10 = FindData.IndexOf(num5, ref parameters, pSrcData.IsAutoOption, pSrcData.IsSignSymbol);
+            currentIndex = FindData.IndexOf(currentValue, ref parameters, pSrcData.IsAutoOption, pSrcData.IsSignSymbol);
+            defaultIndex = FindData.IndexOf(defaultValue, ref parameters, pSrcData.IsAutoOption, pSrcData.IsSignSymbol);
+            activeIndex = FindData.IndexOf(activeValue, ref parameters, pSrcData.IsAutoOption, pSrcData.IsSignSymbol);
             try
             {
-                if (num8 < 0 && num9 < 0 && num10 < 0)
+                if (currentIndex < 0 && defaultIndex < 0 && activeIndex < 0)
                 {
                     throw new IndexOutOfRangeException();
                 }
-                if (num9 < 0)
+                if (defaultIndex < 0)
                 {
                     throw new IndexOutOfRangeException();
                 }
-                if (num8 < 0)
+                if (currentIndex < 0)
                 {
                     throw new IndexOutOfRangeException();
                 }
-                if (num10 < 0)
+                if (activeIndex < 0)
                 {
                     throw new IndexOutOfRangeException();
                 }
             }
             catch
             {
-                if (num8 < 0)
+                if (currentIndex < 0)
                 {
-                    num8 = ((num9 >= 0) ? num9 : 0);
+                    currentIndex = ((defaultIndex >= 0) ? defaultIndex : 0);
                 }
-                if (num10 < 0)
+                if (activeIndex < 0)
                 {
-                    num10 = ((num9 >= 0) ? num9 : 0);
+                    activeIndex = ((defaultIndex >= 0) ? defaultIndex : 0);
                 }
-                if (num9 < 0)
+                if (defaultIndex < 0)
                 {
-                    num9 = 0;
+                    defaultIndex = 0;
                 }
                 if (controlConfigData.IsEditable)
                 {
                     controlConfigData.IsEditable = false;
                 }
             }
-            num8 = ((num8 < 0) ? 0 : num8);
-            num9 = ((num9 < 0) ? 0 : num9);
-            num10 = ((num10 < 0) ? 0 : num10);
-            controlConfigData.CurrentIndex = num8;
-            controlConfigData.DefaultIndex = num9;
-            controlConfigData.ActiveIndex = num10;
+            currentIndex = ((currentIndex < 0) ? 0 : currentIndex);
+            defaultIndex = ((defaultIndex < 0) ? 0 : defaultIndex);
+            activeIndex = ((activeIndex < 0) ? 0 : activeIndex);
+            controlConfigData.CurrentIndex = currentIndex;
+            controlConfigData.DefaultIndex = defaultIndex;
+            controlConfigData.ActiveIndex = activeIndex;
         }
         /// <summary>
         /// Translate value by IsUsingFormula.
@@ -1136,16 +1135,16 @@ namespace Norrano.VeldeNo.Common
         protected virtual void TranslateNumeric2ConfigData4Formula(ref TuningConfigData pSrcData, ref ControlConfigData pDestData)
         {
             string pNewParameterElement = string.Empty;
-            float single = 0f;
-            float single2 = 0f;
-            float num = 0f;
-            float single3 = 0f;
-            float single4 = 0f;
-            float single5 = 0f;
-            float single6 = 0f;
-            bool flag = false;
-            bool flag2 = false;
-            bool flag3 = false;
+            float optionValue = 0f;
+            float precision = 0f;
+            float defaultValue = 0f;
+            float rawValue = 0f;
+            float maximumValue = 0f;
+            float currentValue = 0f;
+            float activeValue = 0f;
+            bool isCurrentValueConverted = false;
+            bool isDefaultValueConverted = false;
+            bool isActiveValueConverted = false;
             ControlConfigData controlConfigData = pDestData;
             controlConfigData.Title = pSrcData.Title;
             controlConfigData.Hint = pSrcData.Hint;
@@ -1153,37 +1152,37 @@ namespace Norrano.VeldeNo.Common
             controlConfigData.ApplicationId4Relative = pSrcData.ApplicationId4Relative;
             controlConfigData.Type = pSrcData.Type;
             controlConfigData.IsEditable = pSrcData.IsEditable;
-            flag = false;
-            flag2 = false;
-            flag3 = false;
+            isCurrentValueConverted = false;
+            isDefaultValueConverted = false;
+            isActiveValueConverted = false;
             foreach (TuningValueRange current in pSrcData.ValueRanges)
             {
                 if (current.BaseValue != current.MaximumValue || current.BaseValue != 0u)
                 {
-                    single2 = (float)((current.Precision == 0u) ? 1u : current.Precision);
-                    if (!flag)
+                    precision = (float)((current.Precision == 0u) ? 1u : current.Precision);
+                    if (!isCurrentValueConverted)
                     {
-                        single5 = 0f;
+                        currentValue = 0f;
                         if (pSrcData.CurrentValue > 0u)
                         {
-                            single3 = EasyUnsignedValueConvert.ToSingle(pSrcData.CurrentValue);
-                            single5 = single3 / single2;
+                            rawValue = EasyUnsignedValueConvert.ToSingle(pSrcData.CurrentValue);
+                            currentValue = rawValue / precision;
                         }
-                        flag = true;
+                        isCurrentValueConverted = true;
                     }
-                    if (!flag3)
+                    if (!isActiveValueConverted)
                     {
-                        single6 = 0f;
+                        activeValue = 0f;
                         if (pSrcData.ActiveValue > 0u)
                         {
-                            single3 = EasyUnsignedValueConvert.ToSingle(pSrcData.ActiveValue);
-                            single6 = single3 / single2;
+                            rawValue = EasyUnsignedValueConvert.ToSingle(pSrcData.ActiveValue);
+                            activeValue = rawValue / precision;
                         }
-                        flag3 = true;
+                        isActiveValueConverted = true;
                     }
-                    if (!flag2)
+                    if (!isDefaultValueConverted)
                     {
-                        num = 0f;
+                        defaultValue = 0f;
                         // For settings whose ID is at least 4352 and has every bit of 4353 set,
                         // the default is left at zero and is not read from the source.
                         if (pSrcData.ApplicationId < 4352 || (pSrcData.ApplicationId & 4353u) != 4353u)
@@ -1192,53 +1191,53 @@ namespace Norrano.VeldeNo.Common
                             {
                                 if (pSrcData.DefaultValue < current.BaseValue)
                                 {
-                                    single3 = EasyUnsignedValueConvert.ToSingle(current.BaseValue);
+                                    rawValue = EasyUnsignedValueConvert.ToSingle(current.BaseValue);
                                 }
                                 else
                                 {
-                                    single3 = EasyUnsignedValueConvert.ToSingle(pSrcData.DefaultValue);
+                                    rawValue = EasyUnsignedValueConvert.ToSingle(pSrcData.DefaultValue);
                                 }
-                                num = single3 / single2;
+                                defaultValue = rawValue / precision;
                             }
                         }
-                        flag2 = true;
+                        isDefaultValueConverted = true;
                     }
                     if (current.Increment == 0u || current.BaseValue == current.MaximumValue)
                     {
-                        single = 0f;
+                        optionValue = 0f;
                         if (current.BaseValue > 0u)
                         {
-                            single3 = EasyUnsignedValueConvert.ToSingle(current.BaseValue);
-                            single = single3 / single2;
+                            rawValue = EasyUnsignedValueConvert.ToSingle(current.BaseValue);
+                            optionValue = rawValue / precision;
                         }
                         if (pSrcData.Unit != null && pSrcData.Unit.Length > 0)
                         {
-                            pNewParameterElement = string.Format("{0} {1}", single, pSrcData.Unit);
+                            pNewParameterElement = string.Format("{0} {1}", optionValue, pSrcData.Unit);
                         }
                         else
                         {
-                            pNewParameterElement = single.ToString();
+                            pNewParameterElement = optionValue.ToString();
                         }
                         controlConfigData.Parameters.Add(pNewParameterElement);
                     }
                     else
                     {
-                        single3 = EasyUnsignedValueConvert.ToSingle(current.BaseValue);
-                        single4 = EasyUnsignedValueConvert.ToSingle(current.MaximumValue);
+                        rawValue = EasyUnsignedValueConvert.ToSingle(current.BaseValue);
+                        maximumValue = EasyUnsignedValueConvert.ToSingle(current.MaximumValue);
                         // Unlike the general case this uses less-than, so the maximum itself is
                         // never listed as an option.
-                        for (float num2 = single3; num2 < single4; num2 += current.Increment)
+                        for (float stepValue = rawValue; stepValue < maximumValue; stepValue += current.Increment)
                         {
-                            single = 0f;
-                            if (num2 != 0f)
+                            optionValue = 0f;
+                            if (stepValue != 0f)
                             {
-                                single3 = num2;
-                                single = single3 / single2;
+                                rawValue = stepValue;
+                                optionValue = rawValue / precision;
                             }
                             // A plus sign is added to positive values when IsSignSymbol is set,
                             // and zero becomes Auto when IsAutoOption is set.
-                            this.CombineString(single, pSrcData.Unit, pSrcData.IsSignSymbol, ref pNewParameterElement);
-                            if (pSrcData.IsAutoOption && single == 0f)
+                            this.CombineString(optionValue, pSrcData.Unit, pSrcData.IsSignSymbol, ref pNewParameterElement);
+                            if (pSrcData.IsAutoOption && optionValue == 0f)
                             {
                                 pNewParameterElement = STR_OPTION_AUTO;
                             }
@@ -1247,28 +1246,28 @@ namespace Norrano.VeldeNo.Common
                     }
                 }
             }
-            int num3 = 0;
-            int num4 = 0;
-            int num5 = 0;
+            int currentIndex = 0;
+            int defaultIndex = 0;
+            int activeIndex = 0;
             ParameterStringCollection parameters = controlConfigData.Parameters;
-            num3 = FindData.IndexOf(single5, ref parameters, pSrcData.IsAutoOption, pSrcData.IsSignSymbol);
-            num4 = FindData.IndexOf(num, ref parameters, pSrcData.IsAutoOption, pSrcData.IsSignSymbol);
-            num5 = FindData.IndexOf(single6, ref parameters, pSrcData.IsAutoOption, pSrcData.IsSignSymbol);
+            currentIndex = FindData.IndexOf(currentValue, ref parameters, pSrcData.IsAutoOption, pSrcData.IsSignSymbol);
+            defaultIndex = FindData.IndexOf(defaultValue, ref parameters, pSrcData.IsAutoOption, pSrcData.IsSignSymbol);
+            activeIndex = FindData.IndexOf(activeValue, ref parameters, pSrcData.IsAutoOption, pSrcData.IsSignSymbol);
             try
             {
-                if (num3 < 0 && num4 < 0 && num5 < 0)
+                if (currentIndex < 0 && defaultIndex < 0 && activeIndex < 0)
                 {
                     throw new IndexOutOfRangeException();
                 }
-                if (num4 < 0)
+                if (defaultIndex < 0)
                 {
                     throw new IndexOutOfRangeException();
                 }
-                if (num3 < 0)
+                if (currentIndex < 0)
                 {
                     throw new IndexOutOfRangeException();
                 }
-                if (num5 < 0)
+                if (activeIndex < 0)
                 {
                     throw new IndexOutOfRangeException();
                 }
@@ -1277,125 +1276,125 @@ namespace Norrano.VeldeNo.Common
             {
                 // When a value is not among the options, the setting becomes read-only and its
                 // current and active positions fall back to the default.
-                if (num3 < 0)
+                if (currentIndex < 0)
                 {
-                    num3 = ((num4 >= 0) ? num4 : 0);
+                    currentIndex = ((defaultIndex >= 0) ? defaultIndex : 0);
                 }
-                if (num5 < 0)
+                if (activeIndex < 0)
                 {
-                    num5 = ((num4 >= 0) ? num4 : 0);
+                    activeIndex = ((defaultIndex >= 0) ? defaultIndex : 0);
                 }
-                if (num4 < 0)
+                if (defaultIndex < 0)
                 {
-                    num4 = 0;
+                    defaultIndex = 0;
                 }
                 if (controlConfigData.IsEditable)
                 {
                     controlConfigData.IsEditable = false;
                 }
             }
-            num3 = ((num3 < 0) ? 0 : num3);
-            num4 = ((num4 < 0) ? 0 : num4);
-            num5 = ((num5 < 0) ? 0 : num5);
-            controlConfigData.CurrentIndex = num3;
-            controlConfigData.DefaultIndex = num4;
-            controlConfigData.ActiveIndex = num5;
+            currentIndex = ((currentIndex < 0) ? 0 : currentIndex);
+            defaultIndex = ((defaultIndex < 0) ? 0 : defaultIndex);
+            activeIndex = ((activeIndex < 0) ? 0 : activeIndex);
+            controlConfigData.CurrentIndex = currentIndex;
+            controlConfigData.DefaultIndex = defaultIndex;
+            controlConfigData.ActiveIndex = activeIndex;
         }
         protected virtual void TranslateNumeric2ConfigData4SpecialIndex(ref TuningConfigData pSrcData, ref ControlConfigData pDestData)
         {
             string pNewParameterElement = string.Empty;
-            float single = 0f;
-            float single2 = 0f;
-            float single3 = 0f;
-            float num = 0f;
-            float single4 = 0f;
-            float single5 = 0f;
-            bool flag = false;
-            bool flag2 = false;
-            bool flag3 = false;
+            float optionValue = 0f;
+            float precision = 0f;
+            float rawValue = 0f;
+            float currentValue = 0f;
+            float defaultValue = 0f;
+            float activeValue = 0f;
+            bool isCurrentValueConverted = false;
+            bool isDefaultValueConverted = false;
+            bool isActiveValueConverted = false;
             ControlConfigData controlConfigData = pDestData;
-            List<float> list = new List<float>();
+            List<float> optionValues = new List<float>();
             controlConfigData.Title = pSrcData.Title;
             controlConfigData.Hint = pSrcData.Hint;
             controlConfigData.ApplicationId = pSrcData.ApplicationId;
             controlConfigData.ApplicationId4Relative = pSrcData.ApplicationId4Relative;
             controlConfigData.Type = pSrcData.Type;
             controlConfigData.IsEditable = pSrcData.IsEditable;
-            flag = false;
-            flag2 = false;
-            flag3 = false;
+            isCurrentValueConverted = false;
+            isDefaultValueConverted = false;
+            isActiveValueConverted = false;
             foreach (TuningValueRange current in pSrcData.ValueRanges)
             {
                 if (current.BaseValue != current.MaximumValue || current.BaseValue != 0u)
                 {
-                    single2 = (float)((current.Precision == 0u) ? 1u : current.Precision);
-                    if (!flag)
+                    precision = (float)((current.Precision == 0u) ? 1u : current.Precision);
+                    if (!isCurrentValueConverted)
                     {
-                        num = 0f;
+                        currentValue = 0f;
                         if (pSrcData.CurrentValue > 0u)
                         {
                             // Here the raw value is converted directly rather than through
                             // EasyUnsignedValueConvert.
-                            single3 = pSrcData.CurrentValue;
-                            num = single3 / single2;
+                            rawValue = pSrcData.CurrentValue;
+                            currentValue = rawValue / precision;
                         }
-                        flag = true;
+                        isCurrentValueConverted = true;
                     }
-                    if (!flag3)
+                    if (!isActiveValueConverted)
                     {
-                        single5 = 0f;
+                        activeValue = 0f;
                         if (pSrcData.ActiveValue > 0u)
                         {
-                            single3 = pSrcData.ActiveValue;
-                            single5 = single3 / single2;
+                            rawValue = pSrcData.ActiveValue;
+                            activeValue = rawValue / precision;
                         }
-                        flag3 = true;
+                        isActiveValueConverted = true;
                     }
-                    if (!flag2)
+                    if (!isDefaultValueConverted)
                     {
-                        single4 = 0f;
+                        defaultValue = 0f;
                         if (pSrcData.DefaultValue > 0u)
                         {
                             if (pSrcData.DefaultValue < current.BaseValue)
                             {
-                                single3 = current.BaseValue;
+                                rawValue = current.BaseValue;
                             }
                             else
                             {
-                                single3 = pSrcData.DefaultValue;
+                                rawValue = pSrcData.DefaultValue;
                             }
-                            single4 = single3 / single2;
+                            defaultValue = rawValue / precision;
                         }
-                        flag2 = true;
+                        isDefaultValueConverted = true;
                     }
                     if (current.Increment == 0u || current.BaseValue == current.MaximumValue)
                     {
-                        single = 0f;
+                        optionValue = 0f;
                         if (current.BaseValue > 0u)
                         {
-                            single3 = current.BaseValue;
-                            single = single3 / single2;
+                            rawValue = current.BaseValue;
+                            optionValue = rawValue / precision;
                         }
-                        list.Add(single);
+                        optionValues.Add(optionValue);
                     }
                     else if (current.MaximumValue != 0u)
                     {
                         // The loop variable is unsigned; if MaximumValue plus Increment wraps past
                         // uint.MaxValue the loop never ends.
-                        for (uint num2 = current.BaseValue; num2 <= current.MaximumValue; num2 += current.Increment)
+                        for (uint stepValue = current.BaseValue; stepValue <= current.MaximumValue; stepValue += current.Increment)
                         {
                             // Values ending in 2 or 9 are moved up by one, so 32 becomes 33 and 39
                             // becomes 40; the Contains check below drops the duplicates this
                             // creates, which keeps the list free of repeats before it is sorted.
-                            if (num2 % 10u == 2u || num2 % 10u == 9u)
+                            if (stepValue % 10u == 2u || stepValue % 10u == 9u)
                             {
-                                num2 += 1u;
+                                stepValue += 1u;
                             }
-                            single3 = num2;
-                            single = single3 / single2;
-                            if (!list.Contains(single))
+                            rawValue = stepValue;
+                            optionValue = rawValue / precision;
+                            if (!optionValues.Contains(optionValue))
                             {
-                                list.Add(single);
+                                optionValues.Add(optionValue);
                             }
                         }
                     }
@@ -1403,75 +1402,75 @@ namespace Norrano.VeldeNo.Common
             }
             // The option list is sorted ascending, so positions match the sorted list that
             // RetrieveCurrentValueBySorting rebuilds when saving.
-            IOrderedEnumerable<float> orderedEnumerable = from item in list
+            IOrderedEnumerable<float> sortedOptionValues = from item in optionValues
                                                           orderby item
                                                           select item;
             if (pSrcData.Unit != null && pSrcData.Unit.Length > 0)
             {
-                foreach (float current2 in orderedEnumerable)
+                foreach (float sortedValue in sortedOptionValues)
                 {
-                    pNewParameterElement = string.Format("{0} {1}", current2, pSrcData.Unit);
+                    pNewParameterElement = string.Format("{0} {1}", sortedValue, pSrcData.Unit);
                     controlConfigData.Parameters.Add(pNewParameterElement);
                 }
             }
             else
             {
-                foreach (float current2 in orderedEnumerable)
+                foreach (float sortedValue in sortedOptionValues)
                 {
-                    controlConfigData.Parameters.Add(current2.ToString());
+                    controlConfigData.Parameters.Add(sortedValue.ToString());
                 }
             }
-            int num3 = 0;
-            int num4 = 0;
-            int num5 = 0;
+            int currentIndex = 0;
+            int defaultIndex = 0;
+            int activeIndex = 0;
             ParameterStringCollection parameters = controlConfigData.Parameters;
-            num3 = FindData.IndexOf(num, ref parameters);
-            num4 = FindData.IndexOf(single4, ref parameters);
-            num5 = FindData.IndexOf(single5, ref parameters);
+            currentIndex = FindData.IndexOf(currentValue, ref parameters);
+            defaultIndex = FindData.IndexOf(defaultValue, ref parameters);
+            activeIndex = FindData.IndexOf(activeValue, ref parameters);
             try
             {
-                if (num3 < 0 && num4 < 0 && num5 < 0)
+                if (currentIndex < 0 && defaultIndex < 0 && activeIndex < 0)
                 {
                     throw new IndexOutOfRangeException();
                 }
-                if (num4 < 0)
+                if (defaultIndex < 0)
                 {
                     throw new IndexOutOfRangeException();
                 }
-                if (num3 < 0)
+                if (currentIndex < 0)
                 {
                     throw new IndexOutOfRangeException();
                 }
-                if (num5 < 0)
+                if (activeIndex < 0)
                 {
                     throw new IndexOutOfRangeException();
                 }
             }
             catch
             {
-                if (num3 < 0)
+                if (currentIndex < 0)
                 {
-                    num3 = ((num4 >= 0) ? num4 : 0);
+                    currentIndex = ((defaultIndex >= 0) ? defaultIndex : 0);
                 }
-                if (num5 < 0)
+                if (activeIndex < 0)
                 {
-                    num5 = ((num4 >= 0) ? num4 : 0);
+                    activeIndex = ((defaultIndex >= 0) ? defaultIndex : 0);
                 }
-                if (num4 < 0)
+                if (defaultIndex < 0)
                 {
-                    num4 = 0;
+                    defaultIndex = 0;
                 }
                 if (controlConfigData.IsEditable)
                 {
                     controlConfigData.IsEditable = false;
                 }
             }
-            num3 = ((num3 < 0) ? 0 : num3);
-            num4 = ((num4 < 0) ? 0 : num4);
-            num5 = ((num5 < 0) ? 0 : num5);
-            controlConfigData.CurrentIndex = num3;
-            controlConfigData.DefaultIndex = num4;
-            controlConfigData.ActiveIndex = num5;
+            currentIndex = ((currentIndex < 0) ? 0 : currentIndex);
+            defaultIndex = ((defaultIndex < 0) ? 0 : defaultIndex);
+            activeIndex = ((activeIndex < 0) ? 0 : activeIndex);
+            controlConfigData.CurrentIndex = currentIndex;
+            controlConfigData.DefaultIndex = defaultIndex;
+            controlConfigData.ActiveIndex = activeIndex;
         }
         private void ConvertToSaveTunningConfigData(ref List<TuningConfigData> sourceDatas1, ref ControlConfigDataCollection sourceDatas2, Boolean bIgnoreIsEditable, Boolean bIgnoreCompareActiveAndCurrentIndex, ref List<SaveTunningConfigData> pSaveTunningConfigDatas, Boolean bChangeActiveIndex)
         {
@@ -1576,11 +1575,11 @@ namespace Norrano.VeldeNo.Common
 
         private void RetrieveCurrentValue4Common(TuningConfigData dataSource, Int32 currentValueIndex, ref UInt32 pCurrentValue)
         {
-            int num = 0;
-            bool flag = false;
-            int num2 = 0;
-            int num3 = 0;
-            UInt32 singleValue1 = 0;
+            int position = 0;
+            bool isFound = false;
+            int maximumValue = 0;
+            int baseValue = 0;
+            UInt32 rawBaseValue = 0;
             pCurrentValue = 0u;
             // Walks the options in the same order they were built, counting positions until the
             // chosen index is reached.
@@ -1591,39 +1590,39 @@ namespace Norrano.VeldeNo.Common
                 if (current.Increment == 0u || current.BaseValue == current.MaximumValue)
                 {
                     // When no position matches the value stays 0.
-                    if (num != currentValueIndex)
+                    if (position != currentValueIndex)
                     {
-                        num++;
+                        position++;
                     }
                     else
                     {
                         pCurrentValue = current.BaseValue;
-                        flag = true;
+                        isFound = true;
                     }
                 }
                 else
                 {
-                    singleValue1 = current.BaseValue;
-                    num3 = EasyUnsignedValueConvert.ToInt32(singleValue1);
-                    num2 = EasyUnsignedValueConvert.ToInt32(current.MaximumValue);
-                    int num5 = EasyUnsignedValueConvert.ToInt32(current.Increment);
+                    rawBaseValue = current.BaseValue;
+                    baseValue = EasyUnsignedValueConvert.ToInt32(rawBaseValue);
+                    maximumValue = EasyUnsignedValueConvert.ToInt32(current.MaximumValue);
+                    int increment = EasyUnsignedValueConvert.ToInt32(current.Increment);
                     // Matches the base-to-maximum loop used to build the options, so position N
                     // gives the same raw value.
-                    for (int num4 = num3; num4 <= num2; num4 += num5)
+                    for (int value = baseValue; value <= maximumValue; value += increment)
                     {
-                        if (num != currentValueIndex)
+                        if (position != currentValueIndex)
                         {
-                            num++;
+                            position++;
                         }
                         else
                         {
-                            pCurrentValue = (UInt32)num4;
-                            flag = true;
+                            pCurrentValue = (UInt32)value;
+                            isFound = true;
                             break;
                         }
                     }
                 }
-                if (flag)
+                if (isFound)
                 {
                     break;
                 }
@@ -1631,10 +1630,10 @@ namespace Norrano.VeldeNo.Common
         }
         private void RetrieveCurrentValue4DVIDBaseValue(TuningConfigData dataSource, Int32 currentValueIndex, ref UInt32 pCurrentValue)
         {
-            int num = 0;
-            bool flag = false;
+            int position = 0;
+            bool isFound = false;
             UInt32 baseValue = 2147483647u;
-            int num2 = 0;
+            int maximumOffset = 0;
             pCurrentValue = 0u;
             if (dataSource.ValueRanges.Count == 0)
             {
@@ -1644,14 +1643,14 @@ namespace Norrano.VeldeNo.Common
             {
                 if (current.Increment == 0u || current.BaseValue == current.MaximumValue)
                 {
-                    if (num != currentValueIndex)
+                    if (position != currentValueIndex)
                     {
-                        num++;
+                        position++;
                     }
                     else
                     {
                         pCurrentValue = current.BaseValue;
-                        flag = true;
+                        isFound = true;
                     }
                 }
                 else
@@ -1659,25 +1658,25 @@ namespace Norrano.VeldeNo.Common
                     // Here the base stays 2147483647, so each stored value is rebuilt as its
                     // offset plus that constant; this is a different base from the default value
                     // used when the options were built.
-                    UInt32 num3 = current.BaseValue - baseValue;
-                    num2 = (int)(current.MaximumValue - baseValue);
-                    for (int i = (int)num3; i <= num2; i += (int)current.Increment)
+                    UInt32 baseOffset = current.BaseValue - baseValue;
+                    maximumOffset = (int)(current.MaximumValue - baseValue);
+                    for (int i = (int)baseOffset; i <= maximumOffset; i += (int)current.Increment)
                     {
-                        if (num != currentValueIndex)
+                        if (position != currentValueIndex)
                         {
-                            num++;
+                            position++;
                         }
                         else
                         {
                             // Adding the base back undoes the subtraction above, so the saved
                             // value is in raw hardware units again.
                             pCurrentValue = (UInt32)i + baseValue;
-                            flag = true;
+                            isFound = true;
                             break;
                         }
                     }
                 }
-                if (flag)
+                if (isFound)
                 {
                     break;
                 }
@@ -1693,7 +1692,7 @@ namespace Norrano.VeldeNo.Common
                 return;
             }
 
-            List<UInt32> valus = new List<UInt32>();
+            List<UInt32> values = new List<UInt32>();
 
             foreach (TuningValueRange current in dataSource.ValueRanges)
             {
@@ -1715,9 +1714,9 @@ namespace Norrano.VeldeNo.Common
                             }
                         }
 
-                        if (valus.Count <= 0 || valus.IndexOf(i) == -1)
+                        if (values.Count <= 0 || values.IndexOf(i) == -1)
                         {
-                            valus.Add(i);
+                            values.Add(i);
                         }
 
                         // A zero-increment range gives a single value, whether or not it was
@@ -1730,17 +1729,17 @@ namespace Norrano.VeldeNo.Common
                 }
             }
 
-            if (valus.Count > 0)
+            if (values.Count > 0)
             {
                 // Options are shown in ascending order, so the index chosen on screen is taken
                 // from the sorted list rather than the order of the ranges.
-                valus.Sort();
+                values.Sort();
             }
 
             // The index must be within the built list; an empty list or an index past its end
             // throws ArgumentOutOfRangeException, which the public ToSaveTunningConfigData catches
             // and turns into an empty result.
-            pCurrentValue = valus[currentValueIndex];
+            pCurrentValue = values[currentValueIndex];
         }
 
         /// <summary>
