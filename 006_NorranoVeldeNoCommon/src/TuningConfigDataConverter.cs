@@ -526,7 +526,7 @@ namespace Norrano.VeldeNo.Common
                 tuningIndex = FindData.IndexOf(pSrcDatas[i].ApplicationId, ref pTunningConfigDatas);
                 // Both current and active are set to the saved value, so the setting then reads as
                 // unchanged.
-                if (tuningIndex != -1 && (pSrcDatas[i].CurrentValue != pTunningConfigDatas[tuningIndex].CurrentValue || pSrcDatas[i].CurrentValue != pTunningConfigDatas[tuningIndex].ActiveValue))
+                if (tuningIndex != VAL_DATANOTFOUND && (pSrcDatas[i].CurrentValue != pTunningConfigDatas[tuningIndex].CurrentValue || pSrcDatas[i].CurrentValue != pTunningConfigDatas[tuningIndex].ActiveValue))
                 {
                     pTunningConfigDatas[tuningIndex].CurrentValue = pSrcDatas[i].CurrentValue;
                     pTunningConfigDatas[tuningIndex].ActiveValue = pSrcDatas[i].CurrentValue;
@@ -540,7 +540,7 @@ namespace Norrano.VeldeNo.Common
             foreach (ControlConfigData current in pControlConfigDatas)
             {
                 controlIndex = FindData.IndexOf(current.ApplicationId, ref controlConfigDataCollection);
-                if (controlIndex != -1)
+                if (controlIndex != VAL_DATANOTFOUND)
                 {
                     ControlConfigData controlConfigData = controlConfigDataCollection[controlIndex];
                     if (current.CurrentIndex != controlConfigData.CurrentIndex || current.ActiveIndex != controlConfigData.ActiveIndex)
@@ -679,15 +679,15 @@ namespace Norrano.VeldeNo.Common
             activeIndex = FindValueRange.IndexOf(pSrcData.ActiveValue, ref valueRanges);
             try
             {
-                if (currentIndex == -1)
+                if (currentIndex == VAL_DATANOTFOUND)
                 {
                     throw new IndexOutOfRangeException();
                 }
-                if (defaultIndex == -1)
+                if (defaultIndex == VAL_DATANOTFOUND)
                 {
                     throw new IndexOutOfRangeException();
                 }
-                if (activeIndex == -1)
+                if (activeIndex == VAL_DATANOTFOUND)
                 {
                     throw new IndexOutOfRangeException();
                 }
@@ -1501,7 +1501,7 @@ namespace Norrano.VeldeNo.Common
                 foreach (ControlConfigData controlConfigData in sourceDatas2)
                 {
                     valueIndex = FindData.IndexOf(controlConfigData.ApplicationId, ref sourceDatas1);
-                    if (valueIndex != -1)
+                    if (valueIndex != VAL_DATANOTFOUND)
                     {
                         if (!bIgnoreIsEditable)
                         {
