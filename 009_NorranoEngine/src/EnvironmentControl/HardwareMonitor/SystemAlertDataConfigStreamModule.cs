@@ -57,7 +57,7 @@ namespace Norrano.Engine.EnvironmentControl.HardwareMonitor
         {
             get
             {
-                ProfileSaveTypes result = (ProfileSaveTypes)0;
+                ProfileSaveTypes result = ProfileSaveTypes.Unknown;
 
                 if (null != this.m_controlWrapper)
                 {
@@ -67,7 +67,7 @@ namespace Norrano.Engine.EnvironmentControl.HardwareMonitor
                     }
                     catch
                     {
-                        result = (ProfileSaveTypes)0;
+                        result = ProfileSaveTypes.Unknown;
                     }
                 }
 
