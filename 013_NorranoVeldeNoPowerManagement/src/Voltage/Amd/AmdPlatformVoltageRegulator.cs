@@ -139,7 +139,7 @@ namespace Norrano.VeldeNo.PowerManagement.Voltage.Amd
         {
             bool bRet = false;
             int idx = -1;
-            double ttt = 0;
+            double voltage = 0;
             System.Collections.Generic.List<byte> vOutput = null;
 
             if (newSaveTuningConfigDatas.Count == 0)
@@ -181,9 +181,9 @@ namespace Norrano.VeldeNo.PowerManagement.Voltage.Amd
                         {
                             // CurrentValue is in tuning units (volts x DefaultPrecision) and is converted to volts. For
                             // example, 125000 becomes 1.25.
-                            ttt = item.CurrentValue / (double)TuningValueRangeConvertor.DefaultPrecision;
+                            voltage = item.CurrentValue / (double)TuningValueRangeConvertor.DefaultPrecision;
                             bRet = PowerRegisterFomular.PowerRegisterFormulaCalculator.CalculateRegisterValue(
-                                m_powerRegisters[idx], Convert.ToDouble(ttt), ref vOutput);
+                                m_powerRegisters[idx], Convert.ToDouble(voltage), ref vOutput);
                             if (bRet)
                             {
                                 bRet = Write2PowerRegister(m_powerRegisters[idx], vOutput);
