@@ -1505,7 +1505,7 @@ namespace Norrano.VeldeNo.Common
                     {
                         if (!bIgnoreIsEditable)
                         {
-                            // 如果 ActiveIndex 與 CurrentIndex 不同的話，因為表示有異動的話，需要再把 IsEditable 重新給回 true, DVTuner#177。
+                            // 如果 ActiveIndex 與 CurrentIndex 不同的話，因為表示有異動的話，需要再把 IsEditable 重新給回 true。
                             if (controlConfigData.ActiveIndex != controlConfigData.CurrentIndex)
                             {
                                 controlConfigData.IsEditable = true;
