@@ -45,7 +45,7 @@ namespace MB.CPNT.EZTune.Fan
 
         #region Events
 
-        // LocationChangedEvent is declared once, in FanPositionTemperatureInPanel.6.xaml.cs.
+        // LocationChangedEvent is declared once, in FanPositionTemperatureInPanel.PropertiesAndMonitoring.cs.
 
         public event TemperatureInputSelectionChangedRoutedEventHandler LocationChanged
         {

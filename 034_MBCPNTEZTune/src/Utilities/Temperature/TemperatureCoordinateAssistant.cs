@@ -6,7 +6,7 @@ namespace MB.CPNT.EZTune.Utilities.Temperature
     /// <summary>
     /// Where a temperature button sits on the board picture of the fan position panel, by the
     /// component it measures. The coordinates are those the panel's fixed ATX layout places its
-    /// buttons at (FanPositionTemperatureInPanel_-___.xaml.cs); the code gives no other board's
+    /// buttons at (FanPositionTemperatureInPanel.AmdGroup4Layouts.cs); the code gives no other board's
     /// coordinates, so every form factor gets them. A position with none (None included) is the
     /// canvas origin.
     /// </summary>
