@@ -4,7 +4,7 @@ namespace Norrano.WmiAcpi.USB.Management
 {
 	/// <summary>
 	/// USB port sharing switch Management base: common contract of the GAS1 and OCPanel
-	/// switch managers (written from its two subclasses, after OverclockButtonManagementBase).
+	/// switch managers.
 	/// </summary>
 	public abstract class USBPortSharingSwitchManagementBase : IDisposable
 	{
