@@ -4,9 +4,9 @@ namespace MB.CPNT.EZTune.Overclock.Rules.AMD
 {
     /// <summary>
     /// Supported overclocking data filter parser when the CPU attributed is AMD generation.
-    /// <remarks>No file tells AMD's own rules. Written from its caller (OverclockDataFilter, whose
-    /// ParseRule gives AMD the General rule, so no filter rules are passed here) and its Intel
-    /// sibling: the same checks without the Intel Turbo Boost 2.0/3.0 core-ratio rules, so every
+    /// <remarks>Its caller OverclockDataFilter's ParseRule gives AMD the General rule, so no filter
+    /// rules are passed here. It runs the checks of its Intel sibling without the Intel Turbo
+    /// Boost 2.0/3.0 core-ratio rules, so every
     /// CPU ratio entry is kept, the cache ratio (0x4000) is dropped, and of the voltages only CPU
     /// Vcore mode, Vcore and Vcore offset are kept.</remarks>
     /// </summary>
