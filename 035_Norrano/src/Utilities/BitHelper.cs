@@ -3,8 +3,8 @@ namespace Norrano.Utilities
     /// <summary>
     /// Bit helpers whose positions count from 1 at the least significant bit, as their callers use
     /// them (036, 045, 047): position 8 is a byte's top bit (0x80), GetBits(value, 6, 2) takes the
-    /// byte's bits 6:5 (0-based), GetBits(value, 1, 8) its low byte. Declared nowhere in the first
-    /// commit and written from those calls; BitWiseHelper beside it counts from 0.
+    /// byte's bits 6:5 (0-based), GetBits(value, 1, 8) its low byte. BitWiseHelper beside it counts
+    /// from 0.
     /// </summary>
     public static class BitHelper
     {

@@ -5,8 +5,8 @@ namespace Norrano.SystemInformation.FirmwareTable
 
     /// <summary>
     /// Reads the ACPI MCFG table (PCI Express memory-mapped configuration space) through the
-    /// Windows firmware table provider, kernel32 GetSystemFirmwareTable('ACPI', 'MCFG'). Written
-    /// from its caller, 038's PciDeviceAddressParser: IsExist() and GetBaseAddress(out ulong).
+    /// Windows firmware table provider, kernel32 GetSystemFirmwareTable('ACPI', 'MCFG'). Its
+    /// caller, 038's PciDeviceAddressParser, uses IsExist() and GetBaseAddress(out ulong).
     /// Where the provider can't be reached (no such function in this process), the table counts as
     /// absent and the caller falls back to its own scan of physical memory.
     /// </summary>

@@ -8,8 +8,8 @@ namespace Norrano.Win32.MS.DeviceInstallation
     /// <summary>
     /// Windows device installation functions: SetupAPI (setupapi.dll) device information sets and
     /// the configuration manager (cfgmgr32.dll) device nodes, with the constants and structures
-    /// their callers (038's PCIClassBase and PCIClassDiskDriveManagement) pass. Written from those
-    /// callers; only the members they use.
+    /// their callers (038's PCIClassBase and PCIClassDiskDriveManagement) pass; only the members
+    /// they use.
     /// </summary>
     public static class DeviceInterfaceWrapper
     {

@@ -6,8 +6,7 @@ namespace Norrano.Win32.MS.IOAPISet
     /// <summary>
     /// Windows file and device I/O functions of kernel32.dll (CreateFile, DeviceIoControl,
     /// CloseHandle) with the flags and the IOCTL_STORAGE_GET_DEVICE_NUMBER result their callers
-    /// (038's PCIClassDiskDriveManagement and 039's USB pass-through commands) use. Written from
-    /// those callers; only the members they use.
+    /// (038's PCIClassDiskDriveManagement and 039's USB pass-through commands) use.
     /// </summary>
     public static class IOAPISetWrapper
     {

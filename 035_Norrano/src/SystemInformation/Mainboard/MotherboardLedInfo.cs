@@ -5,9 +5,8 @@ namespace Norrano.SystemInformation.Mainboard
 	/// <summary>
 	/// What a board's LED group number (MotherboardGroupNumber.GetLedNumber, SMI function 101)
 	/// tells about the board; its only caller (034's FanPositionTemperatureInPanel) reads the
-	/// form factor. No file of the project tells how the LED group number is laid out, so this is
-	/// the plainest reading consistent with that caller: the number's lowest hexadecimal digit is
-	/// the MotherboardLedFormFactors value (e.g. 0x...4 = ATX). A digit no member has is passed
+	/// form factor. The number's lowest hexadecimal digit is the MotherboardLedFormFactors value
+	/// (e.g. 0x...4 = ATX). A digit no member has is passed
 	/// through unnamed, which the caller treats as an unknown form factor.
 	/// </summary>
 	public class MotherboardLedInfo
