@@ -321,59 +321,59 @@ namespace MB.CPNT.EZTune.Fan
 
             switch (amdMGID)
             {
-                case (AmdMotherboardGroupIdentification)537397517L:
-                case (AmdMotherboardGroupIdentification)554174733L:
-                case (AmdMotherboardGroupIdentification)570951949L:
+                case AmdMotherboardGroupIdentification.MGID_2008090D:
+                case AmdMotherboardGroupIdentification.MGID_2108090D:
+                case AmdMotherboardGroupIdentification.MGID_2208090D:
                     functionResult = this.ChangePosition4AmdTemperatureInputCount4MGID2XXXXXXX(newDescription);
                     break;
-                case (AmdMotherboardGroupIdentification)822610187L:
+                case AmdMotherboardGroupIdentification.MGID_3108090B:
                     functionResult = this.ChangePosition4AmdTemperatureInputCount4MGID3XXXXXXX(newDescription);
                     break;
-                case (AmdMotherboardGroupIdentification)1073939463L:
-                case (AmdMotherboardGroupIdentification)1074071047L:
-                case (AmdMotherboardGroupIdentification)1074268426L:
-                case (AmdMotherboardGroupIdentification)1074268427L:
-                case (AmdMotherboardGroupIdentification)1091045643L:
-                case (AmdMotherboardGroupIdentification)1107822859L:
-                case (AmdMotherboardGroupIdentification)1124600075L:
-                case (AmdMotherboardGroupIdentification)2147681287L:
-                case (AmdMotherboardGroupIdentification)2147878407L:
-                case (AmdMotherboardGroupIdentification)2148010250L:
-                case (AmdMotherboardGroupIdentification)2148141322L:
-                case (AmdMotherboardGroupIdentification)2164787466L:
+                case AmdMotherboardGroupIdentification.MGID_40030407:
+                case AmdMotherboardGroupIdentification.MGID_40050607:
+                case AmdMotherboardGroupIdentification.MGID_4008090A:
+                case AmdMotherboardGroupIdentification.MGID_4008090B:
+                case AmdMotherboardGroupIdentification.MGID_4108090B:
+                case AmdMotherboardGroupIdentification.MGID_4208090B:
+                case AmdMotherboardGroupIdentification.MGID_4308090B:
+                case AmdMotherboardGroupIdentification.MGID_80030407:
+                case AmdMotherboardGroupIdentification.MGID_80060607:
+                case AmdMotherboardGroupIdentification.MGID_8008090A:
+                case AmdMotherboardGroupIdentification.MGID_800A090A:
+                case AmdMotherboardGroupIdentification.MGID_8108090A:
                     functionResult = this.ChangePosition4AmdTemperatureInputCount4MGID4XXXXXXX(newDescription);
                     break;
-                case (AmdMotherboardGroupIdentification)1342703883L:
-                case (AmdMotherboardGroupIdentification)1359481099L:
-                case (AmdMotherboardGroupIdentification)1376258315L:
-                case (AmdMotherboardGroupIdentification)1393035530L:
+                case AmdMotherboardGroupIdentification.MGID_5008090B:
+                case AmdMotherboardGroupIdentification.MGID_5108090B:
+                case AmdMotherboardGroupIdentification.MGID_5208090B:
+                case AmdMotherboardGroupIdentification.AM4_MICRO_ATX_MOTHERBOARD_X599_CHIPSET_GROUP_0X5308090A:
                     functionResult = this.ChangePosition4AmdTemperatureInputCount4MGID5XXXXXXX(newDescription);
                     break;
-                case (AmdMotherboardGroupIdentification)1610810631L:
-                case (AmdMotherboardGroupIdentification)1610941959L:
-                case (AmdMotherboardGroupIdentification)1611139339L:
-                case (AmdMotherboardGroupIdentification)1627522311L:
-                case (AmdMotherboardGroupIdentification)1627587847L:
-                case (AmdMotherboardGroupIdentification)1627719175L:
-                case (AmdMotherboardGroupIdentification)1627916555L:
-                case (AmdMotherboardGroupIdentification)1879180551L:
-                case (AmdMotherboardGroupIdentification)1879246087L:
-                case (AmdMotherboardGroupIdentification)1879377415L:
-                case (AmdMotherboardGroupIdentification)1895957767L:
-                case (AmdMotherboardGroupIdentification)1896023303L:
-                case (AmdMotherboardGroupIdentification)1896154631L:
+                case AmdMotherboardGroupIdentification.MGID_60030507:
+                case AmdMotherboardGroupIdentification.MGID_60050607:
+                case AmdMotherboardGroupIdentification.MGID_6008090B:
+                case AmdMotherboardGroupIdentification.MGID_61020507:
+                case AmdMotherboardGroupIdentification.MGID_61030507:
+                case AmdMotherboardGroupIdentification.MGID_61050607:
+                case AmdMotherboardGroupIdentification.MGID_6108090B:
+                case AmdMotherboardGroupIdentification.MGID_70020507:
+                case AmdMotherboardGroupIdentification.MGID_70030507:
+                case AmdMotherboardGroupIdentification.MGID_70050607:
+                case AmdMotherboardGroupIdentification.MGID_71020507:
+                case AmdMotherboardGroupIdentification.MGID_71030507:
+                case AmdMotherboardGroupIdentification.MGID_71050607:
                     functionResult = this.ChangePosition4AmdTemperatureInputCount4MGID6XXXXXXX(newFormFactor, newDescription);
                     break;
-                case (AmdMotherboardGroupIdentification)2416116998L:
-                case (AmdMotherboardGroupIdentification)2416117254L:
-                case (AmdMotherboardGroupIdentification)2416182790L:
-                case (AmdMotherboardGroupIdentification)2416248070L:
-                case (AmdMotherboardGroupIdentification)2416248326L:
-                case (AmdMotherboardGroupIdentification)2416313862L:
-                case (AmdMotherboardGroupIdentification)2416445705L:
-                case (AmdMotherboardGroupIdentification)2416511241L:
-                case (AmdMotherboardGroupIdentification)2416576777L:
-                case (AmdMotherboardGroupIdentification)2432960006L:
+                case AmdMotherboardGroupIdentification.MGID_90030506:
+                case AmdMotherboardGroupIdentification.MGID_90030606:
+                case AmdMotherboardGroupIdentification.MGID_90040606:
+                case AmdMotherboardGroupIdentification.MGID_90050506:
+                case AmdMotherboardGroupIdentification.MGID_90050606:
+                case AmdMotherboardGroupIdentification.MGID_90060606:
+                case AmdMotherboardGroupIdentification.MGID_90080909:
+                case AmdMotherboardGroupIdentification.MGID_90090909:
+                case AmdMotherboardGroupIdentification.MGID_900A0909:
+                case AmdMotherboardGroupIdentification.MGID_91040606:
                     functionResult = this.ChangePosition4AmdTemperatureInputCount4MGID9XXXXXXX(newFormFactor, newDescription);
                     break;
                 // Groups not listed above are laid out only from TemperatureInputCount and form
