@@ -225,12 +225,12 @@ namespace MB.CPNT.EZTune.Fan
                                                                MotherboardGroupIdentificationBasicDescription newDescription)
         {
             bool bResult = false;
-            MotherboardGroupIdentification isValid = MotherboardGroupIdentification.None;
+            MotherboardGroupIdentification intelMGID = MotherboardGroupIdentification.None;
 
             // The group number is parsed here to pick the family, and each family handler except
             // the MGID2 one parses it again to choose per-group positions.
-            isValid = MotherboardGroupParser.To(newDescription.GroupNumber);
-            switch (isValid)
+            intelMGID = MotherboardGroupParser.To(newDescription.GroupNumber);
+            switch (intelMGID)
             {
                 case MotherboardGroupIdentification.MGID20050809:
                 case MotherboardGroupIdentification.MGID2005080B:
@@ -435,7 +435,7 @@ namespace MB.CPNT.EZTune.Fan
         private bool ChangePosition4IntelTemperatureInputCount4MGID7XXXXXXX(MotherboardGroupIdentificationBasicDescription newDescription)
         {
             bool bResult = false;
-            MotherboardGroupIdentification isValid = MotherboardGroupIdentification.None;
+            MotherboardGroupIdentification intelMGID = MotherboardGroupIdentification.None;
 
             MotherboardLayoutComponentPositions motherboardVrmComponentPosition = MotherboardLayoutComponentPositions.PCH;
             MotherboardLayoutComponentPositions motherboardSystem1ComponentPosition = MotherboardLayoutComponentPositions.FrontOfCPU;
@@ -446,8 +446,8 @@ namespace MB.CPNT.EZTune.Fan
 
             try
             {
-                isValid = MotherboardGroupParser.To(newDescription.GroupNumber);
-                switch (isValid)
+                intelMGID = MotherboardGroupParser.To(newDescription.GroupNumber);
+                switch (intelMGID)
                 {
                     case MotherboardGroupIdentification.MGID710A090A:
                     case MotherboardGroupIdentification.MGID710A090B:
@@ -501,7 +501,7 @@ namespace MB.CPNT.EZTune.Fan
         private bool ChangePosition4IntelTemperatureInputCount4MGID8XXXXXXX(MotherboardGroupIdentificationBasicDescription newDescription)
         {
             bool bResult = false;
-            MotherboardGroupIdentification isValid = MotherboardGroupIdentification.None;
+            MotherboardGroupIdentification intelMGID = MotherboardGroupIdentification.None;
 
             MotherboardLayoutComponentPositions motherboardVrmComponentPosition = MotherboardLayoutComponentPositions.PCH;
             MotherboardLayoutComponentPositions motherboardSystem1ComponentPosition = MotherboardLayoutComponentPositions.FrontOfCPU;
@@ -512,8 +512,8 @@ namespace MB.CPNT.EZTune.Fan
 
             try
             {
-                isValid = MotherboardGroupParser.To(newDescription.GroupNumber);
-                switch (isValid)
+                intelMGID = MotherboardGroupParser.To(newDescription.GroupNumber);
+                switch (intelMGID)
                 {
                     case MotherboardGroupIdentification.MGID800A0909:
                     case MotherboardGroupIdentification.MGID800A090A:
@@ -559,7 +559,7 @@ namespace MB.CPNT.EZTune.Fan
         private bool ChangePosition4IntelTemperatureInputCount4MGID9XXXXXXX(MotherboardGroupIdentificationBasicDescription newDescription)
         {
             bool bResult = false;
-            MotherboardGroupIdentification isValid = MotherboardGroupIdentification.None;
+            MotherboardGroupIdentification intelMGID = MotherboardGroupIdentification.None;
 
             MotherboardLayoutComponentPositions motherboardVrmComponentPosition = MotherboardLayoutComponentPositions.PCH;
             MotherboardLayoutComponentPositions motherboardSystem1ComponentPosition = MotherboardLayoutComponentPositions.FrontOfCPU;
@@ -568,8 +568,8 @@ namespace MB.CPNT.EZTune.Fan
 
             try
             {
-                isValid = MotherboardGroupParser.To(newDescription.GroupNumber);
-                switch (isValid)
+                intelMGID = MotherboardGroupParser.To(newDescription.GroupNumber);
+                switch (intelMGID)
                 {
                     case MotherboardGroupIdentification.MGID900A0909:
                     case MotherboardGroupIdentification.MGID900A090A:
