@@ -30,7 +30,7 @@ namespace Norrano.WmiAcpi.RAID
         {
             // Scratch value for each hex field. It is reset before each field so a failed parse
             // leaves zero rather than the previous field's value.
-            UInt16 uint16 = 0;
+            UInt16 fieldValue = 0;
             PCIeDeviceDetectingInfo messageObject = new PCIeDeviceDetectingInfo();
             List<byte> busAddresses = null;
             ProcessorVendors currentCPUVendor = new ProcessorVendors();
@@ -127,7 +127,7 @@ namespace Norrano.WmiAcpi.RAID
                     // supplies the field for each position.
                     for (int i = 0; i < subUI.Length; i++)
                     {
-                        uint16 = 0;
+                        fieldValue = 0;
                         int x = uiSubIndex[i];
 
                         switch (x)
@@ -135,21 +135,21 @@ namespace Norrano.WmiAcpi.RAID
                             case 0:        //Device Share
                                 // Fields are hexadecimal, and the casts into the enums are not
                                 // range checked. A value with no named member is stored as is.
-                                if (UInt16.TryParse(subUI[x], NumberStyles.HexNumber, null, out uint16))
+                                if (UInt16.TryParse(subUI[x], NumberStyles.HexNumber, null, out fieldValue))
                                 {
-                                    messageObject.Share = (PCIeShareTypes)uint16;
+                                    messageObject.Share = (PCIeShareTypes)fieldValue;
                                 }
                                 break;
                             case 1:        //Device Port
-                                if (UInt16.TryParse(subUI[x], NumberStyles.HexNumber, null, out uint16))
+                                if (UInt16.TryParse(subUI[x], NumberStyles.HexNumber, null, out fieldValue))
                                 {
-                                    messageObject.Port = (PCIePortModes)uint16;
+                                    messageObject.Port = (PCIePortModes)fieldValue;
                                 }
                                 break;
                             case 2:        //Device Lanes
-                                if (UInt16.TryParse(subUI[x], NumberStyles.HexNumber, null, out uint16))
+                                if (UInt16.TryParse(subUI[x], NumberStyles.HexNumber, null, out fieldValue))
                                 {
-                                    messageObject.Lanes = (PCIeLanesModes)uint16;
+                                    messageObject.Lanes = (PCIeLanesModes)fieldValue;
                                 }
                                 break;
                             case 3:        //Device Location
@@ -189,24 +189,24 @@ namespace Norrano.WmiAcpi.RAID
                                 }
                                 break;
                             case 4:        //I2C Bus ID
-                                if (UInt16.TryParse(subUI[x], NumberStyles.HexNumber, null, out uint16))
+                                if (UInt16.TryParse(subUI[x], NumberStyles.HexNumber, null, out fieldValue))
                                 {
                                     // Only hex 17 to 20 are recognized. 18, 19 and 20 select
                                     // controllers 0, 1 and 2, 17 selects Any, and any other value
                                     // leaves the location unchanged.
-                                    if (uint16 == 18)
+                                    if (fieldValue == 18)
                                     {
                                         messageObject.I2CLocation = I2CControllerLocation.I2C0;
                                     }
-                                    else if (uint16 == 19)
+                                    else if (fieldValue == 19)
                                     {
                                         messageObject.I2CLocation = I2CControllerLocation.I2C1;
                                     }
-                                    else if (uint16 == 20)
+                                    else if (fieldValue == 20)
                                     {
                                         messageObject.I2CLocation = I2CControllerLocation.I2C2;
                                     }
-                                    else if (uint16 == 17)
+                                    else if (fieldValue == 17)
                                     {
                                         messageObject.I2CLocation = I2CControllerLocation.Any;
                                     }
@@ -232,10 +232,10 @@ namespace Norrano.WmiAcpi.RAID
                                 }
                                 break;
                             case 6:        //Switch
-                                if (UInt16.TryParse(subUI[x], NumberStyles.HexNumber, null, out uint16))
+                                if (UInt16.TryParse(subUI[x], NumberStyles.HexNumber, null, out fieldValue))
                                 {
                                     // Any nonzero hex value counts as a switch.
-                                    messageObject.bIsSwitchFlag = (uint16 == 0 ? false : true);
+                                    messageObject.bIsSwitchFlag = (fieldValue == 0 ? false : true);
                                 }
                                 break;
                         }
@@ -281,7 +281,7 @@ namespace Norrano.WmiAcpi.RAID
             )
         {
             UInt16 tempValue = 0;
-            UInt32 int32 = 0;
+            UInt32 slaveAddress = 0;
             pbPCIeDeviceExist = false;
             pPCIeDeviceSMBusSlaveAddress = 0;
 
@@ -302,9 +302,9 @@ namespace Norrano.WmiAcpi.RAID
                 {
                     // For the x16 slot, presence is inferred from a nonzero address. Index text
                     // with no mapping yields "0", which means absent.
-                    if (UInt32.TryParse(PCIeDeviceConverter.ToEcSalveAddress(sourceItemText.Substring(0, 2)), NumberStyles.HexNumber, null, out int32))
+                    if (UInt32.TryParse(PCIeDeviceConverter.ToEcSalveAddress(sourceItemText.Substring(0, 2)), NumberStyles.HexNumber, null, out slaveAddress))
                     {
-                        pPCIeDeviceSMBusSlaveAddress = int32;
+                        pPCIeDeviceSMBusSlaveAddress = slaveAddress;
                     }
 
                     if (pPCIeDeviceSMBusSlaveAddress != 0)
@@ -327,9 +327,9 @@ namespace Norrano.WmiAcpi.RAID
                         return;
                     }
 
-                    if (UInt32.TryParse(PCIeDeviceConverter.ToEcSalveAddress(sourceItemText.Substring(0, 2)), NumberStyles.HexNumber, null, out int32))
+                    if (UInt32.TryParse(PCIeDeviceConverter.ToEcSalveAddress(sourceItemText.Substring(0, 2)), NumberStyles.HexNumber, null, out slaveAddress))
                     {
-                        pPCIeDeviceSMBusSlaveAddress = int32;
+                        pPCIeDeviceSMBusSlaveAddress = slaveAddress;
                         return;
                     }
                 }
@@ -348,9 +348,9 @@ namespace Norrano.WmiAcpi.RAID
                     pbPCIeDeviceExist = tempValue == 0 ? true : false;
                 }
 
-                if (UInt32.TryParse(PCIeDeviceConverter.ToEcSalveAddress(sourceItemText.Substring(0, 2)), NumberStyles.HexNumber, null, out int32))
+                if (UInt32.TryParse(PCIeDeviceConverter.ToEcSalveAddress(sourceItemText.Substring(0, 2)), NumberStyles.HexNumber, null, out slaveAddress))
                 {
-                    pPCIeDeviceSMBusSlaveAddress = int32;
+                    pPCIeDeviceSMBusSlaveAddress = slaveAddress;
                     return;
                 }
             }
@@ -359,7 +359,7 @@ namespace Norrano.WmiAcpi.RAID
                 // Four-character form: switch digit, two-character address index, then bifurcation
                 // digit. For example "0101" gives switch 0, index "10" (address 0x73) and
                 // bifurcation 1, so the card is present.
-                UInt16 int16 = 0;
+                UInt16 switchValue = 0;
 
                 //Bifurcation
                 if (!UInt16.TryParse(sourceItemText.Substring(sourceItemText.Length - 1, 1), out tempValue))
@@ -368,24 +368,24 @@ namespace Norrano.WmiAcpi.RAID
                 }
 
                 //Switch
-                if (!UInt16.TryParse(sourceItemText.Substring(0, 1), out int16))
+                if (!UInt16.TryParse(sourceItemText.Substring(0, 1), out switchValue))
                 {
                     return;
                 }
 
                 //Detected
-                if (tempValue == 0 && int16 == 0)
+                if (tempValue == 0 && switchValue == 0)
                 {
                     pbPCIeDeviceExist = true;
                 }
-                else if (tempValue == 1 && int16 == 0)
+                else if (tempValue == 1 && switchValue == 0)
                 {
                     pbPCIeDeviceExist = true;
                 }
 
-                if (UInt32.TryParse(PCIeDeviceConverter.ToEcSalveAddress(sourceItemText.Substring(1, 2)), NumberStyles.HexNumber, null, out int32))
+                if (UInt32.TryParse(PCIeDeviceConverter.ToEcSalveAddress(sourceItemText.Substring(1, 2)), NumberStyles.HexNumber, null, out slaveAddress))
                 {
-                    pPCIeDeviceSMBusSlaveAddress = int32;
+                    pPCIeDeviceSMBusSlaveAddress = slaveAddress;
                 }
             }
 
