@@ -5,8 +5,7 @@ namespace Norrano.ComputerSystemHardware.Storage.Controllers
 {
     /// <summary>
     /// Identify data of an NVMe (PCIe) drive: the common identify data plus the namespace the
-    /// drive's log pages are read for and the optional NVM commands it supports. Written from its
-    /// callers, beside SATAIdentifyData.
+    /// drive's log pages are read for and the optional NVM commands it supports.
     /// </summary>
     public class PCIeIdentifyData : CommonIdentifyData, IEquatable<PCIeIdentifyData>
     {

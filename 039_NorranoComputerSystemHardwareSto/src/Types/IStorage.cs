@@ -3,8 +3,7 @@ using System.Collections.Generic;
 namespace Norrano.ComputerSystemHardware.Storage
 {
     /// <summary>
-    /// The drive jobs GenericDiskDrive and its vendor subclasses carry out (written from that
-    /// implementation; no source of the interface is in the first commit).
+    /// The drive jobs GenericDiskDrive and its vendor subclasses carry out.
     /// </summary>
     public interface IStorage
     {

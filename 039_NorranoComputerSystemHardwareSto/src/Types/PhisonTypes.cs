@@ -1,7 +1,5 @@
 namespace Norrano.ComputerSystemHardware.Storage.Controllers.Phison
 {
-    // Written from the callers in this part (no source of these types is in the first commit).
-
     /// <summary>
     /// Phison controller models. Each value is the chip's model number (PhisonSataConverter counts
     /// the SATA models from 3100 to 3199 and the loose firmware rule builds 3100 + digit), so a

@@ -2,8 +2,6 @@ using System;
 
 namespace Norrano.ComputerSystemHardware.Storage.Controllers
 {
-    // Written from the callers in this part (no source of these types is in the first commit).
-
     /// <summary>
     /// Maker of a drive's controller. The values are the PCI (or USB bridge) vendor IDs
     /// StorageDataConverter.ToControllerVendor maps, so an ID casts straight to its member.

@@ -2,8 +2,6 @@ using System;
 
 namespace Norrano.ComputerSystemHardware.Storage
 {
-    // Written from the callers in this part (no source of these types is in the first commit).
-
     /// <summary>
     /// Bus a drive is reached through. Flags: the finders take several at once
     /// (SATA | PCIe | USB | USB_NVME) and test them with HasFlag.

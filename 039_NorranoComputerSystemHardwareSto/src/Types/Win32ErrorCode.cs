@@ -1,9 +1,7 @@
 namespace Norrano.ComputerSystemHardware.Storage
 {
     /// <summary>
-    /// The Win32 system error codes the storage commands return (winerror.h values). Written from
-    /// the callers; the codes that stood under other names (WinErrorValue, CommonErrorCodes,
-    /// Win32ErrorCodeConvertLayer) point here.
+    /// The Win32 system error codes the storage commands return (winerror.h values).
     /// </summary>
     internal static class Win32ErrorCode
     {

@@ -8,8 +8,8 @@ namespace Norrano.ComputerSystemHardware.Storage.USBControllers
 {
     /// <summary>
     /// Collects identify data of the drives behind USB (UASP) bridges: NVMe drives through the
-    /// bridge's NVMe pass-through, ATA drives through SCSI/ATA translation. Written from its
-    /// caller, DiskDriveManagement, beside StorageControllerManagement.
+    /// bridge's NVMe pass-through, ATA drives through SCSI/ATA translation. DiskDriveManagement
+    /// calls it beside StorageControllerManagement.
     /// </summary>
     public class USBControllerManagement
     {

@@ -5,7 +5,7 @@ namespace Norrano.ComputerSystemHardware.Storage.USBControllers
 {
     /// <summary>
     /// Identify data of a drive behind a USB bridge: the common identify data plus the bridge's
-    /// USB vendor, which picks the bridge command set. Written from its callers.
+    /// USB vendor, which picks the bridge command set.
     /// </summary>
     public class USBIdentifyData : CommonIdentifyData
     {

@@ -13,9 +13,8 @@ namespace Norrano.ComputerSystemHardware.Storage.USBControllers.AsMedia
     /// commands through the bridge's vendor pass-through CDB (E6h: byte 1 the NVMe opcode, byte 3
     /// the low byte of CDW10, byte 7 the number of dwords of a log page minus one), the ASIC from
     /// the standard INQUIRY data (STANDARD_INQUIRY_ASIC) and the bridge information page
-    /// (USB_NVME_BRIDGE_INFORMATION). Written from its callers (USBBridgeCommand) and the
-    /// structures beside it; the code names no opcode for the bridge information and reset
-    /// requests, so the bridge's vendor read (E0h) and reset (E8h) are used.
+    /// (USB_NVME_BRIDGE_INFORMATION). The code names no opcode for the bridge information and
+    /// reset requests, so the bridge's vendor read (E0h) and reset (E8h) are used.
     /// </summary>
     internal static class AsMediaUsbCommand
     {

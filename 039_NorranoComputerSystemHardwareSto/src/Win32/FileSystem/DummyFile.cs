@@ -5,7 +5,7 @@ using System.IO;
 namespace Norrano.ComputerSystemHardware.Storage.Win32.FileSystem
 {
     // The placeholder ("dummy") files StorageFileSystem's optimisation workers fill a drive's free
-    // space with and delete again. Written from those callers.
+    // space with and delete again.
 
     /// <summary>
     /// Names, counts and progress of the placeholder files.

@@ -4,8 +4,8 @@ using System.Runtime.InteropServices;
 namespace Norrano.ComputerSystemHardware.Storage.Win32.PCIe
 {
     // NVMe admin data structures the PCIe commands read (layouts of the NVM Express base
-    // specification; only the fields named by the callers carry names of their own). Written from
-    // the callers, beside ADMIN_IDENTIFY_CONTROLLER in NVMeProtocol.cs.
+    // specification; only the fields named by the callers carry names of their own), beside
+    // ADMIN_IDENTIFY_CONTROLLER in NVMeProtocol.cs.
 
     /// <summary>
     /// Power State Descriptor of Identify Controller (32 bytes; 32 of them from byte 2048).

@@ -9,8 +9,8 @@ namespace Norrano.ComputerSystemHardware.Storage.Win32.SATA
     /// <summary>
     /// SMART of an ATA drive through the Windows disk driver (SMART_SEND_DRIVE_COMMAND and
     /// SMART_RCV_DRIVE_DATA on \\.\PhysicalDriveN), and the logical drives that live on a physical
-    /// drive (IOCTL_STORAGE_GET_DEVICE_NUMBER). Written from its callers (GenericDiskDrive,
-    /// NorranoRealTekDiskDrive, RealTekSataCommand).
+    /// drive (IOCTL_STORAGE_GET_DEVICE_NUMBER). Used by GenericDiskDrive, NorranoRealTekDiskDrive
+    /// and RealTekSataCommand.
     /// </summary>
     public class AtaSmart
     {

@@ -4,8 +4,8 @@ using System.Runtime.InteropServices;
 namespace Norrano.ComputerSystemHardware.Storage.Win32.SATA
 {
     // ATA data the SATA commands read (layouts of the ATA/ATAPI command set: IDENTIFY DEVICE and
-    // the SMART READ DATA attribute table), with the flag sets their converters fill. Written from
-    // the callers (SATAConverter, PhisonSataCommand, RealTekSataCommand, the SMART decoders).
+    // the SMART READ DATA attribute table), with the flag sets their converters fill. Used by
+    // SATAConverter, PhisonSataCommand, RealTekSataCommand and the SMART decoders.
 
     /// <summary>
     /// IDENTIFY DEVICE data (256 words, 512 bytes). The text fields are ATA strings: each word

@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 namespace Norrano.ComputerSystemHardware.Storage.Win32.USB
 {
     // SCSI pass-through structures of the Windows disk driver (ntddscsi.h) the USB bridge
-    // commands send with IOCTL_SCSI_PASS_THROUGH. Written from the callers.
+    // commands send with IOCTL_SCSI_PASS_THROUGH.
 
     /// <summary>
     /// SCSI_PASS_THROUGH: the request header.

@@ -6,7 +6,7 @@ namespace Norrano.ComputerSystemHardware.Storage.Controllers.Generic.PCIe
     /// <summary>
     /// Generic NVMe library (GtNvme* entries; the code names no module, the name follows the
     /// entries as RtsNvme.dll follows RtNvme*): identify and SMART log of any NVMe drive by disk
-    /// number. Written from the callers; Cdecl, bools as 4-byte BOOL, as RealTekPCIeNativeMethods.
+    /// number. Cdecl, bools as 4-byte BOOL, as RealTekPCIeNativeMethods.
     /// </summary>
     internal static class GenericPCIeNativeMethods
     {

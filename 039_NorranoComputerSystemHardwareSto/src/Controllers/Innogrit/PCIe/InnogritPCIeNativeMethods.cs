@@ -5,7 +5,7 @@ namespace Norrano.ComputerSystemHardware.Storage.Controllers.Innogrit.PCIe
 {
     /// <summary>
     /// Security erase of an Innogrit NVMe drive through the generic NVMe library (the same GtNvme*
-    /// entries and module as GenericPCIeNativeMethods). Written from the callers.
+    /// entries and module as GenericPCIeNativeMethods).
     /// </summary>
     internal static class InnogritPCIeNativeMethods
     {

@@ -8,7 +8,7 @@ namespace Norrano.ComputerSystemHardware.Storage.Controllers.Phison.PCIe
     /// library PhisonSataNativeMethodsV01 names is used): NVMe admin commands (identify, SMART log,
     /// firmware download/commit, format) through the drive's connect interface, the PS5012 vendor
     /// (VUC) forms and the PCIe bridge board. Every entry returns 0 on success, else an error
-    /// code. Written from the callers; all Cdecl.
+    /// code. All Cdecl.
     /// </summary>
     public static class PhisonPCIeNativeMethods
     {

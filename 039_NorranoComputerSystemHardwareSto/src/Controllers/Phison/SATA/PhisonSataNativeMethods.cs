@@ -8,8 +8,7 @@ namespace Norrano.ComputerSystemHardware.Storage.Controllers.Phison.SATA
     /// Phison SATA tool-box library (the one PhisonSataNativeMethodsV01 names), in the version the
     /// commands call: V01's entries with the controller type on Security_Erase, the image length
     /// and a reply buffer on DownLoadMicroCode_ATA, a scratch buffer on GetEndurance, and the
-    /// NCQ/SMART/TRIM checks and GetEnduranceEx. Written from the callers; all Cdecl, bools as
-    /// 4-byte BOOL.
+    /// NCQ/SMART/TRIM checks and GetEnduranceEx. All Cdecl, bools as 4-byte BOOL.
     /// </summary>
     public static class PhisonSataNativeMethods
     {
