@@ -6,9 +6,8 @@ namespace Norrano.ComputerSystemHardware.Memory
 {
     /// <summary>
     /// Runs the bundled SPD dump tool (spddump.exe beside the program, as 001 launches it) and
-    /// reads the module list it writes, SPD_Dump.XML, through MemorySPDDumpFile. Written from its
-    /// callers (DDR4ExtremeMemoryProfileBySPDDumpExe and 045's SystemInfoControl) and from
-    /// CPUDumpCommand, which runs cpudump.exe the same way.
+    /// reads the module list it writes, SPD_Dump.XML, through MemorySPDDumpFile, as CPUDumpCommand
+    /// runs cpudump.exe. Used by DDR4ExtremeMemoryProfileBySPDDumpExe and 045's SystemInfoControl.
     /// </summary>
     public class MemorySPDCommand
     {

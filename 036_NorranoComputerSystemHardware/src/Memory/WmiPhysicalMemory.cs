@@ -5,7 +5,7 @@ namespace Norrano.ComputerSystemHardware.Memory
 {
     /// <summary>
     /// The installed memory type from WMI Win32_PhysicalMemory (SMBIOSMemoryType of the first
-    /// module), read once per instance. Written from its users, ExtremeMemoryProfileWrapper and
+    /// module), read once per instance. Used by ExtremeMemoryProfileWrapper and
     /// 040's IntelDynamicMemoryClock. When WMI gives nothing, MemoryType stays 0, which no memory
     /// generation maps to.
     /// </summary>

@@ -5,7 +5,7 @@ namespace Norrano.ComputerSystemHardware.Memory
 {
     /// <summary>
     /// The memory array of WMI Win32_PhysicalMemoryArray: how many memory device sockets it has.
-    /// Written from its caller, MemorySPDAssistant.
+    /// Used by MemorySPDAssistant.
     /// </summary>
     public class WmiPhysicalMemoryArrayInfo
     {

@@ -13,8 +13,8 @@ namespace Norrano.ComputerSystemHardware.Processor.Intel
 {
     /// <summary>
     /// Intel processor: the die code name from the signature, the package/core/graphics/DRAM power
-    /// from the RAPL energy counters, and the integrated graphics adapter. Written from its callers
-    /// in 045 (HardwareMonitor, SystemInfoControl) after AmdCPU beside it.
+    /// from the RAPL energy counters, and the integrated graphics adapter. Used by 045
+    /// (HardwareMonitor, SystemInfoControl).
     /// </summary>
     public class IntelCPU : GenericCPU
     {

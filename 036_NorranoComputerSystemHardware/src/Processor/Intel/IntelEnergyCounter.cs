@@ -3,8 +3,8 @@ using System;
 namespace Norrano.ComputerSystemHardware.Processor.Intel
 {
     /// <summary>
-    /// One Intel RAPL energy counter, named by the sensor it measures. Written from its caller,
-    /// FindProcessorData, which finds a counter in a list by its type; IntelCPU keeps the last
+    /// One Intel RAPL energy counter, named by the sensor it measures. FindProcessorData finds a
+    /// counter in a list by its type; IntelCPU keeps the last
     /// reading of each counter (the 32-bit MSR value and when it was read) to turn the next one
     /// into power.
     /// </summary>
