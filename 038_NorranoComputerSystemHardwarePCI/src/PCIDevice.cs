@@ -2,8 +2,8 @@ namespace Norrano.ComputerSystemHardware.PCI
 {
     /// <summary>
     /// One PCI function, read through configuration mechanism 1 (PCIConfigurationSpaceAccess).
-    /// Written from its callers (I2CDevice, IntelI2cController, IntelI2cPciConfiguration and 032's
-    /// PCIeDeviceConverter): the address, whether a function answers there, its class code triple,
+    /// Used by I2CDevice, IntelI2cController, IntelI2cPciConfiguration and 032's
+    /// PCIeDeviceConverter: the address, whether a function answers there, its class code triple,
     /// dword register reads and the size of a base address register.
     /// </summary>
     public class PCIDevice

@@ -2,7 +2,7 @@ namespace Norrano.ComputerSystemHardware.PCI
 {
     /// <summary>
     /// Offsets of the standard PCI configuration header registers the code reads by name
-    /// (I2CController). Written from that caller.
+    /// (I2CController).
     /// </summary>
     public enum PCIRegisterOffsetAddress : uint
     {

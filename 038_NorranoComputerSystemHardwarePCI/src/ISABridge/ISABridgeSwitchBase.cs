@@ -6,8 +6,7 @@ namespace Norrano.ComputerSystemHardware.PCI.ISABridge
     /// Base of the LPC/eSPI bridge decode switches (AmdISABridgeSwitch, IntelISABridgeSwitch and
     /// IntelESPIISABridgeSwitch): the bridge's PCI address, the cross-process mutex name and settle
     /// time, the last decode action taken, the Super I/O the switch serves and the bus interface.
-    /// Written from those classes; a new instance starts with a fresh PCI address, as
-    /// ISABridgeBase does.
+    /// A new instance starts with a fresh PCI address, as ISABridgeBase does.
     /// </summary>
     public abstract class ISABridgeSwitchBase
     {

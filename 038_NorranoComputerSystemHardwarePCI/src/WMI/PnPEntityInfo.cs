@@ -3,8 +3,8 @@ using System.Collections.Generic;
 namespace Norrano.ComputerSystemHardware.PCI.WMI
 {
 	/// <summary>
-	/// The Win32_PnPEntity properties PnPDeviceFinder reads, one object per device. Written from
-	/// PnPDeviceFinder, which fills it, and PnPDeviceSummary, which clones it.
+	/// The Win32_PnPEntity properties PnPDeviceFinder reads, one object per device. PnPDeviceFinder
+	/// fills it, and PnPDeviceSummary clones it.
 	/// </summary>
 	public class PnPEntityInfo
 	{

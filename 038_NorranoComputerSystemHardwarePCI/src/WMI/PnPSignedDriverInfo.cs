@@ -1,8 +1,8 @@
 namespace Norrano.ComputerSystemHardware.PCI.WMI
 {
 	/// <summary>
-	/// The Win32_PnPSignedDriver properties PnPDeviceFinder reads for one device. Written from
-	/// PnPDeviceFinder, which fills it, and its users, which sort on Location and clone it.
+	/// The Win32_PnPSignedDriver properties PnPDeviceFinder reads for one device. PnPDeviceFinder
+	/// fills it, and its users sort on Location and clone it.
 	/// </summary>
 	public class PnPSignedDriverInfo
 	{
