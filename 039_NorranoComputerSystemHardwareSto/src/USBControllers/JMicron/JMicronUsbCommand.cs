@@ -44,10 +44,10 @@ namespace Norrano.ComputerSystemHardware.Storage.USBControllers.JMicron
 		{
 			int result = 87;
 
-			IntPtr zero = IntPtr.Zero;
-			SCSI_PASS_THROUGH_WITH_BUFFERS24 sCSI_PASS_THROUGH_WITH_BUFFERS = default;
-			ulong num = 0uL;
-			IntPtr zero2 = IntPtr.Zero;
+			IntPtr handle = IntPtr.Zero;
+			SCSI_PASS_THROUGH_WITH_BUFFERS24 sptwb = default;
+			ulong length = 0uL;
+			IntPtr buffer = IntPtr.Zero;
 			int lpBytesReturned = 0;
 
 			if (string.IsNullOrEmpty(physicalDrivePath) || string.IsNullOrWhiteSpace(physicalDrivePath))
@@ -55,8 +55,8 @@ namespace Norrano.ComputerSystemHardware.Storage.USBControllers.JMicron
 				return result;
 			}
 
-			zero = USBCommandBasic.CreateHandle(physicalDrivePath);
-			if (zero == (IntPtr)(-1))
+			handle = USBCommandBasic.CreateHandle(physicalDrivePath);
+			if (handle == (IntPtr)(-1))
 			{
 				result = Marshal.GetLastWin32Error();
 				return result;
@@ -64,110 +64,108 @@ namespace Norrano.ComputerSystemHardware.Storage.USBControllers.JMicron
 
 			// One unmanaged block serves as both input and output buffer of each DeviceIoControl,
 			// so both calls share this allocation.
-			zero2 = Marshal.AllocHGlobal(Marshal.SizeOf(sCSI_PASS_THROUGH_WITH_BUFFERS));
+			buffer = Marshal.AllocHGlobal(Marshal.SizeOf(sptwb));
 
-				sCSI_PASS_THROUGH_WITH_BUFFERS.SenseBuf = new byte[24];
-				sCSI_PASS_THROUGH_WITH_BUFFERS.DataBuf = new byte[4096];
+				sptwb.SenseBuf = new byte[24];
+				sptwb.DataBuf = new byte[4096];
 
 				//Check JMS Handshake
-				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Length = (ushort)Marshal.SizeOf(sCSI_PASS_THROUGH_WITH_BUFFERS.Spt);
-				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.PathId = 0;
-				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.TargetId = 0;
-				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Lun = 0;
-				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.SenseInfoLength = 24;
-				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.DataIn = 0;
-				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.DataTransferLength = 512;
-				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.TimeOutValue = 2;
-				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.DataBufferOffset = Marshal.OffsetOf(typeof(SCSI_PASS_THROUGH_WITH_BUFFERS24), "DataBuf");
-				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.SenseInfoOffset = (uint)(int)Marshal.OffsetOf(typeof(SCSI_PASS_THROUGH_WITH_BUFFERS24), "SenseBuf");
-				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.CdbLength = 12;
-				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb = new byte[16];
+				sptwb.Spt.Length = (ushort)Marshal.SizeOf(sptwb.Spt);
+				sptwb.Spt.PathId = 0;
+				sptwb.Spt.TargetId = 0;
+				sptwb.Spt.Lun = 0;
+				sptwb.Spt.SenseInfoLength = 24;
+				sptwb.Spt.DataIn = 0;
+				sptwb.Spt.DataTransferLength = 512;
+				sptwb.Spt.TimeOutValue = 2;
+				sptwb.Spt.DataBufferOffset = Marshal.OffsetOf(typeof(SCSI_PASS_THROUGH_WITH_BUFFERS24), "DataBuf");
+				sptwb.Spt.SenseInfoOffset = (uint)(int)Marshal.OffsetOf(typeof(SCSI_PASS_THROUGH_WITH_BUFFERS24), "SenseBuf");
+				sptwb.Spt.CdbLength = 12;
+				sptwb.Spt.Cdb = new byte[16];
 				// Cdb[1] carries 4 in its top three bits; the second call also sets the low bits
 				// to 2, which is the only difference between the two CDBs.
-				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[0] = 161;
-				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[1] = 4 << 5;
-				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[2] = 0;
-				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[3] = 0;
-				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[4] = 2;
-				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[5] = 0;
-				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[6] = 0;
-				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[7] = 0;
-				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[8] = 0;
-				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[9] = 0;
-				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[10] = 0;
-				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[11] = 0;
-				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.DataIn = 0;
-				sCSI_PASS_THROUGH_WITH_BUFFERS.DataBuf[0] = Convert.ToByte('N');
-				sCSI_PASS_THROUGH_WITH_BUFFERS.DataBuf[1] = Convert.ToByte('V');
-				sCSI_PASS_THROUGH_WITH_BUFFERS.DataBuf[2] = Convert.ToByte('M');
-				sCSI_PASS_THROUGH_WITH_BUFFERS.DataBuf[3] = Convert.ToByte('E');
+				sptwb.Spt.Cdb[0] = 161;
+				sptwb.Spt.Cdb[1] = 4 << 5;
+				sptwb.Spt.Cdb[2] = 0;
+				sptwb.Spt.Cdb[3] = 0;
+				sptwb.Spt.Cdb[4] = 2;
+				sptwb.Spt.Cdb[5] = 0;
+				sptwb.Spt.Cdb[6] = 0;
+				sptwb.Spt.Cdb[7] = 0;
+				sptwb.Spt.Cdb[8] = 0;
+				sptwb.Spt.Cdb[9] = 0;
+				sptwb.Spt.Cdb[10] = 0;
+				sptwb.Spt.Cdb[11] = 0;
+				sptwb.Spt.DataIn = 0;
+				sptwb.DataBuf[0] = Convert.ToByte('N');
+				sptwb.DataBuf[1] = Convert.ToByte('V');
+				sptwb.DataBuf[2] = Convert.ToByte('M');
+				sptwb.DataBuf[3] = Convert.ToByte('E');
 				// Byte 8 of the header selects the NVMe opcode: 6 here for identify, 2 in the
 				// SMART path.
-				sCSI_PASS_THROUGH_WITH_BUFFERS.DataBuf[8] = 6;
-				sCSI_PASS_THROUGH_WITH_BUFFERS.DataBuf[48] = 1;
-				Marshal.StructureToPtr(sCSI_PASS_THROUGH_WITH_BUFFERS, zero2, fDeleteOld: true);
+				sptwb.DataBuf[8] = 6;
+				sptwb.DataBuf[48] = 1;
+				Marshal.StructureToPtr(sptwb, buffer, fDeleteOld: true);
 				// The length passed covers the structure up to DataBuf plus 512 data bytes, not
 				// the full 4096-byte buffer; for example, a DataBuf offset of 80 gives 592.
-				ulong num2 = (ulong)(long)Marshal.OffsetOf(typeof(SCSI_PASS_THROUGH_WITH_BUFFERS24), "DataBuf") + sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.DataTransferLength;
-				num = num2;
+				length = (ulong)(long)Marshal.OffsetOf(typeof(SCSI_PASS_THROUGH_WITH_BUFFERS24), "DataBuf") + sptwb.Spt.DataTransferLength;
 				// DataIn = 0 makes this a write to the device, so the header in DataBuf is sent
 				// and nothing is read back.
-				if (!IOAPISetWrapper.DeviceIoControl(zero, 315396u, zero2, (int)num, zero2, (int)num, out lpBytesReturned, IntPtr.Zero))
+				if (!IOAPISetWrapper.DeviceIoControl(handle, 315396u, buffer, (int)length, buffer, (int)length, out lpBytesReturned, IntPtr.Zero))
 				{
 					result = Marshal.GetLastWin32Error();
-					Marshal.FreeHGlobal(zero2);
-					USBCommandBasic.CloseHandle(zero);
+					Marshal.FreeHGlobal(buffer);
+					USBCommandBasic.CloseHandle(handle);
 					return result;
 				}
 
 				//Start Identify
-				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Length = (ushort)Marshal.SizeOf(sCSI_PASS_THROUGH_WITH_BUFFERS.Spt);
-				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.PathId = 0;
-				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.TargetId = 0;
-				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Lun = 0;
-				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.SenseInfoLength = 24;
-				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.DataTransferLength = 512;
-				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.TimeOutValue = 2;
-				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.DataBufferOffset = Marshal.OffsetOf(typeof(SCSI_PASS_THROUGH_WITH_BUFFERS24), "DataBuf");
-				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.SenseInfoOffset = (uint)(int)Marshal.OffsetOf(typeof(SCSI_PASS_THROUGH_WITH_BUFFERS24), "SenseBuf");
-				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.CdbLength = 12;
-				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[0] = 161;
-				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[1] = 4 << 5 | 2;
-				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[2] = 0;
-				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[3] = 0;
-				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[4] = 2;
-				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[5] = 0;
-				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[6] = 0;
-				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[7] = 0;
-				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[8] = 0;
-				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[9] = 0;
-				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[10] = 0;
-				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[11] = 0;
+				sptwb.Spt.Length = (ushort)Marshal.SizeOf(sptwb.Spt);
+				sptwb.Spt.PathId = 0;
+				sptwb.Spt.TargetId = 0;
+				sptwb.Spt.Lun = 0;
+				sptwb.Spt.SenseInfoLength = 24;
+				sptwb.Spt.DataTransferLength = 512;
+				sptwb.Spt.TimeOutValue = 2;
+				sptwb.Spt.DataBufferOffset = Marshal.OffsetOf(typeof(SCSI_PASS_THROUGH_WITH_BUFFERS24), "DataBuf");
+				sptwb.Spt.SenseInfoOffset = (uint)(int)Marshal.OffsetOf(typeof(SCSI_PASS_THROUGH_WITH_BUFFERS24), "SenseBuf");
+				sptwb.Spt.CdbLength = 12;
+				sptwb.Spt.Cdb[0] = 161;
+				sptwb.Spt.Cdb[1] = 4 << 5 | 2;
+				sptwb.Spt.Cdb[2] = 0;
+				sptwb.Spt.Cdb[3] = 0;
+				sptwb.Spt.Cdb[4] = 2;
+				sptwb.Spt.Cdb[5] = 0;
+				sptwb.Spt.Cdb[6] = 0;
+				sptwb.Spt.Cdb[7] = 0;
+				sptwb.Spt.Cdb[8] = 0;
+				sptwb.Spt.Cdb[9] = 0;
+				sptwb.Spt.Cdb[10] = 0;
+				sptwb.Spt.Cdb[11] = 0;
 				// DataIn = 1 turns this call into a read; the reply overwrites DataBuf in the
 				// unmanaged block.
-				sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.DataIn = 1;
-				num2 = (ulong)(long)Marshal.OffsetOf(typeof(SCSI_PASS_THROUGH_WITH_BUFFERS24), "DataBuf") + sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.DataTransferLength;
-				num = num2;
+				sptwb.Spt.DataIn = 1;
+				length = (ulong)(long)Marshal.OffsetOf(typeof(SCSI_PASS_THROUGH_WITH_BUFFERS24), "DataBuf") + sptwb.Spt.DataTransferLength;
 				// The structure is marshalled again after the fields change, since the unmanaged
 				// copy still holds the handshake request.
-				Marshal.StructureToPtr(sCSI_PASS_THROUGH_WITH_BUFFERS, zero2, fDeleteOld: true);
-				if (!IOAPISetWrapper.DeviceIoControl(zero, 315396u, zero2, (int)num, zero2, (int)num, out lpBytesReturned, IntPtr.Zero))
+				Marshal.StructureToPtr(sptwb, buffer, fDeleteOld: true);
+				if (!IOAPISetWrapper.DeviceIoControl(handle, 315396u, buffer, (int)length, buffer, (int)length, out lpBytesReturned, IntPtr.Zero))
 				{
 					result = Marshal.GetLastWin32Error();
-					Marshal.FreeHGlobal(zero2);
-					USBCommandBasic.CloseHandle(zero);
+					Marshal.FreeHGlobal(buffer);
+					USBCommandBasic.CloseHandle(handle);
 					return result;
 				}
 
 				// The reply has to be copied back before the buffer is freed; the next line
 				// releases that memory.
-				sCSI_PASS_THROUGH_WITH_BUFFERS = (SCSI_PASS_THROUGH_WITH_BUFFERS24)Marshal.PtrToStructure(zero2, typeof(SCSI_PASS_THROUGH_WITH_BUFFERS24));
-				Marshal.FreeHGlobal(zero2);
-				USBCommandBasic.CloseHandle(zero);
+				sptwb = (SCSI_PASS_THROUGH_WITH_BUFFERS24)Marshal.PtrToStructure(buffer, typeof(SCSI_PASS_THROUGH_WITH_BUFFERS24));
+				Marshal.FreeHGlobal(buffer);
+				USBCommandBasic.CloseHandle(handle);
 
 			// Only the first 512 bytes of DataBuf were transferred, so identify fields beyond that
 			// offset come from the zeroed remainder of the managed array.
-			pCurrentIdentifyController = CommonStructConverter.Byte_To_Struct<ADMIN_IDENTIFY_CONTROLLER>(ref sCSI_PASS_THROUGH_WITH_BUFFERS.DataBuf);
+			pCurrentIdentifyController = CommonStructConverter.Byte_To_Struct<ADMIN_IDENTIFY_CONTROLLER>(ref sptwb.DataBuf);
 			result = 0;
 
 			return result;
@@ -181,10 +179,10 @@ namespace Norrano.ComputerSystemHardware.Storage.USBControllers.JMicron
 		{
 			int result = 87;
 
-			IntPtr zero = IntPtr.Zero;
-			SCSI_PASS_THROUGH_WITH_BUFFERS24 sCSI_PASS_THROUGH_WITH_BUFFERS = default;
-			ulong num = 0uL;
-			IntPtr zero2 = IntPtr.Zero;
+			IntPtr handle = IntPtr.Zero;
+			SCSI_PASS_THROUGH_WITH_BUFFERS24 sptwb = default;
+			ulong length = 0uL;
+			IntPtr buffer = IntPtr.Zero;
 			int lpBytesReturned = 0;
 
 			if (string.IsNullOrEmpty(physicalDrivePath) || string.IsNullOrWhiteSpace(physicalDrivePath))
@@ -192,120 +190,118 @@ namespace Norrano.ComputerSystemHardware.Storage.USBControllers.JMicron
 				return result;
 			}
 
-			zero = USBCommandBasic.CreateHandle(physicalDrivePath);
-			if (zero == (IntPtr)(-1))
+			handle = USBCommandBasic.CreateHandle(physicalDrivePath);
+			if (handle == (IntPtr)(-1))
 			{
 				result = Marshal.GetLastWin32Error();
 				return result;
 			}
 
 
-			zero2 = Marshal.AllocHGlobal(Marshal.SizeOf(sCSI_PASS_THROUGH_WITH_BUFFERS));
+			buffer = Marshal.AllocHGlobal(Marshal.SizeOf(sptwb));
 
 			// The sense buffer here is 32 bytes, while SenseInfoLength still says 24, so the
 			// device writes no more than 24 sense bytes.
-			sCSI_PASS_THROUGH_WITH_BUFFERS.SenseBuf = new byte[32];
-			sCSI_PASS_THROUGH_WITH_BUFFERS.DataBuf = new byte[4096];
+			sptwb.SenseBuf = new byte[32];
+			sptwb.DataBuf = new byte[4096];
 
 			//Check JMS Handshake
-			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Length = (ushort)Marshal.SizeOf(sCSI_PASS_THROUGH_WITH_BUFFERS.Spt);
-			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.PathId = 0;
-			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.TargetId = 0;
-			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Lun = 0;
-			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.SenseInfoLength = 24;
-			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.DataIn = 0;
-			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.DataTransferLength = 512;
-			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.TimeOutValue = 2;
-			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.DataBufferOffset = Marshal.OffsetOf(typeof(SCSI_PASS_THROUGH_WITH_BUFFERS24), "DataBuf");
-			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.SenseInfoOffset = (uint)(int)Marshal.OffsetOf(typeof(SCSI_PASS_THROUGH_WITH_BUFFERS24), "SenseBuf");
-			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.CdbLength = 12;
-			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb = new byte[16];
-			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[0] = 161;
-			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[1] = 4 << 5;
-			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[2] = 0;
-			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[3] = 0;
-			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[4] = 2;
-			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[5] = 0;
-			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[6] = 0;
-			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[7] = 0;
-			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[8] = 0;
-			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[9] = 0;
-			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[10] = 0;
-			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[11] = 0;
-			sCSI_PASS_THROUGH_WITH_BUFFERS.DataBuf[0] = Convert.ToByte('N');
-			sCSI_PASS_THROUGH_WITH_BUFFERS.DataBuf[1] = Convert.ToByte('V');
-			sCSI_PASS_THROUGH_WITH_BUFFERS.DataBuf[2] = Convert.ToByte('M');
-			sCSI_PASS_THROUGH_WITH_BUFFERS.DataBuf[3] = Convert.ToByte('E');
+			sptwb.Spt.Length = (ushort)Marshal.SizeOf(sptwb.Spt);
+			sptwb.Spt.PathId = 0;
+			sptwb.Spt.TargetId = 0;
+			sptwb.Spt.Lun = 0;
+			sptwb.Spt.SenseInfoLength = 24;
+			sptwb.Spt.DataIn = 0;
+			sptwb.Spt.DataTransferLength = 512;
+			sptwb.Spt.TimeOutValue = 2;
+			sptwb.Spt.DataBufferOffset = Marshal.OffsetOf(typeof(SCSI_PASS_THROUGH_WITH_BUFFERS24), "DataBuf");
+			sptwb.Spt.SenseInfoOffset = (uint)(int)Marshal.OffsetOf(typeof(SCSI_PASS_THROUGH_WITH_BUFFERS24), "SenseBuf");
+			sptwb.Spt.CdbLength = 12;
+			sptwb.Spt.Cdb = new byte[16];
+			sptwb.Spt.Cdb[0] = 161;
+			sptwb.Spt.Cdb[1] = 4 << 5;
+			sptwb.Spt.Cdb[2] = 0;
+			sptwb.Spt.Cdb[3] = 0;
+			sptwb.Spt.Cdb[4] = 2;
+			sptwb.Spt.Cdb[5] = 0;
+			sptwb.Spt.Cdb[6] = 0;
+			sptwb.Spt.Cdb[7] = 0;
+			sptwb.Spt.Cdb[8] = 0;
+			sptwb.Spt.Cdb[9] = 0;
+			sptwb.Spt.Cdb[10] = 0;
+			sptwb.Spt.Cdb[11] = 0;
+			sptwb.DataBuf[0] = Convert.ToByte('N');
+			sptwb.DataBuf[1] = Convert.ToByte('V');
+			sptwb.DataBuf[2] = Convert.ToByte('M');
+			sptwb.DataBuf[3] = Convert.ToByte('E');
 			// Opcode 2 with 86 in byte 10 and 127 in byte 50 forms the log-page request; bytes
 			// 12–15 set to 255 fill a 32-bit field with all ones.
-			sCSI_PASS_THROUGH_WITH_BUFFERS.DataBuf[8] = 2;
-			sCSI_PASS_THROUGH_WITH_BUFFERS.DataBuf[10] = 86;
-			sCSI_PASS_THROUGH_WITH_BUFFERS.DataBuf[12] = 255;
-			sCSI_PASS_THROUGH_WITH_BUFFERS.DataBuf[13] = 255;
-			sCSI_PASS_THROUGH_WITH_BUFFERS.DataBuf[14] = 255;
-			sCSI_PASS_THROUGH_WITH_BUFFERS.DataBuf[15] = 255;
-			sCSI_PASS_THROUGH_WITH_BUFFERS.DataBuf[33] = 64;
-			sCSI_PASS_THROUGH_WITH_BUFFERS.DataBuf[34] = 122;
-			sCSI_PASS_THROUGH_WITH_BUFFERS.DataBuf[48] = 2;
-			sCSI_PASS_THROUGH_WITH_BUFFERS.DataBuf[50] = 127;
-			Marshal.StructureToPtr(sCSI_PASS_THROUGH_WITH_BUFFERS, zero2, fDeleteOld: true);
+			sptwb.DataBuf[8] = 2;
+			sptwb.DataBuf[10] = 86;
+			sptwb.DataBuf[12] = 255;
+			sptwb.DataBuf[13] = 255;
+			sptwb.DataBuf[14] = 255;
+			sptwb.DataBuf[15] = 255;
+			sptwb.DataBuf[33] = 64;
+			sptwb.DataBuf[34] = 122;
+			sptwb.DataBuf[48] = 2;
+			sptwb.DataBuf[50] = 127;
+			Marshal.StructureToPtr(sptwb, buffer, fDeleteOld: true);
 			// This offset comes from SCSI_PASS_THROUGH_WITH_BUFFERS, while the others come from
 			// the 24 variant; the transfer length is right only if DataBuf sits at the same offset
 			// in both.
-			ulong num2 = (ulong)(long)Marshal.OffsetOf(typeof(SCSI_PASS_THROUGH_WITH_BUFFERS), "DataBuf") + sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.DataTransferLength;
-			num = num2;
-			if (!IOAPISetWrapper.DeviceIoControl(zero, 315396u, zero2, (int)num, zero2, (int)num, out lpBytesReturned, IntPtr.Zero))
+			length = (ulong)(long)Marshal.OffsetOf(typeof(SCSI_PASS_THROUGH_WITH_BUFFERS), "DataBuf") + sptwb.Spt.DataTransferLength;
+			if (!IOAPISetWrapper.DeviceIoControl(handle, 315396u, buffer, (int)length, buffer, (int)length, out lpBytesReturned, IntPtr.Zero))
 			{
 				result = Marshal.GetLastWin32Error();
-				Marshal.FreeHGlobal(zero2);
-				USBCommandBasic.CloseHandle(zero);
+				Marshal.FreeHGlobal(buffer);
+				USBCommandBasic.CloseHandle(handle);
 				return result;
 			}
 
 
-			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Length = (ushort)Marshal.SizeOf(sCSI_PASS_THROUGH_WITH_BUFFERS.Spt);
-			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.PathId = 0;
-			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.TargetId = 0;
-			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Lun = 0;
-			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.SenseInfoLength = 24;
+			sptwb.Spt.Length = (ushort)Marshal.SizeOf(sptwb.Spt);
+			sptwb.Spt.PathId = 0;
+			sptwb.Spt.TargetId = 0;
+			sptwb.Spt.Lun = 0;
+			sptwb.Spt.SenseInfoLength = 24;
 			// Unlike the identify path, DataIn is set to 1 early; the CDB is reused from the
 			// handshake, and only Cdb[1] changes.
-			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.DataIn = 1;
-			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.DataTransferLength = 512;
-			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.TimeOutValue = 2;
-			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.DataBufferOffset = Marshal.OffsetOf(typeof(SCSI_PASS_THROUGH_WITH_BUFFERS24), "DataBuf");
-			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.SenseInfoOffset = (uint)(int)Marshal.OffsetOf(typeof(SCSI_PASS_THROUGH_WITH_BUFFERS24), "SenseBuf");
-			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.CdbLength = 12;
-			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[0] = 161;
-			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[1] = 4 << 5 | 2;
-			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[2] = 0;
-			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[3] = 0;
-			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[4] = 2;
-			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[5] = 0;
-			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[6] = 0;
-			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[7] = 0;
-			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[8] = 0;
-			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[9] = 0;
-			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[10] = 0;
-			sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.Cdb[11] = 0;
-			num2 = (ulong)(long)Marshal.OffsetOf(typeof(SCSI_PASS_THROUGH_WITH_BUFFERS24), "DataBuf") + sCSI_PASS_THROUGH_WITH_BUFFERS.Spt.DataTransferLength;
-			num = num2;
-			Marshal.StructureToPtr(sCSI_PASS_THROUGH_WITH_BUFFERS, zero2, fDeleteOld: true);
-			if (!IOAPISetWrapper.DeviceIoControl(zero, 315396u, zero2, (int)num, zero2, (int)num, out lpBytesReturned, IntPtr.Zero))
+			sptwb.Spt.DataIn = 1;
+			sptwb.Spt.DataTransferLength = 512;
+			sptwb.Spt.TimeOutValue = 2;
+			sptwb.Spt.DataBufferOffset = Marshal.OffsetOf(typeof(SCSI_PASS_THROUGH_WITH_BUFFERS24), "DataBuf");
+			sptwb.Spt.SenseInfoOffset = (uint)(int)Marshal.OffsetOf(typeof(SCSI_PASS_THROUGH_WITH_BUFFERS24), "SenseBuf");
+			sptwb.Spt.CdbLength = 12;
+			sptwb.Spt.Cdb[0] = 161;
+			sptwb.Spt.Cdb[1] = 4 << 5 | 2;
+			sptwb.Spt.Cdb[2] = 0;
+			sptwb.Spt.Cdb[3] = 0;
+			sptwb.Spt.Cdb[4] = 2;
+			sptwb.Spt.Cdb[5] = 0;
+			sptwb.Spt.Cdb[6] = 0;
+			sptwb.Spt.Cdb[7] = 0;
+			sptwb.Spt.Cdb[8] = 0;
+			sptwb.Spt.Cdb[9] = 0;
+			sptwb.Spt.Cdb[10] = 0;
+			sptwb.Spt.Cdb[11] = 0;
+			length = (ulong)(long)Marshal.OffsetOf(typeof(SCSI_PASS_THROUGH_WITH_BUFFERS24), "DataBuf") + sptwb.Spt.DataTransferLength;
+			Marshal.StructureToPtr(sptwb, buffer, fDeleteOld: true);
+			if (!IOAPISetWrapper.DeviceIoControl(handle, 315396u, buffer, (int)length, buffer, (int)length, out lpBytesReturned, IntPtr.Zero))
 			{
 				result = Marshal.GetLastWin32Error();
-				Marshal.FreeHGlobal(zero2);
-				USBCommandBasic.CloseHandle(zero);
+				Marshal.FreeHGlobal(buffer);
+				USBCommandBasic.CloseHandle(handle);
 				return result;
 			}
 
-			sCSI_PASS_THROUGH_WITH_BUFFERS = (SCSI_PASS_THROUGH_WITH_BUFFERS24)Marshal.PtrToStructure(zero2, typeof(SCSI_PASS_THROUGH_WITH_BUFFERS24));
-			Marshal.FreeHGlobal(zero2);
-			USBCommandBasic.CloseHandle(zero);
+			sptwb = (SCSI_PASS_THROUGH_WITH_BUFFERS24)Marshal.PtrToStructure(buffer, typeof(SCSI_PASS_THROUGH_WITH_BUFFERS24));
+			Marshal.FreeHGlobal(buffer);
+			USBCommandBasic.CloseHandle(handle);
 
 			// The 512 bytes that were read are mapped straight onto STANDARD_SMART with no further
 			// check of the contents.
-			pCurrentSmartAttribute = CommonStructConverter.Byte_To_Struct<STANDARD_SMART>(ref sCSI_PASS_THROUGH_WITH_BUFFERS.DataBuf);
+			pCurrentSmartAttribute = CommonStructConverter.Byte_To_Struct<STANDARD_SMART>(ref sptwb.DataBuf);
 
 			result = 0;
 			return result;
