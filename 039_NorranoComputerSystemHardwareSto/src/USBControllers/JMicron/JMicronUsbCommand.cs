@@ -17,7 +17,7 @@ namespace Norrano.ComputerSystemHardware.Storage.USBControllers.JMicron
 		public static int ReadIdentifyDevice(DiskTargetSCSIAddress physicalDriveAddress, ref ADMIN_IDENTIFY_CONTROLLER pCurrentIdentifyController)
 		{
 			// 87 is returned unchanged when the path check rejects the input.
-			int result = 87;
+			int result = Win32ErrorCode.ERROR_INVALID_PARAMETER;
 			string physicalDrivePath = string.Format("\\\\.\\PHYSICALDRIVE{0}", physicalDriveAddress.Index);
 			uint scsiPort = physicalDriveAddress.SCSIAddress.Port;
 			uint targetId = physicalDriveAddress.SCSIAddress.TargetId;
@@ -28,7 +28,7 @@ namespace Norrano.ComputerSystemHardware.Storage.USBControllers.JMicron
 
 		public static int ReadSmartAttribute(int physicalDriveId, ref STANDARD_SMART pCurrentSmartAttribute)
 		{
-			int result = 87;
+			int result = Win32ErrorCode.ERROR_INVALID_PARAMETER;
 			string physicalDrivePath = string.Format("\\\\.\\PHYSICALDRIVE{0}", physicalDriveId);
 
 			result = ReadSmartAttributeNVMe(physicalDrivePath, ref pCurrentSmartAttribute);
@@ -42,7 +42,7 @@ namespace Norrano.ComputerSystemHardware.Storage.USBControllers.JMicron
 		/// </summary>
 		private static int DoIdentifyDeviceNVMe(string physicalDrivePath, uint scsiPort, uint scsiTargetId, ref ADMIN_IDENTIFY_CONTROLLER pCurrentIdentifyController)
 		{
-			int result = 87;
+			int result = Win32ErrorCode.ERROR_INVALID_PARAMETER;
 
 			IntPtr handle = IntPtr.Zero;
 			SCSI_PASS_THROUGH_WITH_BUFFERS24 sptwb = default;
@@ -56,7 +56,7 @@ namespace Norrano.ComputerSystemHardware.Storage.USBControllers.JMicron
 			}
 
 			handle = USBCommandBasic.CreateHandle(physicalDrivePath);
-			if (handle == (IntPtr)(-1))
+			if (handle == (IntPtr)Constants.INVALID_HANDLE_VALUE)
 			{
 				result = Marshal.GetLastWin32Error();
 				return result;
@@ -111,7 +111,7 @@ namespace Norrano.ComputerSystemHardware.Storage.USBControllers.JMicron
 				length = (ulong)(long)Marshal.OffsetOf(typeof(SCSI_PASS_THROUGH_WITH_BUFFERS24), "DataBuf") + sptwb.Spt.DataTransferLength;
 				// DataIn = 0 makes this a write to the device, so the header in DataBuf is sent
 				// and nothing is read back.
-				if (!IOAPISetWrapper.DeviceIoControl(handle, 315396u, buffer, (int)length, buffer, (int)length, out lpBytesReturned, IntPtr.Zero))
+				if (!IOAPISetWrapper.DeviceIoControl(handle, USBCommandBasic.IOCTL_SCSI_PASS_THROUGH, buffer, (int)length, buffer, (int)length, out lpBytesReturned, IntPtr.Zero))
 				{
 					result = Marshal.GetLastWin32Error();
 					Marshal.FreeHGlobal(buffer);
@@ -149,7 +149,7 @@ namespace Norrano.ComputerSystemHardware.Storage.USBControllers.JMicron
 				// The structure is marshalled again after the fields change, since the unmanaged
 				// copy still holds the handshake request.
 				Marshal.StructureToPtr(sptwb, buffer, fDeleteOld: true);
-				if (!IOAPISetWrapper.DeviceIoControl(handle, 315396u, buffer, (int)length, buffer, (int)length, out lpBytesReturned, IntPtr.Zero))
+				if (!IOAPISetWrapper.DeviceIoControl(handle, USBCommandBasic.IOCTL_SCSI_PASS_THROUGH, buffer, (int)length, buffer, (int)length, out lpBytesReturned, IntPtr.Zero))
 				{
 					result = Marshal.GetLastWin32Error();
 					Marshal.FreeHGlobal(buffer);
@@ -177,7 +177,7 @@ namespace Norrano.ComputerSystemHardware.Storage.USBControllers.JMicron
 		/// </summary>
 		private static int ReadSmartAttributeNVMe(string physicalDrivePath, ref STANDARD_SMART pCurrentSmartAttribute)
 		{
-			int result = 87;
+			int result = Win32ErrorCode.ERROR_INVALID_PARAMETER;
 
 			IntPtr handle = IntPtr.Zero;
 			SCSI_PASS_THROUGH_WITH_BUFFERS24 sptwb = default;
@@ -191,7 +191,7 @@ namespace Norrano.ComputerSystemHardware.Storage.USBControllers.JMicron
 			}
 
 			handle = USBCommandBasic.CreateHandle(physicalDrivePath);
-			if (handle == (IntPtr)(-1))
+			if (handle == (IntPtr)Constants.INVALID_HANDLE_VALUE)
 			{
 				result = Marshal.GetLastWin32Error();
 				return result;
@@ -251,7 +251,7 @@ namespace Norrano.ComputerSystemHardware.Storage.USBControllers.JMicron
 			// the 24 variant; the transfer length is right only if DataBuf sits at the same offset
 			// in both.
 			length = (ulong)(long)Marshal.OffsetOf(typeof(SCSI_PASS_THROUGH_WITH_BUFFERS), "DataBuf") + sptwb.Spt.DataTransferLength;
-			if (!IOAPISetWrapper.DeviceIoControl(handle, 315396u, buffer, (int)length, buffer, (int)length, out lpBytesReturned, IntPtr.Zero))
+			if (!IOAPISetWrapper.DeviceIoControl(handle, USBCommandBasic.IOCTL_SCSI_PASS_THROUGH, buffer, (int)length, buffer, (int)length, out lpBytesReturned, IntPtr.Zero))
 			{
 				result = Marshal.GetLastWin32Error();
 				Marshal.FreeHGlobal(buffer);
@@ -287,7 +287,7 @@ namespace Norrano.ComputerSystemHardware.Storage.USBControllers.JMicron
 			sptwb.Spt.Cdb[11] = 0;
 			length = (ulong)(long)Marshal.OffsetOf(typeof(SCSI_PASS_THROUGH_WITH_BUFFERS24), "DataBuf") + sptwb.Spt.DataTransferLength;
 			Marshal.StructureToPtr(sptwb, buffer, fDeleteOld: true);
-			if (!IOAPISetWrapper.DeviceIoControl(handle, 315396u, buffer, (int)length, buffer, (int)length, out lpBytesReturned, IntPtr.Zero))
+			if (!IOAPISetWrapper.DeviceIoControl(handle, USBCommandBasic.IOCTL_SCSI_PASS_THROUGH, buffer, (int)length, buffer, (int)length, out lpBytesReturned, IntPtr.Zero))
 			{
 				result = Marshal.GetLastWin32Error();
 				Marshal.FreeHGlobal(buffer);

@@ -51,7 +51,7 @@ namespace Norrano.ComputerSystemHardware.Storage.USBControllers.RealTek
         {
             // 87 is returned when the path is blank, so callers get a nonzero code before any
             // device is opened.
-            int operationResult = 87;
+            int operationResult = Win32ErrorCode.ERROR_INVALID_PARAMETER;
             IntPtr targetDeviceHandle = IntPtr.Zero;
             Win32.USB.SCSI_PASS_THROUGH_WITH_BUFFERS scsiPassThroughWithBuffers = default(Win32.USB.SCSI_PASS_THROUGH_WITH_BUFFERS);
             ulong length = 0;
@@ -71,7 +71,7 @@ namespace Norrano.ComputerSystemHardware.Storage.USBControllers.RealTek
             targetDeviceHandle = Win32.USB.USBCommandBasic.CreateHandle(physicalDrivePath);
             // An invalid handle value of -1 means the open failed. The Win32 error is returned
             // without any cleanup, because nothing has been allocated yet.
-            if (targetDeviceHandle == (IntPtr)(-1))
+            if (targetDeviceHandle == (IntPtr)Win32.USB.Constants.INVALID_HANDLE_VALUE)
             {
                 operationResult = Marshal.GetLastWin32Error();
                 return operationResult;
@@ -154,7 +154,7 @@ namespace Norrano.ComputerSystemHardware.Storage.USBControllers.RealTek
 
         private static int ReadSmartAttributeNVMe(string physicalDrivePath, ref STANDARD_SMART pCurrentSmartAttribute)
         {
-            int operationResult = 87;
+            int operationResult = Win32ErrorCode.ERROR_INVALID_PARAMETER;
             IntPtr targetDeviceHandle = IntPtr.Zero;
             Win32.USB.SCSI_PASS_THROUGH_WITH_BUFFERS scsiPassThroughWithBuffers = default(Win32.USB.SCSI_PASS_THROUGH_WITH_BUFFERS);
             ulong length = 0;
@@ -171,7 +171,7 @@ namespace Norrano.ComputerSystemHardware.Storage.USBControllers.RealTek
             #endregion
 
             targetDeviceHandle = Win32.USB.USBCommandBasic.CreateHandle(physicalDrivePath);
-            if (targetDeviceHandle == (IntPtr)(-1))
+            if (targetDeviceHandle == (IntPtr)Win32.USB.Constants.INVALID_HANDLE_VALUE)
             {
                 operationResult = Marshal.GetLastWin32Error();
                 return operationResult;

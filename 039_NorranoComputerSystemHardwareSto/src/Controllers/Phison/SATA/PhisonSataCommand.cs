@@ -382,7 +382,7 @@ namespace Norrano.ComputerSystemHardware.Storage.Controllers.Phison.SATA
 
             if (firmwareRawDataBuffer.Count() == 0)
             {
-                returnResult = 87;
+                returnResult = Win32ErrorCode.ERROR_INVALID_PARAMETER;
                 return returnResult;
             }
 
