@@ -369,7 +369,7 @@ namespace Norrano.ComputerSystemHardware.Memory
                         //Parse JEDECCount.                        
                         timingCount = Convert.ToUInt32(tempValue);
 
-                        for (uint num = 0; num < timingCount; num++)
+                        for (uint timingIndex = 0; timingIndex < timingCount; timingIndex++)
                         {
                             JedecTiming item = new JedecTiming();
 
@@ -379,52 +379,52 @@ namespace Norrano.ComputerSystemHardware.Memory
                             // Each timing query passes the table row number as text in the
                             // parameter buffer, so the buffer is cleared only once per row and
                             // reused for all eight queries.
-                            board.Append(num.ToString(CultureInfo.CurrentCulture));
+                            board.Append(timingIndex.ToString(CultureInfo.CurrentCulture));
                             MemorySPD.NativeMethods.GBFunc1((uint)MemoryApiCommand.JEDECFrequency, slot, board, IntPtr.Zero, value);
-                            System.Console.WriteLine("JEDECFrequency = {0}(index {1} of {2})", value, num, timingCount);
+                            System.Console.WriteLine("JEDECFrequency = {0}(index {1} of {2})", value, timingIndex, timingCount);
                             item.Frequency = value.ToString();
 
                             //JEDECCASLatency.
                             value.Clear();
                             MemorySPD.NativeMethods.GBFunc1((uint)MemoryApiCommand.JEDECCASLatency, slot, board, IntPtr.Zero, value);
-                            System.Console.WriteLine("JEDECCASLatency = {0}(index {1} of {2})", value, num, timingCount);
+                            System.Console.WriteLine("JEDECCASLatency = {0}(index {1} of {2})", value, timingIndex, timingCount);
                             item.CASLatency = value.ToString();
 
                             //JEDECRAStoCAS.
                             value.Clear();
                             MemorySPD.NativeMethods.GBFunc1((uint)MemoryApiCommand.JEDECRAStoCAS, slot, board, IntPtr.Zero, value);
-                            System.Console.WriteLine("JEDECRAStoCAS = {0}(index {1} of {2})", value, num, timingCount);
+                            System.Console.WriteLine("JEDECRAStoCAS = {0}(index {1} of {2})", value, timingIndex, timingCount);
                             item.RAStoCAS = value.ToString();
 
                             //JEDECRASPrecharge.
                             value.Clear();
                             MemorySPD.NativeMethods.GBFunc1((uint)MemoryApiCommand.JEDECRASPrecharge, slot, board, IntPtr.Zero, value);
-                            System.Console.WriteLine("JEDECRASPrecharge = {0}(index {1} of {2})", value, num, timingCount);
+                            System.Console.WriteLine("JEDECRASPrecharge = {0}(index {1} of {2})", value, timingIndex, timingCount);
                             item.RASPrecharge = value.ToString();
 
                             //JEDECtRAS.
                             value.Clear();
                             MemorySPD.NativeMethods.GBFunc1((uint)MemoryApiCommand.JEDECtRAS, slot, board, IntPtr.Zero, value);
-                            System.Console.WriteLine("JEDECtRAS = {0}(index {1} of {2})", value, num, timingCount);
+                            System.Console.WriteLine("JEDECtRAS = {0}(index {1} of {2})", value, timingIndex, timingCount);
                             item.tRAS = value.ToString();
 
                             //JEDECtRC.
                             value.Clear();
                             MemorySPD.NativeMethods.GBFunc1((uint)MemoryApiCommand.JEDECtRC, slot, board, IntPtr.Zero, value);
-                            System.Console.WriteLine("JEDECtRC = {0}(index {1} of {2})", value, num, timingCount);
+                            System.Console.WriteLine("JEDECtRC = {0}(index {1} of {2})", value, timingIndex, timingCount);
                             item.tRC = value.ToString();
 
                             //JEDECCommandRate.
                             value.Clear();
                             MemorySPD.NativeMethods.GBFunc1((uint)MemoryApiCommand.JEDECCommandRate, slot, board, IntPtr.Zero, value);
-                            System.Console.WriteLine("JEDECCommandRate = {0}(index {1} of {2})", value, num, timingCount);
+                            System.Console.WriteLine("JEDECCommandRate = {0}(index {1} of {2})", value, timingIndex, timingCount);
                             item.CommandRate = value.ToString();                            
                             item.CommandRate = string.Empty;
 
                             //JEDECVoltage.
                             value.Clear();
                             MemorySPD.NativeMethods.GBFunc1((uint)MemoryApiCommand.JEDECVoltage, slot, board, IntPtr.Zero, value);
-                            System.Console.WriteLine("JEDECVoltage = {0}(index {1} of {2})", value, num, timingCount);
+                            System.Console.WriteLine("JEDECVoltage = {0}(index {1} of {2})", value, timingIndex, timingCount);
                             item.Voltage = value.ToString();                           
                            
                             //Add.
