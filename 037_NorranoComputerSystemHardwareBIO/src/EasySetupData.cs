@@ -1034,10 +1034,10 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods
 		private unsafe bool UpdateCurrentValueInPhysicalMemory(uint physicalMemoryAddress, ulong ulDeviceIndex, ulong ulDeviceDescriptorCount, ulong newVal)
 		{
 			Boolean	bRet = false;
-			Int64	temp = 0x0;
-			Int32	val	 = 0x0;
-			Int64	remarkOffset1	= 0x0;
-			Int64	remarkOffset2	= 0x0;
+			Int64	attribute = 0x0;
+			Int32	currentValue	 = 0x0;
+			Int64	attributeOffset	= 0x0;
+			Int64	currentValueOffset	= 0x0;
 			IntPtr	pMappedMemory	= IntPtr.Zero;
 			UInt32	uLen			= 0x0;
 
@@ -1058,7 +1058,7 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods
 			{
 				// Only the low 32 bits of the new value are stored. The current value field is 4
 				// bytes.
-				val	= (Int32)newVal;
+				currentValue	= (Int32)newVal;
 				// Skip the header
 				pBinaryReader.ReadBytes(32);
 				for (UInt64 deviceIndex = 0x00000000; deviceIndex < ulDeviceDescriptorCount; deviceIndex++)
@@ -1072,29 +1072,29 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods
 					}
 					
 					pBinaryReader.ReadInt64();					// Skip StringTokenID.
-					remarkOffset1	= pBinaryReader.BaseStream.Position;
+					attributeOffset	= pBinaryReader.BaseStream.Position;
 					// Setting bit 16 (0x10000, the modified flag) marks the setting as changed.
 					// Example: an attribute of 0x3A05 becomes 0x13A05.
-					temp			= pBinaryReader.ReadInt64() | 0x10000;
+					attribute			= pBinaryReader.ReadInt64() | 0x10000;
 					pBinaryReader.ReadInt32();					// Skip default value.
-					remarkOffset2	= pBinaryReader.BaseStream.Position;
+					currentValueOffset	= pBinaryReader.BaseStream.Position;
 					// When the value already matches, nothing is written and the attribute's
 					// modified bit stays as it was.
-					if (pBinaryReader.ReadInt32() == val)		// Has same value, so we don't need to update it.
+					if (pBinaryReader.ReadInt32() == currentValue)		// Has same value, so we don't need to update it.
 					{
 						bRet = true;			 
 						break;
 					}
 					
-					Byte[]	temp1	= BitConverter.GetBytes(temp);
-					Byte[]	val1	= BitConverter.GetBytes(val);
-					pBinaryReader.BaseStream.Position	= remarkOffset1;
+					Byte[]	attributeBytes	= BitConverter.GetBytes(attribute);
+					Byte[]	currentValueBytes	= BitConverter.GetBytes(currentValue);
+					pBinaryReader.BaseStream.Position	= attributeOffset;
 					// Both fields are written in place at their saved offsets, 8 bytes for the
 					// attribute and 4 for the value, in little-endian order as BitConverter
 					// produces on this platform.
-					pBinaryReader.BaseStream.Write(temp1, 0x00000000, 0x00000008);
-					pBinaryReader.BaseStream.Position	= remarkOffset2;
-					pBinaryReader.BaseStream.Write(val1, 0x00000000, 0x00000004);
+					pBinaryReader.BaseStream.Write(attributeBytes, 0x00000000, 0x00000008);
+					pBinaryReader.BaseStream.Position	= currentValueOffset;
+					pBinaryReader.BaseStream.Write(currentValueBytes, 0x00000000, 0x00000004);
 					bRet    = true;
 					break;
 				}
@@ -1125,10 +1125,10 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods
 		private unsafe bool UpdateCurrentValueInPhysicalMemory(uint physicalMemoryAddress, ulong ulDeviceDescriptorCount, List<EasyCurrentValue> oEasyCurrentValues)
 		{
 			Boolean	bRet = false;				// Retutn value
-			Int64	temp = 0x0;					// Store value in attribute field
-			Int32	val	 = 0x0;					// Store value for update
-			Int64	remarkOffset1	= 0x0;
-			Int64	remarkOffset2	= 0x0;
+			Int64	attribute = 0x0;					// Store value in attribute field
+			Int32	currentValue	 = 0x0;					// Store value for update
+			Int64	attributeOffset	= 0x0;
+			Int64	currentValueOffset	= 0x0;
 			IntPtr	pMappedMemory	= IntPtr.Zero;// Physical memory map
 			UInt32	uLen			= 0x0;		// Length of mapped memory
 			int		updateArray		= 0x0;
@@ -1182,15 +1182,15 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods
 						continue;
 					}
 					
-					val			                    = (Int32)oEasyCurrentValue.CurrentValue;
+					currentValue			                    = (Int32)oEasyCurrentValue.CurrentValue;
 					pBinaryReader.ReadInt64();					// Skip StringTokenID.
-					remarkOffset1	                = pBinaryReader.BaseStream.Position;
-					temp			                = pBinaryReader.ReadInt64() | 0x10000;
+					attributeOffset	                = pBinaryReader.BaseStream.Position;
+					attribute			                = pBinaryReader.ReadInt64() | 0x10000;
 					pBinaryReader.ReadInt32();					// Skip default value.
-					remarkOffset2	                = pBinaryReader.BaseStream.Position;
+					currentValueOffset	                = pBinaryReader.BaseStream.Position;
 					// When the value matches, the reader rewinds to the block start and jumps by
 					// the block length to the next block, and the list cursor advances.
-					if (pBinaryReader.ReadInt32() == val)		// Has same value, so we don't need to update it.
+					if (pBinaryReader.ReadInt32() == currentValue)		// Has same value, so we don't need to update it.
 					{
                         blockLength = 0x00;
 						// After these reads the reader stands 24 bytes into the block, which is
@@ -1201,12 +1201,12 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods
 						continue;
 					}
 					
-					Byte[]	temp1	= BitConverter.GetBytes(temp);
-					Byte[]	val1	= BitConverter.GetBytes(val);
-					pBinaryReader.BaseStream.Position	= remarkOffset1;
-					pBinaryReader.BaseStream.Write(temp1, 0x00000000, 0x00000008);
-					pBinaryReader.BaseStream.Position	= remarkOffset2;
-					pBinaryReader.BaseStream.Write(val1, 0x00000000, 0x00000004);
+					Byte[]	attributeBytes	= BitConverter.GetBytes(attribute);
+					Byte[]	currentValueBytes	= BitConverter.GetBytes(currentValue);
+					pBinaryReader.BaseStream.Position	= attributeOffset;
+					pBinaryReader.BaseStream.Write(attributeBytes, 0x00000000, 0x00000008);
+					pBinaryReader.BaseStream.Position	= currentValueOffset;
+					pBinaryReader.BaseStream.Write(currentValueBytes, 0x00000000, 0x00000004);
                     blockLength = 0x00;
 					// After the writes the position is back just past the current value, 24 bytes
 					// in, so the same rewind and skip applies.
