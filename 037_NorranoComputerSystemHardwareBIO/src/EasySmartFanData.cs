@@ -30,7 +30,7 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods
         private bool RetrieceChecksumFromDataBuffer(ref byte[] dataBuffer, out byte pVal)
         {
             bool bSuccess = false;
-            byte val = 0x00;
+            byte checksum = 0x00;
             pVal = 0;
 
             if (dataBuffer.Length == 0)
@@ -43,7 +43,7 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods
             BinaryReader reader = new BinaryReader(ms);
             try
             {
-                string str1 = STR_EZSMARTFAN_SIGNATURE;
+                string expectedSignature = STR_EZSMARTFAN_SIGNATURE;
                 string signature = "";
 
                 signature = new string(reader.ReadChars(MAX_LEN_EZSMARTFAN_SIGNATURE)).TrimEnd('\0');
@@ -54,15 +54,15 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods
                     return bSuccess;
                 }
 
-                if (signature.CompareTo(str1) != 0)
+                if (signature.CompareTo(expectedSignature) != 0)
                     return bSuccess;
 
                 // The checksum is the byte at offset 11: it follows the 8-byte signature and 3
                 // skipped bytes.
                 reader.ReadBytes(3);
-                val = reader.ReadByte();
+                checksum = reader.ReadByte();
                 bSuccess = true;
-                pVal = val;
+                pVal = checksum;
             }
             catch (System.IO.EndOfStreamException)
             {
