@@ -223,41 +223,41 @@ namespace Norrano.ComputerSystemHardware.PCI.ISABridge.Intel.LPCInterface
         /// </param>
         protected bool CheckEnableShareMemory(uint lpcBiosDecodeEnable, uint lpcMemoryRange, bool bLooseCondition)
         {
-            // b1 is true when D8h bit 0 is clear, and b2 is true when 98h bit 0 is set. The loose
-            // rule returns b1 OR b2, and the tight rule returns b1 AND b2.
+            // biosDecodeBit0Clear is true when D8h bit 0 is clear, and memoryRangeBit0Set is true
+            // when 98h bit 0 is set. The loose rule needs either, and the tight rule needs both.
             bool bRet = false;
-            bool b1 = false;
-            bool b2 = false;
-            bool b3 = false;
+            bool biosDecodeBit0Clear = false;
+            bool memoryRangeBit0Set = false;
+            bool shareMemoryEnabled = false;
 
             // BIOSDecodeEnable bit 00 at Middle of 512KB (FF00_0000h-FF0F_FFFFh)
-            b1 = ((lpcBiosDecodeEnable & 0x01) == 0) ? true : false;
+            biosDecodeBit0Clear = ((lpcBiosDecodeEnable & 0x01) == 0) ? true : false;
 
             // LpcMemoryRange
-            b2 = ((lpcMemoryRange & 0x01) == 1) ? true : false;
+            memoryRangeBit0Set = ((lpcMemoryRange & 0x01) == 1) ? true : false;
 
             // Enable?
             if (bLooseCondition)
             {
                 // loose condition
-                if (b1 || b2)
+                if (biosDecodeBit0Clear || memoryRangeBit0Set)
                 {
-                    b3 = true;  // Enable
+                    shareMemoryEnabled = true;  // Enable
                 }
             }
             else
             {
                 // tight condition
-                if (b1)
+                if (biosDecodeBit0Clear)
                 {
-                    if (b2)
+                    if (memoryRangeBit0Set)
                     {
-                        b3 = true;  // Enable
+                        shareMemoryEnabled = true;  // Enable
                     }
                 }
             }
 
-            bRet = b3;
+            bRet = shareMemoryEnabled;
             return bRet;
         }
 
@@ -271,8 +271,9 @@ namespace Norrano.ComputerSystemHardware.PCI.ISABridge.Intel.LPCInterface
 
             pLPCBiosDecodeEnable = 0;
             pLPCMemoryRange = 0;
-            // A read failure leaves both outputs zero. Zero means D8h bit 0 is clear, so b1 is
-            // true. The exception is passed on so callers can tell this case apart from a real read.
+            // A read failure leaves both outputs zero. Zero means D8h bit 0 is clear, which
+            // CheckEnableShareMemory counts as biosDecodeBit0Clear. The exception is passed on so
+            // callers can tell this case apart from a real read.
             try
             {
                 // Reg: BIOSDecodeEnable
