@@ -287,8 +287,8 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods
         /// </summary>
         protected void RetrieveIntelFileNames(out string pBaseFileName, out string pUpdateFileName)
         {
-            IntelCodeNames codeName = (IntelCodeNames)0;
-            SeriesChipsets seriesChipsets = (SeriesChipsets)0;
+            IntelCodeNames codeName = IntelCodeNames.Unknown;
+            SeriesChipsets seriesChipsets = SeriesChipsets.Unknow;
 
             pBaseFileName = string.Empty;
             pUpdateFileName = string.Empty;
@@ -341,11 +341,11 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods
         /// </summary>
         protected void RetrieveAmdFileNames(out string pBaseFileName, out string pUpdateFileName)
         {
-            AmdSocketTypes socketType = (AmdSocketTypes)0;
+            AmdSocketTypes socketType = AmdSocketTypes.Unknown;
 
             pBaseFileName = string.Empty;
             pUpdateFileName = string.Empty;
-            SeriesChipsets seriesChipsets = (SeriesChipsets)0;
+            SeriesChipsets seriesChipsets = SeriesChipsets.Unknow;
 
             try
             {
