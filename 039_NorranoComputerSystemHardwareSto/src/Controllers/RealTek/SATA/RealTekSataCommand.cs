@@ -327,7 +327,7 @@ namespace Norrano.ComputerSystemHardware.Storage.Controllers.RealTek.SATA
                 destinationIdentifyControllerData.SerialNumber = Win32.SATA.AtaSmartConverter.GetString(ataIdentifyDeviceData.SerialNumber).Trim();
                 destinationIdentifyControllerData.ConnectInterface = (int)realTekStorageBusInterfaceType;
                 // Vendor ID is set only when a chip model was recognised; Unknown model gives 0.
-                destinationIdentifyControllerData.VendorID = ((int)chipsetModel == 0 ? 0 : 0x10EC); //4332;
+                destinationIdentifyControllerData.VendorID = (chipsetModel == RealTekControllerChipModels.Unknown ? 0 : (int)StorageControllerVendors.RealTek);
                 destinationIdentifyControllerData.ControllerID = (int)chipsetModel;
                 // Only a recognised vendor drive gets firmware update; other drives are limited to
                 // summary and SMART.
