@@ -448,7 +448,7 @@ namespace Norrano.ComputerSystemHardware.Storage.Controllers.RealTek
 
                 if (ptrBody == IntPtr.Zero)
                 {
-                    error = 14;
+                    error = Win32ErrorCode.ERROR_OUTOFMEMORY;
                     return error;
                 }
 
@@ -472,7 +472,7 @@ namespace Norrano.ComputerSystemHardware.Storage.Controllers.RealTek
             }
             catch (OutOfMemoryException ex)
             {
-                error = 14;
+                error = Win32ErrorCode.ERROR_OUTOFMEMORY;
             }
             catch (Exception ex)
             {
@@ -794,7 +794,7 @@ namespace Norrano.ComputerSystemHardware.Storage.Controllers.RealTek
             {
                 isSucceeded = false;
 
-                error = 14;
+                error = Win32ErrorCode.ERROR_OUTOFMEMORY;
             }
             catch (Exception ex)
             {

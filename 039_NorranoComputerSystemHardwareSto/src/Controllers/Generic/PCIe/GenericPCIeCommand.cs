@@ -201,7 +201,7 @@ namespace Norrano.ComputerSystemHardware.Storage.Controllers.Generic.PCIe
                 // handler below is the path that normally produces 14.
                 if (pControllerBuffer == IntPtr.Zero)
                 {
-                    nReturn = 14;
+                    nReturn = Win32ErrorCode.ERROR_OUTOFMEMORY;
                     return nReturn;
                 }
 
@@ -224,7 +224,7 @@ namespace Norrano.ComputerSystemHardware.Storage.Controllers.Generic.PCIe
             }
             catch (OutOfMemoryException)
             {
-                nReturn = 14;
+                nReturn = Win32ErrorCode.ERROR_OUTOFMEMORY;
             }
             catch (Exception)
             {

@@ -125,7 +125,7 @@ namespace Norrano.ComputerSystemHardware.Storage.Controllers.Phison.PCIe
                 tmpSmartPtr = System.Runtime.InteropServices.Marshal.AllocHGlobal(tmpSmartLength);
                 // Error 14 reports an allocation failure, the same code the OutOfMemoryException
                 // handler uses.
-                if (tmpSmartPtr == IntPtr.Zero) {  lastError = 14; return lastError; }
+                if (tmpSmartPtr == IntPtr.Zero) {  lastError = Win32ErrorCode.ERROR_OUTOFMEMORY; return lastError; }
                 lastError = PhisonPCIeNativeMethods.Phison_Bridge_ReadSMART(tmpDiskIndex, tmpSmartPtr);
                 if (lastError != 0) return lastError;
 
@@ -137,7 +137,7 @@ namespace Norrano.ComputerSystemHardware.Storage.Controllers.Phison.PCIe
                 lastError = 0;
                 SmartAttributeStructConverter.ToPCIe(tmpSmart, ref pCurrentSmartAttributes);
             }
-            catch (OutOfMemoryException ex) { System.Console.WriteLine(ex); lastError = 14; }
+            catch (OutOfMemoryException ex) { System.Console.WriteLine(ex); lastError = Win32ErrorCode.ERROR_OUTOFMEMORY; }
             catch (Exception ex) { System.Console.WriteLine(ex); lastError = 5; }
             finally
             {
