@@ -42,7 +42,7 @@ namespace Norrano.ComputerSystemHardware.Storage.Controllers.RealTek.SATA
         {
             // The list is cleared before filling, so callers get only the names for this one ID,
             // never an accumulation.
-            string text = string.Empty;
+            string attributeName = string.Empty;
             
             // 如果屬性是 Null(不存在)。
             if (pSmartAttributeNameItems == null)
@@ -63,161 +63,161 @@ namespace Norrano.ComputerSystemHardware.Storage.Controllers.RealTek.SATA
             {
                 // 讀取錯誤比率(%)。
                 case SmartLegacyAttributeIDs.RawReadErrorRate:
-                    text = "Raw Data Error Rate";
-                    pSmartAttributeNameItems.Add(text);
+                    attributeName = "Raw Data Error Rate";
+                    pSmartAttributeNameItems.Add(attributeName);
                     break;
                 // 置換副本磁區總數(個)。
                 case SmartLegacyAttributeIDs.ReallocatedSectorsCount:
-                    text = "Reallocated Sectors Count";
-                    pSmartAttributeNameItems.Add(text);
+                    attributeName = "Reallocated Sectors Count";
+                    pSmartAttributeNameItems.Add(attributeName);
                     break;
                 // 儲存裝置已啟動工作時間(小時)。
                 case SmartLegacyAttributeIDs.PowerOnHours:
-                    text = "Power-on Hours Count";
-                    pSmartAttributeNameItems.Add(text);
+                    attributeName = "Power-on Hours Count";
+                    pSmartAttributeNameItems.Add(attributeName);
                     break;
                 // 儲存裝置已啟動工作次數。
                 case SmartLegacyAttributeIDs.PowerCycleCount:
-                    text = "Power Cycle Count";
-                    pSmartAttributeNameItems.Add(text);
+                    attributeName = "Power Cycle Count";
+                    pSmartAttributeNameItems.Add(attributeName);
                     break;
                 case SmartLegacyAttributeIDs.GDN:
-                    text = "GDN";
-                    pSmartAttributeNameItems.Add(text);
+                    attributeName = "GDN";
+                    pSmartAttributeNameItems.Add(attributeName);
                     break;
                 // 讀取已擦除之磁區清理計數總數。
                 case SmartLegacyAttributeIDs.TotalEraseCount:
-                    text = "Total Erase Count";
-                    pSmartAttributeNameItems.Add(text);
+                    attributeName = "Total Erase Count";
+                    pSmartAttributeNameItems.Add(attributeName);
                     break;
                 case SmartLegacyAttributeIDs.MaxPECycle:
-                    text = "Max PE Cycle";
-                    pSmartAttributeNameItems.Add(text);
+                    attributeName = "Max PE Cycle";
+                    pSmartAttributeNameItems.Add(attributeName);
                     break;
                 // 讀取磁區清理計數平均值。
                 case SmartLegacyAttributeIDs.AverageEraseCount:
-                    text = "Average Erase Count";
-                    pSmartAttributeNameItems.Add(text);
+                    attributeName = "Average Erase Count";
+                    pSmartAttributeNameItems.Add(attributeName);
                     break;
                 // 讀取不良區塊總數(個)。
                 case SmartLegacyAttributeIDs.TotalBadBlockCount:
-                    text = "Total Bad Block Count";
-                    pSmartAttributeNameItems.Add(text);
+                    attributeName = "Total Bad Block Count";
+                    pSmartAttributeNameItems.Add(attributeName);
                     break;
                 // 讀取 SSD 保護模式。
                 case SmartLegacyAttributeIDs.SSDProtectMode:
-                    text = "SSD Protect Mode";
-                    pSmartAttributeNameItems.Add(text);
+                    attributeName = "SSD Protect Mode";
+                    pSmartAttributeNameItems.Add(attributeName);
                     break;
                 // 讀取 SATA 實體層錯誤計數。
                 case SmartLegacyAttributeIDs.PhysicalErrorCount:
-                    text = "SATA PHY Error Count";
-                    pSmartAttributeNameItems.Add(text);
+                    attributeName = "SATA PHY Error Count";
+                    pSmartAttributeNameItems.Add(attributeName);
                     break;
                 // 讀取健康度值(%)。
                 case SmartLegacyAttributeIDs.Health:
-                    text = "Percetage of SSD Life";
-                    pSmartAttributeNameItems.Add(text);
+                    attributeName = "Percetage of SSD Life";
+                    pSmartAttributeNameItems.Add(attributeName);
                     break;
                 // 讀取程式化故障計數。
                 case SmartLegacyAttributeIDs.SSDProgramFailCount:
-                    text = "Program Fail Count";
-                    pSmartAttributeNameItems.Add(text);
+                    attributeName = "Program Fail Count";
+                    pSmartAttributeNameItems.Add(attributeName);
                     break;
                 // 讀取擦除故障計數。
                 case SmartLegacyAttributeIDs.SSDEraseFailCount:
-                    text = "Erase Fail Count";
-                    pSmartAttributeNameItems.Add(text);
+                    attributeName = "Erase Fail Count";
+                    pSmartAttributeNameItems.Add(attributeName);
                     break;
                 // 讀取突發性斷電計數。
                 case SmartLegacyAttributeIDs.UnexpectedPowerLossCountRts:
-                    text = "Unexpected Power Loss Count";
-                    pSmartAttributeNameItems.Add(text);
+                    attributeName = "Unexpected Power Loss Count";
+                    pSmartAttributeNameItems.Add(attributeName);
                     break;
                 // 讀取無法修復 ECC 錯誤計數。
                 case SmartLegacyAttributeIDs.ECCFailCount:
-                    text = "ECC Fail Count";
-                    pSmartAttributeNameItems.Add(text);
+                    attributeName = "ECC Fail Count";
+                    pSmartAttributeNameItems.Add(attributeName);
                     break;
                 // 讀取未對齊 LBA 512 Bytes 存取計數。
                 case SmartLegacyAttributeIDs.Non4kAlignedAccessCount:
-                    text = "Unaligned Access Count";
-                    pSmartAttributeNameItems.Add(text);
+                    attributeName = "Unaligned Access Count";
+                    pSmartAttributeNameItems.Add(attributeName);
                     break;
                 // 無法修復的錯誤計數。
                 case SmartLegacyAttributeIDs.ReportedUncorrectableErrors:
-                    text = "Reported Uncorrectable Errors";
-                    pSmartAttributeNameItems.Add(text);
+                    attributeName = "Reported Uncorrectable Errors";
+                    pSmartAttributeNameItems.Add(attributeName);
                     break;
                 // 讀取 SSD 溫度(攝氏度)。
                 case SmartLegacyAttributeIDs.HDATemperature:
-                    text = "Enclosure Temperature";
-                    pSmartAttributeNameItems.Add(text);
+                    attributeName = "Enclosure Temperature";
+                    pSmartAttributeNameItems.Add(attributeName);
                     break;
                 // 硬體ECC更正計數。
                 case SmartLegacyAttributeIDs.HardwareECCRecovered:
-                    text = "Cumulative Corrected ECC";
-                    pSmartAttributeNameItems.Add(text);
+                    attributeName = "Cumulative Corrected ECC";
+                    pSmartAttributeNameItems.Add(attributeName);
                     break;
                 // 置換副本磁區總數(次)。
                 case SmartLegacyAttributeIDs.ReallocationCount:
-                    text = "Reallocation Event Count";
-                    pSmartAttributeNameItems.Add(text);
+                    attributeName = "Reallocation Event Count";
+                    pSmartAttributeNameItems.Add(attributeName);
                     break;
                 // 讀取磁碟資料傳輸結果錯誤次數。
                 case SmartLegacyAttributeIDs.UltraDmaCrcErrorCount:
-                    text = "Ultra DMA CRC Error Count";
-                    pSmartAttributeNameItems.Add(text);
+                    attributeName = "Ultra DMA CRC Error Count";
+                    pSmartAttributeNameItems.Add(attributeName);
                     break;
                 // 讀取磁碟機最小清理次數。
                 case SmartLegacyAttributeIDs.MinEraseCount:
-                    text = "Min. Erase Count";
-                    pSmartAttributeNameItems.Add(text);
+                    attributeName = "Min. Erase Count";
+                    pSmartAttributeNameItems.Add(attributeName);
                     break;
                 // 讀取磁碟機最大清理次數。
                 case SmartLegacyAttributeIDs.MaxEraseCount:
-                    text = "Max. Erase Count";
-                    pSmartAttributeNameItems.Add(text);
+                    attributeName = "Max. Erase Count";
+                    pSmartAttributeNameItems.Add(attributeName);
                     break;
                 // 讀取剩餘之保留磁區容量空間。
                 case SmartLegacyAttributeIDs.AvailableReservedSpace:
-                    text = "Available Reserved Space";
-                    pSmartAttributeNameItems.Add(text);
+                    attributeName = "Available Reserved Space";
+                    pSmartAttributeNameItems.Add(attributeName);
                     break;
                 // 保留區塊剩餘比例(%)與核心溫度(攝氏度)。
                 case SmartLegacyAttributeIDs.MediaWearoutIndicator:
                     // This one ID yields two names because its raw value carries both the spare
                     // block ratio and the core temperature; callers must expect a list of two.
-                    text = "Spare Block";
-                    pSmartAttributeNameItems.Add(text);
-                    text = "Core Temperature";
-                    pSmartAttributeNameItems.Add(text);
+                    attributeName = "Spare Block";
+                    pSmartAttributeNameItems.Add(attributeName);
+                    attributeName = "Core Temperature";
+                    pSmartAttributeNameItems.Add(attributeName);
                     break;
                 // 寫入容量(TB)。
                 case SmartLegacyAttributeIDs.LifetimeWriteFromHost:
-                    text = "Write Life Time";
-                    pSmartAttributeNameItems.Add(text);
+                    attributeName = "Write Life Time";
+                    pSmartAttributeNameItems.Add(attributeName);
                     break;
                 // 讀取容量(TB)。
                 case SmartLegacyAttributeIDs.LifetimeReadFromHost:
-                    text = "Read Life Time";
-                    pSmartAttributeNameItems.Add(text);
+                    attributeName = "Read Life Time";
+                    pSmartAttributeNameItems.Add(attributeName);
                     break;
                 // 已寫入 NAND 記憶體容量(GB)。
                 case SmartLegacyAttributeIDs.NANDWrites1GB:
-                    text = "Total GB Written to NAND(TLC)";
-                    pSmartAttributeNameItems.Add(text);
+                    attributeName = "Total GB Written to NAND(TLC)";
+                    pSmartAttributeNameItems.Add(attributeName);
                     break;
                 // 已寫入 NAND(SLC) 記憶體容量(GB)。
                 case SmartLegacyAttributeIDs.NANDReads1GB:
-                    text = "Total GB Written to NAND(SLC)";
-                    pSmartAttributeNameItems.Add(text);
+                    attributeName = "Total GB Written to NAND(SLC)";
+                    pSmartAttributeNameItems.Add(attributeName);
                     break;
                 default:
                     // Unlisted IDs still produce one entry, so the list is never empty after a
                     // non-null call.
-                    text = "Vendor Specific";
-                    pSmartAttributeNameItems.Add(text);
+                    attributeName = "Vendor Specific";
+                    pSmartAttributeNameItems.Add(attributeName);
                     break;
             }
         }
