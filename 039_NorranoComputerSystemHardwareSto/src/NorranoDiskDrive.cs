@@ -251,7 +251,7 @@ namespace Norrano.ComputerSystemHardware.Storage
 
             /* int pointer */
             System.IntPtr dataBuffer = System.IntPtr.Zero;
-            byte[] text = null;
+            byte[] smartData = null;
             int size = VAL_MAXIMUM_LENGTH_STRINGBUILDER;
 
             /* SMART attribute */
@@ -281,7 +281,7 @@ namespace Norrano.ComputerSystemHardware.Storage
             // native call unchanged.
             physicalDriveNumber = (byte)identifyDeviceData.PhysicalAddress;
 
-            text = new byte[size];
+            smartData = new byte[size];
 
             // Unmanaged memory is used because the native read writes into a raw pointer; it is
             // freed in the finally block on every path past this check.
@@ -300,7 +300,7 @@ namespace Norrano.ComputerSystemHardware.Storage
 
                 // The data is copied into a managed array so parsing can index it safely and the
                 // unmanaged block can be released afterwards.
-                System.Runtime.InteropServices.Marshal.Copy(dataBuffer, text, 0, size);
+                System.Runtime.InteropServices.Marshal.Copy(dataBuffer, smartData, 0, size);
 
                 /* remove first element -- first element is version field, it always 01 00. */
                 loop_Times = 510 / size_IDENTIFY_SMART_ATTRIBUTE; /* default is 42 */
@@ -321,7 +321,7 @@ namespace Norrano.ComputerSystemHardware.Storage
 
                     // A zero first byte (the attribute ID) marks the end of the used table, so
                     // parsing stops at the first empty slot rather than reading all 42.
-                    if (text[startOffset] == 0)
+                    if (smartData[startOffset] == 0)
                     {
                         break;
                     }
@@ -329,14 +329,14 @@ namespace Norrano.ComputerSystemHardware.Storage
                     for (int d = 0; d < size_IDENTIFY_SMART_ATTRIBUTE; d++)
                     {
                         dataOffset = startOffset + d;
-                        tempBuffer[d] = text[dataOffset];
+                        tempBuffer[d] = smartData[dataOffset];
                     }
 
                     // The 12 bytes must match the layout of DriveAttributeValue, because the
                     // struct is read directly from them.
-                    DriveAttributeValue val = CommonStructConverter.Byte_To_Struct<DriveAttributeValue>(ref tempBuffer);
+                    DriveAttributeValue attributeValue = CommonStructConverter.Byte_To_Struct<DriveAttributeValue>(ref tempBuffer);
 
-                    pCurrentDriveAttributeValues.Add(val);
+                    pCurrentDriveAttributeValues.Add(attributeValue);
                 }
             }
             catch (System.Exception ex)
