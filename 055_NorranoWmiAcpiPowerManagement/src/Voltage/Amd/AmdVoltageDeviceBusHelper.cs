@@ -38,4 +38,4 @@ namespace Norrano.WmiAcpi.PowerManagement.Voltage.Amd
             }
         } // AmdVoltageDeviceBusHelper
     } // AmdVoltageDeviceBusHelper
-} // Norrano.WmiAcpi.PowerManagement.Voltage.Amd.AMD.DDR5
+} // Norrano.WmiAcpi.PowerManagement.Voltage.Amd
