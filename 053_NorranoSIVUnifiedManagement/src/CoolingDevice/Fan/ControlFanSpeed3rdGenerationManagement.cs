@@ -50,7 +50,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
             this.FanControlCount = 0;
 
             this.IsSupported = false;
-            this.SmartFanControlGeneration = (FanControlGenerations)3;
+            this.SmartFanControlGeneration = FanControlGenerations.Third;
             this.CustomProfileSource = CreateCustomProfileSourceTypes.SuperIO;
             this.IsDisposed = false;
         }
