@@ -15,7 +15,7 @@ namespace Norrano.SolroDor.Fan
 {
     /// <summary>
     /// The fan curve editor shared by <see cref="FanLinePlotModel"/> and
-    /// <see cref="FanStairStepPlotModel"/> (written from their callers in MB.CPNT.EZTune): a chart of
+    /// <see cref="FanStairStepPlotModel"/> (used by MB.CPNT.EZTune): a chart of
     /// fan workload (%) over temperature whose inner points the user drags with the mouse.
     /// The points are held in Celsius; the chart shows them in <see cref="TemperatureUnit"/>.
     /// </summary>
