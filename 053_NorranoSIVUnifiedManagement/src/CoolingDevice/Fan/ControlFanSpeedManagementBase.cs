@@ -8,8 +8,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
 {
     /// <summary>
     /// Base of the fan speed managers of each controller generation (ControlFanSpeed1st/2nd/3rd
-    /// GenerationManagement): the state they share and the members each one overrides. Written from
-    /// those derived classes, which were without it.
+    /// GenerationManagement): the state they share and the members each one overrides.
     /// </summary>
     public abstract class ControlFanSpeedManagementBase : IDisposable
     {

@@ -5,8 +5,8 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
 {
     /// <summary>
     /// One fan's record in SmartFanConfigStatusCollection: what was last written to its
-    /// controller (mode, slope index, fan start temperatures) and when. Written from the
-    /// SmartFanConfigStatus*GenerationManagement classes and the managers' GetLog, which use it.
+    /// controller (mode, slope index, fan start temperatures) and when. Used by the
+    /// SmartFanConfigStatus*GenerationManagement classes and the managers' GetLog.
     /// </summary>
     public class SmartFanConfigStatus : ICloneable
     {
