@@ -4,8 +4,7 @@ namespace Norrano.WmiAcpi.PowerManagement
 
     /// <summary>
     /// Base of the per-board placement tables (Z370, X299G, X570, TRX40, X670, TRX50, ...): each
-    /// fills the list of rails its board offers. Written from its subclasses and the regulators
-    /// that call Read.
+    /// fills the list of rails its board offers, which the regulators get through Read.
     /// </summary>
     internal abstract class EasyVoltagePlacementManagementBase
     {

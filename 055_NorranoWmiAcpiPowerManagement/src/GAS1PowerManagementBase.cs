@@ -8,7 +8,7 @@ namespace Norrano.WmiAcpi.PowerManagement
 {
     /// <summary>
     /// Base of the three GSA1_ACPIMethod power regulators (VoltageRegulator, UsbVoltageRegulator,
-    /// FaultProtectionRegulator). Written from those callers: the EZV* firmware methods (hardware
+    /// FaultProtectionRegulator): the EZV* firmware methods (hardware
     /// id, UI info text, item text, voltage value) as 032's GAS1PCIeDetectionBase calls them, and
     /// the turning of their "name:capability:type:default:..." UI text into VoltageConfiguration
     /// entries.

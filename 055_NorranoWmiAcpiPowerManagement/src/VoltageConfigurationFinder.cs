@@ -3,7 +3,7 @@ using System.Collections.Generic;
 namespace Norrano.WmiAcpi.PowerManagement
 {
     /// <summary>
-    /// Looks up configurations by item id (written from its callers in 055 and 013).
+    /// Looks up configurations by item id (used by 055 and 013).
     /// </summary>
     public static class VoltageConfigurationFinder
     {

@@ -5,8 +5,8 @@ namespace Norrano.MultitaskingManagement.GlobalNamedLowLevelLocking
 {
     /// <summary>
     /// The system-wide SMBus lock the power regulators hold while the firmware reaches devices on
-    /// the SMBus: the global named mutex other hardware tools share for that bus. Written from its
-    /// callers: IsAcquired tells that the named mutex is open (so Wait can be called), Wait takes
+    /// the SMBus: the global named mutex other hardware tools share for that bus.
+    /// IsAcquired tells that the named mutex is open (so Wait can be called), Wait takes
     /// ownership within a timeout, Release gives back what this thread took.
     /// </summary>
     public class GAS1SMBusMutex
