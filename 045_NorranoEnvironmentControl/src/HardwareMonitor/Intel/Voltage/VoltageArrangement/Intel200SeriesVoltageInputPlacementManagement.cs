@@ -18,7 +18,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
     internal class Intel200SeriesVoltageInputPlacementManagement : IntelBaseVoltageInputPlacementManagement
     {
         // Methods
-        public Intel200SeriesVoltageInputPlacementManagement(MotherboardGroupIdentification healthNumber) // Intel200SeriesVoltageInputPlacementManagement.ctor
+        public Intel200SeriesVoltageInputPlacementManagement(MotherboardGroupIdentification healthNumber)
         {
             MotherboardGroupIdentificationBasicDescription groupDescription;
             List<VoltageInputPlacement> pTargetTemperatureInputPlacements;
@@ -47,7 +47,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
             }
         }
 
-        public override void Get(ref List<VoltageInputPlacement> pTargetTemperatureInputPlacements) // Intel200SeriesVoltageInputPlacementManagement.Get
+        public override void Get(ref List<VoltageInputPlacement> pTargetTemperatureInputPlacements)
         {
             if (pTargetTemperatureInputPlacements == null)
             {
@@ -92,7 +92,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
             }
         }
 
-        public override bool ToVoltageGain(bool bFirstSuperIO, List<float> sourceValues, ref List<float> destinationValues) // Intel200SeriesVoltageInputPlacementManagement.ToVoltageGain
+        public override bool ToVoltageGain(bool bFirstSuperIO, List<float> sourceValues, ref List<float> destinationValues)
         {
             bool flag; 
 
@@ -128,7 +128,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
         /// Every group that Get and the gain methods handle must appear here, or the instance stays
         /// unsupported.
         /// </summary>
-        private bool CheckSupport(MotherboardGroupIdentification healthNumber) // Intel200SeriesVoltageInputPlacementManagement.CheckSupport
+        private bool CheckSupport(MotherboardGroupIdentification healthNumber)
         {
             bool flag;
 
@@ -156,7 +156,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
             return flag;
         }
 
-        private bool CheckSupportStatus4SecondController(MotherboardGroupIdentification healthid) // Intel200SeriesVoltageInputPlacementManagement.CheckSupportStatus4SecondController
+        private bool CheckSupportStatus4SecondController(MotherboardGroupIdentification healthid)
         {
             bool flag; 
             flag = false;
@@ -189,7 +189,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
         /// Adds the first chip's seven inputs in raw index order 0 to 6 and appends them without
         /// clearing the list.
         /// </summary>
-        private void InitVoltageInput4IT8686(ref List<VoltageInputPlacement> pVoltageInputPlacements) // Intel200SeriesVoltageInputPlacementManagement.InitVoltageInput4IT8686
+        private void InitVoltageInput4IT8686(ref List<VoltageInputPlacement> pVoltageInputPlacements)
         {
             pVoltageInputPlacements.Add(new VoltageInputPlacement()
             {
@@ -239,7 +239,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
         /// Index values are the second chip's raw input numbers and are not contiguous. Inputs 0
         /// and 3 are absent, and they are exactly the inputs ToVoltageGain4SecondSuperIO drops.
         /// </summary>
-        private void InitVoltageInput4IT879X(ref List<VoltageInputPlacement> pVoltageInputPlacements) // Intel200SeriesVoltageInputPlacementManagement.InitVoltageInput4IT879X
+        private void InitVoltageInput4IT879X(ref List<VoltageInputPlacement> pVoltageInputPlacements)
         {
             pVoltageInputPlacements.Add(new VoltageInputPlacement()
             {
@@ -268,7 +268,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
         }
 
 
-        private bool ToVoltageGain4SecondSuperIO(List<float> sourceValues, ref List<float> destinationValues) // Intel200SeriesVoltageInputPlacementManagement.ToVoltageGain4SecondSuperIO
+        private bool ToVoltageGain4SecondSuperIO(List<float> sourceValues, ref List<float> destinationValues)
         {
             bool flag;
             int index;
@@ -361,11 +361,11 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
     internal class Intel300SeriesVoltageInputPlacementManagement : IntelBaseVoltageInputPlacementManagement
     {
         // Methods
-        public Intel300SeriesVoltageInputPlacementManagement(MotherboardGroupIdentification healthNumber) : this(healthNumber, 0) // Intel300SeriesVoltageInputPlacementManagement.ctor
+        public Intel300SeriesVoltageInputPlacementManagement(MotherboardGroupIdentification healthNumber) : this(healthNumber, 0)
         {
         }
 
-        public Intel300SeriesVoltageInputPlacementManagement(MotherboardGroupIdentification healthNumber, IntelCodeNames processorCodeName) // Intel300SeriesVoltageInputPlacementManagement.ctor
+        public Intel300SeriesVoltageInputPlacementManagement(MotherboardGroupIdentification healthNumber, IntelCodeNames processorCodeName)
         {
             IntelCodeNames codeName;
             MotherboardGroupIdentificationDescription description; 
@@ -419,7 +419,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
             }
         }
 
-        public override void Get(ref List<VoltageInputPlacement> pTargetTemperatureInputPlacements) // Intel300SeriesVoltageInputPlacementManagement.Get
+        public override void Get(ref List<VoltageInputPlacement> pTargetTemperatureInputPlacements)
         {
             if (pTargetTemperatureInputPlacements == null)
             {
@@ -466,7 +466,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
             }
         }
 
-        public override bool ToVoltageGain(bool bFirstSuperIO, List<float> sourceValues, ref List<float> destinationValues) // Intel300SeriesVoltageInputPlacementManagement.ToVoltageGain
+        public override bool ToVoltageGain(bool bFirstSuperIO, List<float> sourceValues, ref List<float> destinationValues)
         {
             bool flag; 
             flag = false;
@@ -501,7 +501,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
         /// Every group that Get and the gain methods handle must appear here, or the instance stays
         /// unsupported.
         /// </summary>
-        private bool CheckSupport(MotherboardGroupIdentification healthNumber) // Intel300SeriesVoltageInputPlacementManagement.CheckSupport
+        private bool CheckSupport(MotherboardGroupIdentification healthNumber)
         {
             bool flag;
 
@@ -530,7 +530,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
             return flag;
         }
 
-        private bool CheckSupportStatus4SecondController(MotherboardGroupIdentification healthid) // Intel300SeriesVoltageInputPlacementManagement.CheckSupportStatus4SecondController
+        private bool CheckSupportStatus4SecondController(MotherboardGroupIdentification healthid)
         {
             bool flag; 
 
@@ -556,7 +556,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
         /// Adds the first chip's seven inputs in raw index order 0 to 6 and appends them without
         /// clearing the list.
         /// </summary>
-        private void InitVoltageInput4IT8686(ref List<VoltageInputPlacement> pVoltageInputPlacements) // Intel300SeriesVoltageInputPlacementManagement.InitVoltageInput4IT8686
+        private void InitVoltageInput4IT8686(ref List<VoltageInputPlacement> pVoltageInputPlacements)
         {
             pVoltageInputPlacements.Add(new VoltageInputPlacement()
             {
@@ -606,7 +606,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
         /// Index values are the second chip's raw input numbers and are not contiguous. Inputs 0
         /// and 3 are absent, and they are exactly the inputs ToVoltageGain4SecondSuperIO drops.
         /// </summary>
-        private void InitVoltageInput4IT879X(ref List<VoltageInputPlacement> pVoltageInputPlacements) // Intel300SeriesVoltageInputPlacementManagement.InitVoltageInput4IT879X
+        private void InitVoltageInput4IT879X(ref List<VoltageInputPlacement> pVoltageInputPlacements)
         {
 
             pVoltageInputPlacements.Add(new VoltageInputPlacement()
@@ -635,7 +635,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
             });
         }
 
-        private bool ToVoltageGain4SecondSuperIO(List<float> sourceValues, ref List<float> destinationValues) // Intel300SeriesVoltageInputPlacementManagement.ToVoltageGain4SecondSuperIO
+        private bool ToVoltageGain4SecondSuperIO(List<float> sourceValues, ref List<float> destinationValues)
         {
             bool flag;
             int index;
