@@ -94,12 +94,12 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
 
         public override bool ToVoltageGain(bool bFirstSuperIO, List<float> sourceValues, ref List<float> destinationValues)
         {
-            bool flag; 
+            bool bResult; 
 
-            flag = false;
+            bResult = false;
             if (destinationValues == null)
             {
-                return flag;
+                return bResult;
             }
             // destinationValues is cleared before the empty-input and support checks, so every
             // early return leaves it empty.
@@ -109,19 +109,19 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
             }
             if (sourceValues.Count == 0)
             {
-                return flag;
+                return bResult;
             }
             if (!base.IsSupported)
             {
-                return flag;
+                return bResult;
             }
             if (bFirstSuperIO)
             {
-                flag = this.ToVoltageGain4FirstSuperIO(sourceValues, ref destinationValues);
-                return flag;
+                bResult = this.ToVoltageGain4FirstSuperIO(sourceValues, ref destinationValues);
+                return bResult;
             }
-            flag = this.ToVoltageGain4SecondSuperIO(sourceValues, ref destinationValues);
-            return flag;
+            bResult = this.ToVoltageGain4SecondSuperIO(sourceValues, ref destinationValues);
+            return bResult;
         }
 
         /// <summary>
@@ -130,9 +130,9 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
         /// </summary>
         private bool CheckSupport(MotherboardGroupIdentification healthNumber)
         {
-            bool flag;
+            bool bSupported;
 
-            flag = false;
+            bSupported = false;
             switch (healthNumber)
             {
                 case MotherboardGroupIdentification._98C_8686_2:
@@ -144,27 +144,27 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
                 case MotherboardGroupIdentification._98C_8693_1:
                 case MotherboardGroupIdentification._98C_8693_2:
                 {
-                    flag = true;
+                    bSupported = true;
                     break;
                 }
                 default:
                 {
-                    flag = false;
+                    bSupported = false;
                     break;
                 }
             }
-            return flag;
+            return bSupported;
         }
 
         private bool CheckSupportStatus4SecondController(MotherboardGroupIdentification healthid)
         {
-            bool flag; 
-            flag = false;
+            bool bSupported; 
+            bSupported = false;
             // UNKONWN is rejected before the switch. Every group accepted here is also in
             // CheckSupport's list.
             if (healthid == MotherboardGroupIdentification.UNKONWN)
             {
-                return flag;
+                return bSupported;
             }
             switch (healthid)
             {
@@ -173,16 +173,16 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
                 case MotherboardGroupIdentification._98C_8693_1:
                 case MotherboardGroupIdentification._98C_8693_2:
                 {
-                    flag = true;
+                    bSupported = true;
                     break;
                 }
                 default:
                 {
-                    flag = false;
+                    bSupported = false;
                     break;
                 }
             }
-            return flag;
+            return bSupported;
         }
 
         /// <summary>
@@ -270,21 +270,21 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
 
         private bool ToVoltageGain4SecondSuperIO(List<float> sourceValues, ref List<float> destinationValues)
         {
-            bool flag;
+            bool bResult;
             int index;
             float gain;
             float sourceValue;
             float gainedValue;
             float roundedValue;
 
-            flag = false;
+            bResult = false;
             gain = 1.649f;
             sourceValue = 0f;
             gainedValue = 0f;
             roundedValue = 0f;
             if (destinationValues == null)
             {
-                return flag;
+                return bResult;
             }
             if (destinationValues.Count > 0)
             {
@@ -292,7 +292,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
             }
             if (sourceValues.Count == 0)
             {
-                return flag;
+                return bResult;
             }
             MotherboardGroupIdentification healthNumber = base.HealthNumber;
             // Only the groups that carry the second chip produce any values here. Any other group
@@ -303,7 +303,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
                 (healthNumber == MotherboardGroupIdentification._98C_8693_1) ||
                 (healthNumber == MotherboardGroupIdentification._98C_8693_2))
             {
-                flag = true;
+                bResult = true;
                 for (index = 0; index < sourceValues.Count; index++)
                 {
                     // Raw inputs 0 and 3 are skipped, so with six readings the output holds four
@@ -350,7 +350,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
                     }
                 }
             }
-            return flag;
+            return bResult;
         }
     }
 
@@ -468,11 +468,11 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
 
         public override bool ToVoltageGain(bool bFirstSuperIO, List<float> sourceValues, ref List<float> destinationValues)
         {
-            bool flag; 
-            flag = false;
+            bool bResult; 
+            bResult = false;
             if (destinationValues == null)
             {
-                return flag;
+                return bResult;
             }
             // destinationValues is cleared before the empty-input and support checks, so every
             // early return leaves it empty.
@@ -482,19 +482,19 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
             }
             if (sourceValues.Count == 0)
             {
-                return flag;
+                return bResult;
             }
             if (!base.IsSupported)
             {
-                return flag;
+                return bResult;
             }
             if (bFirstSuperIO)
             {
-                flag = this.ToVoltageGain4FirstSuperIO(sourceValues, ref destinationValues);
-                return flag;
+                bResult = this.ToVoltageGain4FirstSuperIO(sourceValues, ref destinationValues);
+                return bResult;
             }
-            flag = this.ToVoltageGain4SecondSuperIO(sourceValues, ref destinationValues);
-            return flag;
+            bResult = this.ToVoltageGain4SecondSuperIO(sourceValues, ref destinationValues);
+            return bResult;
         }
 
         /// <summary>
@@ -503,9 +503,9 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
         /// </summary>
         private bool CheckSupport(MotherboardGroupIdentification healthNumber)
         {
-            bool flag;
+            bool bSupported;
 
-            flag = false;
+            bSupported = false;
             switch (healthNumber)
             {
                 case MotherboardGroupIdentification._302_8686_2:
@@ -518,38 +518,38 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
                 case MotherboardGroupIdentification._310_8688_2:
                 case MotherboardGroupIdentification._309_8688_1:
                 {
-                    flag = true;
+                    bSupported = true;
                     break;
                 }
                 default:
                 {
-                    flag = false;
+                    bSupported = false;
                     break;
                 }
             }
-            return flag;
+            return bSupported;
         }
 
         private bool CheckSupportStatus4SecondController(MotherboardGroupIdentification healthid)
         {
-            bool flag; 
+            bool bSupported; 
 
-            flag = false;
+            bSupported = false;
             // UNKONWN is rejected before the switch. Both groups accepted here are also in
             // CheckSupport's list.
             if (healthid == MotherboardGroupIdentification.UNKONWN)
             {
-                return flag;
+                return bSupported;
             }
             if ((healthid == MotherboardGroupIdentification._302_8688_2) || (healthid == MotherboardGroupIdentification._310_8688_2))
             {
-                flag = true;
+                bSupported = true;
             }
             else
             {
-                flag = false;
+                bSupported = false;
             }
-            return flag;
+            return bSupported;
         }
 
         /// <summary>
@@ -637,21 +637,21 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
 
         private bool ToVoltageGain4SecondSuperIO(List<float> sourceValues, ref List<float> destinationValues)
         {
-            bool flag;
+            bool bResult;
             int index;
             float gain;
             float sourceValue;
             float gainedValue;
             float roundedValue;
 
-            flag = false;
+            bResult = false;
             gain = 1.649f;
             sourceValue = 0f;
             gainedValue = 0f;
             roundedValue = 0f;
             if (destinationValues == null)
             {
-                return flag;
+                return bResult;
             }
             if (destinationValues.Count > 0)
             {
@@ -659,13 +659,13 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
             }
             if (sourceValues.Count == 0)
             {
-                return flag;
+                return bResult;
             }
             MotherboardGroupIdentification healthNumber = base.HealthNumber;
             if ((healthNumber == MotherboardGroupIdentification._302_8688_2) ||
                 (healthNumber == MotherboardGroupIdentification._310_8688_2))
             {
-                flag = true;
+                bResult = true;
                 // Only the groups that carry the second chip produce any values here. Any other
                 // group leaves destinationValues empty, so this list has to stay in step with
                 // CheckSupportStatus4SecondController and with the two-chip case in Get.
@@ -708,7 +708,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
                     }
                 }
             }
-            return flag;
+            return bResult;
         }
     }
 }
