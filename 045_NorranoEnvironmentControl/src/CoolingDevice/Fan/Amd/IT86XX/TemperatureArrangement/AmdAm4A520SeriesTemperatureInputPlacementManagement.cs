@@ -257,7 +257,7 @@ namespace Norrano.EnvironmentControl
       /// </summary>
       private bool CheckSupport(AmdMotherboardGroupIdentification healthNumber)
       {
-        bool flag;
+        bool bSupported;
         switch ((AmdMotherboardGroupIdentification) healthNumber)
         {
           case AmdMotherboardGroupIdentification.B450_AORUS_M:
@@ -266,13 +266,13 @@ namespace Norrano.EnvironmentControl
           case AmdMotherboardGroupIdentification.B450M_S2H_V2_R10:
           case AmdMotherboardGroupIdentification.B450M_S2H_ITE8689:
           case AmdMotherboardGroupIdentification.B450M_DS3H_V2_ITE8689:
-            flag = true;
+            bSupported = true;
             break;
           default:
-            flag = false;
+            bSupported = false;
             break;
         }
-        return flag;
+        return bSupported;
       }
     }
   }

@@ -297,7 +297,7 @@ namespace Norrano.EnvironmentControl
       /// </summary>
       private bool CheckSupport(AmdMotherboardGroupIdentification healthNumber)
       {
-        bool flag;
+        bool bSupported;
         switch ((AmdMotherboardGroupIdentification) healthNumber)
         {
           case AmdMotherboardGroupIdentification.AM5_B840M_AORUS_PRO:
@@ -328,13 +328,13 @@ namespace Norrano.EnvironmentControl
           case AmdMotherboardGroupIdentification.AM5_X870E_AI_TOP_AD_R15:
           case AmdMotherboardGroupIdentification.AM5_X870E_AI_TOP_AD_R16:
           case AmdMotherboardGroupIdentification.AM5_AX870_X870_AORUS_ELIT_WF7_AD:
-            flag = true;
+            bSupported = true;
             break;
           default:
-            flag = false;
+            bSupported = false;
             break;
         }
-        return flag;
+        return bSupported;
       }
     }
   }
