@@ -40,8 +40,8 @@ namespace Norrano.EnvironmentControl.HardwareMonitor
 			}
 			try
 			{
-				XElement[] array = XElement.Load(base.FilePath).Elements().ToArray();
-				foreach (XElement pElement in array)
+				XElement[] elements = XElement.Load(base.FilePath).Elements().ToArray();
+				foreach (XElement pElement in elements)
 				{
 					HardwareMonitoredData item = DeSerializer(pElement);
 					pHwMonitoredDatas.Add(item);
@@ -127,8 +127,8 @@ namespace Norrano.EnvironmentControl.HardwareMonitor
 			// Unlike Read, this appends to the collection without clearing it first, and it does
 			// no checks, so an empty or malformed buffer throws from Parse.
 			XElement xElement = XElement.Parse(xmlDataBuffer);
-			XElement[] array = xElement.Elements().ToArray();
-			foreach (XElement pElement in array)
+			XElement[] elements = xElement.Elements().ToArray();
+			foreach (XElement pElement in elements)
 			{
 				// Items may carry the root name (see ConvertToXmlFormat), so they are given the
 				// item name that the serializer expects.

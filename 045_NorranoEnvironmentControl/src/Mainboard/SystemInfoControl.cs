@@ -184,7 +184,7 @@ namespace Norrano.EnvironmentControl.Mainboard
         public void GetCurrentProcessorRatio(out uint pCpuRatio)
         {
             ulong result = 0;
-            ulong val = 0;
+            ulong ratioMask = 0;
             ulong ratio = 0;
             pCpuRatio = 0;
 
@@ -201,10 +201,10 @@ namespace Norrano.EnvironmentControl.Mainboard
                         // stays 0 and the caller receives 0.
                         NativeYccMethodWrapper.ReadMSR(408, out result);
 
-                        val = 65280;
+                        ratioMask = 65280;
                         // The mask keeps bits 8 to 15 of the register value and the shift moves
                         // them down. For example, a result of 0x2A00 gives a ratio of 42.
-                        ratio = ((result & val) >> 8);
+                        ratio = ((result & ratioMask) >> 8);
                         break;
                     case ProcessorVendors.Amd:
 

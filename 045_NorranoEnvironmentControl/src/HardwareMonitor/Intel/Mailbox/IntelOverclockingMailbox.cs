@@ -204,12 +204,12 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Mailbox
         /// <returns>A new instance of <see cref="Mutex"/>.</returns>
         private Mutex CreateOrOpenExistingMutex(Boolean initiallyOwned, String name)
         {
-            Mutex obj = null;
+            Mutex mutex = null;
             try
             {
                 // Creating with the name opens the existing mutex when another process made it
                 // first.
-                obj = new Mutex(initiallyOwned, name);
+                mutex = new Mutex(initiallyOwned, name);
             }
             catch (UnauthorizedAccessException)
             {
@@ -218,7 +218,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Mailbox
                 {
                     // Opening is tried when the create call is refused for access rights; if that
                     // fails as well, null is returned.
-                    obj = Mutex.OpenExisting(name);
+                    mutex = Mutex.OpenExisting(name);
                 }
                 catch (Exception)
                 {
@@ -226,7 +226,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Mailbox
                 }
             }
 
-            return obj;
+            return mutex;
         }
     }
 }
