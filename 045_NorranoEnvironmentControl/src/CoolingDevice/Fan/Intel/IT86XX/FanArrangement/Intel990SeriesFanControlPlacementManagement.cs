@@ -79,10 +79,10 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
             HealthNumber = healthNumber;
             // The fan and temperature counts come from the group's basic description, so they
             // depend on GroupNumber being set on the line before.
-            MotherboardGroupBasicParser.ToDescription(GroupNumber, out MotherboardGroupIdentificationBasicDescription obj);
-            FanControlCount = obj.FanControlCount;
-            FanTachometerInputCount = obj.FanControlCount;
-            TemperatureInputCount = obj.TemperatureInputCount;
+            MotherboardGroupBasicParser.ToDescription(GroupNumber, out MotherboardGroupIdentificationBasicDescription groupDescription);
+            FanControlCount = groupDescription.FanControlCount;
+            FanTachometerInputCount = groupDescription.FanControlCount;
+            TemperatureInputCount = groupDescription.TemperatureInputCount;
         }
         #endregion
 
