@@ -851,69 +851,69 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
 			}
 			switch (healthid)
 			{
-			case (MotherboardGroupIdentification)268567559L:
-			case (MotherboardGroupIdentification)268633095L:
-			case (MotherboardGroupIdentification)268699143L:
-			case (MotherboardGroupIdentification)268764679L:
-			case (MotherboardGroupIdentification)268764683L:
-			case (MotherboardGroupIdentification)268830987L:
-			case (MotherboardGroupIdentification)268962059L:
-			case (MotherboardGroupIdentification)285739275L:
+			case MotherboardGroupIdentification.MGID_10020407:
+			case MotherboardGroupIdentification.MGID_10030407:
+			case MotherboardGroupIdentification.MGID_10040607:
+			case MotherboardGroupIdentification.MGID_10050607:
+			case MotherboardGroupIdentification.MGID_1005060B:
+			case MotherboardGroupIdentification.MGID_1006090B:
+			case MotherboardGroupIdentification.MGID_1008090B:
+			case MotherboardGroupIdentification.MGID_1108090B:
 				m_fanControlPlacementManager = new Intel200SeriesFanControlPlacementManagement(healthid);
 				break;
-			case (MotherboardGroupIdentification)1073873927L:
-			case (MotherboardGroupIdentification)1073939207L:
-			case (MotherboardGroupIdentification)1073939463L:
-			case (MotherboardGroupIdentification)1074005511L:
-			case (MotherboardGroupIdentification)1074071047L:
-			case (MotherboardGroupIdentification)1074137355L:
-			case (MotherboardGroupIdentification)1074268426L:
-			case (MotherboardGroupIdentification)1074268427L:
-			case (MotherboardGroupIdentification)1090717191L:
-			case (MotherboardGroupIdentification)1090914571L:
-			case (MotherboardGroupIdentification)1107559943L:
+			case MotherboardGroupIdentification.MGID_40020407:
+			case MotherboardGroupIdentification.MGID_40030307:
+			case MotherboardGroupIdentification.MGID_40030407:
+			case MotherboardGroupIdentification.MGID_40040607:
+			case MotherboardGroupIdentification.MGID_40050607:
+			case MotherboardGroupIdentification.MGID_4006090B:
+			case MotherboardGroupIdentification.MGID_4008090A:
+			case MotherboardGroupIdentification.MGID_4008090B:
+			case MotherboardGroupIdentification.MGID_41030607:
+			case MotherboardGroupIdentification.MGID_4106090B:
+			case MotherboardGroupIdentification.MGID_42040607:
 				m_fanControlPlacementManager = new Intel390SeriesFanControlPlacementManagement(healthid);
 				break;
-			case (MotherboardGroupIdentification)537200649L:
-			case (MotherboardGroupIdentification)537200651L:
-			case (MotherboardGroupIdentification)537397515L:
-			case (MotherboardGroupIdentification)554174731L:
-			case (MotherboardGroupIdentification)570951947L:
+			case MotherboardGroupIdentification.MGID_20050809:
+			case MotherboardGroupIdentification.MGID_2005080B:
+			case MotherboardGroupIdentification.MGID_2008090B:
+			case MotherboardGroupIdentification.MGID_2108090B:
+			case MotherboardGroupIdentification.MGID_2208090B:
 				m_fanControlPlacementManager = new IntelX299SeriesFanControlPlacementManagement(healthid);
 				break;
-			case (MotherboardGroupIdentification)587729163L:
-			case (MotherboardGroupIdentification)604506379L:
+			case MotherboardGroupIdentification.MGID_2308090B:
+			case MotherboardGroupIdentification.MGID_2408090B:
 				m_fanControlPlacementManager = new IntelA1XSeriesFanControlPlacementManagement(healthid);
 				break;
-			case (MotherboardGroupIdentification)805438471L:
-			case (MotherboardGroupIdentification)805504007L:
-			case (MotherboardGroupIdentification)805570055L:
-			case (MotherboardGroupIdentification)805635591L:
-			case (MotherboardGroupIdentification)805832971L:
-			case (MotherboardGroupIdentification)822215687L:
-			case (MotherboardGroupIdentification)822412807L:
-			case (MotherboardGroupIdentification)822610187L:
-			case (MotherboardGroupIdentification)839190023L:
+			case MotherboardGroupIdentification.MGID_30020407:
+			case MotherboardGroupIdentification.MGID_30030407:
+			case MotherboardGroupIdentification.MGID_30040607:
+			case MotherboardGroupIdentification.MGID_30050607:
+			case MotherboardGroupIdentification.MGID_3008090B:
+			case MotherboardGroupIdentification.MGID_31020407:
+			case MotherboardGroupIdentification.MGID_31050607:
+			case MotherboardGroupIdentification.MGID_3108090B:
+			case MotherboardGroupIdentification.MGID_32050607:
 				m_fanControlPlacementManager = new Intel300SeriesFanControlPlacementManagement(healthid);
 				break;
-			case (MotherboardGroupIdentification)1342703882L:
-			case (MotherboardGroupIdentification)1359481098L:
+			case MotherboardGroupIdentification.MGID_5008090A:
+			case MotherboardGroupIdentification.MGID_5108090A:
 				m_fanControlPlacementManager = new IntelX299GSeriesFanControlPlacementManagement(healthid);
 				break;
-			case (MotherboardGroupIdentification)1610744839L:
-			case (MotherboardGroupIdentification)1610810375L:
-			case (MotherboardGroupIdentification)1610875911L:
-			case (MotherboardGroupIdentification)1610876423L:
-			case (MotherboardGroupIdentification)1610941959L:
-			case (MotherboardGroupIdentification)1611139339L:
-			case (MotherboardGroupIdentification)1627719175L:
-			case (MotherboardGroupIdentification)1627916554L:
-			case (MotherboardGroupIdentification)1644693771L:
-			case (MotherboardGroupIdentification)1661142535L:
-			case (MotherboardGroupIdentification)1661339915L:
-			case (MotherboardGroupIdentification)1661470987L:
-			case (MotherboardGroupIdentification)1678117131L:
-			case (MotherboardGroupIdentification)1695025419L:
+			case MotherboardGroupIdentification.MGID_60020407:
+			case MotherboardGroupIdentification.MGID_60030407:
+			case MotherboardGroupIdentification.MGID_60040407:
+			case MotherboardGroupIdentification.MGID_60040607:
+			case MotherboardGroupIdentification.MGID_60050607:
+			case MotherboardGroupIdentification.MGID_6008090B:
+			case MotherboardGroupIdentification.MGID_61050607:
+			case MotherboardGroupIdentification.MGID_6108090A:
+			case MotherboardGroupIdentification.MGID_6208090B:
+			case MotherboardGroupIdentification.MGID_63030607:
+			case MotherboardGroupIdentification.MGID_6306090B:
+			case MotherboardGroupIdentification.MGID_6308090B:
+			case MotherboardGroupIdentification.MGID_6406090B:
+			case MotherboardGroupIdentification.MGID_6508090B:
 				m_fanControlPlacementManager = new Intel490SeriesFanControlPlacementManagement(healthid);
 				break;
 			}
@@ -987,69 +987,69 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
 			}
 			switch (healthid)
 			{
-			case (MotherboardGroupIdentification)268567559L:
-			case (MotherboardGroupIdentification)268633095L:
-			case (MotherboardGroupIdentification)268699143L:
-			case (MotherboardGroupIdentification)268764679L:
-			case (MotherboardGroupIdentification)268764683L:
-			case (MotherboardGroupIdentification)268830987L:
-			case (MotherboardGroupIdentification)268962059L:
-			case (MotherboardGroupIdentification)285739275L:
+			case MotherboardGroupIdentification.MGID_10020407:
+			case MotherboardGroupIdentification.MGID_10030407:
+			case MotherboardGroupIdentification.MGID_10040607:
+			case MotherboardGroupIdentification.MGID_10050607:
+			case MotherboardGroupIdentification.MGID_1005060B:
+			case MotherboardGroupIdentification.MGID_1006090B:
+			case MotherboardGroupIdentification.MGID_1008090B:
+			case MotherboardGroupIdentification.MGID_1108090B:
 				m_temperatureInputPlacementManager = new Intel200SeriesTemperatureInputPlacementManagement(healthid);
 				break;
-			case (MotherboardGroupIdentification)1073873927L:
-			case (MotherboardGroupIdentification)1073939207L:
-			case (MotherboardGroupIdentification)1073939463L:
-			case (MotherboardGroupIdentification)1074005511L:
-			case (MotherboardGroupIdentification)1074071047L:
-			case (MotherboardGroupIdentification)1074137355L:
-			case (MotherboardGroupIdentification)1074268426L:
-			case (MotherboardGroupIdentification)1074268427L:
-			case (MotherboardGroupIdentification)1090717191L:
-			case (MotherboardGroupIdentification)1090914571L:
-			case (MotherboardGroupIdentification)1107559943L:
+			case MotherboardGroupIdentification.MGID_40020407:
+			case MotherboardGroupIdentification.MGID_40030307:
+			case MotherboardGroupIdentification.MGID_40030407:
+			case MotherboardGroupIdentification.MGID_40040607:
+			case MotherboardGroupIdentification.MGID_40050607:
+			case MotherboardGroupIdentification.MGID_4006090B:
+			case MotherboardGroupIdentification.MGID_4008090A:
+			case MotherboardGroupIdentification.MGID_4008090B:
+			case MotherboardGroupIdentification.MGID_41030607:
+			case MotherboardGroupIdentification.MGID_4106090B:
+			case MotherboardGroupIdentification.MGID_42040607:
 				m_temperatureInputPlacementManager = new Intel390SeriesTemperatureInputPlacementManagement(healthid);
 				break;
-			case (MotherboardGroupIdentification)537200649L:
-			case (MotherboardGroupIdentification)537200651L:
-			case (MotherboardGroupIdentification)537397515L:
-			case (MotherboardGroupIdentification)554174731L:
-			case (MotherboardGroupIdentification)570951947L:
+			case MotherboardGroupIdentification.MGID_20050809:
+			case MotherboardGroupIdentification.MGID_2005080B:
+			case MotherboardGroupIdentification.MGID_2008090B:
+			case MotherboardGroupIdentification.MGID_2108090B:
+			case MotherboardGroupIdentification.MGID_2208090B:
 				m_temperatureInputPlacementManager = new IntelX299SeriesTemperatureInputPlacementManagement(healthid);
 				break;
-			case (MotherboardGroupIdentification)587729163L:
-			case (MotherboardGroupIdentification)604506379L:
+			case MotherboardGroupIdentification.MGID_2308090B:
+			case MotherboardGroupIdentification.MGID_2408090B:
 				m_temperatureInputPlacementManager = new IntelA1XSeriesTemperatureInputPlacementManagement(healthid);
 				break;
-			case (MotherboardGroupIdentification)805438471L:
-			case (MotherboardGroupIdentification)805504007L:
-			case (MotherboardGroupIdentification)805570055L:
-			case (MotherboardGroupIdentification)805635591L:
-			case (MotherboardGroupIdentification)805832971L:
-			case (MotherboardGroupIdentification)822215687L:
-			case (MotherboardGroupIdentification)822412807L:
-			case (MotherboardGroupIdentification)822610187L:
-			case (MotherboardGroupIdentification)839190023L:
+			case MotherboardGroupIdentification.MGID_30020407:
+			case MotherboardGroupIdentification.MGID_30030407:
+			case MotherboardGroupIdentification.MGID_30040607:
+			case MotherboardGroupIdentification.MGID_30050607:
+			case MotherboardGroupIdentification.MGID_3008090B:
+			case MotherboardGroupIdentification.MGID_31020407:
+			case MotherboardGroupIdentification.MGID_31050607:
+			case MotherboardGroupIdentification.MGID_3108090B:
+			case MotherboardGroupIdentification.MGID_32050607:
 				m_temperatureInputPlacementManager = new Intel300SeriesTemperatureInputPlacementManagement(healthid);
 				break;
-			case (MotherboardGroupIdentification)1342703882L:
-			case (MotherboardGroupIdentification)1359481098L:
+			case MotherboardGroupIdentification.MGID_5008090A:
+			case MotherboardGroupIdentification.MGID_5108090A:
 				m_temperatureInputPlacementManager = new IntelX299GSeriesTemperatureInputPlacementManagement(healthid);
 				break;
-			case (MotherboardGroupIdentification)1610744839L:
-			case (MotherboardGroupIdentification)1610810375L:
-			case (MotherboardGroupIdentification)1610875911L:
-			case (MotherboardGroupIdentification)1610876423L:
-			case (MotherboardGroupIdentification)1610941959L:
-			case (MotherboardGroupIdentification)1611139339L:
-			case (MotherboardGroupIdentification)1627719175L:
-			case (MotherboardGroupIdentification)1627916554L:
-			case (MotherboardGroupIdentification)1644693771L:
-			case (MotherboardGroupIdentification)1661142535L:
-			case (MotherboardGroupIdentification)1661339915L:
-			case (MotherboardGroupIdentification)1661470987L:
-			case (MotherboardGroupIdentification)1678117131L:
-			case (MotherboardGroupIdentification)1695025419L:
+			case MotherboardGroupIdentification.MGID_60020407:
+			case MotherboardGroupIdentification.MGID_60030407:
+			case MotherboardGroupIdentification.MGID_60040407:
+			case MotherboardGroupIdentification.MGID_60040607:
+			case MotherboardGroupIdentification.MGID_60050607:
+			case MotherboardGroupIdentification.MGID_6008090B:
+			case MotherboardGroupIdentification.MGID_61050607:
+			case MotherboardGroupIdentification.MGID_6108090A:
+			case MotherboardGroupIdentification.MGID_6208090B:
+			case MotherboardGroupIdentification.MGID_63030607:
+			case MotherboardGroupIdentification.MGID_6306090B:
+			case MotherboardGroupIdentification.MGID_6308090B:
+			case MotherboardGroupIdentification.MGID_6406090B:
+			case MotherboardGroupIdentification.MGID_6508090B:
 				m_temperatureInputPlacementManager = new Intel490SeriesTemperatureInputPlacementManagement(healthid);
 				break;
 			}

@@ -65,9 +65,9 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.TemperatureA
             // list, so this switch and CheckSupport must list the same values.
             switch (this.HealthNumber)
             {
-                case (MotherboardGroupIdentification)1879180295:
-                case (MotherboardGroupIdentification)1879245831:
-                case (MotherboardGroupIdentification)1879311367:
+                case MotherboardGroupIdentification.MGID_70020407:
+                case MotherboardGroupIdentification.MGID_70030407:
+                case MotherboardGroupIdentification.MGID_70040407:
                     {
                         // These boards get four IT8689 entries with indexes 0, 1, 2 and 4; index 3
                         // is skipped.
@@ -77,11 +77,11 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.TemperatureA
 
 
 
-                case (MotherboardGroupIdentification)1879246343:
-                case (MotherboardGroupIdentification)1879311879:
-                case (MotherboardGroupIdentification)1879377415:
-                case (MotherboardGroupIdentification)1879442951:
-                case (MotherboardGroupIdentification)1912931847:
+                case MotherboardGroupIdentification.MGID_70030607:
+                case MotherboardGroupIdentification.MGID_70040607:
+                case MotherboardGroupIdentification.MGID_70050607:
+                case MotherboardGroupIdentification.MGID_70060607:
+                case MotherboardGroupIdentification.MGID_72050607:
                     {
                         // These boards use only the IT8689 chip, and its sixth input is labelled
                         // System 2.
@@ -91,8 +91,8 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.TemperatureA
 
 
 
-                case (MotherboardGroupIdentification)1879574795:
-                case (MotherboardGroupIdentification)1896220939:
+                case MotherboardGroupIdentification.MGID_7008090B:
+                case MotherboardGroupIdentification.MGID_7106090B:
                     {
                         // The IT8689 call must come first because it clears the list; the IT8695
                         // inputs are then appended behind it as indexes 6 to 8.
@@ -105,13 +105,13 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.TemperatureA
 
                 // Same layout as the group above, except that the first IT8695 input is labelled
                 // PCIEX8 instead of PCIEX4.
-                case (MotherboardGroupIdentification)1896352011:
-                case (MotherboardGroupIdentification)1896483082:
-                case (MotherboardGroupIdentification)1896483083:
-                case (MotherboardGroupIdentification)1913129227:
-                case (MotherboardGroupIdentification)1913260299:
-                case (MotherboardGroupIdentification)1929906443:
-                case (MotherboardGroupIdentification)1930037515:
+                case MotherboardGroupIdentification.MGID_7108090B:
+                case MotherboardGroupIdentification.MGID_710A090A:
+                case MotherboardGroupIdentification.MGID_710A090B:
+                case MotherboardGroupIdentification.MGID_7208090B:
+                case MotherboardGroupIdentification.MGID_720A090B:
+                case MotherboardGroupIdentification.MGID_7308090B:
+                case MotherboardGroupIdentification.MGID_730A090B:
                     {
                         // Order matters here too: swapping these two calls would wipe the three
                         // IT8695 entries.
@@ -376,23 +376,23 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.TemperatureA
             // Get ends up with an empty list.
             switch(healthNumber)
             {
-                case (MotherboardGroupIdentification)1879180295:
-                case (MotherboardGroupIdentification)1879245831:
-                case (MotherboardGroupIdentification)1879246343:
-                case (MotherboardGroupIdentification)1879311367:
-                case (MotherboardGroupIdentification)1879311879:
-                case (MotherboardGroupIdentification)1879377415:
-                case (MotherboardGroupIdentification)1879442951:
-                case (MotherboardGroupIdentification)1879574795:
-                case (MotherboardGroupIdentification)1896220939:
-                case (MotherboardGroupIdentification)1896352011:
-                case (MotherboardGroupIdentification)1896483082:
-                case (MotherboardGroupIdentification)1896483083:
-                case (MotherboardGroupIdentification)1912931847:
-                case (MotherboardGroupIdentification)1913129227:
-                case (MotherboardGroupIdentification)1913260299:
-                case (MotherboardGroupIdentification)1929906443:
-                case (MotherboardGroupIdentification)1930037515:
+                case MotherboardGroupIdentification.MGID_70020407:
+                case MotherboardGroupIdentification.MGID_70030407:
+                case MotherboardGroupIdentification.MGID_70030607:
+                case MotherboardGroupIdentification.MGID_70040407:
+                case MotherboardGroupIdentification.MGID_70040607:
+                case MotherboardGroupIdentification.MGID_70050607:
+                case MotherboardGroupIdentification.MGID_70060607:
+                case MotherboardGroupIdentification.MGID_7008090B:
+                case MotherboardGroupIdentification.MGID_7106090B:
+                case MotherboardGroupIdentification.MGID_7108090B:
+                case MotherboardGroupIdentification.MGID_710A090A:
+                case MotherboardGroupIdentification.MGID_710A090B:
+                case MotherboardGroupIdentification.MGID_72050607:
+                case MotherboardGroupIdentification.MGID_7208090B:
+                case MotherboardGroupIdentification.MGID_720A090B:
+                case MotherboardGroupIdentification.MGID_7308090B:
+                case MotherboardGroupIdentification.MGID_730A090B:
                     bResult = true;
                     break;
 

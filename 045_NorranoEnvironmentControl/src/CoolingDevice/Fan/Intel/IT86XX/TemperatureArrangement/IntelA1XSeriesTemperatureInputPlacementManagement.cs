@@ -62,7 +62,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.TemperatureA
                 // bSystemTemperature2 = false labels index 5 EC_TEMP1, and bPCIEX16One = true
                 // labels index 3 PCIEX16_1. The IT8686 call clears the list, so it has to come
                 // before the IT8792 call.
-                case (MotherboardGroupIdentification)587729163:
+                case MotherboardGroupIdentification.MGID_2308090B:
                     // Produces nine entries, indexes 0 to 8: six from the IT8686 chip and three
                     // from the IT8792 chip.
                     this.Init6TemperatureInput4IT8686(ref pTargetTemperatureInputPlacements, false, true);
@@ -70,7 +70,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.TemperatureA
                     break;
 
                 // Both supported groups share the same layout.
-                case (MotherboardGroupIdentification)604506379:
+                case MotherboardGroupIdentification.MGID_2408090B:
                     this.Init6TemperatureInput4IT8686(ref pTargetTemperatureInputPlacements, false, true);
                     this.Init3TemperatureInput4IT8792(ref pTargetTemperatureInputPlacements, true);
                     break;

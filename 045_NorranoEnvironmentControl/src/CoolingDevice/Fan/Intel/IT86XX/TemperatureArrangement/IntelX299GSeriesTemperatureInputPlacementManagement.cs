@@ -61,8 +61,8 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.TemperatureA
             // match CheckSupport.
             switch (this.HealthNumber)
             {       
-                case (MotherboardGroupIdentification)1342703882:
-                case (MotherboardGroupIdentification)1359481098:
+                case MotherboardGroupIdentification.MGID_5008090A:
+                case MotherboardGroupIdentification.MGID_5108090A:
                     // The six-input builder clears the list, so it must run before the IT8792
                     // builder, which appends indexes 6 to 8.
                     this.Init6TemperatureInput4IT8686(ref pTargetTemperatureInputPlacements, TemperatureInputTypes.PCIEX16, TemperatureInputTypes.EC_TEMP1);
@@ -279,8 +279,8 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.TemperatureA
 
             switch (healthNumber)
             {
-                case (MotherboardGroupIdentification)1342703882:
-                case (MotherboardGroupIdentification)1359481098:
+                case MotherboardGroupIdentification.MGID_5008090A:
+                case MotherboardGroupIdentification.MGID_5108090A:
                     {
                         bResult = true;
                     }
