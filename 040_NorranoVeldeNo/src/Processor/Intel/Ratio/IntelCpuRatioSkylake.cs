@@ -61,7 +61,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 		public override void SetUncoreRatio(ref List<SaveTunningConfigData> pSaveTunningConfigDatas)
 		{
 			uint uncoreRatio = 0U;
-			bool flag = false;
+			bool hasUncoreEntry = false;
 			try
 			{
 				foreach (SaveTunningConfigData saveTunningConfigData in pSaveTunningConfigDatas)
@@ -69,11 +69,11 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 					// If several entries match, the last one wins.
 					if (saveTunningConfigData.ApplicationId == 16384 && saveTunningConfigData.Type == TuningConfigDataType.Uncore)
 					{
-						flag = true;
+						hasUncoreEntry = true;
 						uncoreRatio = saveTunningConfigData.CurrentValue;
 					}
 				}
-				if (flag)
+				if (hasUncoreEntry)
 				{
 					UpdateUncorRatio(ref uncoreRatio);
 				}
@@ -86,11 +86,11 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
 		protected override void UpdateTurboRatioLimitMsr(ref List<SaveTunningConfigData> pSaveTunningConfigDatas)
 		{
-			ulong num = 0UL;
+			ulong msrPerfCtl = 0UL;
 			int index = 0;
-			ulong num2 = 0UL;
-			ulong num3 = 0UL;
-			ulong num4 = 0UL;
+			ulong firstCoreRatio = 0UL;
+			ulong registerValue = 0UL;
+			ulong coreRatioBits = 0UL;
 			IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 			if (pSaveTunningConfigDatas.Count == 0)
 			{
@@ -110,28 +110,28 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 				// first entry's ratio to the performance control register.
 				index = pSaveTunningConfigDatas.Count - 1;
 				ulong currentValue = pSaveTunningConfigDatas[index].CurrentValue;
-				num2 = pSaveTunningConfigDatas[0].CurrentValue;
-				NativeYccMethodWrapper.ReadMSR(MSR_IA32_PERF_CTL, out num);
+				firstCoreRatio = pSaveTunningConfigDatas[0].CurrentValue;
+				NativeYccMethodWrapper.ReadMSR(MSR_IA32_PERF_CTL, out msrPerfCtl);
 				// This mask clears bits 8 to 15, the ratio field of the performance control value,
 				// before a new ratio is put in.
-				num &= 18446744073709486335UL;
+				msrPerfCtl &= 18446744073709486335UL;
 				if (currentValue < 8UL)
 				{
 					// Writing 0xFF into the ratio field asks for the highest available ratio.
-					num |= 65280UL;
+					msrPerfCtl |= 65280UL;
 				}
 				else
 				{
-					num |= num2 << 8;
+					msrPerfCtl |= firstCoreRatio << 8;
 				}
 				for (int i = 0; i < this.ThreadCount; i++)
 				{
 					// The affinity is moved to each logical processor in turn so that every thread
 					// gets the write.
 					Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
-					NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref num);
+					NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref msrPerfCtl);
 				}
-				NativeYccMethodWrapper.ReadMSR(MSR_TURBO_RATIO_LIMIT, out num3);
+				NativeYccMethodWrapper.ReadMSR(MSR_TURBO_RATIO_LIMIT, out registerValue);
 				// Only 8 byte lanes fit into the 64-bit register, so at most 8 cores are written.
 				for (int j = 0; j < this.CoreCount; j++)
 				{
@@ -141,24 +141,24 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 					}
 					// The entries are indexed by core, so the list needs at least min(CoreCount,
 					// 8) items or the indexer throws.
-					num3 &= 18446744073709551360UL << j * 8;
-					num4 |= (ulong)(pSaveTunningConfigDatas[j].CurrentValue & 255U) << 8 * j;
+					registerValue &= 18446744073709551360UL << j * 8;
+					coreRatioBits |= (ulong)(pSaveTunningConfigDatas[j].CurrentValue & 255U) << 8 * j;
 				}
-				num3 |= num4;
-				NativeYccMethodWrapper.WriteMSR(MSR_TURBO_RATIO_LIMIT, ref num3);
-				num3 = 0UL;
+				registerValue |= coreRatioBits;
+				NativeYccMethodWrapper.WriteMSR(MSR_TURBO_RATIO_LIMIT, ref registerValue);
+				registerValue = 0UL;
 				// The first mailbox command reads the current value, and its reply is then changed
 				// and written back with the second command.
-				num3 |= 9223372105574252544UL;
-				m_overclockingMailboxManager.Write(num3);
-				num3 = 0UL;
-				m_overclockingMailboxManager.Read(out num3);
+				registerValue |= 9223372105574252544UL;
+				m_overclockingMailboxManager.Write(registerValue);
+				registerValue = 0UL;
+				m_overclockingMailboxManager.Read(out registerValue);
 				// Only the low byte of the reply is replaced with the first entry's ratio; the
 				// upper bits from the read are kept.
-				num3 &= 18446744073709551360UL;
-				num3 |= num2;
-				num3 |= 9223372109869219840UL;
-				m_overclockingMailboxManager.Write(num3);
+				registerValue &= 18446744073709551360UL;
+				registerValue |= firstCoreRatio;
+				registerValue |= 9223372109869219840UL;
+				m_overclockingMailboxManager.Write(registerValue);
 			}
 			catch
 			{
@@ -173,41 +173,41 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
 		protected override void RetrieveTurboRatioLimitMsr(ref uint pRatioValue, ref CpuRatioRange pRatioRange)
 		{
-			ulong num = 0UL;
-			uint num2 = 0U;
+			ulong msrValue = 0UL;
+			uint firstCoreRatio = 0U;
 			pRatioValue = 0U;
 			pRatioRange.RatioMax = 0U;
 			pRatioRange.RatioMin = 0U;
 			pRatioRange.Step = 0U;
 			try
 			{
-				NativeYccMethodWrapper.ReadMSR(MSR_TURBO_RATIO_LIMIT, out num);
-				num2 = (uint)(num & 255UL);
-				pRatioValue = num2;
+				NativeYccMethodWrapper.ReadMSR(MSR_TURBO_RATIO_LIMIT, out msrValue);
+				firstCoreRatio = (uint)(msrValue & 255UL);
+				pRatioValue = firstCoreRatio;
 				pRatioRange.RatioMin = 8U;
 				pRatioRange.RatioMax = 83U;
 				pRatioRange.Step = 1U;
-				NativeYccMethodWrapper.ReadMSR(206U, out num);
+				NativeYccMethodWrapper.ReadMSR(206U, out msrValue);
 				// Bits 40 to 47 of register 206 give the minimum ratio, which replaces the 8 set
 				// above.
-				pRatioRange.RatioMin = (uint)((num & 16492674416640UL) >> 40);
-				NativeYccMethodWrapper.ReadMSR(MSR_FLEX_RATIO, out num);
-				int num3 = 0;
+				pRatioRange.RatioMin = (uint)((msrValue & 16492674416640UL) >> 40);
+				NativeYccMethodWrapper.ReadMSR(MSR_FLEX_RATIO, out msrValue);
+				int flexRatioField = 0;
 				// The field is masked at bits 16 to 19 but shifted by 17, so the result is one of
 				// 0 to 7; 7 means the maximum is fixed at 83, 0 means the maximum is locked to the
 				// first-lane ratio, and any other value adds FlexRatio.
-				num3 = (int)((num & 983040UL) >> 17);
-				if (num3 == 7)
+				flexRatioField = (int)((msrValue & 983040UL) >> 17);
+				if (flexRatioField == 7)
 				{
 					pRatioRange.RatioMax = 83U;
 				}
-				else if (num3 == 0)
+				else if (flexRatioField == 0)
 				{
-					pRatioRange.RatioMax = num2;
+					pRatioRange.RatioMax = firstCoreRatio;
 				}
 				else
 				{
-					pRatioRange.RatioMax = num2 + this.FlexRatio;
+					pRatioRange.RatioMax = firstCoreRatio + this.FlexRatio;
 				}
 			}
 			catch
@@ -218,30 +218,30 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
 		protected override void RetrieveTurboRatioLimitMsr(ref List<TuningConfigData> pTunningConfigDatas)
 		{
-			ulong num = 0UL;
-			int num2 = 0;
-			int num3 = 0;
+			ulong msrTurboRatio = 0UL;
+			int coreRatio = 0;
+			int bitShift = 0;
 			try
 			{
-				NativeYccMethodWrapper.ReadMSR(MSR_TURBO_RATIO_LIMIT, out num);
+				NativeYccMethodWrapper.ReadMSR(MSR_TURBO_RATIO_LIMIT, out msrTurboRatio);
 				for (int i = 0; i < this.CoreCount; i++)
 				{
 					if (i == 8)
 					{
 						break;
 					}
-					num2 = 0;
-					num3 = 0;
+					coreRatio = 0;
+					bitShift = 0;
 					if (i > 0)
 					{
-						num3 = 8 * i;
-						num2 = (int)(num >> num3 & 255UL);
+						bitShift = 8 * i;
+						coreRatio = (int)(msrTurboRatio >> bitShift & 255UL);
 					}
 					else
 					{
-						num2 = (int)(num & 255UL);
+						coreRatio = (int)(msrTurboRatio & 255UL);
 					}
-					if (num2 == 0)
+					if (coreRatio == 0)
 					{
 						break;
 					}
@@ -265,9 +265,9 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 					}
 					tuningConfigData.Type = TuningConfigDataType.CpuCoreRatio;
 					tuningConfigData.Title = string.Format("{0} Active Core", i + 1);
-					tuningConfigData.DefaultValue = Convert.ToUInt32(num2);
-					tuningConfigData.CurrentValue = Convert.ToUInt32(num2);
-					tuningConfigData.ActiveValue = Convert.ToUInt32(num2);
+					tuningConfigData.DefaultValue = Convert.ToUInt32(coreRatio);
+					tuningConfigData.CurrentValue = Convert.ToUInt32(coreRatio);
+					tuningConfigData.ActiveValue = Convert.ToUInt32(coreRatio);
 					tuningConfigData.IsEditable = true;
 					pTunningConfigDatas.Add(tuningConfigData);
 				}
@@ -280,29 +280,29 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
 		protected override void EnableSavingMode(int iMode, int threadcount)
 		{
-			ulong num = 0UL;
-			ulong num2 = 0UL;
+			ulong msrPerfCtl = 0UL;
+			ulong msrTurboRatio = 0UL;
 			IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 			try
 			{
-				NativeYccMethodWrapper.ReadMSR(MSR_IA32_PERF_CTL, out num);
-				num &= 18446744073709486335UL;
+				NativeYccMethodWrapper.ReadMSR(MSR_IA32_PERF_CTL, out msrPerfCtl);
+				msrPerfCtl &= 18446744073709486335UL;
 				if (iMode > 0)
 				{
 					// 3072 is 12 << 8, so saving mode requests ratio 12; leaving it puts back the
 					// first turbo lane's ratio.
-					num |= 3072UL;
+					msrPerfCtl |= 3072UL;
 				}
 				else
 				{
-					NativeYccMethodWrapper.ReadMSR(MSR_TURBO_RATIO_LIMIT, out num2);
-					num2 &= 255UL;
-					num |= num2 << 8;
+					NativeYccMethodWrapper.ReadMSR(MSR_TURBO_RATIO_LIMIT, out msrTurboRatio);
+					msrTurboRatio &= 255UL;
+					msrPerfCtl |= msrTurboRatio << 8;
 				}
 				for (int i = 0; i < this.ThreadCount; i++)
 				{
 					Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
-					NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref num);
+					NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref msrPerfCtl);
 				}
 			}
 			catch
@@ -317,29 +317,29 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
 		protected void RetrieveUncorRatio(ref List<TuningConfigData> pTunningConfigDatas)
 		{
-			ulong num = 0UL;
+			ulong msrValue = 0UL;
 			uint currentValue = 0U;
 			TuningConfigData tuningConfigData = new TuningConfigData();
-			TuningValueRange item = new TuningValueRange();
+			TuningValueRange valueRange = new TuningValueRange();
 			tuningConfigData.Type = TuningConfigDataType.Uncore;
 			tuningConfigData.IsUsingFormula = true;
 			tuningConfigData.IsEditable = true;
 			tuningConfigData.Unit = "";
-			NativeYccMethodWrapper.ReadMSR(MSR_RING_RATIO_LIMIT, out num);
+			NativeYccMethodWrapper.ReadMSR(MSR_RING_RATIO_LIMIT, out msrValue);
 			// The current value comes from bits 0 to 6, while the default comes from bits 8 to 15
 			// of register 206.
-			currentValue = (uint)(num & 127UL);
-			item.BaseValue = 8U;
-			item.MaximumValue = 80U;
-			item.Precision = 1U;
-			item.Increment = 1U;
-			tuningConfigData.ValueRanges.Add(item);
+			currentValue = (uint)(msrValue & 127UL);
+			valueRange.BaseValue = 8U;
+			valueRange.MaximumValue = 80U;
+			valueRange.Precision = 1U;
+			valueRange.Increment = 1U;
+			tuningConfigData.ValueRanges.Add(valueRange);
 			tuningConfigData.ApplicationId = 16384;
 			tuningConfigData.Title = string.Format("Uncore", Array.Empty<object>());
 			tuningConfigData.Hint = string.Format("{0} displayed for this element in the user interface", tuningConfigData.Title);
 			tuningConfigData.IsAutoOption = false;
-			NativeYccMethodWrapper.ReadMSR(206U, out num);
-			tuningConfigData.DefaultValue = Convert.ToUInt32((num & 65280UL) >> 8);
+			NativeYccMethodWrapper.ReadMSR(206U, out msrValue);
+			tuningConfigData.DefaultValue = Convert.ToUInt32((msrValue & 65280UL) >> 8);
 			tuningConfigData.CurrentValue = currentValue;
 			tuningConfigData.ActiveValue = currentValue;
 			pTunningConfigDatas.Add(tuningConfigData);
@@ -347,22 +347,22 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
 		protected void UpdateUncorRatio(ref uint UncoreRatio)
 		{
-			ulong num = 0UL;
-			NativeYccMethodWrapper.ReadMSR(MSR_RING_RATIO_LIMIT, out num);
+			ulong msrRingRatio = 0UL;
+			NativeYccMethodWrapper.ReadMSR(MSR_RING_RATIO_LIMIT, out msrRingRatio);
 			// This mask clears bits 0 to 6 and 8 to 14, and the same ratio is written into both
 			// fields, so the minimum and maximum ring ratio are made equal.
-			num &= 18446744073709518976UL;
-			num = (num | (ulong)UncoreRatio << 8 | (ulong)UncoreRatio);
-			NativeYccMethodWrapper.WriteMSR(MSR_RING_RATIO_LIMIT, ref num);
+			msrRingRatio &= 18446744073709518976UL;
+			msrRingRatio = (msrRingRatio | (ulong)UncoreRatio << 8 | (ulong)UncoreRatio);
+			NativeYccMethodWrapper.WriteMSR(MSR_RING_RATIO_LIMIT, ref msrRingRatio);
 		}
 
 		protected override void UpdateTurboRatioLimitMsr(uint ratioValue, int threadcount)
 		{
-			ulong num = 0UL;
-			ulong num2 = 0UL;
-			ulong num3 = 0UL;
-			ulong num4 = 0UL;
-			ulong num5 = 0UL;
+			ulong registerValue = 0UL;
+			ulong coreRatioBits = 0UL;
+			ulong defaultRatio = 0UL;
+			ulong msrPlatformInfo = 0UL;
+			ulong msrPerfCtl = 0UL;
 			IntPtr originalAffinity = Process.GetCurrentProcess().ProcessorAffinity;
 			if (m_overclockingMailboxManager == null)
 			{
@@ -374,45 +374,45 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 				{
 					return;
 				}
-				NativeYccMethodWrapper.ReadMSR(206U, out num4);
-				num3 = (num4 & 65280UL) >> 8;
-				NativeYccMethodWrapper.ReadMSR(MSR_IA32_PERF_CTL, out num5);
-				num5 &= 18446744073709486335UL;
+				NativeYccMethodWrapper.ReadMSR(206U, out msrPlatformInfo);
+				defaultRatio = (msrPlatformInfo & 65280UL) >> 8;
+				NativeYccMethodWrapper.ReadMSR(MSR_IA32_PERF_CTL, out msrPerfCtl);
+				msrPerfCtl &= 18446744073709486335UL;
 				// A ratio below 8 falls back to the default ratio read from bits 8 to 15 of
 				// register 206.
 				if (ratioValue < 8U)
 				{
-					ratioValue = (uint)num3;
+					ratioValue = (uint)defaultRatio;
 				}
 				// The shift is done in 32 bits before widening, so a ratioValue of 2^24 or more
 				// loses its high bits.
-				num5 |= (ulong)(ratioValue << 8);
+				msrPerfCtl |= (ulong)(ratioValue << 8);
 				for (int i = 0; i < this.ThreadCount; i++)
 				{
 					Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
-					NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref num5);
+					NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref msrPerfCtl);
 				}
-				NativeYccMethodWrapper.ReadMSR(MSR_TURBO_RATIO_LIMIT, out num);
+				NativeYccMethodWrapper.ReadMSR(MSR_TURBO_RATIO_LIMIT, out registerValue);
 				for (int j = 0; j < this.CoreCount; j++)
 				{
 					if (j == 8)
 					{
 						break;
 					}
-					num &= 18446744073709551360UL << j * 8;
-					num2 |= (ulong)(ratioValue & 255U) << 8 * j;
+					registerValue &= 18446744073709551360UL << j * 8;
+					coreRatioBits |= (ulong)(ratioValue & 255U) << 8 * j;
 				}
-				num |= num2;
-				NativeYccMethodWrapper.WriteMSR(MSR_TURBO_RATIO_LIMIT, ref num);
-				num = 0UL;
-				num |= 9223372105574252544UL;
-				m_overclockingMailboxManager.Write(num);
-				num = 0UL;
-				m_overclockingMailboxManager.Read(out num);
-				num &= 18446744073709551360UL;
-				num |= ratioValue;
-				num |= 9223372109869219840UL;
-				m_overclockingMailboxManager.Write(num);
+				registerValue |= coreRatioBits;
+				NativeYccMethodWrapper.WriteMSR(MSR_TURBO_RATIO_LIMIT, ref registerValue);
+				registerValue = 0UL;
+				registerValue |= 9223372105574252544UL;
+				m_overclockingMailboxManager.Write(registerValue);
+				registerValue = 0UL;
+				m_overclockingMailboxManager.Read(out registerValue);
+				registerValue &= 18446744073709551360UL;
+				registerValue |= ratioValue;
+				registerValue |= 9223372109869219840UL;
+				m_overclockingMailboxManager.Write(registerValue);
 			}
 			catch
 			{
@@ -446,22 +446,22 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
 		private void SwtichEIST_Status(bool bEnable)
 		{
-			ulong num = 0UL;
-			NativeYccMethodWrapper.ReadMSR(MSR_IA32_MISC_ENABLES, out num);
+			ulong msrMiscEnables = 0UL;
+			NativeYccMethodWrapper.ReadMSR(MSR_IA32_MISC_ENABLES, out msrMiscEnables);
 			if (bEnable)
 			{
 				// Bit 16 of the misc-enables register is set or cleared, and the same value is
 				// then written to every thread.
-				num |= 65536UL;
+				msrMiscEnables |= 65536UL;
 			}
 			else
 			{
-				num &= 18446744073709486079UL;
+				msrMiscEnables &= 18446744073709486079UL;
 			}
 			for (int i = 0; i < this.ThreadCount; i++)
 			{
 				Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
-				NativeYccMethodWrapper.WriteMSR(MSR_IA32_MISC_ENABLES, ref num);
+				NativeYccMethodWrapper.WriteMSR(MSR_IA32_MISC_ENABLES, ref msrMiscEnables);
 			}
 		}
 	}
