@@ -51,47 +51,47 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
 		protected override unsafe void RetrieveTurboRatioLimitMsr(ref List<TuningConfigData> pTunningConfigDatas)
 		{
-			int num = 0;
-			int num2 = 0;
-			IntPtr value = IntPtr.Zero;
-			uint num3 = 0U;
-			uint num4 = 0U;
+			int coreRatio = 0;
+			int bitShift = 0;
+			IntPtr mappedMemory = IntPtr.Zero;
+			uint mapLength = 0U;
+			uint realTimeRatio = 0U;
 			try
 			{
-				ulong num5;
+				ulong msrTurboRatio;
 				// Only the low 8 bits of each byte lane are used below; lane i holds the turbo
 				// ratio limit for i+1 active cores.
-				NativeYccMethodWrapper.ReadMSR(MSR_TURBO_RATIO_LIMIT, out num5);
-				num3 = 8U;
-				value = NativeYccMethodWrapper.MapMem(REALTIME_CHANGE_ADDRESS, num3);
-				if (value != IntPtr.Zero)
+				NativeYccMethodWrapper.ReadMSR(MSR_TURBO_RATIO_LIMIT, out msrTurboRatio);
+				mapLength = 8U;
+				mappedMemory = NativeYccMethodWrapper.MapMem(REALTIME_CHANGE_ADDRESS, mapLength);
+				if (mappedMemory != IntPtr.Zero)
 				{
-					num4 = (*(uint*)value.ToPointer() & 255U);
-					NativeYccMethodWrapper.UnMapMem(value, num3);
-					value = IntPtr.Zero;
+					realTimeRatio = (*(uint*)mappedMemory.ToPointer() & 255U);
+					NativeYccMethodWrapper.UnMapMem(mappedMemory, mapLength);
+					mappedMemory = IntPtr.Zero;
 				}
 				// A low byte of 255 in the mapped real-time register means real-time control is
 				// off, so the per-core turbo limits are listed instead of a single live ratio.
-				if (num4 == 255U)
+				if (realTimeRatio == 255U)
 				{
 					for (int i = 0; i < (long)((ulong)this.CoreCount); i++)
 					{
-						num = 0;
-						num2 = 0;
+						coreRatio = 0;
+						bitShift = 0;
 						if (i > 0)
 						{
 							// Byte lane i starts at bit 8*i, for example lane 2 covers bits 16 to
 							// 23.
-							num2 = 8 * i;
-							num = (int)(num5 >> num2 & 255UL);
+							bitShift = 8 * i;
+							coreRatio = (int)(msrTurboRatio >> bitShift & 255UL);
 						}
 						else
 						{
-							num = (int)(num5 & 255UL);
+							coreRatio = (int)(msrTurboRatio & 255UL);
 						}
 						// A zero lane ends the list, so cores after the first empty lane are not
 						// reported even when CoreCount is larger.
-						if (num == 0)
+						if (coreRatio == 0)
 						{
 							break;
 						}
@@ -108,8 +108,8 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 						tuningConfigData.ApplicationId = i + 3;
 						tuningConfigData.Type = TuningConfigDataType.CpuCoreRatio;
 						tuningConfigData.Title = string.Format("{0} Active Core", i + 1);
-						tuningConfigData.DefaultValue = Convert.ToUInt32(num);
-						tuningConfigData.CurrentValue = Convert.ToUInt32(num);
+						tuningConfigData.DefaultValue = Convert.ToUInt32(coreRatio);
+						tuningConfigData.CurrentValue = Convert.ToUInt32(coreRatio);
 						tuningConfigData.IsEditable = true;
 						pTunningConfigDatas.Add(tuningConfigData);
 					}
@@ -126,8 +126,8 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 					});
 					tuningConfigData.ApplicationId = 2;
 					tuningConfigData.Title = string.Format("Real Time Ratio", Array.Empty<object>());
-					tuningConfigData.DefaultValue = num4;
-					tuningConfigData.CurrentValue = num4;
+					tuningConfigData.DefaultValue = realTimeRatio;
+					tuningConfigData.CurrentValue = realTimeRatio;
 					tuningConfigData.IsEditable = true;
 					pTunningConfigDatas.Add(tuningConfigData);
 				}
@@ -140,26 +140,26 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 			{
 				// Only non-zero here if an exception was thrown between mapping and the unmap in
 				// the try block.
-				if (value != IntPtr.Zero)
+				if (mappedMemory != IntPtr.Zero)
 				{
-					NativeYccMethodWrapper.UnMapMem(value, num3);
+					NativeYccMethodWrapper.UnMapMem(mappedMemory, mapLength);
 				}
 			}
 		}
 
 		protected override unsafe void EnableSavingMode(int iMode, int threadcount)
 		{
-			IntPtr value = IntPtr.Zero;
-			uint num = 0U;
+			IntPtr mappedMemory = IntPtr.Zero;
+			uint mapLength = 0U;
 			try
 			{
-				ulong num2;
-				NativeYccMethodWrapper.ReadMSR(MSR_TURBO_RATIO_LIMIT, out num2);
-				num = 8U;
-				value = NativeYccMethodWrapper.MapMem(REALTIME_CHANGE_ADDRESS, num);
-				if (value != IntPtr.Zero)
+				ulong msrTurboRatio;
+				NativeYccMethodWrapper.ReadMSR(MSR_TURBO_RATIO_LIMIT, out msrTurboRatio);
+				mapLength = 8U;
+				mappedMemory = NativeYccMethodWrapper.MapMem(REALTIME_CHANGE_ADDRESS, mapLength);
+				if (mappedMemory != IntPtr.Zero)
 				{
-					uint* ptr = (uint*)value.ToPointer();
+					uint* ptr = (uint*)mappedMemory.ToPointer();
 					// A positive mode writes ratio 8 into the real-time register; zero or a
 					// negative mode writes 255, which the read path treats as real-time control
 					// off.
@@ -179,9 +179,9 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 			}
 			finally
 			{
-				if (value != IntPtr.Zero)
+				if (mappedMemory != IntPtr.Zero)
 				{
-					NativeYccMethodWrapper.UnMapMem(value, num);
+					NativeYccMethodWrapper.UnMapMem(mappedMemory, mapLength);
 				}
 			}
 		}
