@@ -40,9 +40,9 @@ namespace Norrano.VeldeNo.Graphics {
     
     public void Initial (out uint result) {
       int gpuId = 0;
-      bool flag = false;
+      bool isInitialized = false;
       result = 0;
-      flag = NativeNVAPIMethods.InitializeApi (out hGPU, out gpuId);
+      isInitialized = NativeNVAPIMethods.InitializeApi (out hGPU, out gpuId);
       // Info types used throughout: 1 is current, 2 minimum, 3 maximum, 4 default.
       int infoType = 2;
       GPUClockMin = NativeNVAPIMethods.GetGpuClock (hGPU, infoType);
@@ -62,16 +62,16 @@ namespace Norrano.VeldeNo.Graphics {
       // Any non-positive reading makes the whole initialisation count as failed, even when
       // InitializeApi succeeded.
       if (GPUClockMin <= 0 || GPUClockMax <= 0 || GPUClockDefault <= 0 || GPUClock <= 0 || MemoryClockMin <= 0 || MemoryClockMax <= 0 || MemoryClockDefault <= 0 || MemoryClock <= 0) {
-        flag = false;
+        isInitialized = false;
       }
       // result stays 0 unless the API came up and all eight clock readings are positive.
-      if (true == flag) {
+      if (true == isInitialized) {
         result = 1;
       }
     }
     
     public void SetNewCoreClock (int Frequency) {
-      int num = 0;
+      int clockOffset = 0;
       // A zero default means Initial has not filled it in, so the bounds are read first; without
       // this the offset would equal the full requested frequency.
       if (GPUClockDefault == 0) {
@@ -80,29 +80,29 @@ namespace Norrano.VeldeNo.Graphics {
       }
       // Applies an offset from the default, not an absolute value: with default 1500 and Frequency
       // 1600 the driver gets +100; a Frequency below the default gives a negative offset.
-      num = Frequency - GPUClockDefault;
-      NativeNVAPIMethods.ModifyGpuClock (hGPU, num);
+      clockOffset = Frequency - GPUClockDefault;
+      NativeNVAPIMethods.ModifyGpuClock (hGPU, clockOffset);
     }
     
     public void SetNewMemoryClock (int Frequency) {
-      int num = 0;
+      int clockOffset = 0;
       if (MemoryClockDefault == 0) {
         int stepSize = 0;
         GetMemoryClock_Info(out MemoryClockDefault, out MemoryClockMax, out MemoryClockMin, out stepSize);
       }
-      num = Frequency - MemoryClockDefault;
-      NativeNVAPIMethods.ModifyMemClock (hGPU, num);
+      clockOffset = Frequency - MemoryClockDefault;
+      NativeNVAPIMethods.ModifyMemClock (hGPU, clockOffset);
     }
     
     public void SetNewCoreVoltage (int Voltage) {
-      int num = 0;
+      int voltageOffset = 0;
       // Initial never reads voltage bounds, so the first voltage set always takes this path.
       if (GPUVoltageDefault == 0) {
         int stepSize = 0;
         GetCoreVoltage_Info(out GPUVoltageDefault, out GPUVoltageMax, out GPUVoltageMin, out stepSize);
       }
-      num = Voltage - GPUVoltageDefault;
-      NativeNVAPIMethods.ModifyGpuVol (hGPU, num);
+      voltageOffset = Voltage - GPUVoltageDefault;
+      NativeNVAPIMethods.ModifyGpuVol (hGPU, voltageOffset);
     }
     
     public void SetNewPower (int PowerPercentage) {

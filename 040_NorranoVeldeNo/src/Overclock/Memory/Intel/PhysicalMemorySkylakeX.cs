@@ -8,7 +8,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 		public PhysicalMemorySkylakeX()
 		{
 
-			uint num = 0U;
+			uint channelAddress = 0U;
 			PciDeviceAddressParser pciDeviceAddressParser = null;
 			this.ChannelAddressA = 0U;
 			this.ChannelAddressB = 0U;
@@ -27,17 +27,17 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 					return;
 				}
 
-				uint num2 = Convert.ToUInt32(pciDeviceAddressParser.BaseAddress4PciE);
+				uint pciExpressBase = Convert.ToUInt32(pciDeviceAddressParser.BaseAddress4PciE);
 				// Fields follow the ECAM layout: bus 100 (0x64 << 20), device 10 (0x50000 >> 15)
 				// or 12 (0x60000 >> 15), function 2 or 6, and register offset 0x200.
-				num = (num2 | 104857600U | 327680U | 8192U | 512U);
-				this.ChannelAddressA = num;
-				num = (num2 | 104857600U | 327680U | 24576U | 512U);
-				this.ChannelAddressB = num;
-				num = (num2 | 104857600U | 393216U | 8192U | 512U);
-				this.ChannelAddressC = num;
-				num = (num2 | 104857600U | 393216U | 24576U | 512U);
-				this.ChannelAddressD = num;
+				channelAddress = (pciExpressBase | 104857600U | 327680U | 8192U | 512U);
+				this.ChannelAddressA = channelAddress;
+				channelAddress = (pciExpressBase | 104857600U | 327680U | 24576U | 512U);
+				this.ChannelAddressB = channelAddress;
+				channelAddress = (pciExpressBase | 104857600U | 393216U | 8192U | 512U);
+				this.ChannelAddressC = channelAddress;
+				channelAddress = (pciExpressBase | 104857600U | 393216U | 24576U | 512U);
+				this.ChannelAddressD = channelAddress;
 			}
 			catch
 			{

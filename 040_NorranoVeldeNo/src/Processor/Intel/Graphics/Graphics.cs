@@ -829,7 +829,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Graphics
         private void RetrieveGttmmAddress(uint baseAddressRegister, ref uint pGttmmAddress)
         {
             uint result = 0;
-            uint num2 = 0;
+            uint barValue = 0;
             pGttmmAddress = 0;
             if (baseAddressRegister == 0)
             {
@@ -838,18 +838,18 @@ namespace Norrano.VeldeNo.Processor.Intel.Graphics
             try
             {
                 NativeYccMethodWrapper.gb_outpd(0xCF8, baseAddressRegister);
-                num2 = NativeYccMethodWrapper.gb_inpd(0xCFC);
+                barValue = NativeYccMethodWrapper.gb_inpd(0xCFC);
                 // A zero read leaves pGttmmAddress at 0. Every later clock call on this object
                 // then throws ArgumentException.
-                if (num2 == 0)
+                if (barValue == 0)
                 {
                     return;
                 }
                 // The low 16 bits are cleared and a fixed offset is added. For example, 0xF7400004
                 // becomes 0xF7400000, and adding 0x137FA4 gives 0xF7537FA4.
-                num2 = num2 & 0xFFFF0000;
-                num2 += 0x137FA4;
-                result = num2;
+                barValue = barValue & 0xFFFF0000;
+                barValue += 0x137FA4;
+                result = barValue;
             }
             catch
             {
