@@ -106,7 +106,6 @@ namespace Norrano.VeldeNo.Graphics {
     }
     
     public void SetNewPower (int PowerPercentage) {
-      int num = 0;
       // The refresh here is keyed on PowerPercentage being 0, not on the default being unset; the
       // value passed to SetPowerCap is never adjusted by the refreshed bounds.
       if (0 == PowerPercentage) {
@@ -115,8 +114,7 @@ namespace Norrano.VeldeNo.Graphics {
       }
       // Power is sent as the requested value itself, unlike the clock and voltage setters, which
       // send an offset.
-      num = PowerPercentage;
-      NativeNVAPIMethods.SetPowerCap (hGPU, num);
+      NativeNVAPIMethods.SetPowerCap (hGPU, PowerPercentage);
     }
     
     public void GetCurrentCoreClock (out int Frequency) {
