@@ -188,15 +188,15 @@ namespace Norrano.VeldeNo.CPU
         protected void RetrievePciDword(UInt32 busIndex, UInt32 deviceIndex, UInt32 functionIndex, UInt32 offset, ref UInt32 pDwordValue)
         {
             UInt32 pciMask = 0x80000000;
-            UInt32 tempVal = 0;
+            UInt32 configAddress = 0;
             pDwordValue = 0;
 
-            tempVal = pciMask;
+            configAddress = pciMask;
             // This is a type 1 configuration address for ports 0xCF8/0xCFC: the enable bit, bus <<
             // 16, device << 11, function << 8 and the offset, which needs to be dword aligned.
-            tempVal |= ((busIndex << 16) | (deviceIndex << 11) | (functionIndex << 8) | offset);
+            configAddress |= ((busIndex << 16) | (deviceIndex << 11) | (functionIndex << 8) | offset);
 
-            NativeYccMethods.gb_outpd(0xcf8, tempVal);
+            NativeYccMethods.gb_outpd(0xcf8, configAddress);
             pDwordValue = NativeYccMethods.gb_inpd(0xcfc);
         }
 
