@@ -491,7 +491,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 #region[ read perf MSR ]
 
                 //read perf MSR
-                NativeYccMethodWrapper.ReadMSR(0xce, out uEIST_value);
+                NativeYccMethodWrapper.ReadMSR(MSR_PLATFORM_INFO, out uEIST_value);
 
                 #endregion[ read perf MSR ]
 
@@ -684,7 +684,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 #region[ read perf MSR ]
 
                 //read perf MSR
-                NativeYccMethodWrapper.ReadMSR(0xce, out uEIST_value);
+                NativeYccMethodWrapper.ReadMSR(MSR_PLATFORM_INFO, out uEIST_value);
 
                 #endregion[ read perf MSR ]
 
@@ -879,7 +879,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             pRatioRange.RatioMax = 0x50;
 
             pRatioRange.Step = 0x1;
-            NativeYccMethodWrapper.ReadMSR(0xce, out lpWriteBuffer);
+            NativeYccMethodWrapper.ReadMSR(MSR_PLATFORM_INFO, out lpWriteBuffer);
             // The minimum comes from bits 40-43 of MSR 0xCE. For example, 0x0C in that field gives
             // a minimum of 12.
             pRatioRange.RatioMin = (UInt32)((lpWriteBuffer & 0xF0000000000) >> 40);
@@ -1094,7 +1094,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 if (ratioValue == 0)
                 {
                     //获取倍频
-                    NativeYccMethodWrapper.ReadMSR(0xce, out lpWriteBuffer);
+                    NativeYccMethodWrapper.ReadMSR(MSR_PLATFORM_INFO, out lpWriteBuffer);
                     lpWriteBuffer &= 0xFF00;
                     lpWriteBuffer >>= 8;
                     ratioValue = (uint)lpWriteBuffer;
@@ -1248,7 +1248,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 }
 
                 //获取锁超频倍频
-                NativeYccMethodWrapper.ReadMSR(0xce, out lpRead);
+                NativeYccMethodWrapper.ReadMSR(MSR_PLATFORM_INFO, out lpRead);
                 SwtichEIST_Status(false);
             }
             catch
@@ -1312,7 +1312,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 if (ratioValue == 0)
                 {
                     //获取倍频
-                    NativeYccMethodWrapper.ReadMSR(0xce, out lpWriteBuffer);
+                    NativeYccMethodWrapper.ReadMSR(MSR_PLATFORM_INFO, out lpWriteBuffer);
                     lpWriteBuffer &= 0xFF00;
                     lpWriteBuffer >>= 8;
                     ratioValue = (uint)lpWriteBuffer;
@@ -1404,7 +1404,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 #endregion
 
                 //获取锁超频倍频
-                NativeYccMethodWrapper.ReadMSR(0xce, out lpRead);
+                NativeYccMethodWrapper.ReadMSR(MSR_PLATFORM_INFO, out lpRead);
                 SwtichEIST_Status(false);
             }
             catch

@@ -225,7 +225,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 pRatioRange.Step = 1;
 
                 //--> Ratio MIN
-                NativeYccMethodWrapper.ReadMSR(0xCE, out turboLimitValue);
+                NativeYccMethodWrapper.ReadMSR(MSR_PLATFORM_INFO, out turboLimitValue);
                 // The minimum ratio comes from bits 40 to 43 of MSR 0xCE, so it ranges from 0 to
                 // 15.
                 pRatioRange.RatioMin = ((UInt32)((turboLimitValue & 0xF0000000000) >> 40));
@@ -427,7 +427,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     return;
 
                 //--> Turbo Ratio Limit
-                NativeYccMethodWrapper.ReadMSR(0xCE, out pTurboLimitValue);
+                NativeYccMethodWrapper.ReadMSR(MSR_PLATFORM_INFO, out pTurboLimitValue);
                 maxTurboRatio = ((pTurboLimitValue & 0xff00) >> 8);
                 
                 //--> PERF_CTL

@@ -265,7 +265,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     MaxCoreCount = pSaveTunningConfigDatas[iLength].CurrentValue;
 
                     // Read 0xCE
-                    NativeYccMethodWrapper.ReadMSR(0xCE, out Read_MSR_1AD_Value);
+                    NativeYccMethodWrapper.ReadMSR(MSR_PLATFORM_INFO, out Read_MSR_1AD_Value);
                     // read ratio
                     Read_MSR_1AD_Value = (Read_MSR_1AD_Value & 0xFF00) >> 8;
                     // Bits 8 to 15 of MSR 0xCE give the comparison ratio. A last-entry value at or
@@ -759,7 +759,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 UncoreRatio.Hint = string.Format("{0} displayed for this element in the user interface", UncoreRatio.Title);
                 UncoreRatio.IsAutoOption = false;
 
-                NativeYccMethodWrapper.ReadMSR(0xCE, out MSRvalue);
+                NativeYccMethodWrapper.ReadMSR(MSR_PLATFORM_INFO, out MSRvalue);
 
                 // The default comes from bits 8 to 15 of MSR 0xCE, the same field the core path
                 // compares against.

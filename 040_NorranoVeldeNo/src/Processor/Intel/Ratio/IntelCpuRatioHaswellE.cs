@@ -149,7 +149,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                  _iCoreActiveIndex = pSaveTunningConfigDatas.Count-1;
 
 
-                 YCC.NativeYccMethodWrapper.ReadMSR(0xCE, out uPerfStatus);
+                 YCC.NativeYccMethodWrapper.ReadMSR(MSR_PLATFORM_INFO, out uPerfStatus);
 
 
                  // Bits 32 and up hold the command, bit 63 marks the request as pending; OR-ing 0
@@ -355,7 +355,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
 
 
-                YCC.NativeYccMethodWrapper.ReadMSR(0xCE, out uValue);
+                YCC.NativeYccMethodWrapper.ReadMSR(MSR_PLATFORM_INFO, out uValue);
 
                 // Minimum ratio is taken from bits 40-43 of register 0xCE.
                 pRatioRange.RatioMin = (uint)((uValue & 0xF0000000000UL) >> 40);
@@ -681,7 +681,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
                 if (ratioValue == 0)
                 {
-                    YCC.NativeYccMethodWrapper.ReadMSR(0xCE, out uValue);
+                    YCC.NativeYccMethodWrapper.ReadMSR(MSR_PLATFORM_INFO, out uValue);
                     uValue &= (UInt64)0xFF00;
                     uValue >>= 8;
                     ratioValue = (uint)uValue;
@@ -781,7 +781,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     YCC.NativeYccMethodWrapper.WriteMSR(MSR_IA32_PERF_CTL, ref uValue);
                 }
 
-                YCC.NativeYccMethodWrapper.ReadMSR(0xCE, out uValue);
+                YCC.NativeYccMethodWrapper.ReadMSR(MSR_PLATFORM_INFO, out uValue);
                 SwtichEIST_Status(false);
 
 

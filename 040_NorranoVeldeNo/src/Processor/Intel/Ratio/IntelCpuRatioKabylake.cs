@@ -213,7 +213,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     return;
                 }
                 // 1. write the base Clock
-                Win32.YCC.NativeYccMethodWrapper.ReadMSR(0xCE, out temp);
+                Win32.YCC.NativeYccMethodWrapper.ReadMSR(MSR_PLATFORM_INFO, out temp);
                 // Bits 15:8 of MSR 0xCE are taken as the fallback ratio, used when the caller
                 // passes a value below 8. Example: 0x2400 gives 36.
                 defaultratioValue = (temp & 0xFF00) >> 8;

@@ -232,7 +232,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     return;
                 }
                 // 1. write the base Clock
-                Win32.YCC.NativeYccMethodWrapper.ReadMSR(0xCE, out temp);
+                Win32.YCC.NativeYccMethodWrapper.ReadMSR(MSR_PLATFORM_INFO, out temp);
                 defaultratioValue = (temp & 0xFF00) >> 8;
 
                 // read back msrData, current 

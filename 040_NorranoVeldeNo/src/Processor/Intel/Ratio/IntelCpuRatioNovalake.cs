@@ -1432,7 +1432,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             pCpuMinRatio = 0;
 
             //***  MSR_PLATFORM_INFO  ***
-            NativeYccMethodWrapper.ReadMSR(0xCE, out msrValue);
+            NativeYccMethodWrapper.ReadMSR(MSR_PLATFORM_INFO, out msrValue);
             msrValue = msrValue >> 8;
             msrValue = msrValue & 0xFF;
 
@@ -1723,7 +1723,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             }
 
             //MSR_CORE_THREAD_COUNT (0x35)
-            NativeYccMethodWrapper.ReadMSR(0x35, out MsrTurboRationValue);
+            NativeYccMethodWrapper.ReadMSR(MSR_CORE_THREAD_COUNT, out MsrTurboRationValue);
 
             threadCount = (UInt32)((MsrTurboRationValue >> 16) & 0xff);
 

@@ -1350,7 +1350,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
         {
             UInt64 regValue = 0;
             pCpuMinRatio = 0;
-            NativeYccMethodWrapper.ReadMSR(0xCE, out regValue);
+            NativeYccMethodWrapper.ReadMSR(MSR_PLATFORM_INFO, out regValue);
 
             // Bits 8 to 15 of this MSR are taken as the minimum ratio used as the base of every
             // range.
@@ -1610,7 +1610,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 NativeYccMethodWrapper.ReadMSR(MSR_ATOM_RATIO_LIMIT, out ulCpuRatio);
 
             }
-            NativeYccMethodWrapper.ReadMSR(0x35, out ulCpuRatio);
+            NativeYccMethodWrapper.ReadMSR(MSR_CORE_THREAD_COUNT, out ulCpuRatio);
             // Bits 16 to 23 of this register give the total core count. Whatever exceeds the
             // big-core count is counted as small cores; otherwise every core is treated as big.
             coreCount = ((uint)(ulCpuRatio >> 16) & 0xFF);

@@ -187,7 +187,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 				pRatioRange.RatioMin = 8U;
 				pRatioRange.RatioMax = 83U;
 				pRatioRange.Step = 1U;
-				NativeYccMethodWrapper.ReadMSR(206U, out msrValue);
+				NativeYccMethodWrapper.ReadMSR(MSR_PLATFORM_INFO, out msrValue);
 				// Bits 40 to 47 of register 206 give the minimum ratio, which replaces the 8 set
 				// above.
 				pRatioRange.RatioMin = (uint)((msrValue & 16492674416640UL) >> 40);
@@ -338,7 +338,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 			tuningConfigData.Title = string.Format("Uncore", Array.Empty<object>());
 			tuningConfigData.Hint = string.Format("{0} displayed for this element in the user interface", tuningConfigData.Title);
 			tuningConfigData.IsAutoOption = false;
-			NativeYccMethodWrapper.ReadMSR(206U, out msrValue);
+			NativeYccMethodWrapper.ReadMSR(MSR_PLATFORM_INFO, out msrValue);
 			tuningConfigData.DefaultValue = Convert.ToUInt32((msrValue & 65280UL) >> 8);
 			tuningConfigData.CurrentValue = currentValue;
 			tuningConfigData.ActiveValue = currentValue;
@@ -374,7 +374,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 				{
 					return;
 				}
-				NativeYccMethodWrapper.ReadMSR(206U, out msrPlatformInfo);
+				NativeYccMethodWrapper.ReadMSR(MSR_PLATFORM_INFO, out msrPlatformInfo);
 				defaultRatio = (msrPlatformInfo & 65280UL) >> 8;
 				NativeYccMethodWrapper.ReadMSR(MSR_IA32_PERF_CTL, out msrPerfCtl);
 				msrPerfCtl &= 18446744073709486335UL;
