@@ -102,7 +102,7 @@ namespace Norrano.VeldeNo.Processor.Intel
       UInt64 msrMask = 0x0;
       int iMaximumFlex = 0x0;
 
-      Norrano.ComputerSystemHardware.Mainboard.SeriesChipsets eChipsets = (SeriesChipsets)0;
+      Norrano.ComputerSystemHardware.Mainboard.SeriesChipsets eChipsets = SeriesChipsets.Unknow;
       List<TuningConfigData> pTunningConfigDatas = new List<TuningConfigData>();
 
       try
