@@ -697,10 +697,10 @@ namespace Norrano.VeldeNo.Processor.Intel
         {
             IntelOverclockMainboxVoltageTargetModes mode = IntelOverclockMainboxVoltageTargetModes.Override;
             IntelOverclockMainboxDomainIDs command = IntelOverclockMainboxDomainIDs.IA_CORE;
-            ulong value = 0;
-            ulong temp = 0;
-            ulong value2 = 0;
-            ulong temp2 = 0;
+            ulong mailboxCommand = 0;
+            ulong targetVoltage = 0;
+            ulong voltageOffset = 0;
+            ulong domainSettings = 0;
 
             try
             {
@@ -752,8 +752,8 @@ namespace Norrano.VeldeNo.Processor.Intel
                             break;
                     }
 
-                    temp2 = 0;
-                    value = 0;
+                    domainSettings = 0;
+                    mailboxCommand = 0;
 
                     // Only the 0x11xx voltage ids pass this test; 0x2000 and other ids write
                     // nothing.
@@ -763,31 +763,31 @@ namespace Norrano.VeldeNo.Processor.Intel
                         {
                             // The offset is sent at bits 21-31, with 0x11 at bit 32 as the write
                             // command.
-                            value2 = (pSaveTunningConfigData.CurrentValue & 0x07FF);
-                            value |= 0x011UL << 32;
-                            value |= (ulong)command << 40;
-                            value |= 1UL << 63;
-                            value |= value2 << 21;
-                            temp = 0;
+                            voltageOffset = (pSaveTunningConfigData.CurrentValue & 0x07FF);
+                            mailboxCommand |= 0x011UL << 32;
+                            mailboxCommand |= (ulong)command << 40;
+                            mailboxCommand |= 1UL << 63;
+                            mailboxCommand |= voltageOffset << 21;
+                            targetVoltage = 0;
 
                             // Reads the current domain settings first, so that the low fields can
                             // be carried over into the write.
-                            temp2 |= 1L << 36;
-                            temp2 |= (ulong)command << 40;
-                            temp2 |= 1UL << 63;
-                            NativeYccMethods.WriteMSR(MSR_OVERCLOCKING_MAILBOX, ref temp2);
-                            NativeYccMethods.ReadMSR(MSR_OVERCLOCKING_MAILBOX, out temp2);
-                            if (value2 == 0)
+                            domainSettings |= 1L << 36;
+                            domainSettings |= (ulong)command << 40;
+                            domainSettings |= 1UL << 63;
+                            NativeYccMethods.WriteMSR(MSR_OVERCLOCKING_MAILBOX, ref domainSettings);
+                            NativeYccMethods.ReadMSR(MSR_OVERCLOCKING_MAILBOX, out domainSettings);
+                            if (voltageOffset == 0)
                             {
                                 // With a zero offset only bits 0-19 are kept, which drops the
                                 // adaptive-mode bit 20. Otherwise bits 0-20 are kept.
-                                temp2 &= 0x0FFFFF;
+                                domainSettings &= 0x0FFFFF;
                             }
                             else
                             {
-                                temp2 &= 0x01FFFFF;
+                                domainSettings &= 0x01FFFFF;
                             }
-                            value |= temp2;
+                            mailboxCommand |= domainSettings;
                         }
                         else
                         {
@@ -799,37 +799,37 @@ namespace Norrano.VeldeNo.Processor.Intel
                                 continue;
                             }
 
-                            temp = pSaveTunningConfigData.CurrentValue;
-                            value = 1L << 20;
-                            value |= 0x011UL << 32;
-                            value |= (ulong)command << 40;
-                            value |= 1UL << 63;
+                            targetVoltage = pSaveTunningConfigData.CurrentValue;
+                            mailboxCommand = 1L << 20;
+                            mailboxCommand |= 0x011UL << 32;
+                            mailboxCommand |= (ulong)command << 40;
+                            mailboxCommand |= 1UL << 63;
                             // The new target goes into bits 8-18 and bit 20 selects adaptive mode.
-                            value |= temp << 8;
-                            temp2 = 0;
-                            temp2 |= 1L << 36;
-                            temp2 |= (ulong)command << 40;
-                            temp2 |= 1UL << 63;
-                            NativeYccMethods.WriteMSR(MSR_OVERCLOCKING_MAILBOX, ref temp2);
-                            NativeYccMethods.ReadMSR(MSR_OVERCLOCKING_MAILBOX, out temp2);
-                            if (temp == 0)
+                            mailboxCommand |= targetVoltage << 8;
+                            domainSettings = 0;
+                            domainSettings |= 1L << 36;
+                            domainSettings |= (ulong)command << 40;
+                            domainSettings |= 1UL << 63;
+                            NativeYccMethods.WriteMSR(MSR_OVERCLOCKING_MAILBOX, ref domainSettings);
+                            NativeYccMethods.ReadMSR(MSR_OVERCLOCKING_MAILBOX, out domainSettings);
+                            if (targetVoltage == 0)
                             {
                                 // A zero target keeps only the low 8 bits read back and clears bit
                                 // 20, leaving the domain out of adaptive mode.
-                                temp2 &= 0x0FF;
-                                value |= temp2;
-                                value &= 0xFFFFFFFFFFEFFFFF;
+                                domainSettings &= 0x0FF;
+                                mailboxCommand |= domainSettings;
+                                mailboxCommand &= 0xFFFFFFFFFFEFFFFF;
                             }
                             else
                             {
                                 // A nonzero target keeps the low 8 bits and bit 20 from the read.
-                                temp2 &= 0x1000FF;
-                                value |= temp2;
+                                domainSettings &= 0x1000FF;
+                                mailboxCommand |= domainSettings;
                             }
                         }
 
                         // A single write per item; the reply status is not read back.
-                        NativeYccMethods.WriteMSR(MSR_OVERCLOCKING_MAILBOX, ref value);
+                        NativeYccMethods.WriteMSR(MSR_OVERCLOCKING_MAILBOX, ref mailboxCommand);
                     }
                 }
             }
