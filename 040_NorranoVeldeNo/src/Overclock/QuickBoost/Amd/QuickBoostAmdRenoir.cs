@@ -1377,17 +1377,17 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
 					}
 				}
 
-				List<SaveTunningConfigData> list2 = new List<SaveTunningConfigData>();
-				this.m_tcdConverter.ToSaveTunningConfigData(ref list, ref controlConfigDataCollection, ref list2);
+				List<SaveTunningConfigData> saveTunningConfigDatas = new List<SaveTunningConfigData>();
+				this.m_tcdConverter.ToSaveTunningConfigData(ref list, ref controlConfigDataCollection, ref saveTunningConfigDatas);
 				// An empty save list means nothing could be converted, and the write is skipped.
-				if (list2.Count == 0)
+				if (saveTunningConfigDatas.Count == 0)
 				{
 					return;
 				}
-				this.m_overclockBasicMgr.SetVoltageConfig(ref list2);
+				this.m_overclockBasicMgr.SetVoltageConfig(ref saveTunningConfigDatas);
 				list.Clear();
 				controlConfigDataCollection.Clear();
-				list2.Clear();
+				saveTunningConfigDatas.Clear();
 			}
 			catch
 			{

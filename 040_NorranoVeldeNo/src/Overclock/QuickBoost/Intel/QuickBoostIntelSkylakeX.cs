@@ -1117,8 +1117,8 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             int findIndex = -1;
             int nIndex = 0;
             string keyText = String.Empty;
-            string str1 = String.Empty;
-            string str2 = String.Empty;
+            string lowerToken = String.Empty;
+            string matchedToken = String.Empty;
             string strIndex = String.Empty;
 
             if (String.IsNullOrEmpty(specialText) == true || String.IsNullOrWhiteSpace(specialText) == true)
@@ -1143,24 +1143,24 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
             foreach (string str in pTokens)
             {
-                str1 = str.ToLower();
+                lowerToken = str.ToLower();
 
                 // The match is a substring test, so the first token merely containing the keyword
                 // is taken.
-                if (str1.IndexOf(keyText) != -1)
+                if (lowerToken.IndexOf(keyText) != -1)
                 {
-                    str2 = str1;
+                    matchedToken = lowerToken;
                     break;
                 }
             }
 
-            if (String.IsNullOrEmpty(str2) == true || String.IsNullOrWhiteSpace(str2) == true)
+            if (String.IsNullOrEmpty(matchedToken) == true || String.IsNullOrWhiteSpace(matchedToken) == true)
             {
                 return findIndex;
             }
 
             List<string> pTokens2 = new List<string>();
-            Utilities.StringToken.Split(str2, "=", ref pTokens2);
+            Utilities.StringToken.Split(matchedToken, "=", ref pTokens2);
 
             if (pTokens2.Count < 2)
             {

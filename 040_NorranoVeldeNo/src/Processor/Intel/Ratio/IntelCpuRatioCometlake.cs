@@ -132,8 +132,8 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
         /// </summary>
         public override void SetRatio(ref List<Common.SaveTunningConfigData> pSaveTunningConfigDatas, out bool bRebootSystem)
         {
-            List<Common.SaveTunningConfigData> list1 = null;
-            List<Common.SaveTunningConfigData> list2 = null;
+            List<Common.SaveTunningConfigData> turboRatioDatas = null;
+            List<Common.SaveTunningConfigData> perCoreRatioDatas = null;
             uint perCore_MaxRatio = 0;
             bRebootSystem = false;
 
@@ -150,30 +150,30 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 //power setting
                 ChangePowerPolicy2HighPerformance(1/**high mode**/);
 
-                list1 = new List<Common.SaveTunningConfigData>();
-                list2 = new List<Common.SaveTunningConfigData>();
+                turboRatioDatas = new List<Common.SaveTunningConfigData>();
+                perCoreRatioDatas = new List<Common.SaveTunningConfigData>();
 
                 foreach (Common.SaveTunningConfigData r in pSaveTunningConfigDatas)
                 {
                     if (r.ApplicationId < 64)
                     {
-                        list1.Add(r);
+                        turboRatioDatas.Add(r);
                     }
                     else
                     {
-                        list2.Add(r);
+                        perCoreRatioDatas.Add(r);
                     }
                 }
 
-                if (this.IsPerCoreSupported && list2.Count > 0)
+                if (this.IsPerCoreSupported && perCoreRatioDatas.Count > 0)
                 {
-                    perCore_MaxRatio = list2.Max(r => r.CurrentValue);
+                    perCore_MaxRatio = perCoreRatioDatas.Max(r => r.CurrentValue);
                     this.OptimizePowerSetting(perCore_MaxRatio);
-                    this.UpdatePerCoreRatioLimitMsr(ref list2);
+                    this.UpdatePerCoreRatioLimitMsr(ref perCoreRatioDatas);
                 }
                 else
                 {
-                    this.UpdateTurboRatioLimitMsr(ref list1);
+                    this.UpdateTurboRatioLimitMsr(ref turboRatioDatas);
                 }
             }
             catch
