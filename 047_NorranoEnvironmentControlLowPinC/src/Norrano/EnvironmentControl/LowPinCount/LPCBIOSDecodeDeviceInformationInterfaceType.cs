@@ -6,7 +6,7 @@ namespace Norrano.EnvironmentControl.LowPinCount
         Normal = 0x01,
         Restore = 0x02,
         MMIO = 0x03,
-        // Named by LPCBIOSDecode.Active beside Normal (shared memory off); declared nowhere, so it takes the next free value.
+        // Used by LPCBIOSDecode.Active beside Normal (shared memory off).
         AHB = 0x04,
         /// <summary>
         /// This is not an exception type; it is a flag value set well apart from the real actions.
