@@ -7,8 +7,8 @@ using Norrano.EnvironmentControl.Common.Mainboard.SMBIOS;
 namespace Norrano.EnvironmentControl.Common.Mainboard
 {
     /// <summary>
-    /// One installed memory module as WMI Win32_PhysicalMemory describes it. Written from its
-    /// callers in 045 (its WmiPhysicalMemory builds one per instance and takes the memory type of
+    /// One installed memory module as WMI Win32_PhysicalMemory describes it. Its callers are
+    /// in 045 (its WmiPhysicalMemory builds one per instance and takes the memory type of
     /// the first; SystemInfoControl turns the list into the MemoryInfo entries it reports).
     /// </summary>
     public class MemoryDeviceInfo
