@@ -31,7 +31,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
           bool bMainController,
           out IT8XXXBase pEnvironmentController)
         {
-            bool flag = false;
+            bool found = false;
             pEnvironmentController = null;
             // MMIO detection is used only for the main controller, and only when the main
             // controller reports EC hardware-monitor MMIO. A secondary request or a non-MMIO board
@@ -41,24 +41,24 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                 // Serialises detection so that concurrent callers do not interleave
                 // configuration-register accesses.
                 lock (this.m_findLock)
-                    flag = this.FindMainEnvironmentController(out pEnvironmentController);
+                    found = this.FindMainEnvironmentController(out pEnvironmentController);
             }
             else
-                flag = base.Find(bMainController, out pEnvironmentController);
-            return flag;
+                found = base.Find(bMainController, out pEnvironmentController);
+            return found;
         }
 
         public override bool Find(out ITH2RamSmartFan pEnvironmentController)
         {
-            bool flag = false;
+            bool found = false;
             pEnvironmentController = null;
             // In MMIO mode the single-curve smart fan is never offered; callers get false and a
             // null controller.
             if (this.IsMainControllerECHWMMMIOEnable())
-                flag = false;
+                found = false;
             else
-                flag = base.Find(out pEnvironmentController);
-            return flag;
+                found = base.Find(out pEnvironmentController);
+            return found;
         }
 
         public override bool Find(
@@ -66,7 +66,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
           out int majorVersion,
           out int minorVersion)
         {
-            bool flag = false;
+            bool found = false;
             ITH2RamSmartFanMultiCurve environmentController1 = (ITH2RamSmartFanMultiCurve)null;
             ITH2RamSmartFanMultiCurveV0002 environmentController2 = (ITH2RamSmartFanMultiCurveV0002)null;
             ITH2RamSmartFanMultiCurveV0004 environmentController3 = (ITH2RamSmartFanMultiCurveV0004)null;
@@ -87,20 +87,20 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                     switch (minorVersion)
                     {
                         case 1:
-                            flag = this.Find(out environmentController1);
-                            if (!flag)
+                            found = this.Find(out environmentController1);
+                            if (!found)
                                 break;
                             pEnvironmentController = (ITH2RamSmartFanMultiCurve)environmentController1;
                             break;
                         case 3:
-                            flag = this.Find(out environmentController2);
-                            if (!flag)
+                            found = this.Find(out environmentController2);
+                            if (!found)
                                 break;
                             pEnvironmentController = (ITH2RamSmartFanMultiCurve)environmentController2;
                             break;
                         case 4:
-                            flag = this.Find(out environmentController3);
-                            if (!flag)
+                            found = this.Find(out environmentController3);
+                            if (!found)
                                 break;
                             pEnvironmentController = (ITH2RamSmartFanMultiCurve)environmentController3;
                             break;
@@ -108,13 +108,13 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                 }
             }
             else
-                flag = base.Find(out pEnvironmentController, out majorVersion, out minorVersion);
-            return flag;
+                found = base.Find(out pEnvironmentController, out majorVersion, out minorVersion);
+            return found;
         }
 
         public override bool Find(out ITH2RamSmartFanMultiCurve pEnvironmentController)
         {
-            bool flag = false;
+            bool found = false;
             SpecialAddressPort addressPort = (SpecialAddressPort)null;
             pEnvironmentController = (ITH2RamSmartFanMultiCurve)null;
             if (this.IsMainControllerECHWMMMIOEnable())
@@ -126,13 +126,13 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                     // released on return.
                     this.RetrieveSpecialAddressPort(1, out addressPort);
                     if (addressPort == null)
-                        return flag;
+                        return found;
                     // Any exception while building the controller is swallowed and the output
                     // reset to null, so callers only ever see false.
                     try
                     {
                         this.FindIT8790H2RAM(addressPort, out pEnvironmentController);
-                        flag = pEnvironmentController != null;
+                        found = pEnvironmentController != null;
                     }
                     catch
                     {
@@ -141,13 +141,13 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                 }
             }
             else
-                flag = base.Find(out pEnvironmentController);
-            return flag;
+                found = base.Find(out pEnvironmentController);
+            return found;
         }
 
         public override bool Find(out ITH2RamSmartFanMultiCurveV0002 pEnvironmentController)
         {
-            bool flag = false;
+            bool found = false;
             SpecialAddressPort addressPort = (SpecialAddressPort)null;
             pEnvironmentController = (ITH2RamSmartFanMultiCurveV0002)null;
             if (this.IsMainControllerECHWMMMIOEnable())
@@ -156,11 +156,11 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                 {
                     this.RetrieveSpecialAddressPort(1, out addressPort);
                     if (addressPort == null)
-                        return flag;
+                        return found;
                     try
                     {
                         this.FindIT8790H2RAM(addressPort, out pEnvironmentController);
-                        flag = pEnvironmentController != null;
+                        found = pEnvironmentController != null;
                     }
                     catch
                     {
@@ -169,13 +169,13 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                 }
             }
             else
-                flag = base.Find(out pEnvironmentController);
-            return flag;
+                found = base.Find(out pEnvironmentController);
+            return found;
         }
 
         public override bool Find(out ITH2RamSmartFanMultiCurveV0004 pEnvironmentController)
         {
-            bool flag = false;
+            bool found = false;
             SpecialAddressPort addressPort = (SpecialAddressPort)null;
             pEnvironmentController = (ITH2RamSmartFanMultiCurveV0004)null;
             if (this.IsMainControllerECHWMMMIOEnable())
@@ -184,11 +184,11 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                 {
                     this.RetrieveSpecialAddressPort(1, out addressPort);
                     if (addressPort == null)
-                        return flag;
+                        return found;
                     try
                     {
                         this.FindIT8790H2RAM(addressPort, out pEnvironmentController);
-                        flag = pEnvironmentController != null;
+                        found = pEnvironmentController != null;
                     }
                     catch
                     {
@@ -197,13 +197,13 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                 }
             }
             else
-                flag = base.Find(out pEnvironmentController);
-            return flag;
+                found = base.Find(out pEnvironmentController);
+            return found;
         }
 
         public override bool Find(out ITH2RamHighAmperageFanHeader pITH2RamHighAmpFanHeaderManager)
         {
-            bool flag = false;
+            bool found = false;
             SpecialAddressPort addressPort = (SpecialAddressPort)null;
             pITH2RamHighAmpFanHeaderManager = (ITH2RamHighAmperageFanHeader)null;
             if (this.IsMainControllerECHWMMMIOEnable())
@@ -212,22 +212,22 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                 {
                     this.RetrieveSpecialAddressPort(1, out addressPort);
                     if (addressPort == null)
-                        return flag;
+                        return found;
                     // No try/catch here, unlike the multi-curve lookups. The private
                     // FindIT8790H2RAM already catches errors, so a failure still ends as a null
                     // manager and false.
                     this.FindIT8790H2RAM(addressPort, out pITH2RamHighAmpFanHeaderManager);
-                    flag = pITH2RamHighAmpFanHeaderManager != null;
+                    found = pITH2RamHighAmpFanHeaderManager != null;
                 }
             }
             else
-                flag = base.Find(out pITH2RamHighAmpFanHeaderManager);
-            return flag;
+                found = base.Find(out pITH2RamHighAmpFanHeaderManager);
+            return found;
         }
 
         public override bool Find(out ITH2RamUSBDACUP pITH2RamUSBDACManager)
         {
-            bool flag = false;
+            bool found = false;
             SpecialAddressPort addressPort = (SpecialAddressPort)null;
             pITH2RamUSBDACManager = (ITH2RamUSBDACUP)null;
             if (this.IsMainControllerECHWMMMIOEnable())
@@ -236,20 +236,20 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                 {
                     this.RetrieveSpecialAddressPort(1, out addressPort);
                     if (addressPort == null)
-                        return flag;
+                        return found;
                     this.FindIT8790H2RAM(addressPort, out pITH2RamUSBDACManager);
-                    flag = pITH2RamUSBDACManager != null;
+                    found = pITH2RamUSBDACManager != null;
                 }
             }
             else
-                flag = base.Find(out pITH2RamUSBDACManager);
-            return flag;
+                found = base.Find(out pITH2RamUSBDACManager);
+            return found;
         }
 
         public override bool Find(
           out ITH2RamSmartFanMultiCurveFanStop pITH2RamSmartFanMultiCurveFanStopManager)
         {
-            bool flag = false;
+            bool found = false;
             SpecialAddressPort addressPort = (SpecialAddressPort)null;
             pITH2RamSmartFanMultiCurveFanStopManager = (ITH2RamSmartFanMultiCurveFanStop)null;
             if (this.IsMainControllerECHWMMMIOEnable())
@@ -258,14 +258,14 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                 {
                     this.RetrieveSpecialAddressPort(1, out addressPort);
                     if (addressPort == null)
-                        return flag;
+                        return found;
                     this.FindIT8790H2RAM(addressPort, out pITH2RamSmartFanMultiCurveFanStopManager);
-                    flag = pITH2RamSmartFanMultiCurveFanStopManager != null;
+                    found = pITH2RamSmartFanMultiCurveFanStopManager != null;
                 }
             }
             else
-                flag = base.Find(out pITH2RamSmartFanMultiCurveFanStopManager);
-            return flag;
+                found = base.Find(out pITH2RamSmartFanMultiCurveFanStopManager);
+            return found;
         }
 
         public override void GetFirmwareVersion(out int majorVersion, out int minorVersion)
@@ -331,67 +331,67 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
 
         public override bool Find(out ITH2RamColorControl pColorController)
         {
-            bool flag = false;
+            bool found = false;
             pColorController = (ITH2RamColorControl)null;
             // With fewer than two special address ports there is no secondary entry at index 1, so
             // the lookup stops here. In MMIO mode colour control always returns false.
             if (this.m_specialAddressPorts == null || this.m_specialAddressPorts.Count < 2)
-                return flag;
+                return found;
             if (this.IsMainControllerECHWMMMIOEnable())
-                flag = false;
+                found = false;
             else
-                flag = base.Find(out pColorController);
-            return flag;
+                found = base.Find(out pColorController);
+            return found;
         }
 
         public override bool Find(out ITH2RamPMBus pPMBusManager)
         {
-            bool flag = false;
+            bool found = false;
             SpecialAddressPort addressPort = (SpecialAddressPort)null;
             pPMBusManager = (ITH2RamPMBus)null;
             // Index 1 is read below, so at least two special address ports are needed. A null or
             // short list returns false before the MMIO check.
             if (this.m_specialAddressPorts == null || this.m_specialAddressPorts.Count < 2)
-                return flag;
+                return found;
             if (this.IsMainControllerECHWMMMIOEnable())
             {
                 lock (this.m_findLock)
                 {
                     this.RetrieveSpecialAddressPort(1, out addressPort);
                     if (addressPort == null)
-                        return flag;
+                        return found;
                     this.FindIT8790H2RAM(addressPort, out pPMBusManager);
-                    flag = pPMBusManager != null;
+                    found = pPMBusManager != null;
                 }
             }
             else
-                flag = base.Find(out pPMBusManager);
-            return flag;
+                found = base.Find(out pPMBusManager);
+            return found;
         }
 
         public override bool Find(out ITH2RamVoltageInput pVoltageInputReader)
         {
-            bool flag = false;
+            bool found = false;
             SpecialAddressPort addressPort = (SpecialAddressPort)null;
             pVoltageInputReader = (ITH2RamVoltageInput)null;
             // Same two-port requirement as the PMBus lookup, since the secondary port at index 1
             // is used.
             if (this.m_specialAddressPorts == null || this.m_specialAddressPorts.Count < 2)
-                return flag;
+                return found;
             if (this.IsMainControllerECHWMMMIOEnable())
             {
                 lock (this.m_findLock)
                 {
                     this.RetrieveSpecialAddressPort(1, out addressPort);
                     if (addressPort == null)
-                        return flag;
+                        return found;
                     this.FindIT8790H2RAM(addressPort, out pVoltageInputReader);
-                    flag = pVoltageInputReader != null;
+                    found = pVoltageInputReader != null;
                 }
             }
             else
-                flag = base.Find(out pVoltageInputReader);
-            return flag;
+                found = base.Find(out pVoltageInputReader);
+            return found;
         }
 
         /// <summary>
@@ -815,8 +815,8 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
         {
             BusInterfaceTypes interfaceTypes = BusInterfaceTypes.None;
             ProcessorVendors vendor_id = default(ProcessorVendors);
-            uint num = 0;
-            ProcessorInterpretor.GetManuature(out vendor_id, out num);
+            uint signature = 0;
+            ProcessorInterpretor.GetManuature(out vendor_id, out signature);
             switch (vendor_id)
             {
                 case ProcessorVendors.Intel:
