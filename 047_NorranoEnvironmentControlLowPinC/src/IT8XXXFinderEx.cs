@@ -67,9 +67,9 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
           out int minorVersion)
         {
             bool found = false;
-            ITH2RamSmartFanMultiCurve environmentController1 = (ITH2RamSmartFanMultiCurve)null;
-            ITH2RamSmartFanMultiCurveV0002 environmentController2 = (ITH2RamSmartFanMultiCurveV0002)null;
-            ITH2RamSmartFanMultiCurveV0004 environmentController3 = (ITH2RamSmartFanMultiCurveV0004)null;
+            ITH2RamSmartFanMultiCurve multiCurve = (ITH2RamSmartFanMultiCurve)null;
+            ITH2RamSmartFanMultiCurveV0002 multiCurveV0002 = (ITH2RamSmartFanMultiCurveV0002)null;
+            ITH2RamSmartFanMultiCurveV0004 multiCurveV0004 = (ITH2RamSmartFanMultiCurveV0004)null;
             pEnvironmentController = (ITH2RamSmartFanMultiCurve)null;
             majorVersion = 0;
             minorVersion = 0;
@@ -87,22 +87,22 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                     switch (minorVersion)
                     {
                         case 1:
-                            found = this.Find(out environmentController1);
+                            found = this.Find(out multiCurve);
                             if (!found)
                                 break;
-                            pEnvironmentController = (ITH2RamSmartFanMultiCurve)environmentController1;
+                            pEnvironmentController = (ITH2RamSmartFanMultiCurve)multiCurve;
                             break;
                         case 3:
-                            found = this.Find(out environmentController2);
+                            found = this.Find(out multiCurveV0002);
                             if (!found)
                                 break;
-                            pEnvironmentController = (ITH2RamSmartFanMultiCurve)environmentController2;
+                            pEnvironmentController = (ITH2RamSmartFanMultiCurve)multiCurveV0002;
                             break;
                         case 4:
-                            found = this.Find(out environmentController3);
+                            found = this.Find(out multiCurveV0004);
                             if (!found)
                                 break;
-                            pEnvironmentController = (ITH2RamSmartFanMultiCurve)environmentController3;
+                            pEnvironmentController = (ITH2RamSmartFanMultiCurve)multiCurveV0004;
                             break;
                     }
                 }
@@ -270,8 +270,8 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
 
         public override void GetFirmwareVersion(out int majorVersion, out int minorVersion)
         {
-            ITH2RamSmartFan environmentController1 = (ITH2RamSmartFan)null;
-            ITH2RamSmartFanMultiCurve environmentController2 = (ITH2RamSmartFanMultiCurve)null;
+            ITH2RamSmartFan smartFan = (ITH2RamSmartFan)null;
+            ITH2RamSmartFanMultiCurve multiCurve = (ITH2RamSmartFanMultiCurve)null;
             ITH2RamBinFirmwareVersionMMIO firmwareVersionMmio = (ITH2RamBinFirmwareVersionMMIO)null;
             majorVersion = 0;
             minorVersion = 0;
@@ -280,10 +280,10 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                 // In MMIO mode the multi-curve controller is preferred for the firmware version,
                 // read through a separate MMIO firmware-version object at its H2RAM base.
                 // Otherwise the version falls back to the single-curve controller.
-                this.Find(out environmentController2);
-                if (environmentController2 != null && environmentController2.IsSupported)
+                this.Find(out multiCurve);
+                if (multiCurve != null && multiCurve.IsSupported)
                 {
-                    firmwareVersionMmio = new ITH2RamBinFirmwareVersionMMIO(environmentController2.ChipModel, environmentController2.H2RAMBaseAddressSet.RegisterValue.Value, environmentController2.Version);
+                    firmwareVersionMmio = new ITH2RamBinFirmwareVersionMMIO(multiCurve.ChipModel, multiCurve.H2RAMBaseAddressSet.RegisterValue.Value, multiCurve.Version);
                     majorVersion = firmwareVersionMmio.FirmwareVersion.Main;
                     minorVersion = firmwareVersionMmio.FirmwareVersion.Sub;
                 }
@@ -291,11 +291,11 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                 {
                     // In MMIO mode the single-curve Find always yields null, so this branch leaves
                     // both versions at 0.
-                    this.Find(out environmentController1);
-                    if (environmentController1 != null && environmentController1.IsSupported)
+                    this.Find(out smartFan);
+                    if (smartFan != null && smartFan.IsSupported)
                     {
-                        majorVersion = (int)environmentController1.FirmwareMainVersion;
-                        minorVersion = (int)environmentController1.FirmwareSubVersion;
+                        majorVersion = (int)smartFan.FirmwareMainVersion;
+                        minorVersion = (int)smartFan.FirmwareSubVersion;
                     }
                 }
             }
@@ -400,58 +400,58 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
         /// </summary>
         private bool FindMainEnvironmentController(out IT8XXXBase pEnvironmentController)
         {
-            bool environmentController = false;
+            bool found = false;
             SpecialAddressPort addressPort = (SpecialAddressPort)null;
             pEnvironmentController = (IT8XXXBase)null;
             this.RetrieveSpecialAddressPort(0, out addressPort);
             if (addressPort == null)
-                return environmentController;
-            environmentController = this.FindMainEnvironmentController(addressPort, out pEnvironmentController);
-            return environmentController;
+                return found;
+            found = this.FindMainEnvironmentController(addressPort, out pEnvironmentController);
+            return found;
         }
 
         private bool FindMainEnvironmentController(
           SpecialAddressPort targetAddressPort,
           out IT8XXXBase pEnvironmentController)
         {
-            bool environmentController1 = false;
-            ChipModels index = ChipModels.Unknown;
+            bool found = false;
+            ChipModels chipModel = ChipModels.Unknown;
             pEnvironmentController = (IT8XXXBase)null;
             // The main controller is only looked for behind address port 46. Any other port
             // returns false without touching the hardware.
             if ((int)targetAddressPort.AddressPort != 46)
-                return environmentController1;
+                return found;
             try
             {
                 IT8XXXConfiguration pConfiguration;
-                environmentController1 = this.RetrieveConfigurationRegistrer4MainEnvironmentController(targetAddressPort, out pConfiguration);
-                if (!environmentController1 || pConfiguration == null)
-                    return environmentController1;
-                index = IT8XXXDecodeRange.MajorConfiguration(pConfiguration.Global.ChipNumber);
+                found = this.RetrieveConfigurationRegistrer4MainEnvironmentController(targetAddressPort, out pConfiguration);
+                if (!found || pConfiguration == null)
+                    return found;
+                chipModel = IT8XXXDecodeRange.MajorConfiguration(pConfiguration.Global.ChipNumber);
                 // A zero chip number or one of all bits set passes on even when the decode gives
                 // no model, so an absent or floating chip still reaches the switch below, where no
                 // case matches, and the method returns false. Only a nonzero, non-all-ones number
                 // that decodes to no model returns early, also reporting false.
-                if ((ushort)index == (ushort)0 && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
+                if ((ushort)chipModel == (ushort)0 && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
                     return false;
-                switch (index)
+                switch (chipModel)
                 {
                     case ChipModels.IT8728F:
-                        pEnvironmentController = (IT8XXXBase)new IT8728(index, pConfiguration.EnvironmentControler.BaseAddress, pConfiguration.Global.Version);
+                        pEnvironmentController = (IT8XXXBase)new IT8728(chipModel, pConfiguration.EnvironmentControler.BaseAddress, pConfiguration.Global.Version);
                         break;
                     case ChipModels.IT8620E:
                     case ChipModels.IT8628E:
-                        pEnvironmentController = (IT8XXXBase)new IT8620(index, pConfiguration.EnvironmentControler.BaseAddress, pConfiguration.Global.Version);
+                        pEnvironmentController = (IT8XXXBase)new IT8620(chipModel, pConfiguration.EnvironmentControler.BaseAddress, pConfiguration.Global.Version);
                         break;
                     case ChipModels.IT8686E:
-                        pEnvironmentController = (IT8XXXBase)new IT8686(index, pConfiguration.EnvironmentControler.BaseAddress, pConfiguration.Global.Version);
+                        pEnvironmentController = (IT8XXXBase)new IT8686(chipModel, pConfiguration.EnvironmentControler.BaseAddress, pConfiguration.Global.Version);
                         break;
                     case ChipModels.IT8688E:
                         // Global version 2 of this chip goes to the IT8689 eSPI controller before
                         // the bus type is read, so the ISA bridge is never queried for it.
                         if (pConfiguration.Global.Version == (byte)2)
                         {
-                            pEnvironmentController = (IT8XXXBase)new IT8689ECMMIOeSPI(index, pConfiguration.Global.Version, pConfiguration.Global.ECMMIO);
+                            pEnvironmentController = (IT8XXXBase)new IT8689ECMMIOeSPI(chipModel, pConfiguration.Global.Version, pConfiguration.Global.ECMMIO);
                             break;
                         }
                         // The bus type only picks between the eSPI and non-eSPI MMIO controllers.
@@ -460,26 +460,26 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                         BusInterfaceTypes busInterface4ISaBridgeDevice = this.RetrieveBusInterface4ISABridgeDevice();
                         if (busInterface4ISaBridgeDevice == BusInterfaceTypes.eSPI)
                         {
-                            pEnvironmentController = (IT8XXXBase)new IT8688ECMMIOeSPI(index, pConfiguration.Global.Version, pConfiguration.Global.ECMMIO);
+                            pEnvironmentController = (IT8XXXBase)new IT8688ECMMIOeSPI(chipModel, pConfiguration.Global.Version, pConfiguration.Global.ECMMIO);
                             break;
                         }
-                        pEnvironmentController = (IT8XXXBase)new IT8688ECMMIO(index, pConfiguration.Global.Version, pConfiguration.Global.ECMMIO);
+                        pEnvironmentController = (IT8XXXBase)new IT8688ECMMIO(chipModel, pConfiguration.Global.Version, pConfiguration.Global.ECMMIO);
                         break;
                     case ChipModels.IT8689E:
                     case ChipModels.IT8696E:
                     case ChipModels.IT8698E:
-                        pEnvironmentController = (IT8XXXBase)new IT8689ECMMIOeSPI(index, pConfiguration.Global.Version, pConfiguration.Global.ECMMIO);
+                        pEnvironmentController = (IT8XXXBase)new IT8689ECMMIOeSPI(chipModel, pConfiguration.Global.Version, pConfiguration.Global.ECMMIO);
                         break;
                 }
                 // Models outside the switch leave the controller null, so the result is false even
                 // though the configuration read succeeded.
-                environmentController1 = pEnvironmentController != null;
+                found = pEnvironmentController != null;
             }
             catch (Exception)
             {
-                environmentController1 = false;
+                found = false;
             }
-            return environmentController1;
+            return found;
         }
 
         /// <summary>
@@ -491,255 +491,255 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
           SpecialAddressPort targetAddressPort,
           out ITH2RamSmartFanMultiCurve pEnvironmentController)
         {
-            bool h2ram = false;
-            ChipModels index = ChipModels.Unknown;
+            bool found = false;
+            ChipModels chipModel = ChipModels.Unknown;
             pEnvironmentController = (ITH2RamSmartFanMultiCurve)null;
             // Secondary-controller lookups require address port 78 and data port 79. Either
             // mismatch returns false before any configuration read.
             if ((int)targetAddressPort.AddressPort != 78)
-                return h2ram;
+                return found;
             if ((int)targetAddressPort.DataPort != 79)
-                return h2ram;
+                return found;
             try
             {
                 IT8XXXConfiguration pConfiguration;
-                h2ram = this.RetrieveConfigurationRegistrer4SecondaryEnvironmentController(targetAddressPort, out pConfiguration);
-                if (!h2ram || pConfiguration == null)
-                    return h2ram;
-                index = IT8XXXDecodeRange.AlternateConfiguration(pConfiguration.Global.ChipNumber);
+                found = this.RetrieveConfigurationRegistrer4SecondaryEnvironmentController(targetAddressPort, out pConfiguration);
+                if (!found || pConfiguration == null)
+                    return found;
+                chipModel = IT8XXXDecodeRange.AlternateConfiguration(pConfiguration.Global.ChipNumber);
                 // A zero or all-ones chip number is let through even when the decode gives no
                 // model, so an object is still built here with the unknown model and the method
                 // reports true. Only a real but unknown chip number stops it.
-                if ((ushort)index == (ushort)0 && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
-                    return h2ram;
+                if ((ushort)chipModel == (ushort)0 && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
+                    return found;
                 // The built object is wired to both the environment-controller base and the SMFI
                 // H2RAM base taken from the same configuration read.
-                pEnvironmentController = (ITH2RamSmartFanMultiCurve)new ITH2RamSmartFanMultiCurveMMIO(index, pConfiguration.EnvironmentControler.BaseAddress, pConfiguration.SMFI.H2RamBaseAddress, pConfiguration.Global.Version);
-                h2ram = true;
+                pEnvironmentController = (ITH2RamSmartFanMultiCurve)new ITH2RamSmartFanMultiCurveMMIO(chipModel, pConfiguration.EnvironmentControler.BaseAddress, pConfiguration.SMFI.H2RamBaseAddress, pConfiguration.Global.Version);
+                found = true;
             }
             catch
             {
-                h2ram = false;
+                found = false;
             }
-            return h2ram;
+            return found;
         }
 
         private bool FindIT8790H2RAM(
           SpecialAddressPort targetAddressPort,
           out ITH2RamSmartFanMultiCurveV0002 pEnvironmentController)
         {
-            bool h2ram = false;
-            ChipModels index = ChipModels.Unknown;
+            bool found = false;
+            ChipModels chipModel = ChipModels.Unknown;
             pEnvironmentController = (ITH2RamSmartFanMultiCurveV0002)null;
             if ((int)targetAddressPort.AddressPort != 78)
-                return h2ram;
+                return found;
             if ((int)targetAddressPort.DataPort != 79)
-                return h2ram;
+                return found;
             try
             {
                 IT8XXXConfiguration pConfiguration;
-                h2ram = this.RetrieveConfigurationRegistrer4SecondaryEnvironmentController(targetAddressPort, out pConfiguration);
-                if (!h2ram || pConfiguration == null)
-                    return h2ram;
-                index = IT8XXXDecodeRange.AlternateConfiguration(pConfiguration.Global.ChipNumber);
-                if ((ushort)index == (ushort)0 && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
-                    return h2ram;
-                pEnvironmentController = (ITH2RamSmartFanMultiCurveV0002)new ITH2RamSmartFanMultiCurveMMIOV0002(index, pConfiguration.EnvironmentControler.BaseAddress, pConfiguration.SMFI.H2RamBaseAddress, pConfiguration.Global.Version);
-                h2ram = true;
+                found = this.RetrieveConfigurationRegistrer4SecondaryEnvironmentController(targetAddressPort, out pConfiguration);
+                if (!found || pConfiguration == null)
+                    return found;
+                chipModel = IT8XXXDecodeRange.AlternateConfiguration(pConfiguration.Global.ChipNumber);
+                if ((ushort)chipModel == (ushort)0 && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
+                    return found;
+                pEnvironmentController = (ITH2RamSmartFanMultiCurveV0002)new ITH2RamSmartFanMultiCurveMMIOV0002(chipModel, pConfiguration.EnvironmentControler.BaseAddress, pConfiguration.SMFI.H2RamBaseAddress, pConfiguration.Global.Version);
+                found = true;
             }
             catch
             {
-                h2ram = false;
+                found = false;
             }
-            return h2ram;
+            return found;
         }
 
         private bool FindIT8790H2RAM(
           SpecialAddressPort targetAddressPort,
           out ITH2RamSmartFanMultiCurveV0004 pEnvironmentController)
         {
-            bool h2ram = false;
-            ChipModels index = ChipModels.Unknown;
+            bool found = false;
+            ChipModels chipModel = ChipModels.Unknown;
             pEnvironmentController = (ITH2RamSmartFanMultiCurveV0004)null;
             if ((int)targetAddressPort.AddressPort != 78)
-                return h2ram;
+                return found;
             if ((int)targetAddressPort.DataPort != 79)
-                return h2ram;
+                return found;
             try
             {
                 IT8XXXConfiguration pConfiguration;
-                h2ram = this.RetrieveConfigurationRegistrer4SecondaryEnvironmentController(targetAddressPort, out pConfiguration);
-                if (!h2ram || pConfiguration == null)
-                    return h2ram;
-                index = IT8XXXDecodeRange.AlternateConfiguration(pConfiguration.Global.ChipNumber);
-                if ((ushort)index == (ushort)0 && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
-                    return h2ram;
-                pEnvironmentController = (ITH2RamSmartFanMultiCurveV0004)new ITH2RamSmartFanMultiCurveMMIOV0004(index, pConfiguration.EnvironmentControler.BaseAddress, pConfiguration.SMFI.H2RamBaseAddress, pConfiguration.Global.Version);
-                h2ram = true;
+                found = this.RetrieveConfigurationRegistrer4SecondaryEnvironmentController(targetAddressPort, out pConfiguration);
+                if (!found || pConfiguration == null)
+                    return found;
+                chipModel = IT8XXXDecodeRange.AlternateConfiguration(pConfiguration.Global.ChipNumber);
+                if ((ushort)chipModel == (ushort)0 && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
+                    return found;
+                pEnvironmentController = (ITH2RamSmartFanMultiCurveV0004)new ITH2RamSmartFanMultiCurveMMIOV0004(chipModel, pConfiguration.EnvironmentControler.BaseAddress, pConfiguration.SMFI.H2RamBaseAddress, pConfiguration.Global.Version);
+                found = true;
             }
             catch
             {
-                h2ram = false;
+                found = false;
             }
-            return h2ram;
+            return found;
         }
 
         private bool FindIT8790H2RAM(
           SpecialAddressPort targetAddressPort,
           out ITH2RamColorControl pColorController)
         {
-            bool h2ram = false;
-            ChipModels index = ChipModels.Unknown;
+            bool found = false;
+            ChipModels chipModel = ChipModels.Unknown;
             pColorController = (ITH2RamColorControl)null;
             // Unlike the fan lookups, only the address port is checked here; the data port is not
             // compared.
             if ((int)targetAddressPort.AddressPort != 78)
-                return h2ram;
+                return found;
             try
             {
                 IT8XXXConfiguration pConfiguration;
-                h2ram = this.RetrieveConfigurationRegistrer4SecondaryEnvironmentController(targetAddressPort, out pConfiguration);
-                if (!h2ram || pConfiguration == null)
-                    return h2ram;
-                index = IT8XXXDecodeRange.AlternateConfiguration(pConfiguration.Global.ChipNumber);
-                if ((ushort)index == (ushort)0 && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
-                    return h2ram;
-                pColorController = new ITH2RamColorControl(index, pConfiguration.SMFI.H2RamBaseAddress, pConfiguration.Global.Version);
-                h2ram = true;
+                found = this.RetrieveConfigurationRegistrer4SecondaryEnvironmentController(targetAddressPort, out pConfiguration);
+                if (!found || pConfiguration == null)
+                    return found;
+                chipModel = IT8XXXDecodeRange.AlternateConfiguration(pConfiguration.Global.ChipNumber);
+                if ((ushort)chipModel == (ushort)0 && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
+                    return found;
+                pColorController = new ITH2RamColorControl(chipModel, pConfiguration.SMFI.H2RamBaseAddress, pConfiguration.Global.Version);
+                found = true;
             }
             catch
             {
-                h2ram = false;
+                found = false;
             }
-            return h2ram;
+            return found;
         }
 
         private bool FindIT8790H2RAM(SpecialAddressPort targetAddressPort, out ITH2RamPMBus pPMBusManager)
         {
-            bool h2ram = false;
-            ChipModels index = ChipModels.Unknown;
+            bool found = false;
+            ChipModels chipModel = ChipModels.Unknown;
             pPMBusManager = (ITH2RamPMBus)null;
             if ((int)targetAddressPort.AddressPort != 78)
-                return h2ram;
+                return found;
             try
             {
                 IT8XXXConfiguration pConfiguration;
-                h2ram = this.RetrieveConfigurationRegistrer4SecondaryEnvironmentController(targetAddressPort, out pConfiguration);
-                if (!h2ram || pConfiguration == null)
-                    return h2ram;
-                index = IT8XXXDecodeRange.AlternateConfiguration(pConfiguration.Global.ChipNumber);
-                if ((ushort)index == (ushort)0 && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
-                    return h2ram;
+                found = this.RetrieveConfigurationRegistrer4SecondaryEnvironmentController(targetAddressPort, out pConfiguration);
+                if (!found || pConfiguration == null)
+                    return found;
+                chipModel = IT8XXXDecodeRange.AlternateConfiguration(pConfiguration.Global.ChipNumber);
+                if ((ushort)chipModel == (ushort)0 && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
+                    return found;
                 // Only IT8795E gets its own PMBus class, and IT8791E and IT8790F share the MMIO
                 // one. Other models leave the manager null and return false.
-                switch (index)
+                switch (chipModel)
                 {
                     case ChipModels.IT8795E:
-                        pPMBusManager = (ITH2RamPMBus)new ITH2RamPMBus8795(index, pConfiguration.SMFI.H2RamBaseAddress, pConfiguration.Global.Version);
+                        pPMBusManager = (ITH2RamPMBus)new ITH2RamPMBus8795(chipModel, pConfiguration.SMFI.H2RamBaseAddress, pConfiguration.Global.Version);
                         break;
                     case ChipModels.IT8791E:
                     case ChipModels.IT8790F:
-                        pPMBusManager = (ITH2RamPMBus)new ITH2RamPMBusMMIO(index, pConfiguration.SMFI.H2RamBaseAddress, pConfiguration.Global.Version);
+                        pPMBusManager = (ITH2RamPMBus)new ITH2RamPMBusMMIO(chipModel, pConfiguration.SMFI.H2RamBaseAddress, pConfiguration.Global.Version);
                         break;
                 }
                 // Success follows whether a model matched, not the configuration read alone.
-                h2ram = pPMBusManager != null;
+                found = pPMBusManager != null;
             }
             catch
             {
-                h2ram = false;
+                found = false;
             }
-            return h2ram;
+            return found;
         }
 
         private bool FindIT8790H2RAM(
           SpecialAddressPort targetAddressPort,
           out ITH2RamHighAmperageFanHeader pITH2RamHighAmpFanHeaderManager)
         {
-            bool h2ram = false;
-            ChipModels index = ChipModels.Unknown;
+            bool found = false;
+            ChipModels chipModel = ChipModels.Unknown;
             pITH2RamHighAmpFanHeaderManager = (ITH2RamHighAmperageFanHeader)null;
             if ((int)targetAddressPort.AddressPort != 78)
-                return h2ram;
+                return found;
             if ((int)targetAddressPort.DataPort != 79)
-                return h2ram;
+                return found;
             try
             {
                 IT8XXXConfiguration pConfiguration;
-                h2ram = this.RetrieveConfigurationRegistrer4SecondaryEnvironmentController(targetAddressPort, out pConfiguration);
-                if (!h2ram || pConfiguration == null)
-                    return h2ram;
-                index = IT8XXXDecodeRange.AlternateConfiguration(pConfiguration.Global.ChipNumber);
-                if ((ushort)index == (ushort)0 && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
-                    return h2ram;
-                pITH2RamHighAmpFanHeaderManager = (ITH2RamHighAmperageFanHeader)new ITH2RamHighAmperageFanHeaderMMIO(index, pConfiguration.EnvironmentControler.BaseAddress, pConfiguration.SMFI.H2RamBaseAddress, pConfiguration.Global.Version);
-                h2ram = true;
+                found = this.RetrieveConfigurationRegistrer4SecondaryEnvironmentController(targetAddressPort, out pConfiguration);
+                if (!found || pConfiguration == null)
+                    return found;
+                chipModel = IT8XXXDecodeRange.AlternateConfiguration(pConfiguration.Global.ChipNumber);
+                if ((ushort)chipModel == (ushort)0 && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
+                    return found;
+                pITH2RamHighAmpFanHeaderManager = (ITH2RamHighAmperageFanHeader)new ITH2RamHighAmperageFanHeaderMMIO(chipModel, pConfiguration.EnvironmentControler.BaseAddress, pConfiguration.SMFI.H2RamBaseAddress, pConfiguration.Global.Version);
+                found = true;
             }
             catch
             {
-                h2ram = false;
+                found = false;
             }
-            return h2ram;
+            return found;
         }
 
         private bool FindIT8790H2RAM(
           SpecialAddressPort targetAddressPort,
           out ITH2RamUSBDACUP pITH2RamUSBDACManager)
         {
-            bool h2ram = false;
-            ChipModels index = ChipModels.Unknown;
+            bool found = false;
+            ChipModels chipModel = ChipModels.Unknown;
             pITH2RamUSBDACManager = (ITH2RamUSBDACUP)null;
             if ((int)targetAddressPort.AddressPort != 78)
-                return h2ram;
+                return found;
             if ((int)targetAddressPort.DataPort != 79)
-                return h2ram;
+                return found;
             try
             {
                 IT8XXXConfiguration pConfiguration;
-                h2ram = this.RetrieveConfigurationRegistrer4SecondaryEnvironmentController(targetAddressPort, out pConfiguration);
-                if (!h2ram || pConfiguration == null)
-                    return h2ram;
-                index = IT8XXXDecodeRange.AlternateConfiguration(pConfiguration.Global.ChipNumber);
-                if ((ushort)index == (ushort)0 && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
-                    return h2ram;
-                pITH2RamUSBDACManager = (ITH2RamUSBDACUP)new ITH2RamUSBDACUPMMIO(index, pConfiguration.EnvironmentControler.BaseAddress, pConfiguration.SMFI.H2RamBaseAddress, pConfiguration.Global.Version);
-                h2ram = true;
+                found = this.RetrieveConfigurationRegistrer4SecondaryEnvironmentController(targetAddressPort, out pConfiguration);
+                if (!found || pConfiguration == null)
+                    return found;
+                chipModel = IT8XXXDecodeRange.AlternateConfiguration(pConfiguration.Global.ChipNumber);
+                if ((ushort)chipModel == (ushort)0 && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
+                    return found;
+                pITH2RamUSBDACManager = (ITH2RamUSBDACUP)new ITH2RamUSBDACUPMMIO(chipModel, pConfiguration.EnvironmentControler.BaseAddress, pConfiguration.SMFI.H2RamBaseAddress, pConfiguration.Global.Version);
+                found = true;
             }
             catch
             {
-                h2ram = false;
+                found = false;
             }
-            return h2ram;
+            return found;
         }
 
         private bool FindIT8790H2RAM(
           SpecialAddressPort targetAddressPort,
           out ITH2RamSmartFanMultiCurveFanStop pITH2RamSmartFanMultiCurveFanStopManager)
         {
-            bool h2ram = false;
-            ChipModels index = ChipModels.Unknown;
+            bool found = false;
+            ChipModels chipModel = ChipModels.Unknown;
             pITH2RamSmartFanMultiCurveFanStopManager = (ITH2RamSmartFanMultiCurveFanStop)null;
             if ((int)targetAddressPort.AddressPort != 78)
-                return h2ram;
+                return found;
             if ((int)targetAddressPort.DataPort != 79)
-                return h2ram;
+                return found;
             try
             {
                 IT8XXXConfiguration pConfiguration;
-                h2ram = this.RetrieveConfigurationRegistrer4SecondaryEnvironmentController(targetAddressPort, out pConfiguration);
-                if (!h2ram || pConfiguration == null)
-                    return h2ram;
-                index = IT8XXXDecodeRange.AlternateConfiguration(pConfiguration.Global.ChipNumber);
-                if ((ushort)index == (ushort)0 && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
-                    return h2ram;
-                pITH2RamSmartFanMultiCurveFanStopManager = (ITH2RamSmartFanMultiCurveFanStop)new ITH2RamSmartFanMultiCurveMMIOFanStop(index, pConfiguration.EnvironmentControler.BaseAddress, pConfiguration.SMFI.H2RamBaseAddress, pConfiguration.Global.Version);
-                h2ram = true;
+                found = this.RetrieveConfigurationRegistrer4SecondaryEnvironmentController(targetAddressPort, out pConfiguration);
+                if (!found || pConfiguration == null)
+                    return found;
+                chipModel = IT8XXXDecodeRange.AlternateConfiguration(pConfiguration.Global.ChipNumber);
+                if ((ushort)chipModel == (ushort)0 && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
+                    return found;
+                pITH2RamSmartFanMultiCurveFanStopManager = (ITH2RamSmartFanMultiCurveFanStop)new ITH2RamSmartFanMultiCurveMMIOFanStop(chipModel, pConfiguration.EnvironmentControler.BaseAddress, pConfiguration.SMFI.H2RamBaseAddress, pConfiguration.Global.Version);
+                found = true;
             }
             catch
             {
-                h2ram = false;
+                found = false;
             }
-            return h2ram;
+            return found;
         }
 
         /// <summary>
@@ -750,30 +750,30 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
           SpecialAddressPort targetAddressPort,
           out ITH2RamSmartFanMultiCurveBase pITH2RamSmartFanMultiCurveVersion)
         {
-            bool h2ram = false;
-            ChipModels index = ChipModels.Unknown;
+            bool found = false;
+            ChipModels chipModel = ChipModels.Unknown;
             IT8XXXConfiguration pConfiguration = (IT8XXXConfiguration)null;
             pITH2RamSmartFanMultiCurveVersion = (ITH2RamSmartFanMultiCurveBase)null;
             if ((int)targetAddressPort.AddressPort != 78)
-                return h2ram;
+                return found;
             if ((int)targetAddressPort.DataPort != 79)
-                return h2ram;
+                return found;
             try
             {
-                h2ram = this.RetrieveConfigurationRegistrer4SecondaryEnvironmentController(targetAddressPort, out pConfiguration);
-                if (!h2ram || pConfiguration == null)
-                    return h2ram;
-                index = IT8XXXDecodeRange.AlternateConfiguration(pConfiguration.Global.ChipNumber);
-                if ((ushort)index == (ushort)0 && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
-                    return h2ram;
-                pITH2RamSmartFanMultiCurveVersion = (ITH2RamSmartFanMultiCurveBase)new ITH2RamSmartFanMultiCurveMMIOVersion(index, pConfiguration.EnvironmentControler.BaseAddress, pConfiguration.SMFI.H2RamBaseAddress, pConfiguration.Global.Version);
-                h2ram = true;
+                found = this.RetrieveConfigurationRegistrer4SecondaryEnvironmentController(targetAddressPort, out pConfiguration);
+                if (!found || pConfiguration == null)
+                    return found;
+                chipModel = IT8XXXDecodeRange.AlternateConfiguration(pConfiguration.Global.ChipNumber);
+                if ((ushort)chipModel == (ushort)0 && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
+                    return found;
+                pITH2RamSmartFanMultiCurveVersion = (ITH2RamSmartFanMultiCurveBase)new ITH2RamSmartFanMultiCurveMMIOVersion(chipModel, pConfiguration.EnvironmentControler.BaseAddress, pConfiguration.SMFI.H2RamBaseAddress, pConfiguration.Global.Version);
+                found = true;
             }
             catch
             {
-                h2ram = false;
+                found = false;
             }
-            return h2ram;
+            return found;
         }
 
         /// <summary>
@@ -783,28 +783,28 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
           SpecialAddressPort targetAddressPort,
           out ITH2RamVoltageInput pITH2RamVoltageInput)
         {
-            bool h2ram = false;
-            ChipModels index = ChipModels.Unknown;
+            bool found = false;
+            ChipModels chipModel = ChipModels.Unknown;
             pITH2RamVoltageInput = (ITH2RamVoltageInput)null;
             if ((int)targetAddressPort.AddressPort != 78)
-                return h2ram;
+                return found;
             try
             {
                 IT8XXXConfiguration pConfiguration;
-                h2ram = this.RetrieveConfigurationRegistrer4SecondaryEnvironmentController(targetAddressPort, out pConfiguration);
-                if (!h2ram || pConfiguration == null)
-                    return h2ram;
-                index = IT8XXXDecodeRange.AlternateConfiguration(pConfiguration.Global.ChipNumber);
-                if ((ushort)index == (ushort)0 && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
-                    return h2ram;
-                pITH2RamVoltageInput = (ITH2RamVoltageInput)new ITH2RamVoltageInputMMIO(index, pConfiguration.EnvironmentControler.BaseAddress, pConfiguration.SMFI.H2RamBaseAddress, pConfiguration.Global.Version);
-                h2ram = true;
+                found = this.RetrieveConfigurationRegistrer4SecondaryEnvironmentController(targetAddressPort, out pConfiguration);
+                if (!found || pConfiguration == null)
+                    return found;
+                chipModel = IT8XXXDecodeRange.AlternateConfiguration(pConfiguration.Global.ChipNumber);
+                if ((ushort)chipModel == (ushort)0 && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
+                    return found;
+                pITH2RamVoltageInput = (ITH2RamVoltageInput)new ITH2RamVoltageInputMMIO(chipModel, pConfiguration.EnvironmentControler.BaseAddress, pConfiguration.SMFI.H2RamBaseAddress, pConfiguration.Global.Version);
+                found = true;
             }
             catch
             {
-                h2ram = false;
+                found = false;
             }
-            return h2ram;
+            return found;
         }
 
         /// <summary>
