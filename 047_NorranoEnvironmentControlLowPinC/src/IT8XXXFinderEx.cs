@@ -432,7 +432,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                 // no model, so an absent or floating chip still reaches the switch below, where no
                 // case matches, and the method returns false. Only a nonzero, non-all-ones number
                 // that decodes to no model returns early, also reporting false.
-                if ((ushort)chipModel == (ushort)0 && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
+                if (chipModel == ChipModels.Unknown && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
                     return false;
                 switch (chipModel)
                 {
@@ -510,7 +510,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                 // A zero or all-ones chip number is let through even when the decode gives no
                 // model, so an object is still built here with the unknown model and the method
                 // reports true. Only a real but unknown chip number stops it.
-                if ((ushort)chipModel == (ushort)0 && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
+                if (chipModel == ChipModels.Unknown && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
                     return found;
                 // The built object is wired to both the environment-controller base and the SMFI
                 // H2RAM base taken from the same configuration read.
@@ -542,7 +542,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                 if (!found || pConfiguration == null)
                     return found;
                 chipModel = IT8XXXDecodeRange.AlternateConfiguration(pConfiguration.Global.ChipNumber);
-                if ((ushort)chipModel == (ushort)0 && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
+                if (chipModel == ChipModels.Unknown && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
                     return found;
                 pEnvironmentController = (ITH2RamSmartFanMultiCurveV0002)new ITH2RamSmartFanMultiCurveMMIOV0002(chipModel, pConfiguration.EnvironmentControler.BaseAddress, pConfiguration.SMFI.H2RamBaseAddress, pConfiguration.Global.Version);
                 found = true;
@@ -572,7 +572,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                 if (!found || pConfiguration == null)
                     return found;
                 chipModel = IT8XXXDecodeRange.AlternateConfiguration(pConfiguration.Global.ChipNumber);
-                if ((ushort)chipModel == (ushort)0 && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
+                if (chipModel == ChipModels.Unknown && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
                     return found;
                 pEnvironmentController = (ITH2RamSmartFanMultiCurveV0004)new ITH2RamSmartFanMultiCurveMMIOV0004(chipModel, pConfiguration.EnvironmentControler.BaseAddress, pConfiguration.SMFI.H2RamBaseAddress, pConfiguration.Global.Version);
                 found = true;
@@ -602,7 +602,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                 if (!found || pConfiguration == null)
                     return found;
                 chipModel = IT8XXXDecodeRange.AlternateConfiguration(pConfiguration.Global.ChipNumber);
-                if ((ushort)chipModel == (ushort)0 && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
+                if (chipModel == ChipModels.Unknown && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
                     return found;
                 pColorController = new ITH2RamColorControl(chipModel, pConfiguration.SMFI.H2RamBaseAddress, pConfiguration.Global.Version);
                 found = true;
@@ -628,7 +628,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                 if (!found || pConfiguration == null)
                     return found;
                 chipModel = IT8XXXDecodeRange.AlternateConfiguration(pConfiguration.Global.ChipNumber);
-                if ((ushort)chipModel == (ushort)0 && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
+                if (chipModel == ChipModels.Unknown && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
                     return found;
                 // Only IT8795E gets its own PMBus class, and IT8791E and IT8790F share the MMIO
                 // one. Other models leave the manager null and return false.
@@ -670,7 +670,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                 if (!found || pConfiguration == null)
                     return found;
                 chipModel = IT8XXXDecodeRange.AlternateConfiguration(pConfiguration.Global.ChipNumber);
-                if ((ushort)chipModel == (ushort)0 && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
+                if (chipModel == ChipModels.Unknown && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
                     return found;
                 pITH2RamHighAmpFanHeaderManager = (ITH2RamHighAmperageFanHeader)new ITH2RamHighAmperageFanHeaderMMIO(chipModel, pConfiguration.EnvironmentControler.BaseAddress, pConfiguration.SMFI.H2RamBaseAddress, pConfiguration.Global.Version);
                 found = true;
@@ -700,7 +700,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                 if (!found || pConfiguration == null)
                     return found;
                 chipModel = IT8XXXDecodeRange.AlternateConfiguration(pConfiguration.Global.ChipNumber);
-                if ((ushort)chipModel == (ushort)0 && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
+                if (chipModel == ChipModels.Unknown && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
                     return found;
                 pITH2RamUSBDACManager = (ITH2RamUSBDACUP)new ITH2RamUSBDACUPMMIO(chipModel, pConfiguration.EnvironmentControler.BaseAddress, pConfiguration.SMFI.H2RamBaseAddress, pConfiguration.Global.Version);
                 found = true;
@@ -730,7 +730,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                 if (!found || pConfiguration == null)
                     return found;
                 chipModel = IT8XXXDecodeRange.AlternateConfiguration(pConfiguration.Global.ChipNumber);
-                if ((ushort)chipModel == (ushort)0 && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
+                if (chipModel == ChipModels.Unknown && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
                     return found;
                 pITH2RamSmartFanMultiCurveFanStopManager = (ITH2RamSmartFanMultiCurveFanStop)new ITH2RamSmartFanMultiCurveMMIOFanStop(chipModel, pConfiguration.EnvironmentControler.BaseAddress, pConfiguration.SMFI.H2RamBaseAddress, pConfiguration.Global.Version);
                 found = true;
@@ -764,7 +764,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                 if (!found || pConfiguration == null)
                     return found;
                 chipModel = IT8XXXDecodeRange.AlternateConfiguration(pConfiguration.Global.ChipNumber);
-                if ((ushort)chipModel == (ushort)0 && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
+                if (chipModel == ChipModels.Unknown && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
                     return found;
                 pITH2RamSmartFanMultiCurveVersion = (ITH2RamSmartFanMultiCurveBase)new ITH2RamSmartFanMultiCurveMMIOVersion(chipModel, pConfiguration.EnvironmentControler.BaseAddress, pConfiguration.SMFI.H2RamBaseAddress, pConfiguration.Global.Version);
                 found = true;
@@ -795,7 +795,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                 if (!found || pConfiguration == null)
                     return found;
                 chipModel = IT8XXXDecodeRange.AlternateConfiguration(pConfiguration.Global.ChipNumber);
-                if ((ushort)chipModel == (ushort)0 && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
+                if (chipModel == ChipModels.Unknown && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
                     return found;
                 pITH2RamVoltageInput = (ITH2RamVoltageInput)new ITH2RamVoltageInputMMIO(chipModel, pConfiguration.EnvironmentControler.BaseAddress, pConfiguration.SMFI.H2RamBaseAddress, pConfiguration.Global.Version);
                 found = true;
