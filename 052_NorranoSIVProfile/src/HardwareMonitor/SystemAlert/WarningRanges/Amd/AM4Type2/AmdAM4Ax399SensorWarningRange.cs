@@ -28,8 +28,8 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Amd.AM4T
       this.FanCount = 0;
       this.PowerConsumptionCount = 0;
       this.VoltageCount = 0;
-      // num2 is the upper bound: one rail per AmdAM4Ax399VoltageTypes name.
-      int num2 = Enum.GetNames(typeof (AmdAM4Ax399VoltageTypes)).Length;
+      // voltageTypeCount is the upper bound: one rail per AmdAM4Ax399VoltageTypes name.
+      int voltageTypeCount = Enum.GetNames(typeof (AmdAM4Ax399VoltageTypes)).Length;
       // Only values above 65535 are parsed as a board group number; smaller values keep the full
       // rail count.
       if (motherboardGroupNumber > (ulong) ushort.MaxValue)
@@ -37,13 +37,13 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Amd.AM4T
         MotherboardGroupBasicParser.ToDescription(motherboardGroupNumber, out descriptionTable);
         // A description count of zero, or one larger than the enum, falls back to all rails;
         // otherwise, for example, a count of 7 reports 7 of the enum's rails.
-        if (descriptionTable.VoltageInputCount == 0 || descriptionTable.VoltageInputCount > num2)
-          this.VoltageCount = num2;
+        if (descriptionTable.VoltageInputCount == 0 || descriptionTable.VoltageInputCount > voltageTypeCount)
+          this.VoltageCount = voltageTypeCount;
         else
           this.VoltageCount = descriptionTable.VoltageInputCount;
       }
       else
-        this.VoltageCount = num2;
+        this.VoltageCount = voltageTypeCount;
     }
 
     public int VoltageCount { get; protected set; }
