@@ -14,8 +14,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Amd.AM4
     {
       // One voltage rail per name in AmdAM4VoltageTypes, so adding an enum member without a
       // matching switch case still raises this count while the list comes back one entry short.
-      int num = Enum.GetNames(typeof (AmdAM4VoltageTypes)).Length;
-      this.VoltageCount = num;
+      this.VoltageCount = Enum.GetNames(typeof (AmdAM4VoltageTypes)).Length;
       this.FrequencyCount = 0;
       this.TemperatureCount = 0;
       this.FanCount = 0;
