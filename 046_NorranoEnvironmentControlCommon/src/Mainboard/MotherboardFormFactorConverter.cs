@@ -513,8 +513,8 @@ namespace Norrano.EnvironmentControl.Common.Mainboard
 			// gets MicroATX or ATX here.
 			MotherboardGroupIdentificationBasicDescription currentBasicGroupIdentificationDescription = null;
 			uint signature = 0u;
-			IntelCodeNames intelCodeName = (IntelCodeNames)0;
-			IntelSocketTypes intelSocketType = (IntelSocketTypes)0;
+			IntelCodeNames intelCodeName = IntelCodeNames.Unknown;
+			IntelSocketTypes intelSocketType = IntelSocketTypes.Unknown;
 			pCurrentGroupIdentificationDescription = null;
 			pCurrentFormFactor = MotherboardFormFactors.ATX;
 
@@ -572,8 +572,8 @@ namespace Norrano.EnvironmentControl.Common.Mainboard
 			// the processor parser and the fallback thresholds.
 			MotherboardGroupIdentificationBasicDescription currentBasicGroupIdentificationDescription = null;
 			uint signature = 0u;
-			AmdCodeNames amdCodeName = (AmdCodeNames)0;
-			AmdSocketTypes amdSocketType = (AmdSocketTypes)0;
+			AmdCodeNames amdCodeName = AmdCodeNames.Unknown;
+			AmdSocketTypes amdSocketType = AmdSocketTypes.Unknown;
 			pCurrentGroupIdentificationDescription = null;
 			pCurrentFormFactor = MotherboardFormFactors.ATX;
 
@@ -669,8 +669,8 @@ namespace Norrano.EnvironmentControl.Common.Mainboard
 			var processorVendors = ProcessorVendors.Intel;
 			// The outputs are preset so they hold defined values before the parser calls.
 			pSignature = 0u;
-			pCodeName = (IntelCodeNames)0;
-			pSocketType = (IntelSocketTypes)0;
+			pCodeName = IntelCodeNames.Unknown;
+			pSocketType = IntelSocketTypes.Unknown;
 
 			ProcessorInterpretor.GetManuature(out processorVendors, out pSignature);
 
@@ -689,8 +689,8 @@ namespace Norrano.EnvironmentControl.Common.Mainboard
 		{
 			var processorVendors = ProcessorVendors.Intel;
 			pSignature = 0u;
-			pCodeName = (AmdCodeNames)0;
-			pSocketType = (AmdSocketTypes)0;
+			pCodeName = AmdCodeNames.Unknown;
+			pSocketType = AmdSocketTypes.Unknown;
 
 			ProcessorInterpretor.GetManuature(out processorVendors, out pSignature);
 

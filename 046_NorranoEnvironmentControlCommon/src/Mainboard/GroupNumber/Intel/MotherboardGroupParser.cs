@@ -124,7 +124,7 @@ namespace Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel
 		public static void GetDescription(UInt64 targetGroupNumber, out MotherboardGroupIdentificationDescription pNewDescription)
 		{
 			var codeID = 0u;
-            var cpuCodeName = (IntelCodeNames)0;
+            var cpuCodeName = IntelCodeNames.Unknown;
             var socketType = IntelSocketTypes.Unknown;
 
 			MotherboardGroupParser.RetrieveProcessorCodeName(out codeID, out cpuCodeName, out socketType);
@@ -145,7 +145,7 @@ namespace Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel
 			MotherboardGroupIdentificationBasicDescription motherboardGroupIdentificationBasicDescription = null;
 
 			var codeID = 0u;
-			var cpuCodeName = (IntelCodeNames)0;
+			var cpuCodeName = IntelCodeNames.Unknown;
 			var socketType = IntelSocketTypes.Unknown;
 
 			pNewDescription = null;
@@ -180,7 +180,7 @@ namespace Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel
 
 				// Either argument left at its default means the caller gave no processor, so it is
 				// read from the machine.
-				if (targetProcessorCodeName == (IntelCodeNames)0 || targetProcessorSocketType == IntelSocketTypes.Unknown)
+				if (targetProcessorCodeName == IntelCodeNames.Unknown || targetProcessorSocketType == IntelSocketTypes.Unknown)
 				{
 					MotherboardGroupParser.RetrieveProcessorCodeName(
 						pSignature: out codeID,
@@ -296,7 +296,7 @@ namespace Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel
 			var manufacture = ProcessorVendors.Unknown;
 
 			pSignature = 0;
-			pCodeName = (IntelCodeNames)0;
+			pCodeName = IntelCodeNames.Unknown;
 			pSocketType = IntelSocketTypes.Unknown;
 
 			ProcessorInterpretor.GetManuature(out manufacture, out pSignature);
