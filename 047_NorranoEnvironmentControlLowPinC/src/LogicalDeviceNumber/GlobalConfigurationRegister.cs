@@ -15,7 +15,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.LogicalDeviceNumber
         /// <summary>
         /// Uses ports 0x2E/0x2F and chip model 0.
         /// </summary>
-        public GlobalConfigurationRegister() : this((ChipModels)0x00, 0x2E, 0x2F)
+        public GlobalConfigurationRegister() : this(ChipModels.Unknown, 0x2E, 0x2F)
         {
         }
 

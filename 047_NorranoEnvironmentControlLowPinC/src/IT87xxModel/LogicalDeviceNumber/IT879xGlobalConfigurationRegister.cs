@@ -15,7 +15,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.LogicalDeviceNu
         protected const byte IT87_EXTENDED2_MULTI_FUNCTION_PIN_SELECTION_REGISTER = 0x2C;
 
         public IT879xGlobalConfigurationRegister()
-            : this((ChipModels)0, 0x4E, 0x4F)
+            : this(ChipModels.Unknown, 0x4E, 0x4F)
         {
 
         }

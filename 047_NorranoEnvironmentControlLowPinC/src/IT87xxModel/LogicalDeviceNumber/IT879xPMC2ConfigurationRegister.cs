@@ -18,7 +18,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.LogicalDeviceNu
         /// By default this targets the secondary configuration ports 0x4E/0x4F with chip model 0.
         /// </summary>
         public IT879xPMC2ConfigurationRegister()
-            : this((ChipModels)0, 0x4E, 0x4F)
+            : this(ChipModels.Unknown, 0x4E, 0x4F)
         {
 
         }
