@@ -65,7 +65,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                 // 0xFFFF; any other unmatched number stops the lookup here.
                 chipModel = IT8XXXDecodeRange.AlternateConfiguration(tempConfiguration.Global.ChipNumber);
 
-                if ((0 == (ushort)chipModel) && (0 != tempConfiguration.Global.ChipNumber) && 0xffff != tempConfiguration.Global.ChipNumber)
+                if ((ChipModels.Unknown == chipModel) && (0 != tempConfiguration.Global.ChipNumber) && 0xffff != tempConfiguration.Global.ChipNumber)
                 {
                     return;
                 }
@@ -120,7 +120,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
 
                 chipModel = IT8XXXDecodeRange.AlternateConfiguration(tempConfiguration.Global.ChipNumber);
 
-                if ((0 == (ushort)chipModel) && (0 != tempConfiguration.Global.ChipNumber) && 0xffff != tempConfiguration.Global.ChipNumber)
+                if ((ChipModels.Unknown == chipModel) && (0 != tempConfiguration.Global.ChipNumber) && 0xffff != tempConfiguration.Global.ChipNumber)
                 {
                     return;
                 }
@@ -472,7 +472,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
             // and 0xFFFF.
             chipModel = IT8XXXDecodeRange.AlternateConfiguration(tempConfiguration.Global.ChipNumber);
 
-            if ((0 == (ushort)chipModel) && (0 != tempConfiguration.Global.ChipNumber) && 0xffff != tempConfiguration.Global.ChipNumber)
+            if ((ChipModels.Unknown == chipModel) && (0 != tempConfiguration.Global.ChipNumber) && 0xffff != tempConfiguration.Global.ChipNumber)
             {
                 return;
             }
@@ -537,7 +537,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
 
             chipModel = IT8XXXDecodeRange.AlternateConfiguration(tempConfiguration.Global.ChipNumber);
 
-            if ((0 == (ushort)chipModel) && (0 != tempConfiguration.Global.ChipNumber) && 0xffff != tempConfiguration.Global.ChipNumber)
+            if ((ChipModels.Unknown == chipModel) && (0 != tempConfiguration.Global.ChipNumber) && 0xffff != tempConfiguration.Global.ChipNumber)
             {
                 return;
             }
@@ -601,7 +601,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
 
             chipModel = IT8XXXDecodeRange.AlternateConfiguration(tempConfiguration.Global.ChipNumber);
 
-            if ((0 == (ushort)chipModel) && (0 != tempConfiguration.Global.ChipNumber) && 0xffff != tempConfiguration.Global.ChipNumber)
+            if ((ChipModels.Unknown == chipModel) && (0 != tempConfiguration.Global.ChipNumber) && 0xffff != tempConfiguration.Global.ChipNumber)
             {
                 return;
             }
@@ -706,7 +706,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
 
             chipModel = IT8XXXDecodeRange.AlternateConfiguration(tempConfiguration.Global.ChipNumber);
 
-            if ((0 == (ushort)chipModel) && (0 != tempConfiguration.Global.ChipNumber) && 0xffff != tempConfiguration.Global.ChipNumber)
+            if ((ChipModels.Unknown == chipModel) && (0 != tempConfiguration.Global.ChipNumber) && 0xffff != tempConfiguration.Global.ChipNumber)
             {
                 return;
             }
@@ -798,7 +798,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
 
             var chipModel = IT8XXXDecodeRange.AlternateConfiguration(tempConfig.Global.ChipNumber);
 
-            if ((ushort)chipModel == 0 && tempConfig.Global.ChipNumber != 0 && tempConfig.Global.ChipNumber != 0xFFFF)
+            if (chipModel == ChipModels.Unknown && tempConfig.Global.ChipNumber != 0 && tempConfig.Global.ChipNumber != 0xFFFF)
             {
                 return false;
             }
