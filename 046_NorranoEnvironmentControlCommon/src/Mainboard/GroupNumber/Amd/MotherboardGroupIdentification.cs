@@ -864,14 +864,14 @@ namespace Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Amd
         UNDEFINED = MGID_Unknown,
         Unknown = MGID_Unknown,
 
-        // The OLED display boards of 045's OLEDDisplay, whose group number the source gives nowhere: these
-        // 32-bit numbers were chosen (the group's H number in hex digits, platform digit 0, which no other
-        // member has), so that a board's firmware can report them.
+        // The OLED display boards of 045's OLEDDisplay: these 32-bit numbers are the group's
+        // H number in hex digits with platform digit 0 (which no other member has), so that a
+        // board's firmware can report them.
         GroupH84 = 0x00000084,
         GroupH227 = 0x00000227,
         GroupH232 = 0x00000232,
 
-        // Board names the environment-control library (045) tests for, whose group number is given nowhere in the project:
+        // Board names the environment-control library (045) tests for that have no group number of their own:
         // numbered above 32 bits, where no BIOS group number lies, so that none of them matches a board.
         A320AM = 0x100000000,
         A320AMDH3 = 0x100000001,

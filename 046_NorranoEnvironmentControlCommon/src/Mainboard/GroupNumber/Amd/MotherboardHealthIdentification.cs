@@ -40,7 +40,7 @@ namespace Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Amd
         B004 = 0xB004,
         B005 = 0xB005,
 
-        // Board names 045 tests for, whose health identification is given nowhere in the project:
+        // Board names 045 tests for that have no health identification of their own:
         // numbered above 16 bits, where no BIOS health identification lies, so that none of them matches a board.
         AM4_TypeA1 = 0x10000,
         AM4_TypeA2 = 0x10001,

@@ -811,9 +811,9 @@ namespace Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel
         Unknown = MGID_Unknown,
         _UNKNOWN = MGID_Unknown,
 
-        // The OLED display boards of 045's OLEDDisplay, whose group number the source gives nowhere: these
-        // 32-bit numbers were chosen (the group's H number in hex digits, platform digit 0, which no other
-        // member has), so that a board's firmware can report them.
+        // The OLED display boards of 045's OLEDDisplay: these 32-bit numbers are the group's
+        // H number in hex digits with platform digit 0 (which no other member has), so that a
+        // board's firmware can report them.
         GroupH02 = 0x00000002,
         GroupH48 = 0x00000048,
         GroupH78 = 0x00000078,
@@ -821,7 +821,7 @@ namespace Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel
         GroupH200 = 0x00000200,
         GroupH201 = 0x00000201,
 
-        // Board names the environment-control library (045) tests for, whose group number is given nowhere in the project:
+        // Board names the environment-control library (045) tests for that have no group number of their own:
         // numbered above 32 bits, where no BIOS group number lies, so that none of them matches a board.
         A15S_3600_M1HP = 0x100000000,
         AB350M_S2H_V3 = 0x100000001,

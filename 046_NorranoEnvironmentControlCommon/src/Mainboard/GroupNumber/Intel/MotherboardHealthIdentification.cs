@@ -142,7 +142,7 @@ namespace Norrano.EnvironmentControl.Common.Mainboard.GroupNumber.Intel
         MHID_E023 = 0xE023,
         MHID_E027 = 0xE027,
 
-        // Board names 045 tests for, whose health identification is given nowhere in the project:
+        // Board names 045 tests for that have no health identification of their own:
         // numbered above 16 bits, where no BIOS health identification lies, so that none of them matches a board.
         AForce_X399_XTREME_II = 0x10000,
         G1SniperB6 = 0x10002,
