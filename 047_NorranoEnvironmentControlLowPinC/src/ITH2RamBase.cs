@@ -41,8 +41,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
         public bool Supported { get { return this.IsSupported; } protected set { this.IsSupported = value; } }
         public string MutexName { get { return this.H2RAMBaseAddressSet.MutexName; } protected set { this.H2RAMBaseAddressSet.MutexName = value; } }
 
-        // Moved from 045's older copy of this class (LowPinCount/ITE/ITH2RamBase.Impl.cs), for the
-        // H2RAM classes of 045 that set them (ITH2RamAudioJack).
+        // Port and address values that the H2RAM classes of 045 set (ITH2RamAudioJack).
         public ushort BaseAddress { get; protected set; }
         public ushort AddressRegister { get; protected set; }
         public ushort DataRegister { get; protected set; }
