@@ -35,7 +35,7 @@ namespace Driver_Lib
         {
             Scan_Info = new InvokeBDRinfo._Scan_Info();
             Driver_Info = new InvokeBDRinfo._Driver_Info();
-            pnt = (IntPtr)InvokeBDRinfo.BDR_Fun(0, (IntPtr)0, 0);
+            pnt = InvokeBDRinfo.BDR_Fun(0, (IntPtr)0, 0);
             Scan_Info = (InvokeBDRinfo._Scan_Info)Marshal.PtrToStructure(pnt, typeof(InvokeBDRinfo._Scan_Info));
         }
         //---------------------------------------------------------------------------------------
