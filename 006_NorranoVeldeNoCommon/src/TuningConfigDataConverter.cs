@@ -441,7 +441,7 @@ namespace Norrano.VeldeNo.Common
             {
                 if (current.BaseValue != current.MaximumValue || current.BaseValue != 0u)
                 {
-                    precision = (float)((current.Precision == 0u) ? 1u : current.Precision);
+                    precision = (current.Precision == 0u) ? 1u : current.Precision;
                     if (current.Increment == 0u || current.BaseValue == current.MaximumValue)
                     {
                         optionValue = 0f;
@@ -778,7 +778,7 @@ namespace Norrano.VeldeNo.Common
                 {
                     // A precision of zero is treated as 1 to avoid dividing by zero; a precision
                     // of 10 turns a raw 1234 into 123.4.
-                    precision = (float)((current.Precision == 0u) ? 1u : current.Precision);
+                    precision = (current.Precision == 0u) ? 1u : current.Precision;
                     // The flags make current, active and default convert only once, using the
                     // precision of the first range that is not skipped.
                     if (!isCurrentValueConverted)
@@ -970,7 +970,7 @@ namespace Norrano.VeldeNo.Common
             {
                 if (current.BaseValue != current.MaximumValue || current.BaseValue != 0u)
                 {
-                    precision = (float)((current.Precision == 0u) ? 1u : current.Precision);
+                    precision = (current.Precision == 0u) ? 1u : current.Precision;
                     if (!isCurrentValueConverted)
                     {
                         // The subtraction is unsigned, so a value below the base wraps to a large
@@ -1159,7 +1159,7 @@ namespace Norrano.VeldeNo.Common
             {
                 if (current.BaseValue != current.MaximumValue || current.BaseValue != 0u)
                 {
-                    precision = (float)((current.Precision == 0u) ? 1u : current.Precision);
+                    precision = (current.Precision == 0u) ? 1u : current.Precision;
                     if (!isCurrentValueConverted)
                     {
                         currentValue = 0f;
@@ -1327,7 +1327,7 @@ namespace Norrano.VeldeNo.Common
             {
                 if (current.BaseValue != current.MaximumValue || current.BaseValue != 0u)
                 {
-                    precision = (float)((current.Precision == 0u) ? 1u : current.Precision);
+                    precision = (current.Precision == 0u) ? 1u : current.Precision;
                     if (!isCurrentValueConverted)
                     {
                         currentValue = 0f;
