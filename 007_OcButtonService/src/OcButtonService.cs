@@ -1134,17 +1134,17 @@ namespace OcButtonService
                 {
                     return;
                 }
-                currentBaseClock = Norrano.Maths.BasicMath.Division(currentBaseClockValue.CurrentValue, (float)currentBaseClockValue.ValueRanges[0].Precision);
+                currentBaseClock = Norrano.Maths.BasicMath.Division(currentBaseClockValue.CurrentValue, currentBaseClockValue.ValueRanges[0].Precision);
                 if (0 == currentBaseClock)
                 {
                     return;
                 }
-                minimumBaseClock = Norrano.Maths.BasicMath.Division(currentBaseClockValue.ValueRanges[0].BaseValue, (float)currentBaseClockValue.ValueRanges[0].Precision);
+                minimumBaseClock = Norrano.Maths.BasicMath.Division(currentBaseClockValue.ValueRanges[0].BaseValue, currentBaseClockValue.ValueRanges[0].Precision);
                 if(0 == minimumBaseClock)
                 {
                     return;
                 }
-                maximumBaseClock = Norrano.Maths.BasicMath.Division(currentBaseClockValue.ValueRanges[0].MaximumValue, (float)currentBaseClockValue.ValueRanges[0].Precision);
+                maximumBaseClock = Norrano.Maths.BasicMath.Division(currentBaseClockValue.ValueRanges[0].MaximumValue, currentBaseClockValue.ValueRanges[0].Precision);
                 if(0 == maximumBaseClock)
                 {
                     return;

@@ -38,11 +38,11 @@ namespace OcButtonService.Utilities
 
 			if (bEnableDelay)
 			{
-				uiEnableDelay = (uint) 1;
+				uiEnableDelay = 1;
 			}
 			else
 			{
-				uiEnableDelay = (uint) 0;
+				uiEnableDelay = 0;
 			}
 
 			m_registryKeyManager.WriteDwordValue(BaseKey, Subkey, REG_VALUE_NAME_DELAY_ON_START, uiEnableDelay);
