@@ -92,7 +92,7 @@ namespace Norrano.Engine.GraphicsCard.Amd
 
                 try
                 {
-                    nAdapterID = ((IAmdRadeonGraphics)this.m_controlWrapper).AdapterID;
+                    nAdapterID = m_controlWrapper.AdapterID;
                 }
                 catch
                 {
@@ -119,7 +119,7 @@ namespace Norrano.Engine.GraphicsCard.Amd
 
                 try
                 {
-                    isCrosssfireXSupported = ((IAmdRadeonGraphics)this.m_controlWrapper).CrossfireXSupported;
+                    isCrosssfireXSupported = m_controlWrapper.CrossfireXSupported;
                 }
                 catch
                 {
@@ -145,7 +145,7 @@ namespace Norrano.Engine.GraphicsCard.Amd
 
                 try
                 {
-                    isCrossfireXEnabled = ((IAmdRadeonGraphics)this.m_controlWrapper).CrossfireXEnabled;
+                    isCrossfireXEnabled = m_controlWrapper.CrossfireXEnabled;
                 }
                 catch
                 {
@@ -171,7 +171,7 @@ namespace Norrano.Engine.GraphicsCard.Amd
 
                 try
                 {
-                    isCrossfireXMasterAdapter = ((IAmdRadeonGraphics)this.m_controlWrapper).CrossfireXMasterAdapter;
+                    isCrossfireXMasterAdapter = m_controlWrapper.CrossfireXMasterAdapter;
                 }
                 catch
                 {
@@ -198,7 +198,7 @@ namespace Norrano.Engine.GraphicsCard.Amd
 
                 try
                 {
-                    isSupported = ((IAmdRadeonGraphics)this.m_controlWrapper).OverdriveSupported;
+                    isSupported = m_controlWrapper.OverdriveSupported;
                 }
                 catch
                 {
@@ -225,7 +225,7 @@ namespace Norrano.Engine.GraphicsCard.Amd
 
                 try
                 {
-                    isEnabled = ((IAmdRadeonGraphics)this.m_controlWrapper).OverdriveEnabled;
+                    isEnabled = m_controlWrapper.OverdriveEnabled;
                 }
                 catch
                 {
@@ -258,7 +258,7 @@ namespace Norrano.Engine.GraphicsCard.Amd
 
                 try
                 {
-                    nOverdriveVersion = ((IAmdRadeonGraphics)this.m_controlWrapper).OverdriveVersion;
+                    nOverdriveVersion = m_controlWrapper.OverdriveVersion;
                 }
                 catch
                 {
@@ -285,7 +285,7 @@ namespace Norrano.Engine.GraphicsCard.Amd
                 return;
             }
 
-            ((IAmdRadeonGraphics)this.m_controlWrapper).GetClockInfo(ref pAdapterClockInfo);
+            m_controlWrapper.GetClockInfo(ref pAdapterClockInfo);
         }
 
         /// <summary>
@@ -309,7 +309,7 @@ namespace Norrano.Engine.GraphicsCard.Amd
                 return;
             }
 
-            ((IAmdRadeonGraphics)this.m_controlWrapper).SetClock(engineClock, memoryClock);
+            m_controlWrapper.SetClock(engineClock, memoryClock);
         }
 
         /// <summary>
@@ -330,7 +330,7 @@ namespace Norrano.Engine.GraphicsCard.Amd
                 return false;
             }
 
-            return ((IAmdRadeonGraphics)this.m_controlWrapper).IsPowerControlSupported();
+            return m_controlWrapper.IsPowerControlSupported();
         }
 
         /// <summary>
@@ -349,7 +349,7 @@ namespace Norrano.Engine.GraphicsCard.Amd
                 return;
             }
 
-            ((IAmdRadeonGraphics)this.m_controlWrapper).GetPowerControlInfo(ref pPowerControlInfo);
+            m_controlWrapper.GetPowerControlInfo(ref pPowerControlInfo);
         }
 
         /// <summary>
@@ -370,7 +370,7 @@ namespace Norrano.Engine.GraphicsCard.Amd
                 return;
             }
 
-            ((IAmdRadeonGraphics)this.m_controlWrapper).SetPowerControl(newValue);
+            m_controlWrapper.SetPowerControl(newValue);
         }
 
         /// <summary>
@@ -389,7 +389,7 @@ namespace Norrano.Engine.GraphicsCard.Amd
                 return;
             }
 
-            ((IAmdRadeonGraphics)this.m_controlWrapper).GetTemperature(ref pCurrentTemperature);
+            m_controlWrapper.GetTemperature(ref pCurrentTemperature);
         }
 
         /// <summary>
@@ -408,7 +408,7 @@ namespace Norrano.Engine.GraphicsCard.Amd
                 return;
             }
 
-            ((IAmdRadeonGraphics)this.m_controlWrapper).GetCurrentActivity(ref pGraphicsPMActivity);
+            m_controlWrapper.GetCurrentActivity(ref pGraphicsPMActivity);
         }
 
         /// <summary>
@@ -427,7 +427,7 @@ namespace Norrano.Engine.GraphicsCard.Amd
                 return;
             }
 
-            ((IAmdRadeonGraphics)this.m_controlWrapper).GetFanSpeedInfo(ref pFanSpeedInfo);
+            m_controlWrapper.GetFanSpeedInfo(ref pFanSpeedInfo);
         }
 
         /// <summary>
@@ -448,7 +448,7 @@ namespace Norrano.Engine.GraphicsCard.Amd
                 return;
             }
 
-            ((IAmdRadeonGraphics)this.m_controlWrapper).GetFanSpeed(ref pFanSpeed, ref pbFanCtrlFlagUserDefinedSpeed, bSpeedTypeRpm);
+            m_controlWrapper.GetFanSpeed(ref pFanSpeed, ref pbFanCtrlFlagUserDefinedSpeed, bSpeedTypeRpm);
         }
 
         /// <summary>
@@ -470,7 +470,7 @@ namespace Norrano.Engine.GraphicsCard.Amd
                 return;
             }
 
-            ((IAmdRadeonGraphics)this.m_controlWrapper).GetFanSpeed(ref pFanSpeed, ref pFanSpeedType);
+            m_controlWrapper.GetFanSpeed(ref pFanSpeed, ref pFanSpeedType);
         }
 
         /// <summary>
@@ -489,7 +489,7 @@ namespace Norrano.Engine.GraphicsCard.Amd
                 return;
             }
 
-            ((IAmdRadeonGraphics)this.m_controlWrapper).SetFanSpeed(workloadPercetage);
+            m_controlWrapper.SetFanSpeed(workloadPercetage);
         }
 
         /// <summary>
@@ -507,7 +507,7 @@ namespace Norrano.Engine.GraphicsCard.Amd
                 return;
             }
 
-            ((IAmdRadeonGraphics)this.m_controlWrapper).SetFanSpeedToDefault();
+            m_controlWrapper.SetFanSpeedToDefault();
         }
 
         /// <summary>
@@ -526,7 +526,7 @@ namespace Norrano.Engine.GraphicsCard.Amd
                 return;
             }
 
-            ((IAmdRadeonGraphics)this.m_controlWrapper).GetAdaptLink(ref pAdaptLinkTable);
+            m_controlWrapper.GetAdaptLink(ref pAdaptLinkTable);
         }
 
         /// <summary>
@@ -548,7 +548,7 @@ namespace Norrano.Engine.GraphicsCard.Amd
                 return;
             }
 
-            ((IAmdRadeonGraphics)this.m_controlWrapper).GetTitle(tunningFeature, ref pDisplayText);
+            m_controlWrapper.GetTitle(tunningFeature, ref pDisplayText);
         }
 
         /// <summary>
@@ -570,7 +570,7 @@ namespace Norrano.Engine.GraphicsCard.Amd
                 return;
             }
 
-            ((IAmdRadeonGraphics)this.m_controlWrapper).GetTitle(hardwareMonitorType, ref pDisplayText);
+            m_controlWrapper.GetTitle(hardwareMonitorType, ref pDisplayText);
         }
 
         /// <summary>
@@ -589,7 +589,7 @@ namespace Norrano.Engine.GraphicsCard.Amd
 
                 try
                 {
-                    vendor = ((IGraphicsHardware)this.m_controlWrapper).Vendor;
+                    vendor = m_controlWrapper.Vendor;
                 }
                 catch
                 {
@@ -616,7 +616,7 @@ namespace Norrano.Engine.GraphicsCard.Amd
 
                 try
                 {
-                    productName = ((IGraphicsHardware)this.m_controlWrapper).ProductName;
+                    productName = m_controlWrapper.ProductName;
                 }
                 catch
                 {
@@ -642,7 +642,7 @@ namespace Norrano.Engine.GraphicsCard.Amd
 
                 try
                 {
-                    adapterIndex = ((IGraphicsHardware)this.m_controlWrapper).AdapterIndex;
+                    adapterIndex = m_controlWrapper.AdapterIndex;
                 }
                 catch
                 {
@@ -669,7 +669,7 @@ namespace Norrano.Engine.GraphicsCard.Amd
 
                 try
                 {
-                    busNumber = ((IGraphicsHardware)this.m_controlWrapper).BusNumber;
+                    busNumber = m_controlWrapper.BusNumber;
                 }
                 catch
                 {
@@ -696,7 +696,7 @@ namespace Norrano.Engine.GraphicsCard.Amd
 
                 try
                 {
-                    deviceNumber = ((IGraphicsHardware)this.m_controlWrapper).DeviceNumber;
+                    deviceNumber = m_controlWrapper.DeviceNumber;
                 }
                 catch
                 {
@@ -723,7 +723,7 @@ namespace Norrano.Engine.GraphicsCard.Amd
 
                 try
                 {
-                    functionNumber = ((IGraphicsHardware)this.m_controlWrapper).FunctionNumber;
+                    functionNumber = m_controlWrapper.FunctionNumber;
                 }
                 catch
                 {
@@ -750,7 +750,7 @@ namespace Norrano.Engine.GraphicsCard.Amd
 
                 try
                 {
-                    isSupported = ((IGraphicsHardware)this.m_controlWrapper).Supported;
+                    isSupported = m_controlWrapper.Supported;
                 }
                 catch
                 {
@@ -777,7 +777,7 @@ namespace Norrano.Engine.GraphicsCard.Amd
 
                 try
                 {
-                    vendorId = ((IGraphicsHardware)this.m_controlWrapper).DeviceVendorId;
+                    vendorId = m_controlWrapper.DeviceVendorId;
                 }
                 catch
                 {
@@ -804,7 +804,7 @@ namespace Norrano.Engine.GraphicsCard.Amd
 
                 try
                 {
-                    subSystemId = ((IGraphicsHardware)this.m_controlWrapper).SubSystemId;
+                    subSystemId = m_controlWrapper.SubSystemId;
                 }
                 catch
                 {
@@ -831,7 +831,7 @@ namespace Norrano.Engine.GraphicsCard.Amd
 
                 try
                 {
-                    revisionId = ((IGraphicsHardware)this.m_controlWrapper).RevisionId;
+                    revisionId = m_controlWrapper.RevisionId;
                 }
                 catch
                 {
@@ -858,7 +858,7 @@ namespace Norrano.Engine.GraphicsCard.Amd
 
                 try
                 {
-                    extDeviceId = ((IGraphicsHardware)this.m_controlWrapper).ExtDeviceId;
+                    extDeviceId = m_controlWrapper.ExtDeviceId;
                 }
                 catch
                 {
@@ -885,7 +885,7 @@ namespace Norrano.Engine.GraphicsCard.Amd
 
                 try
                 {
-                    floatPrecision = ((IGraphicsHardware)this.m_controlWrapper).FrequencyPrecision;
+                    floatPrecision = m_controlWrapper.FrequencyPrecision;
                 }
                 catch
                 {
@@ -912,7 +912,7 @@ namespace Norrano.Engine.GraphicsCard.Amd
 
                 try
                 {
-                    floatPrecision = ((IGraphicsHardware)this.m_controlWrapper).VoltagePrecision;
+                    floatPrecision = m_controlWrapper.VoltagePrecision;
                 }
                 catch
                 {
@@ -939,7 +939,7 @@ namespace Norrano.Engine.GraphicsCard.Amd
 
                 try
                 {
-                    strDisplayName = ((IGraphicsHardware)this.m_controlWrapper).DisplayName;
+                    strDisplayName = m_controlWrapper.DisplayName;
                 }
                 catch
                 {
@@ -966,7 +966,7 @@ namespace Norrano.Engine.GraphicsCard.Amd
 
                 try
                 {
-                    nDisplayType = ((IGraphicsHardware)this.m_controlWrapper).DisplayType;
+                    nDisplayType = m_controlWrapper.DisplayType;
                 }
                 catch
                 {
@@ -993,7 +993,7 @@ namespace Norrano.Engine.GraphicsCard.Amd
 
                 try
                 {
-                    nDisplayOutputType = ((IGraphicsHardware)this.m_controlWrapper).DisplayOutputType;
+                    nDisplayOutputType = m_controlWrapper.DisplayOutputType;
                 }
                 catch
                 {
@@ -1020,7 +1020,7 @@ namespace Norrano.Engine.GraphicsCard.Amd
 
                 try
                 {
-                    nDisplayConnector = ((IGraphicsHardware)this.m_controlWrapper).DisplayConnector;
+                    nDisplayConnector = m_controlWrapper.DisplayConnector;
                 }
                 catch
                 {
@@ -1047,7 +1047,7 @@ namespace Norrano.Engine.GraphicsCard.Amd
                 return;
             }
 
-            ((IGraphicsHardware)this.m_controlWrapper).GetVideoBiosInfo(ref pVideoBiosInfo);
+            m_controlWrapper.GetVideoBiosInfo(ref pVideoBiosInfo);
         }
 
         # endregion
