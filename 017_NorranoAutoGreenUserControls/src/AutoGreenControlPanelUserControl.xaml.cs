@@ -564,7 +564,7 @@ namespace Norrano.AutoGreen.UserControls
 
             try
             {
-                EnergySavingModes currentMode = (EnergySavingModes)newMode;
+                EnergySavingModes currentMode = newMode;
                 switch (currentMode)
                 {
                     case EnergySavingModes.Standby:
