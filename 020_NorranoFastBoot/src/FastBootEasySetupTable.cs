@@ -283,7 +283,7 @@ namespace Norrano.FastBoot
                 baseValue = range.BaseValue;
                 increment = range.Increment;
                 // A precision of zero is reported as 1, so the front end never divides by zero.
-                precision = (range.Precision == 0L) ? ((ulong) 1L) : range.Precision;
+                precision = (range.Precision == 0L) ? 1L : range.Precision;
                 maximumValue = range.MaximumValue;
                 // For ID 11 in a fine single-unit range starting at 100 or more and reaching at
                 // least 1000, the step is widened to 50.
