@@ -976,7 +976,7 @@ namespace Norrano.GraphicsCard.Nvidia
                 }
 
                 // Assign Value
-                pCurrentVoltagemV = ConvertNumeric.ToDisplayFormat((float)nvGetVoltage, this.VoltagePrecision);
+                pCurrentVoltagemV = ConvertNumeric.ToDisplayFormat(nvGetVoltage, this.VoltagePrecision);
             }
             catch
             {
@@ -1106,7 +1106,7 @@ namespace Norrano.GraphicsCard.Nvidia
                 // throws and the catch turns the call into -175.
                 for (int index = 0; index < clientFanCoolersStatus.numCoolers; index++)
                 {
-                    pCurrentFanSpeeds.Add((float)clientFanCoolersStatus.coolers[index].rpmCurr);
+                    pCurrentFanSpeeds.Add(clientFanCoolersStatus.coolers[index].rpmCurr);
                 }
             }
             catch
@@ -1333,18 +1333,18 @@ namespace Norrano.GraphicsCard.Nvidia
                 return nvAPIResult;
             }
 
-            powerValue = (float)powerInfo.powerLimitCurrent;
+            powerValue = powerInfo.powerLimitCurrent;
             // Power limits arrive in thousandths and are divided by 1000 for display; for example
             // a raw 100000 is shown as 100.
             pPowerControlInfo.Current = powerValue / 1000.0f;    // Convert 1000 to 1 for UI display
 
-            powerValue = (float)powerInfo.powerLimitDefault;
+            powerValue = powerInfo.powerLimitDefault;
             pPowerControlInfo.Default = powerValue / 1000.0f;    // Convert 1000 to 1 for UI display
 
-            powerValue = (float)powerInfo.powerLimitMax;
+            powerValue = powerInfo.powerLimitMax;
             pPowerControlInfo.Maximum = powerValue / 1000.0f;    // Convert 1000 to 1 for UI display
 
-            powerValue = (float)powerInfo.powerLimitMin;
+            powerValue = powerInfo.powerLimitMin;
             pPowerControlInfo.Minimum = powerValue / 1000.0f;    // Convert 1000 to 1 for UI display
 
             // Step is fixed at 1 display unit, not read from the driver.
@@ -1410,18 +1410,18 @@ namespace Norrano.GraphicsCard.Nvidia
                 return nvAPIResult;
             }
 
-            thermalValue = (float)thermalInfo.thermalLimitCurrent;
+            thermalValue = thermalInfo.thermalLimitCurrent;
             // Thermal limits are stored as fixed point with 256 units per degree Celsius; for
             // example a raw 21760 gives 21760 / 256 = 85.0 °C.
             pThermalControlInfo.Current = thermalValue / 256;    // Convert 256 to C for UI display
 
-            thermalValue = (float)thermalInfo.thermalLimitDefault;
+            thermalValue = thermalInfo.thermalLimitDefault;
             pThermalControlInfo.Default = thermalValue / 256;    // Convert 256 to C for UI display
 
-            thermalValue = (float)thermalInfo.thermalLimitMax;
+            thermalValue = thermalInfo.thermalLimitMax;
             pThermalControlInfo.Maximum = thermalValue / 256;    // Convert 256 to C for UI display
 
-            thermalValue = (float)thermalInfo.thermalLimitMin;
+            thermalValue = thermalInfo.thermalLimitMin;
             pThermalControlInfo.Minimum = thermalValue / 256;    // Convert 256 to C for UI display
 
             pThermalControlInfo.Step = 1f;
@@ -1468,64 +1468,64 @@ namespace Norrano.GraphicsCard.Nvidia
             float value = 0.0f;
 
             // EngineClock
-            value = ConvertNumeric.ToDisplayFormat((float)sourceData.sEngineClock.iDefault, this.FrequencyPrecision);
+            value = ConvertNumeric.ToDisplayFormat(sourceData.sEngineClock.iDefault, this.FrequencyPrecision);
             pDestinationData.EngineClock.Default = Convert.ToSingle(Math.Round(value, MidpointRounding.AwayFromZero));
 
-            value = ConvertNumeric.ToDisplayFormat((float)sourceData.sEngineClock.iCurrent, this.FrequencyPrecision);
+            value = ConvertNumeric.ToDisplayFormat(sourceData.sEngineClock.iCurrent, this.FrequencyPrecision);
             pDestinationData.EngineClock.Current = Convert.ToSingle(Math.Round(value, MidpointRounding.AwayFromZero));
             // Requested starts equal to Current so a caller that does not change the clock writes
             // back the present value.
             pDestinationData.EngineClock.Requested = pDestinationData.EngineClock.Current;
 
-            value = ConvertNumeric.ToDisplayFormat((float)sourceData.sEngineClock.iMaximum, this.FrequencyPrecision);
+            value = ConvertNumeric.ToDisplayFormat(sourceData.sEngineClock.iMaximum, this.FrequencyPrecision);
             // Maximum is rounded down while Default, Current and Minimum are rounded half away
             // from zero, so the shown maximum never rises above what the driver reports; for
             // example 1911.6 is shown as 1911, not 1912.
             pDestinationData.EngineClock.Maximum = Convert.ToSingle(Math.Floor(value));
 
-            value = ConvertNumeric.ToDisplayFormat((float)sourceData.sEngineClock.iMinimum, this.FrequencyPrecision);
+            value = ConvertNumeric.ToDisplayFormat(sourceData.sEngineClock.iMinimum, this.FrequencyPrecision);
             pDestinationData.EngineClock.Minimum = Convert.ToSingle(Math.Round(value, MidpointRounding.AwayFromZero));
 
             // Step is passed through unrounded, unlike the bounds, so a fractional step survives
             // for display.
-            pDestinationData.EngineClock.Step = ConvertNumeric.ToDisplayFormat((float)sourceData.sEngineClock.iStep, this.FrequencyPrecision);
+            pDestinationData.EngineClock.Step = ConvertNumeric.ToDisplayFormat(sourceData.sEngineClock.iStep, this.FrequencyPrecision);
 
             // MemoryClock
-            value = ConvertNumeric.ToDisplayFormat((float)sourceData.sMemoryClock.iDefault, this.FrequencyPrecision);
+            value = ConvertNumeric.ToDisplayFormat(sourceData.sMemoryClock.iDefault, this.FrequencyPrecision);
             pDestinationData.MemoryClock.Default = Convert.ToSingle(Math.Round(value, MidpointRounding.AwayFromZero));
 
-            value = ConvertNumeric.ToDisplayFormat((float)sourceData.sMemoryClock.iCurrent, this.FrequencyPrecision);
+            value = ConvertNumeric.ToDisplayFormat(sourceData.sMemoryClock.iCurrent, this.FrequencyPrecision);
             pDestinationData.MemoryClock.Current = Convert.ToSingle(Math.Round(value, MidpointRounding.AwayFromZero));
             pDestinationData.MemoryClock.Requested = pDestinationData.MemoryClock.Current;
 
-            value = ConvertNumeric.ToDisplayFormat((float)sourceData.sMemoryClock.iMaximum, this.FrequencyPrecision);
+            value = ConvertNumeric.ToDisplayFormat(sourceData.sMemoryClock.iMaximum, this.FrequencyPrecision);
             pDestinationData.MemoryClock.Maximum = Convert.ToSingle(Math.Floor(value));
 
-            value = ConvertNumeric.ToDisplayFormat((float)sourceData.sMemoryClock.iMinimum, this.FrequencyPrecision);
+            value = ConvertNumeric.ToDisplayFormat(sourceData.sMemoryClock.iMinimum, this.FrequencyPrecision);
             // For memory the minimum is also rounded down, unlike the engine minimum, which is
             // rounded to nearest.
             pDestinationData.MemoryClock.Minimum = Convert.ToSingle(Math.Floor(value));
 
-            pDestinationData.MemoryClock.Step = ConvertNumeric.ToDisplayFormat((float)sourceData.sMemoryClock.iStep, this.FrequencyPrecision);
+            pDestinationData.MemoryClock.Step = ConvertNumeric.ToDisplayFormat(sourceData.sMemoryClock.iStep, this.FrequencyPrecision);
         }
 
         private void AssignValue(GDLAdapterCoreVoltageInfo sourceData, ref GraphicsPowerControlInfo pDestinationData)
         {
             float value = 0.0f;
 
-            value = ConvertNumeric.ToDisplayFormat((float)sourceData.sEngineVoltage.iDefault, this.VoltagePrecision);
+            value = ConvertNumeric.ToDisplayFormat(sourceData.sEngineVoltage.iDefault, this.VoltagePrecision);
             pDestinationData.Default = Convert.ToSingle(Math.Round(value, MidpointRounding.AwayFromZero));
 
-            value = ConvertNumeric.ToDisplayFormat((float)sourceData.sEngineVoltage.iCurrent, this.VoltagePrecision);
+            value = ConvertNumeric.ToDisplayFormat(sourceData.sEngineVoltage.iCurrent, this.VoltagePrecision);
             pDestinationData.Current = Convert.ToSingle(Math.Round(value, MidpointRounding.AwayFromZero));
 
-            value = ConvertNumeric.ToDisplayFormat((float)sourceData.sEngineVoltage.iMaximum, this.VoltagePrecision);
+            value = ConvertNumeric.ToDisplayFormat(sourceData.sEngineVoltage.iMaximum, this.VoltagePrecision);
             pDestinationData.Maximum = Convert.ToSingle(Math.Floor(value));
 
-            value = ConvertNumeric.ToDisplayFormat((float)sourceData.sEngineVoltage.iMinimum, this.VoltagePrecision);
+            value = ConvertNumeric.ToDisplayFormat(sourceData.sEngineVoltage.iMinimum, this.VoltagePrecision);
             pDestinationData.Minimum = Convert.ToSingle(Math.Round(value, MidpointRounding.AwayFromZero));
 
-            value = ConvertNumeric.ToDisplayFormat((float)sourceData.sEngineVoltage.iStep, this.VoltagePrecision);
+            value = ConvertNumeric.ToDisplayFormat(sourceData.sEngineVoltage.iStep, this.VoltagePrecision);
             // Unlike the clock step, the voltage step is rounded half away from zero, so a scaled
             // step below 0.5 would become 0.
             pDestinationData.Step = Convert.ToSingle(Math.Round(value, MidpointRounding.AwayFromZero));
@@ -1547,11 +1547,11 @@ namespace Norrano.GraphicsCard.Nvidia
             {
                 pDestinationData.Support = sourceData.bSupported;
                 pDestinationData.Manual = sourceData.iCurrentPolicy == NV_COOLER_POLICY.NVAPI_COOLER_POLICY_MANUAL;
-                pDestinationData.Config.Current = (float)sourceData.sCooler.iCurrent;
-                pDestinationData.Config.Default = (float)sourceData.sCooler.iDefault;
-                pDestinationData.Config.Maximum = (float)sourceData.sCooler.iMaximum;
-                pDestinationData.Config.Minimum = (float)sourceData.sCooler.iMinimum;
-                pDestinationData.Config.Step = (float)sourceData.sCooler.iStep;
+                pDestinationData.Config.Current = sourceData.sCooler.iCurrent;
+                pDestinationData.Config.Default = sourceData.sCooler.iDefault;
+                pDestinationData.Config.Maximum = sourceData.sCooler.iMaximum;
+                pDestinationData.Config.Minimum = sourceData.sCooler.iMinimum;
+                pDestinationData.Config.Step = sourceData.sCooler.iStep;
             }
         }
 
@@ -1560,8 +1560,8 @@ namespace Norrano.GraphicsCard.Nvidia
             int index = 0;
 
             // Assign Current Clock Value
-            pDestinationData.EngineClock = Convert.ToInt32(ConvertNumeric.ToDisplayFormat((float)sourceData.iEngineClock, this.FrequencyPrecision));
-            pDestinationData.MemoryClock = Convert.ToInt32(ConvertNumeric.ToDisplayFormat((float)sourceData.iMemoryClock, this.FrequencyPrecision));
+            pDestinationData.EngineClock = Convert.ToInt32(ConvertNumeric.ToDisplayFormat(sourceData.iEngineClock, this.FrequencyPrecision));
+            pDestinationData.MemoryClock = Convert.ToInt32(ConvertNumeric.ToDisplayFormat(sourceData.iMemoryClock, this.FrequencyPrecision));
 
             // Assign Current Activity Value
             index = (int)NV_GPU_UTILIZATION_DOMAIN_ID.NVAPI_GPU_UTILIZATION_DOMAIN_GPU;
