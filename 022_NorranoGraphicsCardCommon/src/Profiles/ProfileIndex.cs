@@ -260,7 +260,7 @@ namespace Norrano.GraphicsCard.Common.Profiles
                 stringKeyName = STR_KEYNAME_OVERCLOCK_PROFILE_INDEX;
                 // Seeds index 1 with the matching name "gpucfg1.xml" so Get reads a consistent
                 // pair on first use.
-                newDwordKeyValue = (uint)VAL_OC_IDX_START;
+                newDwordKeyValue = VAL_OC_IDX_START;
                 m_registryKeyManager.WriteDwordValue(this.BaseKey, this.Subkey, stringKeyName, newDwordKeyValue);
 
                 stringKeyName = STR_KEYNAME_OVERCLOCK_PROFILE_NAME;
