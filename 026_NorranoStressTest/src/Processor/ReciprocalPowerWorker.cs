@@ -68,7 +68,7 @@ namespace Norrano.StressTest.Processor
                 PM_ApproximatePi_LeibnitzSeries_partialSum += PM_Dri;
                 m_Ki += 2;
                 PM_DRI_Sign = -PM_DRI_Sign;
-                PM_Dri = (double)PM_DRI_Sign / (double)m_Ki;
+                PM_Dri = PM_DRI_Sign / (double)m_Ki;
                 if (m_shouldStop)
                     break;
             }
@@ -137,7 +137,7 @@ namespace Norrano.StressTest.Processor
                 PM_ApproximatePi_LeibnitzSeries_partialSum += PM_Dri;
                 m_Ki += 2;
                 PM_DRI_Sign = -PM_DRI_Sign;
-                PM_Dri = (decimal)PM_DRI_Sign / m_Ki;
+                PM_Dri = PM_DRI_Sign / m_Ki;
                 if (m_shouldStop)
                     break;
             }
@@ -199,7 +199,7 @@ namespace Norrano.StressTest.Processor
                 PM_ApproximatePi_LeibnitzSeries_partialSum += PM_Dri;
                 m_Ki += 2;
                 PM_DRI_Sign = -PM_DRI_Sign;
-                PM_Dri = (double)PM_DRI_Sign / m_Ki;
+                PM_Dri = PM_DRI_Sign / m_Ki;
                 if (m_shouldStop)
                     break;
             }
@@ -247,7 +247,7 @@ namespace Norrano.StressTest.Processor
             {
                 var cThreadId = MathWoker.GetCurrentThread();
                 cTmpAffinityMask = coreAffinityMask;
-                var opResult = (UIntPtr)MathWoker.SetThreadAffinityMask(cThreadId, new UIntPtr(cTmpAffinityMask));
+                var opResult = MathWoker.SetThreadAffinityMask(cThreadId, new UIntPtr(cTmpAffinityMask));
                 boolRet = ((ulong)opResult) != 0;
                 if (opResult == UIntPtr.Zero)
                 {
