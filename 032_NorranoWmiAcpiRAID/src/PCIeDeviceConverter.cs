@@ -743,7 +743,7 @@ namespace Norrano.WmiAcpi.RAID
                     }
                     break;
                 case PCIeDeviceArrangeRules.SeveralSlot:
-                    destinationDatas.Add((uint)0);
+                    destinationDatas.Add(0);
                     break;
                 default:
                     break;
@@ -984,10 +984,10 @@ namespace Norrano.WmiAcpi.RAID
                 case PCIeDeviceArrangeRules.OneSlot:
                     // OneSlot boards get four zero entries, so location indexes 0 to 3 all resolve
                     // to bus 0.
-                    destinationBusAddress.Add((byte)0);
-                    destinationBusAddress.Add((byte)0);
-                    destinationBusAddress.Add((byte)0);
-                    destinationBusAddress.Add((byte)0);
+                    destinationBusAddress.Add(0);
+                    destinationBusAddress.Add(0);
+                    destinationBusAddress.Add(0);
+                    destinationBusAddress.Add(0);
                     bRet = true;
                     break;
                 case PCIeDeviceArrangeRules.SeveralSlot:
@@ -996,14 +996,14 @@ namespace Norrano.WmiAcpi.RAID
                         // GrandHills keeps this fixed table, but location parsing on GrandHills
                         // never reads it. The table is filled only so that the emptiness check
                         // passes.
-                        destinationBusAddress.Add((byte)21);
-                        destinationBusAddress.Add((byte)51);
-                        destinationBusAddress.Add((byte)81);
-                        destinationBusAddress.Add((byte)201);
-                        destinationBusAddress.Add((byte)141);
-                        destinationBusAddress.Add((byte)22);
-                        destinationBusAddress.Add((byte)77);
-                        destinationBusAddress.Add((byte)132);
+                        destinationBusAddress.Add(21);
+                        destinationBusAddress.Add(51);
+                        destinationBusAddress.Add(81);
+                        destinationBusAddress.Add(201);
+                        destinationBusAddress.Add(141);
+                        destinationBusAddress.Add(22);
+                        destinationBusAddress.Add(77);
+                        destinationBusAddress.Add(132);
                     }
                     else
                     {
@@ -1037,22 +1037,22 @@ namespace Norrano.WmiAcpi.RAID
             switch (rule)
             {
                 case PCIeDeviceArrangeRules.OneSlot:
-                    destinationBusAddress.Add((byte)0);
-                    destinationBusAddress.Add((byte)0);
-                    destinationBusAddress.Add((byte)0);
-                    destinationBusAddress.Add((byte)0);
+                    destinationBusAddress.Add(0);
+                    destinationBusAddress.Add(0);
+                    destinationBusAddress.Add(0);
+                    destinationBusAddress.Add(0);
                     bRet = true;
                     break;
                 case PCIeDeviceArrangeRules.SeveralSlot:
                     // Seven entries spaced 0x20 apart, so location index n maps to bus n times
                     // 0x20. For example index 3 maps to 0x60.
-                    destinationBusAddress.Add((byte)0);
-                    destinationBusAddress.Add((byte)0x20);
-                    destinationBusAddress.Add((byte)0x40);
-                    destinationBusAddress.Add((byte)0x60);
-                    destinationBusAddress.Add((byte)0x80);
-                    destinationBusAddress.Add((byte)0xA0);
-                    destinationBusAddress.Add((byte)0xC0);
+                    destinationBusAddress.Add(0);
+                    destinationBusAddress.Add(0x20);
+                    destinationBusAddress.Add(0x40);
+                    destinationBusAddress.Add(0x60);
+                    destinationBusAddress.Add(0x80);
+                    destinationBusAddress.Add(0xA0);
+                    destinationBusAddress.Add(0xC0);
                     bRet = true;
                     break;
                 default:
@@ -1078,7 +1078,7 @@ namespace Norrano.WmiAcpi.RAID
             {
                 return bRet;
             }
-            numberOfDatas = (int)numberOfBusAddress;
+            numberOfDatas = numberOfBusAddress;
 
             if (destinationBusAddress == null)
             {
