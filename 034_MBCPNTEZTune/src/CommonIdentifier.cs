@@ -44,7 +44,7 @@ namespace MB.CPNT.EZTune
         {
             bool result = false;
             ulong targetMotherboardGroupNumber = 0;
-            ProcessorVendors cpuVendor = (ProcessorVendors)0;
+            ProcessorVendors cpuVendor = 0;
             uint productID = 0;
 
             ConfigFileBase.RetrieveSIVParameter(out targetMotherboardGroupNumber);

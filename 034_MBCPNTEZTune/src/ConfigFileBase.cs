@@ -9,7 +9,7 @@ namespace MB.CPNT.EZTune
     {
         protected static void RetrieveCPUParameter(out ulong processorVendorID, out ulong processorProductID)
         {
-            ProcessorVendors cpuVendor = (ProcessorVendors)0;
+            ProcessorVendors cpuVendor = 0;
             uint productID = 0;
 
             processorVendorID = 0;

@@ -24,7 +24,7 @@ namespace MB.CPNT.EZTune
 
         public void ReadDeviceVendorID(EZTunePciDeviceTypes pciDeviceSelection, out uint pciDeviceVendorID)
         {
-            ProcessorVendors cpuVendor = (ProcessorVendors)0;
+            ProcessorVendors cpuVendor = 0;
             uint productID = 0;
             uint busNumber = 0;
             uint deviceNumber = 0;

@@ -154,7 +154,7 @@ namespace MB.CPNT.EZTune.Fan
             configs = new FanConditionalConfig();
             // A failed read returns false. A file with no configurations returns true, leaves the
             // list empty and skips the platform check.
-            opResult = ((GenericConfigurationAccessBase<FanConditionalConfig>)new GenericConfigurationFileEx<FanConditionalConfig>(targetSaveFilePath)).Read(ref configs);
+            opResult = new GenericConfigurationFileEx<FanConditionalConfig>(targetSaveFilePath).Read(ref configs);
             if (false == opResult)
                 return opResult;
             else if (0 == configs.Configurations.Count)

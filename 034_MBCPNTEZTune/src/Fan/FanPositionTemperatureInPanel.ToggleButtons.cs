@@ -148,16 +148,16 @@ namespace MB.CPNT.EZTune.Fan
                 return;
             }
 
-            this.system1ToggleButton.IsChecked = (Object)this.system1ToggleButton == sender;
-            this.pchToggleButton.IsChecked = (Object)this.pchToggleButton == sender;
-            this.cpuToggleButton.IsChecked = (Object)this.cpuToggleButton == sender;
-            this.pcieX16ToggleButton.IsChecked = (Object)this.pcieX16ToggleButton == sender;
-            this.vrmToggleButton.IsChecked = (Object)this.vrmToggleButton == sender;
-            this.ec1ToggleButton.IsChecked = (Object)this.ec1ToggleButton == sender;
-            this.pcie2ndX16ToggleButton.IsChecked = (Object)this.pcie2ndX16ToggleButton == sender;
-            this.ec2ToggleButton.IsChecked = (Object)this.ec2ToggleButton == sender;
-            this.system2ToggleButton.IsChecked = (Object)this.system2ToggleButton == sender;
-            this.vgaToggleButton.IsChecked = (Object)this.vgaToggleButton == sender;
+            this.system1ToggleButton.IsChecked = system1ToggleButton == sender;
+            this.pchToggleButton.IsChecked = pchToggleButton == sender;
+            this.cpuToggleButton.IsChecked = cpuToggleButton == sender;
+            this.pcieX16ToggleButton.IsChecked = pcieX16ToggleButton == sender;
+            this.vrmToggleButton.IsChecked = vrmToggleButton == sender;
+            this.ec1ToggleButton.IsChecked = ec1ToggleButton == sender;
+            this.pcie2ndX16ToggleButton.IsChecked = pcie2ndX16ToggleButton == sender;
+            this.ec2ToggleButton.IsChecked = ec2ToggleButton == sender;
+            this.system2ToggleButton.IsChecked = system2ToggleButton == sender;
+            this.vgaToggleButton.IsChecked = vgaToggleButton == sender;
         }
 
         /// <summary>
@@ -1058,7 +1058,7 @@ namespace MB.CPNT.EZTune.Fan
 
             // The table stores input indexes, not buttons, and IndexOf finds only the first match.
             // The entry is removed before showing, so each hide is undone at most once.
-            index = m_temperatureVisibleTable.IndexOf((int)targetToggleButton.TemperatureInputIndex);
+            index = m_temperatureVisibleTable.IndexOf(targetToggleButton.TemperatureInputIndex);
             if (index == -1)
             {
                 return;
@@ -1095,7 +1095,7 @@ namespace MB.CPNT.EZTune.Fan
                 }
                 // Recording the index is what lets ShowTemperatureToggleButton restore this button
                 // later.
-                m_temperatureVisibleTable.Add((int)targetToggleButton.TemperatureInputIndex);
+                m_temperatureVisibleTable.Add(targetToggleButton.TemperatureInputIndex);
             }
         }
         /// <summary>

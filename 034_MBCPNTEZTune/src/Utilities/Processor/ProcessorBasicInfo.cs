@@ -12,7 +12,7 @@ namespace MB.CPNT.EZTune.Utilities.Processor
 
         private ProcessorBasicInfo()
         {
-            ProcessorVendors vendor = (ProcessorVendors)0;
+            ProcessorVendors vendor = 0;
             uint productID = 0;
 
             ProcessorInterpretor.GetManuature(out vendor, out productID);
