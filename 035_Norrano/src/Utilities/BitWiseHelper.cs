@@ -8,13 +8,13 @@ namespace Norrano.Utilities
     {
         public static int ZeroBit(int value, int position)
         {
-            int retVal = (int)(value & ~(1 << position));
+            int retVal = value & ~(1 << position);
             return retVal;
         }
 
         public static int BitSet(int value, int position)
         {
-            int retVal = (int)(value | (1 << position));
+            int retVal = value | (1 << position);
             return retVal;
         }
 
@@ -80,7 +80,7 @@ namespace Norrano.Utilities
             // The 1u literal keeps the shift unsigned, so position 31 yields 0x80000000 without
             // sign extension.
             uint val = 1u << position;
-            uint modifiedValue = (uint)(value & ~val);
+            uint modifiedValue = value & ~val;
             return modifiedValue;
         }
 
@@ -93,7 +93,7 @@ namespace Norrano.Utilities
         public static uint BitSet(uint value, int position)
         {
             uint val = 1u << position;
-            uint modifiedValue = (uint)(value | val);
+            uint modifiedValue = value | val;
             return modifiedValue;
         }
 

@@ -16,7 +16,7 @@ namespace Norrano.Utilities
             // Passing -1 for all three 32-bit parts sets every bit of the 96-bit magnitude, giving
             // decimal.MinValue here and decimal.MaxValue in the upper bound.
             decimal t = new decimal(-1, -1, -1, true, 0);
-            if (((decimal)loValue) < t || ((decimal)loValue) > (new decimal(-1, -1, -1, false, 0)))
+            if (loValue < t || loValue > (new decimal(-1, -1, -1, false, 0)))
                 throw new OverflowException(string.Format("{0} is out of range of the decimal data type.", value));
             return loValue;
         }
@@ -108,7 +108,7 @@ namespace Norrano.Utilities
 
         public static UInt32 ToUInt32(uint value)
         {
-            if (value < (uint)UInt32.MinValue || value > (uint)UInt32.MaxValue)
+            if (value < uint.MinValue || value > uint.MaxValue)
                 throw new OverflowException(string.Format("{0} is out of range of the UInt32 data type.", value));
 
             return value;
