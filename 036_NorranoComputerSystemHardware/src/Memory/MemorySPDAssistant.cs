@@ -52,13 +52,13 @@ namespace Norrano.ComputerSystemHardware.Memory
         /// </summary>
         public static void GetSlaveAddress(UInt32 dimmIndex, out UInt32 dimmSlaveAddress)
         {
-            dimmSlaveAddress = (UInt32)0;
+            dimmSlaveAddress = 0;
             if (dimmIndex > 0)
             {
-                dimmSlaveAddress = (UInt32)(SPD_START_ADDRESS + (dimmIndex * 2));
+                dimmSlaveAddress = SPD_START_ADDRESS + (dimmIndex * 2);
                 return;
             }
-            dimmSlaveAddress = (UInt32)SPD_START_ADDRESS;
+            dimmSlaveAddress = SPD_START_ADDRESS;
         }
         #endregion
     }
@@ -334,7 +334,7 @@ namespace Norrano.ComputerSystemHardware.Memory
             byte offset = 0;
             byte value = 0;
 
-            return smbusManager.ReadByte((UInt32)spdAddress, (UInt32)offset, out value);
+            return smbusManager.ReadByte(spdAddress, offset, out value);
         }
         #endregion
     }

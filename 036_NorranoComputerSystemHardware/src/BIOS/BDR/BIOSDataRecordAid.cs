@@ -42,7 +42,7 @@ namespace Norrano.ComputerSystemHardware.BIOS.BDR
                 }
 
                 this.FlashPhysicalAddress = llFlashPhysicalAddress;
-                this.FlashPhysicalSize = ((UInt64)0x100000000) - (UInt64)llFlashPhysicalAddress;
+                this.FlashPhysicalSize = 0x100000000 - (UInt64)llFlashPhysicalAddress;
                 this.IsSupported = true;
             }
             catch
@@ -158,7 +158,7 @@ namespace Norrano.ComputerSystemHardware.BIOS.BDR
         private bool RetrieveFlashPhysicalAddress(out Int64 pFlashPhysicalAddress)
         {
             bool bResult = true;
-            pFlashPhysicalAddress = (UInt32)0xFF000000;
+            pFlashPhysicalAddress = 0xFF000000;
 
             return bResult;
         }
@@ -470,7 +470,7 @@ namespace Norrano.ComputerSystemHardware.BIOS.BDR
                         {
                             bFound = true;
                             pBdrBaseOffset = searchIndex * sizeof(UInt32);
-                            pBdrBaseLength = *(UInt32*)(pPtrTemp + 1);
+                            pBdrBaseLength = *(pPtrTemp + 1);
                             break;
                         }
                     }

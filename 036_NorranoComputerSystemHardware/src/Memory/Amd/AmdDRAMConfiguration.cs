@@ -86,7 +86,7 @@ namespace Norrano.ComputerSystemHardware.Memory.Amd
                 {
                     uint* pDram = (uint*)(lpBase.ToPointer());
 
-                    uint* currentPointer = (uint*)pDram;
+                    uint* currentPointer = pDram;
 
                     currentValue = newValue;
                     *currentPointer = currentValue;
@@ -386,7 +386,7 @@ namespace Norrano.ComputerSystemHardware.Memory.Amd
             }
 
             // Speed is divided by 100, e.g. 3200 gives 32.0.
-            pRatio = (float)currentConfiguredClockSpeed / 100.0f;
+            pRatio = currentConfiguredClockSpeed / 100.0f;
         }
 
         /// <summary>
@@ -419,7 +419,7 @@ namespace Norrano.ComputerSystemHardware.Memory.Amd
                 {
                     uint* pDram = (uint*)(lpBase.ToPointer());
 
-                    uint* currentPointer = (uint*)pDram;
+                    uint* currentPointer = pDram;
 
                     pCurrentMemoryChannel = (*currentPointer) & CHANNEL_VALID_BITS_MASK;
                 }
@@ -463,7 +463,7 @@ namespace Norrano.ComputerSystemHardware.Memory.Amd
                 {
                     uint* pDram = (uint*)(lpBase.ToPointer());
 
-                    uint* currentPointer = (uint*)pDram;
+                    uint* currentPointer = pDram;
 
                     // Only bits 0–2 are replaced; the upper 29 bits of the register are preserved.
                     currentMemoryChannelValue = ((*currentPointer) & CHANNEL_VALID_BITS_MASK_REVERSE) + (newMemoryChannel & CHANNEL_VALID_BITS_MASK);

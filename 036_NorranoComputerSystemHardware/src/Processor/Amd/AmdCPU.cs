@@ -60,7 +60,7 @@ namespace Norrano.ComputerSystemHardware.Processor.Amd
             UInt32 model = 0;
             UInt32 stepping = 0;
 
-            pPackageTemperature = (float)0;
+            pPackageTemperature = 0;
 
             // The out arguments come back in the order extFamily, extModel, stepping, model,
             // family, which differs from the declaration order above.
@@ -84,13 +84,13 @@ namespace Norrano.ComputerSystemHardware.Processor.Amd
         #region Private methods
         private bool RetrieveCoreTemperature4Family15(out float pCurrentTemperatureValue)
         {
-            pCurrentTemperatureValue = (float)0;
+            pCurrentTemperatureValue = 0;
             return AmdSMUExtFamily15h.Instance.ReadTemperature(out pCurrentTemperatureValue);
         }
 
         private bool RetrieveCoreTemperature4Family17(out float pCurrentTemperatureValue)
         {
-            pCurrentTemperatureValue = (float)0;
+            pCurrentTemperatureValue = 0;
             return AmdSMUExtFamily17h.Instance.ReadTemperature(out pCurrentTemperatureValue);
         }
         #endregion

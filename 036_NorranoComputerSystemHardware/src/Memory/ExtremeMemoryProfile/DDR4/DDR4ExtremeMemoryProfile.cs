@@ -201,7 +201,7 @@ namespace Norrano.ComputerSystemHardware.Memory.ExtremeMemoryProfile.DDR4
             else
                 controlAddress = 0x6E; // 0x6C, 0x6E
 
-            bResult = m_smbusCommandManager.WriteByte((uint)controlAddress, (byte)0x00, (byte)0x00);
+            bResult = m_smbusCommandManager.WriteByte(controlAddress, 0x00, 0x00);
             bResult = true;
             return bResult;
         }

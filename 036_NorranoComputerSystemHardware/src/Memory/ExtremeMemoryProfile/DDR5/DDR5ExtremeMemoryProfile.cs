@@ -128,7 +128,7 @@ namespace Norrano.ComputerSystemHardware.Memory.ExtremeMemoryProfile.DDR5
             bool bResult = false;
             uint currentDimmSocketCount = 0;
 
-            currentDimmSocketCount = DIMMSocketCount > 0 ? DIMMSocketCount : (uint) 4;
+            currentDimmSocketCount = DIMMSocketCount > 0 ? DIMMSocketCount : 4;
 
             bResult = CheckExist(currentDimmSocketCount, ref pdimmSocketExistTable);
 

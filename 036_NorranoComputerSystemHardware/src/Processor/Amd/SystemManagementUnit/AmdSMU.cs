@@ -89,7 +89,7 @@ namespace Norrano.ComputerSystemHardware.Processor.Amd.SystemManagementUnit
             bool isFound = false;
             Mutex busMutex = null;
 
-            pCurrentTemperatureValue = (float)0;
+            pCurrentTemperatureValue = 0;
             try
             {
                 if (this.WaitBusMutex(out busMutex))
@@ -130,7 +130,7 @@ namespace Norrano.ComputerSystemHardware.Processor.Amd.SystemManagementUnit
             UInt32 pciDWORDValue = 0;
             Int32 intTemp = 0;
 
-            pCurrentTemperatureValue = (float)0;
+            pCurrentTemperatureValue = 0;
 
             try
             {
@@ -214,7 +214,7 @@ namespace Norrano.ComputerSystemHardware.Processor.Amd.SystemManagementUnit
             bool isFound = false;
             Mutex busMutex = null;
 
-            pCurrentTemperatureValue = (float)0;
+            pCurrentTemperatureValue = 0;
             try
             {
                 if (this.WaitBusMutex(out busMutex))
@@ -254,7 +254,7 @@ namespace Norrano.ComputerSystemHardware.Processor.Amd.SystemManagementUnit
             UInt32 pciDWORDValue = 0;
             Int32 intTemp = 0;
 
-            pCurrentTemperatureValue = (float)0;
+            pCurrentTemperatureValue = 0;
 
             try
             {
