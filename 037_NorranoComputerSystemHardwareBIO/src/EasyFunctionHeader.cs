@@ -135,7 +135,7 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods {
                     return result;
                 }
 
-                bufferPhysicalAddress = (UInt64)AttributeBytes0;
+                bufferPhysicalAddress = AttributeBytes0;
                 result = true;
             } catch {
                 result = false;

@@ -464,11 +464,11 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods
                     oEasyHealthDeviceDescription.Attribute.ApplicationId = (byte)(tempAttributeValue & 0x00FF);
                     oEasyHealthDeviceDescription.Attribute.Classification = (byte)((tempAttributeValue & 0xFF00) >> 8);
 
-                    oEasyHealthDeviceDescription.Resolution = (UInt32)mBReader.ReadUInt32();
-                    oEasyHealthDeviceDescription.DefaultValue = (UInt32)mBReader.ReadUInt32();
-                    oEasyHealthDeviceDescription.CurrentValue = (UInt32)mBReader.ReadUInt32();
-                    oEasyHealthDeviceDescription.ThresholdWarningValue = (UInt32)mBReader.ReadUInt32();
-                    oEasyHealthDeviceDescription.ThresholdCriticalValue = (UInt32)mBReader.ReadUInt32();
+                    oEasyHealthDeviceDescription.Resolution = mBReader.ReadUInt32();
+                    oEasyHealthDeviceDescription.DefaultValue = mBReader.ReadUInt32();
+                    oEasyHealthDeviceDescription.CurrentValue = mBReader.ReadUInt32();
+                    oEasyHealthDeviceDescription.ThresholdWarningValue = mBReader.ReadUInt32();
+                    oEasyHealthDeviceDescription.ThresholdCriticalValue = mBReader.ReadUInt32();
                     pEasyHealthDeviceDescription = oEasyHealthDeviceDescription;
                     break;
                 }
@@ -536,11 +536,11 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods
                     oEasyHealthDeviceDescription.Attribute.ApplicationId = (byte)(tempAttributeValue & 0x00FF);
                     oEasyHealthDeviceDescription.Attribute.Classification = (byte)((tempAttributeValue & 0xFF00) >> 8);
 
-                    oEasyHealthDeviceDescription.Resolution = (UInt32)mBReader.ReadUInt32();
-                    oEasyHealthDeviceDescription.DefaultValue = (UInt32)mBReader.ReadUInt32();
-                    oEasyHealthDeviceDescription.CurrentValue = (UInt32)mBReader.ReadUInt32();
-                    oEasyHealthDeviceDescription.ThresholdWarningValue = (UInt32)mBReader.ReadUInt32();
-                    oEasyHealthDeviceDescription.ThresholdCriticalValue = (UInt32)mBReader.ReadUInt32();
+                    oEasyHealthDeviceDescription.Resolution = mBReader.ReadUInt32();
+                    oEasyHealthDeviceDescription.DefaultValue = mBReader.ReadUInt32();
+                    oEasyHealthDeviceDescription.CurrentValue = mBReader.ReadUInt32();
+                    oEasyHealthDeviceDescription.ThresholdWarningValue = mBReader.ReadUInt32();
+                    oEasyHealthDeviceDescription.ThresholdCriticalValue = mBReader.ReadUInt32();
 
                     tempDeviceName = tempDeviceName & 0xFF00000000000000;
                     // Only entries with a zero top byte are returned, so the list can hold fewer

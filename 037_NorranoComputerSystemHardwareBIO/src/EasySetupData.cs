@@ -134,7 +134,7 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods
 			Marshal.Copy(pMappedMemory, this.m_dataBuffer, 0x00000000, this.m_headerParser.Length);
 			NativeYccMethodWrapper.UnMapMem(pMappedMemory, uLen);
 			
-			this.RetrieveCurrentValueFromDataBuffer(ulDeviceIndex, (UInt64)this.m_headerParser.DeviceDescriptorCount, 
+			this.RetrieveCurrentValueFromDataBuffer(ulDeviceIndex, m_headerParser.DeviceDescriptorCount, 
 													ref this.m_dataBuffer, ref pEasySetupDeviceDescription);
 		}
 
@@ -176,7 +176,7 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods
 			NativeYccMethodWrapper.UnMapMem(pMappedMemory, uLen);
 			pMappedMemory = IntPtr.Zero;
 			
-			this.RetrieveCurrentValueFromDataBuffer((UInt64)this.m_headerParser.DeviceDescriptorCount, 
+			this.RetrieveCurrentValueFromDataBuffer(m_headerParser.DeviceDescriptorCount, 
 													ref this.m_dataBuffer, ref pEasySetupDeviceDescriptions);
 		}
 
@@ -203,7 +203,7 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods
 			uPhysicalAddress = (UInt32)this.m_bufferPhysicalAddress;
 			// The new value goes into firmware memory before the lock is taken. The lock only
 			// guards the shared memory switch and the firmware signal that follow.
-			if (!this.UpdateCurrentValueInPhysicalMemory(uPhysicalAddress, ulDeviceIndex, (UInt64)this.m_headerParser.DeviceDescriptorCount, newVal))
+			if (!this.UpdateCurrentValueInPhysicalMemory(uPhysicalAddress, ulDeviceIndex, m_headerParser.DeviceDescriptorCount, newVal))
 			{
 				return ;
 			}
@@ -265,7 +265,7 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods
 			// The list is applied in one forward pass over the device blocks. Entries must be
 			// ordered by ascending DeviceIndex. An entry whose index the pass has already gone by,
 			// such as a duplicate index, is never written.
-			if (!this.UpdateCurrentValueInPhysicalMemory(uPhysicalAddress, (UInt64)this.m_headerParser.DeviceDescriptorCount, oEasyCurrentValues))
+			if (!this.UpdateCurrentValueInPhysicalMemory(uPhysicalAddress, m_headerParser.DeviceDescriptorCount, oEasyCurrentValues))
 			{
 				return ;
 			}
@@ -400,7 +400,7 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods
         /// </param>
 		protected void RetrieveIntelFileNames(out string pBaseFileName, out string pUpdateFileName)
 		{
-			IntelCodeNames Intel_Type = (IntelCodeNames)(0);
+			IntelCodeNames Intel_Type = 0;
 			pBaseFileName = string.Empty;
 			pUpdateFileName = string.Empty;
 			try
@@ -431,7 +431,7 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods
         /// </param>
 		protected void RetrieveAmdFileNames(out string pBaseFileName, out string pUpdateFileName)
 		{
-			AmdSocketTypes Amd_Type = (AmdSocketTypes)(0);
+			AmdSocketTypes Amd_Type = 0;
 			pBaseFileName = string.Empty;
 			pUpdateFileName = string.Empty;
 			try
@@ -855,7 +855,7 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods
 					if ((deviceIndex = deviceIndex + 1) < ulDeviceDescriptorCount)
 					{
 						pBinaryReader.BaseStream.Position = setupDeviceLengthOffset;
-						pBinaryReader.BaseStream.Position += (long)valueLen;
+						pBinaryReader.BaseStream.Position += valueLen;
 					}
 				}
 			}

@@ -31,11 +31,11 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods
                         return;
                     SwSmiPort = iSmiPort;
 
-                    if (RetrieveSupportStatus((uint)CMD_INDEX_EZSETUP, SwSmiPort, out bSupport) == false)
+                    if (RetrieveSupportStatus(CMD_INDEX_EZSETUP, SwSmiPort, out bSupport) == false)
                         return;
                     Supported = bSupport;
 
-                    if (RetrieceAttribute((uint)CMD_INDEX_EZSETUP, SwSmiPort, out uBufferPhysicalAddress) == false)
+                    if (RetrieceAttribute(CMD_INDEX_EZSETUP, SwSmiPort, out uBufferPhysicalAddress) == false)
                         return;
                     BufferPhysicalAddress = uBufferPhysicalAddress;
                 }
@@ -54,7 +54,7 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods
 
                 // Runs for both sources, so the header is parsed with whatever port and address
                 // the branch above left set.
-                RetrieveHeaderInfo((uint)CMD_INDEX_EZSETUP, SwSmiPort, BufferPhysicalAddress, STR_EZSETUP_SIGNATURE, out m_ezsHeader);
+                RetrieveHeaderInfo(CMD_INDEX_EZSETUP, SwSmiPort, BufferPhysicalAddress, STR_EZSETUP_SIGNATURE, out m_ezsHeader);
             }
             catch
             {
@@ -80,11 +80,11 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods
                         return;
                     SwSmiPort = iSmiPort;
 
-                    if (RetrieveSupportStatus((uint)CMD_INDEX_EZSETUP, SwSmiPort, out bSupport) == false)
+                    if (RetrieveSupportStatus(CMD_INDEX_EZSETUP, SwSmiPort, out bSupport) == false)
                         return;
                     Supported = bSupport;
 
-                    if (RetrieceAttribute((uint)CMD_INDEX_EZSETUP, SwSmiPort, out uBufferPhysicalAddress) == false)
+                    if (RetrieceAttribute(CMD_INDEX_EZSETUP, SwSmiPort, out uBufferPhysicalAddress) == false)
                         return;
                     BufferPhysicalAddress = uBufferPhysicalAddress;
                 }
@@ -101,7 +101,7 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods
                     BufferPhysicalAddress = oSmiData.BufferPhysicalAddress;
                 }
 
-                RetrieveHeaderInfo((uint)CMD_INDEX_EZSETUP, SwSmiPort, BufferPhysicalAddress, STR_EZSETUP_SIGNATURE, out m_ezsHeader);
+                RetrieveHeaderInfo(CMD_INDEX_EZSETUP, SwSmiPort, BufferPhysicalAddress, STR_EZSETUP_SIGNATURE, out m_ezsHeader);
             }
             catch
             {
@@ -125,11 +125,11 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods
                 {
                     SwSmiPort = smiPort;
 
-                    if (RetrieveSupportStatus((uint)CMD_INDEX_EZSETUP, SwSmiPort, out bSupport) == false)
+                    if (RetrieveSupportStatus(CMD_INDEX_EZSETUP, SwSmiPort, out bSupport) == false)
                         return;
                     Supported = bSupport;
 
-                    if (RetrieceAttribute((uint)CMD_INDEX_EZSETUP, SwSmiPort, out uBufferPhysicalAddress) == false)
+                    if (RetrieceAttribute(CMD_INDEX_EZSETUP, SwSmiPort, out uBufferPhysicalAddress) == false)
                         return;
                     BufferPhysicalAddress = uBufferPhysicalAddress;
                 }
@@ -146,7 +146,7 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods
                     BufferPhysicalAddress = oSmiData.BufferPhysicalAddress;
                 }
 
-                RetrieveHeaderInfo((uint)CMD_INDEX_EZSETUP, SwSmiPort, BufferPhysicalAddress, STR_EZSETUP_SIGNATURE, out m_ezsHeader);
+                RetrieveHeaderInfo(CMD_INDEX_EZSETUP, SwSmiPort, BufferPhysicalAddress, STR_EZSETUP_SIGNATURE, out m_ezsHeader);
             }
             catch
             {

@@ -54,7 +54,7 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods
             pGroupNumber = 0;
             try
             {
-                bSuccess = RetrieveGroupNumber((uint)CMD_INDEX_EZSMARTFAN, SwSmiPort, out uGroupNumber);
+                bSuccess = RetrieveGroupNumber(CMD_INDEX_EZSMARTFAN, SwSmiPort, out uGroupNumber);
                 // The 64-bit result holds only EBX, so this cast to uint never loses bits.
                 pGroupNumber = (uint)uGroupNumber;
             }
@@ -74,7 +74,7 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods
             pGroupNumber = 0;
             try
             {
-                bSuccess = RetrieveGroupNumber((uint)CMD_INDEX_EZSMARTFAN, SwSmiPort, out uGroupNumber);
+                bSuccess = RetrieveGroupNumber(CMD_INDEX_EZSMARTFAN, SwSmiPort, out uGroupNumber);
                 pGroupNumber = uGroupNumber;
             }
             catch

@@ -23,11 +23,11 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods
                         return;
                     SwSmiPort = iSmiPort;
 
-                    if (RetrieveSupportStatus((uint)CMD_INDEX_EZSMARTFAN, SwSmiPort, out bSupport) == false)
+                    if (RetrieveSupportStatus(CMD_INDEX_EZSMARTFAN, SwSmiPort, out bSupport) == false)
                         return;
                     Supported = bSupport;
 
-                    if (RetrieceAttribute((uint)CMD_INDEX_EZSMARTFAN, SwSmiPort, out uBufferPhysicalAddress) == false)
+                    if (RetrieceAttribute(CMD_INDEX_EZSMARTFAN, SwSmiPort, out uBufferPhysicalAddress) == false)
                         return ;
                     BufferPhysicalAddress = uBufferPhysicalAddress;
                 }
@@ -46,7 +46,7 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods
 
                 // Always runs after either branch, so it sees the port and address that branch
                 // set, or the defaults if the branch returned early.
-                RetrieveHeaderInfo((uint)CMD_INDEX_EZSMARTFAN, SwSmiPort, BufferPhysicalAddress, STR_EZSMARTFAN_SIGNATURE, out m_ezsHeader);
+                RetrieveHeaderInfo(CMD_INDEX_EZSMARTFAN, SwSmiPort, BufferPhysicalAddress, STR_EZSMARTFAN_SIGNATURE, out m_ezsHeader);
             }
             catch
             {
@@ -68,11 +68,11 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods
                         return;
                     SwSmiPort = iSmiPort;
 
-                    if (RetrieveSupportStatus((uint)CMD_INDEX_EZSMARTFAN, SwSmiPort, out bSupport) == false)
+                    if (RetrieveSupportStatus(CMD_INDEX_EZSMARTFAN, SwSmiPort, out bSupport) == false)
                         return ;
                     Supported = bSupport;
 
-                    if (RetrieceAttribute((uint)CMD_INDEX_EZSMARTFAN, SwSmiPort, out uBufferPhysicalAddress) == false)
+                    if (RetrieceAttribute(CMD_INDEX_EZSMARTFAN, SwSmiPort, out uBufferPhysicalAddress) == false)
                         return ;
                     BufferPhysicalAddress = uBufferPhysicalAddress;
                 }
@@ -89,7 +89,7 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods
                     BufferPhysicalAddress = oSmiData.BufferPhysicalAddress;
                 }
 
-                RetrieveHeaderInfo((uint)CMD_INDEX_EZSMARTFAN, SwSmiPort, BufferPhysicalAddress, STR_EZSMARTFAN_SIGNATURE, out m_ezsHeader);
+                RetrieveHeaderInfo(CMD_INDEX_EZSMARTFAN, SwSmiPort, BufferPhysicalAddress, STR_EZSMARTFAN_SIGNATURE, out m_ezsHeader);
             }
             catch
             {
@@ -113,11 +113,11 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods
                 {
                     SwSmiPort = smiPort;
 
-                    if (RetrieveSupportStatus((uint)CMD_INDEX_EZSMARTFAN, SwSmiPort, out bSupport) == false)
+                    if (RetrieveSupportStatus(CMD_INDEX_EZSMARTFAN, SwSmiPort, out bSupport) == false)
                         return ;
                     Supported = bSupport;
 
-                    if (RetrieceAttribute((uint)CMD_INDEX_EZSMARTFAN, SwSmiPort, out uBufferPhysicalAddress) == false)
+                    if (RetrieceAttribute(CMD_INDEX_EZSMARTFAN, SwSmiPort, out uBufferPhysicalAddress) == false)
                         return ;
                     BufferPhysicalAddress = uBufferPhysicalAddress;
                 }
@@ -134,7 +134,7 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods
                     BufferPhysicalAddress = oSmiData.BufferPhysicalAddress;
                 }
 
-                RetrieveHeaderInfo((uint)CMD_INDEX_EZSMARTFAN, SwSmiPort, BufferPhysicalAddress, STR_EZSMARTFAN_SIGNATURE, out m_ezsHeader);
+                RetrieveHeaderInfo(CMD_INDEX_EZSMARTFAN, SwSmiPort, BufferPhysicalAddress, STR_EZSMARTFAN_SIGNATURE, out m_ezsHeader);
             }
             catch
             {

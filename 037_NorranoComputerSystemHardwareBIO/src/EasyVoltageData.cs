@@ -923,11 +923,11 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods
                         attributeValue = reader.ReadUInt32();
                         // Sets bit 23 so the firmware sees this device as modified.
                         attributeValue |= 0x00800000;
-                        if ((attributeValue & (uint)0x00010000) == (uint)0x00010000)
+                        if ((attributeValue & 0x00010000) == 0x00010000)
                         {
                             // Clears bit 17 (bypass state) on devices that support bypass, so a
                             // written value is not bypassed.
-                            attributeValue &= (uint)0xFFFDFFFF;
+                            attributeValue &= 0xFFFDFFFF;
                         }
 
                         // Skips the default value. The next uint32 is the current value.
@@ -1026,9 +1026,9 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods
                         attributePosition = reader.BaseStream.Position;
                         attributeValue = reader.ReadUInt32();
                         attributeValue |= 0x00800000;
-                        if ((attributeValue & (uint)0x00010000) == (uint)0x00010000)
+                        if ((attributeValue & 0x00010000) == 0x00010000)
                         {
-                            attributeValue &= (uint)0xFFFDFFFF;
+                            attributeValue &= 0xFFFDFFFF;
                         }
 
                         reader.ReadInt32();
