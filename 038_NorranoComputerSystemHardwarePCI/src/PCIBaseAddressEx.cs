@@ -135,7 +135,7 @@ namespace Norrano.ComputerSystemHardware.PCI
             // For I/O, TypeIndicator and Prefetchable keep their defaults.
             if (tempMemorySpaceIndicator == PCIBARMemorySpaceIndicator.IO)
             {
-                this.BaseAddress = (UInt64)(baseAddress & 0xFFFFFFFC);
+                this.BaseAddress = baseAddress & 0xFFFFFFFC;
                 return;
             }
 
@@ -146,10 +146,10 @@ namespace Norrano.ComputerSystemHardware.PCI
             switch (this.TypeIndicator)
             {
                 case PCIBARTypes.AccessSpace32bit:
-                    this.BaseAddress = (UInt64)(baseAddress & 0xFFFFFFF0);
+                    this.BaseAddress = baseAddress & 0xFFFFFFF0;
                     break;
                 case PCIBARTypes.AccessSpace64bit:
-                    this.BaseAddress = (UInt64)(baseAddress & 0xFFFFFFF0);
+                    this.BaseAddress = baseAddress & 0xFFFFFFF0;
                     if (baseAddressHigh > 0)
                     {
                         baseAddressLower = baseAddressHigh;

@@ -229,7 +229,7 @@ namespace Norrano.ComputerSystemHardware.PCI.MassStorage
 
                 if (DeviceInterfaceWrapper.INVALID_HANDLE_VALUE == hDiskDriveDevices)
                 {
-                    long lLastError = (long)Marshal.GetLastWin32Error();
+                    long lLastError = Marshal.GetLastWin32Error();
                     return bRet;
                 }
 
@@ -374,7 +374,7 @@ namespace Norrano.ComputerSystemHardware.PCI.MassStorage
 
                 if (DeviceInterfaceWrapper.INVALID_HANDLE_VALUE == hDiskDriveDevices)
                 {
-                    long lLastError = (long)Marshal.GetLastWin32Error();
+                    long lLastError = Marshal.GetLastWin32Error();
                     return bRet;
                 }
 
@@ -495,7 +495,7 @@ namespace Norrano.ComputerSystemHardware.PCI.MassStorage
 
                 if (DeviceInterfaceWrapper.INVALID_HANDLE_VALUE == hDiskDriveDevices)
                 {
-                    long lLastError = (long)Marshal.GetLastWin32Error();
+                    long lLastError = Marshal.GetLastWin32Error();
                     return bRet;
                 }
 

@@ -283,7 +283,7 @@ namespace Norrano.ComputerSystemHardware.PCI.WMI
 							// widened to uint for storage.
 							foreach (ushort _item in (ushort[])mgmtObj["PowerManagementCapabilities"])
 							{
-								newItem.PowerManagementCapabilities.Add((uint)_item);
+								newItem.PowerManagementCapabilities.Add(_item);
 							}
 						}
 
@@ -501,7 +501,7 @@ namespace Norrano.ComputerSystemHardware.PCI.WMI
 						{
 							foreach (ushort _item in (ushort[])mgmtObj["PowerManagementCapabilities"])
 							{
-								newItem.PowerManagementCapabilities.Add((uint)_item);
+								newItem.PowerManagementCapabilities.Add(_item);
 							}
 						}
 

@@ -940,10 +940,10 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C {
 
             switch (this.Vendor) {
             case ProcessorVendors.Intel:
-                destinationObject = (II2cController)IntelI2cController.CreateInstance(i2cLocation, i2cPCIAddress, i2cSettings);
+                destinationObject = IntelI2cController.CreateInstance(i2cLocation, i2cPCIAddress, i2cSettings);
                 break;
             case ProcessorVendors.Amd:
-                destinationObject = (II2cController)AmdI2cController.CreateInstance(i2cLocation, i2cSettings);
+                destinationObject = AmdI2cController.CreateInstance(i2cLocation, i2cSettings);
                 break;
             default:
                 destinationObject = null;

@@ -204,7 +204,7 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C
                 //
                 // Writing command protocol = READ_BYTE
                 //
-                NativeYccMethodWrapper.gb_outp((IoPort + 0x02), (byte)0x48);
+                NativeYccMethodWrapper.gb_outp((IoPort + 0x02), 0x48);
 
                 //
                 // Wait command completed 
@@ -392,7 +392,7 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C
                 //
                 // Step 8. Writing command protocol = WRITE_BYTE
                 //
-                NativeYccMethodWrapper.gb_outp((IoPort + 0x02), (byte)0x48);
+                NativeYccMethodWrapper.gb_outp((IoPort + 0x02), 0x48);
 
                 //
                 // Wait SMBus Host Busy Flag is low
@@ -555,7 +555,7 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C
                 //
                 // Writing command protocol = READ_WORD
                 //
-                NativeYccMethodWrapper.gb_outp((IoPort + 0x02), (byte)0x4C);
+                NativeYccMethodWrapper.gb_outp((IoPort + 0x02), 0x4C);
                 //
                 // Wait command completed 
                 //
@@ -730,7 +730,7 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C
                 //
                 // Writing command protocol = WRITE_WORD
                 //
-                NativeYccMethodWrapper.gb_outp((IoPort + 0x02), (byte)0x4C);
+                NativeYccMethodWrapper.gb_outp((IoPort + 0x02), 0x4C);
 
                 //
                 // Wait SMBus Host Busy Flag is low
@@ -903,7 +903,7 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C
                     //
                     // Writing command protocol = BLOCK
                     //
-                    NativeYccMethodWrapper.gb_outp((IoPort + 0x02), (byte)0x58);
+                    NativeYccMethodWrapper.gb_outp((IoPort + 0x02), 0x58);
 
                     //
                     // Wait DONE_STS Flag is set
@@ -950,7 +950,7 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C
                     //
                     // Writing END_OF_BLOCK command
                     //
-                    NativeYccMethodWrapper.gb_outp((IoPort + 0x02), (byte)0x38);
+                    NativeYccMethodWrapper.gb_outp((IoPort + 0x02), 0x38);
 
                     //
                     // Wait DONE_STS Flag is set
@@ -1139,7 +1139,7 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C
                     //
                     // Writing command protocol = BLOCK
                     //
-                    NativeYccMethodWrapper.gb_outp((IoPort + 0x02), (byte)0x54);
+                    NativeYccMethodWrapper.gb_outp((IoPort + 0x02), 0x54);
                     
                     //
                     // Wait DONE_STS Flag is set
@@ -1408,7 +1408,7 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C
                     //
                     // Writing command protocol = BLOCK
                     //
-                    NativeYccMethodWrapper.gb_outp((IoPort + 0x02), (byte)0x58);
+                    NativeYccMethodWrapper.gb_outp((IoPort + 0x02), 0x58);
                     
                     // Each iteration waits for its byte's DONE_STS, reads Data1 and then clears
                     // DONE_STS. The order matters: clearing before reading would release the host
@@ -1420,7 +1420,7 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C
                         //
                         if(ithLoopForRead == adjacentNumberOfBytesToRead)
                         {
-                            NativeYccMethodWrapper.gb_outp((IoPort + 0x02), (byte)0x38);
+                            NativeYccMethodWrapper.gb_outp((IoPort + 0x02), 0x38);
                         }
 
                         //
@@ -1624,7 +1624,7 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C
                     //
                     // Writing command protocol = BLOCK
                     //
-                    NativeYccMethodWrapper.gb_outp((IoPort + 0x02), (byte)0x54);
+                    NativeYccMethodWrapper.gb_outp((IoPort + 0x02), 0x54);
                     //
                     // Wait DONE_STS Flag is set
                     //

@@ -66,7 +66,7 @@ namespace Norrano.ComputerSystemHardware.PCI.ISABridge.Intel
             }
 
             // Check bit 02
-            busInterfaceType = (BusInterfaceTypes)((uint)((configurationValue & 0x00000004) >> 0x02));
+            busInterfaceType = (BusInterfaceTypes)((configurationValue & 0x00000004) >> 0x02);
 
 
             // Only bit 2 is used, so the result is 0 or 1. For example, 0x00000004 gives 1 and

@@ -855,7 +855,7 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C.Amd {
         } else {
           l_sentByteType = VAL_NOT_LAST_BYTE;
         }
-        l_transferStatus = this.I2cSentFifo(sourceMemoryStreamer, (uint)newBufArray[i], l_sentByteType);
+        l_transferStatus = this.I2cSentFifo(sourceMemoryStreamer, newBufArray[i], l_sentByteType);
         if (l_transferStatus != I2CTransferStatus.Success) { return l_transferStatus; }
       }
 

@@ -37,26 +37,26 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C.Intel
         /// register), so pair a mask only with its own register.
         /// </summary>
         const uint VAL_R_I2C_CTRL = 0x00;
-        const uint VAL_I2C_SLAVE_DIS = (uint)(1 << 6);
-        const uint VAL_I2C_RESTART_EN = (uint)(1 << 5);
-        const uint VAL_I2C_10BIT_ADDR = (uint)(1 << 4);
-        const uint VAL_I2C_100K = (uint)(1 << 1);
-        const uint VAL_I2C_MASTER = (uint)(1 << 0);
+        const uint VAL_I2C_SLAVE_DIS = 1 << 6;
+        const uint VAL_I2C_RESTART_EN = 1 << 5;
+        const uint VAL_I2C_10BIT_ADDR = 1 << 4;
+        const uint VAL_I2C_100K = 1 << 1;
+        const uint VAL_I2C_MASTER = 1 << 0;
         const uint VAL_R_I2C_TARGET = 0x04;
-        const uint VAL_START_BYTE = (uint)(1 << 10);
-        const uint VAL_IC_10BIT_ADDR = (uint)(1 << 12);
+        const uint VAL_START_BYTE = 1 << 10;
+        const uint VAL_IC_10BIT_ADDR = 1 << 12;
         /// <summary>
         /// A write to this register queues one FIFO entry: the low 8 bits carry the data byte, bit
         /// 8 turns the entry into a read request, and bit 9 ends the transfer with STOP after it. A
         /// read pops one received byte from the low 8 bits.
         /// </summary>
         const uint VAL_R_I2C_DATA_CMD = 0x10;
-        const uint VAL_I2C_DATA_READ = (uint)(1 << 8);
-        const uint VAL_I2C_STOP_EN = (uint)(1 << 9);
-        const uint VAL_I2C_RESTART = (uint)(1 << 10);
+        const uint VAL_I2C_DATA_READ = 1 << 8;
+        const uint VAL_I2C_STOP_EN = 1 << 9;
+        const uint VAL_I2C_RESTART = 1 << 10;
         const uint VAL_R_INTR_MASK = 0x30;
         const uint VAL_R_RAW_INTR_STAT = 0x34;
-        const uint VAL_I2C_TX_ABRT = (uint)(1 << 6);
+        const uint VAL_I2C_TX_ABRT = 1 << 6;
         const uint VAL_R_RX_TL = 0x38;
         const uint VAL_R_TX_TL = 0x3C;
         /// <summary>
@@ -65,18 +65,18 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C.Intel
         /// </summary>
         const uint VAL_R_CLR_TX_ABRT = 0x54;
         const uint VAL_R_I2C_ENABLE = 0x6C;
-        const uint VAL_I2C_ENABLE = (uint)(1 << 0);
+        const uint VAL_I2C_ENABLE = 1 << 0;
         const uint VAL_R_I2C_STATUS = 0x70;
-        const uint VAL_MST_ACTIVITY = (uint)(1 << 5);
-        const uint VAL_RCV_FIFO_FULL = (uint)(1 << 4);
-        const uint VAL_RCV_FIFO_NEMPTY = (uint)(1 << 3);
-        const uint VAL_TMT_FIFO_EMPTY = (uint)(1 << 2);
-        const uint VAL_TMT_FIFO_NFULL = (uint)(1 << 1);
-        const uint VAL_I2C_ACTIVITY = (uint)(1 << 0);
+        const uint VAL_MST_ACTIVITY = 1 << 5;
+        const uint VAL_RCV_FIFO_FULL = 1 << 4;
+        const uint VAL_RCV_FIFO_NEMPTY = 1 << 3;
+        const uint VAL_TMT_FIFO_EMPTY = 1 << 2;
+        const uint VAL_TMT_FIFO_NFULL = 1 << 1;
+        const uint VAL_I2C_ACTIVITY = 1 << 0;
         const uint VAL_R_IC_TXFLR = 0x74;
         const uint VAL_R_IC_RXFLR = 0x78;
         const uint VAL_R_IC_ENABLE_STS = 0x9c;
-        const uint VAL_IC_EN_STAT = (uint)(1 << 0);
+        const uint VAL_IC_EN_STAT = 1 << 0;
 
         /// <summary>
         /// Values for the sourceNeedStopBit argument of the send helpers, not register bits; only
@@ -145,7 +145,7 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C.Intel
             }
             // Example: ProgIF 0x00, Subclass 0x80, ClassCode 0x0C assemble to 0x000C8000. Zero
             // fields are skipped, which gives the same value as OR-ing them in.
-            uiPciClassCode = (uint)this.ProgIF;
+            uiPciClassCode = ProgIF;
             if (this.Subclass > 0)
             {
                 uiPciClassCode |= ((uint)this.Subclass << 8);
@@ -277,7 +277,7 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C.Intel
                 // The register window is mapped only for this call and unmapped in finally, so no
                 // mapping is kept between transfers.
                 ptrMmio = new UnsafeMemoryStream();
-                ptrMmio.MountMemory((ulong)this.BaseAddress.BaseAddress,
+                ptrMmio.MountMemory(BaseAddress.BaseAddress,
                                     this.BaseAddress.MemorySize);
                 // Power, bus master, MMIO decode and controller configuration are reapplied on
                 // every transfer, so the state left by an earlier call is not relied on.
@@ -345,7 +345,7 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C.Intel
             try
             {
                 ptrMmio = new UnsafeMemoryStream();
-                ptrMmio.MountMemory((ulong)this.BaseAddress.BaseAddress,
+                ptrMmio.MountMemory(BaseAddress.BaseAddress,
                                     this.BaseAddress.MemorySize);
                 result = this.TurnOnPower(ptrMmio, true);
                 if (result != I2CTransferStatus.Success)
@@ -1202,7 +1202,7 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C.Intel
             for (int idxByte = 0; idxByte < sourceBulkDataParameter.ByteCount; idxByte++)
             {
                 // Only the final data byte carries STOP; the command and count bytes never do.
-                uiStop = (uint)((idxByte == iNum) ? VAL_LAST_BYTE : VAL_NOT_LAST_BYTE);
+                uiStop = (idxByte == iNum) ? VAL_LAST_BYTE : VAL_NOT_LAST_BYTE;
                 result = this.I2cSentFifo(sourceMemoryStreamer, newBufArray[idxByte], uiStop);
                 if (result != I2CTransferStatus.Success)
                 {

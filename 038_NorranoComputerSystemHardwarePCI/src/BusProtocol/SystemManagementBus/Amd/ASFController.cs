@@ -100,11 +100,11 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.SystemManagementBus.Amd
 
                 // Setting bit 0 of the address marks the transfer as a read; ToByte throws
                 // OverflowException above 255, and the catch turns that into a false return.
-                slaveAddress = System.Convert.ToByte(address | (uint)(0x01));
+                slaveAddress = System.Convert.ToByte(address | 0x01);
                 deviceIndex8Bit = System.Convert.ToByte(deviceIndex);
 
-                NativeYccMethodWrapper.gb_outp((uint)(this.IoPort + 0x04), slaveAddress);
-                NativeYccMethodWrapper.gb_outp((uint)(this.IoPort + 0x03), deviceIndex8Bit);
+                NativeYccMethodWrapper.gb_outp(this.IoPort + 0x04, slaveAddress);
+                NativeYccMethodWrapper.gb_outp(this.IoPort + 0x03, deviceIndex8Bit);
 
                 // Stale status bits are cleared before the start command so the completion poll
                 // does not see a previous transaction's result.
@@ -112,7 +112,7 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.SystemManagementBus.Amd
 
                 // The count register is zeroed before the read so the count read back afterwards
                 // comes from this transfer.
-                NativeYccMethodWrapper.gb_outp((uint)(this.IoPort + 0x05), 0);
+                NativeYccMethodWrapper.gb_outp(this.IoPort + 0x05, 0);
                 ret = this.AuxcEnable32ByteBuffer(true);
                 if (!ret)
                 {
@@ -124,7 +124,7 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.SystemManagementBus.Amd
 
                 // Writing 0x54 to the control register starts the transaction; every address,
                 // index and buffer setting must already be in place.
-                NativeYccMethodWrapper.gb_outp((uint)(this.IoPort + 0x02), (byte)0x54);
+                NativeYccMethodWrapper.gb_outp(this.IoPort + 0x02, 0x54);
 
                 statusResult = CheckStatus4SMBusInterruptCompletion(200, false);
                 if (statusResult != SMBusStatus.Ready)
@@ -137,7 +137,7 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.SystemManagementBus.Amd
                 readByteAddress = this.IoPort + 0x07;
                 // The count comes from the device; every byte is read from the same data port at
                 // +0x07, which advances through the buffer on each read.
-                readByteCount = NativeYccMethodWrapper.gb_inp((uint)(this.IoPort + 0x05));
+                readByteCount = NativeYccMethodWrapper.gb_inp(this.IoPort + 0x05);
                 for (int i = 0; i < readByteCount; i++)
                 {
                     readByteValue = NativeYccMethodWrapper.gb_inp(readByteAddress);
@@ -244,11 +244,11 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.SystemManagementBus.Amd
                 this.Reset4SetDataReadPoint(this.IoPort, ASF_CONTROLLER_OFFSET_SETDATAREADPOINTER);
 
                 // Clearing bit 0 marks the transfer as a write.
-                slaveAddress = System.Convert.ToByte(address & (uint)(0xFE));
+                slaveAddress = System.Convert.ToByte(address & 0xFE);
                 deviceIndex8Bit = System.Convert.ToByte(deviceIndex);
 
-                NativeYccMethodWrapper.gb_outp((uint)(this.IoPort + 0x04), slaveAddress);
-                NativeYccMethodWrapper.gb_outp((uint)(this.IoPort + 0x03), deviceIndex8Bit);
+                NativeYccMethodWrapper.gb_outp(this.IoPort + 0x04, slaveAddress);
+                NativeYccMethodWrapper.gb_outp(this.IoPort + 0x03, deviceIndex8Bit);
 
                 this.ClearHostStatusRegister(bIgnoreInUseStatusBit: true);
 
@@ -259,17 +259,17 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.SystemManagementBus.Amd
                 }
                 isAuxcEnable = true;
 
-                NativeYccMethodWrapper.gb_outp((uint)(this.IoPort + 0x05), writeByteCount);
+                NativeYccMethodWrapper.gb_outp(this.IoPort + 0x05, writeByteCount);
                 // The index register at +0x06 is zeroed so the bytes written to +0x07 fill the
                 // buffer from its start.
-                NativeYccMethodWrapper.gb_outp((uint)(this.IoPort + 0x06), 0);
+                NativeYccMethodWrapper.gb_outp(this.IoPort + 0x06, 0);
 
                 for (byte i = 0; i < writeByteCount; i++)
                 {
-                    NativeYccMethodWrapper.gb_outp((uint)(this.IoPort + 0x07), newValues[i]);
+                    NativeYccMethodWrapper.gb_outp(this.IoPort + 0x07, newValues[i]);
                 }
 
-                NativeYccMethodWrapper.gb_outp((uint)(this.IoPort + 0x02), (byte)0x54);
+                NativeYccMethodWrapper.gb_outp(this.IoPort + 0x02, 0x54);
 
                 statusResult = CheckStatus4SMBusInterruptCompletion(200, false);
                 if (statusResult != SMBusStatus.Ready)
@@ -329,8 +329,8 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.SystemManagementBus.Amd
             ret = NativeYccMethodWrapper.access_io_port(sourceValue,
                                         0,
                                         ref setDataReadPointerAddress,
-                                        (ushort)1,
-                                        (ushort)1);
+                                        1,
+                                        1);
 
             return ret;
         }

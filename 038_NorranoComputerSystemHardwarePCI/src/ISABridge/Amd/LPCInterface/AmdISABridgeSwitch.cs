@@ -260,11 +260,11 @@ namespace Norrano.ComputerSystemHardware.PCI.ISABridge.Amd.LPCInterface
                     // Bit 0x20 is cleared from the current register value and then the configured
                     // mask is ORed in. With a mask of 0x20, which is what the SIO helpers set, the
                     // bit always ends up set.
-                    writeValue = ((uint)((uint)(PCIConfigurationSpaceAccess.ReadUInt32 (targetPCIAddress, writeAddress) & (~(uint)0x20))) | currentConfigRegisterParameter.IoMemPortDecodeEnable);
+                    writeValue = (PCIConfigurationSpaceAccess.ReadUInt32(targetPCIAddress, writeAddress) & (~(uint)0x20) | currentConfigRegisterParameter.IoMemPortDecodeEnable);
                     checkOKFlag = true;
                     break;
                 case DecodeAddressActionTypes.Restore:
-                    writeValue = (uint)(currentConfigRegisterParameter.IoMemPortDecodeEnable);
+                    writeValue = currentConfigRegisterParameter.IoMemPortDecodeEnable;
 
                     checkOKFlag = true;
                     break;

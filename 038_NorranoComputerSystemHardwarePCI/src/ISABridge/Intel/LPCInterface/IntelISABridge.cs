@@ -59,7 +59,7 @@ namespace Norrano.ComputerSystemHardware.PCI.ISABridge.Intel.LPCInterface
                     return;
 
                 //only get bit 31 ~ bit 16 for 64KB contiguous memory block
-                pGenericMemoryRange = ((uint)(retRegister & 0xFFFF0000));
+                pGenericMemoryRange = retRegister & 0xFFFF0000;
                 return;
             }
             catch
@@ -133,8 +133,8 @@ namespace Norrano.ComputerSystemHardware.PCI.ISABridge.Intel.LPCInterface
                 }
                 else
                 {
-                    newValue4LpcBiosDecodeEnable = (uint)BitWiseHelper.BitSet(lpcBiosDecodeEnable, 0);
-                    newValue4LpcMemoryRange = (uint)(BitWiseHelper.ZeroBit(lpcMemoryRange, 0));
+                    newValue4LpcBiosDecodeEnable = BitWiseHelper.BitSet(lpcBiosDecodeEnable, 0);
+                    newValue4LpcMemoryRange = BitWiseHelper.ZeroBit(lpcMemoryRange, 0);
                 }
 
                 // Write the register

@@ -491,12 +491,12 @@ namespace Norrano.ComputerSystemHardware.PCI.ISABridge.Intel.LPCInterface
 
             if( currentConfigRegisterParameter.BIOSDecodeEnable.Value > 0 ) {
                 bios_decode_bits = (
-                    (uint)currentConfigRegisterParameter.BIOSDecodeEnable.Value & (uint)ioMemPortConfig.BIOSDecodeEnable.Value
+                    currentConfigRegisterParameter.BIOSDecodeEnable.Value & (uint)ioMemPortConfig.BIOSDecodeEnable.Value
                 );
             }
             // Compares the masked result with the configured mask, so all mask bits must be set
             // to count as enabled.
-            enable_bit_2e_or_4e = ( bios_decode_bits == (uint)ioMemPortConfig.BIOSDecodeEnable.Value ) ? (true) : (false);
+            enable_bit_2e_or_4e = ( bios_decode_bits == ioMemPortConfig.BIOSDecodeEnable.Value) ? (true) : (false);
 
             switch( decodeAddressSelection )
             {
@@ -545,7 +545,7 @@ namespace Norrano.ComputerSystemHardware.PCI.ISABridge.Intel.LPCInterface
 
             if( currentConfigRegisterParameter.BIOSDecodeEnable.Value > 0 ) {
                 bios_decode_bits = (
-                    (uint)currentConfigRegisterParameter.BIOSDecodeEnable.Value & (uint)ioMemPortConfig.BIOSDecodeEnable.Value
+                    currentConfigRegisterParameter.BIOSDecodeEnable.Value & (uint)ioMemPortConfig.BIOSDecodeEnable.Value
                 );
             }
             // The IT879x bit is active-low: a cleared mask bit means MMIO decoding, the opposite
@@ -651,20 +651,20 @@ namespace Norrano.ComputerSystemHardware.PCI.ISABridge.Intel.LPCInterface
                     return;
                 }
                 configurationSpaceMemoryAccess.MountMemory(
-                    (ulong)configAddress, 512UL
+                    configAddress, 512UL
                 );
 
                 // Retrieve Reset 80h Port value
                 registerOffset = 0xE1;
                 // If register 0xE1 is not 0x10 it is set to 0x10 before the read and set back to
                 // its earlier value in finally.
-                formerIndexPortValue = (byte)configurationSpaceMemoryAccess.ReadByte(registerOffset, out bReset80);
+                formerIndexPortValue = configurationSpaceMemoryAccess.ReadByte(registerOffset, out bReset80);
                 if( formerIndexPortValue != 0x10 ) {
                     bResetIndexPort = true;
                     // Change to Enable 80h index port
                     registerOffset = 0xE1;
                     configurationSpaceMemoryAccess.WriteByte( registerOffset,
-                                                              (byte)0x10 );
+                                                              0x10);
                     Thread.Sleep( Timeout );
                 }
 
@@ -725,7 +725,7 @@ namespace Norrano.ComputerSystemHardware.PCI.ISABridge.Intel.LPCInterface
 
                 // Maps 512 bytes at the hidden base; 0x40 and 0x44 take the range and the decode
                 // value in the same format as 0x98 and 0xD8.
-                if ( magicHWInfoBoardRegisterAccess.MountMemory( (ulong)hwmBaseAddress, (ulong)registerOffset) == false ) {
+                if ( magicHWInfoBoardRegisterAccess.MountMemory(hwmBaseAddress, registerOffset) == false ) {
                     return;
                 }
 

@@ -149,18 +149,18 @@ namespace Norrano.ComputerSystemHardware.PCI.ISABridge.Intel.LPCInterface
                     return;
                 }
                 configurationSpaceMemoryAccess.MountMemory(
-                    (ulong)configAddress, 512UL
+                    configAddress, 512UL
                 );
 
                 // Retrieve Reset 80h Port value
                 registerOffset = 0xE1;
-                formerIndexPortValue = (byte)configurationSpaceMemoryAccess.ReadByte(registerOffset, out bReset80);
+                formerIndexPortValue = configurationSpaceMemoryAccess.ReadByte(registerOffset, out bReset80);
                 if( formerIndexPortValue != 0x10 ) {
                     bResetIndexPort = true;
                     // Change to Enable 80h index port
                     registerOffset = 0xE1;
                     configurationSpaceMemoryAccess.WriteByte( registerOffset,
-                                                              (byte)0x10 );
+                                                              0x10);
                     Thread.Sleep( Timeout );
                 }
 
@@ -216,7 +216,7 @@ namespace Norrano.ComputerSystemHardware.PCI.ISABridge.Intel.LPCInterface
                 hwmBaseAddress = this.HiddenConfigurationBaseAddress;
                 registerOffset = 512;
 
-                if ( magicHWInfoBoardRegisterAccess.MountMemory( (ulong)hwmBaseAddress, (ulong)registerOffset) == false ) {
+                if ( magicHWInfoBoardRegisterAccess.MountMemory(hwmBaseAddress, registerOffset) == false ) {
                     return;
                 }
 
