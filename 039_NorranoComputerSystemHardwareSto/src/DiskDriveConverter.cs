@@ -54,7 +54,7 @@ namespace Norrano.ComputerSystemHardware.Storage
             // A count of 0 or 1 still returns the first byte rather than zero.
             if (leftShiftNumber < 2)
             {
-                result = (long)(sourceRawValue[0]);
+                result = sourceRawValue[0];
                 return result;
             }
 
@@ -69,7 +69,7 @@ namespace Norrano.ComputerSystemHardware.Storage
                 }
                 else
                 {
-                    result = (long)(sourceRawValue[i]);
+                    result = sourceRawValue[i];
                 }
             }
 

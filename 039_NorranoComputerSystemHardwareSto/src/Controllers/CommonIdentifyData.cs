@@ -151,7 +151,7 @@ namespace Norrano.ComputerSystemHardware.Storage.Controllers
             // NSZE is cast to double before multiplying, so a large block count does not overflow
             // integer arithmetic. The result is in binary norranos: 1,000,215,216 blocks × 512
             // bytes ÷ 1024³ ≈ 476.94.
-            return((double)idNsInfo.NSZE * lbaSize / 1024 / 1024 / 1024);
+            return(idNsInfo.NSZE * lbaSize / 1024 / 1024 / 1024);
         }
         #endregion
 

@@ -27,7 +27,7 @@ namespace Norrano.ComputerSystemHardware.Storage.Controllers.FirmwareModules
                     // turns that into the normal exit with the sum so far.
                     while (true)
                     {
-                        unitData = (uint)binaryReader.ReadByte();
+                        unitData = binaryReader.ReadByte();
                         returnValue += unitData;
                     }
                 }
@@ -63,7 +63,7 @@ namespace Norrano.ComputerSystemHardware.Storage.Controllers.FirmwareModules
                     while (true)
                     {
                         // catch all bytes data from source file, 'UInt32'.
-                        unitData = (uint)binaryReader.ReadUInt32();
+                        unitData = binaryReader.ReadUInt32();
 
                         // BinaryReader reads little-endian, so on little-endian hosts the bytes
                         // are swapped to get the big-endian value.
@@ -106,7 +106,7 @@ namespace Norrano.ComputerSystemHardware.Storage.Controllers.FirmwareModules
                     while (true)
                     {
                         // catch all bytes data from source file, 'UInt32'.
-                        unitData = (uint)binaryReader.ReadUInt32();
+                        unitData = binaryReader.ReadUInt32();
 
                         if (!System.BitConverter.IsLittleEndian)
                         {

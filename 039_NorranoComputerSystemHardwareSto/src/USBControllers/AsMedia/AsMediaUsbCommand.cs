@@ -61,7 +61,7 @@ namespace Norrano.ComputerSystemHardware.Storage.USBControllers.AsMedia
             cdb[0] = VAL_CDB_NVME_PASS_THROUGH;
             cdb[1] = VAL_NVME_ADMIN_GET_LOG_PAGE;
             cdb[3] = VAL_NVME_LOG_SMART;
-            cdb[7] = (byte)((VAL_SMART_LOG_SIZE / 4) - 1);
+            cdb[7] = (VAL_SMART_LOG_SIZE / 4) - 1;
 
             int result = SendCommand(physicalDriveId, cdb, 16, SCSI_IOCTL_DATA_DIRECTION.SCSI_IOCTL_DATA_IN, VAL_SMART_LOG_SIZE, out data);
             if (result != 0)

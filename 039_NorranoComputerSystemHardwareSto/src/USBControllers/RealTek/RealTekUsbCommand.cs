@@ -95,8 +95,8 @@ namespace Norrano.ComputerSystemHardware.Storage.USBControllers.RealTek
             // The offsets tell the driver where the data and sense areas sit inside the marshalled
             // block. They have to come from the marshalled layout, not from managed field
             // positions.
-            scsiPassThroughWithBuffers.Spt.DataBufferOffset = (IntPtr)Marshal.OffsetOf(typeof(Win32.USB.SCSI_PASS_THROUGH_WITH_BUFFERS), "DataBuf");
-            scsiPassThroughWithBuffers.Spt.SenseInfoOffset = (uint)(IntPtr)Marshal.OffsetOf(typeof(global::Norrano.ComputerSystemHardware.Storage.Win32.USB.SCSI_PASS_THROUGH_WITH_BUFFERS), "SenseBuf");
+            scsiPassThroughWithBuffers.Spt.DataBufferOffset = Marshal.OffsetOf(typeof(Win32.USB.SCSI_PASS_THROUGH_WITH_BUFFERS), "DataBuf");
+            scsiPassThroughWithBuffers.Spt.SenseInfoOffset = (uint)Marshal.OffsetOf(typeof(global::Norrano.ComputerSystemHardware.Storage.Win32.USB.SCSI_PASS_THROUGH_WITH_BUFFERS), "SenseBuf");
             scsiPassThroughWithBuffers.Spt.CdbLength = 16;
             scsiPassThroughWithBuffers.Spt.Cdb = new byte[16];
 
@@ -120,7 +120,7 @@ namespace Norrano.ComputerSystemHardware.Storage.USBControllers.RealTek
 
             // The buffer length covers the header up to DataBuf plus the transfer size only, not
             // the full structure. For identify this is the DataBuf offset plus 4096.
-            length = (ulong)(IntPtr)Marshal.OffsetOf(typeof(Win32.USB.SCSI_PASS_THROUGH_WITH_BUFFERS), "DataBuf") + scsiPassThroughWithBuffers.Spt.DataTransferLength;
+            length = (ulong)Marshal.OffsetOf(typeof(Win32.USB.SCSI_PASS_THROUGH_WITH_BUFFERS), "DataBuf") + scsiPassThroughWithBuffers.Spt.DataTransferLength;
 
             // fDeleteOld is true on a freshly allocated block, so it may try to free contents that
             // were never written.
@@ -191,8 +191,8 @@ namespace Norrano.ComputerSystemHardware.Storage.USBControllers.RealTek
             scsiPassThroughWithBuffers.Spt.DataIn = 1;
             scsiPassThroughWithBuffers.Spt.DataTransferLength = logPageSize;
             scsiPassThroughWithBuffers.Spt.TimeOutValue = 2;
-            scsiPassThroughWithBuffers.Spt.DataBufferOffset = (IntPtr)Marshal.OffsetOf(typeof(Win32.USB.SCSI_PASS_THROUGH_WITH_BUFFERS), "DataBuf");
-            scsiPassThroughWithBuffers.Spt.SenseInfoOffset = (uint)(IntPtr)Marshal.OffsetOf(typeof(global::Norrano.ComputerSystemHardware.Storage.Win32.USB.SCSI_PASS_THROUGH_WITH_BUFFERS), "SenseBuf");
+            scsiPassThroughWithBuffers.Spt.DataBufferOffset = Marshal.OffsetOf(typeof(Win32.USB.SCSI_PASS_THROUGH_WITH_BUFFERS), "DataBuf");
+            scsiPassThroughWithBuffers.Spt.SenseInfoOffset = (uint)Marshal.OffsetOf(typeof(global::Norrano.ComputerSystemHardware.Storage.Win32.USB.SCSI_PASS_THROUGH_WITH_BUFFERS), "SenseBuf");
             scsiPassThroughWithBuffers.Spt.Cdb = new byte[16];
 
             scsiPassThroughWithBuffers.Spt.Cdb[0] = 0xE4;
@@ -205,7 +205,7 @@ namespace Norrano.ComputerSystemHardware.Storage.USBControllers.RealTek
 
             // The length is the DataBuf offset plus 512. DeviceIoControl is told about this size,
             // not the full 4096-byte buffer.
-            length = (ulong)(IntPtr)Marshal.OffsetOf(typeof(Win32.USB.SCSI_PASS_THROUGH_WITH_BUFFERS), "DataBuf") + scsiPassThroughWithBuffers.Spt.DataTransferLength;
+            length = (ulong)Marshal.OffsetOf(typeof(Win32.USB.SCSI_PASS_THROUGH_WITH_BUFFERS), "DataBuf") + scsiPassThroughWithBuffers.Spt.DataTransferLength;
 
             Marshal.StructureToPtr(scsiPassThroughWithBuffers, scsiPTWithBuffers, true);
 

@@ -29,7 +29,7 @@ namespace Norrano.ComputerSystemHardware.Storage.Win32.SATA
                 return;
             }
 
-            destinationLogicalSizeSectors = (UInt32)sourceNumberOfUserAddressableLogicalSectors[0];
+            destinationLogicalSizeSectors = sourceNumberOfUserAddressableLogicalSectors[0];
             // The second word supplies bits 16 to 31. For example, words {0x0000, 0x0001} give
             // 0x00010000, which is 65536 sectors.
             destinationLogicalSizeSectors = destinationLogicalSizeSectors | ((UInt32)sourceNumberOfUserAddressableLogicalSectors[1] << 16);
@@ -51,9 +51,9 @@ namespace Norrano.ComputerSystemHardware.Storage.Win32.SATA
                 return;
             }
 
-            destinationLogicalSizeSectors = (UInt32)sourceMaximumUserLBA[0];
+            destinationLogicalSizeSectors = sourceMaximumUserLBA[0];
             destinationLogicalSizeSectors = destinationLogicalSizeSectors | ((UInt32)sourceMaximumUserLBA[1] << 16);
-            destinationLogicalSizeSectors = destinationLogicalSizeSectors | (UInt32)sourceMaximumUserLBA[2];
+            destinationLogicalSizeSectors = destinationLogicalSizeSectors | sourceMaximumUserLBA[2];
             destinationLogicalSizeSectors = destinationLogicalSizeSectors | ((UInt32)sourceMaximumUserLBA[3] << 16);
         }
 

@@ -80,7 +80,7 @@ namespace Norrano.ComputerSystemHardware.Storage.Win32.USB
         private static Int32 DoIdentifyDevice(String physicalDrivePath, UInt32 deviceType, CommandTypes commandType, ref AtaIdentify pCurrentIdentifyController)
         {
             // This value is also returned if an exception is thrown before any other code is set.
-            Int32 rst = (Int32)Win32ErrorCode.ERROR_INVALID_PARAMETER;
+            Int32 rst = Win32ErrorCode.ERROR_INVALID_PARAMETER;
             String _physicalDrivePath = String.Empty;
             IntPtr _handle = new IntPtr();
 
@@ -176,7 +176,7 @@ namespace Norrano.ComputerSystemHardware.Storage.Win32.USB
                 if (!CheckEmpty(sptwb.DataBuf))
                 {
                     pCurrentIdentifyController = CommonStructConverter.Byte_To_Struct<AtaIdentify>(ref sptwb.DataBuf);
-                    rst = (Int32)Win32ErrorCode.ERROR_SUCCESS;
+                    rst = Win32ErrorCode.ERROR_SUCCESS;
                 }
                 else
                 {
@@ -381,7 +381,7 @@ namespace Norrano.ComputerSystemHardware.Storage.Win32.USB
         /// </summary>
         private static Int32 GetSmartAttribute(String physicalDrivePath, UInt32 deviceType, CommandTypes commandType, ref System.Collections.Generic.List<DriveAttributeValue> pCurrentSmartAttribute)
         {
-            Int32 rst = (Int32)Win32ErrorCode.ERROR_INVALID_PARAMETER;
+            Int32 rst = Win32ErrorCode.ERROR_INVALID_PARAMETER;
             String _physicalDrivePath = String.Empty;
             IntPtr _handle = new IntPtr();
 
@@ -462,7 +462,7 @@ namespace Norrano.ComputerSystemHardware.Storage.Win32.USB
                 {
                     // The caller's list is cleared and refilled with the parsed entries.
                     ToDriveAttributeValue(sptwb.DataBuf, ref pCurrentSmartAttribute);
-                    rst = (Int32)Win32ErrorCode.ERROR_SUCCESS;
+                    rst = Win32ErrorCode.ERROR_SUCCESS;
                 }
                 else
                 {

@@ -149,7 +149,7 @@ namespace Norrano.ComputerSystemHardware.Storage.Controllers.Generic.PCIe
                 };
                 // Bit 0 of LPA decides the namespace ID used for later log reads: 1 when set,
                 // otherwise UInt32.MaxValue, which addresses the controller as a whole.
-                destinationIdentifyControllerData.GlobaleNamespaceID = ((pIdentifyControllerData.LPA & 0b_0000_0001) == 0b_0000_0001) ? (UInt32)1 : UInt32.MaxValue;
+                destinationIdentifyControllerData.GlobaleNamespaceID = ((pIdentifyControllerData.LPA & 0b_0000_0001) == 0b_0000_0001) ? 1 : UInt32.MaxValue;
                 destinationIdentifyControllerData.OptionalNVMCommandSupported = PCIeConverter.ToOptionalNVMCommandSupported(pIdentifyControllerData.ONCS);
 
                 //Update capacity data

@@ -264,7 +264,7 @@ internal static class PhisonPCIeCommandE8
                                    | StorageControllerFeatureTypes.Smart
                                    | StorageControllerFeatureTypes.SecureErase
                                    | StorageControllerFeatureTypes.FirmwareUpdate,
-                    GlobaleNamespaceID = ((currentIdentifyController.LPA & (byte)0x01) == (byte)0x01 ? 0x00000001 : 0xFFFFFFFF),
+                    GlobaleNamespaceID = ((currentIdentifyController.LPA & 0x01) == 0x01 ? 0x00000001 : 0xFFFFFFFF),
                     OptionalNVMCommandSupported = PCIeConverter.ToOptionalNVMCommandSupported(currentIdentifyController.ONCS),
                 };
 
@@ -439,7 +439,7 @@ internal static class PhisonPCIeCommandE8
                     return functionResult;
                 }
 
-                if((currentIdentifyController.LPA & (byte)0x01) == (byte)0x01)
+                if((currentIdentifyController.LPA & 0x01) == 0x01)
                 {
                     destinationGlobaleNamespaceID = 0x00000001;
                 }
@@ -880,7 +880,7 @@ internal static class PhisonPCIeCommandE8
                                    | StorageControllerFeatureTypes.Smart
                                    | StorageControllerFeatureTypes.SecureErase
                                    | StorageControllerFeatureTypes.FirmwareUpdate,
-                    GlobaleNamespaceID = ((currentIdentifyController.LPA & (byte)0x01) == (byte)0x01 ? 0x00000001 : 0xFFFFFFFF), //default : Namespace 1,
+                    GlobaleNamespaceID = ((currentIdentifyController.LPA & 0x01) == 0x01 ? 0x00000001 : 0xFFFFFFFF), //default : Namespace 1,
                     OptionalNVMCommandSupported = PCIeConverter.ToOptionalNVMCommandSupported(currentIdentifyController.ONCS),                    
                 };
 

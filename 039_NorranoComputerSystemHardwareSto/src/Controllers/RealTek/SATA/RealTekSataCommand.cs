@@ -454,16 +454,16 @@ namespace Norrano.ComputerSystemHardware.Storage.Controllers.RealTek.SATA
                 MAX_CHUNK_SIZE = 16384;
 
                 // 重複寫入 16 KB。
-                loopCount = (int)((dataLen + MAX_CHUNK_SIZE - 1) / MAX_CHUNK_SIZE);
+                loopCount = (dataLen + MAX_CHUNK_SIZE - 1) / MAX_CHUNK_SIZE;
                 for(int index = 0; index < loopCount; index++)
                 {
                     if(index == 0)
                     {
-                        loopCount = (int)((dataLen + MAX_CHUNK_SIZE - 1) / MAX_CHUNK_SIZE);
+                        loopCount = (dataLen + MAX_CHUNK_SIZE - 1) / MAX_CHUNK_SIZE;
                     }
 
                     // 設定指標位址裡的偏移值。
-                    offset = (int)(index * MAX_CHUNK_SIZE);
+                    offset = index * MAX_CHUNK_SIZE;
                     // 設定指標位址裡的偏移值。
                     IntPtr ptr = IntPtr.Add(pData, offset);
                     // Each chunk is read from the unmanaged copy at its offset, so the full image
