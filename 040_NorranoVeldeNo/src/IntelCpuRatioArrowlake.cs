@@ -510,7 +510,7 @@ out bool bRebootSystem
                 m_overclockingMailboxManager.Read(out u64RegValue);
 
                 // Per core ratio D4
-                iPerCoreD4Ratio = iPerCoreD4Ratio = Convert.ToInt32((UInt64)(u64RegValue >> (byte_Shift * 8) & 0xff));
+                iPerCoreD4Ratio = iPerCoreD4Ratio = Convert.ToInt32(u64RegValue >> (byte_Shift * 8) & 0xff);
 
                 // Current per core ratio of the processor this thread runs on
                 u64RegValue = 0;
@@ -518,7 +518,7 @@ out bool bRebootSystem
                 u64RegValue |= (UInt64)0x1 << 63;
                 m_overclockingMailboxManager.Write(u64RegValue);
                 m_overclockingMailboxManager.Read(out u64RegValue);
-                iPerCoreRatio = Convert.ToInt32((UInt64)(u64RegValue & 0xff));
+                iPerCoreRatio = Convert.ToInt32(u64RegValue & 0xff);
                 return;
             }
             catch
@@ -572,7 +572,7 @@ out bool bRebootSystem
 
                 m_overclockingMailboxManager.Write(u64RegValue);
                 m_overclockingMailboxManager.Read(out u64RegValue);
-                iAtomD4Ratio = Convert.ToInt32((UInt64)(u64RegValue >> (byte_Shift * 8) & 0xff));
+                iAtomD4Ratio = Convert.ToInt32(u64RegValue >> (byte_Shift * 8) & 0xff);
                 return;
             }
             catch
@@ -713,7 +713,7 @@ out bool bRebootSystem
                             SetRatioValue = pSaveTunningConfigDatas[(int)Layout.BigCoreCount].CurrentValue;
                             break;
                         case 0x2:
-                            SetRatioValue = pSaveTunningConfigDatas[(int)iParseIndex].CurrentValue;
+                            SetRatioValue = pSaveTunningConfigDatas[iParseIndex].CurrentValue;
                             iParseIndex += 1;
                             break;
                     }
@@ -864,7 +864,7 @@ WriteMsrTurboRatioLimit(
 
             //MSR_IA32_PERF_CTL Performance Control
             u64MsrValue &= 0xFFFFFFFFFFFF00FF;
-            u64MsrValue |= (UInt64)0x0000FF00;
+            u64MsrValue |= 0x0000FF00;
 
             threadCount = ThreadCount;
 
@@ -987,7 +987,7 @@ WriteMsrTurboRatioLimit(
 
                 this.m_overclockingMailboxManager.Write(u64MsrValue);
 
-                for (int i = 0; i < (uint)CoreCount; i++)
+                for (int i = 0; i < CoreCount; i++)
                 {
                     // Every processor will retrieve the OC MSR in its own mode.
                     if (i > 0)
@@ -1102,7 +1102,7 @@ WriteMsrTurboRatioLimit(
                 {
                     ReadMSR(HWP, out ulPowerManager);
 
-                    for (int i = 0; i < (uint)CoreCount; i++)
+                    for (int i = 0; i < CoreCount; i++)
                     {
                         ulCore = (UInt64)1 << i;
                         procShed.ProcessorAffinity = (IntPtr)ulCore;
@@ -1270,15 +1270,15 @@ UpdateTurboRatioLimitMsr(
                     // cores 7 and 8 get 0x1C and 0x1D, and later cores would get 0x27 and up.
                     if (i < 6)
                     {
-                        item.ApplicationId = (Int32)(i + 0x03);
+                        item.ApplicationId = i + 0x03;
                     }
                     else if (i >= 6 && i < 8)
                     {
-                        item.ApplicationId = (Int32)(i + 0x16);
+                        item.ApplicationId = i + 0x16;
                     }
                     else
                     {
-                        item.ApplicationId = (Int32)(i + 0x1F);
+                        item.ApplicationId = i + 0x1F;
                     }
 
                     item.Type = TuningConfigDataType.CpuCoreRatio;
@@ -1307,8 +1307,8 @@ UpdateTurboRatioLimitMsr(
         {
             UInt64 u64MsrValue = 0x0;
             int pCoreCfgIdx = 0;
-            UInt64 ulCpuRatio = (ulong)0x00;
-            UInt64 ulInitRatio = (ulong)0x00;
+            UInt64 ulCpuRatio = 0x00;
+            UInt64 ulInitRatio = 0x00;
             UInt64 ulPCoreCfgByte = 0;
             UInt64 ulEventTrig = 0x0;
 
@@ -1348,7 +1348,7 @@ UpdateTurboRatioLimitMsr(
 
                 if (maxCpuRatio < 0x08)
                 {
-                    u64MsrValue |= (UInt64)0x0000FF00;
+                    u64MsrValue |= 0x0000FF00;
                 }
                 else
                 {
@@ -1372,9 +1372,9 @@ UpdateTurboRatioLimitMsr(
                     if (i == 8) break;   //max 8 BIG core support when TB3 OC feature.
                     if (i >= pSaveTunningConfigDatas.Count) break;
                     ulCpuRatio = (UInt64)0xff << (i * Convert.ToInt32(8));
-                    ulEventTrig &= ~((UInt64)ulCpuRatio);
+                    ulEventTrig &= ~ulCpuRatio;
                     ulCpuRatio = ((pSaveTunningConfigDatas[i].CurrentValue & (UInt64)0xff) << (8 * i));
-                    ulEventTrig |= (UInt64)ulCpuRatio;
+                    ulEventTrig |= ulCpuRatio;
                 }
                 WriteMSR(MSR_TURBO_RATIO_LIMIT, ref ulEventTrig);
 
@@ -1424,7 +1424,7 @@ UpdateTurboRatioLimitMsr(
                 {
                     ReadMSR(HWP, out u64MsrValue);
 
-                    for (int i = 0; i < (uint)CoreCount; i++)
+                    for (int i = 0; i < CoreCount; i++)
                     {
                         ulCore = (UInt64)1 << i;
                         procShed.ProcessorAffinity = (IntPtr)ulCore;
@@ -1566,7 +1566,7 @@ UpdateTurboRatioLimitMsr(
                 {
                     ReadMSR(HWP, out ulPowerManager);
 
-                    for (int i = 0; i < (uint)CoreCount; i++)
+                    for (int i = 0; i < CoreCount; i++)
                     {
                         ulCore = (UInt64)1 << i;
                         procShed.ProcessorAffinity = (IntPtr)ulCore;
@@ -1612,7 +1612,7 @@ UpdateTurboRatioLimitMsr(
 
                     //MSR_IA32_PERF_CTL Performance Control
                     ulPowerManager &= ~(UInt64)(0x0000FF00);
-                    ulPowerManager |= (UInt64)0x0000FF00;
+                    ulPowerManager |= 0x0000FF00;
 
                     for (int i = 0; i < ThreadCount; i++)
                     {
@@ -1652,7 +1652,7 @@ UpdateTurboRatioLimitMsr(
 
             // Bits 8 to 15 of the platform info register hold the ratio used as the range floor.
             u64MsrValue >>= 8;
-            u64MsrValue &= (UInt64)0xFFu;
+            u64MsrValue &= 0xFFu;
             pCpuMinRatio = (UInt32)u64MsrValue;
         }
 
@@ -1690,7 +1690,7 @@ UpdateTurboRatioLimitMsr(
                     }
                     else if (pSourceData.Count >= 7 && pSourceData.Count <= 8)
                     {
-                        item.ApplicationId = (APPID_CPU_7C) + ((Int32)i - 7);
+                        item.ApplicationId = (APPID_CPU_7C) + (i - 7);
                     }
                     else
                     {
@@ -2070,7 +2070,7 @@ UpdateTurboRatio(
                 {
                     u64MsrValue = ratioValue;
                     ulPowerManager = 0;
-                    for (int i = 0; i < (uint)CoreCount; i++)
+                    for (int i = 0; i < CoreCount; i++)
                     {
                         // One ratio byte per core.
                         ulPowerManager |= u64MsrValue << (i * 8);
@@ -2098,7 +2098,7 @@ UpdateTurboRatio(
                 {
                     ReadMSR(HWP, out ulPowerManager);
 
-                    for (int i = 0; i < (uint)CoreCount; i++)
+                    for (int i = 0; i < CoreCount; i++)
                     {
                         ulCore = (UInt64)1 << i;
                         procShed.ProcessorAffinity = (IntPtr)ulCore;
@@ -2144,7 +2144,7 @@ UpdateTurboRatio(
 
                     //MSR_IA32_PERF_CTL Performance Control
                     ulPowerManager &= ~(UInt64)(0x0000FF00);
-                    ulPowerManager |= (UInt64)0x0000FF00;
+                    ulPowerManager |= 0x0000FF00;
 
                     for (int i = 0; i < ThreadCount; i++)
                     {

@@ -127,7 +127,7 @@ namespace Norrano.VeldeNo.CPU
 
             NativeYccMethods.ReadMSR(MSR_PSTATE_CURRENT_LIMIT, out eax);
             ecx = eax & 0x70;
-            nEcx = (Int32)Convert.ToInt32(ecx);
+            nEcx = Convert.ToInt32(ecx);
             // Bits 4..6 of the limit MSR give the P-state count, 0..7; for example 0x30 gives 3.
             pPstateCount = (nEcx) >> 4;
         }
@@ -165,7 +165,7 @@ namespace Norrano.VeldeNo.CPU
             // Boost states take the first CorePerformanceBoostCount MSRs after the base, so
             // P-state n sits at base + boost count + n; with 2 boost states P-state 0 is
             // 0xC0010066.
-            msrAddress = MSR_PSTATE_CURRENT_BASE_ADDRESS + ((UInt32)Convert.ToUInt32(CorePerformanceBoostCount)) + ((UInt32)Convert.ToUInt32(nRatioIndex));
+            msrAddress = MSR_PSTATE_CURRENT_BASE_ADDRESS + Convert.ToUInt32(CorePerformanceBoostCount) + Convert.ToUInt32(nRatioIndex);
             RetrieveRatio(msrAddress, out pRatioValue);
         }
 
@@ -261,7 +261,7 @@ namespace Norrano.VeldeNo.CPU
             if (nRatioIndex >= PstateCount)
                 throw new IndexOutOfRangeException();
 
-            msrAddress = MSR_PSTATE_CURRENT_BASE_ADDRESS + ((UInt32)Convert.ToUInt32(CorePerformanceBoostCount)) + ((UInt32)Convert.ToUInt32(nRatioIndex));
+            msrAddress = MSR_PSTATE_CURRENT_BASE_ADDRESS + Convert.ToUInt32(CorePerformanceBoostCount) + Convert.ToUInt32(nRatioIndex);
 
             if (nRatioValue >= 16)
             {

@@ -78,7 +78,7 @@ namespace Norrano.VeldeNo.CPU
 
                 System.Diagnostics.Debug.WriteLine(strMsg);
 
-                pClockValue = ((Single)bclkFrequency);
+                pClockValue = bclkFrequency;
             }
             catch (Exception)
             {
@@ -234,7 +234,7 @@ namespace Norrano.VeldeNo.CPU
                     {
                         // A table position i means 100 + i MHz, and the first match wins, so
                         // repeated entries report the lower frequency.
-                        index = (UInt32)(100 + i);
+                        index = 100 + i;
                         break;
                     }
                 }
@@ -354,7 +354,7 @@ namespace Norrano.VeldeNo.CPU
                 }
                 dwordVal = (UInt32*)iVirtualAddr;
 
-                dacValue = (UInt32)(AMD_HUDSON_INTERNAL_TABLE[index]);
+                dacValue = AMD_HUDSON_INTERNAL_TABLE[index];
 
                 // The mask clears bits 5..12 and 16..19, which are exactly the two fields written
                 // back from the table entry.

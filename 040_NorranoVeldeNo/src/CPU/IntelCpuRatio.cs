@@ -143,7 +143,7 @@ namespace Norrano.VeldeNo.CPU
                 unsafe {
                     NativeYccMethods.ReadMSR( IntelCpuRatio.MSR_TURBO_RATIO_LIMIT, out ullRatioLimit);
 
-                    RealTime_Address = NativeYccMethods.MapMemEx((long)IntelCpuRatio.REALTIME_CHANGE_ADDRESS, 1);
+                    RealTime_Address = NativeYccMethods.MapMemEx(REALTIME_CHANGE_ADDRESS, 1);
                     if (RealTime_Address > 0)
                     {
                         uint* pbuffer = (uint*)RealTime_Address;
@@ -233,7 +233,7 @@ namespace Norrano.VeldeNo.CPU
                 {
                     NativeYccMethods.ReadMSR( IntelCpuRatio.MSR_TURBO_RATIO_LIMIT, out ullRatioLimit);
 
-                    RealTime_Address = NativeYccMethods.MapMemEx((long)IntelCpuRatio.REALTIME_CHANGE_ADDRESS, 1);
+                    RealTime_Address = NativeYccMethods.MapMemEx(REALTIME_CHANGE_ADDRESS, 1);
                     if (RealTime_Address > 0)
                     {
                         uint* pbuffer = (uint*)RealTime_Address;
@@ -327,7 +327,7 @@ namespace Norrano.VeldeNo.CPU
                     if (pSaveTunningConfigDatas.Count == 1 && pSaveTunningConfigDatas[0].ApplicationId == 0x02)
                     {
                         SaveTunningConfigData oSaveTunningConfigData = pSaveTunningConfigDatas[0];
-                        RealTime_Address = NativeYccMethods.MapMemEx((long)IntelCpuRatio.REALTIME_CHANGE_ADDRESS, 1);
+                        RealTime_Address = NativeYccMethods.MapMemEx(REALTIME_CHANGE_ADDRESS, 1);
                         // If the mapping fails, nothing is written and the flex-ratio update is
                         // skipped.
                         if (RealTime_Address == 0)
@@ -348,7 +348,7 @@ namespace Norrano.VeldeNo.CPU
                         Ratio = pSaveTunningConfigDatas[Count].CurrentValue;
                         NativeYccMethods.ReadMSR(IntelCpuRatio.MSR_PLATFORM_INFO, out plantform);
                         MaxRatio = (plantform & 0xFF00) >> 8;
-                        RealTime_Address = NativeYccMethods.MapMemEx((long)IntelCpuRatio.REALTIME_CHANGE_ADDRESS, 1);
+                        RealTime_Address = NativeYccMethods.MapMemEx(REALTIME_CHANGE_ADDRESS, 1);
                         if (Ratio >= MaxRatio)
                         {
                             // Entries beyond the sixth are not packed. Entry i goes into byte i,
@@ -410,10 +410,10 @@ namespace Norrano.VeldeNo.CPU
                 NativeYccMethods.ReadMSR(MSR_TURBO_RATIO_LIMIT, out ullRatioLimit);
                 // The ratio is copied into the four lowest bytes, and the bytes above them are
                 // written as zero. For example, a ratio of 40 (0x28) gives 0x28282828.
-                ullValue = (ulong)(ratioValue & 0xFF);
-                ullValue |= (ulong)((ratioValue & 0xFF) << 8);
-                ullValue |= (ulong)((ratioValue & 0xFF) << 16);
-                ullValue |= (ulong)((ratioValue & 0xFF) << 24);
+                ullValue = ratioValue & 0xFF;
+                ullValue |= (ratioValue & 0xFF) << 8;
+                ullValue |= (ratioValue & 0xFF) << 16;
+                ullValue |= (ratioValue & 0xFF) << 24;
                 ullRatioLimit = ullValue;
                 NativeYccMethods.WriteMSR(MSR_TURBO_RATIO_LIMIT, ref ullRatioLimit);
 

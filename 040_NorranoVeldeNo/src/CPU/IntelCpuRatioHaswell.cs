@@ -159,7 +159,7 @@ namespace Norrano.VeldeNo.CPU
                     NativeYccMethods.ReadMSR(MSR_OVERCLOCKING_MAILBOX, out ullEDX);
 
                     //Update max turbo ratio and type            
-                    ullEDX &= (ulong)(~0xFFul);
+                    ullEDX &= ~0xFFul;
                     ullEDX |= pSaveTunningConfigDatas[0].CurrentValue;
 
                     ullEDX |= (1ul << 32) | (1ul << 36);
@@ -248,7 +248,7 @@ namespace Norrano.VeldeNo.CPU
                         NativeYccMethods.ReadMSR(MSR_TURBO_RATIO_LIMIT, out ullEDX);
                         for (int i = 0; i < pSaveTunningConfigDatas.Count; i++)
                         {
-                            ullEDX &= (ulong)((0xFFFFFFFFFFFFFF00) << (i * 8));
+                            ullEDX &= (0xFFFFFFFFFFFFFF00) << (i * 8);
                         }
                         ullRatioValue2 |= ullEDX;
                         NativeYccMethods.WriteMSR(MSR_TURBO_RATIO_LIMIT, ref ullRatioValue2);
@@ -315,7 +315,7 @@ namespace Norrano.VeldeNo.CPU
                         NativeYccMethods.ReadMSR(MSR_TURBO_RATIO_LIMIT, out ullEDX);
                         for (int i = 0; i < pSaveTunningConfigDatas.Count; i++)
                         {
-                            ullEDX &= (ulong)((0xFFFFFFFFFFFFFF00) << (i * 8));
+                            ullEDX &= (0xFFFFFFFFFFFFFF00) << (i * 8);
                         }
                         ullRatioValue2 |= ullEDX;
                         NativeYccMethods.WriteMSR(MSR_TURBO_RATIO_LIMIT, ref ullRatioValue2);

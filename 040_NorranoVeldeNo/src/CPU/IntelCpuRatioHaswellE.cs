@@ -210,7 +210,7 @@ namespace Norrano.VeldeNo.CPU
                 // other bits are kept.
                 NativeYccMethods.ReadMSR(MSR_IA32_PERF_CTL, out ulMSR_IA32_PERF_CTL);
                 ulMSR_IA32_PERF_CTL = ulMSR_IA32_PERF_CTL & 0xFFFFFFFFFFFF00FF;
-                ulMSR_IA32_PERF_CTL |= (ulong)(pSaveTunningConfigDatas[0].CurrentValue << 8);
+                ulMSR_IA32_PERF_CTL |= pSaveTunningConfigDatas[0].CurrentValue << 8;
 
                 // ProcessorAffinity moves this process to one logical CPU at a time, so each
                 // thread's MSR copy gets the write; 1 << i is an int, so only the first 31 CPUs
@@ -637,7 +637,7 @@ namespace Norrano.VeldeNo.CPU
                 // Both the max ratio in bits 14:8 and the min ratio in bits 6:0 are set to the
                 // same value, fixing the ring at one ratio; e.g. 40 gives 0x2828.
                 ulMSR_RING_RATIO_LIMIT &= ~(ulong)0x7F7F;
-                ulMSR_RING_RATIO_LIMIT = ulMSR_RING_RATIO_LIMIT | ((ulong)UncoreRatio << 8 | (ulong)UncoreRatio);
+                ulMSR_RING_RATIO_LIMIT = ulMSR_RING_RATIO_LIMIT | ((ulong)UncoreRatio << 8 | UncoreRatio);
 
                 NativeYccMethods.WriteMSR(MSR_RING_RATIO_LIMIT, ref ulMSR_RING_RATIO_LIMIT);
                 
@@ -709,7 +709,7 @@ namespace Norrano.VeldeNo.CPU
                 if (ratioValue == 0)
                 {
                     NativeYccMethods.ReadMSR(0x000000CE, out ulValue);
-                    ulValue = (ulValue & (ulong)0xFF00);
+                    ulValue = (ulValue & 0xFF00);
                     ulValue = ulValue >> 8;
                     ratioValue =(uint)ulValue;
                 }

@@ -91,7 +91,7 @@ namespace Norrano.VeldeNo.CPU
                     if (llPhyAddr > 0) {
                         pV = (uint*)(UIntPtr)llPhyAddr;
                         // Only the low byte is kept, so the mode ranges from 0 to 0xFF.
-                        uiMode = (uint)(*pV & 0xff);
+                        uiMode = *pV & 0xff;
                         NativeYccMethods.UnMapMemEx(llPhyAddr);
                     }
                 }

@@ -256,11 +256,11 @@ namespace Norrano.VeldeNo.CPU
                         NativeYccMethods.ReadMSR(MSR_OVERCLOCKING_MAILBOX, out llMailboxValue);
 
                         /* Retrieve the max/min value of voltage range */
-                        RetrieveValueRange((OverclockMainboxDomainID)iPane, (OverclockMainboxVoltageTargetMode)iMode, ref tuningValueRange);
+                        RetrieveValueRange(iPane, iMode, ref tuningValueRange);
                         tuningConfigData.ValueRanges.Add(tuningValueRange);
 
                         /* Retrieve the other configuration*/
-                        RetrieveBasicConfig((OverclockMainboxDomainID)iPane, (OverclockMainboxVoltageTargetMode)iMode, llMailboxValue, ref tuningConfigData);
+                        RetrieveBasicConfig(iPane, iMode, llMailboxValue, ref tuningConfigData);
 
                         pTunningConfigDatas.Add(tuningConfigData);
                     }

@@ -183,10 +183,10 @@ namespace Norrano.VeldeNo.CPU
                 dwPowerUnit = (UInt32)(qwValueRead & 0xf);
 
                 // Base TDP
-                rangePowerLimit.BaseValue = (UInt32)(296);
+                rangePowerLimit.BaseValue = 296;
 
                 // Maximum TDP HEX = 0x7FFF     DEC = 32767
-                rangePowerLimit.MaximumValue = (UInt32)(32767);
+                rangePowerLimit.MaximumValue = 32767;
 
                 rangePowerLimit.Precision = (UInt32)System.Math.Pow(2, dwPowerUnit);
                 rangePowerLimit.Increment = 1;

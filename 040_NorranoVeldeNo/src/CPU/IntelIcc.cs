@@ -251,7 +251,7 @@ namespace Norrano.VeldeNo.CPU
 
                 // Convert.ToUInt32 rounds to the nearest integer, with halves going to even. It
                 // throws OverflowException for negative results.
-                clockFrequency = Convert.ToUInt32(clockValue * (Single)VAL_MEGA);
+                clockFrequency = Convert.ToUInt32(clockValue * VAL_MEGA);
 
                 lib_Result = SetBclkFrequency(m_iccProxyClockMgr, clockFrequency);
                 if (lib_Result != IXTELIO_ICC_LIB_STATUS.IXTELIO_ICC_LIB_STATUS_SUCCESS)
@@ -316,7 +316,7 @@ namespace Norrano.VeldeNo.CPU
                 }
 
                 // Convert the item to 2 decimal places.
-                clockValue = (Single)clockFrequency / VAL_MEGA;
+                clockValue = clockFrequency / VAL_MEGA;
                 // Rounding to two places happens before the Z87 scaling, so a scaled value can
                 // carry more digits. For example, 75.19 * 1.33 = 100.0027.
                 pClockValue = (Single)(Math.Round(clockValue, 2, MidpointRounding.AwayFromZero));
@@ -357,19 +357,19 @@ namespace Norrano.VeldeNo.CPU
                 // A zero from the lib leaves the matching output at 0.
                 if (clockRanges.FrequencyMax > 0)
                 {
-                    pClockRange.FrequencyMax = (Single)(Math.Round(((Single)clockRanges.FrequencyMax) / VAL_MEGA, 2, MidpointRounding.AwayFromZero));
+                    pClockRange.FrequencyMax = (Single)(Math.Round(clockRanges.FrequencyMax / VAL_MEGA, 2, MidpointRounding.AwayFromZero));
                 }
 
                 // Convert the item to 2 decimal places.
                 if (clockRanges.FrequencyMin > 0)
                 {
-                    pClockRange.FrequencyMin = (Single)(Math.Round(((Single)clockRanges.FrequencyMin) / VAL_MEGA, 2, MidpointRounding.AwayFromZero));
+                    pClockRange.FrequencyMin = (Single)(Math.Round(clockRanges.FrequencyMin / VAL_MEGA, 2, MidpointRounding.AwayFromZero));
                 }
 
                 // Convert the item to 2 decimal places.
                 if (pClockSettings.Frequency > 0)
                 {
-                    pClockRange.FrequencyDefault = (Single)(Math.Round(((Single)pClockSettings.Frequency) / VAL_MEGA, 2, MidpointRounding.AwayFromZero));
+                    pClockRange.FrequencyDefault = (Single)(Math.Round(pClockSettings.Frequency / VAL_MEGA, 2, MidpointRounding.AwayFromZero));
                 }
 
                 pClockRange.Precision = 2; // default is 2.
@@ -438,7 +438,7 @@ namespace Norrano.VeldeNo.CPU
                 NativeYccMethods.gb_outpd(0x0CF8, 0x8000AFA0);
 
                 dwPciRead = NativeYccMethods.gb_inpd(0x0CFC);
-                u4ClkBufMode = dwPciRead & (UInt32)0x00000003;
+                u4ClkBufMode = dwPciRead & 0x00000003;
 
                 // Equal values give mode 0, a higher MSR value gives 1, and a lower one gives 2.
                 // Example: MSR 2 against PCI 1 gives mode 1. The three branches cover every case,

@@ -351,11 +351,11 @@ namespace Norrano.VeldeNo.CPU
                 //A. Retrieve the old
                 m_easySetupMgr.GetBaseClock(out baseClockInfo);
                 // A current value of zero or less falls back to the table default.
-                valNumerator = (float)(baseClockInfo.CurrentValue > 0 ? baseClockInfo.CurrentValue : baseClockInfo.DefaultValue);
+                valNumerator = baseClockInfo.CurrentValue > 0 ? baseClockInfo.CurrentValue : baseClockInfo.DefaultValue;
                 // The value is divided by the first range's precision. For example, 10000 with a
                 // precision of 100 gives 100.0. A zero precision produces infinity or NaN and does
                 // not throw.
-                valDenominator = (float)baseClockInfo.ValueRanges[0].Precision;
+                valDenominator = baseClockInfo.ValueRanges[0].Precision;
                 valDivide = valNumerator / valDenominator;
                 clockValue = valDivide;
             }
@@ -384,7 +384,7 @@ namespace Norrano.VeldeNo.CPU
                 string[] names = subRoot.GetValueNames();
                 int itemCounts = 0;
 
-                itemCounts = ((int)names.Count());
+                itemCounts = names.Count();
                 if (itemCounts != 0)
                 {
                     foreach (string val in names)

@@ -314,7 +314,7 @@ namespace Norrano.VeldeNo.ClockGenerators
             // The constant is cast to UInt32, while the B and C branches compare it unconverted.
             // The result is the same either way, because the ulong group number is widened for the
             // comparison.
-            if (veldeNoGroupNo == (UInt32)UIntZ370GroupA)
+            if (veldeNoGroupNo == UIntZ370GroupA)
             {
                 pCurrentDeviceNumber = 0x1919;
                 IsExecute = true;
@@ -403,9 +403,9 @@ namespace Norrano.VeldeNo.ClockGenerators
         private bool ReadDeviceNumberFromOffset80And81(uint slaveAddress, out uint pCurrentDeviceNumber)
         {
             bool	IsExecute   = false;
-            byte	DataOffset  = (byte)0x00;
-            byte	DataLow	    = (byte)0x00;
-            byte	DataHigh    = (byte)0x00;
+            byte	DataOffset  = 0x00;
+            byte	DataLow	    = 0x00;
+            byte	DataHigh    = 0x00;
 
             pCurrentDeviceNumber = 0;
 
@@ -442,9 +442,9 @@ namespace Norrano.VeldeNo.ClockGenerators
         private bool ReadDeviceNumberFromOffset03And08(uint slaveAddress, out uint pCurrentDeviceNumber)
         {
             bool	IsExecute   = false;
-            byte	DataOffset  = (byte)0x00;
-            byte	DataLow	    = (byte)0x00;
-            byte	DataHigh    = (byte)0x00;
+            byte	DataOffset  = 0x00;
+            byte	DataLow	    = 0x00;
+            byte	DataHigh    = 0x00;
 
             pCurrentDeviceNumber = 0;
 

@@ -15,7 +15,7 @@ namespace Norrano.VeldeNo.DataStructure
             if (oValue < Decimal.MinValue || oValue > Decimal.MaxValue)
                 throw new OverflowException(string.Format("{0} is out of range of the decimal data type.", value));
 
-            return (decimal)oValue;
+            return oValue;
         }
 
 

@@ -188,22 +188,22 @@ namespace Norrano.VeldeNo.DataStructure
 
 				foreach (OverclockProfileData item in coresDatas)
 				{
-					xElement = XmlGenerater.ToXElement<OverclockProfileData>((object)item);
+					xElement = XmlGenerater.ToXElement<OverclockProfileData>(item);
 					xElementRoot.Add(xElement);
 				}
 				foreach (OverclockProfileData item in frequencyDatas)
 				{
-					xElement = XmlGenerater.ToXElement<OverclockProfileData>((object)item);
+					xElement = XmlGenerater.ToXElement<OverclockProfileData>(item);
 					xElementRoot.Add(xElement);
 				}
 				foreach (OverclockProfileData item in graphicDatas)
 				{
-					xElement = XmlGenerater.ToXElement<OverclockProfileData>((object)item);
+					xElement = XmlGenerater.ToXElement<OverclockProfileData>(item);
 					xElementRoot.Add(xElement);
 				}
 				foreach (OverclockProfileData item in voltageDatas)
 				{
-					xElement = XmlGenerater.ToXElement<OverclockProfileData>((object)item);
+					xElement = XmlGenerater.ToXElement<OverclockProfileData>(item);
 					xElementRoot.Add(xElement);
 				}
 
@@ -250,27 +250,27 @@ namespace Norrano.VeldeNo.DataStructure
 
 				foreach (OverclockProfileData item in coresDatas)
 				{
-					xElement = XmlGenerater.ToXElement<OverclockProfileData>((object)item);
+					xElement = XmlGenerater.ToXElement<OverclockProfileData>(item);
 					xElementRoot.Add(xElement);
 				}
 				foreach (OverclockProfileData item in frequencyDatas)
 				{
-					xElement = XmlGenerater.ToXElement<OverclockProfileData>((object)item);
+					xElement = XmlGenerater.ToXElement<OverclockProfileData>(item);
 					xElementRoot.Add(xElement);
 				}
 				foreach (OverclockProfileData item in graphicDatas)
 				{
-					xElement = XmlGenerater.ToXElement<OverclockProfileData>((object)item);
+					xElement = XmlGenerater.ToXElement<OverclockProfileData>(item);
 					xElementRoot.Add(xElement);
 				}
 				foreach (OverclockProfileData item in voltageDatas)
 				{
-					xElement = XmlGenerater.ToXElement<OverclockProfileData>((object)item);
+					xElement = XmlGenerater.ToXElement<OverclockProfileData>(item);
 					xElementRoot.Add(xElement);
 				}
 				foreach (OverclockProfileData item in powerDatas)
 				{
-					xElement = XmlGenerater.ToXElement<OverclockProfileData>((object)item);
+					xElement = XmlGenerater.ToXElement<OverclockProfileData>(item);
 					xElementRoot.Add(xElement);
 				}
 

@@ -602,7 +602,7 @@ namespace Norrano.VeldeNo.Diagnostics
             {
                 // The flex ratio is cast to uint for the DWORD value, and the comparison in
                 // CheckProcessorDifferent reads it back as a uint, so the two must stay in step.
-                regFlexValue    = (uint)m_cpuRatioMgr.FlexRatio;
+                regFlexValue    = m_cpuRatioMgr.FlexRatio;
                 m_regHandler.WriteDwordValue(RegistryHive.LocalMachine, this.SubkeyPath, REG_CPU_FLEXRATIO_NAME, regFlexValue);
             }
 

@@ -1431,14 +1431,14 @@ namespace Norrano.VeldeNo.EasyFunctions
 
             // DDR3 modules are checked at offset 0xb0 for the value 0x0c. The profile byte at 0xba
             // must also be nonzero.
-            bStatus = lSMBusCommand.ReadByte((uint)(0xa0 + (dimm_index * 2)), 0xb0, out bValueMemoryType);
+            bStatus = lSMBusCommand.ReadByte(0xa0 + (dimm_index * 2), 0xb0, out bValueMemoryType);
             if (bStatus == false)
             {
                 return;
             }
 
 
-            bStatus = lSMBusCommand.ReadByte((uint)(0xa0 + (dimm_index * 2)), 0xba, out bValueXMPProfile);
+            bStatus = lSMBusCommand.ReadByte(0xa0 + (dimm_index * 2), 0xba, out bValueXMPProfile);
             if (bStatus == false)
             {
                 return;
@@ -1463,7 +1463,7 @@ namespace Norrano.VeldeNo.EasyFunctions
 
             bSupported = false;
 
-            bStatus = lSMBusCommand.ReadByte((uint)(0xa0 + (dimm_index * 2)), 0xb0, out bValueMemoryType);
+            bStatus = lSMBusCommand.ReadByte(0xa0 + (dimm_index * 2), 0xb0, out bValueMemoryType);
             if (bStatus == false)
             {
                 return;
@@ -1471,7 +1471,7 @@ namespace Norrano.VeldeNo.EasyFunctions
 
             // The second DDR3 profile uses the byte at 0xdd instead of 0xba. The rest of the test
             // is the same as for the first profile.
-            bStatus = lSMBusCommand.ReadByte((uint)(0xa0 + (dimm_index * 2)), 0xdd, out bValueXMPProfile);
+            bStatus = lSMBusCommand.ReadByte(0xa0 + (dimm_index * 2), 0xdd, out bValueXMPProfile);
             if (bStatus == false)
             {
                 return;
@@ -1761,7 +1761,7 @@ namespace Norrano.VeldeNo.EasyFunctions
             // any of them means no module is there, and the partial string is returned.
             for (uint unit_remainder = 0x80; unit_remainder < 0x92; unit_remainder++)
             {
-                bStatus = lSMBusCommand.ReadByte((uint)(0xa0 + (dimm_index * 2)), unit_remainder, out bValue);
+                bStatus = lSMBusCommand.ReadByte(0xa0 + (dimm_index * 2), unit_remainder, out bValue);
                 if (bStatus == false)
                 {
                     bIsExist = false;

@@ -122,14 +122,14 @@ namespace Norrano.VeldeNo.Graphics
 
             int SetClockType = 1;
             GPUClock = NativeATIAPIMethods.GetGpuClock_ATi(SetClockType);
-            Frequency = (int)GPUClock;
+            Frequency = GPUClock;
         }
 
         public void GetCurrentMemoryClock(out int Frequency)
         {
             int SetClockType = 1;
             MemoryClock = NativeATIAPIMethods.GetMemoryClock_ATi(SetClockType);
-            Frequency = (int)MemoryClock;
+            Frequency = MemoryClock;
         }
 
         /// <summary>
@@ -153,7 +153,7 @@ namespace Norrano.VeldeNo.Graphics
 
             if (GPUClockDefault != 0)
             {
-                FrequencyDefault = (int)GPUClockDefault;
+                FrequencyDefault = GPUClockDefault;
             }
             else
             {
@@ -162,22 +162,22 @@ namespace Norrano.VeldeNo.Graphics
 
             if (GPUClockMax != 0)
             {
-                FrequencyMax = (int)GPUClockMax;
+                FrequencyMax = GPUClockMax;
             }
             else
             {
                 // When the default read back zero it is still zero here, so max becomes 0 rather
                 // than 1000.
-                FrequencyMax = (int)GPUClockDefault;
+                FrequencyMax = GPUClockDefault;
             }
 
             if (GPUClockMin != 0)
             {
-                FrequencyMin = (int)GPUClockMin;
+                FrequencyMin = GPUClockMin;
             }
             else
             {
-                FrequencyMin = (int)GPUClockDefault;
+                FrequencyMin = GPUClockDefault;
             }
 
             if (StepSizeTemp != 0)
@@ -211,7 +211,7 @@ namespace Norrano.VeldeNo.Graphics
 
             if (MemoryClockDefault != 0)
             {
-                FrequencyDefault = (int)MemoryClockDefault;
+                FrequencyDefault = MemoryClockDefault;
             }
             else
             {
@@ -220,21 +220,21 @@ namespace Norrano.VeldeNo.Graphics
 
             if (MemoryClockMax != 0)
             {
-                FrequencyMax = (int)MemoryClockMax;
+                FrequencyMax = MemoryClockMax;
             }
             else
             {
-                FrequencyMax = (int)MemoryClockDefault;
+                FrequencyMax = MemoryClockDefault;
             }
 
             if (MemoryClockMin != 0)
             {
-                FrequencyMin = (int)MemoryClockMin;
+                FrequencyMin = MemoryClockMin;
 
             }
             else
             {
-                FrequencyMin = (int)MemoryClockDefault;
+                FrequencyMin = MemoryClockDefault;
             }
             if (StepSizeTemp != 0)
             {

@@ -122,7 +122,7 @@ namespace Norrano.VeldeNo.Graphics
 
             try
             {
-                NativeYccMethods.gb_outpd(0xCF8, (UInt64)baseAddressRegister);
+                NativeYccMethods.gb_outpd(0xCF8, baseAddressRegister);
 
                 valueReturned = NativeYccMethods.gb_inpd(0xCFC);
 

@@ -7,11 +7,11 @@ namespace Norrano.VeldeNo.Mainboard
    {
       public MotherboardIdentity()
       {
-         Norrano.Processor.ProcessorVendors processorVender = (Norrano.Processor.ProcessorVendors)0;
+         Norrano.Processor.ProcessorVendors processorVender = 0;
          uint processorVenderID = 0;
          ulong currentGroupNumber = 0;
 
-         this.CPUVendor = (Norrano.Processor.ProcessorVendors)0;
+         this.CPUVendor = 0;
          this.GroupNumber = 0;
          this.PlatformID = 0;
 

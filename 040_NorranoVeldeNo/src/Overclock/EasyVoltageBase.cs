@@ -29,7 +29,7 @@ namespace Norrano.VeldeNo.Overclock
 
             // The id is cast to byte, so ids above 255 wrap before the title lookup, while
             // ApplicationId keeps the full value.
-            RetrieveDeviceDescriptionTitle((byte)deviceDescription.Attribute.ApplicationId, out strValue);
+            RetrieveDeviceDescriptionTitle(deviceDescription.Attribute.ApplicationId, out strValue);
             pTunningConfigData.Title = strValue;
 
             pTunningConfigData.Hint = string.Format("{0} displayed for this element in the user interface", pTunningConfigData.Title);
@@ -114,7 +114,7 @@ namespace Norrano.VeldeNo.Overclock
                                 // returned, so the write relies on the firmware keeping the same
                                 // order.
                                 easyCurrentValue.DeviceIndex = (ulong)i;
-                                easyCurrentValue.CurrentValue = (ulong)saveTunningConfigData.CurrentValue;
+                                easyCurrentValue.CurrentValue = saveTunningConfigData.CurrentValue;
                                 currentValues.Add(easyCurrentValue);
                             }
                         }
@@ -138,7 +138,7 @@ namespace Norrano.VeldeNo.Overclock
         {
             try
             {
-                m_easyVoltageMgr.GetTitle((ulong)applicationId, out pDeviceDescriptionTitle);
+                m_easyVoltageMgr.GetTitle(applicationId, out pDeviceDescriptionTitle);
             }
             catch
             {

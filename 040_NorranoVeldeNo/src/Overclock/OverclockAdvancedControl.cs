@@ -88,7 +88,7 @@ namespace Norrano.VeldeNo.Overclock
 		#region constructor, destructor
 
 		public OverclockAdvancedControl()
-			: this((EasySetupTableManagement)null)
+			: this(null)
 		{
 		}
 

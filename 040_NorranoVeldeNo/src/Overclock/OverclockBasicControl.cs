@@ -432,10 +432,10 @@ namespace Norrano.VeldeNo.Overclock
 					{
 						return;
 					}
-					scaledClock = newClockFrequency * (float)pBclkConfigData.ValueRanges[0].Precision;
-					if (!(scaledClock < (float)pBclkConfigData.ValueRanges[0].BaseValue) && !(scaledClock > (float)pBclkConfigData.ValueRanges[0].MaximumValue))
+					scaledClock = newClockFrequency * pBclkConfigData.ValueRanges[0].Precision;
+					if (!(scaledClock < pBclkConfigData.ValueRanges[0].BaseValue) && !(scaledClock > pBclkConfigData.ValueRanges[0].MaximumValue))
 					{
-						if (scaledClock == (float)pBclkConfigData.CurrentValue)
+						if (scaledClock == pBclkConfigData.CurrentValue)
 						{
 							return;
 						}

@@ -263,7 +263,7 @@ namespace Norrano.VeldeNo.Overclock
                                 var objTmpEasyCurrentValue = new EasyCurrentValue();
 
                                 objTmpEasyCurrentValue.DeviceIndex = (ulong)iIndex;
-                                objTmpEasyCurrentValue.CurrentValue = (ulong)pTmpSaveTunningConfigData.CurrentValue;
+                                objTmpEasyCurrentValue.CurrentValue = pTmpSaveTunningConfigData.CurrentValue;
 
                                 // VCCIN 如果 <= 預設值 + Offset 時, 寫回去時, 修改為預設值 + Offset
                                 if (pEasyVoltageDeviceDescriptions[iIndex].Attribute.ApplicationId == APPID_VCCIN &&

@@ -136,20 +136,20 @@ namespace Norrano.VeldeNo.ClockGenerators.IDT
                 }
 
 
-                bRC = this.m_smbMgr.ReadByte(this.SlaveAddress, (uint)0x80, out byteValue);
+                bRC = this.m_smbMgr.ReadByte(this.SlaveAddress, 0x80, out byteValue);
                 if (!bRC) return bRC;
                 // Sets bit 5 of register 0x80 only when it is clear, to avoid a needless bus
                 // write.
                 if ((byteValue & 0x20) == 0)
                 {
                     byteValue |= 0x20;
-                    bRC = this.m_smbMgr.WriteByte(this.SlaveAddress, (uint)0x80, byteValue);
+                    bRC = this.m_smbMgr.WriteByte(this.SlaveAddress, 0x80, byteValue);
                     if (!bRC) return bRC;
                 }
 
 
                 // 0x95 [2:0]VCO Post Divider.
-                bRC = this.m_smbMgr.ReadByte(this.SlaveAddress, (uint)0x95, out byteValue);
+                bRC = this.m_smbMgr.ReadByte(this.SlaveAddress, 0x95, out byteValue);
                 if (!bRC) return bRC;
                 byteValue &= 0x07;
                 // The mask limits the index to 0..7, which is always below the eight table
@@ -206,7 +206,7 @@ namespace Norrano.VeldeNo.ClockGenerators.IDT
 
 
                 writeValue = 0x87;
-                if (!this.m_smbMgr.ReadByte(this.SlaveAddress, (uint)writeValue,  out readValue))
+                if (!this.m_smbMgr.ReadByte(this.SlaveAddress, writeValue,  out readValue))
                     return bRC;
 
 

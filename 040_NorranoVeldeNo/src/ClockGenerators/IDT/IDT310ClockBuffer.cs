@@ -150,17 +150,17 @@ namespace Norrano.VeldeNo.ClockGenerators.IDT
 
 
                 writeValue = 0x03;
-                if (!this.m_smbMgr.ReadByte(this.SlaveAddress, (uint)writeValue,  out readValue))
+                if (!this.m_smbMgr.ReadByte(this.SlaveAddress, writeValue,  out readValue))
                     return bRC;
 
 
                 writeValue = 0x08;
-                if (!this.m_smbMgr.ReadByte(this.SlaveAddress, (uint)writeValue, out cr08))
+                if (!this.m_smbMgr.ReadByte(this.SlaveAddress, writeValue, out cr08))
                     return bRC;
 
 
                 writeValue = 0x1B;
-                if (!this.m_smbMgr.ReadByte(this.SlaveAddress, (uint)writeValue, out cr1B))
+                if (!this.m_smbMgr.ReadByte(this.SlaveAddress, writeValue, out cr1B))
                     return bRC;
                 // Only bit 7 of register 0x1B takes part in the presence test.
                 cr1B &= 0x80;

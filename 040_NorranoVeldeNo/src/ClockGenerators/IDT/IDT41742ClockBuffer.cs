@@ -110,45 +110,45 @@ namespace Norrano.VeldeNo.ClockGenerators.IDT
 
 
                 offsetValue = 0x81;
-                bRC = this.m_smbMgr.ReadByte(this.SlaveAddress, (uint)offsetValue, out byteValue);
+                bRC = this.m_smbMgr.ReadByte(this.SlaveAddress, offsetValue, out byteValue);
                 if (!bRC) return bRC;
                 // Writes 0xC1 to register 0x81 whatever was read; IsExist rejects only 0x71 in
                 // this register.
                 byteValue = 0xC1;
-                bRC = this.m_smbMgr.WriteByte(this.SlaveAddress, (uint)offsetValue, byteValue);
+                bRC = this.m_smbMgr.WriteByte(this.SlaveAddress, offsetValue, byteValue);
                 if (!bRC) return bRC;
 
                 offsetValue = 0x80;
-                bRC = this.m_smbMgr.ReadByte(this.SlaveAddress, (uint)offsetValue, out byteValue);
+                bRC = this.m_smbMgr.ReadByte(this.SlaveAddress, offsetValue, out byteValue);
                 if (!bRC) return bRC;
                 byteValue |= 0x11;
-                bRC = this.m_smbMgr.WriteByte(this.SlaveAddress, (uint)offsetValue, byteValue);
+                bRC = this.m_smbMgr.WriteByte(this.SlaveAddress, offsetValue, byteValue);
                 if (!bRC) return bRC;
                 // Marked as initialised once 0x80 is written, before the last three writes, so a
                 // later failure leaves the flag set and bRC false.
                 this.IsInitialize = true;
 
                 offsetValue = 0x84;
-                bRC = this.m_smbMgr.ReadByte(this.SlaveAddress, (uint)offsetValue, out byteValue);
+                bRC = this.m_smbMgr.ReadByte(this.SlaveAddress, offsetValue, out byteValue);
                 if (!bRC) return bRC;
                 byteValue = 0xF3;
                 // The results of the writes to 0x84 and 0x95 are checked before moving on; the
                 // last one sets the return value.
-                bRC = this.m_smbMgr.WriteByte(this.SlaveAddress, (uint)offsetValue, byteValue);
+                bRC = this.m_smbMgr.WriteByte(this.SlaveAddress, offsetValue, byteValue);
                 if (!bRC) return bRC;
 
                 offsetValue = 0x95;
-                bRC = this.m_smbMgr.ReadByte(this.SlaveAddress, (uint)offsetValue, out byteValue);
+                bRC = this.m_smbMgr.ReadByte(this.SlaveAddress, offsetValue, out byteValue);
                 if (!bRC) return bRC;
                 byteValue = 0x2D;
-                bRC = this.m_smbMgr.WriteByte(this.SlaveAddress, (uint)offsetValue, byteValue);
+                bRC = this.m_smbMgr.WriteByte(this.SlaveAddress, offsetValue, byteValue);
                 if (!bRC) return bRC;
 
                 offsetValue = 0x96;
-                bRC = this.m_smbMgr.ReadByte(this.SlaveAddress, (uint)offsetValue, out byteValue);
+                bRC = this.m_smbMgr.ReadByte(this.SlaveAddress, offsetValue, out byteValue);
                 if (!bRC) return bRC;
                 byteValue = 0x2E;
-                bRC = this.m_smbMgr.WriteByte(this.SlaveAddress, (uint)offsetValue, byteValue);
+                bRC = this.m_smbMgr.WriteByte(this.SlaveAddress, offsetValue, byteValue);
             }
             catch
             {
@@ -191,10 +191,10 @@ namespace Norrano.VeldeNo.ClockGenerators.IDT
 
 
                 writeValue = 0x81;
-                if (!this.m_smbMgr.ReadByte(this.SlaveAddress, (uint)writeValue, out cr03))
+                if (!this.m_smbMgr.ReadByte(this.SlaveAddress, writeValue, out cr03))
                     return bRC;
                 writeValue = 0x87;
-                if (!this.m_smbMgr.ReadByte(this.SlaveAddress, (uint)writeValue, out cr07))
+                if (!this.m_smbMgr.ReadByte(this.SlaveAddress, writeValue, out cr07))
                     return bRC;
 
 

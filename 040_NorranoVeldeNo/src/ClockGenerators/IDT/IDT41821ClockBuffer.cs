@@ -72,7 +72,7 @@ namespace Norrano.VeldeNo.ClockGenerators.IDT
 
 
                 offsetValue = 0x85;
-                bRC = this.m_smbMgr.ReadByte(this.SlaveAddress, (uint)offsetValue, out byteValue);
+                bRC = this.m_smbMgr.ReadByte(this.SlaveAddress, offsetValue, out byteValue);
                 if (!bRC) return bRC;
                 // The modified value is not written back and IsInitialize is never set, so each
                 // call runs again and returns true when the read succeeds.
@@ -119,10 +119,10 @@ namespace Norrano.VeldeNo.ClockGenerators.IDT
 
 
                 writeValue = 0x81;
-                if (!this.m_smbMgr.ReadByte(this.SlaveAddress, (uint)writeValue, out cr03))
+                if (!this.m_smbMgr.ReadByte(this.SlaveAddress, writeValue, out cr03))
                     return bRC;
                 writeValue = 0x87;
-                if (!this.m_smbMgr.ReadByte(this.SlaveAddress, (uint)writeValue, out cr07))
+                if (!this.m_smbMgr.ReadByte(this.SlaveAddress, writeValue, out cr07))
                     return bRC;
 
 

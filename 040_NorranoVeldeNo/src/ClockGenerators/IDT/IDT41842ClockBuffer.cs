@@ -164,7 +164,7 @@ namespace Norrano.VeldeNo.ClockGenerators.IDT
                 writeFlag = 0x81;
                 // The value read here is overwritten just below; the read only has to succeed
                 // before the write is attempted.
-                isSuccess = this.m_smbMgr.ReadByte(this.SlaveAddress, (uint)writeFlag, out readFlag);
+                isSuccess = this.m_smbMgr.ReadByte(this.SlaveAddress, writeFlag, out readFlag);
                 if (!(isSuccess))
                 {
                     return (isSuccess);
@@ -172,14 +172,14 @@ namespace Norrano.VeldeNo.ClockGenerators.IDT
 
                 // Register 0x81 gets the whole value 0xC1, not a masked update of what was read.
                 readFlag = 0xC1;
-                isSuccess = this.m_smbMgr.WriteByte(this.SlaveAddress, (uint)writeFlag, readFlag);
+                isSuccess = this.m_smbMgr.WriteByte(this.SlaveAddress, writeFlag, readFlag);
                 if (!(isSuccess))
                 {
                     return (isSuccess);
                 }
 
                 writeFlag = 0x80;
-                isSuccess = this.m_smbMgr.ReadByte(this.SlaveAddress, (uint)writeFlag, out readFlag);
+                isSuccess = this.m_smbMgr.ReadByte(this.SlaveAddress, writeFlag, out readFlag);
                 if (!(isSuccess))
                 {
                     return (isSuccess);
@@ -187,7 +187,7 @@ namespace Norrano.VeldeNo.ClockGenerators.IDT
 
                 // Register 0x80 likewise gets the whole value 0x30.
                 readFlag = 0x30;
-                isSuccess = this.m_smbMgr.WriteByte(this.SlaveAddress, (uint)writeFlag, readFlag);
+                isSuccess = this.m_smbMgr.WriteByte(this.SlaveAddress, writeFlag, readFlag);
                 if (!(isSuccess))
                 {
                     return (isSuccess);

@@ -128,7 +128,7 @@ namespace Norrano.VeldeNo.ClockGenerators.IDT
 
                 // register 0x81: clear bit 4
                 writeByte = 0x81;
-                isSuccess = this.m_smbMgr.ReadByte(this.SlaveAddress, (UInt32)writeByte, out readByte);
+                isSuccess = this.m_smbMgr.ReadByte(this.SlaveAddress, writeByte, out readByte);
                 if (!(isSuccess))
                 {
                     return (isSuccess);
@@ -136,7 +136,7 @@ namespace Norrano.VeldeNo.ClockGenerators.IDT
 
                 // 0xEF is every bit except bit 4.
                 readByte &= 0xEF;
-                isSuccess = this.m_smbMgr.WriteByte(this.SlaveAddress, (UInt32)writeByte, readByte);
+                isSuccess = this.m_smbMgr.WriteByte(this.SlaveAddress, writeByte, readByte);
                 if (!(isSuccess))
                 {
                     return (isSuccess);
@@ -144,7 +144,7 @@ namespace Norrano.VeldeNo.ClockGenerators.IDT
                 
                 // register 0x80: set bit 4
                 writeByte = 0x80;
-                isSuccess = this.m_smbMgr.ReadByte(this.SlaveAddress, (UInt32)writeByte, out readByte);
+                isSuccess = this.m_smbMgr.ReadByte(this.SlaveAddress, writeByte, out readByte);
                 if (!(isSuccess))
                 {
                     return (isSuccess);
@@ -152,7 +152,7 @@ namespace Norrano.VeldeNo.ClockGenerators.IDT
 
                 // 0x10 is bit 4.
                 readByte |= 0x10;
-                isSuccess = this.m_smbMgr.WriteByte(this.SlaveAddress, (UInt32)writeByte, readByte);
+                isSuccess = this.m_smbMgr.WriteByte(this.SlaveAddress, writeByte, readByte);
                 if (!(isSuccess))
                 {
                     return (isSuccess);
@@ -212,7 +212,7 @@ namespace Norrano.VeldeNo.ClockGenerators.IDT
 
                 writeByte = 0x81;
 
-                isSuccess = this.m_smbMgr.ReadByte(this.SlaveAddress, (UInt32)writeByte, out readValue2);
+                isSuccess = this.m_smbMgr.ReadByte(this.SlaveAddress, writeByte, out readValue2);
                 if (!(isSuccess))
                 {
                     return (isSuccess);
@@ -220,7 +220,7 @@ namespace Norrano.VeldeNo.ClockGenerators.IDT
 
                 writeByte = 0x80;
 
-                isSuccess = this.m_smbMgr.ReadByte(this.SlaveAddress, (UInt32)writeByte, out readValue3);
+                isSuccess = this.m_smbMgr.ReadByte(this.SlaveAddress, writeByte, out readValue3);
                 if (!(isSuccess))
                 {
                     return (isSuccess);

@@ -134,14 +134,14 @@ namespace Norrano.VeldeNo.ClockGenerators.IDT
 
                 // register 0x81: clear bit 4
                 writeByte = 0x81;
-                isSuccess = this.m_smbMgr.ReadByte(this.SlaveAddress, (UInt32)writeByte, out readByte);
+                isSuccess = this.m_smbMgr.ReadByte(this.SlaveAddress, writeByte, out readByte);
                 if (!(isSuccess))
                 {
                     return (isSuccess);
                 }
 
                 readByte &= 0xEF;
-                isSuccess = this.m_smbMgr.WriteByte(this.SlaveAddress, (UInt32)writeByte, readByte);
+                isSuccess = this.m_smbMgr.WriteByte(this.SlaveAddress, writeByte, readByte);
                 if (!(isSuccess))
                 {
                     return (isSuccess);
@@ -149,14 +149,14 @@ namespace Norrano.VeldeNo.ClockGenerators.IDT
                 
                 // register 0x80: set bit 4
                 writeByte = 0x80;
-                isSuccess = this.m_smbMgr.ReadByte(this.SlaveAddress, (UInt32)writeByte, out readByte);
+                isSuccess = this.m_smbMgr.ReadByte(this.SlaveAddress, writeByte, out readByte);
                 if (!(isSuccess))
                 {
                     return (isSuccess);
                 }
 
                 readByte |= 0x10;
-                isSuccess = this.m_smbMgr.WriteByte(this.SlaveAddress, (UInt32)writeByte, readByte);
+                isSuccess = this.m_smbMgr.WriteByte(this.SlaveAddress, writeByte, readByte);
                 if (!(isSuccess))
                 {
                     return (isSuccess);
@@ -168,7 +168,7 @@ namespace Norrano.VeldeNo.ClockGenerators.IDT
                 this.IsInitialize = true;
 
                 writeByte = 0x84; // (dWORD 0x84)
-                isSuccess = this.m_smbMgr.ReadByte(this.SlaveAddress, (UInt32)writeByte, out readByte);
+                isSuccess = this.m_smbMgr.ReadByte(this.SlaveAddress, writeByte, out readByte);
                 if (!(isSuccess))
                 {
                     return (isSuccess);
@@ -176,7 +176,7 @@ namespace Norrano.VeldeNo.ClockGenerators.IDT
 
                 // clear bit5, bit4
                 readByte &= 0xCF;
-                isSuccess = this.m_smbMgr.WriteByte(this.SlaveAddress, (UInt32)writeByte, readByte);
+                isSuccess = this.m_smbMgr.WriteByte(this.SlaveAddress, writeByte, readByte);
             }
             catch
             {
@@ -228,7 +228,7 @@ namespace Norrano.VeldeNo.ClockGenerators.IDT
 
                 writeByte = 0x81;
 
-                isSuccess = this.m_smbMgr.ReadByte(this.SlaveAddress, (UInt32)writeByte, out readValue2);
+                isSuccess = this.m_smbMgr.ReadByte(this.SlaveAddress, writeByte, out readValue2);
                 if (!(isSuccess))
                 {
                     return (isSuccess);
@@ -236,7 +236,7 @@ namespace Norrano.VeldeNo.ClockGenerators.IDT
 
                 writeByte = 0x80;
 
-                isSuccess = this.m_smbMgr.ReadByte(this.SlaveAddress, (UInt32)writeByte, out readValue3);
+                isSuccess = this.m_smbMgr.ReadByte(this.SlaveAddress, writeByte, out readValue3);
                 if (!(isSuccess))
                 {
                     return (isSuccess);

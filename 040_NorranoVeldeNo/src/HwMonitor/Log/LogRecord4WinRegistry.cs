@@ -187,7 +187,7 @@ namespace Norrano.VeldeNo.HwMonitor.Log
                     if (m_registryMgr.IsValueNameExist(HiveMemberName, RegistrySubkeyPath, REG_NAME_TOTAL_DEVICE) == false)
                     {
                         m_registryMgr.WriteDwordValue(HiveMemberName, RegistrySubkeyPath, REG_NAME_TOTAL_DEVICE,
-                                                                                                (uint)0x0);
+                                                                                                0x0);
                     }
 
                     if (m_registryMgr.IsValueNameExist(HiveMemberName, RegistrySubkeyPath, REG_NAME_TITLE_LIST) == false)

@@ -28,24 +28,24 @@ internal class ExtremeMemoryProfile
         {
             // The Initialize call must come first. Release in the finally block always runs, even
             // after a failure.
-            ExtremeMemoryProfile.NativeMethods.GBFunc1((uint)MemoryApiCommand.Initialize, (uint)0, bufferHex, IntPtr.Zero, bufferResult);
+            ExtremeMemoryProfile.NativeMethods.GBFunc1((uint)MemoryApiCommand.Initialize, 0, bufferHex, IntPtr.Zero, bufferResult);
             bufferHex.Clear();
             bufferResult.Clear();
 
-            ExtremeMemoryProfile.NativeMethods.GBFunc1((uint)MemoryApiCommand.DimmCount, (uint)0, bufferHex, IntPtr.Zero, bufferResult);
+            ExtremeMemoryProfile.NativeMethods.GBFunc1((uint)MemoryApiCommand.DimmCount, 0, bufferHex, IntPtr.Zero, bufferResult);
             bufferHex.Clear();
             bufferResult.Clear();
 
-            ExtremeMemoryProfile.NativeMethods.GBFunc1((uint)MemoryApiCommand.JDECSpeed, (uint)0, bufferHex, IntPtr.Zero, bufferResult);
+            ExtremeMemoryProfile.NativeMethods.GBFunc1((uint)MemoryApiCommand.JDECSpeed, 0, bufferHex, IntPtr.Zero, bufferResult);
             // A result that isn't a number throws here, which leads to the 0 and 0 outcome.
             jdec = Convert.ToInt32(bufferResult.ToString());
             bufferHex.Clear();
             bufferResult.Clear();
-            ExtremeMemoryProfile.NativeMethods.GBFunc1((uint)MemoryApiCommand.XMP1Speed, (uint)0, bufferHex, IntPtr.Zero, bufferResult);
+            ExtremeMemoryProfile.NativeMethods.GBFunc1((uint)MemoryApiCommand.XMP1Speed, 0, bufferHex, IntPtr.Zero, bufferResult);
             extreme1 = Convert.ToInt32(bufferResult.ToString());
             bufferHex.Clear();
             bufferResult.Clear();
-            ExtremeMemoryProfile.NativeMethods.GBFunc1((uint)MemoryApiCommand.XMP2Speed, (uint)0, bufferHex, IntPtr.Zero, bufferResult);
+            ExtremeMemoryProfile.NativeMethods.GBFunc1((uint)MemoryApiCommand.XMP2Speed, 0, bufferHex, IntPtr.Zero, bufferResult);
             extreme2 = Convert.ToInt32(bufferResult.ToString());
 
             // When both profiles are present, the faster one wins; on a tie, profile 2 wins.
@@ -94,7 +94,7 @@ internal class ExtremeMemoryProfile
         {
             try
             {
-                ExtremeMemoryProfile.NativeMethods.GBFunc1((uint)MemoryApiCommand.Release, (uint)0, bufferHex, IntPtr.Zero, bufferResult);
+                ExtremeMemoryProfile.NativeMethods.GBFunc1((uint)MemoryApiCommand.Release, 0, bufferHex, IntPtr.Zero, bufferResult);
             }
             catch
             {

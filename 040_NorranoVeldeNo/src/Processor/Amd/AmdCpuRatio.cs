@@ -345,8 +345,8 @@ namespace Norrano.VeldeNo.Processor.Amd
 
             // For example, value 0x0C gives 12 + 16 = 28 with field 0, divisor 1, so the result is
             // 28.0.
-            integer = (value & (ulong)0x3F) + 0x10;
-            divisor = (value & (ulong)0x1C0) >> 6;
+            integer = (value & 0x3F) + 0x10;
+            divisor = (value & 0x1C0) >> 6;
 
             if (divisor == 0)
             {
@@ -514,20 +514,20 @@ namespace Norrano.VeldeNo.Processor.Amd
             if (bShare)
             {
                 //Get Share Value
-                tempShare = value & ((ulong)0xFF00);
+                tempShare = value & 0xFF00;
             }
 
             // Reads the target register again after the group lookup, because value held the
             // group's first register until now.
             NativeYccMethods.ReadMSR(msrAddress, out value);
-            value &= ((ulong)0xFFFFFFFFFFFFFF00);
+            value &= 0xFFFFFFFFFFFFFF00;
             // Added after clearing the low byte, so value + extra must stay below 256 to avoid
             // carrying into bit 8. For example, 72 fits.
-            value += ((ulong)nRatioValue + (ulong)nExtraValue);
+            value += (nRatioValue + (ulong)nExtraValue);
 
             if (bShare)
             {
-                value &= ((ulong)0xFFFFFFFFFFFF00FF);
+                value &= 0xFFFFFFFFFFFF00FF;
                 value += tempShare;
             }
 
@@ -536,7 +536,7 @@ namespace Norrano.VeldeNo.Processor.Amd
             for (int i = 0; i < ThreadCount; i++)
             {
                 // 1 << i is an int shift, so this only reaches processors 0 to 30.
-                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (int)i);
+                Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);
                 NativeYccMethods.WriteMSR(msrAddress, ref value);
             }
             Process.GetCurrentProcess().ProcessorAffinity = originalAffinity;

@@ -132,8 +132,8 @@ namespace Norrano.VeldeNo.Processor.Amd
 
             NativeYccMethods.ReadMSR(msrAddress, out value);
 
-            integer = (value & (ulong)0x3F) + 0x10;
-            divisor = (value & (ulong)0x1C0) >> 6;
+            integer = (value & 0x3F) + 0x10;
+            divisor = (value & 0x1C0) >> 6;
 
             if (divisor == 0)
             {

@@ -304,7 +304,7 @@ namespace Norrano.VeldeNo.Processor.Amd
                 oSMBusMgr.ReadByte(0xD2, 0x97, out byLowerValue);
 
 
-                iWordValue = (Int32)((Int32)byHigherValue << 8 | (Int32)byLowerValue);
+                iWordValue = byHigherValue << 8 | byLowerValue;
 
                 uiValue = System.Convert.ToUInt32(iWordValue);
                 uiValue *= 10;
@@ -399,9 +399,9 @@ namespace Norrano.VeldeNo.Processor.Amd
                 // The mask clears only bits 19:16 and 12:5, leaving all other register bits as
                 // read.
                 uiValue = (*pVirtualDwordAddress) & 0xFFF0E01F;
-                uiValue |= (UInt32)((uiTemp & 0xFF) << 5);
+                uiValue |= (uiTemp & 0xFF) << 5;
                 // Example: code 0x519 yields 0x19 << 5 = 0x320 and 0x500 << 8 = 0x50000.
-                uiValue |= (UInt32)((uiTemp & 0xF00) << 8);
+                uiValue |= (uiTemp & 0xF00) << 8;
 
                 *pVirtualDwordAddress = uiValue;
 

@@ -134,11 +134,11 @@ namespace Norrano.VeldeNo.Processor.Amd
 
                     // Register 0x90 holds the low byte and 0x91 the high byte, matching the write,
                     // which sends the low byte to 0x90.
-                    iWordValue = (Int32)((Int32)byLowerValue << 8 | (Int32)byHigherValue);
+                    iWordValue = byLowerValue << 8 | byHigherValue;
 
                     uiValue = System.Convert.ToUInt32(iWordValue);
                     byNDiv = System.Convert.ToByte(byHigherValue & 0x3F);
-                    byNDiv = (UInt32)(byNDiv * 100000);
+                    byNDiv = byNDiv * 100000;
                     byMValue = System.Convert.ToUInt16((iWordValue >> 5) & 0x7FF);
                     uiValue = System.Convert.ToUInt32((UInt64)byMValue * 5000000 / byNDiv / bySmbAddr);
                 }

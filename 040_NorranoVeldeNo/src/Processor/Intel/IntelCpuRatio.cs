@@ -385,11 +385,11 @@ namespace Norrano.VeldeNo.Processor.Intel
                         // the list is shorter, the other side of the conditional only ORs back
                         // bits that are already set, so the missing bytes stay 0 until the merge
                         // below.
-                        uConfigMsrValue |= pSaveTunningConfigDatas.Count > 1 ? ((UInt64)pSaveTunningConfigDatas[1].CurrentValue << 8) : (UInt64)(uConfigMsrValue & 0x000000000000FF);
-                        uConfigMsrValue |= pSaveTunningConfigDatas.Count > 2 ? ((UInt64)pSaveTunningConfigDatas[2].CurrentValue << 16) : (UInt64)(uConfigMsrValue & 0x00000000FF00FF);
-                        uConfigMsrValue |= pSaveTunningConfigDatas.Count > 3 ? ((UInt64)pSaveTunningConfigDatas[3].CurrentValue << 24) : (UInt64)(uConfigMsrValue & 0x0000FF0000FF00FF);
-                        uConfigMsrValue |= pSaveTunningConfigDatas.Count > 4 ? ((UInt64)pSaveTunningConfigDatas[4].CurrentValue << 32) : (UInt64)(uConfigMsrValue & 0x000000FF000000FF);
-                        uConfigMsrValue |= pSaveTunningConfigDatas.Count > 5 ? ((UInt64)pSaveTunningConfigDatas[5].CurrentValue << 40) : (UInt64)(uConfigMsrValue & 0x0000FF00000000FF);
+                        uConfigMsrValue |= pSaveTunningConfigDatas.Count > 1 ? ((UInt64)pSaveTunningConfigDatas[1].CurrentValue << 8) : uConfigMsrValue & 0x000000000000FF;
+                        uConfigMsrValue |= pSaveTunningConfigDatas.Count > 2 ? ((UInt64)pSaveTunningConfigDatas[2].CurrentValue << 16) : uConfigMsrValue & 0x00000000FF00FF;
+                        uConfigMsrValue |= pSaveTunningConfigDatas.Count > 3 ? ((UInt64)pSaveTunningConfigDatas[3].CurrentValue << 24) : uConfigMsrValue & 0x0000FF0000FF00FF;
+                        uConfigMsrValue |= pSaveTunningConfigDatas.Count > 4 ? ((UInt64)pSaveTunningConfigDatas[4].CurrentValue << 32) : uConfigMsrValue & 0x000000FF000000FF;
+                        uConfigMsrValue |= pSaveTunningConfigDatas.Count > 5 ? ((UInt64)pSaveTunningConfigDatas[5].CurrentValue << 40) : uConfigMsrValue & 0x0000FF00000000FF;
 
                         // Enable multiple core control
                         if (uMemAddress > 0)
@@ -441,9 +441,9 @@ namespace Norrano.VeldeNo.Processor.Intel
                 // active cores. For example, 0x28 gives 0x28282828. Higher bytes are written as
                 // zero.
                 uConfigMsrValue = ratioValue & (UInt64)0x000000ff;
-                uConfigMsrValue |= (UInt64)(ratioValue & (UInt64)0x000000ff) << 8;
-                uConfigMsrValue |= (UInt64)(ratioValue & (UInt64)0x000000ff) << 16;
-                uConfigMsrValue |= (UInt64)(ratioValue & (UInt64)0x000000ff) << 24;
+                uConfigMsrValue |= (ratioValue & (UInt64)0x000000ff) << 8;
+                uConfigMsrValue |= (ratioValue & (UInt64)0x000000ff) << 16;
+                uConfigMsrValue |= (ratioValue & (UInt64)0x000000ff) << 24;
 
                 uCurrMsrValue = uConfigMsrValue;
 
@@ -655,7 +655,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                 NativeYccMethods.ReadMSR(MSR_IA32_PERF_CTL, out uRegValue);
                 // The mask keeps only the low 32 bits, with the ratio byte, bits 8-15, cleared.
                 // The upper 32 bits are written back as zero.
-                uCurrValue = uRegValue & (UInt64)0xFFFF00FF;
+                uCurrValue = uRegValue & 0xFFFF00FF;
 
                 if (iMode > 0)
                 {
@@ -667,7 +667,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                     // With saving mode off, the 1-core turbo limit, the lowest byte, is requested
                     // again as the target ratio.
                     NativeYccMethods.ReadMSR(MSR_TURBO_RATIO_LIMIT, out uRegValue);
-                    uRegValue &= (UInt64)0xff;
+                    uRegValue &= 0xff;
                     uCurrValue |= uRegValue << 8;
                 }
 
@@ -692,7 +692,7 @@ namespace Norrano.VeldeNo.Processor.Intel
             {
                 // Auto & Manual mode checked.
                 NativeYccMethods.ReadMSR(MSR_IA32_PERF_CTL, out uRegValue);
-                uCurrValue = uRegValue & (UInt64)0xFFFF00FF;
+                uCurrValue = uRegValue & 0xFFFF00FF;
 
                 if (iMode > 0)
                 {
@@ -701,7 +701,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                 else
                 {
                     NativeYccMethods.ReadMSR(MSR_TURBO_RATIO_LIMIT, out uRegValue);
-                    uRegValue &= (UInt64)0xff;
+                    uRegValue &= 0xff;
                     uCurrValue |= uRegValue << 8;
                 }
                 // Uses the thread count read at construction instead of a count the caller passes

@@ -439,7 +439,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                     Thread.Sleep(10);
                     NativeYccMethods.ReadMSR(MSR_OVERCLOCKING_MAILBOX, out ulMsrDataSetting);
                     ulMsrDataSetting = ulMsrDataSetting & 0xFFFFFFFFFFFFFF00;
-                    ulMsrDataSetting = ulMsrDataSetting | (ulong)pSaveTunningConfigDatas[0].CurrentValue;
+                    ulMsrDataSetting = ulMsrDataSetting | pSaveTunningConfigDatas[0].CurrentValue;
                     // Command 0x11 (OVERCLOCKING_VOLTAGE_COMMAND_WRITE) is ORed into the read
                     // reply, which only had its low byte replaced. This leaves 0x10 | 0x11 = 0x11
                     // in that field.
@@ -645,7 +645,7 @@ namespace Norrano.VeldeNo.Processor.Intel
 
                 NativeYccMethods.ReadMSR(MSR_IA32_PERF_CTL, out PerCoredata);
                 PerCoredata &= ~((ulong)0xFF00);
-                PerCoredata |= (ulong)MaxValue << 8;
+                PerCoredata |= MaxValue << 8;
 
                 #region Update Thread Affinity
 
@@ -789,7 +789,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                 pRatioRange.Step = 1;
                 NativeYccMethods.ReadMSR(0xCE, out mailboxData);
                 // This overwrites the fallback minimum of 12 set just above.
-                pRatioRange.RatioMin = (uint)(((ulong)mailboxData & 0x00000F0000000000) >> 40);
+                pRatioRange.RatioMin = (uint)((mailboxData & 0x00000F0000000000) >> 40);
                 
                 #endregion
 
@@ -815,7 +815,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                 }
                 else
                 {
-                    pRatioRange.RatioMax = uiOverclockingOption + (uint)FlexRatio;
+                    pRatioRange.RatioMax = uiOverclockingOption + FlexRatio;
                 }
 
                 #endregion
@@ -1145,7 +1145,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                 }
                 // The upper 32 bits of the reply are cleared, so the command field holds exactly
                 // 0x11 and not a mix with the read command.
-                ulMsrDataSetting = ulMsrDataSetting & ~((ulong)0xFFFFFFFF00000000);
+                ulMsrDataSetting = ulMsrDataSetting & ~0xFFFFFFFF00000000;
                 ulMsrDataSetting |= 0x1100000000;
                 ulMsrDataSetting = ulMsrDataSetting | ((ulong)1 << 63);
                 NativeYccMethods.WriteMSR(MSR_OVERCLOCKING_MAILBOX, ref ulMsrDataSetting);

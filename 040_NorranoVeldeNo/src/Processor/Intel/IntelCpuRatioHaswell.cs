@@ -584,7 +584,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                 // equal it. Bits 7 and 15 and everything above are kept. Example: 40 gives low
                 // word 0x2828.
                 value &= 0xFFFFFFFFFFFF8080;
-                value |= ((UInt64)UncoreRatio << 8) | (UInt64)UncoreRatio;
+                value |= ((UInt64)UncoreRatio << 8) | UncoreRatio;
                 NativeYccMethods.WriteMSR(MSR_RING_RATIO_LIMIT, ref value);
             }
             catch
@@ -600,7 +600,7 @@ namespace Norrano.VeldeNo.Processor.Intel
             {
                 NativeYccMethods.ReadMSR(MSR_RING_RATIO_LIMIT, out value);
                 value &= 0xFFFFFFFFFFFF8080;
-                value |= ((UInt64)UncoreRatio << 8) | (UInt64)UncoreRatio;
+                value |= ((UInt64)UncoreRatio << 8) | UncoreRatio;
                 NativeYccMethods.WriteMSR(MSR_RING_RATIO_LIMIT, ref value);
             }
             catch

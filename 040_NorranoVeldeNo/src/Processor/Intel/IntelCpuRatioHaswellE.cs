@@ -553,7 +553,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                     MSR_Ratiovalue = MSR_Ratiovalue & ~(0xffUL << (i * 8));
                     // Every active-core byte gets the same ratio, so turbo is flat across all core
                     // counts.
-                    cacheratio |= (ulong)(ratioValue & 0xffUL) << (8 * i);
+                    cacheratio |= (ratioValue & 0xffUL) << (8 * i);
                 }
                 MSR_Ratiovalue |= cacheratio;
                 NativeYccMethods.WriteMSR(MSR_TURBO_RATIO_LIMIT, ref MSR_Ratiovalue);
@@ -570,7 +570,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                         // cacheratio is not reset after the first register, and its low bytes
                         // already hold the ratio in every position, so the OR below still writes
                         // the same ratio into each byte of this register.
-                        cacheratio |= (ulong)(ratioValue & 0xffUL) << (8 * i);
+                        cacheratio |= (ratioValue & 0xffUL) << (8 * i);
                     }
                     MSR_Ratiovalue |= cacheratio;
                     NativeYccMethods.WriteMSR(MSR_TURBO_RATIO_LIMIT1, ref MSR_Ratiovalue);
@@ -583,7 +583,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                     for (int i = 0; i < (CoreCount - 16); i++)
                     {
                         MSR_Ratiovalue = MSR_Ratiovalue & ~(0xffUL << (i * 8));
-                        cacheratio |= (ulong)(ratioValue & 0xffUL) << (8 * i);
+                        cacheratio |= (ratioValue & 0xffUL) << (8 * i);
                     }
                     MSR_Ratiovalue |= cacheratio;
                     NativeYccMethods.WriteMSR(MSR_TURBO_RATIO_LIMIT2, ref MSR_Ratiovalue);

@@ -135,8 +135,8 @@ namespace Norrano.VeldeNo.Processor.Intel
 
                   tempConfigData.ApplicationId = 2;
                   tempConfigData.Title = String.Format("Real Time Ratio");
-                  tempConfigData.DefaultValue = (UInt32)ext_tempEvaMode;
-                  tempConfigData.CurrentValue = (UInt32)ext_tempEvaMode;
+                  tempConfigData.DefaultValue = ext_tempEvaMode;
+                  tempConfigData.CurrentValue = ext_tempEvaMode;
                   tempConfigData.IsEditable = true;
 
                   pTunningConfigDatas.Add(tempConfigData);

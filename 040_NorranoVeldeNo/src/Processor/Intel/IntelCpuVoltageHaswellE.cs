@@ -253,7 +253,7 @@ namespace Norrano.VeldeNo.Processor.Intel
 
                 // Maps 8 bytes so that both 32-bit words can be reached, although only the low
                 // word is read here.
-                value = NativeYccMethods.MapMemEx(address, (ulong)sizeof(UInt64));
+                value = NativeYccMethods.MapMemEx(address, sizeof(UInt64));
 
                 // A failed mapping returns with the list already cleared, so the caller gets no
                 // power item rather than an error.
@@ -299,7 +299,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                         switch (pSaveTunningConfigData.ApplicationId)
                         {
                             case 0x2000:
-                                qAddress = NativeYccMethods.MapMemEx(address, (ulong)sizeof(UInt64));
+                                qAddress = NativeYccMethods.MapMemEx(address, sizeof(UInt64));
 
                                 if (qAddress == 0)
                                 {
@@ -676,7 +676,7 @@ namespace Norrano.VeldeNo.Processor.Intel
             // Returns BaseValue + targetIndex*Increment when that lies below MaximumValue, and 0
             // otherwise.
             for (int i = (int)pTunningValueRange.BaseValue;
-                    i < (uint)pTunningValueRange.MaximumValue; i = i + (int)pTunningValueRange.Increment)
+                    i < pTunningValueRange.MaximumValue; i = i + (int)pTunningValueRange.Increment)
             {
                 if (index != targetIndex)
                 {

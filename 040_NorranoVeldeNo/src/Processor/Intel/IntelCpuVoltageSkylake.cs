@@ -124,7 +124,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                 // Keeps bits 19:17 of the flex-ratio register. Example: raw 0x000E0000 gives
                 // (0x000E0000 >> 17) = 7, which marks a K-SKU part.
                 ui64ClearMask = 0x000E0000;
-                ui64BitMask = (UInt64)(ui64Value & ui64ClearMask);
+                ui64BitMask = ui64Value & ui64ClearMask;
                 i32TargetGroupValue = (Int32)(ui64BitMask >> 17);
 
                 IsKSkuCPU = i32TargetGroupValue == 7;
@@ -304,7 +304,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                 case IntelOverclockMainboxDomainIDsSkylake.IA_CORE:
                     if (mode == IntelOverclockMainboxVoltageTargetModes.PcuAdaptive)
                     {
-                        pTunningConfigData.ApplicationId = (Int32)(0x1100);
+                        pTunningConfigData.ApplicationId = 0x1100;
                         pTunningConfigData.Title = string.Format("CPU Vcore", 0);
                         pTunningConfigData.Hint = string.Format("{0} displayed for this element in the user interface", pTunningConfigData.Title);
                         pTunningConfigData.IsAutoOption = true;
@@ -320,7 +320,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                     }
                     else if (mode == IntelOverclockMainboxVoltageTargetModes.Override)
                     {
-                        pTunningConfigData.ApplicationId = (Int32)(0x1101);
+                        pTunningConfigData.ApplicationId = 0x1101;
                         pTunningConfigData.Title = string.Format("CPU Vcore Offset", 0);
                         pTunningConfigData.Hint = string.Format("{0} displayed for this element in the user interface", pTunningConfigData.Title);
                         pTunningConfigData.IsSignSymbol = true;
@@ -343,7 +343,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                 case IntelOverclockMainboxDomainIDsSkylake.GT_SLICE:
                     if (mode == IntelOverclockMainboxVoltageTargetModes.PcuAdaptive)
                     {
-                        pTunningConfigData.ApplicationId = (Int32)(0x1102);
+                        pTunningConfigData.ApplicationId = 0x1102;
                         pTunningConfigData.Title = string.Format("GT Slice", 0);
                         pTunningConfigData.Hint = string.Format("{0} displayed for this element in the user interface", pTunningConfigData.Title);
                         pTunningConfigData.IsAutoOption = true;
@@ -358,7 +358,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                     }
                     else if (mode == IntelOverclockMainboxVoltageTargetModes.Override)
                     {
-                        pTunningConfigData.ApplicationId = (Int32)(0x1103);
+                        pTunningConfigData.ApplicationId = 0x1103;
                         pTunningConfigData.Title = string.Format("GT Slice Offset", 0);
                         pTunningConfigData.Hint = string.Format("{0} displayed for this element in the user interface", pTunningConfigData.Title);
                         pTunningConfigData.IsSignSymbol = true;
@@ -381,7 +381,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                 case IntelOverclockMainboxDomainIDsSkylake.LLC_RING:
                     if (mode == IntelOverclockMainboxVoltageTargetModes.PcuAdaptive)
                     {
-                        pTunningConfigData.ApplicationId = (Int32)(0x1104);
+                        pTunningConfigData.ApplicationId = 0x1104;
                         pTunningConfigData.Title = string.Format("CPU RING", 0);
                         pTunningConfigData.Hint = string.Format("{0} displayed for this element in the user interface", pTunningConfigData.Title);
                         pTunningConfigData.IsAutoOption = true;
@@ -396,7 +396,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                     }
                     else if (mode == IntelOverclockMainboxVoltageTargetModes.Override)
                     {
-                        pTunningConfigData.ApplicationId = (Int32)(0x1105);
+                        pTunningConfigData.ApplicationId = 0x1105;
                         pTunningConfigData.Title = string.Format("CPU RING Offset", 0);
                         pTunningConfigData.Hint = string.Format("{0} displayed for this element in the user interface", pTunningConfigData.Title);
                         pTunningConfigData.IsSignSymbol = true;
@@ -417,7 +417,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                 case IntelOverclockMainboxDomainIDsSkylake.GT_UNSLICE:
                     if (mode == IntelOverclockMainboxVoltageTargetModes.Override)
                     {
-                        pTunningConfigData.ApplicationId = (Int32)(0x1107);
+                        pTunningConfigData.ApplicationId = 0x1107;
                         pTunningConfigData.Title = string.Format("GT_Unslice", 0);
                         pTunningConfigData.Hint = string.Format("{0} displayed for this element in the user interface", pTunningConfigData.Title);
                         pTunningConfigData.IsEditable = true;
@@ -436,7 +436,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                     if (mode == IntelOverclockMainboxVoltageTargetModes.Override)
                     {
                         
-                        pTunningConfigData.ApplicationId = (Int32)(0x1109);
+                        pTunningConfigData.ApplicationId = 0x1109;
                         pTunningConfigData.Title = string.Format("CPU System Agent", 0);
                         pTunningConfigData.Hint = string.Format("{0} displayed for this element in the user interface", pTunningConfigData.Title);
                         pTunningConfigData.IsEditable = true;
@@ -519,7 +519,7 @@ namespace Norrano.VeldeNo.Processor.Intel
             pTargetValue = 0;
             // The loop runs while the value is below the maximum, so MaximumValue itself is never
             // produced.
-            for (int iCurrentValue = (int)pTuningValueRange.BaseValue; iCurrentValue < (UInt32)pTuningValueRange.MaximumValue; iCurrentValue += (int)pTuningValueRange.Increment)
+            for (int iCurrentValue = (int)pTuningValueRange.BaseValue; iCurrentValue < pTuningValueRange.MaximumValue; iCurrentValue += (int)pTuningValueRange.Increment)
             {
                 if (i32CurrentIndex != targetIndex)
                 {
@@ -669,7 +669,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                             {
                                 ui64Value = ui64Value & 0xff;
                                 ui64ToBeUpdatedValue |= ui64Value;
-                                ui64ToBeUpdatedValue &= (UInt64)0xffffffffffefffff;
+                                ui64ToBeUpdatedValue &= 0xffffffffffefffff;
                             }
                             else
                             {

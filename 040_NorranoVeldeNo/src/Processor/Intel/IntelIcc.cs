@@ -202,7 +202,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                 }
                 if (oCurrentClockSetting.Frequency > 0)
                 {
-                    fBCLK = (float)oCurrentClockSetting.Frequency;
+                    fBCLK = oCurrentClockSetting.Frequency;
                     // The library frequency is divided by VAL_MEGA to get the value shown to the
                     // user, rounded to 2 decimals.
                     fValue = fBCLK / VAL_MEGA;

@@ -463,11 +463,11 @@ namespace Norrano.VeldeNo.Processor.Intel
             {
                 switch (this.ClockBufferMode)
                 {
-                    case (int)ClockBufferModeStatusReference_HaswellDtoS.ModeDramaticallyDecreaseBaseClock:
+                    case ClockBufferModeStatusReference_HaswellDtoS.ModeDramaticallyDecreaseBaseClock:
                         dTemp = sourceClockValue / 1.33d; break;
-                    case (int)ClockBufferModeStatusReference_HaswellDtoS.ModeDramaticallyIncreaseBaseClock:
+                    case ClockBufferModeStatusReference_HaswellDtoS.ModeDramaticallyIncreaseBaseClock:
                         dTemp = sourceClockValue / 0.80d; break;
-                    case (int)ClockBufferModeStatusReference_HaswellDtoS.ModeDecreaseBaseClock:
+                    case ClockBufferModeStatusReference_HaswellDtoS.ModeDecreaseBaseClock:
                     default:
                         dTemp = sourceClockValue; break;
                 }
@@ -677,8 +677,8 @@ namespace Norrano.VeldeNo.Processor.Intel
                 this.m_easySetupMgr.GetBaseClock(out tcfg);
 
                 // A stored value of 0 means unset, so the table default is used instead.
-                fClockCurrentMINT_32 = (float)((tcfg.CurrentValue > 0) ? tcfg.CurrentValue : tcfg.DefaultValue);
-                fPrecision = (float)tcfg.ValueRanges[0].Precision;
+                fClockCurrentMINT_32 = (tcfg.CurrentValue > 0) ? tcfg.CurrentValue : tcfg.DefaultValue;
+                fPrecision = tcfg.ValueRanges[0].Precision;
                 // Precision acts as a divisor. For example, 10001 with a precision of 100 gives
                 // 100.01. A precision of 0 gives infinity or NaN, which makes the checker warn or
                 // not in unclear ways.

@@ -271,8 +271,8 @@ namespace Norrano.VeldeNo.Processor.Intel
             {
                 m_easySetupMgr.GetBaseClock(out oTuningConfigData);
 
-                fValue = (float)(oTuningConfigData.CurrentValue > 0 ? oTuningConfigData.CurrentValue : oTuningConfigData.DefaultValue);
-                fPrecision = (float)(oTuningConfigData.ValueRanges[0].Precision);
+                fValue = oTuningConfigData.CurrentValue > 0 ? oTuningConfigData.CurrentValue : oTuningConfigData.DefaultValue;
+                fPrecision = oTuningConfigData.ValueRanges[0].Precision;
 
                 // Current value divided by the range precision. A current value of 0 falls back to
                 // the default value.

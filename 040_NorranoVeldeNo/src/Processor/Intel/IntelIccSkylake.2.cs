@@ -214,7 +214,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                     }
                     if (clockSetting.Frequency > 0)
                     {
-                         fTemp = (float)clockSetting.Frequency;
+                         fTemp = clockSetting.Frequency;
                          // Zero Frequency leaves fBuffer at 0, so the reported clock is 0.
                          fBuffer = fTemp / VAL_MEGA;
                     }
@@ -325,7 +325,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                          // scaling reads as 100 MHz.
                          if (clockSetting.Frequency > 0)
                          {
-                              fFrequencyCurrentClock = (float)clockSetting.Frequency;
+                              fFrequencyCurrentClock = clockSetting.Frequency;
                               fFrequencyCurrentClockMHz = fFrequencyCurrentClock / VAL_MEGA;
                          }
 
@@ -535,8 +535,8 @@ namespace Norrano.VeldeNo.Processor.Intel
                     this.m_easySetupMgr.GetBaseClock(out tcfg);
 
                     // A stored value of 0 means unset, so the default is used.
-                    fClockCurrentMINT_32 = (float)((tcfg.CurrentValue > 0) ? tcfg.CurrentValue : tcfg.DefaultValue);
-                    fPrecision = (float)tcfg.ValueRanges[0].Precision;
+                    fClockCurrentMINT_32 = (tcfg.CurrentValue > 0) ? tcfg.CurrentValue : tcfg.DefaultValue;
+                    fPrecision = tcfg.ValueRanges[0].Precision;
                     // The stored value is divided by the table precision. For example, 10001 with
                     // a precision of 100 gives 100.01 MHz.
                     fClockCurrentActual = (float)(fClockCurrentMINT_32 / fPrecision);

@@ -1557,7 +1557,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
             u32VenDevID = Convert.ToUInt32(u64Cmd & 0x00000000FFFFFFFF) & mask;
 
             Offset = (int)offset;
-            reg = (uint)(u32VenDevID >> Offset);
+            reg = u32VenDevID >> Offset;
         }
 
         

@@ -196,7 +196,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
             int shiftCount = 0;
             uint p = reg & mask;
             shiftCount = (int)offset;
-            return (uint)(p >> shiftCount);
+            return p >> shiftCount;
         }
 
         /// <summary>

@@ -1534,43 +1534,43 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                         break;
                     case MemoryTimingParameters.CL:
                         // Writes the CL field, bits 16 to 20, at byte offset 0x70 of each channel.
-                        this.WriteMRC((UInt32)(dwChannelAddressA + (0x70)), (uint)memoryTimingConfigData.CurrentValue, 16, ODT_TCL_MASK);
-                        this.WriteMRC((UInt32)(dwChannelAddressB + (0x70)), (uint)memoryTimingConfigData.CurrentValue, 16, ODT_TCL_MASK);
+                        this.WriteMRC(dwChannelAddressA + (0x70), (uint)memoryTimingConfigData.CurrentValue, 16, ODT_TCL_MASK);
+                        this.WriteMRC(dwChannelAddressB + (0x70), (uint)memoryTimingConfigData.CurrentValue, 16, ODT_TCL_MASK);
                         break;
                     case MemoryTimingParameters.tRP:
                         // Byte offset 0x0 is the PRE word. tRP, tRAS and tWTP share this word, and
                         // each uses its own shift and mask.
-                        this.WriteMRC((UInt32)(dwChannelAddressA + (0x0)), (uint)memoryTimingConfigData.CurrentValue, 0, 0x3F);
-                        this.WriteMRC((UInt32)(dwChannelAddressB + (0x0)), (uint)memoryTimingConfigData.CurrentValue, 0, 0x3F);
+                        this.WriteMRC(dwChannelAddressA + (0x0), (uint)memoryTimingConfigData.CurrentValue, 0, 0x3F);
+                        this.WriteMRC(dwChannelAddressB + (0x0), (uint)memoryTimingConfigData.CurrentValue, 0, 0x3F);
                         break;
                     case MemoryTimingParameters.tRAS:
                         // The value goes to the channel of its entry, with shift 8 and mask 0x7F00.
                         if (memoryTimingConfigData.Channel != MemoryChannel.ChannelB)
-                            this.WriteMRC((UInt32)(dwChannelAddressA + (0x0)), (uint)memoryTimingConfigData.CurrentValue, 8, PRE_TRAS_MASK);
+                            this.WriteMRC(dwChannelAddressA + (0x0), (uint)memoryTimingConfigData.CurrentValue, 8, PRE_TRAS_MASK);
                         if (memoryTimingConfigData.Channel != MemoryChannel.ChannelA)
-                            this.WriteMRC((UInt32)(dwChannelAddressB + (0x0)), (uint)memoryTimingConfigData.CurrentValue, 8, PRE_TRAS_MASK);
+                            this.WriteMRC(dwChannelAddressB + (0x0), (uint)memoryTimingConfigData.CurrentValue, 8, PRE_TRAS_MASK);
                         break;
                     case MemoryTimingParameters.tWTP:
-                        this.WriteMRC((UInt32)(dwChannelAddressA + (0x0)), (uint)memoryTimingConfigData.CurrentValue, 24, PRE_TWTP_MASK);
-                        this.WriteMRC((UInt32)(dwChannelAddressB + (0x0)), (uint)memoryTimingConfigData.CurrentValue, 24, PRE_TWTP_MASK);
+                        this.WriteMRC(dwChannelAddressA + (0x0), (uint)memoryTimingConfigData.CurrentValue, 24, PRE_TWTP_MASK);
+                        this.WriteMRC(dwChannelAddressB + (0x0), (uint)memoryTimingConfigData.CurrentValue, 24, PRE_TWTP_MASK);
                         break;
                     case MemoryTimingParameters.CR:
                         // Byte offset 0x8 is word 2 (PWRDN), the same word the read path uses for
                         // CR.
-                        this.WriteMRC((UInt32)(dwChannelAddressA + (0x8)), (uint)memoryTimingConfigData.CurrentValue, 0, 0xF);
-                        this.WriteMRC((UInt32)(dwChannelAddressB + (0x8)), (uint)memoryTimingConfigData.CurrentValue, 0, 0xF);
+                        this.WriteMRC(dwChannelAddressA + (0x8), (uint)memoryTimingConfigData.CurrentValue, 0, 0xF);
+                        this.WriteMRC(dwChannelAddressB + (0x8), (uint)memoryTimingConfigData.CurrentValue, 0, 0xF);
                         break;
                     case MemoryTimingParameters.tRCD:
                         // Byte offset 0x4 is word 1 (ACT), the same word the read path uses for
                         // tRCD.
-                        this.WriteMRC((UInt32)(dwChannelAddressA + (0x4)), (uint)memoryTimingConfigData.CurrentValue, 0, 0x3F);
-                        this.WriteMRC((UInt32)(dwChannelAddressB + (0x4)), (uint)memoryTimingConfigData.CurrentValue, 0, 0x3F);
+                        this.WriteMRC(dwChannelAddressA + (0x4), (uint)memoryTimingConfigData.CurrentValue, 0, 0x3F);
+                        this.WriteMRC(dwChannelAddressB + (0x4), (uint)memoryTimingConfigData.CurrentValue, 0, 0x3F);
                         break;
                     case MemoryTimingParameters.tRFC:
                         // Byte offset 0x23C is word 0x8F (RFTP). The value goes into bits 16 to 24
                         // of that word.
-                        this.WriteMRC((UInt32)(dwChannelAddressA + (0x23C)), (uint)memoryTimingConfigData.CurrentValue, 0x10, RFTP_RFC_MASK);
-                        this.WriteMRC((UInt32)(dwChannelAddressB + (0x23C)), (uint)memoryTimingConfigData.CurrentValue, 0x10, RFTP_RFC_MASK);
+                        this.WriteMRC(dwChannelAddressA + (0x23C), (uint)memoryTimingConfigData.CurrentValue, 0x10, RFTP_RFC_MASK);
+                        this.WriteMRC(dwChannelAddressB + (0x23C), (uint)memoryTimingConfigData.CurrentValue, 0x10, RFTP_RFC_MASK);
                         break;
                 }
             }

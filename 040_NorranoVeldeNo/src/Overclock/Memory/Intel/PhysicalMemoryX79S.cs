@@ -186,10 +186,10 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     memoryTimingConfigData = new MemoryTimingConfigData();
                     memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tRCD;
-                    memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", (MemoryTimingParameters)memoryTimingConfigData.Register);
+                    memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", memoryTimingConfigData.Register);
                     // tRCD sits in bits 0 to 4 of word 0 (mask 0x1F). A raw word of 0x0000000B
                     // gives 11.
-                    memoryTimingConfigData.CurrentValue = (int)UpdateMRC(*(UInt32*)tc_reg, TC_TRCD_OFFSET, TC_TRCD_MASK);
+                    memoryTimingConfigData.CurrentValue = (int)UpdateMRC(*tc_reg, TC_TRCD_OFFSET, TC_TRCD_MASK);
                     memoryTimingConfigData.IsEditable = true;
                     memoryTimingConfigData.ValueRanges.Add(new MemoryTimingValueRange { Increment = 1, MaximumValue = 15, BaseValue = 4, Precision = 1 });
                     pMemoryTimingConfigDatas.Add(memoryTimingConfigData);
@@ -198,10 +198,10 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     memoryTimingConfigData = new MemoryTimingConfigData();
                     memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tRP;
-                    memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", (MemoryTimingParameters)memoryTimingConfigData.Register);
+                    memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", memoryTimingConfigData.Register);
                     // tRP is 4 bits at offset 5 (mask 0x1E0). A raw word of 0x000000C0 gives 0xC0
                     // >> 5 = 6.
-                    memoryTimingConfigData.CurrentValue = (int)UpdateMRC(*(UInt32*)tc_reg, TC_TRP_OFFSET, TC_TRP_MASK);
+                    memoryTimingConfigData.CurrentValue = (int)UpdateMRC(*tc_reg, TC_TRP_OFFSET, TC_TRP_MASK);
                     memoryTimingConfigData.IsEditable = true;
                     memoryTimingConfigData.ValueRanges.Add(new MemoryTimingValueRange { Increment = 1, MaximumValue = 15, BaseValue = 4, Precision = 1 });
                     pMemoryTimingConfigDatas.Add(memoryTimingConfigData);
@@ -210,9 +210,9 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     memoryTimingConfigData = new MemoryTimingConfigData();
                     memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tCL;
-                    memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", (MemoryTimingParameters)memoryTimingConfigData.Register);
+                    memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", memoryTimingConfigData.Register);
                     // tCL is 5 bits at offset 9 (mask 0x3E00 = 0x1F << 9).
-                    memoryTimingConfigData.CurrentValue = (int)UpdateMRC(*(UInt32*)tc_reg, TC_TCL_OFFSET, TC_TCL_MASK);
+                    memoryTimingConfigData.CurrentValue = (int)UpdateMRC(*tc_reg, TC_TCL_OFFSET, TC_TCL_MASK);
                     memoryTimingConfigData.IsEditable = true;
                     memoryTimingConfigData.ValueRanges.Add(new MemoryTimingValueRange { Increment = 1, MaximumValue = 15, BaseValue = 5, Precision = 1 });
                     pMemoryTimingConfigDatas.Add(memoryTimingConfigData);
@@ -221,8 +221,8 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     memoryTimingConfigData = new MemoryTimingConfigData();
                     memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tWCL;
-                    memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", (MemoryTimingParameters)memoryTimingConfigData.Register);
-                    memoryTimingConfigData.CurrentValue = (int)UpdateMRC(*(UInt32*)tc_reg, TC_TWCL_OFFSET, TC_TWCL_MASK);
+                    memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", memoryTimingConfigData.Register);
+                    memoryTimingConfigData.CurrentValue = (int)UpdateMRC(*tc_reg, TC_TWCL_OFFSET, TC_TWCL_MASK);
                     memoryTimingConfigData.IsEditable = true;
                     memoryTimingConfigData.ValueRanges.Add(new MemoryTimingValueRange { Increment = 1, MaximumValue = 15, BaseValue = 5, Precision = 1 });
                     pMemoryTimingConfigDatas.Add(memoryTimingConfigData);
@@ -231,10 +231,10 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     memoryTimingConfigData = new MemoryTimingConfigData();
                     memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tRAS;
-                    memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", (MemoryTimingParameters)memoryTimingConfigData.Register);
+                    memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", memoryTimingConfigData.Register);
                     // tRAS is 6 bits at offset 19 (mask 0x1F80000 = 0x3F << 19), so raw values run
                     // from 0 to 63, matching MaximumValue 63.
-                    memoryTimingConfigData.CurrentValue = (int)UpdateMRC(*(UInt32*)tc_reg, TC_TRAS_OFFSET, TC_TRAS_MASK);
+                    memoryTimingConfigData.CurrentValue = (int)UpdateMRC(*tc_reg, TC_TRAS_OFFSET, TC_TRAS_MASK);
                     memoryTimingConfigData.IsEditable = true;
                     memoryTimingConfigData.ValueRanges.Add(new MemoryTimingValueRange { Increment = 1, MaximumValue = 63, BaseValue = 5, Precision = 1 });
                     pMemoryTimingConfigDatas.Add(memoryTimingConfigData);
@@ -243,7 +243,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     memoryTimingConfigData = new MemoryTimingConfigData();
                     memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tRRD;
-                    memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", (MemoryTimingParameters)memoryTimingConfigData.Register);
+                    memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", memoryTimingConfigData.Register);
                     // tc_reg[1] is the word at byte offset 4 in the first controller's block. All
                     // the RANK_A fields below are read from it.
                     memoryTimingConfigData.CurrentValue = (int)UpdateMRC(tc_reg[1], RANK_A_TRRD_OFFSET, RANK_A_TRRD_MASK);
@@ -255,7 +255,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     memoryTimingConfigData = new MemoryTimingConfigData();
                     memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tRTP;
-                    memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", (MemoryTimingParameters)memoryTimingConfigData.Register);
+                    memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", memoryTimingConfigData.Register);
                     memoryTimingConfigData.CurrentValue = (int)UpdateMRC(tc_reg[1], RANK_A_TRTP_OFFSET, RANK_A_TRTP_MASK);
                     memoryTimingConfigData.IsEditable = true;
                     memoryTimingConfigData.ValueRanges.Add(new MemoryTimingValueRange { Increment = 1, MaximumValue = 15, BaseValue = 3, Precision = 1 });
@@ -265,7 +265,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     memoryTimingConfigData = new MemoryTimingConfigData();
                     memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tCKE;
-                    memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", (MemoryTimingParameters)memoryTimingConfigData.Register);
+                    memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", memoryTimingConfigData.Register);
                     memoryTimingConfigData.CurrentValue = (int)UpdateMRC(tc_reg[1], RANK_A_TCKE_OFFSET, RANK_A_TCKE_MASK);
                     memoryTimingConfigData.IsEditable = true;
                     memoryTimingConfigData.ValueRanges.Add(new MemoryTimingValueRange { Increment = 1, MaximumValue = 15, BaseValue = 3, Precision = 1 });
@@ -275,7 +275,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     memoryTimingConfigData = new MemoryTimingConfigData();
                     memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tWTR;
-                    memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", (MemoryTimingParameters)memoryTimingConfigData.Register);
+                    memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", memoryTimingConfigData.Register);
                     memoryTimingConfigData.CurrentValue = (int)UpdateMRC(tc_reg[1], RANK_A_TWTR_OFFSET, RANK_A_TWTR_MASK);
                     memoryTimingConfigData.IsEditable = true;
                     memoryTimingConfigData.ValueRanges.Add(new MemoryTimingValueRange { Increment = 1, MaximumValue = 15, BaseValue = 4, Precision = 1 });
@@ -285,7 +285,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     memoryTimingConfigData = new MemoryTimingConfigData();
                     memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tFAW;
-                    memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", (MemoryTimingParameters)memoryTimingConfigData.Register);
+                    memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", memoryTimingConfigData.Register);
                     // tFAW is 6 bits at offset 16, so the register and the range offered hold at
                     // most 63.
                     memoryTimingConfigData.CurrentValue = (int)UpdateMRC(tc_reg[1], RANK_A_TFAW_OFFSET, RANK_A_TFAW_MASK);
@@ -297,7 +297,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     memoryTimingConfigData = new MemoryTimingConfigData();
                     memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tWR;
-                    memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", (MemoryTimingParameters)memoryTimingConfigData.Register);
+                    memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", memoryTimingConfigData.Register);
                     // tWR is not read from hardware here. It is always reported as 10.
                     memoryTimingConfigData.CurrentValue = 10;
                     memoryTimingConfigData.IsEditable = true;
@@ -308,7 +308,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     memoryTimingConfigData = new MemoryTimingConfigData();
                     memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tCR;
-                    memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", (MemoryTimingParameters)memoryTimingConfigData.Register);
+                    memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", memoryTimingConfigData.Register);
                     // The command-rate field is 2 bits wide (mask 0xC0000000, offset 30). Raw 0
                     // shows as 1, raw 2 as 2 and raw 3 as 3. Raw 1 matches no case, so
                     // CurrentValue stays as the constructor left it.
@@ -337,7 +337,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     memoryTimingConfigData = new MemoryTimingConfigData();
                     memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tRFC;
-                    memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", (MemoryTimingParameters)memoryTimingConfigData.Register);
+                    memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", memoryTimingConfigData.Register);
                     // Word index 5 is byte offset 20 from the mapped base. The tRFC field is 10
                     // bits starting at bit 15 (mask 0x1FF8000), so raw values run from 0 to 1023.
                     memoryTimingConfigData.CurrentValue = (int)UpdateMRC(tc_reg[5], TC_RFTP_TRFC_OFFSET, TC_RFTP_TRFC_MASK);
@@ -349,10 +349,10 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     memoryTimingConfigData = new MemoryTimingConfigData();
                     memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tRCD;
-                    memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", (MemoryTimingParameters)memoryTimingConfigData.Register);
+                    memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", memoryTimingConfigData.Register);
                     // From here on the entries come from the second controller's mapping and use
                     // the same field layout as the first controller.
-                    memoryTimingConfigData.CurrentValue = (int)UpdateMRC(*(UInt32*)rank_reg, TC_TRCD_OFFSET, TC_TRCD_MASK);
+                    memoryTimingConfigData.CurrentValue = (int)UpdateMRC(*rank_reg, TC_TRCD_OFFSET, TC_TRCD_MASK);
                     memoryTimingConfigData.IsEditable = true;
                     memoryTimingConfigData.ValueRanges.Add(new MemoryTimingValueRange { Increment = 1, MaximumValue = 15, BaseValue = 4, Precision = 1 });
                     pMemoryTimingConfigDatas.Add(memoryTimingConfigData);
@@ -361,8 +361,8 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     memoryTimingConfigData = new MemoryTimingConfigData();
                     memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tRP;
-                    memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", (MemoryTimingParameters)memoryTimingConfigData.Register);
-                    memoryTimingConfigData.CurrentValue = (int)UpdateMRC(*(UInt32*)rank_reg, TC_TRP_OFFSET, TC_TRP_MASK);
+                    memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", memoryTimingConfigData.Register);
+                    memoryTimingConfigData.CurrentValue = (int)UpdateMRC(*rank_reg, TC_TRP_OFFSET, TC_TRP_MASK);
                     memoryTimingConfigData.IsEditable = true;
                     memoryTimingConfigData.ValueRanges.Add(new MemoryTimingValueRange { Increment = 1, MaximumValue = 15, BaseValue = 4, Precision = 1 });
                     pMemoryTimingConfigDatas.Add(memoryTimingConfigData);
@@ -371,8 +371,8 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     memoryTimingConfigData = new MemoryTimingConfigData();
                     memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tCL;
-                    memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", (MemoryTimingParameters)memoryTimingConfigData.Register);
-                    memoryTimingConfigData.CurrentValue = (int)UpdateMRC(*(UInt32*)rank_reg, TC_TCL_OFFSET, TC_TCL_MASK);
+                    memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", memoryTimingConfigData.Register);
+                    memoryTimingConfigData.CurrentValue = (int)UpdateMRC(*rank_reg, TC_TCL_OFFSET, TC_TCL_MASK);
                     memoryTimingConfigData.IsEditable = true;
                     memoryTimingConfigData.ValueRanges.Add(new MemoryTimingValueRange { Increment = 1, MaximumValue = 15, BaseValue = 5, Precision = 1 });
                     pMemoryTimingConfigDatas.Add(memoryTimingConfigData);
@@ -381,8 +381,8 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     memoryTimingConfigData = new MemoryTimingConfigData();
                     memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tWCL;
-                    memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", (MemoryTimingParameters)memoryTimingConfigData.Register);
-                    memoryTimingConfigData.CurrentValue = (int)UpdateMRC(*(UInt32*)rank_reg, TC_TWCL_OFFSET, TC_TWCL_MASK);
+                    memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", memoryTimingConfigData.Register);
+                    memoryTimingConfigData.CurrentValue = (int)UpdateMRC(*rank_reg, TC_TWCL_OFFSET, TC_TWCL_MASK);
                     memoryTimingConfigData.IsEditable = true;
                     memoryTimingConfigData.ValueRanges.Add(new MemoryTimingValueRange { Increment = 1, MaximumValue = 15, BaseValue = 5, Precision = 1 });
                     pMemoryTimingConfigDatas.Add(memoryTimingConfigData);
@@ -391,8 +391,8 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     memoryTimingConfigData = new MemoryTimingConfigData();
                     memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tRAS;
-                    memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", (MemoryTimingParameters)memoryTimingConfigData.Register);
-                    memoryTimingConfigData.CurrentValue = (int)UpdateMRC(*(UInt32*)rank_reg, TC_TRAS_OFFSET, TC_TRAS_MASK);
+                    memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", memoryTimingConfigData.Register);
+                    memoryTimingConfigData.CurrentValue = (int)UpdateMRC(*rank_reg, TC_TRAS_OFFSET, TC_TRAS_MASK);
                     memoryTimingConfigData.IsEditable = true;
                     memoryTimingConfigData.ValueRanges.Add(new MemoryTimingValueRange { Increment = 1, MaximumValue = 63, BaseValue = 5, Precision = 1 });
                     pMemoryTimingConfigDatas.Add(memoryTimingConfigData);
@@ -401,7 +401,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     memoryTimingConfigData = new MemoryTimingConfigData();
                     memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tRRD;
-                    memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", (MemoryTimingParameters)memoryTimingConfigData.Register);
+                    memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", memoryTimingConfigData.Register);
                     // rank_reg[1] is the word at byte offset 4 in the second controller's block,
                     // the same layout as tc_reg[1].
                     memoryTimingConfigData.CurrentValue = (int)UpdateMRC(rank_reg[1], RANK_A_TRRD_OFFSET, RANK_A_TRRD_MASK);
@@ -413,7 +413,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     memoryTimingConfigData = new MemoryTimingConfigData();
                     memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tRTP;
-                    memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", (MemoryTimingParameters)memoryTimingConfigData.Register);
+                    memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", memoryTimingConfigData.Register);
                     memoryTimingConfigData.CurrentValue = (int)UpdateMRC(rank_reg[1], RANK_A_TRTP_OFFSET, RANK_A_TRTP_MASK);
                     memoryTimingConfigData.IsEditable = true;
                     memoryTimingConfigData.ValueRanges.Add(new MemoryTimingValueRange { Increment = 1, MaximumValue = 15, BaseValue = 3, Precision = 1 });
@@ -423,7 +423,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     memoryTimingConfigData = new MemoryTimingConfigData();
                     memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tCKE;
-                    memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", (MemoryTimingParameters)memoryTimingConfigData.Register);
+                    memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", memoryTimingConfigData.Register);
                     memoryTimingConfigData.CurrentValue = (int)UpdateMRC(rank_reg[1], RANK_A_TCKE_OFFSET, RANK_A_TCKE_MASK);
                     memoryTimingConfigData.IsEditable = true;
                     memoryTimingConfigData.ValueRanges.Add(new MemoryTimingValueRange { Increment = 1, MaximumValue = 15, BaseValue = 3, Precision = 1 });
@@ -433,7 +433,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     memoryTimingConfigData = new MemoryTimingConfigData();
                     memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tWTR;
-                    memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", (MemoryTimingParameters)memoryTimingConfigData.Register);
+                    memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", memoryTimingConfigData.Register);
                     memoryTimingConfigData.CurrentValue = (int)UpdateMRC(rank_reg[1], RANK_A_TWTR_OFFSET, RANK_A_TWTR_MASK);
                     memoryTimingConfigData.IsEditable = true;
                     memoryTimingConfigData.ValueRanges.Add(new MemoryTimingValueRange { Increment = 1, MaximumValue = 15, BaseValue = 4, Precision = 1 });
@@ -443,7 +443,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     memoryTimingConfigData = new MemoryTimingConfigData();
                     memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tFAW;
-                    memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", (MemoryTimingParameters)memoryTimingConfigData.Register);
+                    memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", memoryTimingConfigData.Register);
                     memoryTimingConfigData.CurrentValue = (int)UpdateMRC(rank_reg[1], RANK_A_TFAW_OFFSET, RANK_A_TFAW_MASK);
                     memoryTimingConfigData.IsEditable = true;
                     memoryTimingConfigData.ValueRanges.Add(new MemoryTimingValueRange { Increment = 1, MaximumValue = 63, BaseValue = 5, Precision = 1 });
@@ -453,7 +453,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     memoryTimingConfigData = new MemoryTimingConfigData();
                     memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tWR;
-                    memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", (MemoryTimingParameters)memoryTimingConfigData.Register);
+                    memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", memoryTimingConfigData.Register);
                     memoryTimingConfigData.CurrentValue = 10;
                     memoryTimingConfigData.IsEditable = true;
                     memoryTimingConfigData.ValueRanges.Add(new MemoryTimingValueRange { Increment = 1, MaximumValue = 31, BaseValue = 6, Precision = 1 });
@@ -463,7 +463,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     memoryTimingConfigData = new MemoryTimingConfigData();
                     memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tCR;
-                    memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", (MemoryTimingParameters)memoryTimingConfigData.Register);
+                    memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", memoryTimingConfigData.Register);
                     tCR = UpdateMRC(rank_reg[1], RANK_A_CMD_OFFSET, RANK_A_CMD_MASK);
                     switch (tCR)
                     {
@@ -487,7 +487,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     memoryTimingConfigData = new MemoryTimingConfigData();
                     memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tRFC;
-                    memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", (MemoryTimingParameters)memoryTimingConfigData.Register);
+                    memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", memoryTimingConfigData.Register);
                     // Same word and field as the first controller's tRFC, read through the second
                     // mapping.
                     memoryTimingConfigData.CurrentValue = (int)UpdateMRC(rank_reg[5], TC_RFTP_TRFC_OFFSET, TC_RFTP_TRFC_MASK);

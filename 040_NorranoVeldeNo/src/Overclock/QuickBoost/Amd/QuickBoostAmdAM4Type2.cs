@@ -176,11 +176,11 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
         // A zero CPB ratio means the level is defined by its P-state ratio instead.
         if (m_quickBoostConfigs[iIndexOfLevel].CPBRatio == 0)
         {
-          pRatio = (uint)m_quickBoostConfigs[iIndexOfLevel].PStateRatio;
+          pRatio = m_quickBoostConfigs[iIndexOfLevel].PStateRatio;
         }
         else
         {
-          pRatio = (uint)m_quickBoostConfigs[iIndexOfLevel].CPBRatio;
+          pRatio = m_quickBoostConfigs[iIndexOfLevel].CPBRatio;
         }
       }
       catch
@@ -617,7 +617,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
             // Converts a clock value into a table index. For example, with a base of 10000,
             // precision 100 and a BCLK of 10300, the index is 3. If iBclk is below the base, the
             // uint subtraction wraps.
-            row.CurrentValue = (iBclk - row.ValueRanges[0].BaseValue) / (uint)row.ValueRanges[0].Precision;
+            row.CurrentValue = (iBclk - row.ValueRanges[0].BaseValue) / row.ValueRanges[0].Precision;
           }
         }
         if (row.ApplicationId == (ushort)ApplicationIDs.CMOS_CPU_SSC)
@@ -720,7 +720,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
       // For example, the fallback BCLK of 10000 with a ratio of 3600 gives 100*3.6 = 360. Because
       // the ratio is 1000 or more, this is then divided by 100 to give 3.6, and the result is
       // rounded to two decimals away from zero.
-      cpuFrequency = (float)iBclk / 100 * (float)iRatio / 1000;
+      cpuFrequency = (float)iBclk / 100 * iRatio / 1000;
       if (iRatio >= 1000)
       {
         cpuFrequency = cpuFrequency / 100;

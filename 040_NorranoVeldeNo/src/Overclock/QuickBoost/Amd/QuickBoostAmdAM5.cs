@@ -171,12 +171,12 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
             {
                 if (ezData.ApplicationId == 10)
                 {
-                    processorDefault = (uint)ezData.CurrentValue;
+                    processorDefault = ezData.CurrentValue;
                 }
 
                 if (ezData.ApplicationId == 11)
                 {
-                    processorOC = (uint)ezData.CurrentValue;
+                    processorOC = ezData.CurrentValue;
                 }
                 if (ezData.ApplicationId == 2)
                 {

@@ -676,7 +676,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
 
             // The result is a frequency figure from the base clock in hundredths of a MHz and the
             // ratio in thousandths: 10000 and ratio 36000 give 100 * 36 = 3600.
-            genericFrequency = ((float)bclkValue / 100.00f) * ((float)ratioValue / 1000.0f);
+            genericFrequency = (bclkValue / 100.00f) * (ratioValue / 1000.0f);
             
             // A ratio of 1000 or more is scaled down by a further 100, so 10000 with 36000 reports
             // 36 rather than 3600.
@@ -804,15 +804,15 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                         // precision 100 to 999 needs default + 500.
                         if (data.ValueRanges[0].Precision >= 1000)
                         {
-                            basedValue = data.DefaultValue + (uint)5000;
+                            basedValue = data.DefaultValue + 5000;
                         }
                         else if (data.ValueRanges[0].Precision >= 100 && data.ValueRanges[0].Precision < 1000)
                         {
-                            basedValue = data.DefaultValue + (uint)500;
+                            basedValue = data.DefaultValue + 500;
                         }
                         else
                         {
-                            basedValue = data.DefaultValue + (uint)5;
+                            basedValue = data.DefaultValue + 5;
                         }
 
                         if (data.ValueRanges[0].MaximumValue >= basedValue)
@@ -1228,8 +1228,8 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
 
                         // Offsets are in value units: with precision 1000, 0.12 V gives 120 below
                         // default for Level1 and 0.1 V gives 100 above default for Level4.
-                        iVid = (int)Math.Round(dVid * (double)data.ValueRanges[0].Precision);
-                        iVid2 = (int)Math.Round(dVid2 * (double)data.ValueRanges[0].Precision);
+                        iVid = (int)Math.Round(dVid * data.ValueRanges[0].Precision);
+                        iVid2 = (int)Math.Round(dVid2 * data.ValueRanges[0].Precision);
                         
                         if (data.CurrentValue == data.DefaultValue)
                         {
@@ -1288,7 +1288,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
 
                         // With precision 1000 the 0.13 V offset is 130 units below default for
                         // Level1.
-                        iXvMax = (int)Math.Round(dXvMax * (double)data.ValueRanges[0].Precision);
+                        iXvMax = (int)Math.Round(dXvMax * data.ValueRanges[0].Precision);
 
                         if (data.CurrentValue == data.DefaultValue)
                         {

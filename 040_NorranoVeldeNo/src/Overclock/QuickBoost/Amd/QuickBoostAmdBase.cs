@@ -470,7 +470,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd {
             else {
                 // Below 1866, Level1 only adds 500 to BCLK and keeps the default ratios and
                 // memory.
-                bootState_1.BCLK = (uint)(BCLK + 500);
+                bootState_1.BCLK = BCLK + 500;
                 bootState_1.CPBRatio = CPBRatio;
                 bootState_1.PStateRatio = PStateRatio;
                 bootState_1.DDR = DDR;

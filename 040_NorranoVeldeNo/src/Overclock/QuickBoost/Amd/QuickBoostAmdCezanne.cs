@@ -102,7 +102,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
             try
             {
                 Norrano.SystemInformation.Mainboard.MotherboardGroupNumber.Instance.GetGroupNumber(out iGroupNum);
-                Norrano.SystemInformation.Mainboard.MotherboardGroupConverter.To((ulong)iGroupNum, out groupId);
+                Norrano.SystemInformation.Mainboard.MotherboardGroupConverter.To(iGroupNum, out groupId);
 
                 if ((groupId == Norrano.SystemInformation.Mainboard.MotherboardPlatformIDs.A520) ||
                       (groupId == Norrano.SystemInformation.Mainboard.MotherboardPlatformIDs.B550) ||
@@ -146,7 +146,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 }
 
                 Norrano.SystemInformation.Mainboard.MotherboardGroupNumber.Instance.GetGroupNumber(out iGroupNum);
-                Norrano.SystemInformation.Mainboard.MotherboardGroupConverter.To((ulong)iGroupNum, out groupId);
+                Norrano.SystemInformation.Mainboard.MotherboardGroupConverter.To(iGroupNum, out groupId);
                 // B450 is rejected here even though it never passes the 500-series check that
                 // guards this call.
                 if (groupId == Norrano.SystemInformation.Mainboard.MotherboardPlatformIDs.B450)

@@ -258,12 +258,12 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 // lower setting lands near the default speed. The 0.005 nudges the float upward
                 // before truncation. For example, 2133 / 1866 + 0.005 ≈ 1.1481, so 10000 becomes
                 // 11481.
-                fDDR = (float)((float)iTargetSpeed / (float)iDDR_1 + 0.005);
+                fDDR = (float)(iTargetSpeed / (float)iDDR_1 + 0.005);
                 QbConfigLevel2.BCLK = (uint)(iBclk * fDDR);
                 // Ratios are floored so the new BCLK does not push the core above the stock
                 // frequency. For example, 400000 / 11481 gives 34.
-                QbConfigLevel2.CPBRatio = (uint)System.Math.Floor((float)iCpuFrequency / (float)QbConfigLevel2.BCLK);
-                QbConfigLevel2.PStateRatio = (uint)System.Math.Floor((float)iCpuFrequency / (float)QbConfigLevel2.BCLK);
+                QbConfigLevel2.CPBRatio = (uint)System.Math.Floor(iCpuFrequency / (float)QbConfigLevel2.BCLK);
+                QbConfigLevel2.PStateRatio = (uint)System.Math.Floor(iCpuFrequency / (float)QbConfigLevel2.BCLK);
                 QbConfigLevel2.DDR = iDDR_1;
             }
             else
@@ -281,21 +281,21 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
             //For Xtreme level configurations  
             if (iTargetSpeed >= 1866)
             {
-                fDDR = (float)((float)iTargetSpeed / (float)iDDR_2 + 0.005);
+                fDDR = (float)(iTargetSpeed / (float)iDDR_2 + 0.005);
                 // Xtreme on fast memory uses the two-step memory scaling but trims BCLK by 600.
                 QbConfigLevel3.BCLK = (uint)(iBclk * fDDR) - 600;
-                QbConfigLevel3.CPBRatio = (uint)System.Math.Floor((float)iCpuFrequency / (float)QbConfigLevel3.BCLK);
-                QbConfigLevel3.PStateRatio = (uint)System.Math.Floor((float)iCpuFrequency / (float)QbConfigLevel3.BCLK);
+                QbConfigLevel3.CPBRatio = (uint)System.Math.Floor(iCpuFrequency / (float)QbConfigLevel3.BCLK);
+                QbConfigLevel3.PStateRatio = (uint)System.Math.Floor(iCpuFrequency / (float)QbConfigLevel3.BCLK);
                 QbConfigLevel3.DDR = iDDR_2;
             }
             else
             {
-                fDDR = (float)((float)iTargetSpeed / (float)iDDR_1 + 0.005);
+                fDDR = (float)(iTargetSpeed / (float)iDDR_1 + 0.005);
                 // The BCLK is truncated to a multiple of 100, which matches the hundreds-bucket
                 // comparison used in read-back. The ratio then gets one extra step.
                 QbConfigLevel3.BCLK = (uint)(iBclk * fDDR / 100f) * 100;
-                QbConfigLevel3.CPBRatio = (uint)System.Math.Floor((float)iCpuFrequency / (float)QbConfigLevel3.BCLK) + 1;
-                QbConfigLevel3.PStateRatio = (uint)System.Math.Floor((float)iCpuFrequency / (float)QbConfigLevel3.BCLK) + 1;
+                QbConfigLevel3.CPBRatio = (uint)System.Math.Floor(iCpuFrequency / (float)QbConfigLevel3.BCLK) + 1;
+                QbConfigLevel3.PStateRatio = (uint)System.Math.Floor(iCpuFrequency / (float)QbConfigLevel3.BCLK) + 1;
                 QbConfigLevel3.DDR = iDDR_1;
             }
             QbConfigLevel3.CPBStatus = 1;
@@ -304,10 +304,10 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
             //For Insane level configurations  
             if (iTargetSpeed >= 1866)
             {
-                fDDR = (float)((float)iTargetSpeed / (float)iDDR_2 + 0.005);
+                fDDR = (float)(iTargetSpeed / (float)iDDR_2 + 0.005);
                 QbConfigLevel4.BCLK = (uint)(iBclk * fDDR);
-                QbConfigLevel4.CPBRatio = (uint)System.Math.Floor((float)iCpuFrequency / (float)QbConfigLevel4.BCLK);
-                QbConfigLevel4.PStateRatio = (uint)System.Math.Floor((float)iCpuFrequency / (float)QbConfigLevel4.BCLK);
+                QbConfigLevel4.CPBRatio = (uint)System.Math.Floor(iCpuFrequency / (float)QbConfigLevel4.BCLK);
+                QbConfigLevel4.PStateRatio = (uint)System.Math.Floor(iCpuFrequency / (float)QbConfigLevel4.BCLK);
                 QbConfigLevel4.DDR = iDDR_2;
             }
             else

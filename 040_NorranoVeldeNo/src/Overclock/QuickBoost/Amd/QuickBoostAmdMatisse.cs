@@ -516,11 +516,11 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                 }
                 if (tcd.ApplicationId == 2)
                 {
-                    tcd.CurrentValue = bSetGearTo0 ? (uint)0 : iRatio;
+                    tcd.CurrentValue = bSetGearTo0 ? 0 : iRatio;
                 }
                 if (tcd.ApplicationId == 3)
                 {
-                    tcd.CurrentValue = bSetGearTo0 ? (uint)0 : iRatio;
+                    tcd.CurrentValue = bSetGearTo0 ? 0 : iRatio;
                 }
                 if (tcd.ApplicationId == 4)
                 {
@@ -600,7 +600,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
             // Worked example: bclk 10000 and ratio 3600 give 10000/100*3600/1000 = 360; because
             // the ratio is at least 1000 it is divided again by 100, giving 3.6. Ratios under 1000
             // skip that second division.
-            cpuFrequency = (float)bclk / 100 * (float)ratio / 1000;
+            cpuFrequency = (float)bclk / 100 * ratio / 1000;
             if (ratio >= 1000)
             {
                 cpuFrequency /= 100;

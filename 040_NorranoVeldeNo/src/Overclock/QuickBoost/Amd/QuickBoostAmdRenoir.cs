@@ -836,7 +836,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
 
             // For example, with a clock of 10000 and a ratio of 4300: 10000 / 100 = 100, then 100
             // × 4300 / 1000 = 430.
-            fEstimated = ((float)uBclk / 100) * (float)uRatio / 1000;
+            fEstimated = ((float)uBclk / 100) * uRatio / 1000;
 
             // A ratio of 1000 or more is stored scaled, so the result is divided again: 430
             // becomes 4.3.

@@ -1466,11 +1466,11 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                         {
                             pLevel = QuickBoostLevels.Default;
                         }
-                        else if (((long)item.CurrentValue) == ((long)item.DefaultValue - iCPULLBaseOffset))
+                        else if (item.CurrentValue == (item.DefaultValue - iCPULLBaseOffset))
                         {
                             pLevel = QuickBoostLevels.PowerSaving;
                         }
-                        else if (((long)item.CurrentValue) == ((long)item.DefaultValue + iCPULLBaseMinusOffset))
+                        else if (item.CurrentValue == (item.DefaultValue + iCPULLBaseMinusOffset))
                         {
                             pLevel = QuickBoostLevels.Two;
                         }
@@ -1558,7 +1558,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
                         {
                             pLevel = QuickBoostLevels.Default;
                         }
-                        else if (((long)item.CurrentValue) == ((long)item.DefaultValue - iGLLBaseOffset))
+                        else if (item.CurrentValue == (item.DefaultValue - iGLLBaseOffset))
                         {
                             pLevel = QuickBoostLevels.PowerSaving;
                         }

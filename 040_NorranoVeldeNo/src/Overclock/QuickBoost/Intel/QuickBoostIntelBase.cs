@@ -329,7 +329,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             // BCLK is in hundredths of a MHz. For example, 10000 / 100 = 100, and a ratio of 40
             // gives 40 / 1000 = 0.04, so 100 * 0.04 = 4.0 (GHz when the ratio is the whole
             // multiplier). The result is rounded to two decimals.
-            fTempFrequency = (((float)uiBclk) / 100.0f) * (((float)uiRatio) / 1000.0f);
+            fTempFrequency = (uiBclk / 100.0f) * (uiRatio / 1000.0f);
 
             pFrequency = (float)Math.Round(fTempFrequency, 2, MidpointRounding.AwayFromZero);
         }

@@ -266,13 +266,13 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
          // which gives +1, +2 and +3.
          if (CurrentMemRatio == 7)
          {
-            qbDataModerate.Ratio = esDefaultRatio + (uint)(2 / divisor);
+            qbDataModerate.Ratio = esDefaultRatio + 2 / divisor;
          } else
          {
             // Integer division: with a FlexRatio of 6, Moderate is default +2, Aggressive default
             // +4 and Extreme default +6. RetrieveCurrentLevel uses the same arithmetic, so the two
             // must change together.
-            qbDataModerate.Ratio = esDefaultRatio + (uint)(CurrentMemRatio / 3);
+            qbDataModerate.Ratio = esDefaultRatio + CurrentMemRatio / 3;
          }
 
          // The graphics preset depends on which band the default iGPU frequency falls in: 900 or
@@ -295,11 +295,11 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
          if (CurrentMemRatio == 7)
          {
-            qbDataAggressive.Ratio = esDefaultRatio + (uint)(4 / divisor);
+            qbDataAggressive.Ratio = esDefaultRatio + 4 / divisor;
          }
          else
          {
-            qbDataAggressive.Ratio = esDefaultRatio + (uint)(CurrentMemRatio * 2 / 3);
+            qbDataAggressive.Ratio = esDefaultRatio + CurrentMemRatio * 2 / 3;
          }
 
          qbDataAggressive.DDR = 0;
@@ -322,7 +322,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 
          if (CurrentMemRatio == 7)
          {
-            qbDataExtreme.Ratio = esDefaultRatio + (uint)(6 / divisor);
+            qbDataExtreme.Ratio = esDefaultRatio + 6 / divisor;
          }
          else
          {

@@ -463,21 +463,21 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                     (ushort)EasySetupApplications.IAPowerSetting == config.ApplicationId ||
                     (ushort)EasySetupApplications.TurboPowerSetting == config.ApplicationId ||
                     (ushort)EasySetupApplications.ClockSpreadSpectrum == config.ApplicationId ||
-                    (ushort)0x1D == config.ApplicationId ||
-                    (ushort)0x27 == config.ApplicationId ||
-                    (ushort)0x29 == config.ApplicationId ||
-                    (ushort)0x29 == config.ApplicationId ||
-                    (ushort)0x2A == config.ApplicationId ||
-                    (ushort)0x2B == config.ApplicationId ||
-                    (ushort)0x2C == config.ApplicationId ||
-                    (ushort)0x2D == config.ApplicationId ||
-                    (ushort)0x2E == config.ApplicationId ||
-                    (ushort)0x2F == config.ApplicationId ||
-                    (ushort)0x30 == config.ApplicationId ||
-                    (ushort)0x31 == config.ApplicationId ||
-                    (ushort)0x32 == config.ApplicationId ||
-                    (ushort)0x33 == config.ApplicationId ||
-                    (ushort)0x34 == config.ApplicationId)
+                    0x1D == config.ApplicationId ||
+                    0x27 == config.ApplicationId ||
+                    0x29 == config.ApplicationId ||
+                    0x29 == config.ApplicationId ||
+                    0x2A == config.ApplicationId ||
+                    0x2B == config.ApplicationId ||
+                    0x2C == config.ApplicationId ||
+                    0x2D == config.ApplicationId ||
+                    0x2E == config.ApplicationId ||
+                    0x2F == config.ApplicationId ||
+                    0x30 == config.ApplicationId ||
+                    0x31 == config.ApplicationId ||
+                    0x32 == config.ApplicationId ||
+                    0x33 == config.ApplicationId ||
+                    0x34 == config.ApplicationId)
                 {
                     config.CurrentValue = (0 == iRatio) ? 0 : iRatio;
                 }
@@ -1357,7 +1357,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                         {
                             pLevel = QuickBoostLevels.Default;
                         }
-                        else if ((UInt32)config.CurrentValue == (UInt32)config.DefaultValue - offset)
+                        else if (config.CurrentValue == config.DefaultValue - offset)
                         {
                             pLevel = QuickBoostLevels.PowerSaving;
                         }

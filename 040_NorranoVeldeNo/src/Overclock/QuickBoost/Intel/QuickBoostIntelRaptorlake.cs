@@ -1403,7 +1403,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                         }
                         #endregion Auto level
                         #region Extreme
-                        else if (tcd.CurrentValue == (long)tcd.DefaultValue - gaSteps)
+                        else if (tcd.CurrentValue == tcd.DefaultValue - gaSteps)
                         {
                             pLevel = QuickBoostLevels.PowerSaving;
                             break;

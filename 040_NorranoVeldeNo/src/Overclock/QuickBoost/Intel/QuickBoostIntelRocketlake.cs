@@ -513,7 +513,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             {
                 if (ezSetupData.ApplicationId == (uint)CPUFunctionTypes.BusSpeed)
                 {
-                    if ((iBclk == 0) || ((uint)iBclk == ezSetupData.DefaultValue))
+                    if ((iBclk == 0) || (iBclk == ezSetupData.DefaultValue))
                     {
                         ezSetupData.CurrentValue = 0;
                     }

@@ -1433,11 +1433,11 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
 				}
 				else if (targetLevel == QuickBoostLevels.PowerSaving)
 				{
-					newIndex = targetControlConfig.DefaultIndex - (int)(dPrecision / (double)targetConfig.ValueRanges[0].Increment);
+					newIndex = targetControlConfig.DefaultIndex - (int)(dPrecision / targetConfig.ValueRanges[0].Increment);
 				}
 				else
 				{
-					newIndex = targetControlConfig.DefaultIndex + (int)(dPrecision / (double)targetConfig.ValueRanges[0].Increment);
+					newIndex = targetControlConfig.DefaultIndex + (int)(dPrecision / targetConfig.ValueRanges[0].Increment);
 				}
 			}
 			catch

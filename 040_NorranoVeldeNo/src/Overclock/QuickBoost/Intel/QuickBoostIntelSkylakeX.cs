@@ -544,7 +544,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
             float r = 0;
             // BCLK is held in hundredths of a MHz. For example, 10000 / 100 * 45 / 1000 gives 4.5,
             // rounded to two decimals away from zero.
-            r = (float)pBclk / 100f * (float)pRatio / 1000f;
+            r = pBclk / 100f * pRatio / 1000f;
 
             pFrequency = (float)Math.Round((double)r, 2, MidpointRounding.AwayFromZero);
         }
@@ -905,20 +905,20 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                         // The VID offsets are scaled by the range precision. For example, at
                         // precision 1000, 0.07 V is 70 and 0.1 V is 100. A value at default - 70
                         // reads as level 1 and one at default + 100 reads as level 4.
-                        offset1 = (int)Math.Round(voltOffset1 * (double)tcd.ValueRanges[0].Precision);
-                        offset2 = (int)Math.Round(voltOffset2 * (double)tcd.ValueRanges[0].Precision);
+                        offset1 = (int)Math.Round(voltOffset1 * tcd.ValueRanges[0].Precision);
+                        offset2 = (int)Math.Round(voltOffset2 * tcd.ValueRanges[0].Precision);
 
                         if (tcd.CurrentValue == tcd.DefaultValue)
                         {
                             pLevel = QuickBoostLevels.Default;
                             break;
                         }
-                        else if ((long)tcd.CurrentValue == (long)tcd.DefaultValue - offset1)
+                        else if (tcd.CurrentValue == tcd.DefaultValue - offset1)
                         {
                             pLevel = QuickBoostLevels.PowerSaving;
                             break;
                         }
-                        else if ((long)tcd.CurrentValue == (long)tcd.DefaultValue + offset2)
+                        else if (tcd.CurrentValue == tcd.DefaultValue + offset2)
                         {
                             pLevel = QuickBoostLevels.Two;
                             break;
@@ -985,7 +985,7 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Intel
                 // The voltage offset is turned into list steps. For example, 0.07 V at precision
                 // 1000 is 70 units, and at increment 5 that is 14 steps, with the remainder of the
                 // integer division dropped.
-                nOffset = (int)Math.Round(voltOffset * (double)targetConfig.ValueRanges[0].Precision);
+                nOffset = (int)Math.Round(voltOffset * targetConfig.ValueRanges[0].Precision);
                 nOffset = nOffset / (int)targetConfig.ValueRanges[0].Increment;
 
                 if (targetLevel == QuickBoostLevels.PowerSaving)

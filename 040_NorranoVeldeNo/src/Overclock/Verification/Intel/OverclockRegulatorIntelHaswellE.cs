@@ -243,7 +243,7 @@ namespace Norrano.VeldeNo.Overclock.Verification.Intel
                 {
                     // The stored clock is an integer scaled by 10^Precision, so with Precision 2 a
                     // stored 10000 becomes 100.0.
-                    frequency = (float)(item.CurrentValue / Math.Pow(10.0, (double)(m_iccclkRanges.Precision)));
+                    frequency = (float)(item.CurrentValue / Math.Pow(10.0, m_iccclkRanges.Precision));
                     isRequireIncreaseDdrVoltage = m_iccMgr.IsRequireIncreaseDdrVoltage(frequency);
                     break;
                 }

@@ -112,7 +112,7 @@ namespace Norrano.VeldeNo.Processor.Amd.IntegratedClockController
 					RetrieveBaseClock4ExternalClockGen(out bclkFrequency);
 				}
 				//
-				pClockValue = (float)bclkFrequency;
+				pClockValue = bclkFrequency;
 			}
 			catch
 			{
@@ -361,7 +361,7 @@ namespace Norrano.VeldeNo.Processor.Amd.IntegratedClockController
 				// Only the low three bits select the divider, so the index always falls within the
 				// eight-entry table.
 				sRegisterValue &= 0x07;
-				nClockDiv = Convert.ToByte(RS4850_DIV[(int)sRegisterValue]);
+				nClockDiv = Convert.ToByte(RS4850_DIV[sRegisterValue]);
 
 				//Command code: 0x98~0x97
 				bResult = smBusCommand.ReadByte(0xD2
@@ -521,7 +521,7 @@ namespace Norrano.VeldeNo.Processor.Amd.IntegratedClockController
 			if (sRegisterValue >= RS4850_DIV.Count())
 				return bResult;
 
-			nClockDiv = Convert.ToByte(RS4850_DIV[(int)sRegisterValue]);
+			nClockDiv = Convert.ToByte(RS4850_DIV[sRegisterValue]);
 			//
 			nValue = Convert.ToUInt16((nBclkFrequency * nClockDiv) / 10);
 			//Command code: 0x97~0x98

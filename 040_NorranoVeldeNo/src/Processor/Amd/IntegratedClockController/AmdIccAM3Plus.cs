@@ -56,7 +56,7 @@ namespace Norrano.VeldeNo.Processor.Amd.IntegratedClockController
 			{
 				RetrieveBaseClock4ExternalClockGen(out bclkFrequency);
 				//
-				pClockValue = (float)bclkFrequency;
+				pClockValue = bclkFrequency;
 			}
 			catch
 			{
@@ -141,7 +141,7 @@ namespace Norrano.VeldeNo.Processor.Amd.IntegratedClockController
 				// Six bits are kept here, but RS4850_DIV has only eight entries, so an index of 8
 				// or more throws and the catch returns false.
 				sRegisterValue &= 0x3F;
-				nClockDiv = Convert.ToByte(RS4850_DIV[(int)sRegisterValue]);
+				nClockDiv = Convert.ToByte(RS4850_DIV[sRegisterValue]);
 
 				//Command code: 0x90
 				bResult = smBusCommand.ReadByte(0xD2
@@ -222,7 +222,7 @@ namespace Norrano.VeldeNo.Processor.Amd.IntegratedClockController
 			if (sRegisterValue >= RS4850_DIV.Count())
 				return bResult;
 
-			nClockDiv = Convert.ToByte(RS4850_DIV[(int)sRegisterValue]);
+			nClockDiv = Convert.ToByte(RS4850_DIV[sRegisterValue]);
 			//
 			buffer1 = 50;
 			// The frequency word is built with 50 in its low bits and the computed value shifted

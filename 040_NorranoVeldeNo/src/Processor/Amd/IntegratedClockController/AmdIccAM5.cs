@@ -111,7 +111,7 @@ namespace Norrano.VeldeNo.Processor.Amd.IntegratedClockController
 				// The chip value is converted to a whole number, so 100.4 reads back as 100.
 				RetrieveBaseClock4ExternalClockGen(out bclkFrequency);
 				//
-				pClockValue = (float)bclkFrequency;
+				pClockValue = bclkFrequency;
 			}
 			catch
 			{
@@ -261,7 +261,7 @@ namespace Norrano.VeldeNo.Processor.Amd.IntegratedClockController
 				nTmpValue = (pTuningConfigData.CurrentValue > 0) ? pTuningConfigData.CurrentValue : pTuningConfigData.DefaultValue;
 				// Dividing by the range precision scales the stored value back, for example 10050
 				// / 100 = 100.5 MHz.
-				divisor = (float)pTuningConfigData.ValueRanges[0].Precision;
+				divisor = pTuningConfigData.ValueRanges[0].Precision;
 				//
 				clockValue = nTmpValue / divisor;
 			}

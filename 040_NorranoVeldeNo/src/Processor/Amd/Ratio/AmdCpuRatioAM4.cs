@@ -74,7 +74,7 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
                 // The limit is updated before the per-P-state write, the same order
                 // UpdateTurboRatioLimit uses.
                 UpdatePstateRatioLimit(ratioValue);
-                this.UpdatePstateRatio(0, (float)ratioValue);
+                this.UpdatePstateRatio(0, ratioValue);
             }
             catch
             {
@@ -140,7 +140,7 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
                     item.ApplicationId == 2)
                 {
                     UpdatePstateRatioLimit(item.CurrentValue);
-                    this.UpdatePstateRatio(0, (float)item.CurrentValue);
+                    this.UpdatePstateRatio(0, item.CurrentValue);
                 }
             }
         }

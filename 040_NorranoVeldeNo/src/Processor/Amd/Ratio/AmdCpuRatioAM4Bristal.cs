@@ -74,7 +74,7 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
                 // nRatioIndex is only range-checked; every boost MSR gets the same ratio.
                 for (int index = 0; index < CorePerformanceBoostCount; index++)
                 {
-                    MsrAddress = (uint)MSR_PSTATE_CURRENT_BASE_ADDRESS + Convert.ToUInt32(index);
+                    MsrAddress = MSR_PSTATE_CURRENT_BASE_ADDRESS + Convert.ToUInt32(index);
                     UpdateRatio(MsrAddress, Ratio, 0);
                 }
 
@@ -90,7 +90,7 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
             Ratio -= 16;
             for (int index = 0; index < CorePerformanceBoostCount; index++)
             {
-                MsrAddress = (uint)MSR_PSTATE_CURRENT_BASE_ADDRESS + Convert.ToUInt32(index);
+                MsrAddress = MSR_PSTATE_CURRENT_BASE_ADDRESS + Convert.ToUInt32(index);
                 UpdateRatio(MsrAddress, Ratio, 0x40);
             }
         }
@@ -110,7 +110,7 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
 
             // Ordinary P-state MSRs follow the boost MSRs; writing starts at nRatioIndex and
             // continues for PstateCount registers, so a non-zero index goes past the last P-state.
-            MsrAddress = (uint)MSR_PSTATE_CURRENT_BASE_ADDRESS + Convert.ToUInt32(CorePerformanceBoostCount) + Convert.ToUInt32(nRatioIndex);
+            MsrAddress = MSR_PSTATE_CURRENT_BASE_ADDRESS + Convert.ToUInt32(CorePerformanceBoostCount) + Convert.ToUInt32(nRatioIndex);
             if (nRatioValue >= 16)
             {
                 Ratio = Convert.ToUInt32(nRatioValue);

@@ -27,10 +27,10 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
         protected const uint MP1_ARGUMENT3 = 0x3B109D0;
         protected const uint MP1_ARGUMENT4 = 0x3B109D4;
         protected const uint MP1_ARGUMENT5 = 0x3B109D8;
-        protected const uint ENABLEOVERCLOCKING = (uint)(0x24);
-        protected const uint DISABLEOVERCLOCKING = (uint)(0x25);
-        protected const uint SETOVERCLOCKALLCORE = (uint)(0x26);
-        protected const uint SETOVERCLOCKPERCORE = (uint)(0x27);
+        protected const uint ENABLEOVERCLOCKING = 0x24;
+        protected const uint DISABLEOVERCLOCKING = 0x25;
+        protected const uint SETOVERCLOCKALLCORE = 0x26;
+        protected const uint SETOVERCLOCKPERCORE = 0x27;
 
         public AmdCpuRatioAM4Matisse()
             : this(null) { }
@@ -150,46 +150,46 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
                     uint* pSmb = (uint*)SmbPtr.ToPointer();
                     uint* pSmb1 = (uint*)SmbPtr1.ToPointer();
 
-                    *pSmb = (uint)0x0;
-                    *pSmb1 = (uint)0x0;
+                    *pSmb = 0x0;
+                    *pSmb1 = 0x0;
 
 
                     // step.2 - 1
                     if (nFrequencyValue != DefaultRatio)
                     {
-                        *pSmb = (uint)MP1_COMMAND_ADDRESS;
-                        *pSmb1 = (uint)ENABLEOVERCLOCKING;
+                        *pSmb = MP1_COMMAND_ADDRESS;
+                        *pSmb1 = ENABLEOVERCLOCKING;
                     }
                     // The 50 ms waits put time between mailbox writes; UpdatePstateRatio sends the
                     // same sequence, waiting only after the enable and per-core steps.
                     Thread.Sleep(50);
-                    *pSmb = (uint)0x0;
-                    *pSmb1 = (uint)0x0;
+                    *pSmb = 0x0;
+                    *pSmb1 = 0x0;
 
                     // step.2
                     *pSmb = MP1_ARGUMENT0;
                     *pSmb1 = nFrequencyValue;
                     Thread.Sleep(50);
-                    *pSmb = (uint)0x0;
-                    *pSmb1 = (uint)0x0;
+                    *pSmb = 0x0;
+                    *pSmb1 = 0x0;
 
-                    *pSmb = (uint)MP1_COMMAND_ADDRESS;
-                    *pSmb1 = (uint)SETOVERCLOCKALLCORE;
-                    *pSmb = (uint)0x0;
-                    *pSmb1 = (uint)0x0;
+                    *pSmb = MP1_COMMAND_ADDRESS;
+                    *pSmb1 = SETOVERCLOCKALLCORE;
+                    *pSmb = 0x0;
+                    *pSmb1 = 0x0;
 
                     // step.3
                     if (nFrequencyValue == DefaultRatio)
                     {
                         Thread.Sleep(50);
-                        *pSmb = (uint)MP1_COMMAND_ADDRESS;
-                        *pSmb1 = (uint)SETOVERCLOCKPERCORE;
-                        *pSmb = (uint)0x0;
-                        *pSmb1 = (uint)0x0;
+                        *pSmb = MP1_COMMAND_ADDRESS;
+                        *pSmb1 = SETOVERCLOCKPERCORE;
+                        *pSmb = 0x0;
+                        *pSmb1 = 0x0;
 
                         Thread.Sleep(50);
-                        *pSmb = (uint)MP1_COMMAND_ADDRESS;
-                        *pSmb1 = (uint)DISABLEOVERCLOCKING;
+                        *pSmb = MP1_COMMAND_ADDRESS;
+                        *pSmb1 = DISABLEOVERCLOCKING;
                     }
 
                 }
@@ -254,42 +254,42 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
                     uint* pSmb = (uint*)SmbPtr.ToPointer();
                     uint* pSmb1 = (uint*)SmbPtr1.ToPointer();
 
-                    *pSmb = (uint)0x0;
-                    *pSmb1 = (uint)0x0;
+                    *pSmb = 0x0;
+                    *pSmb1 = 0x0;
 
 
                     // step.2 - 1
                     if (nsendvalue != DefaultRatio)
                     {
-                        *pSmb = (uint)MP1_COMMAND_ADDRESS;
-                        *pSmb1 = (uint)ENABLEOVERCLOCKING;
+                        *pSmb = MP1_COMMAND_ADDRESS;
+                        *pSmb1 = ENABLEOVERCLOCKING;
                     }
                     Thread.Sleep(50);
-                    *pSmb = (uint)0x0;
-                    *pSmb1 = (uint)0x0;
+                    *pSmb = 0x0;
+                    *pSmb1 = 0x0;
 
                     // step.2
                     *pSmb = MP1_ARGUMENT0;
                     *pSmb1 = nsendvalue;
-                    *pSmb = (uint)0x0;
-                    *pSmb1 = (uint)0x0;
+                    *pSmb = 0x0;
+                    *pSmb1 = 0x0;
 
-                    *pSmb = (uint)MP1_COMMAND_ADDRESS;
-                    *pSmb1 = (uint)SETOVERCLOCKALLCORE;
-                    *pSmb = (uint)0x0;
-                    *pSmb1 = (uint)0x0;
+                    *pSmb = MP1_COMMAND_ADDRESS;
+                    *pSmb1 = SETOVERCLOCKALLCORE;
+                    *pSmb = 0x0;
+                    *pSmb1 = 0x0;
 
                     // step.3
                     if (nsendvalue == DefaultRatio)
                     {
-                        *pSmb = (uint)MP1_COMMAND_ADDRESS;
-                        *pSmb1 = (uint)SETOVERCLOCKPERCORE;
-                        *pSmb = (uint)0x0;
-                        *pSmb1 = (uint)0x0;
+                        *pSmb = MP1_COMMAND_ADDRESS;
+                        *pSmb1 = SETOVERCLOCKPERCORE;
+                        *pSmb = 0x0;
+                        *pSmb1 = 0x0;
 
                         Thread.Sleep(50);
-                        *pSmb = (uint)MP1_COMMAND_ADDRESS;
-                        *pSmb1 = (uint)DISABLEOVERCLOCKING;
+                        *pSmb = MP1_COMMAND_ADDRESS;
+                        *pSmb1 = DISABLEOVERCLOCKING;
                     }
                     
                 }

@@ -32,8 +32,8 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
             PciDeviceAddressParser pciBDFManger = null;
 
             pciBDFManger = new PciDeviceAddressParser();
-            NB_SMNIndex0Address = (UInt64)pciBDFManger.ToConfigAddressUInt64(0, 0, 0, 0x60);
-            NB_SMNData0Address = (UInt64)pciBDFManger.ToConfigAddressUInt64(0, 0, 0, 0x64);
+            NB_SMNIndex0Address = pciBDFManger.ToConfigAddressUInt64(0, 0, 0, 0x60);
+            NB_SMNData0Address = pciBDFManger.ToConfigAddressUInt64(0, 0, 0, 0x64);
         }
 
         #region AMDCPUTune Base

@@ -132,7 +132,7 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
             // Only the low byte holds the ratio field, and each step is worth 25. For example, a
             // field of 0x90 (144) gives 3600.
             ratio1 = ratio1Msr & 0xFF;
-            pRatioValue = ((Single)ratio1) * 25f;
+            pRatioValue = ratio1 * 25f;
 
             #endregion // End of Tasks
         }
@@ -329,7 +329,7 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
                 // Each bank's index/data pair is 0x200_0000 above the previous one. For example,
                 // bank 2 adds 0x400_0000. Only the low 32 bits of the address are passed to
                 // MapMem.
-                baseAddress4SMNIndex0 += (UInt32)0x200_0000 * switchbank;
+                baseAddress4SMNIndex0 += 0x200_0000 * switchbank;
                 uSize = 8;
                 pMemoryVirtualAddress = NativeYccMethodWrapper.MapMem((UInt32)baseAddress4SMNIndex0, uSize);
                 if (pMemoryVirtualAddress == System.IntPtr.Zero)
@@ -445,7 +445,7 @@ namespace Norrano.VeldeNo.Processor.Amd.Ratio
             #region Tasks
             try
             {
-                baseAddress4SMNIndex0 += (UInt32)0x200_0000 * switchbank;
+                baseAddress4SMNIndex0 += 0x200_0000 * switchbank;
                 uSize = 8;
                 pMemoryVirtualAddress = NativeYccMethodWrapper.MapMem((UInt32)baseAddress4SMNIndex0, uSize);
                 if (pMemoryVirtualAddress == System.IntPtr.Zero)

@@ -990,7 +990,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 msrUncoreRation = 0x8000000000000000;// Run Busy
                 msrUncoreRation |= 0x020000000000;// Command = Write
                 msrUncoreRation |= 0x1100000000;// Write Data ([31:0] --> [63:32])
-                msrUncoreRation |= (UInt64)newUncoreRatio;//[7:0]
+                msrUncoreRation |= newUncoreRatio;//[7:0]
                 m_overclockingMailboxManager.Write(msrUncoreRation);
             }
             catch

@@ -352,7 +352,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 if (CoreNumber > 0)
                     affinity = (((ulong)1) << (int)(CoreNumber * hyperCnt));
                 else
-                    affinity = ((ulong)1);
+                    affinity = 1;
 
                 // The MSR and mailbox accesses act on the processor the thread runs on, so the
                 // process is pinned to the target core first.
@@ -551,11 +551,11 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     {
                         mailboxOffset = pSaveTunningConfigDatas.Count - 1;
                         ratioData = 0;
-                        ratioData |= (UInt64)pSaveTunningConfigDatas[mailboxOffset].CurrentValue;
+                        ratioData |= pSaveTunningConfigDatas[mailboxOffset].CurrentValue;
                         ratioData |= (((UInt64)pSaveTunningConfigDatas[mailboxOffset].CurrentValue) << 8);
                     }
                     else
-                        ratioData |= (UInt64)pSaveTunningConfigDatas[mailboxOffset].CurrentValue;
+                        ratioData |= pSaveTunningConfigDatas[mailboxOffset].CurrentValue;
 
                     ratioData |= (OVERCLOCKING_PERCORE_COMMAND_WRITE << 32);
                     ratioData |= OC_COMMAND_ID_MASK;
@@ -589,7 +589,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             else
                 processAffinity = Process.GetCurrentProcess();
 
-            cpuBigCoreCount = (uint)Layout.BigCoreCount;
+            cpuBigCoreCount = Layout.BigCoreCount;
             cpuThreadCount = ThreadCount;
             atomIndex = pSaveTunningConfigDatas.Count - 1;
 
@@ -1069,7 +1069,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                         break;
                     // Each byte is cleared before its new ratio is merged in; bytes of cores
                     // beyond the list length keep their current value.
-                    reg &= ~((UInt64)(((UInt64)0xFF) << (8 * iCpu)));
+                    reg &= ~(((UInt64)0xFF) << (8 * iCpu));
                     affinity |= ((ulong)(pSaveTunningConfigDatas[iCpu].CurrentValue & 0xFF)) << (8 * iCpu);
                 }
 

@@ -170,7 +170,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     // so after the loop only bytes from CoreCount upward (capped at 8) survive.
                     // With CoreCount 6, bytes 0 to 5 are cleared and bytes 6 and 7 keep their old
                     // values before coreratios is OR-ed in.
-                    turboLimit &= ((UInt64)0xffffffffffffff00 << (coreIdx * 8));
+                    turboLimit &= (0xffffffffffffff00 << (coreIdx * 8));
                     // Expects at least one saved entry per core, up to 8, in ascending core order;
                     // a shorter list throws ArgumentOutOfRangeException, which is rethrown after
                     // the mailbox is unlocked.
@@ -182,14 +182,14 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 // Mailbox exchange: first a read request is sent, then the reply's low byte is
                 // replaced with the new ratio and written back under the write command. The Write,
                 // Read, Write order has to be kept.
-                turboLimit = (ulong)0;
-                turboLimit |= (ulong)0x8000001000000000;
+                turboLimit = 0;
+                turboLimit |= 0x8000001000000000;
                 m_overclockingMailboxManager.Write(turboLimit);
-                turboLimit = (ulong)0;
+                turboLimit = 0;
                 m_overclockingMailboxManager.Read(out turboLimit);
-                turboLimit &= (UInt64)0xffffffffffffff00;
+                turboLimit &= 0xffffffffffffff00;
                 turboLimit |= freq;
-                turboLimit |= (ulong)0x8000001100000000;
+                turboLimit |= 0x8000001100000000;
                 m_overclockingMailboxManager.Write(turboLimit);
             }
             catch
@@ -220,8 +220,8 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 pRatioValue = turboRatioValue;
 
                 // Get the min ratio 
-                pRatioRange.RatioMin = (uint)8;
-                pRatioRange.RatioMax = (uint)83;
+                pRatioRange.RatioMin = 8;
+                pRatioRange.RatioMax = 83;
                 pRatioRange.Step = 1;
 
                 //--> Ratio MIN
@@ -242,7 +242,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 else if (selFlexRatio == 0)
                     pRatioRange.RatioMax = turboRatioValue;
                 else
-                    pRatioRange.RatioMax = turboRatioValue + (uint)FlexRatio;
+                    pRatioRange.RatioMax = turboRatioValue + FlexRatio;
 
                 return;
             }
@@ -279,7 +279,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                         if (coreIdx > 0)
                         {
                             shiftCount = (8 * coreIdx);
-                            unsignedCoreRatio = (int)(turboLimitValue >> shiftCount) & (int)0xff;
+                            unsignedCoreRatio = (int)(turboLimitValue >> shiftCount) & 0xff;
                         }
                         else
                         {
@@ -344,7 +344,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
                 if (iMode > 0)
                 {
-                    turboRatioMsrValue64 |= (ulong)0xC00;
+                    turboRatioMsrValue64 |= 0xC00;
                 }
                 else
                 {
@@ -388,10 +388,10 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 // Only the low 7 bits hold the ring ratio, giving a range of 0 to 127.
                 uncoreRatio = (UInt32)(ringLimit & 0x7f);
 
-                valRange.BaseValue = (uint)8;
-                valRange.MaximumValue = (uint)80;
-                valRange.Precision = (uint)1;
-                valRange.Increment = (uint)1;
+                valRange.BaseValue = 8;
+                valRange.MaximumValue = 80;
+                valRange.Precision = 1;
+                valRange.Increment = 1;
                 ringRatio.ValueRanges.Add(valRange);
                 ringRatio.ApplicationId = 16384;
                 ringRatio.Title = string.Format("Uncore");
@@ -399,9 +399,9 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     ringRatio.Title);
 
                 ringRatio.IsAutoOption = false;
-                ringRatio.DefaultValue = (UInt32)uncoreRatio;
-                ringRatio.CurrentValue = (UInt32)uncoreRatio;
-                ringRatio.ActiveValue = (UInt32)uncoreRatio;
+                ringRatio.DefaultValue = uncoreRatio;
+                ringRatio.CurrentValue = uncoreRatio;
+                ringRatio.ActiveValue = uncoreRatio;
                 pTunningConfigDatas.Add(ringRatio);
             }
             catch
@@ -457,21 +457,21 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
                     // This follows the same masking as the list overload: the cleared bytes get
                     // ratioValue, so every core up to 8 receives the same ratio.
-                    turboLimitValue &= ((UInt64)0xffffffffffffff00 << (coreIdx * 8));
+                    turboLimitValue &= (0xffffffffffffff00 << (coreIdx * 8));
                     coreRatio |= ((UInt64)(ratioValue & 0xff) << (8 * coreIdx));
                 }
 
                 turboLimitValue = turboLimitValue | coreRatio;
                 NativeYccMethodWrapper.WriteMSR(MSR_TURBO_RATIO_LIMIT, ref turboLimitValue);
 
-                turboLimitValue = (ulong)0;
-                turboLimitValue |= (ulong)0x8000001000000000;
+                turboLimitValue = 0;
+                turboLimitValue |= 0x8000001000000000;
                 m_overclockingMailboxManager.Write(turboLimitValue);
-                turboLimitValue = (ulong)0;
+                turboLimitValue = 0;
                 m_overclockingMailboxManager.Read(out turboLimitValue);
-                turboLimitValue &= (UInt64)0xffffffffffffff00;
+                turboLimitValue &= 0xffffffffffffff00;
                 turboLimitValue |= (ratioValue);
-                turboLimitValue |= ((ulong)0x8000001100000000);
+                turboLimitValue |= 0x8000001100000000;
                 m_overclockingMailboxManager.Write(turboLimitValue);
             }
             catch
@@ -515,9 +515,9 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             NativeYccMethodWrapper.ReadMSR(MSR_IA32_MISC_ENABLES, out flagValue);
 
             if (bEnable)
-                flagValue |= ((ulong)0x10000);      // Bit 16
+                flagValue |= 0x10000;      // Bit 16
             else
-                flagValue &= ~(ulong)((ulong)0x10000);      // Bit 16
+                flagValue &= ~(ulong)0x10000;      // Bit 16
 
             for (int ii = 0; ii < ThreadCount; ii++)
             {

@@ -598,7 +598,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 // Reads the current voltage word (command 0x10 at bit 32), then writes it back
                 // with command 0x11 (17) and the new max ratio in the low byte, keeping bits 8-31.
                 command |= ((ulong)1 << 36);
-                command |= ((ulong)0x0);
+                command |= 0x0;
                 command |= ((ulong)1 << 63);
                 this.m_overclockingMailboxManager.Write(command);
                 this.m_overclockingMailboxManager.Read(out command);
@@ -606,7 +606,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 command = command & 0x00000000FFFFFF00;
                 command = command | maxCpuRatio;
                 command |= ((ulong)17 << 32);
-                command |= (ulong)0;
+                command |= 0;
                 command |= ((ulong)1 << 63);
 
                 this.m_overclockingMailboxManager.Write(command);
@@ -777,7 +777,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 //restore voltage
                 command = 0;
                 command |= ((ulong)1 << 36);
-                command |= ((ulong)0x0);
+                command |= 0x0;
                 command |= ((ulong)1 << 63);
                 this.m_overclockingMailboxManager.Write(command);
                 this.m_overclockingMailboxManager.Read(out command);
@@ -794,7 +794,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 }
 
                 command |= ((ulong)17 << 32);
-                command |= (ulong)0;
+                command |= 0;
                 command |= ((ulong)1 << 63);
 
                 this.m_overclockingMailboxManager.Write(command);
@@ -1040,7 +1040,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                         break;
                     }
 
-                    maxRatio = maxRatio &  ~(ulong)((ulong)255 << (i * 8));
+                    maxRatio = maxRatio &  ~((ulong)255 << (i * 8));
 
                     finalRatioLimit |= (ulong)(pSaveTunningConfigDatas[i].CurrentValue & 0xFF) << (8 * i);
                 }
@@ -1185,7 +1185,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 //voltage restore value
                 command = 0;
                 command |= ((ulong)1 << 36);
-                command |= ((ulong)0x0);
+                command |= 0x0;
                 command |= ((ulong)1 << 63);
                 this.m_overclockingMailboxManager.Write(command);
                 this.m_overclockingMailboxManager.Read(out command);
@@ -1193,7 +1193,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 command = command & 0x00000000FFFFFF00;
                 command = command | ratioValue;
                 command |= ((ulong)17 << 32);
-                command |= ((ulong)0);
+                command |= 0;
                 command |= ((ulong)1 << 63);
 
                 this.m_overclockingMailboxManager.Write(command);

@@ -559,7 +559,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                         }
 
                         TuningConfigData SaveTurboBoostRatioValues = new TuningConfigData();
-                        SaveTurboBoostRatioValues.ValueRanges.Add(new TuningValueRange() { BaseValue = 0x08, Increment = 1, MaximumValue = (uint)64, Precision = 1});
+                        SaveTurboBoostRatioValues.ValueRanges.Add(new TuningValueRange() { BaseValue = 0x08, Increment = 1, MaximumValue = 64, Precision = 1});
 
                         // Per-core entries get ApplicationId 3 and up. Entry n describes the limit
                         // with n+1 active cores.
@@ -585,7 +585,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     for (int nIndex = 0; nIndex < CoreCount; nIndex++)
                     {
                         TuningConfigData SaveTurboBoostRatioValues = new TuningConfigData();
-                        SaveTurboBoostRatioValues.ValueRanges.Add(new TuningValueRange() { BaseValue = 0x08, Increment = 1, MaximumValue = (uint)64, Precision = 1 }); 
+                        SaveTurboBoostRatioValues.ValueRanges.Add(new TuningValueRange() { BaseValue = 0x08, Increment = 1, MaximumValue = 64, Precision = 1 }); 
 
                         SaveTurboBoostRatioValues.ApplicationId = 2;
                         SaveTurboBoostRatioValues.Type = TuningConfigDataType.CpuCoreRatio;
@@ -749,7 +749,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
 
                 AutoValueRange.BaseValue = 0x08;
-                AutoValueRange.MaximumValue = (uint)80;
+                AutoValueRange.MaximumValue = 80;
                 AutoValueRange.Precision = 1;
                 AutoValueRange.Increment = 1;
                 UncoreRatio.ValueRanges.Add(AutoValueRange);
@@ -791,7 +791,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 // and 15 are kept. The one ratio is then written into both fields. For example,
                 // ratio 30 sets the low 16 bits to 0x1E1E, ignoring bits 7 and 15.
                 MSRvalue = MSRvalue & 0xFFFF_FFFF_FFFF_8080UL;
-                MSRvalue = MSRvalue | ((ulong)UncoreRatio << 8) | ((ulong)UncoreRatio);
+                MSRvalue = MSRvalue | ((ulong)UncoreRatio << 8) | UncoreRatio;
 
                 NativeYccMethodWrapper.WriteMSR(MSR_RING_RATIO_LIMIT, ref MSRvalue);
             }

@@ -188,7 +188,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                  YCC.NativeYccMethodWrapper.ReadMSR(MSR_IA32_PERF_CTL, out uValue);
 
                  uValue &= ~(UInt64)0xFF00;                  //Clear the original overcloclitng ratio bit
-                 uValue |= (UInt64)(pSaveTunningConfigDatas[0].CurrentValue << 8);      //Write the new overcloclitng ratio bit to the MSR
+                 uValue |= pSaveTunningConfigDatas[0].CurrentValue << 8;      //Write the new overcloclitng ratio bit to the MSR
 
 
 
@@ -596,7 +596,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 ullValue &= ~(ulong)(0xFF << 8);
                 if (iMode > 0)
                 {
-                    ullValue |= (ulong)(12 << 8);   //As Haswell E is belongs to Server Range CPU, we recommand lowest value to 1200 
+                    ullValue |= 12 << 8;   //As Haswell E is belongs to Server Range CPU, we recommand lowest value to 1200 
                 }
                 else
                 {
@@ -663,7 +663,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 m_overclockingMailboxManager.Read(out uMailboxCommand);
 
                 uMailboxCommand &= ~(UInt64)0xFF;                       //Clear the original overcloclitng ratio bit
-                uMailboxCommand |= (UInt64)ratioValue;              //Write the new overcloclitng ratio bit to the MSR
+                uMailboxCommand |= ratioValue;              //Write the new overcloclitng ratio bit to the MSR
 
                 uMailboxCommand |= (UInt64)OVERCLOCKING_VOLTAGE_COMMAND_WRITE << 32;   // Mailbox write command
                 uMailboxCommand |= (UInt64)0 << 33;
@@ -682,7 +682,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 if (ratioValue == 0)
                 {
                     YCC.NativeYccMethodWrapper.ReadMSR(MSR_PLATFORM_INFO, out uValue);
-                    uValue &= (UInt64)0xFF00;
+                    uValue &= 0xFF00;
                     uValue >>= 8;
                     ratioValue = (uint)uValue;
                 }
@@ -869,7 +869,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 YCC.NativeYccMethodWrapper.ReadMSR(MSR_RING_RATIO_LIMIT, out uValue);
                 uValue &= ~(UInt64)0x7F7F;
                 // Example: 30 gives 0x1E1E in the low sixteen bits.
-                uValue = uValue | (UInt64)(UncoreRatio << 8) | (UncoreRatio); 
+                uValue = uValue | UncoreRatio << 8 | (UncoreRatio); 
 
                 YCC.NativeYccMethodWrapper.WriteMSR(MSR_RING_RATIO_LIMIT, ref uValue);
 

@@ -26,7 +26,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
         #region Constructor
 
         public IntelCpuRatioKabylake()
-            : base((EasySetupTableManagement)null)
+            : base(null)
         {
 
         }
@@ -125,7 +125,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 // 3. read IA core ratio OC mailbox, cmd 8000_0010
                 msrData2 = 0;
                 msrData2 |= 0x8000001000000000;
-                m_overclockingMailboxManager.Write((ulong)msrData2);
+                m_overclockingMailboxManager.Write(msrData2);
                 // 4. read  in cmd 0000_0000, 
                 msrData2 = 0;
                 // The reply to the read command carries the current settings; only its low byte,
@@ -137,7 +137,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 // The top bit marks the command as busy/run, and 0x11 in bits 39:32 is the write
                 // form of the 0x10 read issued above.
                 msrData2 |= 0x8000001100000000; //RUN_BUSY, write command
-                m_overclockingMailboxManager.Write((ulong)msrData2);
+                m_overclockingMailboxManager.Write(msrData2);
 
                 //6. Bit0 = 1
                 Win32.YCC.NativeYccMethodWrapper.ReadMSR(MSR_PM_ENABLE, out msrData);

@@ -26,7 +26,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
         #region Constructor
 
         public IntelCpuRatioKabylakeX()
-            : base((EasySetupTableManagement)null)
+            : base(null)
         {
 
         }
@@ -147,7 +147,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 // 3. read IA core ratio OC mailbox, cmd 8000_0010
                 msrData2 = 0;
                 msrData2 |= 0x8000001000000000;
-                m_overclockingMailboxManager.Write((ulong)msrData2);
+                m_overclockingMailboxManager.Write(msrData2);
                 // 4. read  in cmd 0000_0000, 
                 msrData2 = 0;
                 // The read reply is reused as the write payload, so fields other than the low
@@ -158,7 +158,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 msrData2 |= ratio;      // add new ratio
                 // Bit 63 starts the command; 0x11 is the write partner of the 0x10 read above.
                 msrData2 |= 0x8000001100000000; //RUN_BUSY, write command
-                m_overclockingMailboxManager.Write((ulong)msrData2);
+                m_overclockingMailboxManager.Write(msrData2);
 
                 //6. Bit0 = 1
                 Win32.YCC.NativeYccMethodWrapper.ReadMSR(MSR_PM_ENABLE, out msrData);

@@ -146,7 +146,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 if (null == pSaveTunningConfigDatas) return;
                 if (0 == pSaveTunningConfigDatas.Count) return;
 
-                ChangePowerPolicy2HighPerformance((int)1);
+                ChangePowerPolicy2HighPerformance(1);
 
                 generalList = new List<SaveTunningConfigData>();
                 percoreList = new List<SaveTunningConfigData>();
@@ -341,7 +341,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                         RetrieveAtomRatioLimitMsr(j, out AtomRatio, out AtomD4Ratio);
 
                         var tuneConfig = new TuningConfigData();
-                        tuneConfig.ValueRanges.Add(new TuningValueRange { BaseValue = 8, Increment = (Byte)1, MaximumValue = 85, Precision = 1 });
+                        tuneConfig.ValueRanges.Add(new TuningValueRange { BaseValue = 8, Increment = 1, MaximumValue = 85, Precision = 1 });
                   
                         // The lower bound of the range is lowered to the E-core default when that
                         // default is below 8, so the default itself always stays inside the range.
@@ -426,7 +426,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 }
                 else
                 {
-                    ThreadSelectionMask = (UInt64)1;
+                    ThreadSelectionMask = 1;
                 }
                 currentProcess.ProcessorAffinity = (IntPtr)ThreadSelectionMask;
 
@@ -492,12 +492,12 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 ullMsrValue = 0x8000000000000000;
                 ullMsrValue |= (OVERCLOCKING_PERCORE_D4_COMMAND_READ << 32);
                 ullMsrValue |= ((ulong)MpStepSize << 40);
-                ullMsrValue |= (ulong)0x1000000000000;
+                ullMsrValue |= 0x1000000000000;
 
                 m_overclockingMailboxManager.Write(ullMsrValue);
                 m_overclockingMailboxManager.Read(out ullMsrValue);
 
-                iAtomD4Ratio = Convert.ToInt32(((UInt64)ullMsrValue >> (BankSelection * 8)) & 0xff);
+                iAtomD4Ratio = Convert.ToInt32((ullMsrValue >> (BankSelection * 8)) & 0xff);
             }
             catch
             {
@@ -895,7 +895,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     }
                     else
                     {
-                        threadSelection = (UInt64)1;
+                        threadSelection = 1;
                     }
 
                     currentProcess.ProcessorAffinity = (IntPtr)threadSelection;
@@ -1100,7 +1100,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                         ratio1c = ratio;
                     }
                     var tuneConfig = new TuningConfigData();
-                    tuneConfig.ValueRanges.Add(new TuningValueRange { BaseValue = Layout.MinRatio, Increment = (Byte)1, MaximumValue = 85, Precision = 1 });
+                    tuneConfig.ValueRanges.Add(new TuningValueRange { BaseValue = Layout.MinRatio, Increment = 1, MaximumValue = 85, Precision = 1 });
                     // Application IDs are not contiguous. Indexes 0–5 map to 0x03–0x08, 6–7 map to
                     // 0x1C–0x1D, and anything higher starts at 0x27.
                     if (i < 6)
@@ -1201,7 +1201,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     {
                         break;
                     }
-                    msrValueTemp &= (UInt64)((UInt64)0xFFFFFFFFFFFFFF00 << (i * 8));
+                    msrValueTemp &= 0xFFFFFFFFFFFFFF00 << (i * 8);
                     msrPerfCtlAvgRatio |= ((UInt64)(pSaveTunningConfigDatas[i].CurrentValue & 0xFF) << 8 * i);
                 }
                 msrValueTemp |= msrPerfCtlAvgRatio;

@@ -701,7 +701,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             // Clears bits 8 to 15 of the perf control value and puts 0xFF there on every logical
             // processor.
             regValue &= 0xFFFFFFFFFFFF00FF;
-            regValue |= (UInt64)(0xFF << 8);
+            regValue |= 0xFF << 8;
             cpuThreadCount = this.ThreadCount;
             for (int i = 0; i < cpuThreadCount; i++)
             {
@@ -872,7 +872,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
                 NativeYccMethodWrapper.ReadMSR(MSR_IA32_PERF_CTL, out ulCpuRatio);
                 ulCpuRatio &= 0xFFFFFFFFFFFF00FF;
-                ulCpuRatio |= (UInt64)(0xFF << 8);
+                ulCpuRatio |= 0xFF << 8;
                 //Using for loop to access all cpu number & enable the feature.
                 for (int i = 0; i < ThreadCount; i++)
                 {
@@ -1015,7 +1015,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 // At most eight rows are made, one per turbo byte.
                 if (this.Layout.BigCoreCount > endPointCalc)
                 {
-                    endPointCalc = (uint)endPointCalc;
+                    endPointCalc = endPointCalc;
                 }
                 else
                 {
@@ -1109,7 +1109,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 else
                 {
 
-                    regValue |= (UInt64)(start_MultiCoreRatio << 8);
+                    regValue |= start_MultiCoreRatio << 8;
                 }
 
                 //ReadRatioLimit
@@ -1320,7 +1320,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 {
                     NativeYccMethodWrapper.ReadMSR(MSR_IA32_PERF_CTL, out regPerfCtrl);
                     regPerfCtrl &= 0xffffffffffff00ff;
-                    regPerfCtrl |= ((UInt64)(0xFF << 8));
+                    regPerfCtrl |= 0xFF << 8;
                     //Using for loop to access all cpu number & enable the feature.
                     for (int i = 0; i < this.ThreadCount; i++)
                     {

@@ -325,11 +325,11 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     // registers agree on the default.
                     if( ratioValue == 0x00 )
                     {
-                        value = (UInt64)0x30;
+                        value = 0x30;
                     }
                     else
                     {
-                        value = (UInt64)ratioValue;
+                        value = ratioValue;
                     }
                     //Turbo Boost Power Level 3 Setting bit
                     //bit[34:32] specify duration while bit[46:35] specify increase power that MP is allowed to have for this duration
@@ -350,11 +350,11 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                         value = 0x0;
                         if (ratioValue == 0x00)
                         {
-                            value = (UInt64)0x30;
+                            value = 0x30;
                         }
                         else
                         {
-                            value = (UInt64)ratioValue;
+                            value = ratioValue;
                         }
                         //Turbo Boost Power Level 3 Setting bit
                         //bit[34:32] specify duration while bit[46:35] specify increase power that MP is allowed to have for this duration
@@ -546,7 +546,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
                     // The range is 12 to 80 in steps of 1. The check below reads the maximum from
                     // this entry, so the two must stay in step.
-                    _data.ValueRanges.Add( new TuningValueRange { BaseValue = (UInt32)12, Increment = (UInt32)1, MaximumValue = (UInt32)(80), Precision = (UInt32)1 } );
+                    _data.ValueRanges.Add( new TuningValueRange { BaseValue = 12, Increment = 1, MaximumValue = 80, Precision = 1 } );
                     if ( _ratio >= (Int32)_data.ValueRanges[ 0 ].MaximumValue || _ratio == 0 )
                     {
                         _ratio = _d4Ratio;
@@ -907,7 +907,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 // wraps modulo 64 and reads earlier bytes again.
                 for (Int32 i = 0; i < (Int32)_coreCount; i++)
                 {
-                    _ratio = (UInt32)(_buffer >> ( ( Int32 )i * 8 ) & 0xFF);
+                    _ratio = (UInt32)(_buffer >> (i * 8 ) & 0xFF);
                     if ( _ratio > 0 )
                     {
                         _maxRatio = _ratio;
@@ -915,7 +915,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
                     TuningConfigData _data = new TuningConfigData();
 
-                    _data.ValueRanges.Add( new TuningValueRange { BaseValue = ( UInt32 )12, Increment = ( UInt32 )1, MaximumValue = ( UInt32 )( 80 ), Precision = ( UInt32 )1 } );
+                    _data.ValueRanges.Add( new TuningValueRange { BaseValue = 12, Increment = 1, MaximumValue = 80, Precision = 1 } );
 
                     // Rows map to the non-contiguous ids: i 0–5 to 3–8, i 6–7 to 28–29, and i ≥ 8
                     // to 39 and up. For example, i=8 gives 39 (APPID_CPU_9C).
@@ -984,9 +984,9 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
                 _maxIndex = pSaveTunningConfigDatas.Count - 1;
 
-                UInt64 maxRatioValue = (UInt64)pSaveTunningConfigDatas[_maxIndex].CurrentValue;
+                UInt64 maxRatioValue = pSaveTunningConfigDatas[_maxIndex].CurrentValue;
 
-                turboValue = (UInt64)pSaveTunningConfigDatas[0].CurrentValue;
+                turboValue = pSaveTunningConfigDatas[0].CurrentValue;
 
                 NativeYccMethodWrapper.ReadMSR(MSR_IA32_PERF_CTL, out _value);
                 _value &= ~(UInt64)(0xFF << 8);
@@ -1027,7 +1027,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     // The cast comes before the shift, so lane i is cleared across the full 64
                     // bits.
                     ratioBuffer &= ~((UInt64)0xFF) << i * 8;
-                    _tempValue |= (UInt64)((UInt64)(pSaveTunningConfigDatas[i].CurrentValue & 0xFF)) << 8 * i;
+                    _tempValue |= (UInt64)(pSaveTunningConfigDatas[i].CurrentValue & 0xFF) << 8 * i;
                 }
 
                 ratioBuffer |= _tempValue;
@@ -1291,11 +1291,11 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     }
                     else if (pSourceData.Count >= 7 && pSourceData.Count <= 8)
                     {
-                        _temp.ApplicationId = (int)(APPID_CPU_7C + (i - 7));
+                        _temp.ApplicationId = APPID_CPU_7C + (i - 7);
                     }
                     else
                     {
-                        _temp.ApplicationId = (int)(APPID_CPU_9C + (i - 9));
+                        _temp.ApplicationId = APPID_CPU_9C + (i - 9);
                     }
 
 

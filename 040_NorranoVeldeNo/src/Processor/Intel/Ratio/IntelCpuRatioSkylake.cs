@@ -352,7 +352,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 			// This mask clears bits 0 to 6 and 8 to 14, and the same ratio is written into both
 			// fields, so the minimum and maximum ring ratio are made equal.
 			msrRingRatio &= 18446744073709518976UL;
-			msrRingRatio = (msrRingRatio | (ulong)UncoreRatio << 8 | (ulong)UncoreRatio);
+			msrRingRatio = (msrRingRatio | (ulong)UncoreRatio << 8 | UncoreRatio);
 			NativeYccMethodWrapper.WriteMSR(MSR_RING_RATIO_LIMIT, ref msrRingRatio);
 		}
 
@@ -386,7 +386,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 				}
 				// The shift is done in 32 bits before widening, so a ratioValue of 2^24 or more
 				// loses its high bits.
-				msrPerfCtl |= (ulong)(ratioValue << 8);
+				msrPerfCtl |= ratioValue << 8;
 				for (int i = 0; i < this.ThreadCount; i++)
 				{
 					Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << i);

@@ -718,7 +718,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                         // Update
                         value &= 0xFFFFFF00;
                         value |= 0x8000000000000000;
-                        value |= (ulong)0x1DUL << 32;
+                        value |= 0x1DUL << 32;
                         if (ratioValue == 0)
                         {
                             value |= ratio;
@@ -1101,12 +1101,12 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 NativeYccMethodWrapper.WriteMSR(MSR_TURBO_RATIO_LIMIT, ref value);
 
                 value = 0UL;
-                value = 0x8000000000000000 | ((ulong)OVERCLOCKING_VOLTAGE_COMMAND_READ << 32);
+                value = 0x8000000000000000 | (OVERCLOCKING_VOLTAGE_COMMAND_READ << 32);
                 m_overclockingMailboxManager.Write(value);
                 m_overclockingMailboxManager.Read(out value);
                 value &= 0xFFFFFF00;
                 value |= ratioValue;
-                value |= (ulong)0x8000000000000000 | (ulong)OVERCLOCKING_VOLTAGE_COMMAND_WRITE << 32;
+                value |= 0x8000000000000000 | OVERCLOCKING_VOLTAGE_COMMAND_WRITE << 32;
                 m_overclockingMailboxManager.Write(value);
 
                 NativeYccMethodWrapper.ReadMSR(IA32_PM_ENABLE, out value);

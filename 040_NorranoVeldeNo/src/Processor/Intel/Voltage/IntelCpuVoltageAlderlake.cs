@@ -217,7 +217,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
 
                 tuningConfigData.ValueRanges.Add(tuningValueRange);
 
-                tuningConfigData.ApplicationId = (Int32)0x2000;
+                tuningConfigData.ApplicationId = 0x2000;
                 tuningConfigData.Title = String.Format("Power Limit");
                 tuningConfigData.Hint = String.Format("{0} displayed for this element in the user interface", tuningConfigData.Title);
                 tuningConfigData.IsAutoOption = false;
@@ -255,7 +255,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
 
                 foreach (SaveTunningConfigData saveCfgData in pSaveTunningConfigDatas)
                 {
-                    if (!saveCfgData.IsEditable || (saveCfgData.ApplicationId != (Int32)0x2000))
+                    if (!saveCfgData.IsEditable || (saveCfgData.ApplicationId != 0x2000))
                     {
                         continue;
                     }
@@ -447,7 +447,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                             pTunningConfigData.Hint = String.Format("{0} displayed for this element in the user interface", pTunningConfigData.Title);
                             pTunningConfigData.IsAutoOption = true;
 
-                            targetOffset = (UInt64)((mailboxValue >> 8) & 0x7FF);
+                            targetOffset = (mailboxValue >> 8) & 0x7FF;
                             if (targetOffset == 0)
                             {
                                 // 1331 in 1/1024 V units reads back as 1300 mV.
@@ -482,7 +482,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
 
             if (mode == IntelOverclockMainboxVoltageTargetModes.Override)
             {
-                targetOffset = (UInt64)((mailboxValue >> 21) & 0x7FF);
+                targetOffset = (mailboxValue >> 21) & 0x7FF;
                 // The 11-bit offset field is signed. Raw values below 1024 are positive offsets
                 // and are kept as they are; values at or above 1024 are negative and the sign is
                 // extended to 64 bits.
@@ -506,7 +506,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                 }
                 else
                 {
-                    targetOffset = ((UInt64)(targetOffset * 1000) / 1024) + 1;
+                    targetOffset = (targetOffset * 1000 / 1024) + 1;
                 }
             }
 
@@ -665,7 +665,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
 
                             voltageMailboxReadParameter |= (UInt64)0x10 << 32;
                             voltageMailboxReadParameter |= (UInt64)command << 40;
-                            voltageMailboxReadParameter |= (UInt64)0x8000000000000000;
+                            voltageMailboxReadParameter |= 0x8000000000000000;
 
                             this.m_overclockingMailboxManager.Write(voltageMailboxReadParameter);
                             this.m_overclockingMailboxManager.Read(out voltageMailboxReadParameter);
@@ -716,7 +716,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
 
                             voltageMailboxReadParameter |= (UInt64)0x10 << 32;
                             voltageMailboxReadParameter |= (UInt64)command << 40;
-                            voltageMailboxReadParameter |= (UInt64)0x8000000000000000;
+                            voltageMailboxReadParameter |= 0x8000000000000000;
 
                             this.m_overclockingMailboxManager.Write(voltageMailboxReadParameter);
                             this.m_overclockingMailboxManager.Read(out voltageMailboxReadParameter);

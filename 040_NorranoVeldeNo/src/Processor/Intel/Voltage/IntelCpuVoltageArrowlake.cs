@@ -184,7 +184,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                 PowerUnit = (uint)(RawValue64 & 15);
                 pPowerTotalValueRange.BaseValue = 296;
                 pPowerTotalValueRange.MaximumValue = 0x7fff;
-                pPowerTotalValueRange.Precision = (uint)Math.Pow(2, (double)PowerUnit);
+                pPowerTotalValueRange.Precision = (uint)Math.Pow(2, PowerUnit);
                 pPowerTotalValueRange.Increment = 1;
 
                 pPowerTotalConfigData.ValueRanges.Add(pPowerTotalValueRange);
@@ -883,7 +883,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
             Norrano.Win32.YCC.NativeYccMethodWrapper.ReadMSR(0x1ad, out MsrResult);
             for (int i = 8; i > 2; i -= 2)
             {
-                if (Convert.ToInt32((((ulong)MsrResult) >> (8 * (i - 1))) & 0xFF) != 0)
+                if (Convert.ToInt32((MsrResult >> (8 * (i - 1))) & 0xFF) != 0)
                 {
                     BigCores = Convert.ToUInt32(i);
                     break;

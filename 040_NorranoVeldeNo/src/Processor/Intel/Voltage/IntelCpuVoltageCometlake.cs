@@ -69,7 +69,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
 
                 newTuningValueRange.BaseValue = 0x128;
                 newTuningValueRange.MaximumValue = 0x7FFF;
-                newTuningValueRange.Precision = (uint) Math.Pow(2.0, ((double) powerUnit));
+                newTuningValueRange.Precision = (uint) Math.Pow(2.0, powerUnit);
                 newTuningValueRange.Increment = 1;
                 newTuningConfigData.ValueRanges.Add(newTuningValueRange);
 
@@ -187,9 +187,9 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
 
                         TuningValueRange newTuningValueRange = new TuningValueRange();
 
-                        newTuningValueRange.BaseValue = Convert.ToUInt32((uint) 0x8000_0000);
+                        newTuningValueRange.BaseValue = Convert.ToUInt32(0x8000_0000);
                         newTuningValueRange.Increment = Convert.ToUInt32((uint) 1);
-                        newTuningValueRange.MaximumValue = Convert.ToUInt32((uint) 0x8000_0002);
+                        newTuningValueRange.MaximumValue = Convert.ToUInt32(0x8000_0002);
                         newTuningValueRange.Precision = Convert.ToUInt32((uint) 0);
 
                         newTuningConfigData.ValueRanges.Add(newTuningValueRange);
@@ -425,7 +425,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
             // targetIndex. If the index lies past MaximumValue, the result stays 0, which the
             // caller reads as not editable. An Increment of zero would never advance the loop.
             for (int newValue = (int) pTuningValueRange.BaseValue;
-                        newValue < (uint) pTuningValueRange.MaximumValue;
+                        newValue < pTuningValueRange.MaximumValue;
                         newValue += (int) pTuningValueRange.Increment)
             {
                 if (index != targetIndex)

@@ -269,7 +269,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                 // The low 4 bits of MSR 0x606 are the power unit exponent, and power fields count
                 // in units of 1/2^n W. With n = 3, Precision becomes 8 and a raw value of 1120
                 // equals 140 W.
-                powerUnitExponent = (uint)(registerValue & (uint)0xF);
+                powerUnitExponent = (uint)(registerValue & 0xF);
 
                 tdpValueRange.BaseValue = 296;
                 tdpValueRange.MaximumValue = 0x7FFF;
@@ -323,7 +323,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                         NativeYccMethodWrapper.ReadMSR(MSR_POWER_LIMIT, out registerValue);
 
                         // clear [14:0] and [46:32]. PL2 is set the same as PL1.
-                        registerValue = (ulong)(registerValue & 0xFFFF8000FFFF8000);
+                        registerValue = registerValue & 0xFFFF8000FFFF8000;
 
                         // source data.
                         tdpData = setting.CurrentValue;
@@ -414,7 +414,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
 
                         // Build mailbox data.
                         // bit[20]=mode.
-                        mailboxValue = (ulong)(int)nsIndex1 << 20;
+                        mailboxValue = (ulong)nsIndex1 << 20;
                         // bit[36]=field selector.
                         mailboxValue |= (ulong)0x1 << 36;
                         // bit[63]=run busy.
@@ -799,7 +799,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
 
             // The loop never reaches MaximumValue, and the int casts let wrapped negative bases
             // count upward. An index past the last entry leaves the result at 0.
-            for (int vIndex = (int)pTuningValueRange.BaseValue; vIndex < (int)pTuningValueRange.MaximumValue; vIndex = (int)vIndex + (int)pTuningValueRange.Increment)
+            for (int vIndex = (int)pTuningValueRange.BaseValue; vIndex < (int)pTuningValueRange.MaximumValue; vIndex = vIndex + (int)pTuningValueRange.Increment)
             {
                 if (itemIndex == targetIndex)
                 {
@@ -898,7 +898,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                                 // field (bits 31:21).
                                 writeMailboxData |= (voltageValue << 21);
 
-                                voltageFlag = (ulong)0;
+                                voltageFlag = 0;
 
                                 voltageFlag |= ((ulong)0x1 << 36);
                                 voltageFlag |= ((ulong)domainId << 40);
@@ -921,7 +921,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                                     voltageFlag &= 0x1FFFFF;
                                 }
 
-                                writeMailboxData |= (ulong)voltageFlag;
+                                writeMailboxData |= voltageFlag;
                             }
                             else
                             {
@@ -942,7 +942,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
 
                                 writeMailboxData |= (voltageValue << 8);
 
-                                voltageFlag = (ulong)0;
+                                voltageFlag = 0;
 
                                 voltageFlag |= ((ulong)0x1 << 36);
                                 voltageFlag |= (ulong)domainId << 40;

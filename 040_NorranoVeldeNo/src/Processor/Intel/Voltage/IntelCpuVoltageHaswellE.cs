@@ -405,7 +405,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                         pTunningConfigData.IsAutoOption = true;
 
                         // The adaptive voltage target is read from bits 18:8 of the reply.
-                        overclockingVoltageVal = (mailboxValue >> 8) & (ulong)0x7FF;
+                        overclockingVoltageVal = (mailboxValue >> 8) & 0x7FF;
 
                         // Workaround Ripple Prevent
                         if (!IsRipplePrevent)
@@ -442,7 +442,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
 
                         pTunningConfigData.IsAutoOption = true;
 
-                        overclockingVoltageVal = (mailboxValue >> 8) & (ulong)0x7FF;
+                        overclockingVoltageVal = (mailboxValue >> 8) & 0x7FF;
 
                         // Workaround Ripple Prevent
                         if (!IsRipplePrevent)
@@ -515,7 +515,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
             {
                 // For override mode this always replaces the value set in the cases above, so
                 // their 307 adjustments have no effect on the result.
-                overclockingVoltageVal = ((mailboxValue >> 21) & (ulong)0x7FF);
+                overclockingVoltageVal = ((mailboxValue >> 21) & 0x7FF);
 
                 if (overclockingVoltageVal == 0)
                 {
@@ -677,11 +677,11 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                             // write clears mode bit 20; a nonzero offset also keeps bit 20.
                             if (overclockingVoltageVal == 0)
                             {
-                                mailboxCmdVal4Read &= (ulong)0xFFFFF;   //  ((0x1 << 20) - 1)
+                                mailboxCmdVal4Read &= 0xFFFFF;   //  ((0x1 << 20) - 1)
                             }
                             else
                             {
-                                mailboxCmdVal4Read &= (ulong)0x1FFFFF;  //  ((0x1 << 21) - 1)
+                                mailboxCmdVal4Read &= 0x1FFFFF;  //  ((0x1 << 21) - 1)
                             }
 
                             // Merge with the value read back
@@ -719,13 +719,13 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                             // setting.
                             if (preMailboxCmdValue == 0)
                             {
-                                mailboxCmdVal4Read &= (ulong)0xFF;
+                                mailboxCmdVal4Read &= 0xFF;
                                 mailboxCmdVal4Write |= mailboxCmdVal4Read;
                                 mailboxCmdVal4Write &= ~((ulong)0x1 << 20);
                             }
                             else
                             {
-                                mailboxCmdVal4Read &= (ulong)0x1000FF;
+                                mailboxCmdVal4Read &= 0x1000FF;
                                 mailboxCmdVal4Write |= mailboxCmdVal4Read;
                             }
                         }

@@ -496,7 +496,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
             // flag-style values pass through unchanged.
             if (uiTargetValue > pTuningValueRange.MaximumValue && uiTargetValue < 0x8000_0000)
             {
-                uiTargetValue = (uint)pTuningValueRange.MaximumValue;
+                uiTargetValue = pTuningValueRange.MaximumValue;
             }
 
             if (mode == IntelOverclockMainboxVoltageTargetModes.Override)

@@ -101,9 +101,9 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                 newModeData.Type = TuningConfigDataType.Voltage;
                 newModeData.SafeguardFlags = default(TuningSafeguardFeatures);
                 range = new TuningValueRange();
-                range.BaseValue = Convert.ToUInt32((uint)0x80000000);
+                range.BaseValue = Convert.ToUInt32(0x80000000);
                 range.Increment = Convert.ToUInt32(1);
-                range.MaximumValue = Convert.ToUInt32((uint)0x80000002);
+                range.MaximumValue = Convert.ToUInt32(0x80000002);
                 range.Precision = Convert.ToUInt32(0);
                 newModeData.ValueRanges.Add(range);
             }
@@ -137,7 +137,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
             // RetrieveBasicConfig.
             mailboxValue |= (UInt64)(OVERCLOCKING_VOLTAGE_COMMAND_READ) << 32;
             mailboxValue |= (UInt64)mailboxCommand << 40;
-            mailboxValue |= (UInt64)0x8000000000000000;
+            mailboxValue |= 0x8000000000000000;
             m_overclockingMailboxManager.Write(mailboxValue);
             m_overclockingMailboxManager.Read(out mailboxValue);
             RetrieveValueRange(mailboxCommand, mode, ref valueRange);
@@ -242,7 +242,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                         NativeYccMethodWrapper.ReadMSR(MSR_POWER_LIMIT, out tempRegister);
                         // This mask clears bits 0 to 14 and 32 to 46. The same value is then
                         // written into both limit fields, leaving all other bits as read.
-                        tempRegister &= (UInt64)0xFFFF8000FFFF8000;
+                        tempRegister &= 0xFFFF8000FFFF8000;
 
                         // Get CPU Powe Limit value
                         tempValue = configData.CurrentValue;
@@ -492,7 +492,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                 // range is read as -300, not as a large unsigned number.
                 if ((int)pivRValue.BaseValue > (int)IndexValue)
                     IndexValue = 0;
-                pTunningConfigData.DefaultValue = (UInt32)0;
+                pTunningConfigData.DefaultValue = 0;
             }
             else
             {
@@ -864,7 +864,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
             // three are zero.
             for (int i = 8; i > 2; i -= 2)
             {
-                if (Convert.ToInt32((TempValue >> (8 * (i - 1))) & (UInt64)0xff) != 0)
+                if (Convert.ToInt32((TempValue >> (8 * (i - 1))) & 0xff) != 0)
                 {
                     BigCores = Convert.ToUInt32(i);
                     break;

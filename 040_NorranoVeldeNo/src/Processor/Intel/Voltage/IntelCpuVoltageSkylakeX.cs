@@ -260,7 +260,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
 
 						// Get current calibrate mailbox
 						value = (UInt64)mode << 20;
-						value |= (UInt64)(UInt64)OC_MAILBOX_COMMAND.OC_VOLTAGE_FREQUENCY_OVERRIDE_DEFINITION_READ << 32;
+						value |= (UInt64)OC_MAILBOX_COMMAND.OC_VOLTAGE_FREQUENCY_OVERRIDE_DEFINITION_READ << 32;
 						value |= (UInt64)command << 40;
 						value |= (UInt64)IntelMailboxCommand.INTEL_OVERCLOCK_MAILBOX_BUSY_MASK;
 						m_overclockingMailboxManager.Write(value);
@@ -523,7 +523,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
 								mailboxValue |= (UInt64)IntelMailboxCommand.INTEL_OVERCLOCK_MAILBOX_BUSY_MASK;
 								// The new 11-bit offset goes at bit 21. The current offset is read
 								// first so that its low bits can be carried over unchanged.
-								mailboxValue |= (UInt64)rawVoltageValue << 21;
+								mailboxValue |= rawVoltageValue << 21;
 
 								powerDeliveryAdaptiveOffset = 0;
 								value |= ((UInt64)OC_MAILBOX_COMMAND.OC_VOLTAGE_FREQUENCY_OVERRIDE_DEFINITION_READ << 32);
@@ -559,7 +559,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
 								mailboxValue |= ((UInt64)OC_MAILBOX_COMMAND.OC_VOLTAGE_FREQUENCY_OVERRIDE_DEFINITION_WRITE) << 32;
 								mailboxValue |= ((UInt64)command << 40);
 								mailboxValue |= (UInt64)IntelMailboxCommand.INTEL_OVERCLOCK_MAILBOX_BUSY_MASK;
-								mailboxValue |= (UInt64)powerDeliveryAdaptiveOffset << 8;
+								mailboxValue |= powerDeliveryAdaptiveOffset << 8;
 
 								value = 0;
 								value |= ((UInt64)OC_MAILBOX_COMMAND.OC_VOLTAGE_FREQUENCY_OVERRIDE_DEFINITION_READ << 32);

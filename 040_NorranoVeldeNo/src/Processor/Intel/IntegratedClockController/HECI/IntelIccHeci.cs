@@ -326,10 +326,10 @@ namespace Norrano.VeldeNo.Processor.Intel.IntegratedClockController.HECI
             try
             {
                 NativeYccMethodWrapper.ReadMSR(MSR_FLEX_RATIO, out newCurrentValue);
-                flexRatio = (ulong)0x0E0000;
+                flexRatio = 0x0E0000;
                 // Mask 0x0E0000 keeps bits 17 to 19; after shifting right by 17, a value of 7 (all
                 // three bits set) counts as a K part.
-                bIsKSKU = (((newCurrentValue & flexRatio) >> 17) == (ulong)0x7);
+                bIsKSKU = (((newCurrentValue & flexRatio) >> 17) == 0x7);
             }
             catch
             {
@@ -445,8 +445,8 @@ namespace Norrano.VeldeNo.Processor.Intel.IntegratedClockController.HECI
                 this.m_easySetupManager.GetBaseClock(out originalTuningData);
                 // A CurrentValue of 0 means nothing has been set yet, so the default value is used
                 // instead.
-                float dataValues = (float)((originalTuningData.CurrentValue > 0) ? originalTuningData.CurrentValue : originalTuningData.DefaultValue);
-                bclkVerification = (float)originalTuningData.ValueRanges[0].Precision;
+                float dataValues = (originalTuningData.CurrentValue > 0) ? originalTuningData.CurrentValue : originalTuningData.DefaultValue;
+                bclkVerification = originalTuningData.ValueRanges[0].Precision;
                 // The stored integer is divided by the first range's Precision, e.g. 10425 / 100 =
                 // 104.25 MHz when Precision is 100.
                 bclkValue = dataValues / bclkVerification;

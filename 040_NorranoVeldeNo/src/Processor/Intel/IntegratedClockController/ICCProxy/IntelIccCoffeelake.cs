@@ -281,7 +281,7 @@ namespace Norrano.VeldeNo.Processor.Intel.IntegratedClockController.ICCProxy
                     }
 
                     if (pIccCs.Frequency > 0)
-                        clockValueMHz = (float)pIccCs.Frequency / VAL_MEGA;
+                        clockValueMHz = pIccCs.Frequency / VAL_MEGA;
 
                     // The buffer takes a percentage of the current library frequency. Example: 103
                     // MHz target over 100 MHz current gives 103.
@@ -472,8 +472,8 @@ namespace Norrano.VeldeNo.Processor.Intel.IntegratedClockController.ICCProxy
 
                 // Falls back to the default when the current value is 0. Precision acts as a
                 // divisor. Example: 10000 / 100 = 100.
-                float rValue = (float)(ConfigData.CurrentValue > 0 ? ConfigData.CurrentValue : ConfigData.DefaultValue);
-                precise = (float)ConfigData.ValueRanges[0].Precision;
+                float rValue = ConfigData.CurrentValue > 0 ? ConfigData.CurrentValue : ConfigData.DefaultValue;
+                precise = ConfigData.ValueRanges[0].Precision;
                 value = rValue / precise;
 
                 clockValue = value;

@@ -689,8 +689,8 @@ namespace Norrano.VeldeNo.Processor.Intel.IntegratedClockController.ICCProxy
                 m_easySetupMgr.GetBaseClock(out oStruct);
 
                 // Get the default value of BCLK.
-                _fMidVal = (Single)(oStruct.CurrentValue > 0 ? oStruct.CurrentValue : oStruct.DefaultValue);
-                _fPrecision = (Single)oStruct.ValueRanges[0].Precision;
+                _fMidVal = oStruct.CurrentValue > 0 ? oStruct.CurrentValue : oStruct.DefaultValue;
+                _fPrecision = oStruct.ValueRanges[0].Precision;
                 // Example: a stored value of 10001 with a precision of 100 gives 100.01. Because
                 // of the +1 on write, the value read back sits 0.01 above the value requested.
                 _fRetVal = (Single)(_fMidVal / _fPrecision);

@@ -324,8 +324,8 @@ namespace Norrano.VeldeNo.Processor.Intel.IntegratedClockController.ICCProxy
                 m_easySetupMgr.GetBaseClock(out oStruct);
 
                 // Get the default value of BCLK.
-                _fMidVal = (Single)(oStruct.CurrentValue > 0 ? oStruct.CurrentValue : oStruct.DefaultValue);
-                _fPrecision = (Single)oStruct.ValueRanges[0].Precision;
+                _fMidVal = oStruct.CurrentValue > 0 ? oStruct.CurrentValue : oStruct.DefaultValue;
+                _fPrecision = oStruct.ValueRanges[0].Precision;
                 // Divides by the precision of the first range entry; if that entry is missing, the
                 // call throws and the caller treats the change as live.
                 _fRetVal = (Single)(_fMidVal / _fPrecision);

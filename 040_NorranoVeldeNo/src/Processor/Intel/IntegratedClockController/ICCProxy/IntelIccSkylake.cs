@@ -230,7 +230,7 @@ namespace Norrano.VeldeNo.Processor.Intel.IntegratedClockController.ICCProxy
                 // A zero frequency leaves fFrequency at 0, so the reported value is 0.
                 if (oIccclkSetting.Frequency > 0)
                 {
-                    m_Base_1 = (Single)(oIccclkSetting.Frequency);
+                    m_Base_1 = oIccclkSetting.Frequency;
                     fFrequency = m_Base_1 / VAL_MEGA;
                 }
 
@@ -351,7 +351,7 @@ namespace Norrano.VeldeNo.Processor.Intel.IntegratedClockController.ICCProxy
                     {
                         // Falls back to 100 MHz when the ICC reports zero, so the division below
                         // never divides by zero.
-                        m_BaseClockHz = (Single)(oIccclkSetting.Frequency) / VAL_MEGA;
+                        m_BaseClockHz = oIccclkSetting.Frequency / VAL_MEGA;
                     }
 
                     // Example: a 105 MHz target on a 100 MHz ICC clock gives a ratio of 105.
@@ -581,8 +581,8 @@ namespace Norrano.VeldeNo.Processor.Intel.IntegratedClockController.ICCProxy
                 m_easySetupMgr.GetBaseClock(out oStruct);
 
                 // Get the default value of BCLK.
-                _fMidVal = (Single)(oStruct.CurrentValue > 0 ? oStruct.CurrentValue : oStruct.DefaultValue);
-                _fPrecision = (Single)oStruct.ValueRanges[0].Precision;
+                _fMidVal = oStruct.CurrentValue > 0 ? oStruct.CurrentValue : oStruct.DefaultValue;
+                _fPrecision = oStruct.ValueRanges[0].Precision;
                 // Example: 10501 with a precision of 100 gives 105.01 MHz.
                 _fRetVal = (Single)(_fMidVal / _fPrecision);
 
