@@ -324,7 +324,7 @@ namespace Norrano.VeldeNo.Common.Profiles
                 }
 
                 //Update profile index.
-                uIndex = (UInt32)Convert.ToUInt32(profileIndex);
+                uIndex = Convert.ToUInt32(profileIndex);
                 m_registryKeyManager.WriteDwordValue(this.BaseKey, this.Subkey, STR_KEYNAME_OVERCLOCK_PROFILE_INDEX, uIndex);
 
                 //Update file name index.
