@@ -152,7 +152,7 @@ namespace Norrano.VeldeNo.EasyFunctions.Voltage
                                 // manager, not the ApplicationId. The list must therefore be read
                                 // again before every write.
                                 curValue.DeviceIndex = (UInt64)i;
-                                curValue.CurrentValue = (UInt64)pSavedTunningConfigData.CurrentValue;
+                                curValue.CurrentValue = pSavedTunningConfigData.CurrentValue;
                                 oCurrentValueList.Add(curValue);
                             }
                         }
@@ -178,7 +178,7 @@ namespace Norrano.VeldeNo.EasyFunctions.Voltage
         {
             try
             {
-                m_easyVoltageMgr.GetTitle((UInt64)applicationId, out pDeviceDescriptionTitle);
+                m_easyVoltageMgr.GetTitle(applicationId, out pDeviceDescriptionTitle);
             }
             catch
             {
