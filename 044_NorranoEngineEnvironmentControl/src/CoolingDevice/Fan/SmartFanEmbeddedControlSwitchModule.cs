@@ -187,7 +187,7 @@ namespace Norrano.Engine.EnvironmentControl.CoolingDevice.Fan
 						properties.Add("exclusiveAddressUse", "false");
 						properties.Add("name", strChannelName);
 
-						m_ipcClientChannel = new IpcChannel((IDictionary)properties, clientProvider, serverProvider);
+						m_ipcClientChannel = new IpcChannel(properties, clientProvider, serverProvider);
 
 						ChannelServices.RegisterChannel(m_ipcClientChannel, false);
 						if (RemotingConfiguration.IsWellKnownClientType(typeof(ISmartFanEmbeddedControlSwitch)) == null)

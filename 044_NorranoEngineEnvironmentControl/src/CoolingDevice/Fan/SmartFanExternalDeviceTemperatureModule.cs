@@ -172,7 +172,7 @@ namespace Norrano.Engine.EnvironmentControl.CoolingDevice.Fan
 						channelProps.Add("portName", sPortName);
 						channelProps.Add("exclusiveAddressUse", "false");
 						channelProps.Add("name", sChannelName);
-						m_ipcClientChannel = new IpcChannel((System.Collections.IDictionary)channelProps, pBinaryClientFormatterSinkProvider, pBinaryServerFormatterSinkProvider);
+						m_ipcClientChannel = new IpcChannel(channelProps, pBinaryClientFormatterSinkProvider, pBinaryServerFormatterSinkProvider);
 						ChannelServices.RegisterChannel(m_ipcClientChannel, false);
 
 						object objTest = RemotingConfiguration.IsWellKnownClientType(typeof(ISmartFanExternalDeviceTemperature));

@@ -203,7 +203,7 @@ namespace Norrano.Engine.EnvironmentControl.CoolingDevice.Fan
 
             internalVectorCount = sourceConfig.ExtraVectorConfigs.Count;
             destinationConfig.Mode = FanConfigMode.CustomMode;
-            destinationConfig.DeltaTemperature = (int)sourceConfig.FanConfig.DeltaTemperature;
+            destinationConfig.DeltaTemperature = sourceConfig.FanConfig.DeltaTemperature;
             // The curve is marked Custom with FanSpeed 0, because the points describe the fan's
             // behaviour.
             destinationConfig.FanSpeed = 0;
@@ -255,13 +255,13 @@ namespace Norrano.Engine.EnvironmentControl.CoolingDevice.Fan
 
             // fan start
             dpFanStart = new SmartFanDataPoint();
-            dpFanStart.X = (double)mainLineConfig.TemperatureLimitValueOfFanStart;
-            dpFanStart.Y = (double)mainLineConfig.StartPWM;
+            dpFanStart.X = mainLineConfig.TemperatureLimitValueOfFanStart;
+            dpFanStart.Y = mainLineConfig.StartPWM;
 
 
             // fan full
             dpFanFullSpeed = new SmartFanDataPoint();
-            dpFanFullSpeed.X = (double)mainLineConfig.TemperatureLimitValueOfFanFullSpeed;
+            dpFanFullSpeed.X = mainLineConfig.TemperatureLimitValueOfFanFullSpeed;
             // Full speed is always PWM 255, whatever the config holds.
             dpFanFullSpeed.Y = 255.0F;
         }
@@ -280,13 +280,13 @@ namespace Norrano.Engine.EnvironmentControl.CoolingDevice.Fan
                 currentSlope,
                 (Single)dpPrevious.X,
                 (Single)dpPrevious.Y,
-                (Single)currentEVC.StartLimit,
+                currentEVC.StartLimit,
                 out currenntPwm
                 );
 
             // create datapoint
             dpCurrent = new SmartFanDataPoint();
-            dpCurrent.X = (Single)currentEVC.StartLimit;
+            dpCurrent.X = currentEVC.StartLimit;
             dpCurrent.Y = currenntPwm;
         }
 
