@@ -22,13 +22,13 @@ namespace Norrano.EnvironmentControl.DataStructure
 
             TranslateUInt32ToInt32(value, ref destValue);
 
-            if (((decimal)destValue < decimal.MinValue)
-                || ((decimal)destValue > decimal.MaxValue))
+            if ((destValue < decimal.MinValue)
+                || (destValue > decimal.MaxValue))
             {
                 throw new OverflowException(string.Format("{0} is out of range of the decimal data type.", value));
             }
 
-            return (decimal)destValue;
+            return destValue;
         }
 
         /// <summary>
@@ -49,7 +49,7 @@ namespace Norrano.EnvironmentControl.DataStructure
                 throw new OverflowException(string.Format("{0} is out of range of the double data type.", value));
             }
 
-            return (double)destValue;
+            return destValue;
         }
 
         /// <summary>
@@ -149,7 +149,7 @@ namespace Norrano.EnvironmentControl.DataStructure
             // A float keeps 24 bits of mantissa, so 16777217 comes back as 16777216.
             TranslateUInt32ToInt32(value, ref destValue);
 
-            return (float)destValue;
+            return destValue;
         }
 
         /// <summary>
@@ -211,7 +211,7 @@ namespace Norrano.EnvironmentControl.DataStructure
         /// <returns>A value that is equivalent to value.</returns>
         public static ulong ToUInt64(uint value)
         {
-            return (ulong)value;
+            return value;
         }
 
         #endregion

@@ -186,12 +186,12 @@ namespace Norrano.EnvironmentControl.HardwareMonitor
                     // A group number above 0xFFFF, such as 0x00012345, takes the general register
                     // reader. A number from 1 to 0xFFFF, such as 0x1234, takes the GNXXXX variant.
                     // Zero selects neither.
-                    if (uGroupNumber > (ulong)0x0000FFFF)
+                    if (uGroupNumber > 0x0000FFFF)
                     {
                         this.m_hardwareMonitorManager = new HardwareMonitorHwRegister(bEnableMultiLanguage);
                         this.SourceType = sourceType;
                     }
-                    else if (uGroupNumber > (ulong)0x00000000 && uGroupNumber <= 0x0000FFFF)
+                    else if (uGroupNumber > 0x00000000 && uGroupNumber <= 0x0000FFFF)
                     {
                         this.m_hardwareMonitorManager = new HardwareMonitorHwRegisterGNXXXX(bEnableMultiLanguage);
                         this.SourceType = sourceType;

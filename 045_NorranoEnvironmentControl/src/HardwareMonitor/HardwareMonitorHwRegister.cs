@@ -66,7 +66,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor
         /// </summary>
         public override bool IsSubzeroTemperatureDeviceUUID(UInt16 targetDeviceUUID)
         {
-            return ((targetDeviceUUID >= (UInt16)0x210) && (targetDeviceUUID <= (UInt16)0x300));
+            return ((targetDeviceUUID >= 0x210) && (targetDeviceUUID <= 0x300));
         }
 
         /// <summary>
@@ -80,7 +80,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor
                 return false;
             }
 
-            return (targetValue > (float)200) || (targetValue < (float)-200);
+            return (targetValue > 200) || (targetValue < -200);
         }
 
         private void InitObjects(SmartGuardianFanControl oFanManager)

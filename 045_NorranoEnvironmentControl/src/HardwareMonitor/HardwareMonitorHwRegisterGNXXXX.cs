@@ -71,8 +71,8 @@ namespace Norrano.EnvironmentControl.HardwareMonitor
         {
             UInt16 nFirstUUID = 0;
             UInt16 nLastUUID = 0;
-            nFirstUUID = (UInt16)0x210;
-            nLastUUID = (UInt16)0x300;
+            nFirstUUID = 0x210;
+            nLastUUID = 0x300;
             return ((targetDeviceUUID >= nFirstUUID) && (targetDeviceUUID <= nLastUUID));
         }
 
@@ -427,16 +427,16 @@ namespace Norrano.EnvironmentControl.HardwareMonitor
             switch (healthNumber)
             {
                 case 0xE00D:
-                    result = (targetValue >= (float)-50); //NOTE : Subzero Temperature
+                    result = (targetValue >= -50); //NOTE : Subzero Temperature
                     break;
                 default:
                     if (IsSubzeroTemperatureDeviceUUID(targetDeviceUUID))
                     {
-                        if (targetValue > (float)200)
+                        if (targetValue > 200)
                         {
                             result = true;
                         }
-                        if (targetValue < (float)-200)
+                        if (targetValue < -200)
                         {
                             result = true;
                         }

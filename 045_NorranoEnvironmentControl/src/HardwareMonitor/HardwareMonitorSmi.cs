@@ -284,8 +284,8 @@ namespace Norrano.EnvironmentControl.HardwareMonitor
                     {
                         // A raw value or resolution of zero or less yields 0 instead of dividing.
                         // A genuine 0 reading therefore looks the same as an invalid one.
-                        float currentValue = (float)sensorData.CurrentValue;
-                        float resolution = (float)sensorData.Resolution;
+                        float currentValue = sensorData.CurrentValue;
+                        float resolution = sensorData.Resolution;
 
                         // 如果是 Temperature 則需扣掉 2550
                         if( deviceType == Norrano.ComputerSystemHardware.BIOS.EasyMethods.EASY_HEALTH_DEVICE_TYPE.Thermal

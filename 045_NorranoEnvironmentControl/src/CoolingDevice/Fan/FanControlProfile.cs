@@ -99,7 +99,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan
                     // and full-speed limits equal the first segment's full-speed temperature.
                     fanConfigS2.TemperatureLimitValueOfFanStart = fanConfig.TemperatureLimitValueOfFanFullSpeed;
                     fanConfigS2.TemperatureLimitValueOfFanFullSpeed = fanConfig.TemperatureLimitValueOfFanFullSpeed;
-                    fanConfigS2.Slope = (float)0;
+                    fanConfigS2.Slope = 0;
                     fanConfigS2.DeltaTemperature = fanConfig.DeltaTemperature;
                     fanConfigS2.TargetZoneBoundary = fanConfig.TargetZoneBoundary;
 

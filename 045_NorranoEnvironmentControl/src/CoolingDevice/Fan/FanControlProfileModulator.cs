@@ -12,25 +12,25 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan
     /// </summary>
     public class FanControlProfileModulator
     {
-        const int VAL_TEMPERATURE_ONE   = (int)0;
-        const int VAL_TEMPERATURE_TWO   = (int)20;
-        const int VAL_TEMPERATURE_THREE = (int)50;
-        const int VAL_TEMPERATURE_FOUR  = (int)60;
-        const int VAL_TEMPERATURE_FIVE  = (int)100;
+        const int VAL_TEMPERATURE_ONE   = 0;
+        const int VAL_TEMPERATURE_TWO   = 20;
+        const int VAL_TEMPERATURE_THREE = 50;
+        const int VAL_TEMPERATURE_FOUR  = 60;
+        const int VAL_TEMPERATURE_FIVE  = 100;
 
         /// <summary>
         /// Duty values here are percentages of full PWM, converted by CalculatePwm.
         /// </summary>
         const int VAL_DUTYPOWER_DEFAULT_START2 = 30;
         
-        const int VAL_DUTYPOWER_DEFAULT_STANDARD_START2 = (int)30;
-        const int VAL_DUTYPOWER_DEFAULT_STANDARD_START3 = (int)50;
+        const int VAL_DUTYPOWER_DEFAULT_STANDARD_START2 = 30;
+        const int VAL_DUTYPOWER_DEFAULT_STANDARD_START3 = 50;
 
-        const int VAL_DUTYPOWER_DEFAULT_SILENT_START2 = (int)30;
-        const int VAL_DUTYPOWER_DEFAULT_SILENT_START3 = (int)40;
+        const int VAL_DUTYPOWER_DEFAULT_SILENT_START2 = 30;
+        const int VAL_DUTYPOWER_DEFAULT_SILENT_START3 = 40;
         
-        const int VAL_DUTYPOWER_DEFAULT_TURBO_START2 = (int)100;
-        const int VAL_DUTYPOWER_DEFAULT_TURBO_START3 = (int)100;
+        const int VAL_DUTYPOWER_DEFAULT_TURBO_START2 = 100;
+        const int VAL_DUTYPOWER_DEFAULT_TURBO_START3 = 100;
 
         const int MAX_PWM = 255;
 
@@ -41,21 +41,21 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan
         public void GetStandardModeProfile(ref SmartGuardianFanConfig fanConfigS1, ref SmartGuardianFanConfig fanConfigS2)
         {
             //Slope one
-            fanConfigS1.TemperatureLimitValueOfFanOff = (int)VAL_TEMPERATURE_ONE;
-            fanConfigS1.TemperatureLimitValueOfFanStart = (int)VAL_TEMPERATURE_TWO;
-            fanConfigS1.TemperatureLimitValueOfFanFullSpeed = (int)VAL_TEMPERATURE_THREE;
+            fanConfigS1.TemperatureLimitValueOfFanOff = VAL_TEMPERATURE_ONE;
+            fanConfigS1.TemperatureLimitValueOfFanStart = VAL_TEMPERATURE_TWO;
+            fanConfigS1.TemperatureLimitValueOfFanFullSpeed = VAL_TEMPERATURE_THREE;
             fanConfigS1.StartPWM = CalculatePwm(VAL_DUTYPOWER_DEFAULT_STANDARD_START2);
-            fanConfigS1.DeltaTemperature = (int)3;
-            fanConfigS1.TargetZoneBoundary = (int)0;
+            fanConfigS1.DeltaTemperature = 3;
+            fanConfigS1.TargetZoneBoundary = 0;
             fanConfigS1.Slope = CalculateSlope(fanConfigS1.TemperatureLimitValueOfFanStart, fanConfigS1.StartPWM,
                                                fanConfigS1.TemperatureLimitValueOfFanFullSpeed, CalculatePwm(VAL_DUTYPOWER_DEFAULT_STANDARD_START3));
             //Slope two
-            fanConfigS2.TemperatureLimitValueOfFanOff = (int)VAL_TEMPERATURE_ONE;
-            fanConfigS2.TemperatureLimitValueOfFanStart = (int)VAL_TEMPERATURE_THREE;
-            fanConfigS2.TemperatureLimitValueOfFanFullSpeed = (int)VAL_TEMPERATURE_FOUR;
+            fanConfigS2.TemperatureLimitValueOfFanOff = VAL_TEMPERATURE_ONE;
+            fanConfigS2.TemperatureLimitValueOfFanStart = VAL_TEMPERATURE_THREE;
+            fanConfigS2.TemperatureLimitValueOfFanFullSpeed = VAL_TEMPERATURE_FOUR;
             fanConfigS2.StartPWM = CalculatePwm(VAL_DUTYPOWER_DEFAULT_STANDARD_START3);
-            fanConfigS2.DeltaTemperature = (int)3;
-            fanConfigS2.TargetZoneBoundary = (int)0;
+            fanConfigS2.DeltaTemperature = 3;
+            fanConfigS2.TargetZoneBoundary = 0;
             fanConfigS2.Slope = CalculateSlope(fanConfigS2.TemperatureLimitValueOfFanStart, fanConfigS2.StartPWM,
                                                fanConfigS2.TemperatureLimitValueOfFanFullSpeed, MAX_PWM);
         }
@@ -66,11 +66,11 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan
         /// </summary>
         public void GetStandardModeProfile(ref FanSpeedDataCollection fanSpeedDatas, ref SmartGuardianFanConfig fanConfigS1, ref SmartGuardianFanConfig fanConfigS2)
         {
-            int startTemp1 = (int)0;
-            int startTemp2 = (int)0;
+            int startTemp1 = 0;
+            int startTemp2 = 0;
 
-            int startPower1 = (int)0;
-            int startPower2 = (int)0;
+            int startPower1 = 0;
+            int startPower2 = 0;
 
             if (fanSpeedDatas.Count == 0)
             {
@@ -89,21 +89,21 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan
             }
 
             //Slope one
-            fanConfigS1.TemperatureLimitValueOfFanOff = (int)VAL_TEMPERATURE_ONE;
-            fanConfigS1.TemperatureLimitValueOfFanStart = (int)VAL_TEMPERATURE_TWO;
-            fanConfigS1.TemperatureLimitValueOfFanFullSpeed = (int)VAL_TEMPERATURE_THREE;
+            fanConfigS1.TemperatureLimitValueOfFanOff = VAL_TEMPERATURE_ONE;
+            fanConfigS1.TemperatureLimitValueOfFanStart = VAL_TEMPERATURE_TWO;
+            fanConfigS1.TemperatureLimitValueOfFanFullSpeed = VAL_TEMPERATURE_THREE;
             fanConfigS1.StartPWM = CalculatePwm(startPower1);
-            fanConfigS1.DeltaTemperature = (int)3;
-            fanConfigS1.TargetZoneBoundary = (int)0;
+            fanConfigS1.DeltaTemperature = 3;
+            fanConfigS1.TargetZoneBoundary = 0;
             fanConfigS1.Slope = CalculateSlope(fanConfigS1.TemperatureLimitValueOfFanStart, fanConfigS1.StartPWM,
                                                fanConfigS1.TemperatureLimitValueOfFanFullSpeed, CalculatePwm(startPower2));
             //Slope two
-            fanConfigS2.TemperatureLimitValueOfFanOff = (int)VAL_TEMPERATURE_ONE;
-            fanConfigS2.TemperatureLimitValueOfFanStart = (int)VAL_TEMPERATURE_THREE;
-            fanConfigS2.TemperatureLimitValueOfFanFullSpeed = (int)VAL_TEMPERATURE_FOUR;
+            fanConfigS2.TemperatureLimitValueOfFanOff = VAL_TEMPERATURE_ONE;
+            fanConfigS2.TemperatureLimitValueOfFanStart = VAL_TEMPERATURE_THREE;
+            fanConfigS2.TemperatureLimitValueOfFanFullSpeed = VAL_TEMPERATURE_FOUR;
             fanConfigS2.StartPWM = CalculatePwm(startPower2);
-            fanConfigS2.DeltaTemperature = (int)3;
-            fanConfigS2.TargetZoneBoundary = (int)0;
+            fanConfigS2.DeltaTemperature = 3;
+            fanConfigS2.TargetZoneBoundary = 0;
             fanConfigS2.Slope = CalculateSlope(fanConfigS2.TemperatureLimitValueOfFanStart, fanConfigS2.StartPWM,
                                                fanConfigS2.TemperatureLimitValueOfFanFullSpeed, MAX_PWM);
         }
@@ -115,21 +115,21 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan
         public void GetSilentModeProfile(ref SmartGuardianFanConfig fanConfigS1, ref SmartGuardianFanConfig fanConfigS2)
         {
             //Slope one
-            fanConfigS1.TemperatureLimitValueOfFanOff = (int)VAL_TEMPERATURE_ONE;
-            fanConfigS1.TemperatureLimitValueOfFanStart = (int)VAL_TEMPERATURE_TWO;
-            fanConfigS1.TemperatureLimitValueOfFanFullSpeed = (int)VAL_TEMPERATURE_THREE;
+            fanConfigS1.TemperatureLimitValueOfFanOff = VAL_TEMPERATURE_ONE;
+            fanConfigS1.TemperatureLimitValueOfFanStart = VAL_TEMPERATURE_TWO;
+            fanConfigS1.TemperatureLimitValueOfFanFullSpeed = VAL_TEMPERATURE_THREE;
             fanConfigS1.StartPWM = CalculatePwm(VAL_DUTYPOWER_DEFAULT_SILENT_START2);
-            fanConfigS1.DeltaTemperature = (int)3;
-            fanConfigS1.TargetZoneBoundary = (int) 0;
+            fanConfigS1.DeltaTemperature = 3;
+            fanConfigS1.TargetZoneBoundary = 0;
             fanConfigS1.Slope = CalculateSlope(fanConfigS1.TemperatureLimitValueOfFanStart, fanConfigS1.StartPWM,
                                                fanConfigS1.TemperatureLimitValueOfFanFullSpeed, CalculatePwm(VAL_DUTYPOWER_DEFAULT_SILENT_START3));
             //Slope two
-            fanConfigS2.TemperatureLimitValueOfFanOff = (int)VAL_TEMPERATURE_ONE;
-            fanConfigS2.TemperatureLimitValueOfFanStart = (int)VAL_TEMPERATURE_THREE;
-            fanConfigS2.TemperatureLimitValueOfFanFullSpeed = (int)VAL_TEMPERATURE_FOUR;
+            fanConfigS2.TemperatureLimitValueOfFanOff = VAL_TEMPERATURE_ONE;
+            fanConfigS2.TemperatureLimitValueOfFanStart = VAL_TEMPERATURE_THREE;
+            fanConfigS2.TemperatureLimitValueOfFanFullSpeed = VAL_TEMPERATURE_FOUR;
             fanConfigS2.StartPWM = CalculatePwm(VAL_DUTYPOWER_DEFAULT_SILENT_START3);
-            fanConfigS2.DeltaTemperature = (int)3;
-            fanConfigS2.TargetZoneBoundary = (int)0;
+            fanConfigS2.DeltaTemperature = 3;
+            fanConfigS2.TargetZoneBoundary = 0;
             fanConfigS2.Slope = CalculateSlope(fanConfigS2.TemperatureLimitValueOfFanStart, fanConfigS2.StartPWM,
                                                fanConfigS2.TemperatureLimitValueOfFanFullSpeed, MAX_PWM);
         }
@@ -140,11 +140,11 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan
         /// </summary>
         public void GetSilentModeProfile(ref FanSpeedDataCollection fanSpeedDatas, ref SmartGuardianFanConfig fanConfigS1, ref SmartGuardianFanConfig fanConfigS2)
         {
-            int startTemp1 = (int)0;
-            int startTemp2 = (int)0;
+            int startTemp1 = 0;
+            int startTemp2 = 0;
 
-            int startPower1 = (int)0;
-            int startPower2 = (int)0;
+            int startPower1 = 0;
+            int startPower2 = 0;
 
             if (fanSpeedDatas.Count == 0)
             {
@@ -161,21 +161,21 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan
             }
 
             //Slope one
-            fanConfigS1.TemperatureLimitValueOfFanOff = (int)VAL_TEMPERATURE_ONE;
-            fanConfigS1.TemperatureLimitValueOfFanStart = (int)VAL_TEMPERATURE_TWO;
-            fanConfigS1.TemperatureLimitValueOfFanFullSpeed = (int)VAL_TEMPERATURE_THREE;
+            fanConfigS1.TemperatureLimitValueOfFanOff = VAL_TEMPERATURE_ONE;
+            fanConfigS1.TemperatureLimitValueOfFanStart = VAL_TEMPERATURE_TWO;
+            fanConfigS1.TemperatureLimitValueOfFanFullSpeed = VAL_TEMPERATURE_THREE;
             fanConfigS1.StartPWM = CalculatePwm(startPower1);
-            fanConfigS1.DeltaTemperature = (int)3;
-            fanConfigS1.TargetZoneBoundary = (int)0;
+            fanConfigS1.DeltaTemperature = 3;
+            fanConfigS1.TargetZoneBoundary = 0;
             fanConfigS1.Slope = CalculateSlope(fanConfigS1.TemperatureLimitValueOfFanStart, fanConfigS1.StartPWM,
                                                fanConfigS1.TemperatureLimitValueOfFanFullSpeed, CalculatePwm(startPower2));
             //Slope two
-            fanConfigS2.TemperatureLimitValueOfFanOff = (int)VAL_TEMPERATURE_ONE;
-            fanConfigS2.TemperatureLimitValueOfFanStart = (int)VAL_TEMPERATURE_THREE;
-            fanConfigS2.TemperatureLimitValueOfFanFullSpeed = (int)VAL_TEMPERATURE_FOUR;
+            fanConfigS2.TemperatureLimitValueOfFanOff = VAL_TEMPERATURE_ONE;
+            fanConfigS2.TemperatureLimitValueOfFanStart = VAL_TEMPERATURE_THREE;
+            fanConfigS2.TemperatureLimitValueOfFanFullSpeed = VAL_TEMPERATURE_FOUR;
             fanConfigS2.StartPWM = CalculatePwm(startPower2);
-            fanConfigS2.DeltaTemperature = (int)3;
-            fanConfigS2.TargetZoneBoundary = (int)0;
+            fanConfigS2.DeltaTemperature = 3;
+            fanConfigS2.TargetZoneBoundary = 0;
             fanConfigS2.Slope = CalculateSlope(fanConfigS2.TemperatureLimitValueOfFanStart, fanConfigS2.StartPWM,
                                                fanConfigS2.TemperatureLimitValueOfFanFullSpeed, MAX_PWM);
         }
@@ -187,21 +187,21 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan
         public void GetTurboModeProfile(ref SmartGuardianFanConfig fanConfigS1, ref SmartGuardianFanConfig fanConfigS2)
         {
             //Slope one
-            fanConfigS1.TemperatureLimitValueOfFanOff = (int)VAL_TEMPERATURE_ONE;
-            fanConfigS1.TemperatureLimitValueOfFanStart = (int)VAL_TEMPERATURE_TWO;
-            fanConfigS1.TemperatureLimitValueOfFanFullSpeed = (int) VAL_TEMPERATURE_THREE;
+            fanConfigS1.TemperatureLimitValueOfFanOff = VAL_TEMPERATURE_ONE;
+            fanConfigS1.TemperatureLimitValueOfFanStart = VAL_TEMPERATURE_TWO;
+            fanConfigS1.TemperatureLimitValueOfFanFullSpeed = VAL_TEMPERATURE_THREE;
             fanConfigS1.StartPWM = CalculatePwm(VAL_DUTYPOWER_DEFAULT_TURBO_START2);
-            fanConfigS1.DeltaTemperature = (int)3;
-            fanConfigS1.TargetZoneBoundary = (int)0;
+            fanConfigS1.DeltaTemperature = 3;
+            fanConfigS1.TargetZoneBoundary = 0;
             fanConfigS1.Slope = CalculateSlope(fanConfigS1.TemperatureLimitValueOfFanStart, fanConfigS1.StartPWM,
                                                fanConfigS1.TemperatureLimitValueOfFanFullSpeed, CalculatePwm(VAL_DUTYPOWER_DEFAULT_TURBO_START3));
             //Slope two
-            fanConfigS2.TemperatureLimitValueOfFanOff = (int)VAL_TEMPERATURE_ONE;
-            fanConfigS2.TemperatureLimitValueOfFanStart = (int)VAL_TEMPERATURE_THREE;
-            fanConfigS2.TemperatureLimitValueOfFanFullSpeed = (int)VAL_TEMPERATURE_FOUR;
+            fanConfigS2.TemperatureLimitValueOfFanOff = VAL_TEMPERATURE_ONE;
+            fanConfigS2.TemperatureLimitValueOfFanStart = VAL_TEMPERATURE_THREE;
+            fanConfigS2.TemperatureLimitValueOfFanFullSpeed = VAL_TEMPERATURE_FOUR;
             fanConfigS2.StartPWM = CalculatePwm(VAL_DUTYPOWER_DEFAULT_TURBO_START3);
-            fanConfigS2.DeltaTemperature = (int)3;
-            fanConfigS2.TargetZoneBoundary = (int)0;
+            fanConfigS2.DeltaTemperature = 3;
+            fanConfigS2.TargetZoneBoundary = 0;
             fanConfigS2.Slope = CalculateSlope(fanConfigS2.TemperatureLimitValueOfFanStart, fanConfigS2.StartPWM,
                                                fanConfigS2.TemperatureLimitValueOfFanFullSpeed, MAX_PWM);
         }
@@ -212,10 +212,10 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan
         /// </summary>
         private float CalculateSlope(float x1, float y1, float x2, float y2)
         {
-            float slope_s = (float)0;
-            float value = (float)0;
+            float slope_s = 0;
+            float value = 0;
 
-            if (x1 == (float)0 && y1 == (float)0 && x2 == (float)0 && y2 == (float)0) { return value; }
+            if (x1 == 0 && y1 == 0 && x2 == 0 && y2 == 0) { return value; }
 
             slope_s = (y2 - y1) / (x2 - x1);
             value = (float)Math.Round(slope_s, 2, MidpointRounding.AwayFromZero);
@@ -229,22 +229,22 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan
         /// </summary>
         private byte CalculatePwm(int dutyPowerPercetage)
         {
-            double pwm_d = (double)0;
+            double pwm_d = 0;
 
-            double x1 = (double)0;
-            double y1 = (double)0;
-            double x2 = (double)0;
+            double x1 = 0;
+            double y1 = 0;
+            double x2 = 0;
 
             byte value = 0;
 
             if(dutyPowerPercetage == 0) { return value; }
 
-            x1 = (double)dutyPowerPercetage;
-            y1 = (double)MAX_PWM;
-            x2 = (double)100;
+            x1 = dutyPowerPercetage;
+            y1 = MAX_PWM;
+            x2 = 100;
             pwm_d = y1 / x2 * x1;
             // Percentages above 100 overflow the byte cast.
-            value = (byte)Math.Round(pwm_d, (int)0, MidpointRounding.AwayFromZero);
+            value = (byte)Math.Round(pwm_d, 0, MidpointRounding.AwayFromZero);
             return value;
         }
 
@@ -254,7 +254,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan
         /// </summary>
         private int RetrieveMin4DutyPowerPercetage(ref FanSpeedDataCollection fanSpeedDatas)
         {
-            int percetage = (int)0;
+            int percetage = 0;
 
             int fanSpeedDataCount = 0;
  
@@ -262,7 +262,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan
 
             float difference = 0;
 
-            percetage = (int)30;
+            percetage = 30;
             liberateIndex = 0;
 
             if(fanSpeedDatas.Count == 0) { return percetage; }
@@ -276,7 +276,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan
 
                 difference = (Fan1.RPM - Fan2.RPM);
 
-                if (difference < (float)100 && index >= 3)
+                if (difference < 100 && index >= 3)
                 {
                     liberateIndex = index - 1;
                     break;
@@ -295,7 +295,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan
 
         private int RetrieveMin4DutyPowerPercetageEx(ref FanSpeedDataCollection fanSpeedDatas)
         {
-            int percetage = (int)0;
+            int percetage = 0;
 
             FanSpeedData minFanSpeedData = null;
 

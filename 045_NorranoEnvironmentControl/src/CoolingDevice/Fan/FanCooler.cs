@@ -221,8 +221,8 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan {
                 return;
             }
 
-            maxDutyCycle = (float) MaxPwmValue / (float) 100;
-            dutyCyclePercentageFloat = (float) dutyCycle / maxDutyCycle;
+            maxDutyCycle = MaxPwmValue / (float) 100;
+            dutyCyclePercentageFloat = dutyCycle / maxDutyCycle;
 
             dutyCyclePercetage = (int) Math.Floor(dutyCyclePercentageFloat);
         }
@@ -241,8 +241,8 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan {
                 return;
             }
 
-            maxDutyCycle = (float) MaxPwmValue / (float) 100;
-            dutyCycleFloat = (float) dutyCyclePercetage * maxDutyCycle;
+            maxDutyCycle = MaxPwmValue / (float) 100;
+            dutyCycleFloat = dutyCyclePercetage * maxDutyCycle;
 
             dutyCycle = (int) Math.Floor(dutyCycleFloat);
         }
@@ -618,7 +618,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan {
                     pwm2 = 255;
                 }
                 smartGuardianFanConfig2.StartPWM = (byte) Math.Round(pwm2);
-                pwm3 = pwm2 + (float) EXTENDED_TEMPERATURE_SLOPE;
+                pwm3 = pwm2 + EXTENDED_TEMPERATURE_SLOPE;
                 if (pwm3 > 255) {
                     pwm3 = 255;
                 }
@@ -632,7 +632,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan {
                 smartGuardianFanConfig3.TemperatureLimitValueOfFanFullSpeed = (byte) sum;
                 smartGuardianFanConfig3.DeltaTemperature = originalFanConfig.DeltaTemperature;
                 smartGuardianFanConfig3.TargetZoneBoundary = originalFanConfig.TargetZoneBoundary;
-                pwm4 = pwm2 + (float) EXTENDED_TEMPERATURE_SLOPE;
+                pwm4 = pwm2 + EXTENDED_TEMPERATURE_SLOPE;
                 if (pwm4 > 255) {
                     pwm4 = 255;
                 }

@@ -78,7 +78,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan
 
         // The version is read through the multi-curve base type, so the manager object has to
         // derive from it.
-        nMainVersion = ((ITH2RamSmartFanMultiCurveBase)m_highAmperageFanHeaderManager).MainVersion;
+        nMainVersion = m_highAmperageFanHeaderManager.MainVersion;
         return nMainVersion;
       }
     }
@@ -105,7 +105,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan
           return nSubVersion;
         }
 
-        nSubVersion = ((ITH2RamSmartFanMultiCurveBase)m_highAmperageFanHeaderManager).SubVersion;
+        nSubVersion = m_highAmperageFanHeaderManager.SubVersion;
         return nSubVersion;
       }
     }

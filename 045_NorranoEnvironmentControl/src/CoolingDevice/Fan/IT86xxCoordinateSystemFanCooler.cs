@@ -181,13 +181,13 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan
       }
 
       pNewSmartGuardianFanConfig = new SmartGuardianFanConfig();
-      pNewSmartGuardianFanConfig.TemperatureLimitValueOfFanOff = (byte)0;
-      pNewSmartGuardianFanConfig.TemperatureLimitValueOfFanStart = (byte)20;
-      pNewSmartGuardianFanConfig.TemperatureLimitValueOfFanFullSpeed = (byte)90;
+      pNewSmartGuardianFanConfig.TemperatureLimitValueOfFanOff = 0;
+      pNewSmartGuardianFanConfig.TemperatureLimitValueOfFanStart = 20;
+      pNewSmartGuardianFanConfig.TemperatureLimitValueOfFanFullSpeed = 90;
       pNewSmartGuardianFanConfig.StartPWM = System.Convert.ToByte(nCurrent);
       pNewSmartGuardianFanConfig.Slope = zSlope;
-      pNewSmartGuardianFanConfig.DeltaTemperature = (byte)1;
-      pNewSmartGuardianFanConfig.TargetZoneBoundary = (byte)0;
+      pNewSmartGuardianFanConfig.DeltaTemperature = 1;
+      pNewSmartGuardianFanConfig.TargetZoneBoundary = 0;
     }
   }
 }

@@ -290,7 +290,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan
 #pragma warning restore CS3002 // Return type is not CLS-compliant
 		{
 			// Left as zero when no controller exists.
-			pCurrentMode = ((FanSpeedControlModes)0);
+			pCurrentMode = 0;
 
 			if (m_it86xxfanManager != null)
 			{
@@ -568,7 +568,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan
 			String strProductKeyPath = String.Empty;
 			String strBaseRegistryFolder = String.Empty;
 
-			ProcessorVendors enProcessorVendor = ((ProcessorVendors)0);
+			ProcessorVendors enProcessorVendor = 0;
 			UInt32 dwProcessorSignature = 0;
 
 			if (this.m_registryKeyManager == null)
@@ -684,7 +684,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan
 		{
 			UInt32 motherboardGroupNumber = 0;
 			UInt32 healthNumber = 0;
-			IntelMbIdentification.MotherboardHealthIdentification reverseArrangement = ((IntelMbIdentification.MotherboardHealthIdentification)0);
+			IntelMbIdentification.MotherboardHealthIdentification reverseArrangement = 0;
 			IntelMbIdentifier.MotherboardHealthIdentifier recvIdentifier = null;
 
 			try
@@ -721,7 +721,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan
 
 					if (!recvIdentifier.IsSupport(healthNumber))
 					{
-						reverseArrangement = (IntelMbIdentification.MotherboardHealthIdentification)0;
+						reverseArrangement = 0;
 					}
 					else
 					{
@@ -769,7 +769,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan
 		{
 			UInt32 motherboardGroupNumber = 0;
 			UInt32 healthNumber = 0;
-			AmdMbIdentification.AmdMotherboardHealthIdentification reverseArrangement = ((AmdMbIdentification.AmdMotherboardHealthIdentification)0);
+			AmdMbIdentification.AmdMotherboardHealthIdentification reverseArrangement = 0;
 
 			if (targetGroupNumber > 0)
 			{
@@ -795,7 +795,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan
 
 				if (!m_mbHealthIdentifier.IsSupport(healthNumber))
 				{
-					reverseArrangement = (AmdMbIdentification.AmdMotherboardHealthIdentification)0;
+					reverseArrangement = 0;
 				}
 				else
 				{
@@ -822,7 +822,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan
 		private void InitIntelObjects4UInt64(UInt64 targetGroupNumber)
 		{
 			UInt64 motherboardGroupNumber = 0;
-			IntelMbIdentification.MotherboardGroupIdentification healthNumber = (IntelMbIdentification.MotherboardGroupIdentification)0;
+			IntelMbIdentification.MotherboardGroupIdentification healthNumber = 0;
 			IntelMbIdentifier.MotherboardGroupIdentifier recvIdentifier = null;
 
 			if (targetGroupNumber > 0)
@@ -869,7 +869,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan
 		private void InitAmdObjects4UInt64(UInt64 targetGroupNumber)
 		{
 			UInt64 motherboardGroupNumber = 0;
-			AmdMbIdentification.AmdMotherboardGroupIdentification healthNumber = (AmdMbIdentification.AmdMotherboardGroupIdentification)0;
+			AmdMbIdentification.AmdMotherboardGroupIdentification healthNumber = 0;
 			AmdMbIdentifier.AmdMotherboardGroupIdentifier recvIdentifier = null;
 
 			if (targetGroupNumber > 0)

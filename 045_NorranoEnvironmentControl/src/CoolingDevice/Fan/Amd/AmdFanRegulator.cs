@@ -242,7 +242,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd
             {
                 // The CPU fan speed is always reported as 0 here. Use GetFanSpeed with the mapped
                 // index for real readings.
-                fanSpeed = (float)0x00;
+                fanSpeed = 0x00;
             }
             catch (Exception ex)
             {
@@ -256,7 +256,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd
 
             try
             {
-                fanSpeed = (float)0x00;
+                fanSpeed = 0x00;
                 List<float> fanData = new List<float>();
                 m_iteMgr.Update();
                 m_iteMgr.GetFanHardwareMonitorDatas(ref fanData);
@@ -318,7 +318,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd
                 // pwmPercentage over 100 makes the slope negative.
                 slopeValueOfFan = (m_iteMgr.MaxPwmValue - startPWM) / (tempValueOfFanFullSpeed - tempValueOfFanStart);
 
-                pConfig.TemperatureLimitValueOfFanOff = (Byte)0;
+                pConfig.TemperatureLimitValueOfFanOff = 0;
                 pConfig.TemperatureLimitValueOfFanStart = (Byte)tempValueOfFanStart;
                 pConfig.TemperatureLimitValueOfFanFullSpeed = (Byte)tempValueOfFanFullSpeed;
                 // The value is floored before the cast to byte. A percentage that pushes startPWM
@@ -364,7 +364,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd
                 tempValueOfFanFullSpeed = 71.0f;
                 slopeValueOfFan = (m_iteMgr.MaxPwmValue - startPWM) / (tempValueOfFanFullSpeed - tempValueOfFanStart);
 
-                pConfig.TemperatureLimitValueOfFanOff = (Byte)0;
+                pConfig.TemperatureLimitValueOfFanOff = 0;
                 pConfig.TemperatureLimitValueOfFanStart = (Byte)tempValueOfFanStart;
                 pConfig.TemperatureLimitValueOfFanFullSpeed = (Byte)tempValueOfFanFullSpeed;
                 pConfig.StartPWM = (Byte)System.Math.Floor(startPWM);
@@ -392,7 +392,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd
 
         public override void GetTemperature(int temperatureIndex, out float targetTemperature)
         {
-            targetTemperature = (float)0x00;
+            targetTemperature = 0x00;
 
             if (IsSupported == false) throw new NotSupportedException();
             // The bound comes from the chip's temperature count, not from TemperatureInputCount,

@@ -230,14 +230,14 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd
         /// </summary>
         private void InitObjects(string productName)
         {
-            UInt32 hn = (UInt32)0;
-            UInt32 tmp_hn = (UInt32)0;
+            UInt32 hn = 0;
+            UInt32 tmp_hn = 0;
 
             this.FanCount = 0;
             this.FanControlCount = 0;
             this.TemperatureInputCount = 0;
             this.HealthNumber = 0;
-            this.HealthID = (AmdMotherboardHealthIdentification)0;
+            this.HealthID = 0;
             this.ProductName = productName;
 
             try
@@ -260,10 +260,10 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd
                 // check; only a supported number is kept, otherwise both health fields stay zero.
                 tmp_hn = MotherboardHealthIdentifierMask.ToHealthNumber(hn);
 
-                if (!m_mbHealthIdentifier.IsSupport((UInt32)tmp_hn))
+                if (!m_mbHealthIdentifier.IsSupport(tmp_hn))
                 {
                     this.HealthNumber = 0;
-                    this.HealthID = (AmdMotherboardHealthIdentification)0;
+                    this.HealthID = 0;
                 }
                 else
                 {
@@ -397,9 +397,9 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd
                         Boolean fan2_enable = false;
                         Boolean fan3_enable = false;
                         m_iteMgr.GetFanTachometerEnableStatus(out fan1_enable, out fan2_enable, out fan3_enable);
-                        FanControlOutputModeSelection fan_output_sel_1 = (FanControlOutputModeSelection)0;
-                        FanControlOutputModeSelection fan_output_sel_2 = (FanControlOutputModeSelection)0;
-                        FanControlOutputModeSelection fan_output_sel_3 = (FanControlOutputModeSelection)0;
+                        FanControlOutputModeSelection fan_output_sel_1 = 0;
+                        FanControlOutputModeSelection fan_output_sel_2 = 0;
+                        FanControlOutputModeSelection fan_output_sel_3 = 0;
                         m_iteMgr.GetFanControlOutputModeSelection(out fan_output_sel_1, out fan_output_sel_2, out fan_output_sel_3);
                         if (fan1_enable == true)
                         {

@@ -606,7 +606,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd
 
             // The chip's own sensor count bounds the index. The returned list is then checked
             // again, because it may hold fewer values.
-            if (temperatureIndex >= (int)this.m_iteMgr.TemperatureCount)
+            if (temperatureIndex >= m_iteMgr.TemperatureCount)
             {
                 return;
             }

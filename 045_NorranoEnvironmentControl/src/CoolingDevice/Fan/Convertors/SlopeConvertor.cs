@@ -58,7 +58,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Convertors
             // the top of the duty range.
             if (y2 > 0xFF)
             {
-                y2 = (float)0xFF;
+                y2 = 0xFF;
             }
 
             pX2 = (y2 - y1) / slope + x1;

@@ -555,7 +555,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel
                 // rest of the curve is ignored there.
                 if (this.H2RamFlag && fanControlIndex >= this.m_virtual2PhysicalFanControlTable.Count)
                 {
-                    this.m_iteH2RamManager.SetCalibrationPwm((int)smartGuardianFanConfig.StartPWM);
+                    this.m_iteH2RamManager.SetCalibrationPwm(smartGuardianFanConfig.StartPWM);
                 }
                 else
                 {
@@ -622,7 +622,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel
                 smartGuardianFanConfig.StartPWM = (byte)System.Math.Floor(valPwmCustom);
                 // Slope is stored only as a flag: 0 when the request equals MaxPwmValue (100
                 // percent), otherwise 1. Example: 100 percent gives deltaSlope 0, so Slope is 0.
-                smartGuardianFanConfig.Slope = (float)((deltaSlope != 0) ? 1 : 0);
+                smartGuardianFanConfig.Slope = (deltaSlope != 0) ? 1 : 0;
                 smartGuardianFanConfig.DeltaTemperature = 3;
                 smartGuardianFanConfig.TargetZoneBoundary = 0;
 
@@ -631,7 +631,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel
                     Index = fanControlIndex - this.m_virtual2PhysicalFanControlTable.Count;
 
                     // The second controller takes just the PWM value for a fixed speed.
-                    this.m_iteH2RamManager.SetFanSmartGuardianConfig(Index, (int)smartGuardianFanConfig.StartPWM);
+                    this.m_iteH2RamManager.SetFanSmartGuardianConfig(Index, smartGuardianFanConfig.StartPWM);
                 }
                 else
                 {

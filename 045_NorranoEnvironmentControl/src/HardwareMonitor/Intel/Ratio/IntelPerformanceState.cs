@@ -55,7 +55,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Ratio
             nChannel = nResult & 0xFFFF00000000UL;
             if (nChannel > 0)
             {
-                fResult = (Single)(nChannel >> 32);
+                fResult = nChannel >> 32;
                 pCurrentVoltage = fResult / 8192.0f;
             }
         }

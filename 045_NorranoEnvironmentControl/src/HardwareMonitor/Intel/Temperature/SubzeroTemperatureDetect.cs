@@ -188,8 +188,8 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Temperature
                 m_subzeroReader.Read(out CPUTemperature, out SystemTemperature);
 
                 // Order is fixed: CPU temperature first, then system temperature.
-                pTemperatureDatas.Add((float)CPUTemperature);
-                pTemperatureDatas.Add((float)SystemTemperature);
+                pTemperatureDatas.Add(CPUTemperature);
+                pTemperatureDatas.Add(SystemTemperature);
             }
             catch
             {

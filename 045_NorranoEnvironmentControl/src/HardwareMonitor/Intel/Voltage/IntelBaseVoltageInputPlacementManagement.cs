@@ -163,7 +163,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage
             if (sourceValues.Count <= 0)
                 return hr;
 
-            start = (int)sourceValues.Count;
+            start = sourceValues.Count;
 
             try
             {

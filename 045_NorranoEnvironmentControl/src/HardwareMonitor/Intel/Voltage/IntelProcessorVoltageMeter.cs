@@ -17,7 +17,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage
             pProcessorVCoreValue   = 0.0f;
 
             NativeYccMethodWrapper.ReadMSR(MSR_IA32_PERF_STS, out outValue);
-            currentVBlazeInternal = (float)((uint)(outValue >> 32));
+            currentVBlazeInternal = (uint)(outValue >> 32);
             // The upper half is a fixed-point value with 13 fractional bits, e.g. 9830 / 8192 =
             // 1.2 V; zero leaves the result at 0.
             if (currentVBlazeInternal > 0) pProcessorVCoreValue = currentVBlazeInternal / 8192;

@@ -743,7 +743,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage
                 NativeYccMethodWrapper.ReadMSR(MSR_IA32_PERF_STS, out value);
 
                 // The shift drops the low 32 bits, and the mask keeps the 16-bit voltage field.
-                voltageRaw = (Single)((value >> 32) & 0xFFFF);
+                voltageRaw = (value >> 32) & 0xFFFF;
                 pCoreVoltage = (Single)(voltageRaw / factor);
             }
             catch (Exception oex)

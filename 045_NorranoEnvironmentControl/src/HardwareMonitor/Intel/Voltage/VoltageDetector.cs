@@ -55,7 +55,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage
         /// <summary>
         /// Default Constructor
         /// </summary>
-        public VoltageDetector() : this(MotherboardHealthIdentification.Reserved, (IT8XXXFinder)null)
+        public VoltageDetector() : this(MotherboardHealthIdentification.Reserved, null)
         {
         }
 
@@ -63,7 +63,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage
         /// Constructor
         /// </summary>
         /// <param name="healthid"></param>
-        public VoltageDetector(MotherboardHealthIdentification healthid) : this(healthid, (IT8XXXFinder)null)
+        public VoltageDetector(MotherboardHealthIdentification healthid) : this(healthid, null)
         {
         }
 

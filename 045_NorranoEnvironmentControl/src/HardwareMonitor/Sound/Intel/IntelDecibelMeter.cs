@@ -285,7 +285,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Sound.Intel
                     voltageDatas[3],
                     out levelValue
                     );
-                pSoundDatas.Add((float)levelValue);
+                pSoundDatas.Add(levelValue);
             }//end if
             #endregion
 

@@ -206,7 +206,7 @@ namespace Norrano.EnvironmentControl.Mainboard.GroupNumber.Amd
         /// </summary>
         private void RetrieveGroupNumber(string motherboardModel, out AmdMotherboardHealthIdentification pGroupNumber)
         {
-            pGroupNumber = (AmdMotherboardHealthIdentification)0;
+            pGroupNumber = 0;
         }
 
         private bool CheckSupport(AmdMotherboardHealthIdentification healthid)

@@ -74,7 +74,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX
         /// </summary>
         public AmdFanIT86xxRegulator(AmdMotherboardGroupIdentification healthid, IT8XXXFinder oIT87XXFinder)
         {
-            AmdMotherboardGroupIdentification tmpHealthNumber = (AmdMotherboardGroupIdentification)0L;
+            AmdMotherboardGroupIdentification tmpHealthNumber = 0L;
 
             FanControlCount = 0;
             FanTachometerInputCount = 0;
@@ -86,9 +86,9 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX
 
             H2RamFlag = false;
 
-            HealthNumber = (AmdMotherboardGroupIdentification)0L;
+            HealthNumber = 0L;
 
-            if (healthid == (AmdMotherboardGroupIdentification)0)
+            if (healthid == 0)
             {
                 if (m_mbHealthIdentifier == null)
                 {

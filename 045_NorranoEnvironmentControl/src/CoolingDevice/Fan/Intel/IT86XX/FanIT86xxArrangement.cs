@@ -27,7 +27,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
             // The starting value of 0 also matters to CreateInstance. An instance whose ID was
             // rejected never matches a nonzero request, so asking again with an unknown ID
             // rebuilds the instance each time.
-            this.HealthNumber = (MotherboardGroupIdentification)0;
+            this.HealthNumber = 0;
             FanVersion = IT8xxxFanVersion.Unknown;
 
             // check fan version by healthnumber

@@ -421,7 +421,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
                         {
                             if (pwmPercentage < info.HighAmpFanHeaderInfo.MinimumDutyCyclePercentage)
                             {
-                                pwm = SmartFanDutyCycleConverter.ToPwm(255.0f, (float)info.HighAmpFanHeaderInfo.MinimumDutyCyclePercentage);
+                                pwm = SmartFanDutyCycleConverter.ToPwm(255.0f, info.HighAmpFanHeaderInfo.MinimumDutyCyclePercentage);
                             }
                         }
 
@@ -1700,7 +1700,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
                 // header's current curve.
                 this.RetrieveRPMFixedModeProfile(Convert.ToInt32(pwm), out config);
 
-                onSting = ((IT8XXXBase)manager).SetFanSmartGuardianConfig(info.Index, config);
+                onSting = manager.SetFanSmartGuardianConfig(info.Index, config);
             }
             catch
             {

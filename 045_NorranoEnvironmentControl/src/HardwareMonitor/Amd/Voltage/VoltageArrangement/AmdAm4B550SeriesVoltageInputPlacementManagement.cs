@@ -421,12 +421,12 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Amd.Voltage.VoltageArrangem
                                 continue;
 
                             default:
-                                fNewValue = (float)0;
-                                fNewResult = (float)0;
+                                fNewValue = 0;
+                                fNewResult = 0;
                                 sourceValue = sourceValues[idx];
                                 // A reading of zero or below is stored as 0 rather than dropped,
                                 // so every other index still keeps its place in the output.
-                                if (sourceValue > (float)0)
+                                if (sourceValue > 0)
                                 {
                                     if (idx == 5)
                                     {

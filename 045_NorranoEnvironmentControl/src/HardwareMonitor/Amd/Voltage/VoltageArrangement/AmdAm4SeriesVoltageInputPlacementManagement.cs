@@ -378,12 +378,12 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Amd.Voltage.VoltageArrangem
                                     continue;
 
                                 default:
-                                    fNewValue = (float)0;
-                                    fNewResult = (float)0;
+                                    fNewValue = 0;
+                                    fNewResult = 0;
                                     sourceValue = sourceValues[idx];
                                     // A non-positive reading becomes 0 but still takes its place
                                     // in the output, so positions do not shift.
-                                    if (sourceValue > (float)0)
+                                    if (sourceValue > 0)
                                     {
                                         if (idx == 5)
                                         {

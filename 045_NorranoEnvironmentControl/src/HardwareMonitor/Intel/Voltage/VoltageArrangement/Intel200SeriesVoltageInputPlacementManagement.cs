@@ -402,7 +402,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
                 // The description depends on the code name and socket as well as the group, so the
                 // voltage input count can vary by processor on the same board group.
                 MotherboardGroupParser.GetDescription(base.GroupNumber, codeName, socketType, out description);
-                base.VoltageInputCount = ((MotherboardGroupIdentificationBasicDescription)description).VoltageInputCount;
+                base.VoltageInputCount = description.VoltageInputCount;
                 base.IsSecondSuperIOExist = this.CheckSupportStatus4SecondController(base.HealthNumber);
                 // One scratch list serves to count both chips. It is cleared between the two fills
                 // so that SecondSuperIOVoltageInputCount counts only the second chip's entries, 4

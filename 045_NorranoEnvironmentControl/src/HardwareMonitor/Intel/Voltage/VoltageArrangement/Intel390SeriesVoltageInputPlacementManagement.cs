@@ -67,7 +67,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
 
             // The cast assumes GetDescription returned a description of the basic-description
             // type. A null result would fail here.
-            VoltageInputCount = ((Common.Mainboard.GroupNumber.MotherboardGroupIdentificationBasicDescription)(itemDescription)).VoltageInputCount;
+            VoltageInputCount = itemDescription.VoltageInputCount;
 
             // For second Super IO measurement. 
             IsSecondSuperIOExist = CheckSupportStatus4SecondController(HealthNumber);

@@ -156,7 +156,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
                 return;
             }
 
-            healthNumber = (MotherboardGroupIdentification)this.HealthNumber;
+            healthNumber = HealthNumber;
             switch (healthNumber)
             {
                 // These boards carry both chips. Entries for the first chip come first and those

@@ -66,7 +66,7 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
 
             // The description returned for these boards must be a basic description, or this cast
             // throws and construction fails.
-            this.VoltageInputCount = ((MotherboardGroupIdentificationBasicDescription)description).VoltageInputCount;
+            this.VoltageInputCount = description.VoltageInputCount;
             this.IsSecondSuperIOExist = this.CheckSupportStatus4SecondController(healthNumber);
 
             voltagePlacements = new List<VoltageInputPlacement>();

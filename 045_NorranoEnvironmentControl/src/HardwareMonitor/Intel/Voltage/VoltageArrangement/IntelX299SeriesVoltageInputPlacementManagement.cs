@@ -392,25 +392,25 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
             // Skylake-X boards label input 0 as the VRIN rail and add input 6, so the first chip
             // has 7 entries on that processor and 6 otherwise.
             if (bSkylakeX)
-                pVoltageInputPlacements.Add(new VoltageInputPlacement() { Index = (Byte)0, Title = "CPU VRIN", ChipModel = ChipModels.IT8686E });
+                pVoltageInputPlacements.Add(new VoltageInputPlacement() { Index = 0, Title = "CPU VRIN", ChipModel = ChipModels.IT8686E });
             else
-                pVoltageInputPlacements.Add(new VoltageInputPlacement() { Index = (Byte)0, Title = "CPU Vcore", ChipModel = ChipModels.IT8686E });
+                pVoltageInputPlacements.Add(new VoltageInputPlacement() { Index = 0, Title = "CPU Vcore", ChipModel = ChipModels.IT8686E });
 
-            pVoltageInputPlacements.Add(new VoltageInputPlacement() { Index = (Byte)1, Title = "+3.3V", ChipModel = ChipModels.IT8686E });
-            pVoltageInputPlacements.Add(new VoltageInputPlacement() { Index = (Byte)2, Title = "+12V", ChipModel = ChipModels.IT8686E });
-            pVoltageInputPlacements.Add(new VoltageInputPlacement() { Index = (Byte)3, Title = "+5V", ChipModel = ChipModels.IT8686E });
+            pVoltageInputPlacements.Add(new VoltageInputPlacement() { Index = 1, Title = "+3.3V", ChipModel = ChipModels.IT8686E });
+            pVoltageInputPlacements.Add(new VoltageInputPlacement() { Index = 2, Title = "+12V", ChipModel = ChipModels.IT8686E });
+            pVoltageInputPlacements.Add(new VoltageInputPlacement() { Index = 3, Title = "+5V", ChipModel = ChipModels.IT8686E });
 
             // The DRAM label on input 4 changes with the processor; on Skylake-X channels A/B move
             // to input 6.
             if (bSkylakeX)
-                pVoltageInputPlacements.Add(new VoltageInputPlacement() { Index = (Byte)4, Title = "DRAM CH(C/D)", ChipModel = ChipModels.IT8686E });
+                pVoltageInputPlacements.Add(new VoltageInputPlacement() { Index = 4, Title = "DRAM CH(C/D)", ChipModel = ChipModels.IT8686E });
             else
-                pVoltageInputPlacements.Add(new VoltageInputPlacement() { Index = (Byte)4, Title = "DRAM CH(A/B)", ChipModel = ChipModels.IT8686E });
+                pVoltageInputPlacements.Add(new VoltageInputPlacement() { Index = 4, Title = "DRAM CH(A/B)", ChipModel = ChipModels.IT8686E });
 
-            pVoltageInputPlacements.Add(new VoltageInputPlacement() { Index = (Byte)5, Title = "CPU VCCSA", ChipModel = ChipModels.IT8686E });
+            pVoltageInputPlacements.Add(new VoltageInputPlacement() { Index = 5, Title = "CPU VCCSA", ChipModel = ChipModels.IT8686E });
 
             if (bSkylakeX)
-                pVoltageInputPlacements.Add(new VoltageInputPlacement() { Index = (Byte)6, Title = "DRAM CH(A/B)", ChipModel = ChipModels.IT8686E });
+                pVoltageInputPlacements.Add(new VoltageInputPlacement() { Index = 6, Title = "DRAM CH(A/B)", ChipModel = ChipModels.IT8686E });
         }
 
         /// <summary>
@@ -422,13 +422,13 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
             // Inputs 1 and 5 exist only on Skylake-X; the conversion for the second chip skips the
             // same indices on Kaby Lake-X.
             if (bSkylakeX)
-                pVoltageInputPlacements.Add(new VoltageInputPlacement() { Index = (Byte)1, Title = "Internal CPU Vcore", ChipModel = ChipModels.IT879XE });
+                pVoltageInputPlacements.Add(new VoltageInputPlacement() { Index = 1, Title = "Internal CPU Vcore", ChipModel = ChipModels.IT879XE });
 
-            pVoltageInputPlacements.Add(new VoltageInputPlacement() { Index = (Byte)2, Title = "PCH Core", ChipModel = ChipModels.IT879XE });
-            pVoltageInputPlacements.Add(new VoltageInputPlacement() { Index = (Byte)4, Title = "CPU VCCIO", ChipModel = ChipModels.IT879XE });
+            pVoltageInputPlacements.Add(new VoltageInputPlacement() { Index = 2, Title = "PCH Core", ChipModel = ChipModels.IT879XE });
+            pVoltageInputPlacements.Add(new VoltageInputPlacement() { Index = 4, Title = "CPU VCCIO", ChipModel = ChipModels.IT879XE });
 
             if (bSkylakeX)
-                pVoltageInputPlacements.Add(new VoltageInputPlacement() { Index = (Byte)5, Title = "CPU MESH", ChipModel = ChipModels.IT879XE });
+                pVoltageInputPlacements.Add(new VoltageInputPlacement() { Index = 5, Title = "CPU MESH", ChipModel = ChipModels.IT879XE });
         }
 
         /// <summary>
@@ -438,12 +438,12 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
         private void InitVoltageInput4IT8686MGID20xxxx09(ref List<VoltageInputPlacement> pVoltageInputPlacements)
         {
             // Input 4 is left out of this layout, so the six entries use indices 0 to 3, 5 and 6.
-            pVoltageInputPlacements.Add(new VoltageInputPlacement() { Index = (Byte)0, Title = "CPU Vcore", ChipModel = ChipModels.IT8686E });
-            pVoltageInputPlacements.Add(new VoltageInputPlacement() { Index = (Byte)1, Title = "+3.3V", ChipModel = ChipModels.IT8686E });
-            pVoltageInputPlacements.Add(new VoltageInputPlacement() { Index = (Byte)2, Title = "+12V", ChipModel = ChipModels.IT8686E });
-            pVoltageInputPlacements.Add(new VoltageInputPlacement() { Index = (Byte)3, Title = "+5V", ChipModel = ChipModels.IT8686E });
-            pVoltageInputPlacements.Add(new VoltageInputPlacement() { Index = (Byte)5, Title = "CPU VCCSA", ChipModel = ChipModels.IT8686E });
-            pVoltageInputPlacements.Add(new VoltageInputPlacement() { Index = (Byte)6, Title = "DRAM CH(A/B)", ChipModel = ChipModels.IT8686E });
+            pVoltageInputPlacements.Add(new VoltageInputPlacement() { Index = 0, Title = "CPU Vcore", ChipModel = ChipModels.IT8686E });
+            pVoltageInputPlacements.Add(new VoltageInputPlacement() { Index = 1, Title = "+3.3V", ChipModel = ChipModels.IT8686E });
+            pVoltageInputPlacements.Add(new VoltageInputPlacement() { Index = 2, Title = "+12V", ChipModel = ChipModels.IT8686E });
+            pVoltageInputPlacements.Add(new VoltageInputPlacement() { Index = 3, Title = "+5V", ChipModel = ChipModels.IT8686E });
+            pVoltageInputPlacements.Add(new VoltageInputPlacement() { Index = 5, Title = "CPU VCCSA", ChipModel = ChipModels.IT8686E });
+            pVoltageInputPlacements.Add(new VoltageInputPlacement() { Index = 6, Title = "DRAM CH(A/B)", ChipModel = ChipModels.IT8686E });
         }
 
         /// <summary>
@@ -454,9 +454,9 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
         {
             // Only indices 1, 2 and 4 are listed; the conversion for this group skips 0, 3, 5 and
             // 6.
-            pVoltageInputPlacements.Add(new VoltageInputPlacement() { Index = (Byte)1, Title = "DDRVPP CH(A/B)", ChipModel = ChipModels.IT879XE });
-            pVoltageInputPlacements.Add(new VoltageInputPlacement() { Index = (Byte)2, Title = "PCH Core", ChipModel = ChipModels.IT879XE });
-            pVoltageInputPlacements.Add(new VoltageInputPlacement() { Index = (Byte)4, Title = "CPU VCCIO", ChipModel = ChipModels.IT879XE });
+            pVoltageInputPlacements.Add(new VoltageInputPlacement() { Index = 1, Title = "DDRVPP CH(A/B)", ChipModel = ChipModels.IT879XE });
+            pVoltageInputPlacements.Add(new VoltageInputPlacement() { Index = 2, Title = "PCH Core", ChipModel = ChipModels.IT879XE });
+            pVoltageInputPlacements.Add(new VoltageInputPlacement() { Index = 4, Title = "CPU VCCIO", ChipModel = ChipModels.IT879XE });
         }
 
         /// <summary>

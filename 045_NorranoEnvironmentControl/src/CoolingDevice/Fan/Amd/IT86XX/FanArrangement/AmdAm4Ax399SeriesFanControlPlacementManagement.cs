@@ -482,8 +482,8 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
             pFanControlPlacements.Add(
                     new LowPinCount.ITE.Data.Fan.FanControlPlacement()
                     {
-                        Index = (int)1,
-                        FanTachometerInputIndex = (int)1,
+                        Index = 1,
+                        FanTachometerInputIndex = 1,
                         Title = "System 6 Pump",
                         ChipModel = LowPinCount.ITE.ChipModels.IT8792,
                         Mode = Common.CoolingDevice.Fan.FanSpeedControlModes.AutomaticPWM,
@@ -496,8 +496,8 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
             pFanControlPlacements.Add(
                     new LowPinCount.ITE.Data.Fan.FanControlPlacement()
                     {
-                        Index = (int)2,
-                        FanTachometerInputIndex = (int)2,
+                        Index = 2,
+                        FanTachometerInputIndex = 2,
                         Title = "System 4",
                         ChipModel = LowPinCount.ITE.ChipModels.IT8792,
                         Mode = Common.CoolingDevice.Fan.FanSpeedControlModes.AutomaticPWM,

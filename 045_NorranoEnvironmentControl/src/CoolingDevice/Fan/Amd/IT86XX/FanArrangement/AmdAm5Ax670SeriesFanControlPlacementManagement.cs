@@ -61,13 +61,13 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.FanArrangement
             MotherboardGroupBasicParser.ToDescription(GroupNumber, out chip);
 
             // Fan Control.
-            FanControlCount = (Int32)chip.FanControlCount;
+            FanControlCount = chip.FanControlCount;
 
             // Fan Tachometer Input.
-            FanTachometerInputCount = (Int32)chip.FanControlCount;
+            FanTachometerInputCount = chip.FanControlCount;
 
             // Temperature Input.
-            TemperatureInputCount = (Int32)chip.TemperatureInputCount;
+            TemperatureInputCount = chip.TemperatureInputCount;
         }
         #endregion
 

@@ -44,7 +44,7 @@ namespace Norrano.EnvironmentControl
         if (!this.IsSupported)
           return;
         // There is no default case. A supported board not matched here leaves the list empty.
-        switch ((AmdMotherboardGroupIdentification) this.HealthNumber)
+        switch (HealthNumber)
         {
           case AmdMotherboardGroupIdentification.B450_AORUS_M:
             this.Init6TemperatureInput4IT868x(superIoModel, ref pTargetTemperatureInputPlacements, temperatureIn2Type, temperatureIn4Type);
@@ -258,7 +258,7 @@ namespace Norrano.EnvironmentControl
       private bool CheckSupport(AmdMotherboardGroupIdentification healthNumber)
       {
         bool bSupported;
-        switch ((AmdMotherboardGroupIdentification) healthNumber)
+        switch (healthNumber)
         {
           case AmdMotherboardGroupIdentification.B450_AORUS_M:
           case AmdMotherboardGroupIdentification.B450M_DS3H_V2:

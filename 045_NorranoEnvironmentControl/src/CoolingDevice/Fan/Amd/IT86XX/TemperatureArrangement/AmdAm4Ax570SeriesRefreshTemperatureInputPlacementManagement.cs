@@ -45,7 +45,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX.TemperatureArr
 
             // A model that passes CheckSupport but has no case here falls to default and leaves
             // the list empty, so adding a model to CheckSupport alone is not enough.
-            switch (((AmdMotherboardGroupIdentification)HealthNumber))
+            switch (HealthNumber)
             {
                 case AmdMotherboardGroupIdentification.MODEL__B550_SELTEVIA_MASTER:
 

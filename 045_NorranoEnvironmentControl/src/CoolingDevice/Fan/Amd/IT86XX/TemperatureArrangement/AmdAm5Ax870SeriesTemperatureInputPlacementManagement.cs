@@ -60,7 +60,7 @@ namespace Norrano.EnvironmentControl
         // than stale entries.
         if (!this.IsSupported)
           return;
-        switch ((AmdMotherboardGroupIdentification) this.HealthNumber)
+        switch (HealthNumber)
         {
           case AmdMotherboardGroupIdentification.AM5_B850_AORUS_ELITE:
           case AmdMotherboardGroupIdentification.AM5_B850_AORUS_PRO:
@@ -298,7 +298,7 @@ namespace Norrano.EnvironmentControl
       private bool CheckSupport(AmdMotherboardGroupIdentification healthNumber)
       {
         bool bSupported;
-        switch ((AmdMotherboardGroupIdentification) healthNumber)
+        switch (healthNumber)
         {
           case AmdMotherboardGroupIdentification.AM5_B840M_AORUS_PRO:
           case AmdMotherboardGroupIdentification.AM5_B840M_AORUS_ELITE:

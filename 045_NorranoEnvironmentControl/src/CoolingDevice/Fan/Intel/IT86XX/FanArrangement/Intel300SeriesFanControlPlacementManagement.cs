@@ -641,7 +641,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
 
 			if(m_smartFanMultiCurveLowTemperatureTriggerManager == null)
 				return bResult;
-			if(!((ITH2RamBase)m_smartFanMultiCurveLowTemperatureTriggerManager).IsSupported)
+			if(!m_smartFanMultiCurveLowTemperatureTriggerManager.IsSupported)
 				return bResult;
 			
 			bResult = m_smartFanMultiCurveLowTemperatureTriggerManager.ReadBiosFanControlMode(ref pCurrentBiosFanControlModeList);

@@ -506,7 +506,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.FanArrangeme
 
             // The manager can be found and still report no support; in that case nothing is read
             // and both lists stay empty.
-            if (((ITH2RamBase)m_smartFanMultiCurveLowTemperatureTriggerManager).IsSupported == false)
+            if (m_smartFanMultiCurveLowTemperatureTriggerManager.IsSupported == false)
             {
                 return bResult;
             }
