@@ -274,7 +274,7 @@ namespace Norrano.HardwareMonitor.Hardware.GraphicsCard
             m_nvdGpuList[deviceIndex].GetCurrentActivity(ref pCurrentActivity); //GPU Usage / Clock
 
             pCurrentSensorData.Add(new SensorData { Type = SensorTypes.Frequency, Title = "GPU Clock", Value = pCurrentActivity.EngineClock, Unit = "MHz", DetectionTime = dtCreateTime });
-            pCurrentSensorData.Add(new SensorData { Type = SensorTypes.Frequency, Title = "GPU Usage", Value = (float)pCurrentActivity.EngineActivity.Percentage, Unit = "%", DetectionTime = dtCreateTime });
+            pCurrentSensorData.Add(new SensorData { Type = SensorTypes.Frequency, Title = "GPU Usage", Value = pCurrentActivity.EngineActivity.Percentage, Unit = "%", DetectionTime = dtCreateTime });
 
             // A fan-speed exception is swallowed and the fan entry is skipped, so NVIDIA lists
             // hold three or four entries. Exceptions from the activity or temperature calls

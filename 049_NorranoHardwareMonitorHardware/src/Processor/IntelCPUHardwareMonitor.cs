@@ -93,7 +93,7 @@ namespace Norrano.HardwareMonitor.Hardware.Processor
                 }
 
                 // Retrieve the temperature value (value=°C + sign).
-                fTempReading = (float)((uiMsrPackageStatus & 0x7F0000) >> 16);
+                fTempReading = (uiMsrPackageStatus & 0x7F0000) >> 16;
 
                 // Convert the temperature to °C
                 // Operating = TCC activation temperature - Package Temp reading.
@@ -132,7 +132,7 @@ namespace Norrano.HardwareMonitor.Hardware.Processor
                 out uiMsrPackageStatus);
 
             // Retrieve the TCC activation temperature (value=°C + sign).
-            fTccActivationTemperature = (float)(((uiMsrPackageStatus >> 16) & 0xFF));
+            fTccActivationTemperature = ((uiMsrPackageStatus >> 16) & 0xFF);
 
             pTccActivationTemperature = fTccActivationTemperature;
         }
