@@ -87,7 +87,7 @@ namespace Norrano.SolroDor.Fan
     {
       if (this.PropertyChanged == null)
         return;
-      this.PropertyChanged((object) this, new PropertyChangedEventArgs(propertyName));
+      this.PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
     }
   }
 }
