@@ -400,10 +400,10 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
                 switch (targetSmartFanMultiCurveConfigs[i].Mode)
                 {
                     case FanConfigMode.SmartFanMode:
-                        newAutoFanStopConfig.TemperatureInputConfig.MinimumValue = (int)targetSmartFanMultiCurveConfigs[i].SmartModeConfig.FanConfig.TemperatureLimitValueOfFanOff;
+                        newAutoFanStopConfig.TemperatureInputConfig.MinimumValue = targetSmartFanMultiCurveConfigs[i].SmartModeConfig.FanConfig.TemperatureLimitValueOfFanOff;
                         break;
                     case FanConfigMode.RpmFixedMode:
-                        newAutoFanStopConfig.TemperatureInputConfig.MinimumValue = (int)targetSmartFanMultiCurveConfigs[i].FixedModeConfig.FanConfig.TemperatureLimitValueOfFanOff;
+                        newAutoFanStopConfig.TemperatureInputConfig.MinimumValue = targetSmartFanMultiCurveConfigs[i].FixedModeConfig.FanConfig.TemperatureLimitValueOfFanOff;
                         break;
                     default:
                         newAutoFanStopConfig.TemperatureInputConfig.MinimumValue = 0;
@@ -530,10 +530,10 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
             switch (targetSmartFanConfig.Mode)
             {
                 case FanConfigMode.SmartFanMode:
-                    bRet = this.EnableFanControlAsync(targetSmartFanConfig.Title, bEnableZeroRPMModeFanControl, targetSmartFanConfig.TemperatureInputSelection, (int)targetSmartFanConfig.SmartModeConfig.FanConfig.TemperatureLimitValueOfFanOff, nDebounceValue);
+                    bRet = this.EnableFanControlAsync(targetSmartFanConfig.Title, bEnableZeroRPMModeFanControl, targetSmartFanConfig.TemperatureInputSelection, targetSmartFanConfig.SmartModeConfig.FanConfig.TemperatureLimitValueOfFanOff, nDebounceValue);
                     break;
                 case FanConfigMode.RpmFixedMode:
-                    bRet = this.EnableFanControlAsync(targetSmartFanConfig.Title, bEnableZeroRPMModeFanControl, targetSmartFanConfig.TemperatureInputSelection, (int)targetSmartFanConfig.FixedModeConfig.FanConfig.TemperatureLimitValueOfFanOff, nDebounceValue);
+                    bRet = this.EnableFanControlAsync(targetSmartFanConfig.Title, bEnableZeroRPMModeFanControl, targetSmartFanConfig.TemperatureInputSelection, targetSmartFanConfig.FixedModeConfig.FanConfig.TemperatureLimitValueOfFanOff, nDebounceValue);
                     break;
                 default:
                     bRet = this.EnableFanControlAsync(targetSmartFanConfig.Title, bEnableZeroRPMModeFanControl, targetSmartFanConfig.TemperatureInputSelection, 0, nDebounceValue);

@@ -60,7 +60,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan
                     }
                     // Percent is scaled onto a 255 maximum, so 100 gives the top PWM value and 0
                     // gives zero.
-                    duty = Fan.SmartFanDutyCycleConverter.ToPwm(255.0f, (float)dutyCycle);
+                    duty = Fan.SmartFanDutyCycleConverter.ToPwm(255.0f, dutyCycle);
                     // Fixed-RPM profile built from the PWM value; 90 is passed through as the
                     // profile's second argument.
                     profileManager.GetRPMFixedModeProfile(Convert.ToInt32(duty), 90, out dataPointSetting);

@@ -251,7 +251,7 @@ namespace Norrano.SIV.UnifiedManagement.HardwareMonitor.Alert
                                 targetValue = Convert.ToUInt32(fTargetValue);
                             }
 
-                            fTargetValue = (float)targetValue;
+                            fTargetValue = targetValue;
                             notifyObject.Message = string.Format("over {0}℉", fTargetValue);
                         }
 
@@ -417,8 +417,8 @@ namespace Norrano.SIV.UnifiedManagement.HardwareMonitor.Alert
 
                         // Voltage limits are stored scaled by Precision; for example, LowerValue
                         // 1140 with Precision 100 gives 11.4 V.
-                        low = BasicMath.Division(targetSystemAlertDataConfig.SelectionRange.LowerValue, (float)targetSystemAlertDataConfig.SelectionRange.Precision);
-                        high = BasicMath.Division(targetSystemAlertDataConfig.SelectionRange.UpperValue, (float)targetSystemAlertDataConfig.SelectionRange.Precision);
+                        low = BasicMath.Division(targetSystemAlertDataConfig.SelectionRange.LowerValue, targetSystemAlertDataConfig.SelectionRange.Precision);
+                        high = BasicMath.Division(targetSystemAlertDataConfig.SelectionRange.UpperValue, targetSystemAlertDataConfig.SelectionRange.Precision);
 
                         // Both bounds are inclusive. A reading outside the range reports the bound
                         // it crossed.

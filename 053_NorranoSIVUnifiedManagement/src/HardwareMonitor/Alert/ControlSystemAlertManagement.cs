@@ -775,8 +775,8 @@ namespace Norrano.SIV.UnifiedManagement.HardwareMonitor.Alert
                                 }
 
                                 //[20190103][MODIFY] Refine Saved System Alert Value when Unit is DC - 2-Item of Voltage System Alert
-                                fLowerValue = Maths.BasicMath.Division(dataConfig.SelectionRange.LowerValue, (float)dataConfig.SelectionRange.Precision);
-                                fUpperValue = Maths.BasicMath.Division(dataConfig.SelectionRange.UpperValue, (float)dataConfig.SelectionRange.Precision);
+                                fLowerValue = Maths.BasicMath.Division(dataConfig.SelectionRange.LowerValue, dataConfig.SelectionRange.Precision);
+                                fUpperValue = Maths.BasicMath.Division(dataConfig.SelectionRange.UpperValue, dataConfig.SelectionRange.Precision);
 
 
                                 // Limits are stored scaled by Precision and divided back before

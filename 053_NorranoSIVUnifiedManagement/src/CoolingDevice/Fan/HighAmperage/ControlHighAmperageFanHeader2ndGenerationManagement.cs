@@ -77,7 +77,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan.HighAmperage
             result = false;
             // Converts the minimum duty-cycle percentage into a PWM value on a 0–255 scale.
             startPwmValue = SmartFanDutyCycleConverter.ToPwm(
-                255f, (float)this.MinimumDutyCyclePercentage);
+                255f, MinimumDutyCyclePercentage);
 
             // Modes other than Smart and Fixed, VrmMos included, are treated as compliant here.
             switch (targetSmartFanConfig.Mode)
@@ -126,7 +126,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan.HighAmperage
                     StringComparison.InvariantCultureIgnoreCase) == 0;
 
                 startPwmValue = SmartFanDutyCycleConverter.ToPwm(
-                    255f, (float)this.MinimumDutyCyclePercentage);
+                    255f, MinimumDutyCyclePercentage);
 
                 var fanSmartConfigManager = new SmartFanMultiCurveConfigProfileModulator();
                 fanSmartConfigManager.GetProfile(targetFanLevel,
