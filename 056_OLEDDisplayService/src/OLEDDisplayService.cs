@@ -255,7 +255,7 @@ namespace OLEDDisplayService
                 return bRetVal;
             }
             // The ratio is passed as a float, for example 36 becomes 36.0f.
-            bRetVal = oDisplay.WriteCPU(cpuBaseClock, (float)cpuRatio);
+            bRetVal = oDisplay.WriteCPU(cpuBaseClock, cpuRatio);
 
             return bRetVal;
         }
