@@ -404,7 +404,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan
                 return bSuccess;
             }
 
-            //#83721, #162804 Don't touch fan PWM data if #2801 is value "0"
+            //Don't touch fan PWM data if #2801 is value "0"
             if (pFanSpeedDatas[0].RPM == 0) 
             {
                 return bSuccess;
@@ -465,7 +465,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan
                 return bSuccess;
             }
 
-            //#83721 Don't touch fan PWM data if #2801 is value "0"
+            //Don't touch fan PWM data if #2801 is value "0"
             if (pFanSpeedDatas[0].RPM == 0f)
             {
                 return bSuccess;
