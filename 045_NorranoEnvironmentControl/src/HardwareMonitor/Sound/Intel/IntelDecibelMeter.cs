@@ -86,8 +86,8 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Sound.Intel
             {
                 // CheckSupport returns false for these two ids, so the constructor returns before
                 // this branch runs.
-                case (MotherboardGroupIdentification)0x3108090B:
-                case (MotherboardGroupIdentification)0x4008090B:
+                case MotherboardGroupIdentification.MGID_3108090B:
+                case MotherboardGroupIdentification.MGID_4008090B:
                     {
                         this.MicrophoneCount = 1;
 
@@ -117,37 +117,37 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Sound.Intel
                     }//end 
                     break;
 
-                case (MotherboardGroupIdentification)0x5008090A:
-                case (MotherboardGroupIdentification)0x5108090A:
-                case (MotherboardGroupIdentification)0x6108090A:
-                case (MotherboardGroupIdentification)0x6208090B:
-                case (MotherboardGroupIdentification)0x6508090B:
-                case (MotherboardGroupIdentification)0x7106090B:
-                case (MotherboardGroupIdentification)0x7108090B:
-                case (MotherboardGroupIdentification)0x710A090A:
-                case (MotherboardGroupIdentification)0x710A090B:
-                case (MotherboardGroupIdentification)0x7208090B:
-                case (MotherboardGroupIdentification)0x720A090B:
-                case (MotherboardGroupIdentification)0x7308090B:
-                case (MotherboardGroupIdentification)0x730A090B:
-                case (MotherboardGroupIdentification)0x8008090A:
-                case (MotherboardGroupIdentification)0x8008090B:
-                case (MotherboardGroupIdentification)0x800A0909:
-                case (MotherboardGroupIdentification)0x800A090A:
-                case (MotherboardGroupIdentification)0x8108090A:
-                case (MotherboardGroupIdentification)0x810A090A:
-                case (MotherboardGroupIdentification)0x9008090A:
-                case (MotherboardGroupIdentification)0x9008090B:
-                case (MotherboardGroupIdentification)0x900A0909:
-                case (MotherboardGroupIdentification)0x900A090A:
-                case (MotherboardGroupIdentification)0x9108090A:
-                case (MotherboardGroupIdentification)0x910A090A:
-                case (MotherboardGroupIdentification)0xA008090B:
-                case (MotherboardGroupIdentification)0xA009090B:
-                case (MotherboardGroupIdentification)0xA00A090B:
-                case (MotherboardGroupIdentification)0xA00B090B:
-                case (MotherboardGroupIdentification)0xA108090B:
-                case (MotherboardGroupIdentification)0xA10A090B:
+                case MotherboardGroupIdentification.MGID_5008090A:
+                case MotherboardGroupIdentification.MGID_5108090A:
+                case MotherboardGroupIdentification.MGID_6108090A:
+                case MotherboardGroupIdentification.MGID_6208090B:
+                case MotherboardGroupIdentification.MGID_6508090B:
+                case MotherboardGroupIdentification.MGID_7106090B:
+                case MotherboardGroupIdentification.MGID_7108090B:
+                case MotherboardGroupIdentification.MGID_710A090A:
+                case MotherboardGroupIdentification.MGID_710A090B:
+                case MotherboardGroupIdentification.MGID_7208090B:
+                case MotherboardGroupIdentification.MGID_720A090B:
+                case MotherboardGroupIdentification.MGID_7308090B:
+                case MotherboardGroupIdentification.MGID_730A090B:
+                case MotherboardGroupIdentification.MGID_8008090A:
+                case MotherboardGroupIdentification.MGID_8008090B:
+                case MotherboardGroupIdentification.MGID_800A0909:
+                case MotherboardGroupIdentification.MGID_800A090A:
+                case MotherboardGroupIdentification.MGID_8108090A:
+                case MotherboardGroupIdentification.MGID_810A090A:
+                case MotherboardGroupIdentification.MGID_9008090A:
+                case MotherboardGroupIdentification.MGID_9008090B:
+                case MotherboardGroupIdentification.MGID_900A0909:
+                case MotherboardGroupIdentification.MGID_900A090A:
+                case MotherboardGroupIdentification.MGID_9108090A:
+                case MotherboardGroupIdentification.MGID_910A090A:
+                case MotherboardGroupIdentification.MGID_A008090B:
+                case MotherboardGroupIdentification.MGID_A009090B:
+                case MotherboardGroupIdentification.MGID_A00A090B:
+                case MotherboardGroupIdentification.MGID_A00B090B:
+                case MotherboardGroupIdentification.MGID_A108090B:
+                case MotherboardGroupIdentification.MGID_A10A090B:
                     {
                         this.MicrophoneCount = 1;
 
@@ -310,48 +310,48 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Sound.Intel
 
             switch (sourceSivID)
             {
-                case (MotherboardGroupIdentification)0x3108090B:
-                case (MotherboardGroupIdentification)0x4008090B:
+                case MotherboardGroupIdentification.MGID_3108090B:
+                case MotherboardGroupIdentification.MGID_4008090B:
                     {
                         returnValue = false;
                     }//end case
                     break;
 
 
-                case (MotherboardGroupIdentification)0x5008090A:
-                case (MotherboardGroupIdentification)0x5108090A:
-                case (MotherboardGroupIdentification)0x6108090A:
-                case (MotherboardGroupIdentification)0x6208090B:
-                case (MotherboardGroupIdentification)0x6508090B:
-                case (MotherboardGroupIdentification)0x7106090B:
-                case (MotherboardGroupIdentification)0x7108090B:
-                case (MotherboardGroupIdentification)0x710A090A:
-                case (MotherboardGroupIdentification)0x710A090B:
-                case (MotherboardGroupIdentification)0x7208090B:
-                case (MotherboardGroupIdentification)0x720A090B:
-                case (MotherboardGroupIdentification)0x7308090B:
-                case (MotherboardGroupIdentification)0x730A090B:
-                case (MotherboardGroupIdentification)0x8008090A:
-                case (MotherboardGroupIdentification)0x8008090B:
-                case (MotherboardGroupIdentification)0x800A0909:
-                case (MotherboardGroupIdentification)0x800A090A:
-                case (MotherboardGroupIdentification)0x8108090A:
-                case (MotherboardGroupIdentification)0x810A090A:
-                case (MotherboardGroupIdentification)0x9008090A:
-                case (MotherboardGroupIdentification)0x9008090B:
-                case (MotherboardGroupIdentification)0x900A0909:
-                case (MotherboardGroupIdentification)0x900A090A:
-                case (MotherboardGroupIdentification)0x9108090A:
-                case (MotherboardGroupIdentification)0x910A090A:
-                case (MotherboardGroupIdentification)0xA008090B:
-                case (MotherboardGroupIdentification)0xA009090B:
+                case MotherboardGroupIdentification.MGID_5008090A:
+                case MotherboardGroupIdentification.MGID_5108090A:
+                case MotherboardGroupIdentification.MGID_6108090A:
+                case MotherboardGroupIdentification.MGID_6208090B:
+                case MotherboardGroupIdentification.MGID_6508090B:
+                case MotherboardGroupIdentification.MGID_7106090B:
+                case MotherboardGroupIdentification.MGID_7108090B:
+                case MotherboardGroupIdentification.MGID_710A090A:
+                case MotherboardGroupIdentification.MGID_710A090B:
+                case MotherboardGroupIdentification.MGID_7208090B:
+                case MotherboardGroupIdentification.MGID_720A090B:
+                case MotherboardGroupIdentification.MGID_7308090B:
+                case MotherboardGroupIdentification.MGID_730A090B:
+                case MotherboardGroupIdentification.MGID_8008090A:
+                case MotherboardGroupIdentification.MGID_8008090B:
+                case MotherboardGroupIdentification.MGID_800A0909:
+                case MotherboardGroupIdentification.MGID_800A090A:
+                case MotherboardGroupIdentification.MGID_8108090A:
+                case MotherboardGroupIdentification.MGID_810A090A:
+                case MotherboardGroupIdentification.MGID_9008090A:
+                case MotherboardGroupIdentification.MGID_9008090B:
+                case MotherboardGroupIdentification.MGID_900A0909:
+                case MotherboardGroupIdentification.MGID_900A090A:
+                case MotherboardGroupIdentification.MGID_9108090A:
+                case MotherboardGroupIdentification.MGID_910A090A:
+                case MotherboardGroupIdentification.MGID_A008090B:
+                case MotherboardGroupIdentification.MGID_A009090B:
                 // This id is accepted here but has no case in the table switch, so it ends up with
                 // an empty table and IsSupported false.
-                case (MotherboardGroupIdentification)0xA00A080B:
-                case (MotherboardGroupIdentification)0xA00A090B:
-                case (MotherboardGroupIdentification)0xA00B090B:
-                case (MotherboardGroupIdentification)0xA108090B:
-                case (MotherboardGroupIdentification)0xA10A090B:
+                case MotherboardGroupIdentification.MGID_A00A080B:
+                case MotherboardGroupIdentification.MGID_A00A090B:
+                case MotherboardGroupIdentification.MGID_A00B090B:
+                case MotherboardGroupIdentification.MGID_A108090B:
+                case MotherboardGroupIdentification.MGID_A10A090B:
                     {
                         returnValue = true;
                     }//end case

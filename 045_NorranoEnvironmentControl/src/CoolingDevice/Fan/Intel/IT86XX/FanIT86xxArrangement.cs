@@ -104,7 +104,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
                 // 0x61020407 has a platform number between 1 and 6, yet it is the one ID sent to
                 // version Six. Version Six maps it to the 490-series managers, while other 0x6x
                 // IDs stay on version Five.
-                if((MotherboardGroupIdentification)0x61020407 == sourceMGID)
+                if(MotherboardGroupIdentification.MGID_61020407 == sourceMGID)
                 {
                     destinationVersion = IT8xxxFanVersion.Six;
                 }
@@ -221,103 +221,103 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
             {
                 // This is the ID that ToFanVersion forces to version Six. It keeps the 490-series
                 // layout, the same one version Five uses for its other 0x6x IDs.
-                case (MotherboardGroupIdentification)0x61020407:
+                case MotherboardGroupIdentification.MGID_61020407:
                     pFanControlPlacementManager = new FanArrangement.Intel490SeriesFanControlPlacementManagement(healthid);
                     pTemperatureInputPlacementManagement = new TemperatureArrangement.Intel490SeriesTemperatureInputPlacementManagement(healthid);
                     break;
-                case (MotherboardGroupIdentification)0x90030406:
-                case (MotherboardGroupIdentification)0x90030407:
-                case (MotherboardGroupIdentification)0x90040606:
-                case (MotherboardGroupIdentification)0x90040607:
-                case (MotherboardGroupIdentification)0x90050606:
-                case (MotherboardGroupIdentification)0x90050607:
-                case (MotherboardGroupIdentification)0x90060606:
-                case (MotherboardGroupIdentification)0x90060607:
-                case (MotherboardGroupIdentification)0x9008090A:
-                case (MotherboardGroupIdentification)0x9008090B:
-                case (MotherboardGroupIdentification)0x900A0909:
-                case (MotherboardGroupIdentification)0x900A090A:
-                case (MotherboardGroupIdentification)0x91030406:
-                case (MotherboardGroupIdentification)0x91030407:
-                case (MotherboardGroupIdentification)0x91040606:
-                case (MotherboardGroupIdentification)0x91050606:
-                case (MotherboardGroupIdentification)0x91060606:
-                case (MotherboardGroupIdentification)0x91060607:
-                case (MotherboardGroupIdentification)0x9108090A:
-                case (MotherboardGroupIdentification)0x910A090A:
+                case MotherboardGroupIdentification.MGID_90030406:
+                case MotherboardGroupIdentification.MGID_90030407:
+                case MotherboardGroupIdentification.MGID_90040606:
+                case MotherboardGroupIdentification.MGID_90040607:
+                case MotherboardGroupIdentification.MGID_90050606:
+                case MotherboardGroupIdentification.MGID_90050607:
+                case MotherboardGroupIdentification.MGID_90060606:
+                case MotherboardGroupIdentification.MGID_90060607:
+                case MotherboardGroupIdentification.MGID_9008090A:
+                case MotherboardGroupIdentification.MGID_9008090B:
+                case MotherboardGroupIdentification.MGID_900A0909:
+                case MotherboardGroupIdentification.MGID_900A090A:
+                case MotherboardGroupIdentification.MGID_91030406:
+                case MotherboardGroupIdentification.MGID_91030407:
+                case MotherboardGroupIdentification.MGID_91040606:
+                case MotherboardGroupIdentification.MGID_91050606:
+                case MotherboardGroupIdentification.MGID_91060606:
+                case MotherboardGroupIdentification.MGID_91060607:
+                case MotherboardGroupIdentification.MGID_9108090A:
+                case MotherboardGroupIdentification.MGID_910A090A:
                     pFanControlPlacementManager = new FanArrangement.Intel790SeriesFanControlPlacementManagement(healthid);
                     pTemperatureInputPlacementManagement = new TemperatureArrangement.Intel790SeriesTemperatureInputPlacementManagement(healthid);
                     break;
-                case (MotherboardGroupIdentification)0xA0020407:
-                case (MotherboardGroupIdentification)0xA0030407:
-                case (MotherboardGroupIdentification)0xA0030607:
-                case (MotherboardGroupIdentification)0xA0040607:
-                case (MotherboardGroupIdentification)0xA0050607:
-                case (MotherboardGroupIdentification)0xA0060607:
-                case (MotherboardGroupIdentification)0xA008090B:
-                case (MotherboardGroupIdentification)0xA009090B:
-                case (MotherboardGroupIdentification)0xA00A080B:
-                case (MotherboardGroupIdentification)0xA00A090B:
-                case (MotherboardGroupIdentification)0xA00B090B:
-                case (MotherboardGroupIdentification)0xA1020407:
-                case (MotherboardGroupIdentification)0xA1030607:
-                case (MotherboardGroupIdentification)0xA1040607:
-                case (MotherboardGroupIdentification)0xA1060607:
-                case (MotherboardGroupIdentification)0xA108090B:
-                case (MotherboardGroupIdentification)0xA10A090B:
-                case (MotherboardGroupIdentification)0xA2030607:
+                case MotherboardGroupIdentification.MGID_A0020407:
+                case MotherboardGroupIdentification.MGID_A0030407:
+                case MotherboardGroupIdentification.MGID_A0030607:
+                case MotherboardGroupIdentification.MGID_A0040607:
+                case MotherboardGroupIdentification.MGID_A0050607:
+                case MotherboardGroupIdentification.MGID_A0060607:
+                case MotherboardGroupIdentification.MGID_A008090B:
+                case MotherboardGroupIdentification.MGID_A009090B:
+                case MotherboardGroupIdentification.MGID_A00A080B:
+                case MotherboardGroupIdentification.MGID_A00A090B:
+                case MotherboardGroupIdentification.MGID_A00B090B:
+                case MotherboardGroupIdentification.MGID_A1020407:
+                case MotherboardGroupIdentification.MGID_A1030607:
+                case MotherboardGroupIdentification.MGID_A1040607:
+                case MotherboardGroupIdentification.MGID_A1060607:
+                case MotherboardGroupIdentification.MGID_A108090B:
+                case MotherboardGroupIdentification.MGID_A10A090B:
+                case MotherboardGroupIdentification.MGID_A2030607:
                     pFanControlPlacementManager = new FanArrangement.Intel890SeriesFanControlPlacementManagement(healthid);
                     pTemperatureInputPlacementManagement = new TemperatureArrangement.Intel890SeriesTemperatureInputPlacementManagement(healthid);
                     break;
-                case (MotherboardGroupIdentification)0xB0030607:
-                case (MotherboardGroupIdentification)0xB0060607:
-                case (MotherboardGroupIdentification)0xB008090B:
-                case (MotherboardGroupIdentification)0xB00A090B:
-                case (MotherboardGroupIdentification)0xB00B090B:
-                case (MotherboardGroupIdentification)0xB108090B:
+                case MotherboardGroupIdentification.MGID_B0030607:
+                case MotherboardGroupIdentification.MGID_B0060607:
+                case MotherboardGroupIdentification.MGID_B008090B:
+                case MotherboardGroupIdentification.MGID_B00A090B:
+                case MotherboardGroupIdentification.MGID_B00B090B:
+                case MotherboardGroupIdentification.MGID_B108090B:
                     pFanControlPlacementManager = new FanArrangement.Intel990SeriesFanControlPlacementManagement(healthid);
                     pTemperatureInputPlacementManagement = new TemperatureArrangement.Intel990SeriesTemperatureInputPlacementManagement(healthid);
                     break;
-                case (MotherboardGroupIdentification)0x80020406:
-                case (MotherboardGroupIdentification)0x80020407:
-                case (MotherboardGroupIdentification)0x80030406:
-                case (MotherboardGroupIdentification)0x80030407:
-                case (MotherboardGroupIdentification)0x80040606:
-                case (MotherboardGroupIdentification)0x80040607:
-                case (MotherboardGroupIdentification)0x80050606:
-                case (MotherboardGroupIdentification)0x80050607:
-                case (MotherboardGroupIdentification)0x80060606:
-                case (MotherboardGroupIdentification)0x80060607:
-                case (MotherboardGroupIdentification)0x8008090A:
-                case (MotherboardGroupIdentification)0x8008090B:
-                case (MotherboardGroupIdentification)0x800A0909:
-                case (MotherboardGroupIdentification)0x800A090A:
-                case (MotherboardGroupIdentification)0x81030407:
-                case (MotherboardGroupIdentification)0x81040606:
-                case (MotherboardGroupIdentification)0x81040607:
-                case (MotherboardGroupIdentification)0x81050607:
-                case (MotherboardGroupIdentification)0x8108090A:
-                case (MotherboardGroupIdentification)0x810A090A:
+                case MotherboardGroupIdentification.MGID_80020406:
+                case MotherboardGroupIdentification.MGID_80020407:
+                case MotherboardGroupIdentification.MGID_80030406:
+                case MotherboardGroupIdentification.MGID_80030407:
+                case MotherboardGroupIdentification.MGID_80040606:
+                case MotherboardGroupIdentification.MGID_80040607:
+                case MotherboardGroupIdentification.MGID_80050606:
+                case MotherboardGroupIdentification.MGID_80050607:
+                case MotherboardGroupIdentification.MGID_80060606:
+                case MotherboardGroupIdentification.MGID_80060607:
+                case MotherboardGroupIdentification.MGID_8008090A:
+                case MotherboardGroupIdentification.MGID_8008090B:
+                case MotherboardGroupIdentification.MGID_800A0909:
+                case MotherboardGroupIdentification.MGID_800A090A:
+                case MotherboardGroupIdentification.MGID_81030407:
+                case MotherboardGroupIdentification.MGID_81040606:
+                case MotherboardGroupIdentification.MGID_81040607:
+                case MotherboardGroupIdentification.MGID_81050607:
+                case MotherboardGroupIdentification.MGID_8108090A:
+                case MotherboardGroupIdentification.MGID_810A090A:
                     pFanControlPlacementManager = new FanArrangement.Intel690SeriesFanControlPlacementManagement(healthid);
                     pTemperatureInputPlacementManagement = new TemperatureArrangement.Intel690SeriesTemperatureInputPlacementManagement(healthid);
                     break;
-                case (MotherboardGroupIdentification)0x70020407:
-                case (MotherboardGroupIdentification)0x70030407:
-                case (MotherboardGroupIdentification)0x70030607:
-                case (MotherboardGroupIdentification)0x70040407:
-                case (MotherboardGroupIdentification)0x70040607:
-                case (MotherboardGroupIdentification)0x70050607:
-                case (MotherboardGroupIdentification)0x70060607:
-                case (MotherboardGroupIdentification)0x7008090B:
-                case (MotherboardGroupIdentification)0x7106090B:
-                case (MotherboardGroupIdentification)0x7108090B:
-                case (MotherboardGroupIdentification)0x710A090A:
-                case (MotherboardGroupIdentification)0x710A090B:
-                case (MotherboardGroupIdentification)0x72050607:
-                case (MotherboardGroupIdentification)0x7208090B:
-                case (MotherboardGroupIdentification)0x720A090B:
-                case (MotherboardGroupIdentification)0x7308090B:
-                case (MotherboardGroupIdentification)0x730A090B:
+                case MotherboardGroupIdentification.MGID_70020407:
+                case MotherboardGroupIdentification.MGID_70030407:
+                case MotherboardGroupIdentification.MGID_70030607:
+                case MotherboardGroupIdentification.MGID_70040407:
+                case MotherboardGroupIdentification.MGID_70040607:
+                case MotherboardGroupIdentification.MGID_70050607:
+                case MotherboardGroupIdentification.MGID_70060607:
+                case MotherboardGroupIdentification.MGID_7008090B:
+                case MotherboardGroupIdentification.MGID_7106090B:
+                case MotherboardGroupIdentification.MGID_7108090B:
+                case MotherboardGroupIdentification.MGID_710A090A:
+                case MotherboardGroupIdentification.MGID_710A090B:
+                case MotherboardGroupIdentification.MGID_72050607:
+                case MotherboardGroupIdentification.MGID_7208090B:
+                case MotherboardGroupIdentification.MGID_720A090B:
+                case MotherboardGroupIdentification.MGID_7308090B:
+                case MotherboardGroupIdentification.MGID_730A090B:
                     pFanControlPlacementManager = new FanArrangement.Intel590SeriesFanControlPlacementManagement(healthid);
                     pTemperatureInputPlacementManagement = new TemperatureArrangement.Intel590SeriesTemperatureInputPlacementManagement(healthid);
                     break;
@@ -336,75 +336,75 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
             // listed here that parses to a platform number of 7 or more is never looked up.
             switch (healthid)
             {
-                case (MotherboardGroupIdentification)0x10020407:
-                case (MotherboardGroupIdentification)0x10030407:
-                case (MotherboardGroupIdentification)0x10040607:
-                case (MotherboardGroupIdentification)0x10050607:
-                case (MotherboardGroupIdentification)0x1005060B:
-                case (MotherboardGroupIdentification)0x1006090B:
-                case (MotherboardGroupIdentification)0x1008090B:
-                case (MotherboardGroupIdentification)0x1108090B:
+                case MotherboardGroupIdentification.MGID_10020407:
+                case MotherboardGroupIdentification.MGID_10030407:
+                case MotherboardGroupIdentification.MGID_10040607:
+                case MotherboardGroupIdentification.MGID_10050607:
+                case MotherboardGroupIdentification.MGID_1005060B:
+                case MotherboardGroupIdentification.MGID_1006090B:
+                case MotherboardGroupIdentification.MGID_1008090B:
+                case MotherboardGroupIdentification.MGID_1108090B:
                     pFanControlPlacementManager = new FanArrangement.Intel200SeriesFanControlPlacementManagement(healthid);
                     pTemperatureInputPlacementManagement = new TemperatureArrangement.Intel200SeriesTemperatureInputPlacementManagement(healthid);
                     break;
-                case (MotherboardGroupIdentification)0x20050809:
-                case (MotherboardGroupIdentification)0x2005080B:
-                case (MotherboardGroupIdentification)0x2008090B:
-                case (MotherboardGroupIdentification)0x2108090B:
-                case (MotherboardGroupIdentification)0x2208090B:
+                case MotherboardGroupIdentification.MGID_20050809:
+                case MotherboardGroupIdentification.MGID_2005080B:
+                case MotherboardGroupIdentification.MGID_2008090B:
+                case MotherboardGroupIdentification.MGID_2108090B:
+                case MotherboardGroupIdentification.MGID_2208090B:
                     pFanControlPlacementManager = new FanArrangement.IntelX299SeriesFanControlPlacementManagement(healthid);
                     pTemperatureInputPlacementManagement = new TemperatureArrangement.IntelX299SeriesTemperatureInputPlacementManagement(healthid);
                     break;
-                case (MotherboardGroupIdentification)0x2308090B:
-                case (MotherboardGroupIdentification)0x2408090B:
+                case MotherboardGroupIdentification.MGID_2308090B:
+                case MotherboardGroupIdentification.MGID_2408090B:
                     pFanControlPlacementManager = new FanArrangement.IntelA1XSeriesFanControlPlacementManagement(healthid);
                     pTemperatureInputPlacementManagement = new TemperatureArrangement.IntelA1XSeriesTemperatureInputPlacementManagement(healthid);
                     break;
-                case (MotherboardGroupIdentification)0x30020407:
-                case (MotherboardGroupIdentification)0x30030407:
-                case (MotherboardGroupIdentification)0x30040607:
-                case (MotherboardGroupIdentification)0x30050607:
-                case (MotherboardGroupIdentification)0x3008090B:
-                case (MotherboardGroupIdentification)0x31020407:
-                case (MotherboardGroupIdentification)0x31050607:
-                case (MotherboardGroupIdentification)0x3108090B:
-                case (MotherboardGroupIdentification)0x32050607:
+                case MotherboardGroupIdentification.MGID_30020407:
+                case MotherboardGroupIdentification.MGID_30030407:
+                case MotherboardGroupIdentification.MGID_30040607:
+                case MotherboardGroupIdentification.MGID_30050607:
+                case MotherboardGroupIdentification.MGID_3008090B:
+                case MotherboardGroupIdentification.MGID_31020407:
+                case MotherboardGroupIdentification.MGID_31050607:
+                case MotherboardGroupIdentification.MGID_3108090B:
+                case MotherboardGroupIdentification.MGID_32050607:
                     pFanControlPlacementManager = new FanArrangement.Intel300SeriesFanControlPlacementManagement(healthid);
                     pTemperatureInputPlacementManagement = new TemperatureArrangement.Intel300SeriesTemperatureInputPlacementManagement(healthid);
                     break;
-                case (MotherboardGroupIdentification)0x40020407:
-                case (MotherboardGroupIdentification)0x40030307:
-                case (MotherboardGroupIdentification)0x40030407:
-                case (MotherboardGroupIdentification)0x40040607:
-                case (MotherboardGroupIdentification)0x40050607:
-                case (MotherboardGroupIdentification)0x4006090B:
-                case (MotherboardGroupIdentification)0x4008090A:
-                case (MotherboardGroupIdentification)0x4008090B:
-                case (MotherboardGroupIdentification)0x41030607:
-                case (MotherboardGroupIdentification)0x4106090B:
-                case (MotherboardGroupIdentification)0x42040607:
+                case MotherboardGroupIdentification.MGID_40020407:
+                case MotherboardGroupIdentification.MGID_40030307:
+                case MotherboardGroupIdentification.MGID_40030407:
+                case MotherboardGroupIdentification.MGID_40040607:
+                case MotherboardGroupIdentification.MGID_40050607:
+                case MotherboardGroupIdentification.MGID_4006090B:
+                case MotherboardGroupIdentification.MGID_4008090A:
+                case MotherboardGroupIdentification.MGID_4008090B:
+                case MotherboardGroupIdentification.MGID_41030607:
+                case MotherboardGroupIdentification.MGID_4106090B:
+                case MotherboardGroupIdentification.MGID_42040607:
                     pFanControlPlacementManager = new FanArrangement.Intel390SeriesFanControlPlacementManagement(healthid);
                     pTemperatureInputPlacementManagement = new TemperatureArrangement.Intel390SeriesTemperatureInputPlacementManagement(healthid);
                     break;
-                case (MotherboardGroupIdentification)0x5008090A:
-                case (MotherboardGroupIdentification)0x5108090A:
+                case MotherboardGroupIdentification.MGID_5008090A:
+                case MotherboardGroupIdentification.MGID_5108090A:
                     pFanControlPlacementManager = new FanArrangement.IntelX299GSeriesFanControlPlacementManagement(healthid);
                     pTemperatureInputPlacementManagement = new TemperatureArrangement.IntelX299GSeriesTemperatureInputPlacementManagement(healthid);
                     break;
-                case (MotherboardGroupIdentification)0x60020407:
-                case (MotherboardGroupIdentification)0x60030407:
-                case (MotherboardGroupIdentification)0x60040407:
-                case (MotherboardGroupIdentification)0x60040607:
-                case (MotherboardGroupIdentification)0x60050607:
-                case (MotherboardGroupIdentification)0x6008090B:
-                case (MotherboardGroupIdentification)0x61050607:
-                case (MotherboardGroupIdentification)0x6108090A:
-                case (MotherboardGroupIdentification)0x6208090B:
-                case (MotherboardGroupIdentification)0x63030607:
-                case (MotherboardGroupIdentification)0x6306090B:
-                case (MotherboardGroupIdentification)0x6308090B:
-                case (MotherboardGroupIdentification)0x6406090B:
-                case (MotherboardGroupIdentification)0x6508090B:
+                case MotherboardGroupIdentification.MGID_60020407:
+                case MotherboardGroupIdentification.MGID_60030407:
+                case MotherboardGroupIdentification.MGID_60040407:
+                case MotherboardGroupIdentification.MGID_60040607:
+                case MotherboardGroupIdentification.MGID_60050607:
+                case MotherboardGroupIdentification.MGID_6008090B:
+                case MotherboardGroupIdentification.MGID_61050607:
+                case MotherboardGroupIdentification.MGID_6108090A:
+                case MotherboardGroupIdentification.MGID_6208090B:
+                case MotherboardGroupIdentification.MGID_63030607:
+                case MotherboardGroupIdentification.MGID_6306090B:
+                case MotherboardGroupIdentification.MGID_6308090B:
+                case MotherboardGroupIdentification.MGID_6406090B:
+                case MotherboardGroupIdentification.MGID_6508090B:
                     // These share the 490-series managers with the version Six entry 0x61020407.
                     // The split between the two versions comes only from ToFanVersion.
                     pFanControlPlacementManager = new FanArrangement.Intel490SeriesFanControlPlacementManagement(healthid); 
