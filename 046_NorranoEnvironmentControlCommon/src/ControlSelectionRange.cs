@@ -67,7 +67,7 @@ namespace Norrano.EnvironmentControl.Common
                 MaximumValue = MaximumValue
             };
 
-            return (Object)temp;
+            return temp;
         }
 
         /// <summary>
@@ -188,7 +188,7 @@ namespace Norrano.EnvironmentControl.Common
                 MinRange = MinRange,
             };
 
-            return (Object)temp;
+            return temp;
         }
 
         /// <summary>
@@ -291,7 +291,7 @@ namespace Norrano.EnvironmentControl.Common
                 UpperValue = UpperValue,
             };
 
-            return (Object)temp;
+            return temp;
         }
 
         /// <summary>

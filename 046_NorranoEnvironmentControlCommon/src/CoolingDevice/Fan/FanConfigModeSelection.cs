@@ -64,7 +64,7 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan
 
             destinationConfigMode = FanConfigMode.SmartFanMode;
 
-            if ((ulong)motherboardID == 0)
+            if (motherboardID == 0)
             {
                 return bRest;
             }
@@ -169,7 +169,7 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan
 
             destinationConfigMode = FanConfigMode.SmartFanMode;
 
-            if ((ulong)motherboardID == 0)
+            if (motherboardID == 0)
             {
                 return bRest;
             }

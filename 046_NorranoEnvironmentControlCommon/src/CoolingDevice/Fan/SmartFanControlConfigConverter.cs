@@ -207,9 +207,9 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan
                 {
                     // 之後的曲線起始點 = 第一條曲線算出來的PWM值
                     SlopeConvertor.ToPwm(sourceData.FanConfig.Slope,
-                                               (float)sourceData.FanConfig.TemperatureLimitValueOfFanStart,
-                                               (float)sourceData.FanConfig.StartPWM,
-                                               (float)newConfig.TemperatureLimitValueOfFanStart,
+                                               sourceData.FanConfig.TemperatureLimitValueOfFanStart,
+                                               sourceData.FanConfig.StartPWM,
+                                               newConfig.TemperatureLimitValueOfFanStart,
                                                out targetFanPWM);
                 }
                 else
@@ -228,7 +228,7 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan
                             SlopeConvertor.ToPwm(prevConfig.Slope,
                                                 prevConfig.TemperatureLimitValueOfFanStart,
                                                 prevConfig.StartPWM,
-                                                (float)newConfig.TemperatureLimitValueOfFanStart,
+                                                newConfig.TemperatureLimitValueOfFanStart,
                                                 out targetFanPWM);
                         }
                     }
@@ -286,9 +286,9 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan
                 {
                     // 之後的曲線起始點 = 第一條曲線算出來的PWM值
                     SlopeConvertor.ToPwm(targetConfig.FanConfig.Slope,
-                                               (float)targetConfig.FanConfig.TemperatureLimitValueOfFanStart,
-                                               (float)targetConfig.FanConfig.StartPWM,
-                                               (float)System.Convert.ToByte(targetConfig.ExtraVectorConfigs[i].StartLimit),
+                                               targetConfig.FanConfig.TemperatureLimitValueOfFanStart,
+                                               targetConfig.FanConfig.StartPWM,
+                                               System.Convert.ToByte(targetConfig.ExtraVectorConfigs[i].StartLimit),
                                                out targetFanPWM);
                     // Only the upper end is capped; a negative result is later stored as 0 but
                     // still carried into iPWM for the next segment.
@@ -313,9 +313,9 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan
                             // Uses the previous segment's slope from the carried point
                             // (iTempLimitY, iPWM), so each start PWM depends on every earlier one.
                             SlopeConvertor.ToPwm(prevConfig.Slope,
-                                          (float)iTempLimitY,
-                                          (float)iPWM,
-                                          (float)targetConfig.ExtraVectorConfigs[i].StartLimit,
+                                          iTempLimitY,
+                                          iPWM,
+                                          targetConfig.ExtraVectorConfigs[i].StartLimit,
                                           out targetFanPWM);
 
                             if (targetFanPWM > 255.0f)

@@ -119,7 +119,7 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan
                 case ProductDeviceTypes.Motherboard:
                     // Motherboard indexes 0-31 are valid. A negative input index is not rejected
                     // and is returned as a negative value.
-                    selectIndex = (int)(VAL_START_INDEX_MOTHERBOARD + targetTemperatureInputIndex);
+                    selectIndex = VAL_START_INDEX_MOTHERBOARD + targetTemperatureInputIndex;
                     if (selectIndex >= VAL_START_INDEX_GRAPHICS_CARD)
                     {
                         selectIndex = -1;
@@ -132,7 +132,7 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan
                     iTemperatureInputIndex = VAL_START_INDEX_GRAPHICS_CARD;
                     // Graphics card accepts only an input index of 0 or below; anything that maps
                     // above 32 gives -1.
-                    selectIndex = (int)(iStartIndex4GraphicsCards + targetTemperatureInputIndex);
+                    selectIndex = iStartIndex4GraphicsCards + targetTemperatureInputIndex;
                     if (selectIndex > iTemperatureInputIndex)
                     {
                         selectIndex = -1;
@@ -144,14 +144,14 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan
                     // Memory only has index 33, so any input index above 0 gives -1.
                     iStartIndex4Memory = 33;
                     iTemperatureInputIndex2 = 33;
-                    selectIndex = (int)(iStartIndex4Memory + targetTemperatureInputIndex);
+                    selectIndex = iStartIndex4Memory + targetTemperatureInputIndex;
                     if (selectIndex > iTemperatureInputIndex2)
                     {
                         selectIndex = -1;
                     }
                     break;
                 case ProductDeviceTypes.FanHub:
-                    selectIndex = (int)(VAL_START_INDEX_LED_FAN_BOX + targetTemperatureInputIndex);
+                    selectIndex = VAL_START_INDEX_LED_FAN_BOX + targetTemperatureInputIndex;
                     if (selectIndex >= VAL_START_INDEX_OTHER_DEVICE)
                     {
                         selectIndex = -1;
@@ -287,8 +287,8 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan
                      (targetConfig.ExtraVectorConfigs.Count == 0))
                 {
                     SlopeConvertor.ToPwm((float)targetConfig.FanConfig.Slope,
-                                            (float)targetConfig.FanConfig.TemperatureLimitValueOfFanStart,
-                                            (float)targetConfig.FanConfig.StartPWM,
+                                            targetConfig.FanConfig.TemperatureLimitValueOfFanStart,
+                                            targetConfig.FanConfig.StartPWM,
                                             temperature,
                                             out rePWM);
 
@@ -317,7 +317,7 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan
                 // 目前溫度值(第一條曲線則使用起始溫度，第二條以上則使用前一條曲線的End溫度即此條曲線的start溫度)
                 // Slope(對下一條Slope)
                 SlopeConvertor.ToPwm(targetConfig.ExtraVectorConfigs[iCurrentIndex].Slope,
-                                        (float)targetConfig.ExtraVectorConfigs[iCurrentIndex].StartLimit,
+                                        targetConfig.ExtraVectorConfigs[iCurrentIndex].StartLimit,
                                         currentPWM,
                                         temperature,
                                         out rePWM);

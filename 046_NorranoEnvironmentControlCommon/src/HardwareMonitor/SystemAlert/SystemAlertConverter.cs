@@ -228,7 +228,7 @@ namespace Norrano.EnvironmentControl.Common.HardwareMonitor.SystemAlert
             destConfig.DisplayItem = srcConfig.DisplayItem;
             destConfig.SequenceNumber = srcConfig.SequenceNumber;
             destConfig.Unit = srcConfig.Unit;
-            precision = (srcConfig.SelectionRange.Precision == 0) ? 1 : (float)srcConfig.SelectionRange.Precision;
+            precision = (srcConfig.SelectionRange.Precision == 0) ? 1 : srcConfig.SelectionRange.Precision;
             // Any range type other than LowerLimit, including Both and None, takes the upper value
             // as the limit.
             switch (srcConfig.SelectingRangeType)
@@ -244,7 +244,7 @@ namespace Norrano.EnvironmentControl.Common.HardwareMonitor.SystemAlert
             destConfig.LimitValue = value;
             // The test uses SelectionRange.Precision while the divisor is ValueRange.Precision, so
             // the fallback to 1 depends on the selection precision only.
-            precision = (srcConfig.SelectionRange.Precision == 0) ? 1 : (float)srcConfig.ValueRange.Precision;
+            precision = (srcConfig.SelectionRange.Precision == 0) ? 1 : srcConfig.ValueRange.Precision;
             destConfig.ValueRange.MaximumValue = Norrano.Maths.BasicMath.Division(srcConfig.ValueRange.MaximumValue, precision);
             // The control minimum comes from BaseValue, not from a separate minimum field.
             destConfig.ValueRange.MinimumValue = Norrano.Maths.BasicMath.Division(srcConfig.ValueRange.BaseValue, precision);
@@ -279,12 +279,12 @@ namespace Norrano.EnvironmentControl.Common.HardwareMonitor.SystemAlert
             destConfig.DisplayItem = srcConfig.DisplayItem;
             destConfig.SequenceNumber = srcConfig.SequenceNumber;
             destConfig.Unit = srcConfig.Unit;
-            precision = (srcConfig.SelectionRange.Precision == 0) ? 1 : (float)srcConfig.SelectionRange.Precision;
+            precision = (srcConfig.SelectionRange.Precision == 0) ? 1 : srcConfig.SelectionRange.Precision;
             value = Norrano.Maths.BasicMath.Division(srcConfig.SelectionRange.UpperValue, precision);
             destConfig.SelectionRange.MaximumValue = value;
             value = Norrano.Maths.BasicMath.Division(srcConfig.SelectionRange.LowerValue, precision);
             destConfig.SelectionRange.MinimumValue = value;
-            precision = (srcConfig.SelectionRange.Precision == 0) ? 1 : (float)srcConfig.ValueRange.Precision;
+            precision = (srcConfig.SelectionRange.Precision == 0) ? 1 : srcConfig.ValueRange.Precision;
             switch (srcConfig.SelectingRangeType)
             {
                 case TuningSelectingRangeTypes.LowerLimit:

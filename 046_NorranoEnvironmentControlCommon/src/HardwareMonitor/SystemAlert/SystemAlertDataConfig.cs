@@ -55,7 +55,7 @@ namespace Norrano.EnvironmentControl.Common.HardwareMonitor.SystemAlert
             {
                 // The ranges are compared by reference. Assigning a different instance with equal
                 // contents still raises a change notification.
-                if ((object)m_selectionRange == (object)value)
+                if (m_selectionRange == value)
                 {
                     return;
                 }
@@ -71,7 +71,7 @@ namespace Norrano.EnvironmentControl.Common.HardwareMonitor.SystemAlert
             }
             set
             {
-                if ((object)m_valueRange == (object)value)
+                if (m_valueRange == value)
                 {
                     return;
                 }
