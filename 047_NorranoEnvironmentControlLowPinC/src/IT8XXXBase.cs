@@ -647,7 +647,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
 
 			// A null target returns quietly. An out-of-range index or a missing register table
 			// throws instead, which CheckActivated relies on to report false.
-			if ((object)pSmartGuardianFanConfig == null)
+			if (pSmartGuardianFanConfig == null)
 			{
 				return;
 			}
@@ -1125,7 +1125,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
 					// Speed is 1350000 / (2 * count). Example: count 675 gives 1350000 / 1350 =
 					// 1000 RPM. Counts of 0x3F or less and the 0xFFFF saturation value both report
 					// 0.
-					fixedValue = originalValue < 0xFFFF ? (float)1350000f / (float)(originalValue * 2) : 0f;
+					fixedValue = originalValue < 0xFFFF ? (float)1350000f / (originalValue * 2) : 0f;
 				}
 				else
 				{

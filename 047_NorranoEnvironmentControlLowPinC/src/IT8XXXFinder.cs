@@ -1070,7 +1070,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                     chipID = this.ReadWord(targetAddressPort.AddressPort, targetAddressPort.DataPort, CHIP_ID_REGISTER);
                     // An ID that does not decode to a known main-controller model is rejected. The
                     // two raw values 0x0000 and 0xFFFF are exempt from this check and continue.
-                    if (((UInt16)(IT8XXXDecodeRange.MajorConfiguration(chipID)) == 0x0000) && (chipID != 0x0000) && (chipID != 0xFFFF))
+                    if ((IT8XXXDecodeRange.MajorConfiguration(chipID) == 0x0000) && (chipID != 0x0000) && (chipID != 0xFFFF))
                     {
                         return retVal;
                     }
@@ -1219,7 +1219,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                     // The same rule uses the alternate-configuration decode. A non-zero,
                     // non-0xFFFF ID that decodes to zero stops the probe before any logical device
                     // is selected.
-                    if (((UInt16)(IT8XXXDecodeRange.AlternateConfiguration(chipID)) == 0x0000) && (chipID != 0x0000) && (chipID != 0xFFFF))
+                    if ((IT8XXXDecodeRange.AlternateConfiguration(chipID) == 0x0000) && (chipID != 0x0000) && (chipID != 0xFFFF))
                     {
                         return retVal;
                     }
@@ -1349,7 +1349,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                 {
                     // For example, a word of 0x2000 with 0xFC = 0x01 gives 0x00012000. An MSB of
                     // zero leaves the 16-bit value unchanged.
-                    destinationH2RAMBaseAddress |= (uint)(h2RamBaseAddressMSB << 16);  //16 bits
+                    destinationH2RAMBaseAddress |= h2RamBaseAddressMSB << 16;  //16 bits
                 }
             }
         }
@@ -1406,7 +1406,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                 }
 
                 chipModel = IT8XXXDecodeRange.MajorConfiguration(configurationRegister.Global.ChipNumber);
-                if (((UInt16)chipModel == 0x0000) && (configurationRegister.Global.ChipNumber != 0x0000) && (configurationRegister.Global.ChipNumber != 0xFFFF))
+                if ((chipModel == 0x0000) && (configurationRegister.Global.ChipNumber != 0x0000) && (configurationRegister.Global.ChipNumber != 0xFFFF))
                 {
                     return retVal;
                 }
@@ -1500,7 +1500,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                 }
 
                 chipModel = IT8XXXDecodeRange.MajorConfiguration(configurationRegister.Global.ChipNumber);
-                if (((UInt16)chipModel == 0x0000) && (configurationRegister.Global.ChipNumber != 0x0000) && (configurationRegister.Global.ChipNumber != 0xFFFF))
+                if ((chipModel == 0x0000) && (configurationRegister.Global.ChipNumber != 0x0000) && (configurationRegister.Global.ChipNumber != 0xFFFF))
                 {
                     return retVal;
                 }
@@ -1579,7 +1579,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                 }
 
                 chipModel = IT8XXXDecodeRange.AlternateConfiguration(configurationRegister.Global.ChipNumber);
-                if (((UInt16)chipModel == 0x0000) && (configurationRegister.Global.ChipNumber != 0x0000) && (configurationRegister.Global.ChipNumber != 0xFFFF))
+                if ((chipModel == 0x0000) && (configurationRegister.Global.ChipNumber != 0x0000) && (configurationRegister.Global.ChipNumber != 0xFFFF))
                 {
                     return retVal;
                 }
@@ -1650,7 +1650,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                 }
 
                 chipModel = IT8XXXDecodeRange.AlternateConfiguration(configurationRegister.Global.ChipNumber);
-                if (((UInt16)chipModel == 0x0000) && (configurationRegister.Global.ChipNumber != 0x0000) && (configurationRegister.Global.ChipNumber != 0xFFFF))
+                if ((chipModel == 0x0000) && (configurationRegister.Global.ChipNumber != 0x0000) && (configurationRegister.Global.ChipNumber != 0xFFFF))
                 {
                     return retVal;
                 }
@@ -1716,7 +1716,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                 }
 
                 chipModel = IT8XXXDecodeRange.AlternateConfiguration(configurationRegister.Global.ChipNumber);
-                if (((UInt16)chipModel == 0x0000) && (configurationRegister.Global.ChipNumber != 0x0000) && (configurationRegister.Global.ChipNumber != 0xFFFF))
+                if ((chipModel == 0x0000) && (configurationRegister.Global.ChipNumber != 0x0000) && (configurationRegister.Global.ChipNumber != 0xFFFF))
                 {
                     return retVal;
                 }
@@ -1768,7 +1768,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                 }
 
                 chipModel = IT8XXXDecodeRange.AlternateConfiguration(configurationRegister.Global.ChipNumber);
-                if (((UInt16)chipModel == 0x0000) && (configurationRegister.Global.ChipNumber != 0x0000) && (configurationRegister.Global.ChipNumber != 0xFFFF))
+                if ((chipModel == 0x0000) && (configurationRegister.Global.ChipNumber != 0x0000) && (configurationRegister.Global.ChipNumber != 0xFFFF))
                 {
                     return retVal;
                 }
@@ -1820,7 +1820,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                 }
 
                 chipModel = IT8XXXDecodeRange.AlternateConfiguration(configurationRegister.Global.ChipNumber);
-                if (((UInt16)chipModel == 0x0000) && (configurationRegister.Global.ChipNumber != 0x0000) && (configurationRegister.Global.ChipNumber != 0xFFFF))
+                if ((chipModel == 0x0000) && (configurationRegister.Global.ChipNumber != 0x0000) && (configurationRegister.Global.ChipNumber != 0xFFFF))
                 {
                     return retVal;
                 }
@@ -1872,7 +1872,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                 }
 
                 chipModel = IT8XXXDecodeRange.AlternateConfiguration(configurationRegister.Global.ChipNumber);
-                if (((UInt16)chipModel == 0x0000) && (configurationRegister.Global.ChipNumber != 0x0000) && (configurationRegister.Global.ChipNumber != 0xFFFF))
+                if ((chipModel == 0x0000) && (configurationRegister.Global.ChipNumber != 0x0000) && (configurationRegister.Global.ChipNumber != 0xFFFF))
                 {
                     return retVal;
                 }
@@ -1920,7 +1920,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                 }
 
                 chipModel = IT8XXXDecodeRange.AlternateConfiguration(configurationRegister.Global.ChipNumber);
-                if (((UInt16)chipModel == 0x0000) && (configurationRegister.Global.ChipNumber != 0x0000) && (configurationRegister.Global.ChipNumber != 0xFFFF))
+                if ((chipModel == 0x0000) && (configurationRegister.Global.ChipNumber != 0x0000) && (configurationRegister.Global.ChipNumber != 0xFFFF))
                 {
                     return retVal;
                 }
@@ -1965,7 +1965,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                 }
 
                 chipModel = IT8XXXDecodeRange.AlternateConfiguration(configurationRegister.Global.ChipNumber);
-                if (((UInt16)chipModel == 0x0000) && (configurationRegister.Global.ChipNumber != 0x0000) && (configurationRegister.Global.ChipNumber != 0xFFFF))
+                if ((chipModel == 0x0000) && (configurationRegister.Global.ChipNumber != 0x0000) && (configurationRegister.Global.ChipNumber != 0xFFFF))
                 {
                     return retVal;
                 }
@@ -2014,7 +2014,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                 }
 
                 chipModel = IT8XXXDecodeRange.AlternateConfiguration(configurationRegister.Global.ChipNumber);
-                if (((UInt16)chipModel == 0x0000) && (configurationRegister.Global.ChipNumber != 0x0000) && (configurationRegister.Global.ChipNumber != 0xFFFF))
+                if ((chipModel == 0x0000) && (configurationRegister.Global.ChipNumber != 0x0000) && (configurationRegister.Global.ChipNumber != 0xFFFF))
                 {
                     return retVal;
                 }
@@ -2063,7 +2063,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                 }
 
                 chipModel = IT8XXXDecodeRange.AlternateConfiguration(configurationRegister.Global.ChipNumber);
-                if (((UInt16)chipModel == 0x0000) && (configurationRegister.Global.ChipNumber != 0x0000) && (configurationRegister.Global.ChipNumber != 0xFFFF))
+                if ((chipModel == 0x0000) && (configurationRegister.Global.ChipNumber != 0x0000) && (configurationRegister.Global.ChipNumber != 0xFFFF))
                 {
                     return retVal;
                 }
@@ -2116,7 +2116,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                 }
 
                 chipModel = IT8XXXDecodeRange.AlternateConfiguration(configurationRegister.Global.ChipNumber);
-                if (((UInt16)chipModel == 0x0000) && (configurationRegister.Global.ChipNumber != 0x0000) && (configurationRegister.Global.ChipNumber != 0xFFFF))
+                if ((chipModel == 0x0000) && (configurationRegister.Global.ChipNumber != 0x0000) && (configurationRegister.Global.ChipNumber != 0xFFFF))
                 {
                     return retVal;
                 }
@@ -2167,7 +2167,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                 }
 
                 chipModel = IT8XXXDecodeRange.AlternateConfiguration(configurationRegister.Global.ChipNumber);
-                if (((UInt16)chipModel == 0x0000) && (configurationRegister.Global.ChipNumber != 0x0000) && (configurationRegister.Global.ChipNumber != 0xFFFF))
+                if ((chipModel == 0x0000) && (configurationRegister.Global.ChipNumber != 0x0000) && (configurationRegister.Global.ChipNumber != 0xFFFF))
                 {
                     return retVal;
                 }
@@ -2217,7 +2217,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                 }
 
                 chipModel = IT8XXXDecodeRange.AlternateConfiguration(configurationRegister.Global.ChipNumber);
-                if (((UInt16)chipModel == 0x0000) && (configurationRegister.Global.ChipNumber != 0x0000) && (configurationRegister.Global.ChipNumber != 0xFFFF))
+                if ((chipModel == 0x0000) && (configurationRegister.Global.ChipNumber != 0x0000) && (configurationRegister.Global.ChipNumber != 0xFFFF))
                 {
                     return retVal;
                 }
@@ -2302,7 +2302,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
 
                 chipID = this.ReadWord(registerPort, valuePort, CHIP_ID_REGISTER);
                 chipModel = IT8XXXDecodeRange.AlternateConfiguration(chipID);
-                if (((UInt16)chipModel == 0x0000) && (chipID != 0x0000) && (chipID != 0xFFFF))
+                if ((chipModel == 0x0000) && (chipID != 0x0000) && (chipID != 0xFFFF))
                 {
                     return retVal;
                 }

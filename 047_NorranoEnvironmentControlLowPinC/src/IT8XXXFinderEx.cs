@@ -67,10 +67,10 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
           out int minorVersion)
         {
             bool found = false;
-            ITH2RamSmartFanMultiCurve multiCurve = (ITH2RamSmartFanMultiCurve)null;
-            ITH2RamSmartFanMultiCurveV0002 multiCurveV0002 = (ITH2RamSmartFanMultiCurveV0002)null;
-            ITH2RamSmartFanMultiCurveV0004 multiCurveV0004 = (ITH2RamSmartFanMultiCurveV0004)null;
-            pEnvironmentController = (ITH2RamSmartFanMultiCurve)null;
+            ITH2RamSmartFanMultiCurve multiCurve = null;
+            ITH2RamSmartFanMultiCurveV0002 multiCurveV0002 = null;
+            ITH2RamSmartFanMultiCurveV0004 multiCurveV0004 = null;
+            pEnvironmentController = null;
             majorVersion = 0;
             minorVersion = 0;
             // In MMIO mode the multi-curve object is chosen by smart fan version. Only major 0
@@ -90,19 +90,19 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                             found = this.Find(out multiCurve);
                             if (!found)
                                 break;
-                            pEnvironmentController = (ITH2RamSmartFanMultiCurve)multiCurve;
+                            pEnvironmentController = multiCurve;
                             break;
                         case 3:
                             found = this.Find(out multiCurveV0002);
                             if (!found)
                                 break;
-                            pEnvironmentController = (ITH2RamSmartFanMultiCurve)multiCurveV0002;
+                            pEnvironmentController = multiCurveV0002;
                             break;
                         case 4:
                             found = this.Find(out multiCurveV0004);
                             if (!found)
                                 break;
-                            pEnvironmentController = (ITH2RamSmartFanMultiCurve)multiCurveV0004;
+                            pEnvironmentController = multiCurveV0004;
                             break;
                     }
                 }
@@ -115,8 +115,8 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
         public override bool Find(out ITH2RamSmartFanMultiCurve pEnvironmentController)
         {
             bool found = false;
-            SpecialAddressPort addressPort = (SpecialAddressPort)null;
-            pEnvironmentController = (ITH2RamSmartFanMultiCurve)null;
+            SpecialAddressPort addressPort = null;
+            pEnvironmentController = null;
             if (this.IsMainControllerECHWMMMIOEnable())
             {
                 lock (this.m_findLock)
@@ -136,7 +136,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                     }
                     catch
                     {
-                        pEnvironmentController = (ITH2RamSmartFanMultiCurve)null;
+                        pEnvironmentController = null;
                     }
                 }
             }
@@ -148,8 +148,8 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
         public override bool Find(out ITH2RamSmartFanMultiCurveV0002 pEnvironmentController)
         {
             bool found = false;
-            SpecialAddressPort addressPort = (SpecialAddressPort)null;
-            pEnvironmentController = (ITH2RamSmartFanMultiCurveV0002)null;
+            SpecialAddressPort addressPort = null;
+            pEnvironmentController = null;
             if (this.IsMainControllerECHWMMMIOEnable())
             {
                 lock (this.m_findLock)
@@ -164,7 +164,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                     }
                     catch
                     {
-                        pEnvironmentController = (ITH2RamSmartFanMultiCurveV0002)null;
+                        pEnvironmentController = null;
                     }
                 }
             }
@@ -176,8 +176,8 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
         public override bool Find(out ITH2RamSmartFanMultiCurveV0004 pEnvironmentController)
         {
             bool found = false;
-            SpecialAddressPort addressPort = (SpecialAddressPort)null;
-            pEnvironmentController = (ITH2RamSmartFanMultiCurveV0004)null;
+            SpecialAddressPort addressPort = null;
+            pEnvironmentController = null;
             if (this.IsMainControllerECHWMMMIOEnable())
             {
                 lock (this.m_findLock)
@@ -192,7 +192,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                     }
                     catch
                     {
-                        pEnvironmentController = (ITH2RamSmartFanMultiCurveV0004)null;
+                        pEnvironmentController = null;
                     }
                 }
             }
@@ -204,8 +204,8 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
         public override bool Find(out ITH2RamHighAmperageFanHeader pITH2RamHighAmpFanHeaderManager)
         {
             bool found = false;
-            SpecialAddressPort addressPort = (SpecialAddressPort)null;
-            pITH2RamHighAmpFanHeaderManager = (ITH2RamHighAmperageFanHeader)null;
+            SpecialAddressPort addressPort = null;
+            pITH2RamHighAmpFanHeaderManager = null;
             if (this.IsMainControllerECHWMMMIOEnable())
             {
                 lock (this.m_findLock)
@@ -228,8 +228,8 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
         public override bool Find(out ITH2RamUSBDACUP pITH2RamUSBDACManager)
         {
             bool found = false;
-            SpecialAddressPort addressPort = (SpecialAddressPort)null;
-            pITH2RamUSBDACManager = (ITH2RamUSBDACUP)null;
+            SpecialAddressPort addressPort = null;
+            pITH2RamUSBDACManager = null;
             if (this.IsMainControllerECHWMMMIOEnable())
             {
                 lock (this.m_findLock)
@@ -250,8 +250,8 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
           out ITH2RamSmartFanMultiCurveFanStop pITH2RamSmartFanMultiCurveFanStopManager)
         {
             bool found = false;
-            SpecialAddressPort addressPort = (SpecialAddressPort)null;
-            pITH2RamSmartFanMultiCurveFanStopManager = (ITH2RamSmartFanMultiCurveFanStop)null;
+            SpecialAddressPort addressPort = null;
+            pITH2RamSmartFanMultiCurveFanStopManager = null;
             if (this.IsMainControllerECHWMMMIOEnable())
             {
                 lock (this.m_findLock)
@@ -270,9 +270,9 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
 
         public override void GetFirmwareVersion(out int majorVersion, out int minorVersion)
         {
-            ITH2RamSmartFan smartFan = (ITH2RamSmartFan)null;
-            ITH2RamSmartFanMultiCurve multiCurve = (ITH2RamSmartFanMultiCurve)null;
-            ITH2RamBinFirmwareVersionMMIO firmwareVersionMmio = (ITH2RamBinFirmwareVersionMMIO)null;
+            ITH2RamSmartFan smartFan = null;
+            ITH2RamSmartFanMultiCurve multiCurve = null;
+            ITH2RamBinFirmwareVersionMMIO firmwareVersionMmio = null;
             majorVersion = 0;
             minorVersion = 0;
             if (this.IsMainControllerECHWMMMIOEnable())
@@ -294,8 +294,8 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                     this.Find(out smartFan);
                     if (smartFan != null && smartFan.IsSupported)
                     {
-                        majorVersion = (int)smartFan.FirmwareMainVersion;
-                        minorVersion = (int)smartFan.FirmwareSubVersion;
+                        majorVersion = smartFan.FirmwareMainVersion;
+                        minorVersion = smartFan.FirmwareSubVersion;
                     }
                 }
             }
@@ -305,8 +305,8 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
 
         public override void GetSmartFanVersion(out int majorVersion, out int minorVersion)
         {
-            ITH2RamSmartFanMultiCurveBase pITH2RamSmartFanMultiCurveVersion = (ITH2RamSmartFanMultiCurveBase)null;
-            SpecialAddressPort addressPort = (SpecialAddressPort)null;
+            ITH2RamSmartFanMultiCurveBase pITH2RamSmartFanMultiCurveVersion = null;
+            SpecialAddressPort addressPort = null;
             majorVersion = 0;
             minorVersion = 0;
             if (this.IsMainControllerECHWMMMIOEnable())
@@ -321,8 +321,8 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                     this.FindIT8790H2RAM(addressPort, out pITH2RamSmartFanMultiCurveVersion);
                     if (pITH2RamSmartFanMultiCurveVersion == null)
                         return;
-                    majorVersion = (int)pITH2RamSmartFanMultiCurveVersion.MainVersion;
-                    minorVersion = (int)pITH2RamSmartFanMultiCurveVersion.SubVersion;
+                    majorVersion = pITH2RamSmartFanMultiCurveVersion.MainVersion;
+                    minorVersion = pITH2RamSmartFanMultiCurveVersion.SubVersion;
                 }
             }
             else
@@ -332,7 +332,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
         public override bool Find(out ITH2RamColorControl pColorController)
         {
             bool found = false;
-            pColorController = (ITH2RamColorControl)null;
+            pColorController = null;
             // With fewer than two special address ports there is no secondary entry at index 1, so
             // the lookup stops here. In MMIO mode colour control always returns false.
             if (this.m_specialAddressPorts == null || this.m_specialAddressPorts.Count < 2)
@@ -347,8 +347,8 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
         public override bool Find(out ITH2RamPMBus pPMBusManager)
         {
             bool found = false;
-            SpecialAddressPort addressPort = (SpecialAddressPort)null;
-            pPMBusManager = (ITH2RamPMBus)null;
+            SpecialAddressPort addressPort = null;
+            pPMBusManager = null;
             // Index 1 is read below, so at least two special address ports are needed. A null or
             // short list returns false before the MMIO check.
             if (this.m_specialAddressPorts == null || this.m_specialAddressPorts.Count < 2)
@@ -372,8 +372,8 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
         public override bool Find(out ITH2RamVoltageInput pVoltageInputReader)
         {
             bool found = false;
-            SpecialAddressPort addressPort = (SpecialAddressPort)null;
-            pVoltageInputReader = (ITH2RamVoltageInput)null;
+            SpecialAddressPort addressPort = null;
+            pVoltageInputReader = null;
             // Same two-port requirement as the PMBus lookup, since the secondary port at index 1
             // is used.
             if (this.m_specialAddressPorts == null || this.m_specialAddressPorts.Count < 2)
@@ -401,8 +401,8 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
         private bool FindMainEnvironmentController(out IT8XXXBase pEnvironmentController)
         {
             bool found = false;
-            SpecialAddressPort addressPort = (SpecialAddressPort)null;
-            pEnvironmentController = (IT8XXXBase)null;
+            SpecialAddressPort addressPort = null;
+            pEnvironmentController = null;
             this.RetrieveSpecialAddressPort(0, out addressPort);
             if (addressPort == null)
                 return found;
@@ -416,10 +416,10 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
         {
             bool found = false;
             ChipModels chipModel = ChipModels.Unknown;
-            pEnvironmentController = (IT8XXXBase)null;
+            pEnvironmentController = null;
             // The main controller is only looked for behind address port 46. Any other port
             // returns false without touching the hardware.
-            if ((int)targetAddressPort.AddressPort != 46)
+            if (targetAddressPort.AddressPort != 46)
                 return found;
             try
             {
@@ -432,26 +432,26 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                 // no model, so an absent or floating chip still reaches the switch below, where no
                 // case matches, and the method returns false. Only a nonzero, non-all-ones number
                 // that decodes to no model returns early, also reporting false.
-                if (chipModel == ChipModels.Unknown && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
+                if (chipModel == ChipModels.Unknown && pConfiguration.Global.ChipNumber != 0 && pConfiguration.Global.ChipNumber != ushort.MaxValue)
                     return false;
                 switch (chipModel)
                 {
                     case ChipModels.IT8728F:
-                        pEnvironmentController = (IT8XXXBase)new IT8728(chipModel, pConfiguration.EnvironmentControler.BaseAddress, pConfiguration.Global.Version);
+                        pEnvironmentController = new IT8728(chipModel, pConfiguration.EnvironmentControler.BaseAddress, pConfiguration.Global.Version);
                         break;
                     case ChipModels.IT8620E:
                     case ChipModels.IT8628E:
-                        pEnvironmentController = (IT8XXXBase)new IT8620(chipModel, pConfiguration.EnvironmentControler.BaseAddress, pConfiguration.Global.Version);
+                        pEnvironmentController = new IT8620(chipModel, pConfiguration.EnvironmentControler.BaseAddress, pConfiguration.Global.Version);
                         break;
                     case ChipModels.IT8686E:
-                        pEnvironmentController = (IT8XXXBase)new IT8686(chipModel, pConfiguration.EnvironmentControler.BaseAddress, pConfiguration.Global.Version);
+                        pEnvironmentController = new IT8686(chipModel, pConfiguration.EnvironmentControler.BaseAddress, pConfiguration.Global.Version);
                         break;
                     case ChipModels.IT8688E:
                         // Global version 2 of this chip goes to the IT8689 eSPI controller before
                         // the bus type is read, so the ISA bridge is never queried for it.
-                        if (pConfiguration.Global.Version == (byte)2)
+                        if (pConfiguration.Global.Version == 2)
                         {
-                            pEnvironmentController = (IT8XXXBase)new IT8689ECMMIOeSPI(chipModel, pConfiguration.Global.Version, pConfiguration.Global.ECMMIO);
+                            pEnvironmentController = new IT8689ECMMIOeSPI(chipModel, pConfiguration.Global.Version, pConfiguration.Global.ECMMIO);
                             break;
                         }
                         // The bus type only picks between the eSPI and non-eSPI MMIO controllers.
@@ -460,15 +460,15 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                         BusInterfaceTypes busInterface4ISaBridgeDevice = this.RetrieveBusInterface4ISABridgeDevice();
                         if (busInterface4ISaBridgeDevice == BusInterfaceTypes.eSPI)
                         {
-                            pEnvironmentController = (IT8XXXBase)new IT8688ECMMIOeSPI(chipModel, pConfiguration.Global.Version, pConfiguration.Global.ECMMIO);
+                            pEnvironmentController = new IT8688ECMMIOeSPI(chipModel, pConfiguration.Global.Version, pConfiguration.Global.ECMMIO);
                             break;
                         }
-                        pEnvironmentController = (IT8XXXBase)new IT8688ECMMIO(chipModel, pConfiguration.Global.Version, pConfiguration.Global.ECMMIO);
+                        pEnvironmentController = new IT8688ECMMIO(chipModel, pConfiguration.Global.Version, pConfiguration.Global.ECMMIO);
                         break;
                     case ChipModels.IT8689E:
                     case ChipModels.IT8696E:
                     case ChipModels.IT8698E:
-                        pEnvironmentController = (IT8XXXBase)new IT8689ECMMIOeSPI(chipModel, pConfiguration.Global.Version, pConfiguration.Global.ECMMIO);
+                        pEnvironmentController = new IT8689ECMMIOeSPI(chipModel, pConfiguration.Global.Version, pConfiguration.Global.ECMMIO);
                         break;
                 }
                 // Models outside the switch leave the controller null, so the result is false even
@@ -493,12 +493,12 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
         {
             bool found = false;
             ChipModels chipModel = ChipModels.Unknown;
-            pEnvironmentController = (ITH2RamSmartFanMultiCurve)null;
+            pEnvironmentController = null;
             // Secondary-controller lookups require address port 78 and data port 79. Either
             // mismatch returns false before any configuration read.
-            if ((int)targetAddressPort.AddressPort != 78)
+            if (targetAddressPort.AddressPort != 78)
                 return found;
-            if ((int)targetAddressPort.DataPort != 79)
+            if (targetAddressPort.DataPort != 79)
                 return found;
             try
             {
@@ -510,11 +510,11 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                 // A zero or all-ones chip number is let through even when the decode gives no
                 // model, so an object is still built here with the unknown model and the method
                 // reports true. Only a real but unknown chip number stops it.
-                if (chipModel == ChipModels.Unknown && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
+                if (chipModel == ChipModels.Unknown && pConfiguration.Global.ChipNumber != 0 && pConfiguration.Global.ChipNumber != ushort.MaxValue)
                     return found;
                 // The built object is wired to both the environment-controller base and the SMFI
                 // H2RAM base taken from the same configuration read.
-                pEnvironmentController = (ITH2RamSmartFanMultiCurve)new ITH2RamSmartFanMultiCurveMMIO(chipModel, pConfiguration.EnvironmentControler.BaseAddress, pConfiguration.SMFI.H2RamBaseAddress, pConfiguration.Global.Version);
+                pEnvironmentController = new ITH2RamSmartFanMultiCurveMMIO(chipModel, pConfiguration.EnvironmentControler.BaseAddress, pConfiguration.SMFI.H2RamBaseAddress, pConfiguration.Global.Version);
                 found = true;
             }
             catch
@@ -530,10 +530,10 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
         {
             bool found = false;
             ChipModels chipModel = ChipModels.Unknown;
-            pEnvironmentController = (ITH2RamSmartFanMultiCurveV0002)null;
-            if ((int)targetAddressPort.AddressPort != 78)
+            pEnvironmentController = null;
+            if (targetAddressPort.AddressPort != 78)
                 return found;
-            if ((int)targetAddressPort.DataPort != 79)
+            if (targetAddressPort.DataPort != 79)
                 return found;
             try
             {
@@ -542,9 +542,9 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                 if (!found || pConfiguration == null)
                     return found;
                 chipModel = IT8XXXDecodeRange.AlternateConfiguration(pConfiguration.Global.ChipNumber);
-                if (chipModel == ChipModels.Unknown && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
+                if (chipModel == ChipModels.Unknown && pConfiguration.Global.ChipNumber != 0 && pConfiguration.Global.ChipNumber != ushort.MaxValue)
                     return found;
-                pEnvironmentController = (ITH2RamSmartFanMultiCurveV0002)new ITH2RamSmartFanMultiCurveMMIOV0002(chipModel, pConfiguration.EnvironmentControler.BaseAddress, pConfiguration.SMFI.H2RamBaseAddress, pConfiguration.Global.Version);
+                pEnvironmentController = new ITH2RamSmartFanMultiCurveMMIOV0002(chipModel, pConfiguration.EnvironmentControler.BaseAddress, pConfiguration.SMFI.H2RamBaseAddress, pConfiguration.Global.Version);
                 found = true;
             }
             catch
@@ -560,10 +560,10 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
         {
             bool found = false;
             ChipModels chipModel = ChipModels.Unknown;
-            pEnvironmentController = (ITH2RamSmartFanMultiCurveV0004)null;
-            if ((int)targetAddressPort.AddressPort != 78)
+            pEnvironmentController = null;
+            if (targetAddressPort.AddressPort != 78)
                 return found;
-            if ((int)targetAddressPort.DataPort != 79)
+            if (targetAddressPort.DataPort != 79)
                 return found;
             try
             {
@@ -572,9 +572,9 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                 if (!found || pConfiguration == null)
                     return found;
                 chipModel = IT8XXXDecodeRange.AlternateConfiguration(pConfiguration.Global.ChipNumber);
-                if (chipModel == ChipModels.Unknown && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
+                if (chipModel == ChipModels.Unknown && pConfiguration.Global.ChipNumber != 0 && pConfiguration.Global.ChipNumber != ushort.MaxValue)
                     return found;
-                pEnvironmentController = (ITH2RamSmartFanMultiCurveV0004)new ITH2RamSmartFanMultiCurveMMIOV0004(chipModel, pConfiguration.EnvironmentControler.BaseAddress, pConfiguration.SMFI.H2RamBaseAddress, pConfiguration.Global.Version);
+                pEnvironmentController = new ITH2RamSmartFanMultiCurveMMIOV0004(chipModel, pConfiguration.EnvironmentControler.BaseAddress, pConfiguration.SMFI.H2RamBaseAddress, pConfiguration.Global.Version);
                 found = true;
             }
             catch
@@ -590,10 +590,10 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
         {
             bool found = false;
             ChipModels chipModel = ChipModels.Unknown;
-            pColorController = (ITH2RamColorControl)null;
+            pColorController = null;
             // Unlike the fan lookups, only the address port is checked here; the data port is not
             // compared.
-            if ((int)targetAddressPort.AddressPort != 78)
+            if (targetAddressPort.AddressPort != 78)
                 return found;
             try
             {
@@ -602,7 +602,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                 if (!found || pConfiguration == null)
                     return found;
                 chipModel = IT8XXXDecodeRange.AlternateConfiguration(pConfiguration.Global.ChipNumber);
-                if (chipModel == ChipModels.Unknown && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
+                if (chipModel == ChipModels.Unknown && pConfiguration.Global.ChipNumber != 0 && pConfiguration.Global.ChipNumber != ushort.MaxValue)
                     return found;
                 pColorController = new ITH2RamColorControl(chipModel, pConfiguration.SMFI.H2RamBaseAddress, pConfiguration.Global.Version);
                 found = true;
@@ -618,8 +618,8 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
         {
             bool found = false;
             ChipModels chipModel = ChipModels.Unknown;
-            pPMBusManager = (ITH2RamPMBus)null;
-            if ((int)targetAddressPort.AddressPort != 78)
+            pPMBusManager = null;
+            if (targetAddressPort.AddressPort != 78)
                 return found;
             try
             {
@@ -628,18 +628,18 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                 if (!found || pConfiguration == null)
                     return found;
                 chipModel = IT8XXXDecodeRange.AlternateConfiguration(pConfiguration.Global.ChipNumber);
-                if (chipModel == ChipModels.Unknown && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
+                if (chipModel == ChipModels.Unknown && pConfiguration.Global.ChipNumber != 0 && pConfiguration.Global.ChipNumber != ushort.MaxValue)
                     return found;
                 // Only IT8795E gets its own PMBus class, and IT8791E and IT8790F share the MMIO
                 // one. Other models leave the manager null and return false.
                 switch (chipModel)
                 {
                     case ChipModels.IT8795E:
-                        pPMBusManager = (ITH2RamPMBus)new ITH2RamPMBus8795(chipModel, pConfiguration.SMFI.H2RamBaseAddress, pConfiguration.Global.Version);
+                        pPMBusManager = new ITH2RamPMBus8795(chipModel, pConfiguration.SMFI.H2RamBaseAddress, pConfiguration.Global.Version);
                         break;
                     case ChipModels.IT8791E:
                     case ChipModels.IT8790F:
-                        pPMBusManager = (ITH2RamPMBus)new ITH2RamPMBusMMIO(chipModel, pConfiguration.SMFI.H2RamBaseAddress, pConfiguration.Global.Version);
+                        pPMBusManager = new ITH2RamPMBusMMIO(chipModel, pConfiguration.SMFI.H2RamBaseAddress, pConfiguration.Global.Version);
                         break;
                 }
                 // Success follows whether a model matched, not the configuration read alone.
@@ -658,10 +658,10 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
         {
             bool found = false;
             ChipModels chipModel = ChipModels.Unknown;
-            pITH2RamHighAmpFanHeaderManager = (ITH2RamHighAmperageFanHeader)null;
-            if ((int)targetAddressPort.AddressPort != 78)
+            pITH2RamHighAmpFanHeaderManager = null;
+            if (targetAddressPort.AddressPort != 78)
                 return found;
-            if ((int)targetAddressPort.DataPort != 79)
+            if (targetAddressPort.DataPort != 79)
                 return found;
             try
             {
@@ -670,9 +670,9 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                 if (!found || pConfiguration == null)
                     return found;
                 chipModel = IT8XXXDecodeRange.AlternateConfiguration(pConfiguration.Global.ChipNumber);
-                if (chipModel == ChipModels.Unknown && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
+                if (chipModel == ChipModels.Unknown && pConfiguration.Global.ChipNumber != 0 && pConfiguration.Global.ChipNumber != ushort.MaxValue)
                     return found;
-                pITH2RamHighAmpFanHeaderManager = (ITH2RamHighAmperageFanHeader)new ITH2RamHighAmperageFanHeaderMMIO(chipModel, pConfiguration.EnvironmentControler.BaseAddress, pConfiguration.SMFI.H2RamBaseAddress, pConfiguration.Global.Version);
+                pITH2RamHighAmpFanHeaderManager = new ITH2RamHighAmperageFanHeaderMMIO(chipModel, pConfiguration.EnvironmentControler.BaseAddress, pConfiguration.SMFI.H2RamBaseAddress, pConfiguration.Global.Version);
                 found = true;
             }
             catch
@@ -688,10 +688,10 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
         {
             bool found = false;
             ChipModels chipModel = ChipModels.Unknown;
-            pITH2RamUSBDACManager = (ITH2RamUSBDACUP)null;
-            if ((int)targetAddressPort.AddressPort != 78)
+            pITH2RamUSBDACManager = null;
+            if (targetAddressPort.AddressPort != 78)
                 return found;
-            if ((int)targetAddressPort.DataPort != 79)
+            if (targetAddressPort.DataPort != 79)
                 return found;
             try
             {
@@ -700,9 +700,9 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                 if (!found || pConfiguration == null)
                     return found;
                 chipModel = IT8XXXDecodeRange.AlternateConfiguration(pConfiguration.Global.ChipNumber);
-                if (chipModel == ChipModels.Unknown && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
+                if (chipModel == ChipModels.Unknown && pConfiguration.Global.ChipNumber != 0 && pConfiguration.Global.ChipNumber != ushort.MaxValue)
                     return found;
-                pITH2RamUSBDACManager = (ITH2RamUSBDACUP)new ITH2RamUSBDACUPMMIO(chipModel, pConfiguration.EnvironmentControler.BaseAddress, pConfiguration.SMFI.H2RamBaseAddress, pConfiguration.Global.Version);
+                pITH2RamUSBDACManager = new ITH2RamUSBDACUPMMIO(chipModel, pConfiguration.EnvironmentControler.BaseAddress, pConfiguration.SMFI.H2RamBaseAddress, pConfiguration.Global.Version);
                 found = true;
             }
             catch
@@ -718,10 +718,10 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
         {
             bool found = false;
             ChipModels chipModel = ChipModels.Unknown;
-            pITH2RamSmartFanMultiCurveFanStopManager = (ITH2RamSmartFanMultiCurveFanStop)null;
-            if ((int)targetAddressPort.AddressPort != 78)
+            pITH2RamSmartFanMultiCurveFanStopManager = null;
+            if (targetAddressPort.AddressPort != 78)
                 return found;
-            if ((int)targetAddressPort.DataPort != 79)
+            if (targetAddressPort.DataPort != 79)
                 return found;
             try
             {
@@ -730,9 +730,9 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                 if (!found || pConfiguration == null)
                     return found;
                 chipModel = IT8XXXDecodeRange.AlternateConfiguration(pConfiguration.Global.ChipNumber);
-                if (chipModel == ChipModels.Unknown && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
+                if (chipModel == ChipModels.Unknown && pConfiguration.Global.ChipNumber != 0 && pConfiguration.Global.ChipNumber != ushort.MaxValue)
                     return found;
-                pITH2RamSmartFanMultiCurveFanStopManager = (ITH2RamSmartFanMultiCurveFanStop)new ITH2RamSmartFanMultiCurveMMIOFanStop(chipModel, pConfiguration.EnvironmentControler.BaseAddress, pConfiguration.SMFI.H2RamBaseAddress, pConfiguration.Global.Version);
+                pITH2RamSmartFanMultiCurveFanStopManager = new ITH2RamSmartFanMultiCurveMMIOFanStop(chipModel, pConfiguration.EnvironmentControler.BaseAddress, pConfiguration.SMFI.H2RamBaseAddress, pConfiguration.Global.Version);
                 found = true;
             }
             catch
@@ -752,11 +752,11 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
         {
             bool found = false;
             ChipModels chipModel = ChipModels.Unknown;
-            IT8XXXConfiguration pConfiguration = (IT8XXXConfiguration)null;
-            pITH2RamSmartFanMultiCurveVersion = (ITH2RamSmartFanMultiCurveBase)null;
-            if ((int)targetAddressPort.AddressPort != 78)
+            IT8XXXConfiguration pConfiguration = null;
+            pITH2RamSmartFanMultiCurveVersion = null;
+            if (targetAddressPort.AddressPort != 78)
                 return found;
-            if ((int)targetAddressPort.DataPort != 79)
+            if (targetAddressPort.DataPort != 79)
                 return found;
             try
             {
@@ -764,9 +764,9 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                 if (!found || pConfiguration == null)
                     return found;
                 chipModel = IT8XXXDecodeRange.AlternateConfiguration(pConfiguration.Global.ChipNumber);
-                if (chipModel == ChipModels.Unknown && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
+                if (chipModel == ChipModels.Unknown && pConfiguration.Global.ChipNumber != 0 && pConfiguration.Global.ChipNumber != ushort.MaxValue)
                     return found;
-                pITH2RamSmartFanMultiCurveVersion = (ITH2RamSmartFanMultiCurveBase)new ITH2RamSmartFanMultiCurveMMIOVersion(chipModel, pConfiguration.EnvironmentControler.BaseAddress, pConfiguration.SMFI.H2RamBaseAddress, pConfiguration.Global.Version);
+                pITH2RamSmartFanMultiCurveVersion = new ITH2RamSmartFanMultiCurveMMIOVersion(chipModel, pConfiguration.EnvironmentControler.BaseAddress, pConfiguration.SMFI.H2RamBaseAddress, pConfiguration.Global.Version);
                 found = true;
             }
             catch
@@ -785,8 +785,8 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
         {
             bool found = false;
             ChipModels chipModel = ChipModels.Unknown;
-            pITH2RamVoltageInput = (ITH2RamVoltageInput)null;
-            if ((int)targetAddressPort.AddressPort != 78)
+            pITH2RamVoltageInput = null;
+            if (targetAddressPort.AddressPort != 78)
                 return found;
             try
             {
@@ -795,9 +795,9 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                 if (!found || pConfiguration == null)
                     return found;
                 chipModel = IT8XXXDecodeRange.AlternateConfiguration(pConfiguration.Global.ChipNumber);
-                if (chipModel == ChipModels.Unknown && pConfiguration.Global.ChipNumber != (ushort)0 && (int)pConfiguration.Global.ChipNumber != (int)ushort.MaxValue)
+                if (chipModel == ChipModels.Unknown && pConfiguration.Global.ChipNumber != 0 && pConfiguration.Global.ChipNumber != ushort.MaxValue)
                     return found;
-                pITH2RamVoltageInput = (ITH2RamVoltageInput)new ITH2RamVoltageInputMMIO(chipModel, pConfiguration.EnvironmentControler.BaseAddress, pConfiguration.SMFI.H2RamBaseAddress, pConfiguration.Global.Version);
+                pITH2RamVoltageInput = new ITH2RamVoltageInputMMIO(chipModel, pConfiguration.EnvironmentControler.BaseAddress, pConfiguration.SMFI.H2RamBaseAddress, pConfiguration.Global.Version);
                 found = true;
             }
             catch

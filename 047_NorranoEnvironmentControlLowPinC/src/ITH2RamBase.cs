@@ -190,12 +190,12 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
 
             try
             {
-                Win32.YCC.NativeYccMethodWrapper.gb_outp((uint)this.ECAddressMap.AddressRegister, register);
-                result = Win32.YCC.NativeYccMethodWrapper.gb_inp((uint)this.ECAddressMap.DataRegister);
+                Win32.YCC.NativeYccMethodWrapper.gb_outp(ECAddressMap.AddressRegister, register);
+                result = Win32.YCC.NativeYccMethodWrapper.gb_inp(ECAddressMap.DataRegister);
 
                 // The read-back catches the case where nothing answers at the port, or where
                 // another writer changed the index in between.
-                valid = (register == Norrano.Win32.YCC.NativeYccMethodWrapper.gb_inp((uint)this.ECAddressMap.AddressRegister));
+                valid = (register == Norrano.Win32.YCC.NativeYccMethodWrapper.gb_inp(ECAddressMap.AddressRegister));
             }
             catch
             {
@@ -216,9 +216,9 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
 
             try
             {
-                Win32.YCC.NativeYccMethodWrapper.gb_outp((uint)this.ECAddressMap.AddressRegister, register);
-                Win32.YCC.NativeYccMethodWrapper.gb_outp((uint)this.ECAddressMap.DataRegister, value);
-                bResult = (register == Norrano.Win32.YCC.NativeYccMethodWrapper.gb_inp((uint)this.ECAddressMap.AddressRegister));
+                Win32.YCC.NativeYccMethodWrapper.gb_outp(ECAddressMap.AddressRegister, register);
+                Win32.YCC.NativeYccMethodWrapper.gb_outp(ECAddressMap.DataRegister, value);
+                bResult = (register == Norrano.Win32.YCC.NativeYccMethodWrapper.gb_inp(ECAddressMap.AddressRegister));
             }
             catch
             {

@@ -10,13 +10,13 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
     {
         public SmartGuardianAutomaticModeRegister()
         {
-            this.TemperatureLimitValueOfOff = (Byte)0;
-            this.TemperatureLimitValueOfFanStart = (Byte)0;
-            this.TemperatureLimitValueOfFullSpeed = (Byte)0;
-            this.StartPwm = (Byte)0;
-            this.Control = (Byte)0;
-            this.DeltaTemperature = (Byte)0;
-            this.TargetZone = (Byte)0;
+            this.TemperatureLimitValueOfOff = 0;
+            this.TemperatureLimitValueOfFanStart = 0;
+            this.TemperatureLimitValueOfFullSpeed = 0;
+            this.StartPwm = 0;
+            this.Control = 0;
+            this.DeltaTemperature = 0;
+            this.TargetZone = 0;
         }
 
         public Byte TemperatureLimitValueOfOff { get; set; }

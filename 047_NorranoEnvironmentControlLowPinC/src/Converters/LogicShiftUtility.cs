@@ -331,7 +331,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.Converters
                 return bRegisterValue;
             }
 
-            intValue = (int)(sourceRangeSelection & 0x7F);
+            intValue = sourceRangeSelection & 0x7F;
             if (bPositiveSlopeSelection == false)
             {
                 bRegisterValue = Convert.ToByte(intValue | 0x80);

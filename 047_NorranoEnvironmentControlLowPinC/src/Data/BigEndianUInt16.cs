@@ -10,7 +10,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.Data
         /// <summary>
         /// 
         /// </summary>
-        public BigEndianUInt16() : this((byte)0, (byte)0) { }
+        public BigEndianUInt16() : this(0, 0) { }
 
         /// <summary>
         /// 

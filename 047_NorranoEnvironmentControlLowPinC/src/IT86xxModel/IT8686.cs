@@ -19,25 +19,25 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel
                 case FanExtraVectorZoneTypes.A:
                 case FanExtraVectorZoneTypes.B:
                 case FanExtraVectorZoneTypes.C:
-                    bitMask = (byte)(1 << 7);
+                    bitMask = 1 << 7;
                     break;
                 case FanExtraVectorZoneTypes.D:
-                    bitMask = (byte)(1 << 0);
+                    bitMask = 1 << 0;
                     break;
                 case FanExtraVectorZoneTypes.E:
-                    bitMask = (byte)(1 << 1);
+                    bitMask = 1 << 1;
                     break;
                 case FanExtraVectorZoneTypes.F:
-                    bitMask = (byte)(1 << 2);
+                    bitMask = 1 << 2;
                     break;
                 case FanExtraVectorZoneTypes.G:
-                    bitMask = (byte)(1 << 3);
+                    bitMask = 1 << 3;
                     break;
                 case FanExtraVectorZoneTypes.H:
-                    bitMask = (byte)(1 << 4);
+                    bitMask = 1 << 4;
                     break;
                 case FanExtraVectorZoneTypes.I:
-                    bitMask = (byte)(1 << 5);
+                    bitMask = 1 << 5;
                     break;
                 default:
                     break;
@@ -58,12 +58,12 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel
                 case FanExtraVectorZoneTypes.D:
                 case FanExtraVectorZoneTypes.F:
                 case FanExtraVectorZoneTypes.H:
-                    bitMask = (byte)(1 << 3);
+                    bitMask = 1 << 3;
                     break;
                 case FanExtraVectorZoneTypes.E:
                 case FanExtraVectorZoneTypes.G:
                 case FanExtraVectorZoneTypes.I:
-                    bitMask = (byte)(1 << 7);
+                    bitMask = 1 << 7;
                     break;
                 default:
                     break;
@@ -88,12 +88,12 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel
                 case FanExtraVectorZoneTypes.D:
                 case FanExtraVectorZoneTypes.F:
                 case FanExtraVectorZoneTypes.H:
-                    bitMask = (byte)(7 << 0);
+                    bitMask = 7 << 0;
                     break;
                 case FanExtraVectorZoneTypes.E:
                 case FanExtraVectorZoneTypes.G:
                 case FanExtraVectorZoneTypes.I:
-                    bitMask = (byte)(7 << 4);
+                    bitMask = 7 << 4;
                     break;
                 default:
                     break;

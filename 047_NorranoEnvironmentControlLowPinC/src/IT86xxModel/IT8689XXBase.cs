@@ -184,7 +184,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel
 					}
 				}
 
-				newBankIndex = (byte)0;
+				newBankIndex = 0;
 				this.SelectBank(newBankIndex, out previousBankIndex);
 
 				this.RetrieveTemperatureInputSelection(fanControlIndex, bIgnoreActualFanControlRegisterCount, out pTemperatureInputSelection);
@@ -238,7 +238,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel
 					}
 				}
 
-				newBankIndex = (byte)0;
+				newBankIndex = 0;
 				this.SelectBank(newBankIndex, out previousBankIndex);
 
 				bReturn = this.UpdateTemperatureInputSelection(fanControlIndex, bIgnoreActualFanControlRegisterCount, newTemperatureInputSelection);
@@ -293,7 +293,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel
 
 				// PWM mode bits are in bank 0. The cached control values are refreshed before the
 				// mode is read from the chip.
-				newBankIndex = (byte)0;
+				newBankIndex = 0;
 				this.SelectBank(newBankIndex, out previousBankIndex);
 
 				this.UpdateBufferData4PWMControl(ref this.m_controlValues);
@@ -344,7 +344,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel
 					}
 				}
 
-				newBankIndex = (byte)0;
+				newBankIndex = 0;
 				this.SelectBank(newBankIndex, out previousBankIndex);
 
 				bReturn = this.WriteRegister4FanControlPWMModeOperationSelection(fanControlIndex, newPWMModeOperationSelection);
@@ -396,7 +396,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel
 					}
 				}
 
-				newBankIndex = (byte)0;
+				newBankIndex = 0;
 				this.SelectBank(newBankIndex, out previousBankIndex);
 
 				this.ReadRegister4EnableTachometerClosedLoopMode(fanControlIndex, out bReturn);
@@ -445,7 +445,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel
 					}
 				}
 
-				newBankIndex = (byte)0;
+				newBankIndex = 0;
 				this.SelectBank(newBankIndex, out previousBankIndex);
 
 				bReturn = this.WriteRegister4EnableTachometerClosedLoopMode(fanControlIndex, bEnable);
@@ -502,7 +502,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel
 					}
 				}
 
-				newBankIndex = (byte)0;
+				newBankIndex = 0;
 				this.SelectBank(newBankIndex, out previousBankIndex);
 
 				if (bUpdateVoltage)
@@ -625,7 +625,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel
 
 				if (newTemperatureInputSelection > 0)
 				{
-					val3 = (newTemperatureInputSelection & (int)0x07);
+					val3 = (newTemperatureInputSelection & 0x07);
 				}
 				// When the field already holds the value, the method returns true without writing.
 				if (((val1 & 0x38) >> 3) == val3)
@@ -634,7 +634,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel
 
 					return bReturn;
 				}
-				val2MaskOff4Field = (byte)(val1 & (byte)(~0x38 & 0xff));
+				val2MaskOff4Field = (byte)(val1 & (~0x38 & 0xff));
 				if (val3 > 0)
 				{
 					val2 = Convert.ToByte(val2MaskOff4Field | (val3 << 3));
@@ -746,12 +746,12 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel
 
 			// The offset comes from the fan index. The switch covers indexes 0 to 5 and returns -1
 			// for any other index.
-			fanExtraVectorARigster.StartLimit.ChangeValue(ToFanExtraVectorRegister4StartLimitOffset(fanControlIndex), 0xFF, (int)0);
-			fanExtraVectorARigster.SlopeValue1.ChangeValue(fanExtraVectorARigster.StartLimit.Address + 1, 0xFF, (int)0);
-			fanExtraVectorARigster.SlopeValue2.ChangeValue(fanExtraVectorARigster.StartLimit.Address + 2, 0x07, (int)0);
-			fanExtraVectorARigster.StartPWMRPMSetting.ChangeValue(fanExtraVectorARigster.StartLimit.Address + 3, 0xFF, (int)0);
-			fanExtraVectorARigster.ExtraVectorEnable.ChangeValue(fanExtraVectorARigster.SlopeValue2.Address, 0x80, (int)7);
-			fanExtraVectorARigster.SlopeSign.ChangeValue(fanExtraVectorARigster.SlopeValue2.Address, 0x08, (int)3);
+			fanExtraVectorARigster.StartLimit.ChangeValue(ToFanExtraVectorRegister4StartLimitOffset(fanControlIndex), 0xFF, 0);
+			fanExtraVectorARigster.SlopeValue1.ChangeValue(fanExtraVectorARigster.StartLimit.Address + 1, 0xFF, 0);
+			fanExtraVectorARigster.SlopeValue2.ChangeValue(fanExtraVectorARigster.StartLimit.Address + 2, 0x07, 0);
+			fanExtraVectorARigster.StartPWMRPMSetting.ChangeValue(fanExtraVectorARigster.StartLimit.Address + 3, 0xFF, 0);
+			fanExtraVectorARigster.ExtraVectorEnable.ChangeValue(fanExtraVectorARigster.SlopeValue2.Address, 0x80, 7);
+			fanExtraVectorARigster.SlopeSign.ChangeValue(fanExtraVectorARigster.SlopeValue2.Address, 0x08, 3);
 			pNewFanControlExtraVectorRegister.Registers.Add(fanExtraVectorARigster);
 
 			fanExtraVectorBRigster = new FanExtraVectorRegisterV3();
@@ -763,7 +763,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel
 			fanExtraVectorBRigster.SlopeValue2.ChangeValue(fanExtraVectorARigster.SlopeValue2.Address + 4, fanExtraVectorARigster.SlopeValue2.FieldMask, fanExtraVectorARigster.SlopeValue2.BitPosition);
 			fanExtraVectorBRigster.StartPWMRPMSetting.ChangeValue(fanExtraVectorARigster.StartPWMRPMSetting.Address + 4, fanExtraVectorARigster.StartPWMRPMSetting.FieldMask, fanExtraVectorARigster.StartLimit.BitPosition);
 			fanExtraVectorBRigster.ExtraVectorEnable.ChangeValue(fanExtraVectorBRigster.SlopeValue2.Address, fanExtraVectorARigster.ExtraVectorEnable.FieldMask, fanExtraVectorARigster.ExtraVectorEnable.BitPosition);
-			fanExtraVectorBRigster.SlopeSign.ChangeValue(fanExtraVectorBRigster.SlopeValue2.Address, 0x08, (int)3);
+			fanExtraVectorBRigster.SlopeSign.ChangeValue(fanExtraVectorBRigster.SlopeValue2.Address, 0x08, 3);
 			pNewFanControlExtraVectorRegister.Registers.Add(fanExtraVectorBRigster);
 
 			fanExtraVectorCRigster = new FanExtraVectorRegisterV3();
@@ -774,7 +774,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel
 			fanExtraVectorCRigster.SlopeValue2.ChangeValue(fanExtraVectorBRigster.SlopeValue2.Address + 4, fanExtraVectorARigster.SlopeValue2.FieldMask, fanExtraVectorARigster.SlopeValue2.BitPosition);
 			fanExtraVectorCRigster.StartPWMRPMSetting.ChangeValue(fanExtraVectorBRigster.StartPWMRPMSetting.Address + 4, fanExtraVectorARigster.StartPWMRPMSetting.FieldMask, fanExtraVectorARigster.StartLimit.BitPosition);
 			fanExtraVectorCRigster.ExtraVectorEnable.ChangeValue(fanExtraVectorCRigster.SlopeValue2.Address, fanExtraVectorARigster.ExtraVectorEnable.FieldMask, fanExtraVectorARigster.ExtraVectorEnable.BitPosition);
-			fanExtraVectorCRigster.SlopeSign.ChangeValue(fanExtraVectorCRigster.SlopeValue2.Address, 0x08, (int)3);
+			fanExtraVectorCRigster.SlopeSign.ChangeValue(fanExtraVectorCRigster.SlopeValue2.Address, 0x08, 3);
 			pNewFanControlExtraVectorRegister.Registers.Add(fanExtraVectorCRigster);
 		}
 
@@ -850,7 +850,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel
 			fanExtraVectorHRigster.SlopeValue1.ChangeValue(fanExtraVectorGRigster.SlopeValue1, 0x02);
 			fanExtraVectorHRigster.SlopeValue2.ChangeValue(fanExtraVectorFRigster.SlopeValue2, 0x01);
 			fanExtraVectorHRigster.StartPWMRPMSetting.ChangeValue(fanExtraVectorGRigster.StartPWMRPMSetting, 0x01);
-			fanExtraVectorHRigster.ExtraVectorEnable.ChangeValue(fanExtraVectorERigster.ExtraVectorEnable.Address, 0x10, (int)4);
+			fanExtraVectorHRigster.ExtraVectorEnable.ChangeValue(fanExtraVectorERigster.ExtraVectorEnable.Address, 0x10, 4);
 			fanExtraVectorHRigster.SlopeSign.ChangeValue(fanExtraVectorHRigster.SlopeValue2.Address, 0x08, 3);
 
 			pNewFanControlExtraVectorRegister.Registers.Add(fanExtraVectorHRigster);
@@ -944,28 +944,28 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel
 				pNewFanExtraVectorRegister.SlopeSign.ChangeValue(0x3D, 0x08, 3);
 				break;
 			case 3:
-				pNewFanExtraVectorRegister.StartLimit.ChangeValue(0x40, 0xFF, (int)0);
-				pNewFanExtraVectorRegister.SlopeValue1.ChangeValue(0x41, 0xFF, (int)0);
-				pNewFanExtraVectorRegister.SlopeValue2.ChangeValue(0x4D, 0x7, (int)0);
-				pNewFanExtraVectorRegister.StartPWMRPMSetting.ChangeValue(0x86, 0xFF, (int)0);
-				pNewFanExtraVectorRegister.ExtraVectorEnable.ChangeValue(0x4C, 0x01, (int)0);
-				pNewFanExtraVectorRegister.SlopeSign.ChangeValue(0x4D, 0x08, (int)3);
+				pNewFanExtraVectorRegister.StartLimit.ChangeValue(0x40, 0xFF, 0);
+				pNewFanExtraVectorRegister.SlopeValue1.ChangeValue(0x41, 0xFF, 0);
+				pNewFanExtraVectorRegister.SlopeValue2.ChangeValue(0x4D, 0x7, 0);
+				pNewFanExtraVectorRegister.StartPWMRPMSetting.ChangeValue(0x86, 0xFF, 0);
+				pNewFanExtraVectorRegister.ExtraVectorEnable.ChangeValue(0x4C, 0x01, 0);
+				pNewFanExtraVectorRegister.SlopeSign.ChangeValue(0x4D, 0x08, 3);
 				break;
 			case 4:
-				pNewFanExtraVectorRegister.StartLimit.ChangeValue(0x50, 0xFF, (int)0);
-				pNewFanExtraVectorRegister.SlopeValue1.ChangeValue(0x51, 0xFF, (int)0);
-				pNewFanExtraVectorRegister.SlopeValue2.ChangeValue(0x5D, 0x7, (int)0);
-				pNewFanExtraVectorRegister.StartPWMRPMSetting.ChangeValue(0x90, 0xFF, (int)0);
-				pNewFanExtraVectorRegister.ExtraVectorEnable.ChangeValue(0x5C, 0x01, (int)0);
-				pNewFanExtraVectorRegister.SlopeSign.ChangeValue(0x5D, 0x08, (int)3);
+				pNewFanExtraVectorRegister.StartLimit.ChangeValue(0x50, 0xFF, 0);
+				pNewFanExtraVectorRegister.SlopeValue1.ChangeValue(0x51, 0xFF, 0);
+				pNewFanExtraVectorRegister.SlopeValue2.ChangeValue(0x5D, 0x7, 0);
+				pNewFanExtraVectorRegister.StartPWMRPMSetting.ChangeValue(0x90, 0xFF, 0);
+				pNewFanExtraVectorRegister.ExtraVectorEnable.ChangeValue(0x5C, 0x01, 0);
+				pNewFanExtraVectorRegister.SlopeSign.ChangeValue(0x5D, 0x08, 3);
 				break;
 			case 5:
-				pNewFanExtraVectorRegister.StartLimit.ChangeValue(0x60, 0xFF, (int)0);
-				pNewFanExtraVectorRegister.SlopeValue1.ChangeValue(0x61, 0xFF, (int)0);
-				pNewFanExtraVectorRegister.SlopeValue2.ChangeValue(0x6D, 0x7, (int)0);
-				pNewFanExtraVectorRegister.StartPWMRPMSetting.ChangeValue(0x96, 0xFF, (int)0);
-				pNewFanExtraVectorRegister.ExtraVectorEnable.ChangeValue(0x6C, 0x01, (int)0);
-				pNewFanExtraVectorRegister.SlopeSign.ChangeValue(0x6D, 0x08, (int)3);
+				pNewFanExtraVectorRegister.StartLimit.ChangeValue(0x60, 0xFF, 0);
+				pNewFanExtraVectorRegister.SlopeValue1.ChangeValue(0x61, 0xFF, 0);
+				pNewFanExtraVectorRegister.SlopeValue2.ChangeValue(0x6D, 0x7, 0);
+				pNewFanExtraVectorRegister.StartPWMRPMSetting.ChangeValue(0x96, 0xFF, 0);
+				pNewFanExtraVectorRegister.ExtraVectorEnable.ChangeValue(0x6C, 0x01, 0);
+				pNewFanExtraVectorRegister.SlopeSign.ChangeValue(0x6D, 0x08, 3);
 				break;
 			default:
 				break;
@@ -1007,7 +1007,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel
 
 			try
 			{
-				newBankIndex = (byte)0;
+				newBankIndex = 0;
 				previousBankIndex = 0;
 				this.SelectBank(newBankIndex, out previousBankIndex);
 
@@ -1019,7 +1019,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel
 					return;
 				}
 
-				newBankIndex = (byte)2;
+				newBankIndex = 2;
 				val4NewBank = 0;
 				this.SelectBank(newBankIndex, out val4NewBank);
 
@@ -1102,7 +1102,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel
 				originalSmartGuardianFanConfig = new SmartGuardianFanConfig();
 				this.RetrieveFanSmartGuardianConfig(fanControlIndex, ref originalSmartGuardianFanConfig, out pCurrentSlopeRegisterValue);
 
-				newBankIndex = (byte)0;
+				newBankIndex = 0;
 				previousBankIndex = 0;
 				this.SelectBank(newBankIndex, out previousBankIndex);
 
@@ -1114,7 +1114,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel
 					return bReturn;
 				}
 
-				newBankIndex = (byte)2;
+				newBankIndex = 2;
 				val4NewBank = 0;
 				this.SelectBank(newBankIndex, out val4NewBank);
 
@@ -1711,9 +1711,9 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel
 
 					FanExtraVectorConfigEx fanExtraVectorConfig = new FanExtraVectorConfigEx();
 					fanExtraVectorConfig.IsEnabled = bEnableFanExtraVector;
-					fanExtraVectorConfig.StartLimit = (int)val3;
+					fanExtraVectorConfig.StartLimit = val3;
 					fanExtraVectorConfig.Slope = slope;
-					fanExtraVectorConfig.StartPWM = (int)val4;
+					fanExtraVectorConfig.StartPWM = val4;
 
 					pFanExtraVectorConfigs.Add(fanExtraVectorConfig);
 				}
@@ -2182,7 +2182,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel
 
 				item.Bank = IT8XXXBankTypes.Bank2;
 				item.SlopeDecimalPart.BitPosition = 4;
-				item.SlopeDecimalPart.FieldMask = (byte)112;
+				item.SlopeDecimalPart.FieldMask = 112;
 				if (fanControlIndex > 0)
 				{
 					offset = 16 * fanControlIndex;
@@ -2235,12 +2235,12 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel
 				this.m_temperatureReadingRegisters.Clear();
 			}
 
-			this.m_temperatureReadingRegisters.Add((byte)0x29);
-			this.m_temperatureReadingRegisters.Add((byte)0x2A);
-			this.m_temperatureReadingRegisters.Add((byte)0x2B);
-			this.m_temperatureReadingRegisters.Add((byte)0x2C);
-			this.m_temperatureReadingRegisters.Add((byte)0x2D);
-			this.m_temperatureReadingRegisters.Add((byte)0x2E);
+			this.m_temperatureReadingRegisters.Add(0x29);
+			this.m_temperatureReadingRegisters.Add(0x2A);
+			this.m_temperatureReadingRegisters.Add(0x2B);
+			this.m_temperatureReadingRegisters.Add(0x2C);
+			this.m_temperatureReadingRegisters.Add(0x2D);
+			this.m_temperatureReadingRegisters.Add(0x2E);
 		}
 
 		/// <summary>
@@ -2262,12 +2262,12 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel
 				this.m_fanTachometerReadingRegisters.Clear();
 			}
 
-			this.m_fanTachometerReadingRegisters.Add(new BigEndianUInt16((byte)0x18, (byte)0x0D));
-			this.m_fanTachometerReadingRegisters.Add(new BigEndianUInt16((byte)0x19, (byte)0x0E));
-			this.m_fanTachometerReadingRegisters.Add(new BigEndianUInt16((byte)0x1A, (byte)0x0F));
-			this.m_fanTachometerReadingRegisters.Add(new BigEndianUInt16((byte)0x81, (byte)0x80));
-			this.m_fanTachometerReadingRegisters.Add(new BigEndianUInt16((byte)0x83, (byte)0x82));
-			this.m_fanTachometerReadingRegisters.Add(new BigEndianUInt16((byte)0x4D, (byte)0x4C));
+			this.m_fanTachometerReadingRegisters.Add(new BigEndianUInt16(0x18, 0x0D));
+			this.m_fanTachometerReadingRegisters.Add(new BigEndianUInt16(0x19, 0x0E));
+			this.m_fanTachometerReadingRegisters.Add(new BigEndianUInt16(0x1A, 0x0F));
+			this.m_fanTachometerReadingRegisters.Add(new BigEndianUInt16(0x81, 0x80));
+			this.m_fanTachometerReadingRegisters.Add(new BigEndianUInt16(0x83, 0x82));
+			this.m_fanTachometerReadingRegisters.Add(new BigEndianUInt16(0x4D, 0x4C));
 		}
 
 		/// <summary>
@@ -2285,12 +2285,12 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel
 				this.m_pwmControlRegisters.Clear();
 			}
 
-			this.m_pwmControlRegisters.Add((byte)0x15);
-			this.m_pwmControlRegisters.Add((byte)0x16);
-			this.m_pwmControlRegisters.Add((byte)0x17);
-			this.m_pwmControlRegisters.Add((byte)0x7F);
-			this.m_pwmControlRegisters.Add((byte)0xA7);
-			this.m_pwmControlRegisters.Add((byte)0xAF);
+			this.m_pwmControlRegisters.Add(0x15);
+			this.m_pwmControlRegisters.Add(0x16);
+			this.m_pwmControlRegisters.Add(0x17);
+			this.m_pwmControlRegisters.Add(0x7F);
+			this.m_pwmControlRegisters.Add(0xA7);
+			this.m_pwmControlRegisters.Add(0xAF);
 		}
 
 		/// <summary>
@@ -2321,7 +2321,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel
 					}
 				}
 
-				newBankIndex = (byte)0;
+				newBankIndex = 0;
 				this.SelectBank(newBankIndex, out previousBankIndex);
 
 				ioValue = this.ReadByte(0x58, out bIsSuccessed);

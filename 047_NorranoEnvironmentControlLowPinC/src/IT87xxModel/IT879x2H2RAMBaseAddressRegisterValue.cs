@@ -227,7 +227,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel
             // 0x120000 = 0xFC130000.
             if (newAddressMask1512 > 0x00)
             {
-                newSourceAddress = (uint)(newAddressMask1512 << 12);
+                newSourceAddress = newAddressMask1512 << 12;
                 newAddress = 0xFC100000 | newSourceAddress;
             }
             else
@@ -237,14 +237,14 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel
 
             if (newAddressMask2316 > 0x00)
             {
-                newSourceAddress = (uint)(newAddressMask2316 << 16);
+                newSourceAddress = newAddressMask2316 << 16;
                 newAddress |= newSourceAddress;
             }
 
             // Only the low nibble of the third byte is used, and it lands in bits 24-27.
             if (newAddressMask2724 > 0x00)
             {
-                newSourceAddress = (uint)(newAddressMask2724 << 24);
+                newSourceAddress = newAddressMask2724 << 24;
                 newAddress |= newSourceAddress;
             }
 

@@ -10,7 +10,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel
 
         uint m_functionOffset = 0;
         public IT879xH2RAMRegisterValue()
-            : this((ushort)0)
+            : this(0)
         {
         }
 

@@ -39,14 +39,14 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.Data.TemperatureInputs
                 case ChipModels.IT8686E:
                 case ChipModels.IT8688E:
                     {
-                        sourceLogicalDeviceValue = (Int32)sourceTemperatureInputPlacementList[sourceArrayIndex].Index;
+                        sourceLogicalDeviceValue = sourceTemperatureInputPlacementList[sourceArrayIndex].Index;
                     }
                     break;
 
                 case ChipModels.IT8791E:
                 case ChipModels.IT8790F:
                     {
-                        sourceLogicalDeviceValue = (Int32)sourceTemperatureInputPlacementList[sourceArrayIndex].Index;
+                        sourceLogicalDeviceValue = sourceTemperatureInputPlacementList[sourceArrayIndex].Index;
                     }
                     break;
 

@@ -137,7 +137,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
 
                 BaseAddress = @object.ToBaseAddressByBankSelection(IT8XXXBankTypes.Bank0);
                 unmanagedMemoryStreamer = new NativeYccUnmanagedMemoryStream();
-                if (unmanagedMemoryStreamer.Mount(BaseAddress, (long)bufferSize) == false)
+                if (unmanagedMemoryStreamer.Mount(BaseAddress, bufferSize) == false)
                 {
                     return;
                 }
@@ -151,7 +151,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
 
                 BaseAddress = @object.ToBaseAddressByBankSelection(IT8XXXBankTypes.Bank2);
                 unmanagedMemoryStreamer = new NativeYccUnmanagedMemoryStream();
-                if (unmanagedMemoryStreamer.Mount(BaseAddress, (long)bufferSize) == false)
+                if (unmanagedMemoryStreamer.Mount(BaseAddress, bufferSize) == false)
                 {
                     return;
                 }
@@ -225,7 +225,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
 
                 BaseAddress = IT868xMMIOObject.ToBaseAddressByBankSelection(IT8XXXBankTypes.Bank0);
                 unmanagedMemoryStreamer = new NativeYccUnmanagedMemoryStream();
-                if (unmanagedMemoryStreamer.Mount(BaseAddress, (long)bufferSize) == false)
+                if (unmanagedMemoryStreamer.Mount(BaseAddress, bufferSize) == false)
                 {
                     return result;
                 }
@@ -235,7 +235,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
 
                 BaseAddress = IT868xMMIOObject.ToBaseAddressByBankSelection(IT8XXXBankTypes.Bank2);
                 unmanagedMemoryStreamer = new NativeYccUnmanagedMemoryStream();
-                if (unmanagedMemoryStreamer.Mount(BaseAddress, (long)bufferSize) == false)
+                if (unmanagedMemoryStreamer.Mount(BaseAddress, bufferSize) == false)
                 {
                     return result;
                 }
@@ -251,7 +251,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                     // slope register value is computed from the same config that was just written
                     // to bank 0.
                     newMainValue4SlopeRegister = ITEConverter.Slope2SlopePwm(fanConfig.Slope, false);
-                    Write2FanExtraVector(unmanagedMemoryStreamer, fanControlIndex, newMainValue4SlopeRegister, (int)fanConfig.DeltaTemperature, fanExtraVectorConfigs);
+                    Write2FanExtraVector(unmanagedMemoryStreamer, fanControlIndex, newMainValue4SlopeRegister, fanConfig.DeltaTemperature, fanExtraVectorConfigs);
                     EnableFanExtraVector(unmanagedMemoryStreamer, fanControlIndex, true);
                 }
                 else {
@@ -323,7 +323,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
 
                 BaseAddress = IT868xMMIOObject.ToBaseAddressByBankSelection(IT8XXXBankTypes.Bank0);
                 unmanagedMemoryStreamer = new NativeYccUnmanagedMemoryStream();
-                if (unmanagedMemoryStreamer.Mount(BaseAddress, (long)bufferSize) == false)
+                if (unmanagedMemoryStreamer.Mount(BaseAddress, bufferSize) == false)
                 {
                     return;
                 }
@@ -393,7 +393,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
 
                 BaseAddress = IT868xMMIOObject.ToBaseAddressByBankSelection(IT8XXXBankTypes.Bank0);
                 unmanagedMemoryStreamer = new NativeYccUnmanagedMemoryStream();
-                if (unmanagedMemoryStreamer.Mount(BaseAddress, (long)bufferSize) == false)
+                if (unmanagedMemoryStreamer.Mount(BaseAddress, bufferSize) == false)
                 {
                     return result;
                 }
@@ -409,7 +409,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
 
                 BaseAddress = IT868xMMIOObject.ToBaseAddressByBankSelection(IT8XXXBankTypes.Bank2);
                 unmanagedMemoryStreamer = new NativeYccUnmanagedMemoryStream();
-                if (unmanagedMemoryStreamer.Mount(BaseAddress, (long)bufferSize) == false)
+                if (unmanagedMemoryStreamer.Mount(BaseAddress, bufferSize) == false)
                 {
                     return result;
                 }
@@ -484,7 +484,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
 
                 BaseAddress = IT868xMMIOObject.ToBaseAddressByBankSelection(IT8XXXBankTypes.Bank0);
                 unmanagedMemoryStreamer = new NativeYccUnmanagedMemoryStream();
-                if (unmanagedMemoryStreamer.Mount(BaseAddress, (long)bufferSize) == false)
+                if (unmanagedMemoryStreamer.Mount(BaseAddress, bufferSize) == false)
                 {
                     return;
                 }
@@ -552,7 +552,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
 
                 BaseAddress = IT868xMMIOObject.ToBaseAddressByBankSelection(IT8XXXBankTypes.Bank0);
                 unmanagedMemoryStreamer = new NativeYccUnmanagedMemoryStream();
-                if (unmanagedMemoryStreamer.Mount(BaseAddress, (long)bufferSize) == false)
+                if (unmanagedMemoryStreamer.Mount(BaseAddress, bufferSize) == false)
                 {
                     return result;
                 }
@@ -621,7 +621,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
 
                 BaseAddress = IT868xMMIOObject.ToBaseAddressByBankSelection(IT8XXXBankTypes.Bank0);
                 unmanagedMemoryStreamer = new NativeYccUnmanagedMemoryStream();
-                if (unmanagedMemoryStreamer.Mount(BaseAddress, (long)bufferSize) == false)
+                if (unmanagedMemoryStreamer.Mount(BaseAddress, bufferSize) == false)
                 {
                     return result;
                 }
@@ -694,7 +694,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
 
                 BaseAddress = IT868xMMIOObject.ToBaseAddressByBankSelection(IT8XXXBankTypes.Bank0);
                 unmanagedMemoryStreamer = new NativeYccUnmanagedMemoryStream();
-                if (unmanagedMemoryStreamer.Mount(BaseAddress, (long)bufferSize) == false)
+                if (unmanagedMemoryStreamer.Mount(BaseAddress, bufferSize) == false)
                 {
                     return result;
                 }
@@ -779,7 +779,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
 
                 BaseAddress = IT868xMMIOObject.ToBaseAddressByBankSelection(IT8XXXBankTypes.Bank0);
                 unmanagedMemoryStreamer = new NativeYccUnmanagedMemoryStream();
-                if (unmanagedMemoryStreamer.Mount(BaseAddress, (long)bufferSize) == false)
+                if (unmanagedMemoryStreamer.Mount(BaseAddress, bufferSize) == false)
                 {
                     return;
                 }
@@ -1204,7 +1204,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                     if (bIsSuccess == false)
                         break;
 
-                    currentExtraVectorConfigObject.StartLimit = (int)rawByteValue;
+                    currentExtraVectorConfigObject.StartLimit = rawByteValue;
 
                     // temperature input and delta temperature interval
                     rawByteValue = unmanagedMemoryStreamer.ReadByte(currentRegisterObject.TemperatureInput, out bIsSuccess);
@@ -1226,7 +1226,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                     {
                         rawByteValue = unmanagedMemoryStreamer.ReadByte(currentRegisterObject.FullLimit, out bIsSuccess);
                         if (bIsSuccess == true)
-                            currentExtraVectorConfigObject.FullLimit = (int)rawByteValue;
+                            currentExtraVectorConfigObject.FullLimit = rawByteValue;
                     }
 
                     // Enqueue to Fan Extra Vector Configuration(s)
@@ -1406,7 +1406,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
             Byte rawByteValue = 0;
             pCurrentSlopeRegisterValue = 0;
 
-            if (((object)pSmartGuardianFanConfig == null))
+            if ((pSmartGuardianFanConfig == null))
                 return;
 
             if (fanControlIndex >= FanControlRegisterCount)
@@ -1744,8 +1744,8 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                     }
                     else
                     {
-                        currentValue = (sbyte)(0);
-                        pTemperatureDatas.Add((float)currentValue);
+                        currentValue = 0;
+                        pTemperatureDatas.Add(currentValue);
                     }
                 }
             }

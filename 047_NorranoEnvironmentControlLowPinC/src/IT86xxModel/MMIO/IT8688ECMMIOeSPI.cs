@@ -207,7 +207,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                     // and DeltaTemperature are used for every extra step in the list.
                     slopePwm = ITEConverter.Slope2SlopePwm(fanConfig.Slope, false);
                     Write2FanExtraVector(yccStream, fanControlIndex, slopePwm,
-                                         (int)fanConfig.DeltaTemperature, fanExtraVectorConfigs);
+                                         fanConfig.DeltaTemperature, fanExtraVectorConfigs);
                     EnableFanExtraVector(yccStream, fanControlIndex, true);
                 }
                 else

@@ -171,7 +171,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
 
                 if (bSuccess == false)
                 {
-                    return (Boolean)bSuccess;
+                    return bSuccess;
                 }
 
                 // The extra vectors are disabled before their points are rewritten, then enabled
@@ -204,7 +204,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                 }
             }
 
-            return (Boolean)bSuccess;
+            return bSuccess;
         }//eof SetFanSmartGuardianConfig
         public override void GetTemperatureInputSelection(int fanControlIndex, bool bIgnoreActualFanControlRegisterCount, out int pTemperatureInputSelection)
         {
@@ -270,7 +270,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
             {
                 // After a successful source change, the curve is briefly shifted and restored
                 // while the mutex is still held.
-                if ((Boolean)bSuccess)
+                if (bSuccess)
                 {
                     this.VibrateFanConfig(fanControlIndex);
                 }
@@ -283,7 +283,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                 }
             }
 
-            return (Boolean)bSuccess;
+            return bSuccess;
         }
         public override void GetFanControlPWMModeOperationSelection(int fanControlIndex, out FanControlPWMModeOperationSelection pPWMModeOperationSelection)
         {
@@ -436,7 +436,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                 }
             }
 
-            return (Boolean)bEnableClosedLoopMode;
+            return bEnableClosedLoopMode;
         }
         public override Boolean EnableTachometerClosedLoopMode(int fanControlIndex, bool bEnable)
         {
@@ -562,7 +562,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                 }
             }
 
-            return (System.Boolean)bSuccess;
+            return bSuccess;
         }
         #endregion
 
@@ -616,7 +616,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                 configurationVendorRegisterValue = unmanagedMemoryStream.ReadByte(0x00, out bReadOk);
                 // Only bit 4 (0x10) of offset 0x00 is reported through pbAlwaysBeOne. The read
                 // status of both bytes is not checked.
-                pbAlwaysBeOne = ((byte)(configurationVendorRegisterValue & 0x10) == (byte)0x10);
+                pbAlwaysBeOne = ((byte)(configurationVendorRegisterValue & 0x10) == 0x10);
             }
             catch (Exception)
             {
@@ -933,7 +933,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                     Slope = extraFanVectorConfigItem.Slope,
                     StartLimit = extraFanVectorConfigItem.StartLimit,
 
-                    StartPWM = (int)sourceMainConfig.StartPWM
+                    StartPWM = sourceMainConfig.StartPWM
                 };
 
                 vibrateFanExtraVectorConfigItem.StartLimit += 1;
@@ -982,7 +982,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                     Slope = 0,
                     StartLimit = extraFanVectorConfigItem.StartLimit,
 
-                    StartPWM = (int)sourceMainConfig.StartPWM
+                    StartPWM = sourceMainConfig.StartPWM
                 };
 
                 vibrateFanExtraVectorConfigs.Add(vibrateFanExtraVectorConfigItem);
@@ -1066,7 +1066,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                     return bSuccess;
                 }
 
-                pwmControlRegisterValue = unmanagedMemoryStream.ReadByte((Int32)pwmControlRegister, out bReadOk);
+                pwmControlRegisterValue = unmanagedMemoryStream.ReadByte(pwmControlRegister, out bReadOk);
 
                 if (!bReadOk)
                 {
@@ -1100,7 +1100,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                     }
                 }
 
-                unmanagedMemoryStream.WriteByte((Int32)pwmControlRegister, updatedPwmControlRegisterValue);
+                unmanagedMemoryStream.WriteByte(pwmControlRegister, updatedPwmControlRegisterValue);
 
                 bSuccess = true;
             }
@@ -1159,7 +1159,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                     return;
                 }
 
-                pwmControlRegisterValue = unmanagedMemoryStream.ReadByte((Int32)pwmControlRegister, out bSuccess);
+                pwmControlRegisterValue = unmanagedMemoryStream.ReadByte(pwmControlRegister, out bSuccess);
 
                 if (!bSuccess)
                 {
@@ -1221,7 +1221,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                     return bSuccess;
                 }
 
-                pwmControlRegisterValue = unmanagedMemoryStream.ReadByte((Int32)pwmControlRegister, out bBoolResult);
+                pwmControlRegisterValue = unmanagedMemoryStream.ReadByte(pwmControlRegister, out bBoolResult);
 
                 if (!bBoolResult)
                 {
@@ -1250,14 +1250,14 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                 {
                     // Places the 3-bit selection at bit 3. For example, selection 5 on a cleared
                     // value of 0x02 gives 0x02 | 0x28 = 0x2A.
-                    updatedPwmControlRegisterValue = Convert.ToByte((Int32)pwmControlRegisterValue2 | (Int32)nUpdateValue << 3);
+                    updatedPwmControlRegisterValue = Convert.ToByte(pwmControlRegisterValue2 | nUpdateValue << 3);
                 }
                 else
                 {
                     updatedPwmControlRegisterValue = pwmControlRegisterValue2;
                 }
 
-                bBoolResult = unmanagedMemoryStream.WriteByte((Int32)pwmControlRegister, updatedPwmControlRegisterValue);
+                bBoolResult = unmanagedMemoryStream.WriteByte(pwmControlRegister, updatedPwmControlRegisterValue);
 
                 bSuccess = true;
             }
@@ -1395,7 +1395,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
             currentCombinedFanConfig = new SmartGuardianFanConfig();
 
             // "TemperatureLimitValueOfFanOff"
-            currentCombinedFanConfig.TemperatureLimitValueOfFanOff = unmanagedMemoryStreamer.ReadByte((Int32)(targetRegister.TemperatureLimitValueOfOff), out bSuccess);
+            currentCombinedFanConfig.TemperatureLimitValueOfFanOff = unmanagedMemoryStreamer.ReadByte(targetRegister.TemperatureLimitValueOfOff, out bSuccess);
 
             if (bSuccess == false)
             {
@@ -1403,7 +1403,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
             }
 
             // "TemperatureLimitValueOfFanStart"
-            currentCombinedFanConfig.TemperatureLimitValueOfFanStart = unmanagedMemoryStreamer.ReadByte((Int32)targetRegister.TemperatureLimitValueOfFanStart, out bSuccess);
+            currentCombinedFanConfig.TemperatureLimitValueOfFanStart = unmanagedMemoryStreamer.ReadByte(targetRegister.TemperatureLimitValueOfFanStart, out bSuccess);
 
             if (bSuccess == false)
             {
@@ -1411,7 +1411,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
             }
 
             // "TemperatureLimitValueOfFanFullSpeed"
-            currentCombinedFanConfig.TemperatureLimitValueOfFanFullSpeed = unmanagedMemoryStreamer.ReadByte((Int32)targetRegister.TemperatureLimitValueOfFullSpeed, out bSuccess);
+            currentCombinedFanConfig.TemperatureLimitValueOfFanFullSpeed = unmanagedMemoryStreamer.ReadByte(targetRegister.TemperatureLimitValueOfFullSpeed, out bSuccess);
 
             if (bSuccess == false)
             {
@@ -1419,7 +1419,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
             }
 
             // "StartPWM"
-            currentCombinedFanConfig.StartPWM = unmanagedMemoryStreamer.ReadByte((Int32)targetRegister.StartPwm, out bSuccess);
+            currentCombinedFanConfig.StartPWM = unmanagedMemoryStreamer.ReadByte(targetRegister.StartPwm, out bSuccess);
 
             if (bSuccess == false)
             {
@@ -1427,7 +1427,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
             }
 
             //  "Control"
-            pwmControlRegisterValue4SlopeIntegerPart = unmanagedMemoryStreamer.ReadByte((Int32)targetRegister.Control, out bSuccess);
+            pwmControlRegisterValue4SlopeIntegerPart = unmanagedMemoryStreamer.ReadByte(targetRegister.Control, out bSuccess);
 
             if (bSuccess == false)
             {
@@ -1438,7 +1438,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
             pCurrentRegisterValue4SlopeIntegerPart = pwmControlRegisterValue4SlopeIntegerPart;
 
             // "DeltaTemperature"
-            currentCombinedFanConfig.DeltaTemperature = unmanagedMemoryStreamer.ReadByte((Int32)(targetRegister.DeltaTemperature), out bSuccess);
+            currentCombinedFanConfig.DeltaTemperature = unmanagedMemoryStreamer.ReadByte(targetRegister.DeltaTemperature, out bSuccess);
 
             if (bSuccess == false)
             {
@@ -1446,7 +1446,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
             }
 
             // "TargetZone"
-            currentCombinedFanConfig.TargetZoneBoundary = unmanagedMemoryStreamer.ReadByte((Int32)(targetRegister.TargetZone), out bSuccess);
+            currentCombinedFanConfig.TargetZoneBoundary = unmanagedMemoryStreamer.ReadByte(targetRegister.TargetZone, out bSuccess);
 
             if (bSuccess == false)
             {
@@ -1500,7 +1500,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
             {
                 bBoolResult = false;
                 slope4DecimalPartRegisterAddress = (byte)targetRegister.SlopeDecimalPart.Address;
-                slope4DecimalPartRegisterValue = unmanagedMemoryStreamer.ReadByte((Int32)slope4DecimalPartRegisterAddress, out bBoolResult);
+                slope4DecimalPartRegisterValue = unmanagedMemoryStreamer.ReadByte(slope4DecimalPartRegisterAddress, out bBoolResult);
 
                 if (slope4DecimalPartRegisterValue > 0)
                 {
@@ -1556,28 +1556,28 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                 // unchanged registers are not touched.
                 if (originalFanConfig.TemperatureLimitValueOfFanOff != newSmartGuardianFanConfig.TemperatureLimitValueOfFanOff)
                 {
-                    unmanagedMemoryStreamer.WriteByte((Int32)(targetRegister.TemperatureLimitValueOfOff), newSmartGuardianFanConfig.TemperatureLimitValueOfFanOff);
+                    unmanagedMemoryStreamer.WriteByte(targetRegister.TemperatureLimitValueOfOff, newSmartGuardianFanConfig.TemperatureLimitValueOfFanOff);
                 }
                 #endregion
 
                 #region updating TemperatureLimitValueOfFanStart...
                 if (originalFanConfig.TemperatureLimitValueOfFanStart != newSmartGuardianFanConfig.TemperatureLimitValueOfFanStart)
                 {
-                    unmanagedMemoryStreamer.WriteByte((Int32)(targetRegister.TemperatureLimitValueOfFanStart), newSmartGuardianFanConfig.TemperatureLimitValueOfFanStart);
+                    unmanagedMemoryStreamer.WriteByte(targetRegister.TemperatureLimitValueOfFanStart, newSmartGuardianFanConfig.TemperatureLimitValueOfFanStart);
                 }
                 #endregion
 
                 #region updating TemperatureLimitValueOfFanFullSpeed...
                 if (originalFanConfig.TemperatureLimitValueOfFanFullSpeed != newSmartGuardianFanConfig.TemperatureLimitValueOfFanFullSpeed)
                 {
-                    unmanagedMemoryStreamer.WriteByte((Int32)(targetRegister.TemperatureLimitValueOfFullSpeed), newSmartGuardianFanConfig.TemperatureLimitValueOfFanFullSpeed);
+                    unmanagedMemoryStreamer.WriteByte(targetRegister.TemperatureLimitValueOfFullSpeed, newSmartGuardianFanConfig.TemperatureLimitValueOfFanFullSpeed);
                 }
                 #endregion
 
                 #region updating StartPWM...
                 if (originalFanConfig.StartPWM != newSmartGuardianFanConfig.StartPWM)
                 {
-                    unmanagedMemoryStreamer.WriteByte((Int32)(targetRegister.StartPwm), newSmartGuardianFanConfig.StartPWM);
+                    unmanagedMemoryStreamer.WriteByte(targetRegister.StartPwm, newSmartGuardianFanConfig.StartPWM);
                 }
                 #endregion
 
@@ -1587,21 +1587,21 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                 if (originalFanConfig.Slope != newSmartGuardianFanConfig.Slope)
                 {
                     ITEConverter.Slope2SlopePwm(newSmartGuardianFanConfig.Slope, out bNewSlopeSignIsPositive, out newSlopeValueInteger, out newSlopeValueFraction10);
-                    unmanagedMemoryStreamer.WriteByte((Int32)(targetRegister.Control), newSlopeValueInteger);
+                    unmanagedMemoryStreamer.WriteByte(targetRegister.Control, newSlopeValueInteger);
                 }
                 #endregion
 
                 #region updating DeltaTemperature...
                 if (originalFanConfig.DeltaTemperature != newSmartGuardianFanConfig.DeltaTemperature)
                 {
-                    unmanagedMemoryStreamer.WriteByte((Int32)(targetRegister.DeltaTemperature), newSmartGuardianFanConfig.DeltaTemperature);
+                    unmanagedMemoryStreamer.WriteByte(targetRegister.DeltaTemperature, newSmartGuardianFanConfig.DeltaTemperature);
                 }
                 #endregion
 
                 #region updating TargetZone...
                 if (originalFanConfig.TargetZoneBoundary != newSmartGuardianFanConfig.TargetZoneBoundary)
                 {
-                    unmanagedMemoryStreamer.WriteByte((Int32)(targetRegister.TargetZone), newSmartGuardianFanConfig.TargetZoneBoundary);
+                    unmanagedMemoryStreamer.WriteByte(targetRegister.TargetZone, newSmartGuardianFanConfig.TargetZoneBoundary);
                 }
                 #endregion
 
@@ -1640,7 +1640,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                 slope4DecimalPartRegisterAddress = (byte)targetRegister.SlopeDecimalPart.Address;
                 // The current byte is read so that bits sharing the register with the slope
                 // fraction survive the write.
-                slopeValueInteger = unmanagedMemoryStreamer.ReadByte((Int32)slope4DecimalPartRegisterAddress, out bBoolResult);
+                slopeValueInteger = unmanagedMemoryStreamer.ReadByte(slope4DecimalPartRegisterAddress, out bBoolResult);
 
                 ITEConverter.Slope2SlopePwm(newSlope, out bNewSlopeSignIsPositive, out newSlopeValueInteger, out newSlopeValueFraction10);
 
@@ -1658,7 +1658,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                     updatedSlope4DecimalPartRegisterValue = (byte)(slopeValueInteger & ~targetRegister.SlopeDecimalPart.FieldMask);
                 }
 
-                bBoolResult = unmanagedMemoryStreamer.WriteByte((Int32)slope4DecimalPartRegisterAddress, updatedSlope4DecimalPartRegisterValue);
+                bBoolResult = unmanagedMemoryStreamer.WriteByte(slope4DecimalPartRegisterAddress, updatedSlope4DecimalPartRegisterValue);
 
                 bSuccess = true;
             }
@@ -1740,7 +1740,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                     // An entry with no start-limit register, or a failed write, skips the
                     // remaining fields of that entry, including its slope.
                     if ((registerAddress = (byte)fanExtraVectorRegisterItem.StartLimit.Address) == 0 ||
-                        !unmanagedMemoryStream.WriteByte((Int32)registerAddress, (byte)fanExtraVectorConfig.StartLimit))
+                        !unmanagedMemoryStream.WriteByte(registerAddress, (byte)fanExtraVectorConfig.StartLimit))
                     {
                         continue;
                     }
@@ -1748,7 +1748,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
 
                     #region Update the register in staring PWM setting and fan start rpm setting...
                     if ((registerAddress = (byte)fanExtraVectorRegisterItem.StartPWMRPMSetting.Address) == 0 ||
-                        !unmanagedMemoryStream.WriteByte((Int32)registerAddress, (byte)fanExtraVectorConfig.StartPWM))
+                        !unmanagedMemoryStream.WriteByte(registerAddress, (byte)fanExtraVectorConfig.StartPWM))
                     {
                         continue;
                     }
@@ -1799,7 +1799,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                 registerAddress = (byte)targetFanExtraVectorRegister.SlopeValue1.Address;
                 // The integer part of the slope goes whole into SlopeValue1. The sign and fraction
                 // share SlopeValue2.
-                bBoolResult = unmanagedMemoryStreamer.WriteByte((Int32)registerAddress, newSlopeValueInteger);
+                bBoolResult = unmanagedMemoryStreamer.WriteByte(registerAddress, newSlopeValueInteger);
 
                 if (bBoolResult == false)
                 {
@@ -1809,7 +1809,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
 
                 // Retrieve the settings of register that is to determine slope sign in extra FanExtraVector settings...
                 registerAddress = (byte)targetFanExtraVectorRegister.SlopeValue2.Address;
-                registerValue = unmanagedMemoryStreamer.ReadByte((Int32)registerAddress, out bBoolResult);
+                registerValue = unmanagedMemoryStreamer.ReadByte(registerAddress, out bBoolResult);
 
                 if (bBoolResult == false)
                 {
@@ -1881,7 +1881,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                         updatedRegisterValue |= computingValue;
                     }
 
-                    bBoolResult = unmanagedMemoryStreamer.WriteByte((Int32)registerAddress, updatedRegisterValue);
+                    bBoolResult = unmanagedMemoryStreamer.WriteByte(registerAddress, updatedRegisterValue);
 
                     if (bBoolResult == false)
                     {
@@ -1984,7 +1984,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                         continue;
                     }
 
-                    startLimitValue = unmanagedMemoryStream.ReadByte((Int32)registerAddress, out bSuccess);
+                    startLimitValue = unmanagedMemoryStream.ReadByte(registerAddress, out bSuccess);
 
                     if (bSuccess == false)
                     {
@@ -1998,7 +1998,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                         continue;
                     }
 
-                    startPWMValue = unmanagedMemoryStream.ReadByte((Int32)registerAddress, out bSuccess);
+                    startPWMValue = unmanagedMemoryStream.ReadByte(registerAddress, out bSuccess);
 
                     if (bSuccess == false)
                     {
@@ -2062,7 +2062,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
             {
                 // Read the settings of register that is to contain slope value /1 in extra FanExtraVector settings...
                 registerAddress = (byte)targetFanExtraVectorRegister.SlopeValue1.Address;
-                slopeInteger = unmanagedMemoryStreamer.ReadByte((Int32)registerAddress, out bBoolResult);
+                slopeInteger = unmanagedMemoryStreamer.ReadByte(registerAddress, out bBoolResult);
 
                 if (bBoolResult == false)
                 {
@@ -2071,7 +2071,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
 
                 // Retrieve the settings of register that is to determine slope sign in extra FanExtraVector settings...
                 registerAddress = (byte)targetFanExtraVectorRegister.SlopeValue2.Address;
-                registerValue = unmanagedMemoryStreamer.ReadByte((Int32)registerAddress, out bBoolResult);
+                registerValue = unmanagedMemoryStreamer.ReadByte(registerAddress, out bBoolResult);
 
                 if (bBoolResult == false)
                 {
@@ -2153,7 +2153,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
             try
             {
                 registerAddress = (byte)targetFanExtraVectorRegister.ExtraVectorEnable.Address;
-                registerValue = unmanagedMemoryStreamer.ReadByte((Int32)registerAddress, out bBoolResult);
+                registerValue = unmanagedMemoryStreamer.ReadByte(registerAddress, out bBoolResult);
 
                 if (bBoolResult == false)
                 {
@@ -2278,7 +2278,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
 
                     // Enable the specified fan vactor...
                     registerAddress = (byte)fanExtraVectorRegisterItem.ExtraVectorEnable.Address;
-                    registerValue = unmanagedMemoryStream.ReadByte((Int32)registerAddress, out bReadOk);
+                    registerValue = unmanagedMemoryStream.ReadByte(registerAddress, out bReadOk);
 
                     if (!bReadOk)
                     {
@@ -2305,7 +2305,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                             updatedRegisterValue = (byte)(registerValue ^ fieldMask);
                         }
 
-                        unmanagedMemoryStream.WriteByte((Int32)registerAddress, updatedRegisterValue);
+                        unmanagedMemoryStream.WriteByte(registerAddress, updatedRegisterValue);
                     }
                 }
             }
@@ -2378,7 +2378,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
 
                     // Disable the specified fan vactor...
                     registerAddress = (byte)fanExtraVectorRegisterItem.ExtraVectorEnable.Address;
-                    registerValue = unmanagedMemoryStream.ReadByte((Int32)registerAddress, out bReadOk);
+                    registerValue = unmanagedMemoryStream.ReadByte(registerAddress, out bReadOk);
 
                     if (!bReadOk)
                     {
@@ -2405,7 +2405,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                             updatedRegisterValue = (byte)(registerValue ^ fieldMask);
                         }
 
-                        unmanagedMemoryStream.WriteByte((Int32)registerAddress, updatedRegisterValue);
+                        unmanagedMemoryStream.WriteByte(registerAddress, updatedRegisterValue);
                     }
                 }
             }
@@ -2437,7 +2437,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
 
             try
             {
-                pwmControlRegisterValue = unmanagedMemoryStreamer.ReadByte((Int32)pwmControlRegister, out bReadOk);
+                pwmControlRegisterValue = unmanagedMemoryStreamer.ReadByte(pwmControlRegister, out bReadOk);
 
                 if (!bReadOk)
                 {
@@ -2468,7 +2468,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                     }
                 }
 
-                unmanagedMemoryStreamer.WriteByte((Int32)pwmControlRegister, updatedPwmControlRegisterValue);
+                unmanagedMemoryStreamer.WriteByte(pwmControlRegister, updatedPwmControlRegisterValue);
 
                 bSuccess = true;
             }
@@ -2516,13 +2516,13 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
             {
                 for (int voltageIndex = 0; voltageIndex < this.m_voltageReadingRegisters.Count; voltageIndex++)
                 {
-                    voltage = unmanagedMemoryStreamer.ReadByte((Int32)this.m_voltageReadingRegisters[voltageIndex], out bReadOk);
+                    voltage = unmanagedMemoryStreamer.ReadByte(this.m_voltageReadingRegisters[voltageIndex], out bReadOk);
 
                     if (bReadOk)
                     {
                         // The voltage is the raw byte times VoltageGain. For example, raw 100 with
                         // a gain of 0.012 gives 1.2.
-                        voltageScale = this.VoltageGain * (Single)voltage;
+                        voltageScale = this.VoltageGain * voltage;
                         pVoltageDatas.Add(voltageScale);
                     }
                     else
@@ -2575,7 +2575,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                 fanSpeedValue = 0;
 
                 //  Read the lower byte of the tachometer count...
-                tachometerRpmValue = unmanagedMemoryStreamer.ReadByte((Int32)Convert.ToByte(this.m_fanTachometerReadingRegisters[tachometerIndex].LSB), out bReadOk);
+                tachometerRpmValue = unmanagedMemoryStreamer.ReadByte(Convert.ToByte(this.m_fanTachometerReadingRegisters[tachometerIndex].LSB), out bReadOk);
 
                 if (!bReadOk)
                 {
@@ -2586,7 +2586,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                 }
 
                 //  Read the upper byte of the tachometer count...
-                tachometerRpmValue |= unmanagedMemoryStreamer.ReadByte((Int32)Convert.ToByte(this.m_fanTachometerReadingRegisters[tachometerIndex].MSB), out bReadOk) << 0x8;
+                tachometerRpmValue |= unmanagedMemoryStreamer.ReadByte(Convert.ToByte(this.m_fanTachometerReadingRegisters[tachometerIndex].MSB), out bReadOk) << 0x8;
 
                 if (!bReadOk)
                 {
@@ -2641,7 +2641,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                 for (int pwmIndex = 0; pwmIndex < this.m_pwmControlRegisters.Count; pwmIndex++)
                 {
                     pwmControl = 0;
-                    pwmControl = unmanagedMemoryStreamer.ReadByte((Int32)this.m_pwmControlRegisters[pwmIndex], out bReadOk);
+                    pwmControl = unmanagedMemoryStreamer.ReadByte(this.m_pwmControlRegisters[pwmIndex], out bReadOk);
 
                     if (!bReadOk)
                     {
@@ -2681,7 +2681,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
 
             try
             {
-                pwmControlRegisterValue = unmanagedMemoryStreamer.ReadByte((Int32)this.m_pwmControlRegisters[fanControlIndex], out bBoolResult);
+                pwmControlRegisterValue = unmanagedMemoryStreamer.ReadByte(this.m_pwmControlRegisters[fanControlIndex], out bBoolResult);
 
                 if (!bBoolResult)
                 {
@@ -2714,7 +2714,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                     }
                 }
 
-                unmanagedMemoryStreamer.WriteByte((Int32)this.m_pwmControlRegisters[fanControlIndex], updatedPwmControlRegisterValue);
+                unmanagedMemoryStreamer.WriteByte(this.m_pwmControlRegisters[fanControlIndex], updatedPwmControlRegisterValue);
 
                 bSuccess = true;
             }
@@ -2761,7 +2761,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
             {
                 for (int temperatureIndex = 0; temperatureIndex < this.m_temperatureReadingRegisters.Count; temperatureIndex++)
                 {
-                    temperatureValue = (sbyte)unmanagedMemoryStreamer.ReadByte((Int32)this.m_temperatureReadingRegisters[temperatureIndex], out bReadOk);
+                    temperatureValue = (sbyte)unmanagedMemoryStreamer.ReadByte(this.m_temperatureReadingRegisters[temperatureIndex], out bReadOk);
 
                     if (bReadOk)
                     {

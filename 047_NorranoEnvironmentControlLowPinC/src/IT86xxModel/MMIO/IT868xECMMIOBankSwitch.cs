@@ -113,7 +113,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
 
 
             //zero is SMI[2~1] | MMIOBankSwitch[6~5];
-            oldBankBits = (int)cb & 0x9F;
+            oldBankBits = cb & 0x9F;
             // The line above has already cleared bits 6..5 with mask 0x9F, keeping bit 7 and bits
             // 4..0, so bank 0 needs no OR. Example: cb 0xC3 reads as bank 2; for bank 1, 0xC3 &
             // 0x9F = 0x83, then 0x83 | 0x20 = 0xA3.
@@ -201,7 +201,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
 
 
             //zero is SMI[2~1] | MMIOBankSwitch[6~5];
-            oldBankBits = (int)cb & 0x9F;
+            oldBankBits = cb & 0x9F;
             if (newBankBits > 0)
                 oldBankBits = Convert.ToByte(oldBankBits | (newBankBits << 5));
 

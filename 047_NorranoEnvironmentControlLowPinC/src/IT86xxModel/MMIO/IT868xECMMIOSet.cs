@@ -262,19 +262,19 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                 case 0x01:
                     {
                         // Each step is 1 << 20 (0x100000), so the largest offset is 0x300000.
-                        calculatedOffset = (uint)(1 << 20);
+                        calculatedOffset = 1 << 20;
                     }
                     break;
 
                 case 0x02:
                     {
-                        calculatedOffset = (uint)(2 << 20);
+                        calculatedOffset = 2 << 20;
                     }
                     break;
 
                 case 0x03:
                     {
-                        calculatedOffset = (uint)(3 << 20);
+                        calculatedOffset = 3 << 20;
                     }
                     break;
 

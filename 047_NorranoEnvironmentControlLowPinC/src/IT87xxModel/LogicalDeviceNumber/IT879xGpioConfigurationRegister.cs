@@ -95,7 +95,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.LogicalDeviceNu
 
                 //Read the Register Value
                 registerSelectionValue = this.ReadByte(registerPort, valuePort, 0x2C);
-                vin3FunctionSelectionValue = (((int)(registerSelectionValue & (byte)0x01)) == 0x01) ? VinXFunctionTypes.ExternalVoltageSensor : VinXFunctionTypes.InternalVoltageDivider;
+                vin3FunctionSelectionValue = ((registerSelectionValue & 0x01) == 0x01) ? VinXFunctionTypes.ExternalVoltageSensor : VinXFunctionTypes.InternalVoltageDivider;
 
                 // This early return still runs finally, so configuration mode is exited and the
                 // mutex is released.

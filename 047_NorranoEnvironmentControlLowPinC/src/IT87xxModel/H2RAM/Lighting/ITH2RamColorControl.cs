@@ -1528,7 +1528,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Lighting
                 }
 
                 // Alpha is forced to 255 because the device stores only three channels.
-                currentColor = Color.FromArgb(255, (int)bRed, (int)bGreen, (int)bBlue);
+                currentColor = Color.FromArgb(255, bRed, bGreen, bBlue);
 
                 bResult = true;
             }

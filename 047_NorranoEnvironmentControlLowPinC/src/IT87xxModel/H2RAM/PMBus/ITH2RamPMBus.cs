@@ -1213,7 +1213,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.PMBus
                 }
 
                 // Extremes: mantissa -1024 to 1023, exponent -16 to 15.
-                dblValue = (((double)iTemp1_5) * Math.Pow(2, iTemp2_5));
+                dblValue = (iTemp1_5 * Math.Pow(2, iTemp2_5));
 
                 // Values outside the range allowed for this command are dropped instead of being
                 // reported.
@@ -1447,102 +1447,102 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.PMBus
             // on.
             m_dataMemorySpaceTable4psu1[intIndex++].Offsets.Add(EC_SPACE_OFFSET_COMMAND_20H);
             m_dataMemorySpaceTable4psu1.Add(new ITEPMBusDataMemorySpace() { Title = "STATUS_VOUT", Unit = string.Empty, CommandCode = PMBusCommandCodes.STATUS_VOUT });
-            m_dataMemorySpaceTable4psu1[intIndex++].Offsets.Add((Byte)5);
+            m_dataMemorySpaceTable4psu1[intIndex++].Offsets.Add(5);
             m_dataMemorySpaceTable4psu1.Add(new ITEPMBusDataMemorySpace() { Title = "STATUS_IOUT", Unit = string.Empty, CommandCode = PMBusCommandCodes.STATUS_IOUT });
-            m_dataMemorySpaceTable4psu1[intIndex++].Offsets.Add((Byte)6);
+            m_dataMemorySpaceTable4psu1[intIndex++].Offsets.Add(6);
             m_dataMemorySpaceTable4psu1.Add(new ITEPMBusDataMemorySpace() { Title = "STATUS_INPUT", Unit = string.Empty, CommandCode = PMBusCommandCodes.STATUS_INPUT });
-            m_dataMemorySpaceTable4psu1[intIndex++].Offsets.Add((Byte)7);
+            m_dataMemorySpaceTable4psu1[intIndex++].Offsets.Add(7);
             m_dataMemorySpaceTable4psu1.Add(new ITEPMBusDataMemorySpace() { Title = "STATUS_TEMPERATURE", Unit = string.Empty, CommandCode = PMBusCommandCodes.STATUS_TEMPERATURE });
-            m_dataMemorySpaceTable4psu1[intIndex++].Offsets.Add((Byte)8);
+            m_dataMemorySpaceTable4psu1[intIndex++].Offsets.Add(8);
             m_dataMemorySpaceTable4psu1.Add(new ITEPMBusDataMemorySpace() { Title = "STATUS_FANS_1_2", Unit = string.Empty, CommandCode = PMBusCommandCodes.STATUS_FANS_1_2 });
-            m_dataMemorySpaceTable4psu1[intIndex++].Offsets.Add((Byte)9);
+            m_dataMemorySpaceTable4psu1[intIndex++].Offsets.Add(9);
             m_dataMemorySpaceTable4psu1.Add(new ITEPMBusDataMemorySpace() { Title = "Revision", Unit = string.Empty, CommandCode = PMBusCommandCodes.PMBUS_REVISION });
-            m_dataMemorySpaceTable4psu1[intIndex++].Offsets.Add((Byte)10);
+            m_dataMemorySpaceTable4psu1[intIndex++].Offsets.Add(10);
             m_dataMemorySpaceTable4psu1.Add(new ITEPMBusDataMemorySpace() { Title = "STATUS_WORD", Unit = string.Empty, CommandCode = PMBusCommandCodes.STATUS_WORD });
             // Two-byte words list the low byte first, because RetrieveValue builds the value with
             // BitConverter in that order.
-            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add((Byte)16);
-            m_dataMemorySpaceTable4psu1[intIndex++].Offsets.Add((Byte)17);
+            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add(16);
+            m_dataMemorySpaceTable4psu1[intIndex++].Offsets.Add(17);
             m_dataMemorySpaceTable4psu1.Add(new ITEPMBusDataMemorySpace()
             {
                 Title = PMBusText.ToTitle(PMBusCommandCodes.READ_VIN),
                 Unit = PMBusText.ToUnit(PMBusCommandCodes.READ_VIN),
                 CommandCode = PMBusCommandCodes.READ_VIN
             });
-            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add((Byte)18);  // Low bytes
-            m_dataMemorySpaceTable4psu1[intIndex++].Offsets.Add((Byte)19);  // High bytes
+            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add(18);  // Low bytes
+            m_dataMemorySpaceTable4psu1[intIndex++].Offsets.Add(19);  // High bytes
             m_dataMemorySpaceTable4psu1.Add(new ITEPMBusDataMemorySpace()
             {
                 Title = PMBusText.ToTitle(PMBusCommandCodes.READ_IIN),
                 Unit = PMBusText.ToUnit(PMBusCommandCodes.READ_IIN),
                 CommandCode = PMBusCommandCodes.READ_IIN
             });
-            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add((Byte)20);  // Low bytes
-            m_dataMemorySpaceTable4psu1[intIndex++].Offsets.Add((Byte)21);  // High bytes
+            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add(20);  // Low bytes
+            m_dataMemorySpaceTable4psu1[intIndex++].Offsets.Add(21);  // High bytes
             m_dataMemorySpaceTable4psu1.Add(new ITEPMBusDataMemorySpace()
             {
                 Title = PMBusText.ToTitle(PMBusCommandCodes.READ_VOUT),
                 Unit = PMBusText.ToUnit(PMBusCommandCodes.READ_VOUT),
                 CommandCode = PMBusCommandCodes.READ_VOUT
             });
-            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add((Byte)22);  // Low bytes
-            m_dataMemorySpaceTable4psu1[intIndex++].Offsets.Add((Byte)23);  // High bytes
+            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add(22);  // Low bytes
+            m_dataMemorySpaceTable4psu1[intIndex++].Offsets.Add(23);  // High bytes
             m_dataMemorySpaceTable4psu1.Add(new ITEPMBusDataMemorySpace()
             {
                 Title = PMBusText.ToTitle(PMBusCommandCodes.READ_IOUT),
                 Unit = PMBusText.ToUnit(PMBusCommandCodes.READ_IOUT),
                 CommandCode = PMBusCommandCodes.READ_IOUT
             });
-            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add((Byte)24);  // Low bytes
-            m_dataMemorySpaceTable4psu1[intIndex++].Offsets.Add((Byte)25);  // High bytes
+            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add(24);  // Low bytes
+            m_dataMemorySpaceTable4psu1[intIndex++].Offsets.Add(25);  // High bytes
             m_dataMemorySpaceTable4psu1.Add(new ITEPMBusDataMemorySpace()
             {
                 Title = PMBusText.ToTitle(PMBusCommandCodes.READ_TEMPERATURE_1),
                 Unit = PMBusText.ToUnit(PMBusCommandCodes.READ_TEMPERATURE_1),
                 CommandCode = PMBusCommandCodes.READ_TEMPERATURE_1
             });
-            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add((Byte)26);  // Low bytes
-            m_dataMemorySpaceTable4psu1[intIndex++].Offsets.Add((Byte)27);  // High bytes
+            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add(26);  // Low bytes
+            m_dataMemorySpaceTable4psu1[intIndex++].Offsets.Add(27);  // High bytes
             m_dataMemorySpaceTable4psu1.Add(new ITEPMBusDataMemorySpace()
             {
                 Title = PMBusText.ToTitle(PMBusCommandCodes.READ_TEMPERATURE_2),
                 Unit = PMBusText.ToUnit(PMBusCommandCodes.READ_TEMPERATURE_2),
                 CommandCode = PMBusCommandCodes.READ_TEMPERATURE_2
             });
-            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add((Byte)28);  // Low bytes
-            m_dataMemorySpaceTable4psu1[intIndex++].Offsets.Add((Byte)29);  // High bytes
+            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add(28);  // Low bytes
+            m_dataMemorySpaceTable4psu1[intIndex++].Offsets.Add(29);  // High bytes
             m_dataMemorySpaceTable4psu1.Add(new ITEPMBusDataMemorySpace()
             {
                 Title = PMBusText.ToTitle(PMBusCommandCodes.READ_FAN_SPEED_1),
                 Unit = PMBusText.ToUnit(PMBusCommandCodes.READ_FAN_SPEED_1),
                 CommandCode = PMBusCommandCodes.READ_FAN_SPEED_1
             });
-            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add((Byte)30);  // Low bytes
-            m_dataMemorySpaceTable4psu1[intIndex++].Offsets.Add((Byte)31);  // High bytes
+            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add(30);  // Low bytes
+            m_dataMemorySpaceTable4psu1[intIndex++].Offsets.Add(31);  // High bytes
             m_dataMemorySpaceTable4psu1.Add(new ITEPMBusDataMemorySpace()
             {
                 Title = PMBusText.ToTitle(PMBusCommandCodes.READ_FAN_SPEED_2),
                 Unit = PMBusText.ToUnit(PMBusCommandCodes.READ_FAN_SPEED_2),
                 CommandCode = PMBusCommandCodes.READ_FAN_SPEED_2
             });
-            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add((Byte)32);  // Low bytes
-            m_dataMemorySpaceTable4psu1[intIndex++].Offsets.Add((Byte)33);  // High bytes
+            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add(32);  // Low bytes
+            m_dataMemorySpaceTable4psu1[intIndex++].Offsets.Add(33);  // High bytes
             m_dataMemorySpaceTable4psu1.Add(new ITEPMBusDataMemorySpace()
             {
                 Title = PMBusText.ToTitle(PMBusCommandCodes.READ_POUT),
                 Unit = PMBusText.ToUnit(PMBusCommandCodes.READ_POUT),
                 CommandCode = PMBusCommandCodes.READ_POUT
             });
-            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add((Byte)34);  // Low bytes
-            m_dataMemorySpaceTable4psu1[intIndex++].Offsets.Add((Byte)35);  // High bytes
+            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add(34);  // Low bytes
+            m_dataMemorySpaceTable4psu1[intIndex++].Offsets.Add(35);  // High bytes
             m_dataMemorySpaceTable4psu1.Add(new ITEPMBusDataMemorySpace()
             {
                 Title = PMBusText.ToTitle(PMBusCommandCodes.READ_PIN),
                 Unit = PMBusText.ToUnit(PMBusCommandCodes.READ_PIN),
                 CommandCode = PMBusCommandCodes.READ_PIN
             });
-            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add((Byte)36);  // Low bytes
-            m_dataMemorySpaceTable4psu1[intIndex++].Offsets.Add((Byte)37);  // High bytes
+            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add(36);  // Low bytes
+            m_dataMemorySpaceTable4psu1[intIndex++].Offsets.Add(37);  // High bytes
             m_dataMemorySpaceTable4psu1.Add(new ITEPMBusDataMemorySpace()
             {
                 Title = PMBusText.ToTitle(PMBusCommandCodes.MFR_ID),
@@ -1550,44 +1550,44 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.PMBus
                 CommandCode = PMBusCommandCodes.MFR_ID
             });
             // 16 bytes, offsets 48 to 63. RetrieveString stops at the first zero byte.
-            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add((Byte)48);  // 0
-            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add((Byte)49);  // 1
-            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add((Byte)50);  // 2
-            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add((Byte)51);  // 3
-            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add((Byte)52);  // 4
-            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add((Byte)53);  // 5
-            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add((Byte)54);  // 6
-            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add((Byte)55);  // 7
-            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add((Byte)56);  // 8
-            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add((Byte)57);
-            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add((Byte)58);
-            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add((Byte)59);
-            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add((Byte)60);
-            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add((Byte)61);
-            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add((Byte)62);
-            m_dataMemorySpaceTable4psu1[intIndex++].Offsets.Add((Byte)63);  // 15
+            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add(48);  // 0
+            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add(49);  // 1
+            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add(50);  // 2
+            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add(51);  // 3
+            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add(52);  // 4
+            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add(53);  // 5
+            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add(54);  // 6
+            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add(55);  // 7
+            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add(56);  // 8
+            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add(57);
+            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add(58);
+            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add(59);
+            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add(60);
+            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add(61);
+            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add(62);
+            m_dataMemorySpaceTable4psu1[intIndex++].Offsets.Add(63);  // 15
             m_dataMemorySpaceTable4psu1.Add(new ITEPMBusDataMemorySpace()
             {
                 Title = PMBusText.ToTitle(PMBusCommandCodes.MFR_MODEL),
                 Unit = string.Empty,
                 CommandCode = PMBusCommandCodes.MFR_MODEL
             });
-            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add((Byte)64);  // 0
-            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add((Byte)65);  // 1
-            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add((Byte)66);  // 2
-            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add((Byte)67);  // 3
-            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add((Byte)68);  // 4
-            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add((Byte)69);  // 5
-            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add((Byte)70);  // 6
-            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add((Byte)71);  // 7
-            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add((Byte)72);  // 8
-            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add((Byte)73);
-            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add((Byte)74);
-            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add((Byte)75);
-            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add((Byte)76);
-            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add((Byte)77);
-            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add((Byte)78);
-            m_dataMemorySpaceTable4psu1[intIndex++].Offsets.Add((Byte)79);  // 15
+            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add(64);  // 0
+            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add(65);  // 1
+            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add(66);  // 2
+            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add(67);  // 3
+            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add(68);  // 4
+            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add(69);  // 5
+            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add(70);  // 6
+            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add(71);  // 7
+            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add(72);  // 8
+            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add(73);
+            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add(74);
+            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add(75);
+            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add(76);
+            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add(77);
+            m_dataMemorySpaceTable4psu1[intIndex].Offsets.Add(78);
+            m_dataMemorySpaceTable4psu1[intIndex++].Offsets.Add(79);  // 15
         }
         /// <summary>
         /// Builds the command-to-offset table for one unit. Unit index 1 adds 0x50 to every offset

@@ -55,7 +55,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.PMBus
 
             H2RAMBaseAddressSet.RegisterValue.Value = h2ramAddressBits;
             H2RAMBaseAddressSet.RegisterValue.FunctionOffset =
-                (uint)0xF00;
+                0xF00;
             H2RAMBaseAddressSet.PhysicalMemoryMap.Reset();
 
             // The firmware version is read before support is decided. A main version of 0,

@@ -23,8 +23,8 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.PowerMana
         public ITH2RamUSBDACUP(ChipModels chip, ushort baseAddress, uint h2ramAddressBits, byte version)
         {
             var bSupportedChipModel = false;
-            var voltageChannelFW = (int)0;
-            var voltageChannel = (int)0;
+            var voltageChannelFW = 0;
+            var voltageChannel = 0;
 
             if (chip == ChipModels.IT8791E)
             {
@@ -46,7 +46,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.PowerMana
             IsSupported = false;
 
             H2RAMBaseAddressSet.RegisterValue.Value = h2ramAddressBits;
-            H2RAMBaseAddressSet.RegisterValue.FunctionOffset = (uint)2304;
+            H2RAMBaseAddressSet.RegisterValue.FunctionOffset = 2304;
             H2RAMBaseAddressSet.PhysicalMemoryMap.Reset();
 
             // The firmware version must be read here, because support depends on the reported
@@ -319,7 +319,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.PowerMana
         private bool RetrieveVoltage(ref List<int> pCurrentIndexVoltageValueList)
         {
             var bResult = false;
-            var offset = (int)0;
+            var offset = 0;
             var val = (byte)0;
             var bSuccess = false;
 
@@ -356,9 +356,9 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.PowerMana
         private bool UpdateVoltage(List<int> newIndexVoltageValueList)
         {
             var bResult = false;
-            var offset = (int)0;
+            var offset = 0;
             var newIndexVoltageValue = (byte)0;
-            var count = (int)0;
+            var count = 0;
 
             if (newIndexVoltageValueList.Count == 0)
             {
@@ -397,7 +397,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.PowerMana
 
         private bool InformEC()
         {
-            var offset = (int)0;
+            var offset = 0;
             var val = (byte)0;
 
             offset = EC_SPACE_OFFSET_USB_DAC_BIOS_INFORM_EC;

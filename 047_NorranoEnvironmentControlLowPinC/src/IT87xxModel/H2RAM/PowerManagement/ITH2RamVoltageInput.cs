@@ -42,7 +42,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.PowerMana
 
             H2RAMBaseAddressSet.RegisterValue.Value = h2ramAddressBits;
             H2RAMBaseAddressSet.RegisterValue.FunctionOffset =
-                (uint)EC_SPACE_OFFSET_BASE;
+                EC_SPACE_OFFSET_BASE;
             H2RAMBaseAddressSet.PhysicalMemoryMap.Reset();
             IsSupported = true;
         }
@@ -200,7 +200,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.PowerMana
         protected virtual bool RetrieveVoltage(int newVoltageInputCount, ref List<int> pCurrentIndexVoltageValues)
         {
             var bResult = false;
-            var offset = (int)0;
+            var offset = 0;
             var val = (byte)0;
             var bSuccess = false;
 

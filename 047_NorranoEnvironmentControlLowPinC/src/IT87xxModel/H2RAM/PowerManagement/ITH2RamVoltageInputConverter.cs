@@ -11,10 +11,10 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.PowerMana
         /// </summary>
         public static void To(List<int> sourceRawValue, ref List<ITH2RamMonitorData> destinationValue)
         {
-            var count = (int)0;
+            var count = 0;
             var chipModel = ChipModels.Unknown;
-            var index = (int)0;
-            var valueIndex = (int)0;
+            var index = 0;
+            var valueIndex = 0;
             var currentValue = (float)0;
             List<float> currentFValues = null;
 
@@ -77,8 +77,8 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.PowerMana
         /// </summary>
         public static void To(List<int> sourceRawValue, ref List<float> destinationValue)
         {
-            var count = (int)0;
-            var valueByte = (int)0;
+            var count = 0;
+            var valueByte = 0;
             var value = (float)0;
             var currentValue = (float)0;
 

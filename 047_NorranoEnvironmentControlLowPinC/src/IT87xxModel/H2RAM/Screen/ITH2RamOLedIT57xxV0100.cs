@@ -388,7 +388,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Screen
                 foreach (ITH2RamOLedSensorData currentOLedSensorData in newOLedSensorData)
                 {                    
                     //EC space [0x90:0x00] With 2 bytes
-                    if (((ITH2RamOLedSensorTypes)currentOLedSensorData.Selection).HasFlag(ITH2RamOLedSensorTypes.CPUBaseClock))
+                    if (currentOLedSensorData.Selection.HasFlag(ITH2RamOLedSensorTypes.CPUBaseClock))
                     {
                         // If this value is 0 or less, 0 is written.
                         ConvertedRawdata = 0;
@@ -403,7 +403,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Screen
                         WriteUInt16Ex(nEcSpaceOffset, (ushort)ConvertedRawdata);
                     }
                     //EC space [0x90:0x02] With 2 bytes
-                    else if (((ITH2RamOLedSensorTypes)currentOLedSensorData.Selection).HasFlag(ITH2RamOLedSensorTypes.CPURatio))
+                    else if (currentOLedSensorData.Selection.HasFlag(ITH2RamOLedSensorTypes.CPURatio))
                     {
                         // Convert rounds to the nearest even integer, so 42.5 becomes 42. A
                         // negative value throws.
@@ -412,7 +412,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Screen
                         WriteUInt16Ex(nEcSpaceOffset, (ushort)ConvertedRawdata);
                     }
                     //EC space [0x90:0x04] With 2 bytes
-                    else if (((ITH2RamOLedSensorTypes)currentOLedSensorData.Selection).HasFlag(ITH2RamOLedSensorTypes.DDRRatio))
+                    else if (currentOLedSensorData.Selection.HasFlag(ITH2RamOLedSensorTypes.DDRRatio))
                     {
                         // Stored as hundredths, for example 1.33 becomes 133. Reading back divides
                         // by 100.

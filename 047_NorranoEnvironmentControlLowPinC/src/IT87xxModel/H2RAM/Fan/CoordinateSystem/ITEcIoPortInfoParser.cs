@@ -28,12 +28,12 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Coord
 			if (!ec.Read(address, out value))
 				return;
 				
-			pMajorVersion = (Int32)value;
+			pMajorVersion = value;
 			value = 0;
 			address++;
 			
 			if (ec.Read(address, out value))
-				pMinorVersion = (Int32)value;
+				pMinorVersion = value;
 		}
 
 		/// <summary>
@@ -51,12 +51,12 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Coord
 			if (!ec.Read(address, out value))
 				return;
 				
-			pMajorVersion = (Int32)value;
+			pMajorVersion = value;
 			value = 0;
 			address++;
 			
 			if (ec.Read(address, out value))
-				pMinorVersion = (Int32)value;
+				pMinorVersion = value;
 		}
 	}
 }

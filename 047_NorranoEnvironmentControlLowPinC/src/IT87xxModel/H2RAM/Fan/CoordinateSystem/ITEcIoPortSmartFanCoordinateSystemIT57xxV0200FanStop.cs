@@ -133,7 +133,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Coord
             {
                 // The sum is done in long and then cast, so spaceOffset is added to FunctionOffset
                 // without int overflow.
-                accessOffset = (uint)((long)H2RAMBaseAddressSet.RegisterValue.FunctionOffset + spaceOffset);
+                accessOffset = (uint)(H2RAMBaseAddressSet.RegisterValue.FunctionOffset + spaceOffset);
                 valid = m_ioPortManager.Read(accessOffset, out retValue);
             }
             catch (System.Exception)
@@ -149,7 +149,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Coord
             UInt32 e2ramOffset = 0;
             try
             {
-                e2ramOffset = (UInt32)((long)H2RAMBaseAddressSet.RegisterValue.FunctionOffset + spaceOffset);
+                e2ramOffset = (UInt32)(H2RAMBaseAddressSet.RegisterValue.FunctionOffset + spaceOffset);
                 retStatus = m_ioPortManager.Write(e2ramOffset, value);
             }
             catch (System.Exception)

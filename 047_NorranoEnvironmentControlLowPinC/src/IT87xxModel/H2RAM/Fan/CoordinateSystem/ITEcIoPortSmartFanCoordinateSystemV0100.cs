@@ -59,7 +59,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Coord
 			
 			this.H2RAMBaseAddressSet.RegisterValue.Value = h2ramAddressBits;
 			// Offsets are relative to 0x900. For example, offset 0x12 goes to EC address 0x912.
-			this.H2RAMBaseAddressSet.RegisterValue.FunctionOffset = (UInt32)ITEcIoPortInfoParser.EC_SPACE_FAN_OFFSET_BASE;
+			this.H2RAMBaseAddressSet.RegisterValue.FunctionOffset = ITEcIoPortInfoParser.EC_SPACE_FAN_OFFSET_BASE;
 			this.H2RAMBaseAddressSet.PhysicalMemoryMap.Reset();
 			
 			// Three fan control registers, three tachometers and three temperatures, with no
@@ -174,7 +174,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Coord
 			{
 				if (tempByte!=0)
 				{
-					value = (UInt16)tempByte;
+					value = tempByte;
 				}
 				
 				valid = false;
@@ -213,7 +213,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Coord
 			tempOffset++;
 			
 			if (value>0)
-				tempByte = (Byte)(((UInt16)value & 0xFF00)>>8);
+				tempByte = (Byte)((value & 0xFF00)>>8);
 				
 			bRet = this.WriteByteEx(tempOffset, tempByte);
 			
@@ -248,7 +248,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Coord
 					{
 						if (i==0)
 						{
-							longValue = (UInt32)tempByte;
+							longValue = tempByte;
 						}
 						else
 						{
@@ -293,7 +293,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Coord
 						{
 							shiftNumber = (8 * i);
 
-							tempByte = (Byte)(((UInt32)value >> shiftNumber) & 0xFF);
+							tempByte = (Byte)((value >> shiftNumber) & 0xFF);
 						}
 					}
 

@@ -1370,7 +1370,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Coord
 
             // The result is ignored. The delta write shares the selection byte and keeps the low
             // nibble, which holds the source.
-            UpdateDeltaTemperature(fanConfigOffset, (int)fanConfig.DeltaTemperature);
+            UpdateDeltaTemperature(fanConfigOffset, fanConfig.DeltaTemperature);
             physicalLow8EcIndex = fanConfigOffset.TemperatureLimitValueOfFanOff;
             // Values outside 0 to 255 throw OverflowException. That surfaces as a false result
             // from Set, after any earlier writes have already been made.

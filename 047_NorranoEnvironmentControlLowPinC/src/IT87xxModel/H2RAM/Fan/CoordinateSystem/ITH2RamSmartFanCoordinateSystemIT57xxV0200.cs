@@ -57,7 +57,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Coord
 				ihb.ChipModel = chip;
 				
 			this.H2RAMBaseAddressSet.RegisterValue.Value = h2ramAddressBits;
-			this.H2RAMBaseAddressSet.RegisterValue.FunctionOffset = (UInt32)ITEcIoPortInfoParser.EC_SPACE_FAN_IT5701_OFFSET_BASE;
+			this.H2RAMBaseAddressSet.RegisterValue.FunctionOffset = ITEcIoPortInfoParser.EC_SPACE_FAN_IT5701_OFFSET_BASE;
 			this.H2RAMBaseAddressSet.PhysicalMemoryMap.Reset();
 			
 			this.FanControlRegisterCount = 4;
@@ -182,11 +182,11 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Coord
 				config = new ITH2RamSmartGuardianFanConfigOffsetV0100();
 				
 				config.TemperatureInputSelection             = baseOffset;
-				config.TemperatureLimitValueOfFanOff         = (Int32)(baseOffset + 1); // Ex: 0x31;
-				config.TemperatureLimitValueOfFanStart       = (Int32)(baseOffset + 2); // Ex: 0x32;
-				config.TemperatureLimitValueOfFanFullSpeed   = (Int32)(baseOffset + 3); // Ex: 0x33;
-				config.StartPWM                              = (Int32)(baseOffset + 4); // Ex: 0x34;
-				config.Slope                                 = (Int32)(baseOffset + 5); // Ex: 0x35;
+				config.TemperatureLimitValueOfFanOff         = baseOffset + 1; // Ex: 0x31;
+				config.TemperatureLimitValueOfFanStart       = baseOffset + 2; // Ex: 0x32;
+				config.TemperatureLimitValueOfFanFullSpeed   = baseOffset + 3; // Ex: 0x33;
+				config.StartPWM                              = baseOffset + 4; // Ex: 0x34;
+				config.Slope                                 = baseOffset + 5; // Ex: 0x35;
 				
 				// Each of the nine extra vectors is three bytes followed by a two-byte gap, a
 				// 5-byte stride. For block 0x30 the vectors start at 0x37, 0x3C and so on, up to
@@ -197,9 +197,9 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Coord
 				{
 					vUnion = new ITH2RamFanExtraVectorUnionOffset();
 					
-					vUnion.TemperatureLimitValueOfFanStart = (Int32)(baseOffset + index); index++; // Ex: 0x37;
-					vUnion.StartPWM                        = (Int32)(baseOffset + index); index++; // Ex: 0x38;
-					vUnion.Slop                            = (Int32)(baseOffset + index);          // Ex: 0x39;
+					vUnion.TemperatureLimitValueOfFanStart = baseOffset + index; index++; // Ex: 0x37;
+					vUnion.StartPWM                        = baseOffset + index; index++; // Ex: 0x38;
+					vUnion.Slop                            = baseOffset + index;          // Ex: 0x39;
 					
 					index += 2;
 					

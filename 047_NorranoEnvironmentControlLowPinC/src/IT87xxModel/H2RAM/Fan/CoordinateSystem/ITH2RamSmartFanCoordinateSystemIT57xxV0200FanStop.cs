@@ -62,7 +62,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Coord
 				ihb.ChipModel = chip;
 			
 			this.H2RAMBaseAddressSet.RegisterValue.Value = h2ramAddressBits;
-			this.H2RAMBaseAddressSet.RegisterValue.FunctionOffset = (UInt32)ITEcIoPortInfoParser.EC_SPACE_FAN_IT5701_OFFSET_BASE;
+			this.H2RAMBaseAddressSet.RegisterValue.FunctionOffset = ITEcIoPortInfoParser.EC_SPACE_FAN_IT5701_OFFSET_BASE;
 			this.H2RAMBaseAddressSet.PhysicalMemoryMap.Reset();
 			
 			this.RetrieveVersion(out mainVersion, out subVersion);

@@ -586,7 +586,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Coord
                     float result;
                     foreach(int fanDuty in m_hardwareMonitorContainer.Fan)
                     {
-                        result = (float)fanDuty;
+                        result = fanDuty;
                         pHardwareMonitorDatas.Add(result);
                     }
                     #endregion
@@ -596,7 +596,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Coord
 
                     foreach (int fanSpeed in m_hardwareMonitorContainer.FanPwm)
                     {
-                       result = (float)fanSpeed;
+                       result = fanSpeed;
                         pHardwareMonitorDatas.Add(result);
                     }
                     #endregion
@@ -1418,7 +1418,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Coord
                 return bResult;
             }
 
-            currentTemperature = (float)value;
+            currentTemperature = value;
 
             bResult = true;
 
@@ -1448,7 +1448,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Coord
                 return bResult;
             }
 
-            pCurrentFanPwmDuty = (int)value;
+            pCurrentFanPwmDuty = value;
 
             bResult = true;
 
@@ -1481,7 +1481,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Coord
                 return bResult;
             }
 
-            pCurrentFanSpeedy = (int)value;
+            pCurrentFanSpeedy = value;
 
             bResult = true;
 

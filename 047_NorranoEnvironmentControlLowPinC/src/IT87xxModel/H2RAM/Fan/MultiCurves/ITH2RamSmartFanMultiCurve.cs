@@ -974,7 +974,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Multi
             {
                 return;
             }
-            currentTemperature = (float)readValue;
+            currentTemperature = readValue;
         }
         private void RetrievePwmDuty(int fanControllIndex, out int pCurrentpwmDuty)
         {
@@ -1000,7 +1000,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Multi
             {
                 return;
             }
-            pCurrentpwmDuty = (int)readValue;
+            pCurrentpwmDuty = readValue;
         }
         private void UpdateFanCalibrationPwm(int dutyCycleValue)
         {

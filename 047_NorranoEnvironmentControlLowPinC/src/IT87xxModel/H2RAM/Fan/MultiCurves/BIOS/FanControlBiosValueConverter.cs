@@ -99,37 +99,37 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Multi
                 return;
             }
             //---------------------------
-            bitData = (Int32)((UInt32)sourceValue & 0x0003);
+            bitData = (Int32)(sourceValue & 0x0003);
             destinationValue.Add(bitData);
             //---------------------------
-            bitData = (Int32)(((UInt32)sourceValue & 0x000C) >> 2);
+            bitData = (Int32)((sourceValue & 0x000C) >> 2);
             destinationValue.Add(bitData);
             //---------------------------
-            bitData = (Int32)(((UInt32)sourceValue & 0x0030) >> 4);
+            bitData = (Int32)((sourceValue & 0x0030) >> 4);
             destinationValue.Add(bitData);
             //---------------------------
-            bitData = (Int32)(((UInt32)sourceValue & 0x00C0) >> 6);
+            bitData = (Int32)((sourceValue & 0x00C0) >> 6);
             destinationValue.Add(bitData);
             //---------------------------
-            bitData = (Int32)(((UInt32)sourceValue & 0x0300) >> 8);
+            bitData = (Int32)((sourceValue & 0x0300) >> 8);
             destinationValue.Add(bitData);
             //---------------------------
-            bitData = (Int32)(((UInt32)sourceValue & 0x0C00) >> 10);
+            bitData = (Int32)((sourceValue & 0x0C00) >> 10);
             destinationValue.Add(bitData);
             //---------------------------
-            bitData = (Int32)(((UInt32)sourceValue & 0x3000) >> 12);
+            bitData = (Int32)((sourceValue & 0x3000) >> 12);
             destinationValue.Add(bitData);
             //---------------------------
-            bitData = (Int32)(((UInt32)sourceValue & 0xC000) >> 14);
+            bitData = (Int32)((sourceValue & 0xC000) >> 14);
             destinationValue.Add(bitData);
             //---------------------------
-            bitData = (Int32)(((UInt32)sourceValue & 0x30000) >> 16);
+            bitData = (Int32)((sourceValue & 0x30000) >> 16);
             destinationValue.Add(bitData);
             //---------------------------
-            bitData = (Int32)(((UInt32)sourceValue & 0xC0000) >> 18);
+            bitData = (Int32)((sourceValue & 0xC0000) >> 18);
             destinationValue.Add(bitData);
             //---------------------------
-            bitData = (Int32)(((UInt32)sourceValue & 0x300000) >> 20);
+            bitData = (Int32)((sourceValue & 0x300000) >> 20);
             destinationValue.Add(bitData);
             //---------------------------
         }
