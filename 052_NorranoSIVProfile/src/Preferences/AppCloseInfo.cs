@@ -12,8 +12,8 @@ namespace Norrano.SIV.Profile.Preferences
     public class AppCloseInfo : IDisposable
     {
         private const String REG_CLOSE_NAME = "MainConsoleCloseStatus";
-        private const UInt32 VAL_STATUS_STOP = (UInt32)1;
-        private const UInt32 VAL_STATUS_RUNNING = (UInt32)0;
+        private const UInt32 VAL_STATUS_STOP = 1;
+        private const UInt32 VAL_STATUS_RUNNING = 0;
 
         private RegistryKeyHandle m_registryKeyManager = null;
         private RegistryValueChange m_registryValueChange = null;        

@@ -20,8 +20,8 @@ namespace Norrano.SIV.Profile.Preferences
         /// text.
         /// </summary>
         private const String STR_DEBUG_KEYWORD = "kestrelmode";
-        private const UInt32 VAL_DISABLE_FLAG = (UInt32)0;
-        private const UInt32 VAL_ENABLE_FLAG = (UInt32)1;
+        private const UInt32 VAL_DISABLE_FLAG = 0;
+        private const UInt32 VAL_ENABLE_FLAG = 1;
 
         private RegistryKeyHandle m_registryKeyManager = null;
         private RegistryValueChange m_registryValueChange = null;

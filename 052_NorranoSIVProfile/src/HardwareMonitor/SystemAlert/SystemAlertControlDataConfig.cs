@@ -591,7 +591,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert
 				{
 					uValue = Convert.ToUInt32(fResult);
 				}
-				fResult = (float)uValue;
+				fResult = uValue;
 			}
 			return fResult;
 		}

@@ -223,7 +223,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert
 			pPacketConfig.Unit                         = srcConfig.Unit;
 
 			// A precision of 0 is treated as 1 to avoid dividing by zero.
-			fPrecision = (float)((srcConfig.SelectionRange.Precision == 0)   ? (1) : (srcConfig.SelectionRange.Precision));
+			fPrecision = (srcConfig.SelectionRange.Precision == 0) ? (1) : (srcConfig.SelectionRange.Precision);
 			switch (srcConfig.SelectingRangeType)
 			{
 				case TuningSelectingRangeTypes.LowerLimit:
@@ -238,7 +238,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert
 			}
 			pPacketConfig.LimitValue = fTemp;
 
-			fPrecision                    = (float)((srcConfig.ValueRange.Precision == 0)  ? (1)  : (srcConfig.ValueRange.Precision));
+			fPrecision                    = (srcConfig.ValueRange.Precision == 0) ? (1) : (srcConfig.ValueRange.Precision);
 
 			pPacketConfig.ValueRange.MaximumValue    = Norrano.Maths.BasicMath.Division(srcConfig.ValueRange.MaximumValue, fPrecision);
 			// The stored BaseValue becomes the screen minimum.
@@ -274,14 +274,14 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert
 			pPacketConfig.SequenceNumber         = srcConfig.SequenceNumber;
 			pPacketConfig.Unit                   = srcConfig.Unit;
 
-			fPrecision                               = (float)((srcConfig.SelectionRange.Precision == 0) ? (1) : (srcConfig.SelectionRange.Precision));
+			fPrecision                               = (srcConfig.SelectionRange.Precision == 0) ? (1) : (srcConfig.SelectionRange.Precision);
 			fTemp                                    = Norrano.Maths.BasicMath.Division(srcConfig.SelectionRange.UpperValue, fPrecision);
 			pPacketConfig.SelectionRange.MaximumValue = fTemp;
 
 			fTemp                                    = Norrano.Maths.BasicMath.Division(srcConfig.SelectionRange.LowerValue, fPrecision);
 			pPacketConfig.SelectionRange.MinimumValue = fTemp;
 
-			fPrecision = (float)((srcConfig.ValueRange.Precision == 0) ? (1) : (srcConfig.ValueRange.Precision));
+			fPrecision = (srcConfig.ValueRange.Precision == 0) ? (1) : (srcConfig.ValueRange.Precision);
 			// Because of the check above, only the Both case can run here.
 			switch (srcConfig.SelectingRangeType)
 			{

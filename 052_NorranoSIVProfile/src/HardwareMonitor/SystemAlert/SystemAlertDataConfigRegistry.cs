@@ -546,7 +546,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert
                 XElement root = new XElement(STR_XML_ROOT_ELEMENT_NAME);
                 // The element order is frequency, voltage, fan, temperature, then power; Read
                 // sorts by Type, not by position.
-                root.Add(new XAttribute(STR_XML_ATRRIBYTE_SCANTIME, (int)cycleDetection));
+                root.Add(new XAttribute(STR_XML_ATRRIBYTE_SCANTIME, cycleDetection));
 
                 // Frequency.
                 foreach (SystemAlertDataConfig tempElement in pFrequencyAlertConfigs)

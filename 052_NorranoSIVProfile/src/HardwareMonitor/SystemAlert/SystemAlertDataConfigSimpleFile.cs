@@ -128,7 +128,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert
             try
             {
                 XElement root = new XElement(STR_XML_ROOT_ELEMENT_NAME);
-                root.Add(new XAttribute(STR_XML_ATRRIBYTE_SCANTIME, (int)cycleDetection));
+                root.Add(new XAttribute(STR_XML_ATRRIBYTE_SCANTIME, cycleDetection));
 
                 foreach (SystemAlertDataConfig tempElement in newAllSystemAlertDataConfigs)
                 {

@@ -207,9 +207,9 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.CoordinateSystemDepositary
 			pNewSmartFanControlConfig = new SmartFanDataPointSet();
 			pNewSmartFanControlConfig.Mode = FanConfigMode.TachometerClosedLoopMode;
 			pNewSmartFanControlConfig.DeltaTemperature = 1;
-			pNewSmartFanControlConfig.DataPoints.Add(new SmartFanDataPoint(0, (double)targetDutyCycle));
-			pNewSmartFanControlConfig.DataPoints.Add(new SmartFanDataPoint(20, (double)targetDutyCycle));
-			pNewSmartFanControlConfig.DataPoints.Add(new SmartFanDataPoint((double)fullSpeedTemperature, ResetValue));
+			pNewSmartFanControlConfig.DataPoints.Add(new SmartFanDataPoint(0, targetDutyCycle));
+			pNewSmartFanControlConfig.DataPoints.Add(new SmartFanDataPoint(20, targetDutyCycle));
+			pNewSmartFanControlConfig.DataPoints.Add(new SmartFanDataPoint(fullSpeedTemperature, ResetValue));
 		}
 
 		public void GetStairStepModeProfile(out SmartFanDataPointSet pNewSmartFanControlConfig)
@@ -291,8 +291,8 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.CoordinateSystemDepositary
 			pNewSmartFanControlConfig.Mode = FanConfigMode.SmartFanMode;
 			pNewSmartFanControlConfig.DeltaTemperature = 1;
 			pNewSmartFanControlConfig.FanSpeed = 0;
-			pNewSmartFanControlConfig.DataPoints.Add(new SmartFanDataPoint((double)temperatureTable[0], (double)targetDutyCycle));
-			pNewSmartFanControlConfig.DataPoints.Add(new SmartFanDataPoint((double)temperatureTable[1], (double)targetDutyCycle));
+			pNewSmartFanControlConfig.DataPoints.Add(new SmartFanDataPoint((double)temperatureTable[0], targetDutyCycle));
+			pNewSmartFanControlConfig.DataPoints.Add(new SmartFanDataPoint((double)temperatureTable[1], targetDutyCycle));
 			NewSize = temperatureTable.Count - 1;
 			previousTemperature = temperatureTable[1];
 			previousDutyCycle = targetDutyCycle;
@@ -344,8 +344,8 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.CoordinateSystemDepositary
 			pNewSmartFanControlConfig.Mode = FanConfigMode.SmartFanMode;
 			pNewSmartFanControlConfig.DeltaTemperature = 1;
 			pNewSmartFanControlConfig.FanSpeed = 0;
-			pNewSmartFanControlConfig.DataPoints.Add(new SmartFanDataPoint((double)temperatureTable[0], (double)targetDutyCycle));
-			pNewSmartFanControlConfig.DataPoints.Add(new SmartFanDataPoint((double)temperatureTable[1], (double)targetDutyCycle));
+			pNewSmartFanControlConfig.DataPoints.Add(new SmartFanDataPoint((double)temperatureTable[0], targetDutyCycle));
+			pNewSmartFanControlConfig.DataPoints.Add(new SmartFanDataPoint((double)temperatureTable[1], targetDutyCycle));
 			// With exactly 3 entries NewSize is 1, so the loop is skipped and index 1 gets two
 			// points: the floor and then 255.
 			NewSize = temperatureTable.Count - 2;

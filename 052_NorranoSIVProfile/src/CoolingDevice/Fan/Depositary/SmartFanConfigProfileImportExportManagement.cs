@@ -364,8 +364,8 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.Depositary
 
             // A missing config on either side counts as not different, so nothing is copied for
             // it.
-            if ((object)sourceData == null
-                || (object)destinationData == null)
+            if (sourceData == null
+                || destinationData == null)
             {
                 return bDifferent;
             }
@@ -393,7 +393,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.Depositary
         {
             int nTotalSmot = 0;
 
-            if ((object)sourceData == null)
+            if (sourceData == null)
             {
                 return;
             }
@@ -403,7 +403,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.Depositary
                 return;
             }
 
-            if ((object)destinationData == null)
+            if (destinationData == null)
             {
                 return;
             }

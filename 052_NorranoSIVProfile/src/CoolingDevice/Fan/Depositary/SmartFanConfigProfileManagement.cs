@@ -226,7 +226,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.Depositary
                 // only in smart mode.
                 SmartGuardianFanConfig config4Fixed = smartGuardianFanConfigs[0];
 
-                temp.FixedModeConfig.TemperatureLimitValueOfFanOff = (byte)0;
+                temp.FixedModeConfig.TemperatureLimitValueOfFanOff = 0;
                 temp.FixedModeConfig.TemperatureLimitValueOfFanStart = 70;
                 temp.FixedModeConfig.TemperatureLimitValueOfFanFullSpeed = 72;
                 temp.FixedModeConfig.StartPWM = config4Fixed.StartPWM;

@@ -27,7 +27,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.MultiCurveDepositary
             if (fanControlInterface == null) return;
 
             m_fanControlManager = fanControlInterface;
-            FanControlCount = (int)m_fanControlManager.FanControlCount;
+            FanControlCount = m_fanControlManager.FanControlCount;
             InitObjects(FanControlCount);
         }
 
@@ -111,7 +111,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.MultiCurveDepositary
                     lNewFanConfig.SmartModeConfig.FanConfig.DeltaTemperature = lTargetFanConfig.FanConfig.DeltaTemperature;
                     lNewFanConfig.SmartModeConfig.FanConfig.TargetZoneBoundary = lTargetFanConfig.FanConfig.TargetZoneBoundary;
                     // The smart curve carries no fixed fan speed, so any stored speed is cleared.
-                    lNewFanConfig.SmartModeConfig.FanConfig.FanSpeed = (int)0;
+                    lNewFanConfig.SmartModeConfig.FanConfig.FanSpeed = 0;
 
                     // Indexes into the preset's extra vectors using the stored profile's count, so
                     // the preset must have at least as many.

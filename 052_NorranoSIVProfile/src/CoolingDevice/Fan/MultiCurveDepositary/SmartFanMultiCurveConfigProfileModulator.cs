@@ -295,8 +295,8 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.MultiCurveDepositary
             // The duty at L3 is projected from the adjusted StartPWM, so the 51 fallback carries
             // into it. Example with slope 3.5 and P0 51: 51 + 3.5 * 30 = 156.
             SlopeConvertor.ToPwm(curveSlope,                                                    //  This is M0
-                                    (float)pNewSmartFanControlConfig.FanConfig.TemperatureLimitValueOfFanStart, //  This is L0(q0)
-                                    (float)pNewSmartFanControlConfig.FanConfig.StartPWM,        //  This is P0
+                                    pNewSmartFanControlConfig.FanConfig.TemperatureLimitValueOfFanStart, //  This is L0(q0)
+                                    pNewSmartFanControlConfig.FanConfig.StartPWM,        //  This is P0
                                     50.0f,                                                      //  This is L3
                                     out startPWMofExtra3);
 
@@ -441,10 +441,10 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.MultiCurveDepositary
         {
             switch (fanLevel)
             {
-                case SmartFanLevels.Performance: pNewSlope = (float)((float)85 / (float)20); break;
+                case SmartFanLevels.Performance: pNewSlope = (float)(85 / (float)20); break;
                 case SmartFanLevels.Silent: pNewSlope = 2; break;
-                case SmartFanLevels.Extreme: pNewSlope = (float)((float)70 / (float)20); break;
-                default: pNewSlope = (float)((float)70 / (float)20); break;
+                case SmartFanLevels.Extreme: pNewSlope = (float)(70 / (float)20); break;
+                default: pNewSlope = (float)(70 / (float)20); break;
             }
         }
 

@@ -158,14 +158,14 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.MultiCurveDepositary
         private void InternalTo(SmartGuardianFanConfig mainLineConfig, out SmartFanDataPoint dpFanOff, out SmartFanDataPoint dpFanStart, out SmartFanDataPoint dpFanFullSpeed)
         {
             dpFanOff = new SmartFanDataPoint();
-            dpFanOff.X = (double)mainLineConfig.TemperatureLimitValueOfFanOff;
+            dpFanOff.X = mainLineConfig.TemperatureLimitValueOfFanOff;
             // The fan-off point takes the start duty so the line from Q0 to L0 stays flat.
-            dpFanOff.Y = (double)mainLineConfig.StartPWM;
+            dpFanOff.Y = mainLineConfig.StartPWM;
             dpFanStart = new SmartFanDataPoint();
-            dpFanStart.X = (double)mainLineConfig.TemperatureLimitValueOfFanStart;
-            dpFanStart.Y = (double)mainLineConfig.StartPWM;
+            dpFanStart.X = mainLineConfig.TemperatureLimitValueOfFanStart;
+            dpFanStart.Y = mainLineConfig.StartPWM;
             dpFanFullSpeed = new SmartFanDataPoint();
-            dpFanFullSpeed.X = (double)mainLineConfig.TemperatureLimitValueOfFanFullSpeed;
+            dpFanFullSpeed.X = mainLineConfig.TemperatureLimitValueOfFanFullSpeed;
             // The last point is pinned to 255, which may not match the projected L3 value.
             dpFanFullSpeed.Y = 255;
         }
@@ -181,10 +181,10 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.MultiCurveDepositary
             SlopeConvertor.ToPwm((float)currentSlope,    //  This is M2
                                      (float)dpPrevious.X,
                                      (float)dpPrevious.Y,
-                                     (float)currentEVC.StartLimit,   //  This is S2
+                                     currentEVC.StartLimit,   //  This is S2
                                      out startPWM);
             dpCurrent = new SmartFanDataPoint();
-            dpCurrent.X = (double)currentEVC.StartLimit;
+            dpCurrent.X = currentEVC.StartLimit;
             dpCurrent.Y = startPWM;
         }
         #endregion

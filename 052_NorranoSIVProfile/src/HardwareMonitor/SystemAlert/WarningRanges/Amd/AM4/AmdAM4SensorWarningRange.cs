@@ -54,7 +54,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Amd.AM4
       out WarningRangeParameter pWarningRangeParameter)
     {
       // Null is the answer for non-voltage types and for an id with no matching rail.
-      pWarningRangeParameter = (WarningRangeParameter) null;
+      pWarningRangeParameter = null;
       if (sensorType == SensorTypes.None || sensorType != SensorTypes.Voltage)
         return;
       // The id is cast straight to the enum, so a number outside it falls through the switch and
@@ -82,7 +82,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Amd.AM4
       AmdAM4VoltageTypes voltageType,
       out WarningRangeParameter pWarningRangeParameter)
     {
-      pWarningRangeParameter = (WarningRangeParameter) null;
+      pWarningRangeParameter = null;
       // Values are in thousandths of a volt at Precision 1000, so 650 to 1500 means a 0.65 V to
       // 1.5 V band on a 0 to 3 V scale with 0.1 V steps.
       switch (voltageType)
@@ -91,7 +91,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Amd.AM4
           pWarningRangeParameter = new WarningRangeParameter();
           // DeviceUUID is the enum value itself, which is what the single-rail Get expects back as
           // deviceUUID.
-          pWarningRangeParameter.DeviceUUID = Convert.ToUInt16((object) AmdAM4VoltageTypes.CpuVCore);
+          pWarningRangeParameter.DeviceUUID = Convert.ToUInt16(AmdAM4VoltageTypes.CpuVCore);
           pWarningRangeParameter.SelectingRangeType = TuningSelectingRangeTypes.Both;
           pWarningRangeParameter.ValueRange.Precision = 1000U;
           pWarningRangeParameter.ValueRange.Increment = 100U;
@@ -103,7 +103,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Amd.AM4
           break;
         case AmdAM4VoltageTypes.Positive3:
           pWarningRangeParameter = new WarningRangeParameter();
-          pWarningRangeParameter.DeviceUUID = Convert.ToUInt16((object) AmdAM4VoltageTypes.Positive3);
+          pWarningRangeParameter.DeviceUUID = Convert.ToUInt16(AmdAM4VoltageTypes.Positive3);
           pWarningRangeParameter.SelectingRangeType = TuningSelectingRangeTypes.Both;
           pWarningRangeParameter.ValueRange.Precision = 1000U;
           pWarningRangeParameter.ValueRange.Increment = 100U;
@@ -117,7 +117,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Amd.AM4
           break;
         case AmdAM4VoltageTypes.Positive12:
           pWarningRangeParameter = new WarningRangeParameter();
-          pWarningRangeParameter.DeviceUUID = Convert.ToUInt16((object) AmdAM4VoltageTypes.Positive12);
+          pWarningRangeParameter.DeviceUUID = Convert.ToUInt16(AmdAM4VoltageTypes.Positive12);
           pWarningRangeParameter.SelectingRangeType = TuningSelectingRangeTypes.Both;
           pWarningRangeParameter.ValueRange.Precision = 1000U;
           pWarningRangeParameter.ValueRange.Increment = 100U;
@@ -130,7 +130,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Amd.AM4
           break;
         case AmdAM4VoltageTypes.Positive5:
           pWarningRangeParameter = new WarningRangeParameter();
-          pWarningRangeParameter.DeviceUUID = Convert.ToUInt16((object) AmdAM4VoltageTypes.Positive5);
+          pWarningRangeParameter.DeviceUUID = Convert.ToUInt16(AmdAM4VoltageTypes.Positive5);
           pWarningRangeParameter.SelectingRangeType = TuningSelectingRangeTypes.Both;
           pWarningRangeParameter.ValueRange.Precision = 1000U;
           pWarningRangeParameter.ValueRange.Increment = 100U;
@@ -144,7 +144,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Amd.AM4
           break;
         case AmdAM4VoltageTypes.DRAM:
           pWarningRangeParameter = new WarningRangeParameter();
-          pWarningRangeParameter.DeviceUUID = Convert.ToUInt16((object) AmdAM4VoltageTypes.DRAM);
+          pWarningRangeParameter.DeviceUUID = Convert.ToUInt16(AmdAM4VoltageTypes.DRAM);
           pWarningRangeParameter.SelectingRangeType = TuningSelectingRangeTypes.Both;
           pWarningRangeParameter.ValueRange.Precision = 1000U;
           pWarningRangeParameter.ValueRange.Increment = 100U;
@@ -156,7 +156,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Amd.AM4
           break;
         case AmdAM4VoltageTypes.CpuVAXG:
           pWarningRangeParameter = new WarningRangeParameter();
-          pWarningRangeParameter.DeviceUUID = Convert.ToUInt16((object) AmdAM4VoltageTypes.CpuVAXG);
+          pWarningRangeParameter.DeviceUUID = Convert.ToUInt16(AmdAM4VoltageTypes.CpuVAXG);
           pWarningRangeParameter.SelectingRangeType = TuningSelectingRangeTypes.Both;
           pWarningRangeParameter.ValueRange.Precision = 1000U;
           pWarningRangeParameter.ValueRange.Increment = 100U;

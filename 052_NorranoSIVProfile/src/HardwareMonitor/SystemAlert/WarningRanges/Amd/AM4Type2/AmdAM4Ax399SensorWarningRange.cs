@@ -32,7 +32,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Amd.AM4T
       int voltageTypeCount = Enum.GetNames(typeof (AmdAM4Ax399VoltageTypes)).Length;
       // Only values above 65535 are parsed as a board group number; smaller values keep the full
       // rail count.
-      if (motherboardGroupNumber > (ulong) ushort.MaxValue)
+      if (motherboardGroupNumber > ushort.MaxValue)
       {
         MotherboardGroupBasicParser.ToDescription(motherboardGroupNumber, out descriptionTable);
         // A description count of zero, or one larger than the enum, falls back to all rails;
@@ -77,7 +77,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Amd.AM4T
       ushort deviceUUID,
       out WarningRangeParameter pWarningRangeParameter)
     {
-      pWarningRangeParameter = (WarningRangeParameter) null;
+      pWarningRangeParameter = null;
       if (sensorType == SensorTypes.None || sensorType != SensorTypes.Voltage)
         return;
       // An id outside the enum matches no case and leaves the result null.
@@ -104,7 +104,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Amd.AM4T
       AmdAM4Ax399VoltageTypes voltageType,
       out WarningRangeParameter pWarningRangeParameter)
     {
-      pWarningRangeParameter = (WarningRangeParameter) null;
+      pWarningRangeParameter = null;
       // All values are millivolts at Precision 1000 with 0.1 V steps; each case gives a scale
       // (base to maximum) and a warning band inside it.
       switch (voltageType)
@@ -113,7 +113,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Amd.AM4T
           pWarningRangeParameter = new WarningRangeParameter();
           // The enum value doubles as the DeviceUUID that callers pass back to the single-rail
           // Get.
-          pWarningRangeParameter.DeviceUUID = Convert.ToUInt16((object) AmdAM4Ax399VoltageTypes.CPU_VCore);
+          pWarningRangeParameter.DeviceUUID = Convert.ToUInt16(AmdAM4Ax399VoltageTypes.CPU_VCore);
           pWarningRangeParameter.SelectingRangeType = TuningSelectingRangeTypes.Both;
           pWarningRangeParameter.ValueRange.Precision = 1000U;
           pWarningRangeParameter.ValueRange.Increment = 100U;
@@ -126,7 +126,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Amd.AM4T
           break;
         case AmdAM4Ax399VoltageTypes.Positive3:
           pWarningRangeParameter = new WarningRangeParameter();
-          pWarningRangeParameter.DeviceUUID = Convert.ToUInt16((object) AmdAM4Ax399VoltageTypes.Positive3);
+          pWarningRangeParameter.DeviceUUID = Convert.ToUInt16(AmdAM4Ax399VoltageTypes.Positive3);
           pWarningRangeParameter.SelectingRangeType = TuningSelectingRangeTypes.Both;
           pWarningRangeParameter.ValueRange.Precision = 1000U;
           pWarningRangeParameter.ValueRange.Increment = 100U;
@@ -138,7 +138,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Amd.AM4T
           break;
         case AmdAM4Ax399VoltageTypes.Positive12:
           pWarningRangeParameter = new WarningRangeParameter();
-          pWarningRangeParameter.DeviceUUID = Convert.ToUInt16((object) AmdAM4Ax399VoltageTypes.Positive12);
+          pWarningRangeParameter.DeviceUUID = Convert.ToUInt16(AmdAM4Ax399VoltageTypes.Positive12);
           pWarningRangeParameter.SelectingRangeType = TuningSelectingRangeTypes.Both;
           pWarningRangeParameter.ValueRange.Precision = 1000U;
           pWarningRangeParameter.ValueRange.Increment = 100U;
@@ -150,7 +150,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Amd.AM4T
           break;
         case AmdAM4Ax399VoltageTypes.Positive5:
           pWarningRangeParameter = new WarningRangeParameter();
-          pWarningRangeParameter.DeviceUUID = Convert.ToUInt16((object) AmdAM4Ax399VoltageTypes.Positive5);
+          pWarningRangeParameter.DeviceUUID = Convert.ToUInt16(AmdAM4Ax399VoltageTypes.Positive5);
           pWarningRangeParameter.SelectingRangeType = TuningSelectingRangeTypes.Both;
           pWarningRangeParameter.ValueRange.Precision = 1000U;
           pWarningRangeParameter.ValueRange.Increment = 100U;
@@ -164,7 +164,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Amd.AM4T
           break;
         case AmdAM4Ax399VoltageTypes.VDDQ_SIO_CD:
           pWarningRangeParameter = new WarningRangeParameter();
-          pWarningRangeParameter.DeviceUUID = Convert.ToUInt16((object) AmdAM4Ax399VoltageTypes.VDDQ_SIO_CD);
+          pWarningRangeParameter.DeviceUUID = Convert.ToUInt16(AmdAM4Ax399VoltageTypes.VDDQ_SIO_CD);
           pWarningRangeParameter.SelectingRangeType = TuningSelectingRangeTypes.Both;
           pWarningRangeParameter.ValueRange.Precision = 1000U;
           pWarningRangeParameter.ValueRange.Increment = 100U;
@@ -177,7 +177,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Amd.AM4T
           break;
         case AmdAM4Ax399VoltageTypes.CPU_VCore_SOC:
           pWarningRangeParameter = new WarningRangeParameter();
-          pWarningRangeParameter.DeviceUUID = Convert.ToUInt16((object) AmdAM4Ax399VoltageTypes.CPU_VCore_SOC);
+          pWarningRangeParameter.DeviceUUID = Convert.ToUInt16(AmdAM4Ax399VoltageTypes.CPU_VCore_SOC);
           pWarningRangeParameter.SelectingRangeType = TuningSelectingRangeTypes.Both;
           pWarningRangeParameter.ValueRange.Precision = 1000U;
           pWarningRangeParameter.ValueRange.Increment = 100U;
@@ -189,7 +189,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Amd.AM4T
           break;
         case AmdAM4Ax399VoltageTypes.VDDQ_SIO_AB:
           pWarningRangeParameter = new WarningRangeParameter();
-          pWarningRangeParameter.DeviceUUID = Convert.ToUInt16((object) AmdAM4Ax399VoltageTypes.VDDQ_SIO_AB);
+          pWarningRangeParameter.DeviceUUID = Convert.ToUInt16(AmdAM4Ax399VoltageTypes.VDDQ_SIO_AB);
           pWarningRangeParameter.SelectingRangeType = TuningSelectingRangeTypes.Both;
           pWarningRangeParameter.ValueRange.Precision = 1000U;
           pWarningRangeParameter.ValueRange.Increment = 100U;
@@ -201,7 +201,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Amd.AM4T
           break;
         case AmdAM4Ax399VoltageTypes.CPU_VCore_SIO:
           pWarningRangeParameter = new WarningRangeParameter();
-          pWarningRangeParameter.DeviceUUID = Convert.ToUInt16((object) AmdAM4Ax399VoltageTypes.CPU_VCore_SIO);
+          pWarningRangeParameter.DeviceUUID = Convert.ToUInt16(AmdAM4Ax399VoltageTypes.CPU_VCore_SIO);
           pWarningRangeParameter.SelectingRangeType = TuningSelectingRangeTypes.Both;
           pWarningRangeParameter.ValueRange.Precision = 1000U;
           pWarningRangeParameter.ValueRange.Increment = 100U;
@@ -213,7 +213,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Amd.AM4T
           break;
         case AmdAM4Ax399VoltageTypes.DDRVPP_CH_AB:
           pWarningRangeParameter = new WarningRangeParameter();
-          pWarningRangeParameter.DeviceUUID = Convert.ToUInt16((object) AmdAM4Ax399VoltageTypes.DDRVPP_CH_AB);
+          pWarningRangeParameter.DeviceUUID = Convert.ToUInt16(AmdAM4Ax399VoltageTypes.DDRVPP_CH_AB);
           pWarningRangeParameter.SelectingRangeType = TuningSelectingRangeTypes.Both;
           pWarningRangeParameter.ValueRange.Precision = 1000U;
           pWarningRangeParameter.ValueRange.Increment = 100U;
@@ -226,7 +226,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Amd.AM4T
           break;
         case AmdAM4Ax399VoltageTypes.PM_1V05:
           pWarningRangeParameter = new WarningRangeParameter();
-          pWarningRangeParameter.DeviceUUID = Convert.ToUInt16((object) AmdAM4Ax399VoltageTypes.PM_1V05);
+          pWarningRangeParameter.DeviceUUID = Convert.ToUInt16(AmdAM4Ax399VoltageTypes.PM_1V05);
           pWarningRangeParameter.SelectingRangeType = TuningSelectingRangeTypes.Both;
           pWarningRangeParameter.ValueRange.Precision = 1000U;
           pWarningRangeParameter.ValueRange.Increment = 100U;
@@ -239,7 +239,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Amd.AM4T
           break;
         case AmdAM4Ax399VoltageTypes.FiveVSB:
           pWarningRangeParameter = new WarningRangeParameter();
-          pWarningRangeParameter.DeviceUUID = Convert.ToUInt16((object) AmdAM4Ax399VoltageTypes.FiveVSB);
+          pWarningRangeParameter.DeviceUUID = Convert.ToUInt16(AmdAM4Ax399VoltageTypes.FiveVSB);
           pWarningRangeParameter.SelectingRangeType = TuningSelectingRangeTypes.Both;
           pWarningRangeParameter.ValueRange.Precision = 1000U;
           pWarningRangeParameter.ValueRange.Increment = 100U;
@@ -252,7 +252,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Amd.AM4T
           break;
         case AmdAM4Ax399VoltageTypes.CPU_VDD18:
           pWarningRangeParameter = new WarningRangeParameter();
-          pWarningRangeParameter.DeviceUUID = Convert.ToUInt16((object) AmdAM4Ax399VoltageTypes.CPU_VDD18);
+          pWarningRangeParameter.DeviceUUID = Convert.ToUInt16(AmdAM4Ax399VoltageTypes.CPU_VDD18);
           pWarningRangeParameter.SelectingRangeType = TuningSelectingRangeTypes.Both;
           pWarningRangeParameter.ValueRange.Precision = 1000U;
           pWarningRangeParameter.ValueRange.Increment = 100U;
@@ -265,7 +265,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Amd.AM4T
           break;
         case AmdAM4Ax399VoltageTypes.DDRVPP_CH_CD:
           pWarningRangeParameter = new WarningRangeParameter();
-          pWarningRangeParameter.DeviceUUID = Convert.ToUInt16((object) AmdAM4Ax399VoltageTypes.DDRVPP_CH_CD);
+          pWarningRangeParameter.DeviceUUID = Convert.ToUInt16(AmdAM4Ax399VoltageTypes.DDRVPP_CH_CD);
           pWarningRangeParameter.SelectingRangeType = TuningSelectingRangeTypes.Both;
           pWarningRangeParameter.ValueRange.Precision = 1000U;
           pWarningRangeParameter.ValueRange.Increment = 100U;
