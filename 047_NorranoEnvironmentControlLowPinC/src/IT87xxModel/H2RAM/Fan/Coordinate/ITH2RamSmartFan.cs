@@ -8,8 +8,9 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Coord
 {
     /// <summary>
     /// The single-curve H2RAM smart fan of the secondary (0x4E/0x4F) chip. Its callers are
-    /// IT8XXXFinder, IT8XXXFinderEx and IT87XXFinder: the finders build it from the chip model, the environment controller's base address, the H2RAM
-    /// base address register value and the version; they switch its automatic control on and off
+    /// IT8XXXFinder, IT8XXXFinderEx and IT87XXFinder: the finders build it from the chip model,
+    /// the environment controller's base address, the H2RAM base address register value and the
+    /// version; they switch its automatic control on and off
     /// and read the firmware version. The smart-fan block sits at function offset 0x0900 of the
     /// H2RAM window with its feature-control byte at 0x47, as in its multi-curve successor; the
     /// firmware version is the EC1 version of the 0x0A00 block (ITH2RamFirmwareVersion).
