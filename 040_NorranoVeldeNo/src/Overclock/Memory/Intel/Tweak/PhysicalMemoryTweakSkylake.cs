@@ -1479,7 +1479,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                                                     data_tCL_A.Register);
                     // tCL is bits 16-20 of register 28 (ODT), five bits, so the value is 0-31.
                     // That matches the range maximum of 31.
-                    data_tCL_A.CurrentValue = (int)UpdateMRC(*(pAddressASecond + 28), 16, ODT_TCL_MASK);
+                    data_tCL_A.CurrentValue = (int)UpdateMRC(*(pAddressASecond + ODT), ODT_TCL_OFFSET, ODT_TCL_MASK);
                     data_tCL_A.IsEditable = false;
                     data_tCL_A.ValueRanges.Add(new MemoryTimingValueRange()
                     {
@@ -1543,7 +1543,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                     data_tCKE_A.Register = MemoryTimingParameters.tCKE;
                     data_tCKE_A.Hint = string.Format("{0} displayed for this element in the user interface",
                                                      data_tCKE_A.Register);
-                    data_tCKE_A.CurrentValue = (int)UpdateMRC(*(pAddressAFirst + 2), 0, PWRDN_TCKE_MASK);
+                    data_tCKE_A.CurrentValue = (int)UpdateMRC(*(pAddressAFirst + PWRDN), PWRDN_TCKE_OFFSET, PWRDN_TCKE_MASK);
                     data_tCKE_A.IsEditable = false;
                     data_tCKE_A.ValueRanges.Add(new MemoryTimingValueRange()
                     {
@@ -1558,7 +1558,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                     data_tFAW_A.Register = MemoryTimingParameters.tFAW;
                     data_tFAW_A.Hint = string.Format("{0} displayed for this element in the user interface",
                                                      data_tFAW_A.Register);
-                    data_tFAW_A.CurrentValue = (int)UpdateMRC(*(pAddressAFirst + 1), 0, ACT_FAW_MASK);
+                    data_tFAW_A.CurrentValue = (int)UpdateMRC(*(pAddressAFirst + ACT), ACT_FAW_OFFSET, ACT_FAW_MASK);
                     data_tFAW_A.IsEditable = false;
                     data_tFAW_A.ValueRanges.Add(new MemoryTimingValueRange()
                     {
@@ -1575,7 +1575,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                                                      data_tRFC_A.Register);
                     // tRFC is nine bits at 16-24 of register 143, so it can read 0-511, and the
                     // display range stops there too.
-                    data_tRFC_A.CurrentValue = (int)UpdateMRC(*(pAddressASecond + 143), 16, RFTP_RFC_MASK);
+                    data_tRFC_A.CurrentValue = (int)UpdateMRC(*(pAddressASecond + RFTP), RFTP_RFC_OFFSET, RFTP_RFC_MASK);
                     data_tRFC_A.IsEditable = ChannelAddressAExist;
                     data_tRFC_A.ValueRanges.Add(new MemoryTimingValueRange()
                     {
@@ -1593,7 +1593,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                     data_tCL_B.Register = MemoryTimingParameters.tCL;
                     data_tCL_B.Hint = string.Format("{0} displayed for this element in the user interface",
                                                     data_tCL_B.Register);
-                    data_tCL_B.CurrentValue = (int)UpdateMRC(*(pAddressBSecond + 28), 16, ODT_TCL_MASK);
+                    data_tCL_B.CurrentValue = (int)UpdateMRC(*(pAddressBSecond + ODT), ODT_TCL_OFFSET, ODT_TCL_MASK);
                     data_tCL_B.IsEditable = false;
                     data_tCL_B.ValueRanges.Add(new MemoryTimingValueRange()
                     {
@@ -1670,7 +1670,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                     data_tFAW_B.Register = MemoryTimingParameters.tFAW;
                     data_tFAW_B.Hint = string.Format("{0} displayed for this element in the user interface",
                                                      data_tFAW_B.Register);
-                    data_tFAW_B.CurrentValue = (int)UpdateMRC(*(pAddressBFirst + 1), 0, ACT_FAW_MASK);
+                    data_tFAW_B.CurrentValue = (int)UpdateMRC(*(pAddressBFirst + ACT), ACT_FAW_OFFSET, ACT_FAW_MASK);
                     data_tFAW_B.IsEditable = false;
                     data_tFAW_B.ValueRanges.Add(new MemoryTimingValueRange()
                     {
@@ -1686,7 +1686,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                     data_tRFC_B.Hint = string.Format("{0} displayed for this element in the user interface",
                                                      data_tRFC_B.Register);
                     // Channel two's tRFC is always read-only here, unlike channel one's.
-                    data_tRFC_B.CurrentValue = (int)UpdateMRC(*(pAddressBSecond + 143), 16, RFTP_RFC_MASK);
+                    data_tRFC_B.CurrentValue = (int)UpdateMRC(*(pAddressBSecond + RFTP), RFTP_RFC_OFFSET, RFTP_RFC_MASK);
                     data_tRFC_B.IsEditable = false;
                     data_tRFC_B.ValueRanges.Add(new MemoryTimingValueRange()
                     {
@@ -1743,44 +1743,44 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                         case MemoryTimingParameters.tCL:
                             // 28 * 4 turns the dword index into the byte offset 112 that WriteMRC
                             // expects.
-                            WriteMRC(channelAddressA + 28 * 4, (uint)data.CurrentValue, 16, ODT_TCL_MASK);
-                            WriteMRC(channelAddressB + 28 * 4, (uint)data.CurrentValue, 16, ODT_TCL_MASK);
+                            WriteMRC(channelAddressA + ODT * 4, (uint)data.CurrentValue, ODT_TCL_OFFSET, ODT_TCL_MASK);
+                            WriteMRC(channelAddressB + ODT * 4, (uint)data.CurrentValue, ODT_TCL_OFFSET, ODT_TCL_MASK);
                             break;
 
                         case MemoryTimingParameters.tRP:
                             // Channel A is written before channel B. If B's write throws, A
                             // already holds the new value, and nothing rolls it back.
-                            WriteMRC(channelAddressA, (uint)data.CurrentValue, 0, PRE_TRP_MASK);
-                            WriteMRC(channelAddressB, (uint)data.CurrentValue, 0, PRE_TRP_MASK);
+                            WriteMRC(channelAddressA, (uint)data.CurrentValue, PRE_TRP_OFFSET, PRE_TRP_MASK);
+                            WriteMRC(channelAddressB, (uint)data.CurrentValue, PRE_TRP_OFFSET, PRE_TRP_MASK);
                             break;
 
                         case MemoryTimingParameters.tRAS:
                             // A channel B entry leaves channel A as it is.
                             if (data.Channel != MemoryChannel.ChannelB)
-                                WriteMRC(channelAddressA, (uint)data.CurrentValue, 8, PRE_TRAS_MASK);
-                            WriteMRC(channelAddressB, (uint)data.CurrentValue, 8, PRE_TRAS_MASK);
+                                WriteMRC(channelAddressA, (uint)data.CurrentValue, PRE_TRAS_OFFSET, PRE_TRAS_MASK);
+                            WriteMRC(channelAddressB, (uint)data.CurrentValue, PRE_TRAS_OFFSET, PRE_TRAS_MASK);
                             break;
 
                         case MemoryTimingParameters.tRTP:
-                            WriteMRC(channelAddressA, (uint)data.CurrentValue, 16, PRE_TRTP_MASK);
-                            WriteMRC(channelAddressB, (uint)data.CurrentValue, 16, PRE_TRTP_MASK);
+                            WriteMRC(channelAddressA, (uint)data.CurrentValue, PRE_TRTP_OFFSET, PRE_TRTP_MASK);
+                            WriteMRC(channelAddressB, (uint)data.CurrentValue, PRE_TRTP_OFFSET, PRE_TRTP_MASK);
                             break;
 
                         case MemoryTimingParameters.tCKE:
-                            WriteMRC(channelAddressA + 2 * 4, (uint)data.CurrentValue, 0, PWRDN_TCKE_MASK);
-                            WriteMRC(channelAddressB + 2 * 4, (uint)data.CurrentValue, 0, PWRDN_TCKE_MASK);
+                            WriteMRC(channelAddressA + PWRDN * 4, (uint)data.CurrentValue, PWRDN_TCKE_OFFSET, PWRDN_TCKE_MASK);
+                            WriteMRC(channelAddressB + PWRDN * 4, (uint)data.CurrentValue, PWRDN_TCKE_OFFSET, PWRDN_TCKE_MASK);
                             break;
 
                         case MemoryTimingParameters.tFAW:
-                            WriteMRC(channelAddressA + 1 * 4, (uint)data.CurrentValue, 0, ACT_FAW_MASK);
-                            WriteMRC(channelAddressB + 1 * 4, (uint)data.CurrentValue, 0, ACT_FAW_MASK);
+                            WriteMRC(channelAddressA + ACT * 4, (uint)data.CurrentValue, ACT_FAW_OFFSET, ACT_FAW_MASK);
+                            WriteMRC(channelAddressB + ACT * 4, (uint)data.CurrentValue, ACT_FAW_OFFSET, ACT_FAW_MASK);
                             break;
 
                         case MemoryTimingParameters.tRFC:
                             // 143 * 4 = 572 bytes past the base, inside the 767-byte window used
                             // when reading.
-                            WriteMRC(channelAddressA + 143 * 4, (uint)data.CurrentValue, 16, RFTP_RFC_MASK);
-                            WriteMRC(channelAddressB + 143 * 4, (uint)data.CurrentValue, 16, RFTP_RFC_MASK);
+                            WriteMRC(channelAddressA + RFTP * 4, (uint)data.CurrentValue, RFTP_RFC_OFFSET, RFTP_RFC_MASK);
+                            WriteMRC(channelAddressB + RFTP * 4, (uint)data.CurrentValue, RFTP_RFC_OFFSET, RFTP_RFC_MASK);
                             break;
 
                         default: { continue; }
@@ -1841,7 +1841,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             data0.Register = MemoryTimingParameters.tCL;
                             data0.Hint = string.Format("{0} displayed for this element in the user interface",
                                                        data0.Register);
-                            data0.CurrentValue = (int)UpdateMRC(*(pAddress + 28), 16, ODT_TCL_MASK);
+                            data0.CurrentValue = (int)UpdateMRC(*(pAddress + ODT), ODT_TCL_OFFSET, ODT_TCL_MASK);
                             data0.IsEditable = false;
                             data0.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -1855,7 +1855,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                                                        data1.Register);
                             // tRCD is taken from the same field as tRP below (register 0, bits
                             // 0-5), so both entries always show equal values.
-                            data1.CurrentValue = (int)UpdateMRC(*pAddress, 0, PRE_TRP_MASK);
+                            data1.CurrentValue = (int)UpdateMRC(*pAddress, PRE_TRP_OFFSET, PRE_TRP_MASK);
                             data1.IsEditable = false;
                             data1.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -1867,7 +1867,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             data2.Register = MemoryTimingParameters.tRP;
                             data2.Hint = string.Format("{0} displayed for this element in the user interface",
                                                        data2.Register);
-                            data2.CurrentValue = (int)UpdateMRC(*pAddress, 0, PRE_TRP_MASK);
+                            data2.CurrentValue = (int)UpdateMRC(*pAddress, PRE_TRP_OFFSET, PRE_TRP_MASK);
                             data2.IsEditable = false;
                             data2.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -1879,7 +1879,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             data3.Register = MemoryTimingParameters.tRAS;
                             data3.Hint = string.Format("{0} displayed for this element in the user interface",
                                                        data3.Register);
-                            data3.CurrentValue = (int)UpdateMRC(*pAddress, 8, PRE_TRAS_MASK);
+                            data3.CurrentValue = (int)UpdateMRC(*pAddress, PRE_TRAS_OFFSET, PRE_TRAS_MASK);
                             data3.IsEditable = ChannelAddressAExist;
                             data3.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -1893,7 +1893,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                                                        data4.Register);
                             // Bits 2-3 of register 7 (CFG command stretch). A raw value of 2 is
                             // shown as 2, and every other raw value, including 3, is shown as 1.
-                            if (UpdateMRC(*(pAddress + 7), 2, 12) == 2) { data4.CurrentValue = 2; }
+                            if (UpdateMRC(*(pAddress + CFG), CFG_CMD_STRETCH_OFFSET, CFG_CMD_STRETCH_MASK) == 2) { data4.CurrentValue = 2; }
                             else { data4.CurrentValue = 1; }
                             data4.IsEditable = false;
                             // Increment 0 marks this range as having no step, unlike every other
@@ -1939,8 +1939,8 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
 
                                 // These raw fields of register 5 (bits 8-13 and 0-6) are kept only
                                 // to derive the tRP_RD and tRP_WR entries below.
-                                RCD = (int)UpdateMRC(*(pAddressA + 5), 8, 0x3F00);
-                                RP = (int)UpdateMRC(*(pAddressA + 5), 0, 0x7F);
+                                RCD = (int)UpdateMRC(*(pAddressA + WRRD), WRRD_WRDG_OFFSET, WRRD_WRDG_MASK);
+                                RP = (int)UpdateMRC(*(pAddressA + WRRD), WRRD_WRSG_OFFSET, WRRD_WRSG_MASK);
                                 // WR 
                                 WR = (int)UpdateMRC(*pAddress, 24, 0x7F000000);
                             }
@@ -1948,8 +1948,8 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             {
                                 pAddress = pAddressB;
 
-                                RCD = (int)UpdateMRC(*(pAddressB + 5), 8, 0x3F00);
-                                RP = (int)UpdateMRC(*(pAddressB + 5), 0, 0x7F);
+                                RCD = (int)UpdateMRC(*(pAddressB + WRRD), WRRD_WRDG_OFFSET, WRRD_WRDG_MASK);
+                                RP = (int)UpdateMRC(*(pAddressB + WRRD), WRRD_WRSG_OFFSET, WRRD_WRSG_MASK);
                                 // WR 
                                 WR = (int)UpdateMRC(*pAddress, 24, 0x7F000000);
                             }
@@ -1959,7 +1959,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             dataOne.Register = MemoryTimingParameters.tCWL;
                             dataOne.Hint = string.Format("{0} displayed for this element in the user interface",
                                                          dataOne.Register);
-                            dataOne.CurrentValue = (int)UpdateMRC(*(pAddress + 28), 21, ODT_TCWL_MASK);
+                            dataOne.CurrentValue = (int)UpdateMRC(*(pAddress + ODT), ODT_TCWL_OFFSET, ODT_TCWL_MASK);
                             // CWL is kept in val because three derived entries subtract it.
                             val = dataOne.CurrentValue;
                             dataOne.IsEditable = false;
@@ -1989,7 +1989,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             dataThree.Hint = string.Format("{0} displayed for this element in the user interface",
                                                            dataThree.Register);
                             // 3840 is 0xF00, the four bits at offset 8 of register 1.
-                            dataThree.CurrentValue = (int)UpdateMRC(*(pAddress + 1), 8, 3840);
+                            dataThree.CurrentValue = (int)UpdateMRC(*(pAddress + ACT), ACT_TRRD_SG_OFFSET, ACT_TRRD_SG_MASK);
                             dataThree.IsEditable = false;
                             dataThree.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -2002,7 +2002,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             dataFour.Hint = string.Format("{0} displayed for this element in the user interface",
                                                           dataFour.Register);
                             // 61440 is 0xF000, the four bits at offset 12 of register 1.
-                            dataFour.CurrentValue = (int)UpdateMRC(*(pAddress + 1), 12, 61440);
+                            dataFour.CurrentValue = (int)UpdateMRC(*(pAddress + ACT), ACT_TRRD_DG_OFFSET, ACT_TRRD_DG_MASK);
                             dataFour.IsEditable = false;
                             dataFour.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -2041,7 +2041,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             dataSeven.Register = MemoryTimingParameters.tRFC;
                             dataSeven.Hint = string.Format("{0} displayed for this element in the user interface",
                                                            dataSeven.Register);
-                            dataSeven.CurrentValue = (int)UpdateMRC(*(pAddress + 143), 16, RFTP_RFC_MASK);
+                            dataSeven.CurrentValue = (int)UpdateMRC(*(pAddress + RFTP), RFTP_RFC_OFFSET, RFTP_RFC_MASK);
                             // Editable only when the first channel is flagged. UpdateTimingTable
                             // then writes the value to both channels.
                             dataSeven.IsEditable = ChannelAddressAExist;
@@ -2055,7 +2055,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             dataEight.Register = MemoryTimingParameters.tRTP;
                             dataEight.Hint = string.Format("{0} displayed for this element in the user interface",
                                                            dataEight.Register);
-                            dataEight.CurrentValue = (int)UpdateMRC(*pAddress, 16, PRE_TRTP_MASK);
+                            dataEight.CurrentValue = (int)UpdateMRC(*pAddress, PRE_TRTP_OFFSET, PRE_TRTP_MASK);
                             dataEight.IsEditable = false;
                             dataEight.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -2067,7 +2067,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             dataNine.Register = MemoryTimingParameters.tFAW;
                             dataNine.Hint = string.Format("{0} displayed for this element in the user interface",
                                                           dataNine.Register);
-                            dataNine.CurrentValue = (int)UpdateMRC(*(pAddress + 1), 0, ACT_FAW_MASK);
+                            dataNine.CurrentValue = (int)UpdateMRC(*(pAddress + ACT), ACT_FAW_OFFSET, ACT_FAW_MASK);
                             dataNine.IsEditable = false;
                             dataNine.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -2121,7 +2121,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                                                          dataTen.Register);
                             // The full 16-bit field at bits 0-15 of register 143 can reach 65535,
                             // far above the display maximum of 15.
-                            dataTen.CurrentValue = (int)UpdateMRC(*(pAddress + 143), 0, RFTP_REFI_MASK);
+                            dataTen.CurrentValue = (int)UpdateMRC(*(pAddress + RFTP), RFTP_REFI_OFFSET, RFTP_REFI_MASK);
                             dataTen.IsEditable = false;
                             dataTen.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -2133,7 +2133,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             dataEleven.Register = MemoryTimingParameters.tCKE;
                             dataEleven.Hint = string.Format("{0} displayed for this element in the user interface",
                                                             dataEleven.Register);
-                            dataEleven.CurrentValue = (int)UpdateMRC(*(pAddress + 2), 0, PWRDN_TCKE_MASK);
+                            dataEleven.CurrentValue = (int)UpdateMRC(*(pAddress + PWRDN), PWRDN_TCKE_OFFSET, PWRDN_TCKE_MASK);
                             dataEleven.IsEditable = false;
                             dataEleven.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -2145,7 +2145,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             dataTwelve.Register = MemoryTimingParameters.tRDRD_SG;
                             dataTwelve.Hint = string.Format("{0} displayed for this element in the user interface",
                                                             dataTwelve.Register);
-                            dataTwelve.CurrentValue = (int)UpdateMRC(*(pAddress + 3), 0, RDRD_RRSG_MASK);
+                            dataTwelve.CurrentValue = (int)UpdateMRC(*(pAddress + RDRD), RDRD_RRSG_OFFSET, RDRD_RRSG_MASK);
                             dataTwelve.IsEditable = false;
                             dataTwelve.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -2157,7 +2157,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             dataThirteen.Register = MemoryTimingParameters.tRDRD_DG;
                             dataThirteen.Hint = string.Format("{0} displayed for this element in the user interface",
                                                               dataThirteen.Register);
-                            dataThirteen.CurrentValue = (int)UpdateMRC(*(pAddress + 3), 8, RDRD_RRDG_MASK);
+                            dataThirteen.CurrentValue = (int)UpdateMRC(*(pAddress + RDRD), RDRD_RRDG_OFFSET, RDRD_RRDG_MASK);
                             dataThirteen.IsEditable = false;
                             dataThirteen.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -2169,7 +2169,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             dataFourteen.Register = MemoryTimingParameters.tRDRD_DR;
                             dataFourteen.Hint = string.Format("{0} displayed for this element in the user interface",
                                                               dataFourteen.Register);
-                            dataFourteen.CurrentValue = (int)UpdateMRC(*(pAddress + 3), 16, RDRD_RRDR_MASK);
+                            dataFourteen.CurrentValue = (int)UpdateMRC(*(pAddress + RDRD), RDRD_RRDR_OFFSET, RDRD_RRDR_MASK);
                             dataFourteen.IsEditable = false;
                             dataFourteen.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -2181,7 +2181,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             dataFifteen.Register = MemoryTimingParameters.tRDRD_DD;
                             dataFifteen.Hint = string.Format("{0} displayed for this element in the user interface",
                                                              dataFifteen.Register);
-                            dataFifteen.CurrentValue = (int)UpdateMRC(*(pAddress + 3), 24, RDRD_RRDD_MASK);
+                            dataFifteen.CurrentValue = (int)UpdateMRC(*(pAddress + RDRD), RDRD_RRDD_OFFSET, RDRD_RRDD_MASK);
                             dataFifteen.IsEditable = false;
                             dataFifteen.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -2193,7 +2193,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             dataSixteen.Register = MemoryTimingParameters.tRDWR_SG;
                             dataSixteen.Hint = string.Format("{0} displayed for this element in the user interface",
                                                              dataSixteen.Register);
-                            dataSixteen.CurrentValue = (int)UpdateMRC(*(pAddress + 4), 0, RDWR_RWSG_MASK);
+                            dataSixteen.CurrentValue = (int)UpdateMRC(*(pAddress + RDWR), RDWR_RWSG_OFFSET, RDWR_RWSG_MASK);
                             dataSixteen.IsEditable = false;
                             dataSixteen.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -2205,7 +2205,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             dataSeventeen.Register = MemoryTimingParameters.tRDWR_DG;
                             dataSeventeen.Hint = string.Format("{0} displayed for this element in the user interface",
                                                                dataSeventeen.Register);
-                            dataSeventeen.CurrentValue = (int)UpdateMRC(*(pAddress + 4), 8, RDWR_RWDG_MASK);
+                            dataSeventeen.CurrentValue = (int)UpdateMRC(*(pAddress + RDWR), RDWR_RWDG_OFFSET, RDWR_RWDG_MASK);
                             dataSeventeen.IsEditable = false;
                             dataSeventeen.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -2217,7 +2217,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             dataEighteen.Register = MemoryTimingParameters.tRDWR_DR;
                             dataEighteen.Hint = string.Format("{0} displayed for this element in the user interface",
                                                               dataEighteen.Register);
-                            dataEighteen.CurrentValue = (int)UpdateMRC(*(pAddress + 4), 16, RDWR_RWDR_MASK);
+                            dataEighteen.CurrentValue = (int)UpdateMRC(*(pAddress + RDWR), RDWR_RWDR_OFFSET, RDWR_RWDR_MASK);
                             dataEighteen.IsEditable = false;
                             dataEighteen.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -2229,7 +2229,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             dataNineteen.Register = MemoryTimingParameters.tRDWR_DD;
                             dataNineteen.Hint = string.Format("{0} displayed for this element in the user interface",
                                                               dataNineteen.Register);
-                            dataNineteen.CurrentValue = (int)UpdateMRC(*(pAddress + 4), 24, RDWR_RWDD_MASK);
+                            dataNineteen.CurrentValue = (int)UpdateMRC(*(pAddress + RDWR), RDWR_RWDD_OFFSET, RDWR_RWDD_MASK);
                             dataNineteen.IsEditable = false;
                             dataNineteen.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -2241,7 +2241,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             dataTwenty.Register = MemoryTimingParameters.tWRWR_SG;
                             dataTwenty.Hint = string.Format("{0} displayed for this element in the user interface",
                                                             dataTwenty.Register);
-                            dataTwenty.CurrentValue = (int)UpdateMRC(*(pAddress + 6), 0, WRWR_WWSG_MASK);
+                            dataTwenty.CurrentValue = (int)UpdateMRC(*(pAddress + WRWR), WRWR_WWSG_OFFSET, WRWR_WWSG_MASK);
                             dataTwenty.IsEditable = false;
                             dataTwenty.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -2253,7 +2253,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             dataTwentyOne.Register = MemoryTimingParameters.tWRWR_DG;
                             dataTwentyOne.Hint = string.Format("{0} displayed for this element in the user interface",
                                                                dataTwentyOne.Register);
-                            dataTwentyOne.CurrentValue = (int)UpdateMRC(*(pAddress + 6), 8, WRWR_WWDG_MASK);
+                            dataTwentyOne.CurrentValue = (int)UpdateMRC(*(pAddress + WRWR), WRWR_WWDG_OFFSET, WRWR_WWDG_MASK);
                             dataTwentyOne.IsEditable = false;
                             dataTwentyOne.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -2265,7 +2265,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             dataTwentyTwo.Register = MemoryTimingParameters.tWRWR_DR;
                             dataTwentyTwo.Hint = string.Format("{0} displayed for this element in the user interface",
                                                                dataTwentyTwo.Register);
-                            dataTwentyTwo.CurrentValue = (int)UpdateMRC(*(pAddress + 6), 16, WRWR_WWDR_MASK);
+                            dataTwentyTwo.CurrentValue = (int)UpdateMRC(*(pAddress + WRWR), WRWR_WWDR_OFFSET, WRWR_WWDR_MASK);
                             dataTwentyTwo.IsEditable = false;
                             dataTwentyTwo.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -2277,7 +2277,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             dataTwentyThree.Register = MemoryTimingParameters.tWRWR_DD;
                             dataTwentyThree.Hint = string.Format("{0} displayed for this element in the user interface",
                                                                  dataTwentyThree.Register);
-                            dataTwentyThree.CurrentValue = (int)UpdateMRC(*(pAddress + 6), 24, WRWR_WWDD_MASK);
+                            dataTwentyThree.CurrentValue = (int)UpdateMRC(*(pAddress + WRWR), WRWR_WWDD_OFFSET, WRWR_WWDD_MASK);
                             dataTwentyThree.IsEditable = false;
                             dataTwentyThree.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -2291,7 +2291,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                                                                 dataTwentyFour.Register);
                             // The seven-bit mask (0-127) is wider than the displayed maximum of
                             // 63.
-                            dataTwentyFour.CurrentValue = (int)UpdateMRC(*(pAddress + 5), 0, WRRD_WRSG_MASK);
+                            dataTwentyFour.CurrentValue = (int)UpdateMRC(*(pAddress + WRRD), WRRD_WRSG_OFFSET, WRRD_WRSG_MASK);
                             dataTwentyFour.IsEditable = false;
                             dataTwentyFour.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -2303,7 +2303,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             dataTwentyFive.Register = MemoryTimingParameters.tWRRD_DG;
                             dataTwentyFive.Hint = string.Format("{0} displayed for this element in the user interface",
                                                                 dataTwentyFive.Register);
-                            dataTwentyFive.CurrentValue = (int)UpdateMRC(*(pAddress + 5), 8, WRRD_WRDG_MASK);
+                            dataTwentyFive.CurrentValue = (int)UpdateMRC(*(pAddress + WRRD), WRRD_WRDG_OFFSET, WRRD_WRDG_MASK);
                             dataTwentyFive.IsEditable = false;
                             dataTwentyFive.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -2315,7 +2315,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             dataTwentySix.Register = MemoryTimingParameters.tWRRD_DR;
                             dataTwentySix.Hint = string.Format("{0} displayed for this element in the user interface",
                                                                dataTwentySix.Register);
-                            dataTwentySix.CurrentValue = (int)UpdateMRC(*(pAddress + 5), 16, WRRD_WRDR_MASK);
+                            dataTwentySix.CurrentValue = (int)UpdateMRC(*(pAddress + WRRD), WRRD_WRDR_OFFSET, WRRD_WRDR_MASK);
                             dataTwentySix.IsEditable = false;
                             dataTwentySix.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -2327,7 +2327,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             dataTwentySeven.Register = MemoryTimingParameters.tWRRD_DD;
                             dataTwentySeven.Hint = string.Format("{0} displayed for this element in the user interface",
                                                                  dataTwentySeven.Register);
-                            dataTwentySeven.CurrentValue = (int)UpdateMRC(*(pAddress + 5), 24, WRRD_WRDD_MASK);
+                            dataTwentySeven.CurrentValue = (int)UpdateMRC(*(pAddress + WRRD), WRRD_WRDD_OFFSET, WRRD_WRDD_MASK);
                             dataTwentySeven.IsEditable = false;
                             dataTwentySeven.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -2408,7 +2408,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                                                                dataThirtyTwo.Register);
                             // Register 8 holds four seven-bit fields at offsets 0, 8, 16 and 24.
                             // Each one reads as 0-127.
-                            dataThirtyTwo.CurrentValue = (int)UpdateMRC(*(pAddressA + 8), 0, 127);
+                            dataThirtyTwo.CurrentValue = (int)UpdateMRC(*(pAddressA + ROUNDTRIP_LATENCY), RTL_R0_LATENCY_OFFSET, RTL_R0_LATENCY_MASK);
                             dataThirtyTwo.IsEditable = false;
                             dataThirtyTwo.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -2421,7 +2421,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             dataThirtyThree.Register = MemoryTimingParameters.tRRD_DLR;
                             dataThirtyThree.Hint = string.Format("{0} displayed for this element in the user interface",
                                                                  dataThirtyThree.Register);
-                            dataThirtyThree.CurrentValue = (int)UpdateMRC(*(pAddressA + 8), 8, 32512);
+                            dataThirtyThree.CurrentValue = (int)UpdateMRC(*(pAddressA + ROUNDTRIP_LATENCY), RTL_R1_LATENCY_OFFSET, RTL_R1_LATENCY_MASK);
                             dataThirtyThree.IsEditable = false;
                             dataThirtyThree.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -2434,7 +2434,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             dataThirtyFour.Register = MemoryTimingParameters.tRRD_DDR;
                             dataThirtyFour.Hint = string.Format("{0} displayed for this element in the user interface",
                                                                 dataThirtyFour.Register);
-                            dataThirtyFour.CurrentValue = (int)UpdateMRC(*(pAddressA + 8), 16, 0x7F0000);
+                            dataThirtyFour.CurrentValue = (int)UpdateMRC(*(pAddressA + ROUNDTRIP_LATENCY), RTL_R2_LATENCY_OFFSET, RTL_R2_LATENCY_MASK);
                             dataThirtyFour.IsEditable = false;
                             dataThirtyFour.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -2447,7 +2447,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             dataThirtyFive.Register = MemoryTimingParameters.tRRD_DDD;
                             dataThirtyFive.Hint = string.Format("{0} displayed for this element in the user interface",
                                                                 dataThirtyFive.Register);
-                            dataThirtyFive.CurrentValue = (int)UpdateMRC(*(pAddressA + 8), 24, 0x7F000000);
+                            dataThirtyFive.CurrentValue = (int)UpdateMRC(*(pAddressA + ROUNDTRIP_LATENCY), RTL_R3_LATENCY_OFFSET, RTL_R3_LATENCY_MASK);
                             dataThirtyFive.IsEditable = false;
                             dataThirtyFive.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -2462,7 +2462,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                                                                dataThirtySix.Register);
                             // Register 9 is split into four-bit fields at offsets 0, 4, 8 and 12,
                             // each 0-15.
-                            dataThirtySix.CurrentValue = (int)UpdateMRC(*(pAddressA + 9), 0, 15);
+                            dataThirtySix.CurrentValue = (int)UpdateMRC(*(pAddressA + IO_LATENCY), IOL_R0_FLYBY_OFFSET, IOL_R0_FLYBY_MASK);
                             dataThirtySix.IsEditable = false;
                             dataThirtySix.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -2475,7 +2475,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             dataThirtySeven.Register = MemoryTimingParameters.tRRD_DLWR;
                             dataThirtySeven.Hint = string.Format("{0} displayed for this element in the user interface",
                                                                  dataThirtySeven.Register);
-                            dataThirtySeven.CurrentValue = (int)UpdateMRC(*(pAddressA + 9), 4, 240);
+                            dataThirtySeven.CurrentValue = (int)UpdateMRC(*(pAddressA + IO_LATENCY), IOL_R1_FLYBY_OFFSET, IOL_R1_FLYBY_MASK);
                             dataThirtySeven.IsEditable = false;
                             dataThirtySeven.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -2488,7 +2488,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             dataThirtyEight.Register = MemoryTimingParameters.tRRD_DLRD;
                             dataThirtyEight.Hint = string.Format("{0} displayed for this element in the user interface",
                                                                  dataThirtyEight.Register);
-                            dataThirtyEight.CurrentValue = (int)UpdateMRC(*(pAddressA + 9), 8, 0xF00);
+                            dataThirtyEight.CurrentValue = (int)UpdateMRC(*(pAddressA + IO_LATENCY), IOL_R2_FLYBY_OFFSET, IOL_R2_FLYBY_MASK);
                             dataThirtyEight.IsEditable = false;
                             dataThirtyEight.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -2501,7 +2501,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             dataThirtyNine.Register = MemoryTimingParameters.tRRD_DLWD;
                             dataThirtyNine.Hint = string.Format("{0} displayed for this element in the user interface",
                                                                 dataThirtyNine.Register);
-                            dataThirtyNine.CurrentValue = (int)UpdateMRC(*(pAddressA + 9), 12, 61440);
+                            dataThirtyNine.CurrentValue = (int)UpdateMRC(*(pAddressA + IO_LATENCY), IOL_R3_FLYBY_OFFSET, IOL_R3_FLYBY_MASK);
                             dataThirtyNine.IsEditable = false;
                             dataThirtyNine.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -2514,7 +2514,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             dataForty.Register = MemoryTimingParameters.tRRD_R;
                             dataForty.Hint = string.Format("{0} displayed for this element in the user interface",
                                                            dataForty.Register);
-                            dataForty.CurrentValue = (int)UpdateMRC(*(pAddressB + 8), 0, 127);
+                            dataForty.CurrentValue = (int)UpdateMRC(*(pAddressB + ROUNDTRIP_LATENCY), RTL_R0_LATENCY_OFFSET, RTL_R0_LATENCY_MASK);
                             dataForty.IsEditable = false;
                             dataForty.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -2527,7 +2527,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             dataFortyOne.Register = MemoryTimingParameters.tRRD_DLR;
                             dataFortyOne.Hint = string.Format("{0} displayed for this element in the user interface",
                                                               dataFortyOne.Register);
-                            dataFortyOne.CurrentValue = (int)UpdateMRC(*(pAddressB + 8), 8, 32512);
+                            dataFortyOne.CurrentValue = (int)UpdateMRC(*(pAddressB + ROUNDTRIP_LATENCY), RTL_R1_LATENCY_OFFSET, RTL_R1_LATENCY_MASK);
                             dataFortyOne.IsEditable = false;
                             dataFortyOne.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -2540,7 +2540,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             dataFortyTwo.Register = MemoryTimingParameters.tRRD_DDR;
                             dataFortyTwo.Hint = string.Format("{0} displayed for this element in the user interface",
                                                               dataFortyTwo.Register);
-                            dataFortyTwo.CurrentValue = (int)UpdateMRC(*(pAddressB + 8), 16, 0x7F0000);
+                            dataFortyTwo.CurrentValue = (int)UpdateMRC(*(pAddressB + ROUNDTRIP_LATENCY), RTL_R2_LATENCY_OFFSET, RTL_R2_LATENCY_MASK);
                             dataFortyTwo.IsEditable = false;
                             dataFortyTwo.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -2553,7 +2553,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             dataFortyThree.Register = MemoryTimingParameters.tRRD_DDD;
                             dataFortyThree.Hint = string.Format("{0} displayed for this element in the user interface",
                                                                  dataFortyThree.Register);
-                            dataFortyThree.CurrentValue = (int)UpdateMRC(*(pAddressB + 8), 24, 0x7F000000);
+                            dataFortyThree.CurrentValue = (int)UpdateMRC(*(pAddressB + ROUNDTRIP_LATENCY), RTL_R3_LATENCY_OFFSET, RTL_R3_LATENCY_MASK);
                             dataFortyThree.IsEditable = false;
                             dataFortyThree.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -2566,7 +2566,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             dataFortyFour.Register = MemoryTimingParameters.tRRD_WR;
                             dataFortyFour.Hint = string.Format("{0} displayed for this element in the user interface",
                                                                dataFortyFour.Register);
-                            dataFortyFour.CurrentValue = (int)UpdateMRC(*(pAddressB + 9), 0, 15);
+                            dataFortyFour.CurrentValue = (int)UpdateMRC(*(pAddressB + IO_LATENCY), IOL_R0_FLYBY_OFFSET, IOL_R0_FLYBY_MASK);
                             dataFortyFour.IsEditable = false;
                             dataFortyFour.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -2579,7 +2579,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             dataFortyFive.Register = MemoryTimingParameters.tRRD_DLWR;
                             dataFortyFive.Hint = string.Format("{0} displayed for this element in the user interface",
                                                                dataFortyFive.Register);
-                            dataFortyFive.CurrentValue = (int)UpdateMRC(*(pAddressB + 9), 4, 240);
+                            dataFortyFive.CurrentValue = (int)UpdateMRC(*(pAddressB + IO_LATENCY), IOL_R1_FLYBY_OFFSET, IOL_R1_FLYBY_MASK);
                             dataFortyFive.IsEditable = false;
                             dataFortyFive.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -2592,7 +2592,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             dataFortySix.Register = MemoryTimingParameters.tRRD_DLRD;
                             dataFortySix.Hint = string.Format("{0} displayed for this element in the user interface",
                                                               dataFortySix.Register);
-                            dataFortySix.CurrentValue = (int)UpdateMRC(*(pAddressB + 9), 8, 0xF00);
+                            dataFortySix.CurrentValue = (int)UpdateMRC(*(pAddressB + IO_LATENCY), IOL_R2_FLYBY_OFFSET, IOL_R2_FLYBY_MASK);
                             dataFortySix.IsEditable = false;
                             dataFortySix.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -2605,7 +2605,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             dataFortySeven.Register = MemoryTimingParameters.tRRD_DLWD;
                             dataFortySeven.Hint = string.Format("{0} displayed for this element in the user interface",
                                                                 dataFortySeven.Register);
-                            dataFortySeven.CurrentValue = (int)UpdateMRC(*(pAddressB + 9), 12, 61440);
+                            dataFortySeven.CurrentValue = (int)UpdateMRC(*(pAddressB + IO_LATENCY), IOL_R3_FLYBY_OFFSET, IOL_R3_FLYBY_MASK);
                             dataFortySeven.IsEditable = false;
                             dataFortySeven.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -2629,7 +2629,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                                                                 dataFortyEight.Register);
                             // The seven-bit field at bits 25-31 of register 142, so the value is
                             // 0-127.
-                            dataFortyEight.CurrentValue = (int)UpdateMRC(*(pAddress + 142), 25, 4261412864);
+                            dataFortyEight.CurrentValue = (int)UpdateMRC(*(pAddress + TC_RFP), RFP_TREFIX9_OFFSET, RFP_TREFIX9_MASK);
                             dataFortyEight.IsEditable = false;
                             dataFortyEight.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -2642,7 +2642,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             dataFortyNine.Register = MemoryTimingParameters.tCKLE;
                             dataFortyNine.Hint = string.Format("{0} displayed for this element in the user interface",
                                                                dataFortyNine.Register);
-                            dataFortyNine.CurrentValue = (int)UpdateMRC(*(pAddress + 2), 4, 240);
+                            dataFortyNine.CurrentValue = (int)UpdateMRC(*(pAddress + PWRDN), PWRDN_XP_OFFSET, PWRDN_XP_MASK);
                             dataFortyNine.IsEditable = false;
                             dataFortyNine.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -2657,7 +2657,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                                                            dataFifty.Register);
                             // 16128 is 0x3F00, six bits wide, so the value can reach 63, above the
                             // displayed maximum of 15.
-                            dataFifty.CurrentValue = (int)UpdateMRC(*(pAddress + 2), 8, 16128);
+                            dataFifty.CurrentValue = (int)UpdateMRC(*(pAddress + PWRDN), PWRDN_XPDLL_OFFSET, PWRDN_XPDLL_MASK);
                             dataFifty.IsEditable = false;
                             dataFifty.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -2670,7 +2670,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             dataFiftyOne.Register = MemoryTimingParameters.tXS_GRACE;
                             dataFiftyOne.Hint = string.Format("{0} displayed for this element in the user interface",
                                                               dataFiftyOne.Register);
-                            dataFiftyOne.CurrentValue = (int)UpdateMRC(*(pAddress + 2), 14, 49152);
+                            dataFiftyOne.CurrentValue = (int)UpdateMRC(*(pAddress + PWRDN), PWRDN_PRPDEN_OFFSET, PWRDN_PRPDEN_MASK);
                             dataFiftyOne.IsEditable = false;
                             dataFiftyOne.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -2683,7 +2683,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             dataFiftyTwo.Register = MemoryTimingParameters.tCPDED;
                             dataFiftyTwo.Hint = string.Format("{0} displayed for this element in the user interface",
                                                               dataFiftyTwo.Register);
-                            dataFiftyTwo.CurrentValue = (int)UpdateMRC(*(pAddress + 2), 16, 8323072);
+                            dataFiftyTwo.CurrentValue = (int)UpdateMRC(*(pAddress + PWRDN), PWRDN_RDPDEN_OFFSET, PWRDN_RDPDEN_MASK);
                             dataFiftyTwo.IsEditable = false;
                             dataFiftyTwo.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -2696,7 +2696,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             dataFiftyThree.Register = MemoryTimingParameters.tCKE_TT;
                             dataFiftyThree.Hint = string.Format("{0} displayed for this element in the user interface",
                                                                 dataFiftyThree.Register);
-                            dataFiftyThree.CurrentValue = (int)UpdateMRC(*(pAddress + 2), 24, 0x7F000000);
+                            dataFiftyThree.CurrentValue = (int)UpdateMRC(*(pAddress + PWRDN), PWRDN_WRPDEN_OFFSET, PWRDN_WRPDEN_MASK);
                             dataFiftyThree.IsEditable = false;
                             dataFiftyThree.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -2710,7 +2710,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             dataFiftyFour.Hint = string.Format("{0} displayed for this element in the user interface",
                                                                dataFiftyFour.Register);
                             // Bits 12-14 of register 7, so the value is 0-7.
-                            dataFiftyFour.CurrentValue = (int)UpdateMRC(*(pAddress + 7), 12, 28672);
+                            dataFiftyFour.CurrentValue = (int)UpdateMRC(*(pAddress + CFG), CFG_CPDED_OFFSET, CFG_CPDED_MASK);
                             dataFiftyFour.IsEditable = false;
                             dataFiftyFour.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -2724,7 +2724,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             dataFiftyFive.Hint = string.Format("{0} displayed for this element in the user interface",
                                                                dataFiftyFive.Register);
                             // Bits 26-30 of register 28, so the value is 0-31.
-                            dataFiftyFive.CurrentValue = (int)UpdateMRC(*(pAddress + 28), 26, 2080374784);
+                            dataFiftyFive.CurrentValue = (int)UpdateMRC(*(pAddress + ODT), ODT_TAONPD_OFFSET, ODT_TAONPD_MASK);
                             dataFiftyFive.IsEditable = false;
                             dataFiftyFive.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -2738,7 +2738,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             dataFiftySix.Hint = string.Format("{0} displayed for this element in the user interface",
                                                               dataFiftySix.Register);
                             // The twelve low bits of register 144, so the value is 0-4095.
-                            dataFiftySix.CurrentValue = (int)UpdateMRC(*(pAddress + 144), 0, 4095);
+                            dataFiftySix.CurrentValue = (int)UpdateMRC(*(pAddress + SRRFTP), SRRFTP_XSDLL_OFFSET, SRRFTP_XSDLL_MASK);
                             dataFiftySix.IsEditable = false;
                             dataFiftySix.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -2753,7 +2753,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                                                                 dataFiftySeven.Register);
                             // 61440 is 0xF000, only four bits, so the value is 0-15 even though
                             // the range allows 4095.
-                            dataFiftySeven.CurrentValue = (int)UpdateMRC(*(pAddress + 144), 12, 61440);
+                            dataFiftySeven.CurrentValue = (int)UpdateMRC(*(pAddress + SRRFTP), SRRFTP_XS_OFFSET_OFFSET, SRRFTP_XS_OFFSET_MASK);
                             dataFiftySeven.IsEditable = false;
                             dataFiftySeven.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -2766,7 +2766,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             dataFiftyEight.Register = MemoryTimingParameters.tPHYWRD;
                             dataFiftyEight.Hint = string.Format("{0} displayed for this element in the user interface",
                                                                 dataFiftyEight.Register);
-                            dataFiftyEight.CurrentValue = (int)UpdateMRC(*(pAddress + 144), 16, 67043328);
+                            dataFiftyEight.CurrentValue = (int)UpdateMRC(*(pAddress + SRRFTP), SRRFTP_ZQOPER_OFFSET, SRRFTP_ZQOPER_MASK);
                             dataFiftyEight.IsEditable = false;
                             dataFiftyEight.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -2779,7 +2779,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             dataFiftyNine.Register = MemoryTimingParameters.tPHYWRL;
                             dataFiftyNine.Hint = string.Format("{0} displayed for this element in the user interface",
                                                                dataFiftyNine.Register);
-                            dataFiftyNine.CurrentValue = (int)UpdateMRC(*(pAddress + 144), 26, 2080374784);
+                            dataFiftyNine.CurrentValue = (int)UpdateMRC(*(pAddress + SRRFTP), SRRFTP_MOD_OFFSET, SRRFTP_MOD_MASK);
                             dataFiftyNine.IsEditable = false;
                             dataFiftyNine.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -2796,7 +2796,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             dataSixty.Register = MemoryTimingParameters.tDQSCK;
                             dataSixty.Hint = string.Format("{0} displayed for this element in the user interface",
                                                            dataSixty.Register);
-                            dataSixty.CurrentValue = (int)UpdateMRC(*(pAddressA + 9), 24, 2130706432);
+                            dataSixty.CurrentValue = (int)UpdateMRC(*(pAddressA + IO_LATENCY), IOL_RFR_DELAY_OFFSET, IOL_RFR_DELAY_MASK);
                             dataSixty.IsEditable = false;
                             dataSixty.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -2809,7 +2809,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             dataSixtyOne.Register = MemoryTimingParameters.tAL;
                             dataSixtyOne.Hint = string.Format("{0} displayed for this element in the user interface",
                                                               dataSixtyOne.Register);
-                            dataSixtyOne.CurrentValue = (int)UpdateMRC(*(pAddressA + 158), 0, 3);
+                            dataSixtyOne.CurrentValue = (int)UpdateMRC(*(pAddressA + ADD_DELAY), ADD_D0R0_OFFSET, ADD_D0R0_MASK);
                             dataSixtyOne.IsEditable = false;
                             dataSixtyOne.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -2822,7 +2822,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             dataSixtyTwo.Register = MemoryTimingParameters.tRTW;
                             dataSixtyTwo.Hint = string.Format("{0} displayed for this element in the user interface",
                                                               dataSixtyTwo.Register);
-                            dataSixtyTwo.CurrentValue = (int)UpdateMRC(*(pAddressA + 158), 2, 12);
+                            dataSixtyTwo.CurrentValue = (int)UpdateMRC(*(pAddressA + ADD_DELAY), ADD_D0R1_OFFSET, ADD_D0R1_MASK);
                             dataSixtyTwo.IsEditable = false;
                             dataSixtyTwo.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -2837,7 +2837,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                                                                 dataSixtyThree.Register);
                             // ADD_D1R0_MASK is 48 (0x30), bits 4-5, which fits the offset of 4
                             // passed here.
-                            dataSixtyThree.CurrentValue = (int)UpdateMRC(*(pAddressA + 158), 4, ADD_D1R0_MASK);
+                            dataSixtyThree.CurrentValue = (int)UpdateMRC(*(pAddressA + ADD_DELAY), ADD_D1R0_OFFSET, ADD_D1R0_MASK);
                             dataSixtyThree.IsEditable = false;
                             dataSixtyThree.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -2850,7 +2850,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             dataSixtyFour.Register = MemoryTimingParameters.tRAL;
                             dataSixtyFour.Hint = string.Format("{0} displayed for this element in the user interface",
                                                                dataSixtyFour.Register);
-                            dataSixtyFour.CurrentValue = (int)UpdateMRC(*(pAddressA + 158), 6, 192);
+                            dataSixtyFour.CurrentValue = (int)UpdateMRC(*(pAddressA + ADD_DELAY), ADD_D1R1_OFFSET, ADD_D1R1_MASK);
                             dataSixtyFour.IsEditable = false;
                             dataSixtyFour.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -2879,7 +2879,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             dataSixtySix.Hint = string.Format("{0} displayed for this element in the user interface",
                                                               dataSixtySix.Register);
                             // 29360128 is 0x1C00000, three bits at 22-24 of register 234.
-                            dataSixtySix.CurrentValue = (int)UpdateMRC(*(pAddressA + 234), 22, 29360128);
+                            dataSixtySix.CurrentValue = (int)UpdateMRC(*(pAddressA + MR4MR5), MR5_RTT_PARK_OFFSET, MR5_RTT_PARK_MASK);
                             dataSixtySix.IsEditable = false;
                             dataSixtySix.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -2907,7 +2907,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             dataSixtyEight.Register = MemoryTimingParameters.tDQSCK;
                             dataSixtyEight.Hint = string.Format("{0} displayed for this element in the user interface",
                                                                 dataSixtyEight.Register);
-                            dataSixtyEight.CurrentValue = (int)UpdateMRC(*(pAddressB + 9), 24, 2130706432);
+                            dataSixtyEight.CurrentValue = (int)UpdateMRC(*(pAddressB + IO_LATENCY), IOL_RFR_DELAY_OFFSET, IOL_RFR_DELAY_MASK);
                             dataSixtyEight.IsEditable = false;
                             dataSixtyEight.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -2920,7 +2920,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             dataSixtyNine.Register = MemoryTimingParameters.tAL;
                             dataSixtyNine.Hint = string.Format("{0} displayed for this element in the user interface",
                                                                dataSixtyNine.Register);
-                            dataSixtyNine.CurrentValue = (int)UpdateMRC(*(pAddressB + 158), 0, 3);
+                            dataSixtyNine.CurrentValue = (int)UpdateMRC(*(pAddressB + ADD_DELAY), ADD_D0R0_OFFSET, ADD_D0R0_MASK);
                             dataSixtyNine.IsEditable = false;
                             dataSixtyNine.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -2933,7 +2933,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             dataSeventy.Register = MemoryTimingParameters.tRTW;
                             dataSeventy.Hint = string.Format("{0} displayed for this element in the user interface",
                                                              dataSeventy.Register);
-                            dataSeventy.CurrentValue = (int)UpdateMRC(*(pAddressB + 158), 2, 12);
+                            dataSeventy.CurrentValue = (int)UpdateMRC(*(pAddressB + ADD_DELAY), ADD_D0R1_OFFSET, ADD_D0R1_MASK);
                             dataSeventy.IsEditable = false;
                             dataSeventy.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -2946,7 +2946,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             dataSeventyOne.Register = MemoryTimingParameters.tCAL;
                             dataSeventyOne.Hint = string.Format("{0} displayed for this element in the user interface",
                                                                 dataSeventyOne.Register);
-                            dataSeventyOne.CurrentValue = (int)UpdateMRC(*(pAddressB + 158), 4, ADD_D1R0_MASK);
+                            dataSeventyOne.CurrentValue = (int)UpdateMRC(*(pAddressB + ADD_DELAY), ADD_D1R0_OFFSET, ADD_D1R0_MASK);
                             dataSeventyOne.IsEditable = false;
                             dataSeventyOne.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -2959,7 +2959,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             dataSeventyTwo.Register = MemoryTimingParameters.tRAL;
                             dataSeventyTwo.Hint = string.Format("{0} displayed for this element in the user interface",
                                                                 dataSeventyTwo.Register);
-                            dataSeventyTwo.CurrentValue = (int)UpdateMRC(*(pAddressB + 158), 6, 192);
+                            dataSeventyTwo.CurrentValue = (int)UpdateMRC(*(pAddressB + ADD_DELAY), ADD_D1R1_OFFSET, ADD_D1R1_MASK);
                             dataSeventyTwo.IsEditable = false;
                             dataSeventyTwo.ValueRanges.Add(new MemoryTimingValueRange()
                             {
@@ -2985,7 +2985,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel.Tweak
                             dataSeventyFour.Register = MemoryTimingParameters.tRCD_DR;
                             dataSeventyFour.Hint = string.Format("{0} displayed for this element in the user interface",
                                                                  dataSeventyFour.Register);
-                            dataSeventyFour.CurrentValue = (int)UpdateMRC(*(pAddressB + 234), 22, 29360128);
+                            dataSeventyFour.CurrentValue = (int)UpdateMRC(*(pAddressB + MR4MR5), MR5_RTT_PARK_OFFSET, MR5_RTT_PARK_MASK);
                             dataSeventyFour.IsEditable = false;
                             dataSeventyFour.ValueRanges.Add(new MemoryTimingValueRange()
                             {
