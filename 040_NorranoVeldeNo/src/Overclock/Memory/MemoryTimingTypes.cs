@@ -1,8 +1,8 @@
 namespace Norrano.VeldeNo.Overclock.Memory
 {
     /// <summary>
-    /// The group of timings a PhysicalMemoryTweak reads or writes (written from its callers:
-    /// PhysicalMemoryTweak and PhysicalMemoryTweakSkylake switch over these six groups).
+    /// The group of timings a PhysicalMemoryTweak reads or writes. PhysicalMemoryTweak and
+    /// PhysicalMemoryTweakSkylake switch over these six groups.
     /// </summary>
     internal enum MemoryTimingTypes
     {
