@@ -2324,7 +2324,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
                 // ReadBRAMBankBaseAddress, which tests only bit 0.
                 pBramActivate = (bramActive == 0x01);
 
-                ldnIndexPort = this.ReadWord(registerPort, valuePort, 0x60);
+                ldnIndexPort = this.ReadWord(registerPort, valuePort, IT87_BRAM_BANK0_BASE_ADDRESS_MSB_REGISTER);
                 // An index port of zero is reported as success with every output cleared, so the
                 // caller sees an inactive BRAM.
                 if (ldnIndexPort == 0)

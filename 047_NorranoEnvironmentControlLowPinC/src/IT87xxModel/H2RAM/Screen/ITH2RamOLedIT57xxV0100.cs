@@ -399,7 +399,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Screen
                             // aborts the rest of the list.
                             ConvertedRawdata = System.Convert.ToUInt16((currentOLedSensorData.Value / 1000) * 100);
                         }
-                        nEcSpaceOffset = 0x00;
+                        nEcSpaceOffset = EC_SPACE_OFFSET_CPU_BCLK;
                         WriteUInt16Ex(nEcSpaceOffset, (ushort)ConvertedRawdata);
                     }
                     //EC space [0x90:0x02] With 2 bytes
@@ -408,7 +408,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Screen
                         // Convert rounds to the nearest even integer, so 42.5 becomes 42. A
                         // negative value throws.
                         ConvertedRawdata = System.Convert.ToUInt16(currentOLedSensorData.Value);
-                        nEcSpaceOffset = 0x02;
+                        nEcSpaceOffset = EC_SPACE_OFFSET_CPU_RATIO;
                         WriteUInt16Ex(nEcSpaceOffset, (ushort)ConvertedRawdata);
                     }
                     //EC space [0x90:0x04] With 2 bytes
@@ -417,7 +417,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Screen
                         // Stored as hundredths, for example 1.33 becomes 133. Reading back divides
                         // by 100.
                         ConvertedRawdata = System.Convert.ToUInt16(currentOLedSensorData.Value * 100);
-                        nEcSpaceOffset = 0x04;
+                        nEcSpaceOffset = EC_SPACE_OFFSET_DDR_RATIO;
                         WriteUInt16Ex(nEcSpaceOffset, (ushort)ConvertedRawdata);
                     }
                     
