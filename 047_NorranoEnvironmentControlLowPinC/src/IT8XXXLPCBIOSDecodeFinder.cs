@@ -142,7 +142,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE
 				{
 					case ChipModels.IT8688E:
 						{
-							v_IT8688ECMMIO = (Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO.IT8688ECMMIO)(object)v_IT8XXX;
+							v_IT8688ECMMIO = (Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO.IT8688ECMMIO)v_IT8XXX;
 
 							if (
 								v_IT8688ECMMIO != null
