@@ -216,9 +216,9 @@ namespace Norrano.EnvironmentControl.Common
 			// option such as "Auto" that has no unit.
 			if (IsContainUnitString(pStringArray.Count > 1 ? pStringArray[1] : pStringArray[0]) == true)
 			{
-				foreach (string text in pStringArray)
+				foreach (string textString in pStringArray)
 				{
-					if (IsSameString(text, targetString) == false)
+					if (IsSameString(textString, targetString) == false)
 					{
 						indexCount++;
 					}
@@ -232,9 +232,9 @@ namespace Norrano.EnvironmentControl.Common
 			}
 			else
 			{
-				foreach (string text in pStringArray)
+				foreach (string textString in pStringArray)
 				{
-					if (text.IndexOf(targetString, StringComparison.InvariantCulture) != 0 || !IsWholeLeadingValue(text, targetString.Length))
+					if (textString.IndexOf(targetString, StringComparison.InvariantCulture) != 0 || !IsWholeLeadingValue(textString, targetString.Length))
 					{
 						indexCount++;
 					}
