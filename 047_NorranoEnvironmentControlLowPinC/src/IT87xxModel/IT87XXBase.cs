@@ -76,19 +76,19 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel
 
                 switch (fanControlIndex)
                 {
-                    case 0:
+                    case VAL_FAN_CONTROL_1:
                         pbEnable = bFanTac1Enable;
                         break;
-                    case 1:
+                    case VAL_FAN_CONTROL_2:
                         pbEnable = bFanTac2Enable;
                         break;
-                    case 2:
+                    case VAL_FAN_CONTROL_3:
                         pbEnable = bFanTac3Enable;
                         break;
-                    case 3:
+                    case VAL_FAN_CONTROL_4:
                         pbEnable = bFanTac4Enable;
                         break;
-                    case 4:
+                    case VAL_FAN_CONTROL_5:
                         pbEnable = bFanTac5Enable;
                         break;
                     default:
@@ -166,13 +166,13 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel
                 GetFanControlOutputModeSelection(out bMode1, out bMode2, out bMode3);
                 switch (fanControlIndex)
                 {
-                    case 0:
+                    case VAL_FAN_CONTROL_1:
                         modeSelection = bMode1;
                         break;
-                    case 1:
+                    case VAL_FAN_CONTROL_2:
                         modeSelection = bMode2;
                         break;
-                    case 2:
+                    case VAL_FAN_CONTROL_3:
                         modeSelection = bMode3;
                         break;
                 }
