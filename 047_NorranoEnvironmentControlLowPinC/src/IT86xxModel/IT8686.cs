@@ -147,7 +147,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel
             // When the vendor number is not 0x90 the constructor returns early: counts, voltage
             // gain and register tables stay at their defaults, so the object exists but is not
             // initialised for monitoring.
-            if (rtVal != 0x90)
+            if (rtVal != ITE_VENDOR_ID)
             {
                 // The expected vendor number is 0x90.
                 return;
@@ -220,7 +220,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel
 
             RetrieveVendorNumber(out rtVal, out valid);
 
-            if (rtVal != 0x90)
+            if (rtVal != ITE_VENDOR_ID)
             {
                 // The expected vendor number is 0x90.
                 return;

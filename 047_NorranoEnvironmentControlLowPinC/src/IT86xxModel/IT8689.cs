@@ -43,7 +43,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel {
             RetrieveVendorNumber(out vendorNumber, out bAllProperRegisterOffsetCached);
 
             //Check vendor number
-            if (vendorNumber != 0x90) {
+            if (vendorNumber != ITE_VENDOR_ID) {
                 // On a vendor mismatch the constructor returns without throwing, leaving counts,
                 // gain and register tables unset.
                 return;

@@ -2324,9 +2324,9 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel
 				newBankIndex = 0;
 				this.SelectBank(newBankIndex, out previousBankIndex);
 
-				ioValue = this.ReadByte(0x58, out bIsSuccessed);
+				ioValue = this.ReadByte(VENDOR_ID_REGISTER, out bIsSuccessed);
 				pVendorID = ioValue;
-				ioValue = this.ReadByte(0x00, out bIsSuccessed);
+				ioValue = this.ReadByte(CONFIGURATION_REGISTER, out bIsSuccessed);
 				pbAlwaysBeOne = (ioValue & 0x10) == 0x10;
 
 				return;

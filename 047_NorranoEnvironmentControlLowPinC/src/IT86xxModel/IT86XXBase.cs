@@ -1399,10 +1399,10 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel
 
                 newBankIndex = 0;
                 SelectBank(newBankIndex, out pPreviousBankIndex);
-                ID = ReadByte(0x58, out sucess);
+                ID = ReadByte(VENDOR_ID_REGISTER, out sucess);
                 pVendorID = ID;
 
-                ID = ReadByte(0x00, out sucess);
+                ID = ReadByte(CONFIGURATION_REGISTER, out sucess);
                 pbAlwaysBeOne = ((ID & 0x10) == 0x10);
 
                 return;

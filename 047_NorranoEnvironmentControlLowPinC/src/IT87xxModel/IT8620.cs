@@ -43,13 +43,13 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel
 
             // Register 0x58 must read back 0x90 before anything else is set up. On any other value
             // or a failed read, the object is left without counts or register lists.
-            cRetVal = this.ReadByte(0x58, out bReadState);
-            if (bReadState == false || cRetVal != 0x90)
+            cRetVal = this.ReadByte(VENDOR_ID_REGISTER, out bReadState);
+            if (bReadState == false || cRetVal != ITE_VENDOR_ID)
                 return;
 
             // Bit 4 of register 0x00 must be set, otherwise monitoring stays uninitialised. The
             // read status is only checked after this bit test.
-            cRetVal = this.ReadByte(0x00, out bReadState);
+            cRetVal = this.ReadByte(CONFIGURATION_REGISTER, out bReadState);
             // Checking Monitor HST is enable?
             if ((cRetVal & 0x10) == 0x00)
             {

@@ -38,11 +38,11 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel
             bool bReadState = false;
             byte cRetVal = 0;
 
-            cRetVal = ReadByte(0x58, out bReadState);
-            if (bReadState == false || cRetVal != 0x90)
+            cRetVal = ReadByte(VENDOR_ID_REGISTER, out bReadState);
+            if (bReadState == false || cRetVal != ITE_VENDOR_ID)
                 return;
 
-            cRetVal = ReadByte(0x00, out bReadState);
+            cRetVal = ReadByte(CONFIGURATION_REGISTER, out bReadState);
             // Checking Monitor HST is enable?
             if ((cRetVal & 0x10) == 0x00)
             {

@@ -784,10 +784,10 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                     return;
                 }
 
-                valByte = unmanagedMemoryStreamer.ReadByte(0x58, out bIsValueRead);
+                valByte = unmanagedMemoryStreamer.ReadByte(VENDOR_ID_REGISTER, out bIsValueRead);
                 pVendorID = valByte;
 
-                valByte = unmanagedMemoryStreamer.ReadByte(0x00, out bIsValueRead);
+                valByte = unmanagedMemoryStreamer.ReadByte(CONFIGURATION_REGISTER, out bIsValueRead);
                 // Only bit 4 of offset 0x00 is reported.
                 pbAlwaysBeOne = ((valByte & 0x10) == 0x10);
                 return;

@@ -763,10 +763,10 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                 // Offset 0x58 in the Bank0 window is read as the vendor byte. The readStatus from
                 // the read is not checked, so a failed read passes its returned value straight
                 // through.
-                regValue = yccStream.ReadByte(0x58, out readStatus);
+                regValue = yccStream.ReadByte(VENDOR_ID_REGISTER, out readStatus);
                 pVendorID = regValue;
 
-                regValue = yccStream.ReadByte(0x00, out readStatus);
+                regValue = yccStream.ReadByte(CONFIGURATION_REGISTER, out readStatus);
                 // Bit 4 (mask 0x10) of offset 0x00 is reported as pbAlwaysBeOne. For example, 0x10
                 // or 0x1F give true, and 0x0F gives false.
                 pbAlwaysBeOne = (regValue & 0x10) == 0x10;

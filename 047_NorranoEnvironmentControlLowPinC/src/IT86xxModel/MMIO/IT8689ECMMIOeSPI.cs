@@ -70,7 +70,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
             this.RetrieveVendorNumber(out vendorID, out bAlwaysBe0x90);
 
             //  Set value for IT8689E V30/IT8696E V30
-            if (vendorID == 0x90)
+            if (vendorID == ITE_VENDOR_ID)
             {
                 this.VoltageGain = 0.012f;
                 this.FanControlRegisterCount = 6;
@@ -610,10 +610,10 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.MMIO
                 }
 
                 //  Reading vendor number
-                configurationVendorRegisterValue = unmanagedMemoryStream.ReadByte(0x58, out bReadOk);
+                configurationVendorRegisterValue = unmanagedMemoryStream.ReadByte(VENDOR_ID_REGISTER, out bReadOk);
                 pVendorID = configurationVendorRegisterValue;
 
-                configurationVendorRegisterValue = unmanagedMemoryStream.ReadByte(0x00, out bReadOk);
+                configurationVendorRegisterValue = unmanagedMemoryStream.ReadByte(CONFIGURATION_REGISTER, out bReadOk);
                 // Only bit 4 (0x10) of offset 0x00 is reported through pbAlwaysBeOne. The read
                 // status of both bytes is not checked.
                 pbAlwaysBeOne = ((byte)(configurationVendorRegisterValue & 0x10) == 0x10);
