@@ -198,7 +198,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel
             {
                 // A failed read is not checked here, so whatever byte comes back is decoded
                 // anyway.
-                byte bFan = ReadByte(0x13, out bSuccess);
+                byte bFan = ReadByte(FAN_CONTROLLER_MAIN_CONTROL_REGISTER, out bSuccess);
                 nVal = bFan & 0x01;
                 // A set bit means automatic (SmartGuardian) mode, and a clear bit means on/off
                 // mode.
@@ -230,7 +230,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel
             {
                 // The register is read, changed and written back so that bits other than 0 to 2,
                 // including the tachometer enables, keep their values.
-                nVal = ReadByte(0x13, out bSuccess);
+                nVal = ReadByte(FAN_CONTROLLER_MAIN_CONTROL_REGISTER, out bSuccess);
                 if (bSuccess == false)
                 {
                     return;
@@ -263,7 +263,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel
                     nVal = nVal & 0xFB;
                 }
 
-                bSuccess = WriteByte(0x13, System.Convert.ToByte(nVal));
+                bSuccess = WriteByte(FAN_CONTROLLER_MAIN_CONTROL_REGISTER, System.Convert.ToByte(nVal));
             }
             catch
             {
@@ -366,7 +366,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel
             {
                 // The result of the read is not checked, so a failed read reports the tachometers
                 // from whatever value came back.
-                byte bFanTacEnable = ReadByte(0x13, out bSuccess);
+                byte bFanTacEnable = ReadByte(FAN_CONTROLLER_MAIN_CONTROL_REGISTER, out bSuccess);
                 if (((bFanTacEnable >> 4) & 0x01) == 1)
                 {
                     fanTac1Enable = true;
@@ -398,7 +398,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel
             try
             {
                 // On a failed read both flags stay false.
-                nVal = ReadByte(0x0C, out bSuccess);
+                nVal = ReadByte(FAN_TACHOMETER_CONTROL_REGISTER, out bSuccess);
                 if (bSuccess == false)
                 {
                     return;
@@ -546,7 +546,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel
             {
                 // This is a read-modify-write that keeps the mode bits 0 to 2 and every other bit
                 // unchanged. If the read fails, nothing is written.
-                nSetVal = ReadByte(0x13, out bSuccess);
+                nSetVal = ReadByte(FAN_CONTROLLER_MAIN_CONTROL_REGISTER, out bSuccess);
                 if (bSuccess == false)
                 {
                     return;
@@ -581,7 +581,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel
                     nSetVal = nSetVal & 0xBF;
                 }
 
-                bSuccess = WriteByte(0x13, System.Convert.ToByte(nSetVal));
+                bSuccess = WriteByte(FAN_CONTROLLER_MAIN_CONTROL_REGISTER, System.Convert.ToByte(nSetVal));
             }
             catch
             {
@@ -596,7 +596,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel
             try
             {
                 // This is a read-modify-write of 0x0C that touches only bits 4 and 5.
-                nSetVal = ReadByte(0x0C, out bSuccess);
+                nSetVal = ReadByte(FAN_TACHOMETER_CONTROL_REGISTER, out bSuccess);
                 if (bSuccess == false)
                 {
                     return;
@@ -620,7 +620,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel
                     nSetVal = nSetVal & 0xDF;
                 }
 
-                bSuccess = WriteByte(0x0C, System.Convert.ToByte(nSetVal));
+                bSuccess = WriteByte(FAN_TACHOMETER_CONTROL_REGISTER, System.Convert.ToByte(nSetVal));
             }
             catch
             {
