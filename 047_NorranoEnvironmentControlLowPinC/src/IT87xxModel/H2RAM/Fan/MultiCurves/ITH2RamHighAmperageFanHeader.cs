@@ -144,7 +144,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Multi
                 if (bResult == false)
                     return bResult;
 
-                bMounted = MountShareMemory(0xff);
+                bMounted = MountShareMemory(MAX_EC_SPACE_BUFFER_SIZE);
                 if (bMounted == false)
                     return false;
 
@@ -219,7 +219,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Multi
                 if (bResult == false)
                     return bResult;
 
-                bMounted = MountShareMemory(0xff);
+                bMounted = MountShareMemory(MAX_EC_SPACE_BUFFER_SIZE);
                 if (bMounted == false)
                     return false;
 
@@ -292,7 +292,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Multi
                 if (bResult == false)
                     return bResult;
 
-                bMounted = MountShareMemory(0xff); //公用部分
+                bMounted = MountShareMemory(MAX_EC_SPACE_BUFFER_SIZE); //公用部分
                 if (bMounted == false)
                     return false;
 
@@ -494,7 +494,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Multi
                 if (bResult == false)
                     return bResult;
 
-                bMounted = MountShareMemory(0xff); //公用部分
+                bMounted = MountShareMemory(MAX_EC_SPACE_BUFFER_SIZE); //公用部分
                 if (bMounted == false)
                     return false;
 

@@ -169,7 +169,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Multi
                 }
                 // 255 is the mount size passed to the base class; the offsets used here all lie
                 // below 0x80.
-                isMounted = this.MountShareMemory(255);
+                isMounted = this.MountShareMemory(MAX_EC_SPACE_BUFFER_SIZE);
                 if (!isMounted)
                 {
                     return;
@@ -258,7 +258,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Multi
                 {
                     return (result);
                 }
-                isMounted = this.MountShareMemory(255);
+                isMounted = this.MountShareMemory(MAX_EC_SPACE_BUFFER_SIZE);
                 if (!isMounted)
                 {
                     return (result);
@@ -342,7 +342,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Multi
                 {
                     return;
                 }
-                isMounted = this.MountShareMemory(255);
+                isMounted = this.MountShareMemory(MAX_EC_SPACE_BUFFER_SIZE);
                 if (!isMounted)
                 {
                     return;
@@ -403,7 +403,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Multi
                 {
                     return (result);
                 }
-                isMounted = this.MountShareMemory(255);
+                isMounted = this.MountShareMemory(MAX_EC_SPACE_BUFFER_SIZE);
                 if (!isMounted)
                 {
                     return false;
@@ -467,7 +467,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Multi
                 {
                     return (result);
                 }
-                isMounted = this.MountShareMemory(255);
+                isMounted = this.MountShareMemory(MAX_EC_SPACE_BUFFER_SIZE);
                 if (!isMounted)
                 {
                     return false;
@@ -535,7 +535,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Multi
                 {
                     return (result);
                 }
-                isMounted = this.MountShareMemory(255);
+                isMounted = this.MountShareMemory(MAX_EC_SPACE_BUFFER_SIZE);
                 if (!isMounted)
                 {
                     return false;
@@ -597,7 +597,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Multi
                 {
                     return;
                 }
-                isMounted = this.MountShareMemory(255);
+                isMounted = this.MountShareMemory(MAX_EC_SPACE_BUFFER_SIZE);
                 if (!isMounted)
                 {
                     return;
@@ -734,7 +734,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Multi
                 {
                     return;
                 }
-                isMounted = this.MountShareMemory(255);
+                isMounted = this.MountShareMemory(MAX_EC_SPACE_BUFFER_SIZE);
                 if (!isMounted)
                 {
                     return;
@@ -793,7 +793,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Multi
                 {
                     return (result);
                 }
-                isMounted = this.MountShareMemory(255);
+                isMounted = this.MountShareMemory(MAX_EC_SPACE_BUFFER_SIZE);
                 if (!isMounted)
                 {
                     return false;

@@ -226,7 +226,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Multi
                 }
                 // The mount result is kept apart from bIsSuccess so that the finally block
                 // unmounts only what was actually mounted.
-                bAccessSuccess = this.MountShareMemory(0xFF);
+                bAccessSuccess = this.MountShareMemory(MAX_EC_SPACE_BUFFER_SIZE);
                 if (!bAccessSuccess)
                 {
                     bIsSuccess = false;

@@ -143,7 +143,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Multi
                 {
                     return bIsSuccess;
                 }
-                bAccessSuccess = this.MountShareMemory(0xFF);
+                bAccessSuccess = this.MountShareMemory(MAX_EC_SPACE_BUFFER_SIZE);
                 if (!bAccessSuccess)
                 {
                     bIsSuccess = false;
@@ -250,7 +250,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Multi
                 {
                     return bIsSuccess;
                 }
-                bAccessSuccess = this.MountShareMemory(0xFF);
+                bAccessSuccess = this.MountShareMemory(MAX_EC_SPACE_BUFFER_SIZE);
                 if (!bAccessSuccess)
                 {
                     bIsSuccess = false;

@@ -122,7 +122,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Multi
                     return;
                 }
                 //---------------------------
-                bAccessSuccess = this.MountShareMemory(0xFF);
+                bAccessSuccess = this.MountShareMemory(MAX_EC_SPACE_BUFFER_SIZE);
                 if (!bAccessSuccess)
                 {
                     return;
