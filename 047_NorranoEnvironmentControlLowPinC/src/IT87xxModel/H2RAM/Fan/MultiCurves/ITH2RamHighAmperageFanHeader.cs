@@ -59,7 +59,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Multi
             SMBusVoltageControlIndex = -1;
 
             H2RAMBaseAddressSet.RegisterValue.Value = h2ramAddressBits;
-            H2RAMBaseAddressSet.RegisterValue.FunctionOffset = 0x900;
+            H2RAMBaseAddressSet.RegisterValue.FunctionOffset = EC_SPACE_OFFSET_BASE;
             H2RAMBaseAddressSet.PhysicalMemoryMap.Reset();
 
             // The version must be read before IsSupported is set, because the later SMBus read

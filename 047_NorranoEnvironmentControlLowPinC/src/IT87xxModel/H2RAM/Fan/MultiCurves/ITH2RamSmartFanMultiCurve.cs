@@ -61,7 +61,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Multi
             this.H2RAMBaseAddressSet.RegisterValue.Value = h2ramAddressBits;
             // The H2RAM window used by this class sits at function offset 0x900 of the configured
             // base address.
-            this.H2RAMBaseAddressSet.RegisterValue.FunctionOffset = 0x900;
+            this.H2RAMBaseAddressSet.RegisterValue.FunctionOffset = EC_SPACE_OFFSET_BASE;
             this.H2RAMBaseAddressSet.PhysicalMemoryMap.Reset();
             this.FanControlRegisterCount = 3;
             this.ActualFanControlRegisterCount = 3;

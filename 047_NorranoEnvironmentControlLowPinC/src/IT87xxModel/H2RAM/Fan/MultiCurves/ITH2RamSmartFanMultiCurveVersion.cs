@@ -67,7 +67,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Multi
             // Bit[23:16]-> *D4h(46) IT879X Share memory Base Address bit[31:24]
             // Bit[15:8] -> *D3h(45) IT879X Share memory Base Address bit[23:16]:
             //---------------------------
-            this.H2RAMBaseAddressSet.RegisterValue.FunctionOffset = 0x900;
+            this.H2RAMBaseAddressSet.RegisterValue.FunctionOffset = EC_SPACE_OFFSET_BASE;
             //---------------------------
             // Reset the last used memory map.
             //---------------------------
