@@ -55,7 +55,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Coord
             // Byte accessors take offsets relative to FunctionOffset. For example, spaceOffset
             // 0x10 reaches 0x0C10.
             H2RAMBaseAddressSet.RegisterValue.Value = h2ramAddressBits;
-            H2RAMBaseAddressSet.RegisterValue.FunctionOffset = 0x0C00;
+            H2RAMBaseAddressSet.RegisterValue.FunctionOffset = ITEcIoPortInfoParser.EC_SPACE_FAN_IT5701_OFFSET_BASE;
             H2RAMBaseAddressSet.PhysicalMemoryMap.Reset();
 
             //Update Version

@@ -107,7 +107,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Coord
             H2RAMBaseAddressSet.RegisterValue.Value = h2ramAddressBits;
             // The function window starts 0xC00 into the region selected by h2ramAddressBits.
             // Resetting the map afterwards drops any mapping built from the earlier address.
-            H2RAMBaseAddressSet.RegisterValue.FunctionOffset = 0xC00;
+            H2RAMBaseAddressSet.RegisterValue.FunctionOffset = ITEcIoPortInfoParser.EC_SPACE_FAN_IT5701_OFFSET_BASE;
             H2RAMBaseAddressSet.PhysicalMemoryMap.Reset();
 
             FanControlRegisterCount = 2; // 2組風扇控制器 (FAN1~FAN2)

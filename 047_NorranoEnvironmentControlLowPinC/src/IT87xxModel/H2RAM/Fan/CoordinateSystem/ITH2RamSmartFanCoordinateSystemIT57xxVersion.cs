@@ -48,7 +48,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Coord
                 value.ChipModel = chip;
             }
             H2RAMBaseAddressSet.RegisterValue.Value = h2ramAddressBits;
-            H2RAMBaseAddressSet.RegisterValue.FunctionOffset = 0x0c00; //This is a ITE thing.
+            H2RAMBaseAddressSet.RegisterValue.FunctionOffset = ITEcIoPortInfoParser.EC_SPACE_FAN_IT5701_OFFSET_BASE; //This is a ITE thing.
             // The memory map is reset after the address bits and offset are written, so it is
             // rebuilt from the new values.
             H2RAMBaseAddressSet.PhysicalMemoryMap.Reset();

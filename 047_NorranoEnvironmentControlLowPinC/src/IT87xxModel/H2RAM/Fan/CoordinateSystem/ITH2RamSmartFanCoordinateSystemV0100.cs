@@ -78,7 +78,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Coord
                 registerValue.ChipModel = chip;
             }
             this.H2RAMBaseAddressSet.RegisterValue.Value = h2ramAddressBits;
-            this.H2RAMBaseAddressSet.RegisterValue.FunctionOffset = 0x900;
+            this.H2RAMBaseAddressSet.RegisterValue.FunctionOffset = ITEcIoPortInfoParser.EC_SPACE_FAN_OFFSET_BASE;
             this.H2RAMBaseAddressSet.PhysicalMemoryMap.Reset();
 
             this.FanControlRegisterCount = 3;
