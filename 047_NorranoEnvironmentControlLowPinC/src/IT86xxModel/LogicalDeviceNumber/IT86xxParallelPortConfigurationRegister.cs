@@ -70,7 +70,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.LogicalDeviceNu
                 }
 
                 // Enter MB PnP Mode
-                if (this.TestCode(usRegisterPort, usValuePort, 0x20, "Chip ID"))
+                if (this.TestCode(usRegisterPort, usValuePort, CHIP_ID_REGISTER, "Chip ID"))
                 {
                     IT87Enter(usRegisterPort);
                     bLocked = true;
@@ -188,7 +188,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.LogicalDeviceNu
                 }
 
                 // Enter MB PnP Mode
-                if (this.TestCode(usRegisterPort, usValuePort, 0x20, "Chip ID"))
+                if (this.TestCode(usRegisterPort, usValuePort, CHIP_ID_REGISTER, "Chip ID"))
                 {
                     IT87Enter(usRegisterPort);
                     bLocked = true;
@@ -274,7 +274,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.LogicalDeviceNu
                 }
 
                 // Enter MB PnP Mode
-                if (this.TestCode(usRegisterPort, usValuePort, 0x20, "Chip ID"))
+                if (this.TestCode(usRegisterPort, usValuePort, CHIP_ID_REGISTER, "Chip ID"))
                 {
                     IT87Enter(usRegisterPort);
                     bLocked = true;
@@ -368,7 +368,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT86xxModel.LogicalDeviceNu
                 }
 
                 // Enter MB PnP Mode
-                if (this.TestCode(usRegisterPort, usValuePort, 0x20, "Chip ID"))
+                if (this.TestCode(usRegisterPort, usValuePort, CHIP_ID_REGISTER, "Chip ID"))
                 {
                     IT87Enter(usRegisterPort);
                     bLocked = true;

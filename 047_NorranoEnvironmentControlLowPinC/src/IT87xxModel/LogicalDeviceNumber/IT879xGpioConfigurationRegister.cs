@@ -83,7 +83,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.LogicalDeviceNu
 
                 // Configuration mode is entered only when the chip ID check passes. needExit
                 // records this so that finally leaves configuration mode only if it was entered.
-                if (this.TestCode(registerPort, valuePort, 0x20, "Chip ID") == true)
+                if (this.TestCode(registerPort, valuePort, CHIP_ID_REGISTER, "Chip ID") == true)
                 {
                     //Enter the Configuration mode
                     this.IT87Enter(registerPort);
@@ -94,7 +94,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.LogicalDeviceNu
                 this.Select(registerPort, valuePort, Convert.ToByte(LDN));
 
                 //Read the Register Value
-                registerSelectionValue = this.ReadByte(registerPort, valuePort, 0x2C);
+                registerSelectionValue = this.ReadByte(registerPort, valuePort, IT87_EXTENDED2_MULTI_FUNCTION_PIN_SELECTION_REGISTER);
                 vin3FunctionSelectionValue = ((registerSelectionValue & 0x01) == 0x01) ? VinXFunctionTypes.ExternalVoltageSensor : VinXFunctionTypes.InternalVoltageDivider;
 
                 // This early return still runs finally, so configuration mode is exited and the
@@ -123,7 +123,7 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.LogicalDeviceNu
                     }
                 }
 
-                this.WriteByte(registerPort, valuePort, 0x2C, registerValue);
+                this.WriteByte(registerPort, valuePort, IT87_EXTENDED2_MULTI_FUNCTION_PIN_SELECTION_REGISTER, registerValue);
 
                 success = true;
             }
