@@ -659,7 +659,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan
 			// to build the controller comes from the 64-bit init method.
 			AmdMbIdentifier.AmdMotherboardGroupIdentifier recvIdentifier = new AmdMbIdentifier.AmdMotherboardGroupIdentifier();
 			
-			((Mainboard.GroupNumber.MotherboardHealthIdentifierBase)recvIdentifier).GetGroupNumber(out motherboardGroupNumber);
+			recvIdentifier.GetGroupNumber(out motherboardGroupNumber);
 
 			// Redirect to 64-Bit version.
 			if(motherboardGroupNumber > 0xFFFF)
@@ -716,7 +716,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan
 
 					// The board group number is reduced to a health number. GroupNumber is set to
 					// that health number even when the board is unsupported.
-					healthNumber = (UInt32)Mainboard.GroupNumber.MotherboardHealthIdentifierMask.ToHealthNumber(
+					healthNumber = Mainboard.GroupNumber.MotherboardHealthIdentifierMask.ToHealthNumber(
 						motherboardGroupNumber);
 
 					if (!recvIdentifier.IsSupport(healthNumber))
@@ -790,7 +790,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan
 
 				// Same reduction as on Intel. An unsupported value selects the general AMD
 				// regulator.
-				healthNumber = (UInt32)Mainboard.GroupNumber.MotherboardHealthIdentifierMask.ToHealthNumber(
+				healthNumber = Mainboard.GroupNumber.MotherboardHealthIdentifierMask.ToHealthNumber(
 								motherboardGroupNumber);
 
 				if (!m_mbHealthIdentifier.IsSupport(healthNumber))
