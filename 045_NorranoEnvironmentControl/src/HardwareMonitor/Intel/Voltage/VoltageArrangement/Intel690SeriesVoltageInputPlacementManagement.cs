@@ -10,28 +10,28 @@ namespace Norrano.EnvironmentControl.HardwareMonitor.Intel.Voltage.VoltageArrang
 
     internal class Intel690SeriesVoltageInputPlacementManagement : IntelBaseVoltageInputPlacementManagement {
 
-        private const GET                                   Group80020406       = (GET)0x80020406;
-        private const GET                                   Group80020407       = (GET)0x80020407;
-        private const GET                                   Group80030406       = (GET)0x80030406;
-        private const GET                                   Group80030407       = (GET)0x80030407;
-        private const GET                                   Group80040606       = (GET)0x80040606;
-        private const GET                                   Group80040607       = (GET)0x80040607;
-        private const GET                                   Group80050606       = (GET)0x80050606;
-        private const GET                                   Group80050607       = (GET)0x80050607;
-        private const GET                                   Group80060606       = (GET)0x80060606;
-        private const GET                                   Group80060607       = (GET)0x80060607;
-        private const GET                                   Group8008090A       = (GET)0x8008090A;
-        private const GET                                   Group8008090B       = (GET)0x8008090B;
-        private const GET                                   Group800A0909       = (GET)0x800A0909;
-        private const GET                                   Group800A090A       = (GET)0x800A090A;
-        private const GET                                   Group81030407       = (GET)0x81030407;
-        private const GET                                   Group81040606       = (GET)0x81040606;
-        private const GET                                   Group81040607       = (GET)0x81040607;
-        private const GET                                   Group81050607       = (GET)0x81050607;
-        private const GET                                   Group8108090A       = (GET)0x8108090A;
-        private const GET                                   Group810A090A       = (GET)0x810A090A;
+        private const GET                                   Group80020406       = GET.MGID_80020406;
+        private const GET                                   Group80020407       = GET.MGID_80020407;
+        private const GET                                   Group80030406       = GET.MGID_80030406;
+        private const GET                                   Group80030407       = GET.MGID_80030407;
+        private const GET                                   Group80040606       = GET.MGID_80040606;
+        private const GET                                   Group80040607       = GET.MGID_80040607;
+        private const GET                                   Group80050606       = GET.MGID_80050606;
+        private const GET                                   Group80050607       = GET.MGID_80050607;
+        private const GET                                   Group80060606       = GET.MGID_80060606;
+        private const GET                                   Group80060607       = GET.MGID_80060607;
+        private const GET                                   Group8008090A       = GET.MGID_8008090A;
+        private const GET                                   Group8008090B       = GET.MGID_8008090B;
+        private const GET                                   Group800A0909       = GET.MGID_800A0909;
+        private const GET                                   Group800A090A       = GET.MGID_800A090A;
+        private const GET                                   Group81030407       = GET.MGID_81030407;
+        private const GET                                   Group81040606       = GET.MGID_81040606;
+        private const GET                                   Group81040607       = GET.MGID_81040607;
+        private const GET                                   Group81050607       = GET.MGID_81050607;
+        private const GET                                   Group8108090A       = GET.MGID_8108090A;
+        private const GET                                   Group810A090A       = GET.MGID_810A090A;
 
-        private const ChipModels                            SecondChipModel     = (ChipModels)0x8695;
+        private const ChipModels                            SecondChipModel     = ChipModels.IT8695;
 
         private List<int>                                   m_skipIndex1stSIOTable;
 
