@@ -148,7 +148,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan
 
             if (fanSpeedDatas.Count == 0)
             {
-                startPower1 = 30;
+                startPower1 = VAL_DUTYPOWER_DEFAULT_SILENT_START2;
                 startPower2 = VAL_DUTYPOWER_DEFAULT_SILENT_START3;
             }
             else
