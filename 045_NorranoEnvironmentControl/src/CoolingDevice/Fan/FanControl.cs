@@ -15,7 +15,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan
     /// The fan control of boards identified by a 16-bit health number (the generation before
     /// SmartGuardianFanControl's 64-bit group numbers): one FanCooler, picked at construction by
     /// the processor vendor and the board's health number, serves every call; the calibration
-    /// flag is the shared registry value (SmartGuardianFanControlCalibrationStatus). 048's
+    /// flag is the shared registry value (SmartGuardianFanControlCalibrationStatus). The remoting
     /// FanControlWrapper publishes it as EnvironmentControl/FanControl.
     /// </summary>
     public class FanControl : IFanControl
