@@ -689,7 +689,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX
         public override void ResetCalibrationPwm()
         {
             FanControlPlacement tmpFanControlItem = null;
-            int n = 0;
+            int lastIndex = 0;
 
             if (!IsSupported)
             {
@@ -709,9 +709,9 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX
 
             // Only the last placement is looked at, and only an Ith2R1 placement triggers a reset.
             // IT8686 and IT8688 placements do nothing here.
-            n = m_fanControlPlacements.Count - 1;
+            lastIndex = m_fanControlPlacements.Count - 1;
 
-            tmpFanControlItem = m_fanControlPlacements[n];
+            tmpFanControlItem = m_fanControlPlacements[lastIndex];
             if (tmpFanControlItem == null)
             {
                 return;
@@ -1127,7 +1127,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX
         /// </summary>
         protected virtual void RefreshFanMappingTable4TemperatureInputSelection()
         {
-            int n = 0;
+            int temperatureInputSelection = 0;
             int logicalIndex = 0;
 
 
@@ -1143,14 +1143,14 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX
 
             for (int i = 0; i < m_fanControlPlacements.Count; i++)
             {
-                RetrieveTemperatureInputSelection(i, out n);
+                RetrieveTemperatureInputSelection(i, out temperatureInputSelection);
 
-                if (n != -1)
+                if (temperatureInputSelection != -1)
                 {
                     // The hardware reports a physical index, while the placements and the UI work
                     // in logical positions in m_temperatureInputPlacements. GetLogicalIndex
                     // converts and returns -1 when no placement matches.
-                    TemperatureInputPlacementFind.GetLogicalIndex(m_temperatureInputPlacements, n, out logicalIndex);
+                    TemperatureInputPlacementFind.GetLogicalIndex(m_temperatureInputPlacements, temperatureInputSelection, out logicalIndex);
 
                     if (logicalIndex != -1)
                     {

@@ -19,9 +19,9 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
         // constructor
         public FanIT86xxArrangement(MotherboardGroupIdentification healthNumber)
         {
-            // temp is overwritten by ToFanVersion through out. Unknown here only matters if that
+            // fanVersion is overwritten by ToFanVersion through out. Unknown here only matters if that
             // call changes.
-            IT8xxxFanVersion temp = IT8xxxFanVersion.Unknown;
+            IT8xxxFanVersion fanVersion = IT8xxxFanVersion.Unknown;
             m_fanControlPlacementManager = null;
             m_temperatureInputPlacementManager = null;
             // The starting value of 0 also matters to CreateInstance. An instance whose ID was
@@ -31,11 +31,11 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
             FanVersion = IT8xxxFanVersion.Unknown;
 
             // check fan version by healthnumber
-            ToFanVersion(healthNumber, out temp);
+            ToFanVersion(healthNumber, out fanVersion);
 
             // An Unknown version matches no case, so both managers stay null. Every getter then
             // returns empty results or the None flag, and no exception is thrown.
-            switch (temp)
+            switch (fanVersion)
             {
                 case IT8xxxFanVersion.Five:
                     InitFanndTemperaturePlacementObjectVersion5(healthNumber, out m_fanControlPlacementManager, out m_temperatureInputPlacementManager);
@@ -52,7 +52,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX
                 (m_temperatureInputPlacementManager != null))
             {
                 this.HealthNumber = healthNumber;
-                FanVersion = temp;
+                FanVersion = fanVersion;
             }
         }
         // public methods
