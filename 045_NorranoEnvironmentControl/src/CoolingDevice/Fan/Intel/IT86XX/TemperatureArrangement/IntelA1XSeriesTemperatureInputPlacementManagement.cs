@@ -324,8 +324,8 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Intel.IT86XX.TemperatureA
 
             // The group is compared as an unsigned 64-bit value, and only these two values are
             // supported; keep them in step with the cases in Get.
-            if ((ulong)healthNumber == 587729163 ||
-                (ulong)healthNumber == 604506379)
+            if (healthNumber == MotherboardGroupIdentification.MGID_2308090B ||
+                healthNumber == MotherboardGroupIdentification.MGID_2408090B)
             {
                 bResult = true;
             }
