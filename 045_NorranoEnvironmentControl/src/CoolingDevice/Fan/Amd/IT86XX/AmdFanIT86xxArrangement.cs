@@ -100,20 +100,20 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan.Amd.IT86XX
         // These fourteen IDs have a platform number between 1 and 7 but are treated as version
         // Six; each must also appear in the version 6 switch, or the board ends up with no
         // placements and reports Unknown.
-        if ((long)sourceMGID == 822281479
-          || (long)sourceMGID == 838993159
-          || (long)sourceMGID == 839058695
-          || (long)sourceMGID == 839124487
-          || (long)sourceMGID == 839190023
-          || (long)sourceMGID == 1611007239
-          || (long)sourceMGID == 1611007495
-          || (long)sourceMGID == 1627522311
-          || (long)sourceMGID == 1627587847
-          || (long)sourceMGID == 1627653383
-          || (long)sourceMGID == 1627719175
-          || (long)sourceMGID == 1895957767
-          || (long)sourceMGID == 1896023303
-          || (long)sourceMGID == 1896154631)
+        if (sourceMGID == AmdMotherboardGroupIdentification.MGID_31030507
+          || sourceMGID == AmdMotherboardGroupIdentification.MGID_32020507
+          || sourceMGID == AmdMotherboardGroupIdentification.MGID_32030507
+          || sourceMGID == AmdMotherboardGroupIdentification.MGID_32040607
+          || sourceMGID == AmdMotherboardGroupIdentification.MGID_32050607
+          || sourceMGID == AmdMotherboardGroupIdentification.MGID_60060507
+          || sourceMGID == AmdMotherboardGroupIdentification.MGID_60060607
+          || sourceMGID == AmdMotherboardGroupIdentification.MGID_61020507
+          || sourceMGID == AmdMotherboardGroupIdentification.MGID_61030507
+          || sourceMGID == AmdMotherboardGroupIdentification.MGID_61040507
+          || sourceMGID == AmdMotherboardGroupIdentification.MGID_61050607
+          || sourceMGID == AmdMotherboardGroupIdentification.MGID_71020507
+          || sourceMGID == AmdMotherboardGroupIdentification.MGID_71030507
+          || sourceMGID == AmdMotherboardGroupIdentification.MGID_71050607)
         {
           destinationVersion = IT8xxxFanVersion.Six;
           return;
