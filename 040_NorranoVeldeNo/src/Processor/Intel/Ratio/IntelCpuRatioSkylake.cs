@@ -36,21 +36,21 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
 		public override void GetRatio(ref uint pRatioValue, ref CpuRatioRange pRatioRange)
 		{
-			List<TuningConfigData> list = null;
-			list = new List<TuningConfigData>();
-			RetrieveTurboRatioLimit(ref list);
+			List<TuningConfigData> tunningConfigDatas = null;
+			tunningConfigDatas = new List<TuningConfigData>();
+			RetrieveTurboRatioLimit(ref tunningConfigDatas);
 			RetrieveTurboRatioLimitMsr(ref pRatioValue, ref pRatioRange);
-			if (list.Count == 0)
+			if (tunningConfigDatas.Count == 0)
 			{
 				return;
 			}
-			if (list[0].ValueRanges.Count == 0)
+			if (tunningConfigDatas[0].ValueRanges.Count == 0)
 			{
 				return;
 			}
 			// The maximum from the per-core list overrides the one worked out from the flex ratio
 			// bits, but only when that list is non-empty.
-			pRatioRange.RatioMax = list[0].ValueRanges[0].MaximumValue;
+			pRatioRange.RatioMax = tunningConfigDatas[0].ValueRanges[0].MaximumValue;
 		}
 
 		public override void GetUncoreRatio(ref List<TuningConfigData> pTunningConfigDatas)
@@ -427,7 +427,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
 		private void RetrieveTurboRatioLimit(ref List<TuningConfigData> pTunningConfigDatas)
 		{
-			List<TuningConfigData> list = null;
+			List<TuningConfigData> defaultConfigData = null;
 			if (pTunningConfigDatas == null)
 			{
 				return;
@@ -439,9 +439,9 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 				// passes null to the base class.
 				m_easySetupMgr = EasySetupTableManagement.Instance;
 			}
-			list = new List<TuningConfigData>();
-			m_easySetupMgr.GetData(EasySetupControlTypes.TurboRatio, ref list);
-			UpdateDefaultValue(ref list, ref pTunningConfigDatas);
+			defaultConfigData = new List<TuningConfigData>();
+			m_easySetupMgr.GetData(EasySetupControlTypes.TurboRatio, ref defaultConfigData);
+			UpdateDefaultValue(ref defaultConfigData, ref pTunningConfigDatas);
 		}
 
 		private void SwtichEIST_Status(bool bEnable)
