@@ -1326,27 +1326,27 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
 				return;
 			}
 
-			List<TuningConfigData> list = new List<TuningConfigData>();
+			List<TuningConfigData> voltageConfigs = new List<TuningConfigData>();
 			ControlConfigDataCollection controlConfigDataCollection = new ControlConfigDataCollection();
 
 			try
 			{
-				m_overclockBasicMgr.GetVoltageConfig(ref list);
-				if (list.Count == 0)
+				m_overclockBasicMgr.GetVoltageConfig(ref voltageConfigs);
+				if (voltageConfigs.Count == 0)
 				{
 					return;
 				}
-				this.m_tcdConverter.ToControlConfigData(ref list, ref controlConfigDataCollection);
+				this.m_tcdConverter.ToControlConfigData(ref voltageConfigs, ref controlConfigDataCollection);
 				if (controlConfigDataCollection.Count == 0)
 				{
 					return;
 				}
-				// list and the control collection are indexed in parallel, so the converter must
+				// voltageConfigs and the control collection are indexed in parallel, so the converter must
 				// keep one control per data entry in the same order.
 				for (int i = 0; i < controlConfigDataCollection.Count; i++)
 				{
 					// LLC
-					if (newLevel == QuickBoostLevels.Default && list[i].ApplicationId == 32773)
+					if (newLevel == QuickBoostLevels.Default && voltageConfigs[i].ApplicationId == 32773)
 					{
 						controlConfigDataCollection[i].CurrentIndex = controlConfigDataCollection[i].DefaultIndex;
 					}
@@ -1354,38 +1354,38 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
 					// stops at the DVID entry, so any later entries keep their values.
 					if (newLevel == QuickBoostLevels.Two)
 					{
-						if (list[i].ApplicationId == 32773)
+						if (voltageConfigs[i].ApplicationId == 32773)
 						{
 							controlConfigDataCollection[i].CurrentIndex = 1;
 						}
-						if (list[i].ApplicationId == 6)
+						if (voltageConfigs[i].ApplicationId == 6)
 						{
 							int currentIndex = 0;
-							TuningConfigData source = list[i];
-							ControlConfigData source2 = controlConfigDataCollection[i];
+							TuningConfigData data = voltageConfigs[i];
+							ControlConfigData controlData = controlConfigDataCollection[i];
 
-							RetrieveCPUDVID(newLevel, ref source, ref source2, out currentIndex);
+							RetrieveCPUDVID(newLevel, ref data, ref controlData, out currentIndex);
 
 							controlConfigDataCollection[i].CurrentIndex = currentIndex;
                             controlConfigDataCollection[i].IsEditable = true;
                             break;
 						}
 					}
-					else if (list[i].ApplicationId == 32773 || list[i].ApplicationId == 6)
+					else if (voltageConfigs[i].ApplicationId == 32773 || voltageConfigs[i].ApplicationId == 6)
 					{
 						controlConfigDataCollection[i].CurrentIndex = controlConfigDataCollection[i].DefaultIndex;
 					}
 				}
 
 				List<SaveTunningConfigData> saveTunningConfigDatas = new List<SaveTunningConfigData>();
-				this.m_tcdConverter.ToSaveTunningConfigData(ref list, ref controlConfigDataCollection, ref saveTunningConfigDatas);
+				this.m_tcdConverter.ToSaveTunningConfigData(ref voltageConfigs, ref controlConfigDataCollection, ref saveTunningConfigDatas);
 				// An empty save list means nothing could be converted, and the write is skipped.
 				if (saveTunningConfigDatas.Count == 0)
 				{
 					return;
 				}
 				this.m_overclockBasicMgr.SetVoltageConfig(ref saveTunningConfigDatas);
-				list.Clear();
+				voltageConfigs.Clear();
 				controlConfigDataCollection.Clear();
 				saveTunningConfigDatas.Clear();
 			}
@@ -1506,16 +1506,16 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
 
             try
             {
-                List<TuningConfigData> list = new List<TuningConfigData>();
+                List<TuningConfigData> voltageConfigs = new List<TuningConfigData>();
 
-                m_overclockBasicMgr.GetVoltageConfig(ref list);
+                m_overclockBasicMgr.GetVoltageConfig(ref voltageConfigs);
 
-                if (list.Count == 0)
+                if (voltageConfigs.Count == 0)
                 {
                     return;
                 }
 
-                foreach (TuningConfigData data in list)
+                foreach (TuningConfigData data in voltageConfigs)
                 {
                     if (data.ApplicationId == 6)
                     {
@@ -1578,16 +1578,16 @@ namespace Norrano.VeldeNo.Overclock.QuickBoost.Amd
 
             try
             {
-                List<TuningConfigData> list = new List<TuningConfigData>();
+                List<TuningConfigData> voltageConfigs = new List<TuningConfigData>();
 
-                m_overclockBasicMgr.GetVoltageConfig(ref list);
+                m_overclockBasicMgr.GetVoltageConfig(ref voltageConfigs);
 
-                if (list.Count == 0)
+                if (voltageConfigs.Count == 0)
                 {
                     return;
                 }
 
-                foreach (TuningConfigData data in list)
+                foreach (TuningConfigData data in voltageConfigs)
                 {
 
                     if (data.ApplicationId == 11)
