@@ -160,8 +160,8 @@ namespace Norrano.VeldeNo.XML
 
         public void SetProfileIndexForSmartFan(int newProfileIndex, string newProfileFileName) {
 
-            // Despite its name, this flag is true when a "SmartFan" entry was found and updated.
-            bool notFound = false;
+            // True once a "SmartFan" entry is found and updated.
+            bool found = false;
 
             List<XmlProfileIndex> list = new List<XmlProfileIndex>();
 
@@ -180,7 +180,7 @@ namespace Norrano.VeldeNo.XML
                     if (prototype.Title == STR_FAN_TITLE) {
                         prototype.ProfileIndex = newProfileIndex;
                         prototype.ProfileFileName = newProfileFileName;
-                        notFound = true;
+                        found = true;
                     }
                     
                     list.Add(prototype);
@@ -188,7 +188,7 @@ namespace Norrano.VeldeNo.XML
 
                 // Appends the "SmartFan" entry the first time it is set, because a new file holds
                 // only the "Overclock" entry.
-                if (notFound == false) {
+                if (found == false) {
                     XmlProfileIndex prototype = new XmlProfileIndex();
                     prototype.ProfileIndex = newProfileIndex;
                     prototype.ProfileFileName = newProfileFileName;
