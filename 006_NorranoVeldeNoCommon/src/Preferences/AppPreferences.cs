@@ -194,8 +194,7 @@ namespace Norrano.VeldeNo.Common.Preferences
         /// </param>
         public void EnableApplyButtonWithPreferences(bool bEnableFlag)
         {
-            // Despite its name, the helper writes 1 when the flag is true.
-            UpdateDoNotShowApplyButtonWithPreferences(bEnableFlag);
+            UpdateApplyButtonWithPreferences(bEnableFlag);
         }
 
         /// <summary>
@@ -292,12 +291,12 @@ namespace Norrano.VeldeNo.Common.Preferences
         }
 
         /// <summary>
-        /// Updates the options for no show apply button with preferences.
+        /// Updates the option for the apply button with preferences.
         /// </summary>
         /// <param name='bEnableFlag'>
         /// Indicate the enable/disable flag.
         /// </param>
-        private void UpdateDoNotShowApplyButtonWithPreferences(bool bEnableFlag)
+        private void UpdateApplyButtonWithPreferences(bool bEnableFlag)
         {
             // Properties
             uint flag = DISABLE_FLAG;
