@@ -38,13 +38,13 @@ namespace Norrano.VeldeNo.Common
             {
                 return;
             }
-            foreach (TuningConfigData current in pSrcDatas)
+            foreach (TuningConfigData srcData in pSrcDatas)
             {
                 ControlConfigData controlConfigData = new ControlConfigData();
-                TuningConfigData tuningConfigData = current;
+                TuningConfigData tuningConfigData = srcData;
                 // Settings with a special string take their options from that string; all others
                 // are built from their numeric ranges.
-                if (current.SpecialString != null && current.SpecialString.Length > 0)
+                if (srcData.SpecialString != null && srcData.SpecialString.Length > 0)
                 {
                     this.TranslateSpecialString2ConfigData(ref tuningConfigData, ref controlConfigData);
                 }
@@ -77,15 +77,15 @@ namespace Norrano.VeldeNo.Common
             {
                 return;
             }
-            foreach (TuningConfigData current in pSrcDatas)
+            foreach (TuningConfigData srcData in pSrcDatas)
             {
                 // The compare includes the target ID itself, even though the name says greater
                 // than.
-                if (current.ApplicationId >= targetApplicationId)
+                if (srcData.ApplicationId >= targetApplicationId)
                 {
                     ControlConfigData controlConfigData = new ControlConfigData();
-                    TuningConfigData tuningConfigData = current;
-                    if (current.SpecialString != null && current.SpecialString.Length > 0)
+                    TuningConfigData tuningConfigData = srcData;
+                    if (srcData.SpecialString != null && srcData.SpecialString.Length > 0)
                     {
                         this.TranslateSpecialString2ConfigData(ref tuningConfigData, ref controlConfigData);
                     }
@@ -181,11 +181,11 @@ namespace Norrano.VeldeNo.Common
             {
                 return;
             }
-            foreach (TuningConfigData current in pSrcDatas)
+            foreach (TuningConfigData srcData in pSrcDatas)
             {
                 if (!bIgnoreIsEditable)
                 {
-                    if (!current.IsEditable)
+                    if (!srcData.IsEditable)
                     {
                         continue;
                     }
@@ -194,8 +194,8 @@ namespace Norrano.VeldeNo.Common
                 {
                     // Core and voltage settings are saved even when unchanged; all others only
                     // when the active value differs from the current one.
-                    if (current.Type != TuningConfigDataType.OC_Cores && current.Type != TuningConfigDataType.OC_Voltage
-                        && current.ActiveValue == current.CurrentValue)
+                    if (srcData.Type != TuningConfigDataType.OC_Cores && srcData.Type != TuningConfigDataType.OC_Voltage
+                        && srcData.ActiveValue == srcData.CurrentValue)
                     {
                         continue;
                     }
@@ -203,21 +203,21 @@ namespace Norrano.VeldeNo.Common
                 // 如果 CurrentValue 或 ActiveValue < 第一項物件的 BaseValue、
                 // 或是
                 // CurrentValue 或 ActiveValue > 最後一項物件的 MaximumValue 就把資料給剔除。
-                if (current.ValueRanges.Count > 0)
+                if (srcData.ValueRanges.Count > 0)
                 {
-                    valueIndex = current.ValueRanges.Count - 1;
-                    if (current.CurrentValue < current.ValueRanges[0].BaseValue || current.CurrentValue > current.ValueRanges[valueIndex].MaximumValue
-                        || current.ActiveValue < current.ValueRanges[0].BaseValue || current.ActiveValue > current.ValueRanges[valueIndex].MaximumValue)
+                    valueIndex = srcData.ValueRanges.Count - 1;
+                    if (srcData.CurrentValue < srcData.ValueRanges[0].BaseValue || srcData.CurrentValue > srcData.ValueRanges[valueIndex].MaximumValue
+                        || srcData.ActiveValue < srcData.ValueRanges[0].BaseValue || srcData.ActiveValue > srcData.ValueRanges[valueIndex].MaximumValue)
                     {
                         continue;
                     }
                 }
                 pDestDatas.Add(new SaveTunningConfigData
                 {
-                    ApplicationId = current.ApplicationId,
-                    Type = current.Type,
-                    CurrentValue = current.CurrentValue,
-                    IsEditable = current.IsEditable
+                    ApplicationId = srcData.ApplicationId,
+                    Type = srcData.Type,
+                    CurrentValue = srcData.CurrentValue,
+                    IsEditable = srcData.IsEditable
                 });
             }
         }
@@ -243,17 +243,17 @@ namespace Norrano.VeldeNo.Common
             {
                 return;
             }
-            foreach (OverclockProfileData current in pSrcDatas)
+            foreach (OverclockProfileData srcData in pSrcDatas)
             {
                 // When bIgnoreIsEditable is set, read-only entries are also saved.
-                if (bIgnoreIsEditable || current.IsEditable)
+                if (bIgnoreIsEditable || srcData.IsEditable)
                 {
                     pDestDatas.Add(new SaveTunningConfigData
                     {
-                        ApplicationId = current.ApplicationId,
-                        Type = current.Type,
-                        CurrentValue = current.CurrentValue,
-                        IsEditable = current.IsEditable
+                        ApplicationId = srcData.ApplicationId,
+                        Type = srcData.Type,
+                        CurrentValue = srcData.CurrentValue,
+                        IsEditable = srcData.IsEditable
                     });
                 }
             }
@@ -276,13 +276,13 @@ namespace Norrano.VeldeNo.Common
             {
                 return;
             }
-            foreach (TuningConfigData current in pSrcDatas)
+            foreach (TuningConfigData srcData in pSrcDatas)
             {
                 pDestDatas.Add(new OverclockProfileData
                 {
-                    ApplicationId = current.ApplicationId,
-                    CurrentValue = current.CurrentValue,
-                    Type = current.Type
+                    ApplicationId = srcData.ApplicationId,
+                    CurrentValue = srcData.CurrentValue,
+                    Type = srcData.Type
                 });
             }
         }
@@ -304,14 +304,14 @@ namespace Norrano.VeldeNo.Common
             {
                 return;
             }
-            foreach (SaveTunningConfigData current in pSrcDatas)
+            foreach (SaveTunningConfigData srcData in pSrcDatas)
             {
                 pDestDatas.Add(new OverclockProfileData
                 {
-                    ApplicationId = current.ApplicationId,
-                    CurrentValue = current.CurrentValue,
-                    Type = current.Type,
-                    IsEditable = current.IsEditable
+                    ApplicationId = srcData.ApplicationId,
+                    CurrentValue = srcData.CurrentValue,
+                    Type = srcData.Type,
+                    IsEditable = srcData.IsEditable
                 });
             }
         }
@@ -341,19 +341,19 @@ namespace Norrano.VeldeNo.Common
             {
                 return;
             }
-            foreach (OverclockProfileData current in pSrcDatas)
+            foreach (OverclockProfileData srcData in pSrcDatas)
             {
                 foreach (TuningConfigData configData in pDestDatas)
                 {
-                    if (current.ApplicationId == configData.ApplicationId)
+                    if (srcData.ApplicationId == configData.ApplicationId)
                     {
                         if (bUpdateCurrentValue)
                         {
-                            configData.CurrentValue = current.CurrentValue;
+                            configData.CurrentValue = srcData.CurrentValue;
                         }
                         else
                         {
-                            configData.ActiveValue = current.CurrentValue;
+                            configData.ActiveValue = srcData.CurrentValue;
                         }
                         break;
                     }
@@ -381,25 +381,25 @@ namespace Norrano.VeldeNo.Common
             {
                 return;
             }
-            foreach (OverclockProfileData current in pSrcDatas)
+            foreach (OverclockProfileData srcData in pSrcDatas)
             {
                 foreach (TuningConfigData configData in pDestDatas)
                 {
-                    if (current.ApplicationId == configData.ApplicationId)
+                    if (srcData.ApplicationId == configData.ApplicationId)
                     {
                         if (bUpdateCurrentValue)
                         {
-                            configData.CurrentValue = current.CurrentValue;
+                            configData.CurrentValue = srcData.CurrentValue;
                         }
                         else
                         {
-                            configData.ActiveValue = current.CurrentValue;
+                            configData.ActiveValue = srcData.CurrentValue;
                         }
                         if (!bUpdateIsEditable)
                         {
                             break;
                         }
-                        configData.IsEditable = current.IsEditable;
+                        configData.IsEditable = srcData.IsEditable;
                         break;
                     }
                 }
@@ -437,17 +437,17 @@ namespace Norrano.VeldeNo.Common
             {
                 multiple = 1f;
             }
-            foreach (TuningValueRange current in sourceConfigData.ValueRanges)
+            foreach (TuningValueRange valueRange in sourceConfigData.ValueRanges)
             {
-                if (current.BaseValue != current.MaximumValue || current.BaseValue != 0u)
+                if (valueRange.BaseValue != valueRange.MaximumValue || valueRange.BaseValue != 0u)
                 {
-                    precision = (current.Precision == 0u) ? 1u : current.Precision;
-                    if (current.Increment == 0u || current.BaseValue == current.MaximumValue)
+                    precision = (valueRange.Precision == 0u) ? 1u : valueRange.Precision;
+                    if (valueRange.Increment == 0u || valueRange.BaseValue == valueRange.MaximumValue)
                     {
                         optionValue = 0f;
-                        if (current.BaseValue > 0u)
+                        if (valueRange.BaseValue > 0u)
                         {
-                            optionValue = EasyUnsignedValueConvert.ToSingle(current.BaseValue) / precision;
+                            optionValue = EasyUnsignedValueConvert.ToSingle(valueRange.BaseValue) / precision;
                             optionValue *= multiple;
                         }
                         if (sourceConfigData.Unit != null && sourceConfigData.Unit.Length > 0)
@@ -462,9 +462,9 @@ namespace Norrano.VeldeNo.Common
                     }
                     else
                     {
-                        float baseValue = EasyUnsignedValueConvert.ToSingle(current.BaseValue);
-                        maximumValue = EasyUnsignedValueConvert.ToSingle(current.MaximumValue);
-                        for (float rawValue = baseValue; rawValue <= maximumValue; rawValue += current.Increment)
+                        float baseValue = EasyUnsignedValueConvert.ToSingle(valueRange.BaseValue);
+                        maximumValue = EasyUnsignedValueConvert.ToSingle(valueRange.MaximumValue);
+                        for (float rawValue = baseValue; rawValue <= maximumValue; rawValue += valueRange.Increment)
                         {
                             optionValue = 0f;
                             if (rawValue != 0f)
@@ -537,16 +537,16 @@ namespace Norrano.VeldeNo.Common
             // The options are rebuilt from scratch, and only their positions are copied onto the
             // on-screen entries; their option lists are left as they were.
             this.ToControlConfigData(ref pTunningConfigDatas, ref controlConfigDataCollection);
-            foreach (ControlConfigData current in pControlConfigDatas)
+            foreach (ControlConfigData controlData in pControlConfigDatas)
             {
-                controlIndex = FindData.IndexOf(current.ApplicationId, ref controlConfigDataCollection);
+                controlIndex = FindData.IndexOf(controlData.ApplicationId, ref controlConfigDataCollection);
                 if (controlIndex != VAL_DATANOTFOUND)
                 {
                     ControlConfigData controlConfigData = controlConfigDataCollection[controlIndex];
-                    if (current.CurrentIndex != controlConfigData.CurrentIndex || current.ActiveIndex != controlConfigData.ActiveIndex)
+                    if (controlData.CurrentIndex != controlConfigData.CurrentIndex || controlData.ActiveIndex != controlConfigData.ActiveIndex)
                     {
-                        current.CurrentIndex = controlConfigData.CurrentIndex;
-                        current.ActiveIndex = controlConfigData.ActiveIndex;
+                        controlData.CurrentIndex = controlConfigData.CurrentIndex;
+                        controlData.ActiveIndex = controlConfigData.ActiveIndex;
                     }
                 }
             }
@@ -557,16 +557,16 @@ namespace Norrano.VeldeNo.Common
         /// </summary>
         public void SwapIndex4ControlConfigData(ref ControlConfigDataCollection pSrcDatas, ref ControlConfigDataCollection pDestDatas, bool bSwapIndex)
         {
-            foreach (ControlConfigData current in pSrcDatas)
+            foreach (ControlConfigData srcData in pSrcDatas)
             {
                 foreach (ControlConfigData destData in pDestDatas)
                 {
-                    if (destData.ApplicationId == current.ApplicationId)
+                    if (destData.ApplicationId == srcData.ApplicationId)
                     {
-                        destData.CurrentIndex = (bSwapIndex ? current.ActiveIndex : current.CurrentIndex);
+                        destData.CurrentIndex = (bSwapIndex ? srcData.ActiveIndex : srcData.CurrentIndex);
                         // Reads from the source entry, so the swap still works after the
                         // destination's current position was set on the line above.
-                        destData.ActiveIndex = (bSwapIndex ? current.CurrentIndex : current.ActiveIndex);
+                        destData.ActiveIndex = (bSwapIndex ? srcData.CurrentIndex : srcData.ActiveIndex);
                         break;
                     }
                 }
@@ -577,11 +577,11 @@ namespace Norrano.VeldeNo.Common
         /// </summary>
         public void ToDefaultIndex(ref ControlConfigDataCollection pControlConfigDatas)
         {
-            foreach (ControlConfigData current in pControlConfigDatas)
+            foreach (ControlConfigData controlData in pControlConfigDatas)
             {
-                if (current.CurrentIndex != current.DefaultIndex)
+                if (controlData.CurrentIndex != controlData.DefaultIndex)
                 {
-                    current.CurrentIndex = current.DefaultIndex;
+                    controlData.CurrentIndex = controlData.DefaultIndex;
                 }
             }
         }
@@ -625,14 +625,14 @@ namespace Norrano.VeldeNo.Common
             // Ranges are copied as new objects, so later changes to one setting's ranges do not
             // touch the other.
             destinationData.ValueRanges.Clear();
-            foreach (TuningValueRange current in sourceData.ValueRanges)
+            foreach (TuningValueRange valueRange in sourceData.ValueRanges)
             {
                 TuningValueRange item = new TuningValueRange
                 {
-                    BaseValue = current.BaseValue,
-                    Increment = current.Increment,
-                    MaximumValue = current.MaximumValue,
-                    Precision = current.Precision
+                    BaseValue = valueRange.BaseValue,
+                    Increment = valueRange.Increment,
+                    MaximumValue = valueRange.MaximumValue,
+                    Precision = valueRange.Precision
                 };
                 destinationData.ValueRanges.Add(item);
             }
@@ -771,14 +771,14 @@ namespace Norrano.VeldeNo.Common
                 pSrcData.ActiveValue = pSrcData.ActiveValue / pSrcData.ValueRanges[0].Increment * pSrcData.ValueRanges[0].Increment;
                 pSrcData.DefaultValue = pSrcData.DefaultValue / pSrcData.ValueRanges[0].Increment * pSrcData.ValueRanges[0].Increment;
             }
-            foreach (TuningValueRange current in pSrcData.ValueRanges)
+            foreach (TuningValueRange valueRange in pSrcData.ValueRanges)
             {
                 // A range with both base and maximum equal to zero is skipped and adds no options.
-                if (current.BaseValue != current.MaximumValue || current.BaseValue != 0u)
+                if (valueRange.BaseValue != valueRange.MaximumValue || valueRange.BaseValue != 0u)
                 {
                     // A precision of zero is treated as 1 to avoid dividing by zero; a precision
                     // of 10 turns a raw 1234 into 123.4.
-                    precision = (current.Precision == 0u) ? 1u : current.Precision;
+                    precision = (valueRange.Precision == 0u) ? 1u : valueRange.Precision;
                     // The flags make current, active and default convert only once, using the
                     // precision of the first range that is not skipped.
                     if (!isCurrentValueConverted)
@@ -808,9 +808,9 @@ namespace Norrano.VeldeNo.Common
                         {
                             // A default below the range base is clamped up to the base, so the
                             // default always points at an existing option.
-                            if (pSrcData.DefaultValue < current.BaseValue)
+                            if (pSrcData.DefaultValue < valueRange.BaseValue)
                             {
-                                rawValue = EasyUnsignedValueConvert.ToSingle(current.BaseValue);
+                                rawValue = EasyUnsignedValueConvert.ToSingle(valueRange.BaseValue);
                             }
                             else
                             {
@@ -821,12 +821,12 @@ namespace Norrano.VeldeNo.Common
                         isDefaultValueConverted = true;
                     }
                     // A range with no step, or a single value, adds exactly one option.
-                    if (current.Increment == 0u || current.BaseValue == current.MaximumValue)
+                    if (valueRange.Increment == 0u || valueRange.BaseValue == valueRange.MaximumValue)
                     {
                         optionValue = 0f;
-                        if (current.BaseValue > 0u)
+                        if (valueRange.BaseValue > 0u)
                         {
-                            rawValue = EasyUnsignedValueConvert.ToSingle(current.BaseValue);
+                            rawValue = EasyUnsignedValueConvert.ToSingle(valueRange.BaseValue);
                             optionValue = rawValue / precision;
                         }
                         if (pSrcData.Unit != null && pSrcData.Unit.Length > 0)
@@ -841,11 +841,11 @@ namespace Norrano.VeldeNo.Common
                     }
                     else
                     {
-                        rawValue = EasyUnsignedValueConvert.ToSingle(current.BaseValue);
-                        maximumValue = EasyUnsignedValueConvert.ToSingle(current.MaximumValue);
+                        rawValue = EasyUnsignedValueConvert.ToSingle(valueRange.BaseValue);
+                        maximumValue = EasyUnsignedValueConvert.ToSingle(valueRange.MaximumValue);
                         // Float steps can lose precision on large values, so the last option may
                         // be missed or produced with rounding.
-                        for (float stepValue = rawValue; stepValue <= maximumValue; stepValue += current.Increment)
+                        for (float stepValue = rawValue; stepValue <= maximumValue; stepValue += valueRange.Increment)
                         {
                             optionValue = 0f;
                             if (stepValue != 0f)
@@ -966,11 +966,11 @@ namespace Norrano.VeldeNo.Common
             isCurrentValueConverted = false;
             isDefaultValueConverted = false;
             isActiveValueConverted = false;
-            foreach (TuningValueRange current in pSrcData.ValueRanges)
+            foreach (TuningValueRange valueRange in pSrcData.ValueRanges)
             {
-                if (current.BaseValue != current.MaximumValue || current.BaseValue != 0u)
+                if (valueRange.BaseValue != valueRange.MaximumValue || valueRange.BaseValue != 0u)
                 {
-                    precision = (current.Precision == 0u) ? 1u : current.Precision;
+                    precision = (valueRange.Precision == 0u) ? 1u : valueRange.Precision;
                     if (!isCurrentValueConverted)
                     {
                         // The subtraction is unsigned, so a value below the base wraps to a large
@@ -1012,9 +1012,9 @@ namespace Norrano.VeldeNo.Common
                         defaultValue = offset / precision;
                         isDefaultValueConverted = true;
                     }
-                    if (current.Increment == 0u || current.BaseValue == current.MaximumValue)
+                    if (valueRange.Increment == 0u || valueRange.BaseValue == valueRange.MaximumValue)
                     {
-                        offset = current.BaseValue - baseValue;
+                        offset = valueRange.BaseValue - baseValue;
                         optionValue = offset / precision;
                         if (pSrcData.Unit != null && pSrcData.Unit.Length > 0)
                         {
@@ -1028,11 +1028,11 @@ namespace Norrano.VeldeNo.Common
                     }
                     else if (baseValue != 2147483647u)
                     {
-                        uint baseOffset = current.BaseValue - baseValue;
+                        uint baseOffset = valueRange.BaseValue - baseValue;
                         // Offsets are cast to int so that a range starting below the base counts
                         // up from a negative number, for example from -50 to +50.
-                        int maximumOffset = (int)(current.MaximumValue - baseValue);
-                        for (int i = (int)baseOffset; i <= maximumOffset; i += (int)current.Increment)
+                        int maximumOffset = (int)(valueRange.MaximumValue - baseValue);
+                        for (int i = (int)baseOffset; i <= maximumOffset; i += (int)valueRange.Increment)
                         {
                             optionValue = 0f;
                             if (i != 0)
@@ -1052,9 +1052,9 @@ namespace Norrano.VeldeNo.Common
                     }
                     else
                     {
-                        uint baseOffset = current.BaseValue - baseValue;
-                        int maximumOffset = (int)(current.MaximumValue - baseValue);
-                        for (int i = (int)baseOffset; i <= maximumOffset; i += (int)current.Increment)
+                        uint baseOffset = valueRange.BaseValue - baseValue;
+                        int maximumOffset = (int)(valueRange.MaximumValue - baseValue);
+                        for (int i = (int)baseOffset; i <= maximumOffset; i += (int)valueRange.Increment)
                         {
                             optionValue = 0f;
                             if (i != 0)
@@ -1155,11 +1155,11 @@ namespace Norrano.VeldeNo.Common
             isCurrentValueConverted = false;
             isDefaultValueConverted = false;
             isActiveValueConverted = false;
-            foreach (TuningValueRange current in pSrcData.ValueRanges)
+            foreach (TuningValueRange valueRange in pSrcData.ValueRanges)
             {
-                if (current.BaseValue != current.MaximumValue || current.BaseValue != 0u)
+                if (valueRange.BaseValue != valueRange.MaximumValue || valueRange.BaseValue != 0u)
                 {
-                    precision = (current.Precision == 0u) ? 1u : current.Precision;
+                    precision = (valueRange.Precision == 0u) ? 1u : valueRange.Precision;
                     if (!isCurrentValueConverted)
                     {
                         currentValue = 0f;
@@ -1189,9 +1189,9 @@ namespace Norrano.VeldeNo.Common
                         {
                             if (pSrcData.DefaultValue > 0u)
                             {
-                                if (pSrcData.DefaultValue < current.BaseValue)
+                                if (pSrcData.DefaultValue < valueRange.BaseValue)
                                 {
-                                    rawValue = EasyUnsignedValueConvert.ToSingle(current.BaseValue);
+                                    rawValue = EasyUnsignedValueConvert.ToSingle(valueRange.BaseValue);
                                 }
                                 else
                                 {
@@ -1202,12 +1202,12 @@ namespace Norrano.VeldeNo.Common
                         }
                         isDefaultValueConverted = true;
                     }
-                    if (current.Increment == 0u || current.BaseValue == current.MaximumValue)
+                    if (valueRange.Increment == 0u || valueRange.BaseValue == valueRange.MaximumValue)
                     {
                         optionValue = 0f;
-                        if (current.BaseValue > 0u)
+                        if (valueRange.BaseValue > 0u)
                         {
-                            rawValue = EasyUnsignedValueConvert.ToSingle(current.BaseValue);
+                            rawValue = EasyUnsignedValueConvert.ToSingle(valueRange.BaseValue);
                             optionValue = rawValue / precision;
                         }
                         if (pSrcData.Unit != null && pSrcData.Unit.Length > 0)
@@ -1222,11 +1222,11 @@ namespace Norrano.VeldeNo.Common
                     }
                     else
                     {
-                        rawValue = EasyUnsignedValueConvert.ToSingle(current.BaseValue);
-                        maximumValue = EasyUnsignedValueConvert.ToSingle(current.MaximumValue);
+                        rawValue = EasyUnsignedValueConvert.ToSingle(valueRange.BaseValue);
+                        maximumValue = EasyUnsignedValueConvert.ToSingle(valueRange.MaximumValue);
                         // Unlike the general case this uses less-than, so the maximum itself is
                         // never listed as an option.
-                        for (float stepValue = rawValue; stepValue < maximumValue; stepValue += current.Increment)
+                        for (float stepValue = rawValue; stepValue < maximumValue; stepValue += valueRange.Increment)
                         {
                             optionValue = 0f;
                             if (stepValue != 0f)
@@ -1323,11 +1323,11 @@ namespace Norrano.VeldeNo.Common
             isCurrentValueConverted = false;
             isDefaultValueConverted = false;
             isActiveValueConverted = false;
-            foreach (TuningValueRange current in pSrcData.ValueRanges)
+            foreach (TuningValueRange valueRange in pSrcData.ValueRanges)
             {
-                if (current.BaseValue != current.MaximumValue || current.BaseValue != 0u)
+                if (valueRange.BaseValue != valueRange.MaximumValue || valueRange.BaseValue != 0u)
                 {
-                    precision = (current.Precision == 0u) ? 1u : current.Precision;
+                    precision = (valueRange.Precision == 0u) ? 1u : valueRange.Precision;
                     if (!isCurrentValueConverted)
                     {
                         currentValue = 0f;
@@ -1355,9 +1355,9 @@ namespace Norrano.VeldeNo.Common
                         defaultValue = 0f;
                         if (pSrcData.DefaultValue > 0u)
                         {
-                            if (pSrcData.DefaultValue < current.BaseValue)
+                            if (pSrcData.DefaultValue < valueRange.BaseValue)
                             {
-                                rawValue = current.BaseValue;
+                                rawValue = valueRange.BaseValue;
                             }
                             else
                             {
@@ -1367,21 +1367,21 @@ namespace Norrano.VeldeNo.Common
                         }
                         isDefaultValueConverted = true;
                     }
-                    if (current.Increment == 0u || current.BaseValue == current.MaximumValue)
+                    if (valueRange.Increment == 0u || valueRange.BaseValue == valueRange.MaximumValue)
                     {
                         optionValue = 0f;
-                        if (current.BaseValue > 0u)
+                        if (valueRange.BaseValue > 0u)
                         {
-                            rawValue = current.BaseValue;
+                            rawValue = valueRange.BaseValue;
                             optionValue = rawValue / precision;
                         }
                         optionValues.Add(optionValue);
                     }
-                    else if (current.MaximumValue != 0u)
+                    else if (valueRange.MaximumValue != 0u)
                     {
                         // The loop variable is unsigned; if MaximumValue plus Increment wraps past
                         // uint.MaxValue the loop never ends.
-                        for (uint stepValue = current.BaseValue; stepValue <= current.MaximumValue; stepValue += current.Increment)
+                        for (uint stepValue = valueRange.BaseValue; stepValue <= valueRange.MaximumValue; stepValue += valueRange.Increment)
                         {
                             // Values ending in 2 or 9 are moved up by one, so 32 becomes 33 and 39
                             // becomes 40; the Contains check below drops the duplicates this
@@ -1583,11 +1583,11 @@ namespace Norrano.VeldeNo.Common
             pCurrentValue = 0u;
             // Walks the options in the same order they were built, counting positions until the
             // chosen index is reached.
-            foreach (TuningValueRange current in dataSource.ValueRanges)
+            foreach (TuningValueRange valueRange in dataSource.ValueRanges)
             {
                 // A single-value range counts as one position, as it did when the options were
                 // built.
-                if (current.Increment == 0u || current.BaseValue == current.MaximumValue)
+                if (valueRange.Increment == 0u || valueRange.BaseValue == valueRange.MaximumValue)
                 {
                     // When no position matches the value stays 0.
                     if (position != currentValueIndex)
@@ -1596,16 +1596,16 @@ namespace Norrano.VeldeNo.Common
                     }
                     else
                     {
-                        pCurrentValue = current.BaseValue;
+                        pCurrentValue = valueRange.BaseValue;
                         isFound = true;
                     }
                 }
                 else
                 {
-                    rawBaseValue = current.BaseValue;
+                    rawBaseValue = valueRange.BaseValue;
                     baseValue = EasyUnsignedValueConvert.ToInt32(rawBaseValue);
-                    maximumValue = EasyUnsignedValueConvert.ToInt32(current.MaximumValue);
-                    int increment = EasyUnsignedValueConvert.ToInt32(current.Increment);
+                    maximumValue = EasyUnsignedValueConvert.ToInt32(valueRange.MaximumValue);
+                    int increment = EasyUnsignedValueConvert.ToInt32(valueRange.Increment);
                     // Matches the base-to-maximum loop used to build the options, so position N
                     // gives the same raw value.
                     for (int value = baseValue; value <= maximumValue; value += increment)
@@ -1639,9 +1639,9 @@ namespace Norrano.VeldeNo.Common
             {
                 return;
             }
-            foreach (TuningValueRange current in dataSource.ValueRanges)
+            foreach (TuningValueRange valueRange in dataSource.ValueRanges)
             {
-                if (current.Increment == 0u || current.BaseValue == current.MaximumValue)
+                if (valueRange.Increment == 0u || valueRange.BaseValue == valueRange.MaximumValue)
                 {
                     if (position != currentValueIndex)
                     {
@@ -1649,7 +1649,7 @@ namespace Norrano.VeldeNo.Common
                     }
                     else
                     {
-                        pCurrentValue = current.BaseValue;
+                        pCurrentValue = valueRange.BaseValue;
                         isFound = true;
                     }
                 }
@@ -1658,9 +1658,9 @@ namespace Norrano.VeldeNo.Common
                     // Here the base stays 2147483647, so each stored value is rebuilt as its
                     // offset plus that constant; this is a different base from the default value
                     // used when the options were built.
-                    UInt32 baseOffset = current.BaseValue - baseValue;
-                    maximumOffset = (int)(current.MaximumValue - baseValue);
-                    for (int i = (int)baseOffset; i <= maximumOffset; i += (int)current.Increment)
+                    UInt32 baseOffset = valueRange.BaseValue - baseValue;
+                    maximumOffset = (int)(valueRange.MaximumValue - baseValue);
+                    for (int i = (int)baseOffset; i <= maximumOffset; i += (int)valueRange.Increment)
                     {
                         if (position != currentValueIndex)
                         {
@@ -1694,13 +1694,13 @@ namespace Norrano.VeldeNo.Common
 
             List<UInt32> values = new List<UInt32>();
 
-            foreach (TuningValueRange current in dataSource.ValueRanges)
+            foreach (TuningValueRange valueRange in dataSource.ValueRanges)
             {
-                if (current.MaximumValue != 0u)
+                if (valueRange.MaximumValue != 0u)
                 {
                     // A range with an increment of zero repeats the same value forever; the break
                     // below stops it after the first pass.
-                    for (UInt32 i = current.BaseValue; i <= current.MaximumValue; i = i + current.Increment)
+                    for (UInt32 i = valueRange.BaseValue; i <= valueRange.MaximumValue; i = i + valueRange.Increment)
                     {
                         if (bSpecialIndexBase33MHZ)
                         {
@@ -1721,7 +1721,7 @@ namespace Norrano.VeldeNo.Common
 
                         // A zero-increment range gives a single value, whether or not it was
                         // already listed.
-                        if (current.Increment == 0)
+                        if (valueRange.Increment == 0)
                         {
                             break;
                         }

@@ -43,9 +43,9 @@ namespace Norrano.VeldeNo.Common
 				IsSignSymbol = IsSignSymbol
 			};
 
-			foreach (var current in ValueRanges)
+			foreach (var valueRange in ValueRanges)
 			{
-				itemData.ValueRanges.Add((TuningValueRange)current.Clone());
+				itemData.ValueRanges.Add((TuningValueRange)valueRange.Clone());
 			}
 
 			itemData.SafeguardFlags = SafeguardFlags;
