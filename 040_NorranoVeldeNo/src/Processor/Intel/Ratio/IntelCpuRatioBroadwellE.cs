@@ -146,70 +146,70 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                         // RetrieveTurboRatioLimitMsr: 3..8 are cores 0..5, 28..29 are cores 6..7,
                         // and 39..52 are cores 8..21. The shift factor in each case is that core
                         // index.
-                        case 3:
+                        case APPID_CPU_1C:
                             Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1));
                             break;
-                        case 4:
+                        case APPID_CPU_2C:
                             Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << iIncrement));
                             break;
-                        case 5:
+                        case APPID_CPU_3C:
                             Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (2 * iIncrement)));
                             break;
-                        case 6:
+                        case APPID_CPU_4C:
                             Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (3 * iIncrement)));
                             break;
-                        case 7:
+                        case APPID_CPU_5C:
                             Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (4 * iIncrement)));
                             break;
-                        case 8:
+                        case APPID_CPU_6C:
                             Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (5 * iIncrement)));
                             break;
-                        case 28:
+                        case APPID_CPU_7C:
                             Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (6 * iIncrement)));
                             break;
-                        case 29:
+                        case APPID_CPU_8C:
                             Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (7 * iIncrement)));
                             break;
-                        case 39:
+                        case APPID_CPU_9C:
                             Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (8 * iIncrement)));
                             break;
-                        case 40:
+                        case APPID_CPU_10C:
                             Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (9 * iIncrement)));
                             break;
-                        case 41:
+                        case APPID_CPU_11C:
                             Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (10 * iIncrement)));
                             break;
-                        case 42:
+                        case APPID_CPU_12C:
                             Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (11 * iIncrement)));
                             break;
-                        case 43:
+                        case APPID_CPU_13C:
                             Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (12 * iIncrement)));
                             break;
-                        case 44:
+                        case APPID_CPU_14C:
                             Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (13 * iIncrement)));
                             break;
-                        case 45:
+                        case APPID_CPU_15C:
                             Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (14 * iIncrement)));
                             break;
-                        case 46:
+                        case APPID_CPU_16C:
                             Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (15 * iIncrement)));
                             break;
-                        case 47:
+                        case APPID_CPU_17C:
                             Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (16 * iIncrement)));
                             break;
-                        case 48:
+                        case APPID_CPU_18C:
                             Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (17 * iIncrement)));
                             break;
-                        case 49:
+                        case APPID_CPU_19C:
                             Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (18 * iIncrement)));
                             break;
-                        case 50:
+                        case APPID_CPU_20C:
                             Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (19 * iIncrement)));
                             break;
-                        case 51:
+                        case APPID_CPU_21C:
                             Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (20 * iIncrement)));
                             break;
-                        case 52:
+                        case APPID_CPU_22C:
                             Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1L << (21 * iIncrement)));
                             break;
                         // IDs 30..38 leave the affinity where the previous item put it, so their
@@ -262,70 +262,70 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     {
                         switch (dataItem.ApplicationId)
                         {
-                            case 3:
+                            case APPID_CPU_1C:
                                 Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)((1 + 1));
                                 break;
-                            case 4:
+                            case APPID_CPU_2C:
                                 Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (iIncrement + 1));
                                 break;
-                            case 5:
+                            case APPID_CPU_3C:
                                 Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (2 * iIncrement + 1));
                                 break;
-                            case 6:
+                            case APPID_CPU_4C:
                                 Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (3 * iIncrement + 1));
                                 break;
-                            case 7:
+                            case APPID_CPU_5C:
                                 Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (4 * iIncrement + 1));
                                 break;
-                            case 8:
+                            case APPID_CPU_6C:
                                 Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (5 * iIncrement + 1));
                                 break;
-                            case 28:
+                            case APPID_CPU_7C:
                                 Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (6 * iIncrement + 1));
                                 break;
-                            case 29:
+                            case APPID_CPU_8C:
                                 Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (7 * iIncrement + 1));
                                 break;
-                            case 39:
+                            case APPID_CPU_9C:
                                 Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (8 * iIncrement + 1));
                                 break;
-                            case 40:
+                            case APPID_CPU_10C:
                                 Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (9 * iIncrement + 1));
                                 break;
-                            case 41:
+                            case APPID_CPU_11C:
                                 Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (10 * iIncrement + 1));
                                 break;
-                            case 42:
+                            case APPID_CPU_12C:
                                 Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (11 * iIncrement + 1));
                                 break;
-                            case 43:
+                            case APPID_CPU_13C:
                                 Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (12 * iIncrement + 1));
                                 break;
-                            case 44:
+                            case APPID_CPU_14C:
                                 Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (13 * iIncrement + 1));
                                 break;
-                            case 45:
+                            case APPID_CPU_15C:
                                 Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (14 * iIncrement + 1));
                                 break;
-                            case 46:
+                            case APPID_CPU_16C:
                                 Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (15 * iIncrement + 1));
                                 break;
-                            case 47:
+                            case APPID_CPU_17C:
                                 Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (16 * iIncrement + 1));
                                 break;
-                            case 48:
+                            case APPID_CPU_18C:
                                 Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (17 * iIncrement + 1));
                                 break;
-                            case 49:
+                            case APPID_CPU_19C:
                                 Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (18 * iIncrement + 1));
                                 break;
-                            case 50:
+                            case APPID_CPU_20C:
                                 Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (19 * iIncrement + 1));
                                 break;
-                            case 51:
+                            case APPID_CPU_21C:
                                 Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (20 * iIncrement + 1));
                                 break;
-                            case 52:
+                            case APPID_CPU_22C:
                                 Process.GetCurrentProcess().ProcessorAffinity = (IntPtr)(1L << (21 * iIncrement + 1));
                                 break;
                             case 30:
