@@ -1368,11 +1368,11 @@ namespace Norrano.VeldeNo.Processor.Intel
                     }                 
                     else if( lstRangeDatas.Count >= 7 && lstRangeDatas.Count <= 8)
                     {
-                        tmpDefaultData.ApplicationId = 0x1C + (count - 7);
+                        tmpDefaultData.ApplicationId = APPID_CPU_7C + (count - 7);
                     }
                     else
                     {
-                        tmpDefaultData.ApplicationId = 0x27 + (count - 9);
+                        tmpDefaultData.ApplicationId = APPID_CPU_9C + (count - 9);
                     }
 
                     lstRangeDatas.Add(tmpDefaultData);

@@ -1450,11 +1450,11 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     }
                     else if (pSourceData.Count >= 7 && pSourceData.Count <= 8)
                     {
-                        sourceData.ApplicationId = 28 + (index - 7);
+                        sourceData.ApplicationId = APPID_CPU_7C + (index - 7);
                     }
                     else
                     {
-                        sourceData.ApplicationId = 39 + (index - 9);
+                        sourceData.ApplicationId = APPID_CPU_9C + (index - 9);
                     }
                     pSourceData.Add(sourceData);
                 }

@@ -1314,11 +1314,11 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     }
                     else if (pSourceData.Count >= 0x7 && pSourceData.Count <= 0x8)
                     {
-                        t.ApplicationId = (0x1C + (i - 0x7));
+                        t.ApplicationId = (APPID_CPU_7C + (i - 0x7));
                     }
                     else
                     {
-                        t.ApplicationId = (0x27 + (i - 0x9));
+                        t.ApplicationId = (APPID_CPU_9C + (i - 0x9));
                     }
 
                     pSourceData.Add(t);

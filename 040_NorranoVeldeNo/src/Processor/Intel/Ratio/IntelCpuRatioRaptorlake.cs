@@ -1389,11 +1389,11 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     }
                     else if (pSourceData.Count >= 7 && pSourceData.Count <= 8)
                     {
-                        o.ApplicationId = 28 + (i - 7);
+                        o.ApplicationId = APPID_CPU_7C + (i - 7);
                     }
                     else
                     {
-                        o.ApplicationId = 39 + (i - 9);
+                        o.ApplicationId = APPID_CPU_9C + (i - 9);
                     }
                     pSourceData.Add(o);
                 }

@@ -1209,11 +1209,11 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     }
                     else if (pSourceData.Count >= 7 && pSourceData.Count <= 8)
                     {
-                        extItem.ApplicationId = 0x1C + (i - 7);
+                        extItem.ApplicationId = APPID_CPU_7C + (i - 7);
                     }
                     else
                     {
-                        extItem.ApplicationId = 0x27 + (i - 9);
+                        extItem.ApplicationId = APPID_CPU_9C + (i - 9);
                     }
                     pSourceData.Add(extItem);
                 }
