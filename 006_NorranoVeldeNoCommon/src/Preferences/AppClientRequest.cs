@@ -97,7 +97,7 @@ namespace Norrano.VeldeNo.Common.Preferences
         {
             // Properties
             bool result = false;
-            uint act_flag = 0;
+            uint act_flag = VAL_DISABLE_FLAG;
             string value_name = REG_NAME_SHOW_SMART_BOOST_BUTTON;
 
             // Check parameters
@@ -147,7 +147,7 @@ namespace Norrano.VeldeNo.Common.Preferences
         {
             // Properties
             bool result = false;
-            uint act_flag = 0;
+            uint act_flag = VAL_DISABLE_FLAG;
             string value_name = REG_NAME_SHOW_SMART_BOOST_BUTTON;
 
             // Check parameters
