@@ -25,12 +25,12 @@ namespace Norrano.ComputerSystemHardware.Memory
             {
                 using (ManagementClass wmiMemoryArray = new ManagementClass("Win32_PhysicalMemoryArray"))
                 {
-                    foreach (ManagementObject array in wmiMemoryArray.GetInstances())
+                    foreach (ManagementObject memoryArray in wmiMemoryArray.GetInstances())
                     {
                         pInfo = new WmiPhysicalMemoryArrayInfo();
-                        if (array["MemoryDevices"] != null)
+                        if (memoryArray["MemoryDevices"] != null)
                         {
-                            pInfo.MemoryDevices = Convert.ToInt32(array["MemoryDevices"]);
+                            pInfo.MemoryDevices = Convert.ToInt32(memoryArray["MemoryDevices"]);
                         }
                         break;
                     }
