@@ -4,11 +4,11 @@ namespace Norrano.ComputerSystemHardware.Memory.PMIC
 
     /// <summary>
     /// The memory module temperature of a DDR5 system, read over the system management bus from
-    /// the SPD hub of the first populated slot (its thermal sensor registers MR49/MR50). Written
-    /// from its user, 049's MemoryThermistorMonitor (IsSupported, ReadTemperature), and the
-    /// interface beside it. The hub answers at the SPD address of its slot (0xA0 + 2 x slot) and
-    /// names itself in MR0/MR1 (0x51 0x18); a DDR4 EEPROM there reads otherwise, so IsSupported
-    /// is false on DDR4 boards and where no SMBus controller is found.
+    /// the SPD hub of the first populated slot (its thermal sensor registers MR49/MR50), for
+    /// 049's MemoryThermistorMonitor (IsSupported, ReadTemperature). The hub answers at the SPD
+    /// address of its slot (0xA0 + 2 x slot) and names itself in MR0/MR1 (0x51 0x18); a DDR4
+    /// EEPROM there reads otherwise, so IsSupported is false on DDR4 boards and where no SMBus
+    /// controller is found.
     /// </summary>
     public class DDRPmICWrapper : IDDRPmIC
     {
