@@ -143,9 +143,7 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods
         {
             XmlSerializer serializer = new XmlSerializer(typeof(SmiData));
 
-            Object obj = serializer.Deserialize(element.CreateReader());
-
-            return (SmiData)obj;
+            return (SmiData)serializer.Deserialize(element.CreateReader());
         }
     }
 }
