@@ -359,9 +359,9 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C {
             }
 
             //return ref obj
-            foreach(I2CPnPDeviceSummary obj in m_buffer) {
+            foreach(I2CPnPDeviceSummary summary in m_buffer) {
                 // Callers always get clones, never references into m_buffer.
-                I2CPnPDeviceSummary info = (I2CPnPDeviceSummary)obj.Clone();
+                I2CPnPDeviceSummary info = (I2CPnPDeviceSummary)summary.Clone();
                 destinationInfos.Add(info);
             }
         }
