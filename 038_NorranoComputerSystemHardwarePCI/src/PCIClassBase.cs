@@ -144,7 +144,7 @@ namespace Norrano.ComputerSystemHardware.PCI
                         // The probe reports the size in bytes. A hardware ID list longer than the
                         // 1024-byte buffer would not fit, so that device is left out of the result
                         // rather than cut short.
-                        if (nSizeOfMemoryReceiveData > 1024)
+                        if (nSizeOfMemoryReceiveData > BUFFER_SIZE)
                         {
                             // Increment the iterator
                             nCurrentDeviceIndex++;
@@ -301,7 +301,7 @@ namespace Norrano.ComputerSystemHardware.PCI
                                                         hDeviceInfoSet,
                                                         ref DeviceInfoData,
                                                         sbInstanceId,
-                                                        1024,
+                                                        BUFFER_SIZE,
                                                         out nSizeOfMemoryReceiveData))
                             {
                                 pCurrentDeviceProperty.InstanceID = sbInstanceId.ToString();

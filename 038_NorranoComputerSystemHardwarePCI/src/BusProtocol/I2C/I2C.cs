@@ -152,8 +152,8 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C {
                 return m_speed;
             }
             set {
-                // Speed occupies bits 1..2, the same bits as VAL_I2C_SPEED.
-                uint speedMask = 0x00000006;
+                // Speed occupies bits 1..2.
+                uint speedMask = VAL_I2C_SPEED;
                 uint raw = 0;
                 uint mask = 0;
 

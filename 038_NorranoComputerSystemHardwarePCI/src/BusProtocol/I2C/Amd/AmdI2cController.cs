@@ -458,7 +458,7 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C.Amd {
     protected I2CTransferStatus I2CBulkDataRead(UnsafeMemoryStream sourceMemoryStreamer, I2CBulkDataParameter sourceBulkDataParameter, ref List<byte> destinationBufArray) {
       I2CTransferStatus l_transferStatus = I2CTransferStatus.ArgumentError;
 
-      uint l_command_Memory_Address = 0x10;
+      uint l_command_Memory_Address = VAL_R_I2C_DATA_CMD;
       uint l_command = 0x0;
       byte l_newData = 0; ;
       bool l_status = false;
@@ -523,7 +523,7 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C.Amd {
     protected I2CTransferStatus I2CBulkDataReadPrev(UnsafeMemoryStream sourceMemoryStreamer, I2CBulkDataParameter sourceBulkDataParameter, ref List<byte> destinationBufArray) {
       I2CTransferStatus l_transferStatus = I2CTransferStatus.ArgumentError;
 
-      uint l_command_Memory_Address = 0x10;
+      uint l_command_Memory_Address = VAL_R_I2C_DATA_CMD;
       uint l_command = 0x0;
       byte l_newData = 0; ;
       bool l_status = false;
