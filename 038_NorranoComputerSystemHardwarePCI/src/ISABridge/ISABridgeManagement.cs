@@ -11,8 +11,8 @@ namespace Norrano.ComputerSystemHardware.PCI.ISABridge
     /// The LPC bridge of this platform, for the Super I/O share memory (LPC BIOS decode) switch:
     /// one shared instance that builds the ISABridgeBase the processor calls for, as 045's
     /// ITH2RamBase picks it (Skylake and Kaby Lake the Skylake bridge, Haswell and Broadwell the
-    /// plain Intel bridge, the 300-series parts the Z390 bridge, Ryzen the AMD bridge). Written
-    /// from its callers in 047 (Instance, IsSupported, EnableShareMemory, IsEnableShareMemory).
+    /// plain Intel bridge, the 300-series parts the Z390 bridge, Ryzen the AMD bridge). 047 uses
+    /// Instance, IsSupported, EnableShareMemory and IsEnableShareMemory.
     /// </summary>
     public class ISABridgeManagement
     {

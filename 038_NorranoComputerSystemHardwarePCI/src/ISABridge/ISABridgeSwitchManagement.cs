@@ -11,8 +11,8 @@ namespace Norrano.ComputerSystemHardware.PCI.ISABridge
     /// The LPC bridge decode switch for one Super I/O's memory-mapped window: picks the bridge by
     /// processor vendor (the Intel bridge at 0:31.0 is driven as eSPI when it reports that bus),
     /// turns the window's base address into the bridge's Normal and MMIO register settings (the
-    /// first Super I/O at 0x2E/0x2F, the second at 0x4E/0x4F) and switches between them. Written
-    /// from its callers in 047 (CreateInstance, IsSupported, Activate, State, GetCurrentState).
+    /// first Super I/O at 0x2E/0x2F, the second at 0x4E/0x4F) and switches between them. 047 uses
+    /// CreateInstance, IsSupported, Activate, State and GetCurrentState.
     /// </summary>
     public class ISABridgeSwitchManagement
     {
