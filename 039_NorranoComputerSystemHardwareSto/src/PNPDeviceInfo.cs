@@ -75,13 +75,13 @@ namespace Norrano.ComputerSystemHardware.Storage
             };
         }
 
-        private bool TrySetProperty(object obj, string property, object value)
+        private bool TrySetProperty(object target, string property, object value)
         {
-            PropertyInfo propertyInfo = obj.GetType().GetProperty(property, BindingFlags.Instance | BindingFlags.Public);
+            PropertyInfo propertyInfo = target.GetType().GetProperty(property, BindingFlags.Instance | BindingFlags.Public);
 
             if (propertyInfo != null && propertyInfo.CanWrite)
             {
-                propertyInfo.SetValue(obj, value, null);
+                propertyInfo.SetValue(target, value, null);
                 return true;
             }
 

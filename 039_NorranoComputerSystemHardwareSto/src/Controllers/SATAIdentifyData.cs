@@ -100,7 +100,7 @@ namespace Norrano.ComputerSystemHardware.Storage.Controllers
             // The base Clone is not called because it builds a CommonIdentifyData. Every base
             // field is therefore copied again here, and a new base field must be added in both
             // places.
-            SATAIdentifyData    obj         = new SATAIdentifyData
+            SATAIdentifyData    copy        = new SATAIdentifyData
             {
                 PhysicalAddress                             = this.PhysicalAddress                  ,                    
                 FirmwareRevision                            = this.FirmwareRevision                 , 
@@ -121,10 +121,10 @@ namespace Norrano.ComputerSystemHardware.Storage.Controllers
             // does not affect the other. The elements are copied by assignment.
             for(int indexOfCommandAndFeatureSetsEnabled = 0; indexOfCommandAndFeatureSetsEnabled < this.CommandAndFeatureSetsEnabled.Count; indexOfCommandAndFeatureSetsEnabled++)
             {
-                obj.CommandAndFeatureSetsEnabled.Add(this.CommandAndFeatureSetsEnabled[indexOfCommandAndFeatureSetsEnabled]);
+                copy.CommandAndFeatureSetsEnabled.Add(this.CommandAndFeatureSetsEnabled[indexOfCommandAndFeatureSetsEnabled]);
             }
 
-            return obj;
+            return copy;
         }
 
         /// <summary>

@@ -172,17 +172,17 @@ namespace Norrano.ComputerSystemHardware.Storage.Win32.SATA
                 return string.Empty;
             }
 
-            char[] text = new char[sourceAtaString.Length];
+            char[] characters = new char[sourceAtaString.Length];
             int count = 0;
             for (int i = 0; i < sourceAtaString.Length; i += 2)
             {
                 byte first = (i + 1 < sourceAtaString.Length) ? sourceAtaString[i + 1] : (byte)0;
                 byte second = sourceAtaString[i];
-                if (first != 0) { text[count++] = (char)first; }
-                if (second != 0 && i + 1 < sourceAtaString.Length) { text[count++] = (char)second; }
+                if (first != 0) { characters[count++] = (char)first; }
+                if (second != 0 && i + 1 < sourceAtaString.Length) { characters[count++] = (char)second; }
             }
 
-            return new string(text, 0, count);
+            return new string(characters, 0, count);
         }
     }
 }
