@@ -2773,7 +2773,7 @@ namespace Norrano.GraphicsCard.Amd
                 odnPerformanceLevels.aLevels[highLevel].iClock = iLocalEngineClock;
                 odnPerformanceLevels.iMode = 3;
                 // This uses this.AdapterIndex rather than the adapterIndex parameter. The two
-                // agree for every caller shown.
+                // agree, since the only caller passes this.AdapterIndex.
                 status = ADL.ADL2_OverdriveN_SystemClocks_Set(hContext, this.AdapterIndex, ref odnPerformanceLevels);
                 if (status != 0)
                     return status;
