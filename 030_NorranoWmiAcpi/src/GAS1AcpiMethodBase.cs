@@ -254,8 +254,8 @@ namespace Norrano.WmiAcpi
 			}
 			catch
 			{
-				// Errors from WMI reach the caller unchanged; the callers shown wrap this in their
-				// own try/catch.
+				// Errors from WMI reach the caller unchanged; the callers wrap this in their own
+				// try/catch.
 				throw;
 			}
 		}
