@@ -207,7 +207,7 @@ namespace Norrano.WmiAcpi.PowerManagement.Protections.Amd
 
 		/// <summary>
 		/// Voltage regulator input load line calibration setting. None of the AMD Read overrides
-		/// shown here add this ID.
+		/// in this assembly add this ID.
 		/// </summary>
 		protected const uint APPID_CPU_VRIN_LOADLINE_CALIBRATION = 94;
 		#endregion

@@ -206,8 +206,8 @@ namespace Norrano.WmiAcpi.PowerManagement.Protections.Intel
 		#endregion
 
 		/// <summary>
-		/// Voltage regulator input load line calibration setting. No Read override shown here adds
-		/// this ID, so no board shown exposes it.
+		/// Voltage regulator input load line calibration setting. No Read override in this assembly
+		/// adds this ID, so no board here exposes it.
 		/// </summary>
 		protected const uint APPID_CPU_VRIN_LOADLINE_CALIBRATION = 94;
 		#endregion
