@@ -2120,7 +2120,7 @@ namespace Norrano.GraphicsCard.Amd
             if (adlOdCapabilities.iNumberOfPerformanceLevels != 2)
             {
                 Console.WriteLine("Unexpected number of performance levels\n");
-                status = -1;
+                status = ADLConst.ADL_ERR;
                 return status;
             }
 
@@ -2242,7 +2242,7 @@ namespace Norrano.GraphicsCard.Amd
             if (adlOdCapabilities.iNumberOfPerformanceLevels != 2)
             {
                 Console.WriteLine("Unexpected number of performance levels\n");
-                status = -1;
+                status = ADLConst.ADL_ERR;
                 return status;
             }
 
