@@ -249,12 +249,12 @@ namespace Norrano.GraphicsCard.Common.Preferences
                 if (bCreateAll)
                     this.EnableConfigNow(false);
 
-                // Starts at 1 because UpdateHotkeyConfig ignores index 0. For example, vOp 2
+                // Starts at 1 because UpdateHotkeyConfig ignores index 0. For example, profile 2
                 // stores "Control + Shift + F2" under value name "2".
-                for (int vOp = 1; vOp <= this.MaxCount; vOp++)
+                for (int profileIndex = 1; profileIndex <= this.MaxCount; profileIndex++)
                 {
-                    string combinationText = string.Format("Control + Shift + F{0}", vOp);
-                    this.UpdateHotkeyConfig(vOp, combinationText);
+                    string combinationText = string.Format("Control + Shift + F{0}", profileIndex);
+                    this.UpdateHotkeyConfig(profileIndex, combinationText);
                 }
             }
             catch
