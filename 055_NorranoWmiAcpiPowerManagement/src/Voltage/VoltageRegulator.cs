@@ -541,7 +541,7 @@ namespace Norrano.WmiAcpi.PowerManagement.Voltage
             {
                 case 0x00000005:
                 case 0x00000006:
-                case 0x80000005:
+                case VAL_APPLICATION_ID_VCORE_SWITCH:
                     bResult = true;
                     break;
                 default:
@@ -774,7 +774,7 @@ namespace Norrano.WmiAcpi.PowerManagement.Voltage
                     // skipped.
                     if (pCurrentVoltageConfigurations.Count == 1)
                     {
-                        if (pCurrentVoltageConfigurations[0].ApplicationID == 0x80000005)
+                        if (pCurrentVoltageConfigurations[0].ApplicationID == VAL_APPLICATION_ID_VCORE_SWITCH)
                         {
                             pCurrentVoltageConfigurations.Clear();
                         }
