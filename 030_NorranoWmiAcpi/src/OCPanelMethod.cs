@@ -107,26 +107,26 @@ namespace Norrano.WmiAcpi
 
                 // If several instances exist, the values from the last one are kept. If none
                 // exist, the outputs stay false and empty.
-                foreach (ManagementObject obj in searcher.Get())
+                foreach (ManagementObject instance in searcher.Get())
                 {
                     // For Debugging
 
                     Console.WriteLine("-----------------------------------");
                     Console.WriteLine("OCPanel_Method instance");
                     Console.WriteLine("-----------------------------------");
-                    Console.WriteLine("Active: {0}", obj["Active"]);
-                    Console.WriteLine("InstanceName: {0}", obj["InstanceName"]);
+                    Console.WriteLine("Active: {0}", instance["Active"]);
+                    Console.WriteLine("InstanceName: {0}", instance["InstanceName"]);
 
                     // Set 'Is Active' Flags
 
-                    if (false == Boolean.TryParse(obj["Active"].ToString(), out pbActive))
+                    if (false == Boolean.TryParse(instance["Active"].ToString(), out pbActive))
                     {
                         pbActive = false;
                     }
 
                     // Set Instance Name
 
-                    pInstanceName = obj["InstanceName"].ToString();
+                    pInstanceName = instance["InstanceName"].ToString();
                 }
 
             }
