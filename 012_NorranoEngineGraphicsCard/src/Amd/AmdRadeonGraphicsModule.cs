@@ -1163,9 +1163,9 @@ namespace Norrano.Engine.GraphicsCard.Amd
                     this.m_ipcClientChannel = null;
                 }
             }
-            catch (Exception ex2)
+            catch (Exception ex)
             {
-                Console.WriteLine(ex2);
+                Console.WriteLine(ex);
             }
         }
 
