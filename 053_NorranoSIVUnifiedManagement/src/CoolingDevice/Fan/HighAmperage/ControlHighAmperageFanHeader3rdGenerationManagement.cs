@@ -81,7 +81,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan.HighAmperage
             result = false;
             // Converts the minimum duty-cycle percentage into a PWM value on a 0–255 scale.
             startPwmValue = SmartFanDutyCycleConverter.ToPwm(255f, 
-                (float)this.MinimumDutyCyclePercentage);
+                this.MinimumDutyCyclePercentage);
 
             switch (targetSmartFanConfig.Mode)
             {
@@ -135,7 +135,7 @@ namespace Norrano.SIV.UnifiedManagement.CoolingDevice.Fan.HighAmperage
                     StringComparison.InvariantCultureIgnoreCase) == 0;
 
                 startPwmValue = SmartFanDutyCycleConverter.ToPwm(255f, 
-                    (float)this.MinimumDutyCyclePercentage);
+                    this.MinimumDutyCyclePercentage);
 
                 var fanCoordinateSystemManager = new SmartFanCoordinateSystemProfileModulator();
                 fanCoordinateSystemManager.GetProfile(
