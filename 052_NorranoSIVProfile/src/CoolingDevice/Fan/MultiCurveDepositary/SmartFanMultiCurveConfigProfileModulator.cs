@@ -441,10 +441,10 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.MultiCurveDepositary
         {
             switch (fanLevel)
             {
-                case SmartFanLevels.Performance: pNewSlope = (float)(85 / (float)20); break;
+                case SmartFanLevels.Performance: pNewSlope = 85 / (float)20; break;
                 case SmartFanLevels.Silent: pNewSlope = 2; break;
-                case SmartFanLevels.Extreme: pNewSlope = (float)(70 / (float)20); break;
-                default: pNewSlope = (float)(70 / (float)20); break;
+                case SmartFanLevels.Extreme: pNewSlope = 70 / (float)20; break;
+                default: pNewSlope = 70 / (float)20; break;
             }
         }
 
