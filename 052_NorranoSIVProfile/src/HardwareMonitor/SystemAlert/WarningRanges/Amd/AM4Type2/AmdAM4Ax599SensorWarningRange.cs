@@ -155,8 +155,8 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert.WarningRanges.Amd.AM4T
                 pWarningRangeParameters.Clear();
             }
 
-            AmdAM4Ax599VoltageTypes[] amdAM4Ax399Voltages = (AmdAM4Ax599VoltageTypes[])System.Enum.GetValues(typeof(AmdAM4Ax599VoltageTypes));
-            foreach (AmdAM4Ax599VoltageTypes compareVoltageType in amdAM4Ax399Voltages)
+            AmdAM4Ax599VoltageTypes[] amdAM4Ax599Voltages = (AmdAM4Ax599VoltageTypes[])System.Enum.GetValues(typeof(AmdAM4Ax599VoltageTypes));
+            foreach (AmdAM4Ax599VoltageTypes compareVoltageType in amdAM4Ax599Voltages)
             {
                 WarningRangeParameter newWarningRangeParameter = null;
                 // With 10 inputs, CPU_VDD18 is dropped from the list. This matches the remapping
