@@ -64,10 +64,10 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.Depositary
                 // Each child element of the root is deserialized as one FanSpeedData entry.
                 var fanSpeedDatas = XElement.Load(this.FilePath).Elements();
 
-                var strds = from fanSpeedData in fanSpeedDatas
+                var readFanSpeedDatas = from fanSpeedData in fanSpeedDatas
                             select XmlGenerater.FromXElement<DSC.FanSpeedData>(fanSpeedData);
 
-                foreach(var fanSpeedData in strds)
+                foreach(var fanSpeedData in readFanSpeedDatas)
                 {
                     pFanSpeedDatas.Add(fanSpeedData);
                 }
@@ -104,8 +104,8 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan.Depositary
                 XElement root = new XElement("FanSpeedDatas");
                 foreach (DSC.FanSpeedData fanSpeedData in newFanSpeedDatas)
                 {
-                    var rr = XmlGenerater.ToXElement<DSC.FanSpeedData>(fanSpeedData);
-                    root.Add(rr);
+                    var fanSpeedDataElement = XmlGenerater.ToXElement<DSC.FanSpeedData>(fanSpeedData);
+                    root.Add(fanSpeedDataElement);
                 }
 
                 string tempPath = this.FilePath + ".tmp";
