@@ -287,7 +287,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert
 		public static int IndexOf(string targetTitle, ref List<SystemAlertDataConfig> pSystemAlertDataConfigs)
 		{
 			int nReturn          = 0;
-			bool boolIndexNoFind = false;
+			bool boolIndexFound = false;
 
 			if (pSystemAlertDataConfigs.Count == 0)
 			{
@@ -304,12 +304,12 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert
 				}
 				else
 				{
-					boolIndexNoFind = true;
+					boolIndexFound = true;
 					break;
 				}
 			}
 
-			if(boolIndexNoFind == false)
+			if(boolIndexFound == false)
 			{
 				nReturn = VAL_DATANOTFOUND;
 			}
@@ -323,7 +323,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert
 		public static int IndexOf(UInt16 deviceUUID, ref List<SystemAlertDataConfig> pSystemAlertDataConfigs)
 		{
 			int nReturn          = 0;
-			bool boolIndexNoFind = false;
+			bool boolIndexFound = false;
 
 			if (pSystemAlertDataConfigs.Count == 0)
 			{
@@ -340,12 +340,12 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert
 				}
 				else
 				{
-					boolIndexNoFind = true;
+					boolIndexFound = true;
 					break;
 				}
 			}
 
-			if (boolIndexNoFind == false)
+			if (boolIndexFound == false)
 			{
 				nReturn = VAL_DATANOTFOUND;
 			}

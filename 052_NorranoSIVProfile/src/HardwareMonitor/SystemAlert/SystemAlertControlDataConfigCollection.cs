@@ -25,7 +25,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert
 		public static int IndexOf(UInt16 deviceUUID, ref SystemAlertControlDataConfigCollection pSystemAlertControlDataConfigs)
 		{
 			int    nReturn       = 0;
-			bool   boolIndexNoFind = false;
+			bool   boolIndexFound = false;
 
 			if (pSystemAlertControlDataConfigs.Count == 0)
 			{
@@ -42,12 +42,12 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert
 				}
 				else
 				{
-					boolIndexNoFind = true;
+					boolIndexFound = true;
 					break;
 				}
 			}
 
-			if (boolIndexNoFind == false)
+			if (boolIndexFound == false)
 			{
 				nReturn = VAL_DATANOTFOUND;
 			}
@@ -60,7 +60,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert
 		public static int IndexOf(string deviceTitle, ref SystemAlertControlDataConfigCollection pSystemAlertControlDataConfigs)
 		{
 			int nReturn = 0;
-			bool boolIndexNoFind = false;
+			bool boolIndexFound = false;
 
 			if (pSystemAlertControlDataConfigs.Count == 0)
 			{
@@ -77,12 +77,12 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert
 				}
 				else
 				{
-					boolIndexNoFind = true;
+					boolIndexFound = true;
 					break;
 				}
 			}
 
-			if (boolIndexNoFind == false)
+			if (boolIndexFound == false)
 			{
 				nReturn = VAL_DATANOTFOUND;
 			}

@@ -61,7 +61,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert
 		public static int IndexOf(string targetTitle, ref List<SystemAlertDataConfig> pSystemAlertDataConfigs)
 		{
 			int   nReturn          = 0;
-			bool  boolIndexNoFind = false;
+			bool  boolIndexFound = false;
             
 			if (pSystemAlertDataConfigs.Count == 0)
 			{
@@ -78,12 +78,12 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert
 				}
 				else
 				{
-					boolIndexNoFind = true;
+					boolIndexFound = true;
 					break;
 				}
 			}
 
-			if(boolIndexNoFind == false)
+			if(boolIndexFound == false)
 			{
 				nReturn = VAL_DATANOTFOUND;
 			}
@@ -97,7 +97,7 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert
 		public static int IndexOf(UInt16 deviceUUID, ref List<SystemAlertDataConfig> pSystemAlertDataConfigs)
 		{
 			int nReturn          = 0;
-			bool boolIndexNoFind = false;
+			bool boolIndexFound = false;
 
 			if (pSystemAlertDataConfigs.Count == 0)
 			{
@@ -114,12 +114,12 @@ namespace Norrano.SIV.Profile.HardwareMonitor.SystemAlert
 				}
 				else
 				{
-					boolIndexNoFind = true;
+					boolIndexFound = true;
 					break;
 				}
 			}
 
-			if (boolIndexNoFind == false)
+			if (boolIndexFound == false)
 			{
 				nReturn = VAL_DATANOTFOUND;
 			}
