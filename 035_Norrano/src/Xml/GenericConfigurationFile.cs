@@ -75,12 +75,12 @@ namespace Norrano.Xml
         /// <returns>狀態由 true (成功) / false(失敗) 所決定。</returns>
         public override bool Read(ref T pCurrentValue)
         {
-            bool current = false;
+            bool succeeded = false;
 
             // A missing file leaves pCurrentValue untouched and returns false.
             if (!this.Exists)
             {
-                return (current);
+                return (succeeded);
             }
 
             try
@@ -88,14 +88,14 @@ namespace Norrano.Xml
                 // Any deserialization or IO error is swallowed; on failure pCurrentValue keeps its
                 // previous value.
                 pCurrentValue = XmlGenerater.SerializeObjectFromXML<T>(this.FilePath);
-                current = true;
+                succeeded = true;
             }
             catch (Exception)
             {
-                current = false;
+                succeeded = false;
             }
 
-            return (current);
+            return (succeeded);
         }
 
         /// <summary>
@@ -116,14 +116,14 @@ namespace Norrano.Xml
         /// <returns>狀態由 true (成功) / false(失敗) 所決定。</returns>
         public virtual bool Write(T newValue, bool bHideFile)
         {
-            bool current = false;
+            bool succeeded = false;
             string targetFilePath = string.Empty;
 
             // The file is overwritten in place; if serialization fails partway, the file may be
             // left truncated.
             if (string.IsNullOrEmpty(this.FilePath) || string.IsNullOrWhiteSpace(this.FilePath))
             {
-                return (current);
+                return (succeeded);
             }
 
             targetFilePath = this.FilePath;
@@ -143,14 +143,14 @@ namespace Norrano.Xml
                 // Changed is raised only after a successful write; the event handler runs inside
                 // the try, so an exception in a subscriber turns the result into false.
                 OnChanged(this, EventArgs.Empty);
-                current = true;
+                succeeded = true;
             }
             catch(Exception)
             {
-                current = false;
+                succeeded = false;
             }
 
-            return (current);
+            return (succeeded);
         }
 
         /// <summary>

@@ -72,13 +72,13 @@ namespace Norrano.Xml
         /// <returns>狀態由 true (成功) / false(失敗) 所決定。</returns>
         public override bool Write(T newValue, bool bHideFile)
         {
-            bool current = false;
+            bool succeeded = false;
             string targetFilePath = string.Empty;
             string targetFolderRootPath = string.Empty;
 
             if (string.IsNullOrEmpty(this.FilePath) || string.IsNullOrWhiteSpace(this.FilePath))
             {
-                return (current);
+                return (succeeded);
             }
 
             targetFilePath = this.FilePath;
@@ -109,14 +109,14 @@ namespace Norrano.Xml
                 }
 
                 OnChanged(this, EventArgs.Empty);
-                current = true;
+                succeeded = true;
             }
             catch (Exception)
             {
-                current = false;
+                succeeded = false;
             }
 
-            return (current);
+            return (succeeded);
         }
         #endregion
 

@@ -114,27 +114,27 @@ namespace Norrano.Xml
         /// <returns>狀態由 true (成功) / false(失敗) 所決定。</returns>
         public override bool Read(ref T pCurrentValue)
         {
-            bool current = false;
+            bool succeeded = false;
             string retrieveData = string.Empty;
 
             if (!CheckProfileExist())
             {
-                return (current);
+                return (succeeded);
             }
 
             if (m_registryKeyManager == null)
             {
-                return (current);
+                return (succeeded);
             }
 
             if (string.IsNullOrEmpty(this.Subkey) || string.IsNullOrWhiteSpace(this.Subkey))
             {
-                return (current);
+                return (succeeded);
             }
 
             if (string.IsNullOrEmpty(this.TargetName) || string.IsNullOrWhiteSpace(this.TargetName))
             {
-                return (current);
+                return (succeeded);
             }
 
             try
@@ -146,20 +146,20 @@ namespace Norrano.Xml
                 // unchanged.
                 if (string.IsNullOrEmpty(retrieveData) || string.IsNullOrWhiteSpace(retrieveData))
                 {
-                    return (current);
+                    return (succeeded);
                 }
 
                 // De-serialize data
                 pCurrentValue = XmlGenerater.XmlDeserializeFromString<T>(retrieveData);
 
-                current = true;
+                succeeded = true;
             }
             catch
             {
-                current = false;
+                succeeded = false;
             }
 
-            return (current);
+            return (succeeded);
         }
 
         /// <summary>
@@ -169,22 +169,22 @@ namespace Norrano.Xml
         /// <returns>狀態由 true (成功) / false(失敗) 所決定。</returns>
         public override bool Write(T newValue)
         {
-            bool current = false;
+            bool succeeded = false;
             string serializeData = string.Empty;
 
             if (string.IsNullOrEmpty(this.Subkey) || string.IsNullOrWhiteSpace(this.Subkey))
             {
-                return (current);
+                return (succeeded);
             }
 
             if (string.IsNullOrEmpty(this.TargetName) || string.IsNullOrWhiteSpace(this.TargetName))
             {
-                return (current);
+                return (succeeded);
             }
 
             if (m_registryKeyManager == null)
             {
-                return (current);
+                return (succeeded);
             }
 
             try
@@ -194,20 +194,20 @@ namespace Norrano.Xml
 
                 if (string.IsNullOrEmpty(serializeData) || string.IsNullOrWhiteSpace(serializeData))
                 {
-                    return (current);
+                    return (succeeded);
                 }
 
                 // Written as a multi-string value under the machine-wide hive, so this normally
                 // needs administrative rights; lack of rights ends in false.
                 m_registryKeyManager.WriteMultipleStringValue(this.BaseKey, this.Subkey, this.TargetName, serializeData);
-                current = true;
+                succeeded = true;
             }
             catch
             {
-                current = false;
+                succeeded = false;
             }
 
-            return (current);
+            return (succeeded);
         }
 
         /// <summary>
@@ -351,32 +351,32 @@ namespace Norrano.Xml
         /// <returns>狀態由 true (成功) / false(失敗) 所決定。</returns>
         protected bool CheckProfileExist()
         {
-            bool current = false;
+            bool succeeded = false;
             string targetProfileName = string.Empty;
 
             if (string.IsNullOrEmpty(this.Subkey) || string.IsNullOrWhiteSpace(this.Subkey))
             {
-                return (current);
+                return (succeeded);
             }
 
             if (string.IsNullOrEmpty(this.TargetName) || string.IsNullOrWhiteSpace(this.TargetName))
             {
-                return (current);
+                return (succeeded);
             }
 
             if (m_registryKeyManager == null)
             {
-                return (current);
+                return (succeeded);
             }
 
             targetProfileName = this.TargetName;
             if (!m_registryKeyManager.IsValueNameExist(this.BaseKey, this.Subkey, targetProfileName))
             {
-                return (current);
+                return (succeeded);
             }
 
-            current = true;
-            return (current);
+            succeeded = true;
+            return (succeeded);
         }
 
         /// <summary>
@@ -392,7 +392,7 @@ namespace Norrano.Xml
         /// </remarks>
         private bool InitObjects(string productName, string subfolderName, string targetProfileName, bool bSubkeyEventWatch)
         {
-            bool current = false;
+            bool succeeded = false;
             string targetSubkeyDir = string.Empty;
             List<string> combineRegPathList = null;
 
@@ -448,11 +448,11 @@ namespace Norrano.Xml
                     InitProfileWatcher(Registry.LocalMachine, this.Subkey);
                 }
 
-                current = m_registryKeyManager.IsSubkeyExist(RegistryHive.LocalMachine, targetSubkeyDir);
+                succeeded = m_registryKeyManager.IsSubkeyExist(RegistryHive.LocalMachine, targetSubkeyDir);
             }
             catch
             {
-                current = false;
+                succeeded = false;
             }
             finally
             {
@@ -465,7 +465,7 @@ namespace Norrano.Xml
                 }
             }
 
-            return (current);
+            return (succeeded);
         }
 
         /// <summary>
