@@ -261,9 +261,9 @@ namespace Norrano.Processor
             {
                 using (System.Management.ManagementClass processorClass = new System.Management.ManagementClass("Win32_Processor"))
                 {
-                    foreach (System.Management.ManagementObject obj in processorClass.GetInstances())
+                    foreach (System.Management.ManagementObject processor in processorClass.GetInstances())
                     {
-                        string processorId = obj.Properties["ProcessorId"].Value.ToString();
+                        string processorId = processor.Properties["ProcessorId"].Value.ToString();
                         pProcessorFeatureFlags = Convert.ToUInt32(processorId.Substring(0, 8), 16);
                         pProcessorSignature = Convert.ToUInt32(processorId.Substring(8, 8), 16);
                         break;

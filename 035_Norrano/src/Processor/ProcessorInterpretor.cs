@@ -57,13 +57,13 @@ namespace Norrano.Processor
                 String temProcessorCore = String.Empty;
                 String temProcessorLogic = String.Empty;
                 // Only the first processor is used; further sockets are ignored by the break.
-                foreach (ManagementObject obj in temManagementObjectCollection)
+                foreach (ManagementObject processor in temManagementObjectCollection)
                 {
-                    processorId = obj.Properties["ProcessorId"].Value.ToString();
+                    processorId = processor.Properties["ProcessorId"].Value.ToString();
 
-                    processorManufacturer = obj.Properties["Manufacturer"].Value.ToString();
-                    temProcessorCore = obj.Properties["NumberOfCores"].Value.ToString();
-                    temProcessorLogic = obj.Properties["NumberOfLogicalProcessors"].Value.ToString();
+                    processorManufacturer = processor.Properties["Manufacturer"].Value.ToString();
+                    temProcessorCore = processor.Properties["NumberOfCores"].Value.ToString();
+                    temProcessorLogic = processor.Properties["NumberOfLogicalProcessors"].Value.ToString();
                     break;
                 }
 

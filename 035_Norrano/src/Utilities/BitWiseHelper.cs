@@ -49,7 +49,7 @@ namespace Norrano.Utilities
         /// </summary>
         public static string GetIntBinaryString(int n)
         {
-            char[] b = new char[32];
+            char[] digits = new char[32];
 
             int pos = 31;
 
@@ -57,16 +57,16 @@ namespace Norrano.Utilities
             {
                 if ((n & (1 << loop)) != 0)
                 {
-                    b[pos] = '1';
+                    digits[pos] = '1';
                 }
                 else
                 {
-                    b[pos] = '0';
+                    digits[pos] = '0';
                 }
 
                 pos--;
             }
-            return new string(b);
+            return new string(digits);
         }
 
         /// <summary>
