@@ -227,7 +227,7 @@ namespace Norrano.FastBoot
                 EasyValueRange valueRange = (deviceDescription.ValueRanges.Count > 0) ? deviceDescription.ValueRanges[0] : null;
                 // Only ID 1 below 0x1f40 is rescaled. Every other index-based ID keeps its raw
                 // index.
-                if ((pTunningConfigData.ApplicationId == 1) && (deviceDescription.CurrentValue < 0x1f40L) && (valueRange != null))
+                if ((pTunningConfigData.ApplicationId == APPID_CPU_BCLK) && (deviceDescription.CurrentValue < 0x1f40L) && (valueRange != null))
                 {
                     // A value below the step size is taken as an option index. The Auto and Normal
                     // option slots are removed first, then the result is scaled into the first
@@ -287,7 +287,7 @@ namespace Norrano.FastBoot
                 maximumValue = range.MaximumValue;
                 // For ID 11 in a fine single-unit range starting at 100 or more and reaching at
                 // least 1000, the step is widened to 50.
-                if (((pTunningConfigData.ApplicationId == 11) && (baseValue >= 100L)) && ((maximumValue >= 0x3e8L) && ((precision == 1L) && (increment == 1L))))
+                if (((pTunningConfigData.ApplicationId == APPID_GFX_RATIO) && (baseValue >= 100L)) && ((maximumValue >= 0x3e8L) && ((precision == 1L) && (increment == 1L))))
                 {
                     increment = 50L;
                 }
@@ -362,7 +362,7 @@ namespace Norrano.FastBoot
                                     }
                                     // ID 1 values above 0x1f40 are sent relative to the first
                                     // range's base.
-                                    if (((data.ApplicationId == 1) && (newValue > 0x1f40L)) && (description.ValueRanges.Count > 0))
+                                    if (((data.ApplicationId == APPID_CPU_BCLK) && (newValue > 0x1f40L)) && (description.ValueRanges.Count > 0))
                                     {
                                         newValue -= description.ValueRanges[0].BaseValue;
                                     }
