@@ -150,7 +150,7 @@ namespace OLEDDisplayService
         private void ReFreshTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
             System.Timers.Timer oOLEDReFreshTimer = null;
-            bool bWriteFlag = false;            
+            bool bRefreshFailed = false;            
             float cpuBaseClock = 0f;
             uint cpuRatio = 0;
 
@@ -183,11 +183,11 @@ namespace OLEDDisplayService
             {
                 // Only exceptions count as failure. A false return from the display write still
                 // lets the timer restart.
-                bWriteFlag = true;
+                bRefreshFailed = true;
             }
 
             // start timer
-            if (false == bWriteFlag)
+            if (false == bRefreshFailed)
             {
                 oOLEDReFreshTimer.Start();
             }
