@@ -162,7 +162,7 @@ namespace Norrano.Processor
             // The match is case-sensitive. Any non-empty name without "Intel" maps to AMD. An
             // empty name leaves Vendor at its default, value 0, which is Intel.
             if (Name.Length > 0)
-                Vendor = (ProcessorVendors)((Name.IndexOf("Intel") >= 0) ? 0 : 1);
+                Vendor = (Name.IndexOf("Intel") >= 0) ? ProcessorVendors.Intel : ProcessorVendors.AMD;
         }
 
         /// <summary>
