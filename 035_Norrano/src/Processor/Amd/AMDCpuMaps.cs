@@ -38,7 +38,7 @@ namespace Norrano.Processor.Amd
         AM4_R2_Raven_Ridge_RV_A0 = 27,
         AM5_P5_Granite_Ridge_B1 = 28,
         // Names 045's memory-ratio readers list (HardwareMonitor, SystemInfoControl); no parser
-        // rule gives them yet.
+        // rule gives them.
         Stoney = 29,
         Kabini = 30,
         Audi = 31,
