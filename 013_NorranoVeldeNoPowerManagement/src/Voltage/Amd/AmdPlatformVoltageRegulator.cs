@@ -98,6 +98,7 @@ namespace Norrano.VeldeNo.PowerManagement.Voltage.Amd
                 readVoltageValues = new System.Collections.Generic.List<byte>();
                 foreach (PowerRegister item in m_powerRegisters)
                 {
+                    readVoltageValues.Clear();
                     foreach (PowerRegisterAddressDescription subItem in item.SettingAddress)
                     {
                         vInput = 0;
