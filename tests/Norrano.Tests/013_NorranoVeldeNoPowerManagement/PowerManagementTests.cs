@@ -40,6 +40,8 @@ namespace Norrano.Tests.VeldeNo.PowerManagement
                 Assert.True(regulator.Read(ref read));
                 Assert.Equal(105000u, read.Single(d => d.ApplicationId == 9).CurrentValue);     // VCCSA: 0xE3 0x69, 0xE5 bit 7 clear: 210 x 5 mV
                 Assert.Equal(100000u, read.Single(d => d.ApplicationId == 12).CurrentValue);    // PCH core: index 0, the table base
+                Assert.Single(read, d => d.ApplicationId == 89);                                 // DRAM CH(C/D) and DDRVPP CH(C/D)
+                Assert.Single(read, d => d.ApplicationId == 25);                                 // share a chip, not an id
 
                 Assert.True(regulator.Write(new List<SaveTunningConfigData>()
                 {

@@ -335,7 +335,7 @@ namespace Norrano.VeldeNo.PowerManagement.Voltage.Intel.BasinFalls
             // already in the list.
             ApplicationId_0089 = new PowerRegister()
             {
-                ApplicationId = 89,
+                ApplicationId = 25,
                 SlaveAddress = SLAVE_ADDRESS_CHANNEL_CD_VDDQ_PLUS_VPP25,
                 ChipModel = PowerRegisterModels.IR35204,
                 Title = "DDRVPP CH(C/D) Voltage",
