@@ -41,6 +41,8 @@ namespace Norrano.Tests.EZTune
             Assert.True(filter.IsIgnoreMemoryData(Data(TuningConfigDataType.OC_Frequency, 1)));
             Assert.False(filter.IsIgnoreMemoryData(Data(TuningConfigDataType.OC_Voltage, 0x0010)));
             Assert.True(filter.IsIgnoreMemoryData(Data(TuningConfigDataType.OC_Voltage, 0x1100)));
+            Assert.False(filter.IsIgnoreMemoryData4File(new OverclockProfileData { Type = TuningConfigDataType.OC_Frequency, ApplicationId = 10 }));   // a profile's DDR entries too
+            Assert.True(filter.IsIgnoreMemoryData4File(new OverclockProfileData { Type = TuningConfigDataType.OC_Frequency, ApplicationId = 1 }));
 
             Assert.False(filter.IsIgnorePowerAndVoltageData(Data(TuningConfigDataType.OC_Voltage, 0x1100)));
             Assert.True(filter.IsIgnorePowerAndVoltageData(Data(TuningConfigDataType.OC_Voltage, 0x0010)));

@@ -178,8 +178,8 @@ namespace MB.CPNT.EZTune.Overclock.Rules
         /// <returns>true: the specified setting data is ignored. false: otherwise.</returns>
         public bool IsIgnoreMemoryData4File(OverclockProfileData targetData)
         {
-            // Null data is ignored, and types not listed are kept. OC_Memory and OC_Voltage follow
-            // the same rules as IsIgnoreMemoryData.
+            // Null data is ignored, and types not listed are kept. OC_Memory, OC_Frequency and
+            // OC_Voltage follow the same rules as IsIgnoreMemoryData.
             bool isIgnore = true;
 
             if (targetData == null) return isIgnore;
@@ -199,10 +199,10 @@ namespace MB.CPNT.EZTune.Overclock.Rules
                         {
                             case VAL_APPID_OC_FREQUENCY_DDR_RATIO:
                             case VAL_APPID_OC_FREQUENCY_DDR_XMP:
-                                isIgnore = true;
+                                isIgnore = false;
                                 break;
                             default:
-                                isIgnore = false;
+                                isIgnore = true;
                                 break;
                         }
                     }
