@@ -53,7 +53,7 @@ namespace MB.CPNT.EZTune.Fan
             "OriginalLevel",
             typeof(FanOperateModes),
             typeof(FanMenuBar),
-            new PropertyMetadata(FanOperateModes.UserCustom));
+            new PropertyMetadata(FanOperateModes.UserCustom, OnOriginalLevelPropertyChanged));
 
         /// <summary>
         /// The default shows all four buttons. A later value hides every button whose flag is
