@@ -506,9 +506,8 @@ namespace MB.CPNT.EZTune.Fan
             MotherboardLayoutComponentPositions motherboardVrmComponentPosition = MotherboardLayoutComponentPositions.PCH;
             MotherboardLayoutComponentPositions motherboardSystem1ComponentPosition = MotherboardLayoutComponentPositions.FrontOfCPU;
             MotherboardLayoutComponentPositions motherboardSystem2ComponentPosition = MotherboardLayoutComponentPositions.RightSideOfDDR1;
-            // 800A0909 and 800A090A use these defaults unchanged, so for them both positions are
-            // RightSideOfDDR1.
-            MotherboardLayoutComponentPositions motherboardPCIE2ndX16ComponentPosition = MotherboardLayoutComponentPositions.RightSideOfDDR1;
+            // 800A0909 and 800A090A use these defaults unchanged.
+            MotherboardLayoutComponentPositions motherboardPCIE2ndX16ComponentPosition = MotherboardLayoutComponentPositions.RightSideOfDDR2;
 
             try
             {
