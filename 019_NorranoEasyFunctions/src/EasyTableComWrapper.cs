@@ -21,16 +21,19 @@ namespace Norrano.EasyFunctions
 
         public void UpdateFile()
         {
-            // Only the health header queries the port. Setup and voltage reuse it, and all three
-            // read live, so the file is rebuilt from firmware rather than from itself.
+            // Only the health and smart fan headers query the port. Setup and voltage reuse the
+            // health header's, and all four read live, so the file is rebuilt from firmware rather
+            // than from itself.
             EasyHealthHeader easyHealthHeader = new EasyHealthHeader(false);
             EasySetupHeader easySetupHeader = new EasySetupHeader(false, easyHealthHeader.SwSmiPort);
             EasyVoltageHeader easyVoltageHeader = new EasyVoltageHeader(false, easyHealthHeader.SwSmiPort);
+            EasySmartFanHeader easySmartFanHeader = new EasySmartFanHeader(false);
             SmiDataCollection oSmiDataCollection = new SmiDataCollection();
 
             SmiData oSmiDataHealth = new SmiData();
             SmiData oSmiDataSetup = new SmiData();
             SmiData oSmiDataVoltage = new SmiData();
+            SmiData oSmiDataSmartFan = new SmiData();
 
             try
             {
@@ -58,7 +61,15 @@ namespace Norrano.EasyFunctions
                 oSmiDataCollection.Add(oSmiDataVoltage);
                 #endregion
 
-                // The file receives health, setup and voltage entries in that order.
+                #region Add EasyTable-SmartFan
+                oSmiDataSmartFan.Signature = easySmartFanHeader.Signature;
+                oSmiDataSmartFan.Supported = easySmartFanHeader.Supported;
+                oSmiDataSmartFan.Port = easySmartFanHeader.SwSmiPort;
+                oSmiDataSmartFan.BufferPhysicalAddress = easySmartFanHeader.BufferPhysicalAddress;
+                oSmiDataCollection.Add(oSmiDataSmartFan);
+                #endregion
+
+                // The file receives health, setup, voltage and smart fan entries in that order.
                 m_smiDataMgr.Write(ref oSmiDataCollection);
             }
             catch (Exception)

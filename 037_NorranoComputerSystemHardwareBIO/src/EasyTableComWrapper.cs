@@ -47,11 +47,13 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods
             EasyHealthHeader headerMonitor = new EasyHealthHeader(false);
             EasySetupHeader headerSetup = new EasySetupHeader(false, headerMonitor.SwSmiPort);
             EasyVoltageHeader headerVoltage = new EasyVoltageHeader(false, headerMonitor.SwSmiPort);
+            EasySmartFanHeader headerSmartFan = new EasySmartFanHeader(false, headerMonitor.SwSmiPort);
             EasyVoltageHeaderVer48 headerVoltageVer48 = null;
             SmiDataCollection SmiDatas = new SmiDataCollection();
             SmiData SmiData1 = new SmiData();
             SmiData SmiData2 = new SmiData();
             SmiData SmiData3 = new SmiData();
+            SmiData SmiData4 = new SmiData();
             try
             {
                 SmiData1.Signature = headerMonitor.Signature;
@@ -89,8 +91,14 @@ namespace Norrano.ComputerSystemHardware.BIOS.EasyMethods
                     }
                 }
 
+                SmiData4.Signature = headerSmartFan.Signature;
+                SmiData4.Supported = headerSmartFan.Supported;
+                SmiData4.Port = headerSmartFan.SwSmiPort;
+                SmiData4.BufferPhysicalAddress = headerSmartFan.BufferPhysicalAddress;
+                SmiDatas.Add(SmiData4);
+
                 // A voltage entry is written only when one of the two voltage headers reports
-                // support; the monitor and setup entries are always written.
+                // support; the monitor, setup and smart fan entries are always written.
                 m_smiDataMgr.Write(ref SmiDatas);
             }
             catch
