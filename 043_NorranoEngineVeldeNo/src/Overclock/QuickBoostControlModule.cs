@@ -422,7 +422,7 @@ namespace Norrano.Engine.VeldeNo.Overclock
                         BinaryClientFormatterSinkProvider ipcClientSinkProvider = new BinaryClientFormatterSinkProvider();
 
                         Dictionary<string, string> ipcChannelProperty = new Dictionary<string, string>();
-                        NTAccount AuthorizedGroup = new SecurityIdentifier(WellKnownSidType.WorldSid, null).Translate(typeof(NTAccount)) as NTAccount;
+                        NTAccount AuthorizedGroup = new SecurityIdentifier(WellKnownSidType.BuiltinAdministratorsSid, null).Translate(typeof(NTAccount)) as NTAccount;
 
                         ipcChannelProperty.Add("authorizedGroup", AuthorizedGroup.Value);
                         ipcChannelProperty.Add("portName", portName);

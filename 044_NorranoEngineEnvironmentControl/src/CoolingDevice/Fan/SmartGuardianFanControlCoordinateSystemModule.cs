@@ -351,7 +351,7 @@ namespace Norrano.Engine.EnvironmentControl.CoolingDevice.Fan
                         BinaryClientFormatterSinkProvider clientProvider = new BinaryClientFormatterSinkProvider();
                         System.Collections.IDictionary props = new System.Collections.Generic.Dictionary<string, string>();
 
-                        NTAccount AuthorizedGroup = new SecurityIdentifier(WellKnownSidType.WorldSid, null).Translate(typeof(NTAccount)) as NTAccount;
+                        NTAccount AuthorizedGroup = new SecurityIdentifier(WellKnownSidType.BuiltinAdministratorsSid, null).Translate(typeof(NTAccount)) as NTAccount;
                         props.Add("authorizedGroup", AuthorizedGroup.Value);
                         props.Add("portName", portName);
                         props.Add("exclusiveAddressUse", "false");

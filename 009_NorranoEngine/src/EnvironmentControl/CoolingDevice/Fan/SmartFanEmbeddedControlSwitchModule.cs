@@ -173,7 +173,7 @@ namespace Norrano.Engine.EnvironmentControl.CoolingDevice.Fan
                         IDictionary dicOption = new Dictionary<string, string>();
 
                         //Specify the identity that client IPC need to match
-                        SecurityIdentifier objSid = new SecurityIdentifier(WellKnownSidType.WorldSid, null);
+                        SecurityIdentifier objSid = new SecurityIdentifier(WellKnownSidType.BuiltinAdministratorsSid, null);
                         NTAccount objNTAccount = objSid.Translate(typeof(NTAccount)) as NTAccount;
 
 
