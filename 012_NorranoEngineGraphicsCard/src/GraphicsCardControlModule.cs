@@ -302,9 +302,8 @@ namespace Norrano.Engine.GraphicsCard
 						
 						Dictionary<string, string>			servProviderProperty	= new Dictionary<string, string>();
 						
-						//	Allow access from all users.
-						NTAccount	ntAccount	= (new SecurityIdentifier(WellKnownSidType.WorldSid, null)).Translate(typeof(NTAccount)) as NTAccount;
-						servProviderProperty.Add("authorizedGroup", ntAccount.Value);
+						//	Allow access from this user only. GraphicsCardEngine runs as this user: GraphicsCardServiceManagement starts it from the user's process.
+						servProviderProperty.Add("authorizedGroup", WindowsIdentity.GetCurrent().Name);
 						
 						servProviderProperty.Add("portName",				portName);
 						servProviderProperty.Add("exclusiveAddressUse",		"false");

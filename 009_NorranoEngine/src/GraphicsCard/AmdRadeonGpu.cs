@@ -54,9 +54,8 @@ namespace Norrano.Engine.GraphicsCard
                         BinaryClientFormatterSinkProvider clientFormmaterProvider = new BinaryClientFormatterSinkProvider();
 
                         System.Collections.Generic.Dictionary<string, string> properties = new System.Collections.Generic.Dictionary<string, string>();
-                        SecurityIdentifier wordSid = new SecurityIdentifier(WellKnownSidType.WorldSid, null);
-                        NTAccount everyone = (NTAccount)(wordSid.Translate(typeof(NTAccount)));
-                        properties.Add("authorizedGroup", everyone.Value);
+                        // GraphicsCardEngine runs as this user: GraphicsCardServiceManagement starts it from the user's process.
+                        properties.Add("authorizedGroup", WindowsIdentity.GetCurrent().Name);
                         properties.Add("portName", strPortName);
                         properties.Add("exclusiveAddressUse", "false");
                         properties.Add("name", strChannelName);

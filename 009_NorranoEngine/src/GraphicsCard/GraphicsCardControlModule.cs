@@ -299,9 +299,8 @@ namespace Norrano.Engine.GraphicsCard {
                         serverProvider.TypeFilterLevel = System.Runtime.Serialization.Formatters.TypeFilterLevel.Low;
                         BinaryClientFormatterSinkProvider clientProvider = new BinaryClientFormatterSinkProvider();
                         Dictionary<string, string> props = new Dictionary<string, string>();
-                        SecurityIdentifier sid = new SecurityIdentifier(WellKnownSidType.WorldSid, null);
-                        NTAccount ntAccount = sid.Translate(typeof(NTAccount)) as NTAccount;
-                        props.Add("authorizedGroup", ntAccount.Value);
+                        // GraphicsCardEngine runs as this user: GraphicsCardServiceManagement starts it from the user's process.
+                        props.Add("authorizedGroup", WindowsIdentity.GetCurrent().Name);
                         props.Add("portName", portName);
                         props.Add("exclusiveAddressUse", "false");
                         props.Add("name", channelName);

@@ -1003,10 +1003,8 @@ namespace Norrano.Engine.GraphicsCard
                         BinaryClientFormatterSinkProvider clientChanelloutput = new BinaryClientFormatterSinkProvider();
                         Dictionary<string, string> dicIPC = new Dictionary<string, string>();
 
-                        //Auth_Connect declaration.
-                        SecurityIdentifier Id = new SecurityIdentifier(WellKnownSidType.WorldSid, null);//Everyone
-                        NTAccount Acct = Id.Translate(typeof(NTAccount)) as NTAccount;
-                        dicIPC.Add("authorizedGroup", Acct.Value);
+                        //Auth_Connect declaration. GraphicsCardEngine runs as this user: GraphicsCardServiceManagement starts it from the user's process.
+                        dicIPC.Add("authorizedGroup", WindowsIdentity.GetCurrent().Name);
                       
                         dicIPC.Add("portName", portName);
 

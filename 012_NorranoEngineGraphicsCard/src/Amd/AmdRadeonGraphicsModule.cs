@@ -1114,8 +1114,8 @@ namespace Norrano.Engine.GraphicsCard.Amd
                         var clientProvider = new BinaryClientFormatterSinkProvider();
                         var ipcProps = new Dictionary<string, string>();
 
-                        var accountSid = new SecurityIdentifier(WellKnownSidType.WorldSid, null).Translate((typeof(NTAccount))) as NTAccount;
-                        string accoutStr = accountSid.Value;
+                        // GraphicsCardEngine runs as this user: GraphicsCardServiceManagement starts it from the user's process.
+                        string accoutStr = WindowsIdentity.GetCurrent().Name;
 
                         ipcProps.Add("authorizedGroup", accoutStr);
                         ipcProps.Add("portName", port);

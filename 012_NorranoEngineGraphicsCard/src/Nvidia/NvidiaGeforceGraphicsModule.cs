@@ -1006,9 +1006,8 @@ namespace Norrano.Engine.GraphicsCard.Nvidia
                         // -----------------------------------------------------------------------------------------
                         Dictionary<string, string> props = new Dictionary<string, string>();
 
-                        NTAccount sidWorld = new SecurityIdentifier(WellKnownSidType.WorldSid, null).Translate(typeof(NTAccount)) as NTAccount;
-
-                        props.Add("authorizedGroup", sidWorld.Value);
+                        // GraphicsCardEngine runs as this user: GraphicsCardServiceManagement starts it from the user's process.
+                        props.Add("authorizedGroup", WindowsIdentity.GetCurrent().Name);
                         props.Add("portName", portName);
                         props.Add("exclusiveAddressUse", "false");
                         props.Add("name", channelName);
