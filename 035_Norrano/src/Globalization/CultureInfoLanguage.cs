@@ -34,11 +34,11 @@ namespace Norrano.Globalization
                     switch (uiCultureid)
                     {
                         case 0x0804:
+                        case 0x1004:
                             returnCulture = "chs";
                             break;
                         case 0x0404:
                         case 0x0c04:
-                        case 0x1004:
                         case 0x1404:
                             returnCulture = "cht";
                             break;

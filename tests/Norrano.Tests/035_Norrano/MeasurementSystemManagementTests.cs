@@ -1,3 +1,5 @@
+using System.Globalization;
+using System.Threading;
 using Norrano.Globalization;
 using Norrano.Globalization.Flow;
 using Norrano.Globalization.Temperature;
@@ -25,6 +27,22 @@ namespace Norrano.Tests.Norrano
                 management.ReadTemperatureUnitSelection(out unit);
                 Assert.Equal(TemperatureUnits.CelsiusUnit, unit);
                 Assert.True(management.IsFlowRateUnit4LiterPerMinute());
+            }
+        }
+
+        [Fact]
+        public void ChineseSingaporeUsesSimplifiedChinese()
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture, uiCulture = Thread.CurrentThread.CurrentUICulture;
+            try
+            {
+                Thread.CurrentThread.CurrentCulture = Thread.CurrentThread.CurrentUICulture = new CultureInfo(0x1004);
+                Assert.Equal("chs", CultureInfoLanguage.GetTwoLetterISOLanguageName());
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+                Thread.CurrentThread.CurrentUICulture = uiCulture;
             }
         }
     }
