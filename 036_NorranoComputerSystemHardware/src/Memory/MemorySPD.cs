@@ -50,14 +50,12 @@ namespace Norrano.ComputerSystemHardware.Memory
             long iCapacity;
             string strType;
 
+            MutexName = "MFCSPD";
             RetrieveBasicInfo(out iCount, out iCapacity, out strType);
 
             Count = iCount;
             Capacity = iCapacity;
             MemoryType = strType;
-            // Set after RetrieveBasicInfo has already run, so that first call opened the mutex
-            // with a null name. That mutex is unnamed and is not shared with other processes.
-            MutexName = "MFCSPD";
         }
 
         public int Count { get; set; }
