@@ -54,10 +54,10 @@ namespace Norrano.ComputerSystemHardware.PCI.ISABridge.Intel.LPCInterface.Config
         }
 
         // generic memory access
-        public ushort Enable (bool bEnable
+        public uint Enable (bool bEnable
             , IntelBIOSDecodeEnableFieldTypes targetField)
         {
-            ushort retValue = 0;
+            uint retValue = 0;
             int whichBit = 0;
             ushort enable = 0x0001;    // default : the first bit
 
@@ -73,7 +73,7 @@ namespace Norrano.ComputerSystemHardware.PCI.ISABridge.Intel.LPCInterface.Config
                     enable = (ushort)(0x0001 << whichBit);
                 }
 
-                retValue = (ushort)(Value | enable);
+                retValue = (uint)(Value | enable);
             }
             else
             {   // do not use a legacy area
@@ -94,9 +94,9 @@ namespace Norrano.ComputerSystemHardware.PCI.ISABridge.Intel.LPCInterface.Config
             return retValue;
         }
 
-        private ushort ZeroBit (uint value, int position)
+        private uint ZeroBit (uint value, int position)
         {
-            return ((ushort)(value & ~(0x0001 << position)));
+            return ((uint)(value & ~(0x0001 << position)));
         }
         #endregion
     }
