@@ -77,6 +77,7 @@ namespace Norrano.Tests.Storage
             Assert.True(drive.SerialATAFeaturesSupported.HasFlag(SATAFeaturesSupportTypes.DEVSLP));
             Assert.Equal(new[] { SATACommandAndFeatureSetEnableTypes.Smart, SATACommandAndFeatureSetEnableTypes.APM }, drive.CommandAndFeatureSetsEnabled.ToArray());
             Assert.Equal(3108, drives[1].ControllerID);              // "S8" development revision
+            Assert.Equal(4000d, drives[1].Capacity);                 // 7814037168 sectors, a count above 32 bits
 
             NorranoPhisonDiskDrive disk = new NorranoPhisonDiskDrive(drive);
             List<SmartAttribute> smart = new List<SmartAttribute>();

@@ -17,7 +17,7 @@ namespace Norrano.ComputerSystemHardware.Storage.Win32.SATA
         /// </summary>
         /// <param name="sourceNumberOfUserAddressableLogicalSectors"></param>
         /// <param name="destinationLogicalSizeSectors"></param>
-        public static void CalculateNumberOfUserAddressableLogicalSectors(ushort[] sourceNumberOfUserAddressableLogicalSectors, out UInt32 destinationLogicalSizeSectors)
+        public static void CalculateNumberOfUserAddressableLogicalSectors(ushort[] sourceNumberOfUserAddressableLogicalSectors, out UInt64 destinationLogicalSizeSectors)
         {
             // Zero is what the caller gets when the array does not hold exactly two words.
             destinationLogicalSizeSectors = 0;
@@ -40,12 +40,12 @@ namespace Norrano.ComputerSystemHardware.Storage.Win32.SATA
         /// </summary>
         /// <param name="sourceMaximumUserLBA"></param>
         /// <param name="destinationLogicalSizeSectors"></param>
-        public static void CalculateMaximumUserLBA(ushort[] sourceMaximumUserLBA, out UInt32 destinationLogicalSizeSectors)
+        public static void CalculateMaximumUserLBA(ushort[] sourceMaximumUserLBA, out UInt64 destinationLogicalSizeSectors)
         {
             // Zero is what the caller gets when the array does not hold exactly four words.
             destinationLogicalSizeSectors = 0;
 
-            // Only a four-word source is accepted. The result is still a 32-bit value.
+            // Only a four-word source is accepted. The words fill bits 0 to 63, low word first.
             if (sourceMaximumUserLBA.Count() != 4)
             {
                 return;
@@ -53,8 +53,8 @@ namespace Norrano.ComputerSystemHardware.Storage.Win32.SATA
 
             destinationLogicalSizeSectors = sourceMaximumUserLBA[0];
             destinationLogicalSizeSectors = destinationLogicalSizeSectors | ((UInt32)sourceMaximumUserLBA[1] << 16);
-            destinationLogicalSizeSectors = destinationLogicalSizeSectors | sourceMaximumUserLBA[2];
-            destinationLogicalSizeSectors = destinationLogicalSizeSectors | ((UInt32)sourceMaximumUserLBA[3] << 16);
+            destinationLogicalSizeSectors = destinationLogicalSizeSectors | ((UInt64)sourceMaximumUserLBA[2] << 32);
+            destinationLogicalSizeSectors = destinationLogicalSizeSectors | ((UInt64)sourceMaximumUserLBA[3] << 48);
         }
 
         /// <summary>

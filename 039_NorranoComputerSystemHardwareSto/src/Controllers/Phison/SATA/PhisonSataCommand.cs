@@ -541,7 +541,7 @@ namespace Norrano.ComputerSystemHardware.Storage.Controllers.Phison.SATA
                     destinationData.FeatureFlag = StorageControllerFeatureTypes.Summary | StorageControllerFeatureTypes.Smart;
                 }
 
-                UInt32 capacity = 0;
+                UInt64 capacity = 0;
                 SATAConverter.CalculateNumberOfUserAddressableLogicalSectors(atalIdentify.NumberOfUserAddressableLogicalSectors, out capacity);
                 // When the 28-bit sector count is saturated at 0x0FFFFFFF or more, the larger
                 // MaximumUserLBA field holds the real count.

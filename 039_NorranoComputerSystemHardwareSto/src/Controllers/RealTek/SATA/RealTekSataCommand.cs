@@ -342,7 +342,7 @@ namespace Norrano.ComputerSystemHardware.Storage.Controllers.RealTek.SATA
                     destinationIdentifyControllerData.FeatureFlag = StorageControllerFeatureTypes.Summary | StorageControllerFeatureTypes.Smart;
                 }
 
-                uint maximumLBA = 0;
+                ulong maximumLBA = 0;
                 Win32.SATA.SATAConverter.CalculateNumberOfUserAddressableLogicalSectors(ataIdentifyDeviceData.NumberOfUserAddressableLogicalSectors, out maximumLBA);
                 // 268435455 is the 28-bit LBA limit; at or above it the 48-bit maximum user LBA
                 // field is used instead.
