@@ -247,32 +247,31 @@ namespace Norrano.VeldeNo.CPU
                 ulTurboRatioLimit |= ulTurboValue;
                 NativeYccMethods.WriteMSR(MSR_TURBO_RATIO_LIMIT, ref ulTurboRatioLimit);
 
-                // Cores 9 to 16 go into MSR_TURBO_RATIO_LIMIT1; the loop restarts at field 0 but
-                // still reads list entries from 0, and ulTurboValue keeps the bits built for the
-                // first register.
+                // Cores 9 to 16 go into MSR_TURBO_RATIO_LIMIT1: field i takes list entry i + 8.
                 if (this.CoreCount > 8 && this.CoreCount <= 16)
                 {
+                    ulTurboValue = 0;
                     NativeYccMethods.ReadMSR(MSR_TURBO_RATIO_LIMIT1, out ulTurboRatioLimit);
                     for (int i = 0; i < (this.CoreCount - 8); i++)
                     {
                         ulTurboRatioLimit &= ~((ulong)0xFF << (i * 8));
-                        ulTurboValue |= (((ulong)pSaveTunningConfigDatas[i].CurrentValue) & 0xFF) << (8 * i);
+                        ulTurboValue |= (((ulong)pSaveTunningConfigDatas[i + 8].CurrentValue) & 0xFF) << (8 * i);
                     }
 
                     ulTurboRatioLimit |= ulTurboValue;
                     NativeYccMethods.WriteMSR(MSR_TURBO_RATIO_LIMIT1, ref ulTurboRatioLimit);
                 }
                 ulValue = 0;
-                // Cores 17 and 18 go into MSR_TURBO_RATIO_LIMIT2, again with ulTurboValue carried
-                // over from the earlier registers.
+                // Cores 17 and 18 go into MSR_TURBO_RATIO_LIMIT2: field i takes list entry i + 16.
                 if (this.CoreCount > 16 && this.CoreCount <= 18)
                 {
+                    ulTurboValue = 0;
                      NativeYccMethods.ReadMSR(MSR_TURBO_RATIO_LIMIT2, out ulTurboRatioLimit);
                     
                     for (int i = 0; i < (this.CoreCount - 16); i++)
                     {
                         ulTurboRatioLimit &= ~((ulong)0xFF << (i * 8));
-                        ulTurboValue |= (((ulong)pSaveTunningConfigDatas[i].CurrentValue) & 0xFF) << (8 * i);
+                        ulTurboValue |= (((ulong)pSaveTunningConfigDatas[i + 16].CurrentValue) & 0xFF) << (8 * i);
                     }
 
                     ulTurboRatioLimit |= ulTurboValue;

@@ -1,5 +1,9 @@
 using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
 using Norrano.NativeAPI;
+using Norrano.VeldeNo.Common;
 using Norrano.VeldeNo.Processor;
 using Xunit;
 
@@ -14,11 +18,14 @@ namespace Norrano.Tests.VeldeNo
     {
         const uint MSR_TURBO_RATIO_LIMIT = 0x1AD;
         const uint MSR_IA32_PERF_CTL = 0x199;
+        const uint MSR_TURBO_RATIO_LIMIT1 = 0x1AE;
+        const uint MSR_CORE_THREAD_COUNT = 0x35;
+        const uint MSR_IA32_MISC_ENABLE = 0x1A0;
 
         // Internal to 040, as OverclockControl builds it.
-        static CpuRatio Create()
+        static CpuRatio Create(string name = "IntelCpuRatio")
         {
-            Type t = typeof(CpuRatio).Assembly.GetType("Norrano.VeldeNo.CPU.IntelCpuRatio", true);
+            Type t = typeof(CpuRatio).Assembly.GetType("Norrano.VeldeNo.CPU." + name, true);
             return (CpuRatio)Activator.CreateInstance(t, true);
         }
 
@@ -55,6 +62,37 @@ namespace Norrano.Tests.VeldeNo
             {
                 NativeYccMethods.WriteMSR(MSR_TURBO_RATIO_LIMIT, ref turbo);
                 NativeYccMethods.WriteMSR(MSR_IA32_PERF_CTL, ref perfCtl);
+            }
+        }
+
+        [Fact]
+        public void PerCoreRatiosOfCores9AndUpGoToTheSecondTurboLimitRegister()
+        {
+            ulong turbo = Msr(MSR_TURBO_RATIO_LIMIT), turbo1 = Msr(MSR_TURBO_RATIO_LIMIT1), perfCtl = Msr(MSR_IA32_PERF_CTL), counts = Msr(MSR_CORE_THREAD_COUNT), misc = Msr(MSR_IA32_MISC_ENABLE);
+            IntPtr affinity = Process.GetCurrentProcess().ProcessorAffinity;
+            try
+            {
+                ulong tenCores = 0x000A0001;   // 10 cores, 1 thread (only CPU 0 is pinned)
+                NativeYccMethods.WriteMSR(MSR_CORE_THREAD_COUNT, ref tenCores);
+                CpuRatio ratio = Create("IntelCpuRatioHaswellE");
+                bool reboot;
+
+                // one entry per core, 50 down to 41, then the base clock entry
+                List<SaveTunningConfigData> entries = Enumerable.Range(0, 10).Select(i => new SaveTunningConfigData { CurrentValue = (uint)(50 - i) }).ToList();
+                entries.Add(new SaveTunningConfigData { CurrentValue = 100 });
+                ratio.SetRatio(ref entries, out reboot);
+
+                Assert.Equal(0x2B2C2D2E2F303132UL, Msr(MSR_TURBO_RATIO_LIMIT));   // cores 1..8: 50..43
+                Assert.Equal(0x292AUL, Msr(MSR_TURBO_RATIO_LIMIT1));               // cores 9, 10: 42, 41
+            }
+            finally
+            {
+                NativeYccMethods.WriteMSR(MSR_CORE_THREAD_COUNT, ref counts);
+                NativeYccMethods.WriteMSR(MSR_TURBO_RATIO_LIMIT, ref turbo);
+                NativeYccMethods.WriteMSR(MSR_TURBO_RATIO_LIMIT1, ref turbo1);
+                NativeYccMethods.WriteMSR(MSR_IA32_PERF_CTL, ref perfCtl);
+                NativeYccMethods.WriteMSR(MSR_IA32_MISC_ENABLE, ref misc);
+                OverclockAdvancedControlVoltageTests.Restore(affinity);   // the mailbox's IA core dword (it wrote the ratio there)
             }
         }
     }
