@@ -284,6 +284,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                             ptrCtrl = ((uint*)pVirtualAddress.ToPointer());
                             *(ptrCtrl) = 0x000000ff;
                             NativeYccMethodWrapper.UnMapMem(pVirtualAddress, mSize);
+                            pVirtualAddress = IntPtr.Zero;
                         }
 
 
