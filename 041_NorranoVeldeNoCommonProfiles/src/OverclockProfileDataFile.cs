@@ -249,9 +249,28 @@ namespace Norrano.VeldeNo.Common.Profiles
 
         public override void Write(int profileIndex, ref List<OverclockProfileData> allDatas)
         {
+            XElement profile = null;
+
+            if (string.IsNullOrEmpty(this.FilePath) || string.IsNullOrWhiteSpace(this.FilePath))
+            {
+                throw new FileNotFoundException();
+            }
+
             try
             {
-                Write(profileIndex, ref allDatas);
+                // Same save as the categorised write, with every entry under one root.
+                GenerateXmlContent(profileIndex, allDatas, out profile);
+                if (profile == null)
+                {
+                    return;
+                }
+
+                profile.Save(this.FilePath + ".tmp");
+                if (File.Exists(this.FilePath))
+                {
+                    File.Delete(this.FilePath);
+                }
+                File.Move(this.FilePath + ".tmp", this.FilePath);
             }
             catch
             {

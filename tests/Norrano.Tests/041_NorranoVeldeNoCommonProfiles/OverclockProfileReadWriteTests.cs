@@ -123,5 +123,38 @@ namespace Norrano.Tests.VeldeNo.Common.Profiles
                 new HardwareAid().WriteProcessor(string.Empty, 0);
             }
         }
+
+        // A profile file written from one list of all entries reads back with those entries.
+        [Fact]
+        public void AProfileFileWrittenFromOneListReadsBackItsEntries()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "oc-profile-all.xml");
+            new HardwareAid().WriteProcessor("Intel", 0x000906EA);
+            try
+            {
+                System.Type type = typeof(OverclockProfileManagement).Assembly.GetType("Norrano.VeldeNo.Common.Profiles.OverclockProfileDataFile");
+                object profile = System.Activator.CreateInstance(type, file);
+                List<OverclockProfileData> all = One(TuningConfigDataType.OC_Cores, 3, 45);
+                all.AddRange(One(TuningConfigDataType.OC_Voltage, 20, 1250));
+                System.Type byRef = typeof(List<OverclockProfileData>).MakeByRefType();
+                // Written on a thread of its own, so a runaway write fails this case rather than the whole run.
+                System.Exception error = null;
+                System.Threading.Thread writer = new System.Threading.Thread(() => { try { type.GetMethod("Write", new[] { typeof(int), byRef }).Invoke(profile, new object[] { 1, all }); } catch (System.Exception e) { error = e; } }, 1 << 20);
+                writer.Start();
+                writer.Join();
+                Assert.Null(error);
+
+                object[] read = { new List<OverclockProfileData>(), false };
+                type.GetMethod("Read", new[] { byRef, typeof(bool).MakeByRefType() }).Invoke(profile, read);
+
+                Assert.True((bool)read[1]);
+                Assert.Equal(new uint[] { 45, 1250 }, ((List<OverclockProfileData>)read[0]).ConvertAll(d => d.CurrentValue));
+            }
+            finally
+            {
+                File.Delete(file);
+                new HardwareAid().WriteProcessor(string.Empty, 0);
+            }
+        }
     }
 }
