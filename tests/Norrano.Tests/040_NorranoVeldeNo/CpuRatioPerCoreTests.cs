@@ -2,17 +2,20 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using System.Runtime.InteropServices;
 using Norrano.Diagnostics;
+using Norrano.VeldeNo.Processor;
 using Norrano.VeldeNo.Common;
 using Norrano.VeldeNo.Common.Overclock;
 using Norrano.VeldeNo.Overclock;
+using Norrano.Win32.YCC;
 using Xunit;
 
 namespace Norrano.Tests.VeldeNo
 {
     /// <summary>
-    /// The per-core ratio entries through OverclockAdvancedControl on the stand-in board's turbo ratio
-    /// limit (stubs/board.ini [msr] 0x1AD: 49 48 47 47 46 46 46 46).
+    /// The per-core ratio entries through OverclockAdvancedControl and the Intel ratio classes on the
+    /// stand-in board's turbo ratio limit (stubs/board.ini [msr] 0x1AD: 49 48 47 47 46 46 46 46).
     /// </summary>
     [Collection("Stand-in board")]
     public class CpuRatioPerCoreTests
@@ -39,5 +42,39 @@ namespace Norrano.Tests.VeldeNo
                 new HardwareAid().WriteProcessor(string.Empty, 0);   // nothing recorded
             }
         }
+
+        // The ratio classes are internal to 040; these are built as OverclockAdvancedControl builds them.
+        static CpuRatio Create(string name)
+        {
+            Type t = typeof(CpuRatio).Assembly.GetType("Norrano.VeldeNo.Processor.Intel.Ratio." + name, true);
+            return (CpuRatio)Activator.CreateInstance(t, true);
+        }
+
+        [Fact]
+        public void SixSavedCoreRatiosGoToTheirOwnTurboLimitBytes()
+        {
+            ulong turbo;
+            NativeYccMethodWrapper.ReadMSR(0x1AD, out turbo);
+            IntPtr realtime = NativeYccMethodWrapper.MapMem(0xFED15990, 4);   // the mode dword the save marks
+            int mode = Marshal.ReadInt32(realtime);
+            try
+            {
+                List<SaveTunningConfigData> save = new uint[] { 45, 44, 43, 42, 41, 40 }
+                    .Select(r => new SaveTunningConfigData() { Type = TuningConfigDataType.CpuCoreRatio, CurrentValue = r }).ToList();
+                bool reboot;
+                Create("IntelCpuRatioSandyBridgeE").SetRatio(ref save, out reboot);   // the base class's save
+
+                ulong written;
+                NativeYccMethodWrapper.ReadMSR(0x1AD, out written);
+                Assert.Equal(0x2E2E28292A2B2C2DUL, written);   // 1..6 cores from the entries, 7 and 8 kept
+            }
+            finally
+            {
+                NativeYccMethodWrapper.WriteMSR(0x1AD, ref turbo);
+                Marshal.WriteInt32(realtime, mode);
+                NativeYccMethodWrapper.UnMapMem(realtime, 4);
+            }
+        }
+
     }
 }

@@ -506,7 +506,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
                         if (pSaveTunningConfigDatas.Count > 4)
                         {
-                            ulValue |= (UInt64)pSaveTunningConfigDatas[3].CurrentValue << 32;
+                            ulValue |= (UInt64)pSaveTunningConfigDatas[4].CurrentValue << 32;
                         }
                         else
                         {
@@ -516,7 +516,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
                         if (pSaveTunningConfigDatas.Count > 5)
                         {
-                            ulValue |= (UInt64)pSaveTunningConfigDatas[3].CurrentValue << 40;
+                            ulValue |= (UInt64)pSaveTunningConfigDatas[5].CurrentValue << 40;
                         }
                         else
                         {
