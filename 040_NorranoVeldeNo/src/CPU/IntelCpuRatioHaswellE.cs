@@ -322,11 +322,9 @@ namespace Norrano.VeldeNo.CPU
                 NativeYccMethods.ReadMSR(MSR_TURBO_RATIO_LIMIT, out ulValue);
 
                 // The field for the highest active-core count sits at (CoreCount - 1) * 8; e.g. 6
-                // cores read bits 47:40.
-                iBits = ((int)this.CoreCount - 1) * 8;
+                // cores read bits 47:40. From 8 cores on, the last field (bits 63:56) is read.
+                iBits = ((int)Math.Min(this.CoreCount, 8) - 1) * 8;
                 
-                // With more than 8 cores the shift reaches 64 or more, and C# masks a ulong shift
-                // count to six bits, so a wrong field would be read.
                 iNum = (UInt32)((ulValue & ((ulong)0xFF << iBits)) >> iBits);
                 pRatioValue = iNum;
                 

@@ -76,5 +76,27 @@ namespace Norrano.Tests.VeldeNo
             }
         }
 
+        [Fact]
+        public void OnTenCores_TheAllCoreRatioIsTheLastTurboLimitByte()
+        {
+            ulong counts, cores = 0x000A000AUL;   // 10 cores, 10 threads
+            NativeYccMethodWrapper.ReadMSR(0x35, out counts);
+            NativeYccMethodWrapper.WriteMSR(0x35, ref cores);
+            try
+            {
+                CpuRatio ratio = Create("IntelCpuRatioBroadwellE");
+                Assert.Equal(10u, ratio.CoreCount);
+
+                uint value = 0;
+                CpuRatioRange range = new CpuRatioRange();
+                ratio.GetRatio(ref value, ref range);
+                Assert.Equal(46u, value);   // bits 63:56 of the board's 0x1AD, not a low byte
+            }
+            finally
+            {
+                NativeYccMethodWrapper.WriteMSR(0x35, ref counts);
+            }
+        }
+
     }
 }

@@ -838,8 +838,9 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
         /// <summary>
         /// Returns the all-core turbo ratio and its allowed range. The ratio is the byte for
-        /// CoreCount active cores, at bit offset (CoreCount-1)*8. For example, 8 cores read bits
-        /// 56-63. A single core reads bits 0-7.
+        /// CoreCount active cores, at bit offset (CoreCount-1)*8, and the last byte (bits 56-63)
+        /// for 8 or more cores. For example, 8 or 10 cores read bits 56-63. A single core reads
+        /// bits 0-7.
         /// </summary>
         protected override void RetrieveTurboRatioLimitMsr(ref UInt32 pRatioValue, ref CpuRatioRange pRatioRange)
         {
@@ -859,7 +860,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
             shiftRatio = 0;
             if (CoreCount > 1)
             {
-                shiftRatio = (int)(CoreCount - 1) * 8;
+                shiftRatio = (int)(Math.Min(CoreCount, 8) - 1) * 8;
             }
             if (shiftRatio > 0)
             {

@@ -330,9 +330,8 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 if (CoreCount > 1)
                 {
                     // The byte for the highest active-core count; example: 6 cores use shift 40,
-                    // bits 40-47. Above 8 cores the shift passes 56 and the result does not
-                    // describe a real byte of the register.
-                    iShift = ((int)CoreCount - 1) * 8;
+                    // bits 40-47. From 8 cores on, the last byte (shift 56) is read.
+                    iShift = ((int)Math.Min(CoreCount, 8) - 1) * 8;
                 }
 
                 if (iShift > 0)
