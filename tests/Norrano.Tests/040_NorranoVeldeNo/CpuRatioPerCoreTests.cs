@@ -98,5 +98,28 @@ namespace Norrano.Tests.VeldeNo
             }
         }
 
+        [Fact]
+        public void OnRaptorLake_ABigAndSmallCoreRatioFillTheTurboLimitWithNoPerfControlBits()
+        {
+            ulong turbo, perfCtl;
+            NativeYccMethodWrapper.ReadMSR(0x1AD, out turbo);
+            NativeYccMethodWrapper.ReadMSR(0x199, out perfCtl);
+            IntPtr affinity = Process.GetCurrentProcess().ProcessorAffinity;
+            try
+            {
+                bool reboot;
+                Create("IntelCpuRatioRaptorlake").SetRatio(45u, 45u, out reboot);
+
+                ulong written;
+                NativeYccMethodWrapper.ReadMSR(0x1AD, out written);
+                Assert.Equal(0x2D2D2D2D2D2D2D2DUL, written);   // 45 for each of the 8 cores, not 0xFF in byte 1
+            }
+            finally
+            {
+                NativeYccMethodWrapper.WriteMSR(0x1AD, ref turbo);
+                NativeYccMethodWrapper.WriteMSR(0x199, ref perfCtl);
+                Process.GetCurrentProcess().ProcessorAffinity = affinity;
+            }
+        }
     }
 }

@@ -1753,8 +1753,8 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
 
         /// <summary>
         /// Sets every thread's PERF_CTL ratio field to 0xFF and writes ratioValue to the per-core
-        /// mailbox. With a non-zero ratio, the ratio is ORed into each of the CoreCount bytes of
-        /// the turbo limit, on top of the PERF_CTL value that was read. A ratioValue of 0 is turned
+        /// mailbox. With a non-zero ratio, the ratio goes into each of the CoreCount bytes of
+        /// the turbo limit, which starts from zero. A ratioValue of 0 is turned
         /// into 0x7F before the branch that tests for 0, so the capability-read branch is never
         /// taken. SCratioValue is not used.
         /// </summary>
@@ -1834,6 +1834,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 else
                 {
                     msrValue = ratioValue;
+                    MsrTurboRationValue = 0;
                     for (int i = 0; i < CoreCount; i++)
                     {
                         MsrTurboRationValue |= (msrValue << (8 * i));

@@ -1712,6 +1712,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     // core counts above 8 shift past 64 bits; C# masks the shift count to 6 bits,
                     // which wraps it around.
                     regValue = SCratioValue;
+                    regPerfCtrl = 0;
                     for (int i = 0; i < this.CoreCount; i++)
                     {
                         regPerfCtrl |= (regValue << (8 * i));
