@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 using Norrano.Diagnostics;
 using Norrano.VeldeNo.Common;
 using Norrano.VeldeNo.Common.Overclock;
 using Norrano.VeldeNo.Overclock;
+using Norrano.Win32.YCC;
 using Xunit;
 using static Norrano.Tests.VeldeNo.OverclockAdvancedControlVoltageTests;
 
@@ -107,6 +109,26 @@ namespace Norrano.Tests.VeldeNo
 
                 Save(control, -10);                                  // -10/1024 V
                 Assert.Equal(unchecked((uint)-10), Read(control, VcoreOffset).CurrentValue);
+            }
+            finally
+            {
+                Restore(affinity);
+            }
+        }
+
+        [Fact]
+        public void OnNovaLake_ACoreOffsetInTheMailboxReadsBackAsItsMillivolts()
+        {
+            IntPtr affinity = Process.GetCurrentProcess().ProcessorAffinity;
+            new HardwareAid().WriteProcessor("Intel", 0x00300F11);   // family 0x12 model 0x01: Nova Lake
+            try
+            {
+                ulong offset = (51UL << 21) | 0x0004CD00UL | (0x11UL << 32) | (1UL << 63);   // +51/1024 V on the IA core
+                NativeYccMethodWrapper.WriteMSR(0x150, ref offset);
+
+                List<TuningConfigData> voltages = new List<TuningConfigData>();
+                new OverclockBasicControl().GetVoltageConfig(ref voltages);
+                Assert.Equal(50u, voltages.First(d => d.ApplicationId == VcoreOffset).CurrentValue);   // +50 mV
             }
             finally
             {

@@ -441,11 +441,9 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                 }
                 else
                 {
-                    // Get magnitude and sign
-                    if (unitValue < 0x400)
-                        unitValue += 0x400;
-                    else
-                        unitValue &= 0x3ff;
+                    // Negative values (0x400 and up) are sign-extended to 64 bits
+                    if (unitValue >= 0x400)
+                        unitValue |= 0xFFFFFFFFFFFFF800;
                 }
             }
 
@@ -455,7 +453,11 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
             // Calculate unit value to DVID unit
             if (unitValue != 0)
             {
-                unitValue = ((unitValue * 1000) / 1024 + 1);
+                // A negative offset is converted by its magnitude and the sign restored
+                if ((long)unitValue < 0)
+                    unitValue = (ulong)(-((-(long)unitValue * 1000) / 1024 + 1));
+                else
+                    unitValue = ((unitValue * 1000) / 1024 + 1);
             }
 
             RetrieveCurrentValueFromValueRange((int)unitValue, ref pNewValueRange, out resultIndex);

@@ -455,9 +455,9 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
 
             if (mode == IntelOverclockMainboxVoltageTargetModes.Override)
             {
-                // The offset field is 11 bits starting at bit 21. Raw values below 1024 are moved
-                // up by 1024 and values of 1024 or more keep their low 10 bits. This maps the
-                // field onto index counting used by the value range below.
+                // The offset field is 11 bits starting at bit 21 and signed. Raw values below 1024
+                // are positive offsets and are kept as they are; values of 1024 or more are
+                // negative and the sign is extended to 64 bits.
                 uiValue = ((mailboxValue >> 21) & 0x7FF);
 
                 if (uiValue == 0)
@@ -466,13 +466,9 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                 }
                 else
                 {
-                    if (uiValue < 1024)
+                    if (uiValue >= 1024)
                     {
-                        uiValue += 1024;
-                    }
-                    else
-                    {
-                        uiValue = uiValue & 0x3FF;
+                        uiValue |= 0xFFFFFFFFFFFFF800;
                     }
                 }
             }
@@ -486,11 +482,19 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
             {
                 // Converts the raw mailbox field to millivolts at 1000/1024 per step, plus one.
                 // Example: 1331 gives 1331*1000/1024 = 1299, then 1300. Zero is skipped so an
-                // unset field stays zero instead of becoming 1.
-                uiValue = ((uiValue * 1000) / 1024) + 1;
+                // unset field stays zero instead of becoming 1. A negative offset is converted by
+                // its magnitude and the sign restored.
+                if ((Int64)uiValue < 0)
+                {
+                    uiValue = (UInt64)(-((-(Int64)uiValue * 1000 / 1024) + 1));
+                }
+                else
+                {
+                    uiValue = ((uiValue * 1000) / 1024) + 1;
+                }
             }
 
-            RetrieveCurrentValueFromValueRange(Convert.ToInt32(uiValue), ref pTuningValueRange, ref uiTargetValue);
+            RetrieveCurrentValueFromValueRange(Convert.ToInt32((Int64)uiValue), ref pTuningValueRange, ref uiTargetValue);
 
             // Clamps only values that are above the maximum but below the 0x8000_0000 flag bit, so
             // flag-style values pass through unchanged.
