@@ -135,5 +135,29 @@ namespace Norrano.Tests.VeldeNo
                 Restore(affinity);
             }
         }
+
+        [Fact]
+        public void OnNovaLake_ASavedNegativeOffsetReadsBackAsSaved()
+        {
+            IntPtr affinity = Process.GetCurrentProcess().ProcessorAffinity;
+            new HardwareAid().WriteProcessor("Intel", 0x00300F11);   // family 0x12 model 0x01: Nova Lake
+            try
+            {
+                OverclockBasicControl control = new OverclockBasicControl();
+                List<SaveTunningConfigData> save = new List<SaveTunningConfigData>()
+                {
+                    new SaveTunningConfigData() { ApplicationId = VcoreOffset, Type = TuningConfigDataType.Voltage, CurrentValue = unchecked((uint)-50), IsEditable = true }   // -50 mV
+                };
+                control.SetVoltageConfig(ref save);
+
+                List<TuningConfigData> voltages = new List<TuningConfigData>();
+                control.GetVoltageConfig(ref voltages);
+                Assert.Equal(unchecked((uint)-50), voltages.First(d => d.ApplicationId == VcoreOffset).CurrentValue);
+            }
+            finally
+            {
+                Restore(affinity);
+            }
+        }
     }
 }

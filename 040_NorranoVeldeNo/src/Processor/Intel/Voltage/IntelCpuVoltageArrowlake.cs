@@ -583,7 +583,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                         {
                             if(targetMode == IntelOverclockMainboxVoltageTargetModes.Override)
                             {
-                                overrideValue = (((pNewConfig.CurrentValue & 0x7ff)) * 1024 / 1000);
+                                overrideValue = ((ulong)((long)(int)pNewConfig.CurrentValue * 1024 / 1000) & 0x7ff);
                                 outputValue |= 0x1100000000;
                                 outputValue |= ((ulong)command << 40);
                                 outputValue |= 0x8000000000000000;
@@ -820,7 +820,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                         writeValue = 0;
                         outputValue = 0;
 
-                        overrideValue = (((pNewConfig.CurrentValue & 0x7ff)) * 1024 / 1000);
+                        overrideValue = ((ulong)((long)(int)pNewConfig.CurrentValue * 1024 / 1000) & 0x7ff);
                         outputValue |= 0x1100000000;
                         outputValue |= ((ulong)command << 40);
                         outputValue |= 0x8000000000000000;

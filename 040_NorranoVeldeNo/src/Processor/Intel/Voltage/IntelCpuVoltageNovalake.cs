@@ -627,10 +627,10 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                     {
                         if (Mode == IntelOverclockMainboxVoltageTargetModes.Override)
                         {
-                            // This is the reverse of the read conversion. Keep 11 bits in
-                            // millivolts, then scale by 1024/1000. Example: 100 gives 102400/1000
-                            // = 102. The result is shifted into bits 31:21.
-                            InternalValue = ((item.CurrentValue & 0x7FF) * 1024) / 1000;
+                            // This is the reverse of the read conversion. Scale the signed
+                            // millivolts by 1024/1000, then keep 11 bits. Example: 100 gives
+                            // 102400/1000 = 102. The result is shifted into bits 31:21.
+                            InternalValue = ((UInt64)((Int64)(Int32)item.CurrentValue * 1024 / 1000) & 0x7FF);
 
                             lEAX = lEAX | ((UInt64)OVERCLOCKING_VOLTAGE_COMMAND_WRITE << 32);
                             lEAX = lEAX | (((UInt64)Domain) << IntelOverclockMailbox.DOMAIN_ID_OFFSET);
@@ -880,7 +880,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
 
                         NewMailboxValue = 0x0000000000000000;
                         OldMailboxValue = 0x0000000000000000;
-                        MailboxRatioValue = ((item.CurrentValue & 0x7FF) * 1024) / 1000;
+                        MailboxRatioValue = ((UInt64)((Int64)(Int32)item.CurrentValue * 1024 / 1000) & 0x7FF);
 
                         NewMailboxValue = NewMailboxValue | ((UInt64)OVERCLOCKING_VOLTAGE_COMMAND_WRITE << 32);
                         NewMailboxValue = NewMailboxValue | (((UInt64)Domain) << IntelOverclockMailbox.DOMAIN_ID_OFFSET);
