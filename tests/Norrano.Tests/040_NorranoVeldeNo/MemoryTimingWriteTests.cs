@@ -78,5 +78,39 @@ namespace Norrano.Tests.VeldeNo
                 new HardwareAid().WriteProcessor(string.Empty, 0);
             }
         }
+
+        [Fact]
+        public void OnHaswellE_AWREdit_IsWrittenToTheTimingWordItIsReadFrom_NotTheRefreshWord()
+        {
+            new HardwareAid().WriteProcessor("Intel", 0x000306F2);   // Haswell-E
+            MemoryTimingControl control = new MemoryTimingControl();
+            List<MemoryTimingConfigData> read = new List<MemoryTimingConfigData>();
+            control.GetConfig(ref read);
+            int wr = read.First(d => d.Register == MemoryTimingParameters.WR && d.Channel == MemoryChannel.ChannelA).CurrentValue;
+            int rfc = read.First(d => d.Register == MemoryTimingParameters.RFC && d.Channel == MemoryChannel.ChannelA).CurrentValue;
+            try
+            {
+                List<MemoryTimingConfigData> set = new List<MemoryTimingConfigData>()
+                {
+                    new MemoryTimingConfigData() { Register = MemoryTimingParameters.WR, CurrentValue = 10, IsEditable = true },
+                };
+                control.SetConfig(ref set);
+
+                read.Clear();
+                control.GetConfig(ref read);
+                Assert.Equal(10, read.First(d => d.Register == MemoryTimingParameters.WR && d.Channel == MemoryChannel.ChannelA).CurrentValue);
+                Assert.Equal(rfc, read.First(d => d.Register == MemoryTimingParameters.RFC && d.Channel == MemoryChannel.ChannelA).CurrentValue);
+            }
+            finally
+            {
+                List<MemoryTimingConfigData> restore = new List<MemoryTimingConfigData>()
+                {
+                    new MemoryTimingConfigData() { Register = MemoryTimingParameters.WR, CurrentValue = wr, IsEditable = true },
+                    new MemoryTimingConfigData() { Register = MemoryTimingParameters.RFC, CurrentValue = rfc, IsEditable = true },
+                };
+                control.SetConfig(ref restore);
+                new HardwareAid().WriteProcessor(string.Empty, 0);
+            }
+        }
     }
 }

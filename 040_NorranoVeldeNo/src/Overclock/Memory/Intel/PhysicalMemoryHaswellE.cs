@@ -1014,10 +1014,10 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                                 WriteMRC(uChannelAddressD, (UInt32)ltMemoryTimingConfigData.CurrentValue, TC_TCL_OFFSET, TC_TCL_MASK);
                                 break;
                             case MemoryTimingParameters.WR:
-                                WriteMRC(uChannelAddressA + TC_TRAS_D4, (UInt32)ltMemoryTimingConfigData.CurrentValue, TC_TWCL_OFFSET, TC_TWCL_MASK);
-                                WriteMRC(uChannelAddressB + TC_TRAS_D4, (UInt32)ltMemoryTimingConfigData.CurrentValue, TC_TWCL_OFFSET, TC_TWCL_MASK);
-                                WriteMRC(uChannelAddressC + TC_TRAS_D4, (UInt32)ltMemoryTimingConfigData.CurrentValue, TC_TWCL_OFFSET, TC_TWCL_MASK);
-                                WriteMRC(uChannelAddressD + TC_TRAS_D4, (UInt32)ltMemoryTimingConfigData.CurrentValue, TC_TWCL_OFFSET, TC_TWCL_MASK);
+                                WriteMRC(uChannelAddressA, (UInt32)ltMemoryTimingConfigData.CurrentValue, TC_TWCL_OFFSET, TC_TWCL_MASK);
+                                WriteMRC(uChannelAddressB, (UInt32)ltMemoryTimingConfigData.CurrentValue, TC_TWCL_OFFSET, TC_TWCL_MASK);
+                                WriteMRC(uChannelAddressC, (UInt32)ltMemoryTimingConfigData.CurrentValue, TC_TWCL_OFFSET, TC_TWCL_MASK);
+                                WriteMRC(uChannelAddressD, (UInt32)ltMemoryTimingConfigData.CurrentValue, TC_TWCL_OFFSET, TC_TWCL_MASK);
                                 break;
                             case MemoryTimingParameters.RAS_Precharge_Time:
                                 WriteMRC(uChannelAddressA, (UInt32)ltMemoryTimingConfigData.CurrentValue, TC_TRAS_OFFSET, TC_TRAS_MASK);
