@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Norrano.EnvironmentControl.Common.CoolingDevice.Fan;
 using Norrano.EnvironmentControl.CoolingDevice.Fan;
@@ -38,6 +40,44 @@ namespace Norrano.Tests.EnvironmentControlLibrary
 
             Assert.Equal(new[] { 40f, 35f, 127f, 45f, 30f, 127f }, temperatures);   // 0x80: no sensor
             Assert.Equal(new[] { 1000f, 625f, 0f, 0f, 0f }, fanSpeeds);
+        }
+
+        public class SixteenBitGroupSteps : MarshalByRefObject
+        {
+            public int[] Build()
+            {
+                SmartGuardianFanControl control = new SmartGuardianFanControl();
+                return new[] { control.IsSupported ? 1 : 0, control.FanControlCount, control.TemperatureInputCount };
+            }
+        }
+
+        /// <summary>
+        /// The stand-in board with a 16-bit group number (0x0607, no board table): the health-number path
+        /// builds the generic regulator, whose counts come from the firmware's $HEALTH$ readings.
+        /// </summary>
+        [Fact]
+        public void Constructor_OnABoardWithA16BitGroupNumber_BuildsTheHealthNumberRegulator()
+        {
+            string board = Path.Combine(Path.GetTempPath(), "board16_" + Guid.NewGuid().ToString("N") + ".ini");
+            string stubs = Path.Combine(Path.GetDirectoryName(typeof(FanControlTests).Assembly.Location), "..", "stubs");
+            File.WriteAllText(board, File.ReadAllText(Path.Combine(stubs, "board.ini")).Replace("group = 0x40050607", "group = 0x00000607"));
+            int[] built = null;
+            try
+            {
+                using (BoardDomain domain = new BoardDomain(board))
+                {
+                    SixteenBitGroupSteps steps = domain.Create<SixteenBitGroupSteps>();
+                    domain.OnBoard(() => built = steps.Build());
+                }
+            }
+            finally
+            {
+                File.Delete(board);
+            }
+
+            Assert.Equal(1, built[0]);
+            Assert.True(built[1] > 0);
+            Assert.True(built[2] > 0);
         }
 
         [Fact]

@@ -628,8 +628,8 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan
 			UInt64 motherboardGroupNumber = 0;
 #pragma warning restore CS3001 // Argument type is not CLS-compliant
 
-			// Only group numbers above 0xFFFF lead to a controller here. Smaller values, including
-			// zero, leave both managers null and the counts at zero.
+			// Group numbers above 0xFFFF take the 64-bit path. Smaller values, including zero, take
+			// the 16-bit health-number path.
 			IntelMbIdentifier.MotherboardGroupIdentifier.Instance.GetGroupNumber(true, out motherboardGroupNumber);
 
 			// Redirect to 64-Bit version.
@@ -648,6 +648,17 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan
 					this.GroupNumber = motherboardGroupNumber;
 				}
 			}
+			else
+			{
+				this.InitIntelObjects4UInt16((UInt32)motherboardGroupNumber);
+				if (m_fanManager != null)
+				{
+					this.FanControlCount = m_fanManager.FanControlCount;
+					this.FanTachometerInputCount = m_fanManager.FanTachometerInputCount;
+					this.TemperatureInputCount = m_fanManager.TemperatureInputCount;
+					this.IsSupported = m_fanManager.IsSupported;
+				}
+			}
 		}
 
 		private void InitAmdObjects()
@@ -656,7 +667,7 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan
 			UInt64 motherboardGroupNumber = 0;
 #pragma warning restore CS3001 // Argument type is not CLS-compliant
 			// A fresh identifier is used only to read the group number. The cached instance used
-			// to build the controller comes from the 64-bit init method.
+			// to build the controller comes from the 64-bit or 16-bit init method.
 			AmdMbIdentifier.AmdMotherboardGroupIdentifier recvIdentifier = new AmdMbIdentifier.AmdMotherboardGroupIdentifier();
 			
 			recvIdentifier.GetGroupNumber(out motherboardGroupNumber);
@@ -672,6 +683,17 @@ namespace Norrano.EnvironmentControl.CoolingDevice.Fan
 					this.TemperatureInputCount = m_it86xxfanManager.TemperatureInputCount;
 					this.IsSupported = m_it86xxfanManager.IsSupported;
 					this.GroupNumber = motherboardGroupNumber;
+				}
+			}
+			else
+			{
+				this.InitAmdObjects4UInt16((UInt32)motherboardGroupNumber);
+				if (m_fanManager != null)
+				{
+					this.FanControlCount = m_fanManager.FanControlCount;
+					this.FanTachometerInputCount = m_fanManager.FanTachometerInputCount;
+					this.TemperatureInputCount = m_fanManager.TemperatureInputCount;
+					this.IsSupported = m_fanManager.IsSupported;
 				}
 			}
 		}
