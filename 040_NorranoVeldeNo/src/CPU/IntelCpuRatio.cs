@@ -294,11 +294,11 @@ namespace Norrano.VeldeNo.CPU
                 if (RatioFlag ==  7)
                     pRatioRange.RatioMax = 80;
                 else if (RatioFlag == 0)
-                    pRatioRange.RatioMax = Ratio;
+                    pRatioRange.RatioMax = pRatioValue;
                 else
                 {
                     // FlexRatio was cached at construction and is not read again here.
-                    pRatioRange.RatioMax = Ratio + FlexRatio;
+                    pRatioRange.RatioMax = pRatioValue + FlexRatio;
                 }
                 #endregion
             }

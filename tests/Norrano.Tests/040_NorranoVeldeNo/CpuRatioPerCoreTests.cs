@@ -50,6 +50,47 @@ namespace Norrano.Tests.VeldeNo
             return (CpuRatio)Activator.CreateInstance(t, true);
         }
 
+        // The three copies of the older Intel ratio manager (CPU/, Processor/Intel/, Processor/Intel/Ratio/).
+        static CpuRatio CreateOlder(string name)
+        {
+            Type t = typeof(CpuRatio).Assembly.GetType("Norrano.VeldeNo." + name, true);
+            return (CpuRatio)Activator.CreateInstance(t, true);
+        }
+
+        // Runs with the firmware's real-time word (0xFF: per-core mode, else the real-time ratio) set to mode.
+        static void WithRealTimeWord(int mode, Action run)
+        {
+            IntPtr realtime = NativeYccMethodWrapper.MapMem(0xFED15990, 4);
+            int saved = Marshal.ReadInt32(realtime);
+            try
+            {
+                Marshal.WriteInt32(realtime, mode);
+                run();
+            }
+            finally
+            {
+                Marshal.WriteInt32(realtime, saved);
+                NativeYccMethodWrapper.UnMapMem(realtime, 4);
+            }
+        }
+
+        [Theory]
+        [InlineData("CPU.IntelCpuRatio")]
+        [InlineData("Processor.Intel.IntelCpuRatio")]
+        [InlineData("Processor.Intel.Ratio.IntelCpuRatio")]
+        public void InRealTimeMode_TheRatioRangeTopsAtTheRatioNotZero(string name)
+        {
+            WithRealTimeWord(40, () =>
+            {
+                uint value = 0;
+                CpuRatioRange range = new CpuRatioRange();
+                CreateOlder(name).GetRatio(ref value, ref range);
+
+                Assert.Equal(40u, value);
+                Assert.Equal(40u, range.RatioMax);   // no flex bins: the ratio itself, not the unread loop's 0
+            });
+        }
+
         [Fact]
         public void SixSavedCoreRatiosGoToTheirOwnTurboLimitBytes()
         {

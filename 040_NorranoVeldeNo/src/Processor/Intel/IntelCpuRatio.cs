@@ -306,15 +306,15 @@ namespace Norrano.VeldeNo.Processor.Intel
                 }
                 else if (uFlexRatio == 0)        // equal 0
                 {
-                    // With no flex bins the ceiling is the last ratio the per-core loop read, so
-                    // the loop order decides this value.
-                    pRatioRange.RatioMax = uCurrRatio;
+                    // With no flex bins the ceiling is the ratio reported above: the lowest
+                    // per-core limit, or the real-time ratio.
+                    pRatioRange.RatioMax = pRatioValue;
                 }
                 else
                 {
-                    // Otherwise the ceiling is that last ratio plus the flex bins read at
+                    // Otherwise the ceiling is that ratio plus the flex bins read at
                     // construction; for example, 40 plus 3 gives 43.
-                    pRatioRange.RatioMax = uCurrRatio + FlexRatio;
+                    pRatioRange.RatioMax = pRatioValue + FlexRatio;
                 }
             }
             catch { throw; }

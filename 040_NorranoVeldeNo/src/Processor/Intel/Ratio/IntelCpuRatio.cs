@@ -366,19 +366,19 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 // Bits 16 to 19 are masked and then shifted by 17, so only bits 17 to 19 remain.
                 // This gives a value from 0 to 7.
                 iUnlockRatioLimit = (int)((ulRetVal & 0xF0000) >> 17);
-                // A field value of 7 sets the maximum to 80 (0x50). A value of 0 keeps the last
-                // limit byte read. Any other value adds the flex ratio to that byte.
+                // A field value of 7 sets the maximum to 80 (0x50). A value of 0 keeps the ratio
+                // reported above. Any other value adds the flex ratio to that ratio.
                 if (iUnlockRatioLimit == 7)
                 {
                     pRatioRange.RatioMax = 0x50;
                 }
                 else if (iUnlockRatioLimit == 0)
                 {
-                    pRatioRange.RatioMax = iRatioValue;
+                    pRatioRange.RatioMax = pRatioValue;
                 }
                 else
                 {
-                    pRatioRange.RatioMax = iRatioValue + this.FlexRatio;
+                    pRatioRange.RatioMax = pRatioValue + this.FlexRatio;
                 }
             }
             catch
