@@ -186,10 +186,8 @@ namespace Norrano.VeldeNo.CPU
                             oTuningConfigData.ApplicationId = index + 3;
                             oTuningConfigData.Type = TuningConfigDataType.OC_Cores;
                             oTuningConfigData.Title = string.Format("{0} Active Core", index + 1);
-                            // In per-core mode every entry reports the 0xFF marker, not the byte
-                            // read for that core.
-                            oTuningConfigData.DefaultValue =  ulRealTime_Ratio;
-                            oTuningConfigData.CurrentValue = ulRealTime_Ratio;
+                            oTuningConfigData.DefaultValue = (uint)RatioLimit;
+                            oTuningConfigData.CurrentValue = (uint)RatioLimit;
                             oTuningConfigData.IsEditable = true;
                             pTunningConfigDatas.Add(oTuningConfigData);
                         }

@@ -91,6 +91,20 @@ namespace Norrano.Tests.VeldeNo
             });
         }
 
+        [Theory]
+        [InlineData("CPU.IntelCpuRatio")]
+        [InlineData("Processor.Intel.IntelCpuRatio")]
+        public void InPerCoreMode_EachActiveCoreEntryShowsItsTurboLimitByte(string name)
+        {
+            WithRealTimeWord(0xFF, () =>
+            {
+                List<TuningConfigData> ratios = new List<TuningConfigData>();
+                CreateOlder(name).GetRatio(ref ratios);
+
+                Assert.Equal(new uint[] { 49, 48, 47, 47, 46, 46, 46, 46 }, ratios.Select(d => d.CurrentValue));   // not 255 each
+            });
+        }
+
         [Fact]
         public void SixSavedCoreRatiosGoToTheirOwnTurboLimitBytes()
         {

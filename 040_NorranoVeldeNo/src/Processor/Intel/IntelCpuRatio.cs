@@ -189,8 +189,8 @@ namespace Norrano.VeldeNo.Processor.Intel
                         oConfigData.ApplicationId = i + 3;
                         oConfigData.Type = TuningConfigDataType.CpuCoreRatio;
                         oConfigData.Title = string.Format("{0} Active Core", i+1);
-                        oConfigData.DefaultValue = uChangeValue;
-                        oConfigData.CurrentValue = uChangeValue;
+                        oConfigData.DefaultValue = (uint)ratio;
+                        oConfigData.CurrentValue = (uint)ratio;
                         oConfigData.IsEditable = true;
 
                         pTunningConfigDatas.Add(oConfigData);

@@ -244,11 +244,10 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                         fData.ApplicationId = index + 3;
                         fData.Type = TuningConfigDataType.CpuCoreRatio;
                         fData.Title = string.Format("{0} Active Core", index + 1);
-                        // Both values come from the mapped byte, which is 0xFF in this branch, not
-                        // from the per-core ratio just read. UpdateDefaultValue later replaces
-                        // them with firmware defaults.
-                        fData.DefaultValue = dwActiveCoreValue;
-                        fData.CurrentValue = dwActiveCoreValue;  
+                        // Both values are the per-core ratio just read. UpdateDefaultValue later
+                        // replaces them with firmware defaults.
+                        fData.DefaultValue = (uint)iRatioValue;
+                        fData.CurrentValue = (uint)iRatioValue;
                         fData.IsEditable = true;
                         pTunningConfigDatas.Add(fData);
                     }
