@@ -14,8 +14,8 @@ namespace Norrano.VeldeNo.CPU
     /// </summary>
     internal class ProcessorAffinity
     {
-        private uint m_orgProcessAffinityMask = 0;
-        private uint m_orgSystemAffinityMask = 0;
+        private ulong m_orgProcessAffinityMask = 0;
+        private ulong m_orgSystemAffinityMask = 0;
 
         public ProcessorAffinity()
         {
@@ -46,13 +46,12 @@ namespace Norrano.VeldeNo.CPU
 
         public void SetProcessToOneOfProcessors(int processorIndex)
         {
-            uint processAffinityMask = 0x01; //Assign default value.
+            ulong processAffinityMask = 0x01; //Assign default value.
 
-            // Zero and negative indexes both select processor 0. The shift uses only the low five
-            // bits of an int, so index 31 sets the sign bit and index 32 wraps back to processor
-            // 0.
+            // Zero and negative indexes both select processor 0. The shift is 64-bit, so
+            // processors 32 to 63 get their own bit.
             if (processorIndex > 0)
-            {processAffinityMask = (uint)(1 << processorIndex);}
+            {processAffinityMask = 1UL << processorIndex;}
 
             try
             {
@@ -76,7 +75,7 @@ namespace Norrano.VeldeNo.CPU
             }
         }
 
-        public void GetProcessAffinityMask(out uint pProcessAffinityMask, out uint pSystemAffinityMask)
+        public void GetProcessAffinityMask(out ulong pProcessAffinityMask, out ulong pSystemAffinityMask)
         {
             pProcessAffinityMask = pSystemAffinityMask = 0;
 
@@ -102,7 +101,7 @@ namespace Norrano.VeldeNo.CPU
             }
         }
 
-        public uint OriginalProcessAffinityMask
+        public ulong OriginalProcessAffinityMask
         {
             get
             {
@@ -110,7 +109,7 @@ namespace Norrano.VeldeNo.CPU
             }
         }
 
-        public uint OriginalSystemAffinityMask
+        public ulong OriginalSystemAffinityMask
         {
             get
             {
@@ -118,7 +117,7 @@ namespace Norrano.VeldeNo.CPU
             }
         }
 
-        private void RetrieveProcessAffinityMask(out uint pProcessAffinityMask, out uint pSystemAffinityMask)
+        private void RetrieveProcessAffinityMask(out ulong pProcessAffinityMask, out ulong pSystemAffinityMask)
         {
             pProcessAffinityMask = pSystemAffinityMask = 0;
 
@@ -140,8 +139,8 @@ namespace Norrano.VeldeNo.CPU
                 }
 
                 // return values.
-                pProcessAffinityMask = pProcessAffinity.ToUInt32();
-                pSystemAffinityMask = pSystemAffinity.ToUInt32();
+                pProcessAffinityMask = pProcessAffinity.ToUInt64();
+                pSystemAffinityMask = pSystemAffinity.ToUInt64();
             }
             catch (Exception)
             {
@@ -149,7 +148,7 @@ namespace Norrano.VeldeNo.CPU
             }
         }
 
-        private void UpdateProcessAffinityMask(uint processAffinityMask)
+        private void UpdateProcessAffinityMask(ulong processAffinityMask)
         {
             // An all-zero mask is rejected before the native call.
             if (processAffinityMask == 0)
