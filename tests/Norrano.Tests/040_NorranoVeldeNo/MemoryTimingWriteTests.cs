@@ -112,5 +112,65 @@ namespace Norrano.Tests.VeldeNo
                 new HardwareAid().WriteProcessor(string.Empty, 0);
             }
         }
+
+        [Fact]
+        public void OnHaswellE_TheTWRFieldIsReadFromTheHardware_SoSavingTheTableBackKeepsIt()
+        {
+            new HardwareAid().WriteProcessor("Intel", 0x000306F2);   // Haswell-E
+            MemoryTimingControl control = new MemoryTimingControl();
+            uint rank = ReadPhysical(0xEFFA0204);                        // channel A's TC_RANK_A word
+            try
+            {
+                List<MemoryTimingConfigData> set = new List<MemoryTimingConfigData>()
+                {
+                    new MemoryTimingConfigData() { Register = MemoryTimingParameters.WR_WR_Delay, CurrentValue = 16, IsEditable = true },
+                };
+                control.SetConfig(ref set);
+
+                List<MemoryTimingConfigData> read = new List<MemoryTimingConfigData>();
+                control.GetConfig(ref read);
+                Assert.Equal(16, read.First(d => d.Register == MemoryTimingParameters.WR_WR_Delay && d.Channel == MemoryChannel.ChannelA).CurrentValue);
+                control.SetConfig(ref read);
+                Assert.Equal(16u, (ReadPhysical(0xEFFA0204) >> 24) & 0x1F);
+            }
+            finally
+            {
+                List<MemoryTimingConfigData> restore = new List<MemoryTimingConfigData>()
+                {
+                    new MemoryTimingConfigData() { Register = MemoryTimingParameters.WR_WR_Delay, CurrentValue = (int)((rank >> 24) & 0x1F), IsEditable = true },
+                };
+                control.SetConfig(ref restore);
+                new HardwareAid().WriteProcessor(string.Empty, 0);
+            }
+        }
+
+        [Fact]
+        public void OnSandyBridgeE_TheTWRIsReadFromTheHardware_NotShownAsTen()
+        {
+            new HardwareAid().WriteProcessor("Intel", 0x000206D7);   // Sandy Bridge-E
+            MemoryTimingControl control = new MemoryTimingControl();
+            uint rank = ReadPhysical(0xDFF81204);                        // the first controller's RANK_A word
+            try
+            {
+                List<MemoryTimingConfigData> set = new List<MemoryTimingConfigData>()
+                {
+                    new MemoryTimingConfigData() { Register = MemoryTimingParameters.MemoryTimingParameters_tWR, CurrentValue = 16 },
+                };
+                control.SetConfig(ref set);
+
+                List<MemoryTimingConfigData> read = new List<MemoryTimingConfigData>();
+                control.GetConfig(ref read);
+                Assert.All(read.Where(d => d.Register == MemoryTimingParameters.MemoryTimingParameters_tWR), d => Assert.Equal(16, d.CurrentValue));
+            }
+            finally
+            {
+                List<MemoryTimingConfigData> restore = new List<MemoryTimingConfigData>()
+                {
+                    new MemoryTimingConfigData() { Register = MemoryTimingParameters.MemoryTimingParameters_tWR, CurrentValue = (int)((rank >> 24) & 0x1F) },
+                };
+                control.SetConfig(ref restore);
+                new HardwareAid().WriteProcessor(string.Empty, 0);
+            }
+        }
     }
 }

@@ -436,9 +436,8 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     WRRD.Channel = MemoryChannel.ChannelA;
                     WRRD.Register = MemoryTimingParameters.WR_WR_Delay;
                     WRRD.Hint = String.Format("{0} displayed for this element in the user interface", WRRD.Register);
-                    // Fixed display value, not read from hardware. Saving an editable WR_WR_Delay
-                    // entry writes it into the TWR field, bits 24-28 of the +4 word.
-                    WRRD.CurrentValue = 10;
+                    // The TWR field, bits 24-28 of the +4 word, which saving this entry writes.
+                    WRRD.CurrentValue = (int)UpdateMRC((*(value0 + 1)), RANK_A_TWR_OFFSET, RANK_A_TWR_MASK);
                     WRRD.IsEditable = ChannelAddressAExist;
                     WRRD.ValueRanges.Add(new MemoryTimingValueRange() { Increment = 1, MaximumValue = 0x1F, BaseValue = 6, Precision = 1 });
 
@@ -589,7 +588,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     WRRD.Channel = MemoryChannel.ChannelB;
                     WRRD.Register = MemoryTimingParameters.WR_WR_Delay;
                     WRRD.Hint = String.Format("{0} displayed for this element in the user interface", WRRD.Register);
-                    WRRD.CurrentValue = 10;
+                    WRRD.CurrentValue = (int)UpdateMRC((*(value1 + 1)), RANK_A_TWR_OFFSET, RANK_A_TWR_MASK);
                     WRRD.IsEditable = ChannelAddressBExist;
                     WRRD.ValueRanges.Add(new MemoryTimingValueRange() { Increment = 1, MaximumValue = 0x1F, BaseValue = 6, Precision = 1 });
 
@@ -738,7 +737,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     WRRD.Channel = MemoryChannel.ChannelC;
                     WRRD.Register = MemoryTimingParameters.WR_WR_Delay;
                     WRRD.Hint = String.Format("{0} displayed for this element in the user interface", WRRD.Register);
-                    WRRD.CurrentValue = 10;
+                    WRRD.CurrentValue = (int)UpdateMRC((*(value2 + 1)), RANK_A_TWR_OFFSET, RANK_A_TWR_MASK);
                     WRRD.IsEditable = ChannelAddressCExist;
                     WRRD.ValueRanges.Add(new MemoryTimingValueRange() { Increment = 1, MaximumValue = 0x1F, BaseValue = 6, Precision = 1 });
 
@@ -886,7 +885,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     WRRD.Channel = MemoryChannel.ChannelD;
                     WRRD.Register = MemoryTimingParameters.WR_WR_Delay;
                     WRRD.Hint = String.Format("{0} displayed for this element in the user interface", WRRD.Register);
-                    WRRD.CurrentValue = 10;
+                    WRRD.CurrentValue = (int)UpdateMRC((*(value3 + 1)), RANK_A_TWR_OFFSET, RANK_A_TWR_MASK);
                     WRRD.IsEditable = ChannelAddressDExist;
                     WRRD.ValueRanges.Add(new MemoryTimingValueRange() { Increment = 1, MaximumValue = 0x1F, BaseValue = 6, Precision = 1 });
 

@@ -298,8 +298,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tWR;
                     memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", memoryTimingConfigData.Register);
-                    // tWR is not read from hardware here. It is always reported as 10.
-                    memoryTimingConfigData.CurrentValue = 10;
+                    memoryTimingConfigData.CurrentValue = (int)UpdateMRC(tc_reg[1], RANK_A_TWR_OFFSET, RANK_A_TWR_MASK);
                     memoryTimingConfigData.IsEditable = true;
                     memoryTimingConfigData.ValueRanges.Add(new MemoryTimingValueRange { Increment = 1, MaximumValue = 31, BaseValue = 6, Precision = 1 });
                     pMemoryTimingConfigDatas.Add(memoryTimingConfigData);
@@ -454,7 +453,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                     memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tWR;
                     memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", memoryTimingConfigData.Register);
-                    memoryTimingConfigData.CurrentValue = 10;
+                    memoryTimingConfigData.CurrentValue = (int)UpdateMRC(rank_reg[1], RANK_A_TWR_OFFSET, RANK_A_TWR_MASK);
                     memoryTimingConfigData.IsEditable = true;
                     memoryTimingConfigData.ValueRanges.Add(new MemoryTimingValueRange { Increment = 1, MaximumValue = 31, BaseValue = 6, Precision = 1 });
                     pMemoryTimingConfigDatas.Add(memoryTimingConfigData);
