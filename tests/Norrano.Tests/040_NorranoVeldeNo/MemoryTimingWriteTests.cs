@@ -172,5 +172,34 @@ namespace Norrano.Tests.VeldeNo
                 new HardwareAid().WriteProcessor(string.Empty, 0);
             }
         }
+
+        [Fact]
+        public void OnSandyBridge_AnEditToTheFirstChannelsEntry_IsNotUndoneByTheSecondChannelsUnchangedEntry()
+        {
+            new HardwareAid().WriteProcessor("Intel", 0x000206A7);   // Sandy Bridge
+            MemoryTimingControl control = new MemoryTimingControl();
+            List<MemoryTimingConfigData> read = new List<MemoryTimingConfigData>();
+            control.GetConfig(ref read);
+            List<MemoryTimingConfigData> cl = read.Where(d => d.Register == MemoryTimingParameters.CASLatency).ToList();
+            int cl0 = cl[0].CurrentValue, cl1 = cl[1].CurrentValue;
+            try
+            {
+                cl[0].CurrentValue = cl0 + 1;                            // the user's edit, applied with the whole table
+                control.SetConfig(ref read);
+
+                read.Clear();
+                control.GetConfig(ref read);
+                cl = read.Where(d => d.Register == MemoryTimingParameters.CASLatency).ToList();
+                Assert.Equal(cl0 + 1, cl[0].CurrentValue);
+                Assert.Equal(cl1, cl[1].CurrentValue);
+            }
+            finally
+            {
+                cl[0].CurrentValue = cl0;
+                cl[1].CurrentValue = cl1;
+                control.SetConfig(ref cl);
+                new HardwareAid().WriteProcessor(string.Empty, 0);
+            }
+        }
     }
 }

@@ -140,8 +140,8 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
         }
 
         /// <summary>
-        /// Writes every entry to both channels. See UpdateTimingTableEx for the order in which
-        /// entries win.
+        /// Writes every entry to its own channel, or to both for a mutual entry. See
+        /// UpdateTimingTableEx for the order in which entries win.
         /// </summary>
         public override void SetTimingTable(ref System.Collections.Generic.List<MemoryTimingConfigData> pMemoryTimingConfigDatas)
         {
@@ -263,9 +263,9 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
         /// <summary>
         /// Maps both channel windows and appends 22 entries: 11 for the window at ChannelAddress,
-        /// then 11 for the window at ChannelAddress + 0x400, in the same register order. Every
-        /// entry is tagged ChannelMutual, so only the position in the list tells the two channels apart.
-        /// Callers that match entries by Register alone see each timing twice.
+        /// then 11 for the window at ChannelAddress + 0x400, in the same register order. The first
+        /// window's entries are tagged ChannelA and the second's ChannelB. Callers that match entries
+        /// by Register alone see each timing twice.
         /// </summary>
         private unsafe void RetrieveTimingTableEx(ref System.Collections.Generic.List<MemoryTimingConfigData> pMemoryTimingConfigDatas)
         {
@@ -315,7 +315,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     // statics: CASLatency [4..11]
                     currentData = new MemoryTimingConfigData();
-                    currentData.Channel = MemoryChannel.ChannelMutual;
+                    currentData.Channel = MemoryChannel.ChannelA;
                     currentData.Register = MemoryTimingParameters.CASLatency;
                     // The hint only embeds the enum name of the register.
                     currentData.Hint = string.Format("{0} displayed for this element in the user interface", currentData.Register);
@@ -338,7 +338,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     // statics: tRCD [5..12]
                     currentData = new MemoryTimingConfigData();
-                    currentData.Channel = MemoryChannel.ChannelMutual;
+                    currentData.Channel = MemoryChannel.ChannelA;
                     currentData.Register = MemoryTimingParameters.RASToCASDelay;
                     currentData.Hint = string.Format("{0} displayed for this element in the user interface", currentData.Register);
 
@@ -360,7 +360,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     // statics: tRP [5..12]
                     currentData = new MemoryTimingConfigData();
-                    currentData.Channel = MemoryChannel.ChannelMutual;
+                    currentData.Channel = MemoryChannel.ChannelA;
                     currentData.Register = MemoryTimingParameters.RowPrecharge;
                     currentData.Hint = string.Format("{0} displayed for this element in the user interface", currentData.Register);
 
@@ -382,7 +382,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     // statics: tRAS [10..40]
                     currentData = new MemoryTimingConfigData();
-                    currentData.Channel = MemoryChannel.ChannelMutual;
+                    currentData.Channel = MemoryChannel.ChannelA;
                     currentData.Register = MemoryTimingParameters.RowActiveDelay;
                     currentData.Hint = string.Format("{0} displayed for this element in the user interface", currentData.Register);
 
@@ -404,7 +404,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                      // statics: tWCL [5..12]     
                     currentData = new MemoryTimingConfigData();
-                    currentData.Channel = MemoryChannel.ChannelMutual;
+                    currentData.Channel = MemoryChannel.ChannelA;
                     currentData.Register = MemoryTimingParameters.WriteCASLatency;
                     currentData.Hint = string.Format("{0} displayed for this element in the user interface", currentData.Register);
 
@@ -426,7 +426,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //RAS-CAS Delay (tRCDRD) [8..15]     
                     currentData = new MemoryTimingConfigData();
-                    currentData.Channel = MemoryChannel.ChannelMutual;
+                    currentData.Channel = MemoryChannel.ChannelA;
                     currentData.Register = MemoryTimingParameters.tRCDRD;
                     currentData.Hint = string.Format("{0} displayed for this element in the user interface", currentData.Register);
 
@@ -448,7 +448,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     // statics: RefreshInterval [0..64]
                     currentData = new MemoryTimingConfigData();
-                    currentData.Channel = MemoryChannel.ChannelMutual;
+                    currentData.Channel = MemoryChannel.ChannelA;
                     currentData.Register = MemoryTimingParameters.RefreshInterval;
                     currentData.Hint = string.Format("{0} displayed for this element in the user interface", currentData.Register);
 
@@ -470,7 +470,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //RAS-CAS Delay (tRCDWR) [11..18]     
                     currentData = new MemoryTimingConfigData();
-                    currentData.Channel = MemoryChannel.ChannelMutual;
+                    currentData.Channel = MemoryChannel.ChannelA;
                     currentData.Register = MemoryTimingParameters.tRCDWR;
                     currentData.Hint = string.Format("{0} displayed for this element in the user interface", currentData.Register);
 
@@ -492,7 +492,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     // statics: tWTR [5..12]     
                     currentData = new MemoryTimingConfigData();
-                    currentData.Channel = MemoryChannel.ChannelMutual;
+                    currentData.Channel = MemoryChannel.ChannelA;
                     currentData.Register = MemoryTimingParameters.WriteToReadDelay;
                     currentData.Hint = string.Format("{0} displayed for this element in the user interface", currentData.Register);
 
@@ -514,7 +514,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     // statics: tFAW [23..96]
                     currentData = new MemoryTimingConfigData();
-                    currentData.Channel = MemoryChannel.ChannelMutual;
+                    currentData.Channel = MemoryChannel.ChannelA;
                     currentData.Register = MemoryTimingParameters.FourActivateWindowDelay;
                     currentData.Hint = string.Format("{0} displayed for this element in the user interface", currentData.Register);
 
@@ -536,7 +536,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     // statics: CMDRate [4]
                     currentData = new MemoryTimingConfigData();
-                    currentData.Channel = MemoryChannel.ChannelMutual;
+                    currentData.Channel = MemoryChannel.ChannelA;
                     currentData.Register = MemoryTimingParameters.CommandRate;
                     currentData.Hint = string.Format("{0} displayed for this element in the user interface", currentData.Register);
 
@@ -558,7 +558,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     // statics: tRFC
                     currentData = new MemoryTimingConfigData();
-                    currentData.Channel = MemoryChannel.ChannelMutual;
+                    currentData.Channel = MemoryChannel.ChannelA;
                     currentData.Register = MemoryTimingParameters.RowRefreshCycleTime;
                     currentData.Hint = string.Format("{0} displayed for this element in the user interface", currentData.Register);
 
@@ -580,7 +580,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     // statics: CASLatency [4..11]
                     currentData = new MemoryTimingConfigData();
-                    currentData.Channel = MemoryChannel.ChannelMutual;
+                    currentData.Channel = MemoryChannel.ChannelB;
                     currentData.Register = MemoryTimingParameters.CASLatency;
                     currentData.Hint = string.Format("{0} displayed for this element in the user interface", currentData.Register);
 
@@ -602,7 +602,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     // statics: tRCD [5..12]
                     currentData = new MemoryTimingConfigData();
-                    currentData.Channel = MemoryChannel.ChannelMutual;
+                    currentData.Channel = MemoryChannel.ChannelB;
                     currentData.Register = MemoryTimingParameters.RASToCASDelay;
                     currentData.Hint = string.Format("{0} displayed for this element in the user interface", currentData.Register);
 
@@ -624,7 +624,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     // statics: tRP [5..12]
                     currentData = new MemoryTimingConfigData();
-                    currentData.Channel = MemoryChannel.ChannelMutual;
+                    currentData.Channel = MemoryChannel.ChannelB;
                     currentData.Register = MemoryTimingParameters.RowPrecharge;
                     currentData.Hint = string.Format("{0} displayed for this element in the user interface", currentData.Register);
 
@@ -646,7 +646,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     // statics: tRAS [10..40]
                     currentData = new MemoryTimingConfigData();
-                    currentData.Channel = MemoryChannel.ChannelMutual;
+                    currentData.Channel = MemoryChannel.ChannelB;
                     currentData.Register = MemoryTimingParameters.RowActiveDelay;
                     currentData.Hint = string.Format("{0} displayed for this element in the user interface", currentData.Register);
 
@@ -669,7 +669,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     // statics: tWCL [5..12]     
                     currentData = new MemoryTimingConfigData();
-                    currentData.Channel = MemoryChannel.ChannelMutual;
+                    currentData.Channel = MemoryChannel.ChannelB;
                     currentData.Register = MemoryTimingParameters.WriteCASLatency;
                     currentData.Hint = string.Format("{0} displayed for this element in the user interface", currentData.Register);
 
@@ -691,7 +691,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //RAS-CAS Delay (tRCDRD) [8..15]     
                     currentData = new MemoryTimingConfigData();
-                    currentData.Channel = MemoryChannel.ChannelMutual;
+                    currentData.Channel = MemoryChannel.ChannelB;
                     currentData.Register = MemoryTimingParameters.tRCDRD;
                     currentData.Hint = string.Format("{0} displayed for this element in the user interface", currentData.Register);
 
@@ -713,7 +713,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     // statics: RefreshInterval [0..64]
                     currentData = new MemoryTimingConfigData();
-                    currentData.Channel = MemoryChannel.ChannelMutual;
+                    currentData.Channel = MemoryChannel.ChannelB;
                     currentData.Register = MemoryTimingParameters.RefreshInterval;
                     currentData.Hint = string.Format("{0} displayed for this element in the user interface", currentData.Register);
 
@@ -735,7 +735,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //RAS-CAS Delay (tRCDWR) [11..18]     
                     currentData = new MemoryTimingConfigData();
-                    currentData.Channel = MemoryChannel.ChannelMutual;
+                    currentData.Channel = MemoryChannel.ChannelB;
                     currentData.Register = MemoryTimingParameters.tRCDWR;
                     currentData.Hint = string.Format("{0} displayed for this element in the user interface", currentData.Register);
 
@@ -757,7 +757,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     // statics: tWTR [5..12]     
                     currentData = new MemoryTimingConfigData();
-                    currentData.Channel = MemoryChannel.ChannelMutual;
+                    currentData.Channel = MemoryChannel.ChannelB;
                     currentData.Register = MemoryTimingParameters.WriteToReadDelay;
                     currentData.Hint = string.Format("{0} displayed for this element in the user interface", currentData.Register);
 
@@ -779,7 +779,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     // statics: tFAW [23..96]
                     currentData = new MemoryTimingConfigData();
-                    currentData.Channel = MemoryChannel.ChannelMutual;
+                    currentData.Channel = MemoryChannel.ChannelB;
                     currentData.Register = MemoryTimingParameters.FourActivateWindowDelay;
                     currentData.Hint = string.Format("{0} displayed for this element in the user interface", currentData.Register);
 
@@ -801,7 +801,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     // statics: CMDRate [4]
                     currentData = new MemoryTimingConfigData();
-                    currentData.Channel = MemoryChannel.ChannelMutual;
+                    currentData.Channel = MemoryChannel.ChannelB;
                     currentData.Register = MemoryTimingParameters.CommandRate;
                     currentData.Hint = string.Format("{0} displayed for this element in the user interface", currentData.Register);
 
@@ -823,7 +823,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     // statics: tRFC
                     currentData = new MemoryTimingConfigData();
-                    currentData.Channel = MemoryChannel.ChannelMutual;
+                    currentData.Channel = MemoryChannel.ChannelB;
                     currentData.Register = MemoryTimingParameters.RowRefreshCycleTime;
                     currentData.Hint = string.Format("{0} displayed for this element in the user interface", currentData.Register);
 
@@ -870,11 +870,10 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
         }
 
         /// <summary>
-        /// Applies every entry to both channels by writing at a and at b = a + 0x400. Entries are
-        /// processed in list order. Each write hits both channels, so when the list holds two
-        /// entries for the same Register, as the retrieve path produces, the later one decides the
-        /// value on both channels. Writes are not batched. An exception part way through leaves the
-        /// earlier fields already changed in hardware.
+        /// Applies each entry to its channel: a ChannelA entry at a, a ChannelB entry at b = a +
+        /// 0x400, and a mutual entry at both. Entries are processed in list order, so of two entries
+        /// for the same Register and channel the later one decides. Writes are not batched. An
+        /// exception part way through leaves the earlier fields already changed in hardware.
         /// </summary>
         protected void UpdateTimingTableEx(ref System.Collections.Generic.List<MemoryTimingConfigData> pMemoryTimingConfigDatas)
         {
@@ -897,6 +896,10 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
                 // Registers not listed in the switch are silently skipped.
                 foreach (MemoryTimingConfigData item in pMemoryTimingConfigDatas)
                 {
+                    // For one channel's entry a and b both point at that channel, so the Channel 0
+                    // and Channel 1 writes below land on it alone.
+                    a = (item.Channel == MemoryChannel.ChannelB) ? this.ChannelAddress + 0x400 : this.ChannelAddress;
+                    b = (item.Channel == MemoryChannel.ChannelA) ? this.ChannelAddress : this.ChannelAddress + 0x400;
                     switch (item.Register)
                     {
                         // CurrentValue is cast to uint without range checks. A negative value
