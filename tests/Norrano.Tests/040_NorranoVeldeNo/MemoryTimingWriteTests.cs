@@ -154,7 +154,7 @@ namespace Norrano.Tests.VeldeNo
             {
                 List<MemoryTimingConfigData> set = new List<MemoryTimingConfigData>()
                 {
-                    new MemoryTimingConfigData() { Register = MemoryTimingParameters.MemoryTimingParameters_tWR, CurrentValue = 16 },
+                    new MemoryTimingConfigData() { Register = MemoryTimingParameters.MemoryTimingParameters_tWR, Channel = MemoryChannel.ChannelMutual, CurrentValue = 16 },
                 };
                 control.SetConfig(ref set);
 
@@ -166,7 +166,7 @@ namespace Norrano.Tests.VeldeNo
             {
                 List<MemoryTimingConfigData> restore = new List<MemoryTimingConfigData>()
                 {
-                    new MemoryTimingConfigData() { Register = MemoryTimingParameters.MemoryTimingParameters_tWR, CurrentValue = (int)((rank >> 24) & 0x1F) },
+                    new MemoryTimingConfigData() { Register = MemoryTimingParameters.MemoryTimingParameters_tWR, Channel = MemoryChannel.ChannelMutual, CurrentValue = (int)((rank >> 24) & 0x1F) },
                 };
                 control.SetConfig(ref restore);
                 new HardwareAid().WriteProcessor(string.Empty, 0);
@@ -198,6 +198,70 @@ namespace Norrano.Tests.VeldeNo
                 cl[0].CurrentValue = cl0;
                 cl[1].CurrentValue = cl1;
                 control.SetConfig(ref cl);
+                new HardwareAid().WriteProcessor(string.Empty, 0);
+            }
+        }
+
+        [Fact]
+        public void OnSandyBridgeE_AnEditToTheFirstControllersEntry_IsNotUndoneByTheSecondControllersUnchangedEntry()
+        {
+            new HardwareAid().WriteProcessor("Intel", 0x000206D7);   // Sandy Bridge-E
+            MemoryTimingControl control = new MemoryTimingControl();
+            List<MemoryTimingConfigData> read = new List<MemoryTimingConfigData>();
+            control.GetConfig(ref read);
+            List<MemoryTimingConfigData> cl = read.Where(d => d.Register == MemoryTimingParameters.MemoryTimingParameters_tCL).ToList();
+            int cl0 = cl[0].CurrentValue, cl1 = cl[1].CurrentValue;
+            try
+            {
+                cl[0].CurrentValue = cl0 + 1;
+                control.SetConfig(ref read);
+
+                read.Clear();
+                control.GetConfig(ref read);
+                cl = read.Where(d => d.Register == MemoryTimingParameters.MemoryTimingParameters_tCL).ToList();
+                Assert.Equal(cl0 + 1, cl[0].CurrentValue);
+                Assert.Equal(cl1, cl[1].CurrentValue);
+            }
+            finally
+            {
+                cl[0].CurrentValue = cl0;
+                cl[1].CurrentValue = cl1;
+                control.SetConfig(ref cl);
+                new HardwareAid().WriteProcessor(string.Empty, 0);
+            }
+        }
+
+        [Fact]
+        public void OnHaswellE_ATRCDEditedForChannelA_IsNotUndoneByChannelBsUnchangedEntry()
+        {
+            new HardwareAid().WriteProcessor("Intel", 0x000306F2);   // Haswell-E
+            MemoryTimingControl control = new MemoryTimingControl();
+            List<MemoryTimingConfigData> read = new List<MemoryTimingConfigData>();
+            control.GetConfig(ref read);
+            int rcdA = read.First(d => d.Register == MemoryTimingParameters.RAS_CAS_Delay_Time && d.Channel == MemoryChannel.ChannelA).CurrentValue;
+            int rcdB = read.First(d => d.Register == MemoryTimingParameters.RAS_CAS_Delay_Time && d.Channel == MemoryChannel.ChannelB).CurrentValue;
+            try
+            {
+                List<MemoryTimingConfigData> set = new List<MemoryTimingConfigData>()
+                {
+                    new MemoryTimingConfigData() { Register = MemoryTimingParameters.RAS_CAS_Delay_Time, Channel = MemoryChannel.ChannelA, CurrentValue = rcdA + 1, IsEditable = true },
+                    new MemoryTimingConfigData() { Register = MemoryTimingParameters.RAS_CAS_Delay_Time, Channel = MemoryChannel.ChannelB, CurrentValue = rcdB, IsEditable = true },
+                };
+                control.SetConfig(ref set);
+
+                read.Clear();
+                control.GetConfig(ref read);
+                Assert.Equal(rcdA + 1, read.First(d => d.Register == MemoryTimingParameters.RAS_CAS_Delay_Time && d.Channel == MemoryChannel.ChannelA).CurrentValue);
+                Assert.Equal(rcdB, read.First(d => d.Register == MemoryTimingParameters.RAS_CAS_Delay_Time && d.Channel == MemoryChannel.ChannelB).CurrentValue);
+            }
+            finally
+            {
+                List<MemoryTimingConfigData> restore = new List<MemoryTimingConfigData>()
+                {
+                    new MemoryTimingConfigData() { Register = MemoryTimingParameters.RAS_CAS_Delay_Time, Channel = MemoryChannel.ChannelA, CurrentValue = rcdA, IsEditable = true },
+                    new MemoryTimingConfigData() { Register = MemoryTimingParameters.RAS_CAS_Delay_Time, Channel = MemoryChannel.ChannelB, CurrentValue = rcdB, IsEditable = true },
+                };
+                control.SetConfig(ref restore);
                 new HardwareAid().WriteProcessor(string.Empty, 0);
             }
         }

@@ -947,10 +947,9 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
         }
 
         /// <summary>
-        /// Writes each editable entry to the same field on all four channels. Because the list
-        /// holds one entry per channel for each timing, the last editable entry for a timing
-        /// decides the value on every channel. With the A, B, C, D order of RetrieveTimingTable,
-        /// that is the last channel that has a DIMM.
+        /// Writes each editable entry to the same field on its own channel, or on all four channels
+        /// for a mutual entry. Of two editable entries for the same timing and channel, the later
+        /// one decides.
         /// </summary>
         private void UpdateTimingTable(ref List<MemoryTimingConfigData> pMemoryTimingConfigDatas)
         {
@@ -983,6 +982,13 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                 foreach (MemoryTimingConfigData ltMemoryTimingConfigData in pMemoryTimingConfigDatas)
                 {
+                    // For one channel's entry all four addresses point at that channel, so the four
+                    // writes below land on it alone.
+                    MemoryChannel channel = ltMemoryTimingConfigData.Channel;
+                    uChannelAddressA = (channel == MemoryChannel.ChannelB) ? ChannelAddressB : (channel == MemoryChannel.ChannelC) ? ChannelAddressC : (channel == MemoryChannel.ChannelD) ? ChannelAddressD : ChannelAddressA;
+                    uChannelAddressB = (channel == MemoryChannel.ChannelMutual) ? ChannelAddressB : uChannelAddressA;
+                    uChannelAddressC = (channel == MemoryChannel.ChannelMutual) ? ChannelAddressC : uChannelAddressA;
+                    uChannelAddressD = (channel == MemoryChannel.ChannelMutual) ? ChannelAddressD : uChannelAddressA;
                     // Entries for empty channels, plus WTR and Command_Rate, are never editable as
                     // built by RetrieveTimingTable, so they are never written.
                     if (ltMemoryTimingConfigData.IsEditable)

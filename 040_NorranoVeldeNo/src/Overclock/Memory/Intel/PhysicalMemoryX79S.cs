@@ -117,7 +117,8 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
         }
 
         /// <summary>
-        /// Writes the list's values to both controllers. Exceptions reach the caller unchanged.
+        /// Writes each entry to its controller, or to both for a mutual one. Exceptions reach the
+        /// caller unchanged.
         /// </summary>
         public override void SetTimingTable(ref List<MemoryTimingConfigData> pMemoryTimingConfigDatas)
         {
@@ -184,7 +185,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //tRCD
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelA;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tRCD;
                     memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", memoryTimingConfigData.Register);
                     // tRCD sits in bits 0 to 4 of word 0 (mask 0x1F). A raw word of 0x0000000B
@@ -196,7 +197,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //tRP
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelA;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tRP;
                     memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", memoryTimingConfigData.Register);
                     // tRP is 4 bits at offset 5 (mask 0x1E0). A raw word of 0x000000C0 gives 0xC0
@@ -208,7 +209,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //tCL
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelA;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tCL;
                     memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", memoryTimingConfigData.Register);
                     // tCL is 5 bits at offset 9 (mask 0x3E00 = 0x1F << 9).
@@ -219,7 +220,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //tWCL
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelA;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tWCL;
                     memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", memoryTimingConfigData.Register);
                     memoryTimingConfigData.CurrentValue = (int)UpdateMRC(*tc_reg, TC_TWCL_OFFSET, TC_TWCL_MASK);
@@ -229,7 +230,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //tRAS
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelA;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tRAS;
                     memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", memoryTimingConfigData.Register);
                     // tRAS is 6 bits at offset 19 (mask 0x1F80000 = 0x3F << 19), so raw values run
@@ -241,7 +242,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //tRRD
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelA;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tRRD;
                     memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", memoryTimingConfigData.Register);
                     // tc_reg[1] is the word at byte offset 4 in the first controller's block. All
@@ -253,7 +254,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //tRTP
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelA;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tRTP;
                     memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", memoryTimingConfigData.Register);
                     memoryTimingConfigData.CurrentValue = (int)UpdateMRC(tc_reg[1], RANK_A_TRTP_OFFSET, RANK_A_TRTP_MASK);
@@ -263,7 +264,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //tCKE
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelA;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tCKE;
                     memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", memoryTimingConfigData.Register);
                     memoryTimingConfigData.CurrentValue = (int)UpdateMRC(tc_reg[1], RANK_A_TCKE_OFFSET, RANK_A_TCKE_MASK);
@@ -273,7 +274,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //tWTR
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelA;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tWTR;
                     memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", memoryTimingConfigData.Register);
                     memoryTimingConfigData.CurrentValue = (int)UpdateMRC(tc_reg[1], RANK_A_TWTR_OFFSET, RANK_A_TWTR_MASK);
@@ -283,7 +284,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //tFAW
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelA;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tFAW;
                     memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", memoryTimingConfigData.Register);
                     // tFAW is 6 bits at offset 16, so the register and the range offered hold at
@@ -295,7 +296,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //tWR
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelA;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tWR;
                     memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", memoryTimingConfigData.Register);
                     memoryTimingConfigData.CurrentValue = (int)UpdateMRC(tc_reg[1], RANK_A_TWR_OFFSET, RANK_A_TWR_MASK);
@@ -305,7 +306,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //tCR
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelA;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tCR;
                     memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", memoryTimingConfigData.Register);
                     // The command-rate field is 2 bits wide (mask 0xC0000000, offset 30). Raw 0
@@ -334,7 +335,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //tRFC
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelA;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tRFC;
                     memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", memoryTimingConfigData.Register);
                     // Word index 5 is byte offset 20 from the mapped base. The tRFC field is 10
@@ -346,7 +347,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //tRCD - MC1
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelB;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tRCD;
                     memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", memoryTimingConfigData.Register);
                     // From here on the entries come from the second controller's mapping and use
@@ -358,7 +359,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //tRP - MC1
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelB;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tRP;
                     memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", memoryTimingConfigData.Register);
                     memoryTimingConfigData.CurrentValue = (int)UpdateMRC(*rank_reg, TC_TRP_OFFSET, TC_TRP_MASK);
@@ -368,7 +369,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //tCL - MC1
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelB;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tCL;
                     memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", memoryTimingConfigData.Register);
                     memoryTimingConfigData.CurrentValue = (int)UpdateMRC(*rank_reg, TC_TCL_OFFSET, TC_TCL_MASK);
@@ -378,7 +379,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //tWCL - MC1
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelB;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tWCL;
                     memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", memoryTimingConfigData.Register);
                     memoryTimingConfigData.CurrentValue = (int)UpdateMRC(*rank_reg, TC_TWCL_OFFSET, TC_TWCL_MASK);
@@ -388,7 +389,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //tRAS - MC1
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelB;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tRAS;
                     memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", memoryTimingConfigData.Register);
                     memoryTimingConfigData.CurrentValue = (int)UpdateMRC(*rank_reg, TC_TRAS_OFFSET, TC_TRAS_MASK);
@@ -398,7 +399,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //tRRD - MC1
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelB;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tRRD;
                     memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", memoryTimingConfigData.Register);
                     // rank_reg[1] is the word at byte offset 4 in the second controller's block,
@@ -410,7 +411,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //tRTP - MC1
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelB;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tRTP;
                     memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", memoryTimingConfigData.Register);
                     memoryTimingConfigData.CurrentValue = (int)UpdateMRC(rank_reg[1], RANK_A_TRTP_OFFSET, RANK_A_TRTP_MASK);
@@ -420,7 +421,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //tCKE - MC1
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelB;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tCKE;
                     memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", memoryTimingConfigData.Register);
                     memoryTimingConfigData.CurrentValue = (int)UpdateMRC(rank_reg[1], RANK_A_TCKE_OFFSET, RANK_A_TCKE_MASK);
@@ -430,7 +431,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //tWTR - MC1
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelB;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tWTR;
                     memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", memoryTimingConfigData.Register);
                     memoryTimingConfigData.CurrentValue = (int)UpdateMRC(rank_reg[1], RANK_A_TWTR_OFFSET, RANK_A_TWTR_MASK);
@@ -440,7 +441,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //tFAW - MC1
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelB;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tFAW;
                     memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", memoryTimingConfigData.Register);
                     memoryTimingConfigData.CurrentValue = (int)UpdateMRC(rank_reg[1], RANK_A_TFAW_OFFSET, RANK_A_TFAW_MASK);
@@ -450,7 +451,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //tWR - MC1
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelB;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tWR;
                     memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", memoryTimingConfigData.Register);
                     memoryTimingConfigData.CurrentValue = (int)UpdateMRC(rank_reg[1], RANK_A_TWR_OFFSET, RANK_A_TWR_MASK);
@@ -460,7 +461,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //tCR - MC1
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelB;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tCR;
                     memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", memoryTimingConfigData.Register);
                     tCR = UpdateMRC(rank_reg[1], RANK_A_CMD_OFFSET, RANK_A_CMD_MASK);
@@ -484,7 +485,7 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
                     //tRFC - MC1
                     memoryTimingConfigData = new MemoryTimingConfigData();
-                    memoryTimingConfigData.Channel = MemoryChannel.ChannelMutual;
+                    memoryTimingConfigData.Channel = MemoryChannel.ChannelB;
                     memoryTimingConfigData.Register = MemoryTimingParameters.MemoryTimingParameters_tRFC;
                     memoryTimingConfigData.Hint = string.Format("{0} displayed for this element in the user interface", memoryTimingConfigData.Register);
                     // Same word and field as the first controller's tRFC, read through the second
@@ -515,10 +516,9 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
         }
 
         /// <summary>
-        /// Every entry is written to both controllers with the same value. The list holds two
-        /// entries per timing, one per controller, so the entry that comes later in the list
-        /// decides what both controllers end up with. Reordering the list changes what gets
-        /// written.
+        /// A ChannelA entry is written to the first controller, a ChannelB entry to the second and a
+        /// mutual entry to both. Of two entries for the same timing and controller, the one that
+        /// comes later in the list decides.
         /// </summary>
         private void UpdateTimingTable(ref List<MemoryTimingConfigData> pMemoryTimingConfigDatas)
         {
@@ -537,8 +537,10 @@ namespace Norrano.VeldeNo.Overclock.Memory.Intel
 
             foreach (MemoryTimingConfigData memoryTimingConfigData in pMemoryTimingConfigDatas)
             {
-                // Entries are matched only by Register; Channel is not looked at, so an entry's
-                // channel does not pick which controller it goes to.
+                // For one controller's entry MC0_Ch0 and MC1_Ch0 both point at that controller, so
+                // each pair of writes below lands on it alone.
+                MC0_Ch0 = (memoryTimingConfigData.Channel == MemoryChannel.ChannelB) ? ChannelAddress + 0x400 : ChannelAddress;
+                MC1_Ch0 = (memoryTimingConfigData.Channel == MemoryChannel.ChannelA) ? ChannelAddress : ChannelAddress + 0x400;
                 switch (memoryTimingConfigData.Register)
                 {
                     case MemoryTimingParameters.MemoryTimingParameters_tRCD:
