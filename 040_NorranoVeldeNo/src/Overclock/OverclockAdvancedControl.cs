@@ -1594,10 +1594,10 @@ namespace Norrano.VeldeNo.Overclock
 			{
 				return;
 			}
-			// The realtime memory mode is only applied when the list's first entry is of the CPU
-			// ratio type and the dynamic memory clock manager reports support; otherwise the call
-			// does nothing.
-			if (pSaveTunningConfigDatas[0].Type != TuningConfigDataType.CpuCoreRatio)
+			// The realtime memory mode is only applied when the list's first entry is of the
+			// frequency type, as for the memory ratio and profile, and the dynamic memory clock
+			// manager reports support; otherwise the call does nothing.
+			if (pSaveTunningConfigDatas[0].Type != TuningConfigDataType.Frequency)
 			{
 				return;
 			}
