@@ -353,7 +353,7 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan
                 {
                     if (FanSpeedDataParser.IsControllable(pFanSpeedDatas, 0.1))
                     {
-                        result = this.Rearrange4PwmMode(ref pFanSpeedDatas);
+                        result = this.Rearrange4VoltageMode(ref pFanSpeedDatas);
                     }
                     else
                     {
@@ -364,7 +364,7 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan
                 {
                     if (FanSpeedDataParser.IsControllable(pFanSpeedDatas, 0.1))
                     {
-                        result = this.Rearrange4VoltageMode(ref pFanSpeedDatas);
+                        result = this.Rearrange4PwmMode(ref pFanSpeedDatas);
                     }
                     else
                     {

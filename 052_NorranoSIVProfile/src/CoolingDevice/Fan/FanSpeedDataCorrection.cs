@@ -329,8 +329,8 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan
         }
 
         /// <summary>
-        /// In Rearrange the voltage-mode check sends tables to Rearrange4PwmMode and others to
-        /// Rearrange4VoltageMode, the opposite of the pairing in Adjust.
+        /// In Rearrange, as in Adjust, voltage-mode tables go to Rearrange4VoltageMode and others to
+        /// Rearrange4PwmMode; uncontrollable tables are left as they are and still count as success.
         /// </summary>
         public bool Rearrange(ref FanSpeedDataCollection pFanSpeedDatas)
         {
@@ -363,7 +363,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan
                 pFanSpeedDatas,
                 0.1))
                 {
-                    bSuccess = Rearrange4PwmMode(ref pFanSpeedDatas);
+                    bSuccess = Rearrange4VoltageMode(ref pFanSpeedDatas);
                 }
                 else
                 {
@@ -376,7 +376,7 @@ namespace Norrano.SIV.Profile.CoolingDevice.Fan
                 pFanSpeedDatas,
                 0.1))
                 {
-                    bSuccess = Rearrange4VoltageMode(ref pFanSpeedDatas);
+                    bSuccess = Rearrange4PwmMode(ref pFanSpeedDatas);
                 }
                 else
                 {
