@@ -313,7 +313,7 @@ namespace Norrano.EnvironmentControl.Common.HardwareMonitor.SystemAlert.WarningR
 
             pWarningRangeParameter.SelectionRange.Precision = 1000;
             pWarningRangeParameter.SelectionRange.LowerValue = 500;
-            pWarningRangeParameter.SelectionRange.UpperValue = 1500;
+            pWarningRangeParameter.SelectionRange.UpperValue = 3000;
             break;
           }
         case AmdAM4Family17hVoltageTypes.DDRVPP_CH_AB:
