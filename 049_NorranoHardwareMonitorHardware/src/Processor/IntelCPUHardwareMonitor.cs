@@ -66,8 +66,7 @@ namespace Norrano.HardwareMonitor.Hardware.Processor
         /// </remarks>
         public static void GetPackageTemperature(out float pPackageTemperature)
         {
-            // The returned temperature stays 0 when the reading is not valid or when any step
-            // throws.
+            // The returned temperature stays 0 when any step throws.
             UInt64 uiMsrPackageStatus = 0;
             float fTccActivationTemperature = 0.0f;
             float fTempReading = 0.0f;
@@ -85,13 +84,8 @@ namespace Norrano.HardwareMonitor.Hardware.Processor
                     MSR_IA32_PACKAGE_THERM_STATUS,
                     out uiMsrPackageStatus);
 
-                // Validate the package temperature reading.
-                if ((uiMsrPackageStatus & 0x80000000) == 0)
-                {
-                    // This status register does not update. Processor cannot be validate the temperature.
-                    return;
-                }
-
+                // The package register has no reading-valid flag (bit 31 is reserved), unlike
+                // IA32_THERM_STATUS, so its readout is taken as it is.
                 // Retrieve the temperature value (value=°C + sign).
                 fTempReading = (uiMsrPackageStatus & 0x7F0000) >> 16;
 

@@ -50,7 +50,7 @@ namespace Norrano.Tests.HardwareMonitorHardware
         {
             IntelCPUHardwareMonitor.GetPackageTemperature(out float temperature);
 
-            Assert.Equal(45f, temperature);      // MSR 0x1A2 TjMax 100, MSR 0x1B1 valid, 55 below
+            Assert.Equal(45f, temperature);      // MSR 0x1A2 TjMax 100, MSR 0x1B1 55 below
         }
 
         [Fact]

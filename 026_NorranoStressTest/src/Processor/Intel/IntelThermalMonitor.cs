@@ -109,13 +109,8 @@ namespace Norrano.StressTest.Processor.Intel
 
             MsrModule.ReadMSR(MSR_IA32_PACKAGE_THERM_STATUS, out cThermalStatus, 0);
             //Digital Readout, bit 22:16, RO
-            //Log: Indicates if the digital readout is valid (1) or not (0). It only “hold valid
-            //digital readout” when this bit = 1b.
-            if ((cThermalStatus & 0x80000000) == 0)
-            {
-                // An invalid package reading leaves the temperature at 0.
-                return;
-            }
+            //The package register has no reading-valid flag (bit 31 is reserved), unlike
+            //IA32_THERM_STATUS, so its readout is taken as it is.
 
             //TCC Activation Temperature, bit 23:16, RW    8Fh
             //??? When Ext = 1b, the TCC Activation Temperature can be
