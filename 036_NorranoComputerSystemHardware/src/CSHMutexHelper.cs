@@ -25,8 +25,8 @@ namespace Norrano.ComputerSystemHardware
         /// <summary>
         /// Returns true when the caller may proceed, including when no name is given, so no locking
         /// is done. Returns false when InvalidOperationException is caught or the mutex cannot be
-        /// created or opened. Also returns true
-        /// when the wait times out, so true does not prove that ownMutex is held.
+        /// created or opened. Also returns false, with ownMutex null,
+        /// when the wait times out.
         /// </summary>
         public static bool MutexWaitOne(CSHMutexParameters mutexParameter, out Mutex ownMutex)
         {
@@ -59,7 +59,13 @@ namespace Norrano.ComputerSystemHardware
                     //  Reference:
                     //      https://msdn.microsoft.com/zh-tw/library/system.threading.mutex(v=vs.110).aspx
                     * * * * * * * * * * * * * * * */
-                    ownMutex.WaitOne(mutexParameter.TimeoutToWait, false);
+                    if (ownMutex.WaitOne(mutexParameter.TimeoutToWait, false) == false)
+                    {
+                        // Timed out: not owned, so no mutex is handed back for the caller to release.
+                        ownMutex.Close();
+                        ownMutex = null;
+                        pass = false;
+                    }
                 }
             }
             catch (AbandonedMutexException awayEx)

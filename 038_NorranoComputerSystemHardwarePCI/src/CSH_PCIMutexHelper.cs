@@ -16,9 +16,9 @@ namespace Norrano.ComputerSystemHardware.PCI
         }
 
         /// <summary>
-        /// Returns true when the wait succeeds, times out, or no name is set, so true does not
-        /// prove the lock is held. It returns false on InvalidOperationException or when the
-        /// mutex cannot be created or opened.
+        /// Returns true when the wait succeeds or no name is set (then ownMutex is null). It
+        /// returns false on InvalidOperationException, when the mutex cannot be created or
+        /// opened, or when the wait times out (then ownMutex is null).
         /// </summary>
         public static bool MutexWaitOne(CSHPciMutexParameters mutexParameter,
                         out System.Threading.Mutex ownMutex)
@@ -43,7 +43,13 @@ namespace Norrano.ComputerSystemHardware.PCI
                     return false;
                 }
 
-                ownMutex.WaitOne(mutexParameter.TimeoutToWait, false);
+                if (!ownMutex.WaitOne(mutexParameter.TimeoutToWait, false))
+                {
+                    // Timed out: not owned, so no mutex is handed back for the caller to release.
+                    ownMutex.Close();
+                    ownMutex = null;
+                    retFlag = false;
+                }
             }
             catch (System.Threading.AbandonedMutexException)
             {

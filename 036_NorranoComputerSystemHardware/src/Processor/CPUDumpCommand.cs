@@ -207,7 +207,7 @@ namespace Norrano.ComputerSystemHardware.Processor
             finally
             {
                 // Releasing is only valid on the thread that owns the mutex. After a timed-out
-                // wait, ReleaseMutex throws ApplicationException from this finally block.
+                // wait the helper hands back no mutex, so nothing is released here.
                 if (mutex != null)
                 {
                     mutex.ReleaseMutex();
