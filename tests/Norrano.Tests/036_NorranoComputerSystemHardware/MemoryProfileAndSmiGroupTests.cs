@@ -3,6 +3,8 @@ using Norrano.ComputerSystemHardware.BIOS;
 using Norrano.ComputerSystemHardware.Memory;
 using Norrano.ComputerSystemHardware.Memory.ExtremeMemoryProfile;
 using Norrano.ComputerSystemHardware.Memory.ExtremeMemoryProfile.DDR4;
+using Norrano.ComputerSystemHardware.PCI;
+using Norrano.Win32.YCC.IO;
 using Xunit;
 
 namespace Norrano.Tests.ComputerSystemHardware
@@ -36,6 +38,28 @@ namespace Norrano.Tests.ComputerSystemHardware
 
             Assert.True(ExtremeMemoryProfileConverter.FindExtremeMemoryProfileOption(modules, out ExtremeMemoryProfileOptions common));
             Assert.Equal(ExtremeMemoryProfileOptions.None, common);
+        }
+
+        [Fact]
+        public void ThePcieProfileCheckLeavesTheControllerInMode1WithoutMode0Bits()
+        {
+            // A function with nothing at 0x180-0x18B stands in for the controller's SMBus block:
+            // slot 0 goes through mode 1, mode 0, and back to mode 1 when no XMP header answers.
+            DDR4PcieExtremeMemoryProfile profile = new DDR4PcieExtremeMemoryProfile(0, 31, 6);
+            NativeYccUnmanagedMemoryStream mode = new NativeYccUnmanagedMemoryStream();
+
+            profile.GetSupportStatus(out ExtremeMemoryProfileOptions _);
+
+            Assert.True(mode.Mount((long)new PciDeviceAddressParser().ToConfigAddressUInt64(0, 31, 6, 0x188), 4));
+            try
+            {
+                Assert.Equal(0x6C, mode.ReadByte(3, out bool _));
+                Assert.Equal(0x20, mode.ReadByte(2, out bool _));    // mode bits 23:21 of mode 1
+            }
+            finally
+            {
+                mode.Unmount();
+            }
         }
 
         [Fact]

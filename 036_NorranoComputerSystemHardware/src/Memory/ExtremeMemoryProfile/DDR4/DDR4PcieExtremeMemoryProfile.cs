@@ -227,9 +227,9 @@ namespace Norrano.ComputerSystemHardware.Memory.ExtremeMemoryProfile.DDR4
                 // Eight bytes are mapped: the first dword is the one written for bank selection,
                 // and the second is the one written for mode selection.
                 gaddr_p = (uint*)(ptr.ToInt64() + 4);
-                // Only the low 24 bits of the current value are kept; the mode pattern supplies
-                // the top byte.
-                gdata = (*gaddr_p) & 0xFFFFFF;
+                // Only the low 21 bits of the current value are kept; the mode pattern supplies
+                // bits 21 and up, so one mode's bits don't stay set under the other.
+                gdata = (*gaddr_p) & 0x1FFFFF;
 
                 if (iMode == 0)
                 {
