@@ -1375,16 +1375,16 @@ namespace Norrano.EnvironmentControl.LowPinCount.ITE.IT87xxModel.H2RAM.Fan.Coord
                 // list and shifts later fans down one position.
                 if (this.RetrievePwmDuty(fanCounterIndex, out fanInER))
                 {
-                    // The Fan list receives the duty readings and the FanPwm list receives the
+                    // The FanPwm list receives the duty readings and the Fan list receives the
                     // 16-bit readings from RetrieveFanSpeed. GetHardwareMonitor hands them out
-                    // under those same sensor types.
-                    m_hardwareMonitorContainer.Fan.Add(fanInER);
+                    // as Control and Fan.
+                    m_hardwareMonitorContainer.FanPwm.Add(fanInER);
                 }
 
 
                 if (this.RetrieveFanSpeed(fanCounterIndex, out fanInER))
                 {
-                    m_hardwareMonitorContainer.FanPwm.Add(fanInER);
+                    m_hardwareMonitorContainer.Fan.Add(fanInER);
                 }
 
             }
