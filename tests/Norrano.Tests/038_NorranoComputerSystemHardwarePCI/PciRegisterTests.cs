@@ -1,4 +1,5 @@
 using Norrano.ComputerSystemHardware.PCI;
+using Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C;
 using Norrano.ComputerSystemHardware.PCI.BusProtocol.SystemManagementBus;
 using Xunit;
 
@@ -34,6 +35,18 @@ namespace Norrano.Tests.ComputerSystemHardware.PCI
 
             Assert.False(smbus.WriteByte(0xA2, 0x00, 0x00));
             Assert.Equal(SMBusStatus.DeviceError, smbus.CommandStatus);
+        }
+
+        [Fact]
+        public void FourBytesReadOrWrittenOverI2CAtAnEmptySlotFail()
+        {
+            Assert.True(SMBusBaseAddress.Instance.Read(out uint ioBase));
+            I2CCommand i2c = new I2CCommand(ioBase);
+
+            Assert.False(i2c.ReadByte(0xA2, 0x00, out uint _));
+            Assert.NotEqual(SMBusStatus.Ready, i2c.CommandStatus);
+            Assert.False(i2c.WriteByte(0xA2, 0x00, 4, 0x11223344u));
+            Assert.NotEqual(SMBusStatus.Ready, i2c.CommandStatus);
         }
     }
 }

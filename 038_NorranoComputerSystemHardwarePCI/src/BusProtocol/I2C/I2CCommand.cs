@@ -1191,10 +1191,19 @@ namespace Norrano.ComputerSystemHardware.PCI.BusProtocol.I2C
                     // Wait DONE_STS Flag is set
                     //
                     CheckStatus4ByteDoneSts(200);
+
+                    //
+                    // Wait SMBus Host Busy Flag is low
+                    //
+                    smbusStatus = CheckStatus4SMBusInterruptCompletion(200, true);
+                    if (smbusStatus != SMBusStatus.Ready)
+                    {
+                        CommandStatus                          = smbusStatus;
+
+                        return isSuccess;
+                    }
                     #endregion
 
-                    // Success is set without a completion-status check. Only the per-byte DONE_STS
-                    // waits come before it.
                     isSuccess                                  = true;
                 }
                 catch
