@@ -2153,9 +2153,9 @@ namespace Norrano.VeldeNo.Overclock.Memory
                     switch (pMemoryTimingConfigData.Register)
                     {
                         case MemoryRegister.tCL_A:
-                            // The +5 matches the register index the read side uses for tCL. Offset
-                            // 0 with mask 31 (0x1F) selects the same bits 0..4.
-                            WriteMRC(uiChannelAddress_A+5, (UInt32)pMemoryTimingConfigData.CurrentValue, 0, 31);
+                            // 5 is the register index the read side uses for tCL, times 4 for its byte address.
+                            // Offset 0 with mask 31 (0x1F) selects the same bits 0..4.
+                            WriteMRC(uiChannelAddress_A + 5 * 4, (UInt32)pMemoryTimingConfigData.CurrentValue, 0, 31);
                             break;
                         case MemoryRegister.tRCD_A:
                             // tRCD is the low 5 bits of BANK, register index 0.
@@ -2170,7 +2170,7 @@ namespace Norrano.VeldeNo.Overclock.Memory
                             WriteMRC(uiChannelAddress_A, (UInt32)pMemoryTimingConfigData.CurrentValue, PhysicalMemoryHaswell.BANK_TRAS_OFFSET, PhysicalMemoryHaswell.BANK_TRAS_MASK);
                             break;
                         case MemoryRegister.tCL_B:
-                            WriteMRC(uiChannelAddress_B + 5, (UInt32)pMemoryTimingConfigData.CurrentValue, 0, 31);
+                            WriteMRC(uiChannelAddress_B + 5 * 4, (UInt32)pMemoryTimingConfigData.CurrentValue, 0, 31);
                             break;
                         case MemoryRegister.tRCD_B:
                             WriteMRC(uiChannelAddress_B, (UInt32)pMemoryTimingConfigData.CurrentValue, 0, 31);
@@ -2190,23 +2190,23 @@ namespace Norrano.VeldeNo.Overclock.Memory
                             break;
                         case MemoryRegister.tWL_A:
                             // tWL shares register 5 with tCL and occupies bits 5..9 of it.
-                            WriteMRC(uiChannelAddress_A + 5, (UInt32)pMemoryTimingConfigData.CurrentValue, 5, 0x000003E0);
+                            WriteMRC(uiChannelAddress_A + 5 * 4, (UInt32)pMemoryTimingConfigData.CurrentValue, 5, 0x000003E0);
                             break;
                         case MemoryRegister.tRFC_A:
                             // tRFC is written raw into bits 16..24 of RFTP.
-                            WriteMRC(uiChannelAddress_A + PhysicalMemoryHaswell.RFTP, (UInt32)pMemoryTimingConfigData.CurrentValue, PhysicalMemoryHaswell.RFTP_RFC_OFFSET, PhysicalMemoryHaswell.RFTP_RFC_MASK);
+                            WriteMRC(uiChannelAddress_A + PhysicalMemoryHaswell.RFTP * 4, (UInt32)pMemoryTimingConfigData.CurrentValue, PhysicalMemoryHaswell.RFTP_RFC_OFFSET, PhysicalMemoryHaswell.RFTP_RFC_MASK);
                             break;
                         case MemoryRegister.tRTP_A:
                             WriteMRC(uiChannelAddress_A, (UInt32)pMemoryTimingConfigData.CurrentValue, PhysicalMemoryHaswell.BANK_TRTP_OFFSET, PhysicalMemoryHaswell.BANK_TRTP_MASK);
                             break;                            
                         case MemoryRegister.tFAW_A:
-                            // +1 is the RANKA register index.
-                            WriteMRC(uiChannelAddress_A + 1, (UInt32)pMemoryTimingConfigData.CurrentValue, PhysicalMemoryHaswell.RANKA_FAW_OFFSET, PhysicalMemoryHaswell.RANKA_FAW_MASK);
+                            // 1 is the RANKA register index; WriteMRC takes a byte address, so it is times 4.
+                            WriteMRC(uiChannelAddress_A + 1 * 4, (UInt32)pMemoryTimingConfigData.CurrentValue, PhysicalMemoryHaswell.RANKA_FAW_OFFSET, PhysicalMemoryHaswell.RANKA_FAW_MASK);
                             break;
                              case MemoryRegister.CMD_A:
                             // Only the 3-bit value at bits 1..3 is written. The enable bit 0 lies
                             // outside the mask.
-                            WriteMRC(uiChannelAddress_A + PhysicalMemoryHaswell.CMD_RATE, (UInt32)pMemoryTimingConfigData.CurrentValue, PhysicalMemoryHaswell.CMD_RATE_CMD_RATE_OFFSET, PhysicalMemoryHaswell.CMD_RATE_CMD_RATE_MASK);
+                            WriteMRC(uiChannelAddress_A + PhysicalMemoryHaswell.CMD_RATE * 4, (UInt32)pMemoryTimingConfigData.CurrentValue, PhysicalMemoryHaswell.CMD_RATE_CMD_RATE_OFFSET, PhysicalMemoryHaswell.CMD_RATE_CMD_RATE_MASK);
                             break;
 
 
@@ -2217,19 +2217,19 @@ namespace Norrano.VeldeNo.Overclock.Memory
                             WriteMRC(uiChannelAddress_B, (UInt32)pMemoryTimingConfigData.CurrentValue, PhysicalMemoryHaswell.BANK_TWTP_OFFSET, PhysicalMemoryHaswell.BANK_TWTP_MASK);
                             break;
                         case MemoryRegister.tWL_B:
-                            WriteMRC(uiChannelAddress_B + 5, (UInt32)pMemoryTimingConfigData.CurrentValue, 5, 0x000003E0);
+                            WriteMRC(uiChannelAddress_B + 5 * 4, (UInt32)pMemoryTimingConfigData.CurrentValue, 5, 0x000003E0);
                             break;
                         case MemoryRegister.tRFC_B:
-                            WriteMRC(uiChannelAddress_B + PhysicalMemoryHaswell.RFTP, (UInt32)pMemoryTimingConfigData.CurrentValue, PhysicalMemoryHaswell.RFTP_RFC_OFFSET, PhysicalMemoryHaswell.RFTP_RFC_MASK);
+                            WriteMRC(uiChannelAddress_B + PhysicalMemoryHaswell.RFTP * 4, (UInt32)pMemoryTimingConfigData.CurrentValue, PhysicalMemoryHaswell.RFTP_RFC_OFFSET, PhysicalMemoryHaswell.RFTP_RFC_MASK);
                             break;
                         case MemoryRegister.tRTP_B:
                             WriteMRC(uiChannelAddress_B, (UInt32)pMemoryTimingConfigData.CurrentValue, PhysicalMemoryHaswell.BANK_TRTP_OFFSET, PhysicalMemoryHaswell.BANK_TRTP_MASK);
                             break;
                         case MemoryRegister.tFAW_B:
-                            WriteMRC(uiChannelAddress_B + 1, (UInt32)pMemoryTimingConfigData.CurrentValue, PhysicalMemoryHaswell.RANKA_FAW_OFFSET, PhysicalMemoryHaswell.RANKA_FAW_MASK);
+                            WriteMRC(uiChannelAddress_B + 1 * 4, (UInt32)pMemoryTimingConfigData.CurrentValue, PhysicalMemoryHaswell.RANKA_FAW_OFFSET, PhysicalMemoryHaswell.RANKA_FAW_MASK);
                             break;
                         case MemoryRegister.CMD_B:
-                            WriteMRC(uiChannelAddress_B + PhysicalMemoryHaswell.CMD_RATE, (UInt32)pMemoryTimingConfigData.CurrentValue, PhysicalMemoryHaswell.CMD_RATE_CMD_RATE_OFFSET, PhysicalMemoryHaswell.CMD_RATE_CMD_RATE_MASK);
+                            WriteMRC(uiChannelAddress_B + PhysicalMemoryHaswell.CMD_RATE * 4, (UInt32)pMemoryTimingConfigData.CurrentValue, PhysicalMemoryHaswell.CMD_RATE_CMD_RATE_OFFSET, PhysicalMemoryHaswell.CMD_RATE_CMD_RATE_MASK);
                             break;
 
 
@@ -2237,32 +2237,32 @@ namespace Norrano.VeldeNo.Overclock.Memory
                             // Adding 42 reverses the display offset: a shown -3 writes 39, and a
                             // shown 15 writes 57. A shown value below -42 would make the sum
                             // negative and wrap when cast to UInt32.
-                            WriteMRC(uiChannelAddress_A + 9, (UInt32)(pMemoryTimingConfigData.CurrentValue+42), 0, 0x0000003F);
+                            WriteMRC(uiChannelAddress_A + 9 * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue+42), 0, 0x0000003F);
                             break;
                         case MemoryRegister.RTL_R1D0_A:
-                            WriteMRC(uiChannelAddress_A + 9, (UInt32)(pMemoryTimingConfigData.CurrentValue + 42), 8, 0x00003F00);
+                            WriteMRC(uiChannelAddress_A + 9 * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue + 42), 8, 0x00003F00);
                             break;
                         case MemoryRegister.RTL_R0D1_A:
-                            WriteMRC(uiChannelAddress_A + 9, (UInt32)(pMemoryTimingConfigData.CurrentValue + 42), 16, 0x003F0000);
+                            WriteMRC(uiChannelAddress_A + 9 * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue + 42), 16, 0x003F0000);
                             break;
                         case MemoryRegister.RTL_R1D1_A:
-                            WriteMRC(uiChannelAddress_A + 9, (UInt32)(pMemoryTimingConfigData.CurrentValue + 42), 24, 0x3F000000);
+                            WriteMRC(uiChannelAddress_A + 9 * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue + 42), 24, 0x3F000000);
                             break;
 
 
                         case MemoryRegister.IOL_R0D0_A:
                             // Adding 4 reverses the display offset: a shown -3 writes 1, and a
                             // shown 3 writes 7.
-                            WriteMRC(uiChannelAddress_A + 10, (UInt32)(pMemoryTimingConfigData.CurrentValue + 4), 0, 0x0000000F);
+                            WriteMRC(uiChannelAddress_A + 10 * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue + 4), 0, 0x0000000F);
                             break;
                         case MemoryRegister.IOL_R1D0_A:
-                            WriteMRC(uiChannelAddress_A + 10, (UInt32)(pMemoryTimingConfigData.CurrentValue + 4), 4, 0x000000F0);
+                            WriteMRC(uiChannelAddress_A + 10 * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue + 4), 4, 0x000000F0);
                             break;
                         case MemoryRegister.IOL_R0D1_A:
-                            WriteMRC(uiChannelAddress_A + 10, (UInt32)(pMemoryTimingConfigData.CurrentValue + 4), 8, 0x00000F00);
+                            WriteMRC(uiChannelAddress_A + 10 * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue + 4), 8, 0x00000F00);
                             break;
                         case MemoryRegister.IOL_R1D1_A:
-                            WriteMRC(uiChannelAddress_A + 10, (UInt32)(pMemoryTimingConfigData.CurrentValue + 4), 12, 0x0000F000);
+                            WriteMRC(uiChannelAddress_A + 10 * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue + 4), 12, 0x0000F000);
                             break;
 
 
@@ -2270,194 +2270,194 @@ namespace Norrano.VeldeNo.Overclock.Memory
                             // CurrentValue - 1 is written into the low 16 bits of RFTP.
                             // CurrentValue must be at least 1, because 0 would cast -1 to
                             // 0xFFFFFFFF.
-                            WriteMRC(uiChannelAddress_A + PhysicalMemoryHaswell.RFTP, (UInt32)(pMemoryTimingConfigData.CurrentValue-1), 0, 0x0000FFFF);
+                            WriteMRC(uiChannelAddress_A + PhysicalMemoryHaswell.RFTP * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue-1), 0, 0x0000FFFF);
                             break;
                         case MemoryRegister.REFIX9_A:
                             // CurrentValue - 1 goes into bits 25..31. As above, CurrentValue must
                             // be at least 1.
-                            WriteMRC(uiChannelAddress_A + PhysicalMemoryHaswell.RFTP, (UInt32)(pMemoryTimingConfigData.CurrentValue-1), 25, 0xFE000000);
+                            WriteMRC(uiChannelAddress_A + PhysicalMemoryHaswell.RFTP * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue-1), 25, 0xFE000000);
                             break;
 
                         case MemoryRegister.TPMode_A:
                             // Subtracting 1 undoes the +1 applied on read: a shown 2 sets the bit
                             // and a shown 1 clears it. A CurrentValue of 0 would cast -1 to
                             // 0xFFFFFFFF.
-                            WriteMRC(uiChannelAddress_A+1, (UInt32)(pMemoryTimingConfigData.CurrentValue-1), PhysicalMemoryHaswell.RANKA_TPMODE_OFFSET, PhysicalMemoryHaswell.RANKA_TPMODE_MASK);
+                            WriteMRC(uiChannelAddress_A + 1 * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue-1), PhysicalMemoryHaswell.RANKA_TPMODE_OFFSET, PhysicalMemoryHaswell.RANKA_TPMODE_MASK);
                             break;
                         case MemoryRegister.RRSR_A:
-                            WriteMRC(uiChannelAddress_A + 1, (UInt32)(pMemoryTimingConfigData.CurrentValue-1), PhysicalMemoryHaswell.RANKA_RRSR_OFFSET, PhysicalMemoryHaswell.RANKA_RRSR_MASK);
+                            WriteMRC(uiChannelAddress_A + 1 * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue-1), PhysicalMemoryHaswell.RANKA_RRSR_OFFSET, PhysicalMemoryHaswell.RANKA_RRSR_MASK);
                             break;
                         case MemoryRegister.RRDR_A:
-                            WriteMRC(uiChannelAddress_A + 1, (UInt32)(pMemoryTimingConfigData.CurrentValue-1), PhysicalMemoryHaswell.RANKA_RRDR_OFFSET, PhysicalMemoryHaswell.RANKA_RRDR_MASK);
+                            WriteMRC(uiChannelAddress_A + 1 * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue-1), PhysicalMemoryHaswell.RANKA_RRDR_OFFSET, PhysicalMemoryHaswell.RANKA_RRDR_MASK);
                             break;
                         case MemoryRegister.RRDD_A:
-                            WriteMRC(uiChannelAddress_A + 1, (UInt32)(pMemoryTimingConfigData.CurrentValue-1), PhysicalMemoryHaswell.RANKA_RRDD_OFFSET, PhysicalMemoryHaswell.RANKA_RRDD_MASK);
+                            WriteMRC(uiChannelAddress_A + 1 * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue-1), PhysicalMemoryHaswell.RANKA_RRDD_OFFSET, PhysicalMemoryHaswell.RANKA_RRDD_MASK);
                             break;
                         case MemoryRegister.RWSR_A:
-                            // +3 is the RANKC register index.
-                            WriteMRC(uiChannelAddress_A + 3, (UInt32)(pMemoryTimingConfigData.CurrentValue-1), PhysicalMemoryHaswell.RANKC_RWSR_OFFSET, PhysicalMemoryHaswell.RANKC_RWSR_MASK);
+                            // 3 is the RANKC register index; WriteMRC takes a byte address, so it is times 4.
+                            WriteMRC(uiChannelAddress_A + 3 * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue-1), PhysicalMemoryHaswell.RANKC_RWSR_OFFSET, PhysicalMemoryHaswell.RANKC_RWSR_MASK);
                             break;
                         case MemoryRegister.RWDR_A:
-                            WriteMRC(uiChannelAddress_A + 3, (UInt32)(pMemoryTimingConfigData.CurrentValue-1), PhysicalMemoryHaswell.RANKC_RWDR_OFFSET, PhysicalMemoryHaswell.RANKC_RWDR_MASK);
+                            WriteMRC(uiChannelAddress_A + 3 * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue-1), PhysicalMemoryHaswell.RANKC_RWDR_OFFSET, PhysicalMemoryHaswell.RANKC_RWDR_MASK);
                             break;
                         case MemoryRegister.RWDD_A:
-                            WriteMRC(uiChannelAddress_A + 3, (UInt32)(pMemoryTimingConfigData.CurrentValue-1), PhysicalMemoryHaswell.RANKC_RWDD_OFFSET, PhysicalMemoryHaswell.RANKC_RWDD_MASK);
+                            WriteMRC(uiChannelAddress_A + 3 * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue-1), PhysicalMemoryHaswell.RANKC_RWDD_OFFSET, PhysicalMemoryHaswell.RANKC_RWDD_MASK);
                             break;
                         case MemoryRegister.WRSR_A:
-                            // +2 is the RANKB register index.
-                            WriteMRC(uiChannelAddress_A+2, (UInt32)(pMemoryTimingConfigData.CurrentValue-1), PhysicalMemoryHaswell.RANKB_WRSR_OFFSET, PhysicalMemoryHaswell.RANKB_WRSR_MASK);
+                            // 2 is the RANKB register index; WriteMRC takes a byte address, so it is times 4.
+                            WriteMRC(uiChannelAddress_A + 2 * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue-1), PhysicalMemoryHaswell.RANKB_WRSR_OFFSET, PhysicalMemoryHaswell.RANKB_WRSR_MASK);
                             break;
                         case MemoryRegister.WRDR_A:
-                            WriteMRC(uiChannelAddress_A + 2, (UInt32)(pMemoryTimingConfigData.CurrentValue-1), PhysicalMemoryHaswell.RANKB_WRDR_OFFSET, PhysicalMemoryHaswell.RANKB_WRDR_MASK);
+                            WriteMRC(uiChannelAddress_A + 2 * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue-1), PhysicalMemoryHaswell.RANKB_WRDR_OFFSET, PhysicalMemoryHaswell.RANKB_WRDR_MASK);
                             break;
                         case MemoryRegister.WRDD_A:
-                            WriteMRC(uiChannelAddress_A + 2, (UInt32)(pMemoryTimingConfigData.CurrentValue-1), PhysicalMemoryHaswell.RANKB_WRDD_OFFSET, PhysicalMemoryHaswell.RANKB_WRDD_MASK);
+                            WriteMRC(uiChannelAddress_A + 2 * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue-1), PhysicalMemoryHaswell.RANKB_WRDD_OFFSET, PhysicalMemoryHaswell.RANKB_WRDD_MASK);
                             break;
                         case MemoryRegister.WWSR_A:
-                            WriteMRC(uiChannelAddress_A + 2, (UInt32)(pMemoryTimingConfigData.CurrentValue-1), PhysicalMemoryHaswell.RANKB_WWSR_OFFSET, PhysicalMemoryHaswell.RANKB_WWSR_MASK);
+                            WriteMRC(uiChannelAddress_A + 2 * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue-1), PhysicalMemoryHaswell.RANKB_WWSR_OFFSET, PhysicalMemoryHaswell.RANKB_WWSR_MASK);
                             break;
                         case MemoryRegister.WWDR_A:
-                            WriteMRC(uiChannelAddress_A + 2, (UInt32)(pMemoryTimingConfigData.CurrentValue-1), PhysicalMemoryHaswell.RANKB_WWDR_OFFSET, PhysicalMemoryHaswell.RANKB_WWDR_MASK);
+                            WriteMRC(uiChannelAddress_A + 2 * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue-1), PhysicalMemoryHaswell.RANKB_WWDR_OFFSET, PhysicalMemoryHaswell.RANKB_WWDR_MASK);
                             break;
                         case MemoryRegister.WWDD_A:
-                            WriteMRC(uiChannelAddress_A + 2, (UInt32)(pMemoryTimingConfigData.CurrentValue-1), PhysicalMemoryHaswell.RANKB_WWDD_OFFSET, PhysicalMemoryHaswell.RANKB_WWDD_MASK);
+                            WriteMRC(uiChannelAddress_A + 2 * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue-1), PhysicalMemoryHaswell.RANKB_WWDD_OFFSET, PhysicalMemoryHaswell.RANKB_WWDD_MASK);
                             break;
                         case MemoryRegister.CPDED_A:
-                            // +5 is the RANKD register index. CPDED occupies bits 10..11, beside
-                            // the tCL and tWL fields.
-                            WriteMRC(uiChannelAddress_A + 5, (UInt32)(pMemoryTimingConfigData.CurrentValue-1), PhysicalMemoryHaswell.RANKD_CPDED_OFFSET, PhysicalMemoryHaswell.RANKD_CPDED_MASK);
+                            // 5 is the RANKD register index; WriteMRC takes a byte address, so it is times 4.
+                            // CPDED occupies bits 10..11, beside the tCL and tWL fields.
+                            WriteMRC(uiChannelAddress_A + 5 * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue-1), PhysicalMemoryHaswell.RANKD_CPDED_OFFSET, PhysicalMemoryHaswell.RANKD_CPDED_MASK);
                             break;
                         case MemoryRegister.PRPDEN_A:
-                            WriteMRC(uiChannelAddress_A + 5, (UInt32)(pMemoryTimingConfigData.CurrentValue-1), PhysicalMemoryHaswell.RANKD_PRPDEN_OFFSET, PhysicalMemoryHaswell.RANKD_PRPDEN_MASK);
+                            WriteMRC(uiChannelAddress_A + 5 * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue-1), PhysicalMemoryHaswell.RANKD_PRPDEN_OFFSET, PhysicalMemoryHaswell.RANKD_PRPDEN_MASK);
                             break;
                         case MemoryRegister.RDPDEN_A:
-                            // RDPDEN is written to RANKA (+1), where the read side finds it.
-                            WriteMRC(uiChannelAddress_A + 1, (UInt32)(pMemoryTimingConfigData.CurrentValue-1), PhysicalMemoryHaswell.RANKA_RDPDEN_OFFSET, PhysicalMemoryHaswell.RANKA_RDPDEN_MASK);
+                            // RDPDEN is written to RANKA (index 1), where the read side finds it.
+                            WriteMRC(uiChannelAddress_A + 1 * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue-1), PhysicalMemoryHaswell.RANKA_RDPDEN_OFFSET, PhysicalMemoryHaswell.RANKA_RDPDEN_MASK);
                             break;
                         case MemoryRegister.WRPDEN_A:
-                            WriteMRC(uiChannelAddress_A + 2, (UInt32)(pMemoryTimingConfigData.CurrentValue-1), PhysicalMemoryHaswell.RANKB_WRPDEN_OFFSET, PhysicalMemoryHaswell.RANKB_WRPDEN_MASK);
+                            WriteMRC(uiChannelAddress_A + 2 * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue-1), PhysicalMemoryHaswell.RANKB_WRPDEN_OFFSET, PhysicalMemoryHaswell.RANKB_WRPDEN_MASK);
                             break;
                         case MemoryRegister.XPDLL_A:
-                            WriteMRC(uiChannelAddress_A + 3, (UInt32)(pMemoryTimingConfigData.CurrentValue-1), PhysicalMemoryHaswell.RANKC_XPDLL_OFFSET, PhysicalMemoryHaswell.RANKC_XPDLL_MASK);
+                            WriteMRC(uiChannelAddress_A + 3 * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue-1), PhysicalMemoryHaswell.RANKC_XPDLL_OFFSET, PhysicalMemoryHaswell.RANKC_XPDLL_MASK);
                             break;
                         case MemoryRegister.XP_A:
-                            WriteMRC(uiChannelAddress_A + 3, (UInt32)(pMemoryTimingConfigData.CurrentValue-1), PhysicalMemoryHaswell.RANKC_XP_OFFSET, PhysicalMemoryHaswell.RANKC_XP_MASK);
+                            WriteMRC(uiChannelAddress_A + 3 * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue-1), PhysicalMemoryHaswell.RANKC_XP_OFFSET, PhysicalMemoryHaswell.RANKC_XP_MASK);
                             break;
                         case MemoryRegister.TAONPD_A:
-                            WriteMRC(uiChannelAddress_A + 3, (UInt32)(pMemoryTimingConfigData.CurrentValue-1), PhysicalMemoryHaswell.RANKC_TAONPD_OFFSET, PhysicalMemoryHaswell.RANKC_TAONPD_MASK);
+                            WriteMRC(uiChannelAddress_A + 3 * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue-1), PhysicalMemoryHaswell.RANKC_TAONPD_OFFSET, PhysicalMemoryHaswell.RANKC_TAONPD_MASK);
                             break;
                         case MemoryRegister.CKE_A:
-                            WriteMRC(uiChannelAddress_A + 1, (UInt32)(pMemoryTimingConfigData.CurrentValue-1), PhysicalMemoryHaswell.RANKA_TCKE_OFFSET, PhysicalMemoryHaswell.RANKA_TCKE_MASK);
+                            WriteMRC(uiChannelAddress_A + 1 * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue-1), PhysicalMemoryHaswell.RANKA_TCKE_OFFSET, PhysicalMemoryHaswell.RANKA_TCKE_MASK);
                             break;
                         case MemoryRegister.DECWR_A:
-                            WriteMRC(uiChannelAddress_A + 2, (UInt32)(pMemoryTimingConfigData.CurrentValue-1), PhysicalMemoryHaswell.RANKB_DECWR_OFFSET, PhysicalMemoryHaswell.RANKB_DECWR_MASK);
+                            WriteMRC(uiChannelAddress_A + 2 * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue-1), PhysicalMemoryHaswell.RANKB_DECWR_OFFSET, PhysicalMemoryHaswell.RANKB_DECWR_MASK);
                             break;
 
 
                         case MemoryRegister.RTL_R0D0_B:
                             // Channel B round-trip latencies add back the same 42 as channel A.
-                            WriteMRC(uiChannelAddress_B + 9, (UInt32)(pMemoryTimingConfigData.CurrentValue + 42), 0, 0x0000003F);
+                            WriteMRC(uiChannelAddress_B + 9 * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue + 42), 0, 0x0000003F);
                             break;
                         case MemoryRegister.RTL_R1D0_B:
-                            WriteMRC(uiChannelAddress_B + 9, (UInt32)(pMemoryTimingConfigData.CurrentValue + 42), 8, 0x00003F00);
+                            WriteMRC(uiChannelAddress_B + 9 * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue + 42), 8, 0x00003F00);
                             break;
                         case MemoryRegister.RTL_R0D1_B:
-                            WriteMRC(uiChannelAddress_B + 9, (UInt32)(pMemoryTimingConfigData.CurrentValue + 42), 16, 0x003F0000);
+                            WriteMRC(uiChannelAddress_B + 9 * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue + 42), 16, 0x003F0000);
                             break;
                         case MemoryRegister.RTL_R1D1_B:
-                            WriteMRC(uiChannelAddress_B + 9, (UInt32)(pMemoryTimingConfigData.CurrentValue + 42), 24, 0x3F000000);
+                            WriteMRC(uiChannelAddress_B + 9 * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue + 42), 24, 0x3F000000);
                             break;
 
 
                         case MemoryRegister.IOL_R0D0_B:
                             // Channel B IO latencies add back the same 4 as channel A.
-                            WriteMRC(uiChannelAddress_B + 10, (UInt32)(pMemoryTimingConfigData.CurrentValue + 4), 0, 0x0000000F);
+                            WriteMRC(uiChannelAddress_B + 10 * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue + 4), 0, 0x0000000F);
                             break;
                         case MemoryRegister.IOL_R1D0_B:
-                            WriteMRC(uiChannelAddress_B + 10, (UInt32)(pMemoryTimingConfigData.CurrentValue + 4), 4, 0x000000F0);
+                            WriteMRC(uiChannelAddress_B + 10 * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue + 4), 4, 0x000000F0);
                             break;
                         case MemoryRegister.IOL_R0D1_B:
-                            WriteMRC(uiChannelAddress_B + 10, (UInt32)(pMemoryTimingConfigData.CurrentValue + 4), 8, 0x00000F00);
+                            WriteMRC(uiChannelAddress_B + 10 * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue + 4), 8, 0x00000F00);
                             break;
                         case MemoryRegister.IOL_R1D1_B:
-                            WriteMRC(uiChannelAddress_B + 10, (UInt32)(pMemoryTimingConfigData.CurrentValue + 4), 12, 0x0000F000);
+                            WriteMRC(uiChannelAddress_B + 10 * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue + 4), 12, 0x0000F000);
                             break;
 
 
                         case MemoryRegister.REFI_B:
-                            WriteMRC(uiChannelAddress_B + PhysicalMemoryHaswell.RFTP, (UInt32)(pMemoryTimingConfigData.CurrentValue-1), 0, 0x0000FFFF);
+                            WriteMRC(uiChannelAddress_B + PhysicalMemoryHaswell.RFTP * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue-1), 0, 0x0000FFFF);
                             break;
                         case MemoryRegister.REFIX9_B:
-                            WriteMRC(uiChannelAddress_B + PhysicalMemoryHaswell.RFTP, (UInt32)(pMemoryTimingConfigData.CurrentValue - 1), 25, 0xFE000000);
+                            WriteMRC(uiChannelAddress_B + PhysicalMemoryHaswell.RFTP * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue - 1), 25, 0xFE000000);
                             break;
 
                         case MemoryRegister.TPMode_B:
                             // Channel B's raw + 1 fields subtract 1 exactly as channel A's do, at
                             // the same register indices.
-                            WriteMRC(uiChannelAddress_B + 1, (UInt32)(pMemoryTimingConfigData.CurrentValue - 1), PhysicalMemoryHaswell.RANKA_TPMODE_OFFSET, PhysicalMemoryHaswell.RANKA_TPMODE_MASK);
+                            WriteMRC(uiChannelAddress_B + 1 * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue - 1), PhysicalMemoryHaswell.RANKA_TPMODE_OFFSET, PhysicalMemoryHaswell.RANKA_TPMODE_MASK);
                             break;
                         case MemoryRegister.RRSR_B:
-                            WriteMRC(uiChannelAddress_B + 1, (UInt32)(pMemoryTimingConfigData.CurrentValue - 1), PhysicalMemoryHaswell.RANKA_RRSR_OFFSET, PhysicalMemoryHaswell.RANKA_RRSR_MASK);
+                            WriteMRC(uiChannelAddress_B + 1 * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue - 1), PhysicalMemoryHaswell.RANKA_RRSR_OFFSET, PhysicalMemoryHaswell.RANKA_RRSR_MASK);
                             break;
                         case MemoryRegister.RRDR_B:
-                            WriteMRC(uiChannelAddress_B + 1, (UInt32)(pMemoryTimingConfigData.CurrentValue - 1), PhysicalMemoryHaswell.RANKA_RRDR_OFFSET, PhysicalMemoryHaswell.RANKA_RRDR_MASK);
+                            WriteMRC(uiChannelAddress_B + 1 * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue - 1), PhysicalMemoryHaswell.RANKA_RRDR_OFFSET, PhysicalMemoryHaswell.RANKA_RRDR_MASK);
                             break;
                         case MemoryRegister.RRDD_B:
-                            WriteMRC(uiChannelAddress_B + 1, (UInt32)(pMemoryTimingConfigData.CurrentValue - 1), PhysicalMemoryHaswell.RANKA_RRDD_OFFSET, PhysicalMemoryHaswell.RANKA_RRDD_MASK);
+                            WriteMRC(uiChannelAddress_B + 1 * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue - 1), PhysicalMemoryHaswell.RANKA_RRDD_OFFSET, PhysicalMemoryHaswell.RANKA_RRDD_MASK);
                             break;
                         case MemoryRegister.RWSR_B:
-                            WriteMRC(uiChannelAddress_B + 3, (UInt32)(pMemoryTimingConfigData.CurrentValue - 1), PhysicalMemoryHaswell.RANKC_RWSR_OFFSET, PhysicalMemoryHaswell.RANKC_RWSR_MASK);
+                            WriteMRC(uiChannelAddress_B + 3 * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue - 1), PhysicalMemoryHaswell.RANKC_RWSR_OFFSET, PhysicalMemoryHaswell.RANKC_RWSR_MASK);
                             break;
                         case MemoryRegister.RWDR_B:
-                            WriteMRC(uiChannelAddress_B + 3, (UInt32)(pMemoryTimingConfigData.CurrentValue - 1), PhysicalMemoryHaswell.RANKC_RWDR_OFFSET, PhysicalMemoryHaswell.RANKC_RWDR_MASK);
+                            WriteMRC(uiChannelAddress_B + 3 * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue - 1), PhysicalMemoryHaswell.RANKC_RWDR_OFFSET, PhysicalMemoryHaswell.RANKC_RWDR_MASK);
                             break;
                         case MemoryRegister.RWDD_B:
-                            WriteMRC(uiChannelAddress_B + 3, (UInt32)(pMemoryTimingConfigData.CurrentValue - 1), PhysicalMemoryHaswell.RANKC_RWDD_OFFSET, PhysicalMemoryHaswell.RANKC_RWDD_MASK);
+                            WriteMRC(uiChannelAddress_B + 3 * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue - 1), PhysicalMemoryHaswell.RANKC_RWDD_OFFSET, PhysicalMemoryHaswell.RANKC_RWDD_MASK);
                             break;
                         case MemoryRegister.WRSR_B:
-                            WriteMRC(uiChannelAddress_B + 2, (UInt32)(pMemoryTimingConfigData.CurrentValue - 1), PhysicalMemoryHaswell.RANKB_WRSR_OFFSET, PhysicalMemoryHaswell.RANKB_WRSR_MASK);
+                            WriteMRC(uiChannelAddress_B + 2 * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue - 1), PhysicalMemoryHaswell.RANKB_WRSR_OFFSET, PhysicalMemoryHaswell.RANKB_WRSR_MASK);
                             break;
                         case MemoryRegister.WRDR_B:
-                            WriteMRC(uiChannelAddress_B + 2, (UInt32)(pMemoryTimingConfigData.CurrentValue - 1), PhysicalMemoryHaswell.RANKB_WRDR_OFFSET, PhysicalMemoryHaswell.RANKB_WRDR_MASK);
+                            WriteMRC(uiChannelAddress_B + 2 * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue - 1), PhysicalMemoryHaswell.RANKB_WRDR_OFFSET, PhysicalMemoryHaswell.RANKB_WRDR_MASK);
                             break;
                         case MemoryRegister.WRDD_B:
-                            WriteMRC(uiChannelAddress_B + 2, (UInt32)(pMemoryTimingConfigData.CurrentValue - 1), PhysicalMemoryHaswell.RANKB_WRDD_OFFSET, PhysicalMemoryHaswell.RANKB_WRDD_MASK);
+                            WriteMRC(uiChannelAddress_B + 2 * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue - 1), PhysicalMemoryHaswell.RANKB_WRDD_OFFSET, PhysicalMemoryHaswell.RANKB_WRDD_MASK);
                             break;
                         case MemoryRegister.WWSR_B:
-                            WriteMRC(uiChannelAddress_B + 2, (UInt32)(pMemoryTimingConfigData.CurrentValue - 1), PhysicalMemoryHaswell.RANKB_WWSR_OFFSET, PhysicalMemoryHaswell.RANKB_WWSR_MASK);
+                            WriteMRC(uiChannelAddress_B + 2 * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue - 1), PhysicalMemoryHaswell.RANKB_WWSR_OFFSET, PhysicalMemoryHaswell.RANKB_WWSR_MASK);
                             break;
                         case MemoryRegister.WWDR_B:
-                            WriteMRC(uiChannelAddress_B + 2, (UInt32)(pMemoryTimingConfigData.CurrentValue - 1), PhysicalMemoryHaswell.RANKB_WWDR_OFFSET, PhysicalMemoryHaswell.RANKB_WWDR_MASK);
+                            WriteMRC(uiChannelAddress_B + 2 * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue - 1), PhysicalMemoryHaswell.RANKB_WWDR_OFFSET, PhysicalMemoryHaswell.RANKB_WWDR_MASK);
                             break;
                         case MemoryRegister.WWDD_B:
-                            WriteMRC(uiChannelAddress_B + 2, (UInt32)(pMemoryTimingConfigData.CurrentValue - 1), PhysicalMemoryHaswell.RANKB_WWDD_OFFSET, PhysicalMemoryHaswell.RANKB_WWDD_MASK);
+                            WriteMRC(uiChannelAddress_B + 2 * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue - 1), PhysicalMemoryHaswell.RANKB_WWDD_OFFSET, PhysicalMemoryHaswell.RANKB_WWDD_MASK);
                             break;
                         case MemoryRegister.CPDED_B:
-                            WriteMRC(uiChannelAddress_B + 5, (UInt32)(pMemoryTimingConfigData.CurrentValue - 1), PhysicalMemoryHaswell.RANKD_CPDED_OFFSET, PhysicalMemoryHaswell.RANKD_CPDED_MASK);
+                            WriteMRC(uiChannelAddress_B + 5 * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue - 1), PhysicalMemoryHaswell.RANKD_CPDED_OFFSET, PhysicalMemoryHaswell.RANKD_CPDED_MASK);
                             break;
                         case MemoryRegister.PRPDEN_B:
-                            WriteMRC(uiChannelAddress_B + 5, (UInt32)(pMemoryTimingConfigData.CurrentValue - 1), PhysicalMemoryHaswell.RANKD_PRPDEN_OFFSET, PhysicalMemoryHaswell.RANKD_PRPDEN_MASK);
+                            WriteMRC(uiChannelAddress_B + 5 * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue - 1), PhysicalMemoryHaswell.RANKD_PRPDEN_OFFSET, PhysicalMemoryHaswell.RANKD_PRPDEN_MASK);
                             break;
                         case MemoryRegister.RDPDEN_B:
-                            WriteMRC(uiChannelAddress_B + 1, (UInt32)(pMemoryTimingConfigData.CurrentValue - 1), PhysicalMemoryHaswell.RANKA_RDPDEN_OFFSET, PhysicalMemoryHaswell.RANKA_RDPDEN_MASK);
+                            WriteMRC(uiChannelAddress_B + 1 * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue - 1), PhysicalMemoryHaswell.RANKA_RDPDEN_OFFSET, PhysicalMemoryHaswell.RANKA_RDPDEN_MASK);
                             break;
                         case MemoryRegister.WRPDEN_B:
-                            WriteMRC(uiChannelAddress_B + 2, (UInt32)(pMemoryTimingConfigData.CurrentValue - 1), PhysicalMemoryHaswell.RANKB_WRPDEN_OFFSET, PhysicalMemoryHaswell.RANKB_WRPDEN_MASK);
+                            WriteMRC(uiChannelAddress_B + 2 * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue - 1), PhysicalMemoryHaswell.RANKB_WRPDEN_OFFSET, PhysicalMemoryHaswell.RANKB_WRPDEN_MASK);
                             break;
                         case MemoryRegister.XPDLL_B:
-                            WriteMRC(uiChannelAddress_B + 3, (UInt32)(pMemoryTimingConfigData.CurrentValue - 1), PhysicalMemoryHaswell.RANKC_XPDLL_OFFSET, PhysicalMemoryHaswell.RANKC_XPDLL_MASK);
+                            WriteMRC(uiChannelAddress_B + 3 * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue - 1), PhysicalMemoryHaswell.RANKC_XPDLL_OFFSET, PhysicalMemoryHaswell.RANKC_XPDLL_MASK);
                             break;
                         case MemoryRegister.XP_B:
-                            WriteMRC(uiChannelAddress_B + 3, (UInt32)(pMemoryTimingConfigData.CurrentValue - 1), PhysicalMemoryHaswell.RANKC_XP_OFFSET, PhysicalMemoryHaswell.RANKC_XP_MASK);
+                            WriteMRC(uiChannelAddress_B + 3 * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue - 1), PhysicalMemoryHaswell.RANKC_XP_OFFSET, PhysicalMemoryHaswell.RANKC_XP_MASK);
                             break;
                         case MemoryRegister.TAONPD_B:
-                            WriteMRC(uiChannelAddress_B + 3, (UInt32)(pMemoryTimingConfigData.CurrentValue - 1), PhysicalMemoryHaswell.RANKC_TAONPD_OFFSET, PhysicalMemoryHaswell.RANKC_TAONPD_MASK);
+                            WriteMRC(uiChannelAddress_B + 3 * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue - 1), PhysicalMemoryHaswell.RANKC_TAONPD_OFFSET, PhysicalMemoryHaswell.RANKC_TAONPD_MASK);
                             break;
                         case MemoryRegister.CKE_B:
-                            WriteMRC(uiChannelAddress_B + 1, (UInt32)(pMemoryTimingConfigData.CurrentValue - 1), PhysicalMemoryHaswell.RANKA_TCKE_OFFSET, PhysicalMemoryHaswell.RANKA_TCKE_MASK);
+                            WriteMRC(uiChannelAddress_B + 1 * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue - 1), PhysicalMemoryHaswell.RANKA_TCKE_OFFSET, PhysicalMemoryHaswell.RANKA_TCKE_MASK);
                             break;
                         case MemoryRegister.DECWR_B:
-                            WriteMRC(uiChannelAddress_B + 2, (UInt32)(pMemoryTimingConfigData.CurrentValue - 1), PhysicalMemoryHaswell.RANKB_DECWR_OFFSET, PhysicalMemoryHaswell.RANKB_DECWR_MASK);
+                            WriteMRC(uiChannelAddress_B + 2 * 4, (UInt32)(pMemoryTimingConfigData.CurrentValue - 1), PhysicalMemoryHaswell.RANKB_DECWR_OFFSET, PhysicalMemoryHaswell.RANKB_DECWR_MASK);
                             break;
                     }
                 }
