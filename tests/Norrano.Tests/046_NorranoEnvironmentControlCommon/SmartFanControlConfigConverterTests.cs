@@ -43,5 +43,17 @@ namespace Norrano.Tests.EnvironmentControlCommon
 
             Assert.Equal(new[] { 50, 60, 80 }, legacy.Select(c => (int)c.StartPWM).ToArray());
         }
+
+        [Fact]
+        public void LegacyCurvesKeepTheFirstCurvesOffLimit()
+        {
+            var legacy = new SmartGuardianFanConfigCollection();
+            legacy.Add(new SmartGuardianFanConfig { TemperatureLimitValueOfFanOff = 30, TemperatureLimitValueOfFanStart = 40, TemperatureLimitValueOfFanFullSpeed = 70 });
+            var converted = new SmartFanControlConfig();
+
+            SmartFanControlConfigConverter.To(legacy, ref converted);
+
+            Assert.Equal(30, converted.FanConfig.TemperatureLimitValueOfFanOff);
+        }
     }
 }

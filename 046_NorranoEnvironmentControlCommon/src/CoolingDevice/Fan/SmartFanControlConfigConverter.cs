@@ -28,9 +28,7 @@ namespace Norrano.EnvironmentControl.Common.CoolingDevice.Fan
             }
 
             // 第一條曲線 : 轉換固定曲線資訊                
-            destinationData.FanConfig.TemperatureLimitValueOfFanOff = sourceData[0].TemperatureLimitValueOfFanStart;
-            // The legacy off limit is not copied; the base off limit is set to the start
-            // temperature of entry 0.
+            destinationData.FanConfig.TemperatureLimitValueOfFanOff = sourceData[0].TemperatureLimitValueOfFanOff;
             destinationData.FanConfig.TemperatureLimitValueOfFanStart = sourceData[0].TemperatureLimitValueOfFanStart;
             destinationData.FanConfig.TemperatureLimitValueOfFanFullSpeed = sourceData[0].TemperatureLimitValueOfFanFullSpeed;
             destinationData.FanConfig.StartPWM = sourceData[0].StartPWM;
