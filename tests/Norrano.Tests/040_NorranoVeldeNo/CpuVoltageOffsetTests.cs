@@ -159,5 +159,27 @@ namespace Norrano.Tests.VeldeNo
                 Restore(affinity);
             }
         }
+
+        [Theory]
+        [InlineData(0x000C0662u)]   // family 6 model 0xC6: Arrow Lake
+        [InlineData(0x00300F11u)]   // family 0x12 model 0x01: Nova Lake
+        public void AnAutoCoreVoltageInTheMailboxReadsAsThe1300Default(uint signature)
+        {
+            IntPtr affinity = Process.GetCurrentProcess().ProcessorAffinity;
+            new HardwareAid().WriteProcessor("Intel", signature);
+            try
+            {
+                ulong auto = (0x11UL << 32) | (1UL << 63);   // IA core: no voltage, no offset
+                NativeYccMethodWrapper.WriteMSR(0x150, ref auto);
+
+                List<TuningConfigData> voltages = new List<TuningConfigData>();
+                new OverclockBasicControl().GetVoltageConfig(ref voltages);
+                Assert.Equal(1300u, voltages.First(d => d.ApplicationId == 0x1100).CurrentValue);   // saved back, 1300 writes auto
+            }
+            finally
+            {
+                Restore(affinity);
+            }
+        }
     }
 }

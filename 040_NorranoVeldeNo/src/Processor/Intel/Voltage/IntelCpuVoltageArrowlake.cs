@@ -408,7 +408,8 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
 
                         if (unitValue == 0)
                         {
-                            unitValue = 1300;
+                            // 1331 in 1/1024 V units reads back as 1300 mV.
+                            unitValue = 1331;
                         }
                         pTunningConfigData.ApplicationId4Relative = 0x8170;  // related offset id
                         pTunningConfigData.IsEditable = false;   // can not edit vcore in adaptive mode

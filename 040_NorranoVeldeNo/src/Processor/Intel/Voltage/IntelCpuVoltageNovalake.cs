@@ -424,7 +424,8 @@ namespace Norrano.VeldeNo.Processor.Intel.Voltage
                         uiValue = ((mailboxValue >> 8) & 0x7FF);
                         if (uiValue == 0)
                         {
-                            uiValue = 1300;
+                            // 1331 in 1/1024 V units reads back as 1300 mV.
+                            uiValue = 1331;
                         }
 
                         pTunningConfigData.ApplicationId4Relative = (int)TunningIndividualVoltageApplicationID.EditOffset;
