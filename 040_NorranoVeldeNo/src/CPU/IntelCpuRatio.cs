@@ -349,8 +349,8 @@ namespace Norrano.VeldeNo.CPU
                         RealTime_Address = NativeYccMethods.MapMemEx(REALTIME_CHANGE_ADDRESS, 1);
                         if (Ratio >= MaxRatio)
                         {
-                            // Entries beyond the sixth are not packed. Entry i goes into byte i,
-                            // so entry 2 with value 45 becomes 0x2D << 16.
+                            // Entry i goes into byte i, so entry 2 with value 45 becomes
+                            // 0x2D << 16.
                             ullRatioLimit1 = pSaveTunningConfigDatas[0].CurrentValue;
                             if (pSaveTunningConfigDatas.Count > 1)
                                 ullRatioLimit1 |= (ulong)pSaveTunningConfigDatas[1].CurrentValue << 8;
@@ -362,6 +362,10 @@ namespace Norrano.VeldeNo.CPU
                                 ullRatioLimit1 |= (ulong)pSaveTunningConfigDatas[4].CurrentValue << 32;
                             if (pSaveTunningConfigDatas.Count > 5)
                                 ullRatioLimit1 |= (ulong)pSaveTunningConfigDatas[5].CurrentValue << 40;
+                            if (pSaveTunningConfigDatas.Count > 6)
+                                ullRatioLimit1 |= (ulong)pSaveTunningConfigDatas[6].CurrentValue << 48;
+                            if (pSaveTunningConfigDatas.Count > 7)
+                                ullRatioLimit1 |= (ulong)pSaveTunningConfigDatas[7].CurrentValue << 56;
                             if (RealTime_Address > 0)
                             {
                                 uint* pbuffer = (uint*)RealTime_Address;

@@ -211,8 +211,7 @@ namespace Norrano.VeldeNo.CPU
                         //ratio=1
                         ullValue = 0;
                         // Packs one byte per entry: entry 0 in bits 7:0, entry 1 in 15:8, and so
-                        // on up to entry 5 in 47:40. For example, 40, 39 and 38 pack to 0x262728.
-                        // Entries past the sixth are ignored.
+                        // on up to entry 7 in 63:56. For example, 40, 39 and 38 pack to 0x262728.
                         ullRatioValue2 = pSaveTunningConfigDatas[0].CurrentValue;
                         if (pSaveTunningConfigDatas.Count > 1)
                         {
@@ -241,6 +240,18 @@ namespace Norrano.VeldeNo.CPU
                         if (pSaveTunningConfigDatas.Count > 5)
                         {
                             ullRatioValue2 |= ((ulong)pSaveTunningConfigDatas[5].CurrentValue << 40);
+                        }
+
+                        //ratio=6
+                        if (pSaveTunningConfigDatas.Count > 6)
+                        {
+                            ullRatioValue2 |= ((ulong)pSaveTunningConfigDatas[6].CurrentValue << 48);
+                        }
+
+                        //ratio=7
+                        if (pSaveTunningConfigDatas.Count > 7)
+                        {
+                            ullRatioValue2 |= ((ulong)pSaveTunningConfigDatas[7].CurrentValue << 56);
                         }
 
                         // The current register value is read so that bytes not supplied by the
@@ -310,6 +321,18 @@ namespace Norrano.VeldeNo.CPU
                         if (pSaveTunningConfigDatas.Count > 5)
                         {
                             ullRatioValue2 |= ((ulong)pSaveTunningConfigDatas[5].CurrentValue << 40);
+                        }
+
+                        //ratio=6
+                        if (pSaveTunningConfigDatas.Count > 6)
+                        {
+                            ullRatioValue2 |= ((ulong)pSaveTunningConfigDatas[6].CurrentValue << 48);
+                        }
+
+                        //ratio=7
+                        if (pSaveTunningConfigDatas.Count > 7)
+                        {
+                            ullRatioValue2 |= ((ulong)pSaveTunningConfigDatas[7].CurrentValue << 56);
                         }
 
                         NativeYccMethods.ReadMSR(MSR_TURBO_RATIO_LIMIT, out ullEDX);

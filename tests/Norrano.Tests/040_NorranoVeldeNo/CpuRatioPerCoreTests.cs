@@ -131,6 +131,41 @@ namespace Norrano.Tests.VeldeNo
             }
         }
 
+        [Theory]
+        [InlineData("CPU.IntelCpuRatioSandyBridgeE")]                 // the three base classes' save
+        [InlineData("Processor.Intel.IntelCpuRatioIvyBridgeE")]
+        [InlineData("Processor.Intel.Ratio.IntelCpuRatioSandyBridgeE")]
+        [InlineData("CPU.IntelCpuRatioHaswell")]
+        [InlineData("Processor.Intel.IntelCpuRatioHaswell")]
+        [InlineData("Processor.Intel.Ratio.IntelCpuRatioHaswell")]
+        public void EightSavedCoreRatiosFillAllEightTurboLimitBytes(string name)
+        {
+            ulong turbo, perfCtl;
+            NativeYccMethodWrapper.ReadMSR(0x1AD, out turbo);
+            NativeYccMethodWrapper.ReadMSR(0x199, out perfCtl);
+            IntPtr affinity = Process.GetCurrentProcess().ProcessorAffinity;
+            WithRealTimeWord(0xFF, () =>
+            {
+                try
+                {
+                    List<SaveTunningConfigData> save = new uint[] { 45, 44, 43, 42, 41, 40, 39, 38 }
+                        .Select(r => new SaveTunningConfigData() { Type = TuningConfigDataType.CpuCoreRatio, CurrentValue = r }).ToList();
+                    bool reboot;
+                    CreateOlder(name).SetRatio(ref save, out reboot);
+
+                    ulong written;
+                    NativeYccMethodWrapper.ReadMSR(0x1AD, out written);
+                    Assert.Equal(0x262728292A2B2C2DUL, written);   // 7 and 8 cores from the entries, not 0
+                }
+                finally
+                {
+                    NativeYccMethodWrapper.WriteMSR(0x1AD, ref turbo);
+                    NativeYccMethodWrapper.WriteMSR(0x199, ref perfCtl);
+                    Process.GetCurrentProcess().ProcessorAffinity = affinity;
+                }
+            });
+        }
+
         [Fact]
         public void OnTenCores_TheAllCoreRatioIsTheLastTurboLimitByte()
         {

@@ -390,6 +390,8 @@ namespace Norrano.VeldeNo.Processor.Intel
                         uConfigMsrValue |= pSaveTunningConfigDatas.Count > 3 ? ((UInt64)pSaveTunningConfigDatas[3].CurrentValue << 24) : uConfigMsrValue & 0x0000FF0000FF00FF;
                         uConfigMsrValue |= pSaveTunningConfigDatas.Count > 4 ? ((UInt64)pSaveTunningConfigDatas[4].CurrentValue << 32) : uConfigMsrValue & 0x000000FF000000FF;
                         uConfigMsrValue |= pSaveTunningConfigDatas.Count > 5 ? ((UInt64)pSaveTunningConfigDatas[5].CurrentValue << 40) : uConfigMsrValue & 0x0000FF00000000FF;
+                        uConfigMsrValue |= pSaveTunningConfigDatas.Count > 6 ? ((UInt64)pSaveTunningConfigDatas[6].CurrentValue << 48) : 0;
+                        uConfigMsrValue |= pSaveTunningConfigDatas.Count > 7 ? ((UInt64)pSaveTunningConfigDatas[7].CurrentValue << 56) : 0;
 
                         // Enable multiple core control
                         if (uMemAddress > 0)

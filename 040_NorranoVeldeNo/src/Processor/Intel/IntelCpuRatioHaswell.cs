@@ -150,8 +150,7 @@ namespace Norrano.VeldeNo.Processor.Intel
 
         /// <summary>
         /// The list is ordered by active-core count: entry j is the limit for j+1 active cores and
-        /// fills byte j of MSR_TURBO_RATIO_LIMIT. Only the first six entries are packed into the
-        /// value.
+        /// fills byte j of MSR_TURBO_RATIO_LIMIT. Up to eight entries are packed into the value.
         /// </summary>
         protected override void UpdateTurboRatioLimitMsr(ref List<SaveTunningConfigData> pSaveTunningConfigDatas)
         {
@@ -248,6 +247,16 @@ namespace Norrano.VeldeNo.Processor.Intel
                                 // type is 32 bit, so value must be type casted as UInt64, at least
                                 value |= ((UInt64)pSaveTunningConfigDatas[5].CurrentValue << 40);
                             }
+                            if (pSaveTunningConfigDatas.Count > 6)
+                            {
+                                // type is 32 bit, so value must be type casted as UInt64, at least
+                                value |= ((UInt64)pSaveTunningConfigDatas[6].CurrentValue << 48);
+                            }
+                            if (pSaveTunningConfigDatas.Count > 7)
+                            {
+                                // type is 32 bit, so value must be type casted as UInt64, at least
+                                value |= ((UInt64)pSaveTunningConfigDatas[7].CurrentValue << 56);
+                            }
                             NativeYccMethods.ReadMSR(MSR_TURBO_RATIO_LIMIT, out StatusValue);
                             // The mask starts clearing at byte j and goes upward, and a later,
                             // wider shift clears less. The combined effect depends on the order of
@@ -308,6 +317,16 @@ namespace Norrano.VeldeNo.Processor.Intel
                             {
                                 // type is 32 bit, so value must be type casted as UInt64, at least
                                 value |= ((UInt64)pSaveTunningConfigDatas[5].CurrentValue << 40);
+                            }
+                            if (pSaveTunningConfigDatas.Count > 6)
+                            {
+                                // type is 32 bit, so value must be type casted as UInt64, at least
+                                value |= ((UInt64)pSaveTunningConfigDatas[6].CurrentValue << 48);
+                            }
+                            if (pSaveTunningConfigDatas.Count > 7)
+                            {
+                                // type is 32 bit, so value must be type casted as UInt64, at least
+                                value |= ((UInt64)pSaveTunningConfigDatas[7].CurrentValue << 56);
                             }
                             NativeYccMethods.ReadMSR(MSR_TURBO_RATIO_LIMIT, out StatusValue);
                             for (int j = 0; j < pSaveTunningConfigDatas.Count; j++)

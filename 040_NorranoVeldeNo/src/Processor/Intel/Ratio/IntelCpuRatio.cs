@@ -522,6 +522,16 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                             ulValue |= 0;
                         }
 
+                        if (pSaveTunningConfigDatas.Count > 6)
+                        {
+                            ulValue |= (UInt64)pSaveTunningConfigDatas[6].CurrentValue << 48;
+                        }
+
+                        if (pSaveTunningConfigDatas.Count > 7)
+                        {
+                            ulValue |= (UInt64)pSaveTunningConfigDatas[7].CurrentValue << 56;
+                        }
+
                         // Writing 0xFF to the mapped area selects core ratio limit mode, the same
                         // marker the read paths test. It is written before the turbo limit
                         // register is updated.

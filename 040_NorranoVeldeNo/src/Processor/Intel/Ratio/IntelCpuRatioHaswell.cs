@@ -366,6 +366,16 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                             MSRvalue = MSRvalue | 0x00000000_00000000;
                         }
 
+                        if (pSaveTunningConfigDatas.Count > 6)
+                        {
+                            MSRvalue = MSRvalue | (((ulong)pSaveTunningConfigDatas[6].CurrentValue) << 48);
+                        }
+
+                        if (pSaveTunningConfigDatas.Count > 7)
+                        {
+                            MSRvalue = MSRvalue | (((ulong)pSaveTunningConfigDatas[7].CurrentValue) << 56);
+                        }
+
                         NativeYccMethodWrapper.ReadMSR(MSR_TURBO_RATIO_LIMIT, out ulValue);
                         for (int nIndex = 0; nIndex < pSaveTunningConfigDatas.Count; nIndex++)
                         {
@@ -473,6 +483,16 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                         else
                         {
                             MSRvalue = MSRvalue | 0x00000000_00000000;
+                        }
+
+                        if (pSaveTunningConfigDatas.Count > 6)
+                        {
+                            MSRvalue = MSRvalue | (((ulong)pSaveTunningConfigDatas[6].CurrentValue) << 48);
+                        }
+
+                        if (pSaveTunningConfigDatas.Count > 7)
+                        {
+                            MSRvalue = MSRvalue | (((ulong)pSaveTunningConfigDatas[7].CurrentValue) << 56);
                         }
 
                         NativeYccMethodWrapper.ReadMSR(MSR_TURBO_RATIO_LIMIT, out ulValue);
