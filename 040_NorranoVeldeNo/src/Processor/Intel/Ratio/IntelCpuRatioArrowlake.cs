@@ -818,9 +818,8 @@ WriteMsrTurboRatioLimit(
                 u64MsrValue = 0;
                 for (int i = 0; i < cpuBigCoreCount; i++)
                 {
-                    // The small-core limit takes its bytes from the first entry's value, not from
-                    // the small-core entry.
-                    u64MsrValue |= Convert.ToUInt64(pSaveTunningConfigDatas[0].CurrentValue) << (i * Convert.ToInt32(8));
+                    // The small-core limit takes its bytes from the small-core entry's value.
+                    u64MsrValue |= Convert.ToUInt64(pSaveTunningConfigDatas[pCoreCfgIdx].CurrentValue) << (i * Convert.ToInt32(8));
                 }
 
                 for (int i = 0; i < threadCount; i++)

@@ -744,7 +744,7 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                 msrValue = 0;
                 for (int j = 0; j < bigCores; j++)
                 {
-                    msrValue |= (Convert.ToUInt64(pSaveTunningConfigDatas[0].CurrentValue) << (j * 8));
+                    msrValue |= (Convert.ToUInt64(pSaveTunningConfigDatas[listCount].CurrentValue) << (j * 8));
                 }
 
                 // The E-core ratio MSR is written once per logical processor. From index 31 on,
