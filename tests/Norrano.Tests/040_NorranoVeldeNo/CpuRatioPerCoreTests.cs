@@ -166,6 +166,38 @@ namespace Norrano.Tests.VeldeNo
             });
         }
 
+        [Theory]
+        [InlineData("Processor.Intel.IntelCpuRatioHaswell")]
+        [InlineData("Processor.Intel.Ratio.IntelCpuRatioHaswell")]
+        public void ARealTimeRatioIsSavedWhileTheSetupTableHoldsPerCoreItems(string name)
+        {
+            ulong flex, perfCtl;
+            NativeYccMethodWrapper.ReadMSR(0x194, out flex);
+            NativeYccMethodWrapper.ReadMSR(0x199, out perfCtl);
+            IntPtr affinity = Process.GetCurrentProcess().ProcessorAffinity;
+            WithRealTimeWord(0xFF, () =>
+            {
+                try
+                {
+                    List<SaveTunningConfigData> save = new List<SaveTunningConfigData>() {
+                        new SaveTunningConfigData() { Type = TuningConfigDataType.CpuCoreRatio, ApplicationId = 2, CurrentValue = 40 } };
+                    bool reboot;
+                    CreateOlder(name).SetRatio(ref save, out reboot);   // [memory.easy_quickboost]: 1- to 8-core items
+
+                    IntPtr realtime = NativeYccMethodWrapper.MapMem(0xFED15990, 4);
+                    int mode = Marshal.ReadInt32(realtime);
+                    NativeYccMethodWrapper.UnMapMem(realtime, 4);
+                    Assert.Equal(40, mode);   // the real-time ratio, not an index past the one entry
+                }
+                finally
+                {
+                    NativeYccMethodWrapper.WriteMSR(0x194, ref flex);
+                    NativeYccMethodWrapper.WriteMSR(0x199, ref perfCtl);
+                    Process.GetCurrentProcess().ProcessorAffinity = affinity;
+                }
+            });
+        }
+
         [Fact]
         public void OnTenCores_TheAllCoreRatioIsTheLastTurboLimitByte()
         {

@@ -487,7 +487,7 @@ namespace Norrano.VeldeNo.Processor.Intel
         /// <summary>
         /// This is never true on INTEL100 or INTEL100F chipsets. Otherwise it is true when some
         /// requested ratio is above the table value and that table value is 0 or still the default.
-        /// The request list must have at least as many entries as the table, or indexing throws.
+        /// Only the entries that both the request list and the table hold are compared.
         /// </summary>
         private bool CheckRatioWithEasySetupTabele(ref List<SaveTunningConfigData> pSaveTunningConfigDatas)
         {
@@ -500,7 +500,7 @@ namespace Norrano.VeldeNo.Processor.Intel
                 {
                     List<TuningConfigData> tuningDatas = new List<TuningConfigData>();
                     m_easySetupMgr.GetData(EasySetupControlTypes.TurboRatio, ref tuningDatas);
-                    for (int i = 0; i < tuningDatas.Count; ++i)
+                    for (int i = 0; i < tuningDatas.Count && i < pSaveTunningConfigDatas.Count; ++i)
                     {
                         if (pSaveTunningConfigDatas[i].CurrentValue > tuningDatas[i].CurrentValue)
                         {

@@ -699,10 +699,9 @@ namespace Norrano.VeldeNo.Processor.Intel.Ratio
                     TunningConfigDatas = new List<TuningConfigData>();
                     m_easySetupMgr.GetData(EasySetupControlTypes.TurboRatio, ref TunningConfigDatas);
 
-                    for (int nIndex = 0; nIndex < TunningConfigDatas.Count; nIndex++)
+                    for (int nIndex = 0; nIndex < TunningConfigDatas.Count && nIndex < pSaveTunningConfigDatas.Count; nIndex++)
                     {
-                        // This indexes the request by the table's length, so the request must hold
-                        // at least as many entries as the table.
+                        // Only the entries that both the request and the table hold are compared.
                         if (pSaveTunningConfigDatas[nIndex].CurrentValue > TunningConfigDatas[nIndex].CurrentValue)
                         {
                             // A reboot is needed only when a ratio rises above a table value that
