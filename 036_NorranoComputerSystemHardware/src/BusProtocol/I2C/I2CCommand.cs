@@ -722,6 +722,14 @@ namespace Norrano.ComputerSystemHardware.BusProtocol.I2C
 
                 ClearHostStatusRegister(true);
                 CheckStatus4ByteDoneSts(200);
+
+                oStatus = CheckStatus4SMBusInterruptCompletion(200, true);
+                if (SMBusStatus.Ready != oStatus)
+                {
+                    CommandStatus = oStatus;
+                    return bResult;
+                }
+
                 bResult = true;
             }
             catch
