@@ -239,6 +239,7 @@ namespace Norrano.GraphicsCard.AMD
         /// <param name="engineClock">Value of new engine clock. Greater than 0.</param>
         /// <param name="memoryClock">Value of new memory clock. Greater than 0.</param>
         /// <exception cref="System.ArgumentException">Thrown if there is any clock setting is out of range.</exception>
+        /// <exception cref="System.InvalidOperationException">Thrown if the driver did not apply the clocks.</exception>
         public void SetClock(float engineClock, float memoryClock)
         {
             int result = 0;
@@ -246,15 +247,15 @@ namespace Norrano.GraphicsCard.AMD
             // UpdateClockEx routes to the Overdrive6 or Overdrive5 performance-level setter
             // according to OverdriveVersion.
             result = this.UpdateClockEx(engineClock, memoryClock);
-            // Only ADL_ERR_INVALID_PARAM is turned into an exception. Every other non-OK code,
-            // including ADL_ERR_NOT_SUPPORTED and ADL_ERR, returns from SetClock without any
-            // signal to the caller.
+            // ADL_ERR_INVALID_PARAM becomes ArgumentException; every other non-OK code, including
+            // ADL_ERR_NOT_SUPPORTED and ADL_ERR, means the clocks were not applied.
             if (result != ADL.ADL_OK)
             {
                 if (result == ADL.ADL_ERR_INVALID_PARAM)
                 {
                     throw new ArgumentException();
                 }
+                throw new InvalidOperationException();
             }
         }
 

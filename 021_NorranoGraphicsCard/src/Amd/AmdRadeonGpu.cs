@@ -316,12 +316,13 @@ namespace Norrano.GraphicsCard.Amd
             int status = 0;
 
             status = this.UpdateClockEx(engineClock, memoryClock);
-            // Only status -3, the out-of-range or invalid-argument code used in this class,
-            // becomes an exception. Every other nonzero driver status is silently ignored.
+            // Status -3, the out-of-range or invalid-argument code used in this class, becomes
+            // ArgumentException; every other nonzero status means the clocks were not applied.
             if (status != 0)
             {
                 if (status == -3)
                     throw new ArgumentException();
+                throw new InvalidOperationException();
             }
         }
 

@@ -25,6 +25,8 @@ namespace Norrano.Tests.GraphicsCard
 
                 // OverdriveN refuses the level (ADL's invalid parameter), which SetClock reports.
                 Assert.Throws<ArgumentException>(() => gpu.SetClock(before.EngineClock.Maximum + 100, before.MemoryClock.Current));
+                // A clock too large for ADL's units fails in the library (ADL_ERR), which SetClock reports too.
+                Assert.Throws<InvalidOperationException>(() => gpu.SetClock(30000000f, before.MemoryClock.Current));
 
                 GraphicsAdapterClockInfo after = new GraphicsAdapterClockInfo();
                 gpu.GetClockInfo(ref after);
